@@ -1,0 +1,46 @@
+using System;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Tools;
+using PELTELOR.ElreVia.Core.MessageServices;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceIdentification;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls;
+
+namespace PELTELOR.ElreVia.AlarmConfigurationObjects
+{
+    internal static class AlarmConfigurationCommon
+    {
+        /// <summary>
+        /// Accepts only an application that has no alarm configuration yet and is not itself nested
+        /// in another application, and only while the alarms target setting is set.
+        /// </summary>
+        internal static bool AcceptsParentObject(IObject parentObject)
+        {
+            Boolean bAcceptsParent = false;
+            if (parentObject is IApplicationObject)
+            {
+                Int32 nCountChildObjects = APEnvironment.ObjectMgrUtilities.GetChildObjectCount(parentObject, typeof(IAlarmConfigurationObject));
+                bAcceptsParent = (nCountChildObjects == 0); // only one alarm configuration is allowed
+
+                if (bAcceptsParent)
+                {
+                    IMetaObjectStub rootStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(parentObject.MetaObject.ProjectHandle, parentObject.MetaObject.ObjectGuid, typeof(IApplicationObject));
+                    bAcceptsParent = null == rootStub;
+                }
+            }
+            // A parent that is not an application is already rejected here, so the target setting
+            // check only matters for applications.
+            if (bAcceptsParent)
+            {
+                bAcceptsParent = AlarmCommon.IsTargetSettingKeySet(parentObject, LocalTargetSettings.Alarms);
+            }
+            return bAcceptsParent;
+        }
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway
+{
+    public abstract class AbstractPartialResponse : AbstractAnyResponse
+    {
+    }
+}

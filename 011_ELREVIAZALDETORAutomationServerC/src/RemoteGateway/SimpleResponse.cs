@@ -1,0 +1,6 @@
+namespace ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway
+{
+    public class SimpleResponse : AbstractFinalResponse
+    {
+    }
+}

@@ -1,0 +1,180 @@
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.DeviceObject;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Xml;
+
+namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
+{
+    /// <summary>
+    /// Type of device programming
+    /// </summary>
+    public enum CTProgramImageType
+    {
+        /// <summary>
+        /// Explicit values; keep them stable, since the numbers may be stored or compared as
+        /// integers elsewhere.
+        /// </summary>
+        NotCTProgramImage = 0,
+        DriveUserProgram = 1,
+        NextGenApplicationsModule = 2,
+        IsisTarget=3,
+        NonProgammableHost = 4,
+        OtherCTDevice = 5,
+        HiddenApplication = 6,
+        CommsModule = 7,
+    }
+
+    /// <summary>
+    /// Type of supplemental CT device information
+    /// These match the flags supplied in the device description
+    /// </summary>
+    public enum DeviceType
+    {
+        /// <summary>
+        /// Parsed by name or number from the description Type element; Unknown is the default when
+        /// that element is absent.
+        /// </summary>
+        Unknown = 0,
+        Drive,
+        CommsOption,
+        ProgrammableOption,
+        Coupler,
+        CouplerModule,
+        DevDevice
+    }
+
+    public interface ICTDeviceInterpreter
+    {
+
+        /// <summary>
+        /// True if the device is part of the "CT Device" family - this includes any device
+        /// that may be of interest to us when working with CT projects.
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns>True if the object is a CT device</returns>
+        bool DeviceIsCTDevice(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// True if the device is part of the "CT Device" family - this includes any device
+        /// that may be of interest to us when working with CT projects.
+        /// </summary>
+        /// <param name="devdesc"></param>
+        /// <returns>True if the object is a CT device</returns>
+        bool DeviceIsCTDevice(_3S.ElreVia.DeviceObject.IDeviceDescription devdesc);
+
+        /// <summary>
+        /// Used to get the Image Type
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        CTProgramImageType GetCTProgramImageType(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Used to determine image type
+        /// </summary>
+        /// <param name="deviceId"></param>
+        /// <returns></returns>
+        CTProgramImageType GetCTProgramImageType(_3S.ElreVia.Core.Device.IDeviceIdentification deviceId);
+
+        /// <summary>
+        /// Tells whether an image type counts as an active application type for this interpreter.
+        /// </summary>
+        bool IsActiveApplicationType(CTProgramImageType type);
+
+        /// <summary>
+        /// Gets a map between internal function names and the base address of where they sit in the device description.
+        /// </summary>
+        /// <returns></returns>
+        Dictionary<string, int> ExternalFunctionMap(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Gets a read only collection of tasks that this device supports
+        /// </summary>
+        /// <returns></returns>
+        ReadOnlyCollection<ICTTaskDefinition> SupportedTasks(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Gets the address in flash where the device's runtime starts to live
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        int CodeBaseAddress(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Gets the maximum number of characters that the device can support in the program information
+        /// (sourcecode/defines/drawings etc.)
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        int ProgramInfoStringMaxLength(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Gets the localized string for the localized node
+        /// </summary>
+        /// <param name="parentElement"></param>
+        /// <returns></returns>
+        string GetLocalizedString(XmlElement parentElement);
+
+        /// <summary>
+        /// Gets the image ID for this device given the current locale.
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        int UserProgramImageID(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Used to determine whether the device is a motorola or little endian
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        bool IsMotorolaByteOrderDevice(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Used to determine whether the device is a motorola or little endian
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        bool IsMotorolaByteOrderDevice(Guid deviceObjectGuid);
+
+        /// <summary>
+        /// Gets the device identification information for the device info.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <returns></returns>
+        CTDeviceIdentification GetCTDeviceIdentifcationInfo(_3S.ElreVia.DeviceObject.IDeviceInfo info);
+
+        /// <summary>
+        /// Gets a number of optional features that can be found on newer drives.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <returns></returns>
+        CTDeviceExtendedFeatures GetCTDeviceExtendedFeatures(_3S.ElreVia.DeviceObject.IDeviceInfo info);
+
+        /// <summary>
+        /// Gets ProgramID from the device description 
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <returns></returns>
+        uint ProgramID(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject);
+
+        /// <summary>
+        /// Get custom custom device data element
+        /// </summary>
+        /// <param name="deviceObject"></param>
+        /// <param name="xmlDocument">If this is non-null then this document needs to be safely
+        /// disposed of (C# using() - or legacy Dipose()) once the results have been used</param>
+        /// <returns></returns>
+        XmlElement GetCustomDeviceDataElement(_3S.ElreVia.DeviceObject.IDeviceObject deviceObject, out XmlDocument xmlDocument);
+
+        /// <summary>
+        /// Get custom custom device data element
+        /// </summary>
+        /// <param name="deviceInfo"></param>
+        /// <param name="xmlDocument">If this is non-null then this document needs to be safely
+        /// disposed of (C# using() - or legacy Dipose()) once the results have been used</param>
+        /// <returns></returns>
+        XmlElement GetCustomDeviceDataElement(_3S.ElreVia.DeviceObject.IDeviceInfo deviceInfo, out XmlDocument xmlDocument);
+    }
+}

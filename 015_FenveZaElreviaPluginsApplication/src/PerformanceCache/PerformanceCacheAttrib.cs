@@ -1,0 +1,18 @@
+using _3S.ElreVia.Core.Components;
+
+namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache
+{
+    /// <summary>
+    /// TypeGuid fixes the type identity used for this enum.
+    /// </summary>
+    [TypeGuid("{F17C3068-F4B6-451C-B803-5A055247684D}")]
+    public enum PerformanceCacheAttrib {
+        /// <summary>
+        /// Explicit values keep persisted numbers stable.
+        /// </summary>
+        None = 0,
+        Default = 1,
+        Always = 2,
+        Never = 3
+    }
+}

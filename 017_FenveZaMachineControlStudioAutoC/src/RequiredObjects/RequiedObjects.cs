@@ -1,0 +1,77 @@
+using System;
+using System.Net.Configuration;
+using System.Reflection.Emit;
+
+namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
+{
+    public enum RequiredCodeObjectType
+    {
+        Gvl,
+        HiddenGvl,
+        PouSt,
+        HiddenPouSt
+    }
+
+    /// <summary>
+    /// Where a call goes within a task. When no task name is given, the factory contract only uses
+    /// placement in the first or last task.
+    /// </summary>
+    public enum TaskPosition
+    {
+        First,
+        Last,
+        Second,
+        Any,
+    }
+
+    #region Required object interfaces
+    public interface IRequiredObject
+    {
+        Guid UniqueId { get; }
+        /// <summary>
+        /// Untyped Delegate; the factories pass a Func&lt;bool&gt;, where true means create and
+        /// false means delete.
+        /// </summary>
+        Delegate Required { get; }
+    }
+
+    public interface IRequiredCodeObject : IRequiredObject
+    {
+        /// <summary>
+        /// True lets the user rename the object; false keeps Name fixed.
+        /// </summary>
+        bool AutoName { get; }
+        string Name { get; }
+        RequiredCodeObjectType Type { get; }
+    }
+
+    public interface  IRequiredScheduledCodeObject : IRequiredCodeObject
+    {
+        string TaskName { get; }
+        TaskPosition TaskPosition { get; }
+    }
+
+    /// <summary>
+    /// Adds TaskInterval, which per the factory contract is used only for the last task in the IL
+    /// code.
+    /// </summary>
+    public interface IRequiredScheduledCodeNgaObject : IRequiredScheduledCodeObject
+    {
+        uint TaskInterval { get; }
+    }
+
+    public interface IRequiredLibraryCallObject : IRequiredObject
+    {
+        string LibraryCallName { get; }
+        string TaskName { get; }
+        TaskPosition TaskPosition { get; }
+    }
+
+    public interface IRequiredLibraryCallNgaObject : IRequiredLibraryCallObject
+    {
+        uint TaskInterval { get; }
+
+    }
+    #endregion
+
+}

@@ -1,0 +1,22 @@
+namespace FenveZa.Elrevia.Customisation.MessageDialogs
+{
+    /// <summary>
+    /// Standard Windows Platform API icons.
+    /// </summary>
+    public enum MessageDialogStandardIcon
+    {
+        /// <summary>
+        /// Zero means no icon; every other value sits at the top of the 16-bit range.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Values run consecutively from 0xFFFC to 0xFFFF, so a new icon cannot be added above
+        /// Warning without leaving the 16-bit range.
+        /// </summary>
+        Shield = 0xFFFC,
+        Information = 0xFFFD,
+        Error = 0xFFFE,
+        Warning = 0xFFFF,
+    }
+}

@@ -1,0 +1,17 @@
+namespace FenveZa.Elrevia.Comms
+{
+    /// <summary>
+    /// Only used for IO imports to reduce dependencies.
+    /// </summary>
+    public enum HeapReadModes
+    {
+        /// <summary>
+        /// Absolute value as description
+        /// </summary>
+        Absolute,
+        /// <summary>
+        /// Dereferenced Value
+        /// </summary>
+        Dereferenced,
+    }
+}

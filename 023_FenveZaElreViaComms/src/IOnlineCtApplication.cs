@@ -1,0 +1,25 @@
+namespace FenveZa.Elrevia.Comms
+{
+    /// <summary>
+    /// Represents the application start method of an online application.
+    /// </summary>
+    public interface IOnlineCtApplication
+    {
+        /// <exclude/>
+        bool StartApplication(ApplicationStartOption option = ApplicationStartOption.Run);
+    }
+    /// <summary>
+    /// Specifies application start optons
+    /// </summary>
+    public enum ApplicationStartOption
+    {
+        /// <summary>
+		/// Ordinary application run
+		/// </summary>
+        Run = 0,
+        /// <summary>
+		/// Re-initialization or bootup project
+		/// </summary>
+        Reinit = 1,
+    }
+}

@@ -1,0 +1,39 @@
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
+using FenveZa.MachineControlStudio.Common.Guids;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using FenveZa.MachineControlStudio.Common.Helpers;
+
+namespace FenveZa.ElreVia.Comms.CustomCommands
+{
+	/// <summary>
+	/// Custom command subclass for Unforce active application to operate on Elrevia command set base.
+	/// </summary>
+	[TypeGuid("{A6DB26D4-E491-4E33-A72E-20F5C8DDAC02}")]
+	public class UnforceActiveAppCommand : FenveZa.ElreVia.Comms.CustomCommands.IpcStandardCommandBase
+	{
+		/// <summary>
+		/// Returns false if the active application type is motion task or high speed, via the IpcStandardCommandBase.IsDriveOrOptionApplication method.
+		/// </summary>
+		/// <param name="bContextMenu">Unused, but included to satisfy the calling chain.</param>
+		/// <param name="originalCommand">Unused, but included to satisfy the calling chain.</param>
+		/// <returns>True unless the active application type is motion task or high speed.</returns>
+		public override bool IsVisible(bool bContextMenu, ICommand originalCommand)
+		{
+			// The same rule applies to both context menu and toolbar, since bContextMenu is
+			// ignored.
+			return !IpcStandardCommandBase.IsDriveOrOptionApplication();
+		}
+		
+		/// <summary>
+		/// Unique guid of the original command being executed
+		/// </summary>
+		public override System.Guid OriginalCommandGuid
+		{
+			get
+			{
+				return CommandGuids.Elrevia.UnforceActiveApplicationCommand;
+			}
+		}
+	}
+}

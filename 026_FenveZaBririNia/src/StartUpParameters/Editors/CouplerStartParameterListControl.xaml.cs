@@ -1,0 +1,60 @@
+using System;
+using System.Windows.Controls;
+
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+
+namespace FenveZa.BririNia.StartUpParameters.Editors
+{
+    /// <summary>
+    /// Interaction logic for CouplerStartParameterListControl.xaml
+    /// </summary>
+    public partial class CouplerStartParameterListControl : UserControl
+    {
+        public IConnectorEditorFrame ConnectorEditorFrame
+        {
+            get { return _connectorEditor.ConnectorEditorFrame; }
+        }
+
+        public IConnector Connector { get; private set; }
+
+
+        private IConnectorEditor _connectorEditor;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CouplerStartParameterListControl"/> class.
+        /// </summary>
+        /// <param name="connectorEditor">The connector editor.</param>
+        /// <param name="connector">The connector.</param>
+        /// <exception cref="System.ArgumentNullException">
+        /// connectorEditor
+        /// or
+        /// connector
+        /// </exception>
+        public CouplerStartParameterListControl(IConnectorEditor connectorEditor, IConnector connector)
+        {
+            // Both arguments are required. ConnectorEditorFrame is read through the editor on
+            // every access.
+            if (connectorEditor == null) { throw new ArgumentNullException(nameof(connectorEditor)); }
+            if (connector == null) { throw new ArgumentNullException(nameof(connector)); }
+            Connector = connector;
+            _connectorEditor = connectorEditor;
+            InitializeComponent();
+            // DataContext is set to this control after InitializeComponent, so bindings in its
+            // XAML resolve against Connector and ConnectorEditorFrame.
+            DataContext = this;
+        }
+
+        public void Reload()
+        {
+            // Reloads both the coupler list and the module configuration list from the connector.
+            CoulperStartupParameterList?.Reload();
+            ModuleConfigurationStartupParameterList?.Reload();
+        }
+
+        public void Save(bool bCommit)
+        {
+        }
+
+        }
+}

@@ -1,0 +1,16 @@
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+
+namespace FenveZa.Elrevia.Plugins.CustomMenus
+{
+    [TypeGuidAttribute("{FCDE8B76-99E9-460E-A6AB-9CF90B103057}"), StorageVersion("1.0.0.0")]
+    public enum StorageTypeOptions
+    {
+        /// <summary>
+        /// Persisted value; the order must stay stable for stored projects.
+        /// </summary>
+        Volatile,
+        User_Save,
+        Power_Down_Save
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+
+using _3S.ElreVia.DeviceObject;
+using FenveZa.ElreVia.Comms.Address;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
+
+
+using FenveZa.MachineControlStudio.Common.Guids;
+using FenveZa.MachineControlStudio.Common.Helpers;
+using FenveZa.MachineControlStudio.Common.Identifiers;
+using FenveZa.MachineControlStudio.ProjectBuilder;
+
+namespace FenveZa.MachineControlStudio.ProjectWizards
+{
+    public abstract class DriveProjectWizardBase : ProjectWizardBase
+    {
+        private DriveProjectWizardForm _wizardForm;
+
+        protected abstract string DeviceId { get; }
+
+        private static IAutoAddressHelper AddressHelper => CoreHelper.GetSystemInstance<IAutoAddressHelper>();
+
+        #region Helpers
+        /// <summary>
+        /// Names run prefix, prefix_1, prefix_2...; only the first axis carries no suffix, e.g.
+        /// three axes give prefix, prefix_1, prefix_2.
+        /// </summary>
+        private void AddAxisDevices(int quantity, int deviceType, string deviceId, string namePrefix, Guid connectorId)
+        {
+            for (var i = 0; i < quantity; i++)
+            {
+                var suffix = "";
+                if (i > 0)
+                {
+                    suffix = $"_{i}";
+                }
+                // If the factory cannot be created, a null entry is passed on to AddDevice for
+                // each axis.
+                var deviceDescriptionEntryFactory = CoreHelper.CreateInstanceSafe<IDeviceDescriptionEntryFactory>(ObjectGuids.Mcs.DeviceDescriptionEntryFactory);
+                ProjectBuilder.AddDevice(deviceDescriptionEntryFactory?.CreateDeviceDescriptionEntry(deviceType, deviceId, namePrefix + suffix), connectorId);
+            }
+        }
+
+        /// <summary>
+        /// Rows whose module column has no lookup key are skipped and take no part in naming.
+        /// </summary>
+        private void AddCouplerModules(DataTable sliceOptions, Guid connectorId)
+        {
+            var moduleNames = Enumerable.Empty<string>().ToList();
+
+            foreach (DataRow moduleRow in sliceOptions.Rows)
+            {
+                var moduleDeviceEncoding = _wizardForm.CouplerIoWizard.SliceAndLookupKey.FirstOrDefault(k =>
+                    k.Key == (string)moduleRow[_wizardForm.CouplerIoWizard.ModuleColId]).Value;
+
+                if (moduleDeviceEncoding == null)
+                    continue;
+
+                // The name is recorded before GetUniqueSliceName runs, so that call already sees
+                // it in the list.
+                moduleNames.Add((string)moduleRow[_wizardForm.CouplerIoWizard?.ModuleColId]);
+
+                ProjectBuilder.AddDevice(
+                    CoreHelper.CreateInstanceSafe<IDeviceDescriptionEntryFactory>(ObjectGuids.Mcs.DeviceDescriptionEntryFactory)?.CreateDeviceDescriptionEntry(moduleDeviceEncoding.DeviceType, moduleDeviceEncoding.DeviceId, ProjectWizardHelper.GetUniqueSliceName(moduleNames, (string)moduleRow[_wizardForm.CouplerIoWizard.ModuleColId])), connectorId);
+            }
+        }
+        #endregion Helpers
+
+        protected override void DisposeObjects()
+        {
+            _wizardForm?.Dispose();
+        }
+
+        protected override bool ShowWizard()
+        {
+            // The default name comes from resources and the type from the subclass's DeviceId.
+            _wizardForm = new DriveProjectWizardForm()
+            {
+                NewDeviceName = Properties.Resources.Drive,
+                NewDeviceType = DeviceId
+            };
+            return _wizardForm.ShowDialog() == DialogResult.OK;
+        }
+    }
+}

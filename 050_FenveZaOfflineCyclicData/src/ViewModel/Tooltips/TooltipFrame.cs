@@ -1,0 +1,47 @@
+using System;
+
+namespace FenveZa.OfflineCyclicData.ViewModel.Tooltips
+{
+    /// <summary>
+    /// Base for items shown inside a tooltip frame; Initialise and Dispose do nothing here, so
+    /// subclasses override only what they need.
+    /// </summary>
+    public class TooltipFrameItem : ViewModelBase, IDisposable
+    {
+        private TooltipFrame _frame;
+        public TooltipFrame Frame
+        {
+            get { return _frame; }
+            set
+            {
+                // Skips the change notification when the same frame is assigned again.
+                if (Equals(value, _frame))
+                { return; }
+
+                _frame = value; 
+                OnPropertyChanged("Frame");
+            }
+        }
+
+        public virtual void Initialise()
+        {
+        }
+
+        public virtual void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// Footer line with fixed text, set once through the constructor.
+    /// </summary>
+    public class GeneralFooterText : TooltipFrameItem
+    {
+        public GeneralFooterText(string text)
+        {
+            Text = text;
+        }
+
+        public string Text { get; private set; }
+    }
+}

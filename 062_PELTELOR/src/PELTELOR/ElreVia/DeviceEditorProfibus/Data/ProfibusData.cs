@@ -1,0 +1,404 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditorProfibus;
+using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
+using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+using PELTELOR.ElreVia.DeviceObject;
+
+namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
+{
+	/// <summary>
+	/// Reads and writes fieldbus master, slave and module settings held in the project's device
+	/// tree.
+	/// </summary>
+	internal class ProfibusData
+	{
+		/// <summary>
+		/// Returns one entry per child device under any master connector; a child with no used
+		/// slave connector still adds a null entry.
+		/// </summary>
+		public List<SlaveConfig> LoadSlaves(IDeviceObject master, bool loadModules)
+		{
+			List<SlaveConfig> list = new List<SlaveConfig>();
+			foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(master).FindConnectors(ModuleTypeIds.DpMaster, ConnectorRole.Parent))
+			{
+				foreach (IDeviceManagerInfo childDevice in APEnvironment.DeviceMgr.GetChildDevices(item))
+				{
+					SlaveConfig slaveConfig = LoadSlaveConfig(childDevice, loadModules);
+					list.Add(slaveConfig);
+				}
+			}
+			return list;
+		}
+		/// <summary>
+		/// Only the first child connector whose first adapter module is set counts; returns null if
+		/// none is set.
+		/// </summary>
+		internal SlaveConfig LoadSlaveConfig(IDeviceManagerInfo slaveInfo, bool loadModules)
+		{
+			IDeviceObject device = slaveInfo.Object as IDeviceObject;
+			foreach (IConnector item in slaveInfo.FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
+			{
+				bool flag = false;
+				foreach (IAdapter adapter in item.Adapters)
+				{
+					// A slot counts as used when its first module guid is not Guid.Empty; an empty
+					// Modules array counts as unused.
+					if (adapter.Modules.Length >= 1 && adapter.Modules[0] != Guid.Empty)
+					{
+						flag = true;
+					}
+				}
+				if (!flag)
+				{
+					continue;
+				}
+				SlaveConfig slaveConfig = new SlaveConfig();
+				slaveConfig.guid = slaveInfo.ObjectGuid;
+				slaveConfig.name = slaveInfo.Object.MetaObject.Name;
+				if (device != null)
+				{
+					slaveConfig.enabled = !device.Disable;
+				}
+				// Without slave parameter data, the config keeps only guid, name and enabled, and
+				// modules are not loaded even when asked.
+				if (item.HostParameterSet.GetParameter(SlaveParams.SlavePrmData.Id) != null)
+				{
+					slaveConfig.comParameters.Load(item);
+					slaveConfig.slavePrmData = SlavePrmData.Load(item);
+					if (loadModules)
+					{
+						slaveConfig.modules = LoadModules(slaveInfo);
+					}
+				}
+				return slaveConfig;
+			}
+			return null;
+		}
+		internal List<ModuleDevice> LoadModules(IDeviceObject slaveDevice)
+		{
+			return LoadModules(APEnvironment.DeviceMgr.CreateInfo(slaveDevice));
+		}
+		/// <summary>
+		/// Walks module connectors under the slave and keeps only modules whose own child connector
+		/// has a used adapter.
+		/// </summary>
+		internal List<ModuleDevice> LoadModules(IDeviceManagerInfo slaveInfo)
+		{
+			List<ModuleDevice> list = new List<ModuleDevice>();
+			foreach (IConnector item in slaveInfo.FindConnectors(ModuleTypeIds.DpModuleMaster, ConnectorRole.Parent))
+			{
+				foreach (IDeviceManagerInfo childDevice in APEnvironment.DeviceMgr.GetChildDevices(item))
+				{
+					foreach (IConnector item2 in childDevice.FindConnectors(ModuleTypeIds.DpModuleSlave, ConnectorRole.Child))
+					{
+						bool flag = false;
+						foreach (IAdapter adapter in item2.Adapters)
+						{
+							if (adapter.Modules.Length >= 1 && adapter.Modules[0] != Guid.Empty)
+							{
+								flag = true;
+							}
+						}
+						if (!flag)
+						{
+							continue;
+						}
+						ModuleDevice moduleDevice = new ModuleDevice();
+						moduleDevice.name = childDevice.Object.MetaObject.Name;
+						moduleDevice.guid = childDevice.Object.MetaObject.ObjectGuid;
+						if (childDevice.Object is IDeviceObject)
+						{
+							if (((IDeviceObject)childDevice.Object).DeviceIdentification is IModuleIdentification)
+							{
+								moduleDevice.moduleID = ((IModuleIdentification)((IDeviceObject)childDevice.Object).DeviceIdentification).ModuleId;
+							}
+						}
+						moduleDevice.module = LoadModuleConfig(item2);
+						list.Add(moduleDevice);
+					}
+				}
+			}
+			return list;
+		}
+		/// <summary>
+		/// Returns null when the connector has no module index parameter, so callers must handle a
+		/// missing module config.
+		/// </summary>
+		internal static ModuleConfig LoadModuleConfig(IConnector moduleCon)
+		{
+			IParameterSet2 parameterSet = moduleCon.HostParameterSet as IParameterSet2;
+			if (moduleCon.HostParameterSet.GetParameter(ModuleParams.ModuleIndex.Id) != null)
+			{
+				ModuleConfig moduleConfig = new ModuleConfig();
+				ParameterSetAdapter parameterSetAdapter = new ParameterSetAdapter(parameterSet);
+				moduleConfig.inputCount = (int)parameterSetAdapter.ReadNumber<int>(ModuleParams.NumberOfInputs.Id);
+				moduleConfig.outputCount = (int)parameterSetAdapter.ReadNumber<int>(ModuleParams.NumberOfOutputs.Id);
+				moduleConfig.ioConfig = parameterSetAdapter.ReadArray<byte>(ModuleParams.ConfigData.Id);
+				// User and F parameters stay unset when the extended parameter struct or its parts
+				// are absent.
+				StructParameter structParameter = parameterSetAdapter.ReadStruct(ModuleParams.ExtPrmData.Id);
+				if (structParameter.Exists)
+				{
+					ArrayParameter<byte> arrayParameter = structParameter.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
+					if (arrayParameter.Exists)
+					{
+						moduleConfig.userParam = arrayParameter.ArrayElements;
+					}
+					ArrayParameter<byte> arrayParameter2 = structParameter.ReadArray<byte>(UsrPrmDataComponents.FParameter.Name);
+					if (arrayParameter2.Exists)
+					{
+						moduleConfig.fParam = arrayParameter2.ArrayElements;
+					}
+				}
+				// Input and output parameters use consecutive ids from the base id, so counts of 3
+				// read base, base+1 and base+2; missing ids add nothing.
+				long num = 0L;
+				for (int i = 0; i < moduleConfig.inputCount; i++)
+				{
+					long id = ModuleParams.Input.Id + i;
+					IParameter parameter = parameterSet.GetParameter(id);
+					if (parameter != null)
+					{
+						num += parameter.GetBitSize();
+					}
+				}
+				long num2 = 0L;
+				for (int j = 0; j < moduleConfig.outputCount; j++)
+				{
+					long id2 = ModuleParams.Output.Id + j;
+					IParameter parameter2 = parameterSet.GetParameter(id2);
+					if (parameter2 != null)
+					{
+						num2 += parameter2.GetBitSize();
+					}
+				}
+				// Keeps only the low 32 bits of the summed bit size.
+				moduleConfig.inputSize = (uint)((ulong)num & (ulong)uint.MaxValue);
+				moduleConfig.outputSize = (uint)((ulong)num2 & (ulong)uint.MaxValue);
+				return moduleConfig;
+			}
+			return null;
+		}
+		internal DPBusParameterSet LoadBusParameters(IConnector con)
+		{
+			DPBusParameterSet dPBusParameterSet = new DPBusParameterSet();
+			dPBusParameterSet.Load(con);
+			return dPBusParameterSet;
+		}
+		private IConnector GetProfibusSlaveConnector(IMetaObject meta)
+		{
+			foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(meta.Object).FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
+			{
+				foreach (IAdapter adapter in item.Adapters)
+				{
+					if (adapter.Modules.Length >= 1 && adapter.Modules[0] != Guid.Empty)
+					{
+						return item;
+					}
+				}
+			}
+			return null;
+		}
+		/// <summary>
+		/// A watchdog time of 0 or a station address of 0 leaves that setting unchanged.
+		/// </summary>
+		internal void InitSlave(int projectHandle, Guid guid, int stationAddress, uint defaultWatchdogTime)
+		{
+			IMetaObject metaObject = null;
+			bool flag = false;
+			// Any failure is swallowed; the object is still handed back, with flag false so the
+			// change is not committed.
+			try
+			{
+				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, guid);
+				IDeviceManagerInfo iDeviceManagerInfo = APEnvironment.DeviceMgr.CreateInfo(metaObject.Object);
+				if (defaultWatchdogTime > 0)
+				{
+					foreach (IConnector item in iDeviceManagerInfo.FindConnectors(ModuleTypeIds.DpSlave))
+					{
+						if (item.HostParameterSet.GetParameter(SlaveParams.SlavePrmData.Id) != null)
+						{
+							SlaveConfigModel slaveConfigModel = new SlaveConfigModel();
+							slaveConfigModel.LoadData(item);
+							slaveConfigModel.WatchdogTime = defaultWatchdogTime;
+							slaveConfigModel.SaveData(item);
+						}
+					}
+				}
+				if (stationAddress != 0)
+				{
+					foreach (IConnector connector in ((IDeviceObject)metaObject.Object).Connectors)
+					{
+						if (connector.HostParameterSet.Contains(SlaveParams.StationAddress.Id))
+						{
+							IParameter parameter = connector.HostParameterSet.GetParameter(SlaveParams.StationAddress.Id);
+							if (parameter != null)
+							{
+								parameter.Value = stationAddress.ToString();
+							}
+						}
+					}
+				}
+				DeviceInitStatus.MarkInitialized(metaObject);
+				flag = true;
+			}
+			catch
+			{
+			}
+			finally
+			{
+				if (metaObject != null)
+				{
+					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+				}
+			}
+		}
+		/// <summary>
+		/// Always returns 0; the master lookup result is not used.
+		/// </summary>
+		private byte GetUnusedNodeId(IDeviceObject slavedevice)
+		{
+			try
+			{
+				ProfibusHelper.GetMaster(slavedevice);
+			}
+			catch
+			{
+			}
+			return 0;
+		}
+		/// <summary>
+		/// Returns 0 when no baud rate is found or the defaults table has no entry for it.
+		/// </summary>
+		internal uint GetDefaultWatchdogTime(IDeviceObject master)
+		{
+			Dictionary<BaudrateType, int> dictionary = new Dictionary<BaudrateType, int>();
+			BaudrateType baudrateType = BaudrateType.Invalid;
+			// Stops at the first connector carrying default watchdog times, so a baud rate read
+			// from a later connector is never seen.
+			foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(master).FindConnectors(ModuleTypeIds.DpMaster))
+			{
+				IParameter parameter = item.HostParameterSet.GetParameter(MasterParams.MasterPrmSet.Id);
+				if (parameter != null)
+				{
+					int numeric = (int)ParameterUtil.GetNumeric(parameter[MasterPrmComponents.baudrate.Name].Value);
+					baudrateType = GsdDefaultsUtility.ConvertBaudrateData((BaudrateData)Enum.ToObject(typeof(BaudrateData), numeric));
+				}
+				IParameter parameter2 = item.HostParameterSet.GetParameter(MasterParams.DefaultSlaveWatchdogTime.Id);
+				if (parameter2 != null)
+				{
+					dictionary = GsdDefaultsUtility.GetBaudrateDefaults(parameter2);
+					break;
+				}
+			}
+			// Compares against the enum value 0.
+			if (baudrateType != 0)
+			{
+				int value = 0;
+				if (dictionary.TryGetValue(baudrateType, out value))
+				{
+					return (uint)value;
+				}
+			}
+			return 0;
+		}
+		/// <summary>
+		/// Sets or clears bit 3 of the third user parameter byte; 8 sets it and 247 clears only it,
+		/// so 0x05 becomes 0x0D and back.
+		/// </summary>
+		internal void UpdateSlavePrmStruct(int projectHandle, Guid slaveGuid, bool prmStructure)
+		{
+			IMetaObject metaObject = null;
+			bool flag = false;
+			try
+			{
+				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, slaveGuid);
+				foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(metaObject.Object).FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
+				{
+					if (ConfigManager.CheckChildConnectorUsed(item))
+					{
+						ParameterSetAdapter parameterSetAdapter = new ParameterSetAdapter(item.HostParameterSet as IParameterSet2);
+						StructParameter structParameter = parameterSetAdapter.ReadStruct(SlaveParams.SlavePrmData.Id);
+						if (structParameter.Exists)
+						{
+							StructParameter structParameter2 = structParameter.ReadStruct(SlavePrmDataComponents.userPrmData.Name);
+							if (structParameter2.Exists)
+							{
+								byte[] array = structParameter2.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
+								// Arrays shorter than three bytes are left unchanged.
+								if (array.Length >= 3)
+								{
+									if (prmStructure)
+									{
+										array[2] |= 8;
+									}
+									else
+									{
+										array[2] &= 247;
+									}
+									structParameter2.Write(UsrPrmDataComponents.userParameter.Name, ParamUtil.CreateIECArray(array));
+								}
+							}
+						}
+					}
+				}
+				flag = true;
+			}
+			catch
+			{
+			}
+			finally
+			{
+				if (metaObject != null)
+				{
+					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+				}
+			}
+		}
+		internal void UpdateGroupAndStationStatus(int projectHandle, SlaveConfig slaveConfig)
+		{
+			IMetaObject metaObject = null;
+			bool flag = false;
+			try
+			{
+				Guid guid = slaveConfig.guid;
+				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, guid);
+				foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(metaObject.Object).FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
+				{
+					if (ConfigManager.CheckChildConnectorUsed(item))
+					{
+						UpdateGroupAndStationStatus(item, slaveConfig);
+					}
+				}
+				flag = true;
+			}
+			catch
+			{
+			}
+			finally
+			{
+				if (metaObject != null)
+				{
+					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+				}
+			}
+		}
+		/// <summary>
+		/// Writes nothing when the slave has no parameter data struct.
+		/// </summary>
+		internal void UpdateGroupAndStationStatus(IConnector slaveCon, SlaveConfig slaveConfig)
+		{
+			ParameterSetAdapter parameterSetAdapter = new ParameterSetAdapter(slaveCon.HostParameterSet as IParameterSet2);
+			StructParameter structParameter = parameterSetAdapter.ReadStruct(SlaveParams.SlavePrmData.Id);
+			if (structParameter.Exists)
+			{
+				structParameter.Write(SlavePrmDataComponents.stationStatus.Name, (IConvertible)slaveConfig.slavePrmData.stationStatus);
+				structParameter.Write(SlavePrmDataComponents.group.Name, (IConvertible)slaveConfig.slavePrmData.group);
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace PELTELOR.ElreVia.DeviceEditorSercos3 
+{
+    #region using
+
+
+    #endregion
+
+    /// <summary>
+    /// Provides the T_IDENT_CMD, T_IDENT_READ, T_IDENT_WRITE commands.
+    /// </summary>
+    internal enum IDNCOMMAND
+    {
+        Write = 0,
+        Read = 1,
+        Execute = 2
+    }
+}

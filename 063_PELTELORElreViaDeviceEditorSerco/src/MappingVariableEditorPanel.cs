@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
+{
+    /// <summary>
+    /// Panel that carries the tree-table cell it edits.
+    /// </summary>
+    class MappingVariableEditorPanel : Panel
+    {
+        private Controls.Controls.IconLabelTreeTableViewCellData _cellData;
+        public Controls.Controls.IconLabelTreeTableViewCellData CellData
+        {
+            get { return _cellData; }
+            set { _cellData = value; }
+        }
+    }
+}

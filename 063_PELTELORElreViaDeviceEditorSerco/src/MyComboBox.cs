@@ -1,0 +1,114 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
+{
+    /// <summary>
+    /// Combo box that can block user changes while staying enabled, and can draw items
+    /// right-aligned.
+    /// </summary>
+    public class MyComboBox : ComboBox
+    {
+		#region properties
+
+        bool _bReadOnly = false;
+        public bool ReadOnly
+        {
+            get
+            {
+                return _bReadOnly;
+            }
+            set
+            {
+                if (_bReadOnly != value)
+                {
+                    _bReadOnly = value;
+                }
+            }
+        }
+
+        bool _bRightAlignment = false;
+        public bool RightAlignment
+        {
+            get
+            {
+                return _bRightAlignment;
+            }
+            set
+            {
+                if (_bRightAlignment != value)
+                {
+                    _bRightAlignment = value;
+                }
+            }
+        }
+		
+		#endregion
+
+		#region overrides
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (ReadOnly)
+            {
+                // In read-only mode arrow keys and Delete are swallowed so the selection cannot be
+                // changed from the keyboard.
+                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Delete)
+                {
+                    e.Handled = true;
+                    return;
+                }
+            }
+
+            base.OnKeyDown(e);
+        }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (ReadOnly)
+            {
+                e.Handled = true;
+                return;
+            }
+
+            base.OnKeyPress(e);
+        }
+
+        /// <summary>
+        /// Owner drawing only takes effect when DrawMode is set to an owner-draw mode.
+        /// </summary>
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            Brush brush = Brushes.Black;
+
+            if(!this.Enabled)
+            {
+                brush = Brushes.Gray;
+                e.Graphics.FillRectangle(SystemBrushes.Control, e.Bounds);
+            }
+            else
+                e.DrawBackground();
+
+            // Index is -1 when drawing the empty edit area, so no text is drawn.
+            if (e.Index >= 0)
+            {
+                string strText = Items[e.Index].ToString();
+
+                StringFormat stringFormat = new StringFormat();
+                if (_bRightAlignment)
+                    stringFormat.Alignment = StringAlignment.Far;		// right-aligned
+                else
+                    stringFormat.Alignment = StringAlignment.Near;		// left-aligned
+                
+                e.Graphics.DrawString(strText, e.Font, brush, e.Bounds, stringFormat);
+            }
+
+            if ((e.State & DrawItemState.Focus) != 0)
+            {
+                e.DrawFocusRectangle();
+            }
+        }
+		
+		#endregion
+    }
+}

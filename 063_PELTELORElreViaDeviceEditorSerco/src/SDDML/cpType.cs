@@ -1,0 +1,21 @@
+namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML 
+{
+    #region Using-Directives
+
+    using System;
+    using System.CodeDom.Compiler;
+
+    #endregion
+
+    [SerializableAttribute()]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum cpType
+    {
+        NRT,
+        CP0,
+        CP1,
+        CP2,
+        CP3,
+        CP4,
+    }
+}

@@ -1,0 +1,24 @@
+namespace PELTELOR.ElreVia.DeviceEditorSercos3.SPDML 
+{
+    #region Using-Directives
+
+    using System;
+    using System.CodeDom.Compiler;
+    using System.Xml.Serialization;
+
+    #endregion
+
+    [SerializableAttribute()]
+    [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [XmlTypeAttribute(AnonymousType=true)]
+    public enum DiagnosticClassTypeClass
+    {
+        error,
+        warning,
+        [XmlEnumAttribute("operational state")]
+        operationalstate,
+        [XmlEnumAttribute("procedure command specific state")]
+        procedurecommandspecificstate,
+        variable,
+    }
+}

@@ -1,0 +1,416 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+
+namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
+{
+	internal static class DevHelpers
+	{
+		/// <summary>
+		/// Converts an IEC integer literal to ushort; a result that does not parse as ushort
+		/// (negative or above 65535) yields 0.
+		/// </summary>
+		private static ushort CvtUSINT(string s)
+		{
+			object obj = (object)null;
+			TypeClass typeClass = default(TypeClass);
+			APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s, ref obj, ref typeClass);
+			ushort result;
+			if (!ushort.TryParse(obj.ToString(), out result))
+			{
+				result = (ushort)0;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// A channel mapped to the process image is reported by its IEC address, otherwise by the
+		/// first mapped existing variable without its leading qualifier.
+		/// </summary>
+		private static string GetMappingAddress(IIoMapping iom)
+		{
+			if (IsMappedToProcessIoImage(iom))
+			{
+				return iom.IecAddress;
+			}
+			return DevHelpers.FormatMappedVar(Fun.Find((Fun1<IVariableMapping, bool>)((IVariableMapping vm) => !vm.CreateVariable), Fun.Cast<IVariableMapping>(iom.VariableMappings)).Variable);
+		}
+
+		/// <summary>
+		/// Drops everything up to and including the first '.', so "Application.GVL.x" becomes
+		/// "GVL.x"; a name without a dot is returned unchanged.
+		/// </summary>
+		public static string FormatMappedVar(string mappedVar)
+		{
+			return mappedVar.Substring(mappedVar.IndexOf('.') + 1);
+		}
+
+		/// <summary>
+		/// A mapping with no variable mappings at all counts as mapped to the process image, as
+		/// does one where any mapping creates a new variable.
+		/// </summary>
+		private static bool IsMappedToProcessIoImage(IIoMapping iom)
+		{
+            if (iom.VariableMappings.Count != 0)
+            {
+                return Fun.Exists(Fun.Cast<IVariableMapping>(iom.VariableMappings), (Fun1<IVariableMapping, bool>)((IVariableMapping vm) => vm.CreateVariable));
+            }
+            return true;
+		}
+
+		/// <summary>
+		/// Two passes: the first walks the PDO parameters and records each entry's bit offset and
+		/// size, the second walks the mapping parameters by accumulated bit size and attaches a
+		/// mapped variable to the channel whose offset matches.
+		/// </summary>
+		public static IList<IoChannel> ETC_GetChannels(IConnector conETCDevice, uint uipnNoInOutputs, uint uipnPDOEntries, uint uipnETCMapping, bool bSoE)
+		{
+			int num = 0;
+			IParameter parameter = conETCDevice.HostParameterSet.GetParameter(uipnNoInOutputs);
+			if (parameter != null)
+			{
+				// A missing count parameter gives zero channels; the offset arrays are sized from
+				// this count, and the entry loop stops once it is reached.
+				num = int.Parse(parameter.Value);
+			}
+			int[] array = new int[num];
+			int[] array2 = new int[num];
+			List<IoChannel> list = new List<IoChannel>(num);
+			int num2 = 0;
+			int num3 = 0;
+			int num4 = 0;
+			while (conETCDevice.HostParameterSet.Contains(uipnPDOEntries + num2))
+			{
+				IParameter parameter2 = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + num2);
+				if (parameter2 == null)
+				{
+					break;
+				}
+				ushort num5 = 0;
+				if (bSoE)
+				{
+					// For SoE the drive channel is bits 12 to 14 of the PDO's own index, e.g.
+					// 0x2A00 gives (0x2A00 >> 12) & 7 = 2.
+					num5 = (ushort)((DevHelpers.CvtUSINT(parameter2.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value) >> 12) & 7);
+				}
+				// A sync manager value of -1 marks an unassigned PDO whose entries are skipped,
+				// though the walk still advances past it.
+				if (int.Parse(parameter2.SubElements[SMConstants.ETC_PARAMETER_PDO_SM].Value) != -1)
+				{
+					uint num6 = uint.Parse(parameter2.SubElements[SMConstants.ETC_PARAMETER_PDO_NUMBEROFENTRIES].Value);
+					for (int i = 0; i < num6; i++)
+					{
+						// Entry parameters follow their PDO header at an offset of 2.
+						IParameter parameter3 = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + num2 + i + 2L);
+						if (parameter3 == null || num3 >= num || parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX] == null || parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX] == null)
+						{
+							break;
+						}
+						string index = parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value;
+						IoChannel ioChannel = new IoChannel();
+						if (bSoE)
+						{
+							ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringSoE(num5, index);
+						}
+						else
+						{
+							string subIndex = parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0');
+							ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringCANopen(index, subIndex, 0);
+						}
+						list.Add(ioChannel);
+						array[num3] = num4;
+						array2[num3] = int.Parse(parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SIZE].Value);
+						num4 += array2[num3];
+						num3++;
+					}
+				}
+				num2 += (int)SMConstants.ETX_RXPDO_INCREMENT;
+			}
+			num4 = 0;
+			int num7 = 0;
+			for (int j = 0; j < num; j++)
+			{
+				parameter = conETCDevice.HostParameterSet.GetParameter(uipnETCMapping + j + 1);
+				// A channel is matched only when the running bit offset equals its recorded start
+				// offset, so mapping parameters that fall inside a channel are passed over.
+				if (num4 == array[num7] && num7 < list.Count)
+				{
+					list[num7].sMappedVar = DevHelpers.GetMappingAddress(parameter.IoMapping);
+					list[num7].sMapVarType = parameter.GetTypeString();
+					num7++;
+				}
+				num4 += (int)parameter.GetBitSize();
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Scans up to 32 PDOs; within each, entries are read as long as both the entry parameter
+		/// and the following mapping parameter exist. The first pass only sizes the list.
+		/// </summary>
+		public static IList<IoChannel> CAN_GetChannels(IConnector conCANDevice, uint uipnPDOEntries)
+		{
+			int num = 0;
+			for (uint num2 = 0u; num2 < 32; num2++)
+			{
+				for (uint num3 = uipnPDOEntries + num2 * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(num3) && conCANDevice.HostParameterSet.Contains(num3 + 1); num3 += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
+				{
+					num++;
+				}
+			}
+			List<IoChannel> list = new List<IoChannel>(num);
+			int num4 = 0;
+			for (uint num5 = 0u; num5 < 32; num5++)
+			{
+				for (uint num6 = uipnPDOEntries + num5 * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(num6) && conCANDevice.HostParameterSet.Contains(num6 + 1); num6 += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
+				{
+					IoChannel ioChannel = new IoChannel();
+					IParameter parameter = conCANDevice.HostParameterSet.GetParameter(num6);
+					if (parameter != null && parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX] != null && parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX] != null)
+					{
+						ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringCANopen(parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX].Value, parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0'), 0);
+					}
+					IParameter parameter2 = conCANDevice.HostParameterSet.GetParameter(num6 + 1);
+					// The mapped variable comes from the parameter right after the entry
+					// parameter.
+					ioChannel.sMappedVar = DevHelpers.GetMappingAddress(parameter2.IoMapping);
+					ioChannel.sMapVarType = parameter2.GetTypeString();
+					list.Add(ioChannel);
+					num4++;
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Walks the function groups and keeps those with a nonzero channel width for the
+		/// direction, stopping once the configured channel count is reached.
+		/// </summary>
+		public static IList<IoChannel> sIII_GetChannels(IConnector conSercosIIIModule, bool xIn)
+		{
+			int num = 0;
+			IParameter parameter = conSercosIIIModule.HostParameterSet.GetParameter((!xIn) ? SMConstants.sIII_MAPNUMBEROFOUTPUTS : SMConstants.sIII_MAPNUMBEROFINPUTS);
+			if (parameter != null)
+			{
+				num = int.Parse(parameter.Value);
+			}
+			List<IoChannel> list = new List<IoChannel>(num);
+			int num2 = 0;
+			int num3 = 0;
+			IParameter parameter2 = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_NUMBEROFFUNCTIONGROUP);
+			if (parameter2 != null)
+			{
+				num3 = int.Parse(parameter2.Value);
+			}
+			int num4 = 0;
+			while (num4 < num3)
+			{
+				IParameter parameter3 = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_FIRSTFUNCTIONGROUP + num4);
+				if (parameter3 != null)
+				{
+					IDataElement dataElement = null;
+					try
+					{
+						// Missing subelements are tolerated; such groups are skipped.
+						dataElement = parameter3.SubElements[SMConstants.sIII_IDN];
+					}
+					catch
+					{
+					}
+					if (dataElement != null)
+					{
+						IoChannel ioChannel = new IoChannel();
+						ioChannel.sObject = dataElement.Value;
+						try
+						{
+							dataElement = parameter3.SubElements[(!xIn) ? SMConstants.sIII_OUTCHANNELWIDTH : SMConstants.sIII_INCHANNELWIDTH];
+						}
+						catch
+						{
+						}
+						if (dataElement != null && uint.Parse(dataElement.Value) != 0)
+						{
+							try
+							{
+								dataElement = parameter3.SubElements["CONFIGFG"];
+							}
+							catch
+							{
+							}
+							ulong num5 = uint.Parse(dataElement.Value);
+							// Bit 0 for outputs and bit 1 for inputs exclude the group from this
+							// direction.
+							if ((num5 & (ulong)((!xIn) ? 1 : 2)) <= 0)
+							{
+								// Mapping parameters are numbered consecutively per kept channel,
+								// not per function group.
+								IParameter parameter4 = conSercosIIIModule.HostParameterSet.GetParameter(((!xIn) ? SMConstants.sIII_OUT : SMConstants.sIII_INP) + num2);
+								if (parameter4 != null)
+								{
+									ioChannel.sMappedVar = DevHelpers.GetMappingAddress(parameter4.IoMapping);
+									ioChannel.sMapVarType = parameter4.GetTypeString();
+									list.Add(ioChannel);
+									num2++;
+									if (num2 >= num)
+									{
+										break;
+									}
+								}
+							}
+						}
+					}
+				}
+				num4++;
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Depth-first walk yielding the slave and its modules among all descendants, including the
+		/// start connector.
+		/// </summary>
+		public static IEnumerable<IConnector> ETC_SlaveAndModuleConnectors(IConnector conEtcSlave)
+		{
+			Stack<IoPronnector> stack = new Stack<IoPronnector>();
+			stack.Push(new IoPronnector(conEtcSlave));
+			while (stack.Count > 0)
+			{
+				IoPronnector cur = stack.Pop();
+				if (cur.Connector.ModuleType == (long)SMConstants.ETC_SLAVE_TYPE || cur.Connector.ModuleType == (long)SMConstants.ETC_SLAVE_MODULE_TYPE)
+				{
+					yield return cur.Connector;
+				}
+				foreach (IoPronnector child in cur.Children)
+				{
+					stack.Push(child);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns the nearest ancestor, or the connector itself, that is an EtherCAT slave; null
+		/// if none.
+		/// </summary>
+		public static IConnector FindParentETC_Slave(IConnector connector)
+		{
+			IoPronnector ioPronnector;
+			for (ioPronnector = new IoPronnector(connector); ioPronnector != null && ioPronnector.Connector.ModuleType != (long)SMConstants.ETC_SLAVE_TYPE; ioPronnector = ioPronnector.Parent)
+			{
+			}
+			if (ioPronnector == null)
+			{
+				return null;
+			}
+			return ioPronnector.Connector;
+		}
+
+		/// <summary>
+		/// Returns the first connector upward whose device a registered provider recognizes;
+		/// otherwise both parts are null.
+		/// </summary>
+		public static Pair<IDeviceObject, IEtherCATProcessDataProvider> FindParentEtcProcessDataProvider(IConnector connector)
+		{
+			Pair<IDeviceObject, IEtherCATProcessDataProvider> oProvider = Fun.Pair<IDeviceObject, IEtherCATProcessDataProvider>(null, null);
+			for (IoPronnector ioPronnector = new IoPronnector(connector); ioPronnector != null && !DevHelpers.IsThirdPartyETCSlave(ioPronnector, out oProvider); ioPronnector = ioPronnector.Parent)
+			{
+			}
+			return oProvider;
+		}
+
+		private static bool IsThirdPartyETCSlave(IoPronnector cur, out Pair<IDeviceObject, IEtherCATProcessDataProvider> pdoProviderOut)
+		{
+			IDeviceObject devObject = cur.Connector?.GetDeviceObject();
+			foreach (IEtherCATProcessDataProvider current in APEnvironment.EtherCATProcessDataProvider)
+			{
+				if (devObject != null && current.IsEtherCATSlave(devObject))
+				{
+					pdoProviderOut = Fun.Pair<IDeviceObject, IEtherCATProcessDataProvider>(devObject, current);
+					return true;
+				}
+			}
+			pdoProviderOut = Fun.Pair<IDeviceObject, IEtherCATProcessDataProvider>(null, null);
+			return false;
+		}
+
+		/// <summary>
+		/// Unparsable index or subindex stays 0. Each logical device shifts the index by 0x800,
+		/// e.g. 0x6040 for device 1 becomes 0x6840.
+		/// </summary>
+		public static string GenerateStandardIndexSubIndexStringCANopen(string sIndex, string sSubindex, int iLogicalDevice)
+		{
+			IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+			object obj = null;
+			TypeClass typeClass = default(TypeClass);
+			int num = 0;
+			int num2 = 0;
+			try
+			{
+				converterFromIEC.GetInteger(sIndex, ref obj, ref typeClass);
+				num = int.Parse(obj.ToString());
+				converterFromIEC.GetInteger(sSubindex, ref obj, ref typeClass);
+				num2 = int.Parse(obj.ToString());
+			}
+			catch
+			{
+			}
+			num += 2048 * iLogicalDevice;
+			return DevHelpers.GenerateStandardIndexSubIndexStringCANopen((uint)num, (byte)num2);
+		}
+
+		public static string GenerateStandardIndexSubIndexStringCANopen(uint index, byte subIndex)
+		{
+			// Formats as hex index and two-digit decimal subindex, e.g. 0x6040:00.
+			return string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "0x{0:X}:{1:D2}", index, subIndex);
+		}
+
+		private static string GenerateStandardIndexSubIndexStringSoE(ushort usChannel, string sIndex)
+		{
+			IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+			object obj = null;
+			TypeClass typeClass = default(TypeClass);
+			int num = 0;
+			try
+			{
+				converterFromIEC.GetInteger(sIndex, ref obj, ref typeClass);
+				num = int.Parse(obj.ToString());
+			}
+			catch
+			{
+			}
+			return DevHelpers.GenerateStandardChannelIndexStringSoE(usChannel, (uint)num);
+		}
+
+		public static string GenerateStandardChannelIndexStringSoE(ushort channel, uint index)
+		{
+			// SoE channel key "channel:index:0", e.g. "2:51:0".
+			return channel.ToString() + ":" + index.ToString() + ":" + 0.ToString();
+		}
+
+		public static string GenerateStandardIndexSubIndexStringSercos(ushort usChannel, string sStandard, string sModul, string sParameter)
+		{
+			ushort num = 0;
+			ushort num2 = 0;
+			ushort num3;
+			try
+			{
+				IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+				object obj = null;
+				TypeClass typeClass = default(TypeClass);
+				converterFromIEC.GetInteger(sModul, ref obj, ref typeClass);
+				num = ushort.Parse(obj.ToString());
+				converterFromIEC.GetInteger(sParameter, ref obj, ref typeClass);
+				num2 = ushort.Parse(obj.ToString());
+			}
+			catch
+			{
+			}
+			// Sercos IDN: "P" sets bit 15, module in bits 12 to 14, parameter in the low 12 bits;
+			// e.g. P, 1, 51 gives 32768 + 4096 + 51 = 36915.
+			num3 = (ushort)(((!(sStandard == "P")) ? 0 : 32768) + ((num & 7) << 12 | num2 & 4095));
+			return usChannel.ToString() + ":" + num3.ToString() + ":0";
+		}
+	}
+}

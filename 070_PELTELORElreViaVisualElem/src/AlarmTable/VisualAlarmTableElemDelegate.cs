@@ -1,0 +1,13 @@
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.VisualElem.AlarmTable
+{
+	[TypeGuid("{0B9363A7-9A1A-4838-B320-C4948A5839D2}")]
+	internal sealed class VisualAlarmTableElemDelegate : AlarmTablularElemDelegate
+	{
+		internal override int DefaultElementHeight
+		{
+			get { return 130; }
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace PELTELOR.ElreVia.VisualElem
+{
+#region Using directives
+
+
+#endregion
+
+	public enum EIntelliSenseItemsCallbackType
+	{
+		/// <summary>
+		/// The default callback type is zero, so an unset value means the default kind.
+		/// </summary>
+		CallbackTypeDefault = 0,
+		CallbackTypeDateTime
+	}
+
+}

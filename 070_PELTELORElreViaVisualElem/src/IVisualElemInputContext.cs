@@ -1,0 +1,108 @@
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Supplies the names of library types and functions that generated code refers to.
+	/// </summary>
+	public interface ILibraryIdentifiers
+	{
+		string IVisualisationDialog { get; }
+
+		string IDialogManager { get; }
+
+		string IDialogManagerSupportsCallingElement { get; }
+
+		string IFrameManager { get; }
+
+		string VisuStructClientData { get; }
+
+		string VisuManagerItf { get; }
+
+		string Visu_InternCommandParameters { get; }
+
+		string Visu_FctInvalidateAll { get; }
+
+		string Visu_FctSetByteFlag { get; }
+
+		string Visu_InputFlags { get; }
+
+		string InternCommandManagerInst { get; }
+
+		string Visu_StateFlags { get; }
+
+		string Visu_DialogResult { get; }
+
+		string EditBoxSuccess { get; }
+
+		string Visu_FctSetLrealEditBoxInputMax { get; }
+
+		string Visu_FctSetLrealEditBoxInputMin { get; }
+
+		string Visu_FctLogoutUser { get; }
+
+		string VisuStructSimpleRectangle { get; }
+
+		string VisuHandleInputEditboxOrDialog1 { get; }
+
+		string VisuHandleInputEditboxOrDialog2 { get; }
+
+		string VisuHandleInputEditboxOrDialog4 { get; }
+
+		ILibraryInputTagIdentifiers InputTagIdentifiers { get; }
+
+		ILibraryVersionVariables VersionIdentifiers { get; }
+	}
+
+	public interface ILibraryInputTagIdentifiers
+	{
+		string ExecuteApplicationOnClient { get; }
+
+		string ExecuteApplicationOnPlc { get; }
+
+		string SelectRecipeDefinition { get; }
+
+		string SelectRecipe { get; }
+
+		string ReadRecipe { get; }
+
+		string WriteRecipe { get; }
+
+		string LoadRecipe { get; }
+
+		string SaveRecipe { get; }
+
+		string CreateRecipe { get; }
+
+		string DeleteRecipe { get; }
+
+		string SaveRecipeAs { get; }
+
+		string LoadRecipeFrom { get; }
+
+		string Print { get; }
+
+		string NavigateURL { get; }
+	}
+
+	/// <summary>
+	/// Each property gives the identifier for one library version, for version checks.
+	/// </summary>
+	public interface ILibraryVersionVariables
+	{
+		string VisuElemBase_3_1_2_0 { get; }
+
+		string VisuElemBase_3_1_3_0 { get; }
+
+		string VisuElemBase_3_2_0_0 { get; }
+
+		string VisuElemFct_3_0_2_1 { get; }
+
+		string VisuElemBase_3_3_0_20 { get; }
+
+		string VisuElemBase_3_5_4_0 { get; }
+
+		string VisuElemBase_3_5_6_0 { get; }
+
+		string VisuElemBase_3_5_8_0 { get; }
+	}
+
+}

@@ -1,0 +1,39 @@
+using System.Windows.Forms;
+using PELTELOR.ElreVia.InputAssistant;
+using System;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.VisuGenerated;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+    /// <summary>
+    /// A text list input assistant working on a given text box.
+    /// </summary>
+    public class InputAssistantTextListEditor : InputAssistantTextList
+	{
+
+		public InputAssistantTextListEditor(System.Windows.Forms.TextBox textBox, int projectHandle, Guid objGuid): base(projectHandle, objGuid)
+		{
+			this._textBox = textBox;
+			// The constructor stores textBox without a null check.
+			_xTextBoxSetFromOutside = true;
+		}
+
+		public System.Windows.Forms.TextBox TextBoxWorking
+		{
+			get
+			{
+				return _textBox;
+			}
+			set
+			{
+				// Null assignments are ignored, keeping the current text box.
+				if (value != null)
+				{
+					_textBox = value;
+				}
+			}
+		}
+
+	}
+}

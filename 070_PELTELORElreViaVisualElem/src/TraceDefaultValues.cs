@@ -1,0 +1,16 @@
+using System.Drawing;
+using PELTELOR.ElreVia.VisualObject;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+    /// <summary>
+    /// Default colours for traces.
+    /// </summary>
+    public static class TraceDefaultValues
+    {
+        /// <summary>
+        /// One shared instance for every caller, named after its colour.
+        /// </summary>
+        public static readonly INamedStyleColor FillColor = new NamedStyleColor(Color.Black, Color.Black.Name);
+    }
+}
