@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the Engine interface.
+namespace _3S.ElreVia.Core
+{
+    public interface IEngine7 : IEngine3
+    {
+    }
+}

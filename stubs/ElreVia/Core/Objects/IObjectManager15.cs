@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the ObjectManager interface.
+namespace _3S.ElreVia.Core.Objects
+{
+    public interface IObjectManager15 : IObjectManager12
+    {
+    }
+}

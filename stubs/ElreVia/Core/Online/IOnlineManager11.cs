@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the OnlineManager interface.
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IOnlineManager11 : IOnlineManager8
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the DeviceManager interface.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceManager10 : IDeviceManager9
+    {
+    }
+}

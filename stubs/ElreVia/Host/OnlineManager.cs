@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the online manager.
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Online;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{4011FBCC-C09C-4D5B-B27B-6F48D51E3BAC}")]
+    [SystemInterface("_3S.ElreVia.Core.Online.IOnlineManager")]
+    public class OnlineManager : IOnlineManager13
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the option storage: keeps option values in memory.
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Options;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{8E479A99-1001-45C5-877C-AD0F75A02E3B}")]
+    [SystemInterface("_3S.ElreVia.Core.Options.IOptionStorage")]
+    public class OptionStorage : IOptionStorage4
+    {
+    }
+}
