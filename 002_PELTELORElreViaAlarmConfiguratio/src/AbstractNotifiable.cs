@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.NotificationActions;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects

@@ -1,16 +1,16 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.Refactoring;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.ImagePool;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ImagePool;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
 

@@ -4,16 +4,16 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -1,15 +1,15 @@
 using System;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Tools;
-using PELTELOR.ElreVia.Core.MessageServices;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Tools;
+using _3S.ElreVia.Core.MessageServices;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.DeviceIdentification;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

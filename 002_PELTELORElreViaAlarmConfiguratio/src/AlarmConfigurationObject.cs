@@ -5,17 +5,17 @@ using System.Linq;
 using System.Xml;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Compiler;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core.Tools;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Compiler;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Compiler;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Tools;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -1,8 +1,8 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 

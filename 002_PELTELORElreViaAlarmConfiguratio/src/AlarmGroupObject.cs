@@ -2,17 +2,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DataSourcesObject.Utilities.Search;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.TextList;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DataSourcesObject.Utilities.Search;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
@@ -1006,7 +1006,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public bool Rename(
             IRefactoringRenameOperation renameOperation,
-            PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
+            _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
         {
             bool bSuccess = false;
             // The low 8 bits of the position hold the column or the editor position. Only the
@@ -1289,35 +1289,35 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         class AlarmIdGenerator :
             DefaultUniqueIdGenerator,
-            PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator
+            _3S.ElreVia.Core.Objects.IUniqueIdGenerator
         {
             #region IUniqueIdGenerator Members
 
-            void PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.Reset()
+            void _3S.ElreVia.Core.Objects.IUniqueIdGenerator.Reset()
             {
                 base.Reset();
             }
-            long PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.GetNext(bool bMarkAsUsed)
+            long _3S.ElreVia.Core.Objects.IUniqueIdGenerator.GetNext(bool bMarkAsUsed)
             {
                 return base.GetNext(bMarkAsUsed);
             }
 
-            void PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.Use(long nId)
+            void _3S.ElreVia.Core.Objects.IUniqueIdGenerator.Use(long nId)
             {
                 base.Use(nId);
             }
 
-            bool PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.IsUsed(long nId)
+            bool _3S.ElreVia.Core.Objects.IUniqueIdGenerator.IsUsed(long nId)
             {
                 return base.IsUsed(nId);
             }
 
-            void PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.RestoreFromString(string st)
+            void _3S.ElreVia.Core.Objects.IUniqueIdGenerator.RestoreFromString(string st)
             {
                 base.RestoreFromString(st);
             }
 
-            string PELTELOR.ElreVia.Core.Objects.IUniqueIdGenerator.StoreToString()
+            string _3S.ElreVia.Core.Objects.IUniqueIdGenerator.StoreToString()
             {
                 return base.StoreToString();
             }

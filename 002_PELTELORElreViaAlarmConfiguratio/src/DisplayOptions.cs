@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 { 	    

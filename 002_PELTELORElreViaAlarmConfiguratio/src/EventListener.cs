@@ -1,23 +1,23 @@
 using System;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.Download;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.TaskConfigUtilities;
-using PELTELOR.ElreVia.TextList;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.ApplicationObject;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.TaskConfigUtilities;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
-using PELTELOR.ElreVia.RuntimeStorage;
+using _3S.ElreVia.RuntimeStorage;
 using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
@@ -28,11 +28,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 	{
 		public void OnAllSystemInstancesAvailable()
 		{
-			APEnvironment.ObjectMgr.ObjectAdding += new PELTELOR.ElreVia.Core.Objects.ObjectAddingEventHandler(OnObjectMgr_ObjectAdding);
-			APEnvironment.ObjectMgr.ObjectAdded += new PELTELOR.ElreVia.Core.Objects.ObjectEventHandler(ObjectMgr_ObjectAdded);
-			APEnvironment.ObjectMgr.ObjectRemoved += new PELTELOR.ElreVia.Core.Objects.ObjectRemovedEventHandler(ObjectMgr_ObjectRemoved);
-			APEnvironment.ObjectMgr.ObjectModified += new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(ObjectMgr_ObjectModified);
-			APEnvironment.OnlineMgr.DuringApplicationDownload += new PELTELOR.ElreVia.Core.Online.DuringApplicationDownloadEventHandler(OnOnlineMgr_DuringApplicationDownload);
+			APEnvironment.ObjectMgr.ObjectAdding += new _3S.ElreVia.Core.Objects.ObjectAddingEventHandler(OnObjectMgr_ObjectAdding);
+			APEnvironment.ObjectMgr.ObjectAdded += new _3S.ElreVia.Core.Objects.ObjectEventHandler(ObjectMgr_ObjectAdded);
+			APEnvironment.ObjectMgr.ObjectRemoved += new _3S.ElreVia.Core.Objects.ObjectRemovedEventHandler(ObjectMgr_ObjectRemoved);
+			APEnvironment.ObjectMgr.ObjectModified += new _3S.ElreVia.Core.Objects.ObjectModifiedEventHandler(ObjectMgr_ObjectModified);
+			APEnvironment.OnlineMgr.DuringApplicationDownload += new _3S.ElreVia.Core.Online.DuringApplicationDownloadEventHandler(OnOnlineMgr_DuringApplicationDownload);
 			APEnvironment.OnlineMgr.AfterOfflineBootApplication +=
 				new AfterOfflineBootApplicationEventHandler(OnOnlineMgr_AfterOfflineBootapplication);
 
@@ -447,7 +447,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
 		}
 
-		private void OnOnlineMgr_DuringApplicationDownload(object sender, PELTELOR.ElreVia.Core.Online.OnlineEventArgs e)
+		private void OnOnlineMgr_DuringApplicationDownload(object sender, _3S.ElreVia.Core.Online.OnlineEventArgs e)
 		{
 			// A failed download means the database file never reached the device, so the storage
 			// objects are not told about it.
@@ -511,7 +511,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 								{
 									IMetaObjectStub mosInFileT = APEnvironment.ObjectMgrUtilities.FindOwningObject(
 										iProjectHandle, mosConfigObj.ObjectGuid,
-										typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject));
+										typeof(_3S.ElreVia.DeviceObject.IDeviceObject));
 									IAlarmStorageDownload alarmStorageDownload = alarmStorage.
 										CreateAlarmStorageDownloaderOffline(mosConfigObj.Name, mosInFileT.ObjectGuid, mosInFileT.ProjectHandle).
 										DetermineDownload();

@@ -1,10 +1,10 @@
 using System;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using PELTELOR.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Options;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -1,13 +1,13 @@
 using System;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.RuntimeStorage;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.RuntimeStorage;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -1,7 +1,7 @@
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

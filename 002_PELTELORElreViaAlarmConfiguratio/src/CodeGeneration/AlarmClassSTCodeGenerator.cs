@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.NotificationActions;
 

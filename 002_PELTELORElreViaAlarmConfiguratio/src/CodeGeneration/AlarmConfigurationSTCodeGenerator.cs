@@ -4,11 +4,11 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Xml;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
 using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.CodeGenerationUtils;
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

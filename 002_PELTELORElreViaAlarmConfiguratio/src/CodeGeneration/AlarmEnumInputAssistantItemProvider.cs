@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -4,8 +4,8 @@ using System.IO;
 using System.Text;
 using System.Drawing;
 using System.Xml;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.InputAssistant;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
 using System.Xml;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.RuntimeStorage;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.RuntimeStorage;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
@@ -168,7 +168,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 					}
 					break;
 
-				case PELTELOR.ElreVia.RuntimeStorage.FileLimit.FileSize:
+				case _3S.ElreVia.RuntimeStorage.FileLimit.FileSize:
 					int storageMaxStorageSize = LocalTargetSettings.StorageMaxStorageSizeHelp(targetSettings);
 					if (storageMaxStorageSize > 0)
 					{

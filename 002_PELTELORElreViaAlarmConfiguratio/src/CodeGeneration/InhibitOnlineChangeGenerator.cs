@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 using System.Xml;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Xml;
 
-using PELTELOR.ElreVia.Core.LanguageModel; 
+using _3S.ElreVia.Core.LanguageModel; 
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -4,15 +4,15 @@ using System.Text;
 using System.IO;
 using System.Xml;
 
-using PELTELOR.ElreVia.APEnvironment;
-using PELTELOR.ElreVia.CmpAlarmConfigCtrl;
-using PELTELOR.ElreVia.Core.AlarmGroupControl.CodeGeneration;
-using PELTELOR.ElreVia.DocXmlPlugin;
-using PELTELOR.ElreVia.ErrorPragmas;
-using PELTELOR.ElreVia.LibraryManagement;
-using PELTELOR.ElreVia.LibraryServices;
-using PELTELOR.ElreVia.TargetSettings;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.APEnvironment;
+using _3S.ElreVia.CmpAlarmConfigCtrl;
+using _3S.ElreVia.Core.AlarmGroupControl.CodeGeneration;
+using _3S.ElreVia.DocXmlPlugin;
+using _3S.ElreVia.ErrorPragmas;
+using _3S.ElreVia.LibraryManagement;
+using _3S.ElreVia.LibraryServices;
+using _3S.ElreVia.TargetSettings;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Online;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.StorageUpdater;
 

@@ -1,8 +1,8 @@
 using System;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 {

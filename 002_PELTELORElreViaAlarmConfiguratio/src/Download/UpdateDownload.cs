@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Engine;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
 {

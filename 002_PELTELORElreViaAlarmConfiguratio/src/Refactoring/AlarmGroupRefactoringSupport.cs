@@ -1,16 +1,16 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 
 
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.CodeGeneration;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.CodeGeneration;
+using _3S.ElreVia.Utilities;
 
 using CodeGen = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
 using ALM = PELTELOR.ElreVia.AlarmConfigurationObjects;

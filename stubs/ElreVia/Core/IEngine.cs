@@ -3,5 +3,13 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine
     {
+        IProjectManager Projects { get; }
+
+        IResourceManager ResourceManager { get; }
+
+        ITemporaryFileService TemporaryFileService { get; }
+
+        /// <summary>Starts a lengthy operation; its progress goes to the returned callback until Finish.</summary>
+        IProgressCallback StartLengthyOperation();
     }
 }

@@ -1,4 +1,8 @@
 // Stand-in for the host platform: the engine: projects, frame, commands and the message service.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
 
@@ -6,7 +10,48 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{CC77E9ED-0860-48C2-9C48-DA9DFA16E407}")]
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
-    public class Engine : IEngine10
+    public class Engine : IEngine10, IResourceManager, ITemporaryFileService
     {
+        public IProjectManager Projects { get; } = new ProjectManager();
+
+        public IResourceManager ResourceManager => this;
+
+        public ITemporaryFileService TemporaryFileService => this;
+
+        /// <summary>The texts that lengthy operations reported, in order.</summary>
+        public List<string> ProgressTexts { get; } = new List<string>();
+
+        public IProgressCallback StartLengthyOperation() => new ProgressCallback(ProgressTexts);
+
+        public Icon GetIcon(Type type, string stResourceName)
+        {
+            using (Stream stream = type.Assembly.GetManifestResourceStream(stResourceName))
+                return stream == null ? null : new Icon(stream);
+        }
+
+        public string GetTempFolder(string stName)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "ElreVia", stName);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        private sealed class ProgressCallback : IProgressCallback
+        {
+            private readonly List<string> _texts;
+
+            public ProgressCallback(List<string> texts)
+            {
+                _texts = texts;
+            }
+
+            public void NextTask(string stTask, int nSteps, string stUnit) => _texts.Add(stTask);
+
+            public void TaskProgress(string stText, int nSteps) => _texts.Add(stText);
+
+            public void Finish()
+            {
+            }
+        }
     }
 }

@@ -1,4 +1,10 @@
 // Stand-in for the host platform: the object manager: holds projects and their objects in memory.
+// Adding, modifying and removing objects raise the object manager's events and the changes of the
+// project's structure, as the host does.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 
@@ -8,5 +14,191 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Objects.IObjectManager")]
     public class ObjectManager : IObjectManager22
     {
+        private readonly Dictionary<int, ProjectData> _projects = new Dictionary<int, ProjectData>();
+
+        public event ObjectAddingEventHandler ObjectAdding;
+
+        public event ObjectEventHandler ObjectAdded;
+
+        public event ObjectRemovedEventHandler ObjectRemoved;
+
+        public event ObjectModifiedEventHandler ObjectModified;
+
+        public void AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
+        {
+            ProjectData project = Project(nProjectHandle);
+            MetaObject parent = parentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, parentObjectGuid);
+            IEnumerable<MetaObject> siblings = parent == null ? project.Objects.Values.Where(m => m.Parent == null) : parent.Children;
+            if (siblings.Any(m => m.Object.Namespace == obj.Namespace && string.Equals(m.Name, stName, StringComparison.OrdinalIgnoreCase)))
+                throw new ObjectNameNotUniqueException(stName);
+            if (project.Objects.ContainsKey(objectGuid))
+                throw new ArgumentException("An object with guid " + objectGuid.ToString("B") + " exists already.");
+            ObjectAdding?.Invoke(this, new ObjectAddingEventArgs(nProjectHandle, parentObjectGuid, objectGuid, obj, stName));
+            var meta = new MetaObject(this, nProjectHandle, objectGuid, parent, stName, obj);
+            project.Objects.Add(objectGuid, meta);
+            if (parent != null)
+            {
+                if (nIndex < 0 || nIndex > parent.Children.Count)
+                    parent.Children.Add(meta);
+                else
+                    parent.Children.Insert(nIndex, meta);
+            }
+            obj.MetaObject = meta;
+            ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
+            project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
+        }
+
+        public void RemoveObject(int nProjectHandle, Guid objectGuid)
+        {
+            MetaObject root = Get(nProjectHandle, objectGuid);
+            var removed = new List<MetaObject>();
+            Collect(root, removed);
+            ProjectData project = Project(nProjectHandle);
+            foreach (MetaObject meta in removed)
+                project.Objects.Remove(meta.ObjectGuid);
+            root.Parent?.Children.Remove(root);
+            foreach (MetaObject meta in removed)
+                ObjectRemoved?.Invoke(this, new ObjectRemovedEventArgs2(meta, nProjectHandle, objectGuid));
+            project.Structure.Raise(new PSChange(PSChangeAction.Remove, root));
+        }
+
+        private static void Collect(MetaObject meta, List<MetaObject> into)
+        {
+            foreach (MetaObject child in meta.Children)
+                Collect(child, into);
+            into.Add(meta);
+        }
+
+        public IMetaObject GetObjectToRead(int nProjectHandle, Guid objectGuid) => Get(nProjectHandle, objectGuid);
+
+        public IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid)
+        {
+            MetaObject meta = Get(nProjectHandle, objectGuid);
+            meta.IsToModify = true;
+            return meta;
+        }
+
+        public void SetObject(IMetaObject metaObject, bool bModified, object data)
+        {
+            var meta = (MetaObject)metaObject;
+            meta.IsToModify = false;
+            if (bModified)
+            {
+                ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid));
+                Project(meta.ProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+            }
+        }
+
+        public void SetObject(IMetaObject metaObject, bool updateBackReferences) => SetObject(metaObject, updateBackReferences, null);
+
+        public IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid) => Get(nProjectHandle, objectGuid);
+
+        public Guid[] GetAllObjects(int nProjectHandle) => Project(nProjectHandle).Objects.Keys.ToArray();
+
+        public IProjectStructure GetProjectStructure(int nProjectHandle) => Project(nProjectHandle).Structure;
+
+        /// <summary>A project keeps the profile that was active when the object manager first saw it.</summary>
+        public bool GetProfile(int nProjectHandle, out Profile profile, out string stError)
+        {
+            profile = Project(nProjectHandle).Profile;
+            stError = profile == null ? "The project has no profile." : null;
+            return profile != null;
+        }
+
+        /// <summary>The user's answer is "upgrade": the project's profile then asks for the newest version of every plug-in.</summary>
+        public bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid)
+        {
+            ProjectData project = Project(nProjectHandle);
+            project.Profile = new Profile(project.Profile?.Name);
+            return true;
+        }
+
+        private ProjectData Project(int nProjectHandle)
+        {
+            if (!_projects.TryGetValue(nProjectHandle, out ProjectData project))
+            {
+                Profile active = ComponentManager.Singleton?.ActiveProfile;
+                project = new ProjectData { Profile = active == null ? null : new Profile(active.Name) };
+                _projects.Add(nProjectHandle, project);
+            }
+            return project;
+        }
+
+        private MetaObject Get(int nProjectHandle, Guid objectGuid)
+        {
+            if (Project(nProjectHandle).Objects.TryGetValue(objectGuid, out MetaObject meta))
+                return meta;
+            throw new InvalidObjectGuidException(objectGuid);
+        }
+
+        private sealed class ProjectData
+        {
+            public readonly Dictionary<Guid, MetaObject> Objects = new Dictionary<Guid, MetaObject>();
+            public readonly ProjectStructure Structure = new ProjectStructure();
+            public Profile Profile;
+        }
+
+        private sealed class ProjectStructure : IProjectStructure
+        {
+            public event EventHandler<PSChangedEventArgs> Changed;
+
+            public void Raise(params IPSChange[] changes) => Changed?.Invoke(this, new PSChangedEventArgs(changes));
+        }
+
+        private sealed class PSChange : IPSAdd
+        {
+            public PSChange(PSChangeAction action, IPSNode node)
+            {
+                Action = action;
+                AffectedNode = node;
+            }
+
+            public PSChangeAction Action { get; }
+
+            public IPSNode AffectedNode { get; }
+
+            public object PastedObject => null;
+        }
+
+        private sealed class MetaObject : IMetaObject, IPSNode
+        {
+            private readonly ObjectManager _manager;
+
+            public MetaObject(ObjectManager manager, int nProjectHandle, Guid objectGuid, MetaObject parent, string stName, IObject obj)
+            {
+                _manager = manager;
+                ProjectHandle = nProjectHandle;
+                ObjectGuid = objectGuid;
+                Parent = parent;
+                Name = stName;
+                Object = obj;
+            }
+
+            public MetaObject Parent { get; }
+
+            public List<MetaObject> Children { get; } = new List<MetaObject>();
+
+            public int ProjectHandle { get; }
+
+            public Guid ObjectGuid { get; }
+
+            public Guid ParentObjectGuid => Parent?.ObjectGuid ?? Guid.Empty;
+
+            public Guid[] SubObjectGuids => Children.Select(c => c.ObjectGuid).ToArray();
+
+            public string Name { get; }
+
+            public Type ObjectType => Object.GetType();
+
+            public IObject Object { get; }
+
+            public bool IsToModify { get; set; }
+
+            public IPSNode ParentNode => Parent;
+
+            public string GetName(bool bWithPath) => bWithPath && Parent != null ? Parent.GetName(true) + "." + Name : Name;
+
+            public IObject GetObject(bool bToModify) => bToModify ? _manager.GetObjectToModify(ProjectHandle, ObjectGuid).Object : Object;
+        }
     }
 }

@@ -92,6 +92,8 @@ namespace _3S.ElreVia.Core.Components
                 GetOrCreateSystemInstance(types[i]);
             }
             AllSystemInstancesCreated = true;
+            foreach (Type type in types)
+                (GetOrCreateSystemInstance(type) as ISystemInstanceRequiresInitialization)?.OnAllSystemInstancesAvailable();
         }
 
         public object CreateInstance(Guid typeGuid)

@@ -1,6 +1,7 @@
 // Stand-in for the host platform: one profile of the profile list. Every plug-in found is part of
-// it, at any version.
+// it, at the newest version unless the profile pins a version.
 using System;
+using System.Collections.Generic;
 
 namespace _3S.ElreVia.Core.Components
 {
@@ -13,7 +14,12 @@ namespace _3S.ElreVia.Core.Components
 
         public string Name { get; }
 
-        public VersionConstraint GetVersionConstraint(Guid plugInGuid) => new VersionConstraint(null);
+        private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
+
+        public VersionConstraint GetVersionConstraint(Guid plugInGuid) =>
+            _constraints.TryGetValue(plugInGuid, out VersionConstraint constraint) ? constraint : new NewestVersionConstraint();
+
+        public void SetVersionConstraint(Guid plugInGuid, VersionConstraint constraint) => _constraints[plugInGuid] = constraint;
 
         public bool IsExtension(Guid plugInGuid) => false;
     }

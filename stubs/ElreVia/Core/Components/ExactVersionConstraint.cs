@@ -1,0 +1,12 @@
+// Stand-in for the host platform: a profile asks for one version of a plug-in.
+using System;
+
+namespace _3S.ElreVia.Core.Components
+{
+    public class ExactVersionConstraint : VersionConstraint
+    {
+        public ExactVersionConstraint(Version version) : base(version)
+        {
+        }
+    }
+}

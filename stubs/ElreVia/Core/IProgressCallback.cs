@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the progress of a lengthy operation.
+namespace _3S.ElreVia.Core
+{
+    public interface IProgressCallback
+    {
+        void NextTask(string stTask, int nSteps, string stUnit);
+
+        void TaskProgress(string stText, int nSteps);
+
+        void Finish();
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for the host platform: the base of the stored objects. Clone copies every field the
+// way its [DefaultDuplication] asks: Deep fields are cloned (generic objects, lists, tables),
+// New Guid fields get a new Guid, all others are copied as they are.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class GenericObject2 : ICloneable
+    {
+        public virtual object Clone()
+        {
+            object clone = MemberwiseClone();
+            for (Type t = GetType(); t != null && t != typeof(GenericObject2); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var duplication = field.GetCustomAttribute<DefaultDuplicationAttribute>();
+                    if (duplication == null)
+                        continue;
+                    object value = field.GetValue(this);
+                    if (duplication.Method == DuplicationMethod.Deep)
+                        field.SetValue(clone, DeepCopy(value));
+                    else if (duplication.Method == DuplicationMethod.New && value is Guid)
+                        field.SetValue(clone, Guid.NewGuid());
+                }
+            }
+            return clone;
+        }
+
+        private static object DeepCopy(object value)
+        {
+            switch (value)
+            {
+                case ArrayList list:
+                    var newList = new ArrayList();
+                    foreach (object item in list)
+                        newList.Add(DeepCopy(item));
+                    return newList;
+                case Hashtable table:
+                    var newTable = new Hashtable();
+                    foreach (DictionaryEntry entry in table)
+                        newTable.Add(entry.Key, DeepCopy(entry.Value));
+                    return newTable;
+                case ICloneable cloneable when !(value is string):
+                    return cloneable.Clone();
+                default:
+                    return value;
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the host platform: names an object of a project in an object manager event.
+using System;
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class ObjectEventArgs : EventArgs
+    {
+        public ObjectEventArgs(int nProjectHandle, Guid objectGuid)
+        {
+            ProjectHandle = nProjectHandle;
+            ObjectGuid = objectGuid;
+        }
+
+        public int ProjectHandle { get; }
+
+        public Guid ObjectGuid { get; }
+    }
+
+    public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
+}

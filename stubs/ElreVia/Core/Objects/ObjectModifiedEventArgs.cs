@@ -1,0 +1,14 @@
+// Stand-in for the host platform: an object was stored after a change.
+using System;
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class ObjectModifiedEventArgs : ObjectEventArgs
+    {
+        public ObjectModifiedEventArgs(int nProjectHandle, Guid objectGuid) : base(nProjectHandle, objectGuid)
+        {
+        }
+    }
+
+    public delegate void ObjectModifiedEventHandler(object sender, ObjectModifiedEventArgs e);
+}
