@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 
-using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
@@ -351,7 +351,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     currentAlarmNotificationAction.StateGraph.Transitions.Length);
 
                 columnIndex = APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.ExecutableService);
-                editorPos = EditorPositionCalculator.CalculateEditorPosition(
+                editorPos = Utils.EditorPositionCalculator.CalculateEditorPosition(
                     EmbeddedSubelement.AlarmNotification, 
                     iRow, 
                     (byte)columnIndex);
@@ -371,7 +371,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 if (!string.IsNullOrEmpty(currentAlarmNotificationAction.Deactivation))
                 {
                     columnIndex = APEnvironment.AlarmNotificationTableColumns.GetColumnIndex(AlarmNotificationActionProperty.Deactivation);
-                    editorPos = EditorPositionCalculator.CalculateEditorPosition(
+                    editorPos = Utils.EditorPositionCalculator.CalculateEditorPosition(
                         EmbeddedSubelement.AlarmNotification, 
                         iRow, 
                         (byte)columnIndex);
@@ -394,7 +394,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     if (displayOptions != null && displayOptions.BitmapID != null)
                     {
                         columnIndex = APEnvironment.DisplayOptionsTableColumns.GetColumnIndex(DisplayOptionsProperty.BitmapId);
-                        editorPos = EditorPositionCalculator.CalculateEditorPosition(
+                        editorPos = Utils.EditorPositionCalculator.CalculateEditorPosition(
                             EmbeddedSubelement.DisplayOptions, 
                             (int)alarmState, 
                             (byte)columnIndex);
@@ -512,7 +512,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                         out anSelected);
                     if (anSelected != null && anSelected.Executable != null)
                     {
-                        EditorPosition epParam = EditorPositionCalculator.CalculateEditorPosition(
+                        EditorPosition epParam = Utils.EditorPositionCalculator.CalculateEditorPosition(
                             EmbeddedSubelement.AlarmNotificationParameter,
                             iRowIdentifier, 
                             byCol);
@@ -612,7 +612,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                         out anaSelected);
                     if (anaSelected != null && anaSelected.Executable != null)
                     {
-                        EditorPosition epParam = EditorPositionCalculator.CalculateEditorPosition(
+                        EditorPosition epParam = Utils.EditorPositionCalculator.CalculateEditorPosition(
                             EmbeddedSubelement.AlarmNotificationParameter,
                             iRowIdentifier, 
                             byCol);

@@ -10,7 +10,7 @@ using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
-using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.CodeGenerationUtils;
+using Utils = PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.Utils;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core
 {
     public interface IMessageService
     {
+        /// <summary>Shows an error to the user.</summary>
+        void Error(string stMessage, string stMessageKey);
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the host platform: the compiler-version manager.
+// Stand-in for the host platform: the compiler-version manager: the compiler version of the
+// project (3.5.17.0 until it is changed).
+using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -8,5 +10,28 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager")]
     public class CompilerVersionManager : ICompilerVersionManager7
     {
+        public Version CompilerVersion { get; private set; } = new Version(3, 5, 17, 0);
+
+        public event EventHandler<CompilerVersionChangingEventArgs> CompilerVersionChanging;
+
+        public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged;
+
+        public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) =>
+            CompilerVersion >= new Version(nMajor, nMinor, nServicePack, nPatch);
+
+        public Version MapFromInternalToOEM(Version version) => version;
+
+        public bool ChangeCompilerVersion(Version newVersion, out Exception cancelReason)
+        {
+            Version previous = CompilerVersion;
+            var changing = new CompilerVersionChangingEventArgs(previous, newVersion);
+            CompilerVersionChanging?.Invoke(this, changing);
+            cancelReason = changing.CancelReason;
+            if (cancelReason != null)
+                return false;
+            CompilerVersion = newVersion;
+            CompilerVersionChanged?.Invoke(this, new CompilerVersionChangedEventArgs(previous, newVersion));
+            return true;
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{CC77E9ED-0860-48C2-9C48-DA9DFA16E407}")]
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
-    public class Engine : IEngine10, IResourceManager, ITemporaryFileService
+    public class Engine : IEngine10, IMessageService, IResourceManager, ITemporaryFileService
     {
         public IProjectManager Projects { get; } = new ProjectManager();
 
@@ -20,6 +20,15 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The texts that lengthy operations reported, in order.</summary>
         public List<string> ProgressTexts { get; } = new List<string>();
+
+        /// <summary>The errors shown to the user, in order; each is also written to the error output.</summary>
+        public List<string> Errors { get; } = new List<string>();
+
+        public void Error(string stMessage, string stMessageKey)
+        {
+            Errors.Add(stMessage);
+            Console.Error.WriteLine("error: " + stMessage);
+        }
 
         public IProgressCallback StartLengthyOperation() => new ProgressCallback(ProgressTexts);
 

@@ -1,4 +1,8 @@
-// Stand-in for the host platform: the language-model manager.
+// Stand-in for the host platform: the language-model manager. PutLanguageModel takes the
+// provider's model at once and keeps the last one of each provider; Compile raises BeforeCompile
+// for an application, as the host does before it builds.
+using System;
+using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -8,5 +12,35 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.LanguageModel.ILanguageModelManager")]
     public class LanguageModelManager : ILanguageModelManager30
     {
+        private readonly Dictionary<ILanguageModelProvider, string> _models = new Dictionary<ILanguageModelProvider, string>();
+
+        public event SignatureChangedEventHandler SignatureChanged;
+
+        public event EventHandler<CompileEventArgs> BeforeCompile;
+
+        /// <summary>The models put, in the order of their providers' first put.</summary>
+        public IEnumerable<KeyValuePair<ILanguageModelProvider, string>> PutModels => _models;
+
+        public void PutLanguageModel(ILanguageModelProvider provider, bool bLog)
+        {
+            _models[provider] = GetModel(provider);
+        }
+
+        /// <summary>The provider's language model, with each referenced code table put in its body.</summary>
+        public static string GetModel(ILanguageModelProvider provider)
+        {
+            if (!(provider is ILanguageModelProvider2 provider2))
+                return provider.GetLanguageModel();
+            string model = provider2.GetLanguageModel2(out List<List<string>> codeTables);
+            if (model == null || codeTables == null)
+                return model;
+            for (int i = codeTables.Count - 1; i >= 0; i--)
+                model = model.Replace("<body string-table-reference=\"" + i + "\" />", "<body>" + string.Join(string.Empty, codeTables[i]) + "</body>");
+            return model;
+        }
+
+        public void Compile(Guid applicationGuid) => BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+
+        public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
     }
 }

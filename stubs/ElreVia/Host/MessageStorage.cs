@@ -1,4 +1,6 @@
 // Stand-in for the host platform: the message storage: collects messages by category.
+using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 
@@ -8,5 +10,10 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Messages.IMessageStorage")]
     public class MessageStorage : IMessageStorage3
     {
+        private readonly List<KeyValuePair<IMessageCategory, IMessage>> _messages = new List<KeyValuePair<IMessageCategory, IMessage>>();
+
+        public void AddMessage(IMessageCategory category, IMessage message) => _messages.Add(new KeyValuePair<IMessageCategory, IMessage>(category, message));
+
+        public IMessage[] GetMessages(IMessageCategory category) => _messages.Where(m => category == null || m.Key == category).Select(m => m.Value).ToArray();
     }
 }

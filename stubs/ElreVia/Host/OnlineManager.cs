@@ -1,4 +1,9 @@
-// Stand-in for the host platform: the online manager.
+// Stand-in for the host platform: the online manager. Each device object has one connection, a
+// plain stand-in device that keeps the files written to it (OnlineDevice). Download and
+// WriteBootApplication raise the events the host raises while it downloads an application or
+// writes its boot application to a folder.
+using System;
+using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Online;
 
@@ -8,5 +13,23 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Online.IOnlineManager")]
     public class OnlineManager : IOnlineManager13
     {
+        private readonly Dictionary<Guid, OnlineDevice> _devices = new Dictionary<Guid, OnlineDevice>();
+
+        public event DuringApplicationDownloadEventHandler DuringApplicationDownload;
+
+        public event AfterOfflineBootApplicationEventHandler AfterOfflineBootApplication;
+
+        public IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid)
+        {
+            if (!_devices.TryGetValue(deviceObjectGuid, out OnlineDevice device))
+                _devices[deviceObjectGuid] = device = new OnlineDevice();
+            return device;
+        }
+
+        public void Download(Guid applicationGuid) =>
+            DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
+
+        public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
+            AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));
     }
 }

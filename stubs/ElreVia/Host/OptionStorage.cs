@@ -1,4 +1,6 @@
 // Stand-in for the host platform: the option storage: keeps option values in memory.
+using System;
+using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
 
@@ -8,5 +10,34 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Options.IOptionStorage")]
     public class OptionStorage : IOptionStorage4
     {
+        private readonly Dictionary<OptionRoot, OptionKey> _roots = new Dictionary<OptionRoot, OptionKey>();
+
+        public IOptionKey GetRootKey(OptionRoot root)
+        {
+            if (!_roots.TryGetValue(root, out OptionKey key))
+                _roots[root] = key = new OptionKey();
+            return key;
+        }
+
+        private sealed class OptionKey : IOptionKey
+        {
+            private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);
+            private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+            public IOptionKey CreateSubKey(string stName)
+            {
+                if (!_subKeys.TryGetValue(stName, out OptionKey key))
+                    _subKeys[stName] = key = new OptionKey();
+                return key;
+            }
+
+            public bool HasValue(string stName, Type type) => _values.TryGetValue(stName, out object value) && type.IsInstanceOfType(value);
+
+            public object this[string stName]
+            {
+                get => _values.TryGetValue(stName, out object value) ? value : null;
+                set => _values[stName] = value;
+            }
+        }
     }
 }

@@ -1,12 +1,105 @@
-// Stand-in for the host platform: the target-settings manager.
+// Stand-in for the host platform: the target-settings manager. The settings come from the plain
+// file "TargetSettings.txt" beside the program: "registered <path> = <default>" lines register
+// a setting (its default's type, bool, int or text, is the setting's type); a "[<type> <id>]"
+// line starts the settings of that device type, one "<path> = <value>" a line.
+using System;
+using System.Collections.Generic;
+using System.IO;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.TargetSettings;
 
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{06DBA501-46E6-4F76-A8C6-65C76FF1DDC5}")]
     [SystemInterface("_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
-    public class TargetSettingsManager : ITargetSettingsManager3
+    public class TargetSettingsManager : ITargetSettingsManager3, ITargetSettingsProvider, ITargetSettingsContainer
     {
+        public const string FileName = "TargetSettings.txt";
+        private readonly Dictionary<string, RegisteredSetting> _registered = new Dictionary<string, RegisteredSetting>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, DeviceSettings> _devices = new Dictionary<string, DeviceSettings>(StringComparer.OrdinalIgnoreCase);
+
+        public TargetSettingsManager()
+        {
+            string path = Path.Combine(ComponentManager.Singleton?.RootFolder ?? string.Empty, FileName);
+            if (!File.Exists(path))
+                return;
+            DeviceSettings device = null;
+            foreach (string raw in File.ReadAllLines(path))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    device = new DeviceSettings();
+                    _devices[line.Substring(1, line.Length - 2).Trim()] = device;
+                    continue;
+                }
+                int eq = line.IndexOf('=');
+                string key = line.Substring(0, eq).Trim();
+                string value = line.Substring(eq + 1).Trim();
+                if (key.StartsWith("registered "))
+                {
+                    key = key.Substring("registered ".Length).Trim();
+                    _registered[key] = new RegisteredSetting(key, Parse(value));
+                }
+                else
+                    device.Values[key] = value;
+            }
+        }
+
+        public ITargetSettingsContainer Settings => this;
+
+        public IRegisteredTargetSetting GetSetting(string stPath) =>
+            _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : throw new ArgumentException("No registered target setting " + stPath);
+
+        /// <summary>The settings of the device type; a type without settings has none set.</summary>
+        public ITargetSettings GetTargetSettingsById(IDeviceIdentification deviceId)
+        {
+            string key = deviceId == null ? string.Empty : deviceId.Type + " " + deviceId.Id;
+            return _devices.TryGetValue(key, out DeviceSettings settings) ? settings : new DeviceSettings();
+        }
+
+        private static object Parse(string value)
+        {
+            if (bool.TryParse(value, out bool b))
+                return b;
+            if (int.TryParse(value, out int i))
+                return i;
+            return value;
+        }
+
+        private sealed class DeviceSettings : ITargetSettings2
+        {
+            public readonly Dictionary<string, string> Values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            public bool HasSetting(string stPath) => Values.ContainsKey(stPath);
+
+            public int GetIntValue(string stPath, int nDefault) => Values.TryGetValue(stPath, out string value) ? int.Parse(value) : nDefault;
+
+            public string GetValue(string stPath) => Values.TryGetValue(stPath, out string value) ? value : null;
+        }
+
+        private sealed class RegisteredSetting : IRegisteredTargetSetting
+        {
+            public RegisteredSetting(string stPath, object defaultValue)
+            {
+                Path = stPath;
+                DefaultValue = defaultValue;
+            }
+
+            public string Path { get; }
+
+            public object DefaultValue { get; }
+
+            private string Value(ITargetSettings settings) => (settings as DeviceSettings)?.GetValue(Path);
+
+            public bool GetBoolValue(ITargetSettings settings) => Value(settings) is string v ? bool.Parse(v) : Convert.ToBoolean(DefaultValue);
+
+            public int GetIntValue(ITargetSettings settings) => Value(settings) is string v ? int.Parse(v) : Convert.ToInt32(DefaultValue);
+
+            public string GetStringValue(ITargetSettings settings) => Value(settings) ?? Convert.ToString(DefaultValue);
+        }
     }
 }

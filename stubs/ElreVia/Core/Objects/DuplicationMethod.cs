@@ -7,6 +7,7 @@ namespace _3S.ElreVia.Core.Objects
         Copy,
         Reference,
         Deep,
-        New
+        New,
+        Guid
     }
 }

@@ -22,7 +22,7 @@ namespace _3S.ElreVia.Core.Objects
                     object value = field.GetValue(this);
                     if (duplication.Method == DuplicationMethod.Deep)
                         field.SetValue(clone, DeepCopy(value));
-                    else if (duplication.Method == DuplicationMethod.New && value is Guid)
+                    else if ((duplication.Method == DuplicationMethod.New || duplication.Method == DuplicationMethod.Guid) && value is Guid)
                         field.SetValue(clone, Guid.NewGuid());
                 }
             }

@@ -1,7 +1,21 @@
 // Stand-in for the host platform: one version of the OnlineManager interface.
+using System;
+
 namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineManager
     {
+        /// <summary>The connection to the device object (of the primary project).</summary>
+        IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid);
+
+        /// <summary>Raised while an application (GuidObject) is downloaded, after its code.</summary>
+        event DuringApplicationDownloadEventHandler DuringApplicationDownload;
+
+        /// <summary>Raised after a boot application was written to a folder offline (Data: its file).</summary>
+        event AfterOfflineBootApplicationEventHandler AfterOfflineBootApplication;
     }
+
+    public delegate void DuringApplicationDownloadEventHandler(object sender, OnlineEventArgs e);
+
+    public delegate void AfterOfflineBootApplicationEventHandler(object sender, OnlineEventArgs e);
 }

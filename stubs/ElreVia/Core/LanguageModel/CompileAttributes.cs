@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the names of compiler attributes.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public static class CompileAttributes
+    {
+        public const string ATTRIBUTE_NO_PRECOMPILE_CHECKS = "no-precompile-checks";
+
+        public const string ATTRIBUTE_SIGNATURE_FLAG = "signatureflag";
+
+        public const string ATTRIBUTE_POU_FLAG = "pouflag";
+    }
+}

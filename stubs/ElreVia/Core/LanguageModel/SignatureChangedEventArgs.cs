@@ -1,0 +1,20 @@
+// Stand-in for the host platform: a POU's signature changed.
+using System;
+
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public class SignatureChangedEventArgs : EventArgs
+    {
+        public SignatureChangedEventArgs(ISignature oldSignature, ISignature newSignature)
+        {
+            OldSignature = oldSignature;
+            NewSignature = newSignature;
+        }
+
+        public ISignature OldSignature { get; }
+
+        public ISignature NewSignature { get; }
+    }
+
+    public delegate void SignatureChangedEventHandler(object sender, SignatureChangedEventArgs e);
+}

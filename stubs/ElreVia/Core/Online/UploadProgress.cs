@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the stages of a file upload.
+namespace _3S.ElreVia.Core.Online
+{
+    public enum UploadProgress
+    {
+        GetFileInfo,
+        Initialize,
+        Upload,
+        Finish
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the host platform: a key of the option tree: sub keys and named values.
+using System;
+
+namespace _3S.ElreVia.Core.Options
+{
+    public interface IOptionKey
+    {
+        /// <summary>The sub key of the name; it is made when it does not exist yet.</summary>
+        IOptionKey CreateSubKey(string stName);
+
+        bool HasValue(string stName, Type type);
+
+        object this[string stName] { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the roots of the option tree.
+namespace _3S.ElreVia.Core.Options
+{
+    public enum OptionRoot
+    {
+        User,
+        Machine,
+        Project
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the target settings of one device type, by path.
+namespace _3S.ElreVia.Core.TargetSettings
+{
+    public interface ITargetSettings
+    {
+        int GetIntValue(string stPath, int nDefault);
+    }
+}

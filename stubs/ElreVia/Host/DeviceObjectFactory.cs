@@ -1,0 +1,48 @@
+// Stand-in for the host platform: adds a device; batch arguments: device type, device id, version.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6}")]
+    public class DeviceObjectFactory : IObjectFactory
+    {
+        public Guid Namespace => Guid.Empty;
+
+        public string Name => "Device";
+
+        public string Description => "A device of the project";
+
+        public Icon SmallIcon => null;
+
+        public Icon LargeIcon => null;
+
+        public Control WizardPage => null;
+
+        public Control ObjectNameControl => null;
+
+        public string ObjectBaseName => "Device";
+
+        public IObject Create() => Create(new string[0]);
+
+        public IObject Create(string[] stBatchArguments)
+        {
+            if (stBatchArguments.Length < 2)
+                throw new ArgumentException("A device needs its device type and device id.");
+            return new DeviceObject(int.Parse(stBatchArguments[0]), stBatchArguments[1], stBatchArguments.Length > 2 ? stBatchArguments[2] : string.Empty);
+        }
+
+        public void ObjectCreated(int nProjectHandle, Guid guidObject)
+        {
+        }
+
+        public Type ObjectType => typeof(DeviceObject);
+
+        public Type[] EmbeddedObjectTypes => null;
+
+        public bool AcceptsParentObject(IObject parentObject) => parentObject == null || parentObject is DeviceObject;
+    }
+}

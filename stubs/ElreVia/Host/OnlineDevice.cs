@@ -1,0 +1,180 @@
+// Stand-in for the host platform: a device's file system, kept in memory: what is downloaded to
+// it stays there and is uploaded from there. Folders are separated by "/"; every transfer
+// completes at once.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using _3S.ElreVia.Core.Online;
+
+namespace _3S.ElreVia.Host
+{
+    public class OnlineDevice : IOnlineDevice3
+    {
+        private readonly HashSet<object> _users = new HashSet<object>();
+
+        /// <summary>The files of the device by path.</summary>
+        public SortedDictionary<string, byte[]> Files { get; } = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
+
+        public SortedSet<string> Directories { get; } = new SortedSet<string>(StringComparer.Ordinal);
+
+        public bool IsConnected => _users.Count > 0;
+
+        private static string Normalize(string stPath) => (stPath ?? string.Empty).Replace('\\', '/').Trim('/');
+
+        public IDirectoryFunctionService CreateDirFunctionService() => new DirectoryFunctionService(this);
+
+        public void SharedConnect(object user) => _users.Add(user);
+
+        public void SharedDisconnect(object user) => _users.Remove(user);
+
+        public IFileUpload CreateFileUpload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));
+
+        public IFileDownload CreateFileDownload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));
+
+        private sealed class Completed : IAsyncResult
+        {
+            public Completed(object state)
+            {
+                AsyncState = state;
+            }
+
+            public object AsyncState { get; }
+
+            public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
+
+            public bool CompletedSynchronously => true;
+
+            public bool IsCompleted => true;
+
+            public Exception Error { get; set; }
+        }
+
+        private sealed class DirInfo : IDirInfo
+        {
+            public string Name { get; set; }
+
+            public bool IsDirectory { get; set; }
+
+            public long Size { get; set; }
+        }
+
+        private sealed class DirectoryFunctionService : IDirectoryFunctionService
+        {
+            private readonly OnlineDevice _device;
+            private IDirInfo[] _result;
+
+            public DirectoryFunctionService(OnlineDevice device)
+            {
+                _device = device;
+            }
+
+            public IAsyncResult BeginGetDirectoryInfos(AsyncCallback callback, object state, string stPath, bool bRecursive)
+            {
+                string folder = Normalize(stPath);
+                string prefix = folder.Length == 0 ? string.Empty : folder + "/";
+                IEnumerable<DirInfo> files = _device.Files
+                    .Where(f => f.Key.StartsWith(prefix, StringComparison.Ordinal) && f.Key.IndexOf('/', prefix.Length) < 0)
+                    .Select(f => new DirInfo { Name = f.Key.Substring(prefix.Length), Size = f.Value.Length });
+                IEnumerable<DirInfo> folders = _device.Directories
+                    .Where(d => d.StartsWith(prefix, StringComparison.Ordinal) && d.Length > prefix.Length && d.IndexOf('/', prefix.Length) < 0)
+                    .Select(d => new DirInfo { Name = d.Substring(prefix.Length), IsDirectory = true });
+                _result = folders.Concat(files).ToArray();
+                var result = new Completed(state);
+                callback?.Invoke(result);
+                return result;
+            }
+
+            public IDirInfo[] EndGetDirectoryInfo(IAsyncResult asyncResult) => _result;
+
+            public void CancelGetDirectoryInfo(IAsyncResult asyncResult)
+            {
+            }
+
+            public void CreateDirectory(string stPath)
+            {
+                string path = Normalize(stPath);
+                for (int i = path.IndexOf('/'); i >= 0; i = path.IndexOf('/', i + 1))
+                    _device.Directories.Add(path.Substring(0, i));
+                _device.Directories.Add(path);
+            }
+        }
+
+        /// <summary>One transfer; a download stores the stream's content, an upload writes the file into the stream.</summary>
+        private sealed class Transfer : IFileDownload2, IFileUpload3, ICheckedFileTransfer
+        {
+            private readonly OnlineDevice _device;
+            private readonly Stream _stream;
+            private readonly string _path;
+
+            public Transfer(OnlineDevice device, Stream stream, string stPath)
+            {
+                _device = device;
+                _stream = stream;
+                _path = stPath;
+            }
+
+            public bool Checked { get; private set; } = true;
+
+            public string HostPath { get; private set; }
+
+            public void DisableCheckedFileTransfer() => Checked = false;
+
+            public void SetHostPath(string stHostPath) => HostPath = stHostPath;
+
+            public IAsyncResult BeginDownload(bool bOverwrite, AsyncCallback callback, object state)
+            {
+                var result = new Completed(state);
+                if (!bOverwrite && _device.Files.ContainsKey(_path))
+                    result.Error = new OnlineManagerException("The file " + _path + " exists on the device.");
+                else
+                {
+                    var buffer = new MemoryStream();
+                    _stream.CopyTo(buffer);
+                    _device.Files[_path] = buffer.ToArray();
+                    int slash = _path.LastIndexOf('/');
+                    if (slash > 0)
+                        new DirectoryFunctionService(_device).CreateDirectory(_path.Substring(0, slash));
+                }
+                callback?.Invoke(result);
+                return result;
+            }
+
+            public void EndDownload(IAsyncResult asyncResult)
+            {
+                if (((Completed)asyncResult).Error != null)
+                    throw ((Completed)asyncResult).Error;
+            }
+
+            public IAsyncResult BeginUpload(bool bOverwrite, AsyncCallback callback, object state)
+            {
+                var result = new Completed(state);
+                if (_device.Files.TryGetValue(_path, out byte[] content))
+                    _stream.Write(content, 0, content.Length);
+                else
+                    result.Error = new OnlineManagerException("The file " + _path + " does not exist on the device.");
+                callback?.Invoke(result);
+                return result;
+            }
+
+            public void EndUpload(IAsyncResult asyncResult)
+            {
+                if (((Completed)asyncResult)?.Error != null)
+                    throw ((Completed)asyncResult).Error;
+            }
+
+            public void GetProgress(IAsyncResult asyncResult, out DownloadProgress progress, out long lActual, out long lTotal)
+            {
+                progress = DownloadProgress.Finish;
+                lActual = lTotal = _stream.CanSeek ? _stream.Length : 0;
+            }
+
+            public void GetProgress(IAsyncResult asyncResult, out UploadProgress progress, out long lActual, out long lTotal)
+            {
+                progress = UploadProgress.Finish;
+                lActual = lTotal = _stream.CanSeek ? _stream.Length : 0;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a library referenced by a library manager.
+namespace _3S.ElreVia.LibManObject
+{
+    public interface ILibManItem
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the host platform: a library manager: the libraries an application (or the project) references.
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.LibManObject
+{
+    public interface ILibManObject : IObject
+    {
+        int Count { get; }
+
+        ILibManItem this[int nIndex] { get; }
+
+        /// <summary>References the library ("#Name" names a placeholder); a library referenced already is kept once.</summary>
+        void AddLibrary(string stName);
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the unit of a storage size; its value is the unit in bytes.
+namespace _3S.ElreVia.RuntimeStorage
+{
+    public enum StorageSizeUnit : long
+    {
+        BYTE = 1,
+        Kilobytes = 1024,
+        Megabytes = 1024 * 1024,
+        Gigabytes = 1024 * 1024 * 1024
+    }
+}

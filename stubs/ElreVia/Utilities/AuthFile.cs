@@ -1,0 +1,16 @@
+// Stand-in for the host platform: file operations with the user's rights.
+using System.IO;
+
+namespace _3S.ElreVia.Utilities
+{
+    public static class AuthFile
+    {
+        public static bool Exists(string stPath) => File.Exists(stPath);
+
+        public static void Delete(string stPath) => File.Delete(stPath);
+
+        public static AuthFileStream Open(string stPath, FileMode mode) => new AuthFileStream(stPath, mode);
+
+        public static AuthFileStream Create(string stPath) => new AuthFileStream(stPath, FileMode.Create);
+    }
+}

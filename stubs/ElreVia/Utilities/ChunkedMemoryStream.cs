@@ -1,0 +1,9 @@
+// Stand-in for the host platform: a memory stream for large contents.
+using System.IO;
+
+namespace _3S.ElreVia.Utilities
+{
+    public class ChunkedMemoryStream : MemoryStream
+    {
+    }
+}
