@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
     /// Base class for notification actions; it holds language model data that is copied deeply and
     /// replaced whenever guids are renewed.
     /// </summary>
-    abstract class AbstractNotifiable : GenericObject2, IUpdateableGuids
+    abstract partial class AbstractNotifiable : GenericObject2, IUpdateableGuids
     {
         internal AbstractNotifableLanguageModelData LanguageModelData
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.CodeGeneration;
 using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects

@@ -3,13 +3,13 @@ using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Tools;
-using _3S.ElreVia.Core.MessageServices;
+// using _3S.ElreVia.Core.Tools; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.MessageServices; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceIdentification;
+// using _3S.ElreVia.DeviceIdentification; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls;
+// using _3S.ElreVia.Controls; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {

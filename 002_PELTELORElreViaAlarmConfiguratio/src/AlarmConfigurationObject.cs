@@ -6,12 +6,12 @@ using System.Xml;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Compiler;
+// using _3S.ElreVia.Core.Compiler; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Tools;
+// using _3S.ElreVia.Core.Tools; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.ObjectManagerUtilities;

@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DataSourcesObject.Utilities.Search;
+// using _3S.ElreVia.DataSourcesObject.Utilities.Search; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.Refactoring;
@@ -1045,7 +1045,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             RefactoringExecutionPerformerEventArgs refactoringEvent,
             ICrossRefCollection crossReferences,
             Guid objectGuid,
-            LanguageModelUtilities.ICrossReferenceNode node,
+            _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node,
             out bool bDeleteObject)
         {
             bDeleteObject = false;

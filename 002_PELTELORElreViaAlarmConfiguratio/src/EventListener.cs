@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			Debug.Assert(text != null, "text != null");
 			Debug.Assert(ago != null, "ago != null");
 
-			AlarmManagementMessage msg = new AlarmManagementMessage(text, ago.MetaObject.ProjectHandle, ago.MetaObject.ObjectGuid, 0L, Core.Messages.Severity.Warning);
+			AlarmManagementMessage msg = new AlarmManagementMessage(text, ago.MetaObject.ProjectHandle, ago.MetaObject.ObjectGuid, 0L, _3S.ElreVia.Core.Messages.Severity.Warning);
 			APEnvironment.MessageStorage.AddMessage(AlarmManagementMessageCategory.Singleton, msg);
 		}
 

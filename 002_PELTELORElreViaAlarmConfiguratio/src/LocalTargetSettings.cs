@@ -1,7 +1,7 @@
 using System;
 
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Application;
+// using _3S.ElreVia.Core.Application; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.TargetSettings;

@@ -9,10 +9,10 @@ using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration.LibraryIdentifie
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Project;
+// using _3S.ElreVia.Core.Project; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.UtilitiesContracts;
+// using _3S.ElreVia.UtilitiesContracts; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.TextList;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration;

@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 				{
 					// Quoted as an ST string literal; a subdirectory containing a single quote
 					// would break the generated code.
-					implementation = string.Format("{0} := '{1}';", METHOD_GET_SUBDIRECTORY, _databaseFileAlarmStorageObject.Subdirectory);
+					implementation = string.Format("{0} := '{1}';", METHOD_GET_SUBDIRECTORY, _databaseFileAlarmStorageObject.SubDirectory);
 				}
 				return implementation;
 			}

@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 {
-    internal static class Utils
+    internal static partial class Utils
     {
         /// <summary>
         /// Created lazily on first access and then reused; the getter does no locking.

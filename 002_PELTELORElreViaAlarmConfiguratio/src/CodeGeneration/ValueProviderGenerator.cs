@@ -4,14 +4,14 @@ using System.Text;
 using System.IO;
 using System.Xml;
 
-using _3S.ElreVia.APEnvironment;
-using _3S.ElreVia.CmpAlarmConfigCtrl;
-using _3S.ElreVia.Core.AlarmGroupControl.CodeGeneration;
-using _3S.ElreVia.DocXmlPlugin;
-using _3S.ElreVia.ErrorPragmas;
-using _3S.ElreVia.LibraryManagement;
-using _3S.ElreVia.LibraryServices;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.APEnvironment; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.CmpAlarmConfigCtrl; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.AlarmGroupControl.CodeGeneration; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.DocXmlPlugin; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.ErrorPragmas; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.LibraryManagement; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.LibraryServices; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.TargetSettings; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration

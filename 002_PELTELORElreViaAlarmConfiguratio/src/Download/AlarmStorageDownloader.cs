@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
             DetermineDownload();
             if (null != _downloadToPerform)
             {
-                Core.IProgressCallback cb = null;
+                _3S.ElreVia.Core.IProgressCallback cb = null;
                 try
                 {
                     cb = APEnvironment.Engine.StartLengthyOperation();
@@ -155,10 +155,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
         /// Copies the PLC file to the temporary path under the same name and returns the local
         /// path. Progress is reported to cb, which must not be null.
         /// </summary>
-        private string UploadAlarmStorageFile(string stFilenameOnPlc, Core.IProgressCallback cb)
+        private string UploadAlarmStorageFile(string stFilenameOnPlc, _3S.ElreVia.Core.IProgressCallback cb)
         {
             string stLocalFile = GetLocalFileName(stFilenameOnPlc);
-            Utilities.AuthFileStream stream = new Utilities.AuthFileStream(stLocalFile, FileMode.Create);
+            _3S.ElreVia.Utilities.AuthFileStream stream = new _3S.ElreVia.Utilities.AuthFileStream(stLocalFile, FileMode.Create);
 
             UploadProgress progress;
             long lActual = 0;
@@ -290,7 +290,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
         private void GetDirectoryEntriesCB(System.IAsyncResult asyncResult)
         {
             IDirectoryFunctionService directoryFunctionService = asyncResult.AsyncState as IDirectoryFunctionService;
-            Core.IProgressCallback cb = null;
+            _3S.ElreVia.Core.IProgressCallback cb = null;
             try
             {
                 IDirInfo[] dirInfos = directoryFunctionService.EndGetDirectoryInfo(asyncResult);

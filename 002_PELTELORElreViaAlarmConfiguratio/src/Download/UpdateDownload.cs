@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Engine;
+// using _3S.ElreVia.Core.Engine; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.Core.Online;
 

@@ -32,6 +32,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         Change,
         ValueChange,
         Event,
+        meEvent = Event,
         BoolExpression,
         SintExpression,
         IntExpression,
@@ -130,6 +131,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         BodyDefinition = 5,
         Line = 6,
         UserProgram = 7,
-        SysProcess = 8
+        SysProcess = 8,
+        Line5 = 9
     }
 }

@@ -1,10 +1,8 @@
-using System;
-using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
+    /// <summary>Offers one instance of each kind of notification.</summary>
     public interface IAlarmNotifiableFactory
     {
+        IAlarmNotifiable[] SupportedInstances { get; }
     }
 }

@@ -1,10 +1,10 @@
-using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
+    /// <summary>An element that holds ST expressions (variables the alarm code reads).</summary>
     public interface IHasExpression
     {
+        ICollection<string> DetermineExpressions();
     }
 }

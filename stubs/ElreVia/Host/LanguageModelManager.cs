@@ -3,6 +3,8 @@
 // for an application, as the host does before it builds.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -39,8 +41,38 @@ namespace _3S.ElreVia.Host
             return model;
         }
 
+        public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
+
         public void Compile(Guid applicationGuid) => BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
 
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
+    
+        private sealed class ConverterFromIEC : IConverterFromIEC
+        {
+            private static readonly Regex s_time = new Regex(@"^(?:T|TIME)#(?:(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)_?)+$", RegexOptions.IgnoreCase);
+
+            public TimeSpan GetDuration(string stLiteral)
+            {
+                Match match = s_time.Match((stLiteral ?? string.Empty).Trim());
+                if (!match.Success)
+                    throw new FormatException("Not a TIME literal: " + stLiteral);
+                double ms = 0;
+                for (int i = 0; i < match.Groups[1].Captures.Count; i++)
+                {
+                    double value = double.Parse(match.Groups[1].Captures[i].Value, CultureInfo.InvariantCulture);
+                    switch (match.Groups[2].Captures[i].Value.ToLowerInvariant())
+                    {
+                        case "d": ms += value * 86400000; break;
+                        case "h": ms += value * 3600000; break;
+                        case "m": ms += value * 60000; break;
+                        case "s": ms += value * 1000; break;
+                        case "ms": ms += value; break;
+                        case "us": ms += value / 1000; break;
+                        default: ms += value / 1000000; break;
+                    }
+                }
+                return TimeSpan.FromMilliseconds(ms);
+            }
+        }
     }
 }

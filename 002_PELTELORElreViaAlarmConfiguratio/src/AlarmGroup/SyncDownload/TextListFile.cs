@@ -8,12 +8,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
     /// </summary>
     internal sealed class TextListFile
     {
-        private readonly TextList.ITextListObject _textList;
+        private readonly _3S.ElreVia.TextList.ITextListObject _textList;
         private readonly string _stFileName;
 
         // Caller has to make sure that TextList is up to date
 
-        internal TextListFile(string stFilename, TextList.ITextListObject textList)
+        internal TextListFile(string stFilename, _3S.ElreVia.TextList.ITextListObject textList)
         {
             Debug.Assert(null != textList, "textList != null");
             Debug.Assert(!string.IsNullOrEmpty(stFilename), "!string.IsNullOrEmpty(stFilename)");
@@ -23,13 +23,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
 
         internal Stream FileContent()
         {
-            Stream stream = new Utilities.ChunkedMemoryStream();
+            Stream stream = new _3S.ElreVia.Utilities.ChunkedMemoryStream();
             // The encoding follows the Unicode option: UTF-16 when set, otherwise the system ANSI
             // code page.
             System.Text.Encoding enc = OptionsHelper.UseUnicodeStrings ? System.Text.Encoding.Unicode : System.Text.Encoding.Default;
             StreamWriter stmWriter = new StreamWriter(stream, enc);
 
-            TextList.ITextListObject4 textList4 = _textList as TextList.ITextListObject4;
+            _3S.ElreVia.TextList.ITextListObject4 textList4 = _textList as _3S.ElreVia.TextList.ITextListObject4;
             // Lists that support it are written with ';' as the separator; older ones use their
             // default format.
             if (null != textList4)

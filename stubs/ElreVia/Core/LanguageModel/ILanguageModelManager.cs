@@ -8,6 +8,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>Takes the provider's current language model into the build.</summary>
         void PutLanguageModel(ILanguageModelProvider provider, bool bLog);
 
+        IConverterFromIEC GetConverterFromIEC();
+
         event SignatureChangedEventHandler SignatureChanged;
 
         /// <summary>Raised before an application (ApplicationGuid) or a library (Guid.Empty) is compiled.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: finds the parts of an ST expression.
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.LanguageModelUtilities
+namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IExpressionFinder
     {

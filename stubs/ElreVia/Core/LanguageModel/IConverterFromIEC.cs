@@ -1,0 +1,11 @@
+// Stand-in for the host platform: reads IEC literals.
+using System;
+
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IConverterFromIEC
+    {
+        /// <summary>The duration of a TIME literal (e.g. "T#1m30s", "TIME#250ms"); anything else throws FormatException.</summary>
+        TimeSpan GetDuration(string stLiteral);
+    }
+}
