@@ -1,8 +1,31 @@
 // Stand-in for the host program: does the host's part for the plug-ins in the output folder.
-//   list    prints each component found: type guid, class, what it implements, part.
+// Verbs run one after the other in one host, separated by "+" (the host keeps its projects in
+// memory only):
+//   list                                   each component found: type guid, class, what it implements, part
+//   new-project <name>                     a new primary project
+//   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
+//                                          (the "Add Object" dialog; with batch args as in batch mode)
+//   create <type-guid> <parent|-> <name>   adds a new component of the type (no factory) as an object
+//   tree                                   the objects of the primary project
+//   generate-code <application>            the build's code generation: BeforeCompile, then the language
+//                                          model of each language-model provider below the application
+//   set-compiler-version <version>         changes the project's compiler version
+//   pin-plugin <plugin-guid> <version>     the project's profile asks for this version of the plug-in
+//   download <application>                 downloads the application to its device
+//   boot-application <application> <folder> writes the boot application to the folder (offline)
+//   device-files <device>                  the files on the device
+//   input-assistant <item> [<parent item>] the documentation of generated items from every provider
+//   messages                               the messages collected
+// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.InputAssistant;
 
 namespace HostRunner
 {
@@ -14,19 +37,37 @@ namespace HostRunner
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: HostRunner list");
+                Console.Error.WriteLine("usage: HostRunner <verb> [args] [+ <verb> [args] ...]  (verbs: see Program.cs)");
                 return 2;
             }
             Start();
-            switch (args[0])
+            var commands = new List<List<string>> { new List<string>() };
+            foreach (string arg in args)
             {
-                case "list":
-                    List();
-                    return 0;
-                default:
-                    Console.Error.WriteLine("unknown verb: " + args[0]);
-                    return 2;
+                if (arg == "+")
+                    commands.Add(new List<string>());
+                else
+                    commands[commands.Count - 1].Add(arg);
             }
+            foreach (List<string> command in commands.Where(c => c.Count > 0))
+            {
+                try
+                {
+                    if (!Run(command[0], command.Skip(1).ToArray()))
+                    {
+                        Console.Error.WriteLine("unknown verb: " + command[0]);
+                        return 2;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(command[0] + " failed: " + (e.InnerException ?? e).Message);
+                    if (Environment.GetEnvironmentVariable("HOSTRUNNER_TRACE") != null)
+                        Console.Error.WriteLine(e);
+                    return 1;
+                }
+            }
+            return 0;
         }
 
         /// <summary>What the program's start does before any plug-in is called.</summary>
@@ -36,6 +77,142 @@ namespace HostRunner
             ComponentManager.Singleton.InitializePlugInCache(null, null, out bool _);
             ComponentManager.Singleton.ActiveProfileName = DefaultProfile;
             ComponentManager.Singleton.CreateSystemInstances(null);
+        }
+
+        /// <summary>Runs one verb; false for an unknown verb.</summary>
+        public static bool Run(string verb, params string[] a)
+        {
+            switch (verb)
+            {
+                case "list":
+                    List();
+                    break;
+                case "new-project":
+                    SystemInstances.Engine.Projects.CreateProject(a[0], true);
+                    break;
+                case "add-object":
+                    AddObject(new Guid(a[0]), a[1], a[2], a.Skip(3).ToArray());
+                    break;
+                case "create":
+                    Add((IObject)ComponentManager.Singleton.CreateInstance(new Guid(a[0])), a[1], a[2]);
+                    break;
+                case "tree":
+                    foreach (Guid guid in SystemInstances.ObjectMgr.GetAllObjects(Project).Where(g => SystemInstances.ObjectMgr.GetMetaObjectStub(Project, g).ParentObjectGuid == Guid.Empty))
+                        Tree(guid, 0);
+                    break;
+                case "generate-code":
+                    GenerateCode(Find(a[0]));
+                    break;
+                case "set-compiler-version":
+                    if (!SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(a[0]), out Exception reason))
+                        Console.WriteLine("compiler version not changed: " + reason.Message);
+                    else
+                        Console.WriteLine("compiler version: " + SystemInstances.CompilerVersionMgr.CompilerVersion);
+                    break;
+                case "pin-plugin":
+                    SystemInstances.ObjectMgr.GetProfile(Project, out Profile profile, out string _);
+                    profile.SetVersionConstraint(new Guid(a[0]), new ExactVersionConstraint(new Version(a[1])));
+                    break;
+                case "download":
+                    ((OnlineManager)SystemInstances.OnlineMgr).Download(Find(a[0]).ObjectGuid);
+                    break;
+                case "boot-application":
+                    IMetaObjectStub application = Find(a[0]);
+                    ((OnlineManager)SystemInstances.OnlineMgr).WriteBootApplication(application.ObjectGuid, System.IO.Path.Combine(a[1], application.Name + ".app"));
+                    break;
+                case "device-files":
+                    var device = (OnlineDevice)SystemInstances.OnlineMgr.GetOnlineDevice(Find(a[0]).ObjectGuid);
+                    foreach (var file in device.Files)
+                        Console.WriteLine($"{file.Key}\t{file.Value.Length} bytes");
+                    break;
+                case "input-assistant":
+                    InputAssistant(a[0], a.Length > 1 ? a[1] : null);
+                    break;
+                case "messages":
+                    foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
+                        Console.WriteLine($"{message.Severity}: {message.Text}");
+                    break;
+                default:
+                    return false;
+            }
+            return true;
+        }
+
+        private static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
+
+        /// <summary>The object at the path ("PLC/App/…") of the primary project.</summary>
+        public static IMetaObjectStub Find(string stPath)
+        {
+            IObjectManager mgr = SystemInstances.ObjectMgr;
+            IEnumerable<Guid> level = mgr.GetAllObjects(Project).Where(g => mgr.GetMetaObjectStub(Project, g).ParentObjectGuid == Guid.Empty);
+            IMetaObjectStub found = null;
+            foreach (string name in stPath.Split('/'))
+            {
+                found = level.Select(g => mgr.GetMetaObjectStub(Project, g)).FirstOrDefault(s => s.Name == name)
+                    ?? throw new ArgumentException("No object " + stPath);
+                level = found.SubObjectGuids;
+            }
+            return found;
+        }
+
+        private static void AddObject(Guid factoryGuid, string stParent, string stName, string[] batchArguments)
+        {
+            var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(factoryGuid);
+            IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
+            if (parent != null && !factory.AcceptsParentObject(parent))
+                throw new InvalidOperationException($"{factory.Name} cannot be added below {stParent}.");
+            IObject obj;
+            if (batchArguments.Length > 0)
+                obj = factory.Create(batchArguments);
+            else
+            {
+                // The dialog shows the factory's wizard page and its name box before it creates.
+                using (System.Windows.Forms.Control page = factory.WizardPage)
+                {
+                    if (factory.ObjectNameControl != null)
+                        factory.ObjectNameControl.Text = stName;
+                    obj = factory.Create();
+                }
+            }
+            Guid guid = Add(obj, stParent, stName);
+            factory.ObjectCreated(Project, guid);
+        }
+
+        private static Guid Add(IObject obj, string stParent, string stName)
+        {
+            Guid guid = Guid.NewGuid();
+            SystemInstances.ObjectMgr.AddObject(Project, stParent == "-" ? Guid.Empty : Find(stParent).ObjectGuid, guid, obj, stName, -1);
+            return guid;
+        }
+
+        private static void Tree(Guid guid, int nDepth)
+        {
+            IMetaObjectStub stub = SystemInstances.ObjectMgr.GetMetaObjectStub(Project, guid);
+            Console.WriteLine($"{new string(' ', 2 * nDepth)}{stub.Name}\t{stub.ObjectType.Name}");
+            foreach (Guid child in stub.SubObjectGuids)
+                Tree(child, nDepth + 1);
+        }
+
+        private static void GenerateCode(IMetaObjectStub application)
+        {
+            var languageModelMgr = (LanguageModelManager)SystemInstances.LanguageModelMgr;
+            languageModelMgr.Compile(application.ObjectGuid);
+            foreach (var put in languageModelMgr.PutModels)
+                Console.WriteLine($"== {((IObject)put.Key).MetaObject?.Name} (put before compile)\n{put.Value}");
+            foreach (IObject obj in new ObjectManagerUtilities().GetAllObjects(Project, typeof(ILanguageModelProvider), application.ObjectGuid))
+                Console.WriteLine($"== {obj.MetaObject.Name}\n{LanguageModelManager.GetModel((ILanguageModelProvider)obj) ?? "(no language model)"}");
+        }
+
+        private static void InputAssistant(string stItem, string stParentItem)
+        {
+            var cache = ComponentManager.Singleton.PlugInCache;
+            foreach (Guid guid in cache.GetTypesFast(typeof(IGeneratedCodeInputAssistantItemProvider2).FullName))
+            {
+                var provider = (IGeneratedCodeInputAssistantItemProvider2)ComponentManager.Singleton.CreateInstance(guid);
+                string doc = stParentItem == null ? provider.GetDocumentation(stItem) : provider.GetEmbeddedItemDocumentation(stItem, stParentItem);
+                if (doc != null)
+                    Console.WriteLine($"{cache.GetType(guid).Name} ({provider.Provider}): {doc}");
+            }
         }
 
         private static void List()

@@ -32,6 +32,8 @@ namespace _3S.ElreVia.Core
 
         public static ILanguageModelManager LanguageModelMgrOrNull => ComponentManager.Singleton?.TryGetSystemInstance<ILanguageModelManager>();
 
+        public static ICompilerVersionManager CompilerVersionMgr => ComponentManager.Singleton.GetSystemInstance<ICompilerVersionManager>();
+
         public static IOptionStorage OptionStorage => ComponentManager.Singleton.GetSystemInstance<IOptionStorage>();
 
         public static IMessageStorage MessageStorage => ComponentManager.Singleton.GetSystemInstance<IMessageStorage>();

@@ -1,0 +1,41 @@
+// Stand-in for the host platform: a library manager: the names of the libraries it references.
+using System;
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.LibManObject;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A}")]
+    public class LibManObject : PlainObject, ILibManObject
+    {
+        private List<string> _libraries = new List<string>();
+
+        public int Count => _libraries.Count;
+
+        public ILibManItem this[int nIndex] => new LibItem(_libraries[nIndex]);
+
+        public void AddLibrary(string stName)
+        {
+            if (!_libraries.Contains(stName))
+                _libraries.Add(stName);
+        }
+
+        public override object Clone()
+        {
+            var clone = (LibManObject)base.Clone();
+            clone._libraries = new List<string>(_libraries);
+            return clone;
+        }
+
+        private sealed class LibItem : ILibManItem
+        {
+            public LibItem(string stName)
+            {
+                Name = stName;
+            }
+
+            public string Name { get; }
+        }
+    }
+}
