@@ -118,7 +118,8 @@ namespace HostRunner
                     break;
                 case "boot-application":
                     IMetaObjectStub application = Find(a[0]);
-                    ((OnlineManager)SystemInstances.OnlineMgr).WriteBootApplication(application.ObjectGuid, System.IO.Path.Combine(a[1], application.Name + ".app"));
+                    // The host names the boot application with a Windows path.
+                    ((OnlineManager)SystemInstances.OnlineMgr).WriteBootApplication(application.ObjectGuid, a[1] + "\\" + application.Name + ".app");
                     break;
                 case "device-files":
                     var device = (OnlineDevice)SystemInstances.OnlineMgr.GetOnlineDevice(Find(a[0]).ObjectGuid);
