@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.RuntimeStorage;
+using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>
+    /// The alarm configuration part as the host joins it. All tests share one project (the part's
+    /// listener follows only the first project switch); each test has its own device.
+    /// </summary>
+    [Collection("Host")]
+    public class AlarmConfigurationTests
+    {
+        private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
+        private const string ApplicationFactory = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
+        private const string AlarmConfigurationFactory = "9648A4D4-B4EA-4911-BF8B-CB330FFEE21B";
+        private const string AlarmGroup = "21F4ED1D-EC95-4666-820E-4ABF64D93D6B";
+        private const string Alarm = "24DB3D30-991E-4330-9002-3D2815BBA445";
+
+        private static int Project => SystemInstances.Engine.Projects.PrimaryProject.Handle;
+
+        /// <summary>A device (with alarm management when alarms is set) with an application and an alarm configuration.</summary>
+        private static string NewApplication(string stDevice, bool bAlarms = true)
+        {
+            if (SystemInstances.Engine.Projects.PrimaryProject == null)
+                Run.Run("new-project", "Alarms");
+            Run.Run("add-object", DeviceFactory, "-", stDevice, "4096", bAlarms ? "1000 0001" : "1000 0002");
+            Run.Run("add-object", ApplicationFactory, stDevice, "App");
+            return stDevice + "/App";
+        }
+
+        private static IObject Get(string stPath) => SystemInstances.ObjectMgr.GetObjectToRead(Project, Run.Find(stPath).ObjectGuid).Object;
+
+        /// <summary>The alarm group of the configuration (its text list has the same name).</summary>
+        private static IAlarmGroupObject Group(string stConfiguration) =>
+            Run.Find(stConfiguration).SubObjectGuids.Select(g => SystemInstances.ObjectMgr.GetObjectToRead(Project, g).Object).OfType<IAlarmGroupObject>().Single();
+
+        private static string[] Children(string stPath) =>
+            Run.Find(stPath).SubObjectGuids.Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(Project, g).Name).ToArray();
+
+        [Fact]
+        public void AddingAConfigurationAddsClassesStorageAndTask()
+        {
+            string app = NewApplication("PLC1");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+
+            Assert.Equal(new[] { "Error", "Warning", "Info", "AlarmStorage" }, Children(app + "/Alarm Configuration"));
+            var error = (IAlarmClassObject)Get(app + "/Alarm Configuration/Error");
+            Assert.Equal(10, error.Priority);
+            Assert.Equal(AcknowledgeMethod.Alternating, error.AcknowledgeMethod);
+            var storage = (IDatabaseFileAlarmStorageObject)Get(app + "/Alarm Configuration/AlarmStorage");
+            Assert.Equal("history", storage.SubDirectory);
+            Assert.Equal(5000UL, ((ICountRecordsLimit)storage.FileLimit).CountRecords);
+            Assert.Contains("AlarmManager.Alarm_Prg", ((TaskObject)Get(app + "/AlarmManagerTask")).Pous);
+            // Only one configuration an application, and none where the device has no alarms.
+            Assert.Throws<InvalidOperationException>(() => Run.Run("add-object", AlarmConfigurationFactory, app, "Second"));
+            string noAlarms = NewApplication("PLC2", false);
+            Assert.Throws<InvalidOperationException>(() => Run.Run("add-object", AlarmConfigurationFactory, noAlarms, "Alarm Configuration"));
+        }
+
+        [Fact]
+        public void AlarmGroupsKeepUniqueAlarmsInInternalIdOrder()
+        {
+            string app = NewApplication("PLC3");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, app + "/Alarm Configuration", "Motors");
+            var group = Group(app + "/Alarm Configuration");
+            Assert.Equal("Motors", group.TextList.MetaObject.Name);
+            foreach (string id in new[] { "Overheat", "Stalled", "Overheat" })
+            {
+                var alarm = ComponentManager.Singleton.CreateInstance<IAlarm>(new Guid(Alarm));
+                alarm.ID = id;
+                group.AddAlarm(alarm);
+            }
+            Assert.Equal(new[] { "Overheat", "Stalled" }, group.Alarms.Select(a => a.ID));
+            Assert.Equal(new uint[] { 1, 2 }, group.Alarms.Select(a => a.InternalID));
+            group.RemoveAlarm(group.GetAlarm("Overheat"));
+            Assert.Null(group.GetAlarm(1u));
+            Assert.Equal("Stalled", group.GetAlarm(2u).ID);
+        }
+
+        [Fact]
+        public void CodeGenerationDeclaresGroupsClassesAndStorage()
+        {
+            string app = NewApplication("PLC4");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, app + "/Alarm Configuration", "Pumps");
+            var group = Group(app + "/Alarm Configuration");
+            var alarm = ComponentManager.Singleton.CreateInstance<IAlarm>(new Guid(Alarm));
+            alarm.ID = "DryRun";
+            alarm.SetAlarmClass((IAlarmClassObject)Get(app + "/Alarm Configuration/Error"));
+            group.AddAlarm(alarm);
+
+            // Outside the build only the enums are generated; the whole code is put before compile.
+            Assert.DoesNotContain("gen_Inst_Pumps_AlarmGroup", LanguageModelManager.GetModel((ILanguageModelProvider)Get(app + "/Alarm Configuration")));
+            var languageModelMgr = (LanguageModelManager)SystemInstances.LanguageModelMgr;
+            languageModelMgr.Compile(Run.Find(app).ObjectGuid);
+            string model = languageModelMgr.PutModels.Single(m => m.Key == Get(app + "/Alarm Configuration")).Value;
+            Assert.Contains("gen_Inst_Pumps_AlarmGroup : __Alm_Pumps_AlarmGroup;", model);
+            Assert.Contains("gen_Inst_Error_AlarmClass : __Alm_Error_AlarmClass;", model);
+            Assert.Contains("gen_Storage : __Alm_AlarmStorage_AlarmStorage;", model);
+            Assert.Contains("GetMaxRecordCount := 5000;", LanguageModelManager.GetModel((ILanguageModelProvider)Get(app + "/Alarm Configuration/AlarmStorage")));
+            Assert.Contains("ID_DryRun", LanguageModelManager.GetModel((ILanguageModelProvider)group));
+        }
+
+        [Fact]
+        public void DownloadPutsTheDatabaseOnTheDeviceOnce()
+        {
+            string app = NewApplication("PLC5");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("download", app);
+            var device = (OnlineDevice)SystemInstances.OnlineMgr.GetOnlineDevice(Run.Find("PLC5").ObjectGuid);
+            Assert.Equal(new[] { "alarms/history/App.AlarmStorage.sqlite", "alarms/history/App.AlarmStorage.sqlite.metadata" }, device.Files.Keys);
+            Assert.Equal("6;2", System.Text.Encoding.ASCII.GetString(device.Files["alarms/history/App.AlarmStorage.sqlite.metadata"]));
+            byte[] database = device.Files["alarms/history/App.AlarmStorage.sqlite"];
+            Run.Run("download", app);
+            Assert.Same(database, device.Files["alarms/history/App.AlarmStorage.sqlite"]);
+        }
+
+        [Fact]
+        public void EditorPositionsPackRowSubelementAndColumn()
+        {
+            var calculator = ComponentManager.Singleton.CreateInstance<IEditorPositionCalculator2>(new Guid("F6838BCD-CAE1-4578-823F-8CE0B12BD9C2"));
+            EditorPosition position = calculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotification, calculator.CombineRows(2, 3), 5);
+            Assert.Equal(0x0000000200034500L, (long)position);
+            Assert.True(calculator.DetermineEditorPosition(position, out EmbeddedSubelement sub, out int major, out int minor, out byte col));
+            Assert.Equal((EmbeddedSubelement.AlarmNotification, 2, 3, (byte)5), (sub, major, minor, col));
+            Assert.False(calculator.DetermineEditorPosition(EditorPosition.Priority, out sub, out int _, out col));
+            Assert.Throws<ArgumentException>(() => calculator.CalculateEditorPosition(EmbeddedSubelement.AlarmList, 1, 32));
+        }
+
+        [Fact]
+        public void InputAssistantDocumentsOnlyAlarmEnums()
+        {
+            var provider = ComponentManager.Singleton.CreateInstance<IGeneratedCodeInputAssistantItemProvider2>(new Guid("43FE0B64-671E-4699-A719-A163A9383E89"));
+            Assert.Contains("Alarm Overheat of the alarm group Motors", provider.GetEmbeddedItemDocumentation("ID_Overheat", "Alm_Motors_Alarm_IDs"));
+            Assert.Null(provider.GetDocumentation("Motors_IDs"));
+            Assert.Null(provider.GetEmbeddedItemDocumentation("Overheat", "Alm_Motors_Alarm_IDs"));
+        }
+    }
+}
