@@ -139,6 +139,32 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void RefactoringRenamesVariablesInAlarmTexts()
+        {
+            string app = NewApplication("PLC6");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, app + "/Alarm Configuration", "Valves");
+            IAlarmGroupObject group = Group(app + "/Alarm Configuration");
+            var alarm = ComponentManager.Singleton.CreateInstance<IAlarm>(new Guid(Alarm));
+            alarm.ID = "Stuck";
+            alarm.Deactivation = "NOT bRun AND bRunning";
+            group.AddAlarm(alarm);
+            group.Deactivation = "bRun";
+            var support = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Refactoring.ISupportExternalRefactoring>(new Guid("C8FB61AE-C44B-4486-8B39-D4F8620535B7"));
+            Assert.True(support.Supports(typeof(RenameVariableOperation), group.GetType(), null));
+            Assert.False(support.Supports(typeof(RenameVariableOperation), typeof(TaskObject), null));
+
+            // The references the host finds: "bRun" in the alarm's deactivation and the group's.
+            SearchableTextBlock alarmText = group.GetSearchableTextBlocks().Single(b => b.Text == alarm.Deactivation);
+            var rename = new RenameVariableOperation("bRun", "xRun");
+            var references = new CrossRefCollection(new[] { new CrossReference(alarmText.Position, 4, "bRun", "xRun"), new CrossReference((long)EditorPosition.AlarmGroupDeactivation, 0, "bRun", "xRun") }
+                .Select(n => new System.Collections.Generic.KeyValuePair<_3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode, _3S.ElreVia.Refactoring.IRefactoringOperation>(n, rename)));
+            Assert.True(support.Perform(new _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs(rename), group.MetaObject, references));
+            Assert.Equal("NOT xRun AND bRunning", group.GetAlarm("Stuck").Deactivation);
+            Assert.Equal("xRun", group.Deactivation);
+        }
+
+        [Fact]
         public void InputAssistantDocumentsOnlyAlarmEnums()
         {
             var provider = ComponentManager.Singleton.CreateInstance<IGeneratedCodeInputAssistantItemProvider2>(new Guid("43FE0B64-671E-4699-A719-A163A9383E89"));

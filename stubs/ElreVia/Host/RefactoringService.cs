@@ -1,0 +1,96 @@
+// Stand-in for the host platform: the refactoring service: its helper applies rename and remove
+// operations to the references in object texts (CrossReference, RefactoringOperation).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Refactoring;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{B1A09F8E-7D6C-45B5-E4D3-C2B1A09F8E7D}")]
+    [SystemInterface("_3S.ElreVia.Refactoring.IRefactoringService")]
+    public class RefactoringService : IRefactoringService, IRefactoringHelper3
+    {
+        public object Helper => this;
+
+        public ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation) =>
+            new CrossRefCollection(nodes.Select(n => new KeyValuePair<ICrossReferenceNode, IRefactoringOperation>(n, operation)));
+
+        /// <summary>A rename replaces the old name at each reference of the position; a remove empties the text.</summary>
+        public bool PerformStandardOperationForTextSnippet(RefactoringExecutionPerformerEventArgs e, ICrossRefCollection crossReferences, Guid objectGuid, long nPosition, ref string stText)
+        {
+            bool bChanged = false;
+            foreach (ICrossReferenceNode node in crossReferences.Where(n => n.Position == nPosition).OrderByDescending(n => n.PositionOffset))
+            {
+                if (crossReferences[node] is IRefactoringRenameOperation rename
+                    && string.Compare(stText, node.PositionOffset, rename.OldName, 0, rename.OldName.Length, StringComparison.OrdinalIgnoreCase) == 0)
+                {
+                    stText = stText.Substring(0, node.PositionOffset) + rename.NewName + stText.Substring(node.PositionOffset + rename.OldName.Length);
+                    bChanged = true;
+                }
+                else if (crossReferences[node] is IRefactoringRemoveVariableOperation)
+                {
+                    stText = string.Empty;
+                    bChanged = true;
+                }
+            }
+            return bChanged;
+        }
+    }
+
+    public class CrossReference : ICrossReferenceNode2
+    {
+        public CrossReference(long nPosition, short nOffset, string stOldText, string stNewText)
+        {
+            Position = nPosition;
+            PositionOffset = nOffset;
+            ShadowedOldText = stOldText;
+            ShadowedNewText = stNewText;
+        }
+
+        public long Position { get; }
+
+        public short PositionOffset { get; }
+
+        public CrossReferenceMatchType MatchType => CrossReferenceMatchType.Full;
+
+        public string ShadowedOldText { get; }
+
+        public string ShadowedNewText { get; }
+    }
+
+    public class CrossRefCollection : ICrossRefCollection
+    {
+        private readonly List<KeyValuePair<ICrossReferenceNode, IRefactoringOperation>> _nodes;
+
+        public CrossRefCollection(IEnumerable<KeyValuePair<ICrossReferenceNode, IRefactoringOperation>> nodes)
+        {
+            _nodes = nodes.ToList();
+        }
+
+        public IRefactoringOperation this[ICrossReferenceNode node] => _nodes.First(n => n.Key == node).Value;
+
+        public IDictionary<long, ICrossRefCollection> SplitByPositionId() =>
+            _nodes.GroupBy(n => n.Key.Position).ToDictionary(g => g.Key, g => (ICrossRefCollection)new CrossRefCollection(g));
+
+        public IEnumerator<ICrossReferenceNode> GetEnumerator() => _nodes.Select(n => n.Key).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class RenameVariableOperation : IRefactoringRenameVariableOperation
+    {
+        public RenameVariableOperation(string stOldName, string stNewName)
+        {
+            OldName = stOldName;
+            NewName = stNewName;
+        }
+
+        public string OldName { get; }
+
+        public string NewName { get; }
+    }
+}
