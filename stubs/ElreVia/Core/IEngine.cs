@@ -1,7 +1,15 @@
 // Stand-in for the host platform: one version of the Engine interface.
+using _3S.ElreVia.Core.Views;
+
 namespace _3S.ElreVia.Core
 {
     public interface IEngine
     {
+        IProjects Projects { get; }
+
+        /// <summary>The main frame; null when the program runs without a user interface.</summary>
+        IFrame Frame { get; }
+
+        ICommandManager CommandManager { get; }
     }
 }

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the identification of a device description (type and id).
+namespace _3S.ElreVia.Core.Device
+{
+    public interface IDeviceIdentification
+    {
+        int Type { get; }
+
+        string Id { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: one open project; the handle is the key of its objects in the
+// object manager.
+namespace _3S.ElreVia.Core
+{
+    public interface IProject
+    {
+        int Handle { get; }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the LanguageModelUtilities interface.
+namespace _3S.ElreVia.LanguageModelUtilities
+{
+    public interface ILanguageModelUtilities2 : ILanguageModelUtilities
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: the refactoring service.
+namespace _3S.ElreVia.Refactoring
+{
+    public interface IRefactoringService
+    {
+    }
+}
