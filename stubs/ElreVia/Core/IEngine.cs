@@ -11,5 +11,8 @@ namespace _3S.ElreVia.Core
         IFrame Frame { get; }
 
         ICommandManager CommandManager { get; }
+
+        /// <summary>Raised once the main frame is shown.</summary>
+        event EngineStateHandler UIReady;
     }
 }

@@ -1,9 +1,15 @@
 // Stand-in for the host platform: one open project; the handle is the key of its objects in the
 // object manager.
+using System;
+
 namespace _3S.ElreVia.Core
 {
     public interface IProject
     {
         int Handle { get; }
+
+        string Id { get; }
+
+        Guid ActiveApplication { get; }
     }
 }

@@ -1,8 +1,16 @@
 // Stand-in for the host platform: the open projects of the engine.
+using System;
+
 namespace _3S.ElreVia.Core
 {
     public interface IProjects
     {
         IProject PrimaryProject { get; }
+
+        IProject[] Projects { get; }
+
+        IProject GetProjectByHandle(int nHandle);
+
+        IProject CreateProject(string stLocation, string stName, Guid[] attributes);
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.DeviceObject
     public interface IDeviceObject : IObject
     {
         IDeviceIdentification DeviceIdentification { get; }
+
+        /// <summary>The description of the device from its device description file.</summary>
+        IDeviceInfo DeviceInfo { get; }
     }
 }

@@ -9,11 +9,14 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
     public class Engine : IEngine10
     {
-        public IProjects Projects { get; } = new Projects();
+        public IProjects Projects { get; } = new OpenProjects();
 
-        /// <summary>The host runner has no main window: it runs as the program does without a user interface.</summary>
+        /// <summary>The host runner has no main window: it runs as the program does without a user
+        /// interface, so the frame is null and UIReady is never raised.</summary>
         public IFrame Frame => null;
 
         public ICommandManager CommandManager { get; } = new CommandManager();
+
+        public event EngineStateHandler UIReady;
     }
 }

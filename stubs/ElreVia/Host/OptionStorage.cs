@@ -1,4 +1,6 @@
 // Stand-in for the host platform: the option storage: keeps option values in memory.
+using System;
+using System.IO;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
 
@@ -8,5 +10,7 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Options.IOptionStorage")]
     public class OptionStorage : IOptionStorage4
     {
+        // Not joined yet: no job saves options.
+        public void Save(OptionRoot root, Stream stream) => throw new NotImplementedException();
     }
 }

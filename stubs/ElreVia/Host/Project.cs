@@ -1,15 +1,23 @@
-// Stand-in for the host platform: one project open in the engine.
+// Stand-in for the host platform: one project open in the engine; its objects are in the object manager.
+using System;
 using _3S.ElreVia.Core;
 
 namespace _3S.ElreVia.Host
 {
     public class Project : IProject5
     {
-        internal Project(int handle)
+        internal Project(int handle, string id)
         {
             Handle = handle;
+            Id = id;
         }
 
         public int Handle { get; }
+
+        /// <summary>The path of the project file.</summary>
+        public string Id { get; }
+
+        /// <summary>The application that build and login commands act on (set by the user).</summary>
+        public Guid ActiveApplication { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the host platform: the target-settings manager.
+using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -8,5 +9,7 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
     public class TargetSettingsManager : ITargetSettingsManager3
     {
+        // Not joined yet: no job reads target settings.
+        public ITargetSettingsCollection Settings => throw new NotImplementedException();
     }
 }

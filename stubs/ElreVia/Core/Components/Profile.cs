@@ -1,6 +1,7 @@
 // Stand-in for the host platform: one profile of the profile list. Every plug-in found is part of
-// it, at any version.
+// it, at any version, unless a constraint was set for it.
 using System;
+using System.Collections.Generic;
 
 namespace _3S.ElreVia.Core.Components
 {
@@ -13,7 +14,17 @@ namespace _3S.ElreVia.Core.Components
 
         public string Name { get; }
 
-        public VersionConstraint GetVersionConstraint(Guid plugInGuid) => new VersionConstraint(null);
+        private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
+
+        public VersionConstraint GetVersionConstraint(Guid plugInGuid)
+        {
+            return _constraints.TryGetValue(plugInGuid, out VersionConstraint constraint) ? constraint : new VersionConstraint(null);
+        }
+
+        public void SetVersionConstraint(Guid plugInGuid, VersionConstraint constraint)
+        {
+            _constraints[plugInGuid] = constraint ?? throw new ArgumentNullException(nameof(constraint));
+        }
 
         public bool IsExtension(Guid plugInGuid) => false;
     }

@@ -20,6 +20,12 @@ namespace _3S.ElreVia.Core.Components
             return versions?.Where(v => Version == null || v == Version).OrderByDescending(v => v).FirstOrDefault();
         }
 
+        /// <summary>The version itself when the constraint admits it, else null.</summary>
+        public Version FindVersion(Version version)
+        {
+            return Version == null || Version == version ? version : null;
+        }
+
         public override string ToString() => Version?.ToString() ?? "*";
     }
 }

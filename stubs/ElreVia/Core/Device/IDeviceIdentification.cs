@@ -1,4 +1,4 @@
-// Stand-in for the host platform: the identification of a device description (type and id).
+// Stand-in for the host platform: the identification of a device type.
 namespace _3S.ElreVia.Core.Device
 {
     public interface IDeviceIdentification
@@ -6,5 +6,7 @@ namespace _3S.ElreVia.Core.Device
         int Type { get; }
 
         string Id { get; }
+
+        string Version { get; }
     }
 }

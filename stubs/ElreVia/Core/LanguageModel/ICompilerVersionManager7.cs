@@ -1,7 +1,16 @@
 // Stand-in for the host platform: one version of the CompilerVersionManager interface.
+using System;
+
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompilerVersionManager7 : ICompilerVersionManager6
     {
+        Version[] AvailableCompilerVersions { get; }
+
+        Version CompilerVersionToUse(int nProjectHandle);
+
+        void SetCompilerVersion(Version version);
+
+        void ClearLanguageModel();
     }
 }

@@ -1,7 +1,22 @@
 // Stand-in for the host platform: one version of the LanguageModelManager interface.
+using System;
+
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ILanguageModelManager
     {
+        IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict);
+
+        IParser CreateParser(IScanner scanner);
+
+        /// <summary>Null when the application has not been compiled.</summary>
+        ICompileContext GetCompileContext(Guid applicationGuid);
+
+        bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded);
+
+        /// <summary>Throws an ArgumentException when the expression names no variable of the application.</summary>
+        IVarRef GetVarReference(Guid applicationGuid, string stExpression);
+
+        ISignature FindSignature(Guid objectGuid, out IPreCompileContext context);
     }
 }

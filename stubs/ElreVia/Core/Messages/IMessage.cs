@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one message of the message storage.
+// Stand-in for the host platform: a message about a place in an object of a project.
 using System;
 
 namespace _3S.ElreVia.Core.Messages

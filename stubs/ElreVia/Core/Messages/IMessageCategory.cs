@@ -1,12 +1,12 @@
-// Stand-in for the host platform: a category of the message storage (one tab of the message view).
+// Stand-in for the host platform: a category (a page) of the message window.
 using System.Drawing;
 
 namespace _3S.ElreVia.Core.Messages
 {
     public interface IMessageCategory
     {
-        string Text { get; }
-
         Icon Icon { get; }
+
+        string Text { get; }
     }
 }

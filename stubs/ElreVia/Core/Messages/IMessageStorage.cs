@@ -3,5 +3,8 @@ namespace _3S.ElreVia.Core.Messages
 {
     public interface IMessageStorage
     {
+        void AddMessage(IMessageCategory category, IMessage message);
+
+        IMessage[] GetMessages(IMessageCategory category);
     }
 }

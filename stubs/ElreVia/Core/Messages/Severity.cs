@@ -1,12 +1,13 @@
-// Stand-in for the host platform: the severity of a message.
-using System;
-
+// Stand-in for the host platform: how grave a message is.
 namespace _3S.ElreVia.Core.Messages
 {
-    [Flags]
     public enum Severity
     {
-        Error = 1,
-        Warning = 2,
+        FatalError,
+        Error,
+        Warning,
+        Information,
+        Text,
+        Hint
     }
 }

@@ -1,7 +1,11 @@
-// Stand-in for the host platform: an object of a project as the object manager hands it out.
+// Stand-in for the host platform: an object of a project together with its place in the project.
 namespace _3S.ElreVia.Core.Objects
 {
-    public interface IMetaObject
+    public interface IMetaObject : IMetaObjectStub
     {
+        IObject Object { get; }
+
+        /// <summary>True while the object is open for modification (GetObjectToModify until SetObject).</summary>
+        bool IsToModify { get; }
     }
 }

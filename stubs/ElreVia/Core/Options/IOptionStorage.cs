@@ -1,7 +1,11 @@
 // Stand-in for the host platform: one version of the OptionStorage interface.
+using System.IO;
+
 namespace _3S.ElreVia.Core.Options
 {
     public interface IOptionStorage
     {
+        /// <summary>Writes the options under the root to the stream.</summary>
+        void Save(OptionRoot root, Stream stream);
     }
 }

@@ -1,7 +1,20 @@
 // Stand-in for the host platform: one version of the Frame interface.
+using System;
+using System.Drawing;
+using _3S.ElreVia.Core.Objects;
+
 namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame
     {
+        IView ActiveView { get; set; }
+
+        IViewFactoryManager ViewFactoryManager { get; }
+
+        IView OpenView(Guid factoryGuid, string stInstanceData);
+
+        IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData);
+
+        Icon GetIconForObject(IMetaObjectStub mos, bool bOpen);
     }
 }

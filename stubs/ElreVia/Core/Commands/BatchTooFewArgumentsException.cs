@@ -1,0 +1,13 @@
+// Stand-in for the host platform: a batch command was given fewer arguments than it takes.
+using System;
+
+namespace _3S.ElreVia.Core.Commands
+{
+    public class BatchTooFewArgumentsException : ArgumentException
+    {
+        public BatchTooFewArgumentsException(string[] batchCommand, int nGiven, int nRequired)
+            : base($"{string.Join(" ", batchCommand ?? new string[0])}: {nGiven} arguments given, {nRequired} required.")
+        {
+        }
+    }
+}

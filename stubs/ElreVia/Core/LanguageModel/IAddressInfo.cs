@@ -1,0 +1,7 @@
+// Stand-in for the host platform: where a variable lies in the device's memory.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IAddressInfo
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the host platform: what an identifier in IEC text stands for.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IIdentifierInfo
+    {
+        UniversalIdentifierInfoFlags Flags { get; }
+
+        IVariable Variable { get; }
+
+        ISignature Signature { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the pre-compiled state of an application or library.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IPreCompileContext
+    {
+        /// <summary>Empty for the project's own POUs, else the library the signature comes from.</summary>
+        string LibraryPath { get; }
+    }
+}

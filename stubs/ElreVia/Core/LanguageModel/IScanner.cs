@@ -1,0 +1,17 @@
+// Stand-in for the host platform: splits IEC text into tokens.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IScanner
+    {
+        bool AllowMultipleUnderlines { get; set; }
+
+        TokenType GetNext(out IToken token);
+
+        string GetIdentifier(IToken token);
+
+        Operator GetOperator(IToken token);
+
+        /// <summary>Goes back to the given token, so that GetNext returns it again.</summary>
+        void SetPosition(IToken token);
+    }
+}

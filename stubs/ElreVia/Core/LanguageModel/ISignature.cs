@@ -1,0 +1,19 @@
+// Stand-in for the host platform: the compiled signature of a POU, DUT or GVL.
+using System;
+
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ISignature
+    {
+        string Name { get; }
+
+        Guid ObjectGuid { get; }
+
+        Operator POUType { get; }
+
+        /// <summary>Where the data of a function's instance lies; null for none.</summary>
+        object FPDataLocation { get; }
+
+        ISignature GetSubSignature(string stName);
+    }
+}

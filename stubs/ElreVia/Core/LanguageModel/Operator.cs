@@ -1,0 +1,9 @@
+// Stand-in for the host platform: IEC operators and keywords, also the kinds of a POU.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum Operator
+    {
+        Dot,
+        Function,
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the host platform: the kinds of a declared variable.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum VarFlag
+    {
+        InputFlag,
+        OutputFlag,
+        InOutFlag,
+        StaticFlag,
+        TempFlag,
+        GlobalFlag,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an object of the project tree that can go online (an application).
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IOnlineApplicationObject
+    {
+        string Name { get; }
+    }
+}

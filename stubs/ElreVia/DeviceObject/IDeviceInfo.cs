@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the description of a device from its device description file.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceInfo
+    {
+        /// <summary>The vendor's own XML block of the description; empty when it has none.</summary>
+        string Custom { get; }
+    }
+}
