@@ -136,7 +136,13 @@ namespace _3S.ElreVia.Core.Components
             return type == null ? null : GetOrCreateSystemInstance(type) as T;
         }
 
-        public bool IsSystemInstanceAvailable<T>() where T : class => FindSystemType(typeof(T)) != null;
+        /// <summary>True once the system instance has been created (see InstanceFactory.SystemInstanceCreated).</summary>
+        public bool IsSystemInstanceAvailable<T>() where T : class
+        {
+            Type type = FindSystemType(typeof(T));
+            lock (_systemInstances)
+                return type != null && _systemInstances.ContainsKey(type);
+        }
 
         public void NotifyUnhandledException(UnhandledExceptionEventArgs e) => UnhandledException?.Invoke(this, e);
 
