@@ -19,6 +19,7 @@
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
@@ -88,7 +89,7 @@ namespace HostRunner
                     List();
                     break;
                 case "new-project":
-                    SystemInstances.Engine.Projects.CreateProject(a[0], true);
+                    SystemInstances.Engine.Projects.CreateProject(Path.GetTempPath(), a[0], new[] { ProjectAttributes.Primary });
                     break;
                 case "add-object":
                     AddObject(new Guid(a[0]), a[1], a[2], a.Skip(3).ToArray());

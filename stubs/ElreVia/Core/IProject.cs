@@ -1,4 +1,7 @@
-// Stand-in for the host platform: an open project.
+// Stand-in for the host platform: one open project; the handle is the key of its objects in the
+// object manager.
+using System;
+
 namespace _3S.ElreVia.Core
 {
     public interface IProject
@@ -6,5 +9,10 @@ namespace _3S.ElreVia.Core
         int Handle { get; }
 
         string Name { get; }
+
+        /// <summary>The path of the project file.</summary>
+        string Id { get; }
+
+        Guid ActiveApplication { get; }
     }
 }

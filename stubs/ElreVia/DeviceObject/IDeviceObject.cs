@@ -1,4 +1,4 @@
-// Stand-in for the host platform: a device of a project.
+// Stand-in for the host platform: a device in the project tree.
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
 
@@ -7,5 +7,8 @@ namespace _3S.ElreVia.DeviceObject
     public interface IDeviceObject : IObject
     {
         IDeviceIdentification DeviceIdentification { get; }
+
+        /// <summary>The description of the device from its device description file.</summary>
+        IDeviceInfo DeviceInfo { get; }
     }
 }

@@ -33,5 +33,13 @@ namespace _3S.ElreVia.Host
             CompilerVersionChanged?.Invoke(this, new CompilerVersionChangedEventArgs(previous, newVersion));
             return true;
         }
+        // Not joined yet: no job runs through the compiler versions.
+        public Version[] AvailableCompilerVersions => throw new NotImplementedException();
+
+        public Version CompilerVersionToUse(int nProjectHandle) => throw new NotImplementedException();
+
+        public void SetCompilerVersion(Version version) => throw new NotImplementedException();
+
+        public void ClearLanguageModel() => throw new NotImplementedException();
     }
 }

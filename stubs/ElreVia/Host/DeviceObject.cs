@@ -1,4 +1,5 @@
-// Stand-in for the host platform: a device of a project, identified by device type and id.
+// Stand-in for the host platform: a device of a project, identified by device type and id. No
+// device descriptions are installed under the stand-in, so a device has no description (DeviceInfo).
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.DeviceObject;
@@ -16,6 +17,8 @@ namespace _3S.ElreVia.Host
         public IDeviceIdentification DeviceIdentification { get; }
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
+
+        public IDeviceInfo DeviceInfo => null;
 
         private sealed class Identification : IDeviceIdentification
         {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Views;
 
 namespace _3S.ElreVia.Host
 {
@@ -12,7 +13,6 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
     public class Engine : IEngine10, IMessageService, IResourceManager, ITemporaryFileService
     {
-        public IProjectManager Projects { get; } = new ProjectManager();
 
         public IResourceManager ResourceManager => this;
 
@@ -62,5 +62,14 @@ namespace _3S.ElreVia.Host
             {
             }
         }
+        public IProjects Projects { get; } = new OpenProjects();
+
+        /// <summary>The host runner has no main window: it runs as the program does without a user
+        /// interface, so the frame is null and UIReady is never raised.</summary>
+        public IFrame Frame => null;
+
+        public ICommandManager CommandManager { get; } = new CommandManager();
+
+        public event EngineStateHandler UIReady;
     }
 }

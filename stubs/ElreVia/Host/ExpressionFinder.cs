@@ -33,6 +33,9 @@ namespace _3S.ElreVia.Host
                 _text = stText;
             }
 
+            /// <summary>The finder does not compile: the type is not known.</summary>
+            public ICompiledType Type => null;
+
             public override string ToString() => _text;
         }
     }

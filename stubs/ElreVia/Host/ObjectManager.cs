@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the object manager: holds projects and their objects in memory.
 // Adding, modifying and removing objects raise the object manager's events and the changes of the
-// project's structure, as the host does.
+// project's structure, as the host does. An object is open for modification once at a time
+// (GetObjectToModify until SetObject).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,8 +25,10 @@ namespace _3S.ElreVia.Host
 
         public event ObjectModifiedEventHandler ObjectModified;
 
-        public void AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
+        public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
         {
+            if (obj == null)
+                throw new ArgumentNullException(nameof(obj));
             ProjectData project = Project(nProjectHandle);
             MetaObject parent = parentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, parentObjectGuid);
             IEnumerable<MetaObject> siblings = parent == null ? project.Objects.Values.Where(m => m.Parent == null) : parent.Children;
@@ -46,7 +49,10 @@ namespace _3S.ElreVia.Host
             obj.MetaObject = meta;
             ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
             project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
+            return objectGuid;
         }
+
+        public bool ExistsObject(int nProjectHandle, Guid objectGuid) => _projects.TryGetValue(nProjectHandle, out ProjectData project) && project.Objects.ContainsKey(objectGuid);
 
         public void RemoveObject(int nProjectHandle, Guid objectGuid)
         {
@@ -74,13 +80,16 @@ namespace _3S.ElreVia.Host
         public IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid)
         {
             MetaObject meta = Get(nProjectHandle, objectGuid);
+            if (meta.IsToModify)
+                throw new InvalidOperationException($"The object {objectGuid:B} is already open for modification.");
             meta.IsToModify = true;
             return meta;
         }
 
         public void SetObject(IMetaObject metaObject, bool bModified, object data)
         {
-            var meta = (MetaObject)metaObject;
+            if (!(metaObject is MetaObject meta) || !meta.IsToModify)
+                throw new InvalidOperationException("The object is not open for modification.");
             meta.IsToModify = false;
             if (bModified)
             {
@@ -117,6 +126,8 @@ namespace _3S.ElreVia.Host
         {
             if (!_projects.TryGetValue(nProjectHandle, out ProjectData project))
             {
+                if (SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle) == null)
+                    throw new ArgumentException("No open project has the handle " + nProjectHandle, nameof(nProjectHandle));
                 Profile active = ComponentManager.Singleton?.ActiveProfile;
                 project = new ProjectData { Profile = active == null ? null : new Profile(active.Name) };
                 _projects.Add(nProjectHandle, project);
@@ -189,6 +200,12 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public Type ObjectType => Object.GetType();
+
+            /// <summary>The stand-in's objects embed no further objects.</summary>
+            public Type[] EmbeddedObjectTypes => Type.EmptyTypes;
+
+            /// <summary>No properties are attached to objects under the stand-in.</summary>
+            public IObjectProperty GetProperty(Guid propertyGuid) => null;
 
             public IObject Object { get; }
 

@@ -1,10 +1,11 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
 // WriteBootApplication raise the events the host raises while it downloads an application or
-// writes its boot application to a folder.
+// writes its boot application to a folder. No application is ever online under the stand-in.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
@@ -31,5 +32,8 @@ namespace _3S.ElreVia.Host
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
             AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));
+        public IOnlineApplication GetApplication(Guid applicationGuid) => null;
+
+        public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new InvalidOperationException("No application is online.");
     }
 }

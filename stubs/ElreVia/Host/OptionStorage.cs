@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the option storage: keeps option values in memory.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
 
@@ -39,5 +40,7 @@ namespace _3S.ElreVia.Host
                 set => _values[stName] = value;
             }
         }
+        // Not joined yet: no job saves options.
+        public void Save(OptionRoot root, Stream stream) => throw new NotImplementedException();
     }
 }

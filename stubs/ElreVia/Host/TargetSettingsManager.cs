@@ -13,7 +13,7 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{06DBA501-46E6-4F76-A8C6-65C76FF1DDC5}")]
     [SystemInterface("_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
-    public class TargetSettingsManager : ITargetSettingsManager3, ITargetSettingsProvider, ITargetSettingsContainer
+    public class TargetSettingsManager : ITargetSettingsManager3, ITargetSettingsProvider, ITargetSettingsCollection
     {
         public const string FileName = "TargetSettings.txt";
         private readonly Dictionary<string, RegisteredSetting> _registered = new Dictionary<string, RegisteredSetting>(StringComparer.OrdinalIgnoreCase);
@@ -49,7 +49,7 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        public ITargetSettingsContainer Settings => this;
+        public ITargetSettingsCollection Settings => this;
 
         public IRegisteredTargetSetting GetSetting(string stPath) =>
             _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : throw new ArgumentException("No registered target setting " + stPath);

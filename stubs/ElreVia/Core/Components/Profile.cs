@@ -1,5 +1,5 @@
 // Stand-in for the host platform: one profile of the profile list. Every plug-in found is part of
-// it, at the newest version unless the profile pins a version.
+// it, at any version, unless a constraint was set for it.
 using System;
 using System.Collections.Generic;
 
@@ -16,10 +16,15 @@ namespace _3S.ElreVia.Core.Components
 
         private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
 
-        public VersionConstraint GetVersionConstraint(Guid plugInGuid) =>
-            _constraints.TryGetValue(plugInGuid, out VersionConstraint constraint) ? constraint : new NewestVersionConstraint();
+        public VersionConstraint GetVersionConstraint(Guid plugInGuid)
+        {
+            return _constraints.TryGetValue(plugInGuid, out VersionConstraint constraint) ? constraint : new VersionConstraint(null);
+        }
 
-        public void SetVersionConstraint(Guid plugInGuid, VersionConstraint constraint) => _constraints[plugInGuid] = constraint;
+        public void SetVersionConstraint(Guid plugInGuid, VersionConstraint constraint)
+        {
+            _constraints[plugInGuid] = constraint ?? throw new ArgumentNullException(nameof(constraint));
+        }
 
         public bool IsExtension(Guid plugInGuid) => false;
     }

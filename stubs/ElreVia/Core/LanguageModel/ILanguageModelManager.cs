@@ -14,5 +14,18 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Raised before an application (ApplicationGuid) or a library (Guid.Empty) is compiled.</summary>
         event EventHandler<CompileEventArgs> BeforeCompile;
+        IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict);
+
+        IParser CreateParser(IScanner scanner);
+
+        /// <summary>Null when the application has not been compiled.</summary>
+        ICompileContext GetCompileContext(Guid applicationGuid);
+
+        bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded);
+
+        /// <summary>Throws an ArgumentException when the expression names no variable of the application.</summary>
+        IVarRef GetVarReference(Guid applicationGuid, string stExpression);
+
+        ISignature FindSignature(Guid objectGuid, out IPreCompileContext context);
     }
 }

@@ -16,5 +16,11 @@ namespace _3S.ElreVia.Core.Objects
         string Name { get; }
 
         Type ObjectType { get; }
+
+        /// <summary>The types of the objects embedded in the object.</summary>
+        Type[] EmbeddedObjectTypes { get; }
+
+        /// <summary>The property of the object with the guid; null when it has none.</summary>
+        IObjectProperty GetProperty(Guid propertyGuid);
     }
 }

@@ -15,9 +15,11 @@ namespace _3S.ElreVia.Core.Objects
         event ObjectModifiedEventHandler ObjectModified;
 
         /// <summary>Adds obj below the parent (Guid.Empty: at the top of the project); the name must be free among the siblings of the same namespace.</summary>
-        void AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex);
+        Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex);
 
         void RemoveObject(int nProjectHandle, Guid objectGuid);
+
+        bool ExistsObject(int nProjectHandle, Guid objectGuid);
 
         IMetaObject GetObjectToRead(int nProjectHandle, Guid objectGuid);
 

@@ -1,5 +1,6 @@
 // Stand-in for the host platform: one version of the OnlineManager interface.
 using System;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Core.Online
 {
@@ -13,6 +14,10 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Raised after a boot application was written to a folder offline (Data: its file).</summary>
         event AfterOfflineBootApplicationEventHandler AfterOfflineBootApplication;
+        /// <summary>The online side of an application; null when the application was never online.</summary>
+        IOnlineApplication GetApplication(Guid applicationGuid);
+
+        IOnlineVarRef CreateWatch(IVarRef varRef);
     }
 
     public delegate void DuringApplicationDownloadEventHandler(object sender, OnlineEventArgs e);

@@ -3,6 +3,6 @@ namespace _3S.ElreVia.Core.TargetSettings
 {
     public interface ITargetSettingsManager
     {
-        ITargetSettingsContainer Settings { get; }
+        ITargetSettingsCollection Settings { get; }
     }
 }

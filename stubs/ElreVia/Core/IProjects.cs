@@ -1,0 +1,18 @@
+// Stand-in for the host platform: the open projects of the engine.
+using System;
+
+namespace _3S.ElreVia.Core
+{
+    public interface IProjects
+    {
+        IProject PrimaryProject { get; }
+
+        IProject[] Projects { get; }
+
+        event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+
+        IProject GetProjectByHandle(int nHandle);
+
+        IProject CreateProject(string stLocation, string stName, Guid[] attributes);
+    }
+}

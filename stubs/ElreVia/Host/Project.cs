@@ -1,0 +1,26 @@
+// Stand-in for the host platform: one project open in the engine; its objects are in the object manager.
+using System;
+using _3S.ElreVia.Core;
+
+namespace _3S.ElreVia.Host
+{
+    public class Project : IProject5
+    {
+        internal Project(int handle, string name, string id)
+        {
+            Handle = handle;
+            Name = name;
+            Id = id;
+        }
+
+        public int Handle { get; }
+
+        public string Name { get; }
+
+        /// <summary>The path of the project file.</summary>
+        public string Id { get; }
+
+        /// <summary>The application that build and login commands act on (set by the user).</summary>
+        public Guid ActiveApplication { get; set; }
+    }
+}
