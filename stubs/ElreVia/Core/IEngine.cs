@@ -3,5 +3,8 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine
     {
+        IProjects Projects { get; }
+
+        IResourceManager ResourceManager { get; }
     }
 }

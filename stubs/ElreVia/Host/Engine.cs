@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
     public class Engine : IEngine10
     {
+        public IProjects Projects { get; } = new Projects();
+
+        public IResourceManager ResourceManager { get; } = new ResourceManager();
     }
 }

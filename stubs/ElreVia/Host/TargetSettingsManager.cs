@@ -8,5 +8,6 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
     public class TargetSettingsManager : ITargetSettingsManager3
     {
+        public ITargetSettingsCollection Settings { get; } = new TargetSettingsCollection();
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.TargetSettings
 {
     public interface ITargetSettingsManager
     {
+        ITargetSettingsCollection Settings { get; }
     }
 }

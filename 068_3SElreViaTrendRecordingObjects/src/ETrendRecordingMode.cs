@@ -1,0 +1,12 @@
+namespace _3S.ElreVia.TrendRecordingObjects
+{
+	/// <summary>
+	/// When a trend recording records: on its own (the default of a new recording) or driven by a
+	/// signal, such as its condition.
+	/// </summary>
+	public enum ETrendRecordingMode
+	{
+		Automatic,
+		SignalDriven
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+
+namespace _3S.ElreVia.TrendRecordingObjects
+{
+	/// <summary>
+	/// One trend recording below a trend recording manager: its recording mode and the trace manager
+	/// packet with the recorded variables, the condition and the recording's name (PacketName).
+	/// </summary>
+	[TypeGuid("{D47FF8BF-22C5-4DDC-8B3B-30ED33B4D468}")]
+	[StorageVersion("3.5.5.0")]
+	public class TrendRecordingObject : GenericObject2, IObject
+	{
+		public static readonly Guid TREND_RECORDING_CLASS_NAMESPACE = new Guid("{D6FAB53F-0ED9-4472-931F-3ED5BA7916DF}");
+
+		[DefaultSerialization("RecordingMode")]
+		[StorageVersion("3.5.5.0")]
+		private ETrendRecordingMode _recordingMode = ETrendRecordingMode.Automatic;
+
+		[DefaultSerialization("Packet")]
+		[StorageVersion("3.5.5.0")]
+		private ITraceMgrPacket _packet;
+
+		/// <summary>
+		/// A new recording with an empty packet from the trace manager.
+		/// </summary>
+		public static TrendRecordingObject CreateInstance()
+		{
+			TrendRecordingObject trendRecording = new TrendRecordingObject();
+			trendRecording._packet = APEnvironment.CreateTraceMgrPacket();
+			return trendRecording;
+		}
+
+		public IMetaObject MetaObject { get; set; }
+
+		public ETrendRecordingMode RecordingMode
+		{
+			get { return _recordingMode; }
+			set { _recordingMode = value; }
+		}
+
+		public ITraceMgrPacket Packet
+		{
+			get { return _packet; }
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for the host platform: a device (controller) in the project tree.
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceObject : IObject
+    {
+        IDeviceIdentification DeviceIdentification { get; }
+    }
+}

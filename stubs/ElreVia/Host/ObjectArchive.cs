@@ -1,0 +1,100 @@
+// Stand-in for the host platform: the host's storage of objects, as XML. An object is written as
+// its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field: text for
+// strings, numbers, enums and guids; <Item> elements for arrays; a nested object for the rest.
+// Reading creates the object through the component manager and fills the fields it finds.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.Host
+{
+    public static class ObjectArchive
+    {
+        public static XElement Write(string stElementName, object obj)
+        {
+            var element = new XElement(stElementName);
+            WriteValue(element, obj);
+            return element;
+        }
+
+        public static object Read(XElement element)
+        {
+            Guid typeGuid = new Guid((string)element.Attribute("Type") ?? throw new FormatException(element.Name + " has no Type"));
+            object obj = ComponentManager.Singleton.CreateInstance(typeGuid);
+            ReadFields(element, obj);
+            return obj;
+        }
+
+        /// <summary>Fills the stored fields of the object from the element's Field children; a
+        /// field that the element does not name keeps its value, a key the object lacks throws.</summary>
+        public static void ReadFields(XElement element, object obj)
+        {
+            var fields = StoredFields(obj.GetType()).ToDictionary(f => f.Key, f => f.Value);
+            foreach (XElement fieldElement in element.Elements("Field"))
+            {
+                string key = (string)fieldElement.Attribute("Key");
+                if (!fields.TryGetValue(key, out FieldInfo field))
+                    throw new FormatException(obj.GetType().Name + " stores no field under the key " + key);
+                field.SetValue(obj, ReadValue(fieldElement, field.FieldType));
+            }
+        }
+
+        private static IEnumerable<KeyValuePair<string, FieldInfo>> StoredFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.GetCustomAttribute<DefaultSerializationAttribute>() is DefaultSerializationAttribute attribute)
+                        yield return new KeyValuePair<string, FieldInfo>(attribute.Key, field);
+        }
+
+        private static void WriteValue(XElement target, object value)
+        {
+            if (value == null)
+                target.SetAttributeValue("Null", true);
+            else if (value is string || value is Guid || value.GetType().IsPrimitive || value.GetType().IsEnum)
+                target.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
+            else if (value is Array array)
+                foreach (object item in array)
+                    target.Add(Write("Item", item));
+            else
+            {
+                Guid typeGuid = TypeGuidAttribute.FromObject(value)?.Guid ?? throw new ArgumentException(value.GetType() + " has no TypeGuid and cannot be stored");
+                target.SetAttributeValue("Type", typeGuid.ToString("B"));
+                foreach (var field in StoredFields(value.GetType()))
+                {
+                    var fieldElement = new XElement("Field", new XAttribute("Key", field.Key));
+                    WriteValue(fieldElement, field.Value.GetValue(value));
+                    target.Add(fieldElement);
+                }
+            }
+        }
+
+        private static object ReadValue(XElement source, Type type)
+        {
+            if ((bool?)source.Attribute("Null") == true)
+                return null;
+            if (type == typeof(string))
+                return source.Value;
+            if (type == typeof(Guid))
+                return new Guid(source.Value);
+            if (type.IsEnum)
+                return Enum.Parse(type, source.Value);
+            if (type.IsPrimitive)
+                return Convert.ChangeType(source.Value, type, CultureInfo.InvariantCulture);
+            if (type.IsArray)
+            {
+                var items = source.Elements("Item").Select(e => ReadValue(e, type.GetElementType())).ToList();
+                Array array = Array.CreateInstance(type.GetElementType(), items.Count);
+                for (int i = 0; i < items.Count; i++)
+                    array.SetValue(items[i], i);
+                return array;
+            }
+            return Read(source);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the host platform: the trace manager's packet, stored with its variables.
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{6872DD04-C62A-45D3-B1C6-86039AE1A4A9}")]
+    public class TraceMgrPacket : GenericObject2, ITraceMgrPacket
+    {
+        [DefaultSerialization("PacketName")]
+        private string _stPacketName = string.Empty;
+
+        [DefaultSerialization("Condition")]
+        private string _stCondition = string.Empty;
+
+        [DefaultSerialization("Variables")]
+        private ITraceMgrVariable[] _variables = new ITraceMgrVariable[0];
+
+        public string PacketName { get => _stPacketName; set => _stPacketName = value; }
+
+        public string Condition { get => _stCondition; set => _stCondition = value; }
+
+        public ITraceMgrVariable[] Variables { get => _variables; set => _variables = value; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the host platform: the trace manager's packet: the variables recorded together and
+// the condition under which they are recorded.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface ITraceMgrPacket
+    {
+        string PacketName { get; set; }
+
+        string Condition { get; set; }
+
+        ITraceMgrVariable[] Variables { get; set; }
+    }
+}
