@@ -135,8 +135,7 @@ namespace HostRunner
         private static XElement Stored(IMetaObject mo)
         {
             XElement element = ObjectArchive.Write("Object", mo.Object);
-            element.AddFirst(new XAttribute("Name", mo.Name));
-            return element;
+            return new XElement(element.Name, new XAttribute("Name", mo.Name), element.Attributes(), element.Nodes());
         }
 
         private static void OpenProject(string file)

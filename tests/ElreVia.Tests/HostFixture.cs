@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Does the host's start once: component manager, plug-in cache, profile, system instances.</summary>
+    public class HostFixture
+    {
+        public HostFixture()
+        {
+            HostRunner.Program.Start();
+        }
+    }
+
+    [CollectionDefinition("Host")]
+    public class HostCollection : ICollectionFixture<HostFixture>
+    {
+    }
+}
