@@ -5,7 +5,7 @@ using _3S.ElreVia.Core.Objects;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{BC692099-2139-4D86-BA9D-658368B30764}")]
-    public class ApplicationObject : GenericObject2, IObject
+    public class PlainApplicationObject : GenericObject2, IObject
     {
         public IMetaObject MetaObject { get; set; }
     }

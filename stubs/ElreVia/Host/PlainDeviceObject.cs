@@ -8,7 +8,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{07771248-2FB9-4459-A7FF-459E3C742ED3}")]
-    public class DeviceObject : GenericObject2, IDeviceObject
+    public class PlainDeviceObject : GenericObject2, IDeviceObject
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
