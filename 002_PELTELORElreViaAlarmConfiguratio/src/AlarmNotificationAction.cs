@@ -1,6 +1,7 @@
 using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects

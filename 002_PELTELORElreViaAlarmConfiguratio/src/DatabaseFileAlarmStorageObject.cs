@@ -4,6 +4,7 @@ using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.TargetSettings;

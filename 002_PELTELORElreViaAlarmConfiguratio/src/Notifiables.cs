@@ -4,6 +4,7 @@ using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects

@@ -16,17 +16,32 @@
 //   device-files <device>                  the files on the device
 //   input-assistant <item> [<parent item>] the documentation of generated items from every provider
 //   messages                               the messages collected
+//   open-project <file.xml>                opens a project (the stand-in's archive form) as the primary project
+//   show <object>                          prints the object as the host stores it
+//   create-component <type-guid> [key=value ...]  creates a component, fills stored fields, prints it and its stored form
+//   target-setting <device> <path> <value> writes one target setting of the device's description
+//   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
+//   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
+//                                          applies a refactoring with the given cross references to the object
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.VisualElem;
 
 namespace HostRunner
 {
@@ -130,6 +145,24 @@ namespace HostRunner
                 case "input-assistant":
                     InputAssistant(a[0], a.Length > 1 ? a[1] : null);
                     break;
+                case "open-project":
+                    OpenProject(a[0]);
+                    break;
+                case "show":
+                    Console.WriteLine(Stored(Resolve(a[0])));
+                    break;
+                case "create-component":
+                    Create(new Guid(a[0]), a.Skip(1));
+                    break;
+                case "target-setting":
+                    TargetSetting(a[0], a[1], a[2]);
+                    break;
+                case "sync-files":
+                    SyncFiles(a[0], a[1]);
+                    break;
+                case "refactor":
+                    Refactor(new[] { verb }.Concat(a).ToArray());
+                    break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
                         Console.WriteLine($"{message.Severity}: {message.Text}");
@@ -168,11 +201,16 @@ namespace HostRunner
                 obj = factory.Create(batchArguments);
             else
             {
-                // The dialog shows the factory's wizard page and its name box before it creates.
-                using (System.Windows.Forms.Control page = factory.WizardPage)
+                // The dialog shows the factory's wizard page and its name box; the page must
+                // validate before the factory creates.
+                using (Control page = factory.WizardPage)
                 {
                     if (factory.ObjectNameControl != null)
                         factory.ObjectNameControl.Text = stName;
+                    string message = null;
+                    Control failed = null;
+                    if (page is IValidateableControl validateable && !validateable.Validate(ref message, ref failed))
+                        throw new InvalidOperationException($"{factory.Name}: {message}");
                     obj = factory.Create();
                 }
             }
@@ -227,6 +265,123 @@ namespace HostRunner
                 string implements = string.Join(", ", all.Where(i => !all.Any(o => o != i && i.IsAssignableFrom(o))).Select(i => i.Name).OrderBy(n => n));
                 Console.WriteLine($"{guid:B}\t{type.FullName}\t{implements}\t{type.Assembly.GetName().Name}");
             }
+        }
+
+        private static IEnumerable<T> Components<T>() where T : class
+        {
+            return ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance<T>(g)).ToList();
+        }
+
+        private static IMetaObject Resolve(string path) => SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(path).ObjectGuid);
+
+        private static XElement Stored(IMetaObject mo)
+        {
+            XElement element = ObjectArchive.Write("Object", mo.Object);
+            return new XElement(element.Name, new XAttribute("Name", mo.Name), element.Attributes(), element.Nodes());
+        }
+
+        private static void OpenProject(string file)
+        {
+            XDocument doc = XDocument.Load(file);
+            string path = Path.GetFullPath(file);
+            IProject project = SystemInstances.Engine.Projects.CreateProject(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path), new[] { ProjectAttributes.Primary });
+            int count = 0;
+            void AddObjects(Guid parent, XElement element)
+            {
+                foreach (XElement child in element.Elements("Object"))
+                {
+                    var obj = (IObject)ObjectArchive.Read(child);
+                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
+                    count++;
+                    AddObjects(guid, child);
+                }
+            }
+            AddObjects(Guid.Empty, doc.Root);
+            Console.WriteLine($"opened {file}: {count} objects");
+        }
+
+        private static void Create(Guid typeGuid, IEnumerable<string> values)
+        {
+            object obj = ComponentManager.Singleton.CreateInstance(typeGuid);
+            var fields = values.Select(v => v.Split(new[] { '=' }, 2)).Select(kv => new XElement("Field", new XAttribute("Key", kv[0]), kv[1]));
+            ObjectArchive.ReadFields(new XElement("Object", fields), obj);
+            Console.WriteLine(obj.GetType().FullName);
+            foreach (var property in obj.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0))
+                Console.WriteLine($"  {property.Name} = {property.GetValue(obj)}");
+            Console.WriteLine(ObjectArchive.Write("Object", obj));
+        }
+
+        private static void TargetSetting(string devicePath, string settingPath, string value)
+        {
+            var device = (IDeviceObject)Resolve(devicePath).Object;
+            ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).SetValue(device.DeviceIdentification, settingPath, value);
+        }
+
+        /// <summary>As a download does: every sync-file provider that is not up to date names its files
+        /// for the device; each file is prepared, read and written below the folder, which stands for
+        /// the device's file system ("$trend$" is the folder "trend").</summary>
+        private static void SyncFiles(string devicePath, string folder)
+        {
+            Guid device = Resolve(devicePath).ObjectGuid;
+            foreach (ISyncOnlineFileProvider provider in Components<ISyncOnlineFileProvider>())
+            {
+                if (provider.IsUpToDate(device))
+                    continue;
+                IList<ISyncOnlineFile> files = provider.UpdateFileInformation(device);
+                Console.WriteLine($"{provider.Name}: {files.Count} file(s)");
+                foreach (var application in files.GroupBy(f => f.Application))
+                {
+                    var provider2 = provider as ISyncOnlineFileProvider2;
+                    SyncOnlineFileTiming timing = application.First().Timing;
+                    if (!(provider2?.PrepareTransfer(device, application.Key, timing, false) ?? provider.PrepareTransfer(device, application.Key, timing)))
+                        continue;
+                    foreach (ISyncOnlineFile file in application)
+                    {
+                        string name = string.IsNullOrEmpty(file.RtsFileName) ? file.Name : file.RtsFileName;
+                        string dir = Path.Combine(folder, Path.Combine(file.RtsFilePath.Split('/').Select(s => s.Trim('$')).ToArray()));
+                        Directory.CreateDirectory(dir);
+                        using (Stream source = file.IsDynamicStream ? provider2.GetStream(device, application.Key, name, file.Tag) : provider.GetFileStream(device, application.Key, name, file.Tag))
+                        using (FileStream target = File.Create(Path.Combine(dir, name)))
+                            source.CopyTo(target);
+                        Console.WriteLine($"  {file.RtsFilePath}/{name} ({new FileInfo(Path.Combine(dir, name)).Length} bytes): {file.Description}");
+                    }
+                    provider.CleanUpTransfer(device, application.Key);
+                }
+            }
+        }
+
+        /// <summary>As the refactoring service does for objects that the compiler does not edit: each
+        /// component that supports the operation for the object's type performs it on the object.</summary>
+        private static void Refactor(string[] a)
+        {
+            IMetaObject mo = Resolve(a[2]);
+            IRefactoringOperation operation;
+            int first = 5;
+            switch (a[1])
+            {
+                case "rename-variable": operation = new RenameVariableOperation(a[3], a[4]); break;
+                case "rename-signature": operation = new RenameSignatureOperation(a[3], a[4]); break;
+                case "remove-variable": operation = new RemoveVariableOperation(a[3]); first = 4; break;
+                default: throw new ArgumentException("unknown refactoring " + a[1]);
+            }
+            var calculator = new TraceEditorPositionCalculator();
+            var references = new CrossRefCollection();
+            foreach (string[] r in a.Skip(first).Select(r => r.Split(':')))
+            {
+                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), int.Parse(r[1]));
+                references.Add(new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
+            }
+            bool changed = false;
+            foreach (ISupportExternalRefactoring support in Components<ISupportExternalRefactoring>())
+            {
+                if (!support.Supports(operation.GetType(), mo.Object.GetType(), new Type[0]))
+                    continue;
+                IMetaObject toModify = SystemInstances.ObjectMgr.GetObjectToModify(mo.ProjectHandle, mo.ObjectGuid);
+                bool performed = support.Perform(new RefactoringExecutionPerformerEventArgs(operation), toModify, references);
+                SystemInstances.ObjectMgr.SetObject(toModify, true, null);
+                changed |= performed;
+            }
+            Console.WriteLine(changed ? $"{a[2]} changed" : $"{a[2]} unchanged");
         }
     }
 }

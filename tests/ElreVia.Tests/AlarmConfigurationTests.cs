@@ -157,8 +157,9 @@ namespace ElreVia.Tests
             // The references the host finds: "bRun" in the alarm's deactivation and the group's.
             SearchableTextBlock alarmText = group.GetSearchableTextBlocks().Single(b => b.Text == alarm.Deactivation);
             var rename = new RenameVariableOperation("bRun", "xRun");
-            var references = new CrossRefCollection(new[] { new CrossReference(alarmText.Position, 4, "bRun", "xRun"), new CrossReference((long)EditorPosition.AlarmGroupDeactivation, 0, "bRun", "xRun") }
-                .Select(n => new System.Collections.Generic.KeyValuePair<_3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode, _3S.ElreVia.Refactoring.IRefactoringOperation>(n, rename)));
+            var references = new CrossRefCollection();
+            references.Add(new CrossReference(alarmText.Position, 4, "bRun", "xRun"), rename);
+            references.Add(new CrossReference((long)EditorPosition.AlarmGroupDeactivation, 0, "bRun", "xRun"), rename);
             Assert.True(support.Perform(new _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs(rename), group.MetaObject, references));
             Assert.Equal("NOT xRun AND bRunning", group.GetAlarm("Stuck").Deactivation);
             Assert.Equal("xRun", group.Deactivation);

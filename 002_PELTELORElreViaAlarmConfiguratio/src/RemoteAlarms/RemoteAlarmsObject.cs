@@ -1,5 +1,6 @@
 using System;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms

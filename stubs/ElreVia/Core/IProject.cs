@@ -13,6 +13,9 @@ namespace _3S.ElreVia.Core
         /// <summary>The path of the project file.</summary>
         string Id { get; }
 
+        /// <summary>The path of the project file.</summary>
+        string Path { get; }
+
         Guid ActiveApplication { get; }
     }
 }

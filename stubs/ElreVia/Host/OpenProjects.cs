@@ -12,7 +12,8 @@ namespace _3S.ElreVia.Host
     {
         private readonly List<Project> _projects = new List<Project>();
 
-        public IProject PrimaryProject { get; private set; }
+        /// <summary>Set by the test of a case without primary project; it announces nothing.</summary>
+        public IProject PrimaryProject { get; set; }
 
         public IProject[] Projects => _projects.ToArray();
 

@@ -20,6 +20,8 @@ namespace _3S.ElreVia.Host
         /// <summary>The path of the project file.</summary>
         public string Id { get; }
 
+        public string Path => Id;
+
         /// <summary>The application that build and login commands act on (set by the user).</summary>
         public Guid ActiveApplication { get; set; }
     }

@@ -16,8 +16,13 @@ namespace _3S.ElreVia.Host
     {
         public object Helper => this;
 
-        public ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation) =>
-            new CrossRefCollection(nodes.Select(n => new KeyValuePair<ICrossReferenceNode, IRefactoringOperation>(n, operation)));
+        public ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation)
+        {
+            var collection = new CrossRefCollection();
+            foreach (ICrossReferenceNode node in nodes)
+                collection.Add(node, operation);
+            return collection;
+        }
 
         /// <summary>A rename replaces the old name at each reference of the position; a remove empties the text.</summary>
         public bool PerformStandardOperationForTextSnippet(RefactoringExecutionPerformerEventArgs e, ICrossRefCollection crossReferences, Guid objectGuid, long nPosition, ref string stText)
@@ -39,58 +44,5 @@ namespace _3S.ElreVia.Host
             }
             return bChanged;
         }
-    }
-
-    public class CrossReference : ICrossReferenceNode2
-    {
-        public CrossReference(long nPosition, short nOffset, string stOldText, string stNewText)
-        {
-            Position = nPosition;
-            PositionOffset = nOffset;
-            ShadowedOldText = stOldText;
-            ShadowedNewText = stNewText;
-        }
-
-        public long Position { get; }
-
-        public short PositionOffset { get; }
-
-        public CrossReferenceMatchType MatchType => CrossReferenceMatchType.Full;
-
-        public string ShadowedOldText { get; }
-
-        public string ShadowedNewText { get; }
-    }
-
-    public class CrossRefCollection : ICrossRefCollection
-    {
-        private readonly List<KeyValuePair<ICrossReferenceNode, IRefactoringOperation>> _nodes;
-
-        public CrossRefCollection(IEnumerable<KeyValuePair<ICrossReferenceNode, IRefactoringOperation>> nodes)
-        {
-            _nodes = nodes.ToList();
-        }
-
-        public IRefactoringOperation this[ICrossReferenceNode node] => _nodes.First(n => n.Key == node).Value;
-
-        public IDictionary<long, ICrossRefCollection> SplitByPositionId() =>
-            _nodes.GroupBy(n => n.Key.Position).ToDictionary(g => g.Key, g => (ICrossRefCollection)new CrossRefCollection(g));
-
-        public IEnumerator<ICrossReferenceNode> GetEnumerator() => _nodes.Select(n => n.Key).GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public class RenameVariableOperation : IRefactoringRenameVariableOperation
-    {
-        public RenameVariableOperation(string stOldName, string stNewName)
-        {
-            OldName = stOldName;
-            NewName = stNewName;
-        }
-
-        public string OldName { get; }
-
-        public string NewName { get; }
     }
 }

@@ -61,6 +61,15 @@ namespace _3S.ElreVia.Host
             return _devices.TryGetValue(key, out DeviceSettings settings) ? settings : new DeviceSettings();
         }
 
+        /// <summary>Writes one setting of the device type (the host's device description editor does this).</summary>
+        public void SetValue(IDeviceIdentification deviceId, string stPath, string stValue)
+        {
+            string key = deviceId.Type + " " + deviceId.Id;
+            if (!_devices.TryGetValue(key, out DeviceSettings settings))
+                _devices[key] = settings = new DeviceSettings();
+            settings.Values[stPath] = stValue;
+        }
+
         private static object Parse(string value)
         {
             if (bool.TryParse(value, out bool b))

@@ -4,6 +4,7 @@ namespace _3S.ElreVia.LanguageModelUtilities
     public enum CrossReferenceMatchType
     {
         Full,
-        Partial
+        Partial,
+        ByName
     }
 }

@@ -4,6 +4,7 @@ namespace _3S.ElreVia.RuntimeStorage
     public enum FileLimit
     {
         NoLimit = 0,
+        NoFileLimit = NoLimit,
         CountRecords = 1,
         RecordCount = CountRecords,
         StorageSize = 2,

@@ -4,8 +4,11 @@ namespace _3S.ElreVia.RuntimeStorage
     public enum StorageSizeUnit : long
     {
         BYTE = 1,
+        Byte = BYTE,
         Kilobytes = 1024,
+        KiloByte = Kilobytes,
         Megabytes = 1024 * 1024,
+        MegaByte = Megabytes,
         Gigabytes = 1024 * 1024 * 1024
     }
 }

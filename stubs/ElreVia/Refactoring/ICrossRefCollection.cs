@@ -1,8 +1,9 @@
-// Stand-in for the host platform: the cross references of an object, each with the refactoring operation to apply there.
+// Stand-in for the host platform: the cross references of one object that a refactoring touches,
+// each with the operation to apply there.
 using System.Collections.Generic;
-using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.LanguageModelUtilities;
 
-namespace _3S.ElreVia.LanguageModelUtilities
+namespace _3S.ElreVia.Refactoring
 {
     public interface ICrossRefCollection : IEnumerable<ICrossReferenceNode>
     {
