@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine3 : IEngine2
     {
+        IOEMCustomization OEMCustomization { get; }
     }
 }

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.LanguageModel.ILanguageModelManager")]
     public class LanguageModelManager : ILanguageModelManager30
     {
+        public IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode) => new ConverterToIEC(bWithoutTypePrefix);
+
+        public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
     }
 }

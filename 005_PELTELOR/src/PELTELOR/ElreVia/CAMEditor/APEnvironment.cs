@@ -1,12 +1,12 @@
 using System;
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.PropertyView;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.CAMEditor
         /// </summary>
         public DependencyBag()
         {
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
         }
 
         public void InjectionComplete()

@@ -1,14 +1,14 @@
 using System;
 using System.Collections;
 using System.Text;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.CAMObject;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.CAMObject;
 using System.IO;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

@@ -4,18 +4,18 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.ToolBox;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Core.Printing;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.ToolBox;
+using _3S.ElreVia.PropertyView;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {
@@ -901,7 +901,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 					nodesAL.CopyTo(nodes);
 					return nodes;
 				}
-				catch(Core.Objects.InvalidProjectHandleException)
+				catch(_3S.ElreVia.Core.Objects.InvalidProjectHandleException)
 				{
 					return new IPropertyViewNode[0];
 				}
@@ -1125,7 +1125,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 						else
 						{
 							//IEC-Conversion within a constant literal analogous to "3.14159265"
-							convFrom.GetReal(e.Values[i].ToString(), ref iecvalue, ref convtypeclass);
+							convFrom.GetReal(e.Values[i].ToString(), out iecvalue, out convtypeclass);
 							inputValue = (double)iecvalue;
 						}
 
@@ -1235,7 +1235,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 								else
 								{
 									//IEC-Conversion within a constant literal analogous to "3.14159265"
-									convFrom.GetReal(e.Values[i].ToString(), ref iecvalue, ref convtypeclass);
+									convFrom.GetReal(e.Values[i].ToString(), out iecvalue, out convtypeclass);
 									x = (double)iecvalue;
 								}
 							}

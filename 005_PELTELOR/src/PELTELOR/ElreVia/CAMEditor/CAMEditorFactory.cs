@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Views;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Views;
 using System;
 using System.Drawing;
 
@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.CAMEditor
         /// </summary>
         public bool AcceptsObjectType(Type objectItfType, Type[] embeddedObjectItfTypes)
         {
-            return typeof(CAMObject.ICAMObject).IsAssignableFrom(objectItfType);
+            return typeof(_3S.ElreVia.CAMObject.ICAMObject).IsAssignableFrom(objectItfType);
         }
 
         public Icon LargeIcon

@@ -2,9 +2,9 @@
    using System.ComponentModel;
    using System.Drawing;
    using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-   using PELTELOR.ElreVia.CAMObject;
-   using PELTELOR.ElreVia.ToolBox;
+using _3S.ElreVia.Core;
+   using _3S.ElreVia.CAMObject;
+   using _3S.ElreVia.ToolBox;
    
    namespace PELTELOR.ElreVia.CAMEditor
    {
@@ -26,10 +26,10 @@ using PELTELOR.ElreVia.Core;
    		/// built from this grid.
    		/// </summary>
    		internal const int _iNumberOfGridPoints = 200;
-   		private PELTELOR.ElreVia._PlotLib.PlotLib _plPosition;
-   		private PELTELOR.ElreVia._PlotLib.PlotLib _plVelocity;
-   		private PELTELOR.ElreVia._PlotLib.PlotLib _plAcceleration;
-   		private PELTELOR.ElreVia._PlotLib.PlotLib _plJerk;
+   		private _3S.ElreVia._PlotLib.PlotLib _plPosition;
+   		private _3S.ElreVia._PlotLib.PlotLib _plVelocity;
+   		private _3S.ElreVia._PlotLib.PlotLib _plAcceleration;
+   		private _3S.ElreVia._PlotLib.PlotLib _plJerk;
    		private CAMEditor _editor;
    	
    		public const int SPACEFORLABEL = 10;
@@ -87,10 +87,10 @@ private System.Windows.Forms.Panel panel1;
    			// This call is required by the Windows.Forms Designer.
    			InitializeComponent();
    			
-   			_plPosition = new PELTELOR.ElreVia._PlotLib.PlotLib();
-   			_plVelocity = new PELTELOR.ElreVia._PlotLib.PlotLib();
-   			_plAcceleration = new PELTELOR.ElreVia._PlotLib.PlotLib();
-   			_plJerk = new PELTELOR.ElreVia._PlotLib.PlotLib();
+   			_plPosition = new _3S.ElreVia._PlotLib.PlotLib();
+   			_plVelocity = new _3S.ElreVia._PlotLib.PlotLib();
+   			_plAcceleration = new _3S.ElreVia._PlotLib.PlotLib();
+   			_plJerk = new _3S.ElreVia._PlotLib.PlotLib();
    			
    			// Each plot gets one axis system here. Graphs_Update and SetMasterScale/SetSlaveScale
    			// later look it up as axis 0.
@@ -288,12 +288,12 @@ private System.Windows.Forms.Panel panel1;
    			_plVelocity.BeginUpdate();
    			_plAcceleration.BeginUpdate();
    			_plJerk.BeginUpdate();
-   			CAMObject.ICAMObject pCAM = _editor.GetCAMObject(false);
+   			_3S.ElreVia.CAMObject.ICAMObject pCAM = _editor.GetCAMObject(false);
    			// This return comes after the BeginUpdate calls, so without an ICAMObject2 the
    			// matching EndUpdate calls are not reached.
-   			if(pCAM==null || !(pCAM is CAMObject.ICAMObject2)) return;
+   			if(pCAM==null || !(pCAM is _3S.ElreVia.CAMObject.ICAMObject2)) return;
    			
-   			CAMObject.ICAMObject2 pCAMObject = (CAMObject.ICAMObject2) pCAM;
+   			_3S.ElreVia.CAMObject.ICAMObject2 pCAMObject = (_3S.ElreVia.CAMObject.ICAMObject2) pCAM;
    			
    			// Update Scale for position graph.
    			SetMasterScale(_plPosition, pCAMObject.Dimension);
@@ -345,7 +345,7 @@ private System.Windows.Forms.Panel panel1;
    		bool CheckSelection()
    		{
    			// Assumes the cam is an ICAMObject2, as UpdateObject has already checked.
-   			CAMObject.ICAMObject2 pCAMObject = _editor.GetCAMObject(false) as CAMObject.ICAMObject2;
+   			_3S.ElreVia.CAMObject.ICAMObject2 pCAMObject = _editor.GetCAMObject(false) as _3S.ElreVia.CAMObject.ICAMObject2;
    			if(_editor.Selection is ICAMPoint) {
    				for(int i=0; i<pCAMObject.NumberOfPoints; i++) {
    					if(pCAMObject.GetPoint(i).Equals(_editor.Selection)) break;
@@ -392,22 +392,22 @@ private System.Windows.Forms.Panel panel1;
    			// Graph 0 on each plot is the sampled curve. The mouse code reads the axis system
    			// through GetGraph(0), so this graph must stay first.
    			_plPosition.ClearGraphList();
-   			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphPos = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the position.
+   			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphPos = new _3S.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the position.
    			pGraphPos.pPen = new System.Drawing.Pen(System.Drawing.Color.Black, 1.0F);
    			_plPosition.AddGraph(_plPosition.GetAxis(0), pGraphPos);
    			
    			_plVelocity.ClearGraphList();
-   			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphVel = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the velocity.
+   			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphVel = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the velocity.
    			pGraphVel.pPen = new System.Drawing.Pen(System.Drawing.Color.Blue, 1.0F);
    			_plVelocity.AddGraph(_plVelocity.GetAxis(0), pGraphVel);
    			
    			_plAcceleration.ClearGraphList();
-   			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphAcl = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the acceleration.
+   			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphAcl = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the acceleration.
    			pGraphAcl.pPen = new System.Drawing.Pen(System.Drawing.Color.Green, 1.0F);
    			_plAcceleration.AddGraph(_plAcceleration.GetAxis(0), pGraphAcl);
    			
    			_plJerk.ClearGraphList();
-   			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphJerk = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the Jerk.
+   			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphJerk = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();  // Standard graph for the Jerk.
    			pGraphJerk.pPen = new System.Drawing.Pen(System.Drawing.Color.Orange, 1.0F);
    			_plJerk.AddGraph(_plJerk.GetAxis(0), pGraphJerk);
    			
@@ -436,7 +436,7 @@ private System.Windows.Forms.Panel panel1;
 			// The tappet graph is added only when tappets exist. Its FillData below uses the same
 			// condition, so the later indices stay aligned.
 			if (iNumberTappets > 0) {
-				PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphTapPos = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();
+				_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphTapPos = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();
 				pGraphTapPos.pPen = new System.Drawing.Pen(System.Drawing.Color.Gray, 1.0F);
 				pGraphTapPos.nType = 6; // Force point by point graph.
 				_plPosition.AddGraph(_plPosition.GetAxis(0), pGraphTapPos);
@@ -451,13 +451,13 @@ private System.Windows.Forms.Panel panel1;
    			// Selection graphs are drawn with 4-pixel pens, so they stand out over the 1-pixel
    			// curves.
    			if (_editor.Selection != null) {
-   				PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelPos = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();
+   				_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelPos = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();
 				pGraphSelPos.pPen = new System.Drawing.Pen(System.Drawing.Color.Black, 4.0F);
-   				PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelVel = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();
+   				_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelVel = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();
 				pGraphSelVel.pPen = new System.Drawing.Pen(System.Drawing.Color.Blue, 4.0F);
-				PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelAcl = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();
+				_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelAcl = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();
 				pGraphSelAcl.pPen = new System.Drawing.Pen(System.Drawing.Color.Green, 4.0F);
-				PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelJerk = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass();
+				_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphSelJerk = new _3S.ElreVia._PlotLib.GraphTypeConfigClass();
 				pGraphSelJerk.pPen = new System.Drawing.Pen(System.Drawing.Color.Orange, 4.0F);
 
    				// A selected point is drawn as a two-entry point-by-point graph. Both entries are
@@ -576,22 +576,22 @@ private System.Windows.Forms.Panel panel1;
 			
 			// The point-marker graphs are added last, so their index follows the curve, the
 			// tappets and the selection.
-			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphPosPoints = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the position.
+			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphPosPoints = new _3S.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the position.
    			pGraphPosPoints.pPen = new System.Drawing.Pen(System.Drawing.Color.Black, 1.0F);
    			pGraphPosPoints.nType = 6;
    			_plPosition.AddGraph(_plPosition.GetAxis(0), pGraphPosPoints);
 
-   			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphVelPoints = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the velocity.
+   			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphVelPoints = new _3S.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the velocity.
    			pGraphVelPoints.pPen = new System.Drawing.Pen(System.Drawing.Color.Blue, 1.0F);
    			pGraphVelPoints.nType = 6;
    			_plVelocity.AddGraph(_plVelocity.GetAxis(0), pGraphVelPoints);
 
-			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphAclPoints = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the acceleration.
+			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphAclPoints = new _3S.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the acceleration.
    			pGraphAclPoints.pPen = new System.Drawing.Pen(System.Drawing.Color.Green, 1.0F);
    			pGraphAclPoints.nType = 6;
    			_plAcceleration.AddGraph(_plAcceleration.GetAxis(0), pGraphAclPoints);
 
-			PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass pGraphJerkPoints = new PELTELOR.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the jerk.
+			_3S.ElreVia._PlotLib.GraphTypeConfigClass pGraphJerkPoints = new _3S.ElreVia._PlotLib.GraphTypeConfigClass(); // Standard graph for the jerk.
    			pGraphJerkPoints.pPen = new System.Drawing.Pen(System.Drawing.Color.Orange, 1.0F);
    			pGraphJerkPoints.nType = 6;
    			_plJerk.AddGraph(_plJerk.GetAxis(0), pGraphJerkPoints);
@@ -923,7 +923,7 @@ private System.Windows.Forms.Panel panel1;
    		/// Sets the master (x) axis range and tick spacing from the cam's master extents. Example:
    		/// a span of 360 gives minor ticks every 10 and labelled grid lines every 20.
    		/// </summary>
-   		internal static void SetMasterScale(_PlotLib.PlotLib pl, ICAMArea dim)
+   		internal static void SetMasterScale(_3S.ElreVia._PlotLib.PlotLib pl, ICAMArea dim)
    		{
    			double dScale = 0;
    			
@@ -934,7 +934,7 @@ private System.Windows.Forms.Panel panel1;
    			System.Drawing.StringFormat sfMasterLabelFormat = new System.Drawing.StringFormat(); // StringFormat for the x labels
    			sfMasterLabelFormat.Alignment = StringAlignment.Center;
    			
-   			_PlotLib.AxisSystemInterface pAxis = pl.GetAxis(0);
+   			_3S.ElreVia._PlotLib.AxisSystemInterface pAxis = pl.GetAxis(0);
    			if(pAxis == null)
    				return;
    			
@@ -947,8 +947,8 @@ private System.Windows.Forms.Panel panel1;
    			dScale = Math.Max(1, dim.dMasterEnd - dim.dMasterStart);
    			
    			// Scale for the master axis.
-   			_PlotLib.SubDivisionConfigClass [] psubX = new PELTELOR.ElreVia._PlotLib.SubDivisionConfigClass[2];
-			psubX[0] = new _PlotLib.SubDivisionConfigClass();
+   			_3S.ElreVia._PlotLib.SubDivisionConfigClass [] psubX = new _3S.ElreVia._PlotLib.SubDivisionConfigClass[2];
+			psubX[0] = new _3S.ElreVia._PlotLib.SubDivisionConfigClass();
    			// The minor step is 10 raised to the truncated (log10(span) - 1.5). For 360 that is
    			// 10^1 = 10.
    			psubX[0].fDistance = (float) Math.Pow(10, (int)(Math.Log10(dScale) - 1.5)); // detail lines (smallest number, the lower the higher the density)
@@ -959,7 +959,7 @@ private System.Windows.Forms.Panel panel1;
    			psubX[0].pPen = p; // pen itself
    			psubX[0].bGrid = false;  // no lines should be drawn at the detail lines
    			
-   			psubX[1] = new _PlotLib.SubDivisionConfigClass();
+   			psubX[1] = new _3S.ElreVia._PlotLib.SubDivisionConfigClass();
    			// The labelled step is at least twice the minor step, so the two tick sets never
    			// coincide. For 360, max(20, 10) = 20.
    			psubX[1].fDistance = Math.Max(psubX[0].fDistance * 2, (float) Math.Pow(10, (int) Math.Log10(dScale) - 1));  // label distance
@@ -976,7 +976,7 @@ private System.Windows.Forms.Panel panel1;
    			psubX[1].bLabelColor = (SolidBrush) System.Drawing.Brushes.Black;
 
    			
-   			_PlotLib.AxisSystemConfigClass X = pAxis.GetProperties();
+   			_3S.ElreVia._PlotLib.AxisSystemConfigClass X = pAxis.GetProperties();
    			
    			X.psubX = psubX;// Set the sub divisions for the x axis
    			X.XFrontiers = mvXFrontiers;// Set Range of x values that should be displayed
@@ -988,7 +988,7 @@ private System.Windows.Forms.Panel panel1;
    		/// Sets the slave (y) axis range and its divisions. Spacing is given as a count of
    		/// divisions, and fDistance is set to 0.
    		/// </summary>
-   		internal static void SetSlaveScale(_PlotLib.PlotLib pl, string stDescriptionYText, double dMin, double dMax)
+   		internal static void SetSlaveScale(_3S.ElreVia._PlotLib.PlotLib pl, string stDescriptionYText, double dMin, double dMax)
    		{
    			Pen pPenNoArrow = new Pen(System.Drawing.Color.Black, 1.0F);
    			Pen p2 = new Pen(System.Drawing.Color.Gray, 1.0F);
@@ -999,7 +999,7 @@ private System.Windows.Forms.Panel panel1;
    			System.Drawing.StringFormat sfSlaveLabelFormat = new System.Drawing.StringFormat(); // StringFormat for the y labels
    			sfSlaveLabelFormat.Alignment = StringAlignment.Center;
    			
-   			_PlotLib.AxisSystemInterface pAxis = pl.GetAxis(0);
+   			_3S.ElreVia._PlotLib.AxisSystemInterface pAxis = pl.GetAxis(0);
    			if(pAxis == null)
    				return;
    			
@@ -1010,8 +1010,8 @@ private System.Windows.Forms.Panel panel1;
    			dScale = dMax - dMin;
    			
    			// Scale for graph.
-   			_PlotLib.SubDivisionConfigClass [] psubY = new PELTELOR.ElreVia._PlotLib.SubDivisionConfigClass[2];
-			psubY[0] = new _PlotLib.SubDivisionConfigClass();
+   			_3S.ElreVia._PlotLib.SubDivisionConfigClass [] psubY = new _3S.ElreVia._PlotLib.SubDivisionConfigClass[2];
+			psubY[0] = new _3S.ElreVia._PlotLib.SubDivisionConfigClass();
    			psubY[0].fDistance = (float) (dScale * Math.Pow(10, (int) (Math.Log10(dScale) - 2))); // label distanceX
    			// iValue is the span's leading digit after rounding. It becomes the number of labelled
    			// divisions, and the minor ticks split each one in two when iCloseNice is 2. Examples:
@@ -1038,7 +1038,7 @@ private System.Windows.Forms.Panel panel1;
    			psubY[0].pPen = pPenNoArrow; // pen itself
    			psubY[0].bGrid = false;  // no lines should be drawn at the detail lines
    			
-   			psubY[1] = new _PlotLib.SubDivisionConfigClass();
+   			psubY[1] = new _3S.ElreVia._PlotLib.SubDivisionConfigClass();
    			psubY[1].fDistance = 0;  // label distance
 			psubY[1].fDivision = iValue;
    			psubY[1].nSize = 5; //width of  lines
@@ -1052,7 +1052,7 @@ private System.Windows.Forms.Panel panel1;
    			psubY[1].sfLabelFormat = sfSlaveLabelFormat;
    			psubY[1].bLabelColor = (SolidBrush) System.Drawing.Brushes.Black;
    			
-   			_PlotLib.AxisSystemConfigClass X = pAxis.GetProperties();
+   			_3S.ElreVia._PlotLib.AxisSystemConfigClass X = pAxis.GetProperties();
    			
    			X.psubY = psubY;// Set the sub divisions for the y axis
    			X.stDescriptionXText = Strings.Graph_MasterPos;  // Description of the x axis
@@ -1070,7 +1070,7 @@ private System.Windows.Forms.Panel panel1;
    		/// Creates the single axis system each plot needs. The 0..360 ranges only hold until
    		/// SetMasterScale and SetSlaveScale replace them.
    		/// </summary>
-   		internal static void CreateStandardCAMPlotLibInstance(_PlotLib.PlotLib pl)
+   		internal static void CreateStandardCAMPlotLibInstance(_3S.ElreVia._PlotLib.PlotLib pl)
    		{
    			Pen pPenArrow = new Pen(System.Drawing.Color.Black, 1.0F);
    			object[] mvXFrontiers = new object[2];
@@ -1081,9 +1081,9 @@ private System.Windows.Forms.Panel panel1;
    			mvYFrontiers[1] = 360;
    			
    			
-   			_PlotLib.AxisSystemInterface pAxis = pl.AddAxis();
+   			_3S.ElreVia._PlotLib.AxisSystemInterface pAxis = pl.AddAxis();
    			
-   			_PlotLib.AxisSystemConfigClass pAxisConfig = new _PlotLib.AxisSystemConfigClass();
+   			_3S.ElreVia._PlotLib.AxisSystemConfigClass pAxisConfig = new _3S.ElreVia._PlotLib.AxisSystemConfigClass();
    			// set standard axis settings
    			pAxisConfig.nForceFrontiers = 4;
    			pAxisConfig.pDirection = new System.Drawing.Point(1,-1);
@@ -1091,8 +1091,8 @@ private System.Windows.Forms.Panel panel1;
    			pAxisConfig.pPosition  = new System.Drawing.Point(-2,1);
    			pAxisConfig.XFrontiers = mvXFrontiers;
    			pAxisConfig.YFrontiers = mvYFrontiers;
-   			pAxisConfig.tcConverterX = new PELTELOR.ElreVia._PlotLib.PlotLibTypeConverter();
-   			pAxisConfig.tcConverterY = new PELTELOR.ElreVia._PlotLib.PlotLibTypeConverter();
+   			pAxisConfig.tcConverterX = new _3S.ElreVia._PlotLib.PlotLibTypeConverter();
+   			pAxisConfig.tcConverterY = new _3S.ElreVia._PlotLib.PlotLibTypeConverter();
    			pAxisConfig.nPaintArrow = 1;
    			pAxisConfig.nArrowSize = 3; // size of the arrow in pixel
    			
@@ -1118,7 +1118,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plPosition_MouseDown(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left) {
 				bool bResetSelection = true;
 				if(tbi == CAMEditor.s_pointerToolBoxItem) {
@@ -1176,7 +1176,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plPosition_MouseClick(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left && tbi == CAMEditor.s_pointToolBoxItem)
 			{	
 				_editor.Selection = null;
@@ -1209,7 +1209,7 @@ private System.Windows.Forms.Panel panel1;
 			{
 				// If we are in _iMouseDragState = 0, we want to change the cursor form when it is on a point.
 				if (_iMouseDragState == 0) {
-					ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+					_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 					if (tbi == CAMEditor.s_pointerToolBoxItem) {
 						Point ActPoint = new Point(e.X, e.Y);
 						ICAMObject pCAMObject = _editor.GetCAMObject(false);
@@ -1249,15 +1249,15 @@ private System.Windows.Forms.Panel panel1;
 		object ObjectWithPosition(Point p, ICAMObject co)
 		{
 			PointF vp = _plPosition.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)p, _plPosition);
-			CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as CAMObject.ICAMPoint2;
-			CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
+			_3S.ElreVia.CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as _3S.ElreVia.CAMObject.ICAMPoint2;
+			_3S.ElreVia.CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
 			
 			// The segment test runs only after a qualifying nearest point has been found. A point
 			// that does not qualify therefore also hides its neighbouring segment.
 			if (pp != null && pp.IsYEditable) {  // Don't allow modification of non-editable points
-				_PlotLib.AxisSystemInterface pInter =  _plPosition.GetGraph(0).GetAxisSystem();
-				if (pInter is _PlotLib.AxisSystemInterface2) {
-					_PlotLib.AxisSystemInterface2 pInter2 = (_PlotLib.AxisSystemInterface2) pInter;
+				_3S.ElreVia._PlotLib.AxisSystemInterface pInter =  _plPosition.GetGraph(0).GetAxisSystem();
+				if (pInter is _3S.ElreVia._PlotLib.AxisSystemInterface2) {
+					_3S.ElreVia._PlotLib.AxisSystemInterface2 pInter2 = (_3S.ElreVia._PlotLib.AxisSystemInterface2) pInter;
 					PointF ppp = new PointF((float) pp.X, (float) pp.Y);
 					PointF p2 = pInter2.VirtualToReal(ppp, _plPosition);
 					if (Math.Pow(p2.X - p.X, 2) + Math.Pow(p2.Y - p.Y, 2) < 10*10)
@@ -1296,12 +1296,12 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void UpdateGraphWithActualPosition(PointF VirCAMPoint, int pointX, int pointY)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (_editor.Selection != null && _editor.Selection is ICAMPoint && tbi == CAMEditor.s_pointerToolBoxItem) {
 				Point pPoint = new Point(pointX, pointY);
 				PointF VirCAMPoint2 = _plPosition.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)pPoint, _plPosition);
-				PELTELOR.ElreVia.CAMObject.ICAMPoint pCAMPoint = (PELTELOR.ElreVia.CAMObject.ICAMPoint)((ICloneable)((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
-				PELTELOR.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
+				_3S.ElreVia.CAMObject.ICAMPoint pCAMPoint = (_3S.ElreVia.CAMObject.ICAMPoint)((ICloneable)((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
+				_3S.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
 				if (pCAMPoint != null && pCAMObject!= null) {
 					// The undo snapshot is taken only on the first update of a drag. The state
 					// then moves from 1 to 3 or from 2 to 4, so a whole drag is one undo step.
@@ -1323,7 +1323,7 @@ private System.Windows.Forms.Panel panel1;
 					}
 					// The index is looked up through the old selection, before ModifyPoint can
 					// reorder the points.
-					int iIndex = pCAMObject.GetIndexOfPoint((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
+					int iIndex = pCAMObject.GetIndexOfPoint((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
 					pCAMObject.ModifyPoint(iIndex, pCAMPoint);
 					_editor.Selection = pCAMObject.GetPoint(iIndex);
 				}
@@ -1340,7 +1340,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plVelocity_MouseDown(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left) {
 				bool bResetSelection = true;
 				if(tbi == CAMEditor.s_pointerToolBoxItem) {
@@ -1390,7 +1390,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plVelocity_MouseClick(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left && tbi == CAMEditor.s_pointToolBoxItem)
 			{	
 				_editor.Selection = null;
@@ -1413,7 +1413,7 @@ private System.Windows.Forms.Panel panel1;
 			{
 				// If we are in _iMouseDragState = 0, we want to change the cursor form when it is on a point.
 				if (_iMouseDragState == 0) {
-					ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+					_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 					if (tbi == CAMEditor.s_pointerToolBoxItem) {
 						Point ActPoint = new Point(e.X, e.Y);
 						ICAMObject pCAMObject = _editor.GetCAMObject(false);
@@ -1443,12 +1443,12 @@ private System.Windows.Forms.Panel panel1;
 		
 		void UpdateGraphWithActualVelocity(PointF VirCAMPoint, int pointX, int pointY)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (_editor.Selection != null && _editor.Selection is ICAMPoint && tbi == CAMEditor.s_pointerToolBoxItem) {
 				Point pPoint = new Point(pointX, pointY);
 				PointF VirCAMPoint2 = _plVelocity.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)pPoint, _plVelocity);
-				PELTELOR.ElreVia.CAMObject.ICAMPoint pCAMPoint = (PELTELOR.ElreVia.CAMObject.ICAMPoint)((ICloneable)((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
-				PELTELOR.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
+				_3S.ElreVia.CAMObject.ICAMPoint pCAMPoint = (_3S.ElreVia.CAMObject.ICAMPoint)((ICloneable)((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
+				_3S.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
 				if (pCAMPoint != null && pCAMObject!= null) {
 					if (_iMouseDragState == 1 || _iMouseDragState == 2) {
 						_editor.SaveCAMForUndo(pCAMObject);
@@ -1464,7 +1464,7 @@ private System.Windows.Forms.Panel panel1;
 					}
 
 					
-					int iIndex = pCAMObject.GetIndexOfPoint((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
+					int iIndex = pCAMObject.GetIndexOfPoint((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
 					pCAMObject.ModifyPoint(iIndex, pCAMPoint);
 					_editor.Selection = pCAMObject.GetPoint(iIndex);
 					
@@ -1480,13 +1480,13 @@ private System.Windows.Forms.Panel panel1;
 		object ObjectWithVelocity(Point p, ICAMObject co)
 		{
 			PointF vp = _plVelocity.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)p, _plVelocity);
-			CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as CAMObject.ICAMPoint2;
-			CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
+			_3S.ElreVia.CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as _3S.ElreVia.CAMObject.ICAMPoint2;
+			_3S.ElreVia.CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
 
 			if (pp != null && pp.IsVEditable) {  // Don't allow modification of non-editable points
-				_PlotLib.AxisSystemInterface pInter =  _plVelocity.GetGraph(0).GetAxisSystem();
-				if (pInter is _PlotLib.AxisSystemInterface2) {
-					_PlotLib.AxisSystemInterface2 pInter2 = (_PlotLib.AxisSystemInterface2) pInter;
+				_3S.ElreVia._PlotLib.AxisSystemInterface pInter =  _plVelocity.GetGraph(0).GetAxisSystem();
+				if (pInter is _3S.ElreVia._PlotLib.AxisSystemInterface2) {
+					_3S.ElreVia._PlotLib.AxisSystemInterface2 pInter2 = (_3S.ElreVia._PlotLib.AxisSystemInterface2) pInter;
 					PointF ppp = new PointF((float) pp.X, (float) pp.V);
 					PointF p2 = pInter2.VirtualToReal(ppp, _plVelocity);
 					if (Math.Pow(p2.X - p.X, 2) + Math.Pow(p2.Y - p.Y, 2) < 10*10)
@@ -1522,7 +1522,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plAcceleration_MouseDown(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left) {
 				bool bResetSelection = true;
 				if(tbi == CAMEditor.s_pointerToolBoxItem) {
@@ -1568,7 +1568,7 @@ private System.Windows.Forms.Panel panel1;
 		}
 		void eh_plAcceleration_MouseClick(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left && tbi == CAMEditor.s_pointToolBoxItem)
 			{	
 				_editor.Selection = null;
@@ -1591,7 +1591,7 @@ private System.Windows.Forms.Panel panel1;
 			{
 				// If we are in _iMouseDragState = 0, we want to change the cursor form when it is on a point.
 				if (_iMouseDragState == 0) {
-					ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+					_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 					if (tbi == CAMEditor.s_pointerToolBoxItem) {
 						Point ActPoint = new Point(e.X, e.Y);
 						ICAMObject pCAMObject = _editor.GetCAMObject(false);
@@ -1621,12 +1621,12 @@ private System.Windows.Forms.Panel panel1;
 
 		void UpdateGraphWithActualAcceleration(PointF VirCAMPoint, int pointX, int pointY)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (_editor.Selection != null && _editor.Selection is ICAMPoint && tbi == CAMEditor.s_pointerToolBoxItem) {
 				Point pPoint = new Point(pointX, pointY);
 				PointF VirCAMPoint2 = _plAcceleration.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)pPoint, _plAcceleration);
-				PELTELOR.ElreVia.CAMObject.ICAMPoint pCAMPoint = (PELTELOR.ElreVia.CAMObject.ICAMPoint)((ICloneable)((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
-				PELTELOR.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
+				_3S.ElreVia.CAMObject.ICAMPoint pCAMPoint = (_3S.ElreVia.CAMObject.ICAMPoint)((ICloneable)((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
+				_3S.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
 				if (pCAMPoint != null && pCAMObject!= null) {
 					if (_iMouseDragState == 1 || _iMouseDragState == 2) {
 						_editor.SaveCAMForUndo(pCAMObject);
@@ -1640,7 +1640,7 @@ private System.Windows.Forms.Panel panel1;
 						pCAMPoint.X = Math.Min(1e10, Math.Max(-1e10, VirCAMPoint2.X - _fdiff));
 						pCAMPoint.A = VirCAMPoint.Y;
 					}
-					int iIndex = pCAMObject.GetIndexOfPoint((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
+					int iIndex = pCAMObject.GetIndexOfPoint((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection);
 					pCAMObject.ModifyPoint(iIndex, pCAMPoint);
 					_editor.Selection = pCAMObject.GetPoint(iIndex);
 				}
@@ -1651,16 +1651,16 @@ private System.Windows.Forms.Panel panel1;
 		/// <summary>
 		/// Acceleration hit test. It uses the same radii as the position plot, applied to A.
 		/// </summary>
-		object ObjectWithAcceleration(Point p, CAMObject.ICAMObject co)
+		object ObjectWithAcceleration(Point p, _3S.ElreVia.CAMObject.ICAMObject co)
 		{
 			PointF vp = _plAcceleration.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)p, _plAcceleration);
-			CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as CAMObject.ICAMPoint2;
-			CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
+			_3S.ElreVia.CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as _3S.ElreVia.CAMObject.ICAMPoint2;
+			_3S.ElreVia.CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
 			
 			if (pp != null && pp.IsAEditable) {  // Don't allow modification of non-editable points
-				_PlotLib.AxisSystemInterface pInter =  _plAcceleration.GetGraph(0).GetAxisSystem();
-				if (pInter is _PlotLib.AxisSystemInterface2) {
-					_PlotLib.AxisSystemInterface2 pInter2 = (_PlotLib.AxisSystemInterface2) pInter;
+				_3S.ElreVia._PlotLib.AxisSystemInterface pInter =  _plAcceleration.GetGraph(0).GetAxisSystem();
+				if (pInter is _3S.ElreVia._PlotLib.AxisSystemInterface2) {
+					_3S.ElreVia._PlotLib.AxisSystemInterface2 pInter2 = (_3S.ElreVia._PlotLib.AxisSystemInterface2) pInter;
 					PointF ppp = new PointF((float) pp.X, (float) pp.A);
 					PointF p2 = pInter2.VirtualToReal(ppp, _plAcceleration);
 					if (Math.Pow(p2.X - p.X, 2) + Math.Pow(p2.Y - p.Y, 2) < 10*10)
@@ -1694,7 +1694,7 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void eh_plJerk_MouseDown(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left) {
 				bool bResetSelection = true;
 				if(tbi == CAMEditor.s_pointerToolBoxItem) {
@@ -1726,7 +1726,7 @@ private System.Windows.Forms.Panel panel1;
 		
 		void eh_plJerk_MouseClick(object sender, MouseEventArgs e)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 			if (e.Button == MouseButtons.Left && tbi == CAMEditor.s_pointToolBoxItem)
 			{	
 				_editor.Selection = null;
@@ -1749,7 +1749,7 @@ private System.Windows.Forms.Panel panel1;
 			{
 				// If we are in _iMouseDragState = 0, we want to change the cursor form when it is on a point.
 				if (_iMouseDragState == 0) {
-					ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+					_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
 					if (tbi == CAMEditor.s_pointerToolBoxItem) {
 						Point ActPoint = new Point(e.X, e.Y);
 						ICAMObject pCAMObject = _editor.GetCAMObject(false);
@@ -1786,13 +1786,13 @@ private System.Windows.Forms.Panel panel1;
 		object ObjectWithJerk(Point p, ICAMObject co)
 		{
 			PointF vp = _plJerk.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)p, _plJerk);
-			CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as CAMObject.ICAMPoint2;
-			CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
+			_3S.ElreVia.CAMObject.ICAMPoint2 pp = co.GetClosestPoint(vp.X) as _3S.ElreVia.CAMObject.ICAMPoint2;
+			_3S.ElreVia.CAMObject.ICAMSegment ps = co.GetSegmentWithPoint(vp.X);
 			
 			if (pp != null && pp.IsJEditable) {  // Don't allow modification of non-editable points
-				_PlotLib.AxisSystemInterface pInter =  _plJerk.GetGraph(0).GetAxisSystem();
-				if (pInter is _PlotLib.AxisSystemInterface2) {
-					_PlotLib.AxisSystemInterface2 pInter2 = (_PlotLib.AxisSystemInterface2) pInter;
+				_3S.ElreVia._PlotLib.AxisSystemInterface pInter =  _plJerk.GetGraph(0).GetAxisSystem();
+				if (pInter is _3S.ElreVia._PlotLib.AxisSystemInterface2) {
+					_3S.ElreVia._PlotLib.AxisSystemInterface2 pInter2 = (_3S.ElreVia._PlotLib.AxisSystemInterface2) pInter;
 					PointF ppp = new PointF((float) pp.X, (float) pp.J);
 					PointF p2 = pInter2.VirtualToReal(ppp, _plJerk);
 					if (Math.Pow(p2.X - p.X, 2) + Math.Pow(p2.Y - p.Y, 2) < 5*5)
@@ -1824,12 +1824,12 @@ private System.Windows.Forms.Panel panel1;
 		/// </summary>
 		void UpdateGraphWithActualJerk(int X,int Y)
 		{
-			ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
-			if (_editor.Selection != null && _editor.Selection is PELTELOR.ElreVia.CAMObject.ICAMPoint && tbi == CAMEditor.s_pointerToolBoxItem) {
+			_3S.ElreVia.ToolBox.IToolBoxItem tbi = _editor.SelectedToolBoxItem;
+			if (_editor.Selection != null && _editor.Selection is _3S.ElreVia.CAMObject.ICAMPoint && tbi == CAMEditor.s_pointerToolBoxItem) {
 				Point pPoint = new Point(X, Y);
 				PointF VirCAMPoint = _plJerk.GetGraph(0).GetAxisSystem().RealToVirtual((PointF)pPoint, _plJerk);
-				PELTELOR.ElreVia.CAMObject.ICAMPoint pCAMPoint = (PELTELOR.ElreVia.CAMObject.ICAMPoint)((ICloneable)((PELTELOR.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
-				PELTELOR.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
+				_3S.ElreVia.CAMObject.ICAMPoint pCAMPoint = (_3S.ElreVia.CAMObject.ICAMPoint)((ICloneable)((_3S.ElreVia.CAMObject.ICAMPoint)_editor.Selection)).Clone();
+				_3S.ElreVia.CAMObject.ICAMObject pCAMObject = _editor.GetCAMObject(true);
 				if (pCAMPoint != null && pCAMObject != null) {
 					if (_iMouseDragState == 1) {
 						_iMouseDragState = 2;
@@ -1838,7 +1838,7 @@ private System.Windows.Forms.Panel panel1;
 					pCAMPoint.X = VirCAMPoint.X;
 					// Only J is clamped to ±1e10. The master value is taken as it comes.
 					pCAMPoint.J = Math.Min(1e10, Math.Max(-1e10, VirCAMPoint.Y));
-					int iIndex = pCAMObject.GetIndexOfPoint((PELTELOR.ElreVia.CAMObject.ICAMPoint) _editor.Selection);
+					int iIndex = pCAMObject.GetIndexOfPoint((_3S.ElreVia.CAMObject.ICAMPoint) _editor.Selection);
 					pCAMObject.ModifyPoint(iIndex, pCAMPoint);
 					_editor.Selection = pCAMObject.GetPoint(iIndex);
 				}

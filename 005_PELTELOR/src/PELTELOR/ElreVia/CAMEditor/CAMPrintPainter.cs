@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.Core.Printing;
-using PELTELOR.ElreVia._PlotLib;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.Core.Printing;
+using _3S.ElreVia._PlotLib;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

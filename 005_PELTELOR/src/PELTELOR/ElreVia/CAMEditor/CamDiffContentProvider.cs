@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CAMEditor {
     /// <summary>

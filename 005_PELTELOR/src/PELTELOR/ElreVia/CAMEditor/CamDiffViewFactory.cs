@@ -1,7 +1,7 @@
 using System;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.ProjectCompare;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {
@@ -10,8 +10,8 @@ namespace PELTELOR.ElreVia.CAMEditor
      * A CAM diff view is of type <see cref="IDiffGenericViewer"/>.
      * </summary>
      */
-    [PELTELOR.ElreVia.Core.Components.TypeGuid("{7ba692c9-f141-4bb1-b3c5-e32d0bb1537d}")] // do not change!
-    public class CamDiffViewFactory : PELTELOR.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory
+    [_3S.ElreVia.Core.Components.TypeGuid("{7ba692c9-f141-4bb1-b3c5-e32d0bb1537d}")] // do not change!
+    public class CamDiffViewFactory : _3S.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory
     {
         #region IEmbeddedDiffViewerFactory implementation
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections;
-using PELTELOR.ElreVia.CAMObject;
+using _3S.ElreVia.CAMObject;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.ToolBox;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.ToolBox;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

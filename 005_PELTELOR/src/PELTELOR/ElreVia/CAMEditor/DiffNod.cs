@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ProjectCompare;
 
 using Icon = System.Drawing.Icon;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CAMEditor {
 	/// <summary>

@@ -2,11 +2,11 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Collections;
 
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.ProjectCompare;
 
-using PELTELOR.ElreVia.CAMObject;
+using _3S.ElreVia.CAMObject;
 
 namespace PELTELOR.ElreVia.CAMEditor {
     /// <summary>

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.CAMObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.CAMObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ProjectCompare;
 
 namespace PELTELOR.ElreVia.CAMEditor {
 	/// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Options;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {

@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
 
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Controls.MessageBoxes;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Controls.MessageBoxes;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CAMEditor
 {
@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.CAMEditor
         /// </summary>
         public bool Enabled
         {
-            get { return ASCIICAMhelper.GetCAMObject(false) is CAMObject.ICAMObject3; }
+            get { return ASCIICAMhelper.GetCAMObject(false) is _3S.ElreVia.CAMObject.ICAMObject3; }
         }
 
         public void ExecuteBatch(string[] arguments)
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             SaveFileDialog dlg = new SaveFileDialog();
             // The direct cast relies on Enabled having already required an ICAMObject3; without
             // that check it throws InvalidCastException.
-            CAMObject.ICAMObject3 ICAMObject = (CAMObject.ICAMObject3)ASCIICAMhelper.GetCAMObject(false);
+            _3S.ElreVia.CAMObject.ICAMObject3 ICAMObject = (_3S.ElreVia.CAMObject.ICAMObject3)ASCIICAMhelper.GetCAMObject(false);
             dlg.FileName = ICAMObject.Name + ".txt";
 
             dlg.DefaultExt = ".txt";
@@ -232,7 +232,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 
         public bool Enabled
         {
-            get { return ASCIICAMhelper.GetCAMObject(false) is CAMObject.ICAMObject3; }
+            get { return ASCIICAMhelper.GetCAMObject(false) is _3S.ElreVia.CAMObject.ICAMObject3; }
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             string filename = arguments[0];
 
             ASCIICAMhelper helper = new ASCIICAMhelper();
-            CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
+            _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
 
             // Any exception from parsing is swallowed on purpose, so only a false return shows an
             // error to the user.
@@ -315,7 +315,7 @@ namespace PELTELOR.ElreVia.CAMEditor
         {
             string title = Strings.ReadCamTitle;
             OpenFileDialog dlg = new OpenFileDialog();
-            CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(false);
+            _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(false);
             // With no cam object the dialog opens without a suggested file name.
             if (obj != null)
                 dlg.FileName = obj.Name + ".cam";
@@ -391,7 +391,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 
         public bool Enabled
         {
-            get { return ASCIICAMhelper.GetCAMObject(false) is CAMObject.ICAMObject3; }
+            get { return ASCIICAMhelper.GetCAMObject(false) is _3S.ElreVia.CAMObject.ICAMObject3; }
         }
 
         public void ExecuteBatch(string[] arguments)
@@ -405,7 +405,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             string filename = arguments[0];
 
             ASCIICAMhelper helper = new ASCIICAMhelper();
-            CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
+            _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
  
             // Write errors are swallowed like read errors; only a false return from WriteCamFile
             // shows a message.
@@ -470,7 +470,7 @@ namespace PELTELOR.ElreVia.CAMEditor
         {
             string title = Strings.WriteCamFileTitle;
             SaveFileDialog dlg = new SaveFileDialog();
-            CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(false);
+            _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(false);
             if (obj != null)
                 dlg.FileName = obj.Name + ".cam";
             dlg.DefaultExt = ".cam";

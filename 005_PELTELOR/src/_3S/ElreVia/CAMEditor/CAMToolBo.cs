@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using _3S.ElreVia.ToolBox;
 
-namespace _3S.ElreVia.CAMEditor
+namespace PELTELOR.ElreVia.CAMEditor
 {
 	#region CAM tool box category
 
@@ -77,7 +77,7 @@ namespace _3S.ElreVia.CAMEditor
 			// this.GetType() is the runtime type, so a subclass in another assembly would pass
 			// that assembly's type, not this one's. The icon is fetched anew on every get; nothing
 			// is cached here.
-			get { return ((Core.IEngine)APEnvironment.Engine).ResourceManager.
+			get { return ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).ResourceManager.
 						 GetIcon( this.GetType(), "_3S.ElreVia.CAMEditor.Resources.PointerSmall.ico" ); }
 		}
 
@@ -146,7 +146,7 @@ namespace _3S.ElreVia.CAMEditor
 		{
 			// The resource name is the full dotted name, so renaming the namespace or moving the
 			// .ico means changing this string too.
-			get { return ((Core.IEngine)APEnvironment.Engine).ResourceManager.
+			get { return ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).ResourceManager.
 						 GetIcon( this.GetType(), "_3S.ElreVia.CAMEditor.Resources.PointSmall.ico" ); }
 		}
 
@@ -215,7 +215,7 @@ namespace _3S.ElreVia.CAMEditor
 		{
 			// Same lookup as the other tools; only the resource name differs, and it must match
 			// the embedded file's full name.
-			get { return ((Core.IEngine)APEnvironment.Engine).ResourceManager.
+			get { return ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).ResourceManager.
 						 GetIcon( this.GetType(), "_3S.ElreVia.CAMEditor.Resources.TappetSmall.ico" ); }
 		}
 

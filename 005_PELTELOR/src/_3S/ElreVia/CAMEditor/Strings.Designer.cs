@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CAMEditor {
+namespace PELTELOR.ElreVia.CAMEditor {
     using System;
     
     

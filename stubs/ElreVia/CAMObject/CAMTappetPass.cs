@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the action of a tappet in one direction.
+namespace _3S.ElreVia.CAMObject
+{
+    public class CAMTappetPass : ICAMTappetPass
+    {
+        public CAMTappetActionType ActionType { get; set; }
+    }
+}

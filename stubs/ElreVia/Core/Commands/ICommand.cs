@@ -1,0 +1,35 @@
+// Stand-in for the host platform: a command of the menus; the host runs it with the arguments
+// CreateBatchArguments asks the user for, or with batch arguments given on the command line.
+using System;
+using System.Drawing;
+
+namespace _3S.ElreVia.Core.Commands
+{
+    public interface ICommand
+    {
+        void AddedToUI();
+
+        void RemovedFromUI();
+
+        /// <summary>The words that call the command in batch mode; null for none.</summary>
+        string[] BatchCommand { get; }
+
+        Guid Category { get; }
+
+        string Name { get; }
+
+        string Description { get; }
+
+        string ToolTipText { get; }
+
+        Icon SmallIcon { get; }
+
+        Icon LargeIcon { get; }
+
+        bool Enabled { get; }
+
+        string[] CreateBatchArguments();
+
+        void ExecuteBatch(string[] arguments);
+    }
+}

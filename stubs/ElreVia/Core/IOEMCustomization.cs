@@ -1,0 +1,10 @@
+// Stand-in for the host platform: settings by which a product customizes the parts (section, key → value).
+namespace _3S.ElreVia.Core
+{
+    public interface IOEMCustomization
+    {
+        bool HasValue(string stSection, string stKey);
+
+        object GetValue(string stSection, string stKey);
+    }
+}

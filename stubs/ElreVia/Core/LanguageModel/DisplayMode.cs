@@ -1,0 +1,9 @@
+// Stand-in for the host platform: how a converter shows values.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum DisplayMode
+    {
+        Decimal,
+        DisplayText,
+    }
+}

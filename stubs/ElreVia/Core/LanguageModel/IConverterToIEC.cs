@@ -1,0 +1,12 @@
+// Stand-in for the host platform: writes values as IEC literals.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IConverterToIEC
+    {
+        string GetReal(double dValue, TypeClass typeClass);
+
+        string GetInteger(object value, TypeClass typeClass);
+
+        string GetLiteralText(object value, TypeClass typeClass);
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the host platform: where a view may be docked in the frame.
+using System;
+
+namespace _3S.ElreVia.Core.Views
+{
+    [Flags]
+    public enum DockingPosition
+    {
+        None = 0,
+        Left = 1,
+        Right = 2,
+        Top = 4,
+        Bottom = 8,
+        Floating = 16,
+    }
+}

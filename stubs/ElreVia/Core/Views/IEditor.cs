@@ -1,0 +1,23 @@
+// Stand-in for the host platform: the editing side of an editor view: selection and the standard
+// commands (undo, redo, delete, …) the frame routes to it.
+using System;
+
+namespace _3S.ElreVia.Core.Views
+{
+    public interface IEditor
+    {
+        void Select(long nPosition, int nLength);
+
+        void GetSelection(out long nPosition, out int nLength);
+
+        int ComparePositions(long nPosition1, long nPosition2);
+
+        void Mark(long nPosition, int nLength, object tag);
+
+        void UnmarkAll(object tag);
+
+        bool CanExecuteStandardCommand(Guid commandGuid);
+
+        void ExecuteStandardCommand(Guid commandGuid);
+    }
+}

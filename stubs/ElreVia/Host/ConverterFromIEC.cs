@@ -1,0 +1,58 @@
+// Stand-in for the host platform: reads decimal IEC literals, typed ("ULINT#5") or not. An integer
+// is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit); a
+// real as double (REAL: float). Surrounding blanks and NUL characters are ignored.
+using System;
+using System.Globalization;
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.Host
+{
+    public class ConverterFromIEC : IConverterFromIEC
+    {
+        public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            var inv = CultureInfo.InvariantCulture;
+            const NumberStyles ns = NumberStyles.AllowLeadingSign;
+            typeClass = typed ?? (long.TryParse(s, ns, inv, out long l) && l >= int.MinValue && l <= int.MaxValue ? TypeClass.DInt : TypeClass.LInt);
+            switch (typeClass)
+            {
+                case TypeClass.SInt: value = sbyte.Parse(s, ns, inv); break;
+                case TypeClass.Int: value = short.Parse(s, ns, inv); break;
+                case TypeClass.DInt: value = int.Parse(s, ns, inv); break;
+                case TypeClass.LInt: value = long.Parse(s, ns, inv); break;
+                case TypeClass.USInt: value = byte.Parse(s, ns, inv); break;
+                case TypeClass.UInt: value = ushort.Parse(s, ns, inv); break;
+                case TypeClass.UDInt: value = uint.Parse(s, ns, inv); break;
+                case TypeClass.ULInt: value = ulong.Parse(s, ns, inv); break;
+                default: throw new FormatException("Not an integer literal: " + stLiteral);
+            }
+        }
+
+        public void GetReal(string stLiteral, out object value, out TypeClass typeClass)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            typeClass = typed ?? TypeClass.LReal;
+            double d = double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+            if (typeClass == TypeClass.Real)
+                value = (float)d;
+            else if (typeClass == TypeClass.LReal)
+                value = d;
+            else
+                throw new FormatException("Not a real literal: " + stLiteral);
+        }
+
+        private static string Split(string stLiteral, out TypeClass? typed)
+        {
+            string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");
+            typed = null;
+            int hash = s.IndexOf('#');
+            if (hash < 0)
+                return s;
+            if (!Enum.TryParse(s.Substring(0, hash), true, out TypeClass tc) || !char.IsLetter(s[0]))
+                throw new FormatException("Unknown literal type: " + stLiteral);
+            typed = tc;
+            return s.Substring(hash + 1);
+        }
+    }
+}

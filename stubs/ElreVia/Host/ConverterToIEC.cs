@@ -1,0 +1,50 @@
+// Stand-in for the host platform: writes IEC literals: decimal integers, reals always with a
+// decimal point, TRUE/FALSE; with or without the type prefix ("DINT#5").
+using System;
+using System.Globalization;
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.Host
+{
+    public class ConverterToIEC : IConverterToIEC
+    {
+        private readonly bool _bWithoutTypePrefix;
+
+        public ConverterToIEC(bool bWithoutTypePrefix)
+        {
+            _bWithoutTypePrefix = bWithoutTypePrefix;
+        }
+
+        public string GetReal(double dValue, TypeClass typeClass)
+        {
+            string s = typeClass == TypeClass.Real
+                ? ((float)dValue).ToString("R", CultureInfo.InvariantCulture)
+                : dValue.ToString("R", CultureInfo.InvariantCulture);
+            int e = s.IndexOf('E');
+            if (s.IndexOf('.') < 0 && !double.IsNaN(dValue) && !double.IsInfinity(dValue))
+                s = e < 0 ? s + ".0" : s.Insert(e, ".0");
+            return Prefix(typeClass) + s;
+        }
+
+        public string GetInteger(object value, TypeClass typeClass)
+        {
+            return Prefix(typeClass) + Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        public string GetLiteralText(object value, TypeClass typeClass)
+        {
+            switch (typeClass)
+            {
+                case TypeClass.Bool:
+                    return Prefix(typeClass) + ((bool)value ? "TRUE" : "FALSE");
+                case TypeClass.Real:
+                case TypeClass.LReal:
+                    return GetReal(Convert.ToDouble(value, CultureInfo.InvariantCulture), typeClass);
+                default:
+                    return GetInteger(value, typeClass);
+            }
+        }
+
+        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : typeClass.ToString().ToUpperInvariant() + "#";
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the host platform: the frame: shows each view in a window of its own and keeps the
+// open views and the active one. Tool views are opened by their factory's type guid, once each.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Views;
+
+namespace _3S.ElreVia.Host
+{
+    public class Frame : IFrame17
+    {
+        private readonly List<(IView View, Form Form, Guid Factory)> _open = new List<(IView, Form, Guid)>();
+
+        public IView ActiveView { get; private set; }
+
+        public IEnumerable<IView> OpenViews => _open.Select(o => o.View).ToList();
+
+        public event ViewEventHandler ViewOpened;
+
+        public event ViewEventHandler ViewClosed;
+
+        public IView OpenView(Guid factoryGuid, string stInstanceData)
+        {
+            var open = _open.FirstOrDefault(o => o.Factory == factoryGuid && factoryGuid != Guid.Empty);
+            if (open.View != null)
+                return open.View;
+            var factory = ComponentManager.Singleton.CreateInstance(factoryGuid) as IViewFactory
+                ?? throw new ArgumentException("No view factory with type guid " + factoryGuid.ToString("B"));
+            IView view = factory.Create();
+            Show(view, factoryGuid, false);
+            return view;
+        }
+
+        /// <summary>Shows a view in a window of its own; an activated view becomes the active view before it is shown.</summary>
+        public Form Show(IView view, Guid factoryGuid, bool bActivate)
+        {
+            var form = new Form { Text = view.Caption, Width = 900, Height = 700, ShowInTaskbar = false };
+            view.Control.Dock = DockStyle.Fill;
+            form.Controls.Add(view.Control);
+            _open.Add((view, form, factoryGuid));
+            if (bActivate)
+                ActiveView = view;
+            form.Show();
+            Application.DoEvents();
+            ViewOpened?.Invoke(this, new ViewEventArgs(view));
+            return form;
+        }
+
+        public void Close(IView view)
+        {
+            var open = _open.FirstOrDefault(o => o.View == view);
+            if (open.View == null)
+                return;
+            _open.Remove(open);
+            if (ActiveView == view)
+                ActiveView = null;
+            ViewClosed?.Invoke(this, new ViewEventArgs(view));
+            open.Form.Close();
+            open.Form.Dispose();
+        }
+
+        public Form GetForm(IView view) => _open.FirstOrDefault(o => o.View == view).Form;
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the host platform: an option key kept in memory.
+using System;
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Options;
+
+namespace _3S.ElreVia.Host
+{
+    public class OptionKey : IOptionKey
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>();
+
+        public object this[string stValueName]
+        {
+            get => _values.TryGetValue(stValueName, out object v) ? v : null;
+            set => _values[stValueName] = value;
+        }
+
+        public bool HasValue(string stValueName, Type type) => _values.TryGetValue(stValueName, out object v) && type.IsInstanceOfType(v);
+
+        public IOptionKey CreateSubKey(string stName)
+        {
+            if (!_subKeys.TryGetValue(stName, out OptionKey key))
+                _subKeys[stName] = key = new OptionKey();
+            return key;
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for the host platform: the property view: shows the property tree of the active view
+// (name = value, an enum as its chosen text) and passes the user's changes on.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.PropertyView;
+
+namespace _3S.ElreVia.Host
+{
+    public class PropertyView : UserControl, IView, IPropertyViewEx2
+    {
+        private readonly TreeView _tree = new TreeView { Dock = DockStyle.Fill };
+
+        public PropertyView()
+        {
+            Controls.Add(_tree);
+        }
+
+        public event PropertyViewModelEventHandler ChangedViewProperties;
+
+        /// <summary>The root nodes shown, as the provider gave them at the last UpdateModel.</summary>
+        public IPropertyViewNode[] RootNodes { get; private set; } = new IPropertyViewNode[0];
+
+        public void UpdateModel()
+        {
+            RootNodes = (SystemInstances.Engine.Frame.ActiveView as IPropertyViewModelProvider)?.PropertyRootNodes ?? new IPropertyViewNode[0];
+            _tree.Nodes.Clear();
+            foreach (IPropertyViewNode node in RootNodes)
+                _tree.Nodes.Add(TreeNodeOf(node));
+            _tree.ExpandAll();
+        }
+
+        /// <summary>What the user does in the view: gives new values to properties.</summary>
+        public void ChangeValues(IPropertyViewNode[] nodes, object[] values)
+        {
+            ChangedViewProperties?.Invoke(this, new PropertyViewModelEventArgs(nodes, values));
+        }
+
+        public static string TextOf(IPropertyViewItem item)
+        {
+            if (item == null)
+                return "";
+            object value = item.Type == PropertyViewType.ENUM && item.ObjectWrapper != null
+                ? item.ObjectWrapper.ArrayListObject[Convert.ToInt32(item.ObjectWrapper.StandardObject)]
+                : item.DataObject;
+            return item.Name + " = " + value;
+        }
+
+        private static TreeNode TreeNodeOf(IPropertyViewNode node)
+        {
+            var tn = new TreeNode(TextOf(node.Item));
+            foreach (IPropertyViewNode child in node.Children)
+                tn.Nodes.Add(TreeNodeOf(child));
+            return tn;
+        }
+
+        public Control Control => this;
+
+        public Control[] Panes => new Control[] { this };
+
+        public string Caption => "Properties";
+
+        public string Description => Caption;
+
+        public Icon SmallIcon => null;
+
+        public Icon LargeIcon => null;
+
+        public DockingPosition DefaultDockingPosition => DockingPosition.Right;
+
+        public DockingPosition PossibleDockingPositions => DockingPosition.Left | DockingPosition.Right | DockingPosition.Floating;
+    }
+}

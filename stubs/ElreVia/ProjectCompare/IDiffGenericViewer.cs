@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the host's generic diff viewer, filled by a content provider.
+namespace _3S.ElreVia.ProjectCompare
+{
+    public interface IDiffGenericViewer : IEmbeddedDiffViewer
+    {
+        void Initialize(IDiffGenericContentProvider content, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel);
+
+        IDiffGenericNodePair GetParentNode(IDiffGenericNodePair node);
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the host platform: one property as the property view shows it.
+namespace _3S.ElreVia.PropertyView
+{
+    public interface IPropertyViewItem
+    {
+        string Name { get; set; }
+
+        string Description { get; set; }
+
+        PropertyViewAccess Access { get; set; }
+
+        PropertyViewType Type { get; set; }
+
+        object DataObject { get; set; }
+
+        IPropertyViewObjectWrapper ObjectWrapper { get; set; }
+    }
+}

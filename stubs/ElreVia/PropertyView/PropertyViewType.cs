@@ -1,0 +1,9 @@
+// Stand-in for the host platform: how the property view edits a property.
+namespace _3S.ElreVia.PropertyView
+{
+    public enum PropertyViewType
+    {
+        REAL,
+        ENUM,
+    }
+}

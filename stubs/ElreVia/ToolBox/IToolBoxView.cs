@@ -1,0 +1,15 @@
+// Stand-in for the host platform: the toolbox window.
+using System;
+
+namespace _3S.ElreVia.ToolBox
+{
+    public interface IToolBoxView
+    {
+        IToolBoxItem SelectedItem { get; set; }
+
+        event EventHandler SelectedItemChanged;
+
+        /// <summary>The owner's items have changed; the toolbox shows them anew.</summary>
+        void InvalidateItems(IHasToolBoxItems owner);
+    }
+}

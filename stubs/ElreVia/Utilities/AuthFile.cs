@@ -1,0 +1,14 @@
+// Stand-in for the host platform: file access through the host, as System.IO.File does it.
+using System.IO;
+
+namespace _3S.ElreVia.Utilities
+{
+    public static class AuthFile
+    {
+        public static bool Exists(string stPath) => File.Exists(stPath);
+
+        public static AuthFileStream OpenRead(string stPath) => new AuthFileStream(stPath, FileMode.Open, FileAccess.Read);
+
+        public static AuthFileStream OpenWrite(string stPath) => new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write);
+    }
+}
