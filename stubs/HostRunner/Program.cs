@@ -1,6 +1,8 @@
 // Stand-in for the host program: does the host's part for the plug-ins in the output folder.
 //   list    prints each component found: type guid, class, what it implements, part.
+// Verbs can follow each other in one run, separated by "--" (see HostVerbs for the others).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
 
@@ -14,18 +16,37 @@ namespace HostRunner
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: HostRunner list");
+                Console.Error.WriteLine("usage: HostRunner list | add-object | open-editor | run-command | print-view | snapshot | compare  [-- verb …]");
                 return 2;
             }
             Start();
-            switch (args[0])
+            var verbs = new List<string[]>();
+            for (int start = 0; start < args.Length;)
+            {
+                int end = Array.IndexOf(args, "--", start);
+                end = end < 0 ? args.Length : end;
+                if (end > start)
+                    verbs.Add(args.Skip(start).Take(end - start).ToArray());
+                start = end + 1;
+            }
+            foreach (string[] verb in verbs)
+            {
+                int rc = Run(verb[0], verb.Skip(1).ToArray());
+                if (rc != 0)
+                    return rc;
+            }
+            return 0;
+        }
+
+        private static int Run(string verb, string[] args)
+        {
+            switch (verb)
             {
                 case "list":
                     List();
                     return 0;
                 default:
-                    Console.Error.WriteLine("unknown verb: " + args[0]);
-                    return 2;
+                    return HostVerbs.Run(verb, args);
             }
         }
 

@@ -1,5 +1,6 @@
-// Stand-in for the host platform: the frame: shows each view in a window of its own and keeps the
-// open views and the active one. Tool views are opened by their factory's type guid, once each.
+// Stand-in for the host platform: the frame: shows each view in a window of its own (editors on the
+// left, tool views on the right) and keeps the open views and the active one. Tool views are
+// opened by their factory's type guid, once each.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +37,11 @@ namespace _3S.ElreVia.Host
         /// <summary>Shows a view in a window of its own; an activated view becomes the active view before it is shown.</summary>
         public Form Show(IView view, Guid factoryGuid, bool bActivate)
         {
-            var form = new Form { Text = view.Caption, Width = 900, Height = 700, ShowInTaskbar = false };
+            // Editors on the left, tool views stacked on the right.
+            int tools = _open.Count(o => !(o.View is IEditorView));
+            var form = view is IEditorView
+                ? new Form { Text = view.Caption, StartPosition = FormStartPosition.Manual, Bounds = new System.Drawing.Rectangle(0, 0, 900, 700), ShowInTaskbar = false }
+                : new Form { Text = view.Caption, StartPosition = FormStartPosition.Manual, Bounds = new System.Drawing.Rectangle(900, 350 * tools, 300, 350), ShowInTaskbar = false };
             view.Control.Dock = DockStyle.Fill;
             form.Controls.Add(view.Control);
             _open.Add((view, form, factoryGuid));

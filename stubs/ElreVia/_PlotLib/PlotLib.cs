@@ -51,9 +51,10 @@ namespace _3S.ElreVia._PlotLib
                 Invalidate();
         }
 
-        /// <summary>Sets the size of the view and of the control.</summary>
+        /// <summary>Sets the size of the view, placed at the control's origin, and of the control.</summary>
         public void ResizeView(Point viewSize, int nWidth, int nHeight, bool bRedraw)
         {
+            _viewOffset = Point.Empty;
             _viewSize = new Size(Math.Max(1, viewSize.X), Math.Max(1, viewSize.Y));
             Size = new Size(Math.Max(1, nWidth), Math.Max(1, nHeight));
             if (bRedraw)

@@ -1,0 +1,175 @@
+// Stand-in for the host program: the verbs that work on a project the way the host's user does.
+//   add-object <object type guid> <name>      creates the object by its type guid and adds it to the project
+//   open-editor <name>                        opens the object in the editor whose factory accepts its type
+//   run-command <command type guid> [args…]   creates the command by its type guid and runs it with these
+//                                             batch arguments on the active view (as --executecommand does)
+//   print-view <file prefix>                  prints the active view, one PNG file a page
+//   snapshot <file.png>                       saves the window of the active view as an image
+//   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
+//                                             the type; "accept" accepts all of them into the left object
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Printing;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.ProjectCompare;
+
+namespace HostRunner
+{
+    public static class HostVerbs
+    {
+        private static int s_project = -1;
+
+        private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
+
+        private static Frame Frame => (Frame)SystemInstances.Engine.Frame;
+
+        /// <summary>The project the verbs work on, made when it is first needed.</summary>
+        public static int Project => s_project >= 0 ? s_project : (s_project = ObjectMgr.NewProject());
+
+        public static int Run(string verb, string[] args)
+        {
+            try
+            {
+                switch (verb)
+                {
+                    case "add-object": return AddObject(new Guid(args[0]), args[1]);
+                    case "open-editor": return OpenEditor(args[0]);
+                    case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).ToArray());
+                    case "print-view": return PrintView(args[0]);
+                    case "snapshot": return Snapshot(args[0]);
+                    case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
+                    default:
+                        Console.Error.WriteLine("unknown verb: " + verb);
+                        return 2;
+                }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                Console.Error.WriteLine("missing arguments for " + verb);
+                return 2;
+            }
+        }
+
+        public static int AddObject(Guid typeGuid, string name)
+        {
+            var obj = (IObject)ComponentManager.Singleton.CreateInstance(typeGuid);
+            Guid guid = ObjectMgr.AddObject(Project, Guid.Empty, Guid.NewGuid(), obj, name, -1);
+            Console.WriteLine($"added {name} {guid:B} ({obj.GetType().FullName})");
+            return 0;
+        }
+
+        public static IMetaObjectStub FindObject(string name)
+        {
+            return ObjectMgr.GetAllObjects(Project).Select(g => ObjectMgr.GetMetaObjectStub(Project, g)).FirstOrDefault(m => m.Name == name)
+                ?? throw new ArgumentException("No object named " + name);
+        }
+
+        private static T Accepting<T>(Func<T, bool> accepts) where T : class
+        {
+            var cache = ComponentManager.Singleton.PlugInCache;
+            return cache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance(g)).OfType<T>().FirstOrDefault(accepts);
+        }
+
+        public static IEditorView OpenEditor(string name, out IEditorViewFactory factory)
+        {
+            IMetaObjectStub stub = FindObject(name);
+            factory = Accepting<IEditorViewFactory>(f => f.AcceptsObjectType(stub.ObjectType, new Type[0]))
+                ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
+            IEditorView view = factory.Create();
+            view.SetObject(Project, stub.ObjectGuid);
+            Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
+            return view;
+        }
+
+        private static int OpenEditor(string name)
+        {
+            IEditorView view = OpenEditor(name, out IEditorViewFactory factory);
+            Console.WriteLine($"opened {view.Caption} in {view.GetType().FullName} ({factory.Name}); open views: {string.Join(", ", Frame.OpenViews.Select(v => v.Caption))}");
+            return 0;
+        }
+
+        public static int RunCommand(Guid typeGuid, string[] arguments)
+        {
+            var command = (ICommand)ComponentManager.Singleton.CreateInstance(typeGuid);
+            Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
+            if (!command.Enabled)
+                return 1;
+            try
+            {
+                command.ExecuteBatch(arguments);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"{command.Name} failed: {e.Message}");
+                return 1;
+            }
+            Console.WriteLine($"{command.Name}: done");
+            return 0;
+        }
+
+        private static int PrintView(string prefix)
+        {
+            var printable = Frame.ActiveView as IPrintableEx ?? throw new InvalidOperationException("The active view cannot be printed.");
+            IPrintPainterEx painter = printable.CreatePrintPainter(0, 0);
+            bool more = true;
+            for (int page = 1; more && page <= 50; page++)
+            {
+                using (var bitmap = new Bitmap(827, 1169))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Color.White);
+                    var rect = new Rectangle(50, 50, 727, 1069);
+                    more = painter.PrintPage(new PrintContext(g, rect), out int consumed);
+                    bitmap.Save(prefix + page + ".png", ImageFormat.Png);
+                    Console.WriteLine($"page {page}: {consumed} of {rect.Height} px high -> {prefix}{page}.png");
+                }
+            }
+            return 0;
+        }
+
+        private static int Snapshot(string file)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Application.DoEvents();
+            form.Activate();
+            form.Refresh();
+            Application.DoEvents();
+            using (var bitmap = new Bitmap(form.Width, form.Height))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.CopyFromScreen(form.Location, Point.Empty, form.Size);
+                bitmap.Save(file, ImageFormat.Png);
+            }
+            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            return 0;
+        }
+
+        public static DiffGenericViewer Compare(string left, string right)
+        {
+            IMetaObjectStub l = FindObject(left), r = FindObject(right);
+            var factory = Accepting<IEmbeddedDiffViewerFactory>(f => f.AcceptsObjectType(l.ObjectType, new Type[0]))
+                ?? throw new ArgumentException("No diff viewer accepts " + l.ObjectType.FullName);
+            return factory.Create(Project, l.ObjectGuid, Project, r.ObjectGuid, false, false, false, left, right) as DiffGenericViewer
+                ?? throw new InvalidOperationException("The diff viewer is not the generic one.");
+        }
+
+        private static int Compare(string left, string right, bool accept)
+        {
+            DiffGenericViewer viewer = Compare(left, right);
+            Console.Write(viewer.Describe());
+            Console.WriteLine($"{viewer.Differences.Count()} differences between {left} and {right}");
+            if (accept)
+                Console.WriteLine($"accepted {viewer.AcceptAll()} into {left}");
+            viewer.Finish(accept);
+            return 0;
+        }
+    }
+}
