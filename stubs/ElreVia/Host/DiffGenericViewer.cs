@@ -51,7 +51,13 @@ namespace _3S.ElreVia.Host
         public IEnumerable<DiffGenericNodePair> Differences => Pairs.Where(p => p.IsDifference);
 
         /// <summary>What the user does with "accept": the provider takes the difference if it can.</summary>
-        public bool Accept(DiffGenericNodePair pair) => _content.CanAcceptSingle(pair) && _content.AcceptSingle(pair);
+        public bool Accept(DiffGenericNodePair pair)
+        {
+            if (!_content.CanAcceptSingle(pair))
+                return false;
+            _content.AcceptSingle(pair);
+            return true;
+        }
 
         /// <summary>Accepts every difference that can be, the uppermost first; a pair taken takes its children with it.</summary>
         public int AcceptAll()

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
 
 namespace _3S.ElreVia.Host
@@ -64,6 +65,14 @@ namespace _3S.ElreVia.Host
             ViewClosed?.Invoke(this, new ViewEventArgs(view));
             open.Form.Close();
             open.Form.Dispose();
+        }
+
+        /// <summary>An object was handed back: every editor of it but the one that changed it reads it anew.</summary>
+        public void ObjectChanged(IMetaObjectStub meta, object editor)
+        {
+            foreach (IEditorView view in OpenViews.OfType<IEditorView>().ToList())
+                if (view.ProjectHandle == meta.ProjectHandle && view.ObjectGuid == meta.ObjectGuid && view.Editor != editor)
+                    view.Reload();
         }
 
         public Form GetForm(IView view) => _open.FirstOrDefault(o => o.View == view).Form;

@@ -1,9 +1,10 @@
 // Stand-in for the host platform: the object manager: holds projects and their objects in memory.
 // An object is one instance; reading gives it as it is, modifying gives it marked as to modify
-// until SetObject hands it back.
+// until SetObject hands it back; then the frame reloads the other editors of the object.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 
@@ -64,6 +65,7 @@ namespace _3S.ElreVia.Host
             MetaObject meta = Find(metaObject.ProjectHandle, metaObject.ObjectGuid);
             if (bCommit)
                 meta.IsToModify = false;
+            (SystemInstances.EngineOrNull?.Frame as Frame)?.ObjectChanged(meta, editor);
         }
 
         private List<MetaObject> Project(int nProjectHandle)
