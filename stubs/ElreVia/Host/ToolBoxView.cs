@@ -1,9 +1,10 @@
-// Stand-in for the host platform: the toolbox window: lists the items of the view that offers
-// them; choosing one makes it the selected item.
+// Stand-in for the host platform: the toolbox window: lists the items of the active view, anew
+// when the view says they changed; choosing one makes it the selected item.
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.ToolBox;
 
@@ -39,8 +40,16 @@ namespace _3S.ElreVia.Host
         {
             _list.Items.Clear();
             _list.Items.AddRange((owner.ToolBoxItems ?? new IToolBoxItem[0]).Cast<object>().ToArray());
-            if (!_list.Items.Contains(_selected))
+            if (_selected != null && !_list.Items.Contains(_selected))
                 SelectedItem = null;
+        }
+
+        /// <summary>Shown first, the toolbox lists the items of the active view.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (SystemInstances.Engine.Frame.ActiveView is IHasToolBoxItems owner)
+                InvalidateItems(owner);
         }
 
         public Control Control => this;
