@@ -23,6 +23,7 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
 using System.Collections.Generic;
@@ -168,12 +169,17 @@ namespace HostRunner
                         Console.WriteLine($"{message.Severity}: {message.Text}");
                     break;
                 default:
-                    return false;
+                    int rc = HostVerbs.Run(verb, a);
+                    if (rc == 2)
+                        return false;
+                    if (rc != 0)
+                        throw new InvalidOperationException("did not succeed");
+                    break;
             }
             return true;
         }
 
-        private static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
+        public static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
 
         /// <summary>The object at the path ("PLC/App/…") of the primary project.</summary>
         public static IMetaObjectStub Find(string stPath)

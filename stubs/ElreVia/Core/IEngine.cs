@@ -15,7 +15,7 @@ namespace _3S.ElreVia.Core
         IProjects Projects { get; }
 
         /// <summary>The main frame; null when the program runs without a user interface.</summary>
-        IFrame Frame { get; }
+        IFrame Frame { get; set; }
 
         ICommandManager CommandManager { get; }
 

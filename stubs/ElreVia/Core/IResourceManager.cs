@@ -1,12 +1,14 @@
-// Stand-in for the host platform: loads the icons and pictures that the plug-ins embed.
+// Stand-in for the host platform: loads icons and cursors embedded in a part's assembly.
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace _3S.ElreVia.Core
 {
     public interface IResourceManager
     {
-        /// <summary>The icon embedded in the assembly of the type under the name, or null when there is none.</summary>
         Icon GetIcon(Type type, string stResourceName);
+
+        Cursor GetCursor(Type type, string stResourceName);
     }
 }

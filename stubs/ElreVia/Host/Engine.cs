@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Views;
@@ -38,6 +39,12 @@ namespace _3S.ElreVia.Host
                 return stream == null ? null : new Icon(stream);
         }
 
+        public Cursor GetCursor(Type type, string stResourceName)
+        {
+            using (Stream stream = type.Assembly.GetManifestResourceStream(stResourceName))
+                return stream == null ? null : new Cursor(stream);
+        }
+
         public string GetTempFolder(string stName)
         {
             string path = Path.Combine(Path.GetTempPath(), "ElreVia", stName);
@@ -64,9 +71,11 @@ namespace _3S.ElreVia.Host
         }
         public IProjects Projects { get; } = new OpenProjects();
 
-        /// <summary>The host runner has no main window: it runs as the program does without a user
-        /// interface, so the frame is null and UIReady is never raised.</summary>
-        public IFrame Frame => null;
+        /// <summary>The main window: null until the program's start (or the host runner's first
+        /// window verb) creates it, so UIReady is never raised.</summary>
+        public IFrame Frame { get; set; }
+
+        public IOEMCustomization OEMCustomization { get; } = new OEMCustomization();
 
         public ICommandManager CommandManager { get; } = new CommandManager();
 

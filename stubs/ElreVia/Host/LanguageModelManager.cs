@@ -41,39 +41,14 @@ namespace _3S.ElreVia.Host
             return model;
         }
 
+        public IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode) => new ConverterToIEC(bWithoutTypePrefix);
+
         public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
 
         public void Compile(Guid applicationGuid) => BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
 
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
-    
-        private sealed class ConverterFromIEC : IConverterFromIEC
-        {
-            private static readonly Regex s_time = new Regex(@"^(?:T|TIME)#(?:(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)_?)+$", RegexOptions.IgnoreCase);
 
-            public TimeSpan GetDuration(string stLiteral)
-            {
-                Match match = s_time.Match((stLiteral ?? string.Empty).Trim());
-                if (!match.Success)
-                    throw new FormatException("Not a TIME literal: " + stLiteral);
-                double ms = 0;
-                for (int i = 0; i < match.Groups[1].Captures.Count; i++)
-                {
-                    double value = double.Parse(match.Groups[1].Captures[i].Value, CultureInfo.InvariantCulture);
-                    switch (match.Groups[2].Captures[i].Value.ToLowerInvariant())
-                    {
-                        case "d": ms += value * 86400000; break;
-                        case "h": ms += value * 3600000; break;
-                        case "m": ms += value * 60000; break;
-                        case "s": ms += value * 1000; break;
-                        case "ms": ms += value; break;
-                        case "us": ms += value / 1000; break;
-                        default: ms += value / 1000000; break;
-                    }
-                }
-                return TimeSpan.FromMilliseconds(ms);
-            }
-        }
         // Not joined yet: no job runs through the scanner, parser or compiler.
         public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict) => throw new NotImplementedException();
 

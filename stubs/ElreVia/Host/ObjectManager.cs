@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the object manager: holds projects and their objects in memory.
 // Adding, modifying and removing objects raise the object manager's events and the changes of the
 // project's structure, as the host does. An object is open for modification once at a time
-// (GetObjectToModify until SetObject).
+// (GetObjectToModify until SetObject); handing it back makes the frame reload the object's other
+// editors.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,11 +87,16 @@ namespace _3S.ElreVia.Host
             return meta;
         }
 
+        public bool IsObjectToModify(IMetaObject metaObject) => metaObject != null && metaObject.IsToModify;
+
+        public string GetFullName(int nProjectHandle, Guid objectGuid) => Get(nProjectHandle, objectGuid).GetName(true);
+
         public void SetObject(IMetaObject metaObject, bool bModified, object data)
         {
             if (!(metaObject is MetaObject meta) || !meta.IsToModify)
                 throw new InvalidOperationException("The object is not open for modification.");
             meta.IsToModify = false;
+            (SystemInstances.EngineOrNull?.Frame as Frame)?.ObjectChanged(meta, data);
             if (bModified)
             {
                 ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid));

@@ -1,4 +1,5 @@
 // Stand-in for the host platform: file operations with the user's rights.
+// Stand-in for the host platform: file access through the host, as System.IO.File does it.
 using System.IO;
 
 namespace _3S.ElreVia.Utilities
@@ -12,5 +13,8 @@ namespace _3S.ElreVia.Utilities
         public static AuthFileStream Open(string stPath, FileMode mode) => new AuthFileStream(stPath, mode);
 
         public static AuthFileStream Create(string stPath) => new AuthFileStream(stPath, FileMode.Create);
+        public static AuthFileStream OpenRead(string stPath) => new AuthFileStream(stPath, FileMode.Open, FileAccess.Read);
+
+        public static AuthFileStream OpenWrite(string stPath) => new AuthFileStream(stPath, FileMode.OpenOrCreate, FileAccess.Write);
     }
 }

@@ -1,12 +1,12 @@
-// Stand-in for the host platform: a batch command was given more arguments than it takes.
+// Stand-in for the host platform: thrown when a command gets more batch arguments than it takes.
 using System;
 
 namespace _3S.ElreVia.Core.Commands
 {
     public class BatchTooManyArgumentsException : ArgumentException
     {
-        public BatchTooManyArgumentsException(string[] batchCommand, int nGiven, int nRequired)
-            : base($"{string.Join(" ", batchCommand ?? new string[0])}: {nGiven} arguments given, {nRequired} required.")
+        public BatchTooManyArgumentsException(string[] batchCommand, int nGiven, int nMaximum)
+            : base(string.Format("Too many arguments for command '{0}': {1} given, at most {2}.", batchCommand == null ? "" : string.Join(" ", batchCommand), nGiven, nMaximum))
         {
         }
     }

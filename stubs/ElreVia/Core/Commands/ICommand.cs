@@ -1,4 +1,5 @@
-// Stand-in for the host platform: a command of the command manager (menu, toolbar, batch).
+// Stand-in for the host platform: a command of the menus; the host runs it with the arguments
+// CreateBatchArguments asks the user for, or with batch arguments given on the command line.
 using System;
 using System.Drawing;
 
@@ -6,6 +7,13 @@ namespace _3S.ElreVia.Core.Commands
 {
     public interface ICommand
     {
+        void AddedToUI();
+
+        void RemovedFromUI();
+
+        /// <summary>The words that call the command in batch mode; null for none.</summary>
+        string[] BatchCommand { get; }
+
         Guid Category { get; }
 
         string Name { get; }
@@ -20,14 +28,9 @@ namespace _3S.ElreVia.Core.Commands
 
         bool Enabled { get; }
 
-        /// <summary>The words that name the command in a batch (e.g. --executecommand).</summary>
-        string[] BatchCommand { get; }
-
         bool IsVisible(bool bContextMenu);
 
-        void AddedToUI();
-
-        void RemovedFromUI();
+        string[] CreateBatchArguments();
 
         void ExecuteBatch(string[] arguments);
     }

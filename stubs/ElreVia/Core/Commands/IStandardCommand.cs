@@ -1,8 +1,7 @@
-// Stand-in for the host platform: a command that makes its own batch arguments when it is invoked.
+// Stand-in for the host platform: a command shown in the standard menus.
 namespace _3S.ElreVia.Core.Commands
 {
     public interface IStandardCommand : ICommand
     {
-        string[] CreateBatchArguments();
     }
 }

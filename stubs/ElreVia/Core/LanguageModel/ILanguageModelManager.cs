@@ -27,5 +27,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         IVarRef GetVarReference(Guid applicationGuid, string stExpression);
 
         ISignature FindSignature(Guid objectGuid, out IPreCompileContext context);
+        /// <summary>A converter to IEC literals; without bWithoutTypePrefix they carry their type ("LREAL#1.5").</summary>
+        IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode);
+
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the host platform: the classes of data types of the language model.
+// Stand-in for the host platform: the classes of data types of the language model. The upper-case
+// names are the same values.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum TypeClass
@@ -21,6 +22,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         String,
         WString,
         Time,
-        Userdef
+        Userdef,
+        DINT = DInt,
+        ULINT = ULInt,
+        REAL = Real,
+        LREAL = LReal,
     }
 }

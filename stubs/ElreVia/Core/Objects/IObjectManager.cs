@@ -21,6 +21,9 @@ namespace _3S.ElreVia.Core.Objects
 
         bool ExistsObject(int nProjectHandle, Guid objectGuid);
 
+        /// <summary>The names from the project's top object down to this one, joined by '.'.</summary>
+        string GetFullName(int nProjectHandle, Guid objectGuid);
+
         IMetaObject GetObjectToRead(int nProjectHandle, Guid objectGuid);
 
         IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid);
@@ -37,5 +40,7 @@ namespace _3S.ElreVia.Core.Objects
         bool GetProfile(int nProjectHandle, out Profile profile, out string stError);
 
         bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid);
+
+        bool IsObjectToModify(IMetaObject metaObject);
     }
 }

@@ -1,11 +1,12 @@
-// Stand-in for the host platform: thrown when no object of the project has the guid.
+// Stand-in for the host platform: thrown for an object guid that a project does not hold.
 using System;
 
 namespace _3S.ElreVia.Core.Objects
 {
-    public class InvalidObjectGuidException : Exception
+    public class InvalidObjectGuidException : ArgumentException
     {
-        public InvalidObjectGuidException(Guid guid) : base("No object with guid " + guid.ToString("B"))
+        public InvalidObjectGuidException(Guid objectGuid)
+            : base("Invalid object guid: " + objectGuid.ToString("B"))
         {
         }
     }

@@ -5,6 +5,7 @@ namespace _3S.ElreVia.Core.Options
     {
         User,
         Machine,
-        Project
+        Project,
+        LanguageIndependent,
     }
 }

@@ -16,5 +16,10 @@ namespace _3S.ElreVia.Core.Views
         IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData);
 
         Icon GetIconForObject(IMetaObjectStub mos, bool bOpen);
+
+
+        event ViewEventHandler ViewOpened;
+
+        event ViewEventHandler ViewClosed;
     }
 }

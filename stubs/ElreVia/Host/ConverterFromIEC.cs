@@ -1,0 +1,85 @@
+// Stand-in for the host platform: reads decimal IEC literals, typed ("ULINT#5") or not. An integer
+// is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit); a
+// real as double (REAL: float). Surrounding blanks and NUL characters are ignored. A TIME literal
+// ("T#1m30s") gives its duration.
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.Host
+{
+    public class ConverterFromIEC : IConverterFromIEC
+    {
+        private static readonly Regex s_time = new Regex(@"^(?:T|TIME)#(?:(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)_?)+$", RegexOptions.IgnoreCase);
+
+        public TimeSpan GetDuration(string stLiteral)
+        {
+            Match match = s_time.Match((stLiteral ?? string.Empty).Trim());
+            if (!match.Success)
+                throw new FormatException("Not a TIME literal: " + stLiteral);
+            double ms = 0;
+            for (int i = 0; i < match.Groups[1].Captures.Count; i++)
+            {
+                double value = double.Parse(match.Groups[1].Captures[i].Value, CultureInfo.InvariantCulture);
+                switch (match.Groups[2].Captures[i].Value.ToLowerInvariant())
+                {
+                    case "d": ms += value * 86400000; break;
+                    case "h": ms += value * 3600000; break;
+                    case "m": ms += value * 60000; break;
+                    case "s": ms += value * 1000; break;
+                    case "ms": ms += value; break;
+                    case "us": ms += value / 1000; break;
+                    default: ms += value / 1000000; break;
+                }
+            }
+            return TimeSpan.FromMilliseconds(ms);
+        }
+
+        public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            var inv = CultureInfo.InvariantCulture;
+            const NumberStyles ns = NumberStyles.AllowLeadingSign;
+            typeClass = typed ?? (long.TryParse(s, ns, inv, out long l) && l >= int.MinValue && l <= int.MaxValue ? TypeClass.DInt : TypeClass.LInt);
+            switch (typeClass)
+            {
+                case TypeClass.SInt: value = sbyte.Parse(s, ns, inv); break;
+                case TypeClass.Int: value = short.Parse(s, ns, inv); break;
+                case TypeClass.DInt: value = int.Parse(s, ns, inv); break;
+                case TypeClass.LInt: value = long.Parse(s, ns, inv); break;
+                case TypeClass.USInt: value = byte.Parse(s, ns, inv); break;
+                case TypeClass.UInt: value = ushort.Parse(s, ns, inv); break;
+                case TypeClass.UDInt: value = uint.Parse(s, ns, inv); break;
+                case TypeClass.ULInt: value = ulong.Parse(s, ns, inv); break;
+                default: throw new FormatException("Not an integer literal: " + stLiteral);
+            }
+        }
+
+        public void GetReal(string stLiteral, out object value, out TypeClass typeClass)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            typeClass = typed ?? TypeClass.LReal;
+            double d = double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+            if (typeClass == TypeClass.Real)
+                value = (float)d;
+            else if (typeClass == TypeClass.LReal)
+                value = d;
+            else
+                throw new FormatException("Not a real literal: " + stLiteral);
+        }
+
+        private static string Split(string stLiteral, out TypeClass? typed)
+        {
+            string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");
+            typed = null;
+            int hash = s.IndexOf('#');
+            if (hash < 0)
+                return s;
+            if (!Enum.TryParse(s.Substring(0, hash), true, out TypeClass tc) || !char.IsLetter(s[0]))
+                throw new FormatException("Unknown literal type: " + stLiteral);
+            typed = tc;
+            return s.Substring(hash + 1);
+        }
+    }
+}

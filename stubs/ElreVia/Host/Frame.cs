@@ -1,0 +1,105 @@
+// Stand-in for the host platform: the frame: shows each view in a window of its own (editors on the
+// left, tool views on the right) and keeps the open views and the active one. Tool views are
+// opened by their factory's type guid, once each.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{F9E83065-701C-4cb4-90D4-DDC4C1FB8EB6}")]
+    public class Frame : IFrame17, IViewFactoryManager
+    {
+        private readonly List<(IView View, Form Form, Guid Factory)> _open = new List<(IView, Form, Guid)>();
+
+        public IView ActiveView { get; set; }
+
+        public IViewFactoryManager ViewFactoryManager => this;
+
+        /// <summary>The first editor factory of the plug-ins that accepts the object type.</summary>
+        public Guid GetDefaultEditorViewFactory(Type objectType, Type[] embeddedObjectTypes)
+        {
+            var cache = ComponentManager.Singleton.PlugInCache;
+            return cache.GetTypesFast(typeof(IEditorViewFactory).FullName)
+                .FirstOrDefault(g => ComponentManager.Singleton.CreateInstance(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+        }
+
+        public IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData)
+        {
+            var factory = ComponentManager.Singleton.CreateInstance(factoryGuid) as IEditorViewFactory
+                ?? throw new ArgumentException("No editor factory with type guid " + factoryGuid.ToString("B"));
+            IEditorView view = factory.Create();
+            view.SetObject(mos.ProjectHandle, mos.ObjectGuid);
+            Show(view, factoryGuid, true);
+            return view;
+        }
+
+        /// <summary>The icon of the object's factory-less type: the host stand-in keeps none.</summary>
+        public Icon GetIconForObject(IMetaObjectStub mos, bool bOpen) => null;
+
+        public IEnumerable<IView> OpenViews => _open.Select(o => o.View).ToList();
+
+        public event ViewEventHandler ViewOpened;
+
+        public event ViewEventHandler ViewClosed;
+
+        public IView OpenView(Guid factoryGuid, string stInstanceData)
+        {
+            var open = _open.FirstOrDefault(o => o.Factory == factoryGuid && factoryGuid != Guid.Empty);
+            if (open.View != null)
+                return open.View;
+            var factory = ComponentManager.Singleton.CreateInstance(factoryGuid) as IViewFactory
+                ?? throw new ArgumentException("No view factory with type guid " + factoryGuid.ToString("B"));
+            IView view = factory.Create();
+            Show(view, factoryGuid, false);
+            return view;
+        }
+
+        /// <summary>Shows a view in a window of its own; an activated view becomes the active view before it is shown.</summary>
+        public Form Show(IView view, Guid factoryGuid, bool bActivate)
+        {
+            // Editors on the left, tool views stacked on the right.
+            int tools = _open.Count(o => !(o.View is IEditorView));
+            var form = view is IEditorView
+                ? new Form { Text = view.Caption, StartPosition = FormStartPosition.Manual, Bounds = new System.Drawing.Rectangle(0, 0, 900, 700), ShowInTaskbar = false }
+                : new Form { Text = view.Caption, StartPosition = FormStartPosition.Manual, Bounds = new System.Drawing.Rectangle(900, 350 * tools, 300, 350), ShowInTaskbar = false };
+            view.Control.Dock = DockStyle.Fill;
+            form.Controls.Add(view.Control);
+            _open.Add((view, form, factoryGuid));
+            if (bActivate)
+                ActiveView = view;
+            form.Show();
+            Application.DoEvents();
+            ViewOpened?.Invoke(this, new ViewEventArgs(view));
+            return form;
+        }
+
+        public void Close(IView view)
+        {
+            var open = _open.FirstOrDefault(o => o.View == view);
+            if (open.View == null)
+                return;
+            _open.Remove(open);
+            if (ActiveView == view)
+                ActiveView = null;
+            ViewClosed?.Invoke(this, new ViewEventArgs(view));
+            open.Form.Close();
+            open.Form.Dispose();
+        }
+
+        /// <summary>An object was handed back: every editor of it but the one that changed it reads it anew.</summary>
+        public void ObjectChanged(IMetaObjectStub meta, object editor)
+        {
+            foreach (IEditorView view in OpenViews.OfType<IEditorView>().ToList())
+                if (view.ProjectHandle == meta.ProjectHandle && view.ObjectGuid == meta.ObjectGuid && view.Editor != editor)
+                    view.Reload();
+        }
+
+        public Form GetForm(IView view) => _open.FirstOrDefault(o => o.View == view).Form;
+    }
+}
