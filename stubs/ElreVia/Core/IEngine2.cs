@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine2 : IEngine
     {
+        void SetMessageService(IMessageService messageService);
     }
 }

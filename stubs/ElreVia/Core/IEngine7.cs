@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine7 : IEngine3
     {
+        /// <summary>Tells those who wait for it that the no-UI console is ready.</summary>
+        void ReportConsoleReady();
     }
 }

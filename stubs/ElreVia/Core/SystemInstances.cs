@@ -38,6 +38,8 @@ namespace _3S.ElreVia.Core
 
         public static ITargetSettingsManager TargetSettingsMgr => ComponentManager.Singleton.GetSystemInstance<ITargetSettingsManager>();
 
+        public static IMessageService5 MessageService => Engine.MessageService as IMessageService5;
+
         public static IWinFormWrapper FrameForm => s_frameForm ?? (s_frameForm = new FrameFormWrapper());
     }
 }

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.LanguageModel.ILanguageModelManager")]
     public class LanguageModelManager : ILanguageModelManager30
     {
+        public bool PrecompileChecksInNoUIMode { get; private set; }
+
+        public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
     }
 }

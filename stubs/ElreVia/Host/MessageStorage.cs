@@ -1,4 +1,8 @@
-// Stand-in for the host platform: the message storage: collects messages by category.
+// Stand-in for the host platform: the message storage: collects messages by category (categories
+// of the same class are one category).
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 
@@ -8,5 +12,33 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Messages.IMessageStorage")]
     public class MessageStorage : IMessageStorage3
     {
+        private readonly List<KeyValuePair<IMessageCategory, IMessage>> _messages = new List<KeyValuePair<IMessageCategory, IMessage>>();
+
+        public event MessageEventHandler MessageAdded;
+
+        public void AddMessage(IMessageCategory category, IMessage message)
+        {
+            lock (_messages)
+                _messages.Add(new KeyValuePair<IMessageCategory, IMessage>(category, message));
+            MessageAdded?.Invoke(category, message);
+        }
+
+        public IMessage[] GetMessages(IMessageCategory category)
+        {
+            lock (_messages)
+                return _messages.Where(m => Same(m.Key, category)).Select(m => m.Value).ToArray();
+        }
+
+        public IMessage[] GetMessages(IMessageCategory category, Severity severity) => GetMessages(category).Where(m => m.Severity == severity).ToArray();
+
+        public void ClearMessages(IMessageCategory category) => RemoveMessages(category, m => true);
+
+        public void RemoveMessages(IMessageCategory category, Predicate<IMessage> match)
+        {
+            lock (_messages)
+                _messages.RemoveAll(m => Same(m.Key, category) && match(m.Value));
+        }
+
+        private static bool Same(IMessageCategory a, IMessageCategory b) => a == b || (a != null && b != null && a.GetType() == b.GetType());
     }
 }

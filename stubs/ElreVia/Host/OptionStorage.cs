@@ -1,4 +1,5 @@
 // Stand-in for the host platform: the option storage: keeps option values in memory.
+using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
 
@@ -8,5 +9,13 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Options.IOptionStorage")]
     public class OptionStorage : IOptionStorage4
     {
+        private readonly Dictionary<OptionRoot, OptionKey> _roots = new Dictionary<OptionRoot, OptionKey>();
+
+        public IOptionKey GetRootKey(OptionRoot root)
+        {
+            if (!_roots.TryGetValue(root, out OptionKey key))
+                _roots[root] = key = new OptionKey();
+            return key;
+        }
     }
 }

@@ -3,10 +3,10 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.PInvoke;
-using PELTELOR.ElreVia.Compression;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.PInvoke;
+using _3S.ElreVia.Compression;
 using FenveZa.MachineControlStudio.Properties;
 using System.Drawing;
 

@@ -12,7 +12,7 @@ using _3S.ElreVia.Core.Licensing;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.Controls.MessageBoxes;
-using _3S.ElreVia.Main;
+using PELTELOR.ElreVia.Main;
 
 
 using System.IO;
@@ -441,7 +441,7 @@ namespace FenveZa.MachineControlStudio
                 Console.CancelKeyPress += new ConsoleCancelEventHandler(OnConsoleCancelKeyPress);
                 try
                 {
-                    Console.TreatControlZaldeTorInput = false;
+                    Console.TreatControlCAsInput = false;
                 }
                 catch (Exception e)
                 {

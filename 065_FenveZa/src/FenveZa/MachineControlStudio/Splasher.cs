@@ -8,14 +8,14 @@ namespace FenveZa.MachineControlStudio
 		/// At most one splash form exists. Show does nothing while one is open, and Close clears it
 		/// so a later Show opens a new one.
 		/// </summary>
-		private static _3S.ElreVia.Main.Splash _form;
+		private static PELTELOR.ElreVia.Main.Splash _form;
 
 		public static void Show()
 		{
 			if (_form != null)
 				return;
 
-			_form = new _3S.ElreVia.Main.Splash();
+			_form = new PELTELOR.ElreVia.Main.Splash();
 			_form.Show();
 		}
 

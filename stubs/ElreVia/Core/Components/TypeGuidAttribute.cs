@@ -12,5 +12,11 @@ namespace _3S.ElreVia.Core.Components
         }
 
         public Guid Guid { get; }
+
+        /// <summary>The attribute of the object's class, or null where it has none.</summary>
+        public static TypeGuidAttribute FromObject(object o)
+        {
+            return o == null ? null : (TypeGuidAttribute)GetCustomAttribute(o.GetType(), typeof(TypeGuidAttribute), false);
+        }
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ILanguageModelManager29 : ILanguageModelManager28
     {
+        /// <summary>Lets the precompile checks run also where there is no UI.</summary>
+        void EnablePrecompileChecksInNoUIMode();
     }
 }

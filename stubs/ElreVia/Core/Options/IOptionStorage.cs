@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.Options
 {
     public interface IOptionStorage
     {
+        IOptionKey GetRootKey(OptionRoot root);
     }
 }

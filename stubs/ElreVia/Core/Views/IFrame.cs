@@ -1,7 +1,10 @@
-// Stand-in for the host platform: one version of the Frame interface.
+// Stand-in for the host platform: the main window.
+using System.Windows.Forms;
+
 namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame
     {
+        Form Form { get; }
     }
 }

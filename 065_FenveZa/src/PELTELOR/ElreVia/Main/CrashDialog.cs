@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Components;
 using FenveZa.MachineControlStudio.Properties;
 
 namespace PELTELOR.ElreVia.Main

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the roots of the option tree.
+namespace _3S.ElreVia.Core.Options
+{
+    public enum OptionRoot
+    {
+        User,
+        Project,
+    }
+}
