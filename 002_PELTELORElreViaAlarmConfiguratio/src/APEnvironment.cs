@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public static ITargetSettingsManager TargetSettingsMgr => s_bag.Value.TargetSettingsMgrProvider.Value;
 
-        public static IMessageService MessageService => s_bag.Value.MessageServiceProvider.Value;
+        public static IMessageService3 MessageService => s_bag.Value.MessageServiceProvider.Value;
 
         public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         public ISharedSingleInstanceProvider<ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IMessageService> MessageServiceProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IMessageService3> MessageServiceProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }

@@ -1,17 +1,19 @@
-// Stand-in for the host platform: one version of the Engine interface.
+// Stand-in for the host platform: the engine: projects, main frame, commands, message service,
+// resources, start and end.
+using System;
 using _3S.ElreVia.Core.Views;
 
 namespace _3S.ElreVia.Core
 {
     public interface IEngine
     {
-
         IResourceManager ResourceManager { get; }
 
         ITemporaryFileService TemporaryFileService { get; }
 
         /// <summary>Starts a lengthy operation; its progress goes to the returned callback until Finish.</summary>
         IProgressCallback StartLengthyOperation();
+
         IProjects Projects { get; }
 
         /// <summary>The main frame; null when the program runs without a user interface.</summary>
@@ -21,5 +23,13 @@ namespace _3S.ElreVia.Core
 
         /// <summary>Raised once the main frame is shown.</summary>
         event EngineStateHandler UIReady;
+
+        IMessageService MessageService { get; }
+
+        void Initialize();
+
+        void Shutdown();
+
+        object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync);
     }
 }

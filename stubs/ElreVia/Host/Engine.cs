@@ -1,19 +1,23 @@
-// Stand-in for the host platform: the engine: projects, frame, commands and the message service.
+// Stand-in for the host platform: the engine: the open projects, the main frame, the commands, the
+// message service (the host's own until one is set), and the command line it was started with.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Utilities;
 
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{CC77E9ED-0860-48C2-9C48-DA9DFA16E407}")]
     [SystemInterface("_3S.ElreVia.Core.IEngine")]
-    public class Engine : IEngine10, IMessageService, IResourceManager, ITemporaryFileService
+    public class Engine : IEngine10, IResourceManager, ITemporaryFileService
     {
+        private IMessageService _messageService;
 
         public IResourceManager ResourceManager => this;
 
@@ -21,15 +25,6 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The texts that lengthy operations reported, in order.</summary>
         public List<string> ProgressTexts { get; } = new List<string>();
-
-        /// <summary>The errors shown to the user, in order; each is also written to the error output.</summary>
-        public List<string> Errors { get; } = new List<string>();
-
-        public void Error(string stMessage, string stMessageKey)
-        {
-            Errors.Add(stMessage);
-            Console.Error.WriteLine("error: " + stMessage);
-        }
 
         public IProgressCallback StartLengthyOperation() => new ProgressCallback(ProgressTexts);
 
@@ -69,6 +64,7 @@ namespace _3S.ElreVia.Host
             {
             }
         }
+
         public IProjects Projects { get; } = new OpenProjects();
 
         /// <summary>The main window: null until the program's start (or the host runner's first
@@ -80,5 +76,31 @@ namespace _3S.ElreVia.Host
         public ICommandManager CommandManager { get; } = new CommandManager();
 
         public event EngineStateHandler UIReady;
+
+        public IMessageService MessageService => _messageService ?? ComponentManager.Singleton.GetSystemInstance<IMessageService>();
+
+        public ICommandLineManager CommandLineManager { get; private set; }
+
+        public bool IsInitialized { get; private set; }
+
+        public bool IsConsoleReady { get; private set; }
+
+        public bool IsShutDown { get; private set; }
+
+        public void SetMessageService(IMessageService messageService) => _messageService = messageService;
+
+        public void Initialize() => Initialize(null, null, null);
+
+        public void Initialize(List<ICommandLineSwitchDescription> switches, List<ICommandLineOptionDescription> options, string[] args)
+        {
+            CommandLineManager = new CommandLineManager(switches, options, args == null ? new CommandLine() : new CommandLine(args));
+            IsInitialized = true;
+        }
+
+        public void ReportConsoleReady() => IsConsoleReady = true;
+
+        public void Shutdown() => IsShutDown = true;
+
+        public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync) => method.DynamicInvoke(args);
     }
 }

@@ -17,7 +17,12 @@ namespace _3S.ElreVia.Host
     {
         private readonly List<(IView View, Form Form, Guid Factory)> _open = new List<(IView, Form, Guid)>();
 
+        private Form _form;
+
         public IView ActiveView { get; set; }
+
+        /// <summary>The main window itself; the views show in windows of their own.</summary>
+        public Form Form => _form ?? (_form = new Form { Text = "Machine Control Studio" });
 
         public IViewFactoryManager ViewFactoryManager => this;
 

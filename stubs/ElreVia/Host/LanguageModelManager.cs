@@ -61,5 +61,8 @@ namespace _3S.ElreVia.Host
         public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => throw new NotImplementedException();
 
         public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
+        public bool PrecompileChecksInNoUIMode { get; private set; }
+
+        public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
     }
 }

@@ -2,6 +2,7 @@
 // is known by its type, as the host creates a new category object each time one is asked for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 
@@ -11,7 +12,9 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Messages.IMessageStorage")]
     public class MessageStorage : IMessageStorage3
     {
-        private readonly Dictionary<Type, List<IMessage>> _messages = new Dictionary<Type, List<IMessage>>();
+        private readonly List<KeyValuePair<IMessageCategory, IMessage>> _messages = new List<KeyValuePair<IMessageCategory, IMessage>>();
+
+        public event MessageEventHandler MessageAdded;
 
         public void AddMessage(IMessageCategory category, IMessage message)
         {
@@ -20,19 +23,25 @@ namespace _3S.ElreVia.Host
             if (message == null)
                 throw new ArgumentNullException(nameof(message));
             lock (_messages)
-            {
-                if (!_messages.TryGetValue(category.GetType(), out List<IMessage> list))
-                    _messages[category.GetType()] = list = new List<IMessage>();
-                list.Add(message);
-            }
+                _messages.Add(new KeyValuePair<IMessageCategory, IMessage>(category, message));
+            MessageAdded?.Invoke(category, message);
         }
 
+        /// <summary>The messages of the category; all messages for null.</summary>
         public IMessage[] GetMessages(IMessageCategory category)
         {
-            if (category == null)
-                throw new ArgumentNullException(nameof(category));
             lock (_messages)
-                return _messages.TryGetValue(category.GetType(), out List<IMessage> list) ? list.ToArray() : new IMessage[0];
+                return _messages.Where(m => category == null || m.Key.GetType() == category.GetType()).Select(m => m.Value).ToArray();
+        }
+
+        public IMessage[] GetMessages(IMessageCategory category, Severity severity) => GetMessages(category).Where(m => m.Severity == severity).ToArray();
+
+        public void ClearMessages(IMessageCategory category) => RemoveMessages(category, m => true);
+
+        public void RemoveMessages(IMessageCategory category, Predicate<IMessage> match)
+        {
+            lock (_messages)
+                _messages.RemoveAll(m => m.Key.GetType() == category.GetType() && match(m.Value));
         }
     }
 }

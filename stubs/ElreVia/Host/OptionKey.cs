@@ -7,8 +7,8 @@ namespace _3S.ElreVia.Host
 {
     public class OptionKey : IOptionKey
     {
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-        private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>();
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);
 
         public object this[string stValueName]
         {

@@ -20,26 +20,6 @@ namespace _3S.ElreVia.Host
             return key;
         }
 
-        private sealed class OptionKey : IOptionKey
-        {
-            private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);
-            private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-
-            public IOptionKey CreateSubKey(string stName)
-            {
-                if (!_subKeys.TryGetValue(stName, out OptionKey key))
-                    _subKeys[stName] = key = new OptionKey();
-                return key;
-            }
-
-            public bool HasValue(string stName, Type type) => _values.TryGetValue(stName, out object value) && type.IsInstanceOfType(value);
-
-            public object this[string stName]
-            {
-                get => _values.TryGetValue(stName, out object value) ? value : null;
-                set => _values[stName] = value;
-            }
-        }
         // Not joined yet: no job saves options.
         public void Save(OptionRoot root, Stream stream) => throw new NotImplementedException();
     }

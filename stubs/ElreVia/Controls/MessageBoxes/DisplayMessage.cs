@@ -10,5 +10,10 @@ namespace _3S.ElreVia.Controls.MessageBoxes
         {
             Console.Error.WriteLine("Error: " + stMessage);
         }
+
+        public static void Information(string stMessage)
+        {
+            Console.Error.WriteLine("Information: " + stMessage);
+        }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the host platform: one version of the Frame interface.
+// Stand-in for the host platform: the main window: its views and its form.
 using System;
 using System.Drawing;
 using _3S.ElreVia.Core.Objects;
+using System.Windows.Forms;
 
 namespace _3S.ElreVia.Core.Views
 {
@@ -21,5 +22,6 @@ namespace _3S.ElreVia.Core.Views
         event ViewEventHandler ViewOpened;
 
         event ViewEventHandler ViewClosed;
+        Form Form { get; }
     }
 }
