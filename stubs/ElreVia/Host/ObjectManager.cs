@@ -120,10 +120,13 @@ namespace _3S.ElreVia.Host
             return profile != null;
         }
 
-        /// <summary>The user's answer is "upgrade": the project's profile then asks for the newest version of every plug-in.</summary>
+        /// <summary>Asks the user through the message service; on "yes" the project's profile asks for the newest version of every plug-in.</summary>
         public bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid)
         {
             ProjectData project = Project(nProjectHandle);
+            string question = $"The object {objectGuid:B} needs a newer storage profile. Upgrade the project's profile?";
+            if (SystemInstances.MessageService.Prompt(question, PromptChoice.YesNo, PromptResult.Yes) != PromptResult.Yes)
+                return false;
             project.Profile = new Profile(project.Profile?.Name);
             return true;
         }
