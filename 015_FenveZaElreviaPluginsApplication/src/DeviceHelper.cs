@@ -7,7 +7,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.POUObject;
 using _3S.ElreVia.TaskConfig;
 using FenveZa.Elrevia.Application.Workbench;
-using FenveZa.Elrevia.Comms;
+using FenveZa.ElreVia.Comms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.ElreVia.Comms;
 using FenveZa.ElreVia.Compiler.Interfaces;

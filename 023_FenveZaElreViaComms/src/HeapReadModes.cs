@@ -1,4 +1,4 @@
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Only used for IO imports to reduce dependencies.

@@ -1,4 +1,4 @@
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Interface representing a DUP device id.

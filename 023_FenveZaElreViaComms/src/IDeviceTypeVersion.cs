@@ -1,6 +1,6 @@
 namespace FenveZa.ElreVia.Comms
 {
-    using Elrevia.Comms;
+    using ElreVia.Comms;
 
     /// <summary>
     /// Represents a device type and version.

@@ -1,6 +1,6 @@
 using System;
 
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Interface representing versionioning information for a DUP device

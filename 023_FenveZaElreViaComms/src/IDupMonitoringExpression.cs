@@ -1,6 +1,6 @@
 using System;
 
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Error codes for DUP monitoring messages

@@ -2,7 +2,7 @@ using _3S.ElreVia.Core.Online;
 using System;
 using System.IO;
 
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Delegate for respond read status

@@ -1,5 +1,5 @@
 using System;
-using FenveZa.Elrevia.Comms;
+using FenveZa.ElreVia.Comms;
 using CommsServer = FenveZa.CommsServer;
 using _3S.ElreVia.Core.Online;
 

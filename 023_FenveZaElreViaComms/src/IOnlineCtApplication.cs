@@ -1,4 +1,4 @@
-namespace FenveZa.Elrevia.Comms
+namespace FenveZa.ElreVia.Comms
 {
     /// <summary>
     /// Represents the application start method of an online application.

@@ -1,7 +1,7 @@
 namespace FenveZa.ElreVia.Comms.Firmware
 {
     using _3S.ElreVia.Core.Objects;
-    using Elrevia.Comms;
+    using ElreVia.Comms;
 
     /// <summary>
     /// Represents an CTrl IForceDevice Firmware Version interface.

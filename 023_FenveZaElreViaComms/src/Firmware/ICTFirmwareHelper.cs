@@ -1,7 +1,7 @@
 namespace FenveZa.ElreVia.Comms.Firmware
 {
     using _3S.ElreVia.DeviceObject;
-    using FenveZa.Elrevia.Comms;
+    using FenveZa.ElreVia.Comms;
 
     /// <summary>
     /// Firmware helper interface.

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: the state of an application on the controller.
+namespace _3S.ElreVia.Core.Online
+{
+    public enum ApplicationState
+    {
+    }
+}

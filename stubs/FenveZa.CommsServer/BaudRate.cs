@@ -1,0 +1,10 @@
+// Stand-in for the maker's comms server library: the baud rate of a serial link.
+namespace FenveZa.CommsServer
+{
+    public class BaudRate
+    {
+        public enum T_BAUD_RATE
+        {
+        }
+    }
+}

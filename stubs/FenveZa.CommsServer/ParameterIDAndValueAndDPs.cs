@@ -1,0 +1,7 @@
+// Stand-in for the maker's comms server library: a monitored parameter: its id, value and decimal places.
+namespace FenveZa.CommsServer
+{
+    public class ParameterIDAndValueAndDPs
+    {
+    }
+}

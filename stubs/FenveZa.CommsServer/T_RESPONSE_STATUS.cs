@@ -1,0 +1,7 @@
+// Stand-in for the maker's comms server library: the status a device answers a request with.
+namespace FenveZa.CommsServer
+{
+    public enum T_RESPONSE_STATUS
+    {
+    }
+}

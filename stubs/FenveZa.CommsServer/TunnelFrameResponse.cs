@@ -1,0 +1,7 @@
+// Stand-in for the maker's comms server library: the answer frame of a tunnelled request.
+namespace FenveZa.CommsServer
+{
+    public class TunnelFrameResponse
+    {
+    }
+}
