@@ -2,17 +2,17 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.POUObject;
 using _3S.ElreVia.TaskConfig;
-using FenveZa.Elrevia.Application.Workbench;
+// using FenveZa.Elrevia.Application.Workbench; (a library of the maker not in the repository; nothing of it is used)
 using FenveZa.ElreVia.Comms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.ElreVia.Comms;
-using FenveZa.ElreVia.Compiler.Interfaces;
+// using FenveZa.ElreVia.Compiler.Interfaces; (a library of the maker not in the repository; nothing of it is used)
 using FenveZa.ElreVia.Mcs.Common;
-using FenveZa.ElreVia.Mcs.Shared.Interfaces;
+// using FenveZa.ElreVia.Mcs.Shared.Interfaces; (a library of the maker not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -21,13 +21,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.TaskConfig.Generated;
-using FenveZa.ElreVia.Core.Shared;
-using FenveZa.ElreVia.Core.Shared.Interfaces;
-using FenveZa.ElreVia.DeviceIdentification.Interfaces;
+// using _3S.ElreVia.TaskConfig.Generated; (not in the host stand-in; nothing of it is used)
+// using FenveZa.ElreVia.Core.Shared; (a library of the maker not in the repository; nothing of it is used)
+// using FenveZa.ElreVia.Core.Shared.Interfaces; (a library of the maker not in the repository; nothing of it is used)
+// using FenveZa.ElreVia.DeviceIdentification.Interfaces; (a library of the maker not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common.Identifiers;
 using System.Collections;
-using FenveZa.Elrevia.Application.Shared.Interfaces;
+// using FenveZa.Elrevia.Application.Shared.Interfaces; (a library of the maker not in the repository; nothing of it is used)
 using _3S.ElreVia.Core.LanguageModel;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming

@@ -1,6 +1,6 @@
 using System;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using System.Linq;
 using System.Collections.Generic;
 

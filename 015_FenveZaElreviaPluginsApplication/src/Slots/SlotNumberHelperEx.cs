@@ -1,12 +1,12 @@
 using FenveZa.MachineControlStudio.Common.Guids;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.ObjectsWin.Features;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.ObjectsWin.Features; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.TargetSettings; (not in the host stand-in; nothing of it is used)
 using System;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots

@@ -954,7 +954,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of objects to search.</typeparam>
         /// <param name="startObject">GUID of object, where search must be started.</param>
         /// <returns>List of objects of specified type.</returns>
-        public static IEnumerable<T> FindAllObjectsBelow<T>(Guid startObject)
+        public static IEnumerable<T> FindAllObjectsBelow<T>(this Guid startObject)
         {
             // -1 = all, where everything is located
             return FindAllObjectsBelow<T>(startObject, null, false, -1);
@@ -990,7 +990,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of objects to search.</typeparam>
         /// <param name="startObject">Object, where search must be started.</param>
         /// <returns>List of objects of specified type.</returns>
-        public static IEnumerable<T> FindAllObjectsBelow<T>(IObject startObject)
+        public static IEnumerable<T> FindAllObjectsBelow<T>(this IObject startObject)
         {
             // -1 = all, where everything is located
             return FindAllObjectsBelow<T>(startObject, null, false, -1);
@@ -1416,7 +1416,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">Object, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectAbove<T>(IObject startObject)
+        public static T FindObjectAbove<T>(this IObject startObject)
         {
             if (startObject == null)
             {
@@ -1537,7 +1537,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">Object, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectBelow<T>(IObject startObject)
+        public static T FindObjectBelow<T>(this IObject startObject)
         {
             if (startObject == null)
             {

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.ApplicationObject
     {
         /// <summary>The device the application runs on.</summary>
         Guid DeviceGuid { get; }
+
+        /// <summary>The object guid of the application itself.</summary>
+        Guid ApplicationGuid { get; }
     }
 }

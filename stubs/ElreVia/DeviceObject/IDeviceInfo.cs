@@ -5,5 +5,12 @@ namespace _3S.ElreVia.DeviceObject
     {
         /// <summary>The vendor's own XML block of the description; empty when it has none.</summary>
         string Custom { get; }
+
+        /// <summary>The device categories of the description.</summary>
+        int[] Categories { get; }
+
+        string Name { get; }
+
+        string Vendor { get; }
     }
 }

@@ -28,5 +28,7 @@ namespace _3S.ElreVia.Host
                 return Guid.Empty;
             }
         }
+
+        public Guid ApplicationGuid => MetaObject?.ObjectGuid ?? Guid.Empty;
     }
 }

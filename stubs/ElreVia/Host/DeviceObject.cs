@@ -1,6 +1,6 @@
 // Stand-in for the host platform: a device of a project, identified by device type and id (stored
-// fields). No device descriptions are installed under the stand-in, so a device has no
-// description (DeviceInfo).
+// fields). Its device is not joined to the installed descriptions, so it has no description
+// (DeviceInfo) and no connectors.
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
@@ -36,5 +36,7 @@ namespace _3S.ElreVia.Host
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
         public IDeviceInfo DeviceInfo => null;
+
+        public IConnectorCollection Connectors => null;
     }
 }

@@ -131,6 +131,14 @@ namespace _3S.ElreVia.Host
             return true;
         }
 
+        /// <summary>The factories are the components of their type guid.</summary>
+        public IObjectFactoryManager ObjectFactoryManager { get; } = new FactoryManager();
+
+        private sealed class FactoryManager : IObjectFactoryManager
+        {
+            public IObjectFactory GetFactory(Guid factoryGuid) => ComponentManager.Singleton.TryCreateInstance<IObjectFactory>(factoryGuid);
+        }
+
         private ProjectData Project(int nProjectHandle)
         {
             if (!_projects.TryGetValue(nProjectHandle, out ProjectData project))
@@ -213,8 +221,8 @@ namespace _3S.ElreVia.Host
             /// <summary>The stand-in's objects embed no further objects.</summary>
             public Type[] EmbeddedObjectTypes => Type.EmptyTypes;
 
-            /// <summary>No properties are attached to objects under the stand-in.</summary>
-            public IObjectProperty GetProperty(Guid propertyGuid) => null;
+            /// <summary>The attached property of that type guid, or null.</summary>
+            public IObjectProperty GetProperty(Guid propertyGuid) => Properties.FirstOrDefault(p => TypeGuidAttribute.FromObject(p)?.Guid == propertyGuid);
 
             public IObject Object { get; }
 
@@ -225,6 +233,15 @@ namespace _3S.ElreVia.Host
             public string GetName(bool bWithPath) => bWithPath && Parent != null ? Parent.GetName(true) + "." + Name : Name;
 
             public IObject GetObject(bool bToModify) => bToModify ? _manager.GetObjectToModify(ProjectHandle, ObjectGuid).Object : Object;
+
+            public List<IObjectProperty> Properties { get; } = new List<IObjectProperty>();
+
+            public void AddProperty(IObjectProperty property)
+            {
+                if (!IsToModify)
+                    throw new InvalidOperationException("The object is not open for modification.");
+                Properties.Add(property);
+            }
         }
     }
 }

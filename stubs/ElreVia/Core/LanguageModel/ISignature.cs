@@ -15,5 +15,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         object FPDataLocation { get; }
 
         ISignature GetSubSignature(string stName);
+
+        bool HasAttribute(string stAttribute);
+
+        /// <summary>The value of the attribute; empty where it is given without one.</summary>
+        string GetAttributeValue(string stAttribute);
     }
 }

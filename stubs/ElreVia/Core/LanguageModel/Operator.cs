@@ -9,5 +9,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         FunType,
         Dot,
         Function,
+        Method,
+        GlobalActionDocCode,
+        ActionDocCode,
+        ThreeSPlcFBCode,
+        AlertObjectSpec,
     }
 }

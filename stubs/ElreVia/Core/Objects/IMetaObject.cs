@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>True between GetObjectToModify and SetObject.</summary>
         bool IsToModify { get; }
+
+        /// <summary>Attaches a property to the object (open for modification).</summary>
+        void AddProperty(IObjectProperty property);
     }
 }

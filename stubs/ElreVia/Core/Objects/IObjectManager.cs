@@ -42,5 +42,7 @@ namespace _3S.ElreVia.Core.Objects
         bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid);
 
         bool IsObjectToModify(IMetaObject metaObject);
+
+        IObjectFactoryManager ObjectFactoryManager { get; }
     }
 }

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace FenveZa.Elrevia.Plugins.Common
+namespace FenveZa.ElreVia.Plugins.Common
 {
     /// <summary>
     /// Application header version is a class on its own, which holds information on ID of the version, its length in bytes

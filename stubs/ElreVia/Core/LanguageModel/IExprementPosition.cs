@@ -1,0 +1,8 @@
+// Stand-in for the host platform: where a statement or expression stands in its source.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IExprementPosition
+    {
+        long Position { get; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one version of the Signature interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ISignature3 : ISignature
+    {
+        bool GetFlag(SignatureFlag flag);
+    }
+}

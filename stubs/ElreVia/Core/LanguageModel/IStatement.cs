@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a statement of a parse tree.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IStatement
+    {
+        IExprementPosition Position { get; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: flags of a signature.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum SignatureFlag
+    {
+        Executable,
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the connectors of a device or device description.
+using System.Collections;
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IConnectorCollection : IEnumerable
+    {
+    }
+}

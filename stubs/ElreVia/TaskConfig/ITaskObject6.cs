@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the TaskObject interface.
+namespace _3S.ElreVia.TaskConfig
+{
+    public interface ITaskObject6 : ITaskObject
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: how a task is triggered.
+namespace _3S.ElreVia.TaskConfig
+{
+    public enum KindOfTask
+    {
+    }
+}
