@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the task configuration of an application (its tasks lie below it).
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.TaskConfig;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{AE1DE277-A207-4A28-9EFB-456C06BD52F3}")]
+    public class TaskConfigObject : PlainObject, ITaskConfigObject7
+    {
+    }
+}
