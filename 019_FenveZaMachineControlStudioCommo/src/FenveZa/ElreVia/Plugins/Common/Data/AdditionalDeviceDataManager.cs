@@ -18,7 +18,7 @@ namespace FenveZa.ElreVia.Plugins.Common.Data
         /// <summary>
         /// Gets the folder of the additional device data.
         /// </summary>
-        public static string Folder => Path.Combine(Path.GetDirectoryName(typeof(AdditionalDeviceDataManager).Assembly.Location), "AdditionalDeviceData");
+        private static string Folder => Path.Combine(Path.GetDirectoryName(typeof(AdditionalDeviceDataManager).Assembly.Location), "AdditionalDeviceData");
 
         /// <summary>
         /// Gets the data files of each device, by device id; empty where no index is installed.
