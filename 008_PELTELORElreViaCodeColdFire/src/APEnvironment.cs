@@ -1,7 +1,7 @@
-using PELTELOR.ElreVia.Core.AgentPersistence.Aps.ObjectDataAccess;
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
+// using _3S.ElreVia.Core.AgentPersistence.Aps.ObjectDataAccess; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using System;
 
 namespace PELTELOR.ElreVia.CodeColdFire

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Utilities;
 
 
 
@@ -326,6 +326,42 @@ namespace PELTELOR.ElreVia.CodeColdFire
 			}
 
 			return GetGlobalDataPointer(tc, nAddress, iArea, out nOffset);
+		}
+
+		/// <summary>
+		/// Starts a POU: a new compiled code, all registers free, no global data loaded. The frame
+		/// is linked with the locals below R_FP; m_instrPrologPush is left empty after it for the
+		/// pushes GeneratePOUEpilog adds. A system entry then loads R_BP with the
+		/// SysCpuDebugHandler (linked through FunctionsToLinkAlways), except in the relocation
+		/// code.
+		/// </summary>
+		public void GeneratePOUProlog(bool bSystemEntry, int nStackSize, int iArea, ICompiledPOU cpou)
+		{
+			m_code = FrontEnd.CreateDefaultCompiledCode() as IRiscCompiledCode2;
+			m_globaldatainfo.Invalidate();
+			m_RegMan.Reset();
+			m_bInstancePointerUsed = false;
+
+			ushort usInstruction = 0x4E50;		// link
+			SetReg(ref usInstruction, R_FP, 0);
+			AppendInstruction(usInstruction, (ushort)(-nStackSize));
+
+			m_instrPrologPush = new MultipleInstructionEntry();
+			AppendInstruction(m_instrPrologPush);
+
+			if (bSystemEntry && cpou.Name != "__RELOCATE__CODE")
+			{
+				ISignature[] sigs = m_scope.FindSignature("SysCpuDebugHandler");
+				if (sigs != null && sigs.Length == 1)
+				{
+					CodeLoadConstant((uint)sigs[0].FPDataLocation.Offset, R_BP, true, sigs[0].FPDataLocation.Area);
+					CodeLoad(TypeClass.POINTER, R_BP, null, 0, R_BP, -1);
+				}
+				else
+				{
+					Assert(false, "No debug handler");
+				}
+			}
 		}
 
 		/// <summary>

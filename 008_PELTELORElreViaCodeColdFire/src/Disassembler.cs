@@ -1,5 +1,5 @@
 using System;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeColdFire
 {

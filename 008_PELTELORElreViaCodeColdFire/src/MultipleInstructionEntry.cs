@@ -1,8 +1,8 @@
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeColdFire
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Text;
 using System.IO;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
 
 
 namespace PELTELOR.ElreVia.CodeColdFire

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Text;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeColdFire
 {

@@ -36,6 +36,8 @@ namespace _3S.ElreVia.Host
             /// <summary>The finder does not compile: the type is not known.</summary>
             public ICompiledType Type => null;
 
+            public IDataLocation DataLocation(IScope scope) => null;
+
             public override string ToString() => _text;
         }
     }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface ICompiledType
     {
         TypeClass Class { get; }
+
+        /// <summary>The type a reference refers to; the type itself for other types.</summary>
+        ICompiledType DeRefType { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>The type of the expression; null when it is not known.</summary>
         ICompiledType Type { get; }
+
+        /// <summary>Where the expression's data lies; null when it has none.</summary>
+        IDataLocation DataLocation(IScope scope);
     }
 }

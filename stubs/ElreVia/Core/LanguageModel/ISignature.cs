@@ -12,7 +12,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Operator POUType { get; }
 
         /// <summary>Where the data of a function's instance lies; null for none.</summary>
-        object FPDataLocation { get; }
+        IDataLocation FPDataLocation { get; }
 
         ISignature GetSubSignature(string stName);
     }

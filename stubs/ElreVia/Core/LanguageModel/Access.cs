@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the kinds of access to a bit.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum Access
+    {
+        BitAccessRead,
+        BitAccessWrite,
+        BitAccessSet,
+        BitAccessReset,
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: the compiled code of a POU.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ICompiledCode
+    {
+    }
+}

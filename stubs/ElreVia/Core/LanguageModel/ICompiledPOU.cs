@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a POU as the compiler generates its code.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ICompiledPOU
+    {
+        string Name { get; }
+    }
+}

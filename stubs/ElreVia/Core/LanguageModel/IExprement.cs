@@ -1,0 +1,7 @@
+// Stand-in for the host platform: an expression or statement of the source, as a breakpoint position.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IExprement
+    {
+    }
+}

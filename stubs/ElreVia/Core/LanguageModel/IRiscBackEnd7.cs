@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one version of the RISC back-end interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRiscBackEnd7 : IRiscBackEnd6
+    {
+        void CodeNops(int nSizeBytes);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one version of the RISC compiled-code interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRiscCompiledCode5 : IRiscCompiledCode4
+    {
+        void DefineBeforeCallBreakpoint(ICallExpression call);
+    }
+}

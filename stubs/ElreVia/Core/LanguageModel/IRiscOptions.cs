@@ -1,0 +1,7 @@
+// Stand-in for the host platform: the options a RISC back end reads from its target settings.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRiscOptions
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the signatures the code being compiled can see.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IScope
+    {
+        ISignature[] FindSignature(string stName);
+    }
+}
