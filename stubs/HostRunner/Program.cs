@@ -23,6 +23,8 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
+//                                          settings of the device's type): its listing, code, relocations, breakpoints
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -36,6 +38,8 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
@@ -163,6 +167,9 @@ namespace HostRunner
                     break;
                 case "refactor":
                     Refactor(new[] { verb }.Concat(a).ToArray());
+                    break;
+                case "compile":
+                    Compile(new Guid(a[0]), a[1], a.Length > 2 ? a[2] : null);
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
@@ -354,6 +361,27 @@ namespace HostRunner
                     provider.CleanUpTransfer(device, application.Key);
                 }
             }
+        }
+
+        /// <summary>As the build does for a POU of an application of the device: the code generator's front
+        /// end compiles it through the back end; a POU with errors has no code (its errors are the build's
+        /// messages).</summary>
+        private static void Compile(Guid backEndType, string file, string devicePath)
+        {
+            IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
+            ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
+            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
+            StPou pou = StPou.Parse(File.ReadAllText(file));
+            RiscCompiledCode code = frontEnd.Compile(pou);
+            if (code == null)
+                throw new InvalidOperationException($"{pou.Name}: {frontEnd.Adapter.Errors.Count} error(s): {string.Join("; ", frontEnd.Adapter.Errors)}");
+            Console.WriteLine($"{pou.Name}: {code.Code.Length} bytes, {code.Relocations.Count} relocation(s), {code.Breakpoints.Count} breakpoint(s)");
+            Console.Write(code.Listing());
+            Console.WriteLine("code: " + BitConverter.ToString(code.Code).Replace('-', ' '));
+            foreach (var relocation in code.Relocations)
+                Console.WriteLine($"relocation: area {relocation.Key} at {relocation.Value:X4}");
+            foreach (var breakpoint in code.Breakpoints)
+                Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
         }
 
         /// <summary>As the refactoring service does for objects that the compiler does not edit: each

@@ -1,0 +1,93 @@
+// Stand-in for the host platform: the compiler's default register manager. Registers are handed
+// out in the order they were added to the pool; a register is free again when it is freed, and
+// freeing a register frees its partner too.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.Host
+{
+    public class RegisterManager : IRegisterManager
+    {
+        private readonly List<Register> _pool = new List<Register>();
+
+        public IRegister CreateRegister(uint uiNum, RegisterType type) => new Register(uiNum, type);
+
+        public void AddRegister(IRegister Reg) => _pool.Add((Register)Reg);
+
+        public IRegister AllocateRegister(RegisterType type) =>
+            Take(_pool.FirstOrDefault(r => r.Type == type && r.Usage == 0)
+                ?? throw new InvalidOperationException($"No free {type} register: the expression is too complex."));
+
+        /// <summary>The pair is of the first register type of the pool that holds data (not addresses).</summary>
+        public IRegister AllocateRegisterPair(bool bEvenOdd)
+        {
+            foreach (Register first in _pool.Where(r => r.Usage == 0 && r.Type != RegisterType.Address && (!bEvenOdd || r.Num % 2 == 0)))
+            {
+                Register second = _pool.FirstOrDefault(r => r != first && r.Usage == 0 && r.Type == first.Type && (!bEvenOdd || r.Num == first.Num + 1));
+                if (second == null)
+                    continue;
+                Take(first).PartnerReg = Take(second);
+                return first;
+            }
+            throw new InvalidOperationException("No free register pair: the expression is too complex.");
+        }
+
+        public void FreeRegister(IRegister Reg)
+        {
+            if (Reg is Register register && _pool.Contains(register) && register.Usage > 0)
+            {
+                register.Usage--;
+                IRegister partner = register.PartnerReg;
+                register.PartnerReg = null;
+                if (partner != null)
+                    FreeRegister(partner);
+            }
+        }
+
+        public ArrayList GetRegisterList(RegisterType type) => new ArrayList(_pool.Where(r => r.Type == type).ToList());
+
+        public bool CheckState() => _pool.All(r => r.Usage == 0);
+
+        public void Reset()
+        {
+            foreach (Register register in _pool)
+            {
+                register.Usage = 0;
+                register.EverUsed = false;
+                register.PartnerReg = null;
+            }
+        }
+
+        private static Register Take(Register register)
+        {
+            register.Usage++;
+            register.EverUsed = true;
+            register.PartnerReg = null;
+            return register;
+        }
+
+        private sealed class Register : IRegister
+        {
+            public Register(uint uiNum, RegisterType type)
+            {
+                Num = uiNum;
+                Type = type;
+            }
+
+            public uint Num { get; }
+
+            public RegisterType Type { get; }
+
+            public IRegister PartnerReg { get; set; }
+
+            public int Usage { get; set; }
+
+            public bool EverUsed { get; set; }
+
+            public override string ToString() => $"{Type} {Num}";
+        }
+    }
+}
