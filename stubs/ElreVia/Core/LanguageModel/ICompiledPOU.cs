@@ -1,8 +1,10 @@
-// Stand-in for the host platform: a compiled POU.
+// Stand-in for the host platform: a POU as the compiler generates its code.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledPOU
     {
         IStatement ParseTree { get; }
+
+        string Name { get; }
     }
 }
