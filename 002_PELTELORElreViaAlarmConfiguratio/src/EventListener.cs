@@ -212,19 +212,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 		void OnEngine_PrimaryProjectSwitched(IProject oldProject, IProject newProject)
 		{
-			// Toggles the subscription: the first switch attaches to the new project's structure.
-			// The next switch only detaches, so every second switch leaves the listener
-			// unsubscribed.
-			if (null == this._projectStructure)
-			{
-				this._projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-			}
-			else
+			// Detaches from the old project's structure and attaches to the new one's.
+			if (null != this._projectStructure)
 			{
 				this._projectStructure.Changed -=
 					new EventHandler<PSChangedEventArgs>(ProjectStructure_OnProjectChanged);
-				this._projectStructure = null;
 			}
+			this._projectStructure = null == newProject ? null : APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
 
 			if (null != this._projectStructure)
 			{

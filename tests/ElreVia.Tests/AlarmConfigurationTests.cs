@@ -14,8 +14,7 @@ using Run = HostRunner.Program;
 namespace ElreVia.Tests
 {
     /// <summary>
-    /// The alarm configuration part as the host joins it. All tests share one project (the part's
-    /// listener follows only the first project switch); each test has its own device.
+    /// The alarm configuration part as the host joins it. Each test has its own device.
     /// </summary>
     [Collection("Host")]
     public class AlarmConfigurationTests
@@ -86,6 +85,18 @@ namespace ElreVia.Tests
             group.RemoveAlarm(group.GetAlarm("Overheat"));
             Assert.Null(group.GetAlarm(1u));
             Assert.Equal("Stalled", group.GetAlarm(2u).ID);
+        }
+
+        [Fact]
+        public void ListenerFollowsEachNewPrimaryProject()
+        {
+            foreach (string project in new[] { "First", "Second" })
+            {
+                Run.Run("new-project", project);
+                string app = NewApplication("PLC9");
+                Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+                Assert.Equal(new[] { "Error", "Warning", "Info", "AlarmStorage" }, Children(app + "/Alarm Configuration"));
+            }
         }
 
         [Fact]
