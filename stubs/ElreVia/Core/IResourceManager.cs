@@ -1,4 +1,4 @@
-// Stand-in for the host platform: loads icons and cursors embedded in a part's assembly.
+// Stand-in for the host platform: loads icons, cursors and strings embedded in a part's assembly.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -10,5 +10,8 @@ namespace _3S.ElreVia.Core
         Icon GetIcon(Type type, string stResourceName);
 
         Cursor GetCursor(Type type, string stResourceName);
+
+        /// <summary>The string of the resources named after the type (its full name) in the type's assembly.</summary>
+        string GetString(Type type, string stResourceName);
     }
 }

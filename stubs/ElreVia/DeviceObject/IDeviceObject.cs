@@ -1,4 +1,5 @@
 // Stand-in for the host platform: a device in the project tree.
+using System.Collections.Generic;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
 
@@ -10,5 +11,11 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The description of the device from its device description file.</summary>
         IDeviceInfo DeviceInfo { get; }
+
+        /// <summary>The device's connectors, as its device description defines them.</summary>
+        IList<IConnector> Connectors { get; }
+
+        /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
+        bool Disable { get; }
     }
 }

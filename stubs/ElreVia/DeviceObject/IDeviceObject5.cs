@@ -3,7 +3,7 @@ using _3S.ElreVia.Core.Device;
 
 namespace _3S.ElreVia.DeviceObject
 {
-    public interface IDeviceObject5 : IDeviceObject
+    public interface IDeviceObject5 : IDeviceObject3
     {
         IDeviceIdentification DeviceIdentificationNoSimulation { get; }
     }

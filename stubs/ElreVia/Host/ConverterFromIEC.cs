@@ -69,6 +69,14 @@ namespace _3S.ElreVia.Host
                 throw new FormatException("Not a real literal: " + stLiteral);
         }
 
+        public bool GetBoolean(string stLiteral)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            if (typed != null && typed != TypeClass.Bool || !bool.TryParse(s, out bool value))
+                throw new FormatException("Not a BOOL literal: " + stLiteral);
+            return value;
+        }
+
         private static string Split(string stLiteral, out TypeClass? typed)
         {
             string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");

@@ -45,6 +45,10 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        public string GetBoolean(bool bValue) => GetLiteralText(bValue, TypeClass.Bool);
+
+        public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
+
         private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : typeClass.ToString().ToUpperInvariant() + "#";
     }
 }

@@ -1,5 +1,11 @@
-// Stand-in for the host platform: the device manager.
+// Stand-in for the host platform: the device manager: what it knows of the devices of a project
+// comes from the devices (their connectors) and from the object manager (the project tree).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
@@ -8,5 +14,17 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.DeviceObject.IDeviceManager")]
     public class DeviceManager : IDeviceManager10
     {
+        public IDeviceManagerInfo CreateInfo(IObject obj) => new DeviceManagerInfo(obj);
+
+        public IDeviceManagerInfo CreateInfo(int nProjectHandle, Guid objectGuid) => CreateInfo(SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, objectGuid).Object);
+
+        /// <summary>The devices in the slots of a parent connector; none for a child connector.</summary>
+        public IList<IDeviceManagerInfo> GetChildDevices(IConnector connector)
+        {
+            if (connector.ConnectorRole != ConnectorRole.Parent)
+                return new List<IDeviceManagerInfo>();
+            int nProjectHandle = connector.GetDeviceObject().MetaObject.ProjectHandle;
+            return connector.Adapters.SelectMany(a => a.Modules).Where(g => g != Guid.Empty).Select(g => CreateInfo(nProjectHandle, g)).ToList();
+        }
     }
 }

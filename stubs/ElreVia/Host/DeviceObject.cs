@@ -1,6 +1,10 @@
-// Stand-in for the host platform: a device of a project, identified by device type and id (stored
-// fields). No device descriptions are installed under the stand-in, so a device has no
-// description (DeviceInfo).
+// Stand-in for the host platform: a device of a project, identified by device type, id and version
+// (and the module id for a module of a description) (stored fields). A new device takes its
+// connectors and their parameters from the installed description of its identification (see
+// DeviceRepository); without one it has none. The descriptions here carry no vendor block, so a
+// device has no DeviceInfo.
+using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
@@ -20,21 +24,56 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("DeviceVersion")]
         private string _stDeviceVersion = string.Empty;
 
+        [DefaultSerialization("ModuleId")]
+        private string _stModuleId;
+
+        [DefaultSerialization("Disable")]
+        private bool _bDisable;
+
+        [DefaultSerialization("Connectors")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private DeviceConnector[] _connectors = new DeviceConnector[0];
+
         public DeviceObject()
         {
         }
 
         public DeviceObject(int nType, string stId, string stVersion)
+            : this(nType, stId, stVersion, null)
+        {
+        }
+
+        public DeviceObject(int nType, string stId, string stVersion, string stModuleId)
         {
             _nDeviceType = nType;
             _stDeviceId = stId;
             _stDeviceVersion = stVersion;
+            _stModuleId = stModuleId;
+            _connectors = DeviceRepository.Instance?.CreateConnectors(DeviceIdentification) ?? _connectors;
         }
 
-        public IDeviceIdentification DeviceIdentification => new DeviceIdentification(_nDeviceType, _stDeviceId, _stDeviceVersion);
+        public IDeviceIdentification DeviceIdentification => string.IsNullOrEmpty(_stModuleId)
+            ? new DeviceIdentification(_nDeviceType, _stDeviceId, _stDeviceVersion)
+            : new ModuleIdentification(_nDeviceType, _stDeviceId, _stDeviceVersion, _stModuleId);
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
         public IDeviceInfo DeviceInfo => null;
+
+        public IList<IConnector> Connectors
+        {
+            get
+            {
+                foreach (DeviceConnector connector in _connectors)
+                    connector.Device = this;
+                return _connectors.ToList<IConnector>();
+            }
+        }
+
+        public bool Disable
+        {
+            get => _bDisable;
+            set => _bDisable = value;
+        }
     }
 }

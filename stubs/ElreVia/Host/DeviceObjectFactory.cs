@@ -1,4 +1,5 @@
-// Stand-in for the host platform: adds a device; batch arguments: device type, device id, version.
+// Stand-in for the host platform: adds a device; batch arguments: device type, device id, version
+// and, for a module of a device description, its module id.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -32,7 +33,8 @@ namespace _3S.ElreVia.Host
         {
             if (stBatchArguments.Length < 2)
                 throw new ArgumentException("A device needs its device type and device id.");
-            return new DeviceObject(int.Parse(stBatchArguments[0]), stBatchArguments[1], stBatchArguments.Length > 2 ? stBatchArguments[2] : string.Empty);
+            return new DeviceObject(int.Parse(stBatchArguments[0]), stBatchArguments[1], stBatchArguments.Length > 2 ? stBatchArguments[2] : string.Empty,
+                stBatchArguments.Length > 3 ? stBatchArguments[3] : null);
         }
 
         public void ObjectCreated(int nProjectHandle, Guid guidObject)

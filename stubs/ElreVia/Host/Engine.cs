@@ -40,6 +40,8 @@ namespace _3S.ElreVia.Host
                 return stream == null ? null : new Cursor(stream);
         }
 
+        public string GetString(Type type, string stResourceName) => new System.Resources.ResourceManager(type).GetString(stResourceName);
+
         public string GetTempFolder(string stName)
         {
             string path = Path.Combine(Path.GetTempPath(), "ElreVia", stName);

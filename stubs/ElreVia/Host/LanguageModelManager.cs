@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the language-model manager. PutLanguageModel takes the
 // provider's model at once and keeps the last one of each provider; Compile raises BeforeCompile
-// for an application, as the host does before it builds.
+// for an application, as the host does before it builds. Scanner and parser are the plain ones
+// of Scanner and Parser.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -50,9 +51,9 @@ namespace _3S.ElreVia.Host
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
 
         // Not joined yet: no job runs through the scanner, parser or compiler.
-        public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict) => throw new NotImplementedException();
+        public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict) => new Scanner(stText);
 
-        public IParser CreateParser(IScanner scanner) => throw new NotImplementedException();
+        public IParser CreateParser(IScanner scanner) => new Parser((Scanner)scanner);
 
         public ICompileContext GetCompileContext(Guid applicationGuid) => throw new NotImplementedException();
 

@@ -213,8 +213,12 @@ namespace _3S.ElreVia.Host
             /// <summary>The stand-in's objects embed no further objects.</summary>
             public Type[] EmbeddedObjectTypes => Type.EmptyTypes;
 
-            /// <summary>No properties are attached to objects under the stand-in.</summary>
-            public IObjectProperty GetProperty(Guid propertyGuid) => null;
+            private readonly Dictionary<Guid, IObjectProperty> _properties = new Dictionary<Guid, IObjectProperty>();
+
+            /// <summary>The property attached with AddProperty under its type guid.</summary>
+            public IObjectProperty GetProperty(Guid propertyGuid) => _properties.TryGetValue(propertyGuid, out IObjectProperty property) ? property : null;
+
+            public void AddProperty(IObjectProperty property) => _properties[TypeGuidAttribute.FromObject(property).Guid] = property;
 
             public IObject Object { get; }
 

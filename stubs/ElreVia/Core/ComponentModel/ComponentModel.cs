@@ -143,6 +143,8 @@ namespace _3S.ElreVia.Core.ComponentModel
             public SharedSingle(ComponentModel m, bool o, object k) : base(m, o, k) { }
 
             public T Value => (T)Model.Shared(typeof(T), Optional);
+
+            public Guid TypeGuid => TypeGuidAttribute.FromObject(Value)?.Guid ?? Guid.Empty;
         }
 
         private sealed class NewSingle<T> : ProviderBase, ISingleInstanceProvider<T>
@@ -157,6 +159,8 @@ namespace _3S.ElreVia.Core.ComponentModel
             public SharedSpecific(ComponentModel m, bool o, object k) : base(m, o, k) { }
 
             public T Value => (T)Model.SharedByGuid((Guid)Key, Optional);
+
+            public Guid TypeGuid => (Guid)Key;
         }
 
         private sealed class NewSpecific<T> : ProviderBase, ISingleInstanceProvider<T>

@@ -11,5 +11,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         void GetInteger(string stLiteral, out object value, out TypeClass typeClass);
 
         void GetReal(string stLiteral, out object value, out TypeClass typeClass);
+
+        /// <summary>TRUE or FALSE (any case, typed or not); anything else throws FormatException.</summary>
+        bool GetBoolean(string stLiteral);
     }
 }

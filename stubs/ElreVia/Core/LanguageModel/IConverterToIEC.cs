@@ -8,5 +8,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         string GetInteger(object value, TypeClass typeClass);
 
         string GetLiteralText(object value, TypeClass typeClass);
+
+        string GetBoolean(bool bValue);
+
+        /// <summary>A STRING literal: the text in single quotes, with $ and ' escaped as $$ and $'.</summary>
+        string GetSingleByteString(string stValue);
     }
 }

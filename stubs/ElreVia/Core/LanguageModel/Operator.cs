@@ -9,5 +9,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         FunType,
         Dot,
         Function,
+        /// <summary>An operator or sign that the stand-in's scanner does not name.</summary>
+        Other,
     }
 }

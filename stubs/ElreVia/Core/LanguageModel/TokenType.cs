@@ -6,5 +6,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         Eof,
         Identifier,
         Operator,
+        Number,
     }
 }

@@ -23,6 +23,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         WString,
         Time,
         Userdef,
+        Array,
+        Unknown,
         DINT = DInt,
         ULINT = ULInt,
         REAL = Real,

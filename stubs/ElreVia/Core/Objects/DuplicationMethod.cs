@@ -8,6 +8,7 @@ namespace _3S.ElreVia.Core.Objects
         Reference,
         Deep,
         New,
-        Guid
+        Guid,
+        Shallow
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>True between GetObjectToModify and SetObject.</summary>
         bool IsToModify { get; }
+
+        /// <summary>Attaches the property to the object; one of the same type guid is replaced.</summary>
+        void AddProperty(IObjectProperty property);
     }
 }

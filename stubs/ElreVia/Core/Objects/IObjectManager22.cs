@@ -3,7 +3,5 @@ namespace _3S.ElreVia.Core.Objects
 {
     public interface IObjectManager22 : IObjectManager16
     {
-        /// <summary>Ends a GetObjectToModify and announces the object as modified when the flag is set.</summary>
-        void SetObject(IMetaObject metaObject, bool updateBackReferences);
     }
 }

@@ -1,14 +1,14 @@
 using System;
 using System.Text;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus
 {

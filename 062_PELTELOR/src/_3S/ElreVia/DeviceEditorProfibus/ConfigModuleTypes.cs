@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceEditorProfibus {
+namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 	public class ConfigModuleTypes {
 		public const int DP_MASTER		= 0x01;
 		public const int DP_SLAVE		= 0x02;

@@ -2,7 +2,7 @@ using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.DeviceEditorProfibus {
+namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 	[global::_3S.ElreVia.Core.Components.TypeGuid("{AF7C631B-720A-4fd2-9F94-FF20153B8D98}")]
 	[global::_3S.ElreVia.Core.StorageVersion("3.3.2.0")]
 	class ProfibusMarkInitializedProperty : GenericObject2, IObjectProperty {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using _3S.ElreVia.DeviceEditorProfibus.Config;
-using _3S.ElreVia.DeviceEditorProfibus.ExternalConverter;
+using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
+using PELTELOR.ElreVia.DeviceEditorProfibus.ExternalConverter;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.DeviceEditorProfibus {
+namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 	/// <summary>
 	/// Maps data values to display texts under one reference number. Duplicate values are kept in
 	/// insertion order, not merged.

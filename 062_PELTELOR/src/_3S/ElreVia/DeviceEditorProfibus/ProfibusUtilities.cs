@@ -6,8 +6,8 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceEditorProfibus.Config;
-using _3S.ElreVia.DeviceEditorProfibus.ExternalConverter;
+using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
+using PELTELOR.ElreVia.DeviceEditorProfibus.ExternalConverter;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.Core.LanguageModel;
@@ -15,7 +15,7 @@ using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using _3S.ElreVia.DeviceScan;
 using _3S.ElreVia.Utilities;
 
-namespace _3S.ElreVia.DeviceEditorProfibus {
+namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 	/// <summary>
 	/// Dependency provider for usage from arbitrary code, i.e. without needing a specific ObjectType or similar
 	/// component.

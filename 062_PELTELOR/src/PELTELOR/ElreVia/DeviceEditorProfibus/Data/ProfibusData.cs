@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditorProfibus;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 {

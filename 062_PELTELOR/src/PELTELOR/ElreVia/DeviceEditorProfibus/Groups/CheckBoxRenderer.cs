@@ -1,6 +1,6 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.UtilitiesContrib;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.UtilitiesContrib;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups

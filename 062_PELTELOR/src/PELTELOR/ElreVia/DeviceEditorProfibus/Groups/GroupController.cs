@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
-using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+// using _3S.ElreVia.DeviceIdentification; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
 {
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
                 {
                     //Als Master die Gruppenbezeichnungen mit abspeichern
                     masterBusParamIndexMetaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, masterGuid);
-                    IDeviceInfo info = APEnvironment.DeviceMgr.CreateInfo(masterBusParamIndexMetaObject.Object);
+                    IDeviceManagerInfo info = APEnvironment.DeviceMgr.CreateInfo(masterBusParamIndexMetaObject.Object);
                     foreach (IConnector masterCon in info.FindConnectors(ModuleTypeIds.DpMaster))
                     {
                         if (masterCon.ConnectorId == masterConID)

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice
 {

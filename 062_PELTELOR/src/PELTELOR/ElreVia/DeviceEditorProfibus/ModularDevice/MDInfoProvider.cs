@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.EthercatModularDevice;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.EthercatModularDevice;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
 using System.IO;
@@ -15,11 +15,11 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice
 	/// and returns that same profile from CreateProfile.
 	/// </summary>
 	[TypeGuid("{06689729-B4B7-4562-8D2C-745C904BA88B}")]	
-	public class MDInfoProvider : PELTELOR.ElreVia.EthercatModularDevice.IModularDeviceProfileFactory, 
-		                          PELTELOR.ElreVia.EthercatModularDevice.IModularDeviceProfile
+	public class MDInfoProvider : _3S.ElreVia.EthercatModularDevice.IModularDeviceProfileFactory, 
+		                          _3S.ElreVia.EthercatModularDevice.IModularDeviceProfile
 	{
 		#region IModularDeviceProfile members
-		public PELTELOR.ElreVia.EthercatModularDevice.IModularDeviceProfile CreateProfile(PELTELOR.ElreVia.DeviceObject.IDeviceObject device)
+		public _3S.ElreVia.EthercatModularDevice.IModularDeviceProfile CreateProfile(_3S.ElreVia.DeviceObject.IDeviceObject device)
 		{
 			
 			// When no DP master is found, null is returned and PDOs and SDOs are left untouched.

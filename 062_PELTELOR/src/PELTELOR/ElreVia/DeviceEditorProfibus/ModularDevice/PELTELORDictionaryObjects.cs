@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using PELTELOR.ElreVia.EthercatModularDevice;
+using _3S.ElreVia.EthercatModularDevice;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice
 {

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.EthercatModularDevice;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.EthercatModularDevice;
 using System.Reflection;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.EthercatModularDevice;
+using _3S.ElreVia.EthercatModularDevice;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Text;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Core.LanguageModel;
 using System.ComponentModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 using System.Text.RegularExpressions;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorProfibus;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 using System;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorProfibus;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util
 {

@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the editor of one connector of a device, shown in the device
+// editor's frame.
+namespace _3S.ElreVia.DeviceEditor
+{
+    public interface IConnectorEditor
+    {
+        IConnectorEditorFrame ConnectorEditorFrame { get; }
+
+        int ConnectorId { get; }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for the host platform: handles a changed parameter.
+namespace _3S.ElreVia.DeviceEditor
+{
+    public delegate void ParameterChangedEventHandler(object sender, ParameterChangedEventArgs e);
+}

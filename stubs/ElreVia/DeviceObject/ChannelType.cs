@@ -1,0 +1,10 @@
+// Stand-in for the host platform: whether a parameter is an I/O channel.
+namespace _3S.ElreVia.DeviceObject
+{
+    public enum ChannelType
+    {
+        None,
+        Input,
+        Output,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a parameter of a description being built.
+namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+    public interface IBuilderParameter
+    {
+        void SetDescription(IBuilderStringRef description);
+    }
+}

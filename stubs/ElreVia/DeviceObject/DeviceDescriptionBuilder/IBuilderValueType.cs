@@ -1,0 +1,9 @@
+// Stand-in for the host platform: a typed value of a description being built.
+namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+    public interface IBuilderValueType
+    {
+        /// <summary>An IEC literal; a structure's as "(a:=1, b:=[1,2])".</summary>
+        void SetDefaultValue(string stValue);
+    }
+}

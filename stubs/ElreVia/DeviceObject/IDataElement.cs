@@ -1,0 +1,31 @@
+// Stand-in for the host platform: a parameter or one element of a structured parameter; its value
+// is IEC text.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDataElement
+    {
+        /// <summary>The value as an IEC literal; a structure gives its components, e.g. "(a:=1, b:=[1,2])".</summary>
+        string Value { get; set; }
+
+        /// <summary>The component of a structure; null when there is none of that name.</summary>
+        IDataElement this[string stIdentifier] { get; }
+
+        string Identifier { get; }
+
+        string VisibleName { get; }
+
+        /// <summary>The IEC type, e.g. "std:BYTE", "std:ARRAY[0..1] OF BYTE" or the name of a structure.</summary>
+        string BaseType { get; }
+
+        bool IsRangeType { get; }
+
+        string MinValue { get; }
+
+        string MaxValue { get; }
+
+        bool IsEnumeration { get; }
+
+        /// <summary>The size of the element's data in bits.</summary>
+        long GetBitSize();
+    }
+}

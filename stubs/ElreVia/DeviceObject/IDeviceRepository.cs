@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the installed device descriptions.
+using System.IO;
+using _3S.ElreVia.Core.Device;
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceRepository
+    {
+        /// <summary>The file that the installed description of the device names under the key; null when there is none.</summary>
+        Stream GetFile(IDeviceIdentification identification, string stKey);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one parameter of a parameter set.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IParameter : IDataElement
+    {
+        long Id { get; }
+    }
+}

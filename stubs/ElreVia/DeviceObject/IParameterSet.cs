@@ -1,0 +1,15 @@
+// Stand-in for the host platform: the parameters of a connector, by id.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IParameterSet
+    {
+        /// <summary>Null when the set has no parameter with the id.</summary>
+        IParameter GetParameter(long lParameterId);
+
+        bool Contains(long lParameterId);
+
+        void RemoveParameter(long lParameterId);
+
+        IParameter AddParameter(long lParameterId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType);
+    }
+}

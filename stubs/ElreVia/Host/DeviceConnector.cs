@@ -1,0 +1,89 @@
+// Stand-in for the host platform: a connector of a device, as the device keeps it: its kind, role,
+// interface, slots and host parameters. What is plugged into it follows from the project tree: a
+// child connector is plugged into the parent device's parent connector of the same interface; a
+// parent connector holds the child devices whose child connector has its interface.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
+    public class DeviceConnector : GenericObject2, IConnector
+    {
+        [DefaultSerialization("ModuleType")]
+        private int _nModuleType;
+
+        [DefaultSerialization("Role")]
+        private ConnectorRole _role;
+
+        [DefaultSerialization("ConnectorId")]
+        private int _nConnectorId;
+
+        [DefaultSerialization("Interface")]
+        private string _stInterface;
+
+        [DefaultSerialization("Slots")]
+        private int _nSlots;
+
+        [DefaultSerialization("Parameters")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        internal DeviceParameter[] _parameters = new DeviceParameter[0];
+
+        public DeviceConnector()
+        {
+        }
+
+        public DeviceConnector(int nModuleType, ConnectorRole role, int nConnectorId, string stInterface, int nSlots)
+        {
+            _nModuleType = nModuleType;
+            _role = role;
+            _nConnectorId = nConnectorId;
+            _stInterface = stInterface;
+            _nSlots = nSlots;
+        }
+
+        /// <summary>The device that has the connector (set by the device).</summary>
+        internal DeviceObject Device { get; set; }
+
+        public string Interface => _stInterface;
+
+        public int ModuleType => _nModuleType;
+
+        public ConnectorRole ConnectorRole => _role;
+
+        public int ConnectorId => _nConnectorId;
+
+        public IParameterSet HostParameterSet => new ParameterSet(this);
+
+        public IDeviceObject GetDeviceObject() => Device;
+
+        public IEnumerable<IAdapter> Adapters
+        {
+            get
+            {
+                IMetaObject meta = Device?.MetaObject;
+                if (meta == null)
+                    return new IAdapter[] { new Adapter(new Guid[0]) };
+                if (_role == ConnectorRole.Child)
+                {
+                    var parent = meta.ParentObjectGuid == Guid.Empty ? null : Read(meta.ProjectHandle, meta.ParentObjectGuid) as DeviceObject;
+                    bool plugged = parent != null && parent.Connectors.Any(c => c.ConnectorRole == ConnectorRole.Parent && c.Interface == _stInterface);
+                    return new IAdapter[] { new Adapter(new[] { plugged ? meta.ParentObjectGuid : Guid.Empty }) };
+                }
+                List<Guid> children = meta.SubObjectGuids
+                    .Where(g => Read(meta.ProjectHandle, g) is DeviceObject child && child.Connectors.Any(c => c.ConnectorRole == ConnectorRole.Child && c.Interface == _stInterface))
+                    .ToList();
+                while (children.Count < _nSlots)
+                    children.Add(Guid.Empty);
+                return new IAdapter[] { new Adapter(children.ToArray()) };
+            }
+        }
+
+        private static IObject Read(int nProjectHandle, Guid guid) => SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guid).Object;
+    }
+}

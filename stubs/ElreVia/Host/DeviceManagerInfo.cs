@@ -1,0 +1,27 @@
+// Stand-in for the host platform: the device manager's view of one device.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+
+namespace _3S.ElreVia.Host
+{
+    public class DeviceManagerInfo : IDeviceManagerInfo
+    {
+        public DeviceManagerInfo(IObject obj)
+        {
+            Object = obj;
+        }
+
+        public IObject Object { get; }
+
+        public Guid ObjectGuid => Object.MetaObject?.ObjectGuid ?? Guid.Empty;
+
+        public IList<IConnector> FindConnectors(int nModuleType) => Connectors.Where(c => c.ModuleType == nModuleType).ToList();
+
+        public IList<IConnector> FindConnectors(int nModuleType, ConnectorRole role) => Connectors.Where(c => c.ModuleType == nModuleType && c.ConnectorRole == role).ToList();
+
+        private IEnumerable<IConnector> Connectors => (Object as IDeviceObject)?.Connectors ?? new List<IConnector>();
+    }
+}
