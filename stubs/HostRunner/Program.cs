@@ -23,6 +23,10 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//   import-device-description <converter-factory-guid|-> <file>
+//                                          installs a device description into the device repository: converted by
+//                                          the converter of the factory, or ("-") as it is, in the stand-in's form
+//   modular-profile <device>               the profile of a modular EtherCAT device from every profile factory that serves it
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -37,7 +41,9 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.EthercatModularDevice;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.LanguageModelUtilities;
@@ -163,6 +169,12 @@ namespace HostRunner
                     break;
                 case "refactor":
                     Refactor(new[] { verb }.Concat(a).ToArray());
+                    break;
+                case "import-device-description":
+                    ImportDeviceDescription(a[0], a[1]);
+                    break;
+                case "modular-profile":
+                    ModularProfile(a[0]);
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
@@ -388,6 +400,66 @@ namespace HostRunner
                 changed |= performed;
             }
             Console.WriteLine(changed ? $"{a[2]} changed" : $"{a[2]} unchanged");
+        }
+
+        /// <summary>As the device repository's install dialog does: a file of another format goes
+        /// through the converter of the factory (its messages are shown), each description it gives
+        /// is installed; "-" installs a description of the host's own form as it is.</summary>
+        private static void ImportDeviceDescription(string stFactory, string file)
+        {
+            var descriptions = new List<byte[]>();
+            if (stFactory == "-")
+                descriptions.Add(File.ReadAllBytes(file));
+            else
+            {
+                var factory = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverterFactory>(new Guid(stFactory));
+                Console.WriteLine($"{factory.Name} [{factory.FileFilter}]");
+                IDeviceDescriptionConverter converter = factory.Create();
+                bool imported;
+                using (Stream stream = File.OpenRead(file))
+                    imported = converter.Import(stream, file);
+                foreach (ConverterMessage message in (converter as IDeviceDescriptionConverterMessages)?.Messages ?? new List<ConverterMessage>())
+                    Console.WriteLine(message);
+                if (!imported)
+                    throw new InvalidOperationException(Path.GetFileName(file) + " was not converted.");
+                for (int i = 0; i < converter.DeviceDescriptionCount; i++)
+                {
+                    using (var stream = new MemoryStream())
+                    {
+                        converter.GetDeviceDescription(i, stream);
+                        descriptions.Add(stream.ToArray());
+                    }
+                }
+            }
+            foreach (byte[] description in descriptions)
+            {
+                foreach (IDeviceIdentification id in DeviceRepository.Instance.Install(new MemoryStream(description)))
+                {
+                    XElement device = DeviceRepository.Instance.GetDescription(id);
+                    Console.WriteLine($"installed {id}: {(string)device.Element("DeviceInfo")?.Attribute("Name")}");
+                    foreach (XElement con in device.Elements("Connector"))
+                        Console.WriteLine($"  connector {(string)con.Attribute("ModuleType")} {(string)con.Attribute("Role")} {(string)con.Attribute("Interface")}: "
+                            + string.Join(", ", con.Elements("Parameter").Select(p => $"{(string)p.Attribute("Id")} {(string)p.Attribute("Name")}")));
+                }
+            }
+        }
+
+        /// <summary>As the EtherCAT configurator does for a modular device: the first profile factory
+        /// that serves the device gives its start-up objects (SDOs) and process data (PDOs).</summary>
+        private static void ModularProfile(string devicePath)
+        {
+            var device = (IDeviceObject)Resolve(devicePath).Object;
+            IModularDeviceProfile profile = Components<IModularDeviceProfileFactory>().Select(f => f.CreateProfile(device)).FirstOrDefault(p => p != null)
+                ?? throw new InvalidOperationException("No profile factory serves " + devicePath);
+            foreach (ISDO sdo in profile.SDOList)
+                Console.WriteLine($"SDO 0x{sdo.Index:X4}:{sdo.SubIndex:X2} {sdo.Name} ({sdo.Type}, {sdo.BitSize} bits): "
+                    + string.Join(" ", ((byte[])sdo.Data).Select(b => b.ToString("X2"))));
+            foreach (IPDO pdo in profile.PDOList)
+            {
+                Console.WriteLine($"PDO 0x{pdo.Index:X4} {pdo.Name} ({pdo.IOType}, {pdo.Entries.Sum(e => e.BitSize)} bits)");
+                foreach (IDictionaryObject entry in pdo.Entries)
+                    Console.WriteLine($"  0x{entry.Index:X4}:{entry.SubIndex:X2} {entry.Name} ({entry.Type}, {entry.BitSize} bits)");
+            }
         }
     }
 }

@@ -115,12 +115,12 @@ namespace _3S.ElreVia.Host
             public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderSlotAdapter adapter)
             {
                 var connector = new XElement("Connector", new XAttribute("ModuleType", nModuleType), new XAttribute("Interface", stInterface),
-                    new XAttribute("Role", ConnectorRole.Parent), new XAttribute("ConnectorId", 0), new XAttribute("Slots", (int)((Node)adapter).Element));
+                    new XAttribute("Role", "Parent"), new XAttribute("ConnectorId", 0), new XAttribute("Slots", (int)((Node)adapter).Element));
                 Element.Add(connector);
                 return new Node(connector);
             }
 
-            public void SetConnectorRole(ConnectorRole role) => Element.SetAttributeValue("Role", role);
+            public void SetConnectorRole(ConnectorRole role) => Element.SetAttributeValue("Role", role == ConnectorRole.Child ? "Child" : "Parent");
 
             public void SetConnectorId(int nConnectorId) => Element.SetAttributeValue("ConnectorId", nConnectorId);
 

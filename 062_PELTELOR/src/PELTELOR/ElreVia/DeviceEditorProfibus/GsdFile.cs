@@ -100,6 +100,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 						{
 							string name = Unquote(value, out string rest);
 							module = new Module(name, Numbers(rest).Select(n => (byte)n).ToArray());
+							GsdDeviceDescriptionConverter.Channels(module.Config, new List<string>(), new List<string>());
 							module.Index = Modules.Count;
 							Modules.Add(module);
 						}
