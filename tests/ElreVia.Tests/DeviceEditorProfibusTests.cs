@@ -186,6 +186,9 @@ namespace ElreVia.Tests
             controller.Load();
             Assert.Equal(new[] { "Station1", "Valves" }, form.ShownSlaves.Select(s => s.name));
             Assert.Equal("Gr 1", controller.Groups[1].groupName);
+            // The slave's GSD file, kept with its description: it can be synchronised and frozen.
+            GsdFile gsd = controller.GetGSD(form.ShownSlaves.First());
+            Assert.Equal(new object[] { "IO Station X20", true, true }, new object[] { gsd.ModelName, gsd.SyncModeSupported, gsd.FreezeModeSupported });
 
             controller.Groups[1].groupName = "Fast";
             SlaveConfig station = form.ShownSlaves.First();
