@@ -11,6 +11,10 @@ namespace _3S.ElreVia.DeviceObject
         /// <summary>The description of the device from its device description file.</summary>
         IDeviceInfo DeviceInfo { get; }
 
+        /// <summary>The device's connectors, as its device description defines them.</summary>
         IConnectorCollection Connectors { get; }
+
+        /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
+        bool Disable { get; }
     }
 }

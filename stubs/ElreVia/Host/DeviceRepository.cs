@@ -1,7 +1,10 @@
-// Stand-in for the host platform: the repository of installed device descriptions. They come from
-// the plain file "DeviceDescriptions.xml" beside the program, one element a description:
+// Stand-in for the host platform: the device repository. The descriptions installed with the
+// program come from the plain file "DeviceDescriptions.xml" beside it, one element a description:
 // <Device Type="4096" Id="1060 0001" Version="1.0.0.0" Name="…" Vendor="…"> with <Category>
 // numbers, <Connector Interface="…" Additional="…;…"/> and the vendor's own XML block in <Custom>.
+// Descriptions installed later (Install) are kept in memory, in the stand-in's own plain form (see
+// DeviceDescriptionBuilder), by the identification of their device and of each of their modules; a
+// device added to a project takes its connectors and parameters from them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,13 +60,6 @@ namespace _3S.ElreVia.Host
             public string Vendor { get; }
         }
 
-        private sealed class ConnectorCollection : ArrayList, IConnectorCollection
-        {
-            public ConnectorCollection(IEnumerable<Connector> connectors) : base(connectors.ToList())
-            {
-            }
-        }
-
         private sealed class Connector : IConnector7
         {
             public Connector(XElement e)
@@ -75,6 +71,80 @@ namespace _3S.ElreVia.Host
             public string Interface { get; }
 
             public ArrayList AdditionalInterfaces { get; }
+
+            // A description's connector belongs to no device: nothing is plugged in, it holds no parameters.
+            public int ModuleType => 0;
+
+            public ConnectorRole ConnectorRole => ConnectorRole.Parent;
+
+            public int ConnectorId => 0;
+
+            public IEnumerable<IAdapter> Adapters => Enumerable.Empty<IAdapter>();
+
+            public IParameterSet HostParameterSet => null;
+
+            public IDeviceObject GetDeviceObject() => null;
         }
+
+        private readonly Dictionary<string, XElement> _installed = new Dictionary<string, XElement>();
+
+        public static DeviceRepository Instance => ComponentManager.Singleton?.TryGetSystemInstance<IDeviceRepository>() as DeviceRepository;
+
+        /// <summary>Installs the description (replacing one of the same identification); returns the
+        /// identifications of its device and modules.</summary>
+        public IList<IDeviceIdentification> Install(Stream stream)
+        {
+            XElement root = XElement.Load(stream);
+            XElement device = root.Element("Device") ?? throw new FormatException("The device description has no Device.");
+            XElement id = device.Element("DeviceIdentification") ?? throw new FormatException("The device has no DeviceIdentification.");
+            int nType = (int)id.Attribute("Type");
+            string stId = (string)id.Attribute("Id"), stVersion = (string)id.Attribute("Version");
+            var installed = new List<IDeviceIdentification> { new DeviceIdentification(nType, stId, stVersion) };
+            installed.AddRange(root.Elements("Module").Select(m => new ModuleIdentification(nType, stId, stVersion, (string)m.Attribute("ModuleId"))));
+            foreach (IDeviceIdentification identification in installed)
+                _installed[Key(identification)] = root;
+            return installed;
+        }
+
+        public IEnumerable<IDeviceIdentification> Devices => _installed.Keys.Select(k => k.Split('|'))
+            .Select(k => k[3].Length == 0 ? new DeviceIdentification(int.Parse(k[0]), k[1], k[2]) : new ModuleIdentification(int.Parse(k[0]), k[1], k[2], k[3]));
+
+        /// <summary>The Device or Module element of the identification; null when it is not installed.</summary>
+        public XElement GetDescription(IDeviceIdentification identification)
+        {
+            if (!_installed.TryGetValue(Key(identification), out XElement root))
+                return null;
+            string stModuleId = (identification as IModuleIdentification)?.ModuleId;
+            return stModuleId == null ? root.Element("Device") : root.Elements("Module").First(m => (string)m.Attribute("ModuleId") == stModuleId);
+        }
+
+        public Stream GetFile(IDeviceIdentification identification, string stKey)
+        {
+            XElement description = GetDescription(identification);
+            string stRef = (string)description?.Element("DeviceInfo")?.Elements("File").FirstOrDefault(f => (string)f.Attribute("Key") == stKey)?.Attribute("Ref");
+            XElement file = description?.Parent.Element("Files")?.Elements("File").FirstOrDefault(f => (string)f.Attribute("Id") == stRef);
+            return file == null ? null : new MemoryStream(Convert.FromBase64String(file.Value));
+        }
+
+        /// <summary>The connectors of a new device of the identification, with their parameters'
+        /// defaults; none when the identification is not installed.</summary>
+        internal DeviceConnector[] CreateConnectors(IDeviceIdentification identification)
+        {
+            XElement description = GetDescription(identification);
+            if (description == null)
+                return new DeviceConnector[0];
+            XElement types = description.Parent.Element("Types");
+            return description.Elements("Connector").Select(c =>
+            {
+                var connector = new DeviceConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
+                    (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0);
+                connector._parameters = c.Elements("Parameter")
+                    .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")), (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
+                    .ToArray();
+                return connector;
+            }).ToArray();
+        }
+
+        private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";
     }
 }

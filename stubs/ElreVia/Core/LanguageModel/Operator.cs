@@ -70,5 +70,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         GetLTimeEx,
         // The back ends code a branch with operator 0 as one without a condition.
         Jump = 0,
+        /// <summary>An operator or sign that the stand-in's scanner does not name.</summary>
+        Other,
     }
 }
