@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
 
-namespace ELREVIA.ZALDETOR.Connector.Plugin
+namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {
 	/// <summary>
 	/// Identification data reported for a target device. All members are settable and unchecked, so

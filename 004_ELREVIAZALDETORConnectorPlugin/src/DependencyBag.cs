@@ -15,10 +15,10 @@ using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.ProjectArchive;
 using _3S.ElreVia.ProjectInfoObject;
 using _3S.ElreVia.VersionCompatibilityManager;
-using _3S.ELREVIA.Environment;
+using _3S.ElreVia.Core; // the host's environment services (a namespace named Environment would hide System.Environment)
 using _3S.ElreVia.Git.GitIntegration;
 using ELREVIA.InstallerIntegration;
-using _3S.ElreVia.FileCommands;
+// using _3S.ElreVia.FileCommands; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.ScriptEngine;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin {

@@ -5,8 +5,8 @@ using System.Net.Http;
 using System.Net.WebSockets;
 using System.Threading;
 using System.Threading.Tasks;
-using ELREVIA.ZALDETOR.AutomationServerCommon.Policies;
-using ELREVIA.ZALDETOR.AutomationServerCommon.Serialization;
+// using ELREVIA.ZALDETOR.AutomationServerCommon.Policies; // no such namespace in the repo, and nothing from it is used here
+// using ELREVIA.ZALDETOR.AutomationServerCommon.Serialization; // no such namespace in the repo, and nothing from it is used here
 using ELREVIA.ZALDETOR.Connector.Plugin.Properties;
 using ELREVIA.ZALDETOR.Connector.Plugin.UI;
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;

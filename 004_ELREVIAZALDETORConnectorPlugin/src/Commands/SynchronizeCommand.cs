@@ -9,7 +9,7 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.UIServices;
+// using _3S.ElreVia.Core.UIServices; // host namespace that nothing here uses (the stand-in has no type in it)
 using Properties = ELREVIA.ZALDETOR.Connector.Plugin.Properties.Resources;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
 using ELREVIA.ZALDETOR.Connector.Plugin.Services;

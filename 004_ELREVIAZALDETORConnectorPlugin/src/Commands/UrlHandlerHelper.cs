@@ -1,7 +1,7 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.UIServices;
+// using _3S.ElreVia.Core.UIServices; // host namespace that nothing here uses (the stand-in has no type in it)
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
 using Microsoft.Win32;
 using System;

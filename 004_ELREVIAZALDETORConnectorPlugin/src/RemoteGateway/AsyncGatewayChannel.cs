@@ -1,5 +1,6 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
+using TargetByteOrder = _3S.ElreVia.Core.Online.TargetByteOrder;
 using ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Utils;
 using ELREVIA.ZALDETOR.Connector.Plugin.Properties;

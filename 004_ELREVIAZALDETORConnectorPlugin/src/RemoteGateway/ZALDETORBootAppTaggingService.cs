@@ -587,5 +587,17 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
 				}
 			}
 		}
+
+		/// <summary>
+		/// Hooks the application downloads, the script commands and the switch of the primary
+		/// project once the host's services exist.
+		/// </summary>
+		public void OnAllSystemInstancesAvailable()
+		{
+			APEnvironment.OnlineMgr.AfterApplicationDownload += OnlineMgrOnAfterApplicationDownload;
+			APEnvironment.Engine.CommandManager.CommandExecuting += CmdMgrOnCommandExecuting;
+			APEnvironment.Engine.CommandManager.CommandExecuted += CmdMgrOnCommandExecuted;
+			APEnvironment.Engine.Projects.PrimaryProjectSwitched += Projects_PrimaryProjectSwitched;
+		}
 	}
 }

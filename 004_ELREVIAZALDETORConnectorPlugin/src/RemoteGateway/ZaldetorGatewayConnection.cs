@@ -250,12 +250,12 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
         /// Block driver address resolution is not available on this connection type. All three
         /// members throw GWException.
         /// </summary>
-        public IAsyncResult BeginResolveBlockDriverAddress(BlockDriverType blkDrvType, byte byBlkDrvFlags, byte byAddrBitLength, byte[] byAddress, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
+        public IAsyncResult BeginResolveBlockDriverAddress(_3S.ElreVia.Core.Online.GwClient.BlockDriverType blkDrvType, byte byBlkDrvFlags, byte byAddrBitLength, byte[] byAddress, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
         {
              throw new GWException("Cannot resolve block driver addresses for ZALDETOR remote gateways.");
         }
 
-        public IAsyncResult BeginResolveBlockDriverAddress(BlockDriverType blkDrvType, byte byBlkDrvFlags, byte byAddrBitLength, byte[] byAddress, uint uiTimeoutMs, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
+        public IAsyncResult BeginResolveBlockDriverAddress(_3S.ElreVia.Core.Online.GwClient.BlockDriverType blkDrvType, byte byBlkDrvFlags, byte byAddrBitLength, byte[] byAddress, uint uiTimeoutMs, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
         {
              throw new GWException("Cannot resolve block driver addresses for ZALDETOR remote gateways.");
        }

@@ -4,7 +4,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication;
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
-using _3S.ElreVia.Core.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 using ELREVIA.ZALDETOR.Connector.Plugin.EdgeGatewayHelper;
 using System.Security.Cryptography.X509Certificates;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Installation;

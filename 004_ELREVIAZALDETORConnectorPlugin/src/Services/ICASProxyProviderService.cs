@@ -2,7 +2,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using AdysTech.CredentialManager;
 using _3S.ElreVia.VersionCompatibilityManager;
-using _3S.ElreVia.Core.ApplicationStartup;
+// using _3S.ElreVia.Core.ApplicationStartup; // host namespace that nothing here uses (the stand-in has no type in it)
 using ELREVIA.ZALDETOR.Connector.Plugin.UI;
 using System.Net.Http;
 using ELREVIA.ZALDETOR.Connector.Plugin.Base;

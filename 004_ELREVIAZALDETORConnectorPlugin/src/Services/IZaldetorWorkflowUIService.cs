@@ -5,9 +5,9 @@ using System.Windows.Forms;
 
 using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.FileCommands.Engine;
+// using _3S.ElreVia.FileCommands.Engine; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Navigation;
+// using _3S.ElreVia.Core.Navigation; // host namespace that nothing here uses (the stand-in has no type in it)
 
 using _3S.ElreVia.ProjectArchive;
 using System.Threading;

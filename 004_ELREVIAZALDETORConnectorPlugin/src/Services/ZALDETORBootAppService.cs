@@ -17,14 +17,15 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.SymbolConfigObject;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.SymbolConfigObject; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.TargetSettings; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisualObject;
 using ELREVIA.ZALDETOR.AutomationServerCommon;
 using ELREVIA.ZALDETOR.AutomationServerCommon.BootApplicationArchive;
-using ELREVIA.ZALDETOR.AutomationServerCommon.BootApplicationArchive.Checksums;
+using ELREVIA.ZALDETOR.AutomationServerCommon.Utils;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
+using Application = ELREVIA.ZALDETOR.AutomationServerCommon.Source.Application;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Utils;
 using ELREVIA.ZALDETOR.Connector.Plugin.Base;
 using ELREVIA.ZALDETOR.Connector.Plugin.Extensions;

@@ -2,10 +2,11 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 {
     using _3S.ElreVia;
     using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Online;
-    using _3S.ElreVia.Online.GwClient;
+    using _3S.ElreVia.Core.Online;
+    using _3S.ElreVia.Core.Online.GwClient;
     using _3S.ElreVia.PInvoke;
     using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
     using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication;

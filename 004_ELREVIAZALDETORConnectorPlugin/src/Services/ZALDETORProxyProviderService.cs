@@ -4,7 +4,7 @@ using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Object;
+using _3S.ElreVia.Core.Objects;
 using ELREVIA.ZALDETOR.Connector.Plugin.Properties;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Services

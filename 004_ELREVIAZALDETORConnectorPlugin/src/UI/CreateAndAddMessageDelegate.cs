@@ -1,5 +1,5 @@
 using System;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 {

@@ -11,7 +11,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
     using System.Threading;
     using System.Windows.Forms;
 
-    using ELREVIA.ZALDETOR.AutomationServerCommon.ConnectorUtilities.UserOptions;
+    // using ELREVIA.ZALDETOR.AutomationServerCommon.ConnectorUtilities.UserOptions; // no such namespace in the repo, and nothing from it is used here
     using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Project;
     using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
     using ELREVIA.ZALDETOR.Connector.Plugin.Extensions;
@@ -23,7 +23,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
     using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.OnlineHelp;
     using _3S.ElreVia.Controls.Common;
-    using _3S.ElreVia.FileCommands;
+    // using _3S.ElreVia.FileCommands; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.ProjectArchive;
 
     [ExcludeFromCodeCoverage]

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using _3S.ElreVia.Core.Online;
+using GwClient = _3S.ElreVia.Core.Online.GwClient;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {

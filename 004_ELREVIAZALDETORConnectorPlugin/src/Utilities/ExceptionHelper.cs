@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using _3S.ElreVia.Core.Online;
+using GwClient = _3S.ElreVia.Core.Online.GwClient;
 using ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway;
 using ELREVIA.ZALDETOR.Connector.Plugin.Properties;
 using ELREVIA.ZALDETOR.Connector.Plugin.Services;

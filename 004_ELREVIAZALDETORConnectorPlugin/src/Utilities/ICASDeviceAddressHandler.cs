@@ -1,5 +1,6 @@
 using System.Net;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Online;
+using GwClient = _3S.ElreVia.Core.Online.GwClient;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {

@@ -1,6 +1,6 @@
 using System;
 using ELREVIA.ZALDETOR.Connector.Plugin.Services;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Online;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {

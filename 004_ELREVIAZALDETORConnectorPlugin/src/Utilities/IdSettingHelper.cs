@@ -38,7 +38,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
             sb.AppendLine();
 
             // The following appears to be less interesting debug info
-            if (targetId.Flags != TargetIdentification.IdFlags.None)
+            if (targetId.Flags != TargetIdentFlags.None)
                 sb.AppendLine(string.Format(Resources.FormatIdInfoTargetFlags, targetId.Flags));
             if (targetId.NumChannels != 0)
                 sb.AppendLine(string.Format(Resources.FormatIdInfoNumChannels, targetId.NumChannels));

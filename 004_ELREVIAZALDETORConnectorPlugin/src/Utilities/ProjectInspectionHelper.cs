@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messaging;
+// using _3S.ElreVia.Core.Messaging; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
 using Newtonsoft.Json;
 using ELREVIA.ZALDETOR.Connector.Plugin.Data;

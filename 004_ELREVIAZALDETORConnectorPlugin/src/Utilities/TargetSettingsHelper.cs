@@ -2,7 +2,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 {
     using System;
     using ELREVIA.ZALDETOR.Connector.Plugin.Base;
-    using ELREVIA.ZALDETOR.Connector.Plugin.Configuration;
+    // using ELREVIA.ZALDETOR.Connector.Plugin.Configuration; // no such namespace in the repo, and nothing from it is used here
     using _3S.ElreVia.Core.Device;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.TargetSettings;

@@ -591,6 +591,53 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway
         /// names, so a range check is needed to classify these codes.
         /// </summary>
         ERR_OEM_END = 65535,
+
+        // The names under which the gateway messages and the connector use codes of the list
+        // above (same value), and the codes they use that the list lacks: those that a comment of
+        // the connector numbers keep that number, the rest are numbered from the OEM range on.
+        OK = ERR_OK,
+        NoError = ERR_OK,
+        Rts_Success = ERR_OK,
+        Rts_UnspecificFailure = ERR_FAILED,
+        Rts_NoAccess = ERR_NO_ACCESS_RIGHTS,
+        Rts_ErrNet_Failed = ERR_NET_FAILED,
+        Rts_ErrNet_Connect = ERR_NET_NOTCONNECTED,
+        Rts_ErrNet_MsgSize = ERR_NET_MSGSIZE,
+        Rts_ErrNet_NoRoute = ERR_NET_NOROUTE,
+        Rts_ErrNet_Timeout = ERR_NET_TIMEOUT,
+        Rts_ErrNet_Invalid_Pkg = ERR_NET_PKGINVALID,
+        Rts_ErrCom_ProtocolID = ERR_CHC_PROTOCOL,
+        Rts_Errcom_ChecksumError = ERR_CHC_CHECKSUM,
+        Rts_NoResponse = 385,
+        Rts_NotAvailable = 386,
+        Rts_NoChannelsAvailable = 391,
+        Rts_AnswerMissing = 392,
+        Rts_Gateway_NotConnected = 417,
+        Rts_DeviceLocked = 418,
+        Rts_Locked = 424,
+        Rts_Unknown_Device = 456,
+        Rts_ConnectionNotAvailableRedis = 2567,
+        Rts_ErrCom_Aborted = ERR_OEM_START + 1,
+        Rts_Errcom_Session_Closed = ERR_OEM_START + 2,
+        Rts_ErrCom_TLS_CertificateAllowsNoSigning = ERR_OEM_START + 3,
+        Rts_ErrCom_TLS_CertificateAllowsNoKeyEncipherment = ERR_OEM_START + 4,
+        Rts_ErrCom_TLS_UnsupportedCertificatePublicKey = ERR_OEM_START + 5,
+        Rts_ErrCom_TLS_CompressionNowAllowed = ERR_OEM_START + 6,
+        Rts_ErrCom_TLS_MacComputationFailed = ERR_OEM_START + 7,
+        Rts_ErrCom_TLS_RecordLayerVersionMismatch = ERR_OEM_START + 8,
+        Rts_ErrCom_TLS_SignatureError = ERR_OEM_START + 9,
+        Rts_ErrCom_TLS_SignatureBufferol = ERR_OEM_START + 10,
+        Rts_TooOldForMaintenanceApi = ERR_OEM_START + 11,
+        ZALDETORGatewayOpenChannelConnectCalledMultipleTimesError = ERR_OEM_START + 12,
+        ZALDETORGatewayOpenChannelTargetAlreadyConnected = ERR_OEM_START + 13,
+        ZALDETORGatewayOpenChannelInvalidChannelHandleReceivedError = ERR_OEM_START + 14,
+        ZALDETOR_GW_NOTCONN = ERR_OEM_START + 15,
+        DebugSessionExisting = ERR_OEM_START + 16,
+        ERR_DEBUG_SESSION_INACTIVE = ERR_OEM_START + 17,
+        ONLINE_NOT_CONNECTED = ERR_OEM_START + 18,
+        RTSERR_NONETWORKID = ERR_OEM_START + 19,
+        eGWSTATE_CONNECTED = ERR_OEM_START + 20,
+        eGWSTATE_NOTCONNECTED = ERR_OEM_START + 21,
     }
 
     /// <summary>

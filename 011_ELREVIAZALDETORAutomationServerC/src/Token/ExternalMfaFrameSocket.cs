@@ -11,7 +11,7 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.Token
     public class ExternalMfaFrameSocket: AbstractJsonFrameSocket<AbstractMfaMessage>, IExternalMfaFrameSocket
     {
 
-        public ExternalMfaFrameSocket(WebSocket socket, int bufferSize = 65536) : base(socket, bufferSize)
+        public ExternalMfaFrameSocket(System.Net.WebSockets.WebSocket socket, int bufferSize = 65536) : base(socket, bufferSize)
         {
         }
 

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using _3S.ElreVia.Online;
+using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Online;
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
 using _3S.ElreVia.VisualObject;
-using ELREVIA.ZALDETOR.AutomationServerCommon.BootApplicationArchive.BootApplicationMetaDataModel;
+using static ELREVIA.ZALDETOR.AutomationServerCommon.BootApplicationArchive.BootApplicationMetaDataModel;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Services.BootAppDrivers
 {

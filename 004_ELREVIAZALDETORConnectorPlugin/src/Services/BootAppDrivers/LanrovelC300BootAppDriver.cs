@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using _3S.ElreVia.Core.ProjectArchive;
+using _3S.ElreVia.ProjectArchive;
 using _3S.ElreVia.DeviceObject;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Services.BootAppDrivers

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.Application;
+// using _3S.ElreVia.Core.Application; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using ELREVIA.ZALDETOR.Connector.Plugin.Properties;

@@ -1,7 +1,8 @@
 using System;
 using ELREVIA.ZALDETOR.Connector.Plugin.Extensions;
-using _3S.ElreVia.Core.Application;
+// using _3S.ElreVia.Core.Application; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.Services.BootApplicationSuppressors
@@ -13,5 +14,21 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services.BootApplicationSuppressors
     public class EsmApplicationSuppressor : IZaldetorBootApplicationSuppressor
     {
         internal static readonly Guid GUID_SAFETYLOGIC = new Guid("{A46D6DF6-A77F-4EEF-A575-D53649F089DF}");
+
+        /// <summary>
+        /// A safety logic application runs on the safety part of the controller: its boot
+        /// application is not sent to the server.
+        /// </summary>
+        public bool SuppressesApplication(IMetaObjectStub app, out string appReason)
+        {
+            var typeGuid = (TypeGuidAttribute)Attribute.GetCustomAttribute(app.ObjectType, typeof(TypeGuidAttribute));
+            if (typeGuid != null && typeGuid.Guid == GUID_SAFETYLOGIC)
+            {
+                appReason = Properties.Resources.SafetyApplicationSuppressorMessage;
+                return true;
+            }
+            appReason = "";
+            return false;
+        }
     }
 }

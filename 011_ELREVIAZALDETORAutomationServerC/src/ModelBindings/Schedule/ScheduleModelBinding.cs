@@ -87,7 +87,7 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Schedule
         public long? ProjectId { get; set; }
 
         public ProjectModelBinding Project { get; set; }
-        public Application Application { get; set; }
+        public Source.Application Application { get; set; }
         public Guid? ApplicationGuid { get; set; }
         public SimpleCommit Commit { get; set; }
     }

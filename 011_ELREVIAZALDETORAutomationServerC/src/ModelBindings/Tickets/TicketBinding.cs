@@ -1,7 +1,7 @@
 namespace ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Tickets
 {
     using System.ComponentModel.DataAnnotations;
-    using ELREVIA.ZALDETOR.AutomationServerCommon.Common.Enums;
+    using ELREVIA.ZALDETOR.AutomationServerCommon.Enums;
     using Newtonsoft.Json;
 
     public static class TicketBindingBaseForInsertExtensions

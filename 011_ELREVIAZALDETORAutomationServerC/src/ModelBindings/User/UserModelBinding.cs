@@ -77,13 +77,13 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.User
 
         public string PreferredLanguage { get; set; }
 
-        public ELREVIA.ZALDETOR.AutomationServerCommon.Common.AppTheme AppTheme { get; set; }
+        public ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.User.AppTheme AppTheme { get; set; }
 
         public bool ForceMfa { get; set; }
 
         public bool TotpEnabled { get; set; }
 
-        public ELREVIA.ZALDETOR.AutomationServerCommon.Common.UserType Type { get; set; }
+        public ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.User.UserType Type { get; set; }
 
         public string IanaTimezone { get; set; }
 

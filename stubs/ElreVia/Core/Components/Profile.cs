@@ -2,10 +2,11 @@
 // it, at any version, unless a constraint was set for it.
 using System;
 using System.Collections.Generic;
+using _3S.ElreVia.Core.ComponentModel;
 
 namespace _3S.ElreVia.Core.Components
 {
-    public class Profile
+    public class Profile : IProfileInformation
     {
         public Profile(string name)
         {
@@ -27,5 +28,7 @@ namespace _3S.ElreVia.Core.Components
         }
 
         public bool IsExtension(Guid plugInGuid) => false;
+
+        public string ProfileName => Name;
     }
 }

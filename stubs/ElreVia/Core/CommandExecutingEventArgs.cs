@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the event before a command runs.
+
+namespace _3S.ElreVia.Core
+{
+    public class CommandExecutingEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a command that is on or off.
+
+namespace _3S.ElreVia.Core.Commands
+{
+    public interface IToggleCommand : IStandardCommand
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the event after a project was saved.
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class ProjectSavedEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an error of the gateway client.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public class GWException : System.Exception
+    {
+    }
+}

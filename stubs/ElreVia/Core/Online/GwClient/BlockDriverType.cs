@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the kinds of block driver.
+
+using _3S.ElreVia.Core.Online;
+
+namespace _3S.ElreVia.Core.Online.GwClient
+{
+    public enum BlockDriverType
+    {
+        BD_Ethernet4Router = 1,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the address of a device below a gateway.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IDeviceAddress
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a gateway through which devices are reached.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IGateway
+    {
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the host platform: a driver through which the host reaches a kind of gateway.
+using System;
+
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IGatewayDriver
+    {
+        string Name { get; }
+
+        Guid DriverGuid { get; }
+
+        IGatewayParamDescription[] GetParameterDescriptions();
+
+        IGatewayParams CreateParams();
+
+        IDeviceAddress CreateDeviceAddress();
+
+        IDeviceAddress CreateDeviceAddress(string stAddress);
+    }
+}

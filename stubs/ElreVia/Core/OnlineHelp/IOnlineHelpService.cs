@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the host's online help.
+
+namespace _3S.ElreVia.Core.OnlineHelp
+{
+    public interface IOnlineHelpService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: validates the TLS certificate of a device.
+
+namespace _3S.ElreVia.Core.Security
+{
+    public interface ITlsCommunicationValidator
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a filter of the device catalogue.
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceCatalogueFilter
+    {
+    }
+}

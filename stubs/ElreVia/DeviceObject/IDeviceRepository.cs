@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the repository of installed device descriptions.
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceRepository
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the remotes of a git repository.
+
+namespace _3S.ElreVia.Git.GitIntegration
+{
+    public interface IGitRemoteCollection
+    {
+    }
+}

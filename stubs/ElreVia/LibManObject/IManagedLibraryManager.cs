@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the managed library repository.
+
+namespace _3S.ElreVia.LibManObject
+{
+    public interface IManagedLibraryManager
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a project archive opened with the wrong password.
+
+namespace _3S.ElreVia.ProjectArchive
+{
+    public class WrongEncryptionPasswordException : System.Exception
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the information property of an application.
+
+namespace _3S.ElreVia.ProjectInfoObject
+{
+    public interface IApplicationInfoObjectProperty
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a script object that an extender adds members to.
+
+namespace _3S.ElreVia.ScriptEngine.BasicFunctionality
+{
+    public interface IExtendedObject<T>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a driver that adds members to the script engine's scope.
+
+namespace _3S.ElreVia.ScriptEngine
+{
+    public interface IScriptDriver
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a project as scripts see it.
+
+namespace _3S.ElreVia.ScriptEngine
+{
+    public interface IScriptProject
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the version compatibility of projects.
+
+namespace _3S.ElreVia.VersionCompatibilityManager
+{
+    public interface IVersionCompatibilityManager2
+    {
+    }
+}
