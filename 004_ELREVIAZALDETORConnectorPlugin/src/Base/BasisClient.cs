@@ -200,7 +200,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
         {
           // Only codes in the 2xx range with a registered handler count as success; 204 and other
           // codes fall through to the switch below.
-          if (response.StatusCode >= HttpStatusCode.OK && response.StatusCode <= HttpStatusCode.IMUsed &&
+          if (response.StatusCode >= HttpStatusCode.OK && response.StatusCode <= (HttpStatusCode)226 /* IM Used, the last 2xx code */ &&
               successHandlers.TryGetValue(response.StatusCode, out var handler))
           {
             _authSucceeded?.Invoke(BaseUrl);
@@ -366,7 +366,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
           // The session is disposed after every attempt unless the call comes from authentication
           // code, which keeps its own session alive while it retries.
           if (!internalAuthCall)
-            authSession.Dispose();
+            (authSession as IDisposable)?.Dispose();
         }
 
         // Both sessions see the same failure response; the first that asks for a retry starts a

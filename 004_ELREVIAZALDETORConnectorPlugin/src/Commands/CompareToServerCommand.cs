@@ -34,12 +34,12 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
             return !bContextMenu;
         }
 
-        public string Description => Properties.CompareToServerCommandDescription;
+        public string Description => Properties.Resources.CompareToServerCommandDescription;
 
-        public override string Name => Properties.CompareToServerCommandName;
+        public override string Name => Properties.Resources.CompareToServerCommandName;
 
         private readonly string _onlineHelpUrl = "elrevia_automation_server.chm::/_casc_cmd_compare_to_server.htm";
-        private static readonly System.Drawing.Icon s_smallIcon = Bitmap2Icon(Properties.SolutionSyncRemoteChanges);
+        private static readonly System.Drawing.Icon s_smallIcon = Bitmap2Icon(Properties.Resources.SolutionSyncRemoteChanges);
         public override Icon SmallIcon => s_smallIcon;
 
         [ExcludeFromCodeCoverage]
@@ -58,15 +58,15 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
             try
             {
-                cb.NextTask(Properties.FetchingAvailableRevisions);
+                cb.NextTask(Properties.Resources.FetchingAvailableRevisions);
                 var revisions = AsyncHelper.AwaitMessageLoop(APEnvironment.ZaldetorRestApiService.GetCommitsOfProject(zaldetorRef.ServerUrl, zaldetorRef.ProjectId));
-                cb.NextTask(Properties.ChoosingRevision);
+                cb.NextTask(Properties.Resources.ChoosingRevision);
 
                 // An empty revision list is rejected here because First below would throw on it.
                 // This exception is not a ZALDETORException, so it is not caught below.
                 if (!revisions.Any())
                 {
-                    throw new InvalidOperationException(Properties.NoVersionFound);
+                    throw new InvalidOperationException(Properties.Resources.NoVersionFound);
                 }
 
                 var currentCommit = revisions.SingleOrDefault(c => c.ID == zaldetorRef.BaseCommit) ?? revisions.First();
@@ -151,7 +151,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
                 int newProjectHandle = APEnvironment.ZaldetorWorkflowService.CheckoutProjectFromServer(
                     checkoutInfo, cb, false, VersionUpdateFlags.NoUserPrompt);
 
-                cb.NextTask(Properties.OpeningDiffView);
+                cb.NextTask(Properties.Resources.OpeningDiffView);
 
                 var remoteProject = APEnvironment.ZaldetorWorkflowService.GetZaldetorRef(newProjectHandle);
                 // The reference is read before disconnecting so the label can show the base
@@ -160,7 +160,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
                 var view = (IDiffView)APEnvironment.Engine.Frame.OpenView(GUID_DIFFVIEWFACTORY, null);
 
-                var compareProject = view.CreateCompareProject(localProjectHandle, Properties.CompareCurrentLabel, false, false);
+                var compareProject = view.CreateCompareProject(localProjectHandle, Properties.Resources.CompareCurrentLabel, false, false);
                 // Label format "commit: message". For example, commit 42 with message "fix" is
                 // shown as "42: fix".
                 var withProject = view.CreateCompareProject(

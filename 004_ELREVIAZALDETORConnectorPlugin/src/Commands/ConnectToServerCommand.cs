@@ -8,6 +8,7 @@ using ELREVIA.ZALDETOR.Connector.Plugin.Services;
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.OnlineHelp;
 
@@ -55,7 +56,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
                 if (appCheckResult.Count == 0)
                     return null;
 
-                var commitDialogResult = APEnvironment.ZaldetorWorkflowUIService.DisplayZALDETORCommitDialog(commitActive: true);
+                var commitDialogResult = APEnvironment.ZaldetorWorkflowUIService.DisplayZALDETORCommitDialog(initialCommit: true);
                 if (commitDialogResult == null)
                     return null;
 

@@ -22,18 +22,18 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
         /// <summary>
         /// One icon is created per type and shared by every instance.
         /// </summary>
-        private static Icon s_smallIcon = Bitmap2Icon(Properties.SolutionSyncCommitting);
+        private static Icon s_smallIcon = Bitmap2Icon(Properties.Resources.SolutionSyncCommitting);
         private const string Synccompare = "SyncCompare";
         private const string Synccommit = "SyncCommit";
         private const string _onlineHelpUrl = "elrevia_automation_server.chm::/_casc_cmd_synchronize.htm";
 
         #region IExtendedCommand
 
-        public string Description => Properties.SynchronizeCommandDescription;
+        public string Description => Properties.Resources.SynchronizeCommandDescription;
 
         public bool Enabled => IsPrimaryProjectConnected;
 
-        public override string Name => Properties.SynchronizeCommandName;
+        public override string Name => Properties.Resources.SynchronizeCommandName;
 
         public override Icon SmallIcon => s_smallIcon;
 
@@ -64,10 +64,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
                     return null;
                 }
 
-                cb.NextTask(Properties.FetchingAvailableRevisions, -1, "");
+                cb.NextTask(Properties.Resources.FetchingAvailableRevisions, -1, "");
 
                 var revisions = AsyncHelper.AwaitMessageLoop(APEnvironment.ZaldetorRestApiService.GetCommitsOfProject(zaldetorRef.ServerUrl, zaldetorRef.ProjectId));
-                cb.NextTask(Properties.ChoosingRevision);
+                cb.NextTask(Properties.Resources.ChoosingRevision);
                 // Uses the commit the project is based on; if it is not in the server list, the
                 // first listed revision is used. SingleOrDefault throws if the ID appears more
                 // than once, and First throws on an empty list.
@@ -80,7 +80,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
                     // Yes switches to a compare against the server, No continues with the commit,
                     // and Cancel aborts.
                     var promptResult = APEnvironment.MessageService.Prompt(
-                        Properties.SynchronizeNewerVersionsAvailablePrompt,
+                        Properties.Resources.SynchronizeNewerVersionsAvailablePrompt,
                         PromptChoice.YesNoCancel,
                         PromptResult.Yes,
                         "ZaldetorCmdSync_NewerVersionsAvailable",
@@ -194,7 +194,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
                 projectId = Int64.Parse(arguments[3]);
                 var message = arguments[4];
                 var archiveItems = ParseArchiveItems(arguments, 5);
-                var additionalFiles = ParseAdditionalFiles(arguments, 6);
+                ParseAdditionalFiles(arguments, 6);
                 objectsToCheckIn = ParseOrGetApplications(arguments, projectHandle, 7);
                 projectInfo = new CommonProjectInfo(projectHandle, serverUri, message, archiveItems, false, false);
             }

@@ -24,9 +24,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
         #region IExtendedCommand
 
-        public string Description => Properties.SynchronizeRemoteGatewaysCommandDescription;
+        public string Description => Properties.Resources.SynchronizeRemoteGatewaysCommandDescription;
 
-        public override string Name => Properties.SynchronizeRemoteGatewaysCommandName;
+        public override string Name => Properties.Resources.SynchronizeRemoteGatewaysCommandName;
 
         public bool Enabled => true;
 
@@ -94,7 +94,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
         #region ICommandState
 
-        public override Icon SmallIcon { get; } = Bitmap2Icon(Properties.Refresh_16x);
+        public override Icon SmallIcon { get; } = Bitmap2Icon(Properties.Resources.Refresh_16x);
 
         public bool IsVisible(bool bContextMenu)
         {

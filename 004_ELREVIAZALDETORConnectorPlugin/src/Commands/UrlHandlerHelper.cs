@@ -55,8 +55,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
         public override Icon SmallIcon => null;
 
-        public override string Name => Properties.EnableUrlHandlerCommandName;
-        public string Description => Properties.EnableUrlHandlerCommandDescription;
+        public override string Name => Properties.Resources.EnableUrlHandlerCommandName;
+        public string Description => Properties.Resources.EnableUrlHandlerCommandDescription;
         private bool _enabled;
         private bool _initialized = false;
 
@@ -114,7 +114,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
             // message.
             if (!UrlHandlerHelper.IsUserAdmin())
             {
-                APEnvironment.MessageService.Information(Properties.PromptNeedAdminAccess, "PromptNeedAdminAccess");
+                APEnvironment.MessageService.Information(Properties.Resources.PromptNeedAdminAccess, "PromptNeedAdminAccess");
                 return;
             }
 
@@ -124,7 +124,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
             _enabled = false;
             UrlHandlerHelper.RaiseUrlHandlerChanged();
 
-            APEnvironment.MessageService.Information(Properties.PromptEnabledUrlHandler, "PromptEnabledUrlHandler");
+            APEnvironment.MessageService.Information(Properties.Resources.PromptEnabledUrlHandler, "PromptEnabledUrlHandler");
         }
 
         private void RegisterHandler()
@@ -163,8 +163,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
         #region IExtendedCommand
         public override Icon SmallIcon => null;
 
-        public override string Name => Properties.DisableUrlHandlerCommandName;
-        public string Description => Properties.DisableUrlHandlerCommandDescription;
+        public override string Name => Properties.Resources.DisableUrlHandlerCommandName;
+        public string Description => Properties.Resources.DisableUrlHandlerCommandDescription;
         private bool _initialized = false;
         private bool _enabled;
 
@@ -228,7 +228,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
         {
             if (!UrlHandlerHelper.IsUserAdmin())
             {
-                APEnvironment.MessageService.Information(Properties.PromptNeedAdminAccess, "PromptNeedAdminAccess");
+                APEnvironment.MessageService.Information(Properties.Resources.PromptNeedAdminAccess, "PromptNeedAdminAccess");
                 return;
             }
 
@@ -237,7 +237,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
             _enabled = false;
             UrlHandlerHelper.RaiseUrlHandlerChanged();
 
-            APEnvironment.MessageService.Information(Properties.PromptDisabledUrlHandler, "PromptDisabledUrlHandler");
+            APEnvironment.MessageService.Information(Properties.Resources.PromptDisabledUrlHandler, "PromptDisabledUrlHandler");
         }
 
         #endregion

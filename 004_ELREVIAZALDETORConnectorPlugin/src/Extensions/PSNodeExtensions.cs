@@ -6,7 +6,7 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
-// using _3S.ElreVia.PlcLogicObject; // host namespace that nothing here uses (the stand-in has no type in it)
+using _3S.ElreVia.PlcLogicObject;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Utils;
 

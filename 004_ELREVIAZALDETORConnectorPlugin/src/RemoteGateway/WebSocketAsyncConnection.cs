@@ -255,7 +255,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                         }
                         h = _sendQueue.Dequeue();
                     }
-                    await _frameConnection.SendMessageAsync(h.RequestToSend).ConfigureAwait(false);
+                    await _frameConnection.SendFrameAsync(h.RequestToSend).ConfigureAwait(false);
                 }
                 catch (Exception)
                 {
@@ -271,7 +271,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
             {
                 try
                 {
-                    await _frameConnection.SendMessageAsync(_closeMessage).ConfigureAwait(false);
+                    await _frameConnection.SendFrameAsync(_closeMessage).ConfigureAwait(false);
                 }
                 catch (Exception)
                 {

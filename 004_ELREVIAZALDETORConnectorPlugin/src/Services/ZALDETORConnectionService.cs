@@ -106,10 +106,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             EnsureEventsAreSubscribed();
             var message = ZALDETORMessage.CreateAndAddMessage(
                 string.Format(Properties.Resources.BlackListHostX0MessageViewEntry, url.Host),
-                messageColor: ZALDETORMessage.ColorFor.NormalText,
-                messageSeverity: Severity.Warning,
-                detailsActionOrAny: HandleBlackListMessageDetailsButton,
-                address1OrAny: url);
+                colorFor: ZALDETORMessage.ColorFor.NormalText,
+                severity: Severity.Warning,
+                handler: (Action<ZALDETORMessage, Uri>)HandleBlackListMessageDetailsButton,
+                detailsData: url);
             BlackListHosts[url.Host] = message;
         }
 

@@ -43,7 +43,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             {
                 // Blocks while pumping messages and rethrows errors, so a failed logout leaves the
                 // saved credentials in place.
-                client.LogoutAsync().AwaitMessageLoop(throwOnError: true);
+                client.LogoutAsync().AwaitMessageLoop(bThrowException: true);
             }
 
             APEnvironment.OptionsHelper.ServerCredentials.DeleteCredentials(serverUrl);

@@ -323,7 +323,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             {
                 // The download has its own token source, so cancellation through progress stops
                 // the copy. A partly written localPath is left in place.
-                AsyncHelper.AwaitMessageLoop(stream.CopyToAsync(fs, 0x14000, tokenSource.Token), progress, tokenSource, waitingForDownload: true);
+                AsyncHelper.AwaitMessageLoop(stream.CopyToAsync(fs, 0x14000, tokenSource.Token), progress, tokenSource);
             }
         }
         

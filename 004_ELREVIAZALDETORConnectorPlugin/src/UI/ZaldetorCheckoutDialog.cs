@@ -440,7 +440,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                         progress.NextTask("Fetching all projects...");
                         this._projects.Clear();
                         List<ProjectModelBinding> projects = APEnvironment.ZaldetorRestApiService
-                            .GetAllProjectsAsync(serverUrl, cancellationToken: cancellationToken)
+                            .GetAllProjectsAsync(serverUrl, token: cancellationToken)
                             .AwaitMessageLoop(progress, this._refreshTokenSource);
                         if (projects != null)
                         {
@@ -630,10 +630,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                     control.Enabled = false;
                 }
 
-                Application.DoEvents();
+                System.Windows.Forms.Application.DoEvents();
                 var projectPath = this.ProjectPath;
                 this._continuationInfo.CheckoutInfo = new ZaldetorCheckoutInfo(this.ServerUrl, this.SelectedCommit, projectPath, this.GetArchiveExtractInfo());
-                return APEnvironment.ProjectInspectionHelper.CheckCompatibility(this._continuationInfo, progress, Application.DoEvents);
+                return APEnvironment.ProjectInspectionHelper.CheckCompatibility(this._continuationInfo, progress, System.Windows.Forms.Application.DoEvents);
             }
             finally
             {
@@ -644,7 +644,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 
                 this.UseWaitCursor = false;
                 progress?.Finish();
-                Application.DoEvents();
+                System.Windows.Forms.Application.DoEvents();
             }
         }
 

@@ -67,7 +67,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 
 			// Subscribed before any loading, and removed only by the handler itself after
 			// disposal.
-			Application.Idle += ApplicationOnIdle;
+			System.Windows.Forms.Application.Idle += ApplicationOnIdle;
 			try
 			{
 				// Don't allow changes while we're loading server infos.
@@ -133,7 +133,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 		{
 			if (IsDisposed)
 			{
-				Application.Idle -= ApplicationOnIdle;
+				System.Windows.Forms.Application.Idle -= ApplicationOnIdle;
 				return;
 			}
 
@@ -512,7 +512,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 						_cbExistingProject.Items.Clear();
 						_cbExistingProject.Items.Add(_emptyProjectItem);
 
-						var projectBingings = Task.Run(() => APEnvironment.ZaldetorRestApiService.GetAllProjectsAsync(_lastUrl, loadCommits: true)).AwaitMessageLoop();
+						var projectBingings = Task.Run(() => APEnvironment.ZaldetorRestApiService.GetAllProjectsAsync(_lastUrl, withCommits: true)).AwaitMessageLoop();
 						if (projectBingings != null)
 						{
 							_cbExistingProject.Items.AddRange(projectBingings.ToArray());
@@ -524,7 +524,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 						// silently. The combo then keeps only the placeholder.
 						if (!(ex is ZALDETORUserCanceledException) && !(ex.InnerException is ZALDETORUserCanceledException))
 						{
-							APEnvironment.MessageService.Error(ex.FormatException(), "ZaldetorCommitDialog_ErrorWhileLoadingProjects", new object[0], ex);
+							APEnvironment.MessageService.Error(ExceptionHelper.FormatException(ex), "ZaldetorCommitDialog_ErrorWhileLoadingProjects", new object[0], ex);
 						}
 					}
 

@@ -17,5 +17,10 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.Common
         /// GZip compression.
         /// </summary>
         GZip = 1 << 0,
+
+        /// <summary>
+        /// The compression that new blobs are stored with.
+        /// </summary>
+        NewBlobCompression = GZip,
     }
 }

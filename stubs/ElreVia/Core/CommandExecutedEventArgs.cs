@@ -1,8 +1,13 @@
-// Stand-in for the host platform: the event after a command ran.
-
+// Stand-in for the host platform: the event after a command runs.
 namespace _3S.ElreVia.Core
 {
     public class CommandExecutedEventArgs : System.EventArgs
     {
+        public CommandExecutedEventArgs(System.Guid commandGuid)
+        {
+            CommandGuid = commandGuid;
+        }
+
+        public System.Guid CommandGuid { get; }
     }
 }

@@ -3,5 +3,12 @@ namespace _3S.ElreVia.Core
 {
     public interface ICommandManager
     {
+
+        event System.EventHandler<CommandExecutingEventArgs> CommandExecuting;
+
+        event System.EventHandler<CommandExecutedEventArgs> CommandExecuted;
+
+        /// <summary>Runs the command of the type guid with the batch arguments it asks for.</summary>
+        void ExecuteCommand(System.Guid commandGuid);
     }
 }

@@ -3,5 +3,11 @@ namespace _3S.ElreVia.Core
 {
     public interface ICommandManager2 : ICommandManager
     {
+
+        /// <summary>Runs the command of the type guid with these batch arguments.</summary>
+        void ExecuteCommand(System.Guid commandGuid, params string[] arguments);
+
+        /// <summary>Runs a standard command as its menu entry does (bContextMenu: from a context menu).</summary>
+        void ExecuteStandardCommand(System.Guid commandGuid, bool bContextMenu);
     }
 }

@@ -31,5 +31,7 @@ namespace _3S.ElreVia.Core
         void Shutdown();
 
         object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync);
+
+        _3S.ElreVia.Core.Views.IEditorManager EditorManager { get; }
     }
 }

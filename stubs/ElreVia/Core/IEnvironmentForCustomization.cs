@@ -1,8 +1,9 @@
-// Stand-in for the host platform: the customisation of the host environment.
+// Stand-in for the host platform: the customisation values of the host environment.
 
 namespace _3S.ElreVia.Core
 {
     public interface IEnvironmentForCustomization
     {
+        bool TryGetValue<T>(string stSection, string stKey, out T value);
     }
 }

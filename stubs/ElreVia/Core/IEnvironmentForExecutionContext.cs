@@ -1,8 +1,9 @@
-// Stand-in for the host platform: the context the host runs in.
+// Stand-in for the host platform: runs callbacks in the host's execution context.
 
 namespace _3S.ElreVia.Core
 {
     public interface IEnvironmentForExecutionContext
     {
+        object InvokeCallback(System.Delegate callback, object[] args, bool bAsync);
     }
 }

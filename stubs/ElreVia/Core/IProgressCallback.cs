@@ -3,10 +3,18 @@ namespace _3S.ElreVia.Core
 {
     public interface IProgressCallback
     {
-        void NextTask(string stTask, int nSteps, string stUnit);
+        void NextTask(string stTask, int nSteps = -1, string stUnit = "");
 
         void TaskProgress(string stText, int nSteps);
 
         void Finish();
+
+        void TaskProgress(string stText);
+
+        /// <summary>Whether the user may abort the operation now.</summary>
+        bool Abortable { get; set; }
+
+        /// <summary>The user asked to abort.</summary>
+        bool Aborting { get; }
     }
 }

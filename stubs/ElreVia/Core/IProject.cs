@@ -16,6 +16,17 @@ namespace _3S.ElreVia.Core
         /// <summary>The path of the project file.</summary>
         string Path { get; }
 
-        Guid ActiveApplication { get; }
+        Guid ActiveApplication { get; set; }
+
+        /// <summary>The project has changes that are not saved.</summary>
+        bool Dirty { get; }
+
+        void SetDirty();
+
+        /// <summary>Closes the project (unsaved changes are lost).</summary>
+        void Close();
+
+        /// <summary>The nodes selected in the device tree.</summary>
+        _3S.ElreVia.LogicObject.ISVNode[] SelectedSVNodes { get; }
     }
 }

@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Core
         IProject GetProjectByHandle(int nHandle);
 
         IProject CreateProject(string stLocation, string stName, Guid[] attributes);
+
+        /// <summary>Opens a project file (the stand-in's archive form).</summary>
+        IProject OpenProject(string stPath, params Guid[] attributes);
     }
 }

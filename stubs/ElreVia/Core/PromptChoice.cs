@@ -9,5 +9,6 @@ namespace _3S.ElreVia.Core
         YesNoCancel,
         RetryCancel,
         AbortRetryIgnore,
+        OKCancel = OkCancel,
     }
 }

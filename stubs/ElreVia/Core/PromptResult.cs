@@ -10,5 +10,6 @@ namespace _3S.ElreVia.Core
         Retry,
         Abort,
         Ignore,
+        OK = Ok,
     }
 }

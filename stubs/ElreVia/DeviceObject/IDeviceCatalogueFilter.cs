@@ -4,5 +4,6 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceCatalogueFilter
     {
+        bool Match(IDeviceDescription device);
     }
 }

@@ -5,5 +5,11 @@ namespace _3S.ElreVia.DeviceObject
     {
         /// <summary>The vendor's own XML block of the description; empty when it has none.</summary>
         string Custom { get; }
+
+        string Name { get; }
+
+        string Vendor { get; }
+
+        int[] Categories { get; }
     }
 }

@@ -10,5 +10,7 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The description of the device from its device description file.</summary>
         IDeviceInfo DeviceInfo { get; }
+
+        ICommunicationSettings CommunicationSettings { get; }
     }
 }

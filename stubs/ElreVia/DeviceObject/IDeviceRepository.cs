@@ -4,5 +4,8 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceRepository
     {
+        IDeviceDescription GetDevice(_3S.ElreVia.Core.Device.IDeviceIdentification deviceId);
+
+        IRepositorySource[] Sources { get; }
     }
 }

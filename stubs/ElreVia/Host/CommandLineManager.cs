@@ -45,5 +45,7 @@ namespace _3S.ElreVia.Host
             messages.AddRange(_switches.Where(s => s.Mandatory && !_commandLine.ContainsSwitch(s.CmdName)).Select(s => "Missing switch --" + s.CmdName));
             return messages;
         }
+
+        public string GetOption(string stName) => _commandLine.GetOptionValue(stName);
     }
 }

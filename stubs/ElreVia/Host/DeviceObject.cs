@@ -36,5 +36,8 @@ namespace _3S.ElreVia.Host
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
         public IDeviceInfo DeviceInfo => null;
+
+        /// <summary>Where the device is reached; kept in memory with the object.</summary>
+        public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
     }
 }

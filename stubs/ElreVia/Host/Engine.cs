@@ -60,6 +60,12 @@ namespace _3S.ElreVia.Host
 
             public void TaskProgress(string stText, int nSteps) => _texts.Add(stText);
 
+            public void TaskProgress(string stText) => _texts.Add(stText);
+
+            public bool Abortable { get; set; }
+
+            public bool Aborting => false;
+
             public void Finish()
             {
             }
@@ -102,5 +108,9 @@ namespace _3S.ElreVia.Host
         public void Shutdown() => IsShutDown = true;
 
         public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync) => method.DynamicInvoke(args);
+
+        public string GetTempFile(string stName, string stExtension) => Path.Combine(GetTempFolder(stName), Guid.NewGuid().ToString("N") + stExtension);
+
+        public IEditorManager EditorManager { get; } = new EditorManager();
     }
 }

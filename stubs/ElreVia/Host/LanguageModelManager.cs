@@ -64,5 +64,10 @@ namespace _3S.ElreVia.Host
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
+
+        /// <summary>No application has been compiled for a download under the stand-in: the ids stay as given.</summary>
+        public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
+        {
+        }
     }
 }

@@ -36,7 +36,13 @@ namespace _3S.ElreVia.Host
 
         public IMessage[] GetMessages(IMessageCategory category, Severity severity) => GetMessages(category).Where(m => m.Severity == severity).ToArray();
 
-        public void ClearMessages(IMessageCategory category) => RemoveMessages(category, m => true);
+        public void ClearMessages(IMessageCategory category)
+        {
+            RemoveMessages(category, m => true);
+            MessagesCleared?.Invoke(category);
+        }
+
+        public event MessagesClearedEventHandler MessagesCleared;
 
         public void RemoveMessages(IMessageCategory category, Predicate<IMessage> match)
         {

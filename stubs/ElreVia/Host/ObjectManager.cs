@@ -139,6 +139,7 @@ namespace _3S.ElreVia.Host
                     throw new ArgumentException("No open project has the handle " + nProjectHandle, nameof(nProjectHandle));
                 Profile active = ComponentManager.Singleton?.ActiveProfile;
                 project = new ProjectData { Profile = active == null ? null : new Profile(active.Name) };
+                project.Structure.Objects = project.Objects;
                 _projects.Add(nProjectHandle, project);
             }
             return project;
@@ -163,6 +164,12 @@ namespace _3S.ElreVia.Host
             public event EventHandler<PSChangedEventArgs> Changed;
 
             public void Raise(params IPSChange[] changes) => Changed?.Invoke(this, new PSChangedEventArgs(changes));
+
+            internal Dictionary<Guid, MetaObject> Objects;
+
+            public IPSNode[] GetNodes() => Objects == null ? new IPSNode[0] : Objects.Values.Where(o => o.Parent == null).ToArray<IPSNode>();
+
+            public IPSNode FindNode(Guid objectGuid, bool bRecursive) => Objects != null && Objects.TryGetValue(objectGuid, out MetaObject node) ? node : null;
         }
 
         private sealed class PSChange : IPSAdd
@@ -222,9 +229,38 @@ namespace _3S.ElreVia.Host
 
             public IPSNode ParentNode => Parent;
 
+            public IPSNode[] GetNodes() => Children.ToArray<IPSNode>();
+
             public string GetName(bool bWithPath) => bWithPath && Parent != null ? Parent.GetName(true) + "." + Name : Name;
 
             public IObject GetObject(bool bToModify) => bToModify ? _manager.GetObjectToModify(ProjectHandle, ObjectGuid).Object : Object;
         }
+
+        public event EventHandler<ProjectSavedEventArgs> ProjectSaved;
+
+        public event EventHandler<ProjectClosedEventArgs> ProjectClosed;
+
+        public bool ExistsProject(int nProjectHandle) => SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle) != null;
+
+        public int LoadProject(System.IO.Stream stream, string stPath, string stTempFolder)
+        {
+            return ((OpenProjects)SystemInstances.Engine.Projects).Load(stream, stPath, new Guid[0]).Handle;
+        }
+
+        /// <summary>Drops the project's objects; the engine's project list closes the project itself.</summary>
+        public void CloseProject(int nProjectHandle)
+        {
+            var project = SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle) as Project;
+            if (project != null && project.Owner != null && System.Array.IndexOf(project.Owner.Projects, project) >= 0)
+            {
+                project.Close();
+                return;
+            }
+            if (_projects.Remove(nProjectHandle))
+                ProjectClosed?.Invoke(this, new ProjectClosedEventArgs(nProjectHandle));
+        }
+
+        /// <summary>Tells the listeners that the project was saved.</summary>
+        public void RaiseProjectSaved(int nProjectHandle) => ProjectSaved?.Invoke(this, new ProjectSavedEventArgs(nProjectHandle));
     }
 }

@@ -35,5 +35,7 @@ namespace _3S.ElreVia.Host
         public IOnlineApplication GetApplication(Guid applicationGuid) => null;
 
         public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new InvalidOperationException("No application is online.");
+
+        public IGatewayParams CreateGatewayParams() => new GatewayParams();
     }
 }

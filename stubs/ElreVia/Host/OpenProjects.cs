@@ -26,6 +26,7 @@ namespace _3S.ElreVia.Host
             if (string.IsNullOrEmpty(stName))
                 throw new ArgumentException("A project needs a name.", nameof(stName));
             var project = new Project(_projects.Count == 0 ? 1 : _projects.Max(p => p.Handle) + 1, stName, Path.Combine(stLocation ?? string.Empty, stName + ".project"));
+            project.Owner = this;
             _projects.Add(project);
             if (attributes != null && attributes.Contains(ProjectAttributes.Primary))
             {
@@ -34,6 +35,43 @@ namespace _3S.ElreVia.Host
                 PrimaryProjectSwitched?.Invoke(old, project);
             }
             return project;
+        }
+
+        /// <summary>Opens a project written in the stand-in's archive form: one Object element an object,
+        /// nested as the objects are; the project gets the file's name.</summary>
+        public IProject OpenProject(string stPath, params Guid[] attributes)
+        {
+            using (var stream = System.IO.File.OpenRead(stPath))
+                return Load(stream, stPath, attributes);
+        }
+
+        internal IProject Load(System.IO.Stream stream, string stPath, Guid[] attributes)
+        {
+            var doc = System.Xml.Linq.XDocument.Load(stream);
+            string path = System.IO.Path.GetFullPath(stPath);
+            IProject project = CreateProject(System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileNameWithoutExtension(path), attributes);
+            void AddObjects(Guid parent, System.Xml.Linq.XElement element)
+            {
+                foreach (var child in element.Elements("Object"))
+                {
+                    var obj = (_3S.ElreVia.Core.Objects.IObject)ObjectArchive.Read(child);
+                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
+                    AddObjects(guid, child);
+                }
+            }
+            AddObjects(Guid.Empty, doc.Root);
+            return project;
+        }
+
+        internal void Close(Project project)
+        {
+            _projects.Remove(project);
+            (SystemInstances.ObjectMgr as ObjectManager)?.CloseProject(project.Handle);
+            if (PrimaryProject == project)
+            {
+                PrimaryProject = null;
+                PrimaryProjectSwitched?.Invoke(project, null);
+            }
         }
     }
 }

@@ -24,5 +24,7 @@ namespace _3S.ElreVia.Host
                 _subKeys[stName] = key = new OptionKey();
             return key;
         }
+
+        public void DeleteValue(string stValueName) => _values.Remove(stValueName);
     }
 }

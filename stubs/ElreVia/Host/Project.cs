@@ -24,5 +24,18 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The application that build and login commands act on (set by the user).</summary>
         public Guid ActiveApplication { get; set; }
+
+        internal OpenProjects Owner { get; set; }
+
+        public bool Dirty { get; private set; }
+
+        public void SetDirty() => Dirty = true;
+
+        /// <summary>The project was written to its file.</summary>
+        public void Saved() => Dirty = false;
+
+        public void Close() => Owner?.Close(this);
+
+        public _3S.ElreVia.LogicObject.ISVNode[] SelectedSVNodes { get; set; } = new _3S.ElreVia.LogicObject.ISVNode[0];
     }
 }

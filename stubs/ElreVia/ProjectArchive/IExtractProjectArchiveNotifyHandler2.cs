@@ -4,5 +4,16 @@ namespace _3S.ElreVia.ProjectArchive
 {
     public interface IExtractProjectArchiveNotifyHandler2
     {
+        PromptOverwriteResult PromptOverwrite(string stItemOrFile, string stAdditionalText);
+
+        PromptErrorResult PromptError(string stItemOrFile, string stReason);
+
+        void SetCurrentCategory(IProjectArchiveCategory category);
+
+        void SetProjectAsCurrentCategory();
+
+        void SetAdditionalFilesAsCurrentCategory();
+
+        void Finish();
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.ProjectArchive
 {
     public interface IProjectArchiveItem
     {
+        IProjectArchiveCategory Category { get; }
+
+        string Id { get; }
     }
 }

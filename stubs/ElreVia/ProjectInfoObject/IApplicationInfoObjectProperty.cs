@@ -4,5 +4,6 @@ namespace _3S.ElreVia.ProjectInfoObject
 {
     public interface IApplicationInfoObjectProperty
     {
+        object GetValue(string stKey);
     }
 }

@@ -4,5 +4,6 @@ namespace _3S.ElreVia.ProjectInfoObject
 {
     public interface IProjectInfoObject
     {
+        object GetValue(string stKey);
     }
 }

@@ -4,5 +4,6 @@ namespace _3S.ElreVia.VersionCompatibilityManager
 {
     public interface IVersionCompatibilityManager2
     {
+        void SetVersionUpdateFlags(VersionUpdateFlags flags);
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.Commands
     {
         /// <summary>The problems found in the command line, one message each.</summary>
         List<string> CreateCommandLineInfoCache();
+
+        /// <summary>The value of the command-line option (--name value), or null.</summary>
+        string GetOption(string stName);
     }
 }

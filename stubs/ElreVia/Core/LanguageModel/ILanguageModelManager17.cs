@@ -3,5 +3,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ILanguageModelManager17 : ILanguageModelManager15
     {
+
+        /// <summary>The ids of the code and data of the application's last download.</summary>
+        void GetDownloadIds(System.Guid applicationGuid, ref System.Guid codeId, ref System.Guid dataId);
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.Messages
 {
     public interface IMessageStorage3 : IMessageStorage
     {
+
+        event MessagesClearedEventHandler MessagesCleared;
     }
 }

@@ -2,5 +2,5 @@
 
 namespace _3S.ElreVia.Core.Messages
 {
-    public delegate void MessageDetailsHandler();
+    public delegate void MessageDetailsHandler(IMessage message, object data);
 }

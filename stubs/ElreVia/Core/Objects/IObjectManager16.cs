@@ -3,5 +3,12 @@ namespace _3S.ElreVia.Core.Objects
 {
     public interface IObjectManager16 : IObjectManager15
     {
+
+        bool ExistsProject(int nProjectHandle);
+
+        /// <summary>Loads a project file that the engine does not show (no primary project).</summary>
+        int LoadProject(System.IO.Stream stream, string stPath, string stTempFolder);
+
+        void CloseProject(int nProjectHandle);
     }
 }

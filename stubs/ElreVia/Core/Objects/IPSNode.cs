@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core.Objects
         string GetName(bool bWithPath);
 
         IObject GetObject(bool bToModify);
+
+        /// <summary>The nodes directly below this one.</summary>
+        IPSNode[] GetNodes();
     }
 }

@@ -6,5 +6,11 @@ namespace _3S.ElreVia.Core.Objects
     public interface IProjectStructure
     {
         event EventHandler<PSChangedEventArgs> Changed;
+
+        /// <summary>The node of the object, or null.</summary>
+        IPSNode FindNode(System.Guid objectGuid, bool bRecursive);
+
+        /// <summary>The nodes at the top of the project.</summary>
+        IPSNode[] GetNodes();
     }
 }

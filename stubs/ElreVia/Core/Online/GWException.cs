@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.Online
 {
     public class GWException : System.Exception
     {
+        public GWException(string message) : base(message)
+        {
+        }
     }
 }

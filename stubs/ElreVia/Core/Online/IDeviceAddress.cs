@@ -4,5 +4,6 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IDeviceAddress
     {
+        void SetAddress(string stAddress);
     }
 }

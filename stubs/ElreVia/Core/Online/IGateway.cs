@@ -4,5 +4,12 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IGateway
     {
+        System.Guid GatewayGuid { get; }
+
+        string Name { get; }
+
+        System.Guid DriverGuid { get; }
+
+        IGatewayParams DriverParameters { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.Online
     public interface IOnlineApplicationObject
     {
         string Name { get; }
+
+        System.Guid DeviceGuid { get; }
     }
 }

@@ -3,5 +3,8 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineManager13 : IOnlineManager11
     {
+
+        /// <summary>An empty set of gateway parameters.</summary>
+        IGatewayParams CreateGatewayParams();
     }
 }

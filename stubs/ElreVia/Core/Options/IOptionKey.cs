@@ -11,5 +11,7 @@ namespace _3S.ElreVia.Core.Options
         bool HasValue(string stName, Type type);
 
         object this[string stName] { get; set; }
+
+        void DeleteValue(string stName);
     }
 }

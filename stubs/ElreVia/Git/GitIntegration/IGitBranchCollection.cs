@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.Git.GitIntegration
 {
-    public interface IGitBranchCollection
+    public interface IGitBranchCollection : System.Collections.Generic.IEnumerable<IGitBranch>
     {
     }
 }

@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.Git.GitIntegration
 {
-    public interface IGitRemoteCollection
+    public interface IGitRemoteCollection : System.Collections.Generic.IEnumerable<IGitRemote>
     {
     }
 }

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 using ELREVIA.ZALDETOR.Connector.Plugin;
 
-namespace PELTELOR.ElreVia.Controls.Common
+namespace _3S.ElreVia.Controls.Common
 {
     /// <summary>
     /// Keeps dialog size, position, maximized state and extra settings per dialog GUID in a static

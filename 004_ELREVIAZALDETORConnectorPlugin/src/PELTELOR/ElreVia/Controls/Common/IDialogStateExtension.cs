@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PELTELOR.ElreVia.Controls.Common
+namespace _3S.ElreVia.Controls.Common
 {
     public interface IDialogStateExtension
     {
