@@ -1071,7 +1071,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 
 		IZaldetorServerReference IAutomationServerProjectService.GetZaldetorRef(int projectHandle)
 		{
-			return GetZaldetorRef(projectHandle);
+			return TryGetZaldetorRef(projectHandle, out ZaldetorRef zaldetorRef) ? zaldetorRef : null;
 		}
 
 		public bool TryGetZaldetorRef(int projectHandle, out ZaldetorRef zaldetorRef)
