@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the installed device descriptions.
 using System.IO;
 using _3S.ElreVia.Core.Device;
+// Stand-in for the host platform: the repository of installed device descriptions.
 
 namespace _3S.ElreVia.DeviceObject
 {
@@ -11,5 +12,8 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The file that the installed description of the device names under the key; null when there is none.</summary>
         Stream GetFile(IDeviceIdentification identification, string stKey);
+        IDeviceDescription GetDevice(_3S.ElreVia.Core.Device.IDeviceIdentification deviceId);
+
+        IRepositorySource[] Sources { get; }
     }
 }

@@ -75,5 +75,7 @@ namespace _3S.ElreVia.Host
             get => _bDisable;
             set => _bDisable = value;
         }
+        /// <summary>Where the device is reached; kept in memory with the object.</summary>
+        public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
     }
 }

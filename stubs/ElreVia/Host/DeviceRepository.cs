@@ -33,6 +33,26 @@ namespace _3S.ElreVia.Host
 
         public IDeviceDescription[] GetAllDevices() => (IDeviceDescription[])_devices.Clone();
 
+        /// <summary>The installed description of the identification (type, id and version); null when there is none.</summary>
+        public IDeviceDescription GetDevice(IDeviceIdentification deviceId) => _devices.FirstOrDefault(d =>
+            d.DeviceIdentification.Type == deviceId.Type && d.DeviceIdentification.Id == deviceId.Id && d.DeviceIdentification.Version == deviceId.Version);
+
+        /// <summary>One source: the folder of the program, where DeviceDescriptions.xml lies.</summary>
+        public IRepositorySource[] Sources => new IRepositorySource[] { new Source("System", ComponentManager.Singleton?.RootFolder ?? string.Empty) };
+
+        private sealed class Source : IRepositorySource
+        {
+            public Source(string stName, string stLocation)
+            {
+                Name = stName;
+                LocationUrl = stLocation;
+            }
+
+            public string Name { get; }
+
+            public string LocationUrl { get; }
+        }
+
         private sealed class Description : IDeviceDescription, IDeviceInfo
         {
             public Description(XElement e)
