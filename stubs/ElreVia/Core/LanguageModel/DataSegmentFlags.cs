@@ -1,0 +1,13 @@
+// Stand-in for the host platform: the kinds of a memory area (flags).
+using System;
+
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    [Flags]
+    public enum DataSegmentFlags : ushort
+    {
+        None = 0,
+        Data = 1 << 0,
+        Code = 1 << 6,
+    }
+}
