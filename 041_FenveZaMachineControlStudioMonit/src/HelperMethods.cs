@@ -26,7 +26,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
             // For DUP applications
             // the online application is available in this project.
             // -------------------------------------
-            if (((ICTApplication) application).ApplicationType == CTProgramImageType.Dup)
+            if (((ICTApplication) application).ApplicationType == CTProgramImageType.DriveUserProgram)
             {
                 // The cast to IOnlineApplicationObject assumes every DUP application also
                 // implements it; otherwise this throws InvalidCastException.

@@ -137,7 +137,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
             {
                 // Initialization waits for both managers, since the clear handler reads project
                 // objects through them.
-                return SystemInstanceFlags.ProjectManager | SystemInstanceFlags.ObjectManager;
+                return SystemInstanceFlags.WaitForEngine | SystemInstanceFlags.WaitForObjectManager;
             }
         }
 

@@ -27,7 +27,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
             // The device type is taken from the first controller application found below the
             // device.
             var appType = GetLegacyDeviceType(deviceId);
-            if (appType == CTProgramImageType.Dup)
+            if (appType == CTProgramImageType.DriveUserProgram)
             {
                 return ObjectGuids.Mcs.DupApplicationResourceMonitor;
             }
@@ -83,7 +83,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
                 .FirstOrDefault();
             if (appId == Guid.Empty)
             {
-                return CTProgramImageType.Undefined;
+                return CTProgramImageType.NotCTProgramImage;
             }
 
             // Assumes a primary project is open; a null project throws here.
@@ -96,7 +96,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
                 return application.ApplicationType;
             }
 
-            return CTProgramImageType.Undefined;
+            return CTProgramImageType.NotCTProgramImage;
         }
 
         /// <summary>
@@ -111,9 +111,9 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
             var appType = GetLegacyDeviceType(deviceId);
             switch (appType)
             {
-                case CTProgramImageType.Dup:
+                case CTProgramImageType.DriveUserProgram:
                     return ObjectGuids.Mcs.DupMemoryAreaResourceMonitor;
-                case CTProgramImageType.Nga:
+                case CTProgramImageType.NextGenApplicationsModule:
                     return ObjectGuids.Mcs.NgaMemoryResourceMonitor;
                 default:
                     return ObjectGuids.Mcs.RteMemoryResourceMonitor; // default to RTE
@@ -207,7 +207,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
             var appType = GetLegacyDeviceType(deviceId);
             // Storage monitoring is created only for devices whose first application is NGA; every
             // other device gets null.
-            if (appType == CTProgramImageType.Nga) // Only for NGA devices.
+            if (appType == CTProgramImageType.NextGenApplicationsModule) // Only for NGA devices.
             {
                 id = NgaStorageMonitoringProvider.TypeGuid;
             }

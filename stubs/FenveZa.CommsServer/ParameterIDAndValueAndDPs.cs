@@ -3,5 +3,8 @@ namespace FenveZa.CommsServer
 {
     public class ParameterIDAndValueAndDPs
     {
+        public ParameterID ParameterID { get; set; }
+
+        public ParameterValue Value { get; set; }
     }
 }

@@ -3,5 +3,6 @@ namespace FenveZa.CommsServer
 {
     public enum T_RESPONSE_STATUS
     {
+        OK,
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.TaskConfig;
 using FenveZa.ElreVia.Comms;
 using FenveZa.CommsServer;
@@ -40,7 +40,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.DUP
         /// <summary>
         /// DUP_EXE resets become task resets on Unified devices
         /// </summary>
-        public override ResourceResetMode ResourceResetMode { get { return ResourceResetMode.TaskReset; } }
+        public override ResourceResetMode ResourceResetMode { get { return ResourceResetMode.PerTask; } }
 
         /// <summary>
         /// Whether the current application is targeted at Derivative drives

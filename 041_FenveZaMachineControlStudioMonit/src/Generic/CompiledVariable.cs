@@ -1,4 +1,4 @@
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using System;
 
 namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic

@@ -69,7 +69,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 		{
 			get
 			{
-				return OnlineRequirement.DebugModeRequired;
+				return OnlineRequirement.Online;
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 		{
 			get
 			{
-				return ResourceResetMode.Warm;
+				return ResourceResetMode.PerApplication;
 			}
 		}
 

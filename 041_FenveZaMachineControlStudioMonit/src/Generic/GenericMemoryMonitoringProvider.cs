@@ -96,7 +96,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 		/// </summary>
 		public override OnlineRequirement OnlineRequirement
 		{
-			get { return OnlineRequirement.None; }
+			get { return OnlineRequirement.Offline; }
 		}
 		
 		/// <summary>

@@ -6,7 +6,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.TaskConfig;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.ApplicationObject;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.ElreVia.Comms;
 using FenveZa.MachineControlStudio.MonitoringProviders.Generic;
 
@@ -23,7 +23,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
         private readonly List<String> _supportedTaskIds = new List<string>(){"position", "clock0", "clock1", "clock2", "clock3"};
         public override ResourceResetMode ResourceResetMode
         {
-            get { return ResourceResetMode.ResetSupporetedAndAvailable; }
+            get { return ResourceResetMode.PerApplication; }
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
                 _applicationMonitor.MonitorUpdate += ApplicationMonitorUpdate;
                 // The monitor polls task information every ApplicationMonitorInterval
                 // milliseconds.
-                _applicationMonitor.Start(new List<ApplicationMonitorItems> { ApplicationMonitorItems.ApplicationTaskInformation }, ApplicationMonitorInterval);
+                _applicationMonitor.Start(new List<ApplicationMonitorItems> { ApplicationMonitorItems.TaskStatus }, ApplicationMonitorInterval);
             }
         }
 

@@ -73,7 +73,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
         /// The provider never asks to be taken online. It reads data itself, through its own comms
         /// connection when the device is connected.
         /// </summary>
-        public override OnlineRequirement OnlineRequirement => OnlineRequirement.NoOnlinePossible;
+        public override OnlineRequirement OnlineRequirement => OnlineRequirement.Offline;
 
         #region Events
         public event EventHandler StorageUsageUpdated;
@@ -128,7 +128,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
 
                 if (mciDevice != null)
                 {
-                    return CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(mciDevice) == CTProgramImageType.Native;
+                    return CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(mciDevice) == CTProgramImageType.NextGenApplicationsModule;
                 }
             }
             return false;
@@ -333,7 +333,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
                 {
                     using (var mp = new MonitoringProviderFactory().CreateMemoryMonitoringProvider(_deviceId, true))
                     {
-                        var processAreaType = mp.GetAllMemoryAreas().FirstOrDefault(m => mp.GetMemoryAreaType(m.Key).HasFlag(MemoryAreaTypeFlags.ApplicationProcess));
+                        var processAreaType = mp.GetAllMemoryAreas().FirstOrDefault(m => mp.GetMemoryAreaType(m.Key).HasFlag(DataSegmentFlags.Code));
                         // A default pair means no memory area is flagged as application process,
                         // and the size stays uncached.
                         if (!processAreaType.Equals(default(KeyValuePair<int, string>)))

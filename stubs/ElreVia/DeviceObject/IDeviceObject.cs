@@ -16,5 +16,7 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
         bool Disable { get; }
+
+        ICommunicationSettings CommunicationSettings { get; }
     }
 }

@@ -75,5 +75,7 @@ namespace _3S.ElreVia.Host
             get => _bDisable;
             set => _bDisable = value;
         }
+
+        public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
     }
 }

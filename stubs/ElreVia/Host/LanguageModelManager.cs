@@ -1,13 +1,19 @@
 // Stand-in for the host platform: the language-model manager. PutLanguageModel takes the
 // provider's model at once and keeps the last one of each provider; Compile raises BeforeCompile
-// for an application, as the host does before it builds. Scanner and parser are the plain ones
-// of Scanner and Parser.
+// for an application, as the host does before it builds, and AfterCompile. The compile information
+// of an application (CompileContext) holds the POUs compiled for it (AddCompiledPou); variable
+// references name its variables and the runtime's task information. Scanner and parser are the
+// plain ones of Scanner and Parser.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.TaskConfig;
 
 namespace _3S.ElreVia.Host
 {
@@ -46,7 +52,11 @@ namespace _3S.ElreVia.Host
 
         public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
 
-        public void Compile(Guid applicationGuid) => BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+        public void Compile(Guid applicationGuid)
+        {
+            BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+            AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+        }
 
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
 
@@ -55,15 +65,70 @@ namespace _3S.ElreVia.Host
 
         public IParser CreateParser(IScanner scanner) => new Parser((Scanner)scanner);
 
-        public ICompileContext GetCompileContext(Guid applicationGuid) => throw new NotImplementedException();
+        /// <summary>The application's compile information; null before anything was compiled for it.</summary>
+        public ICompileContext GetCompileContext(Guid applicationGuid) => _contexts.TryGetValue(applicationGuid, out CompileContext context) ? context : null;
 
         public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded) => throw new NotImplementedException();
 
-        public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => throw new NotImplementedException();
+        /// <summary>A variable of a POU compiled for the application ("POU.variable"), or a member of the
+        /// runtime's information on one of its tasks ("__Task.member"); null for a name it does not have.</summary>
+        public IVarRef GetVarReference(Guid applicationGuid, string stExpression)
+        {
+            if (string.IsNullOrEmpty(stExpression) || stExpression.Any(char.IsWhiteSpace))
+                throw new ArgumentException("Not a variable expression: '" + stExpression + "'");
+            string[] parts = stExpression.Split('.');
+            if (parts.Length != 2)
+                return null;
+            TypeClass type;
+            if (parts[0].StartsWith("__"))
+            {
+                int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                bool task = new ObjectManagerUtilities().GetAllObjects(project, typeof(ITaskObject), applicationGuid)
+                    .Any(t => string.Equals(((ITaskObject)t).Name, parts[0].Substring(2), StringComparison.OrdinalIgnoreCase));
+                if (!task || !s_taskInfo.TryGetValue(parts[1], out type))
+                    return null;
+            }
+            else
+            {
+                IVariable variable = GetCompileContext(applicationGuid)?.GetSignature(parts[0])?.All
+                    .FirstOrDefault(v => string.Equals(v.Name, parts[1], StringComparison.OrdinalIgnoreCase));
+                if (variable == null)
+                    return null;
+                type = variable.Type.Class;
+            }
+            return new VarRef(applicationGuid, stExpression, type);
+        }
 
         public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
+
+        private readonly Dictionary<Guid, CompileContext> _contexts = new Dictionary<Guid, CompileContext>();
+
+        /// <summary>The members of the runtime's information on a task (its implicit variable "__Task").</summary>
+        private static readonly Dictionary<string, TypeClass> s_taskInfo = new Dictionary<string, TypeClass>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "dwCycleCount", TypeClass.DWord }, { "dwLastCycleTime", TypeClass.DWord }, { "dwAverageCycleTime", TypeClass.DWord },
+            { "dwMaxCycleTime", TypeClass.DWord }, { "dwMinCycleTime", TypeClass.DWord }, { "diJitter", TypeClass.DInt },
+        };
+
+        public event EventHandler<CompileEventArgs> AfterCompile;
+
+        public event EventHandler<CompileEventArgs> CodeChanged;
+
+        public event EventHandler BeforeClearAll;
+
+        public event EventHandler<CompileEventArgs> AfterGenerateCode;
+
+        /// <summary>As the build does: the POU compiled for the application joins its compile information
+        /// (made with the memory layout of the application's device type), then AfterCompile is raised.</summary>
+        public void AddCompiledPou(Guid applicationGuid, ITargetSettings settings, StPou pou, RiscCompiledCode code)
+        {
+            if (!_contexts.TryGetValue(applicationGuid, out CompileContext context))
+                _contexts[applicationGuid] = context = new CompileContext(settings);
+            context.Add(pou, code);
+            AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+        }
     }
 }

@@ -242,6 +242,16 @@ namespace _3S.ElreVia.Host
                     throw new InvalidOperationException("The object is not open for modification.");
                 Properties.Add(property);
             }
+
+            public void RemoveProperty(Guid propertyGuid)
+            {
+                if (!IsToModify)
+                    throw new InvalidOperationException("The object is not open for modification.");
+                Properties.RemoveAll(p => TypeGuidAttribute.FromObject(p)?.Guid == propertyGuid);
+            }
         }
+
+        /// <summary>Raised after an object was renamed (the stand-in renames nothing).</summary>
+        public event ObjectRenamedEventHandler ObjectRenamed;
     }
 }

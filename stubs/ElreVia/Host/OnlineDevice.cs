@@ -176,5 +176,9 @@ namespace _3S.ElreVia.Host
                 lActual = lTotal = _stream.CanSeek ? _stream.Length : 0;
             }
         }
+
+        public event AfterDeviceLoginEventHandler AfterDeviceLogin;
+
+        public event AfterDeviceLogoutEventHandler AfterDeviceLogout;
     }
 }

@@ -1,9 +1,12 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
 // WriteBootApplication raise the events the host raises while it downloads an application or
-// writes its boot application to a folder. No application is ever online under the stand-in.
+// writes its boot application to a folder. Each application of the primary project has its online
+// side (OnlineApplication); Login and Logout log it in and out as the user's commands do.
 using System;
 using System.Collections.Generic;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
@@ -15,6 +18,7 @@ namespace _3S.ElreVia.Host
     public class OnlineManager : IOnlineManager13
     {
         private readonly Dictionary<Guid, OnlineDevice> _devices = new Dictionary<Guid, OnlineDevice>();
+        private readonly Dictionary<Guid, OnlineApplication> _applications = new Dictionary<Guid, OnlineApplication>();
 
         public event DuringApplicationDownloadEventHandler DuringApplicationDownload;
 
@@ -32,8 +36,62 @@ namespace _3S.ElreVia.Host
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
             AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));
-        public IOnlineApplication GetApplication(Guid applicationGuid) => null;
+        /// <summary>The online side of an application of the primary project; null for any other object.</summary>
+        public IOnlineApplication GetApplication(Guid applicationGuid)
+        {
+            if (!_applications.TryGetValue(applicationGuid, out OnlineApplication application))
+            {
+                IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+                if (project == null || !SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid)
+                    || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, applicationGuid).Object is IApplicationObject))
+                    return null;
+                _applications[applicationGuid] = application = new OnlineApplication();
+            }
+            return application;
+        }
 
-        public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new InvalidOperationException("No application is online.");
+        /// <summary>A watch of the variable in its application, which must be logged in.</summary>
+        public IOnlineVarRef CreateWatch(IVarRef varRef)
+        {
+            var reference = (VarRef)varRef;
+            var application = (OnlineApplication)GetApplication(reference.ApplicationGuid);
+            if (application == null || !application.IsLoggedIn)
+                throw new InvalidOperationException("The application is not logged in.");
+            return application.CreateWatch(reference);
+        }
+
+        public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+        public event ApplicationStateChangedEventHandler ApplicationStateChanged;
+
+        public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
+
+        public event AfterApplicationDownloadEventHandler AfterApplicationDownload;
+
+        /// <summary>Logs the application in (the controller runs it in the state given).</summary>
+        public void Login(Guid applicationGuid, ApplicationState state)
+        {
+            var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            application.IsLoggedIn = true;
+            AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(applicationGuid));
+            SetState(applicationGuid, state);
+        }
+
+        public void Logout(Guid applicationGuid)
+        {
+            var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            application.IsLoggedIn = false;
+            AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(applicationGuid));
+            SetState(applicationGuid, ApplicationState.None);
+        }
+
+        /// <summary>The controller reports a new state of the application (start, stop, a breakpoint …).</summary>
+        public void SetState(Guid applicationGuid, ApplicationState state)
+        {
+            ((OnlineApplication)GetApplication(applicationGuid)).ApplicationState = state;
+            ApplicationStateChanged?.Invoke(this, new OnlineEventArgs(applicationGuid));
+        }
     }
 }

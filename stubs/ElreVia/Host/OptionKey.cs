@@ -24,5 +24,13 @@ namespace _3S.ElreVia.Host
                 _subKeys[stName] = key = new OptionKey();
             return key;
         }
+
+        public IOptionKey OpenSubKey(string stName) => _subKeys.TryGetValue(stName, out OptionKey key) ? key : null;
+
+        public void DeleteSubKey(string stName) => _subKeys.Remove(stName);
+
+        public string[] ValueNames => new List<string>(_values.Keys).ToArray();
+
+        public void DeleteValue(string stName) => _values.Remove(stName);
     }
 }

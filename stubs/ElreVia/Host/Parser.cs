@@ -80,6 +80,8 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => null;
+
+            public int Size(IScope scope) => new RiscCodeAdapter().GetTypeSize(Class);
         }
 
         private sealed class Expression : IExpression

@@ -153,5 +153,10 @@ namespace _3S.ElreVia.Host
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
         }
+
+        public int CodeSize => Code.Length;
+
+        /// <summary>Where the application's compile context placed the code; null until then.</summary>
+        public IDataLocation Location { get; set; }
     }
 }

@@ -42,6 +42,10 @@ namespace _3S.ElreVia.Host
             public bool HasAttribute(string stAttribute) => false;
 
             public string GetAttributeValue(string stAttribute) => null;
+
+            public IVariable[] All => new IVariable[0];
+
+            public IVariable[] Statics => new IVariable[0];
         }
     }
 }

@@ -314,6 +314,8 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => this;
+
+            public int Size(IScope scope) => s_adapter.GetTypeSize(Class);
         }
 
         /// <summary>An offset in a data area, or (relative) in the frame.</summary>

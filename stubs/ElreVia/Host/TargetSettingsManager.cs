@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.TargetSettings;
@@ -88,6 +89,47 @@ namespace _3S.ElreVia.Host
             public int GetIntValue(string stPath, int nDefault) => Values.TryGetValue(stPath, out string value) ? int.Parse(value) : nDefault;
 
             public string GetValue(string stPath) => Values.TryGetValue(stPath, out string value) ? value : null;
+
+            public ITargetSectionList Sections => new Section(Values, string.Empty);
+        }
+
+        /// <summary>The settings below a path ("memory-layout\areas\"): a path part with more parts
+        /// below it is a sub section, in the order the file sets them.</summary>
+        private sealed class Section : ITargetSection, ITargetSectionList, ITargetSettingList
+        {
+            private readonly Dictionary<string, string> _values;
+            private readonly string _prefix;
+
+            public Section(Dictionary<string, string> values, string stPrefix)
+            {
+                _values = values;
+                _prefix = stPrefix;
+            }
+
+            private List<string> Names => _values.Keys.Where(k => k.StartsWith(_prefix, StringComparison.OrdinalIgnoreCase) && k.IndexOf('\\', _prefix.Length) > 0)
+                .Select(k => k.Substring(_prefix.Length, k.IndexOf('\\', _prefix.Length) - _prefix.Length)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+
+            public ITargetSettingList Settings => this;
+
+            public ITargetSectionList SubSections => this;
+
+            public int Count => Names.Count;
+
+            ITargetSection ITargetSectionList.this[string stName] => Names.Contains(stName, StringComparer.OrdinalIgnoreCase) ? new Section(_values, _prefix + stName + "\\") : null;
+
+            public ITargetSection this[int nIndex] => new Section(_values, _prefix + Names[nIndex] + "\\");
+
+            ITargetSetting ITargetSettingList.this[string stName] => _values.TryGetValue(_prefix + stName, out string value) ? new Setting(Parse(value)) : null;
+        }
+
+        private sealed class Setting : ITargetSetting
+        {
+            public Setting(object value)
+            {
+                DefaultValue = value;
+            }
+
+            public object DefaultValue { get; }
         }
 
         private sealed class RegisteredSetting : IRegisteredTargetSetting

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.TaskConfig
 {
     public interface ITaskConfigObject : IObject
     {
+        /// <summary>The tasks below the task configuration.</summary>
+        ITaskObject[] Tasks { get; }
     }
 }

@@ -8,5 +8,9 @@ namespace _3S.ElreVia.TaskConfig
     {
         /// <summary>The POU calls of the task (IPouObject).</summary>
         IList POUs { get; }
+
+        string Name { get; }
+
+        KindOfTask KindOf { get; }
     }
 }

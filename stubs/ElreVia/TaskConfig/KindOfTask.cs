@@ -3,5 +3,7 @@ namespace _3S.ElreVia.TaskConfig
 {
     public enum KindOfTask
     {
+        CLASSIC_TASK,
+        Ipc_Task_Class1,
     }
 }

@@ -21,5 +21,8 @@ namespace _3S.ElreVia.Core.Components
         public bool IsSystemInstanceAvailable<T>() where T : class => _manager.IsSystemInstanceAvailable<T>();
 
         internal void OnSystemInstanceCreated(object instance) => SystemInstanceCreated?.Invoke(instance, EventArgs.Empty);
+
+        /// <summary>The component of the type guid (its newest version here), or null when there is none of type T.</summary>
+        public T CreateInstance<T>(Guid typeGuid, VersionConstraint constraint) where T : class => _manager.TryCreateInstance<T>(typeGuid);
     }
 }

@@ -3,5 +3,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledCode
     {
+        /// <summary>Where the code lies.</summary>
+        IDataLocation Location { get; }
+
+        int CodeSize { get; }
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The type a reference refers to; the type itself for other types.</summary>
         ICompiledType DeRefType { get; }
+
+        /// <summary>The size of a value of the type in bytes.</summary>
+        int Size(IScope scope);
     }
 }

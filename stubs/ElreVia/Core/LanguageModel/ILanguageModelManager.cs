@@ -30,5 +30,14 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A converter to IEC literals; without bWithoutTypePrefix they carry their type ("LREAL#1.5").</summary>
         IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode);
 
+        /// <summary>Raised after an application was compiled.</summary>
+        event EventHandler<CompileEventArgs> AfterCompile;
+
+        /// <summary>Raised when the compiled code of an application changed (an online change).</summary>
+        event EventHandler<CompileEventArgs> CodeChanged;
+
+        /// <summary>Raised before the compile information of all applications is cleared.</summary>
+        event EventHandler BeforeClearAll;
+
     }
 }

@@ -20,5 +20,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The value of the attribute; empty where it is given without one.</summary>
         string GetAttributeValue(string stAttribute);
+
+        /// <summary>All variables of the signature.</summary>
+        IVariable[] All { get; }
+
+        /// <summary>The variables that keep their values between calls.</summary>
+        IVariable[] Statics { get; }
     }
 }

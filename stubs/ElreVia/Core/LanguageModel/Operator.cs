@@ -72,5 +72,13 @@ namespace _3S.ElreVia.Core.LanguageModel
         Jump = 0,
         /// <summary>An operator or sign that the stand-in's scanner does not name.</summary>
         Other,
+        PROGRAM = Program,
+        FUNCTION = Function,
+        FUNCTION_BLOCK = FunctionBlock,
+        METHOD = Method,
+        INTERFACE = 1000,
+        ACTION,
+        GLOBAL_VAR,
+        VAR_EXTERNAL,
     }
 }

@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         StaticFlag,
         TempFlag,
         GlobalFlag,
+        IsRefd,
+        Alias,
+        dynamicMemoryUsage,
     }
 }

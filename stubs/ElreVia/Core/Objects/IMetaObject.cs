@@ -1,4 +1,6 @@
 // Stand-in for the host platform: an object of a project together with its place in the project.
+using System;
+
 namespace _3S.ElreVia.Core.Objects
 {
     public interface IMetaObject : IMetaObjectStub
@@ -10,5 +12,7 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>Attaches a property to the object (open for modification).</summary>
         void AddProperty(IObjectProperty property);
+
+        void RemoveProperty(Guid propertyGuid);
     }
 }

@@ -44,5 +44,7 @@ namespace _3S.ElreVia.Core.Objects
         bool IsObjectToModify(IMetaObject metaObject);
 
         IObjectFactoryManager ObjectFactoryManager { get; }
+
+        event ObjectRenamedEventHandler ObjectRenamed;
     }
 }

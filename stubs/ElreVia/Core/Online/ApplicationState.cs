@@ -3,5 +3,12 @@ namespace _3S.ElreVia.Core.Online
 {
     public enum ApplicationState
     {
+        None,
+        Run,
+        Stop,
+        Breakpoint,
+        Step,
+        SingleCycle,
+        System,
     }
 }

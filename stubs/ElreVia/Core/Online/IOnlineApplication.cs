@@ -4,5 +4,10 @@ namespace _3S.ElreVia.Core.Online
     public interface IOnlineApplication
     {
         bool IsLoggedIn { get; }
+
+        ApplicationState ApplicationState { get; }
+
+        /// <summary>Writes the prepared value of each watch to the application's variable.</summary>
+        void WriteVariables(IOnlineVarRef[] varRefs);
     }
 }

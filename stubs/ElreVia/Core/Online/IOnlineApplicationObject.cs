@@ -1,8 +1,12 @@
 // Stand-in for the host platform: an object of the project tree that can go online (an application).
+using System;
+
 namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineApplicationObject
     {
         string Name { get; }
+
+        Guid ApplicationGuid { get; }
     }
 }

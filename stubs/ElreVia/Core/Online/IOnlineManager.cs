@@ -18,7 +18,19 @@ namespace _3S.ElreVia.Core.Online
         IOnlineApplication GetApplication(Guid applicationGuid);
 
         IOnlineVarRef CreateWatch(IVarRef varRef);
+
+        event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+        event ApplicationStateChangedEventHandler ApplicationStateChanged;
     }
+
+    public delegate void AfterApplicationLoginEventHandler(object sender, OnlineEventArgs e);
+
+    public delegate void AfterApplicationLogoutEventHandler(object sender, OnlineEventArgs e);
+
+    public delegate void ApplicationStateChangedEventHandler(object sender, OnlineEventArgs e);
 
     public delegate void DuringApplicationDownloadEventHandler(object sender, OnlineEventArgs e);
 

@@ -3,5 +3,21 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineVarRef
     {
+        VarRefState State { get; }
+
+        /// <summary>The value as the device holds it (little endian bytes of its type).</summary>
+        byte[] RawValue { get; }
+
+        object Value { get; }
+
+        /// <summary>The value that the next WriteVariables writes.</summary>
+        object PreparedValue { get; set; }
+
+        /// <summary>Raised when a new value was read.</summary>
+        event OnlineVarRefEventHandler Changed;
+
+        void Release();
     }
+
+    public delegate void OnlineVarRefEventHandler(IOnlineVarRef onlineVarRef);
 }

@@ -5,5 +5,15 @@ namespace _3S.ElreVia.Core.Online
 {
     public class OnlineCancelEventArgs : EventArgs
     {
+        public OnlineCancelEventArgs()
+        {
+        }
+
+        public OnlineCancelEventArgs(Guid objectGuid)
+        {
+            ObjectGuid = objectGuid;
+        }
+
+        public Guid ObjectGuid { get; }
     }
 }

@@ -11,5 +11,14 @@ namespace _3S.ElreVia.Core.Options
         bool HasValue(string stName, Type type);
 
         object this[string stName] { get; set; }
+
+        /// <summary>The sub key, or null when there is none.</summary>
+        IOptionKey OpenSubKey(string stName);
+
+        void DeleteSubKey(string stName);
+
+        string[] ValueNames { get; }
+
+        void DeleteValue(string stName);
     }
 }

@@ -7,5 +7,6 @@ namespace _3S.ElreVia.Core.Options
         Machine,
         Project,
         LanguageIndependent,
+        CurrentUser,
     }
 }

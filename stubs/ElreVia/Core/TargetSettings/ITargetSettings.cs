@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.TargetSettings
     public interface ITargetSettings
     {
         int GetIntValue(string stPath, int nDefault);
+
+        /// <summary>The top sections (the first part of the paths).</summary>
+        ITargetSectionList Sections { get; }
     }
 }

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: how the last read of a watched variable went.
+namespace _3S.ElreVia.Core.Online
+{
+    public enum VarRefState
+    {
+        None,
+        Succeeded,
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: one target setting of a device type.
+namespace _3S.ElreVia.Core.TargetSettings
+{
+    public interface ITargetSetting
+    {
+        /// <summary>The value the device description gives (bool, int or text).</summary>
+        object DefaultValue { get; }
+    }
+}

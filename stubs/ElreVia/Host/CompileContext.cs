@@ -1,0 +1,186 @@
+// Stand-in for the host platform: the compile information of one application as its build leaves it.
+// Its data areas are those of the device's memory layout (target settings
+// "memory-layout\areas\<area>\size" and "\flags", the areas in the order the settings name them);
+// each POU compiled for the application (see the runner's compile verb) brings its variables, in
+// the areas the front end placed them, and its code, which follows the code before it in the first
+// area with the Code flag. A variable counts as referenced when a statement of its POU uses it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
+
+namespace _3S.ElreVia.Host
+{
+    public class CompileContext : ICompileContext13, IDataManager, IScope
+    {
+        private readonly List<Area> _areas = new List<Area>();
+        private readonly List<Pou> _pous = new List<Pou>();
+
+        public CompileContext(ITargetSettings settings)
+        {
+            ITargetSectionList areas = settings?.Sections["memory-layout"]?.SubSections["areas"]?.SubSections;
+            for (int i = 0; i < (areas?.Count ?? 0); i++)
+            {
+                ITargetSettingList area = areas[i].Settings;
+                var flags = area["flags"] == null ? DataSegmentFlags.None : (DataSegmentFlags)Enum.Parse(typeof(DataSegmentFlags), area["flags"].DefaultValue.ToString());
+                _areas.Add(new Area(i, area["size"] == null ? 0 : Convert.ToInt32(area["size"].DefaultValue), flags));
+            }
+        }
+
+        /// <summary>Adds a POU compiled for the application; its code is placed after the code before it.</summary>
+        public void Add(StPou pou, RiscCompiledCode code)
+        {
+            ushort codeArea = (ushort)(_areas.FirstOrDefault(a => a.Flags.HasFlag(DataSegmentFlags.Code))?.Index ?? 0);
+            code.Location = new StPou.Location(codeArea, _pous.Where(p => p.Code.Location.Area == codeArea).Sum(p => p.Code.CodeSize));
+            _pous.Add(new Pou(pou, code, _pous.Count));
+        }
+
+        public ISignature[] AllSignatures => _pous.Cast<ISignature>().ToArray();
+
+        public ISignature GetSignatureById(int nSignatureId) => nSignatureId >= 0 && nSignatureId < _pous.Count ? _pous[nSignatureId] : null;
+
+        public ICompiledPOU[] GetAllCompiledPOUsEx() => _pous.Cast<ICompiledPOU>().ToArray();
+
+        public ISignature GetSignature(string stName) => _pous.FirstOrDefault(p => string.Equals(p.Name, stName, StringComparison.OrdinalIgnoreCase));
+
+        public IScope CreateGlobalIScope() => this;
+
+        public ISignature[] FindSignature(string stName) => _pous.Where(p => string.Equals(p.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
+
+        public IDataManager GetDataManager() => this;
+
+        public IArea[] Areas => _areas.ToArray();
+
+        public ushort AreaCount => (ushort)_areas.Count;
+
+        /// <summary>Each POU takes its variables' block up to the end of the last one in the area, and its code.</summary>
+        public IMemoryManager GetMemoryManager(ushort nArea) => new Allocation(
+            _pous.Sum(p => p.All.Where(v => v.DataLocation.Area == nArea && !v.DataLocation.IsRelativ).Select(v => v.DataLocation.Offset + v.CompiledType.Size(this)).DefaultIfEmpty(0).Max())
+            + _pous.Where(p => p.Code.Location.Area == nArea).Sum(p => p.Code.CodeSize));
+
+        /// <summary>The compile context keeps what its POUs were compiled to: it is up to date.</summary>
+        public bool IsUpToDate(out bool bOnlyCodeGenerationNeeded)
+        {
+            bOnlyCodeGenerationNeeded = false;
+            return true;
+        }
+
+        private sealed class Area : IArea
+        {
+            public Area(int nIndex, int nSize, DataSegmentFlags flags)
+            {
+                Index = nIndex;
+                Size = nSize;
+                Flags = flags;
+            }
+
+            public int Index { get; }
+
+            public int Size { get; }
+
+            public DataSegmentFlags Flags { get; }
+        }
+
+        private sealed class Allocation : IMemoryManager
+        {
+            public Allocation(int nSize)
+            {
+                SizeAllocated = nSize;
+            }
+
+            public int SizeAllocated { get; }
+        }
+
+        /// <summary>A compiled POU with its signature.</summary>
+        private sealed class Pou : ISignature5, ICompiledPOU4
+        {
+            private readonly StPou _pou;
+
+            public Pou(StPou pou, RiscCompiledCode code, int nId)
+            {
+                _pou = pou;
+                Code = code;
+                SignatureId = nId;
+                var used = new HashSet<StPou.Variable>();
+                Used(pou.Statements, used);
+                All = pou.Variables.Select(v => (IVariable)new Variable(v, used.Contains(v))).ToArray();
+            }
+
+            public RiscCompiledCode Code { get; }
+
+            public string Name => _pou.Name;
+
+            public Guid ObjectGuid => Guid.Empty;
+
+            public Operator POUType => _pou.IsProgram ? Operator.PROGRAM : Operator.FUNCTION;
+
+            public IDataLocation FPDataLocation => null;
+
+            public IVariable[] All { get; }
+
+            public IVariable[] Statics => _pou.IsProgram ? All : new IVariable[0];
+
+            public ISignature GetSubSignature(string stName) => null;
+
+            public bool HasAttribute(string stAttribute) => false;
+
+            public string GetAttributeValue(string stAttribute) => null;
+
+            public bool GetFlag(SignatureFlag flag) => false;
+
+            public IStatement ParseTree => null;
+
+            public ICompiledCode CompiledCode => Code;
+
+            public int SignatureId { get; }
+
+            public bool GetFlag(CompiledPOUFlags flag) => false;
+
+            private static void Used(IEnumerable<StPou.Statement> statements, HashSet<StPou.Variable> used)
+            {
+                foreach (StPou.Statement statement in statements ?? Enumerable.Empty<StPou.Statement>())
+                {
+                    if (statement.Target != null)
+                        used.Add(statement.Target);
+                    Used(statement.Value, used);
+                    Used(statement.Condition, used);
+                    Used(statement.Then, used);
+                    Used(statement.Else, used);
+                }
+            }
+
+            private static void Used(StPou.Node node, HashSet<StPou.Variable> used)
+            {
+                if (node == null)
+                    return;
+                if (node.Variable != null)
+                    used.Add(node.Variable);
+                foreach (StPou.Node operand in node.Operands ?? new IExpression[0])
+                    Used(operand, used);
+            }
+        }
+
+        private sealed class Variable : IVariable
+        {
+            private readonly StPou.Variable _variable;
+            private readonly bool _bUsed;
+
+            public Variable(StPou.Variable variable, bool bUsed)
+            {
+                _variable = variable;
+                _bUsed = bUsed;
+            }
+
+            public string Name => _variable.Name;
+
+            public IDataLocation DataLocation => _variable.Location;
+
+            public IType Type => new StPou.CompiledType(_variable.Class);
+
+            public ICompiledType CompiledType => Type;
+
+            public bool GetFlag(VarFlag flag) => flag == VarFlag.IsRefd ? _bUsed : flag == VarFlag.StaticFlag && !_variable.Location.IsRelativ;
+        }
+    }
+}

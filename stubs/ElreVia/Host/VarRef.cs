@@ -1,0 +1,39 @@
+// Stand-in for the host platform: a reference to a variable of an application, by its expression
+// ("PLC_PRG.x", "__MainTask.dwCycleCount"), with the type the compile information gives it.
+using System;
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.Host
+{
+    public class VarRef : IVarRef
+    {
+        public VarRef(Guid applicationGuid, string stExpression, TypeClass type)
+        {
+            ApplicationGuid = applicationGuid;
+            Expression = stExpression;
+            WatchExpression = new Watched(type);
+        }
+
+        public Guid ApplicationGuid { get; }
+
+        public string Expression { get; }
+
+        public IAddressInfo AddressInfo => null;
+
+        public IExpression WatchExpression { get; }
+
+        public bool GetFlag(VarRefFlag flag) => false;
+
+        private sealed class Watched : IExpression
+        {
+            public Watched(TypeClass type)
+            {
+                Type = new StPou.CompiledType(type);
+            }
+
+            public ICompiledType Type { get; }
+
+            public IDataLocation DataLocation(IScope scope) => null;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the maker's comms server library: one item of file information.
+namespace FenveZa.CommsServer
+{
+    public class FileAttribute
+    {
+        public T_FILE_ATTRIBUTE_TYPE AttribType { get; set; }
+
+        public long FileLength { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's comms server library: how a diagnostic request reads its attributes.
+namespace FenveZa.CommsServer
+{
+    public enum T_DIAGNOSTIC_MODE
+    {
+        DIAGNOSTIC_PEEK,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's comms server library: the kinds of file information a device gives.
+namespace FenveZa.CommsServer
+{
+    public enum T_FILE_ATTRIBUTE_TYPE
+    {
+        FILE_ATTRIB,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's comms server library: the status of a file request.
+namespace FenveZa.CommsServer
+{
+    public enum T_FILE_STATUS
+    {
+        FILE_SUCCESSFUL,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's comms server library: the status of a comms user.
+namespace FenveZa.CommsServer
+{
+    public enum T_STATUS
+    {
+        OK,
+    }
+}
