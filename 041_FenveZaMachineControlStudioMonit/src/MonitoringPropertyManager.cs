@@ -61,8 +61,8 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
                 }
             }
 
-            // With no stored options and no project property, capacitiesDifferent stays false and
-            // nothing is written, so a device never seen before is not stored here.
+            // With no stored options and no project property there is nothing to compare: the
+            // capacities of a device seen for the first time are written below.
             if (!capacitiesDifferent && oldCapacityByMountPoint != null)
             {
                 // Equal counts plus every new key present with the same value means the maps are
@@ -84,7 +84,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
                 }
             }
 
-            if (capacitiesDifferent)
+            if (capacitiesDifferent || oldCapacityByMountPoint == null)
             {
                 // The whole set for the device is replaced, not merged.
                 SetStorageCapacities(editForCurrentUser, deviceId, capacityByMountPoint);

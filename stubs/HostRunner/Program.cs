@@ -23,20 +23,30 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
-//   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints
+//   compile <back-end type guid> <file.st> [<device>|<application>]  compiles the POU in the file with the back end
+//                                          (target settings of the device's type): its listing, code, relocations,
+//                                          breakpoints; for an application the POU joins its compile information
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
 //   modular-profile <device>               the profile of a modular EtherCAT device from every profile factory that serves it
+//   login <application> [<state>], logout <application>   logs the application in (its state on the controller: Run,
+//                                          Stop, …) or out
+//   write-variable <application> <expression> <value>   writes the value to the variable of the logged-in application
+//   call <type-guid|-> <method|property> [args ...]   calls a component as another plug-in does: creates it ("-": the
+//                                          object the last call returned or called) and prints what the member gives
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
@@ -183,6 +193,18 @@ namespace HostRunner
                 case "modular-profile":
                     ModularProfile(a[0]);
                     break;
+                case "login":
+                    ((OnlineManager)SystemInstances.OnlineMgr).Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run);
+                    break;
+                case "logout":
+                    ((OnlineManager)SystemInstances.OnlineMgr).Logout(Find(a[0]).ObjectGuid);
+                    break;
+                case "write-variable":
+                    WriteVariable(Find(a[0]).ObjectGuid, a[1], a[2]);
+                    break;
+                case "call":
+                    Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
                         Console.WriteLine($"{message.Severity}: {message.Text}");
@@ -297,7 +319,9 @@ namespace HostRunner
             return ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance<T>(g)).ToList();
         }
 
-        private static IMetaObject Resolve(string path) => SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(path).ObjectGuid);
+        private static IMetaObject Resolve(string path) => Resolve(Find(path));
+
+        private static IMetaObject Resolve(IMetaObjectStub stub) => stub == null ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, stub.ObjectGuid);
 
         private static XElement Stored(IMetaObject mo)
         {
@@ -380,7 +404,10 @@ namespace HostRunner
         /// messages).</summary>
         private static void Compile(Guid backEndType, string file, string devicePath)
         {
-            IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
+            IMetaObject target = devicePath == null ? null : Resolve(devicePath);
+            bool bApplication = target?.Object is IApplicationObject;
+            IMetaObject device = bApplication ? Resolve(new ObjectManagerUtilities().FindOwningObject(Project, target.ObjectGuid, typeof(IDeviceObject))) : target;
+            IDeviceIdentification deviceId = ((IDeviceObject)device?.Object)?.DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
             var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
@@ -394,6 +421,11 @@ namespace HostRunner
                 Console.WriteLine($"relocation: area {relocation.Key} at {relocation.Value:X4}");
             foreach (var breakpoint in code.Breakpoints)
                 Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+            if (bApplication)
+            {
+                ((LanguageModelManager)SystemInstances.LanguageModelMgr).AddCompiledPou(target.ObjectGuid, settings, pou, code);
+                Console.WriteLine($"{pou.Name}: code at area {code.Location.Area}, offset {code.Location.Offset:X4} of {devicePath}");
+            }
         }
 
         /// <summary>As the refactoring service does for objects that the compiler does not edit: each
@@ -488,6 +520,68 @@ namespace HostRunner
                 foreach (IDictionaryObject entry in pdo.Entries)
                     Console.WriteLine($"  0x{entry.Index:X4}:{entry.SubIndex:X2} {entry.Name} ({entry.Type}, {entry.BitSize} bits)");
             }
+        }
+
+        /// <summary>As the host's "Write Values" does: the value is prepared on a watch of the expression and written.</summary>
+        private static void WriteVariable(Guid application, string stExpression, string stValue)
+        {
+            IVarRef varRef = SystemInstances.LanguageModelMgr.GetVarReference(application, stExpression)
+                ?? throw new ArgumentException("The application has no variable " + stExpression);
+            IOnlineVarRef watch = SystemInstances.OnlineMgr.CreateWatch(varRef);
+            watch.PreparedValue = stValue;
+            SystemInstances.OnlineMgr.GetApplication(application).WriteVariables(new[] { watch });
+            Console.WriteLine($"{stExpression} = {watch.Value}");
+            watch.Release();
+        }
+
+        private static object s_lastObject;
+
+        /// <summary>As another plug-in calls a component: creates it by its type guid ("-": the last object a call
+        /// returned that is no value or list, or called with no result) and calls its method or reads its property
+        /// of that name. A Guid argument may name an object by its path; "null" passes null.</summary>
+        private static void Call(string stTarget, string stMember, string[] args)
+        {
+            object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
+                : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
+            Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
+            MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
+            object result = method != null
+                ? method.Invoke(target, method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray())
+                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember}")).GetValue(target);
+            if (method?.ReturnType == typeof(void))
+                s_lastObject = target;
+            else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))
+                s_lastObject = result;
+            if (result is IEnumerable list && !(result is string))
+                foreach (object item in list)
+                    Console.WriteLine(Format(item, 1));
+            else if (method?.ReturnType != typeof(void))
+                Console.WriteLine(result == s_lastObject && result != null ? result.GetType().FullName : Format(result, 1));
+        }
+
+        private static object Argument(string stValue, Type type)
+        {
+            if (stValue == "null")
+                return null;
+            if (type == typeof(Guid))
+                return Guid.TryParse(stValue, out Guid guid) ? guid : Find(stValue).ObjectGuid;
+            return type.IsEnum ? Enum.Parse(type, stValue) : Convert.ChangeType(stValue, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A value as text; an object with its properties (two levels deep), a list in brackets.</summary>
+        private static string Format(object value, int nDepth)
+        {
+            if (value == null || value is string || value is Guid || value is Enum || value.GetType().IsPrimitive)
+                return Convert.ToString(value ?? "null", CultureInfo.InvariantCulture);
+            Type type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+                return Format(type.GetProperty("Key").GetValue(value), nDepth) + ": " + Format(type.GetProperty("Value").GetValue(value), nDepth);
+            if (value is IEnumerable list)
+                return "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+            if (nDepth > 2)
+                return type.Name;
+            return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)
+                .Select(p => p.Name + "=" + Format(p.GetValue(value), nDepth + 1))) + "}";
         }
     }
 }

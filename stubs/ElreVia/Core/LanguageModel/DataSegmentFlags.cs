@@ -8,6 +8,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         None = 0,
         Data = 1 << 0,
+        Memory = 1 << 4,
+        Retain = 1 << 5,
         Code = 1 << 6,
     }
 }

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
+using FenveZa.MachineControlStudio.Common.Guids;
+using FenveZa.MachineControlStudio.MonitoringProviders;
+using FenveZa.MachineControlStudio.MonitoringProviders.RTE;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Parts 040/041: the resource monitoring providers, created through the factory the monitor views use.</summary>
+    [Collection("Host")]
+    public class MonitoringProvidersTests
+    {
+        private static readonly Guid ColdFire = new Guid("{D606AFCB-1826-4FE0-B6D4-B9E285176C8D}");
+        private static readonly Guid NgaStorage = new Guid("{19C96ABB-4879-434F-8A3E-33064C3783C2}");
+
+        private const string Program = "PROGRAM PLC_PRG\nVAR a : DINT; b : INT; flag AT %MB8 : BOOL; END_VAR\na := a + 1;\nb := 2;\nflag := a > 10;\nEND_PROGRAM";
+
+        private static IMonitoringProviderFactory Factory => ComponentManager.Singleton.CreateInstance<IMonitoringProviderFactory>(ObjectGuids.Mcs.ResourceMonitorFactory);
+
+        /// <summary>In the primary project: a controller of the type (memory layouts in bin/TargetSettings.txt) › App › TaskConfiguration › the tasks.</summary>
+        private static (int h, Guid plc, Guid app, string path) Controller(string id, params string[] tasks)
+        {
+            if (SystemInstances.Engine.Projects.PrimaryProject == null)
+                HostRunner.Program.Run("new-project", "Monitoring");
+            IObjectManager om = SystemInstances.ObjectMgr;
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            string name = "PLC" + Guid.NewGuid().ToString("N");
+            Guid plc = om.AddObject(h, Guid.Empty, Guid.NewGuid(), new DeviceObject(4096, id, "1.0"), name, -1);
+            Guid app = om.AddObject(h, plc, Guid.NewGuid(), new ApplicationObject(), "App", -1);
+            Guid config = om.AddObject(h, app, Guid.NewGuid(), new TaskConfigObject(), "TaskConfiguration", -1);
+            foreach (string task in tasks)
+                om.AddObject(h, config, Guid.NewGuid(), new TaskObject(), task, -1);
+            return (h, plc, app, name + "/App");
+        }
+
+        /// <summary>The build compiles the POU for the application (with the ColdFire back end).</summary>
+        private static void Compile(string application)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "monitoring_plc_prg.st");
+            File.WriteAllText(file, Program);
+            Assert.True(HostRunner.Program.Run("compile", ColdFire.ToString(), file, application));
+        }
+
+        private static double Metric(IApplicationMonitoringProvider provider, string task, string metric) =>
+            provider.Tasks.Single(t => t.Name == task).Metrics.Single(m => m.Key.Name == metric).Value.Value;
+
+        [Fact]
+        public void TheFactoryGivesAControllersRuntimeProvidersAndNullForNoApplication()
+        {
+            var c = Controller("1000 0010", "MainTask");
+            using (IApplicationMonitoringProvider tasks = Factory.CreateApplicationMonitoringProvider(c.plc, c.app, true))
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(c.plc, true))
+            {
+                // Without a resource monitor named by the device description, the plain runtime's providers.
+                Assert.IsType<RteApplicationMonitoringProvider>(tasks);
+                Assert.IsType<RteMemoryMonitoringProvider>(memory);
+            }
+            // Storage is monitored on NGA devices only; an empty application id fails to initialise.
+            Assert.Null(Factory.CreateStorageMonitoringProvider(c.plc));
+            Assert.Null(Factory.CreateApplicationMonitoringProvider(c.plc, Guid.Empty, true));
+        }
+
+        [Fact]
+        public void TaskLoadFollowsTheTaskInformationOfTheLoggedInApplication()
+        {
+            var c = Controller("1000 0010", "MainTask", "Fast");
+            using (IApplicationMonitoringProvider provider = Factory.CreateApplicationMonitoringProvider(c.plc, c.app, true))
+            {
+                Assert.Equal(new[] { "MainTask", "Fast" }, provider.Tasks.Select(t => t.Name));
+                Assert.Equal("Offline", provider.StatusString);
+                Assert.False(provider.Reset(null));
+                var changed = new List<string>();
+                provider.TaskChanged += (s, e) => changed.Add(e.TaskDetails.Name);
+
+                HostRunner.Program.Run("login", c.path);
+                Assert.Equal("Running", provider.StatusString);
+                HostRunner.Program.Run("write-variable", c.path, "__Fast.dwCycleCount", "42");
+                Assert.Equal(new[] { "Fast" }, changed);
+                Assert.Equal(42, Metric(provider, "Fast", "dwCycleCount"));
+                Assert.True(provider.Reset(null));
+                Assert.Equal(0, Metric(provider, "Fast", "dwCycleCount"));
+
+                HostRunner.Program.Run("logout", c.path);
+                Assert.Equal("Offline", provider.StatusString);
+                SystemInstances.ObjectMgr.RemoveObject(c.h, provider.Tasks.Single(t => t.Name == "Fast").Id);
+                Assert.Equal(new[] { "MainTask" }, provider.Tasks.Select(t => t.Name));
+            }
+        }
+
+        [Fact]
+        public void MemoryUsageIsWhatTheBuildPlacedInTheDeviceTypesAreas()
+        {
+            var big = Controller("1000 0010");
+            var small = Controller("1000 0011");
+            Compile(big.path);
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(big.plc, true))
+            {
+                Assert.Equal(new[] { "Program + Data", "Retain", "Persist" }, memory.GetAllMemoryAreas().Values);
+                Assert.Equal(DataSegmentFlags.Data | DataSegmentFlags.Code, memory.GetMemoryAreaType(0));
+                Assert.Equal((65536, 4), (memory.GetCapacity(0), memory.PackMode));
+                var context = (ICompileContext13)SystemInstances.LanguageModelMgr.GetCompileContext(big.app);
+                int code = ((ICompiledPOU4)context.GetAllCompiledPOUsEx().Single()).CompiledCode.CodeSize;
+                Assert.Equal(code, memory.GetItemizedUsage(0)["App"]["Code"]);
+                Assert.Equal(memory.GetItemizedUsage(0)["App"].Values.Sum(), memory.GetTotalUsage(0));
+            }
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(small.plc, true))
+            {
+                int updates = 0;
+                memory.MemoryAreaUpdated += (s, e) => updates++;
+                Assert.Empty(memory.GetAllMemoryAreas());
+                Assert.Equal(-1, memory.GetTotalUsage(0));
+                Compile(small.path);
+                Assert.Equal(1, updates);
+                Assert.Equal(new[] { "Program + Data" }, memory.GetAllMemoryAreas().Values);
+                // No largest size set: the area's own size; no pack mode set: 8.
+                Assert.Equal((16384, 8), (memory.GetCapacity(0), memory.PackMode));
+            }
+        }
+
+        /// <summary>The storage monitor as the factory creates it for NGA controllers, offline.</summary>
+        [Fact]
+        public void OfflineStorageIsTheApplicationsSizeWithinTheLastCapacitySeen()
+        {
+            var c = Controller("1000 0010");
+            IStorageMonitoringProvider storage = ComponentManager.Singleton.CreateInstance<IStorageMonitoringProvider>(NgaStorage);
+            storage.Initialise(c.plc);
+            Assert.Empty(storage.GetUsage());
+            Compile(c.path);
+            StorageDeviceUsage usage = storage.GetUsage().Single();
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(c.plc, true))
+                Assert.Equal(("Application.app", (long)memory.GetTotalUsage(0)), (usage.Usage.Single().Name, usage.Usage.Single().Size));
+            Assert.Equal(3932160, usage.Capacity);
+            // The capacities a device reported online are kept for it.
+            MonitoringPropertyManager.UpdateDeviceStorageCapacity(c.plc, new Dictionary<string, long> { { "/fs", 1000000 }, { "/sd", 24000000 } });
+            Assert.Equal(25000000, storage.GetUsage().Single().Capacity);
+            storage.Dispose();
+        }
+    }
+}
