@@ -33,6 +33,7 @@
 //   login <application> [<state>], logout <application>   logs the application in (its state on the controller: Run,
 //                                          Stop, …) or out
 //   write-variable <application> <expression> <value>   writes the value to the variable of the logged-in application
+//   clean-all                              clears the compile information of every application ("Clean all")
 //   call <type-guid|-> <method|property> [args ...]   calls a component as another plug-in does: creates it ("-": the
 //                                          object the last call returned or called) and prints what the member gives
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
@@ -201,6 +202,9 @@ namespace HostRunner
                     break;
                 case "write-variable":
                     WriteVariable(Find(a[0]).ObjectGuid, a[1], a[2]);
+                    break;
+                case "clean-all":
+                    ((LanguageModelManager)SystemInstances.LanguageModelMgr).ClearAll();
                     break;
                 case "call":
                     Call(a[0], a[1], a.Skip(2).ToArray());

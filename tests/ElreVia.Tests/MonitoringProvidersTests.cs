@@ -9,6 +9,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Host;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.MonitoringProviders;
+using FenveZa.MachineControlStudio.MonitoringProviders.Generic;
 using FenveZa.MachineControlStudio.MonitoringProviders.RTE;
 using Xunit;
 
@@ -142,6 +143,24 @@ namespace ElreVia.Tests
             MonitoringPropertyManager.UpdateDeviceStorageCapacity(c.plc, new Dictionary<string, long> { { "/fs", 1000000 }, { "/sd", 24000000 } });
             Assert.Equal(25000000, storage.GetUsage().Single().Capacity);
             storage.Dispose();
+        }
+
+        [Fact]
+        public void CleanAllDropsTheCapacitiesKeptForADeviceAndItsLegacyProperty()
+        {
+            var c = Controller("1000 0011");
+            IMetaObject device = SystemInstances.ObjectMgr.GetObjectToModify(c.h, c.plc);
+            device.AddProperty(new StorageCapacityProperty { CapacityByStorageVolumeName = new Dictionary<string, long> { { "/fs", 5000 } } });
+            SystemInstances.ObjectMgr.SetObject(device, true, null);
+            Assert.True(MonitoringPropertyManager.TryGetDeviceStorageCapacity(c.plc, out Dictionary<string, long> capacities));
+            Assert.Equal(5000, capacities["/fs"]);
+            MonitoringPropertyManager.UpdateDeviceStorageCapacity(c.plc, new Dictionary<string, long> { { "/fs", 6000 } });
+            Assert.True(MonitoringPropertyManager.TryGetDeviceStorageCapacity(c.plc, out capacities));
+            Assert.Equal(6000, capacities["/fs"]);
+
+            HostRunner.Program.Run("clean-all");
+            Assert.Null(SystemInstances.ObjectMgr.GetObjectToRead(c.h, c.plc).GetProperty(StorageCapacityProperty.TypeGuid));
+            Assert.False(MonitoringPropertyManager.TryGetDeviceStorageCapacity(c.plc, out capacities));
         }
     }
 }

@@ -2,8 +2,8 @@
 // provider's model at once and keeps the last one of each provider; Compile raises BeforeCompile
 // for an application, as the host does before it builds, and AfterCompile. The compile information
 // of an application (CompileContext) holds the POUs compiled for it (AddCompiledPou); variable
-// references name its variables and the runtime's task information. Scanner and parser are the
-// plain ones of Scanner and Parser.
+// references name its variables and the runtime's task information; ClearAll drops it all.
+// Scanner and parser are the plain ones of Scanner and Parser.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -129,6 +129,13 @@ namespace _3S.ElreVia.Host
                 _contexts[applicationGuid] = context = new CompileContext(settings);
             context.Add(pou, code);
             AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+        }
+
+        /// <summary>As the host's "Clean all" does: BeforeClearAll, then the compile information of every application is gone.</summary>
+        public void ClearAll()
+        {
+            BeforeClearAll?.Invoke(this, EventArgs.Empty);
+            _contexts.Clear();
         }
     }
 }
