@@ -1,4 +1,5 @@
-// Stand-in for the host platform: IEC operators and keywords, also the kinds of a POU.
+// Stand-in for the host platform: IEC operators and keywords, also the kinds of a POU (the upper-case
+// kinds PROGRAM, FUNCTION, FUNCTION_BLOCK and METHOD are the same values as the others).
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum Operator
