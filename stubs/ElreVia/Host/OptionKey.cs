@@ -25,6 +25,12 @@ namespace _3S.ElreVia.Host
             return key;
         }
 
-        public void DeleteValue(string stValueName) => _values.Remove(stValueName);
+        public IOptionKey OpenSubKey(string stName) => _subKeys.TryGetValue(stName, out OptionKey key) ? key : null;
+
+        public void DeleteSubKey(string stName) => _subKeys.Remove(stName);
+
+        public string[] ValueNames => new List<string>(_values.Keys).ToArray();
+
+        public void DeleteValue(string stName) => _values.Remove(stName);
     }
 }

@@ -12,6 +12,13 @@ namespace _3S.ElreVia.Core.Options
 
         object this[string stName] { get; set; }
 
+        /// <summary>The sub key, or null when there is none.</summary>
+        IOptionKey OpenSubKey(string stName);
+
+        void DeleteSubKey(string stName);
+
+        string[] ValueNames { get; }
+
         void DeleteValue(string stName);
     }
 }

@@ -8,5 +8,6 @@ namespace _3S.ElreVia.Core.Options
         Project,
         LanguageIndependent,
         UserOptions = User,
+        CurrentUser,
     }
 }
