@@ -28,7 +28,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
     /// <summary>
     /// Requires min &lt;= max; if min &gt; max, a value below min returns min without checking max.
     /// </summary>
-    public static T Clamp<T>(T val, T min, T max) where T : IComparable<T>
+    public static T Clamp<T>(this T val, T min, T max) where T : IComparable<T>
     {
       if (val.CompareTo(min) < 0)
       {

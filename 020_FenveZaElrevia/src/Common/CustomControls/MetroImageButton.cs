@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using FenveZa.ElreVia.DralaTia.Properties;
+using FenveZa.MachineControlStudio.Common.Helpers;
 
 namespace FenveZa.Elrevia.Common.CustomControls
 {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.ElreVia.DralaTia.Properties;
 
 // ReSharper disable once CheckNamespace
@@ -18,8 +18,8 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
         #region Private Members
 
         /// <summary>
-        /// These limits stay null for predefined tasks that are neither MainPLC nor
-        /// PositionInterval, and ValidateIecTimeEntry then skips each null check.
+        /// These limits stay null for predefined tasks that are neither Clock nor
+        /// Position, and ValidateIecTimeEntry then skips each null check.
         /// </summary>
         private readonly IecTimeInterval _taskTimeResolution, _maximumTaskInterval, _minimumTaskInterval;
 
@@ -48,7 +48,7 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
 
             // The limits are only parsed for these task kinds. A limit that cannot be parsed
             // aborts construction.
-            if (taskDefinition.CTKindOfTask == CTKindOfTask.MainPLC || taskDefinition.CTKindOfTask == CTKindOfTask.PositionInterval)
+            if (taskDefinition.CTKindOfTask == CTKindOfTask.Clock || taskDefinition.CTKindOfTask == CTKindOfTask.Position)
             {
                 if (!IecTimeInterval.TryParse(taskDefinition.IntervalDefinition.Resolution, out _taskTimeResolution))
                     throw new ArgumentException(Resources.CTTaskObjectEditor_InvalidResolution);
@@ -167,7 +167,7 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
                 return;
             }
 
-            if (TaskDefinition != null && TaskDefinition.CTKindOfTask == CTKindOfTask.PositionInterval)
+            if (TaskDefinition != null && TaskDefinition.CTKindOfTask == CTKindOfTask.Position)
             {
                 // Position interval tasks only accept values listed in PositionIntervalList,
                 // compared as microsecond counts written in invariant culture.
