@@ -100,6 +100,7 @@ namespace _3S.ElreVia.Host
         }
 
         public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
+
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
@@ -107,6 +108,8 @@ namespace _3S.ElreVia.Host
         /// <summary>No application has been compiled for a download under the stand-in: the ids stay as given.</summary>
         public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
         {
+        }
+
         private readonly Dictionary<Guid, CompileContext> _contexts = new Dictionary<Guid, CompileContext>();
 
         /// <summary>The members of the runtime's information on a task (its implicit variable "__Task").</summary>
