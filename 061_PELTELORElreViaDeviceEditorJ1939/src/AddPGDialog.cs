@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.OnlineHelp;
 using System.Linq;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages;
 using System.Threading.Tasks;
@@ -144,11 +144,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             _CustomPGModel.Tx = bTxPGs; // Here, not in binding, otherwise dialog will be initialised too late, see NetworkEditor.cs
             _CustomPGModel.SetLocalDevice(bLocalDevice);
 
-            _AddPGBinding.BeginInit();
+            ((ISupportInitialize)_AddPGBinding).BeginInit();
             _bTxPGs = bTxPGs;
             DatabasePath = databasePath;
             _AddPGBinding.DataSource = _CustomPGModel;
-            _AddPGBinding.EndInit();
+            ((ISupportInitialize)_AddPGBinding).EndInit();
             _CustomPGModel.PropertyChanged += new PropertyChangedEventHandler(_CustomPGModel_PropertyChanged);
 
             if (!_bTxPGs)
@@ -473,7 +473,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             this._rbP2P = new System.Windows.Forms.RadioButton();
             this._rbBroadcast = new System.Windows.Forms.RadioButton();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
-            this._PGTreeTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._PGTreeTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._Description = new System.Windows.Forms.RichTextBox();
             this._tbSearch = new System.Windows.Forms.TextBox();
             this.tabPage2 = new System.Windows.Forms.TabPage();

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.LibManObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
@@ -167,7 +167,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         {
             // Injection has to finish inside the constructor so that the Lazy above hands out a
             // fully populated bag.
-            Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
         }
 
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                     }
                 case COLUMN_TYPE:
                     {
-                            if (ItemData.Type == ConfigParameterGroup.MessageType.Broadcast)
+                            if (ItemData.Type == ConfigParameterGroup.PGType.BROADCAST)
                                 return Strings.Broadcast;
                             else
                                 return Strings.Peer2Peer;

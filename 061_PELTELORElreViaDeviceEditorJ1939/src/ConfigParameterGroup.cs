@@ -2,7 +2,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
     using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
-    using PELTELOR.ElreVia.DeviceObject;
+    using _3S.ElreVia.DeviceObject;
     using System;
     using System.Collections.Generic;
 
@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                 this.TxSettings.uiCycleTimeFactor = 1;
                 // Type is read after the PGN is copied, so a service group defaults to destination
                 // 0xff and any other to 0.
-                if (base.Type == PGType.SERVICE)
+                if (base.Type == PGType.BROADCAST)
                 {
                     this.TxSettings.byDestination = 0xff;
                 }
@@ -86,12 +86,12 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         {
             if (bLocalDevice)
             {
-                if ((bTxPG && (base.Type == PGType.SERVICE)) || (base.Type == PGType.P2P))
+                if ((bTxPG && (base.Type == PGType.BROADCAST)) || (base.Type == PGType.P2P))
                 {
                     return true;
                 }
             }
-            else if (bTxPG && (base.Type == PGType.SERVICE))
+            else if (bTxPG && (base.Type == PGType.BROADCAST))
             {
                 return true;
             }
@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             }
             if (bLocalDevice)
             {
-                if (bTxPG && ((base.Type == PGType.SERVICE) || (base.Type == PGType.P2P)))
+                if (bTxPG && ((base.Type == PGType.BROADCAST) || (base.Type == PGType.P2P)))
                 {
                     return ChannelType.Output;
                 }
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                     return ChannelType.Input;
                 }
             }
-            else if (bTxPG && (base.Type == PGType.SERVICE))
+            else if (bTxPG && (base.Type == PGType.BROADCAST))
             {
                 return ChannelType.Input;
             }
@@ -282,7 +282,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                     this._PropertyList[0].Value = value;
                 }
                 base.uiPGN = value;
-                if ((this.TxSettings != null) && (base.Type == PGType.SERVICE))
+                if ((this.TxSettings != null) && (base.Type == PGType.BROADCAST))
                 {
                     this.TxSettings.byDestination = 0xff;
                     if (this._PropertyList != null)

@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     using System;
-    using PELTELOR.ElreVia.Controls.Controls;
+    using _3S.ElreVia.Controls.Controls;
 
     /// <summary>
     /// Leaf node for one signal under a group; it has no children and nothing in it is editable.

@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Resources;
-using List118.j1939;
-using PELTELOR.ElreVia.DeviceEditor.Util;
-using PELTELOR.ElreVia.DeviceObject;
-using IEC = PELTELOR.ElreVia.IecSqlApi.Interfaces;
+using _3S.ElreVia.DeviceEditor.Util;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Errors;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DBC;

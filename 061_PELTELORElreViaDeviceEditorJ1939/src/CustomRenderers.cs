@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939

@@ -1,23 +1,11 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Control;
-using PELTELOR.ElreVia.Core.Resources;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ObjectsWin;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DBC;
-using PELTELOR.ElreVia.IecSqlApi.Implementation;
-using PELTELOR.ElreVia.IecSqlApi.Interfaces;
 using System.Xml.Serialization;
 using static System.ComponentModel.TypeDescriptor;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Errors;
-using IEC = PELTELOR.ElreVia.IecSqlApi.Interfaces;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.MessageService;
-using PELTELOR.ElreVia.Core.Messages.Serialization;
-using PELTELOR.ElreVia.DeviceEditorJ1939.ListParser;
-using PELTELOR.ElreVia.ControlCommands;
-using PELTELOR.ElreVia.Core.MessageStorage;
+using _3S.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {

@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages;
 using System.Runtime.InteropServices;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ObjectsWin;
+using _3S.ElreVia.Core.Objects;
 using System.Xml.Schema;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
 using PELTELOR.ElreVia.DeviceEditorJ1939;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
@@ -267,7 +264,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             Guid ioAppGuid = J1939Helper.GetIoApplicationGuid(_PLC);
             _declInfo = APEnvironment.LanguageModelMgr.GetPrecompileContext(ioAppGuid).CreatePrecompileScope(Guid.Empty).GetAllDeclarations();
             _hsIdentifier = new HashSet<string>();
-            foreach (Core.LanguageModel.IIdentifierInfo info in _declInfo)
+            foreach (_3S.ElreVia.Core.LanguageModel.IIdentifierInfo info in _declInfo)
                 _hsIdentifier.Add(info.Name);
         }
 
@@ -311,7 +308,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             return true;
         }
 
-        private Core.LanguageModel.IIdentifierInfo[] _declInfo = null;
+        private _3S.ElreVia.Core.LanguageModel.IIdentifierInfo[] _declInfo = null;
         private HashSet<string> _hsIdentifier = null;
         private IDeviceObject _PLC;
     }

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Resources;
-using List118.j1939;
+using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939

@@ -2,10 +2,10 @@ using System;
 using System.IO;
 using System.Xml;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Errors;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 using Strings = PELTELOR.ElreVia.DeviceEditorJ1939.Strings;
 namespace PELTELOR.ElreVia.DeviceEditorJ1939

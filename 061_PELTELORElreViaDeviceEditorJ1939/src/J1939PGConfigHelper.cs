@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.LanguageModel;
 using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939

@@ -1,16 +1,16 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.Messages;
 
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia.Controls;
 
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 using Stream = System.IO.Stream;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 using PELTELOR.ElreVia.DeviceEditorJ1939.Errors;
 

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {

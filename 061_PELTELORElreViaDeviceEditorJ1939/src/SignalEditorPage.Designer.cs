@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             this._btAddPG = new System.Windows.Forms.Button();
             this._btDelete = new System.Windows.Forms.Button();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
-            this._PGList = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._PGList = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._btAddSignal = new System.Windows.Forms.Button();
             this._propertyGrid = new PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper.RPropertyGrid();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).BeginInit();
@@ -122,6 +122,6 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         private PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper.RPropertyGrid _propertyGrid;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.Button _btAddSignal;
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _PGList;
+        private _3S.ElreVia.Controls.Controls.TreeTableView _PGList;
     }
 }

@@ -5,17 +5,17 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.OnlineHelp;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
-    public partial class SignalEditorPage : EditorPageBase, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance3, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance2, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, PELTELOR.ElreVia.DeviceEditor.IVisibleEditor, PELTELOR.ElreVia.Commands.ICommands
+    public partial class SignalEditorPage : EditorPageBase, _3S.ElreVia.DeviceEditor.IEditorPageAppearance3, _3S.ElreVia.DeviceEditor.IEditorPageAppearance2, _3S.ElreVia.DeviceEditor.IEditorPageAppearance, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.DeviceEditor.IVisibleEditor, ICommands
     {
         private J1939PGConfigHelper _PGHelper;
         private IConnectorEditor _editor;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 

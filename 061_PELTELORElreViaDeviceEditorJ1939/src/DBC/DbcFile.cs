@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DBC.Attributes;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Extensions;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
 {
@@ -240,7 +240,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
                                         dOffset = dbcSignal.Offset,
                                         dScaling = dbcSignal.Factor,
                                         usBitSize = dbcSignal.Length,
-                                        eDatatype = (dbcSignal.Signed ? J1939Datatype.SIGN : J1939Datatype.UNSIGN),
+                                        eDatatype = (dbcSignal.Signed ? J1939Datatype.SIGNED : J1939Datatype.UNSIGNED),
                                         sUnit = dbcSignal.Unit ?? string.Empty
                                     };
 

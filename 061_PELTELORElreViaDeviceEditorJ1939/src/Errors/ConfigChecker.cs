@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Util;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.Errors
 {
@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Errors
             return errors;
         }
 
-        private static LList<IJ1939Error> CheckErrors(Core.Objects.IMetaObject managerMeta, bool bCompileRelevant)
+        private static LList<IJ1939Error> CheckErrors(_3S.ElreVia.Core.Objects.IMetaObject managerMeta, bool bCompileRelevant)
         {
             var errors = new LList<IJ1939Error>();
             var managerDevice = managerMeta.GetDeviceObject();
@@ -378,7 +378,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Errors
         public override long Position { get => MessagePositionHelper.EncodePosition(0, 0); }
     }
 
-    [Core.Components.TypeGuidAttribute("{BF8C58A5-4C55-42DF-AEB8-C7B754E688C8}")]
+    [_3S.ElreVia.Core.Components.TypeGuidAttribute("{BF8C58A5-4C55-42DF-AEB8-C7B754E688C8}")]
     public class J1939MessageCategory : IMessageCategory
     {
         /// <summary>

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 using System;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         /// Returns 0 both for a stored 0 and for any failure, such as a non-integer literal, a
         /// negative value or a value above uint.MaxValue.
         /// </summary>
-        public static uint ReadDefaultUIntValue(this DeviceObject.IDataElement dataElement)
+        public static uint ReadDefaultUIntValue(this _3S.ElreVia.DeviceObject.IDataElement dataElement)
         {
             uint uiValue = 0;
             try
@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
                 APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(
                     dataElement.DefaultValue,
                     out object oValue,
-                    out Core.LanguageModel.TypeClass oType);
+                    out _3S.ElreVia.Core.LanguageModel.TypeClass oType);
                 uiValue = Convert.ToUInt32(oValue);
             }
             catch
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         /// <summary>
         /// Same rules as ReadDefaultUIntValue, applied to the current value instead of the default.
         /// </summary>
-        public static uint ReadUIntValue(this DeviceObject.IDataElement dataElement)
+        public static uint ReadUIntValue(this _3S.ElreVia.DeviceObject.IDataElement dataElement)
         {
             uint uiValue = 0;
             try
@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
                 APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(
                     dataElement.Value,
                     out object oValue,
-                    out Core.LanguageModel.TypeClass oType);
+                    out _3S.ElreVia.Core.LanguageModel.TypeClass oType);
                 uiValue = Convert.ToUInt32(oValue);
             }
             catch
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         /// <summary>
         /// Returns false when the value cannot be converted, so false and a failure look the same.
         /// </summary>
-        public static bool ReadBoolValue(this DeviceObject.IDataElement dataElement)
+        public static bool ReadBoolValue(this _3S.ElreVia.DeviceObject.IDataElement dataElement)
         {
             bool bValue = false;
             try

@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         public static bool IsDM1Message(this DAOLayer.ParameterGroup pg)
         {
             // Only BAM groups with PGN 65226 count; a P2P group with the same PGN does not.
-            if (pg.Type == DAOLayer.ParameterGroup.PGType.BAM && pg.uiPGN == 65226)
+            if (pg.Type == DAOLayer.ParameterGroup.PGType.BROADCAST && pg.uiPGN == 65226)
                 return true;
             return false;
         }
@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         public static bool IsDM2Message(this DAOLayer.ParameterGroup pg)
         {
             // Same rule as IsDM1Message, with PGN 65227.
-            if (pg.Type == DAOLayer.ParameterGroup.PGType.BAM && pg.uiPGN == 65227)
+            if (pg.Type == DAOLayer.ParameterGroup.PGType.BROADCAST && pg.uiPGN == 65227)
                 return true;
             return false;
         }

@@ -1,9 +1,9 @@
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Extensions;
 using PELTELOR.ElreVia.DeviceEditorJ1939.LoggerPage.Converters;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.LoggerPage
 {

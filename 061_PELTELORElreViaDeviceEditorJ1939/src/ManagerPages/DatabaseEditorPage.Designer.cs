@@ -19,13 +19,13 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DatabaseEditorPage));
             this._managerConfigBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.databaseListBindingSource = new System.Windows.Forms.BindingSource(this.components);
-            this._gbDatabase = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this._gbDatabase = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
             this._databaseListBox = new System.Windows.Forms.ListBox();
             this._toolStrip = new System.Windows.Forms.ToolStrip();
             this._btInstall = new System.Windows.Forms.ToolStripButton();
             this._btUninstall = new System.Windows.Forms.ToolStripButton();
             this._btSetAsDefault = new System.Windows.Forms.ToolStripButton();
-            this._databaseView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._databaseView = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._openFileDialog = new System.Windows.Forms.OpenFileDialog();
             ((System.ComponentModel.ISupportInitialize)(this._managerConfigBindingSource)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.databaseListBindingSource)).BeginInit();
@@ -144,14 +144,14 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             this.ResumeLayout(false);
         }
 
-        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _gbDatabase;
+        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox _gbDatabase;
         private System.Windows.Forms.BindingSource _managerConfigBindingSource;
         private System.Windows.Forms.BindingSource databaseListBindingSource;
         private System.Windows.Forms.ToolStrip _toolStrip;
         private System.Windows.Forms.ToolStripButton _btInstall;
         private System.Windows.Forms.ToolStripButton _btUninstall;
         private System.Windows.Forms.ToolStripButton _btSetAsDefault;
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _databaseView;
+        private _3S.ElreVia.Controls.Controls.TreeTableView _databaseView;
         private System.Windows.Forms.OpenFileDialog _openFileDialog;
         private System.Windows.Forms.ListBox _databaseListBox;
     }

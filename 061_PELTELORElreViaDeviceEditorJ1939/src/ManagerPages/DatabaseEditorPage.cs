@@ -1,16 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceEditor.Util;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Extensions;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
 {

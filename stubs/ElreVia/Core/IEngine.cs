@@ -19,6 +19,8 @@ namespace _3S.ElreVia.Core
         /// <summary>The main frame; null when the program runs without a user interface.</summary>
         IFrame Frame { get; set; }
 
+        IEditorManager EditorManager { get; }
+
         ICommandManager CommandManager { get; }
 
         /// <summary>Raised once the main frame is shown.</summary>

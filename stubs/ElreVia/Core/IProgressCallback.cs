@@ -8,5 +8,13 @@ namespace _3S.ElreVia.Core
         void TaskProgress(string stText, int nSteps);
 
         void Finish();
+
+        void TaskProgress(string stText);
+
+        /// <summary>Whether the user may abort the operation.</summary>
+        bool Abortable { get; set; }
+
+        /// <summary>Set when the user aborts.</summary>
+        bool Aborting { get; }
     }
 }

@@ -10,5 +10,8 @@ namespace _3S.ElreVia.DeviceEditor
 
         /// <summary>Raised when a parameter of the edited device changes.</summary>
         event ParameterChangedEventHandler ParameterChanged;
+
+        /// <summary>The edited device; writable opens it for modification.</summary>
+        IDeviceObject GetAssociatedDeviceObject(bool bToModify);
     }
 }

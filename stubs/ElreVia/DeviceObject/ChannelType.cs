@@ -6,5 +6,6 @@ namespace _3S.ElreVia.DeviceObject
         None,
         Input,
         Output,
+        Unspecified,
     }
 }

@@ -27,5 +27,16 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The size of the element's data in bits.</summary>
         long GetBitSize();
+
+        /// <summary>The value the device description gives.</summary>
+        string DefaultValue { get; }
+
+        bool HasSubElements { get; }
+
+        /// <summary>The components of a structure, by position or identifier.</summary>
+        IDataElementCollection SubElements { get; }
+
+        /// <summary>The IEC variables the element is mapped to.</summary>
+        IIoMapping IoMapping { get; }
     }
 }

@@ -15,5 +15,10 @@ namespace _3S.ElreVia.DeviceObject
         IList<IConnector> FindConnectors(int nModuleType);
 
         IList<IConnector> FindConnectors(int nModuleType, ConnectorRole role);
+
+        /// <summary>False for a module of a device (a device description's module), true for a device.</summary>
+        bool IsDevice { get; }
+
+        int ProjectHandle { get; }
     }
 }

@@ -16,5 +16,8 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
         bool Disable { get; }
+
+        /// <summary>The interfaces of the devices that may be inserted below this one at the position.</summary>
+        string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }
 }

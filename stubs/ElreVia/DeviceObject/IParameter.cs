@@ -4,5 +4,7 @@ namespace _3S.ElreVia.DeviceObject
     public interface IParameter : IDataElement
     {
         long Id { get; }
+
+        AccessRight GetAccessRight(bool bOnline);
     }
 }

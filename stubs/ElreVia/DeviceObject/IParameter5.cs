@@ -1,9 +1,7 @@
 // Stand-in for the host platform: one version of the Parameter interface.
 namespace _3S.ElreVia.DeviceObject
 {
-    public interface IParameter5 : IParameter
+    public interface IParameter5 : IParameter4
     {
-        /// <summary>Whether the parameter goes to the device with a download.</summary>
-        void SetDownload(bool bDownload);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the parameters of a connector, by id.
 namespace _3S.ElreVia.DeviceObject
 {
-    public interface IParameterSet
+    public interface IParameterSet : IConnectorParameterSet
     {
         /// <summary>Null when the set has no parameter with the id.</summary>
         IParameter GetParameter(long lParameterId);

@@ -32,6 +32,13 @@ namespace _3S.ElreVia.Host
             return ((IDeviceObject)mo.Object).Connectors.FirstOrDefault(c => c.ConnectorId == nConnectorId);
         }
 
+        public IDeviceObject GetAssociatedDeviceObject(bool bToModify)
+        {
+            if (bToModify && _toModify == null)
+                _toModify = SystemInstances.ObjectMgr.GetObjectToModify(_nProjectHandle, _objectGuid);
+            return (IDeviceObject)(_toModify ?? SystemInstances.ObjectMgr.GetObjectToRead(_nProjectHandle, _objectGuid)).Object;
+        }
+
         /// <summary>Ends the modification that a connector to modify began.</summary>
         public void Save()
         {

@@ -77,6 +77,41 @@ namespace _3S.ElreVia.Host
             return value;
         }
 
+        /// <summary>The text of a WSTRING literal: in double quotes, $$, $", $' and $N/$L/$R/$T/$P
+        /// escapes and $hhhh for a character; anything else throws FormatException.</summary>
+        public string GetDoubleByteString(string stLiteral)
+        {
+            string text = (stLiteral ?? string.Empty).Trim();
+            if (text.StartsWith("WSTRING#", StringComparison.OrdinalIgnoreCase))
+                text = text.Substring(8);
+            if (text.Length < 2 || text[0] != '"' || text[text.Length - 1] != '"')
+                throw new FormatException($"'{stLiteral}' is no WSTRING literal");
+            var sb = new System.Text.StringBuilder();
+            for (int i = 1; i < text.Length - 1; i++)
+            {
+                char c = text[i];
+                if (c != '$')
+                {
+                    sb.Append(c);
+                    continue;
+                }
+                char e = text[++i];
+                switch (char.ToUpperInvariant(e))
+                {
+                    case 'N': case 'L': sb.Append('\n'); break;
+                    case 'R': sb.Append('\r'); break;
+                    case 'T': sb.Append('\t'); break;
+                    case 'P': sb.Append('\f'); break;
+                    case '$': case '"': case '\'': sb.Append(e); break;
+                    default:
+                        sb.Append((char)Convert.ToInt32(text.Substring(i, 4), 16));
+                        i += 3;
+                        break;
+                }
+            }
+            return sb.ToString();
+        }
+
         private static string Split(string stLiteral, out TypeClass? typed)
         {
             string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");

@@ -6,7 +6,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class ConverterToIEC : IConverterToIEC
+    public class ConverterToIEC : IConverterToIEC3
     {
         private readonly bool _bWithoutTypePrefix;
 
@@ -46,6 +46,11 @@ namespace _3S.ElreVia.Host
         }
 
         public string GetBoolean(bool bValue) => GetLiteralText(bValue, TypeClass.Bool);
+
+        /// <summary>A WSTRING literal: the text in double quotes, with $, " and line ends escaped;
+        /// bWithoutTypePrefix is the literal without "WSTRING#".</summary>
+        public string GetDoubleByteString(string stValue, bool bWithoutTypePrefix) =>
+            "\"" + (stValue ?? string.Empty).Replace("$", "$$").Replace("\"", "$\"").Replace("\r", "$R").Replace("\n", "$N").Replace("\t", "$T") + "\"";
 
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 

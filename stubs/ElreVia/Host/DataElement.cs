@@ -31,6 +31,13 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("Value")]
         private string _stValue;
 
+        [DefaultSerialization("Default")]
+        private string _stDefault;
+
+        [DefaultSerialization("IoMapping")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private IoMapping _ioMapping = new IoMapping();
+
         [DefaultSerialization("Components")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private DataElement[] _components;
@@ -78,12 +85,39 @@ namespace _3S.ElreVia.Host
 
         public long GetBitSize() => _components != null ? _components.Sum(c => c.GetBitSize()) : BitSize(_stType);
 
+        public string DefaultValue => _stDefault ?? (_components == null ? Zero(_stType) : null);
+
+        public bool HasSubElements => _components != null && _components.Length > 0;
+
+        public IDataElementCollection SubElements => new DataElementCollection(_components ?? new DataElement[0]);
+
+        public IIoMapping IoMapping => _ioMapping ?? (_ioMapping = new IoMapping());
+
+        private sealed class DataElementCollection : IDataElementCollection
+        {
+            private readonly DataElement[] _elements;
+
+            public DataElementCollection(DataElement[] elements)
+            {
+                _elements = elements;
+            }
+
+            public int Count => _elements.Length;
+
+            public IDataElement this[int nIndex] => _elements[nIndex];
+
+            public IDataElement this[string stIdentifier] => _elements.FirstOrDefault(e => e._stIdentifier == stIdentifier);
+
+            public System.Collections.IEnumerator GetEnumerator() => _elements.GetEnumerator();
+        }
+
         /// <summary>Makes the element of the type; the description's structure types (Types/StructType) give the components.</summary>
         internal static T Create<T>(T element, string stIdentifier, string stVisibleName, string stType, string stDefault, XElement types) where T : DataElement
         {
             element._stIdentifier = stIdentifier;
             element._stVisibleName = stVisibleName;
             element._stType = stType;
+            element._stDefault = stDefault;
             XElement structType = types?.Elements("StructType").FirstOrDefault(s => (string)s.Attribute("Name") == stType);
             if (structType != null)
             {

@@ -13,7 +13,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
-    public class DeviceConnector : GenericObject2, IConnector
+    public class DeviceConnector : GenericObject2, IConnector, IIoProvider
     {
         [DefaultSerialization("ModuleType")]
         private int _nModuleType;
@@ -33,6 +33,9 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("Parameters")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         internal DeviceParameter[] _parameters = new DeviceParameter[0];
+
+        [DefaultSerialization("Sections")]
+        internal string[] _sections = new string[0];
 
         public DeviceConnector()
         {
@@ -58,7 +61,15 @@ namespace _3S.ElreVia.Host
 
         public int ConnectorId => _nConnectorId;
 
-        public IParameterSet HostParameterSet => new ParameterSet(this);
+        public IParameterSet HostParameterSet
+        {
+            get
+            {
+                foreach (DeviceParameter parameter in _parameters)
+                    parameter.Connector = this;
+                return new ParameterSet(this);
+            }
+        }
 
         public IDeviceObject GetDeviceObject() => Device;
 
@@ -81,6 +92,58 @@ namespace _3S.ElreVia.Host
                 while (children.Count < _nSlots)
                     children.Add(Guid.Empty);
                 return new IAdapter[] { new Adapter(children.ToArray()) };
+            }
+        }
+
+        internal ParameterSection AddSection(string stPath)
+        {
+            if (!_sections.Contains(stPath))
+                _sections = _sections.Concat(new[] { stPath }).ToArray();
+            return new ParameterSection(this, stPath);
+        }
+
+        /// <summary>The application below the nearest device (this one or one above it) that has one.</summary>
+        public IMetaObject GetApplication()
+        {
+            for (IMetaObject meta = Device?.MetaObject; meta != null; meta = meta.ParentObjectGuid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetObjectToRead(meta.ProjectHandle, meta.ParentObjectGuid))
+            {
+                if (!(meta.Object is DeviceObject))
+                    continue;
+                foreach (Guid child in meta.SubObjectGuids)
+                {
+                    IMetaObject sub = SystemInstances.ObjectMgr.GetObjectToRead(meta.ProjectHandle, child);
+                    if (sub.Object is ApplicationObject)
+                        return sub;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The module type is the connector's; the instance counts the connectors of that type
+        /// in the project before this one, in the order of the project tree.</summary>
+        public void GetModuleAddress(out uint uiModuleType, out uint uiInstance)
+        {
+            uiModuleType = (uint)_nModuleType;
+            uiInstance = 0;
+            IMetaObject meta = Device?.MetaObject;
+            if (meta == null)
+                return;
+            uint n = 0;
+            foreach (Guid guid in SystemInstances.ObjectMgr.GetAllObjects(meta.ProjectHandle))
+            {
+                if (!(Read(meta.ProjectHandle, guid) is DeviceObject device))
+                    continue;
+                foreach (IConnector connector in device.Connectors)
+                {
+                    if (connector.ModuleType != _nModuleType)
+                        continue;
+                    if (ReferenceEquals(connector, this))
+                    {
+                        uiInstance = n;
+                        return;
+                    }
+                    n++;
+                }
             }
         }
 

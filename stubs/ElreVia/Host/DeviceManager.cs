@@ -26,5 +26,24 @@ namespace _3S.ElreVia.Host
             int nProjectHandle = connector.GetDeviceObject().MetaObject.ProjectHandle;
             return connector.Adapters.SelectMany(a => a.Modules).Where(g => g != Guid.Empty).Select(g => CreateInfo(nProjectHandle, g)).ToList();
         }
+
+        public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> predicate) => new DeviceManagerBuffer(this, predicate);
+
+        /// <summary>Asks the open projects each time it is read, so it is always up to date.</summary>
+        private sealed class DeviceManagerBuffer : IDeviceManagerBuffer
+        {
+            private readonly DeviceManager _manager;
+            private readonly Predicate<IDeviceManagerInfo> _predicate;
+
+            public DeviceManagerBuffer(DeviceManager manager, Predicate<IDeviceManagerInfo> predicate)
+            {
+                _manager = manager;
+                _predicate = predicate;
+            }
+
+            public IEnumerable<Guid> DeviceGuids => SystemInstances.Engine.Projects.Projects
+                .SelectMany(p => SystemInstances.ObjectMgr.GetAllObjects(p.Handle).Select(g => SystemInstances.ObjectMgr.GetObjectToRead(p.Handle, g).Object))
+                .OfType<IDeviceObject>().Select(d => _manager.CreateInfo(d)).Where(i => _predicate(i)).Select(i => i.ObjectGuid).ToList();
+        }
     }
 }

@@ -22,6 +22,10 @@ namespace _3S.ElreVia.Host
 
         public IList<IConnector> FindConnectors(int nModuleType, ConnectorRole role) => Connectors.Where(c => c.ModuleType == nModuleType && c.ConnectorRole == role).ToList();
 
+        public bool IsDevice => !((Object as IDeviceObject)?.DeviceIdentification is _3S.ElreVia.Core.Device.IModuleIdentification);
+
+        public int ProjectHandle => Object.MetaObject?.ProjectHandle ?? -1;
+
         private IEnumerable<IConnector> Connectors => (IEnumerable<IConnector>)(Object as IDeviceObject)?.Connectors ?? new List<IConnector>();
     }
 }

@@ -70,6 +70,10 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        /// <summary>The interfaces of the device's parent connectors.</summary>
+        public string[] GetPossibleInterfacesForInsert(int nInsertPosition) =>
+            Connectors.Where(c => c.ConnectorRole == ConnectorRole.Parent).Select(c => c.Interface).Distinct().ToArray();
+
         public bool Disable
         {
             get => _bDisable;

@@ -19,7 +19,7 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{6A1C2E3F-4B5D-4E6F-8A7B-9C0D1E2F3A4B}")]
     [SystemInterface("_3S.ElreVia.DeviceObject.IDeviceRepository")]
-    public class DeviceRepository : IDeviceRepository
+    public class DeviceRepository : IDeviceRepository3
     {
         public const string FileName = "DeviceDescriptions.xml";
         private readonly IDeviceDescription[] _devices = new IDeviceDescription[0];
@@ -125,6 +125,9 @@ namespace _3S.ElreVia.Host
             XElement file = description?.Parent.Element("Files")?.Elements("File").FirstOrDefault(f => (string)f.Attribute("Id") == stRef);
             return file == null ? null : new MemoryStream(Convert.FromBase64String(file.Value));
         }
+
+        /// <summary>The types (Types element) of the installed description of the identification; null when there is none.</summary>
+        internal XElement GetTypes(IDeviceIdentification identification) => identification == null ? null : GetDescription(identification)?.Parent.Element("Types");
 
         /// <summary>The connectors of a new device of the identification, with their parameters'
         /// defaults; none when the identification is not installed.</summary>

@@ -6,7 +6,9 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using System.Linq;
 using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Utilities;
@@ -65,6 +67,12 @@ namespace _3S.ElreVia.Host
             public void Finish()
             {
             }
+
+            public void TaskProgress(string stText) => _texts.Add(stText);
+
+            public bool Abortable { get; set; }
+
+            public bool Aborting => false;
         }
 
         public IProjects Projects { get; } = new OpenProjects();
@@ -72,6 +80,16 @@ namespace _3S.ElreVia.Host
         /// <summary>The main window: null until the program's start (or the host runner's first
         /// window verb) creates it, so UIReady is never raised.</summary>
         public IFrame Frame { get; set; }
+
+        public IEditorManager EditorManager { get; } = new OpenEditors();
+
+        /// <summary>The editors of the object among the frame's open views.</summary>
+        private sealed class OpenEditors : IEditorManager
+        {
+            public IEditor[] GetEditors(int nProjectHandle, Guid objectGuid) =>
+                ((SystemInstances.Engine.Frame as Frame)?.OpenViews ?? Enumerable.Empty<IView>()).OfType<IEditorView>()
+                    .Where(v => v.ProjectHandle == nProjectHandle && v.ObjectGuid == objectGuid && v.Editor != null).Select(v => v.Editor).ToArray();
+        }
 
         public IOEMCustomization OEMCustomization { get; } = new OEMCustomization();
 

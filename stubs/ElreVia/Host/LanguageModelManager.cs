@@ -62,6 +62,31 @@ namespace _3S.ElreVia.Host
         public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => throw new NotImplementedException();
 
         public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
+        /// <summary>Removes the models put whose language model has an element with the object's id.</summary>
+        public void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid)
+        {
+            foreach (ILanguageModelProvider provider in new List<ILanguageModelProvider>(_models.Keys))
+            {
+                System.Xml.Linq.XElement model;
+                try
+                {
+                    model = System.Xml.Linq.XElement.Parse(_models[provider]);
+                }
+                catch (System.Xml.XmlException)
+                {
+                    continue;
+                }
+                foreach (System.Xml.Linq.XElement element in model.DescendantsAndSelf())
+                    if (Guid.TryParse((string)element.Attribute("id") ?? string.Empty, out Guid id) && id == objectGuid)
+                    {
+                        _models.Remove(provider);
+                        break;
+                    }
+            }
+        }
+
+        public IPreCompileContext GetPrecompileContext(Guid applicationGuid) => new PreCompileContext(applicationGuid);
+
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;

@@ -1,6 +1,6 @@
 // Stand-in for the host platform: the host's own message service. The stand-in has no window to
 // show a message in and no user to answer: each message goes to the error output (and is kept in
-// Shown), and each prompt takes its default answer.
+// Shown), and each prompt takes its default answer, unless the user's answers are queued (Answers).
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
@@ -10,7 +10,7 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{5B0E3F71-2C8D-4E6A-9B14-7D3A6C2E8F05}")]
     [SystemInterface("_3S.ElreVia.Core.IMessageService")]
-    public class MessageService : IMessageService5
+    public class MessageService : IMessageService5, IMessageServiceWithKeys
     {
         /// <summary>The messages shown, in order, each as "Severity: text".</summary>
         public List<string> Shown { get; } = new List<string>();
@@ -45,10 +45,15 @@ namespace _3S.ElreVia.Host
 
         public void WarningWithDetails(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments) => Warning(stMessage);
 
+        /// <summary>The answers the user gives to the next prompts, in order; when there are none a
+        /// prompt takes its default.</summary>
+        public Queue<PromptResult> Answers { get; } = new Queue<PromptResult>();
+
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult)
         {
-            Show("Prompt", stMessage + " -> " + defaultResult);
-            return defaultResult;
+            PromptResult result = Answers.Count > 0 ? Answers.Dequeue() : defaultResult;
+            Show("Prompt", stMessage + " -> " + result);
+            return result;
         }
 
         public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection)

@@ -1,10 +1,11 @@
-// Stand-in for the host platform: the host parameters of a connector, kept by the connector.
+// Stand-in for the host platform: the host parameters of a connector, kept by the connector, with
+// its sections; its string table's texts are their defaults. Update brackets change nothing here.
 using System.Linq;
 using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class ParameterSet : IParameterSet2
+    public class ParameterSet : IParameterSet5
     {
         private readonly DeviceConnector _connector;
 
@@ -23,9 +24,37 @@ namespace _3S.ElreVia.Host
         public IParameter AddParameter(long lParameterId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType)
         {
             RemoveParameter(lParameterId);
-            DeviceParameter parameter = DataElement.Create(new DeviceParameter(lParameterId, null), stName, stName, stType, null, null);
+            DeviceParameter parameter = DataElement.Create(new DeviceParameter(lParameterId, null), stName, stName, stType, null, DeviceRepository.Instance?.GetTypes(_connector.Device?.DeviceIdentification));
+            parameter._onlineAccess = onlineAccess;
+            parameter._offlineAccess = offlineAccess;
+            parameter.Connector = _connector;
             _connector._parameters = _connector._parameters.Concat(new[] { parameter }).ToArray();
             return parameter;
+        }
+
+        public IStringTable StringTable { get; } = new StringTable();
+
+        public IParameterSection2[] GetTopLevelSections() => _connector._sections
+            .Where(s => s.IndexOf(ParameterSection.Separator) < 0)
+            .Select(s => (IParameterSection2)new ParameterSection(_connector, s)).ToArray();
+
+        public IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nPosition) => _connector.AddSection(name.Default);
+
+        /// <summary>As the other AddParameter, in the section (null: outside every section); a
+        /// structure type of the device's description gives the components.</summary>
+        public IParameter AddParameter(long lParameterId, IStringRef name, IStringRef description, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType, IParameterSection section)
+        {
+            var parameter = (DeviceParameter)AddParameter(lParameterId, name?.Default, onlineAccess, offlineAccess, channelType, stType);
+            parameter.MoveToSection(section);
+            return parameter;
+        }
+
+        public void BeginUpdate()
+        {
+        }
+
+        public void EndUpdate()
+        {
         }
     }
 }

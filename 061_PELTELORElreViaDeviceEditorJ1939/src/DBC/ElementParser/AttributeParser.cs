@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DBC.Attributes;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser {
     //BubBle's Neutrino DBC file syntax v1.24 March 12, 2008

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser {
     //BubBle's Neutrino DBC file syntax v1.24 March 12, 2008
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser {
                     }
                     // For big-endian signals the parsed start bit is the most significant bit.
                     // StartBit is stored as the least significant bit position instead.
-                    if (Signal.ByteOrder == ByteOrder.BigEndian) {
+                    if (Signal.ByteOrder == ByteOrder.Motorola) {
                         Signal.StartBit = (ushort)BigEndianMsbToLsb(Signal.StartBit, Signal.Length);
                     }
                     Signal.Signed = match.Groups["sign"].Value.Equals("-");

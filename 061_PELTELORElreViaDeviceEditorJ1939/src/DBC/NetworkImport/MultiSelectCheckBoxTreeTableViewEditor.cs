@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.NetworkImport {
     //implementation of an editor for a CheckBox-TreeTableView

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace _3S.ElreVia.Core.Components
 {
-    public class Profile
+    public class Profile : _3S.ElreVia.Core.ComponentModel.IProfileInformation
     {
         public Profile(string name)
         {
@@ -13,6 +13,8 @@ namespace _3S.ElreVia.Core.Components
         }
 
         public string Name { get; }
+
+        public string ProfileName => Name;
 
         private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
 

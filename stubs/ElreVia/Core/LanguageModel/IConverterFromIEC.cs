@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>TRUE or FALSE (any case, typed or not); anything else throws FormatException.</summary>
         bool GetBoolean(string stLiteral);
+
+        /// <summary>The text of a WSTRING literal (\"…\", with $ escapes).</summary>
+        string GetDoubleByteString(string stLiteral);
     }
 }

@@ -8,5 +8,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         IVariable Variable { get; }
 
         ISignature Signature { get; }
+
+        string Name { get; }
     }
 }

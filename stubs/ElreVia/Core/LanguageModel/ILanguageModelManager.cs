@@ -30,5 +30,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A converter to IEC literals; without bWithoutTypePrefix they carry their type ("LREAL#1.5").</summary>
         IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode);
 
+        /// <summary>Removes the language models put for the object (a POU or an application of the model).</summary>
+        void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
+
+        IPreCompileContext GetPrecompileContext(Guid applicationGuid);
+
     }
 }

@@ -1,9 +1,14 @@
 // Stand-in for the host platform: the pre-compiled state of an application or library.
+using System;
+
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IPreCompileContext
     {
         /// <summary>Empty for the project's own POUs, else the library the signature comes from.</summary>
         string LibraryPath { get; }
+
+        /// <summary>The scope of the POU (Guid.Empty: the application's global scope).</summary>
+        IPreCompileScope CreatePrecompileScope(Guid objectGuid);
     }
 }

@@ -68,5 +68,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         POINTER = Pointer,
         REFERENCE = Reference,
         VOID = Void,
+        Any,
+        None,
     }
 }

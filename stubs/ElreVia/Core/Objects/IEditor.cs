@@ -19,5 +19,8 @@ namespace _3S.ElreVia.Core.Objects
         bool CanExecuteStandardCommand(Guid commandGuid);
 
         void ExecuteStandardCommand(Guid commandGuid);
+
+        /// <summary>Reads the object again.</summary>
+        void Reload();
     }
 }

@@ -3,8 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Collections;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.NetworkImport.Dialogs {
     /// <summary>

@@ -3,7 +3,7 @@ using _3S.ElreVia.DeviceObject;
 using System.Windows.Forms;
 
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     // TreeTable Model
     #region TreeTable Model

@@ -1,8 +1,8 @@
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditorJ1939.Controls;
-using _3S.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
-using _3S.ElreVia.DeviceEditorJ1939.DAOLayer;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     [Serializable]
     public sealed class ConfigSignal : Signal

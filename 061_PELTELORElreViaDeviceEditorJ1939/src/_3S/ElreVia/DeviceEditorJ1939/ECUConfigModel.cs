@@ -4,7 +4,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.DeviceObject;
 using System;
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     /// <summary>
     /// View model for one controller's settings, read from and written back to the connector's host

@@ -6,7 +6,7 @@ using System.IO;
 using System.ComponentModel;
 
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     /// <summary>
     /// View model for the manager page; lists the database files found in the database folder and
@@ -95,7 +95,7 @@ namespace _3S.ElreVia.DeviceEditorJ1939
         /// Finds the stored database name among the files in the folder; if none matches, the
         /// default is left unchanged because the setter ignores null.
         /// </summary>
-        public override void LoadData(DeviceObject.IConnector con)
+        public override void LoadData(_3S.ElreVia.DeviceObject.IConnector con)
         {
             try
             {
@@ -103,7 +103,7 @@ namespace _3S.ElreVia.DeviceEditorJ1939
                 {
                     if (con.HostParameterSet.Contains(J1939Constants.MANAGER_DATABASE_NAME))
                     {
-                        DeviceObject.IParameter iPar = con.HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME);
+                        _3S.ElreVia.DeviceObject.IParameter iPar = con.HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME);
                         string DatabaseName = iPar.Value;
                         // Only the parameter's default value is recorded here; selection uses the
                         // current Value.
@@ -120,7 +120,7 @@ namespace _3S.ElreVia.DeviceEditorJ1939
             { }
         }
 
-        public override void SaveData(DeviceObject.IConnector con)
+        public override void SaveData(_3S.ElreVia.DeviceObject.IConnector con)
         {
             try
             {

@@ -1,7 +1,7 @@
-using _3S.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     public class SignalMultiSelectGroup
     {

@@ -1,8 +1,8 @@
 using System;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 
-namespace _3S.ElreVia.DeviceEditorJ1939
+namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {
     public class TransmissionSettings
     {

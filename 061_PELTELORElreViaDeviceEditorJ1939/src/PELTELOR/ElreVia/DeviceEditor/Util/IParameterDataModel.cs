@@ -1,7 +1,7 @@
 using System.ComponentModel;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
-namespace PELTELOR.ElreVia.DeviceEditor.Util
+namespace _3S.ElreVia.DeviceEditor.Util
 {
     /// <summary>
     /// generic interface to define default behaviour for data models that interact within the datasource of IoConfigTreeObjectConnector

@@ -1,8 +1,7 @@
 // Stand-in for the host platform: which parameter changed.
 using System;
-using _3S.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.DeviceEditor
+namespace _3S.ElreVia.DeviceObject
 {
     public class ParameterChangedEventArgs : EventArgs
     {

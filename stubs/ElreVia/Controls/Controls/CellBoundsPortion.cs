@@ -1,0 +1,9 @@
+// Stand-in for the host platform: which part of a cell a bounds request means.
+namespace _3S.ElreVia.Controls.Controls
+{
+    public enum CellBoundsPortion
+    {
+        Entire,
+        Text
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the host platform: a group box that can fold to its header (here always unfolded).
+using System.Windows.Forms;
+
+namespace _3S.ElreVia.Controls.Controls
+{
+    public class ExpandableGroupBox : GroupBox
+    {
+        public int ExpandedHeight { get; set; }
+
+        public string HeaderTooltip { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the host platform: which row of a tree-table model changed, was inserted or removed
+// (its parent, its index there, the row itself).
+using System;
+
+namespace _3S.ElreVia.Controls.Controls
+{
+    public class TreeTableModelEventArgs : EventArgs
+    {
+        public TreeTableModelEventArgs(ITreeTableNode parentNode, int nIndex, ITreeTableNode node)
+        {
+            ParentNode = parentNode;
+            Index = nIndex;
+            Node = node;
+        }
+
+        public ITreeTableNode ParentNode { get; }
+
+        public int Index { get; }
+
+        public ITreeTableNode Node { get; }
+    }
+}

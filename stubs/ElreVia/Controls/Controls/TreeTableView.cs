@@ -1,0 +1,198 @@
+// Stand-in for the host platform: the tree-table view. It shows its model's rows in a plain list
+// view, child rows indented below their parent (always expanded), each cell as its column's
+// renderer writes it. A click on an editable cell whose editor edits on one click sets the value
+// the editor accepts. The layout switches have no effect here.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace _3S.ElreVia.Controls.Controls
+{
+    public class TreeTableView : UserControl
+    {
+        private readonly ListView _list = new ListView { View = System.Windows.Forms.View.Details, FullRowSelect = true, Dock = DockStyle.Fill, HideSelection = false };
+        private readonly Dictionary<ITreeTableNode, TreeTableViewNode> _nodes = new Dictionary<ITreeTableNode, TreeTableViewNode>();
+        private readonly List<TreeTableViewNode> _rows = new List<TreeTableViewNode>();
+        private ITreeTableModel _model;
+        private int _nUpdate;
+
+        public TreeTableView()
+        {
+            Controls.Add(_list);
+            _list.SelectedIndexChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
+            _list.ColumnClick += (s, e) => ColumnClick?.Invoke(this, e);
+            _list.MouseClick += OnListMouseClick;
+            _list.MouseDown += (s, e) => OnMouseDown(e);
+        }
+
+        public event EventHandler SelectionChanged;
+
+        public event ColumnClickEventHandler ColumnClick;
+
+        public ITreeTableModel Model
+        {
+            get => _model;
+            set
+            {
+                if (_model != null)
+                {
+                    _model.Changed -= OnModelChanged;
+                    _model.Inserted -= OnModelChanged;
+                    _model.Removed -= OnModelChanged;
+                    _model.StructureChanged -= OnModelChanged;
+                }
+                _model = value;
+                if (_model != null)
+                {
+                    _model.Changed += OnModelChanged;
+                    _model.Inserted += OnModelChanged;
+                    _model.Removed += OnModelChanged;
+                    _model.StructureChanged += OnModelChanged;
+                }
+                _nodes.Clear();
+                Rebuild();
+            }
+        }
+
+        /// <summary>The root rows.</summary>
+        public IList<TreeTableViewNode> Nodes => _rows.Where(r => r.Parent == null).ToList();
+
+        public IList<TreeTableViewNode> SelectedNodes => _rows.Where(r => r.Selected).ToList();
+
+        public TreeTableViewNode FocusedNode => _list.FocusedItem?.Tag as TreeTableViewNode;
+
+        public bool ReadOnly { get; set; }
+
+        public bool AllowColumnReorder { get; set; }
+        public bool AutoRestoreSelection { get; set; }
+        public bool DoNotShrinkColumnsAutomatically { get; set; }
+        public bool ForceFocusOnClick { get; set; }
+        public bool GridLines { get => _list.GridLines; set => _list.GridLines = value; }
+        public ColumnHeaderStyle HeaderStyle { get => _list.HeaderStyle; set => _list.HeaderStyle = value; }
+        public bool HideSelection { get; set; }
+        public bool ImmediateEdit { get; set; }
+        public int Indent { get; set; } = 20;
+        public bool KeepColumnWidthsAdjusted { get; set; }
+        public bool MultiSelect { get => _list.MultiSelect; set => _list.MultiSelect = value; }
+        public bool NoSearchStrings { get; set; }
+        public bool OnlyWhenFocused { get; set; }
+        public bool OpenEditOnDblClk { get; set; }
+        public bool Scrollable { get => _list.Scrollable; set => _list.Scrollable = value; }
+        public bool ShowLines { get; set; }
+        public bool ShowPlusMinus { get; set; }
+        public bool ShowRootLines { get; set; }
+        public bool ToggleOnDblClk { get; set; }
+
+        public ITreeTableNode GetModelNode(TreeTableViewNode node) => node?.ModelNode;
+
+        public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
+
+        public void BeginUpdate()
+        {
+            _nUpdate++;
+        }
+
+        public void EndUpdate()
+        {
+            if (_nUpdate > 0 && --_nUpdate == 0)
+                Rebuild();
+        }
+
+        /// <summary>Removes the model.</summary>
+        public void Clear() => Model = null;
+
+        public void DistributeColumnWidths(int[] weights)
+        {
+            int total = weights.Sum();
+            for (int i = 0; i < _list.Columns.Count && i < weights.Length; i++)
+                _list.Columns[i].Width = Math.Max(20, Width * weights[i] / Math.Max(1, total));
+        }
+
+        public void SetColumnHeaderSortOrderIcon(int nColumnIndex, SortOrder order)
+        {
+            if (nColumnIndex < 0 || nColumnIndex >= _list.Columns.Count || _model == null)
+                return;
+            string name = _model.GetColumnName(nColumnIndex);
+            _list.Columns[nColumnIndex].Text = order == SortOrder.Ascending ? name + " ^" : order == SortOrder.Descending ? name + " v" : name;
+        }
+
+        public override void Refresh()
+        {
+            Rebuild();
+            base.Refresh();
+        }
+
+        private void OnModelChanged(object sender, TreeTableModelEventArgs e)
+        {
+            if (_nUpdate == 0)
+                Rebuild();
+        }
+
+        /// <summary>Shows the model's rows again; rows of the same model nodes keep their selection.</summary>
+        private void Rebuild()
+        {
+            var selected = new HashSet<ITreeTableNode>(_rows.Where(r => r.Selected).Select(r => r.ModelNode));
+            _rows.Clear();
+            _list.BeginUpdate();
+            try
+            {
+                _list.Items.Clear();
+                _list.Columns.Clear();
+                if (_model == null)
+                    return;
+                for (int c = 0; c < _model.ColumnCount; c++)
+                    _list.Columns.Add(_model.GetColumnName(c), 120, _model.GetColumnAlignment(c));
+                var seen = new HashSet<ITreeTableNode>();
+                AddRows(_model.Sentinel, null, 0, seen);
+                foreach (ITreeTableNode gone in _nodes.Keys.Where(k => !seen.Contains(k)).ToList())
+                    _nodes.Remove(gone);
+                foreach (TreeTableViewNode row in _rows)
+                    row.Item.Selected = selected.Contains(row.ModelNode);
+            }
+            finally
+            {
+                _list.EndUpdate();
+            }
+        }
+
+        private void AddRows(ITreeTableNode parent, TreeTableViewNode parentRow, int nDepth, HashSet<ITreeTableNode> seen)
+        {
+            for (int i = 0; i < parent.ChildCount; i++)
+            {
+                ITreeTableNode child = parent.GetChild(i);
+                if (child == null)
+                    continue;
+                seen.Add(child);
+                if (!_nodes.TryGetValue(child, out TreeTableViewNode row))
+                    _nodes[child] = row = new TreeTableViewNode(this, child, parentRow);
+                var texts = Enumerable.Range(0, _model.ColumnCount).Select(c => _model.GetRenderer(c)?.GetText(row, c) ?? Convert.ToString(child.GetValue(c))).ToArray();
+                texts[0] = new string(' ', 4 * nDepth) + texts[0];
+                row.Item = new ListViewItem(texts) { Tag = row };
+                _list.Items.Add(row.Item);
+                _rows.Add(row);
+                AddRows(child, row, nDepth + 1, seen);
+            }
+        }
+
+        private void OnListMouseClick(object sender, MouseEventArgs e)
+        {
+            ListViewHitTestInfo hit = _list.HitTest(e.Location);
+            var row = hit.Item?.Tag as TreeTableViewNode;
+            if (row == null || hit.SubItem == null || ReadOnly)
+                return;
+            int nColumn = hit.Item.SubItems.IndexOf(hit.SubItem);
+            ITreeTableViewEditor editor = _model.GetEditor(nColumn);
+            if (editor == null || !row.ModelNode.IsEditable(nColumn) || !editor.OneClickEdit(row, nColumn))
+                return;
+            bool bComplete = false;
+            using (Control control = editor.BeginEdit(row, nColumn, '\0', ref bComplete))
+            {
+                object value = control != null && bComplete ? editor.AcceptEdit(row, control) : null;
+                if (value != null)
+                    row.ModelNode.SetValue(nColumn, value);
+            }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the host platform: one shown row of a tree-table view (a row of its model).
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace _3S.ElreVia.Controls.Controls
+{
+    public class TreeTableViewNode
+    {
+        internal TreeTableViewNode(TreeTableView view, ITreeTableNode modelNode, TreeTableViewNode parent)
+        {
+            View = view;
+            ModelNode = modelNode;
+            Parent = parent;
+        }
+
+        internal ITreeTableNode ModelNode { get; }
+
+        internal ListViewItem Item { get; set; }
+
+        public TreeTableView View { get; }
+
+        /// <summary>Null for a root row.</summary>
+        public TreeTableViewNode Parent { get; }
+
+        public bool Selected
+        {
+            get => Item?.Selected ?? false;
+            set
+            {
+                if (Item != null)
+                    Item.Selected = value;
+            }
+        }
+
+        /// <summary>The model's value of each column.</summary>
+        public object[] CellValues => Enumerable.Range(0, View.Model?.ColumnCount ?? 0).Select(c => ModelNode.GetValue(c)).ToArray();
+
+        public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
+        {
+            if (Item == null || nColumnIndex >= Item.SubItems.Count)
+                return Rectangle.Empty;
+            return nColumnIndex == 0 ? Item.GetBounds(ItemBoundsPortion.Label) : Item.SubItems[nColumnIndex].Bounds;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for the host platform: the pre-compiled state of an application of a project. Its
+// global declarations are the objects below the application and the variables that IO mappings
+// create in it (mappings of the connectors whose application it is).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+
+namespace _3S.ElreVia.Host
+{
+    public class PreCompileContext : IPreCompileContext, IPreCompileScope
+    {
+        private sealed class IdentifierInfo : IIdentifierInfo
+        {
+            public UniversalIdentifierInfoFlags Flags => default(UniversalIdentifierInfoFlags);
+
+            public IVariable Variable => null;
+
+            public ISignature Signature => null;
+
+            public string Name { get; set; }
+        }
+
+        private readonly Guid _applicationGuid;
+
+        public PreCompileContext(Guid applicationGuid)
+        {
+            _applicationGuid = applicationGuid;
+        }
+
+        public string LibraryPath => string.Empty;
+
+        public IPreCompileScope CreatePrecompileScope(Guid objectGuid) => this;
+
+        public IIdentifierInfo[] GetAllDeclarations()
+        {
+            var names = new List<string>();
+            IObjectManager mgr = SystemInstances.ObjectMgr;
+            foreach (IProject project in SystemInstances.Engine.Projects.Projects)
+            {
+                if (!mgr.GetAllObjects(project.Handle).Contains(_applicationGuid))
+                    continue;
+                names.AddRange(mgr.GetMetaObjectStub(project.Handle, _applicationGuid).SubObjectGuids.Select(g => mgr.GetMetaObjectStub(project.Handle, g).Name));
+                foreach (Guid guid in mgr.GetAllObjects(project.Handle))
+                {
+                    if (!(mgr.GetObjectToRead(project.Handle, guid).Object is IDeviceObject device))
+                        continue;
+                    foreach (IConnector connector in device.Connectors)
+                        if ((connector as IIoProvider)?.GetApplication()?.ObjectGuid == _applicationGuid && connector.HostParameterSet is IParameterSet set)
+                            foreach (IParameter parameter in ((DeviceConnector)connector)._parameters)
+                                CreatedVariables(parameter, names);
+                }
+            }
+            return names.Distinct().Select(n => (IIdentifierInfo)new IdentifierInfo { Name = n }).ToArray();
+        }
+
+        private static void CreatedVariables(IDataElement element, List<string> names)
+        {
+            foreach (IVariableMapping mapping in element.IoMapping.VariableMappings)
+                if (mapping.CreateVariable)
+                    names.Add(mapping.Variable);
+            if (element.HasSubElements)
+                foreach (IDataElement sub in element.SubElements)
+                    CreatedVariables(sub, names);
+        }
+    }
+}
