@@ -5,9 +5,12 @@
 //                                             batch arguments on the active view (as --executecommand does)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
+//   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
+//                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -18,6 +21,8 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Printing;
 using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.ProjectCompare;
 
@@ -44,6 +49,7 @@ namespace HostRunner
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).ToArray());
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     default:
                         return 2;
@@ -139,6 +145,60 @@ namespace HostRunner
                 bitmap.Save(file, ImageFormat.Png);
             }
             Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            return 0;
+        }
+
+        /// <summary>As the device editor does: each connector of the device gets the editor of the
+        /// connector-editor factory with the highest match (none below 0), joined to the device
+        /// through the editor frame and reloaded; its pages are shown in the tabs of one window.</summary>
+        public static List<IConnectorEditor> OpenDeviceEditor(string devicePath, out ConnectorEditorFrame frame, out Form form)
+        {
+            IMetaObjectStub stub = Program.Find(devicePath);
+            var device = (IDeviceObject)ObjectMgr.GetObjectToRead(Project, stub.ObjectGuid).Object;
+            frame = new ConnectorEditorFrame(Project, stub.ObjectGuid);
+            var factories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IConnectorEditorFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(g)).ToList();
+            var editors = new List<IConnectorEditor>();
+            var tabs = new TabControl { Dock = DockStyle.Fill };
+            form = new Form { Text = stub.Name, Width = 900, Height = 600 };
+            form.Controls.Add(tabs);
+            foreach (IConnector connector in device.Connectors)
+            {
+                IConnectorEditorFactory factory = factories.Where(f => f.GetMatch(device, connector) >= 0).OrderByDescending(f => f.GetMatch(device, connector)).FirstOrDefault();
+                IConnectorEditor editor = factory?.Create(device, connector, null);
+                if (editor == null)
+                    continue;
+                editor.ConnectorId = connector.ConnectorId;
+                editor.ConnectorEditorFrame = frame;
+                var pages = editor as IBaseDeviceEditor;
+                pages?.Reload();
+                foreach (IEditorPage page in pages?.Pages ?? new IEditorPage[0])
+                {
+                    var tab = new TabPage(page.PageName);
+                    page.Control.Dock = DockStyle.Fill;
+                    tab.Controls.Add(page.Control);
+                    tabs.TabPages.Add(tab);
+                }
+                editors.Add(editor);
+            }
+            form.Show();
+            Application.DoEvents();
+            return editors;
+        }
+
+        private static int DeviceEditor(string devicePath, bool bSave)
+        {
+            List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
+            foreach (IConnectorEditor editor in editors)
+                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", ((editor as IBaseDeviceEditor)?.Pages ?? new IEditorPage[0]).Select(p => p.PageName))}");
+            if (bSave)
+            {
+                foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())
+                    editor.Save(true);
+                frame.Save();
+                Console.WriteLine("saved " + devicePath);
+            }
+            form.Close();
             return 0;
         }
 

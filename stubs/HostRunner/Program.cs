@@ -263,7 +263,7 @@ namespace HostRunner
             var languageModelMgr = (LanguageModelManager)SystemInstances.LanguageModelMgr;
             languageModelMgr.Compile(application.ObjectGuid);
             foreach (var put in languageModelMgr.PutModels)
-                Console.WriteLine($"== {((IObject)put.Key).MetaObject?.Name} (put before compile)\n{put.Value}");
+                Console.WriteLine($"== {(put.Key as IObject)?.MetaObject?.Name ?? put.Key.GetType().Name} (put before compile)\n{put.Value}");
             foreach (IObject obj in new ObjectManagerUtilities().GetAllObjects(Project, typeof(ILanguageModelProvider), application.ObjectGuid))
                 Console.WriteLine($"== {obj.MetaObject.Name}\n{LanguageModelManager.GetModel((ILanguageModelProvider)obj) ?? "(no language model)"}");
         }

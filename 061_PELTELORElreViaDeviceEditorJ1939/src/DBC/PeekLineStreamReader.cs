@@ -6,8 +6,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
 {
     /// <summary>
     /// Reads a text file line by line and lets the parsers look at the next line before one of them
-    /// takes it. CurrentLine counts the lines taken, so after ReadLine it is the number of the line
-    /// just read.
+    /// takes it. Lines come without leading and trailing white space (signal lines are indented in
+    /// DBC files). CurrentLine counts the lines taken, so after ReadLine it is the number of the
+    /// line just read.
     /// </summary>
     public class PeekLineStreamReader : IDisposable
     {
@@ -34,7 +35,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
         {
             if (!_bPeeked)
             {
-                _peeked = _reader.ReadLine();
+                _peeked = _reader.ReadLine()?.Trim();
                 _bPeeked = true;
             }
             return _peeked;

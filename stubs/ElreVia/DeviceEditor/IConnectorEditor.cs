@@ -4,8 +4,9 @@ namespace _3S.ElreVia.DeviceEditor
 {
     public interface IConnectorEditor
     {
-        IConnectorEditorFrame ConnectorEditorFrame { get; }
+        /// <summary>Set by the device editor before the first Reload.</summary>
+        IConnectorEditorFrame ConnectorEditorFrame { get; set; }
 
-        int ConnectorId { get; }
+        int ConnectorId { get; set; }
     }
 }
