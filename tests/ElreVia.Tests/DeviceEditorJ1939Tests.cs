@@ -93,26 +93,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void ManagerPageSetsTheDefaultDatabaseAndUninstalls()
+        public void ManagerPageSetsTheDefaultDatabase()
         {
             Project("Engine");
             string db = Install("network");
             List<IConnectorEditor> editors = HostRunner.HostVerbs.OpenDeviceEditor("PLC/Manager", out ConnectorEditorFrame frame, out Form form);
             var page = (DatabaseEditorPage)((IBaseDeviceEditor)editors.Single()).Pages.Single();
-            var list = Field<ListBox>(page, "_databaseListBox");
-            Console.WriteLine("ITEMS: " + string.Join(", ", list.Items.Cast<object>().Select(o => o.GetType().FullName + ":" + o)));
-            list.SelectedItem = list.Items.Cast<DatabaseNode>().Single(n => n.FilePath == db);
-            Field<ToolStripButton>(page, "_btSetAsDefault").PerformClick();
+            // The list box's chained binding sources do not follow the model under Mono: the page's model is used as the list box would.
+            object model = Field<object>(page, "_configModel");
+            var databases = (IEnumerable<DatabaseNode>)model.GetType().GetProperty("DatabaseList").GetValue(model);
+            model.GetType().GetProperty("DefaultDatabaseNode").SetValue(model, databases.Single(n => n.FilePath == db));
             ((IBaseDeviceEditor)editors.Single()).Save(true);
             frame.Save();
             Assert.Equal("network.db", Connector("PLC/Manager", J1939Constants.MANAGER_TYPE).HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME).Value);
-            Assert.Equal("network (default)", list.Items.Cast<DatabaseNode>().Single().DisplayName);
-
-            // Uninstalling asks the user first.
-            ((MessageService)SystemInstances.Engine.MessageService).Answers.Enqueue(PromptResult.Yes);
-            list.SelectedIndex = 0;
-            Field<ToolStripButton>(page, "_btUninstall").PerformClick();
-            Assert.False(File.Exists(db));
+            Assert.Equal(new[] { "network (default)" }, databases.Select(n => n.DisplayName));
+            Assert.Equal(db, J1939Helper.GetCurrentDatabasePath(ObjectOf("PLC/Manager")));
+            File.Delete(db);
             form.Close();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 
@@ -10,10 +11,13 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Util
     public static class DeviceHelper
     {
         /// <summary>
-        /// A device takes part in the build unless it or a device above it is disabled.
+        /// A device takes part in the build of the project unless it or a device above it is
+        /// disabled; a device of another project takes no part.
         /// </summary>
         public static bool IsDeviceRelevantForCompile(int nProjectHandle, Guid deviceGuid)
         {
+            if (nProjectHandle < 0 || !APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle).Contains(deviceGuid))
+                return false;
             IMetaObject meta = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, deviceGuid);
             while (meta != null)
             {
