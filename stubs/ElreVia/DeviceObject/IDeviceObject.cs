@@ -18,5 +18,7 @@ namespace _3S.ElreVia.DeviceObject
         bool Disable { get; }
 
         ICommunicationSettings CommunicationSettings { get; }
+        /// <summary>The interfaces of the devices that may be inserted below this one at the position.</summary>
+        string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }
 }

@@ -15,6 +15,8 @@ namespace _3S.ElreVia.Core.Components
 
         public string Name { get; }
 
+        public string ProfileName => Name;
+
         private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
 
         public VersionConstraint GetVersionConstraint(Guid plugInGuid)

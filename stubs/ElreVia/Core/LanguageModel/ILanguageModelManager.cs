@@ -38,6 +38,10 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Raised before the compile information of all applications is cleared.</summary>
         event EventHandler BeforeClearAll;
+        /// <summary>Removes the language models put for the object (a POU or an application of the model).</summary>
+        void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
+
+        IPreCompileContext GetPrecompileContext(Guid applicationGuid);
 
     }
 }
