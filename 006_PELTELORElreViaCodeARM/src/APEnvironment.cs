@@ -1,8 +1,8 @@
 using System;
 
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.CodeARM
 {
@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.CodeARM
 		{
 			// All injected properties are filled in here, so the bag is usable as soon as its
 			// construction returns.
-			Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+			_3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
 		}
 		
 		/// <summary>

@@ -2,10 +2,10 @@ using System;
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.TargetSettings;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.TargetSettings; (not in the host stand-in; nothing of it is used)
 
 
 namespace PELTELOR.ElreVia.CodeARM
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.CodeARM
                 // index-based lookups stay aligned.
                 if (!Adapter.IsScalar(tc) && !bIsUnion) {
                     tc = TypeClass.DWORD; // fall-back, error will be reported anyway
-                    AppendError("Structured value types not allowed in external function calls");
+                    AddError("Structured value types not allowed in external function calls");
                 }
                 m_tcInputs.Add(tc);
             }
@@ -367,15 +367,15 @@ namespace PELTELOR.ElreVia.CodeARM
             IRegister tmp = AllocateRegister(TypeClass.POINTER);
 
             // Dereference FB pointer to find instance pointer storage (vtbl)
-            CodeLoad(TypeClass.POINTER, R_IP, null, 0, tmp);
+            CodeLoad(TypeClass.POINTER, R_IP, null, 0, tmp, -1);
             // The word just below the pointed-to object holds the offset that is added to R_IP.
-            CodeLoad(TypeClass.POINTER, tmp, null, (Int32)(-4), tmp); // vtbl pointer at parameter pointer - 4
+            CodeLoad(TypeClass.POINTER, tmp, null, (Int32)(-4), tmp, -1); // vtbl pointer at parameter pointer - 4
 
             // Calculate instance pointer
             CodeOperator(Operator.ADD, TypeClass.DINT, R_IP, tmp, ref R_IP);
 
             // Set instance pointer
-            CodeStore(TypeClass.POINTER, R_FP, null, nInstancePtrOffset, R_IP);
+            CodeStore(TypeClass.POINTER, R_FP, null, nInstancePtrOffset, R_IP, -1);
 
             FreeRegister(tmp);
         }
@@ -470,7 +470,7 @@ namespace PELTELOR.ElreVia.CodeARM
                     // get rvalue of assign expression
                     rvalue = FrontEnd.Generate(iArgExpr.RValue);
                     // Fake ptr to union case
-                    if (bFakeUnion) CodeLoad(TypeClass.DWORD, rvalue, null, 0, rvalue);
+                    if (bFakeUnion) CodeLoad(TypeClass.DWORD, rvalue, null, 0, rvalue, -1);
                 }
                 // Whatever register the frontend chose, after this block the argument sits in the
                 // register GetParameterRegister assigned. Registers that are not the target are
@@ -494,10 +494,10 @@ namespace PELTELOR.ElreVia.CodeARM
                             FreeRegister(rvalue);
                             if (bAsRealDirectly) {
                                 CodeMoveFPUToGPR(rvalue, tmpParameterRegister);
-                                CodeStore(TypeClass.REAL, R_SP, null, curStackOffset, pptmp);
+                                CodeStore(TypeClass.REAL, R_SP, null, curStackOffset, pptmp, -1);
                             } else {
                                 CodeMove(rvalue, tmpParameterRegister);
-                                CodeStore(TypeClass.DWORD, R_SP, null, curStackOffset, pptmp);
+                                CodeStore(TypeClass.DWORD, R_SP, null, curStackOffset, pptmp, -1);
                             }
                             // The spilled upper word uses the first 4 bytes of the stack area.
                             // GetParameterStackSize counted those same 4 bytes for this case.
@@ -541,7 +541,7 @@ namespace PELTELOR.ElreVia.CodeARM
                         }
                     }
 
-                    CodeStore(tc, R_SP, null, curStackOffset, rvalue);
+                    CodeStore(tc, R_SP, null, curStackOffset, rvalue, -1);
                     // Each stack argument advances by 4 bytes, or by 8 for L-types. This must
                     // match GetParameterStackSize, or stores could run past the allocated area.
                     curStackOffset += 4;
@@ -578,7 +578,7 @@ namespace PELTELOR.ElreVia.CodeARM
                     tcReturn = output.CompiledType.DeRefType.Class;
                 }
                 if (!Adapter.IsScalar(tcReturn)) {
-                    AppendError("Structured return value not allowed in external function calls");
+                    AddError("Structured return value not allowed in external function calls");
                     tcReturn = TypeClass.DWORD; // fall-back, error will be reported anyway
                 }
             } else {

@@ -1,6 +1,6 @@
 using System;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeARM
 {
@@ -807,7 +807,7 @@ namespace PELTELOR.ElreVia.CodeARM
 		/// Joins a error message into the compiled code.
 		/// </summary>
 		/// <param name="stError">Error message</param>
-		public void AppendError(string stError)
+		public void AddError(string stError)
 		{
 			m_code.AppendEntry(new StringEntry(StringEntryType.Error, stError));
 		}

@@ -3,29 +3,29 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Data;
-using PELTELOR.ElreVia.Core.Trace;
-using PELTELOR.ElreVia.XmlSerialization;
-using PELTELOR.ElreVia.Core.CommandLine;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Project;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.FileManagement;
-using PELTELOR.ElreVia.Core.Forcing;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.IntelHexFormatFileLib;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Commands;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Core.Data; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Trace; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.XmlSerialization; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.CommandLine; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Device;
+// using _3S.ElreVia.Core.Project; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Components;
+// using _3S.ElreVia.Core.FileManagement; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Forcing; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.IntelHexFormatFileLib; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Application; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Commands;
 
 
 
-using PELTELOR.ElreVia.Core.Statechart;
+// using _3S.ElreVia.Core.Statechart; (not in the host stand-in; nothing of it is used)
 
 
-using PELTELOR.ElreVia.FunctionBlockControl;
-using PELTELOR.ElreVia.Core.Session;
+// using _3S.ElreVia.FunctionBlockControl; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Session; (not in the host stand-in; nothing of it is used)
 
 
 
@@ -355,7 +355,7 @@ namespace PELTELOR.ElreVia.CodeARM
 			// there.
 			m_PrologPushInstructions = new MultipleInstructionEntry();
 			m_PrologPushInstructions.AddInstruction(NopCode);	// Push GP-Regs
-			if (_FPUType != RealFPUType.FPUTypeNone)
+			if (_FPUType != FPUType.None)
 				m_PrologPushInstructions.AddInstruction(NopCode);	// Push FP-Regs
 			m_code.AppendEntry(m_PrologPushInstructions);
 		}
@@ -389,7 +389,7 @@ namespace PELTELOR.ElreVia.CodeARM
 			m_mieTryCatchStack.Push(mie);
 
 			mie.AddInstruction(NopCode);	// Push GP-Regs
-			if (_FPUType != RealFPUType.FPUTypeNone)
+			if (_FPUType != FPUType.None)
 				mie.AddInstruction(NopCode);	// Push FP-Regs
 			m_code.AppendEntry(mie);
 			m_globaldatainfo.Invalidate();
@@ -406,7 +406,7 @@ namespace PELTELOR.ElreVia.CodeARM
 			bool bPopStack = false;
 
 			#region "Push and pop floating point registers"
-			if (_FPUType != RealFPUType.FPUTypeNone)
+			if (_FPUType != FPUType.None)
 			{
 				ArrayList al = RegMan.GetRegisterList(RegisterType.FloatingPoint);
 				uint nStart = uint.MaxValue, nEnd = uint.MaxValue, nRegs = 0;
@@ -557,7 +557,7 @@ namespace PELTELOR.ElreVia.CodeARM
 			if (_bCEStack && bVersionGreaterEqualV35700)
 				nRegCount = 1;
 			MultipleInstructionEntry mie = m_mieTryCatchStack.Pop();
-			if (_FPUType != RealFPUType.FPUTypeNone)
+			if (_FPUType != FPUType.None)
 			{
 				uint nStart = 0, nEnd = 0;
 				int size = 0;

@@ -1,9 +1,9 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.TargetSettings;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.TargetSettings; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 
 using System;
 using System.IO;
@@ -195,14 +195,14 @@ namespace PELTELOR.ElreVia.CodeARM
 					if (bVersionGreaterEqualV351400)
 					{
 						CodePush(R_FP);							
-						CodeLoadConstant(CodegeneratorConstants.STACKMARKER32, TypeClass.DWORD, R_GP);
+						CodeLoadConstant(CGConstants.STACKMARKER32, TypeClass.DWORD, R_GP);
 						CodePush(R_GP);
 						CodeLoadConstant(0, TypeClass.DWORD, R_GP);
 					}
 					else
 					{
 						CodePush(R_FP);
-						CodeLoadConstant(CodegeneratorConstants.STACKMARKER32, TypeClass.DWORD, R_FP);	
+						CodeLoadConstant(CGConstants.STACKMARKER32, TypeClass.DWORD, R_FP);	
 						CodePush(R_FP);
 						CodeLoadConstant(0, TypeClass.DWORD, R_FP);	
 					}

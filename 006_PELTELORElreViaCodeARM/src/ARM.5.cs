@@ -1,10 +1,10 @@
 using System;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Components;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeARM
 {

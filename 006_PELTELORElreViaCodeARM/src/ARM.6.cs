@@ -1,9 +1,9 @@
 using System;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.CodeFramework;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.CodeFramework; (not in the host stand-in; nothing of it is used)
 
-using PELTELOR.ElreVia.RiscGeneric;
+// using _3S.ElreVia.RiscGeneric; (not in the host stand-in; nothing of it is used)
 
 
 namespace PELTELOR.ElreVia.CodeARM

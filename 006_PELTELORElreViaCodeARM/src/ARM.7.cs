@@ -2,8 +2,8 @@ namespace PELTELOR.ElreVia.CodeARM {
 	using System;
 	using System.Diagnostics;
 
-	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Utilities;
+	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Utilities;
 
 	public partial class ARM : IRiscBackEnd13, IRiscBackEnd12, IRiscBackEnd11, IRiscBackEnd10, IRiscBackEnd9, IRiscBackEnd8, IRiscBackEnd7,
 		IRiscBackEnd6, IRiscBackEnd5, IRiscBackEnd4, IRiscBackEnd3, IRiscBackEnd2, IRiscBackEnd, IRiscBackEndDirectCall, IRiscBackEndDisassembler,

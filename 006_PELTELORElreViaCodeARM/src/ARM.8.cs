@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq; 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.DeclarationModel;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Core.DeclarationModel; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeARM
 {

@@ -1,6 +1,6 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.TargetSettings;
 
 using System;
 using System.Collections;
@@ -345,7 +345,7 @@ public partial class ARM
   /// <summary>
   /// Setup only ever sets None or Double. Single is never chosen here.
   /// </summary>
-  public enum FPUType{ None, Single, Double}
+  // public enum FPUType{ None, Single, Double}  -- a second copy: ARM.10.cs declares FPUType in this class
   private FPUType _FPUType = FPUType.None;
   private bool _bAtomicReadWrite64;
   private bool _bCEStack;

@@ -1,8 +1,8 @@
 using System;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 
 
 namespace PELTELOR.ElreVia.CodeARM

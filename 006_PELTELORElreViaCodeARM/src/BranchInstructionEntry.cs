@@ -2,7 +2,7 @@ namespace PELTELOR.ElreVia.CodeARM
 {
 	using System.Diagnostics;
 	
-	using PELTELOR.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.LanguageModel;
 
 	/// <summary>
 	/// Summary description for BranchInstructionEntry.

@@ -1,13 +1,14 @@
-using PELTELOR.ElreVia.Core.Diagnostics;
-using PELTELOR.ElreVia.Utilities;
+// using _3S.ElreVia.Core.Diagnostics; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
 using System;
+using Core = _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.CodeARM
 {
     /// <summary>
     /// Stores the local target settings.
     /// </summary>
-    [PELTELOR.ElreVia.Core.Components.TypeGuid("{616F164D-BCD9-424B-BE4C-C142D203B7C4}")]
+    [_3S.ElreVia.Core.Components.TypeGuid("{616F164D-BCD9-424B-BE4C-C142D203B7C4}")]
     class LocalTargetSettings : Core.TargetSettings.ITargetSettingsUser
     {
         /// <summary>
@@ -74,9 +75,9 @@ namespace PELTELOR.ElreVia.CodeARM
     /// <summary>
     /// Provides the TargetSettings of the built-in code generator CodeARM...
     /// </summary>
-    [PELTELOR.ElreVia.Core.Components.TypeGuid("{90176A58-F1F7-4810-91A5-A8F3D2A2373D}")]
-    [PELTELOR.ElreVia.Core.Components.SystemInterface("PELTELOR.ElreVia.CodeARM.TargetSettings.ITargetSettingsProvider")]
-    public class CodeARMTargetSettingsProvider : PELTELOR.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
+    [_3S.ElreVia.Core.Components.TypeGuid("{90176A58-F1F7-4810-91A5-A8F3D2A2373D}")]
+    [_3S.ElreVia.Core.Components.SystemInterface("PELTELOR.ElreVia.CodeARM.TargetSettings.ITargetSettingsProvider")]
+    public class CodeARMTargetSettingsProvider : _3S.ElreVia.Core.Components.ISystemInstanceRequiresInitialization
     {
        
         #region Fields / Constructors

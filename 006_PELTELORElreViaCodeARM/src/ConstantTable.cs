@@ -4,8 +4,8 @@ namespace PELTELOR.ElreVia.CodeARM
 	using System.Text;
 	using System.Diagnostics;
 
-	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Utilities;
+	using _3S.ElreVia.Core.LanguageModel;
 
 
 	#region ConstantTableEntryEqualityComparer class

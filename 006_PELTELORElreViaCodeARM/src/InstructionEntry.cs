@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeARM
 {

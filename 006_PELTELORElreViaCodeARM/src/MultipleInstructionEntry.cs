@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.CodeARM
 	using System.Text;
 	using System.Collections;	
 
-	using PELTELOR.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.LanguageModel;
 	
 	/// <summary>
 	/// A set of ARM instructions.

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeARM
 {

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.CodeARM
 	using System.Text;
 	using System.Diagnostics;
 
-	using PELTELOR.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.LanguageModel;
 	
 	/// <summary>
 	/// Represents a foreign string (e.g. a message).

@@ -24,7 +24,8 @@
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
 //   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints
+//                                          settings of the device's type): its listing, code, relocations, breakpoints,
+//                                          and the back end's disassembly of the code where it has one
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -394,6 +395,11 @@ namespace HostRunner
                 Console.WriteLine($"relocation: area {relocation.Key} at {relocation.Value:X4}");
             foreach (var breakpoint in code.Breakpoints)
                 Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+            if (frontEnd.BackEnd is IRiscBackEndDisassembler disassembler)
+            {
+                Console.WriteLine("disassembly of the code:");
+                disassembler.DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, Console.Out);
+            }
         }
 
         /// <summary>As the refactoring service does for objects that the compiler does not edit: each

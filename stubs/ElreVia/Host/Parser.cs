@@ -80,6 +80,10 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => null;
+
+            public ICompiledType BaseType => null;
+
+            public int Size(IScope scope) => new RiscCodeAdapter().GetTypeSize(Class);
         }
 
         private sealed class Expression : IExpression

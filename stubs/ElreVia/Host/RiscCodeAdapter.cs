@@ -8,11 +8,13 @@ using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCodeAdapter : ICodeAdapter
+    public class RiscCodeAdapter : ICodeAdapter4
     {
         private int _nLabels;
 
         public string POUName { get; set; }
+
+        public ICompiledPOU CurrentPOU { get; set; }
 
         public List<string> Errors { get; } = new List<string>();
 
@@ -70,6 +72,8 @@ namespace _3S.ElreVia.Host
                     return false;
             }
         }
+
+        public bool IsLikeScalar(ICompiledType type) => IsScalar(type.Class);
 
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
     }

@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the compiled code a RISC back end builds for one POU: its
 // entries in order, its labels (where defined, which entries use them) and breakpoints. Generate
 // resolves the labels and writes the code, its relocations and the breakpoints' successors;
-// Listing gives each entry's disassembly at its address.
+// Listing gives each entry's disassembly at its address. Its breakpoints are found by their code
+// offset, as the host's breakpoint list does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +12,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList
+    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList, IBreakpointList
     {
         private readonly IRiscBackEnd _backEnd;
         private readonly List<IRiscCompiledCodeEntry> _entries = new List<IRiscCompiledCodeEntry>();
@@ -35,6 +36,12 @@ namespace _3S.ElreVia.Host
         public IList<IRiscCompiledCodeEntry> InstructionList => _entries;
 
         public IDictionary<string, IRiscLabel> LabelTable => _labels;
+
+        public uint CurrentOffset => (uint)Offset(_entries.Count);
+
+        public IBreakpoint PendingBreakpoint => _pending;
+
+        public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
 
         /// <summary>A pending breakpoint goes to the next instruction appended.</summary>
         public void AppendEntry(IRiscCompiledCodeEntry entry)
@@ -137,7 +144,7 @@ namespace _3S.ElreVia.Host
             public void Use(int nIndex) => _usages.Add(nIndex);
         }
 
-        public sealed class Breakpoint : IBreakpoint
+        public sealed class Breakpoint : IBreakpoint2
         {
             public Breakpoint(IExprement expr)
             {
@@ -150,6 +157,10 @@ namespace _3S.ElreVia.Host
             public int Offset { get; set; } = -1;
 
             public List<int> Successors { get; } = new List<int>();
+
+            public int AreaGPRegister { get; set; } = -1;
+
+            public int OffsetGPRegister { get; set; }
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
         }

@@ -28,6 +28,8 @@ namespace _3S.ElreVia.Host
             backEnd.Initialize(this, Adapter, Scope);
         }
 
+        public IRiscBackEnd BackEnd => _backEnd;
+
         public RiscCodeAdapter Adapter { get; } = new RiscCodeAdapter();
 
         public RiscScope Scope { get; }
@@ -36,6 +38,7 @@ namespace _3S.ElreVia.Host
         public RiscCompiledCode Compile(StPou pou)
         {
             Adapter.POUName = pou.Name;
+            Adapter.CurrentPOU = pou;
             int errors = Adapter.Errors.Count;
             _backEnd.GeneratePOUProlog(pou.IsProgram, pou.FrameSize, StPou.DataArea, pou);
             Block(pou.Statements);
@@ -52,6 +55,8 @@ namespace _3S.ElreVia.Host
         public IRegisterManager CreateDefaultRegisterManager() => new RegisterManager();
 
         public IRiscCompiledCode CreateDefaultCompiledCode() => new RiscCompiledCode(_backEnd);
+
+        public IRegister Generate(IExpression expr) => Expression((StPou.Node)expr);
 
         private void Block(IEnumerable<StPou.Statement> statements)
         {
@@ -123,8 +128,10 @@ namespace _3S.ElreVia.Host
                 return reg;
             }
             var right = (StPou.Node)node.Operands[1];
-            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref reg, false))
-                return reg;
+            // A comparison of reals gives its BOOL in a register of the result's kind.
+            IRegister dest = Adapter.IsReal(tc) && !Adapter.IsReal(node.Class) ? _backEnd.AllocateRegister(node.Class) : reg;
+            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref dest, false))
+                return Result(reg, dest);
             if (right.Variable != null && _backEnd is IRiscBackEndWithMemoryOperands2 memory && memory.IsMemoryOperand(right, tc, node.Code))
             {
                 memory.CodeRegisterMemoryOperatorEx(node.Code, tc, ref reg, right);
@@ -134,11 +141,21 @@ namespace _3S.ElreVia.Host
             if (other == null)
             {
                 _backEnd.FreeRegister(reg);
+                if (dest != reg)
+                    _backEnd.FreeRegister(dest);
                 return null;
             }
-            _backEnd.CodeOperator(node.Code, tc, reg, other, ref reg);
+            _backEnd.CodeOperator(node.Code, tc, reg, other, ref dest);
             _backEnd.FreeRegister(other);
-            return reg;
+            return Result(reg, dest);
+        }
+
+        /// <summary>The result's register; the operand's register is freed when the result has one of its own.</summary>
+        private IRegister Result(IRegister reg, IRegister dest)
+        {
+            if (dest != reg)
+                _backEnd.FreeRegister(reg);
+            return dest;
         }
 
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>

@@ -1,7 +1,9 @@
 // Stand-in for the host platform: the scope of the RISC code generator: the signatures of the
 // runtime functions the application links (the back end's FunctionsToLinkAlways), each with the
-// slot of the function's address in the function area.
+// slot of the function's address in the function area and its place in the list as its id; and
+// the compiler defines of the application (none unless added).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -19,6 +21,12 @@ namespace _3S.ElreVia.Host
         }
 
         public ISignature[] FindSignature(string stName) => _functions.Where(s => string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
+
+        public HashSet<string> Defines { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public ISignature this[int nSignatureId] => nSignatureId >= 0 && nSignatureId < _functions.Length ? _functions[nSignatureId] : null;
+
+        public bool IsDefined(string stDefine) => Defines.Contains(stDefine);
 
         private sealed class Signature : ISignature
         {
@@ -42,6 +50,13 @@ namespace _3S.ElreVia.Host
             public bool HasAttribute(string stAttribute) => false;
 
             public string GetAttributeValue(string stAttribute) => null;
+
+            /// <summary>The stand-in does not know the runtime functions' parameters or flags.</summary>
+            public IVariable[] AllInputs => new IVariable[0];
+
+            public IVariable[] Outputs => new IVariable[0];
+
+            public bool GetFlag(SignatureFlag flag) => false;
         }
     }
 }

@@ -4,7 +4,8 @@
 // blocks of elementary types up to 32 bits ("x AT %MB<n> : type" places x at byte n of the memory area),
 // assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD, NOT,
 // parentheses, numbers (16#.. too), TRUE and FALSE. A binary operator works in the larger of its
-// operands' types (a number takes the other's); a comparison gives BOOL.
+// operands' types (a number takes the other's, a REAL's value being the bits of the real); a
+// comparison gives BOOL.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +14,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class StPou : ICompiledPOU
+    public class StPou : ICompiledPOU5
     {
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
@@ -41,6 +42,30 @@ namespace _3S.ElreVia.Host
         public List<Variable> Variables { get; } = new List<Variable>();
 
         public List<Statement> Statements { get; } = new List<Statement>();
+
+        /// <summary>The stand-in's scope holds no signatures of POUs.</summary>
+        public int SignatureId => -1;
+
+        public int CodeGeneratorStackSize { get; set; }
+
+        public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) =>
+            ((RiscCompiledCode.Breakpoint)bp).Expression is Statement statement ? new SourcePosition(this, statement.Line) : null;
+
+        /// <summary>The statement that starts on the line (counted from 1), or null.</summary>
+        public Statement FindStatement(int nLine) => FindStatement(Statements, nLine);
+
+        private static Statement FindStatement(IEnumerable<Statement> statements, int nLine)
+        {
+            foreach (Statement statement in statements ?? new Statement[0])
+            {
+                if (statement.Line == nLine)
+                    return statement;
+                Statement inner = FindStatement(statement.Then, nLine) ?? FindStatement(statement.Else, nLine);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
+        }
 
         public static StPou Parse(string stText) => new StPou(stText);
 
@@ -108,7 +133,7 @@ namespace _3S.ElreVia.Host
             var statements = new List<Statement>();
             while (_pos < _tokens.Count && !ends.Any(e => Peek(e)))
             {
-                var statement = new Statement { Text = _lines[_tokens[_pos].Value].Trim() };
+                var statement = new Statement { Text = _lines[_tokens[_pos].Value].Trim(), Line = _tokens[_pos].Value + 1 };
                 if (Is("IF"))
                 {
                     statement.Condition = Expression();
@@ -183,8 +208,15 @@ namespace _3S.ElreVia.Host
             return new Node(Find(Identifier()));
         }
 
-        /// <summary>A number takes the type it is used with.</summary>
-        private static Node Typed(Node node, TypeClass tc) => node.IsLiteral ? new Node(node.Value, tc) : node;
+        /// <summary>A number takes the type it is used with; as a REAL its value is the bits of the real.</summary>
+        private static Node Typed(Node node, TypeClass tc)
+        {
+            if (!node.IsLiteral)
+                return node;
+            if (tc == TypeClass.Real && node.Class != tc)
+                return new Node(BitConverter.ToInt32(BitConverter.GetBytes((float)node.Value), 0), tc);
+            return new Node(node.Value, tc);
+        }
 
         private TypeClass Type()
         {
@@ -246,6 +278,9 @@ namespace _3S.ElreVia.Host
         public sealed class Statement : IExprement
         {
             public string Text { get; set; }
+
+            /// <summary>The line the statement starts on (counted from 1).</summary>
+            public int Line { get; set; }
 
             public Variable Target { get; set; }
 
@@ -314,6 +349,24 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => this;
+
+            public ICompiledType BaseType => null;
+
+            public int Size(IScope scope) => s_adapter.GetTypeSize(Class);
+        }
+
+        /// <summary>A line of the POU's source.</summary>
+        public sealed class SourcePosition : ISourcePosition
+        {
+            public SourcePosition(StPou pou, int nLine)
+            {
+                Pou = pou;
+                Line = nLine;
+            }
+
+            public StPou Pou { get; }
+
+            public int Line { get; }
         }
 
         /// <summary>An offset in a data area, or (relative) in the frame.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the target-settings manager. The settings come from the plain
 // file "TargetSettings.txt" beside the program: "registered <path> = <default>" lines register
 // a setting (its default's type, bool, int or text, is the setting's type); a "[<type> <id>]"
-// line starts the settings of that device type, one "<path> = <value>" a line.
+// line starts the settings of that device type, one "<path> = <value>" a line. Components register
+// their own settings too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +54,9 @@ namespace _3S.ElreVia.Host
 
         public IRegisteredTargetSetting GetSetting(string stPath) =>
             _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : throw new ArgumentException("No registered target setting " + stPath);
+
+        public IRegisteredTargetSetting RegisterSetting(string stPath, object defaultValue, string stDescription, string stCategory, object minValue, object maxValue) =>
+            _registered[stPath] = new RegisteredSetting(stPath, defaultValue);
 
         /// <summary>The settings of the device type; a type without settings has none set.</summary>
         public ITargetSettings GetTargetSettingsById(IDeviceIdentification deviceId)

@@ -20,6 +20,15 @@ namespace _3S.ElreVia.Utilities
 
         public static uint Swap(uint ui) => (ui << 24) | ((ui & 0xFF00) << 8) | ((ui >> 8) & 0xFF00) | (ui >> 24);
 
+        public static ulong Swap(ulong ul) => ((ulong)Swap((uint)ul) << 32) | Swap((uint)(ul >> 32));
+
+        public static void Swap(ref uint ui) => ui = Swap(ui);
+
+        public static void Swap(ref ulong ul) => ul = Swap(ul);
+
+        /// <summary>The 32-bit value of the two halves.</summary>
+        public static uint MakeLong(ushort usLow, ushort usHigh) => ((uint)usHigh << 16) | usLow;
+
         private static uint Mask(int nLen) => nLen >= 32 ? uint.MaxValue : (1u << nLen) - 1;
     }
 }

@@ -7,5 +7,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessWrite,
         BitAccessSet,
         BitAccessReset,
+        Read = BitAccessRead,
+        SetResetAccess = BitAccessWrite,
+        Set = BitAccessSet,
+        Reset = BitAccessReset,
     }
 }

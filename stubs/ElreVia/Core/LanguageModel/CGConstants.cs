@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the names of the runtime functions the code generator calls
-// (conversions and operators a back end leaves to the runtime).
+// (conversions and operators a back end leaves to the runtime), the target settings the code
+// generators read, and the stack marker of the exception handling.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public static class CGConstants
@@ -105,5 +106,32 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string wstring_to_real32 = "wstring_to_real32";
         public const string wstring_to_real64 = "wstring_to_real64";
         public const string wstring_to_string = "wstring_to_string";
+        public const string int32_div = "int32_div";
+        public const string uint32_div = "uint32_div";
+        public const string int64_add = "int64_add";
+        public const string int64_sub = "int64_sub";
+        public const string int64_min = "int64_min";
+        public const string int64_max = "int64_max";
+        public const string int64_limit = "int64_limit";
+        public const string uint64_add = "uint64_add";
+        public const string uint64_sub = "uint64_sub";
+        public const string uint64_min = "uint64_min";
+        public const string uint64_max = "uint64_max";
+        public const string uint64_limit = "uint64_limit";
+        public const string real32_to_string = "real32_to_string";
+        public const string real32_to_wstring = "real32_to_wstring";
+
+        // The target settings the code generators read.
+        public const string TRG_MOTOROLABYTEORDER = @"memory-layout\motorola-byteorder";
+        public const string TRG_FPU = @"codegenerator\fpu";
+        public const string TRG_C_CALLING_CONVENTION = @"codegenerator\c-calling-convention";
+        public const string TRG_ATOMIC_READ_WRITE_64BIT = @"codegenerator\atomic-read-write-64bit";
+        public const string TRG_CESTACKFRAME = @"codegenerator\ce-stackframe";
+        public const string TRG_RESERVED_REGISTERS = @"codegenerator\reserved-registers";
+        public const string TRG_LOAD_STORE_REGISTER_EXCLUSIVE = @"codegenerator\load-store-register-exclusive";
+        public const string TRG_GENERATE_DIV = @"codegenerator\generate-div";
+
+        /// <summary>The word that marks a call's frame on the stack for the exception handling.</summary>
+        public const uint STACKMARKER32 = 0xAFFEAFFE;
     }
 }

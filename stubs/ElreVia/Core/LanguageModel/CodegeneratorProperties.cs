@@ -5,5 +5,10 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Strings on the left of an assignment are copied as memory.</summary>
         MemCopyStringsOnLeftDirective,
+        SizeInputFlexible,
+        OutputInternalSupport,
+        LongIntegerInternalSupport,
+        InterfaceSupported,
+        CDeclSupported,
     }
 }

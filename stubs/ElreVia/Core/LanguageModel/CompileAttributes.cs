@@ -8,5 +8,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string ATTRIBUTE_SIGNATURE_FLAG = "signatureflag";
 
         public const string ATTRIBUTE_POU_FLAG = "pouflag";
+
+        public const string ATTRIBUTE_CPPCOMPATIBLE = "cppcompatible";
+
+        public const string ATTRIBUTE_CPPEXTERNAL = "cppexternal";
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICallExpression : IExpression
     {
+        IAssignmentExpression[] InputAssigns { get; }
     }
 }

@@ -6,5 +6,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         IStatement ParseTree { get; }
 
         string Name { get; }
+
+        /// <summary>The id of the POU's signature in the scope.</summary>
+        int SignatureId { get; }
+
+        /// <summary>The source position of the statement the breakpoint stands for.</summary>
+        ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
     }
 }

@@ -7,5 +7,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The type a reference refers to; the type itself for other types.</summary>
         ICompiledType DeRefType { get; }
+
+        /// <summary>The type a pointer or reference points to; null for other types.</summary>
+        ICompiledType BaseType { get; }
+
+        /// <summary>The size of the type in bytes.</summary>
+        int Size(IScope scope);
     }
 }

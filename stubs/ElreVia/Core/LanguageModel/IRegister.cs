@@ -14,5 +14,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Allocated at least once since the register manager was reset.</summary>
         bool EverUsed { get; }
+
+        /// <summary>Allocates the register once more.</summary>
+        void Use();
+
+        /// <summary>Frees one allocation of the register.</summary>
+        void Free();
     }
 }

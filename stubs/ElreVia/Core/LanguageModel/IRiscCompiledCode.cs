@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Resolves the labels and writes the code of the POU.</summary>
         void Generate(ICompiledPOU cpou);
+
+        /// <summary>The code offset of the next entry appended.</summary>
+        uint CurrentOffset { get; }
     }
 }

@@ -4,5 +4,11 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IVariable
     {
         bool GetFlag(VarFlag flag);
+
+        ICompiledType CompiledType { get; }
+
+        IType Type { get; }
+
+        IDataLocation DataLocation { get; }
     }
 }

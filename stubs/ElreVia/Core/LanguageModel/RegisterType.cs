@@ -5,5 +5,18 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         Data,
         Address,
+        General,
+        FloatingPoint,
+        // Other back ends name the same kinds so.
+        GP = General,
+        GPR = General,
+        GPReg = General,
+        INT = General,
+        INTEGER = General,
+        FP = FloatingPoint,
+        FPU = FloatingPoint,
+        FPUReg = FloatingPoint,
+        FLOAT = FloatingPoint,
+        KFloat = FloatingPoint,
     }
 }

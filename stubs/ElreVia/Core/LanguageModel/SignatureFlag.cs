@@ -4,5 +4,6 @@ namespace _3S.ElreVia.Core.LanguageModel
     public enum SignatureFlag
     {
         Executable,
+        UNION,
     }
 }

@@ -1,0 +1,11 @@
+// Stand-in for the host platform: one version of the code adapter: the POU being compiled.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ICodeAdapter4 : ICodeAdapter
+    {
+        ICompiledPOU CurrentPOU { get; }
+
+        /// <summary>A type held in registers like a scalar.</summary>
+        bool IsLikeScalar(ICompiledType type);
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the host platform: one version of the register manager: a register of the pool by its number.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRegisterManager2 : IRegisterManager
+    {
+        /// <summary>The register of the pool with this number and type; null when the pool has none.</summary>
+        IRegister GetRegister(uint uiNum, RegisterType type);
+
+        /// <summary>Two registers of the type, the second as the first one's PartnerReg (bEvenOdd as in AllocateRegisterPair).</summary>
+        IRegister AllocateRegisterPair(RegisterType type, bool bEvenOdd);
+
+        /// <summary>Takes back what the clone (a register level above this one) used.</summary>
+        void RemoveClone(IRegisterManager2 clone);
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: what a lookup at a source position finds.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum WhatToFind
+    {
+        /// <summary>The expression the user wrote at the position.</summary>
+        BenutzerVariable,
+    }
+}
