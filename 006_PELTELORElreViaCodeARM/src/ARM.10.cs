@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.CodeARM
                 // index-based lookups stay aligned.
                 if (!Adapter.IsScalar(tc) && !bIsUnion) {
                     tc = TypeClass.DWORD; // fall-back, error will be reported anyway
-                    AddError("Structured value types not allowed in external function calls");
+                    AppendError("Structured value types not allowed in external function calls");
                 }
                 m_tcInputs.Add(tc);
             }
@@ -578,7 +578,7 @@ namespace PELTELOR.ElreVia.CodeARM
                     tcReturn = output.CompiledType.DeRefType.Class;
                 }
                 if (!Adapter.IsScalar(tcReturn)) {
-                    AddError("Structured return value not allowed in external function calls");
+                    AppendError("Structured return value not allowed in external function calls");
                     tcReturn = TypeClass.DWORD; // fall-back, error will be reported anyway
                 }
             } else {

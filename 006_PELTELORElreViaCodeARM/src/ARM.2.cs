@@ -807,7 +807,7 @@ namespace PELTELOR.ElreVia.CodeARM
 		/// Joins a error message into the compiled code.
 		/// </summary>
 		/// <param name="stError">Error message</param>
-		public void AddError(string stError)
+		public void AppendError(string stError)
 		{
 			m_code.AppendEntry(new StringEntry(StringEntryType.Error, stError));
 		}

@@ -23,9 +23,10 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
-//   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints,
-//                                          and the back end's disassembly of the code where it has one
+//   compile <back-end type guid> <file.st> [<device>] [<area>=<hex address> ...]  compiles the POU in the file
+//                                          with the back end (target settings of the device's type): its listing, code,
+//                                          relocations, breakpoints, the back end's disassembly of the code where it has
+//                                          one, and the code its relocater relocates to the data areas' addresses
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -39,6 +40,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
@@ -176,7 +178,7 @@ namespace HostRunner
                     Refactor(new[] { verb }.Concat(a).ToArray());
                     break;
                 case "compile":
-                    Compile(new Guid(a[0]), a[1], a.Length > 2 ? a[2] : null);
+                    Compile(new Guid(a[0]), a[1], a.Skip(2).FirstOrDefault(x => !x.Contains("=")), a.Skip(2).Where(x => x.Contains("=")).ToArray());
                     break;
                 case "import-device-description":
                     ImportDeviceDescription(a[0], a[1]);
@@ -379,7 +381,7 @@ namespace HostRunner
         /// <summary>As the build does for a POU of an application of the device: the code generator's front
         /// end compiles it through the back end; a POU with errors has no code (its errors are the build's
         /// messages).</summary>
-        private static void Compile(Guid backEndType, string file, string devicePath)
+        private static void Compile(Guid backEndType, string file, string devicePath, string[] dataAddresses)
         {
             IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
@@ -399,6 +401,15 @@ namespace HostRunner
             {
                 Console.WriteLine("disassembly of the code:");
                 disassembler.DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, Console.Out);
+            }
+            if (dataAddresses.Length > 0 && frontEnd.BackEnd is ICodeRelocater relocater)
+            {
+                // As the download does: each place that holds an address in a data area gets the area's address on the device.
+                var addresses = dataAddresses.Select(x => x.Split('=')).ToDictionary(x => int.Parse(x[0]), x => Convert.ToInt32(x[1], 16));
+                var stream = new MemoryStream(code.Code);
+                foreach (var relocation in code.Relocations.Where(r => addresses.ContainsKey(r.Key)))
+                    relocater.DoRelocation(stream, relocation.Value, addresses[relocation.Key]);
+                Console.WriteLine("relocated code: " + BitConverter.ToString(stream.ToArray()).Replace('-', ' '));
             }
         }
 

@@ -84,7 +84,7 @@ namespace ElreVia.Tests
             Assert.Contains("E715F715:\tSDIV    R5, R5, R7\n", listing);
             Assert.Contains("E0855007:\tADD     R5, R5, R7\n", listing);
             Assert.Null(Compile(source, out RiscFrontEnd frontEnd));
-            Assert.EndsWith(" needs the runtime function int32_div, which is not linked", Assert.Single(frontEnd.Adapter.Errors));
+            Assert.Equal(new[] { "Div needs the runtime function int32_div, which is not linked" }, frontEnd.Adapter.Errors);
             // The code generator's own setting, registered by its provider when the host starts.
             Assert.False(((ITargetSettingsProvider)SystemInstances.TargetSettingsMgr).GetSetting(@"codegenerator\clang").GetBoolValue(null));
         }

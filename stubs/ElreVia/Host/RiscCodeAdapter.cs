@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
-// of the IEC types, the commutative operators, unique labels, and the errors of the POU being
-// compiled (kept, and added to the message storage as "Build" messages).
+// of the IEC types, the commutative operators and their text, unique labels, the POU being
+// compiled and its errors (kept, and added to the message storage as "Build" messages).
+using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
@@ -15,6 +16,29 @@ namespace _3S.ElreVia.Host
         public string POUName { get; set; }
 
         public ICompiledPOU CurrentPOU { get; set; }
+
+        public string GetOperatorText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.Plus: return "+";
+                case Operator.Minus: return "-";
+                case Operator.Mul: return "*";
+                case Operator.Div: return "/";
+                case Operator.Equal: return "=";
+                case Operator.NotEqual: return "<>";
+                case Operator.Less: return "<";
+                case Operator.Greater: return ">";
+                case Operator.LessEqual: return "<=";
+                case Operator.GreaterEqual: return ">=";
+                case Operator.Mod: return "MOD";
+                case Operator.And: return "AND";
+                case Operator.Or: return "OR";
+                case Operator.Xor: return "XOR";
+                case Operator.Not: return "NOT";
+                default: return Enum.GetName(typeof(Operator), op).ToUpperInvariant();
+            }
+        }
 
         public List<string> Errors { get; } = new List<string>();
 

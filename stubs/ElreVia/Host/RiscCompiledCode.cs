@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the compiled code a RISC back end builds for one POU: its
 // entries in order, its labels (where defined, which entries use them) and breakpoints. Generate
-// resolves the labels and writes the code, its relocations and the breakpoints' successors;
+// resolves the labels (a label an entry cannot reach is reported through the back end's Assert)
+// and writes the code, its relocations and the breakpoints' successors;
 // Listing gives each entry's disassembly at its address. Its breakpoints are found by their code
 // offset, as the host's breakpoint list does.
 using System;
@@ -44,7 +45,7 @@ namespace _3S.ElreVia.Host
         public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
 
         /// <summary>A pending breakpoint goes to the next instruction appended.</summary>
-        public void AppendEntry(IRiscCompiledCodeEntry entry)
+        public int AppendEntry(IRiscCompiledCodeEntry entry)
         {
             _entries.Add(entry);
             if (_pending != null && entry.IsInstruction())
@@ -52,6 +53,7 @@ namespace _3S.ElreVia.Host
                 entry.Breakpoint = _pending;
                 _pending = null;
             }
+            return _entries.Count - 1;
         }
 
         public string DefineLabel(string stLabel)
@@ -83,7 +85,7 @@ namespace _3S.ElreVia.Host
                 foreach (int usage in label.Value.Usages)
                 {
                     if (!_entries[usage].ResolveLabel(GetDistance(label.Value.InstructionIndex, usage), label.Key, _backEnd))
-                        Errors.Add($"Label {label.Key} not resolved at entry {usage}");
+                        _backEnd.Assert(false, $"Unable to resolve label {label.Key} at entry {usage}");
                 }
             }
             var stream = new MemoryStream();

@@ -7,10 +7,12 @@
 // pointer; an operator with a number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
-// no runtime functions. Strings, MIN/MAX and 64-bit comparisons are not joined (no POU of the
+// no runtime functions. Strings, MIN/MAX, SEL and 64-bit comparisons are not joined (no POU of the
 // stand-in has them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -119,7 +121,7 @@ namespace _3S.ElreVia.Host
             TypeClass tcWithType = TypeClass.Void;
             int errors = Adapter.Errors.Count;
             if (_backEnd.NeedsExternalFunctionCall(node, node.Class, ref function, ref tcWithType))
-                Adapter.AddError($"{node.Code} needs the runtime function {function}, which is not linked");
+                Adapter.AddError($"{Name(node.Code)} needs the runtime function {function}, which is not linked");
             if (Adapter.Errors.Count > errors || (reg = Expression(left)) == null)
                 return null;
             if (node.Operands.Length == 1)
@@ -149,6 +151,10 @@ namespace _3S.ElreVia.Host
             _backEnd.FreeRegister(other);
             return Result(reg, dest);
         }
+
+        /// <summary>The operator's first name: the other back ends' spellings of it have the same value.</summary>
+        private static string Name(Operator op) =>
+            typeof(Operator).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), op)).Name;
 
         /// <summary>The result's register; the operand's register is freed when the result has one of its own.</summary>
         private IRegister Result(IRegister reg, IRegister dest)
@@ -183,7 +189,7 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX or 64-bit comparisons.
+        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX, SEL or 64-bit comparisons.
         public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
@@ -193,6 +199,8 @@ namespace _3S.ElreVia.Host
         public void CodeLIntegerCompare(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther) => throw new NotImplementedException();
+
+        public void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeInlineStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 

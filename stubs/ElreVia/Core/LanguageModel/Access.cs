@@ -9,6 +9,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessReset,
         Read = BitAccessRead,
         SetResetAccess = BitAccessWrite,
+        SetReset = BitAccessWrite,
         Set = BitAccessSet,
         Reset = BitAccessReset,
     }

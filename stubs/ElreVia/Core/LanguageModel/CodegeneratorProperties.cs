@@ -10,5 +10,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         LongIntegerInternalSupport,
         InterfaceSupported,
         CDeclSupported,
+        cgpCompiledROM,
+        cgpIsDebuggingSupported,
     }
 }

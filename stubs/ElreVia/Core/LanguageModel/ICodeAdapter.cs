@@ -27,5 +27,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>A label name used nowhere else in the POU, made from the prefix.</summary>
         string MakeUniqueLabel(string stPrefix);
+
+        /// <summary>The POU being compiled.</summary>
+        ICompiledPOU CurrentPOU { get; }
+
+        /// <summary>The operator as the language writes it (for messages).</summary>
+        string GetOperatorText(Operator op);
     }
 }

@@ -1,10 +1,8 @@
-// Stand-in for the host platform: one version of the code adapter: the POU being compiled.
+// Stand-in for the host platform: one version of the code adapter.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICodeAdapter4 : ICodeAdapter
     {
-        ICompiledPOU CurrentPOU { get; }
-
         /// <summary>A type held in registers like a scalar.</summary>
         bool IsLikeScalar(ICompiledType type);
     }

@@ -3,7 +3,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRiscCompiledCode : ICompiledCode
     {
-        void AppendEntry(IRiscCompiledCodeEntry entry);
+        /// <summary>Appends the entry; returns its index.</summary>
+        int AppendEntry(IRiscCompiledCodeEntry entry);
 
         /// <summary>Defines the label at the next entry; returns its name.</summary>
         string DefineLabel(string stLabel);

@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>RegDest = the smaller (Min) or the larger (Max) of RegDest and RegOther.</summary>
         void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther);
+
+        /// <summary>Codes the SEL operator of the two operands into RegDest.</summary>
+        void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest);
     }
 }

@@ -73,8 +73,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>An operator or sign that the stand-in's scanner does not name.</summary>
         Other,
         // Operators only some back ends code.
-        SAR = GetLTimeEx + 1, GetLTick, MemoryBarrier, Sel, Conv, Increment, GET_FIELD_ADDR, PTR_DIF,
+        SAR = GetLTimeEx + 1, GetLTick, MemoryBarrier, Sel, Conv, GET_FIELD_ADDR, PTR_DIF,
         SETREAD, SETWRITE, SETINVOKE, SETRESTORE, SETRESTORE_READ, SETRESTORE_WRITE, SETINVOKE_READ, SETINVOKE_WRITE,
+        GetPointerFromADIMap, CastOperator,
         // Other back ends name the same operators so: the first name of a pair (Plus, Minus, Mul, Div,
         // And, Or, Xor, Equal, NotEqual, Greater, GreaterEqual, Less, LessEqual) and the second one
         // (Add, Sub, Multiplication, Divide, VarBitAnd, VarBitOr, VarBitXor, Eq, Ne, Gt, Ge, Lt, Le),
@@ -113,6 +114,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         Test_And_Set = TestAndSet, CMPXCHG = CompareAndSwap,
         XADD = ExchangeAndAdd, __XADD = ExchangeAndAdd,
         TIME = GetTime, LTIME = GetLTime, FUNCTION = Function, FUNCTION_BLOCK = FunctionBlock,
-        Methods = Method,
+        Methods = Method, Increment = Exchange,
+        Add2 = Plus, Sub2 = Minus, Mul2 = Multiplication, Div2 = Divide, And2 = VarBitAnd, Or2 = VarBitOr, Xor2 = VarBitXor,
+        Eq2 = Equal, Neq = NotEqual, Neq2 = Ne, Greater2 = Gt, GreaterEq = GreaterEqual, GreaterEq2 = Ge, Less2 = Lt,
+        LessEq = LessEqual, LessEq2 = Le, ShiftLeft = Shl, ShiftRight = Shr, RotateLeft = Rol, RotateRight = Ror,
+        Xchg = ExchangeAndAdd, ZALDETOR = CompareAndSwap, GetCpuTick = GetTime, GetCpuTickLTime = GetLTime, GetASCpuTickLTime = GetLTimeEx,
     }
 }

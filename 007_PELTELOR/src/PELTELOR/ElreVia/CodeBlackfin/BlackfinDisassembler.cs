@@ -1,6 +1,6 @@
 using System.Text;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeBlackfin
 {
@@ -1188,7 +1188,7 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 			}
 			if (InBetween(uiInstruction, 20992u, 21503u))
 			{
-				sb.AppendFormat("{0} = {1} - {2};", Get_ParamRegName(uiInstruction, 3u, 0u), Get_ParamRegName(uiInstruction, 2u, 0u), Get_ParamRegName(uiInstruction, 1u, 0u));
+				sb.AppendFormat("{0} = {2} - {1};", Get_ParamRegName(uiInstruction, 3u, 0u), Get_ParamRegName(uiInstruction, 2u, 0u), Get_ParamRegName(uiInstruction, 1u, 0u));
 				return;
 			}
 			if (InBetween(uiInstruction, 21504u, 22015u))

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.ComponentModel;
 
 namespace PELTELOR.ElreVia.CodeBlackfin
 {
@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.CodeBlackfin
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager6> CompilerVersionMgrProvider
+        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager6> CompilerVersionMgrProvider
         {
             get;
             private set;

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 using System.Text;
 
 namespace PELTELOR.ElreVia.CodeBlackfin

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Collections;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeBlackfin
 {

@@ -10,7 +10,7 @@ using System.Text;
 using System.Collections;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.CodeBlackfin
+namespace PELTELOR.ElreVia.CodeBlackfin
 {
 	/// <summary>
 	/// Back end that turns front-end requests into this processor's instruction words. Register
@@ -4430,8 +4430,9 @@ namespace _3S.ElreVia.CodeBlackfin
 		public void DoRelocation(Stream bytestream, int uiCodeOffset, int uiDataBaseAddress)
 		{
 			// Patches a two-instruction constant load. The 16-bit immediates are the low halves of
-			// the two words: the first word holds the low half of the address and the second the
-			// high half. The base is added to the full 32-bit value so a carry reaches the high
+			// the two instructions, which the code holds second (a 32-bit instruction is written
+			// high half first): the first instruction holds the low half of the address and the
+			// second the high half. The base is added to the full 32-bit value so a carry reaches the high
 			// half. The stream position is restored afterwards.
 			long lPrevPos = bytestream.Position;
 
@@ -4452,15 +4453,15 @@ namespace _3S.ElreVia.CodeBlackfin
 
 			// merge both parts of the instruction to get the 
 			// physical address of the function
-			iuModAddr.m_ushort0 = iuFirstPart.m_ushort0;
-			iuModAddr.m_ushort1 = iuSecondPart.m_ushort0;
+			iuModAddr.m_ushort0 = iuFirstPart.m_ushort1;
+			iuModAddr.m_ushort1 = iuSecondPart.m_ushort1;
 
 			// add the databaseaddress to the function address
 			iuModAddr.m_uint = iuModAddr.m_uint + (uint) uiDataBaseAddress;
 
 			// split the result in the both parts of the instruction
-			iuFirstPart.m_ushort0 = iuModAddr.m_ushort0;
-			iuSecondPart.m_ushort0 = iuModAddr.m_ushort1;
+			iuFirstPart.m_ushort1 = iuModAddr.m_ushort0;
+			iuSecondPart.m_ushort1 = iuModAddr.m_ushort1;
 
 			bytestream.Position = uiCodeOffset;
 			iuFirstPart.ToArray(0, Bytes);

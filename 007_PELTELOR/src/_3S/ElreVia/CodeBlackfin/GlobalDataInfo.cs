@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CodeBlackfin
+namespace PELTELOR.ElreVia.CodeBlackfin
 {
   /// <summary>
   /// This class is intended to know which data area is loaded at any time (put in cache).

@@ -1,6 +1,6 @@
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeBlackfin
+namespace PELTELOR.ElreVia.CodeBlackfin
 {
   public class Options : IRiscOptions
   {

@@ -5,7 +5,7 @@ using _3S.ElreVia.Core;
 using System.Resources;
 using System.Reflection;
 
-namespace _3S.ElreVia.CodeBlackfin
+namespace PELTELOR.ElreVia.CodeBlackfin
 {
   class UserErrorMessages
   {
