@@ -1,4 +1,4 @@
-// Stand-in for the host platform: the 64 bits of a value seen as one integer, two words, bytes or
+// Stand-in for the host platform: the 64 bits of a value seen as one integer, two words, a byte or
 // a floating-point number (little-endian: part 0 is the lowest).
 using System.Runtime.InteropServices;
 
@@ -14,8 +14,6 @@ namespace _3S.ElreVia.Utilities
         [FieldOffset(0)] public int m_int0;
         [FieldOffset(0)] public uint m_uint0;
         [FieldOffset(4)] public uint m_uint1;
-        [FieldOffset(0)] public ushort m_ushort0;
-        [FieldOffset(2)] public ushort m_ushort1;
         [FieldOffset(0)] public byte m_byte0;
 
         /// <summary>All bits zero.</summary>
