@@ -34,6 +34,5 @@ namespace _3S.ElreVia.Core
 
         object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync);
 
-        _3S.ElreVia.Core.Views.IEditorManager EditorManager { get; }
     }
 }

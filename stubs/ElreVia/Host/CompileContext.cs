@@ -48,6 +48,11 @@ namespace _3S.ElreVia.Host
 
         public ISignature[] FindSignature(string stName) => _pous.Where(p => string.Equals(p.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
 
+        public ISignature this[int nSignatureId] => GetSignatureById(nSignatureId);
+
+        /// <summary>The stand-in's compile information has no compiler defines.</summary>
+        public bool IsDefined(string stDefine) => false;
+
         public IDataManager GetDataManager() => this;
 
         public IArea[] Areas => _areas.ToArray();
@@ -128,6 +133,12 @@ namespace _3S.ElreVia.Host
             public string GetAttributeValue(string stAttribute) => null;
 
             public bool GetFlag(SignatureFlag flag) => false;
+
+            public IVariable[] AllInputs => new IVariable[0];
+
+            public IVariable[] Outputs => new IVariable[0];
+
+            public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) => _pou.GetSourcePositionOfBreakpoint(bp);
 
             public IStatement ParseTree => null;
 

@@ -2,6 +2,7 @@
 // decimal point, TRUE/FALSE; with or without the type prefix ("DINT#5").
 using System;
 using System.Globalization;
+using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
@@ -54,6 +55,9 @@ namespace _3S.ElreVia.Host
 
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 
-        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : typeClass.ToString().ToUpperInvariant() + "#";
+        /// <summary>The type's IEC name: the value's name, upper case (of its spellings, not the "t_" ones).</summary>
+        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" :
+            Enum.GetNames(typeof(TypeClass)).Where(n => !n.StartsWith("t_") && (TypeClass)Enum.Parse(typeof(TypeClass), n) == typeClass)
+                .Select(n => n.ToUpperInvariant()).OrderBy(n => n, StringComparer.Ordinal).First() + "#";
     }
 }

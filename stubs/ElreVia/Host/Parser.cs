@@ -81,6 +81,8 @@ namespace _3S.ElreVia.Host
 
             public ICompiledType DeRefType => null;
 
+            public ICompiledType BaseType => null;
+
             public int Size(IScope scope) => new RiscCodeAdapter().GetTypeSize(Class);
         }
 

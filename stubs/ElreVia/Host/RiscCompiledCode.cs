@@ -1,7 +1,9 @@
 // Stand-in for the host platform: the compiled code a RISC back end builds for one POU: its
 // entries in order, its labels (where defined, which entries use them) and breakpoints. Generate
-// resolves the labels and writes the code, its relocations and the breakpoints' successors;
-// Listing gives each entry's disassembly at its address.
+// resolves the labels (a label an entry cannot reach is reported through the back end's Assert)
+// and writes the code, its relocations and the breakpoints' successors;
+// Listing gives each entry's disassembly at its address. Its breakpoints are found by their code
+// offset, as the host's breakpoint list does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +13,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList
+    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList, IBreakpointList
     {
         private readonly IRiscBackEnd _backEnd;
         private readonly List<IRiscCompiledCodeEntry> _entries = new List<IRiscCompiledCodeEntry>();
@@ -36,8 +38,14 @@ namespace _3S.ElreVia.Host
 
         public IDictionary<string, IRiscLabel> LabelTable => _labels;
 
+        public uint CurrentOffset => (uint)Offset(_entries.Count);
+
+        public IBreakpoint PendingBreakpoint => _pending;
+
+        public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
+
         /// <summary>A pending breakpoint goes to the next instruction appended.</summary>
-        public void AppendEntry(IRiscCompiledCodeEntry entry)
+        public int AppendEntry(IRiscCompiledCodeEntry entry)
         {
             _entries.Add(entry);
             if (_pending != null && entry.IsInstruction())
@@ -45,6 +53,7 @@ namespace _3S.ElreVia.Host
                 entry.Breakpoint = _pending;
                 _pending = null;
             }
+            return _entries.Count - 1;
         }
 
         public string DefineLabel(string stLabel)
@@ -76,7 +85,7 @@ namespace _3S.ElreVia.Host
                 foreach (int usage in label.Value.Usages)
                 {
                     if (!_entries[usage].ResolveLabel(GetDistance(label.Value.InstructionIndex, usage), label.Key, _backEnd))
-                        Errors.Add($"Label {label.Key} not resolved at entry {usage}");
+                        _backEnd.Assert(false, $"Unable to resolve label {label.Key} at entry {usage}");
                 }
             }
             var stream = new MemoryStream();
@@ -137,7 +146,7 @@ namespace _3S.ElreVia.Host
             public void Use(int nIndex) => _usages.Add(nIndex);
         }
 
-        public sealed class Breakpoint : IBreakpoint
+        public sealed class Breakpoint : IBreakpoint2
         {
             public Breakpoint(IExprement expr)
             {
@@ -150,6 +159,10 @@ namespace _3S.ElreVia.Host
             public int Offset { get; set; } = -1;
 
             public List<int> Successors { get; } = new List<int>();
+
+            public int AreaGPRegister { get; set; } = -1;
+
+            public int OffsetGPRegister { get; set; }
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
         }

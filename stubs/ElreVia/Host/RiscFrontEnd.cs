@@ -7,10 +7,12 @@
 // pointer; an operator with a number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
-// no runtime functions. Strings, MIN/MAX and 64-bit comparisons are not joined (no POU of the
+// no runtime functions. Strings, MIN/MAX, SEL and 64-bit comparisons are not joined (no POU of the
 // stand-in has them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -28,6 +30,8 @@ namespace _3S.ElreVia.Host
             backEnd.Initialize(this, Adapter, Scope);
         }
 
+        public IRiscBackEnd BackEnd => _backEnd;
+
         public RiscCodeAdapter Adapter { get; } = new RiscCodeAdapter();
 
         public RiscScope Scope { get; }
@@ -36,6 +40,7 @@ namespace _3S.ElreVia.Host
         public RiscCompiledCode Compile(StPou pou)
         {
             Adapter.POUName = pou.Name;
+            Adapter.CurrentPOU = pou;
             int errors = Adapter.Errors.Count;
             _backEnd.GeneratePOUProlog(pou.IsProgram, pou.FrameSize, StPou.DataArea, pou);
             Block(pou.Statements);
@@ -52,6 +57,8 @@ namespace _3S.ElreVia.Host
         public IRegisterManager CreateDefaultRegisterManager() => new RegisterManager();
 
         public IRiscCompiledCode CreateDefaultCompiledCode() => new RiscCompiledCode(_backEnd);
+
+        public IRegister Generate(IExpression expr) => Expression((StPou.Node)expr);
 
         private void Block(IEnumerable<StPou.Statement> statements)
         {
@@ -114,7 +121,7 @@ namespace _3S.ElreVia.Host
             TypeClass tcWithType = TypeClass.Void;
             int errors = Adapter.Errors.Count;
             if (_backEnd.NeedsExternalFunctionCall(node, node.Class, ref function, ref tcWithType))
-                Adapter.AddError($"{node.Code} needs the runtime function {function}, which is not linked");
+                Adapter.AddError($"{Name(node.Code)} needs the runtime function {function}, which is not linked");
             if (Adapter.Errors.Count > errors || (reg = Expression(left)) == null)
                 return null;
             if (node.Operands.Length == 1)
@@ -123,8 +130,10 @@ namespace _3S.ElreVia.Host
                 return reg;
             }
             var right = (StPou.Node)node.Operands[1];
-            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref reg, false))
-                return reg;
+            // A comparison of reals gives its BOOL in a register of the result's kind.
+            IRegister dest = Adapter.IsReal(tc) && !Adapter.IsReal(node.Class) ? _backEnd.AllocateRegister(node.Class) : reg;
+            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref dest, false))
+                return Result(reg, dest);
             if (right.Variable != null && _backEnd is IRiscBackEndWithMemoryOperands2 memory && memory.IsMemoryOperand(right, tc, node.Code))
             {
                 memory.CodeRegisterMemoryOperatorEx(node.Code, tc, ref reg, right);
@@ -134,11 +143,25 @@ namespace _3S.ElreVia.Host
             if (other == null)
             {
                 _backEnd.FreeRegister(reg);
+                if (dest != reg)
+                    _backEnd.FreeRegister(dest);
                 return null;
             }
-            _backEnd.CodeOperator(node.Code, tc, reg, other, ref reg);
+            _backEnd.CodeOperator(node.Code, tc, reg, other, ref dest);
             _backEnd.FreeRegister(other);
-            return reg;
+            return Result(reg, dest);
+        }
+
+        /// <summary>The operator's first name: the other back ends' spellings of it have the same value.</summary>
+        private static string Name(Operator op) =>
+            typeof(Operator).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), op)).Name;
+
+        /// <summary>The result's register; the operand's register is freed when the result has one of its own.</summary>
+        private IRegister Result(IRegister reg, IRegister dest)
+        {
+            if (dest != reg)
+                _backEnd.FreeRegister(reg);
+            return dest;
         }
 
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>
@@ -166,7 +189,7 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX or 64-bit comparisons.
+        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX, SEL or 64-bit comparisons.
         public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
@@ -176,6 +199,8 @@ namespace _3S.ElreVia.Host
         public void CodeLIntegerCompare(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther) => throw new NotImplementedException();
+
+        public void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeInlineStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 

@@ -31,6 +31,5 @@ namespace _3S.ElreVia.Core.Components
 
         public bool IsExtension(Guid plugInGuid) => false;
 
-        public string ProfileName => Name;
     }
 }

@@ -7,5 +7,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessWrite,
         BitAccessSet,
         BitAccessReset,
+        Read = BitAccessRead,
+        SetResetAccess = BitAccessWrite,
+        SetReset = BitAccessWrite,
+        Set = BitAccessSet,
+        Reset = BitAccessReset,
     }
 }

@@ -8,7 +8,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The type a reference refers to; the type itself for other types.</summary>
         ICompiledType DeRefType { get; }
 
-        /// <summary>The size of a value of the type in bytes.</summary>
+        /// <summary>The type a pointer or reference points to; null for other types.</summary>
+        ICompiledType BaseType { get; }
+
+        /// <summary>The size of the type in bytes.</summary>
         int Size(IScope scope);
     }
 }

@@ -26,5 +26,10 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The variables that keep their values between calls.</summary>
         IVariable[] Statics { get; }
+        IVariable[] AllInputs { get; }
+
+        IVariable[] Outputs { get; }
+
+        bool GetFlag(SignatureFlag flag);
     }
 }
