@@ -24,6 +24,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         OtherCTDevice = 5,
         HiddenApplication = 6,
         CommsModule = 7,
+        // Portions and forms of a composed program image (039's image and menu composers).
+        Object = 8,
+        Source = 9,
+        DrivePortion = 10,
+        ControlPortion = 11,
     }
 
     /// <summary>

@@ -1,10 +1,10 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.UIServices;
+// using _3S.ElreVia.Core.UIServices; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.CustomMenus.Exceptions;
-using FenveZa.Parameters.CheckReadWrite;
+// using FenveZa.Parameters.CheckReadWrite; // library namespace that nothing here uses (its stand-in has no type in it)
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Elrevia.Plugins.CustomMenus

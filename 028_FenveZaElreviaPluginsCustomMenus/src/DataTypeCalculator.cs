@@ -1,5 +1,5 @@
 using FenveZa.Elrevia.Plugins.CustomMenus.Exceptions;
-using FenveZa.Parameters.CheckReadWrite;
+// using FenveZa.Parameters.CheckReadWrite; // library namespace that nothing here uses (its stand-in has no type in it)
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Project;
+// using _3S.ElreVia.Core.Project; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.CustomMenus.Exceptions;
-using FenveZa.Parameters.Base;
-using FenveZa.Parameters.CheckReadWrite;
+// using FenveZa.Parameters.Base; // library namespace that nothing here uses (its stand-in has no type in it)
+// using FenveZa.Parameters.CheckReadWrite; // library namespace that nothing here uses (its stand-in has no type in it)
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Elrevia.Plugins.CustomMenus

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Project;
+// using _3S.ElreVia.Core.Project; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.CustomMenus.Exceptions;
 using System.Runtime.CompilerServices;
-using FenveZa.Parameters.Base;
+// using FenveZa.Parameters.Base; // library namespace that nothing here uses (its stand-in has no type in it)
 
 namespace FenveZa.Elrevia.Plugins.CustomMenus
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Project;
+// using _3S.ElreVia.Core.Project; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using System.Runtime.CompilerServices;
 using _3S.ElreVia.DeviceObject;

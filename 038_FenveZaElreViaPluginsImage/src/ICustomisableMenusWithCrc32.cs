@@ -1,7 +1,7 @@
 using FenveZa.Elrevia.Plugins.Image;
 using System.Collections.Generic;
 
-namespace FenveZa.ElreVia.Plugins.Image
+namespace FenveZa.Elrevia.Plugins.Image
 {
     /// <summary>
     /// Storing a CRC32 of the Custom Menus would allow us to change the layout of the firmware

@@ -12,6 +12,7 @@ namespace FenveZa.Elrevia.Plugins.Image
         Standard,
         Option,
         Custom,
+        AdvancedUser,
     }
     /// <summary>
     /// Finer grouping of a menu within its type.
@@ -23,7 +24,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         Derivative,
         UserProgram,
         OptionSetup,
-        OptionApplication
+        OptionApplication,
+        Parameter
     }
 
     /// <summary>

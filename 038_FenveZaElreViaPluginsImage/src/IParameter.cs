@@ -12,7 +12,14 @@ namespace FenveZa.Elrevia.Plugins.Image
         /// </summary>
         Volatile,
         UserSave,
-        PowerDownSave
+        PowerDownSave,
+        // Types of the storage groups and of the extended-menu allocator (039).
+        Float,
+        Integer,
+        Bits,
+        VL,
+        VL_ND,
+        VL_ND_I_D
     }
 
     /// <summary>
@@ -28,7 +35,23 @@ namespace FenveZa.Elrevia.Plugins.Image
         _8Bit,
         _16Bit,
         _32Bit,
-        _64Bit
+        _64Bit,
+        // Storage groups of the drive image (039 DriveImageObject) and of the extended-menu
+        // allocator (039 ExtendedMenuRamAllocator).
+        Store,
+        StandardPlc,
+        Standard,
+        Advanced,
+        ConfigResetOnly,
+        Common,
+        SlidingModes,
+        IO2,
+        Integral100ms,
+        // Other names of the bit widths that 039's files use.
+        RamGroupUnknown = None,
+        Group1bit = _1Bit, Group8bit = _8Bit, Group16bit = _16Bit, Group32bit = _32Bit, Group64bit = _64Bit,
+        bit1 = _1Bit, bit8 = _8Bit, bit16 = _16Bit, bit32 = _32Bit, bit64 = _64Bit,
+        RAM1 = _1Bit, RAM8 = _8Bit, RAM16 = _16Bit, RAM32 = _32Bit, RAM64 = _64Bit
     }
 
     /// <summary>

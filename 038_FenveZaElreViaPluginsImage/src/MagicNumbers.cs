@@ -1,4 +1,4 @@
-namespace FenveZa.ElreVia.Plugins.Image
+namespace FenveZa.Elrevia.Plugins.Image
 {
     /// <summary>
     /// Holds fixed marker values used when composing or reading an image; changing one breaks

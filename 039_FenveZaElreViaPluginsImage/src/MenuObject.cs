@@ -7,8 +7,8 @@ namespace FenveZa.Elrevia.Plugins.Image
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
 
-    using FenveZa.ElreVia.Plugins.Image.Implementation;
-    using FenveZa.ElreVia.Plugins.Image.Implementation.Strings;
+    using FenveZa.Elrevia.Plugins.Image.Implementation;
+    using FenveZa.Elrevia.Plugins.Image.Implementation.Strings;
     using FenveZa.Elrevia.Plugins.CustomMenus;
     using FenveZa.MachineControlStudio.Common.Helpers;
     using FenveZa.MachineControlStudio.Common.Utils;
@@ -986,7 +986,7 @@ namespace FenveZa.Elrevia.Plugins.Image
         {
             try
             {
-                StringTableBuilder stb = StringTableBuilder.BuildStringData( StringTableIsoCodes.en, StringTableHeaderVersion.V1, StringTableFormat.V1, this );
+                ByteArrayMerger stb = StringTableBuilder.BuildStringData( StringTableIsoCodes.en, StringTableHeaderVersion.V1, StringTableFormat.V1, this );
                 return stb.Bytes;
             }
             catch ( Exception )

@@ -1,6 +1,6 @@
 using System;
 
-using FenveZa.ElreVia.Plugins.Image.Implementation.Strings;
+using FenveZa.Elrevia.Plugins.Image.Implementation.Strings;
 
 namespace FenveZa.Elrevia.Plugins.Image
 {

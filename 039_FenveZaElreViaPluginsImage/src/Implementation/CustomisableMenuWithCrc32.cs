@@ -6,8 +6,9 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common.Utils;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
-namespace FenveZa.ElreVia.Plugins.Image.Implementation
+namespace FenveZa.Elrevia.Plugins.Image.Implementation
 {
     /// <summary>
     /// Holds the custom menus of one drive image and builds the image block that starts with a CRC
@@ -87,7 +88,7 @@ namespace FenveZa.ElreVia.Plugins.Image.Implementation
                     int maxMode = 0;
 
                     // Calculate the maximum mode.
-                    for (int modeIndex = 0; modeIndex < this._customMenusList.Count; modeIndex++) maxMode = this._customMenusList[modeIndex].Modes.Count;
+                    for (int modeIndex = 0; modeIndex < this._customMenusList.Count; modeIndex++) maxMode = this._customMenusList[modeIndex].Modes.Count();
 
                     // Stuff the Max Mode and all possible modes into the array.
                     ret.Add("ModeNumber", ByteHelper.GetBytes((ushort)maxMode));

@@ -4,7 +4,7 @@ using FenveZa.Elrevia.Plugins.Image;
 using System;
 using System.Collections.Generic;
 
-namespace FenveZa.ElreVia.Plugins.Image.Implementation
+namespace FenveZa.Elrevia.Plugins.Image.Implementation
 {
     /// <summary>
     /// Hands out consecutive slot indices per RAM type and group, each starting at 0.

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace FenveZa.ElreVia.Plugins.Image.Implementation
+namespace FenveZa.Elrevia.Plugins.Image.Implementation
 {
     /// <summary>
     /// Reads a program image uploaded from a drive. It can be loaded once; only the source code

@@ -4,7 +4,7 @@ using _3S.ElreVia.Core.Online;
 using System;
 using System.Collections.Generic;
 
-namespace FenveZa.ElreVia.Plugins.Image.Implementation
+namespace FenveZa.Elrevia.Plugins.Image.Implementation
 {
     /// <summary>
     /// Keeps one allocator per application and resets it whenever that application is downloaded or

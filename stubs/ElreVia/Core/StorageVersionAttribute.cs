@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.Core
 {
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum | AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false, Inherited = false)]
     public sealed class StorageVersionAttribute : Attribute
     {
         public StorageVersionAttribute(string stVersion)

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
-// WriteBootApplication raise the events the host raises while it downloads an application or
-// writes its boot application to a folder. No application is ever online under the stand-in.
+// WriteBootApplication raise the events the host raises while (and after) it downloads an
+// application or writes its boot application to a folder. No application is ever online under the stand-in.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
@@ -20,6 +20,8 @@ namespace _3S.ElreVia.Host
 
         public event AfterOfflineBootApplicationEventHandler AfterOfflineBootApplication;
 
+        public event AfterApplicationDownload2EventHandler AfterApplicationDownload2;
+
         public IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid)
         {
             if (!_devices.TryGetValue(deviceObjectGuid, out OnlineDevice device))
@@ -27,8 +29,11 @@ namespace _3S.ElreVia.Host
             return device;
         }
 
-        public void Download(Guid applicationGuid) =>
+        public void Download(Guid applicationGuid)
+        {
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
+            AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
+        }
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
             AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));

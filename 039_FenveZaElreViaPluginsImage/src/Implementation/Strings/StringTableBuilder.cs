@@ -1,4 +1,4 @@
-namespace FenveZa.ElreVia.Plugins.Image.Implementation.Strings
+namespace FenveZa.Elrevia.Plugins.Image.Implementation.Strings
 {
     using System;
     using System.Globalization;

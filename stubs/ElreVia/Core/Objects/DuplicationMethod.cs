@@ -9,6 +9,7 @@ namespace _3S.ElreVia.Core.Objects
         Deep,
         New,
         Guid,
-        Shallow
+        Shallow,
+        DeepCopy
     }
 }

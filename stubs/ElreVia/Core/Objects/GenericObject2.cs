@@ -20,7 +20,7 @@ namespace _3S.ElreVia.Core.Objects
                     if (duplication == null)
                         continue;
                     object value = field.GetValue(this);
-                    if (duplication.Method == DuplicationMethod.Deep)
+                    if (duplication.Method == DuplicationMethod.Deep || duplication.Method == DuplicationMethod.DeepCopy)
                         field.SetValue(clone, DeepCopy(value));
                     else if ((duplication.Method == DuplicationMethod.New || duplication.Method == DuplicationMethod.Guid) && value is Guid)
                         field.SetValue(clone, Guid.NewGuid());

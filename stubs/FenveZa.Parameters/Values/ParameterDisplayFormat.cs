@@ -1,0 +1,8 @@
+// Stand-in for the maker's parameter library: how a parameter value is shown on the keypad.
+namespace FenveZa.Parameters.Values
+{
+    public enum ParameterDisplayFormat
+    {
+        Standard
+    }
+}
