@@ -76,6 +76,7 @@ namespace _3S.ElreVia.Host
             set => _bDisable = value;
         }
         /// <summary>Where the device is reached; kept in memory with the object.</summary>
+
         public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
     }
 }

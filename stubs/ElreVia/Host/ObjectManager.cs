@@ -251,6 +251,13 @@ namespace _3S.ElreVia.Host
                     throw new InvalidOperationException("The object is not open for modification.");
                 Properties.Add(property);
             }
+
+            public void RemoveProperty(Guid propertyGuid)
+            {
+                if (!IsToModify)
+                    throw new InvalidOperationException("The object is not open for modification.");
+                Properties.RemoveAll(p => TypeGuidAttribute.FromObject(p)?.Guid == propertyGuid);
+            }
         }
 
         public event EventHandler<ProjectSavedEventArgs> ProjectSaved;
@@ -279,5 +286,7 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Tells the listeners that the project was saved.</summary>
         public void RaiseProjectSaved(int nProjectHandle) => ProjectSaved?.Invoke(this, new ProjectSavedEventArgs(nProjectHandle));
+        /// <summary>Raised after an object was renamed (the stand-in renames nothing).</summary>
+        public event ObjectRenamedEventHandler ObjectRenamed;
     }
 }

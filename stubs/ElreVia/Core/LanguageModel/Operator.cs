@@ -1,4 +1,5 @@
-// Stand-in for the host platform: IEC operators and keywords, also the kinds of a POU.
+// Stand-in for the host platform: IEC operators and keywords, also the kinds of a POU (the upper-case
+// kinds PROGRAM, FUNCTION, FUNCTION_BLOCK and METHOD are the same values as the others).
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum Operator
@@ -72,5 +73,13 @@ namespace _3S.ElreVia.Core.LanguageModel
         Jump = 0,
         /// <summary>An operator or sign that the stand-in's scanner does not name.</summary>
         Other,
+        PROGRAM = Program,
+        FUNCTION = Function,
+        FUNCTION_BLOCK = FunctionBlock,
+        METHOD = Method,
+        INTERFACE = 1000,
+        ACTION,
+        GLOBAL_VAR,
+        VAR_EXTERNAL,
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the host platform: an object of the project tree that can go online (an application).
+using System;
+
 namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineApplicationObject
@@ -6,5 +8,6 @@ namespace _3S.ElreVia.Core.Online
         string Name { get; }
 
         System.Guid DeviceGuid { get; }
+        Guid ApplicationGuid { get; }
     }
 }
