@@ -35,7 +35,11 @@
 //   write-variable <application> <expression> <value>   writes the value to the variable of the logged-in application
 //   clean-all                              clears the compile information of every application ("Clean all")
 //   call <type-guid|-> <method|property> [args ...]   calls a component as another plug-in does: creates it ("-": the
-//                                          object the last call returned or called) and prints what the member gives
+//                                          object the last call returned or called) and prints what the member gives;
+//                                          "$name=" before a type guid keeps the component it creates under the name,
+//                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
+//                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
+//                                          "a,b,c" a list
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -539,14 +543,24 @@ namespace HostRunner
         }
 
         private static object s_lastObject;
+        private static object s_lastResult;
+        private static readonly Dictionary<string, object> s_kept = new Dictionary<string, object>();
+
+        private static object Kept(string stName) => s_kept.TryGetValue(stName, out object kept) ? kept : throw new ArgumentException("Nothing is kept as " + stName);
 
         /// <summary>As another plug-in calls a component: creates it by its type guid ("-": the last object a call
         /// returned that is no value or list, or called with no result) and calls its method or reads its property
-        /// of that name. A Guid argument may name an object by its path; "null" passes null.</summary>
+        /// of that name. A Guid argument may name an object by its path; "null" passes null. "$name=" before a type guid
+        /// keeps the component it creates under the name, before "-" or "$other" what the call leaves as "-"; "$name"
+        /// then names it as target or argument; argument "-" passes the last result, "@file" the bytes of the file,
+        /// "a,b,c" a list (array or enumerable).</summary>
         private static void Call(string stTarget, string stMember, string[] args)
         {
+            string stKeepAs = stTarget.StartsWith("$") && stTarget.Contains("=") ? stTarget.Substring(0, stTarget.IndexOf('=')) : null;
+            if (stKeepAs != null)
+                stTarget = stTarget.Substring(stKeepAs.Length + 1);
             object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
-                : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
+                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
             Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
             object result = method != null
@@ -556,7 +570,10 @@ namespace HostRunner
                 s_lastObject = target;
             else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))
                 s_lastObject = result;
-            if (result is IEnumerable list && !(result is string))
+            s_lastResult = result;
+            if (stKeepAs != null)
+                s_kept[stKeepAs] = stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
+            if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));
             else if (method?.ReturnType != typeof(void))
@@ -567,6 +584,21 @@ namespace HostRunner
         {
             if (stValue == "null")
                 return null;
+            if (stValue == "-")
+                return s_lastResult;
+            if (stValue.StartsWith("$"))
+                return Kept(stValue);
+            if (stValue.StartsWith("@") && type == typeof(byte[]))
+                return File.ReadAllBytes(stValue.Substring(1));
+            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null)
+            {
+                string[] items = stValue.Split(',');
+                Array array = Array.CreateInstance(element, items.Length);
+                for (int i = 0; i < items.Length; i++)
+                    array.SetValue(Argument(items[i], element), i);
+                return array;
+            }
             if (type == typeof(Guid))
                 return Guid.TryParse(stValue, out Guid guid) ? guid : Find(stValue).ObjectGuid;
             return type.IsEnum ? Enum.Parse(type, stValue) : Convert.ChangeType(stValue, type, CultureInfo.InvariantCulture);
@@ -577,6 +609,8 @@ namespace HostRunner
         {
             if (value == null || value is string || value is Guid || value is Enum || value.GetType().IsPrimitive)
                 return Convert.ToString(value ?? "null", CultureInfo.InvariantCulture);
+            if (value is byte[] bytes)
+                return bytes.Length + " bytes: " + BitConverter.ToString(bytes).Replace('-', ' ');
             Type type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
                 return Format(type.GetProperty("Key").GetValue(value), nDepth) + ": " + Format(type.GetProperty("Value").GetValue(value), nDepth);

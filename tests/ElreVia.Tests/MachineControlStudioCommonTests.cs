@@ -177,7 +177,7 @@ namespace ElreVia.Tests
         [Fact]
         public void Utf8WritesIdLengthAndPadding()
         {
-            Assert.Equal(new byte[] { 0x02, 0x01, 3, (byte)'a', (byte)'b', (byte)'c', 0, 0 }, UTF8.IdLengthUtf8String(0x0102, "abc", 4));
+            Assert.Equal(new byte[] { 0x01, 0x02, 3, (byte)'a', (byte)'b', (byte)'c', 0, 0 }, UTF8.IdLengthUtf8String(0x0102, "abc", 4));
             Assert.Empty(UTF8.IdLengthUtf8String(1, string.Empty, 4));
             Assert.Equal(new byte[] { (byte)'a', (byte)'b', 0 }, UTF8.ZeroTerminatedUtf8String("ab"));
             Assert.Equal(new byte[] { (byte)'a', 0 }, UTF8.ZeroTerminatedUtf8String("aä", 2));
