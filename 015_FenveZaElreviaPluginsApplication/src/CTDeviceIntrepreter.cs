@@ -29,6 +29,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Source = 9,
         DrivePortion = 10,
         ControlPortion = 11,
+        // The names 045's online rules use: a drive, an option module on a drive, another CT device.
+        Drive = DriveUserProgram,
+        Module = NextGenApplicationsModule,
+        Generic = OtherCTDevice,
+        CT_NGA_DS401 = 12,
     }
 
     /// <summary>

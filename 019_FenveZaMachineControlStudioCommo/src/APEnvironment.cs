@@ -175,5 +175,10 @@ namespace FenveZa.MachineControlStudio.Common
 		/// Currently true only when InCanaryMode is set.
 		/// </summary>
 		public static bool InCanaryOrDebugMode => InCanaryMode;
+
+		/// <summary>
+		/// The main window, as owner of the dialogs the parts show.
+		/// </summary>
+		public static _3S.ElreVia.Core.ComponentModel.IWinFormWrapper FrameForm => SystemInstances.FrameForm;
 	}
 }

@@ -64,6 +64,9 @@ namespace FenveZa.ElreVia.Comms
         /// <summary>
         /// Returned when there is no hardware identifier info available - this will always imply something has gone wrong elsewhere
         /// </summary>
-        Null
+        Null,
+        // The hardware revisions a GT8 reports online (045's hardware compatibility check).
+        Unspecified,
+        Rev_1
     }
 }

@@ -32,6 +32,11 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
         /// <summary>This rule will overrule returned result of the override rules</summary>
         Selective,
         /// <summary>This rule will override all results and be the only rule for the StandardRule Suite</summary>
-        All
+        All,
+        // The names the service and the rules use: Override keeps only the overriding rules,
+        // SharedSource and VeryHigh drop the rules listed in OverrideRules.
+        Override = All,
+        SharedSource = Selective,
+        VeryHigh = Selective
     }
 }

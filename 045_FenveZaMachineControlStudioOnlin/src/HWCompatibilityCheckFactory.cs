@@ -1,3 +1,4 @@
+using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
@@ -167,7 +168,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
                 {
                     // With exactly two entries, reversing swaps expected and found; adding a third
                     // entry would break this.
-                    ids = ids.Reverse().ToArray();    // primitive - since we only have two, just reverse the collection.
+                    ids = Enumerable.Reverse(ids).ToArray();    // primitive - since we only have two, just reverse the collection.
                 }
                 // ids[0] is the expected revision and ids[1] the one found online.
                 return new Result(State.Fail, "Online hardware version incorrect for project device. Expected " + ids[0] + ", but found " + ids[1]);

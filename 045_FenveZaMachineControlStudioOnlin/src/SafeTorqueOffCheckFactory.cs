@@ -1,3 +1,4 @@
+using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;

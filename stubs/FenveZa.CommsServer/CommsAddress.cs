@@ -3,5 +3,7 @@ namespace FenveZa.CommsServer
 {
     public class CommsAddress
     {
+        /// <summary>The slot of the option module addressed; 0 for the drive itself.</summary>
+        public int OptionAddressAsInteger { get; set; }
     }
 }

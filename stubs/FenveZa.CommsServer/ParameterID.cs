@@ -3,6 +3,21 @@ namespace FenveZa.CommsServer
 {
     public class ParameterID
     {
+        /// <summary>A drive menu parameter (addressed by menu and number alone).</summary>
+        public ParameterID(int menu, int parameter)
+        {
+            Menu = menu;
+            Parameter = parameter;
+        }
+
+        /// <summary>A parameter of the slot (0: the drive, else an option module).</summary>
+        public ParameterID(int slot, int menu, int parameter) : this(menu, parameter)
+        {
+            Slot = slot;
+        }
+
+        public int Slot { get; set; }
+
         public int Menu { get; set; }
 
         public int Parameter { get; set; }

@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public class ParameterValue
     {
         public int INTData { get; set; }
+
+        public bool BOOLEANData { get; set; }
     }
 }

@@ -3,5 +3,10 @@ namespace FenveZa.CommsServer
 {
     public class ParameterWithType
     {
+        /// <summary>The value with its decimal places applied (e.g. 34.2).</summary>
+        public decimal DecimalValue { get; set; }
+
+        /// <summary>The raw value and the status of its read.</summary>
+        public ParameterValueAndStatus ValueAndStatus { get; set; }
     }
 }

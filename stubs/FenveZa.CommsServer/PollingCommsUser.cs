@@ -19,6 +19,10 @@ namespace FenveZa.CommsServer
 
         public void FileInfo(CommsAddress address, FileInfoRequest request) => throw new NotImplementedException();
 
+        public T_STATUS Read(CommsAddress address, ECMPReadRequest request) => throw new NotImplementedException();
+
+        public T_STATUS ReadWithType(CommsAddress address, ECMPReadWithTypeRequest request) => throw new NotImplementedException();
+
         public bool ResponseWaiting(out object responseData, out T_RESPONSE_STATUS status) => throw new NotImplementedException();
 
         public void Dispose()

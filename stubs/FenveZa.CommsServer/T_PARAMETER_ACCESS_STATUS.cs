@@ -3,5 +3,6 @@ namespace FenveZa.CommsServer
 {
     public enum T_PARAMETER_ACCESS_STATUS
     {
+        CS_SUCCESS,
     }
 }

@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_RESPONSE_STATUS
     {
         OK,
+        CS_SUCCESS = OK,
+        CS_TIMED_OUT,
     }
 }

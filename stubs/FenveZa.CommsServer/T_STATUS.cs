@@ -4,5 +4,6 @@ namespace FenveZa.CommsServer
     public enum T_STATUS
     {
         OK,
+        CS_SUCCESS = OK,
     }
 }

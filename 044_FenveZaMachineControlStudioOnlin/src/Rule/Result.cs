@@ -12,6 +12,14 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Rule
         Passed,
         PassedWithWarning,
         Failed,
+        // The names the rules and the service use for the same three states (lowest first).
+        Pass = Passed,
+        NoProblem = Passed,
+        Info = PassedWithWarning,
+        Information = PassedWithWarning,
+        Fail = Failed,
+        Warning = Failed,
+        Problem = Failed,
     }
 
     /// <summary>

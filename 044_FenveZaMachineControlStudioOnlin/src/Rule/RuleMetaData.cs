@@ -8,7 +8,12 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Rule
     public enum RuleType
     {
         Device,
-        Application
+        Application,
+        // The kinds the rules name.
+        Compatibility,
+        Library,
+        Warning,
+        System
     }
 
     /// <summary>
@@ -33,7 +38,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Rule
         /// <param name="displayName">Display name of this rule to the user</param>
         /// <param name="warningsSuppressable">If the rule fails, and the type is a warning, true indicated that it can 
         /// be suppressed and the user will be allowed to download</param>
-        public RuleMetadata(Guid id, RuleType ruleType, string displayName, bool warningsSuppressable)
+        public RuleMetadata(Guid id, RuleType ruleType, string displayName, bool warningsSuppressable = false)
         {
             _id = id;
             _type = ruleType;

@@ -3,6 +3,7 @@ using _3S.ElreVia.ApplicationObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.CommsServer;
 using FenveZa.ElreVia.Comms;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Online;

@@ -7,5 +7,9 @@ namespace _3S.ElreVia.Core
         public CancelledByUserException(string message) : base(message)
         {
         }
+
+        public CancelledByUserException() : base("Cancelled by the user.")
+        {
+        }
     }
 }

@@ -9,5 +9,19 @@ namespace _3S.ElreVia.Core
         }
 
         public System.Guid CommandGuid { get; }
+
+        public CommandExecutingEventArgs(System.Guid commandGuid, string[] batchArguments) : this(commandGuid)
+        {
+            BatchArguments = batchArguments;
+        }
+
+        /// <summary>The arguments the command runs with (its batch arguments).</summary>
+        public string[] BatchArguments { get; } = new string[0];
+
+        /// <summary>A handler stops the command; the host throws the exception given.</summary>
+        public void Cancel(System.Exception reason) => CancelReason = reason ?? new CancelledByUserException();
+
+        /// <summary>Why a handler cancelled the command; null while none did.</summary>
+        public System.Exception CancelReason { get; private set; }
     }
 }

@@ -8,6 +8,9 @@ namespace _3S.ElreVia.Core
 
         event System.EventHandler<CommandExecutedEventArgs> CommandExecuted;
 
+        /// <summary>Raised when a command throws (or its start is cancelled), before the host shows the exception.</summary>
+        event System.EventHandler<CommandExceptionEventArgs> CommandRaisedException;
+
         /// <summary>Runs the command of the type guid with the batch arguments it asks for.</summary>
         void ExecuteCommand(System.Guid commandGuid);
     }

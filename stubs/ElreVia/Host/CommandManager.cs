@@ -26,12 +26,24 @@ namespace _3S.ElreVia.Host
 
         public void ExecuteCommand(Guid commandGuid, params string[] arguments) => Run(commandGuid, (ICommand)ComponentManager.Singleton.CreateInstance(commandGuid), arguments ?? new string[0]);
 
+        public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
+
+        /// <summary>A handler of CommandExecuting may cancel the command: it does not run, and the reason is thrown as the
+        /// command's exception. The exception is told to CommandRaisedException before it leaves.</summary>
         private void Run(Guid commandGuid, ICommand command, string[] arguments)
         {
-            CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(commandGuid));
+            var executing = new CommandExecutingEventArgs(commandGuid, arguments);
+            CommandExecuting?.Invoke(this, executing);
             try
             {
+                if (executing.CancelReason != null)
+                    throw executing.CancelReason;
                 command.ExecuteBatch(arguments);
+            }
+            catch (Exception e)
+            {
+                CommandRaisedException?.Invoke(this, new CommandExceptionEventArgs(commandGuid, e));
+                throw;
             }
             finally
             {

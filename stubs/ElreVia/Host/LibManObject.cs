@@ -1,4 +1,5 @@
-// Stand-in for the host platform: a library manager: the names of the libraries it references.
+// Stand-in for the host platform: a library manager: the names of the libraries it references
+// ("#Name": a placeholder, resolved to the installed library of that name).
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
@@ -21,11 +22,32 @@ namespace _3S.ElreVia.Host
                 _libraries.Add(stName);
         }
 
+        /// <summary>Each library referenced; a placeholder ("#Name") resolves to the installed library of its name.</summary>
+        public ILibManItem[] GetAllLibraries(bool bRecursive)
+        {
+            var items = new List<ILibManItem>();
+            foreach (string stName in _libraries)
+                items.Add(stName.StartsWith("#") ? new PlaceholderItem(stName) : new LibItem(stName));
+            return items.ToArray();
+        }
+
         public override object Clone()
         {
             var clone = (LibManObject)base.Clone();
             clone._libraries = new List<string>(_libraries);
             return clone;
+        }
+
+        private sealed class PlaceholderItem : IPlaceholderLibManItem
+        {
+            public PlaceholderItem(string stName)
+            {
+                Name = stName;
+            }
+
+            public string Name { get; }
+
+            public IManagedLibrary EffectiveResolution => new ManagedLibraryManager().FindLibrary(Name.Substring(1));
         }
 
         private sealed class LibItem : ILibManItem

@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
-// WriteBootApplication raise the events the host raises while (and after) it downloads an
-// application or writes its boot application to a folder. Each application of the primary project has its online
+// WriteBootApplication raise the events the host raises before, while and after it downloads an
+// application or writes its boot application to a folder; a handler that cancels the download (or
+// the login) before it starts makes it throw the handler's reason. Each application of the primary project has its online
 // side (OnlineApplication); Login and Logout log it in and out as the user's commands do.
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,10 @@ namespace _3S.ElreVia.Host
 
         public void Download(Guid applicationGuid)
         {
+            var before = new OnlineCancelDownloadEventArgs(applicationGuid, KindOfDownloadCommand.Download);
+            BeforeApplicationDownload?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
             AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
         }
@@ -77,10 +82,16 @@ namespace _3S.ElreVia.Host
 
         public event AfterApplicationDownloadEventHandler AfterApplicationDownload;
 
+        public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
         /// <summary>Logs the application in (the controller runs it in the state given).</summary>
         public void Login(Guid applicationGuid, ApplicationState state)
         {
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            var before = new OnlineCancelEventArgs(applicationGuid);
+            BeforeApplicationLogin?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             application.IsLoggedIn = true;
             AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, state);

@@ -11,5 +11,8 @@ namespace _3S.ElreVia.LibManObject
 
         /// <summary>References the library ("#Name" names a placeholder); a library referenced already is kept once.</summary>
         void AddLibrary(string stName);
+
+        /// <summary>The libraries referenced (bRecursive: with the libraries they reference).</summary>
+        ILibManItem[] GetAllLibraries(bool bRecursive);
     }
 }

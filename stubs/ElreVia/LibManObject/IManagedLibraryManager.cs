@@ -5,5 +5,8 @@ namespace _3S.ElreVia.LibManObject
     public interface IManagedLibraryManager
     {
         IManagedLibraryRepository[] GetAllRepositories();
+
+        /// <summary>The installed library of the name; null when none is installed.</summary>
+        IManagedLibrary FindLibrary(string stName);
     }
 }

@@ -8,6 +8,7 @@ namespace _3S.ElreVia.Core.Messages
         Warning,
         Information,
         Text,
-        Hint
+        Hint,
+        Success
     }
 }

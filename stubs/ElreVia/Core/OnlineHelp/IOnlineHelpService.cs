@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.OnlineHelp
 {
     public interface IOnlineHelpService
     {
+        /// <summary>Shows the help topic ("file.chm::/page.htm").</summary>
+        void ShowTopic(string stTopic);
     }
 }

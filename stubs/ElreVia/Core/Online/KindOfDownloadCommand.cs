@@ -1,0 +1,11 @@
+// Stand-in for the host platform: what a download does with the application on the controller.
+namespace _3S.ElreVia.Core.Online
+{
+    public enum KindOfDownloadCommand
+    {
+        /// <summary>The whole application is downloaded.</summary>
+        Download,
+        /// <summary>Only the changes are downloaded while the application runs.</summary>
+        OnlineChange
+    }
+}

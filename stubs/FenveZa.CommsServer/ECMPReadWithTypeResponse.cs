@@ -1,0 +1,12 @@
+// Stand-in for the maker's comms server library: a device's answer to a read with types.
+using System.Collections.Generic;
+
+namespace FenveZa.CommsServer
+{
+    public class ECMPReadWithTypeResponse
+    {
+        public T_PARAMETER_ACCESS_STATUS OverallStatus { get; set; }
+
+        public List<ParameterWithType> ParameterValues { get; } = new List<ParameterWithType>();
+    }
+}
