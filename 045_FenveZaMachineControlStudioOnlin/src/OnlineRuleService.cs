@@ -897,10 +897,17 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
 				}
 				else
 				{ // open the GUI
+					// The dialog is made in a function of its own, so that the checks without a UI
+					// run where the WPF assemblies cannot be loaded.
+					bool? ShowCheckResults()
+					{
 					var checksView = new CheckResultsView();
 					var checksViewModel = new CheckResultsViewModel(this, results);
 					checksView.DataContext = checksViewModel;
 					var dialogResult = checksView.ShowDialog();
+					return dialogResult;
+					}
+					var dialogResult = ShowCheckResults();
 
 					// ShowDialog returns a nullable bool, so closing the dialog without confirming
 					// counts as a failure the same as cancelling.

@@ -42,6 +42,8 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list
+//   install-library <name> [<key>=<value> ...]   installs a library into the library repository, with the values
+//                                          of its project information (a key may name a device: "4096-1000 0001")
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -215,6 +217,9 @@ namespace HostRunner
                     break;
                 case "call":
                     Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
+                case "install-library":
+                    new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))

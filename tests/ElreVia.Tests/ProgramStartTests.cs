@@ -80,6 +80,9 @@ namespace ElreVia.Tests
         [Fact]
         public void NoUiStartSendsEngineMessagesToTheConsole()
         {
+            // The program's start makes a host of its own; the fixture's host is put back at the end, as the
+            // parts' system instances of the first start keep to it.
+            ComponentManager host = ComponentManager.Singleton;
             Type elreVia = Program.GetType("FenveZa.MachineControlStudio.ElreVia", true);
             object start = Activator.CreateInstance(elreVia, true);
             var cmdLine = new CommandLine(new[] { "--noUI", "--profile=" + HostRunner.Program.DefaultProfile });
@@ -96,6 +99,7 @@ namespace ElreVia.Tests
             Assert.Equal("printed by a script" + Environment.NewLine, stdout);
             Assert.Contains("Build: Warning: unused variable", stderr);
             Assert.Contains("Error: broken", stderr);
+            typeof(ComponentManager).GetProperty(nameof(ComponentManager.Singleton)).SetValue(null, host);
         }
 
         [Fact]
