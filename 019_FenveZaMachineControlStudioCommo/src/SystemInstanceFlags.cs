@@ -42,5 +42,15 @@ namespace FenveZa.MachineControlStudio.Common
         /// Signals that the kernel must wait to have access to the online manager.
         /// </summary>
         WaitForOnlineManager = (1 << 5),
+
+        /// <summary>
+        /// The engine with its main frame shown (the handler works on the frame's form).
+        /// </summary>
+        Engine = WaitForEngine | WaitForFrame,
+
+        /// <summary>
+        /// The engine's commands in the shown main frame.
+        /// </summary>
+        CommandManager = WaitForEngine | WaitForFrame,
     }
 }

@@ -34,8 +34,19 @@ namespace HostRunner
 
         private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
 
-        /// <summary>The main window, created as the program's start creates it.</summary>
-        private static Frame Frame => (Frame)(SystemInstances.Engine.Frame ?? (SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame)));
+        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.</summary>
+        private static Frame Frame
+        {
+            get
+            {
+                if (SystemInstances.Engine.Frame == null)
+                {
+                    SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    ((Engine)SystemInstances.Engine).ReportUIReady();
+                }
+                return (Frame)SystemInstances.Engine.Frame;
+            }
+        }
 
         private static int Project => Program.Project;
 
@@ -100,7 +111,7 @@ namespace HostRunner
                 return 1;
             try
             {
-                command.ExecuteBatch(arguments);
+                ((CommandManager)SystemInstances.Engine.CommandManager).ExecuteCommand(typeGuid, command, arguments);
             }
             catch (Exception e)
             {

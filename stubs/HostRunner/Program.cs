@@ -122,6 +122,7 @@ namespace HostRunner
             ComponentManager.Singleton.InitializePlugInCache(null, null, out bool _);
             ComponentManager.Singleton.ActiveProfileName = DefaultProfile;
             ComponentManager.Singleton.CreateSystemInstances(null);
+            SystemInstances.Engine.Initialize();
         }
 
         /// <summary>Runs one verb; false for an unknown verb.</summary>
@@ -342,22 +343,8 @@ namespace HostRunner
 
         private static void OpenProject(string file)
         {
-            XDocument doc = XDocument.Load(file);
-            string path = Path.GetFullPath(file);
-            IProject project = SystemInstances.Engine.Projects.CreateProject(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path), new[] { ProjectAttributes.Primary });
-            int count = 0;
-            void AddObjects(Guid parent, XElement element)
-            {
-                foreach (XElement child in element.Elements("Object"))
-                {
-                    var obj = (IObject)ObjectArchive.Read(child);
-                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
-                    count++;
-                    AddObjects(guid, child);
-                }
-            }
-            AddObjects(Guid.Empty, doc.Root);
-            Console.WriteLine($"opened {file}: {count} objects");
+            IProject project = SystemInstances.Engine.Projects.OpenProject(file, ProjectAttributes.Primary);
+            Console.WriteLine($"opened {file}: {SystemInstances.ObjectMgr.GetAllObjects(project.Handle).Count()} objects");
         }
 
         private static void Create(Guid typeGuid, IEnumerable<string> values)

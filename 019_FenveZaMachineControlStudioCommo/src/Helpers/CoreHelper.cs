@@ -15,7 +15,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 		/// <summary>
 		/// Any creation failure is swallowed and returns null, so callers must check the result.
 		/// </summary>
-		public static T CreateInstanceSafe<T>(Guid typeGuid) where T : class
+		public static T CreateInstanceSafe<T>(this Guid typeGuid) where T : class
 		{
 			try
 			{
@@ -57,7 +57,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 				: default(T);
 		}
 
-		public static Guid GetTypeGuid(object type)
+		public static Guid GetTypeGuid(this object type)
 		{
 			return GetTypeGuid(type.GetType());
 		}

@@ -1329,7 +1329,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">GUID of object, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectAbove<T>(Guid startObject)
+        public static T FindObjectAbove<T>(this Guid startObject)
         {
             if (startObject == Guid.Empty)
             {

@@ -1,9 +1,9 @@
 namespace FenveZa.Elrevia.Customisation.MessageDialogs
 {
     /// <summary>
-    /// Separate from IMessageDialog, so a dialog implements both when it needs to choose buttons.
+    /// A message dialog that chooses its buttons.
     /// </summary>
-    public interface IPromptMessageDialog
+    public interface IPromptMessageDialog : IMessageDialog
     {
         /// <summary>
         /// The buttons to display in the dialog.

@@ -18,5 +18,7 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
         Cancel = 8,
         Retry = 16,
         Close = 32,
+        YesNo = Yes | No,
+        YesNoCancel = Yes | No | Cancel,
     }
 }

@@ -18,5 +18,10 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
         Information = 0xFFFD,
         Error = 0xFFFE,
         Warning = 0xFFFF,
+
+        /// <summary>
+        /// A question that warns of a loss: the task dialog's shield on a red bar.
+        /// </summary>
+        QuestionError = 0xFFF9,
     }
 }

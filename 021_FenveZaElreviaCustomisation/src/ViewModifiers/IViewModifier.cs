@@ -54,5 +54,25 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
         /// This mode is the one to use for modifications that must be reapplied on each open.
         /// </summary>
         ViewOpened = 2,
+        /// <summary>
+        /// Before the view is shown (the frame's ViewOpening).
+        /// </summary>
+        OnBeforeShow = ViewOpening,
+        /// <summary>
+        /// Once the view is open (the frame's ViewOpened).
+        /// </summary>
+        OnCreate = ViewOpened,
+        /// <summary>
+        /// Once the view is open, its pages loaded.
+        /// </summary>
+        Lazy = ViewOpened,
+        /// <summary>
+        /// Reworks the open view.
+        /// </summary>
+        Modify = ViewOpened,
+        /// <summary>
+        /// At the first of the two: before the view is shown, or once it is open.
+        /// </summary>
+        Scope = ViewOpening | ViewOpened,
     }
 }

@@ -58,7 +58,7 @@ namespace FenveZa.Elrevia.Customisation.Commands
         /// </summary>
         public void ExecuteBatch(string[] arguments)
         {
-            DirectoryInfo appFolder = new DirectoryInfo(ElreVia.Core.SystemInstances.Engine.SettingsFolder);
+            DirectoryInfo appFolder = new DirectoryInfo(_3S.ElreVia.Core.SystemInstances.Engine.SettingsFolder);
             if (appFolder.Parent != null)
             {
                 DirectoryInfo[] folders = appFolder.Parent.GetDirectories();

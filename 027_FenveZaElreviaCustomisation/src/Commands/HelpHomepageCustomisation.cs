@@ -1,9 +1,7 @@
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using FenveZa.MachineControlStudio.Common;
-using FenveZa.MachineControlStudio.Common.Constants;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.UserInterface.Commands;
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -22,7 +20,7 @@ namespace FenveZa.Elrevia.Customisation.Commands
         public override Guid OriginalCommandGuid
         {
             // Identifies the standard command whose action and name are overridden here.
-            get { return Guids.CommandGuids.Elrevia.www3sSoftwareComCommand; }
+            get { return MachineControlStudio.Common.Guids.CommandGuids.Elrevia.www3sSoftwareComCommand; }
         }
 
         #endregion

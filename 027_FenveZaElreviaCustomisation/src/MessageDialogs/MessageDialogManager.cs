@@ -1,8 +1,6 @@
 using _3S.ElreVia.Core.Components;
 using FenveZa.MachineControlStudio.Common;
-using FenveZa.MachineControlStudio.Common.Constants;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.UserInterface.Commands;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -48,11 +46,11 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
             tDialog.Caption = FenveZa.ElreVia.Plugins.Common.CTIdentifiers.ProductName;
             tDialog.InstructionText = instructionText;
             tDialog.Text = text;
-            tDialog.StandardButtons = buttons;
-            tDialog.Icon = icon;
+            tDialog.StandardButtons = (TaskDialogStandardButtons)buttons;
+            tDialog.Icon = (TaskDialogStandardIcon)icon;
             tDialog.StartupLocation = TaskDialogStartupLocation.CenterOwner;
              // Owning the dialog by the main frame centres it there and keeps it modal to the IDE.
-             tDialog.OwnerWindowHandle = ElreVia.Core.SystemInstances.FrameForm.Handle;
+             tDialog.OwnerWindowHandle = _3S.ElreVia.Core.SystemInstances.FrameForm.Handle;
 
             if (allowHide)
             {
@@ -74,7 +72,7 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
                 tDialog.Opened -= new EventHandler(taskDialog_Opened);
             }
 
-            return result;
+            return (MessageDialogResult)result;
         }
 
         internal MessageDialogResult ShowDialog(IMessageDialog dialog, bool allowHide, bool force)
@@ -109,7 +107,7 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
             var messageDialogs = new List<IMessageDialog>();
             // Lists every registered IMessageDialog type; types that fail to instantiate are
             // skipped rather than stopping the list.
-            foreach (Guid dialogGuid in  ElreVia.Core.Components.ComponentManager.Singleton.PlugInCache.GetTypes(
+            foreach (Guid dialogGuid in  _3S.ElreVia.Core.Components.ComponentManager.Singleton.PlugInCache.GetTypes(
   typeof(IMessageDialog).FullName))
             {
                 var messageDialog = dialogGuid.CreateInstanceSafe<IMessageDialog>();

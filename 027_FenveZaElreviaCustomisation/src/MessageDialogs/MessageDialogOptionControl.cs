@@ -99,7 +99,7 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
                         // user is not asked.
                         if (MessageDialogHelperMethods.IsSingleButton(promptDialog.Buttons))
                         {
-                            defaultResult = promptDialog.Buttons;
+                            defaultResult = (MessageDialogResult)promptDialog.Buttons;
                         }
                         else
                         {

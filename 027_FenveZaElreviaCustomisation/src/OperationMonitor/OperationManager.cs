@@ -10,9 +10,7 @@ using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
-using FenveZa.MachineControlStudio.Common.CustomEvents;
 using System.Windows.Forms;
-using StatusBar = FenveZa.MachineControlStudio.Common.CustomEvents.StatusBar;
 
 namespace FenveZa.Elrevia.Customisation.OperationMonitor
 {

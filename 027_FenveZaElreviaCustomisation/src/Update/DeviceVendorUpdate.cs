@@ -1,7 +1,7 @@
 using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using FenveZa.MachineControlStudio.Common;
 
 namespace FenveZa.Elrevia.Customisation.Update

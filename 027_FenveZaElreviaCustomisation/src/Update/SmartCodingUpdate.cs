@@ -1,6 +1,6 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using System;
 
 namespace FenveZa.Elrevia.Customisation.Update

@@ -4,14 +4,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Commands;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Tools;
 
 namespace FenveZa.Elrevia.Customisation.ViewModifiers
 {

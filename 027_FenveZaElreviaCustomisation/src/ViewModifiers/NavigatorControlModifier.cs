@@ -9,6 +9,7 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.LogicObject;
 using _3S.ElreVia.NavigatorControl;
 
 using FenveZa.Elrevia.Common.CustomControls;
@@ -301,7 +302,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
                 var node = GetNextNode(TreeTableViewSelectedNodes[0]);
                 while (node != TreeTableViewSelectedNodes[0])
                 {
-                    if (node.TryGetNestedValue<string>("Item.Text", ref itemText))
+                    if (node.TryGetNestedValue<string>("Item.Text", out itemText))
                         if (itemText.ToUpperInvariant().StartsWith(e.KeyData.ToString().ToUpperInvariant())) break;
                     node = GetNextNode(node);
                 }

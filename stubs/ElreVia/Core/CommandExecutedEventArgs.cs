@@ -9,5 +9,16 @@ namespace _3S.ElreVia.Core
         }
 
         public System.Guid CommandGuid { get; }
+
+        public CommandExecutedEventArgs(System.Guid commandGuid, Commands.ICommand command, string[] batchArguments)
+            : this(commandGuid)
+        {
+            Command = command;
+            BatchArguments = batchArguments;
+        }
+
+        public Commands.ICommand Command { get; }
+
+        public string[] BatchArguments { get; } = new string[0];
     }
 }

@@ -34,5 +34,11 @@ namespace _3S.ElreVia.Core
 
         object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync);
 
+        /// <summary>Raised when the program begins to end.</summary>
+        event EngineStateHandler Exiting;
+
+        /// <summary>The folder of the program's settings (beside its other installed folders).</summary>
+        string SettingsFolder { get; }
+
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core
     {
         /// <summary>Tells those who wait for it that the no-UI console is ready.</summary>
         void ReportConsoleReady();
+
+        /// <summary>Raised when the no-UI console is ready (ReportConsoleReady).</summary>
+        event EngineStateHandler ConsoleReady;
     }
 }

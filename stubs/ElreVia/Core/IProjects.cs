@@ -11,6 +11,9 @@ namespace _3S.ElreVia.Core
 
         event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
 
+        /// <summary>Raised before another project becomes the primary project.</summary>
+        event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched;
+
         IProject GetProjectByHandle(int nHandle);
 
         IProject CreateProject(string stLocation, string stName, Guid[] attributes);

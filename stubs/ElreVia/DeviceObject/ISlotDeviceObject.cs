@@ -3,5 +3,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface ISlotDeviceObject : IDeviceObject
     {
+        /// <summary>The device that the slot belongs to.</summary>
+        IDeviceObject GetDeviceObject();
     }
 }

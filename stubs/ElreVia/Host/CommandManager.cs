@@ -28,15 +28,20 @@ namespace _3S.ElreVia.Host
 
         private void Run(Guid commandGuid, ICommand command, string[] arguments)
         {
-            CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(commandGuid));
+            CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(commandGuid, command, arguments));
             try
             {
                 command.ExecuteBatch(arguments);
             }
             finally
             {
-                CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid));
+                CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid, command, arguments));
             }
         }
+
+        /// <summary>Runs this command object (of the type guid) with the batch arguments, as --executecommand does.</summary>
+        public void ExecuteCommand(Guid commandGuid, ICommand command, string[] arguments) => Run(commandGuid, command, arguments ?? new string[0]);
+
+        public ICommand GetCommand(Guid commandGuid) => ComponentManager.Singleton.TryCreateInstance<ICommand>(commandGuid);
     }
 }

@@ -19,10 +19,10 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{6A1C2E3F-4B5D-4E6F-8A7B-9C0D1E2F3A4B}")]
     [SystemInterface("_3S.ElreVia.DeviceObject.IDeviceRepository")]
-    public class DeviceRepository : IDeviceRepository3
+    public class DeviceRepository : IDeviceRepository5
     {
         public const string FileName = "DeviceDescriptions.xml";
-        private readonly IDeviceDescription[] _devices = new IDeviceDescription[0];
+        private IDeviceDescription[] _devices = new IDeviceDescription[0];
 
         public DeviceRepository()
         {
@@ -166,6 +166,21 @@ namespace _3S.ElreVia.Host
                     .ToArray();
                 return connector;
             }).ToArray();
+        }
+
+        /// <summary>The descriptions of the source; the stand-in has one source, the program's folder.</summary>
+        public IDeviceDescription[] GetAllDevices(IRepositorySource source) => source?.Name == "System" ? GetAllDevices() : new IDeviceDescription[0];
+
+        /// <summary>Uninstalls the description of the identification (type, id and version) from the source.</summary>
+        public void RemoveDevice(IDeviceIdentification deviceId, IRepositorySource source)
+        {
+            if (source?.Name == "System")
+                _devices = _devices.Where(d => !(d.DeviceIdentification.Type == deviceId.Type && d.DeviceIdentification.Id == deviceId.Id && d.DeviceIdentification.Version == deviceId.Version)).ToArray();
+        }
+
+        /// <summary>The stand-in keeps no cache beside its descriptions.</summary>
+        public void RebuildDeviceCache()
+        {
         }
 
         private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";

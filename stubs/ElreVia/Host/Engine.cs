@@ -81,7 +81,7 @@ namespace _3S.ElreVia.Host
         public IProjects Projects { get; } = new OpenProjects();
 
         /// <summary>The main window: null until the program's start (or the host runner's first
-        /// window verb) creates it, so UIReady is never raised.</summary>
+        /// window verb) creates it and reports the user interface ready (ReportUIReady).</summary>
         public IFrame Frame { get; set; }
 
         public IOEMCustomization OEMCustomization { get; } = new OEMCustomization();
@@ -110,14 +110,33 @@ namespace _3S.ElreVia.Host
             IsInitialized = true;
         }
 
-        public void ReportConsoleReady() => IsConsoleReady = true;
+        public void ReportConsoleReady()
+        {
+            IsConsoleReady = true;
+            ConsoleReady?.Invoke();
+        }
 
-        public void Shutdown() => IsShutDown = true;
+        public void Shutdown()
+        {
+            if (!IsShutDown)
+                Exiting?.Invoke();
+            IsShutDown = true;
+        }
 
         public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync) => method.DynamicInvoke(args);
 
         public string GetTempFile(string stName, string stExtension) => Path.Combine(GetTempFolder(stName), Guid.NewGuid().ToString("N") + stExtension);
 
         public IEditorManager EditorManager { get; } = new EditorManager();
+
+        public event EngineStateHandler ConsoleReady;
+
+        public event EngineStateHandler Exiting;
+
+        /// <summary>"Settings" in the program's folder.</summary>
+        public string SettingsFolder => Path.Combine(ComponentManager.Singleton.RootFolder, "Settings");
+
+        /// <summary>Raises UIReady: the main frame is shown.</summary>
+        public void ReportUIReady() => UIReady?.Invoke();
     }
 }

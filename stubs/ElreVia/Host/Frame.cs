@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
@@ -68,6 +69,10 @@ namespace _3S.ElreVia.Host
         /// <summary>Shows a view in a window of its own; an activated view becomes the active view before it is shown.</summary>
         public Form Show(IView view, Guid factoryGuid, bool bActivate)
         {
+            var opening = new ViewCancelEventArgs(view);
+            ViewOpening?.Invoke(this, opening);
+            if (opening.Cancel)
+                return null;
             // Editors on the left, tool views stacked on the right.
             int tools = _open.Count(o => !(o.View is IEditorView));
             var form = view is IEditorView
@@ -106,5 +111,13 @@ namespace _3S.ElreVia.Host
         }
 
         public Form GetForm(IView view) => _open.FirstOrDefault(o => o.View == view).Form;
+
+        public bool ConsiderOccasionalViews { get; set; } = true;
+
+        public event ViewCancelEventHandler ViewOpening;
+
+        public IView[] GetViews() => OpenViews.ToArray();
+
+        public IMessageService MessageService => SystemInstances.Engine.MessageService;
     }
 }

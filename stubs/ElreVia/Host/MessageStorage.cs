@@ -46,8 +46,16 @@ namespace _3S.ElreVia.Host
 
         public void RemoveMessages(IMessageCategory category, Predicate<IMessage> match)
         {
+            IMessage[] removed;
             lock (_messages)
+            {
+                removed = _messages.Where(m => m.Key.GetType() == category.GetType() && match(m.Value)).Select(m => m.Value).ToArray();
                 _messages.RemoveAll(m => m.Key.GetType() == category.GetType() && match(m.Value));
+            }
+            if (removed.Length > 0)
+                MessagesRemoved?.Invoke(this, new MessagesRemovedEventArgs(removed));
         }
+
+        public event MessagesRemovedEventHandler MessagesRemoved;
     }
 }

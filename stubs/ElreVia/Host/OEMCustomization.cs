@@ -1,6 +1,9 @@
-// Stand-in for the host platform: the product customization; the stand-in product customizes nothing.
+// Stand-in for the host platform: the product customization: the values that the plug-ins'
+// customization providers (IOEMCustomizationProvider) give.
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.Host
 {
@@ -8,8 +11,17 @@ namespace _3S.ElreVia.Host
     {
         private readonly Dictionary<(string, string), object> _values = new Dictionary<(string, string), object>();
 
-        public bool HasValue(string stSection, string stKey) => _values.ContainsKey((stSection, stKey));
+        public bool HasValue(string stSection, string stKey) => _values.ContainsKey((stSection, stKey)) || Provider(stSection, stKey) != null;
 
-        public object GetValue(string stSection, string stKey) => _values.TryGetValue((stSection, stKey), out object v) ? v : null;
+        public object GetValue(string stSection, string stKey) => _values.TryGetValue((stSection, stKey), out object v) ? v : Provider(stSection, stKey)?.GetValue(stSection, stKey);
+
+        /// <summary>The first of the plug-ins' customization providers that has the value.</summary>
+        private static IOEMCustomizationProvider Provider(string stSection, string stKey)
+        {
+            var manager = ComponentManager.Singleton;
+            return manager?.PlugInCache.GetTypesFast(typeof(IOEMCustomizationProvider).FullName)
+                .Select(g => manager.TryCreateInstance<IOEMCustomizationProvider>(g))
+                .FirstOrDefault(p => p != null && p.HasValue(stSection, stKey));
+        }
     }
 }

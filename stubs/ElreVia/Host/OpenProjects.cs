@@ -29,12 +29,18 @@ namespace _3S.ElreVia.Host
             project.Owner = this;
             _projects.Add(project);
             if (attributes != null && attributes.Contains(ProjectAttributes.Primary))
-            {
-                IProject old = PrimaryProject;
-                PrimaryProject = project;
-                PrimaryProjectSwitched?.Invoke(old, project);
-            }
+                MakePrimary(project);
             return project;
+        }
+
+        public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched;
+
+        private void MakePrimary(IProject project)
+        {
+            IProject old = PrimaryProject;
+            BeforePrimaryProjectSwitched?.Invoke(old, project);
+            PrimaryProject = project;
+            PrimaryProjectSwitched?.Invoke(old, project);
         }
 
         /// <summary>Opens a project written in the stand-in's archive form: one Object element an object,
@@ -49,7 +55,8 @@ namespace _3S.ElreVia.Host
         {
             var doc = System.Xml.Linq.XDocument.Load(stream);
             string path = System.IO.Path.GetFullPath(stPath);
-            IProject project = CreateProject(System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileNameWithoutExtension(path), attributes);
+            // A project read from a file becomes the primary project once its objects are loaded.
+            IProject project = CreateProject(System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileNameWithoutExtension(path), attributes?.Where(a => a != ProjectAttributes.Primary).ToArray());
             void AddObjects(Guid parent, System.Xml.Linq.XElement element)
             {
                 foreach (var child in element.Elements("Object"))
@@ -60,6 +67,8 @@ namespace _3S.ElreVia.Host
                 }
             }
             AddObjects(Guid.Empty, doc.Root);
+            if (attributes != null && attributes.Contains(ProjectAttributes.Primary))
+                MakePrimary(project);
             return project;
         }
 

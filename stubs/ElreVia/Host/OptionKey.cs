@@ -32,5 +32,7 @@ namespace _3S.ElreVia.Host
         public string[] ValueNames => new List<string>(_values.Keys).ToArray();
 
         public void DeleteValue(string stName) => _values.Remove(stName);
+
+        public bool HasSubKey(string stName) => _subKeys.ContainsKey(stName);
     }
 }

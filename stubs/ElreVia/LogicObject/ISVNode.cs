@@ -9,5 +9,7 @@ namespace _3S.ElreVia.LogicObject
         System.Guid ObjectGuid { get; }
 
         System.Type ObjectType { get; }
+
+        _3S.ElreVia.Core.Objects.IMetaObject GetObjectToRead();
     }
 }

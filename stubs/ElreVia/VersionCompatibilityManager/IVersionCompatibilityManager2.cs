@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.VersionCompatibilityManager
 {
-    public interface IVersionCompatibilityManager2
+    public interface IVersionCompatibilityManager2 : IVersionCompatibilityManager
     {
         void SetVersionUpdateFlags(VersionUpdateFlags flags);
     }

@@ -63,6 +63,7 @@ namespace _3S.ElreVia.Core.Components
                     _byGuid[attribute.Guid] = entry;
                     _byType[type] = entry;
                 }
+                info.TypeInfos = _byGuid.Values.Where(e => e.Type.Assembly == assembly).Select(e => new TypeInformation(e.TypeGuid)).ToArray();
             }
         }
 
@@ -134,7 +135,7 @@ namespace _3S.ElreVia.Core.Components
                 return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(name)));
         }
 
-        public IEnumerable<Guid> GetTypes(string interfaceName, string requiredAttribute)
+        public IEnumerable<Guid> GetTypes(string interfaceName, string requiredAttribute = null)
         {
             return GetTypesFast(interfaceName, requiredAttribute);
         }

@@ -26,5 +26,11 @@ namespace _3S.ElreVia.Core.Components
         public string[] LicenseProtectionData { get; set; } = new string[0];
 
         public string[] AlternativeLicenseProtectionData { get; set; }
+
+        /// <summary>The plug-in's components.</summary>
+        public TypeInformation[] TypeInfos { get; set; } = new TypeInformation[0];
+
+        /// <summary>The resource of the plug-in's licence agreement; null when it has none.</summary>
+        public string LicenseAgreementResourceName { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.Core.Messages
     {
 
         event MessagesClearedEventHandler MessagesCleared;
+
+        event MessagesRemovedEventHandler MessagesRemoved;
     }
 }

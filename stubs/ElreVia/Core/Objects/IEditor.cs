@@ -22,5 +22,10 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>Reads the object again.</summary>
         void Reload();
+
+        /// <summary>The object edited.</summary>
+        Guid ObjectGuid { get; }
+
+        IMetaObject GetObjectToRead();
     }
 }

@@ -20,5 +20,7 @@ namespace _3S.ElreVia.Core.Options
         string[] ValueNames { get; }
 
         void DeleteValue(string stName);
+
+        bool HasSubKey(string stName);
     }
 }

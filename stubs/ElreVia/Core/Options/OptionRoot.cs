@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core.Options
         LanguageIndependent,
         UserOptions = User,
         CurrentUser,
+        LocalMachine,
+        UserPerDevice,
+        Application,
     }
 }

@@ -3,5 +3,13 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame17 : IFrame15
     {
+        /// <summary>Whether the views that are opened now and then count among the frame's views.</summary>
+        bool ConsiderOccasionalViews { get; set; }
+
+        /// <summary>Raised before a view is shown; a handler may cancel it.</summary>
+        event ViewCancelEventHandler ViewOpening;
+
+        /// <summary>The open views.</summary>
+        IView[] GetViews();
     }
 }

@@ -1,0 +1,11 @@
+namespace FenveZa.ElreVia.Plugins.Common
+{
+    /// <summary>
+    /// Names that identify the product. Written from its callers (captions of dialogs and progress
+    /// windows, the about box).
+    /// </summary>
+    public static class CTIdentifiers
+    {
+        public const string ProductName = "Machine Control Studio";
+    }
+}
