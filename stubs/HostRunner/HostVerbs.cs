@@ -1,6 +1,7 @@
 // Stand-in for the host program: the verbs that work on the primary project's objects the way the
 // host's user does in its main window (made when the first of them needs it).
 //   open-editor <name>                        opens the object in the editor whose factory accepts its type
+//   open-view <view factory type guid>        opens the tool view of the factory (the View menu)
 //   run-command <command type guid> [args…]   creates the command by its type guid and runs it with these
 //                                             batch arguments on the active view (as --executecommand does)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
@@ -57,6 +58,7 @@ namespace HostRunner
                 switch (verb)
                 {
                     case "open-editor": return OpenEditor(args[0]);
+                    case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).ToArray());
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
@@ -100,6 +102,21 @@ namespace HostRunner
         {
             IEditorView view = OpenEditor(name, out IEditorViewFactory factory);
             Console.WriteLine($"opened {view.Caption} in {view.GetType().FullName} ({factory.Name}); open views: {string.Join(", ", Frame.OpenViews.Select(v => v.Caption))}");
+            return 0;
+        }
+
+        /// <summary>Opens the tool view of the factory in the main window, as the host's View menu does.</summary>
+        public static IView OpenView(Guid factoryGuid, out Form form)
+        {
+            IView view = Frame.OpenView(factoryGuid, null);
+            form = Frame.GetForm(view);
+            return view;
+        }
+
+        private static int OpenView(Guid factoryGuid)
+        {
+            IView view = OpenView(factoryGuid, out Form _);
+            Console.WriteLine($"opened {view.Caption} ({view.GetType().FullName}); open views: {string.Join(", ", Frame.OpenViews.Select(v => v.Caption))}");
             return 0;
         }
 

@@ -42,6 +42,8 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list
+//                                          (a system class gives its system instance)
+//   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -216,6 +218,9 @@ namespace HostRunner
                     break;
                 case "call":
                     Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
+                case "oem-value":
+                    OemValue(a[0] == "-" ? null : a[0], a[1]);
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
@@ -546,6 +551,14 @@ namespace HostRunner
             watch.Release();
         }
 
+        /// <summary>As the host asks for a product customization: whether a value is there, and the value.</summary>
+        private static void OemValue(string stSection, string stKey)
+        {
+            IOEMCustomization customization = ((IEngine10)SystemInstances.Engine).OEMCustomization;
+            string name = (stSection == null ? string.Empty : stSection + "/") + stKey;
+            Console.WriteLine(customization.HasValue(stSection, stKey) ? $"{name} = {Format(customization.GetValue(stSection, stKey), 1)}" : $"{name}: no value");
+        }
+
         private static object s_lastObject;
         private static object s_lastResult;
         private static readonly Dictionary<string, object> s_kept = new Dictionary<string, object>();
@@ -564,7 +577,7 @@ namespace HostRunner
             if (stKeepAs != null)
                 stTarget = stTarget.Substring(stKeepAs.Length + 1);
             object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
-                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
+                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
             object result = method != null

@@ -91,9 +91,8 @@ namespace FenveZa.Elrevia.Customisation.Update
                 if (activationVersion == null)
                 {
                     // Null-version activities run only on a first run: user-scoped ones key off
-                    // the application record and the others off the user record, the crossed
-                    // pairing this condition uses.
-                    if ((activity.IsUserScoped && firstAppTaskRun) || (!activity.IsUserScoped && firstSoftMotionRun))
+                    // the user record and the others off the application record.
+                    if ((activity.IsUserScoped && firstSoftMotionRun) || (!activity.IsUserScoped && firstAppTaskRun))
                     {
                         activities.Add(activity);
                     }
@@ -101,7 +100,7 @@ namespace FenveZa.Elrevia.Customisation.Update
                 // Only activities which are at least a specific version number.
                 else if (activationVersion <= currentVersion)
                 {
-                    if ((activity.IsUserScoped && activationVersion > AppTaskLastVersion) || (!activity.IsUserScoped && activationVersion > SoftMotionLastVersion))
+                    if ((activity.IsUserScoped && activationVersion > SoftMotionLastVersion) || (!activity.IsUserScoped && activationVersion > AppTaskLastVersion))
                     {
                         activities.Add(activity);
                     }

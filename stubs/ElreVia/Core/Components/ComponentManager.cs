@@ -146,6 +146,13 @@ namespace _3S.ElreVia.Core.Components
                 return type != null && _systemInstances.ContainsKey(type);
         }
 
+        /// <summary>The component of the type guid: the system instance of a system class, else a new one.</summary>
+        public object GetSystemInstanceOrCreate(Guid typeGuid)
+        {
+            Type type = GetPlugInType(typeGuid, true);
+            return type.IsDefined(typeof(SystemInterfaceAttribute), false) ? GetOrCreateSystemInstance(type) : CreateInstance(typeGuid);
+        }
+
         public void NotifyUnhandledException(UnhandledExceptionEventArgs e) => UnhandledException?.Invoke(this, e);
 
         internal object GetOrCreateSystemInstance(Type type)
