@@ -12,6 +12,7 @@ using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Options;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.VersionCompatibilityManager;
 using FenveZa.Elrevia.Customisation;
 using FenveZa.Elrevia.Customisation.MessageDialogs;
 using FenveZa.Elrevia.Customisation.OperationMonitor;
@@ -202,6 +203,28 @@ namespace ElreVia.Tests
             finally
             {
                 Console.SetError(oldError);
+            }
+        }
+
+        [Fact]
+        public void InCanaryModeProjectsOpenWithoutVersionPrompts()
+        {
+            var versions = (VersionCompatibilityManager)ComponentManager.Singleton.GetSystemInstance<IVersionCompatibilityManager>();
+            var canary = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("{0923C5A5-DD07-4FC4-B68D-17DCB39A4810}"));
+            // Started without the canary switch, the manager changed nothing.
+            Program.Run("new-project", "Plain");
+            Assert.Equal(VersionSelectionMode.Prompt, versions.VersionSelectionMode);
+            APEnvironment.InCanaryMode = true;
+            try
+            {
+                canary.OnAllSystemInstancesAvailable();
+                Program.Run("new-project", "Canary");
+                Assert.Equal(VersionSelectionMode.IgnoreAlways, versions.VersionSelectionMode);
+            }
+            finally
+            {
+                APEnvironment.InCanaryMode = false;
+                versions.SetVersionSelectionMode(VersionSelectionMode.Prompt);
             }
         }
 
