@@ -25,6 +25,11 @@ namespace FenveZa.MachineControlStudio.AutoCode
         /// The code generator is incorrectly  initialized.
         /// </summary>
         InitializeError,
+
+        // The names the AutoCode manager (018) gives the same states.
+        Uninitialised = Uninitialized,
+        Ready = Initialized,
+        Error = InitializeError,
     }
 
     /// <summary>
@@ -401,6 +406,11 @@ namespace FenveZa.MachineControlStudio.AutoCode
         /// obect and autonomous modifications to the object next cycle are reflected in the Host too.
         /// </summary>
         IecObject,
+
+        // The access kinds the parameter-access writer (018) writes: read and write through the
+        // user-parameter functions, and the generator's own declaration (IoTypeValue) as it is.
+        Function,
+        IoConfig,
     }
 
     /// <summary>

@@ -3,13 +3,13 @@ namespace FenveZa.MachineControlStudio.AutoCode
     using FenveZa.Elrevia.Customisation.MessageDialogs;
     using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
     using FenveZa.Elrevia.Plugins.CustomMenus;
-    using FenveZa.Elrevia.Plugins.Common;
+    using FenveZa.ElreVia.Plugins.Common;
     using FenveZa.OfflineCyclicData.Devices;
     using FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects;
     using FenveZa.MachineControlStudio.AutoCode.RequiredObjects;
     using FenveZa.MachineControlStudio.Common;
     using FenveZa.MachineControlStudio.Common.ExtensionMethods;
-    using FenveZa.MachineControlStudio.Common.Guids.ObjectGuids;
+    using static FenveZa.MachineControlStudio.Common.Guids.ObjectGuids;
     using FenveZa.MachineControlStudio.Common.Helpers;
     using FenveZa.MachineControlStudio.Common.Identifiers;
     using FenveZa.MachineControlStudio.ProjectSupport.LegacyObjects.ParameterAliasService;

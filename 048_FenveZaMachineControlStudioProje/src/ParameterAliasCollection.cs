@@ -143,7 +143,7 @@ namespace FenveZa.MachineControlStudio.ProjectSupport.LegacyObjects.ParameterAli
 
         public string GetContentString(ref long nPosition, ref int nLength, bool bWord)
         {
-            return ((IObject)this.BaseGvlObject).GetContentString(ref nPosition, ref nLength, bWord);
+            return ((IGVLObject)this.BaseGvlObject).GetContentString(ref nPosition, ref nLength, bWord);
         }
 
         public string GetLanguageModel()
@@ -168,7 +168,7 @@ namespace FenveZa.MachineControlStudio.ProjectSupport.LegacyObjects.ParameterAli
 
         public void HandleRenamed()
         {
-            ((IObject)this.BaseGvlObject).HandleRenamed();
+            ((IGVLObject)this.BaseGvlObject).HandleRenamed();
         }
 
         public bool IsFunctionAvailable(string stFunction)

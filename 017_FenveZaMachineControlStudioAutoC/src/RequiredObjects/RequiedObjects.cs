@@ -9,7 +9,13 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         Gvl,
         HiddenGvl,
         PouSt,
-        HiddenPouSt
+        HiddenPouSt,
+        // The names the AutoCode manager (018) uses: structured-text POUs, and parameter-access
+        // lists, which it creates as GVLs.
+        St = PouSt,
+        HiddenSt = HiddenPouSt,
+        ParameterAccessExposed = Gvl,
+        ParameterAccessHidden = HiddenGvl,
     }
 
     /// <summary>
@@ -22,6 +28,10 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         Last,
         Second,
         Any,
+        // The names the AutoCode manager (018) uses: Beginning inserts after the first call of the
+        // task, NoSpecification before the last.
+        Beginning = Second,
+        NoSpecification = Any,
     }
 
     #region Required object interfaces

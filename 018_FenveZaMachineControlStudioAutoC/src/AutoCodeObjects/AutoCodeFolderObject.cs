@@ -13,7 +13,7 @@ namespace FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects
   [StorageVersion("1.7.94.0")]
   public class AutoCodeFolderObject : GenericObject2, IAutoCodeFolderObject
   {
-    public IUniqueIdGenerator UniqueIdGenerator { get; } = new DefaultUniqueIdGenerator();
+    public IUniqueIdGenerator UniqueIdGenerator { get; } = new FenveZa.MachineControlStudio.Common.DefaultUniqueIdGenerator();
 
     public bool AcceptsChildObject(Type childObjectType)
     {

@@ -1,5 +1,5 @@
 using System;
-using IAutoCodeCommon = FenveZa.MachineControlStudio.AutoCode.IAutoCodeCommon;
+using IAutoCodeCommon = FenveZa.MachineControlStudio.AutoCode.IAutoCodeGenerator;
 
 namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
 {

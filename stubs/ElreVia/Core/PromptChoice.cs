@@ -10,5 +10,6 @@ namespace _3S.ElreVia.Core
         RetryCancel,
         AbortRetryIgnore,
         OKCancel = OkCancel,
+        OK = Ok,
     }
 }

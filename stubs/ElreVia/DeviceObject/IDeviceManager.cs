@@ -1,7 +1,18 @@
 // Stand-in for the host platform: one version of the DeviceManager interface.
+using System;
+
 namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceManager
     {
+        /// <summary>Raised before a device is plugged into a slot.</summary>
+        event EventHandler<DeviceCancelEventArgs> DevicePlugging;
+
+        event EventHandler<DeviceEventArgs> DevicePlugged;
+
+        /// <summary>Raised before a device is updated to another description.</summary>
+        event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
+
+        event EventHandler<DeviceEventArgs> DeviceUpdated;
     }
 }

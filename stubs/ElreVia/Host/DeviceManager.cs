@@ -29,6 +29,15 @@ namespace _3S.ElreVia.Host
 
         public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> predicate) => new DeviceManagerBuffer(this, predicate);
 
+        /// <summary>The stand-in plugs and updates no devices, so these are never raised.</summary>
+        public event EventHandler<DeviceCancelEventArgs> DevicePlugging;
+
+        public event EventHandler<DeviceEventArgs> DevicePlugged;
+
+        public event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
+
+        public event EventHandler<DeviceEventArgs> DeviceUpdated;
+
         /// <summary>Asks the open projects each time it is read, so it is always up to date.</summary>
         private sealed class DeviceManagerBuffer : IDeviceManagerBuffer
         {

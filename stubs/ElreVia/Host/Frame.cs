@@ -21,6 +21,9 @@ namespace _3S.ElreVia.Host
 
         public IView ActiveView { get; set; }
 
+        /// <summary>The host's message service.</summary>
+        public _3S.ElreVia.Core.IMessageService MessageService => _3S.ElreVia.Core.SystemInstances.Engine.MessageService;
+
         /// <summary>The main window itself; the views show in windows of their own.</summary>
         public Form Form => _form ?? (_form = new Form { Text = "Machine Control Studio" });
 

@@ -167,5 +167,10 @@ namespace _3S.ElreVia.Host
             BeforeClearAll?.Invoke(this, EventArgs.Empty);
             _contexts.Clear();
         }
+
+        /// <summary>The stand-in keeps no download context (every download is a full one), so there is nothing to forget.</summary>
+        public void ClearDownloadContext(Guid applicationGuid)
+        {
+        }
     }
 }

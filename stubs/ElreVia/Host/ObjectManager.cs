@@ -2,7 +2,8 @@
 // Adding, modifying and removing objects raise the object manager's events and the changes of the
 // project's structure, as the host does. An object is open for modification once at a time
 // (GetObjectToModify until SetObject); handing it back makes the frame reload the object's other
-// editors.
+// editors. Every change marks the project dirty and goes into the project's undo history
+// (UndoManager); renaming and moving objects raise their events too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +51,7 @@ namespace _3S.ElreVia.Host
             obj.MetaObject = meta;
             ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
             project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
+            Changed(nProjectHandle, "Add " + stName, () => RemoveObject(nProjectHandle, objectGuid));
             return objectGuid;
         }
 
@@ -58,6 +60,9 @@ namespace _3S.ElreVia.Host
         public void RemoveObject(int nProjectHandle, Guid objectGuid)
         {
             MetaObject root = Get(nProjectHandle, objectGuid);
+            ObjectRemoving2?.Invoke(this, new ObjectRemovingEventArgs(nProjectHandle, objectGuid));
+            Guid parentGuid = root.ParentObjectGuid;
+            int nIndex = root.Parent?.Children.IndexOf(root) ?? -1;
             var removed = new List<MetaObject>();
             Collect(root, removed);
             ProjectData project = Project(nProjectHandle);
@@ -67,6 +72,16 @@ namespace _3S.ElreVia.Host
             foreach (MetaObject meta in removed)
                 ObjectRemoved?.Invoke(this, new ObjectRemovedEventArgs2(meta, nProjectHandle, objectGuid));
             project.Structure.Raise(new PSChange(PSChangeAction.Remove, root));
+            Changed(nProjectHandle, "Remove " + root.Name, () => Restore(root, parentGuid, nIndex));
+        }
+
+        /// <summary>Adds a removed object and what was below it back, with their guids and properties.</summary>
+        private void Restore(MetaObject old, Guid parentGuid, int nIndex)
+        {
+            AddObject(old.ProjectHandle, parentGuid, old.ObjectGuid, old.Object, old.Name, nIndex);
+            Get(old.ProjectHandle, old.ObjectGuid).Properties.AddRange(old.Properties);
+            foreach (MetaObject child in old.Children)
+                Restore(child, old.ObjectGuid, -1);
         }
 
         private static void Collect(MetaObject meta, List<MetaObject> into)
@@ -84,8 +99,13 @@ namespace _3S.ElreVia.Host
             if (meta.IsToModify)
                 throw new InvalidOperationException($"The object {objectGuid:B} is already open for modification.");
             meta.IsToModify = true;
+            meta.Before = Snapshot(meta.Object);
+            meta.PropertiesBefore = meta.Properties.ToList();
             return meta;
         }
+
+        /// <summary>A copy of the object as it is (its clone: fields duplicated as their [DefaultDuplication] asks).</summary>
+        private static IObject Snapshot(IObject obj) => (IObject)obj.Clone();
 
         public bool IsObjectToModify(IMetaObject metaObject) => metaObject != null && metaObject.IsToModify;
 
@@ -101,7 +121,12 @@ namespace _3S.ElreVia.Host
             {
                 ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid));
                 Project(meta.ProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+                IObject before = meta.Before;
+                List<IObjectProperty> propertiesBefore = meta.PropertiesBefore;
+                Changed(meta.ProjectHandle, "Modify " + meta.Name, () => Replace(meta.ProjectHandle, meta.ObjectGuid, before, propertiesBefore));
             }
+            meta.Before = null;
+            meta.PropertiesBefore = null;
         }
 
         public void SetObject(IMetaObject metaObject, bool updateBackReferences) => SetObject(metaObject, updateBackReferences, null);
@@ -165,6 +190,7 @@ namespace _3S.ElreVia.Host
             public readonly Dictionary<Guid, MetaObject> Objects = new Dictionary<Guid, MetaObject>();
             public readonly ProjectStructure Structure = new ProjectStructure();
             public Profile Profile;
+            public readonly UndoManager Undo = new UndoManager();
         }
 
         private sealed class ProjectStructure : IProjectStructure
@@ -209,7 +235,7 @@ namespace _3S.ElreVia.Host
                 Object = obj;
             }
 
-            public MetaObject Parent { get; }
+            public MetaObject Parent { get; set; }
 
             public List<MetaObject> Children { get; } = new List<MetaObject>();
 
@@ -221,7 +247,7 @@ namespace _3S.ElreVia.Host
 
             public Guid[] SubObjectGuids => Children.Select(c => c.ObjectGuid).ToArray();
 
-            public string Name { get; }
+            public string Name { get; set; }
 
             public Type ObjectType => Object.GetType();
 
@@ -231,9 +257,16 @@ namespace _3S.ElreVia.Host
             /// <summary>The attached property of that type guid, or null.</summary>
             public IObjectProperty GetProperty(Guid propertyGuid) => Properties.FirstOrDefault(p => TypeGuidAttribute.FromObject(p)?.Guid == propertyGuid);
 
-            public IObject Object { get; }
+            public IObject Object { get; set; }
 
             public bool IsToModify { get; set; }
+
+            /// <summary>The object and its properties as they were when it was opened for modification.</summary>
+            public IObject Before { get; set; }
+
+            public List<IObjectProperty> PropertiesBefore { get; set; }
+
+            IObjectProperty[] IMetaObject.Properties => Properties.ToArray();
 
             public IPSNode ParentNode => Parent;
 
@@ -286,7 +319,73 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Tells the listeners that the project was saved.</summary>
         public void RaiseProjectSaved(int nProjectHandle) => ProjectSaved?.Invoke(this, new ProjectSavedEventArgs(nProjectHandle));
-        /// <summary>Raised after an object was renamed (the stand-in renames nothing).</summary>
+        /// <summary>Raised after an object was renamed.</summary>
         public event ObjectRenamedEventHandler ObjectRenamed;
+
+        public event ObjectRemovingEventHandler ObjectRemoving2;
+
+        public event ObjectMovedEventHandler ObjectMoved;
+
+        public void SetObject(IMetaObject metaObject) => SetObject(metaObject, true, null);
+
+        public IMetaObject GetObjectToModify(IMetaObject metaObject) => GetObjectToModify(metaObject.ProjectHandle, metaObject.ObjectGuid);
+
+        /// <summary>Renames the object; the name must be unique among its siblings, as when it is added.</summary>
+        public void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName)
+        {
+            MetaObject meta = Get(nProjectHandle, objectGuid);
+            IEnumerable<MetaObject> siblings = meta.Parent == null ? Project(nProjectHandle).Objects.Values.Where(m => m.Parent == null) : meta.Parent.Children;
+            if (siblings.Any(m => m != meta && m.Object.Namespace == meta.Object.Namespace && string.Equals(m.Name, stNewName, StringComparison.OrdinalIgnoreCase)))
+                throw new ObjectNameNotUniqueException(stNewName);
+            string stOldName = meta.Name;
+            meta.Name = stNewName;
+            ObjectRenamed?.Invoke(this, new ObjectRenamedEventArgs(nProjectHandle, objectGuid, stOldName));
+            Project(nProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+            Changed(nProjectHandle, "Rename " + stOldName, () => RenameObject(nProjectHandle, objectGuid, stOldName));
+        }
+
+        public void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex)
+        {
+            MetaObject meta = Get(nProjectHandle, objectGuid);
+            MetaObject newParent = newParentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, newParentObjectGuid);
+            for (MetaObject p = newParent; p != null; p = p.Parent)
+                if (p == meta)
+                    throw new InvalidOperationException("An object cannot be moved below itself.");
+            Guid oldParentGuid = meta.ParentObjectGuid;
+            int nOldIndex = meta.Parent?.Children.IndexOf(meta) ?? -1;
+            meta.Parent?.Children.Remove(meta);
+            meta.Parent = newParent;
+            if (newParent != null)
+            {
+                if (nIndex < 0 || nIndex > newParent.Children.Count)
+                    newParent.Children.Add(meta);
+                else
+                    newParent.Children.Insert(nIndex, meta);
+            }
+            ObjectMoved?.Invoke(this, new ObjectMovedEventArgs(nProjectHandle, objectGuid, oldParentGuid, newParentObjectGuid));
+            Project(nProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+            Changed(nProjectHandle, "Move " + meta.Name, () => MoveObject(nProjectHandle, objectGuid, oldParentGuid, nOldIndex));
+        }
+
+        public IUndoManager GetUndoManager(int nProjectHandle) => Project(nProjectHandle).Undo;
+
+        /// <summary>The object goes back to the state before a modification.</summary>
+        private void Replace(int nProjectHandle, Guid objectGuid, IObject before, List<IObjectProperty> propertiesBefore)
+        {
+            MetaObject meta = Get(nProjectHandle, objectGuid);
+            meta.Object = before;
+            before.MetaObject = meta;
+            meta.Properties.Clear();
+            meta.Properties.AddRange(propertiesBefore);
+            ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(nProjectHandle, objectGuid));
+            Project(nProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+        }
+
+        /// <summary>A change of the project: it is dirty, and the change can be undone.</summary>
+        private void Changed(int nProjectHandle, string stDescription, Action undo)
+        {
+            SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle)?.SetDirty();
+            Project(nProjectHandle).Undo.Record(stDescription, undo);
+        }
     }
 }

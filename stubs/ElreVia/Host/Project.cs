@@ -37,5 +37,8 @@ namespace _3S.ElreVia.Host
         public void Close() => Owner?.Close(this);
 
         public _3S.ElreVia.LogicObject.ISVNode[] SelectedSVNodes { get; set; } = new _3S.ElreVia.LogicObject.ISVNode[0];
+
+        /// <summary>The profile the object manager keeps for the project.</summary>
+        public bool GetProfile(out _3S.ElreVia.Core.Components.Profile profile, out string stError) => SystemInstances.ObjectMgr.GetProfile(Handle, out profile, out stError);
     }
 }

@@ -16,6 +16,17 @@ namespace _3S.ElreVia.Host
     {
         public object Helper => this;
 
+        public IRefactoringFactories Factories { get; } = new OperationFactories();
+
+        private sealed class OperationFactories : IRefactoringFactories
+        {
+            /// <summary>The signature is the one the language-model manager finds for the object.</summary>
+            public IRefactoringRenameVariableOperation CreateRenameVariableOperation(Guid objectGuid, string stOldName, string stCategory, string stNewName)
+            {
+                return new RenameVariableOperation(stOldName, stNewName) { Signature = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.FindSignature(objectGuid, out _) };
+            }
+        }
+
         public ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation)
         {
             var collection = new CrossRefCollection();

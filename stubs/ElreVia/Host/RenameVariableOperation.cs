@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Host
         public string OldName { get; }
 
         public string NewName { get; }
+
+        /// <summary>The signature whose variable is renamed; null where the operation names none.</summary>
+        public _3S.ElreVia.Core.LanguageModel.ISignature Signature { get; set; }
     }
 }

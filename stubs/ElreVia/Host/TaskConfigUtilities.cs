@@ -1,10 +1,12 @@
 // Stand-in for the host platform: edits the tasks (TaskObject) of an application.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.TaskConfig;
 using _3S.ElreVia.TaskConfigUtilities;
 
 namespace _3S.ElreVia.Host
@@ -49,7 +51,8 @@ namespace _3S.ElreVia.Host
             if (task.Pous.Contains(stPou))
                 return;
             IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(_nProjectHandle, task.MetaObject.ObjectGuid);
-            ((TaskObject)meta.Object).Pous.Add(stPou);
+            var modified = (TaskObject)meta.Object;
+            modified.POUs.Add(modified.CreatePOU(stPou));
             SystemInstances.ObjectMgr.SetObject(meta, true, null);
         }
 
@@ -60,9 +63,10 @@ namespace _3S.ElreVia.Host
                 if (!task.Pous.Contains(stPou))
                     continue;
                 IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(_nProjectHandle, task.MetaObject.ObjectGuid);
-                ((TaskObject)meta.Object).Pous.Remove(stPou);
+                IList<IPouObject> calls = ((TaskObject)meta.Object).POUs;
+                calls.Remove(calls.First(p => p.Name == stPou));
                 SystemInstances.ObjectMgr.SetObject(meta, true, null);
-                if (bRemoveEmptyTask && task.Pous.Count == 0)
+                if (bRemoveEmptyTask && task.POUs.Count == 0)
                     SystemInstances.ObjectMgr.RemoveObject(_nProjectHandle, task.MetaObject.ObjectGuid);
             }
         }

@@ -1,5 +1,4 @@
 // Stand-in for the host platform: a task of an application and the POUs it calls.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
@@ -14,12 +13,14 @@ namespace _3S.ElreVia.Host
 
         public string TaskGroup { get; set; }
 
-        public List<string> Pous { get; private set; } = new List<string>();
+        /// <summary>The names of the POUs the task calls.</summary>
+        public IEnumerable<string> Pous => POUs.Select(p => p.Name);
 
         public override object Clone()
         {
             var clone = (TaskObject)base.Clone();
-            clone.Pous = new List<string>(Pous);
+            clone.POUs = POUs.Select(p => (IPouObject)new PouCall(p.Name) { Comment = p.Comment }).ToList();
+            clone.Watchdog = new TaskWatchdog { Enabled = Watchdog.Enabled, Time = Watchdog.Time, TimeUnit = Watchdog.TimeUnit, Sensitivity = Watchdog.Sensitivity };
             return clone;
         }
 
@@ -27,8 +28,22 @@ namespace _3S.ElreVia.Host
 
         public string Name => MetaObject?.Name;
 
-        /// <summary>The POU calls (read only: the task configuration edits Pous).</summary>
-        public IList POUs => Pous.Select(p => (IPouObject)new PouCall(p)).ToList();
+        /// <summary>The POU calls, in the order the task calls them.</summary>
+        public IList<IPouObject> POUs { get; private set; } = new List<IPouObject>();
+
+        public string Interval { get; set; }
+
+        public string IntervalUnit { get; set; }
+
+        string ITaskObject.Priority
+        {
+            get => Priority.ToString();
+            set => Priority = int.Parse(value);
+        }
+
+        public IWatchdog Watchdog { get; private set; } = new TaskWatchdog();
+
+        public IPouObject CreatePOU(string stPouName) => new PouCall(stPouName);
 
         private sealed class PouCall : IPouObject
         {
@@ -38,6 +53,19 @@ namespace _3S.ElreVia.Host
             }
 
             public string Name { get; }
+
+            public string Comment { get; set; }
+        }
+
+        private sealed class TaskWatchdog : IWatchdog
+        {
+            public bool Enabled { get; set; }
+
+            public string Time { get; set; }
+
+            public string TimeUnit { get; set; }
+
+            public string Sensitivity { get; set; }
         }
     }
 }

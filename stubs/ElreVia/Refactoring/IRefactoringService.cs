@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Refactoring
     public interface IRefactoringService
     {
         object Helper { get; }
+
+        IRefactoringFactories Factories { get; }
     }
 }

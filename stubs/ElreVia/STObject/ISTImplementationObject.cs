@@ -5,5 +5,6 @@ namespace _3S.ElreVia.STObject
 {
     public interface ISTImplementationObject : IImplementationObject
     {
+        _3S.ElreVia.TextDocument.ITextDocument TextDocument { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.TaskConfig
     public interface IPouObject
     {
         string Name { get; }
+
+        string Comment { get; set; }
     }
 }

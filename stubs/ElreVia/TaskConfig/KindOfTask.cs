@@ -5,5 +5,6 @@ namespace _3S.ElreVia.TaskConfig
     {
         CLASSIC_TASK,
         Ipc_Task_Class1,
+        Cyclic,
     }
 }

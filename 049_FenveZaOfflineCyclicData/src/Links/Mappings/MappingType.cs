@@ -1,9 +1,9 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Globalization;
+// using _3S.ElreVia.Core.Globalization; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
 using System;
-using _3S.ElreVia.Core.Resources;
+// using _3S.ElreVia.Core.Resources; // host namespace that nothing here uses (the stand-in has no type in it)
 
 namespace FenveZa.OfflineCyclicData.Links.Mappings
 {

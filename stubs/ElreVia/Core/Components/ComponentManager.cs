@@ -93,7 +93,19 @@ namespace _3S.ElreVia.Core.Components
             }
             AllSystemInstancesCreated = true;
             foreach (Type type in types)
-                (GetOrCreateSystemInstance(type) as ISystemInstanceRequiresInitialization)?.OnAllSystemInstancesAvailable();
+            {
+                // A system instance whose initialisation fails is reported (error output and
+                // UnhandledException); the others are still initialised.
+                try
+                {
+                    (GetOrCreateSystemInstance(type) as ISystemInstanceRequiresInitialization)?.OnAllSystemInstancesAvailable();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine($"{type.FullName}: initialisation failed: {e.Message}");
+                    NotifyUnhandledException(new UnhandledExceptionEventArgs(e, false));
+                }
+            }
         }
 
         public object CreateInstance(Guid typeGuid)

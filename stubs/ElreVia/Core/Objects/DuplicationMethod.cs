@@ -10,6 +10,7 @@ namespace _3S.ElreVia.Core.Objects
         New,
         Guid,
         Shallow,
-        DeepCopy
+        DeepCopy,
+        None
     }
 }

@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Core.Objects
         void AddProperty(IObjectProperty property);
 
         void RemoveProperty(Guid propertyGuid);
+
+        /// <summary>The properties attached to the object.</summary>
+        IObjectProperty[] Properties { get; }
     }
 }

@@ -25,7 +25,7 @@ namespace _3S.ElreVia.Core.Objects
 
         IObject Create();
 
-        IObject Create(string[] stBatchArguments);
+        IObject Create(params string[] stBatchArguments);
 
         void ObjectCreated(int nProjectHandle, Guid guidObject);
 

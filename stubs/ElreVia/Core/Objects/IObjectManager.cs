@@ -46,5 +46,19 @@ namespace _3S.ElreVia.Core.Objects
         IObjectFactoryManager ObjectFactoryManager { get; }
 
         event ObjectRenamedEventHandler ObjectRenamed;
+
+        /// <summary>Hands the object back as modified.</summary>
+        void SetObject(IMetaObject metaObject);
+
+        IMetaObject GetObjectToModify(IMetaObject metaObject);
+
+        void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName);
+
+        /// <summary>Moves the object below another parent, at the index (-1: last).</summary>
+        void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex);
+
+        event ObjectMovedEventHandler ObjectMoved;
+
+        IUndoManager GetUndoManager(int nProjectHandle);
     }
 }

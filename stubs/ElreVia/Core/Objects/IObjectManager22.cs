@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.Objects
 {
     public interface IObjectManager22 : IObjectManager16
     {
+        /// <summary>Raised before an object (and what is below it) is removed.</summary>
+        event ObjectRemovingEventHandler ObjectRemoving2;
     }
 }

@@ -8,6 +8,14 @@ namespace _3S.ElreVia.Core.Objects
         public ObjectRenamedEventArgs(int nProjectHandle, Guid objectGuid) : base(nProjectHandle, objectGuid)
         {
         }
+
+        public ObjectRenamedEventArgs(int nProjectHandle, Guid objectGuid, string stOldName) : base(nProjectHandle, objectGuid)
+        {
+            OldName = stOldName;
+        }
+
+        /// <summary>The name before the rename.</summary>
+        public string OldName { get; }
     }
 
     public delegate void ObjectRenamedEventHandler(object sender, ObjectRenamedEventArgs e);

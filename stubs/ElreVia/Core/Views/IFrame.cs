@@ -23,5 +23,8 @@ namespace _3S.ElreVia.Core.Views
 
         event ViewEventHandler ViewClosed;
         Form Form { get; }
+
+        /// <summary>The message service of the main window (the host's).</summary>
+        _3S.ElreVia.Core.IMessageService MessageService { get; }
     }
 }

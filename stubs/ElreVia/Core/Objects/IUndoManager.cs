@@ -1,0 +1,23 @@
+// Stand-in for the host platform: the undo history of a project; changes made between
+// BeginCompoundAction and EndCompoundAction are one step.
+namespace _3S.ElreVia.Core.Objects
+{
+    public interface IUndoManager
+    {
+        bool InCompoundAction { get; }
+
+        bool InUndo { get; }
+
+        bool InRedo { get; }
+
+        void BeginCompoundAction(string stDescription);
+
+        void EndCompoundAction();
+
+        /// <summary>Undoes the last step.</summary>
+        void Undo();
+
+        /// <summary>The description of the step the next Undo undoes; null for none.</summary>
+        string NextUndoAction { get; }
+    }
+}

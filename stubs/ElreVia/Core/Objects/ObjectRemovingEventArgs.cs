@@ -1,0 +1,17 @@
+// Stand-in for the host platform: an object (the root of what goes) is about to be removed.
+using System;
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class ObjectRemovingEventArgs : ObjectEventArgs
+    {
+        public ObjectRemovingEventArgs(int nProjectHandle, Guid rootObjectGuid) : base(nProjectHandle, rootObjectGuid)
+        {
+            RootObjectGuid = rootObjectGuid;
+        }
+
+        public Guid RootObjectGuid { get; }
+    }
+
+    public delegate void ObjectRemovingEventHandler(object sender, ObjectRemovingEventArgs e);
+}

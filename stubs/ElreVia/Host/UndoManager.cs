@@ -1,0 +1,97 @@
+// Stand-in for the host platform: the undo history of a project. The object manager records how to
+// reverse each change it makes (add, remove, modify, rename, move); the changes made between
+// BeginCompoundAction and EndCompoundAction are one step under that description, every other change
+// is a step of its own. Undo reverses the last step (changes made while undoing are not recorded;
+// there is no redo).
+using System;
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Objects;
+
+namespace _3S.ElreVia.Host
+{
+    public class UndoManager : IUndoManager6
+    {
+        private readonly Stack<UndoAction> _history = new Stack<UndoAction>();
+        private UndoAction _compound;
+
+        public event EventHandler<UndoEventArgs> BeforeActionUndo;
+
+        public event EventHandler<UndoEventArgs> ActionUndone;
+
+        public event EventHandler<UndoEventArgs> ActionUndoFailed;
+
+        public bool InCompoundAction => _compound != null;
+
+        public bool InUndo { get; private set; }
+
+        public bool InRedo => false;
+
+        public string NextUndoAction => _history.Count > 0 ? _history.Peek().Description : null;
+
+        public void BeginCompoundAction(string stDescription)
+        {
+            if (_compound != null)
+                throw new InvalidOperationException("A compound action is open already.");
+            _compound = new UndoAction(stDescription);
+        }
+
+        /// <summary>Closes the compound action; one without changes leaves no step.</summary>
+        public void EndCompoundAction()
+        {
+            UndoAction compound = _compound ?? throw new InvalidOperationException("No compound action is open.");
+            _compound = null;
+            if (compound.Steps.Count > 0)
+                _history.Push(compound);
+        }
+
+        public void Undo()
+        {
+            if (_history.Count == 0)
+                throw new InvalidOperationException("There is nothing to undo.");
+            UndoAction action = _history.Pop();
+            var args = new UndoEventArgs(action);
+            BeforeActionUndo?.Invoke(this, args);
+            InUndo = true;
+            try
+            {
+                for (int i = action.Steps.Count - 1; i >= 0; i--)
+                    action.Steps[i]();
+            }
+            catch
+            {
+                InUndo = false;
+                ActionUndoFailed?.Invoke(this, args);
+                throw;
+            }
+            InUndo = false;
+            ActionUndone?.Invoke(this, args);
+        }
+
+        /// <summary>Records how to reverse a change (not while undoing).</summary>
+        internal void Record(string stDescription, Action undo)
+        {
+            if (InUndo)
+                return;
+            if (_compound != null)
+                _compound.Steps.Add(undo);
+            else
+            {
+                var action = new UndoAction(stDescription);
+                action.Steps.Add(undo);
+                _history.Push(action);
+            }
+        }
+
+        private sealed class UndoAction : IUndoAction
+        {
+            public UndoAction(string stDescription)
+            {
+                Description = stDescription;
+            }
+
+            public string Description { get; }
+
+            public List<Action> Steps { get; } = new List<Action>();
+        }
+    }
+}
