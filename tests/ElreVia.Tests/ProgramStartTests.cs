@@ -83,6 +83,21 @@ namespace ElreVia.Tests
             Type elreVia = Program.GetType("FenveZa.MachineControlStudio.ElreVia", true);
             object start = Activator.CreateInstance(elreVia, true);
             var cmdLine = new CommandLine(new[] { "--noUI", "--profile=" + HostRunner.Program.DefaultProfile });
+            // The start makes a second host in this process; the parts' caches of the host's services
+            // (filled when the first host started) belong to the first, so it is the host again afterwards.
+            ComponentManager host = ComponentManager.Singleton;
+            try
+            {
+                NoUiStart(elreVia, start, cmdLine);
+            }
+            finally
+            {
+                typeof(ComponentManager).GetProperty(nameof(ComponentManager.Singleton)).SetValue(null, host);
+            }
+        }
+
+        private static void NoUiStart(Type elreVia, object start, CommandLine cmdLine)
+        {
             Run(string.Empty, () => elreVia.GetMethod("RunNoUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(start, new object[] { cmdLine, false, false }), out _, out _);
 
             Assert.Equal("FenveZa.MachineControlStudio.Messages.ConsoleMessageService", SystemInstances.Engine.MessageService.GetType().FullName);
