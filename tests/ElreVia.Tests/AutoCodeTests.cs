@@ -151,12 +151,16 @@ namespace ElreVia.Tests
             string file = Path.Combine(Path.GetTempPath(), "autocode-legacy-" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(file, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\">"
                 + "<Object Name=\"App\" Type=\"{4A3B2C1D-5E6F-4071-8293-A4B5C6D7E8F9}\">"
-                + "<Object Name=\"Aliases\" Type=\"{2AA00164-3573-4E6C-8040-56AD07CD8C29}\" /></Object></Object></Project>");
+                + "<Object Name=\"Aliases\" Type=\"{2AA00164-3573-4E6C-8040-56AD07CD8C29}\"><Field Key=\"OwnerCrc\">305419896</Field>"
+                + "<Field Key=\"BaseGvlObject\" Type=\"{FFBFA93A-B94D-45fc-A329-229860183B1D}\"><Field Key=\"Declaration\">VAR_GLOBAL Drive_Speed : INT; END_VAR</Field></Field>"
+                + "</Object></Object></Object></Project>");
             Assert.True(HostRunner.Program.Run("open-project", file));
             IMetaObjectStub stub = HostRunner.Program.Find("PLC/App/Aliases");
             var aliases = (IParameterAliasCollection)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
-            // Its declaration and language model are those of the GVL it holds.
+            // Its stored values are read back; its place, declaration and language model are those of the GVL it holds.
+            Assert.Equal(305419896, ((ParameterAliasCollection)aliases).OwnerCrc);
             Assert.Same(aliases.MetaObject, stub);
+            Assert.Equal("VAR_GLOBAL Drive_Speed : INT; END_VAR", ((ITextVarDeclObject)aliases.Interface).TextDocument.Text);
             Assert.Contains("<gvl name=\"Aliases\">", aliases.GetLanguageModel());
             File.Delete(file);
         }

@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the host's storage of objects, as XML. An object is written as
-// its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field: text for
+// its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field (or property
+// whose key no field has): text for
 // strings, numbers, enums and guids; <Item> elements for arrays; a nested object for the rest.
 // Reading creates the object through the component manager and fills the fields it finds.
 using System;
@@ -35,12 +36,16 @@ namespace _3S.ElreVia.Host
         public static void ReadFields(XElement element, object obj)
         {
             var fields = StoredFields(obj.GetType()).ToDictionary(f => f.Key, f => f.Value);
+            var properties = StoredProperties(obj.GetType()).ToDictionary(f => f.Key, f => f.Value);
             foreach (XElement fieldElement in element.Elements("Field"))
             {
                 string key = (string)fieldElement.Attribute("Key");
-                if (!fields.TryGetValue(key, out FieldInfo field))
+                if (fields.TryGetValue(key, out FieldInfo field))
+                    field.SetValue(obj, ReadValue(fieldElement, field.FieldType));
+                else if (properties.TryGetValue(key, out PropertyInfo property))
+                    property.SetValue(obj, ReadValue(fieldElement, property.PropertyType));
+                else
                     throw new FormatException(obj.GetType().Name + " stores no field under the key " + key);
-                field.SetValue(obj, ReadValue(fieldElement, field.FieldType));
             }
         }
 
@@ -50,6 +55,17 @@ namespace _3S.ElreVia.Host
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (field.GetCustomAttribute<DefaultSerializationAttribute>() is DefaultSerializationAttribute attribute)
                         yield return new KeyValuePair<string, FieldInfo>(attribute.Name, field);
+        }
+
+        /// <summary>The stored properties (read and write) under keys that no stored field has.</summary>
+        private static IEnumerable<KeyValuePair<string, PropertyInfo>> StoredProperties(Type type)
+        {
+            var fieldKeys = new HashSet<string>(StoredFields(type).Select(f => f.Key));
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (PropertyInfo property in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (property.GetCustomAttribute<DefaultSerializationAttribute>() is DefaultSerializationAttribute attribute
+                        && property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0 && fieldKeys.Add(attribute.Name))
+                        yield return new KeyValuePair<string, PropertyInfo>(attribute.Name, property);
         }
 
         private static void WriteValue(XElement target, object value)
@@ -69,6 +85,12 @@ namespace _3S.ElreVia.Host
                 {
                     var fieldElement = new XElement("Field", new XAttribute("Key", field.Key));
                     WriteValue(fieldElement, field.Value.GetValue(value));
+                    target.Add(fieldElement);
+                }
+                foreach (var property in StoredProperties(value.GetType()))
+                {
+                    var fieldElement = new XElement("Field", new XAttribute("Key", property.Key));
+                    WriteValue(fieldElement, property.Value.GetValue(value));
                     target.Add(fieldElement);
                 }
             }
