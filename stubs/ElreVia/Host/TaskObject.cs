@@ -19,7 +19,8 @@ namespace _3S.ElreVia.Host
         public override object Clone()
         {
             var clone = (TaskObject)base.Clone();
-            clone.POUs = POUs.Select(p => (IPouObject)new PouCall(p.Name) { Comment = p.Comment }).ToList();
+            clone.POUs = new PouObjectList();
+            clone.POUs.AddRange(POUs.Select(p => new PouCall(p.Name) { Comment = p.Comment }));
             clone.Watchdog = new TaskWatchdog { Enabled = Watchdog.Enabled, Time = Watchdog.Time, TimeUnit = Watchdog.TimeUnit, Sensitivity = Watchdog.Sensitivity };
             return clone;
         }
@@ -29,7 +30,9 @@ namespace _3S.ElreVia.Host
         public string Name => MetaObject?.Name;
 
         /// <summary>The POU calls, in the order the task calls them.</summary>
-        public IList<IPouObject> POUs { get; private set; } = new List<IPouObject>();
+        public PouObjectList POUs { get; private set; } = new PouObjectList();
+
+        IPouObjectList ITaskObject.POUs => POUs;
 
         public string Interval { get; set; }
 

@@ -1,5 +1,4 @@
 // Stand-in for the host platform: a task of a task configuration.
-using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.TaskConfig
@@ -7,7 +6,7 @@ namespace _3S.ElreVia.TaskConfig
     public interface ITaskObject : IObject
     {
         /// <summary>The POU calls of the task, in the order the task calls them.</summary>
-        IList<IPouObject> POUs { get; }
+        IPouObjectList POUs { get; }
 
         string Name { get; }
 
