@@ -66,7 +66,16 @@ namespace _3S.ElreVia.Host
                     AddObjects(guid, child);
                 }
             }
-            AddObjects(Guid.Empty, doc.Root);
+            var objectManager = (ObjectManager)SystemInstances.ObjectMgr;
+            objectManager.Loading = true;
+            try
+            {
+                AddObjects(Guid.Empty, doc.Root);
+            }
+            finally
+            {
+                objectManager.Loading = false;
+            }
             if (attributes != null && attributes.Contains(ProjectAttributes.Primary))
                 MakePrimary(project);
             return project;
