@@ -24,7 +24,8 @@
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
 //   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints
+//                                          settings of the device's type): its listing, code, relocations, breakpoints;
+//                                          a RISC back end through the RISC front end, a code generator through the code adapter
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -382,8 +383,28 @@ namespace HostRunner
         {
             IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
+            object component = ComponentManager.Singleton.CreateInstance<object>(backEndType);
+            if (component is ICodegenerator codegen)
+            {
+                // A code generator that walks the parse tree itself, through the code adapter.
+                var adapter = new CodeAdapter(codegen, settings);
+                ICompiledCode4 compiled = adapter.Compile(pou);
+                if (compiled == null)
+                    throw new InvalidOperationException($"{pou.Name}: {adapter.Errors.Count} error(s): {string.Join("; ", adapter.Errors)}");
+                var placed = adapter.Breakpoints.Where(b => b.Offset >= 0).ToList();
+                Console.WriteLine($"{pou.Name}: {compiled.CodeSize} bytes, {compiled.RelocationList.Count} relocation(s), {placed.Count} breakpoint(s)");
+                compiled.GenerateDisassembly(Console.Out);
+                var bytes = new MemoryStream();
+                compiled.GetCode(new BinaryWriter(bytes));
+                Console.WriteLine("code: " + BitConverter.ToString(bytes.ToArray()).Replace('-', ' '));
+                for (int i = 0; i < compiled.RelocationList.Count; i++)
+                    Console.WriteLine($"relocation: area {compiled.RelocationList[i].Key} at {compiled.RelocationList[i].Value:X4}");
+                foreach (var breakpoint in placed)
+                    Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+                return;
+            }
+            var frontEnd = new RiscFrontEnd((IRiscBackEnd)component, settings);
             RiscCompiledCode code = frontEnd.Compile(pou);
             if (code == null)
                 throw new InvalidOperationException($"{pou.Name}: {frontEnd.Adapter.Errors.Count} error(s): {string.Join("; ", frontEnd.Adapter.Errors)}");

@@ -38,6 +38,14 @@ namespace _3S.ElreVia.Host
 
             public IDataLocation DataLocation(IScope scope) => null;
 
+            public bool IsLiteral => false;
+
+            public ILiteralValue Literal(IScope scope) => null;
+
+            public int ScratchOffset => 0;
+
+            public void AddError(string stError) => throw new System.NotSupportedException("The finder compiles nothing: " + stError);
+
             public override string ToString() => _text;
         }
     }

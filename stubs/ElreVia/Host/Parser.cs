@@ -80,13 +80,24 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => null;
+
+            public int Size(IScope scope) => new RiscCodeAdapter().GetTypeSize(Class);
         }
 
+        /// <summary>A parsed access, not compiled: it has no value and takes no errors.</summary>
         private sealed class Expression : IExpression
         {
             public ICompiledType Type => null;
 
             public IDataLocation DataLocation(IScope scope) => null;
+
+            public bool IsLiteral => false;
+
+            public ILiteralValue Literal(IScope scope) => null;
+
+            public int ScratchOffset => 0;
+
+            public void AddError(string stError) => throw new NotSupportedException("The parser compiles nothing: " + stError);
         }
     }
 }

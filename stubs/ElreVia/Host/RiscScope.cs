@@ -42,6 +42,17 @@ namespace _3S.ElreVia.Host
             public bool HasAttribute(string stAttribute) => false;
 
             public string GetAttributeValue(string stAttribute) => null;
+
+            /// <summary>The runtime functions are called with no parameters on the stack and give no outputs.</summary>
+            public int Size => 0;
+
+            public int CalleeSize => 0;
+
+            public int ParentSignatureId => -1;
+
+            public IVariable[] Outputs => new IVariable[0];
+
+            public bool GetFlag(SignatureFlag flag) => false;
         }
     }
 }

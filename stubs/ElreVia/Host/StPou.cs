@@ -4,16 +4,20 @@
 // blocks of elementary types up to 32 bits ("x AT %MB<n> : type" places x at byte n of the memory area),
 // assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD, NOT,
 // parentheses, numbers (16#.. too), TRUE and FALSE. A binary operator works in the larger of its
-// operands' types (a number takes the other's); a comparison gives BOOL.
+// operands' types (a number takes the other's); a comparison gives BOOL. For a code generator that
+// walks the parse tree itself, ParseTree is the POU in the compiler's tree form (StParseTree); what
+// it generates is left in the POU (CompiledCode, CodeGeneratorStackSize).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
-    public class StPou : ICompiledPOU
+    public class StPou : ICompiledPOU5
     {
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
@@ -30,8 +34,20 @@ namespace _3S.ElreVia.Host
 
         public string Name { get; }
 
-        /// <summary>The stand-in's POUs are compiled straight from their text: there is no parse tree.</summary>
-        public IStatement ParseTree => null;
+        private IStatement _parseTree;
+
+        public IStatement ParseTree => _parseTree ?? (_parseTree = StParseTree.Build(this));
+
+        /// <summary>The stand-in's scope holds no signatures of POUs: the POU has none.</summary>
+        public int SignatureId => -1;
+
+        public int ScratchSize => 0;
+
+        public bool GetFlag(CompiledPOUFlags flag) => false;
+
+        public int CodeGeneratorStackSize { get; set; }
+
+        public ICompiledCode CompiledCode { get; set; }
 
         public bool IsProgram { get; }
 
@@ -144,6 +160,20 @@ namespace _3S.ElreVia.Host
         private static readonly Operator[][] s_operators = { new[] { Operator.Or }, new[] { Operator.Xor }, new[] { Operator.And },
             new[] { Operator.Equal, Operator.NotEqual, Operator.Less, Operator.Greater, Operator.LessEqual, Operator.GreaterEqual },
             new[] { Operator.Plus, Operator.Minus }, new[] { Operator.Mul, Operator.Div, Operator.Mod } };
+
+        /// <summary>The operator as the source writes it.</summary>
+        public static string OperatorText(Operator op)
+        {
+            if (op == Operator.Not)
+                return "NOT";
+            for (int level = 0; level < s_operators.Length; level++)
+            {
+                int i = Array.IndexOf(s_operators[level], op);
+                if (i >= 0)
+                    return s_levels[level][i];
+            }
+            return null;
+        }
 
         private Node Binary(int nLevel)
         {
@@ -259,11 +289,17 @@ namespace _3S.ElreVia.Host
 
             public List<Statement> Else { get; set; }
 
+            public void AddError(string stError) => StPou.AddError(stError);
+
             public override string ToString() => Text;
         }
 
+        /// <summary>A compile error at a node goes to the message storage as the compiler's messages do.</summary>
+        internal static void AddError(string stError) =>
+            SystemInstances.MessageStorage?.AddMessage(new CompilerMessageCategory(), new CompilerMessage(Severity.Error, stError));
+
         /// <summary>An expression: a number, a variable or an operator with its operands.</summary>
-        public sealed class Node : IOperatorExpression
+        public sealed class Node : IOperatorExpression, ILiteralExpression, IVariableExpression
         {
             public Node(long lValue, TypeClass tc)
             {
@@ -302,6 +338,55 @@ namespace _3S.ElreVia.Host
             public ICompiledType Type => new CompiledType(Class);
 
             public IDataLocation DataLocation(IScope scope) => Variable?.Location;
+
+            public ILiteralValue LiteralValue => IsLiteral ? new Literal(Value, Class) : null;
+
+            public ILiteralValue Literal(IScope scope) => LiteralValue;
+
+            /// <summary>The stand-in's POUs have no scratch area: no intermediate result lies in the frame.</summary>
+            public int ScratchOffset => 0;
+
+            public void AddError(string stError) => StPou.AddError(stError);
+
+            public override string ToString()
+            {
+                if (IsLiteral)
+                    return Class == TypeClass.Bool ? (Value != 0 ? "TRUE" : "FALSE") : Value.ToString();
+                if (Variable != null)
+                    return Variable.Name;
+                if (Operands.Length == 1)
+                    return $"{OperatorText(Code)} {Inner(0)}";
+                return $"{Inner(0)} {OperatorText(Code)} {Inner(1)}";
+            }
+
+            private string Inner(int i) => Operands[i] is Node node && node.Operands.Length > 0 ? $"({node})" : Operands[i].ToString();
+        }
+
+        /// <summary>A number as the code generator reads it: BOOL, signed, unsigned or (for REAL) a float.</summary>
+        public sealed class Literal : ILiteralValue
+        {
+            private readonly long _lValue;
+            private readonly TypeClass _tc;
+
+            public Literal(long lValue, TypeClass tc)
+            {
+                _lValue = lValue;
+                _tc = tc;
+            }
+
+            public KindOfLiteral KindOf => _tc == TypeClass.Bool ? KindOfLiteral.Bool
+                : s_adapter.IsReal(_tc) ? KindOfLiteral.Float
+                : s_adapter.IsSigned(_tc) ? KindOfLiteral.Signed : KindOfLiteral.Unsigned;
+
+            public bool Bool => _lValue != 0;
+
+            public long SignedLong => _lValue;
+
+            public ulong UnsignedLong => (ulong)_lValue;
+
+            public double Float => _lValue;
+
+            public string String => null;
         }
 
         public sealed class CompiledType : IType
@@ -314,6 +399,8 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => this;
+
+            public int Size(IScope scope) => s_adapter.GetTypeSize(Class);
         }
 
         /// <summary>An offset in a data area, or (relative) in the frame.</summary>

@@ -20,6 +20,10 @@ namespace _3S.ElreVia.Utilities
 
         public static uint Swap(uint ui) => (ui << 24) | ((ui & 0xFF00) << 8) | ((ui >> 8) & 0xFF00) | (ui >> 24);
 
+        public static ushort LoWord(uint ui) => (ushort)ui;
+
+        public static ushort HiWord(uint ui) => (ushort)(ui >> 16);
+
         private static uint Mask(int nLen) => nLen >= 32 ? uint.MaxValue : (1u << nLen) - 1;
     }
 }

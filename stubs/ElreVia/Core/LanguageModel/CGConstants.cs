@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the names of the runtime functions the code generator calls
-// (conversions and operators a back end leaves to the runtime).
+// (conversions and operators a back end leaves to the runtime), and the paths of the target
+// settings of code generation.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public static class CGConstants
@@ -105,5 +106,35 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string wstring_to_real32 = "wstring_to_real32";
         public const string wstring_to_real64 = "wstring_to_real64";
         public const string wstring_to_string = "wstring_to_string";
+        public const string int32_div = "int32_div";
+        public const string int64_eq = "int64_eq";
+        public const string int64_ge = "int64_ge";
+        public const string int64_gt = "int64_gt";
+        public const string int64_le = "int64_le";
+        public const string int64_limit = "int64_limit";
+        public const string int64_lt = "int64_lt";
+        public const string int64_max = "int64_max";
+        public const string int64_min = "int64_min";
+        public const string int64_ne = "int64_ne";
+        public const string uint32_div = "uint32_div";
+        public const string uint64_and = "uint64_and";
+        public const string uint64_eq = "uint64_eq";
+        public const string uint64_ge = "uint64_ge";
+        public const string uint64_gt = "uint64_gt";
+        public const string uint64_le = "uint64_le";
+        public const string uint64_limit = "uint64_limit";
+        public const string uint64_lt = "uint64_lt";
+        public const string uint64_max = "uint64_max";
+        public const string uint64_min = "uint64_min";
+        public const string uint64_ne = "uint64_ne";
+        public const string uint64_not = "uint64_not";
+        public const string uint64_or = "uint64_or";
+        public const string uint64_xor = "uint64_xor";
+
+        // The paths of the target settings of code generation.
+        /// <summary>The device has a floating point unit.</summary>
+        public const string TRG_FPU = "codegenerator\\fpu";
+        /// <summary>Global data is addressed through the data page register (TI C28x).</summary>
+        public const string TRG_DP_REGISTER_ADDRESSING = "codegenerator\\dp_register_addressing";
     }
 }

@@ -5,5 +5,11 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Strings on the left of an assignment are copied as memory.</summary>
         MemCopyStringsOnLeftDirective,
+        /// <summary>The code does not depend on the POU's source language.</summary>
+        LangindependentCode,
+        /// <summary>The code generator needs the names of traced variables.</summary>
+        NeedsTraceName,
+        /// <summary>The caller clears the stack after a function call.</summary>
+        NeedClearStackAfterFunctionCall,
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>The code offset that follows the breakpoint's code when it runs on.</summary>
         void AddAssemblySuccessor(int nOffset);
+
+        /// <summary>The code offset of the breakpoint's first instruction.</summary>
+        int Offset { get; set; }
     }
 }

@@ -3,5 +3,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICallExpression : IExpression
     {
+        /// <summary>Null for a call without condition.</summary>
+        IExpression Condition { get; }
+
+        IExpression[] InputAssigns { get; }
+
+        IExpression[] OutputAssigns { get; }
     }
 }

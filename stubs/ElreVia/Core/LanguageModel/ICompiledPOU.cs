@@ -6,5 +6,12 @@ namespace _3S.ElreVia.Core.LanguageModel
         IStatement ParseTree { get; }
 
         string Name { get; }
+
+        int SignatureId { get; }
+
+        /// <summary>The bytes of the frame's scratch area (after the callee area).</summary>
+        int ScratchSize { get; }
+
+        bool GetFlag(CompiledPOUFlags flag);
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The type a reference refers to; the type itself for other types.</summary>
         ICompiledType DeRefType { get; }
+
+        /// <summary>The bytes of a value of the type.</summary>
+        int Size(IScope scope);
     }
 }

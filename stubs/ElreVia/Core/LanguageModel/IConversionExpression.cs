@@ -6,5 +6,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         TypeClass From { get; }
 
         TypeClass To { get; }
+
+        /// <summary>The expression converted.</summary>
+        IExpression Exp { get; }
+
+        /// <summary>Inserted by the compiler, not written in the source.</summary>
+        bool Implicit { get; }
     }
 }

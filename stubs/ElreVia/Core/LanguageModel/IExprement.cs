@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IExprement
     {
+        /// <summary>Reports a compile error at the node.</summary>
+        void AddError(string stError);
     }
 }

@@ -20,5 +20,17 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The value of the attribute; empty where it is given without one.</summary>
         string GetAttributeValue(string stAttribute);
+
+        /// <summary>The bytes of the instance (or of a function's parameters).</summary>
+        int Size { get; }
+
+        /// <summary>The bytes of the frame's callee area (the locals).</summary>
+        int CalleeSize { get; }
+
+        int ParentSignatureId { get; }
+
+        IVariable[] Outputs { get; }
+
+        bool GetFlag(SignatureFlag flag);
     }
 }

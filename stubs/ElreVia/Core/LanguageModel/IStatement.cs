@@ -1,7 +1,7 @@
 // Stand-in for the host platform: a statement of a parse tree.
 namespace _3S.ElreVia.Core.LanguageModel
 {
-    public interface IStatement
+    public interface IStatement : IExprement
     {
         IExprementPosition Position { get; }
     }

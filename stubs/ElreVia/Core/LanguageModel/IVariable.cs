@@ -4,5 +4,9 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IVariable
     {
         bool GetFlag(VarFlag flag);
+
+        ICompiledType CompiledType { get; }
+
+        IDataLocation DataLocation { get; }
     }
 }

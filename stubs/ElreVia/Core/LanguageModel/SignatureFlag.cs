@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     public enum SignatureFlag
     {
         Executable,
+        /// <summary>Comparisons in the POU are signed.</summary>
+        CmpSigned,
     }
 }

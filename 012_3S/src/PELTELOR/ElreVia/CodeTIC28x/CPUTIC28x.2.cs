@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 
-namespace PELTELOR.ElreVia.CodeTIC28x
+namespace _3S.ElreVia.CodeTIC28x
 {
 	public class CPUTIC28x
 	{
@@ -2108,7 +2108,7 @@ namespace PELTELOR.ElreVia.CodeTIC28x
 			}
 			if (nSize == 2)
 			{
-				Code(0x9b, 0x00);
+				Code(0x9b, (byte)0x00);
 			}
 		}
 
@@ -2846,7 +2846,7 @@ namespace PELTELOR.ElreVia.CodeTIC28x
 			else
 			{
 				CodeLoadConstant(R_XAR0_OFFSET, (uint)usWordOffset);
-				ui = 0x90 + RegBase.Number;
+				ui = (UInt32)(0x90 + RegBase.Number);
 			}
 
 			return (byte)ui;

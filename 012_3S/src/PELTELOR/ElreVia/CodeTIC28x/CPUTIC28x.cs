@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PELTELOR.ElreVia.CodeTIC28x
+namespace _3S.ElreVia.CodeTIC28x
 {
 	#region class FPURegister
 	/// <summary>

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Utilities;
 
-namespace PELTELOR.ElreVia.CodeTIC28x {
+namespace _3S.ElreVia.CodeTIC28x {
 	/// <summary>
 	/// Code generator for the TI C28x target.
 	/// </summary>
-	[PELTELOR.ElreVia.Core.Components.TypeGuid("{1D2A1DF9-0C8C-4f08-98C9-BA61A692CA2A}")]
+	[_3S.ElreVia.Core.Components.TypeGuid("{1D2A1DF9-0C8C-4f08-98C9-BA61A692CA2A}")]
 	public class CodeTI : ICodegenerator8
 	{
 		private ICodeAdapter2 _adapter;

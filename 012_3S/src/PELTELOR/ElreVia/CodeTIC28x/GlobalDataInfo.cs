@@ -1,4 +1,4 @@
-namespace PELTELOR.ElreVia.CodeTIC28x
+namespace _3S.ElreVia.CodeTIC28x
 {
     #region class GlobalDataInfo
     /// <summary>

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Text;
 
-namespace PELTELOR.ElreVia.CodeTIC28x
+namespace _3S.ElreVia.CodeTIC28x
 {
 	/// <summary>
 	/// Carries listing text only; it takes no space in the output and writes no bytes.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 
-namespace PELTELOR.ElreVia.CodeTIC28x
+namespace _3S.ElreVia.CodeTIC28x
 {
 	#region class StringConstantEntry
 	/// <summary>

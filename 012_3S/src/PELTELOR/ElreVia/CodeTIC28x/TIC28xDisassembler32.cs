@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
-namespace PELTELOR.ElreVia.CodeTIC28x {
+namespace _3S.ElreVia.CodeTIC28x {
    /// <summary>
    /// Renders one 32-bit instruction word as a single assembler line. The FPU opcode groups (0xB5,
    /// 0xBD, 0xBF and 0xE0 to 0xE8) are decoded only when the code generator reports an FPU. Without

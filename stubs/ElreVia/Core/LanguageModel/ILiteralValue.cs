@@ -1,0 +1,18 @@
+// Stand-in for the host platform: the value of a literal.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ILiteralValue
+    {
+        KindOfLiteral KindOf { get; }
+
+        bool Bool { get; }
+
+        long SignedLong { get; }
+
+        ulong UnsignedLong { get; }
+
+        double Float { get; }
+
+        string String { get; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the kinds of literal values.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum KindOfLiteral
+    {
+        Bool,
+        Signed,
+        Unsigned,
+        Float,
+        String,
+    }
+}
