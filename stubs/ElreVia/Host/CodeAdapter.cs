@@ -8,7 +8,7 @@
 // address or frame offset, read, or written where they are an assignment's left side, unless the
 // generator asks for another access) and EndGeneration. The code is what the generator left in
 // the POU. Types, labels and errors are the RISC code adapter's. The stand-in's application has
-// three areas (data, memory, functions), 0x1000 words each from word 0x8000 on.
+// three areas (data, memory, functions (code)), 0x1000 words each from word 0x8000 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace _3S.ElreVia.Host
             if (!pou.IsProgram && pou.FrameSize > 0)
                 throw new NotSupportedException($"{pou.Name}: the stand-in lays out frame variables for back ends whose stack grows downwards only.");
             POUName = pou.Name;
+            CurrentPOU = pou;
             int errors = Errors.Count;
             Check(pou.ParseTree);
             if (Errors.Count > errors)
@@ -98,12 +99,12 @@ namespace _3S.ElreVia.Host
                 case IAssignmentExpression assign: Check(assign.RValue); break;
                 case IConversionExpression conv:
                     if (_codegen.NeedsExternalFunctionCall(conv, ref function, ref tc))
-                        AddError($"The conversion from {conv.From} to {conv.To} needs the runtime function {function}, which is not linked");
+                        AddError($"The conversion from {FirstName(conv.From)} to {FirstName(conv.To)} needs the runtime function {function}, which is not linked");
                     Check(conv.Exp);
                     break;
                 case IOperatorExpression op when op.Operands.Length > 0:
                     if (_codegen.NeedsExternalFunctionCall(op, op.Type, ref function, ref tc))
-                        AddError($"{op.Code} needs the runtime function {function}, which is not linked");
+                        AddError($"{FirstName(op.Code)} needs the runtime function {function}, which is not linked");
                     foreach (IExpression operand in op.Operands)
                         Check(operand);
                     break;
@@ -123,18 +124,6 @@ namespace _3S.ElreVia.Host
 
         public int GetInstancePtrOffset(ISignature sign) => throw new NotSupportedException($"{sign.Name}: the stand-in's POUs are no methods.");
 
-        public string GetOperatorText(Operator op)
-        {
-            switch (op)
-            {
-                case Operator.EndWHILE: return "END_WHILE";
-                case Operator.EndFOR: return "END_FOR";
-                case Operator.ENDCASE: return "END_CASE";
-                case Operator.CASEOF: return "OF";
-                default: return StPou.OperatorText(op) ?? op.ToString().ToUpperInvariant();
-            }
-        }
-
         public Operator NegateCondition(Operator op) => StParseTree.Negated(op) ?? throw new ArgumentException($"{op} is no comparison");
 
         public IBreakpoint SetBreakpoint(IExprement expr, int nIndex, BreakpointPosition position)
@@ -145,7 +134,7 @@ namespace _3S.ElreVia.Host
         }
 
         public IArea[] GetAreasRecursive() =>
-            new[] { StPou.DataArea, StPou.MemoryArea, RiscScope.FunctionArea }.Select(i => (IArea)new Area(i, 0x8000 + 0x1000 * i)).ToArray();
+            new[] { StPou.DataArea, StPou.MemoryArea, RiscScope.FunctionArea }.Select(i => (IArea)new Area(i, 0x8000 + 0x1000 * i, i == RiscScope.FunctionArea ? AreaFlags.CODE : AreaFlags.DATA)).ToArray();
 
         /// <summary>The stand-in has no structured types.</summary>
         public bool IsLikeScalar(ICompiledType type) => false;
@@ -180,15 +169,18 @@ namespace _3S.ElreVia.Host
 
         private sealed class Area : IArea
         {
-            public Area(int nIndex, int nStartAddress)
+            public Area(int nIndex, int nStartAddress, AreaFlags flags)
             {
                 Index = nIndex;
                 StartAddress = nStartAddress;
+                Flags = flags;
             }
 
             public int Index { get; }
 
             public int StartAddress { get; }
+
+            public AreaFlags Flags { get; }
         }
     }
 }

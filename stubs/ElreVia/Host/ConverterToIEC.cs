@@ -2,8 +2,6 @@
 // decimal point, TRUE/FALSE; with or without the type prefix ("DINT#5").
 using System;
 using System.Globalization;
-using System.Linq;
-using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
@@ -51,8 +49,6 @@ namespace _3S.ElreVia.Host
 
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 
-        /// <summary>The type's first name (TypeClass has aliases of other versions, which ToString may give).</summary>
-        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" :
-            typeof(TypeClass).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (TypeClass)f.GetValue(null) == typeClass).Name.ToUpperInvariant() + "#";
+        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : RiscCodeAdapter.FirstName(typeClass).ToUpperInvariant() + "#";
     }
 }

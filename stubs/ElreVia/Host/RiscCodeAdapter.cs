@@ -1,7 +1,11 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
 // of the IEC types, the commutative operators, unique labels, and the errors of the POU being
-// compiled (kept, and added to the message storage as "Build" messages).
+// compiled (kept, and added to the message storage as "Build" messages), the POU being compiled,
+// the operators' source texts.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
@@ -13,6 +17,8 @@ namespace _3S.ElreVia.Host
         private int _nLabels;
 
         public string POUName { get; set; }
+
+        public ICompiledPOU CurrentPOU { get; set; }
 
         public List<string> Errors { get; } = new List<string>();
 
@@ -72,5 +78,21 @@ namespace _3S.ElreVia.Host
         }
 
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
+
+        /// <summary>The value's first name (Operator and TypeClass have the aliases of other versions, which ToString may give).</summary>
+        public static string FirstName(Enum value) =>
+            value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).First(f => f.GetValue(null).Equals(value)).Name;
+
+        public string GetOperatorText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.EndWHILE: return "END_WHILE";
+                case Operator.EndFOR: return "END_FOR";
+                case Operator.ENDCASE: return "END_CASE";
+                case Operator.CASEOF: return "OF";
+                default: return StPou.OperatorText(op) ?? op.ToString().ToUpperInvariant();
+            }
+        }
     }
 }

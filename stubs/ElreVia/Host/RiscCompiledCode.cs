@@ -122,13 +122,20 @@ namespace _3S.ElreVia.Host
         private Label GetLabel(string stLabel)
         {
             if (!_labels.TryGetValue(stLabel, out IRiscLabel label))
-                _labels[stLabel] = label = new Label();
+                _labels[stLabel] = label = new Label(stLabel);
             return (Label)label;
         }
 
         private sealed class Label : IRiscLabel
         {
             private readonly List<int> _usages = new List<int>();
+
+            public Label(string stLabel)
+            {
+                LabelString = stLabel;
+            }
+
+            public string LabelString { get; }
 
             public int InstructionIndex { get; set; } = -1;
 

@@ -4,13 +4,16 @@
 // statement its source line as a comment, a breakpoint and its code; the epilog; the check that
 // every register is free again; the back end's GenerateCode. Variables are read and written through
 // the global data pointer (misaligned ones through the back end's misaligned access) or the frame
-// pointer; an operator with a number takes the back end's constant form when it has one, and a
+// pointer; the back end gets the RISC operators (ADD, SUB, EQ … GE for + - = <> < > <= >=, which
+// both RISC back ends take); a REAL number is handed as the bits of its float; an operator with a
+// number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
-// no runtime functions. Strings, MIN/MAX and 64-bit comparisons are not joined (no POU of the
+// no runtime functions. Strings, MIN/MAX, SEL and 64-bit comparisons are not joined (no POU of the
 // stand-in has them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -36,6 +39,7 @@ namespace _3S.ElreVia.Host
         public RiscCompiledCode Compile(StPou pou)
         {
             Adapter.POUName = pou.Name;
+            Adapter.CurrentPOU = pou;
             int errors = Adapter.Errors.Count;
             _backEnd.GeneratePOUProlog(pou.IsProgram, pou.FrameSize, StPou.DataArea, pou);
             Block(pou.Statements);
@@ -103,18 +107,19 @@ namespace _3S.ElreVia.Host
             {
                 reg = _backEnd.AllocateRegister(node.Class);
                 if (node.IsLiteral)
-                    _backEnd.CodeLoadConstant(node.Value, node.Class, reg);
+                    _backEnd.CodeLoadConstant(Literal(node), node.Class, reg);
                 else
                     Access(node.Variable, reg, true);
                 return reg;
             }
+            node = Risc(node);
             var left = (StPou.Node)node.Operands[0];
             TypeClass tc = left.Class;
             string function = null;
             TypeClass tcWithType = TypeClass.Void;
             int errors = Adapter.Errors.Count;
             if (_backEnd.NeedsExternalFunctionCall(node, node.Class, ref function, ref tcWithType))
-                Adapter.AddError($"{node.Code} needs the runtime function {function}, which is not linked");
+                Adapter.AddError($"{RiscCodeAdapter.FirstName(node.Code)} needs the runtime function {function}, which is not linked");
             if (Adapter.Errors.Count > errors || (reg = Expression(left)) == null)
                 return null;
             if (node.Operands.Length == 1)
@@ -123,7 +128,7 @@ namespace _3S.ElreVia.Host
                 return reg;
             }
             var right = (StPou.Node)node.Operands[1];
-            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref reg, false))
+            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, Literal(right), ref reg, false))
                 return reg;
             if (right.Variable != null && _backEnd is IRiscBackEndWithMemoryOperands2 memory && memory.IsMemoryOperand(right, tc, node.Code))
             {
@@ -139,6 +144,21 @@ namespace _3S.ElreVia.Host
             _backEnd.CodeOperator(node.Code, tc, reg, other, ref reg);
             _backEnd.FreeRegister(other);
             return reg;
+        }
+
+        /// <summary>A number as the back end takes it: a REAL or LREAL as the bits of its float.</summary>
+        private static long Literal(StPou.Node node) =>
+            node.Class == TypeClass.Real ? BitConverter.ToInt32(BitConverter.GetBytes((float)node.Value), 0)
+            : node.Class == TypeClass.LReal ? BitConverter.DoubleToInt64Bits(node.Value) : node.Value;
+
+        private static readonly Operator[] s_st = { Operator.Plus, Operator.Minus, Operator.Equal, Operator.NotEqual, Operator.Less, Operator.Greater, Operator.LessEqual, Operator.GreaterEqual };
+        private static readonly Operator[] s_risc = { Operator.Add, Operator.Sub, Operator.Eq, Operator.Ne, Operator.Lt, Operator.Gt, Operator.Le, Operator.Ge };
+
+        /// <summary>The operator as a RISC back end takes it: ADD, SUB and the comparisons EQ … GE for + - = &lt;&gt; &lt; &gt; &lt;= &gt;=.</summary>
+        private static StPou.Node Risc(StPou.Node node)
+        {
+            int i = Array.IndexOf(s_st, node.Code);
+            return i < 0 ? node : new StPou.Node(s_risc[i], node.Class, node.Operands.Cast<StPou.Node>().ToArray());
         }
 
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>
@@ -166,7 +186,7 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX or 64-bit comparisons.
+        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX, SEL or 64-bit comparisons.
         public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
@@ -176,6 +196,8 @@ namespace _3S.ElreVia.Host
         public void CodeLIntegerCompare(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther) => throw new NotImplementedException();
+
+        public void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeInlineStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 

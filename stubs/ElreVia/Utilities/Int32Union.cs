@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the bytes, halves and whole of a 32-bit value in one place
 // (little endian: m_byte0 and m_ushort0 are the low parts).
+using System;
 using System.Runtime.InteropServices;
 
 namespace _3S.ElreVia.Utilities
@@ -18,5 +19,16 @@ namespace _3S.ElreVia.Utilities
         [FieldOffset(1)] public byte m_byte1;
         [FieldOffset(2)] public byte m_byte2;
         [FieldOffset(3)] public byte m_byte3;
+
+        public static Int32Union Empty() => new Int32Union();
+
+        /// <summary>Takes the four bytes (little endian) from the array.</summary>
+        public void SetBytes(byte[] bytes) => m_uint = BitConverter.ToUInt32(bytes, 0);
+
+        /// <summary>Writes the four bytes (little endian) into the array.</summary>
+        public void GetBytes(byte[] bytes) => ToArray(0, bytes);
+
+        /// <summary>Writes the four bytes (little endian) into the array from the index on.</summary>
+        public void ToArray(int nIndex, byte[] bytes) => BitConverter.GetBytes(m_uint).CopyTo(bytes, nIndex);
     }
 }

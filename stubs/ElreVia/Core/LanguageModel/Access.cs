@@ -7,5 +7,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessWrite,
         BitAccessSet,
         BitAccessReset,
+        // The names of the TriCore back end.
+        Get = BitAccessRead,
+        Set = BitAccessSet,
+        Clear = BitAccessReset,
+        /// <summary>Writes the value: sets or clears the bit.</summary>
+        SetReset = BitAccessWrite,
     }
 }

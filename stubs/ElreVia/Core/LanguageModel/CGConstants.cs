@@ -130,11 +130,17 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string uint64_not = "uint64_not";
         public const string uint64_or = "uint64_or";
         public const string uint64_xor = "uint64_xor";
+        public const string int64_add = "int64_add";
+        public const string int64_sub = "int64_sub";
+        public const string uint64_add = "uint64_add";
+        public const string uint64_sub = "uint64_sub";
 
         // The paths of the target settings of code generation.
         /// <summary>The device has a floating point unit.</summary>
         public const string TRG_FPU = "codegenerator\\fpu";
         /// <summary>Global data is addressed through the data page register (TI C28x).</summary>
         public const string TRG_DP_REGISTER_ADDRESSING = "codegenerator\\dp_register_addressing";
+        /// <summary>A division by zero traps (TriCore).</summary>
+        public const string TRG_GENERATE_TRAP_FOR_DIV_BY_ZERO = "codegenerator\\generate_trap_for_div_by_zero";
     }
 }

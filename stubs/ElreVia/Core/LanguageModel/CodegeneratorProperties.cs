@@ -11,5 +11,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         NeedsTraceName,
         /// <summary>The caller clears the stack after a function call.</summary>
         NeedClearStackAfterFunctionCall,
+        /// <summary>The back end places constants in a buffer of the code.</summary>
+        CONSTBUFFER,
+        /// <summary>The back end addresses the application's areas.</summary>
+        AREAS,
     }
 }

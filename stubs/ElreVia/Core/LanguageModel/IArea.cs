@@ -7,5 +7,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The absolute address of the area's first word.</summary>
         int StartAddress { get; }
+
+        AreaFlags Flags { get; }
     }
 }

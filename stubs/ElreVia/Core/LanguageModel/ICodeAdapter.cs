@@ -27,5 +27,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>A label name used nowhere else in the POU, made from the prefix.</summary>
         string MakeUniqueLabel(string stPrefix);
+
+        /// <summary>The operator or keyword as the source writes it.</summary>
+        string GetOperatorText(Operator op);
+
+        /// <summary>The POU being compiled.</summary>
+        ICompiledPOU CurrentPOU { get; }
     }
 }

@@ -17,9 +17,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The byte offset in the frame of the instance pointer a method gets.</summary>
         int GetInstancePtrOffset(ISignature sign);
 
-        /// <summary>The operator or keyword as the source writes it.</summary>
-        string GetOperatorText(Operator op);
-
         /// <summary>The comparison that holds when the given one does not.</summary>
         Operator NegateCondition(Operator op);
 

@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>RegDest = the smaller (Min) or the larger (Max) of RegDest and RegOther.</summary>
         void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther);
+
+        /// <summary>The code of SEL for the types the back end does not select itself (strings, 64-bit values).</summary>
+        void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest);
     }
 }

@@ -6,5 +6,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         int InstructionIndex { get; }
 
         int[] Usages { get; }
+
+        string LabelString { get; }
     }
 }

@@ -5,5 +5,10 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         Data,
         Address,
+        // The names of the TriCore back end.
+        DR = Data,
+        AR = Address,
+        dRegister = Data,
+        aRegister = Address,
     }
 }

@@ -100,5 +100,21 @@ namespace _3S.ElreVia.Core.LanguageModel
         TOD = TimeOfDay,
         LDT = LDateAndTime,
         LTOD = LTimeOfDay,
+        T_BOOL = BOOL,
+        T_BYTE = BYTE,
+        T_DINT = DINT,
+        T_DWORD = DWORD,
+        T_LINT = LINT,
+        T_LREAL = LREAL,
+        T_POINTER = POINTER,
+        T_REAL = REAL,
+        T_SINT = SINT,
+        T_STRING = STRING,
+        T_INT64 = LInt,
+        I4 = DInt,
+        I8 = LInt,
+        R8 = LReal,
+        /// <summary>No type: an operator of a binary assignment, whose operands carry the types.</summary>
+        None = 1000,
     }
 }

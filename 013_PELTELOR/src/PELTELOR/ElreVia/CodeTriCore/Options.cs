@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.CodeTriCore
 {

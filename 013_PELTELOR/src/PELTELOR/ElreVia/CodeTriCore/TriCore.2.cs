@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Collections;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Compiler; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
 using System.Collections.Generic;
 using System.Text;
 

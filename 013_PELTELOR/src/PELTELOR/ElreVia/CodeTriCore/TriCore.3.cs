@@ -1,15 +1,15 @@
 namespace PELTELOR.ElreVia.CodeTriCore
 {
-	using PELTELOR.ElreVia;
-	using PELTELOR.ElreVia.Utilities;
+	using _3S.ElreVia;
+	using _3S.ElreVia.Utilities;
 
-	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.Core.Compiler;
-	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Core.TargetSystem;
-	using PELTELOR.ElreVia.Core.Resources;
-	using PELTELOR.ElreVia.Core.OnlineSystem;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.Components;
+	// using _3S.ElreVia.Core.Compiler; (not in the host stand-in; nothing of it is used)
+	using _3S.ElreVia.Core.LanguageModel;
+	// using _3S.ElreVia.Core.TargetSystem; (not in the host stand-in; nothing of it is used)
+	// using _3S.ElreVia.Core.Resources; (not in the host stand-in; nothing of it is used)
+	// using _3S.ElreVia.Core.OnlineSystem; (not in the host stand-in; nothing of it is used)
 
 
 	#region [Region CodeTriCore] Code Generator TriCore

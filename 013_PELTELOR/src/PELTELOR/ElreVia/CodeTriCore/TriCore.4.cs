@@ -1,18 +1,18 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using Target = PELTELOR.ElreVia.Core.Target;
-using PELTELOR.ElreVia.Core.Target.OtvInfo;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.WorkspaceInfo;
-using PELTELOR.ElreVia.Core.Documents;
-using PELTELOR.ElreVia.Core.DeviceComponent;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Session;
-using PELTELOR.ElreVia.CodeTriCore.CodeGeneratorCmds;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.FlashDatabaseAccess;
+using _3S.ElreVia.Core.LanguageModel;
+// using Target = _3S.ElreVia.Core.Target; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Target.OtvInfo; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Commands;
+// using _3S.ElreVia.Core.WorkspaceInfo; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Documents; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.DeviceComponent; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Components;
+// using _3S.ElreVia.Core.Session; (not in the host stand-in; nothing of it is used)
+// using PELTELOR.ElreVia.CodeTriCore.CodeGeneratorCmds; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.FlashDatabaseAccess; (not in the host stand-in; nothing of it is used)
 
 
 namespace PELTELOR.ElreVia.CodeTriCore

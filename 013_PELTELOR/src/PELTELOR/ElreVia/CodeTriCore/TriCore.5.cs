@@ -2,11 +2,11 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.CompilerService;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.State;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Core.CompilerService; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.Core.State; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.CodeTriCore
 {

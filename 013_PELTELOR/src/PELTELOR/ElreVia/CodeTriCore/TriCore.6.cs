@@ -1,9 +1,9 @@
 using System;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeTriCore
 {
@@ -637,26 +637,26 @@ namespace PELTELOR.ElreVia.CodeTriCore
                 //d registers only
                 Set_op1(ref code, 0xB);
 
-                // Only equal, not-equal, less-than and less-or-equal are encoded. Any other
-                // operator asserts.
+                // Only equal, not-equal, less-than and greater-or-equal are encoded (the callers swap
+                // the operands for the others). Any other operator asserts.
                 switch (op)
                 {
-                    case Operator.Equal:
+                    case Operator.Ge:
                         if (bSigned) Set_op2(ref code, 0x14);
                         else Set_op2(ref code, 0x15);
                         break;
-                    case Operator.NotEqual:
+                    case Operator.Lt:
                         if (bSigned) Set_op2(ref code, 0x12);
                         else Set_op2(ref code, 0x13);
                         break;
-                    case Operator.Lt:
-                    case Operator.LT:
-                        // Data-register less-than and less-or-equal use one code regardless of
-                        // bSigned, unlike the equality cases.
+                    case Operator.Eq:
+                    case Operator.NotNe:
+                        // Data-register equal and not-equal use one code regardless of
+                        // bSigned, unlike the ordered comparisons.
                         Set_op2(ref code, 0x10);    // unsigned only if simulation type struct pointer
                         break;
-                    case Operator.Le:
-                    case Operator.LE:
+                    case Operator.Ne:
+                    case Operator.NotEq:
                         Set_op2(ref code, 0x11);    // unsigned only if simulation type struct pointer
                         break;
                     default:
@@ -675,18 +675,18 @@ namespace PELTELOR.ElreVia.CodeTriCore
                 // comparisons here are unsigned.
                 switch (op)
                 {
-                    case Operator.Equal:
+                    case Operator.Ge:
                         Set_op2(ref code, 0x43);
                         break;
-                    case Operator.NotEqual:
+                    case Operator.Lt:
                         Set_op2(ref code, 0x42);
                         break;
-                    case Operator.Lt:
-                    case Operator.LT:
+                    case Operator.Eq:
+                    case Operator.NotNe:
                         Set_op2(ref code, 0x40);   // unsigned only
                         break;
-                    case Operator.Le:
-                    case Operator.LE:
+                    case Operator.Ne:
+                    case Operator.NotEq:
                         Set_op2(ref code, 0x41);   // unsigned only
                         break;
                     default:
@@ -741,20 +741,20 @@ namespace PELTELOR.ElreVia.CodeTriCore
 
             switch (op)
             {
-                case Operator.Equal:
+                case Operator.GtEqual:
                     if (bSigned) Set_op2_wc9(ref code, 0x14);
                     else Set_op2_wc9(ref code, 0x15);
                     break;
-                case Operator.NotEqual:
+                case Operator.Lt:
                     if (bSigned) Set_op2_wc9(ref code, 0x12);
                     else Set_op2_wc9(ref code, 0x13);
                     break;
-                case Operator.Lt:
-                case Operator.LT:
+                case Operator.Equals: case Operator.Equal:
+                case Operator.EqualEx:
                     Set_op2_wc9(ref code, 0x10);
                     break;
-                case Operator.Le:
-                case Operator.LE:
+                case Operator.LogicNonEqual: case Operator.NotEqual:
+                case Operator.NotEqualEx:
                     Set_op2_wc9(ref code, 0x11);
                     break;
                 default:

@@ -1,12 +1,12 @@
 using System;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Compiler;
-using PELTELOR.ElreVia.Core.ConversionTools;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Meta;
-using PELTELOR.ElreVia.Core.SourceTextBuilder;
-using PELTELOR.ElreVia.Core.Errors;
-using PELTELOR.ElreVia.Core.Parser;
+using _3S.ElreVia.Core.Components;
+// using _3S.ElreVia.Core.Compiler; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.ConversionTools; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Core.Meta; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.SourceTextBuilder; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Errors; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Parser; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.CodeTriCore
 {

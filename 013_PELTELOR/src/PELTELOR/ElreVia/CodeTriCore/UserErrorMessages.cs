@@ -3,8 +3,8 @@ using System.Linq;
 using System.Text;
 using System.Resources;
 using System.Reflection;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel.Utilities;
+using _3S.ElreVia.Core;
+// using _3S.ElreVia.Core.LanguageModel.Utilities; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.CodeTriCore
 {

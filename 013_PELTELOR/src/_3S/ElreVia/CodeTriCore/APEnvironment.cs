@@ -3,7 +3,7 @@ using _3S.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	static class APEnvironment
 	{

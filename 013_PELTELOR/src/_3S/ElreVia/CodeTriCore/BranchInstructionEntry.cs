@@ -5,7 +5,7 @@ using System.Text;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Utilities;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Text;
 using System.Diagnostics;
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	/// <summary>
 	/// A single 4-byte instruction word. It can optionally carry a breakpoint and one relocation

@@ -4,7 +4,7 @@ using System.Collections;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	/// <summary>
 	/// A group of 4-byte instructions written back to back. The group never carries a breakpoint or

@@ -4,7 +4,7 @@ using System.IO;
 using _3S.ElreVia.Core.LanguageModel;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	/// <summary>
 	/// Description of StringConstantEntry.

@@ -4,7 +4,7 @@ using System.Text;
 using System.Diagnostics;
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	/// <summary>
 	/// A line of text in the disassembly listing; it emits no bytes, and with type Error it also

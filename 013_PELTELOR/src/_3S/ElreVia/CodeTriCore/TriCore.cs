@@ -1,15 +1,15 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.IdentifierService;
+// using _3S.ElreVia.Core.IdentifierService; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.RemoteDebuggingService;
-using _3S.ElreVia.Core.TargetBmpService;
+// using _3S.ElreVia.Core.RemoteDebuggingService; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.TargetBmpService; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Debugger.DebuggerService;
+// using _3S.ElreVia.Debugger.DebuggerService; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Utilities;
 using System.Resources;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	public partial class TriCore : ICodeRelocater, IRiscBackEndMisalignedAccess, IRiscBackEnd, IRiscBackEnd2, IRiscBackEnd3, IRiscBackEnd4, IRiscBackEnd5, IRiscBackEnd6, IRiscBackEnd7, IRiscBackEnd8, IRiscBackEnd9, IRiscBackEnd10, IRiscBackEnd11, IRiscBackEnd12
 	{
@@ -92,17 +92,17 @@ namespace _3S.ElreVia.CodeTriCore
 					// flag: 1 becomes 0 and 0 becomes 1. The same inversion makes >= from < and <=
 					// from >.
 					return FpuCodeSetOnConditionRegister(Operator.Equal, RegOpA, RegOpB, ref RegDest)
-						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bIsSigned: true);
+						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bSigned: true);
 
 				case Operator.GtEqual:
 				case Operator.GtEqualEx:
 					return FpuCodeSetOnConditionRegister(Operator.Lt, RegOpA, RegOpB, ref RegDest)
-						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bIsSigned: true);
+						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bSigned: true);
 
 				case Operator.LtEqual:
 				case Operator.LtEqualEx:
 					return FpuCodeSetOnConditionRegister(Operator.Gt, RegOpA, RegOpB, ref RegDest)
-						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bIsSigned: true);
+						&& CodeSetOnConditionImmediate(Operator.Lt, RegDest, 1, ref RegDest, bSigned: true);
 
 				case Operator.Max:
 					{
@@ -203,7 +203,7 @@ namespace _3S.ElreVia.CodeTriCore
 				IRegister RegTemp = AllocateRegister(TypeClass.I8);
 				// Comparing A with 0.0 needs a register holding zero; the integer pattern 0 is
 				// also the float 0.0.
-				FpuCodeMoveImmediate(0, RegTemp, doConserveFlags: false);
+				FpuCodeMoveImmediate(0, RegTemp, bSigned: false);
 				FpuCodeSetOnConditionRegister(Operator.Lt, RegOpA, RegTemp, ref RegTemp);
 
 				if (RegOpA == RegDest)
@@ -213,7 +213,7 @@ namespace _3S.ElreVia.CodeTriCore
 					CodeJump(RegTemp, SAbsLabelReady, true);
 					// Flags are conserved here because this move comes after the comparison and
 					// its jump.
-					FpuCodeMoveImmediate(-1, RegTemp, doConserveFlags: true); // 0xffffffff = -1
+					FpuCodeMoveImmediate(-1, RegTemp, bSigned: true); // 0xffffffff = -1
 					// Negation is done by multiplying by the register loaded with -1.
 					FpuCodeOperator(Operator.Mul, tc, RegOpA, RegTemp, ref RegDest);
 				}
@@ -222,7 +222,7 @@ namespace _3S.ElreVia.CodeTriCore
 					string SAbsLabelPositiv = Adapter.MakeUniqueLabel("__ABS_LABEL_POSITIV");
 
 					CodeJump(RegTemp, SAbsLabelPositiv, true);
-					FpuCodeMoveImmediate(-1, RegTemp, doConserveFlags: true); // 0xffffffff = -1
+					FpuCodeMoveImmediate(-1, RegTemp, bSigned: true); // 0xffffffff = -1
 					FpuCodeOperator(Operator.Mul, tc, RegOpA, RegTemp, ref RegDest);
 					CodeJump(SAbsLabelReady);
 
@@ -288,7 +288,7 @@ namespace _3S.ElreVia.CodeTriCore
 						return false;
 					}
 
-					return CodeBoolOpImmediate(op, RegOpA, unionImmediate.m_int0, RegDest, bIsSignedImmediate: true);
+					return CodeBoolOpImmediate(op, RegOpA, unionImmediate.m_int0, RegDest, bLogical: true);
 
 				case Operator.Shr:
 					if (bIsLongOp)
@@ -301,11 +301,11 @@ namespace _3S.ElreVia.CodeTriCore
 						// Right shift is a left shift by the negated count; the
 						// immediate-signedness flag is inverted relative to the type's signedness,
 						// so signed and unsigned right shifts take different paths.
-						return CodeBoolOpImmediate(Operator.Shl, RegOpA, -1 * unionImmediate.m_int0, RegDest, bIsSignedImmediate: false);
+						return CodeBoolOpImmediate(Operator.Shl, RegOpA, -1 * unionImmediate.m_int0, RegDest, bLogical: false);
 					}
 					else
 					{
-						return CodeBoolOpImmediate(Operator.Shl, RegOpA, -1 * unionImmediate.m_int0, RegDest, bIsSignedImmediate: true);
+						return CodeBoolOpImmediate(Operator.Shl, RegOpA, -1 * unionImmediate.m_int0, RegDest, bLogical: true);
 					}
 
 				case Operator.Div:
@@ -374,7 +374,7 @@ namespace _3S.ElreVia.CodeTriCore
 							if (lImmediate == 0)
 							{
 								// mov_d with zero is smaller
-								CodeMoveImmediate(0, RegDest, doConserveFlags: false);
+								CodeMoveImmediate(0, RegDest, bSigned: false);
 								return true;
 							}
 							else if (lImmediate == 1)
