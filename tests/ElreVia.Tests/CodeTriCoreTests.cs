@@ -49,6 +49,17 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ARelocationPutsTheAreasAddressIntoTheConstantPair()
+        {
+            var backEnd = ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(TriCore);
+            RiscCompiledCode code = new RiscFrontEnd(backEnd, null).Compile(StPou.Parse(Program));
+            var stream = new System.IO.MemoryStream(code.Code);
+            // The data area's relocation at 0x1C: MOV.U d1,#0x5678 and ADDIH d1,d1,#0x1234.
+            ((ICodeRelocater)backEnd).DoRelocation(stream, 0x1C, 0x12345678);
+            Assert.Equal("BB8067159B412311", BitConverter.ToString(stream.ToArray(), 0x1C, 8).Replace("-", ""));
+        }
+
+        [Fact]
         public void ComparisonsTakeTheCompareOfTheirOperatorAndConditionsJumpOnZero()
         {
             string listing = Compile("PROGRAM W\nVAR a : DINT; b : DINT; x : BOOL; END_VAR\nx := a < b;\nIF a > 0 THEN\nb := b - 1;\nELSE\nb := NOT x;\nEND_IF;\nEND_PROGRAM", out _).Listing();
