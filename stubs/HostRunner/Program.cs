@@ -27,7 +27,9 @@
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
 //                                          where it has one, and the code its relocater relocates to the data areas'
-//                                          addresses; for an application the POU joins its compile information
+//                                          addresses; for an application the POU joins its compile information;
+//                                          a RISC back end through the RISC front end, a code generator through the code
+//                                          adapter (its listing, code, relocations, breakpoints only)
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -55,7 +57,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
@@ -420,8 +421,28 @@ namespace HostRunner
             IMetaObject device = bApplication ? Resolve(new ObjectManagerUtilities().FindOwningObject(Project, target.ObjectGuid, typeof(IDeviceObject))) : target;
             IDeviceIdentification deviceId = ((IDeviceObject)device?.Object)?.DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
+            object component = ComponentManager.Singleton.CreateInstance<object>(backEndType);
+            if (component is ICodegenerator codegen)
+            {
+                // A code generator that walks the parse tree itself, through the code adapter.
+                var adapter = new CodeAdapter(codegen, settings);
+                ICompiledCode4 compiled = adapter.Compile(pou);
+                if (compiled == null)
+                    throw new InvalidOperationException($"{pou.Name}: {adapter.Errors.Count} error(s): {string.Join("; ", adapter.Errors)}");
+                var placed = adapter.Breakpoints.Where(b => b.Offset >= 0).ToList();
+                Console.WriteLine($"{pou.Name}: {compiled.CodeSize} bytes, {compiled.RelocationList.Count} relocation(s), {placed.Count} breakpoint(s)");
+                compiled.GenerateDisassembly(Console.Out);
+                var bytes = new MemoryStream();
+                compiled.GetCode(new BinaryWriter(bytes));
+                Console.WriteLine("code: " + BitConverter.ToString(bytes.ToArray()).Replace('-', ' '));
+                for (int i = 0; i < compiled.RelocationList.Count; i++)
+                    Console.WriteLine($"relocation: area {compiled.RelocationList[i].Key} at {compiled.RelocationList[i].Value:X4}");
+                foreach (var breakpoint in placed)
+                    Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+                return;
+            }
+            var frontEnd = new RiscFrontEnd((IRiscBackEnd)component, settings);
             RiscCompiledCode code = frontEnd.Compile(pou);
             if (code == null)
                 throw new InvalidOperationException($"{pou.Name}: {frontEnd.Adapter.Errors.Count} error(s): {string.Join("; ", frontEnd.Adapter.Errors)}");

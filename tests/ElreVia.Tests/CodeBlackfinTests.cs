@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;

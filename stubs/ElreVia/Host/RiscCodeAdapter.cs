@@ -1,8 +1,10 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
-// of the IEC types, the commutative operators and their text, unique labels, the POU being
+// of the IEC types, the commutative operators and their source texts, unique labels, the POU being
 // compiled and its errors (kept, and added to the message storage as "Build" messages).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
@@ -16,29 +18,6 @@ namespace _3S.ElreVia.Host
         public string POUName { get; set; }
 
         public ICompiledPOU CurrentPOU { get; set; }
-
-        public string GetOperatorText(Operator op)
-        {
-            switch (op)
-            {
-                case Operator.Plus: return "+";
-                case Operator.Minus: return "-";
-                case Operator.Mul: return "*";
-                case Operator.Div: return "/";
-                case Operator.Equal: return "=";
-                case Operator.NotEqual: return "<>";
-                case Operator.Less: return "<";
-                case Operator.Greater: return ">";
-                case Operator.LessEqual: return "<=";
-                case Operator.GreaterEqual: return ">=";
-                case Operator.Mod: return "MOD";
-                case Operator.And: return "AND";
-                case Operator.Or: return "OR";
-                case Operator.Xor: return "XOR";
-                case Operator.Not: return "NOT";
-                default: return Enum.GetName(typeof(Operator), op).ToUpperInvariant();
-            }
-        }
 
         public List<string> Errors { get; } = new List<string>();
 
@@ -100,5 +79,21 @@ namespace _3S.ElreVia.Host
         public bool IsLikeScalar(ICompiledType type) => IsScalar(type.Class);
 
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
+
+        /// <summary>The value's first name (Operator and TypeClass have the aliases of other versions, which ToString may give).</summary>
+        public static string FirstName(Enum value) =>
+            value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).First(f => f.GetValue(null).Equals(value)).Name;
+
+        public string GetOperatorText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.EndWHILE: return "END_WHILE";
+                case Operator.EndFOR: return "END_FOR";
+                case Operator.ENDCASE: return "END_CASE";
+                case Operator.CASEOF: return "OF";
+                default: return StPou.OperatorText(op) ?? Enum.GetName(typeof(Operator), op).ToUpperInvariant();
+            }
+        }
     }
 }

@@ -4,7 +4,9 @@
 // statement its source line as a comment, a breakpoint and its code; the epilog; the check that
 // every register is free again; the back end's GenerateCode. Variables are read and written through
 // the global data pointer (misaligned ones through the back end's misaligned access) or the frame
-// pointer; an operator with a number takes the back end's constant form when it has one, and a
+// pointer; the back end gets the RISC operators (ADD, SUB, EQ … GE for + - = <> < > <= >=, which
+// both RISC back ends take); a REAL number is handed as the bits of its float; an operator with a
+// number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
 // no runtime functions. Strings, MIN/MAX, SEL and 64-bit comparisons are not joined (no POU of the
@@ -12,7 +14,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -110,18 +111,19 @@ namespace _3S.ElreVia.Host
             {
                 reg = _backEnd.AllocateRegister(node.Class);
                 if (node.IsLiteral)
-                    _backEnd.CodeLoadConstant(node.Value, node.Class, reg);
+                    _backEnd.CodeLoadConstant(Literal(node), node.Class, reg);
                 else
                     Access(node.Variable, reg, true);
                 return reg;
             }
+            node = Risc(node);
             var left = (StPou.Node)node.Operands[0];
             TypeClass tc = left.Class;
             string function = null;
             TypeClass tcWithType = TypeClass.Void;
             int errors = Adapter.Errors.Count;
             if (_backEnd.NeedsExternalFunctionCall(node, node.Class, ref function, ref tcWithType))
-                Adapter.AddError($"{Name(node.Code)} needs the runtime function {function}, which is not linked");
+                Adapter.AddError($"{RiscCodeAdapter.FirstName(node.Code)} needs the runtime function {function}, which is not linked");
             if (Adapter.Errors.Count > errors || (reg = Expression(left)) == null)
                 return null;
             if (node.Operands.Length == 1)
@@ -132,7 +134,7 @@ namespace _3S.ElreVia.Host
             var right = (StPou.Node)node.Operands[1];
             // A comparison of reals gives its BOOL in a register of the result's kind.
             IRegister dest = Adapter.IsReal(tc) && !Adapter.IsReal(node.Class) ? _backEnd.AllocateRegister(node.Class) : reg;
-            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref dest, false))
+            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, Literal(right), ref dest, false))
                 return Result(reg, dest);
             if (right.Variable != null && _backEnd is IRiscBackEndWithMemoryOperands2 memory && memory.IsMemoryOperand(right, tc, node.Code))
             {
@@ -152,16 +154,27 @@ namespace _3S.ElreVia.Host
             return Result(reg, dest);
         }
 
-        /// <summary>The operator's first name: the other back ends' spellings of it have the same value.</summary>
-        private static string Name(Operator op) =>
-            typeof(Operator).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), op)).Name;
-
         /// <summary>The result's register; the operand's register is freed when the result has one of its own.</summary>
         private IRegister Result(IRegister reg, IRegister dest)
         {
             if (dest != reg)
                 _backEnd.FreeRegister(reg);
             return dest;
+        }
+
+        /// <summary>A number as the back end takes it: a REAL or LREAL as the bits of its float.</summary>
+        private static long Literal(StPou.Node node) =>
+            node.Class == TypeClass.Real ? BitConverter.ToInt32(BitConverter.GetBytes((float)node.Value), 0)
+            : node.Class == TypeClass.LReal ? BitConverter.DoubleToInt64Bits(node.Value) : node.Value;
+
+        private static readonly Operator[] s_st = { Operator.Plus, Operator.Minus, Operator.Equal, Operator.NotEqual, Operator.Less, Operator.Greater, Operator.LessEqual, Operator.GreaterEqual };
+        private static readonly Operator[] s_risc = { Operator.Add, Operator.Sub, Operator.Eq, Operator.Ne, Operator.Lt, Operator.Gt, Operator.Le, Operator.Ge };
+
+        /// <summary>The operator as a RISC back end takes it: ADD, SUB and the comparisons EQ … GE for + - = &lt;&gt; &lt; &gt; &lt;= &gt;=.</summary>
+        private static StPou.Node Risc(StPou.Node node)
+        {
+            int i = Array.IndexOf(s_st, node.Code);
+            return i < 0 ? node : new StPou.Node(s_risc[i], node.Class, node.Operands.Cast<StPou.Node>().ToArray());
         }
 
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>

@@ -60,6 +60,13 @@ namespace _3S.ElreVia.Host
             public IVariable[] Outputs => new IVariable[0];
 
             public bool GetFlag(SignatureFlag flag) => false;
+
+            /// <summary>The runtime functions are called with no parameters on the stack.</summary>
+            public int Size => 0;
+
+            public int CalleeSize => 0;
+
+            public int ParentSignatureId => -1;
         }
     }
 }

@@ -34,6 +34,14 @@ namespace _3S.ElreVia.Host
             public ICompiledType Type { get; }
 
             public IDataLocation DataLocation(IScope scope) => null;
+
+            public bool IsLiteral => false;
+
+            public ILiteralValue Literal(IScope scope) => null;
+
+            public int ScratchOffset => 0;
+
+            public void AddError(string stError) => StPou.AddError(stError);
         }
     }
 }

@@ -29,6 +29,10 @@ namespace _3S.ElreVia.Utilities
         /// <summary>The 32-bit value of the two halves.</summary>
         public static uint MakeLong(ushort usLow, ushort usHigh) => ((uint)usHigh << 16) | usLow;
 
+        public static ushort LoWord(uint ui) => (ushort)ui;
+
+        public static ushort HiWord(uint ui) => (ushort)(ui >> 16);
+
         private static uint Mask(int nLen) => nLen >= 32 ? uint.MaxValue : (1u << nLen) - 1;
     }
 }

@@ -12,5 +12,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         SetReset = BitAccessWrite,
         Set = BitAccessSet,
         Reset = BitAccessReset,
+        // The names of the TriCore back end.
+        Get = BitAccessRead,
+        Clear = BitAccessReset,
     }
 }

@@ -12,5 +12,10 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The source position of the statement the breakpoint stands for.</summary>
         ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
+
+        /// <summary>The bytes of the frame's scratch area (after the callee area).</summary>
+        int ScratchSize { get; }
+
+        bool GetFlag(CompiledPOUFlags flag);
     }
 }

@@ -18,5 +18,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         FPUReg = FloatingPoint,
         FLOAT = FloatingPoint,
         KFloat = FloatingPoint,
+        // The names of the TriCore back end.
+        DR = Data,
+        AR = Address,
+        dRegister = Data,
+        aRegister = Address,
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         Executable,
         UNION,
+        /// <summary>Comparisons in the POU are signed.</summary>
+        CmpSigned,
     }
 }

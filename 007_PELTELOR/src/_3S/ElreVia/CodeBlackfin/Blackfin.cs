@@ -1,5 +1,5 @@
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Compiler;
+// using _3S.ElreVia.Core.Compiler; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.Utilities;

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Collections;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Compiler; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
 using System.Collections.Generic;
 using System.Text;
 
@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
                 // skipped.
                 m_GlobalDataInfo.Area = -1;
                 foreach (IArea area in (Adapter as ICodeAdapter3).GetAreasRecursive())
-                    if ((area.Flags & AreaFlags.DATA) != 0)
+                    if ((area.Flags & DataSegmentFlags.Data) != 0)
                     {
                         m_GlobalDataInfo.Area = area.Index;
                         break;

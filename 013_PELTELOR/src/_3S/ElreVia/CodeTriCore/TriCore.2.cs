@@ -6,7 +6,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Utilities;
 
-namespace _3S.ElreVia.CodeTriCore
+namespace PELTELOR.ElreVia.CodeTriCore
 {
 	public partial class TriCore : IRiscBackEnd12, IRiscBackEnd11, IRiscBackEnd10, IRiscBackEnd9, IRiscBackEnd8, IRiscBackEnd7, IRiscBackEnd6,
 						   IRiscBackEnd5, IRiscBackEnd4, IRiscBackEnd3, IRiscBackEnd2, IRiscBackEnd, ICodeRelocater, IRiscBackEndMisalignedAccess
@@ -194,11 +194,11 @@ namespace _3S.ElreVia.CodeTriCore
 
 			// If the mask cannot be encoded as an immediate AND, it is loaded into a temporary
 			// register and ANDed register to register.
-			if (!CodeBoolOpImmediate(Operator.BitAnd, DReg, (int)nBitMask, DReg, true))
+			if (!CodeBoolOpImmediate(Operator.BoolAnd, DReg, (int)nBitMask, DReg, true))
 			{
 				IRegister RegTemp = AllocateRegister(TypeClass.DWord);
 				CodeLoadConstant(nBitMask, RegTemp, false, -1);
-				CodeOperator(Operator.BitAnd, TypeClass.DWord, RegTemp, DReg, ref DReg);
+				CodeOperator(Operator.BoolAnd, TypeClass.DWord, RegTemp, DReg, ref DReg);
 				FreeRegister(RegTemp);
 			}
 		}
