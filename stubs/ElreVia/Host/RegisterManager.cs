@@ -9,7 +9,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RegisterManager : IRegisterManager
+    public class RegisterManager : IRegisterManager2
     {
         private readonly List<Register> _pool = new List<Register>();
 
@@ -61,6 +61,8 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        public IRegister GetRegister(uint uiNum, RegisterType type) => _pool.FirstOrDefault(r => r.Num == uiNum && r.Type == type);
+
         private static Register Take(Register register)
         {
             register.Usage++;
@@ -69,7 +71,7 @@ namespace _3S.ElreVia.Host
             return register;
         }
 
-        private sealed class Register : IRegister
+        private sealed class Register : IRegister2
         {
             public Register(uint uiNum, RegisterType type)
             {
@@ -86,6 +88,14 @@ namespace _3S.ElreVia.Host
             public int Usage { get; set; }
 
             public bool EverUsed { get; set; }
+
+            public void Use()
+            {
+                Usage++;
+                EverUsed = true;
+            }
+
+            public void Free() => Usage--;
 
             public override string ToString() => $"{Type} {Num}";
         }

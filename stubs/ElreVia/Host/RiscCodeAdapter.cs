@@ -1,6 +1,8 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
 // of the IEC types, the commutative operators, unique labels, and the errors of the POU being
-// compiled (kept, and added to the message storage as "Build" messages).
+// compiled (kept, and added to the message storage as "Build" messages), the negated comparisons, and
+// the application's memory areas (the data area holds the global data).
+using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
@@ -8,7 +10,7 @@ using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCodeAdapter : ICodeAdapter
+    public class RiscCodeAdapter : ICodeAdapter3
     {
         private int _nLabels;
 
@@ -72,5 +74,40 @@ namespace _3S.ElreVia.Host
         }
 
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
+
+        public Operator NegateCondition(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.Equal: return Operator.NotEqual;
+                case Operator.NotEqual: return Operator.Equal;
+                case Operator.Less: return Operator.GreaterEqual;
+                case Operator.GreaterEqual: return Operator.Less;
+                case Operator.Greater: return Operator.LessEqual;
+                case Operator.LessEqual: return Operator.Greater;
+                case Operator.Eq: return Operator.Ne;
+                case Operator.Ne: return Operator.Eq;
+                case Operator.Lt: return Operator.Ge;
+                case Operator.Ge: return Operator.Lt;
+                case Operator.Gt: return Operator.Le;
+                case Operator.Le: return Operator.Gt;
+                default: throw new ArgumentException($"{op} is no comparison");
+            }
+        }
+
+        public IArea[] GetAreasRecursive() => new IArea[] { new Area(StPou.DataArea, AreaFlags.Data), new Area(StPou.MemoryArea, 0), new Area(RiscScope.FunctionArea, 0) };
+
+        private sealed class Area : IArea
+        {
+            public Area(int index, AreaFlags flags)
+            {
+                Index = index;
+                Flags = flags;
+            }
+
+            public int Index { get; }
+
+            public AreaFlags Flags { get; }
+        }
     }
 }

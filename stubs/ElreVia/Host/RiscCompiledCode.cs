@@ -23,7 +23,9 @@ namespace _3S.ElreVia.Host
             _backEnd = backEnd;
         }
 
-        public byte[] Code { get; private set; } = new byte[0];
+        public byte[] Code => ((MemoryStream)CodeStream).ToArray();
+
+        public Stream CodeStream { get; private set; } = new MemoryStream();
 
         /// <summary>The area and code offset of each place that holds an address in a data area.</summary>
         public List<KeyValuePair<int, int>> Relocations { get; } = new List<KeyValuePair<int, int>>();
@@ -79,8 +81,7 @@ namespace _3S.ElreVia.Host
                         Errors.Add($"Label {label.Key} not resolved at entry {usage}");
                 }
             }
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
+            var writer = new BinaryWriter(CodeStream = new MemoryStream());
             int offset = 0;
             foreach (IRiscCompiledCodeEntry entry in _entries)
             {
@@ -96,7 +97,6 @@ namespace _3S.ElreVia.Host
                 offset += (int)entry.CodeSize;
             }
             writer.Flush();
-            Code = stream.ToArray();
         }
 
         public void AddRelocation(int iArea, int nOffset) => Relocations.Add(new KeyValuePair<int, int>(iArea, nOffset));

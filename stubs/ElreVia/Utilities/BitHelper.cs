@@ -8,6 +8,8 @@ namespace _3S.ElreVia.Utilities
 
         public static uint GetBit(uint ui, int nPos) => (ui >> nPos) & 1;
 
+        public static byte GetBit(byte by, int nPos) => (byte)((by >> nPos) & 1);
+
         /// <summary>Sets the nLen bits from bit nPos on to the low bits of uiValue.</summary>
         public static void SetBits(ref uint ui, int nPos, int nLen, uint uiValue) =>
             ui = (ui & ~(Mask(nLen) << nPos)) | ((uiValue & Mask(nLen)) << nPos);

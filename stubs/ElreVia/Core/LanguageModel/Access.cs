@@ -1,4 +1,5 @@
-// Stand-in for the host platform: the kinds of access to a bit.
+// Stand-in for the host platform: the kinds of access to a bit. Get and SetReset are the same values as
+// BitAccessRead and BitAccessWrite.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum Access
@@ -7,5 +8,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessWrite,
         BitAccessSet,
         BitAccessReset,
+        Get = BitAccessRead,
+        SetReset = BitAccessWrite,
+        Set = BitAccessSet,
+        Reset = BitAccessReset,
     }
 }

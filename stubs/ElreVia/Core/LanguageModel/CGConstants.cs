@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the names of the runtime functions the code generator calls
-// (conversions and operators a back end leaves to the runtime).
+// (conversions and operators a back end leaves to the runtime), and the paths of the target settings
+// of code generation.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public static class CGConstants
@@ -105,5 +106,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string wstring_to_real32 = "wstring_to_real32";
         public const string wstring_to_real64 = "wstring_to_real64";
         public const string wstring_to_string = "wstring_to_string";
+        /// <summary>The target setting: the device stores values most significant byte first.</summary>
+        public const string TRG_MOTOROLABYTEORDER = "codegenerator\\motorola-byteorder";
     }
 }

@@ -27,5 +27,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>A label name used nowhere else in the POU, made from the prefix.</summary>
         string MakeUniqueLabel(string stPrefix);
+
+        /// <summary>The comparison that holds when the operator's does not (Less for GreaterEqual, …).</summary>
+        Operator NegateCondition(Operator op);
     }
 }

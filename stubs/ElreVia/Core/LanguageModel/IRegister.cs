@@ -14,5 +14,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Allocated at least once since the register manager was reset.</summary>
         bool EverUsed { get; }
+
+        /// <summary>Allocates the register once more (outside the register manager).</summary>
+        void Use();
+
+        /// <summary>Gives back one allocation taken with Use.</summary>
+        void Free();
     }
 }

@@ -26,8 +26,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         void Assert(bool bAssert, string stError);
 
-        void AddError(string stError);
-
         IRegister AllocateRegister(TypeClass tc);
 
         void FreeRegister(IRegister Reg);

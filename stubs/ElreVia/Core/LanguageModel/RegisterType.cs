@@ -5,5 +5,6 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         Data,
         Address,
+        gp,
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the host platform: the classes of data types of the language model. The upper-case
-// names are the same values.
+// and the lower-case names are the same values.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum TypeClass
@@ -68,5 +68,34 @@ namespace _3S.ElreVia.Core.LanguageModel
         POINTER = Pointer,
         REFERENCE = Reference,
         VOID = Void,
+        boolean = Bool,
+        bit = Bit,
+        any8bit = Byte,
+        any16bit = Word,
+        any32bit = DWord,
+        any64bit = LWord,
+        nbit8 = SInt,
+        nbit16 = Int,
+        nbit32 = DInt,
+        lint = LInt,
+        ubit8 = USInt,
+        ubit16 = UInt,
+        ubit32 = UDInt,
+        ulint = ULInt,
+        real = Real,
+        lreal = LReal,
+        instanceof_string = String,
+        wstring = WString,
+        time = Time,
+        date = Date,
+        date_and_time = DateAndTime,
+        time_of_day = TimeOfDay,
+        ltime = LTime,
+        ldate = LDate,
+        ldate_and_time = LDateAndTime,
+        ltime_of_day = LTimeOfDay,
+        enumeration = Enum,
+        pointer = Pointer,
+        users = Void,
     }
 }

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using System;
 using System.IO;
 using System.Text;
@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.CodeRX
 				}
 				else if (Math.Abs(m_nDistance) < 32760)
 				{
-					if (m_opCondition == Operator.none || m_opCondition == Operator.Equal || m_opCondition == Operator.IsInstance || m_opCondition == Operator.NotEqual || m_opCondition == Operator.IsNotInstance)
+					if (m_opCondition == Operator.none || m_opCondition == Operator.Equal || m_opCondition == Operator.eq_ex || m_opCondition == Operator.NotEqual || m_opCondition == Operator.neq_ex)
 					{
 						m_nCalculatedSize = 3;
 					}
@@ -189,11 +189,11 @@ namespace PELTELOR.ElreVia.CodeRX
 				{
 					m_byInstruction1 = codegen.Make16(56, (ushort)m_nDistance);
 				}
-				else if (m_opCondition == Operator.Equal || m_opCondition == Operator.IsInstance)
+				else if (m_opCondition == Operator.Equal || m_opCondition == Operator.eq_ex)
 				{
 					m_byInstruction1 = codegen.Make16(58, (ushort)m_nDistance);
 				}
-				else if (m_opCondition == Operator.NotEqual || m_opCondition == Operator.IsNotInstance)
+				else if (m_opCondition == Operator.NotEqual || m_opCondition == Operator.neq_ex)
 				{
 					m_byInstruction1 = codegen.Make16(59, (ushort)m_nDistance);
 				}

@@ -8,10 +8,10 @@ namespace PELTELOR.ElreVia.CodeRX
 	using System.IO;
 	using System.Collections;
 	using System.Collections.Generic;
-	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.Core.TargetSettings;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Utilities;
+	using _3S.ElreVia.Core.TargetSettings;
 	
 	#endregion
 	
@@ -4126,7 +4126,7 @@ namespace PELTELOR.ElreVia.CodeRX
 			int iGlobalMemArea = -1;
 			foreach (IArea area in ((Adapter as ICodeAdapter3).GetAreasRecursive()))
 			{
-				if((area.Flags & ProjectArea.ProjectAreaFlags.DataArea) > 0)
+				if((area.Flags & AreaFlags.Data) > 0)
 				{
 					iGlobalMemArea = area.Index;
 					break;

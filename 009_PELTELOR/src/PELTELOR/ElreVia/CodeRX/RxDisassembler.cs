@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 using System.IO;
 
 namespace PELTELOR.ElreVia.CodeRX

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using System.IO;
 using System.Text;
 

@@ -2,7 +2,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 
 
-namespace _3S.ElreVia.CodeRX
+namespace PELTELOR.ElreVia.CodeRX
 {
 	enum StringEntryType : byte
 	{

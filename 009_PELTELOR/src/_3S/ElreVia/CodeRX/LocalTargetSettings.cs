@@ -5,7 +5,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.Core.TargetSettings;
 
-namespace _3S.ElreVia.CodeRX {
+namespace PELTELOR.ElreVia.CodeRX {
     [TypeGuid("{58042E47-11E0-4DCF-A1FA-6C22BD81668F}")]
 	internal class LocalTargetSettings : ITargetSettingsUser
 	{

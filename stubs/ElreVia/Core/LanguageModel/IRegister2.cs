@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the register interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRegister2 : IRegister
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: one version of the register-manager interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface IRegisterManager2 : IRegisterManager
+    {
+        /// <summary>The register of the pool with this number and type; null when the pool has none.</summary>
+        IRegister GetRegister(uint uiNum, RegisterType type);
+    }
+}

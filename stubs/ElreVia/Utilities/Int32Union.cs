@@ -1,0 +1,24 @@
+// Stand-in for the host platform: a 32-bit value and its bytes in the byte order of this machine.
+using System.Runtime.InteropServices;
+
+namespace _3S.ElreVia.Utilities
+{
+    [StructLayout(LayoutKind.Explicit)]
+    public struct Int32Union
+    {
+        [FieldOffset(0)] public uint m_uint;
+        [FieldOffset(0)] public byte m_byte0;
+        [FieldOffset(1)] public byte m_byte1;
+        [FieldOffset(2)] public byte m_byte2;
+        [FieldOffset(3)] public byte m_byte3;
+
+        /// <summary>Writes the bytes, m_byte0 first, to the array from nIndex on.</summary>
+        public void ToArray(int nIndex, byte[] by)
+        {
+            by[nIndex] = m_byte0;
+            by[nIndex + 1] = m_byte1;
+            by[nIndex + 2] = m_byte2;
+            by[nIndex + 3] = m_byte3;
+        }
+    }
+}
