@@ -7,8 +7,9 @@
 // pointer; an operator with a number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
-// no runtime functions. Strings, MIN/MAX and 64-bit comparisons are not joined (no POU of the
-// stand-in has them).
+// no runtime functions. A string is assigned by the back end's string copy, from a string literal
+// (the back end's string constant) or from the address of a string variable. String comparisons,
+// MIN/MAX and 64-bit comparisons are not joined (no POU of the stand-in has them).
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.LanguageModel;
@@ -63,6 +64,11 @@ namespace _3S.ElreVia.Host
         {
             _backEnd.AppendComment(statement.Text);
             _backEnd.DefineBreakpoint(statement);
+            if (statement.Target != null && Adapter.IsString(statement.Target.Class))
+            {
+                StringCopy(statement.Target, statement.Value);
+                return;
+            }
             if (statement.Target != null)
             {
                 IRegister value = Expression(statement.Value);
@@ -141,21 +147,53 @@ namespace _3S.ElreVia.Host
             return reg;
         }
 
+        /// <summary>Copies a string literal or string variable into the string variable: at most the
+        /// variable's size, terminating zero included.</summary>
+        private void StringCopy(StPou.Variable target, StPou.Node value)
+        {
+            uint size = (uint)Adapter.GetTypeSize(target.Class);
+            IRegister regSource = _backEnd.AllocateRegister(TypeClass.Pointer);
+            if (value.Text != null)
+            {
+                byte[] bytes = System.Text.Encoding.Default.GetBytes(value.Text + "\0");
+                size = Math.Min(size, (uint)bytes.Length);
+                if (_backEnd is IRiscBackEnd10 backEnd10)
+                {
+                    int align = Math.Max(1, backEnd10.StringConstantAlignment);
+                    Array.Resize(ref bytes, (bytes.Length + align - 1) / align * align);
+                    backEnd10.CodeLoadStringByteArray(value.Text, bytes, target.Class, regSource);
+                }
+                else
+                    _backEnd.CodeLoadConstant(value.Text, target.Class, regSource);
+            }
+            else
+                _backEnd.CodeLoadAddress(Base(value.Variable, out int offset, out _), null, offset, regSource, 1);
+            IRegister regDest = _backEnd.AllocateRegister(TypeClass.Pointer);
+            _backEnd.CodeLoadAddress(Base(target, out int targetOffset, out _), null, targetOffset, regDest, 1);
+            _backEnd.CodeStringCopy(regSource, regDest, size, target.Class);
+            _backEnd.FreeRegister(regDest);
+            _backEnd.FreeRegister(regSource);
+        }
+
+        /// <summary>The register the variable is addressed from, and its offset from it.</summary>
+        private IRegister Base(StPou.Variable variable, out int offset, out bool misaligned)
+        {
+            offset = variable.Location.Offset;
+            misaligned = false;
+            if (variable.Location.IsRelativ)
+                return _backEnd.FramePointer;
+            if (_backEnd is IRiscBackEndMisalignedAccess misalignedAccess)
+                return misalignedAccess.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset, out misaligned);
+            if (_backEnd is IRiscBackEnd4 backEnd4)
+                return backEnd4.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset);
+            return _backEnd.GetGlobalDataPointer(offset, variable.Location.Area, out offset);
+        }
+
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>
         private void Access(StPou.Variable variable, IRegister reg, bool bLoad)
         {
-            int offset = variable.Location.Offset;
-            bool misaligned = false;
-            IRegister regBase;
+            IRegister regBase = Base(variable, out int offset, out bool misaligned);
             var misalignedAccess = _backEnd as IRiscBackEndMisalignedAccess;
-            if (variable.Location.IsRelativ)
-                regBase = _backEnd.FramePointer;
-            else if (misalignedAccess != null)
-                regBase = misalignedAccess.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset, out misaligned);
-            else if (_backEnd is IRiscBackEnd4 backEnd4)
-                regBase = backEnd4.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset);
-            else
-                regBase = _backEnd.GetGlobalDataPointer(offset, variable.Location.Area, out offset);
             if (misaligned && bLoad)
                 misalignedAccess.CodeLoadMisaligned(variable.Class, regBase, null, offset, reg, -1);
             else if (misaligned)
@@ -166,7 +204,8 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX or 64-bit comparisons.
+        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX or 64-bit comparisons,
+        // and the back ends copy strings themselves.
         public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();

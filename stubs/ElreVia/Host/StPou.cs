@@ -1,9 +1,9 @@
 // Stand-in for the host platform: a POU in a small part of Structured Text, parsed and typed as the
 // compiler's front end hands it to code generation. The part: "PROGRAM name" (variables in the
 // data area; its code is a system entry) or "FUNCTION name : type" (variables in the frame), VAR
-// blocks of elementary types up to 32 bits ("x AT %MB<n> : type" places x at byte n of the memory area),
-// assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD, NOT,
-// parentheses, numbers (16#.. too), TRUE and FALSE. A binary operator works in the larger of its
+// blocks of elementary types up to 32 bits and STRING ("x AT %MB<n> : type" places x at byte n of the
+// memory area), assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD,
+// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string. A binary operator works in the larger of its
 // operands' types (a number takes the other's); a comparison gives BOOL.
 using System;
 using System.Collections.Generic;
@@ -18,9 +18,9 @@ namespace _3S.ElreVia.Host
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
 
-        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|(?<t>16#[0-9A-Fa-f_]+|\d+|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
+        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|(?<t>16#[0-9A-Fa-f_]+|\d+|'[^']*'|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
         private static readonly TypeClass[] s_types = { TypeClass.Bool, TypeClass.Byte, TypeClass.Word, TypeClass.DWord, TypeClass.SInt,
-            TypeClass.Int, TypeClass.DInt, TypeClass.USInt, TypeClass.UInt, TypeClass.UDInt, TypeClass.Real };
+            TypeClass.Int, TypeClass.DInt, TypeClass.USInt, TypeClass.UInt, TypeClass.UDInt, TypeClass.Real, TypeClass.String };
         private static readonly RiscCodeAdapter s_adapter = new RiscCodeAdapter();
 
         private readonly List<KeyValuePair<string, int>> _tokens = new List<KeyValuePair<string, int>>();
@@ -177,6 +177,8 @@ namespace _3S.ElreVia.Host
             string token = Next();
             if (string.Equals(token, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(token, "FALSE", StringComparison.OrdinalIgnoreCase))
                 return new Node(token.Length == 4 ? 1 : 0, TypeClass.Bool);
+            if (token[0] == '\'')
+                return new Node(token.Substring(1, token.Length - 2));
             if (char.IsDigit(token[0]))
                 return new Node(token.StartsWith("16#") ? Convert.ToInt64(token.Substring(3).Replace("_", ""), 16) : long.Parse(token), TypeClass.DInt);
             _pos--;
@@ -184,7 +186,7 @@ namespace _3S.ElreVia.Host
         }
 
         /// <summary>A number takes the type it is used with.</summary>
-        private static Node Typed(Node node, TypeClass tc) => node.IsLiteral ? new Node(node.Value, tc) : node;
+        private static Node Typed(Node node, TypeClass tc) => node.IsLiteral && node.Text == null ? new Node(node.Value, tc) : node;
 
         private TypeClass Type()
         {
@@ -273,6 +275,14 @@ namespace _3S.ElreVia.Host
                 Operands = new IExpression[0];
             }
 
+            public Node(string stText)
+            {
+                IsLiteral = true;
+                Text = stText;
+                Class = TypeClass.String;
+                Operands = new IExpression[0];
+            }
+
             public Node(Variable variable)
             {
                 Variable = variable;
@@ -290,6 +300,9 @@ namespace _3S.ElreVia.Host
             public bool IsLiteral { get; }
 
             public long Value { get; }
+
+            /// <summary>The text of a string literal.</summary>
+            public string Text { get; }
 
             public Variable Variable { get; }
 
