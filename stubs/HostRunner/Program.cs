@@ -24,7 +24,8 @@
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
 //   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints
+//                                          settings of the device's type): its listing, code, relocations, breakpoints,
+//                                          and the back end's disassembly of the code where it has one
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -382,7 +383,8 @@ namespace HostRunner
         {
             IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
+            var backEnd = ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType);
+            var frontEnd = new RiscFrontEnd(backEnd, settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
             RiscCompiledCode code = frontEnd.Compile(pou);
             if (code == null)
@@ -393,7 +395,13 @@ namespace HostRunner
             foreach (var relocation in code.Relocations)
                 Console.WriteLine($"relocation: area {relocation.Key} at {relocation.Value:X4}");
             foreach (var breakpoint in code.Breakpoints)
-                Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+                Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {(breakpoint.Expression as StPou.Statement)?.Text}");
+            if (backEnd is IRiscBackEndDisassembler disassembler)
+            {
+                // As the host's disassembly view does with the code it reads back from the device.
+                Console.WriteLine("disassembly of the code:");
+                disassembler.DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, Console.Out);
+            }
         }
 
         /// <summary>As the refactoring service does for objects that the compiler does not edit: each

@@ -54,7 +54,7 @@ namespace ElreVia.Tests
         [Fact]
         public void AMotorolaByteOrderDeviceGetsSwappedCodeAndAConstantTable()
         {
-            // Device type 4096 "1000 0010" of the target settings stand-in sets codegenerator\motorola-byteorder.
+            // Device type 4096 "1000 0010" of the target settings stand-in sets memory-layout\motorola-byteorder.
             RiscCompiledCode code = Compile(Program, out _, "1000 0010");
             string listing = code.Listing();
             // R10 points at the table behind the code (MVFC PC + 76), so the string is addressed from it.

@@ -2,6 +2,8 @@
 // decimal point, TRUE/FALSE; with or without the type prefix ("DINT#5").
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
@@ -49,6 +51,8 @@ namespace _3S.ElreVia.Host
 
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 
-        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : typeClass.ToString().ToUpperInvariant() + "#";
+        /// <summary>The type's IEC name: its first name (the enum gives several names to one type class).</summary>
+        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" :
+            typeof(TypeClass).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), typeClass)).Name.ToUpperInvariant() + "#";
     }
 }

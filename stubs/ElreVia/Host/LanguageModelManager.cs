@@ -46,6 +46,13 @@ namespace _3S.ElreVia.Host
 
         public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
 
+        /// <summary>The stand-in's source positions are lines of POUs compiled from their text: the statement that starts there.</summary>
+        public IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context)
+        {
+            context = null;
+            return position is StPou.SourcePosition line ? line.Pou.FindStatement(line.Line) : null;
+        }
+
         public void Compile(Guid applicationGuid) => BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
 
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);

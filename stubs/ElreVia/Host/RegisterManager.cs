@@ -9,7 +9,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RegisterManager : IRegisterManager2
+    public class RegisterManager : IRegisterManager3
     {
         private readonly List<Register> _pool = new List<Register>();
 
@@ -22,9 +22,13 @@ namespace _3S.ElreVia.Host
                 ?? throw new InvalidOperationException($"No free {type} register: the expression is too complex."));
 
         /// <summary>The pair is of the first register type of the pool that holds data (not addresses).</summary>
-        public IRegister AllocateRegisterPair(bool bEvenOdd)
+        public IRegister AllocateRegisterPair(bool bEvenOdd) => AllocateRegisterPair(null, bEvenOdd);
+
+        public IRegister AllocateRegisterPair(RegisterType type, bool bEvenOdd) => AllocateRegisterPair((RegisterType?)type, bEvenOdd);
+
+        private IRegister AllocateRegisterPair(RegisterType? type, bool bEvenOdd)
         {
-            foreach (Register first in _pool.Where(r => r.Usage == 0 && r.Type != RegisterType.Address && (!bEvenOdd || r.Num % 2 == 0)))
+            foreach (Register first in _pool.Where(r => r.Usage == 0 && (type == null ? r.Type != RegisterType.Address : r.Type == type) && (!bEvenOdd || r.Num % 2 == 0)))
             {
                 Register second = _pool.FirstOrDefault(r => r != first && r.Usage == 0 && r.Type == first.Type && (!bEvenOdd || r.Num == first.Num + 1));
                 if (second == null)
@@ -62,6 +66,16 @@ namespace _3S.ElreVia.Host
         }
 
         public IRegister GetRegister(uint uiNum, RegisterType type) => _pool.FirstOrDefault(r => r.Num == uiNum && r.Type == type);
+
+        public IRegister NextRegister { get; set; }
+
+        /// <summary>The registers the clone ever used count as ever used here too (their values are saved in this level's code).</summary>
+        public void RemoveClone(IRegisterManager clone)
+        {
+            foreach (Register used in ((RegisterManager)clone)._pool.Where(r => r.EverUsed))
+                foreach (Register register in _pool.Where(r => r.Num == used.Num && r.Type == used.Type))
+                    register.EverUsed = true;
+        }
 
         private static Register Take(Register register)
         {

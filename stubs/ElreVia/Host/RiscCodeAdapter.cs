@@ -16,6 +16,8 @@ namespace _3S.ElreVia.Host
 
         public string POUName { get; set; }
 
+        public ICompiledPOU CurrentPOU { get; set; }
+
         public List<string> Errors { get; } = new List<string>();
 
         public bool AddError(string stError)

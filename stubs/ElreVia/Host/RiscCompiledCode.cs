@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the compiled code a RISC back end builds for one POU: its
 // entries in order, its labels (where defined, which entries use them) and breakpoints. Generate
 // resolves the labels and writes the code, its relocations and the breakpoints' successors;
-// Listing gives each entry's disassembly at its address.
+// Listing gives each entry's disassembly at its address. It is the POU's breakpoint list as well.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList
+    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList2, IBreakpointList
     {
         private readonly IRiscBackEnd _backEnd;
         private readonly List<IRiscCompiledCodeEntry> _entries = new List<IRiscCompiledCodeEntry>();
@@ -33,6 +33,16 @@ namespace _3S.ElreVia.Host
         public List<Breakpoint> Breakpoints { get; } = new List<Breakpoint>();
 
         public List<string> Errors { get; } = new List<string>();
+
+        /// <summary>The code offset and signature id of each place that holds a called POU's address.</summary>
+        public List<KeyValuePair<int, int>> CallRelocations { get; } = new List<KeyValuePair<int, int>>();
+
+        /// <summary>The stand-in places no code in an application: listings start at 0.</summary>
+        public IDataLocation Location => null;
+
+        public uint CurrentOffset => (uint)Offset(_entries.Count);
+
+        public IBreakpoint PendingBreakpoint => _pending;
 
         public IList<IRiscCompiledCodeEntry> InstructionList => _entries;
 
@@ -101,6 +111,10 @@ namespace _3S.ElreVia.Host
 
         public void AddRelocation(int iArea, int nOffset) => Relocations.Add(new KeyValuePair<int, int>(iArea, nOffset));
 
+        public void AddCallRelocation(int nOffset, int nSignatureId) => CallRelocations.Add(new KeyValuePair<int, int>(nOffset, nSignatureId));
+
+        public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
+
         /// <summary>The disassembly of the entries, one line each (lines end with "\n").</summary>
         public string Listing()
         {
@@ -137,7 +151,7 @@ namespace _3S.ElreVia.Host
             public void Use(int nIndex) => _usages.Add(nIndex);
         }
 
-        public sealed class Breakpoint : IBreakpoint
+        public sealed class Breakpoint : IBreakpoint2
         {
             public Breakpoint(IExprement expr)
             {
@@ -150,6 +164,10 @@ namespace _3S.ElreVia.Host
             public int Offset { get; set; } = -1;
 
             public List<int> Successors { get; } = new List<int>();
+
+            public int AreaGPRegister { get; set; } = -1;
+
+            public int OffsetGPRegister { get; set; }
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
         }

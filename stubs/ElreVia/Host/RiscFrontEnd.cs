@@ -8,10 +8,13 @@
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
 // no runtime functions. A string is assigned by the back end's string copy, from a string literal
-// (the back end's string constant) or from the address of a string variable. String comparisons,
+// (the back end's string constant) or from the address of a string variable; a back end may leave
+// the copy to the front end, which copies character by character. String comparisons,
 // MIN/MAX and 64-bit comparisons are not joined (no POU of the stand-in has them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 
@@ -37,6 +40,7 @@ namespace _3S.ElreVia.Host
         public RiscCompiledCode Compile(StPou pou)
         {
             Adapter.POUName = pou.Name;
+            Adapter.CurrentPOU = pou;
             int errors = Adapter.Errors.Count;
             _backEnd.GeneratePOUProlog(pou.IsProgram, pou.FrameSize, StPou.DataArea, pou);
             Block(pou.Statements);
@@ -45,12 +49,15 @@ namespace _3S.ElreVia.Host
             if (Adapter.Errors.Count > errors)
                 return null;
             var code = (RiscCompiledCode)_backEnd.GenerateCode(pou);
+            pou.CompiledCode = code;
             foreach (string error in code.Errors)
                 Adapter.AddError(error);
             return Adapter.Errors.Count > errors ? null : code;
         }
 
         public IRegisterManager CreateDefaultRegisterManager() => new RegisterManager();
+
+        public IRegister Generate(IExpression expr) => Expression((StPou.Node)expr);
 
         public IRiscCompiledCode CreateDefaultCompiledCode() => new RiscCompiledCode(_backEnd);
 
@@ -120,7 +127,7 @@ namespace _3S.ElreVia.Host
             TypeClass tcWithType = TypeClass.Void;
             int errors = Adapter.Errors.Count;
             if (_backEnd.NeedsExternalFunctionCall(node, node.Class, ref function, ref tcWithType))
-                Adapter.AddError($"{node.Code} needs the runtime function {function}, which is not linked");
+                Adapter.AddError($"{Name(node.Code)} needs the runtime function {function}, which is not linked");
             if (Adapter.Errors.Count > errors || (reg = Expression(left)) == null)
                 return null;
             if (node.Operands.Length == 1)
@@ -146,6 +153,10 @@ namespace _3S.ElreVia.Host
             _backEnd.FreeRegister(other);
             return reg;
         }
+
+        /// <summary>The operator's first name (the enum gives several names to one operator).</summary>
+        private static string Name(Operator op) =>
+            typeof(Operator).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), op)).Name;
 
         /// <summary>Copies a string literal or string variable into the string variable: at most the
         /// variable's size, terminating zero included.</summary>
@@ -204,9 +215,41 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX or 64-bit comparisons,
-        // and the back ends copy strings themselves.
-        public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
+        /// <summary>For a back end that leaves string copies to the front end: copies the characters at RegSrc
+        /// to RegDest up to the terminating zero, at most uiSize bytes with the zero (a longer string is cut
+        /// and ends with a zero). RegSrc and RegDest are moved on.</summary>
+        public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc)
+        {
+            TypeClass tcChar = tc == TypeClass.WString ? TypeClass.Word : TypeClass.Byte;
+            byte charSize = (byte)Adapter.GetTypeSize(tcChar);
+            string loop = Adapter.MakeUniqueLabel("STRINGCOPY"), cut = Adapter.MakeUniqueLabel("STRINGCUT"), end = Adapter.MakeUniqueLabel("END_STRINGCOPY");
+            IRegister count = _backEnd.AllocateRegister(TypeClass.DWord);
+            IRegister ch = _backEnd.AllocateRegister(tcChar);
+            _backEnd.CodeLoadConstant(uiSize / charSize - 1, TypeClass.DWord, count);
+            _backEnd.DefineLabel(loop);
+            _backEnd.CodeJump(count, cut, true);
+            _backEnd.CodeLoad(tcChar, RegSrc, null, 0, ch, -1);
+            _backEnd.CodeStore(tcChar, RegDest, null, 0, ch, -1);
+            _backEnd.CodeIncrement(RegSrc, charSize);
+            _backEnd.CodeIncrement(RegDest, charSize);
+            if (!_backEnd.CodeOperatorConst(Operator.Minus, TypeClass.DWord, count, 1, ref count, false))
+            {
+                IRegister one = _backEnd.AllocateRegister(TypeClass.DWord);
+                _backEnd.CodeLoadConstant(1, TypeClass.DWord, one);
+                _backEnd.CodeOperator(Operator.Minus, TypeClass.DWord, count, one, ref count);
+                _backEnd.FreeRegister(one);
+            }
+            _backEnd.CodeJump(ch, loop, false);
+            _backEnd.CodeJump(end);
+            _backEnd.DefineLabel(cut);
+            _backEnd.CodeLoadConstant(0, tcChar, ch);
+            _backEnd.CodeStore(tcChar, RegDest, null, 0, ch, -1);
+            _backEnd.DefineLabel(end);
+            _backEnd.FreeRegister(ch);
+            _backEnd.FreeRegister(count);
+        }
+
+        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX or 64-bit comparisons.
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
 

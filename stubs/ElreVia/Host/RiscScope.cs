@@ -20,6 +20,9 @@ namespace _3S.ElreVia.Host
 
         public ISignature[] FindSignature(string stName) => _functions.Where(s => string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
 
+        /// <summary>A runtime function's id is its slot in the function area.</summary>
+        public ISignature this[int nSignatureId] => nSignatureId >= 0 && nSignatureId < _functions.Length ? _functions[nSignatureId] : null;
+
         private sealed class Signature : ISignature
         {
             public Signature(string stName, IDataLocation location)
@@ -42,6 +45,11 @@ namespace _3S.ElreVia.Host
             public bool HasAttribute(string stAttribute) => false;
 
             public string GetAttributeValue(string stAttribute) => null;
+
+            /// <summary>The stand-in knows the runtime functions by name only: no outputs, no flags.</summary>
+            public IVariable[] Outputs => new IVariable[0];
+
+            public bool GetFlag(SignatureFlag flag) => false;
         }
     }
 }

@@ -3,8 +3,9 @@
 // data area; its code is a system entry) or "FUNCTION name : type" (variables in the frame), VAR
 // blocks of elementary types up to 32 bits and STRING ("x AT %MB<n> : type" places x at byte n of the
 // memory area), assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD,
-// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string. A binary operator works in the larger of its
-// operands' types (a number takes the other's); a comparison gives BOOL.
+// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string. A
+// binary operator works in the larger of its operands' types (a number takes the other's, a REAL's
+// value being the bits of the real); a comparison gives BOOL.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +14,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class StPou : ICompiledPOU
+    public class StPou : ICompiledPOU5
     {
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
@@ -41,6 +42,29 @@ namespace _3S.ElreVia.Host
         public List<Variable> Variables { get; } = new List<Variable>();
 
         public List<Statement> Statements { get; } = new List<Statement>();
+
+        /// <summary>The POU's code, once the front end has compiled it.</summary>
+        public ICompiledCode CompiledCode { get; set; }
+
+        public int CodeGeneratorStackSize { get; set; }
+
+        /// <summary>The line (counted from 1) of the statement the breakpoint stands for.</summary>
+        public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) =>
+            ((RiscCompiledCode.Breakpoint)bp).Expression is Statement statement ? new SourcePosition(this, statement.Line) : null;
+
+        /// <summary>The statement that starts on the line (counted from 1), or null.</summary>
+        public Statement FindStatement(int nLine) => FindStatement(Statements, nLine);
+
+        private static Statement FindStatement(IEnumerable<Statement> statements, int nLine)
+        {
+            foreach (Statement statement in statements ?? new Statement[0])
+            {
+                Statement found = statement.Line == nLine ? statement : FindStatement(statement.Then, nLine) ?? FindStatement(statement.Else, nLine);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
 
         public static StPou Parse(string stText) => new StPou(stText);
 
@@ -108,7 +132,7 @@ namespace _3S.ElreVia.Host
             var statements = new List<Statement>();
             while (_pos < _tokens.Count && !ends.Any(e => Peek(e)))
             {
-                var statement = new Statement { Text = _lines[_tokens[_pos].Value].Trim() };
+                var statement = new Statement { Text = _lines[_tokens[_pos].Value].Trim(), Line = _tokens[_pos].Value + 1 };
                 if (Is("IF"))
                 {
                     statement.Condition = Expression();
@@ -133,6 +157,7 @@ namespace _3S.ElreVia.Host
                     statement.Value = Typed(Expression(), statement.Target.Class);
                 }
                 Expect(";");
+                statement.Source = string.Concat(_lines.Skip(statement.Line - 1).Take(_tokens[_pos - 1].Value + 2 - statement.Line).Select(l => l + "\r\n"));
                 statements.Add(statement);
             }
             return statements;
@@ -185,8 +210,15 @@ namespace _3S.ElreVia.Host
             return new Node(Find(Identifier()));
         }
 
-        /// <summary>A number takes the type it is used with.</summary>
-        private static Node Typed(Node node, TypeClass tc) => node.IsLiteral && node.Text == null ? new Node(node.Value, tc) : node;
+        /// <summary>A number takes the type it is used with; as a REAL its value is the bits of the real.</summary>
+        private static Node Typed(Node node, TypeClass tc)
+        {
+            if (!node.IsLiteral || node.Text != null)
+                return node;
+            if (tc == TypeClass.Real && node.Class != tc)
+                return new Node(BitConverter.ToInt32(BitConverter.GetBytes((float)node.Value), 0), tc);
+            return new Node(node.Value, tc);
+        }
 
         private TypeClass Type()
         {
@@ -249,6 +281,12 @@ namespace _3S.ElreVia.Host
         {
             public string Text { get; set; }
 
+            /// <summary>The line the statement starts on (counted from 1).</summary>
+            public int Line { get; set; }
+
+            /// <summary>The source lines the statement stands on, each with its line break.</summary>
+            public string Source { get; set; }
+
             public Variable Target { get; set; }
 
             public Node Value { get; set; }
@@ -261,7 +299,7 @@ namespace _3S.ElreVia.Host
 
             public List<Statement> Else { get; set; }
 
-            public override string ToString() => Text;
+            public override string ToString() => Source;
         }
 
         /// <summary>An expression: a number, a variable or an operator with its operands.</summary>
@@ -327,6 +365,20 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => this;
+        }
+
+        /// <summary>A line of the POU's source.</summary>
+        public sealed class SourcePosition : ISourcePosition
+        {
+            public SourcePosition(StPou pou, int nLine)
+            {
+                Pou = pou;
+                Line = nLine;
+            }
+
+            public StPou Pou { get; }
+
+            public int Line { get; }
         }
 
         /// <summary>An offset in a data area, or (relative) in the frame.</summary>

@@ -51,8 +51,10 @@ namespace _3S.ElreVia.Host
 
         public ITargetSettingsCollection Settings => this;
 
-        public IRegisteredTargetSetting GetSetting(string stPath) =>
-            _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : throw new ArgumentException("No registered target setting " + stPath);
+        public IRegisteredTargetSetting GetSetting(string stPath) => GetSetting(stPath, true);
+
+        public IRegisteredTargetSetting GetSetting(string stPath, bool bThrowIfUnknown) =>
+            _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : bThrowIfUnknown ? throw new ArgumentException("No registered target setting " + stPath) : (IRegisteredTargetSetting)null;
 
         /// <summary>The settings of the device type; a type without settings has none set.</summary>
         public ITargetSettings GetTargetSettingsById(IDeviceIdentification deviceId)

@@ -1,5 +1,5 @@
-// Stand-in for the host platform: the kinds of access to a bit. Get and SetReset are the same values as
-// BitAccessRead and BitAccessWrite.
+// Stand-in for the host platform: the kinds of access to a bit. Get/Read and SetReset/Write are the same
+// values as BitAccessRead and BitAccessWrite.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum Access
@@ -12,5 +12,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         SetReset = BitAccessWrite,
         Set = BitAccessSet,
         Reset = BitAccessReset,
+        Read = BitAccessRead,
+        Write = BitAccessWrite,
     }
 }

@@ -18,12 +18,18 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string exchange_and_add = "exchange_and_add";
         public const string get_ltime = "get_ltime";
         public const string get_time = "get_time";
+        public const string int32_div = "int32_div";
         public const string int32_mod = "int32_mod";
         public const string int64_abs = "int64_abs";
+        public const string int64_add = "int64_add";
         public const string int64_div = "int64_div";
+        public const string int64_limit = "int64_limit";
+        public const string int64_max = "int64_max";
+        public const string int64_min = "int64_min";
         public const string int64_mod = "int64_mod";
         public const string int64_mul = "int64_mul";
         public const string int64_shr = "int64_shr";
+        public const string int64_sub = "int64_sub";
         public const string int64_to_any32 = "int64_to_any32";
         public const string new_real32_to_string = "new_real32_to_string";
         public const string new_real32_to_wstring = "new_real32_to_wstring";
@@ -55,6 +61,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string real32_to_any32 = "real32_to_any32";
         public const string real32_to_any64 = "real32_to_any64";
         public const string real32_to_real64 = "real32_to_real64";
+        public const string real32_to_string = "real32_to_string";
+        public const string real32_to_wstring = "real32_to_wstring";
         public const string real32_trunc = "real32_trunc";
         public const string real64_abs = "real64_abs";
         public const string real64_acos = "real64_acos";
@@ -93,20 +101,35 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string string_to_real64 = "string_to_real64";
         public const string string_to_wstring = "string_to_wstring";
         public const string test_and_set = "test_and_set";
+        public const string uint32_div = "uint32_div";
         public const string uint32_mod = "uint32_mod";
+        public const string uint64_add = "uint64_add";
         public const string uint64_div = "uint64_div";
+        public const string uint64_limit = "uint64_limit";
+        public const string uint64_max = "uint64_max";
+        public const string uint64_min = "uint64_min";
         public const string uint64_mod = "uint64_mod";
         public const string uint64_mul = "uint64_mul";
         public const string uint64_rol = "uint64_rol";
         public const string uint64_ror = "uint64_ror";
         public const string uint64_shl = "uint64_shl";
         public const string uint64_shr = "uint64_shr";
+        public const string uint64_sub = "uint64_sub";
         public const string wstring_to_any32 = "wstring_to_any32";
         public const string wstring_to_any64 = "wstring_to_any64";
         public const string wstring_to_real32 = "wstring_to_real32";
         public const string wstring_to_real64 = "wstring_to_real64";
         public const string wstring_to_string = "wstring_to_string";
         /// <summary>The target setting: the device stores values most significant byte first.</summary>
-        public const string TRG_MOTOROLABYTEORDER = "codegenerator\\motorola-byteorder";
+        public const string TRG_MOTOROLABYTEORDER = @"memory-layout\motorola-byteorder";
+        /// <summary>The target setting: the device has a floating-point unit.</summary>
+        public const string TRG_FPU = @"codegenerator\fpu";
+        /// <summary>The target setting: the bytes a breakpoint instruction takes.</summary>
+        public const string TRG_BREAKPOINT_SIZE = @"codegenerator\breakpoint-size";
+        /// <summary>The target setting: the data area the runtime's global data pointer points into (-1: none).</summary>
+        public const string TRG_RTS_GLOBALDATAPOINTER_AREA = @"codegenerator\rts-globaldatapointer-area";
+
+        /// <summary>The word that marks a call's frame on the stack for the exception handling.</summary>
+        public const uint STACKMARKER32 = 0xAFFEAFFE;
     }
 }

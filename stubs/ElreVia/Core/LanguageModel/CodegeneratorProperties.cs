@@ -5,5 +5,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Strings on the left of an assignment are copied as memory.</summary>
         MemCopyStringsOnLeftDirective,
+        /// <summary>The back end does not check array bounds itself.</summary>
+        DisallowCheckArrayBounds,
     }
 }

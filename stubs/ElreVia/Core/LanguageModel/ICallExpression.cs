@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICallExpression : IExpression
     {
+        /// <summary>The inputs the call assigns (input := value).</summary>
+        IAssignmentExpression[] InputAssigns { get; }
     }
 }

@@ -30,5 +30,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The comparison that holds when the operator's does not (Less for GreaterEqual, …).</summary>
         Operator NegateCondition(Operator op);
+
+        /// <summary>The POU being compiled.</summary>
+        ICompiledPOU CurrentPOU { get; }
     }
 }

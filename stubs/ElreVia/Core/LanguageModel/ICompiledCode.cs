@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledCode
     {
+        /// <summary>Where the code lies in the application's code area; null while it is not placed.</summary>
+        IDataLocation Location { get; }
     }
 }

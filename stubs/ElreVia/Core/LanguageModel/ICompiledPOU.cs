@@ -6,5 +6,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         IStatement ParseTree { get; }
 
         string Name { get; }
+
+        /// <summary>The POU's code once it is placed in the application; null before.</summary>
+        ICompiledCode CompiledCode { get; }
+
+        /// <summary>The source position of the statement the breakpoint stands for.</summary>
+        ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: a parsed IEC expression.
 namespace _3S.ElreVia.Core.LanguageModel
 {
-    public interface IExpression
+    public interface IExpression : IExprement
     {
         /// <summary>The type of the expression; null when it is not known.</summary>
         ICompiledType Type { get; }

@@ -30,5 +30,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A converter to IEC literals; without bWithoutTypePrefix they carry their type ("LREAL#1.5").</summary>
         IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode);
 
+        /// <summary>The expression or statement at the source position (null when there is none there).</summary>
+        IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context);
+
     }
 }

@@ -15,6 +15,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>Two registers, the second as the first one's PartnerReg; bEvenOdd: the first has an even number and the second the next one.</summary>
         IRegister AllocateRegisterPair(bool bEvenOdd);
 
+        /// <summary>Two registers of the type, the second as the first one's PartnerReg (bEvenOdd as above).</summary>
+        IRegister AllocateRegisterPair(RegisterType type, bool bEvenOdd);
+
         void FreeRegister(IRegister Reg);
 
         /// <summary>The registers of the pool of this type, in pool order.</summary>

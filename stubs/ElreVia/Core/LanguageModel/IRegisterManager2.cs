@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>The register of the pool with this number and type; null when the pool has none.</summary>
         IRegister GetRegister(uint uiNum, RegisterType type);
+
+        /// <summary>Takes back what the clone (a register level above this one) used.</summary>
+        void RemoveClone(IRegisterManager clone);
     }
 }

@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Resolves the labels and writes the code of the POU.</summary>
         void Generate(ICompiledPOU cpou);
+
+        /// <summary>Bytes from the end of the entry nFromIndex to the start of the entry nToIndex.</summary>
+        int GetDistance(int nToIndex, int nFromIndex);
     }
 }

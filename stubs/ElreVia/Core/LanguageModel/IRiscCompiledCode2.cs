@@ -9,7 +9,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         IDictionary<string, IRiscLabel> LabelTable { get; }
 
-        /// <summary>Bytes from the end of the entry nFromIndex to the start of the entry nToIndex.</summary>
-        int GetDistance(int nToIndex, int nFromIndex);
+        /// <summary>The code offset after the entries appended so far.</summary>
+        uint CurrentOffset { get; }
     }
 }

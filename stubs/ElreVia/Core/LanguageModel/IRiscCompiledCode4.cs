@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRiscCompiledCode4 : IRiscCompiledCode3
     {
+        /// <summary>The breakpoint defined that no instruction has taken yet, or null.</summary>
+        IBreakpoint PendingBreakpoint { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRiscOptions
     {
+        bool MotorolaByteOrder { get; }
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IScope
     {
         ISignature[] FindSignature(string stName);
+
+        /// <summary>The signature with the id, or null.</summary>
+        ISignature this[int nSignatureId] { get; }
     }
 }

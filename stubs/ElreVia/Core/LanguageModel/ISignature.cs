@@ -20,5 +20,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The value of the attribute; empty where it is given without one.</summary>
         string GetAttributeValue(string stAttribute);
+
+        IVariable[] Outputs { get; }
+
+        bool GetFlag(SignatureFlag flag);
     }
 }

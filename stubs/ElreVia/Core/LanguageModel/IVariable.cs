@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IVariable
     {
         bool GetFlag(VarFlag flag);
+
+        ICompiledType CompiledType { get; }
     }
 }

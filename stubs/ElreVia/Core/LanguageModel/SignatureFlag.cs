@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     public enum SignatureFlag
     {
         Executable,
+        /// <summary>The signature is a union that holds an interface.</summary>
+        INTERFACEUNION,
     }
 }

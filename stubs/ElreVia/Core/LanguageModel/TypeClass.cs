@@ -1,5 +1,5 @@
 // Stand-in for the host platform: the classes of data types of the language model. The upper-case
-// and the lower-case names are the same values.
+// and the lower-case and tc-prefixed names are the same values.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum TypeClass
@@ -97,5 +97,29 @@ namespace _3S.ElreVia.Core.LanguageModel
         enumeration = Enum,
         pointer = Pointer,
         users = Void,
+        tcBool = Bool,
+        tcBit = Bit,
+        tcByte = Byte,
+        tcWord = Word,
+        tcDWord = DWord,
+        tcSInt = SInt,
+        tcInt = Int,
+        tcDInt = DInt,
+        tcUSInt = USInt,
+        tcUInt = UInt,
+        tcUDInt = UDInt,
+        tcReal = Real,
+        tcLReal = LReal,
+        tcString = String,
+        tcWString = WString,
+        tcTime = Time,
+        tcDate = Date,
+        tcDateAndTime = DateAndTime,
+        tcTimeOfDay = TimeOfDay,
+        tcEnum = Enum,
+        tcReference = Reference,
+        None = Void,
+        USERDEF = Userdef,
+        RefWORD = Reference,
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.TargetSettings
     {
         /// <summary>The registered setting of the path; an unknown path throws.</summary>
         IRegisteredTargetSetting GetSetting(string stPath);
+
+        /// <summary>The registered setting of the path; an unknown path throws when bThrowIfUnknown, else gives null.</summary>
+        IRegisteredTargetSetting GetSetting(string stPath, bool bThrowIfUnknown);
     }
 }

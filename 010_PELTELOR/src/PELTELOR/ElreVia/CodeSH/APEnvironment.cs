@@ -1,7 +1,7 @@
 using System;
-using PELTELOR.ElreVia.Core.ComponentModel;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.CodeSH
 {

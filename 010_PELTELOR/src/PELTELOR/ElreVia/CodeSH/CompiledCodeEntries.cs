@@ -3,8 +3,8 @@ using System.IO;
 using System.Collections;
 using System.Text;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeSH
 {
@@ -1075,7 +1075,7 @@ namespace PELTELOR.ElreVia.CodeSH
 			if (bAlign)
 			{
 				// add the align constant table entry
-				ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.SH_16Bit, 0);
+				ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.SH_16Bit, 0, false, -1, true);
 				cte.ReferenceCount = 0;
 				m_alConstantTableEntries.Add(cte);
 			}

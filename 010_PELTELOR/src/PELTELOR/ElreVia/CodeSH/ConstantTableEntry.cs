@@ -1,6 +1,6 @@
 using System.Text;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeSH
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Utilities;
 using System.Collections;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Target;
+using _3S.ElreVia.Core.Components;
+// using _3S.ElreVia.Core.Target; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.CodeSH
 {

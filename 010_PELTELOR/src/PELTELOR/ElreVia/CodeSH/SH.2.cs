@@ -1,12 +1,12 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
 using System;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using System.Xml.XPath;
-using PELTELOR.ElreVia.Core.Files;
-using PELTELOR.ElreVia.Core.Execution;
-using PELTELOR.ElreVia.Core.Modules;
-using PELTELOR.ElreVia.Core.CrossReference;
+// using _3S.ElreVia.Core.Files; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Execution; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Modules; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.CrossReference; (not in the host stand-in; nothing of it is used)
 namespace PELTELOR.ElreVia.CodeSH
 {
     public partial class SH : IRiscBackEnd12, IRiscBackEnd11, IRiscBackEnd10, IRiscBackEnd9, IRiscBackEnd8, IRiscBackEnd7,

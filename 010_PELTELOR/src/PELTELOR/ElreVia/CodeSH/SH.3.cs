@@ -1,14 +1,14 @@
 using System;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Session;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Core.Session; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
 
 using Debug = System.Diagnostics.Debug;
-using TypeClass = PELTELOR.ElreVia.Core.LanguageModel.TypeClass;
-using RegisterType = PELTELOR.ElreVia.Core.LanguageModel.RegisterType;
-using Operator = PELTELOR.ElreVia.Core.LanguageModel.Operator;
+using TypeClass = _3S.ElreVia.Core.LanguageModel.TypeClass;
+using RegisterType = _3S.ElreVia.Core.LanguageModel.RegisterType;
+using Operator = _3S.ElreVia.Core.LanguageModel.Operator;
 
 namespace PELTELOR.ElreVia.CodeSH
 {
@@ -130,9 +130,9 @@ namespace PELTELOR.ElreVia.CodeSH
 
 			switch (op)
 			{
-				case Operator.Not:
-					// Logical NOT is formed through the T bit, which the second pair of
-					// instructions inverts before copying it into the destination again.
+				case Operator.TestAndSet:
+					// TAS.B sets T when the byte at the address in Reg1 is zero and sets its top
+					// bit; the second pair of instructions turns T into the byte's previous value.
 					AppendInstruction(MakeInstruction(REG0004, Reg1.Num, REG0001, REG000B));
 					CodeMoveT(RegDest);
 					AppendInstruction(MakeInstruction(REG0002, RegDest.Num, RegDest.Num, REG0008));

@@ -1,9 +1,9 @@
 using System;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
 namespace PELTELOR.ElreVia.CodeSH
 {
 	public partial class SH : IRiscBackEnd12, IRiscBackEnd11, IRiscBackEnd10, IRiscBackEnd9, IRiscBackEnd8, IRiscBackEnd7, IRiscBackEnd6, IRiscBackEnd5, IRiscBackEnd4, IRiscBackEnd3, IRiscBackEnd2, IRiscBackEnd, IRiscBackEndDirectCall, IRiscBackEndMisalignedAccess, IRiscBackEndExceptionInfo, IRiscBackEndDisassembler

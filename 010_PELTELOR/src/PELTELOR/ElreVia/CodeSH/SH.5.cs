@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using PELTELOR.ElreVia.Core.CodeAdaptionServices;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.CodeGeneratorHelper;
-using PELTELOR.ElreVia.Utilities;
+// using _3S.ElreVia.Core.CodeAdaptionServices; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.CodeGeneratorHelper; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeSH
 {

@@ -1,12 +1,12 @@
 namespace PELTELOR.ElreVia.CodeSH;
 
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.IecEditor;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Compiler.CCReturnCodes;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+// using _3S.ElreVia.IecEditor; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.Compiler.CCReturnCodes; (not in the host stand-in; nothing of it is used)
 
 public partial class SH : IRiscBackEnd12, IRiscBackEndExceptionInfo
 {

@@ -1,21 +1,21 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.StructViewer;
-using PELTELOR.ElreVia.Core.Symbolic;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.SourceHelper;
-using PELTELOR.ElreVia.Core.HelpViewer;
-using PELTELOR.ElreVia.LogManager;
-using PELTELOR.ElreVia.PostTransferCompile;
-using PELTELOR.ElreVia.BinarySerialization;
-using PELTELOR.ElreVia.Core.VisualizationEditor;
-using PELTELOR.ElreVia.VisualizationDisplays;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+// using _3S.ElreVia.Core.StructViewer; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.Symbolic; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Online;
+// using _3S.ElreVia.Core.SourceHelper; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.HelpViewer; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.LogManager; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.PostTransferCompile; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.BinarySerialization; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.Core.VisualizationEditor; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.VisualizationDisplays; (not in the host stand-in; nothing of it is used)
 
 namespace PELTELOR.ElreVia.CodeSH
 {

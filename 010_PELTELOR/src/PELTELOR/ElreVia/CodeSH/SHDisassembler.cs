@@ -3,7 +3,7 @@ using System.Text;
 
 namespace PELTELOR.ElreVia.CodeSH
 {
-	using PELTELOR.ElreVia.Utilities;
+	using _3S.ElreVia.Utilities;
 
 	/// <summary>
 	/// Disassembler
@@ -882,15 +882,14 @@ namespace PELTELOR.ElreVia.CodeSH
 
 						case 0x9:
 							// The branch target is the instruction address plus 4, plus twice the
-							// displacement. lowByte is used unsigned here, so the target is always
-							// ahead of the instruction. For example, at 0x1000 with 0x10 the
-							// target is 0x1024.
-							uint disp1 = (uint)(uiInstructionAddress + (lowByte << 1) + 4);
+							// signed displacement. For example, at 0x1000 with 0x10 the target is
+							// 0x1024, with 0xF0 it is 0x0FE4.
+							uint disp1 = (uint)(uiInstructionAddress + ((sbyte)lowByte << 1) + 4);
 							sb.AppendFormat("BT\t0x{0:X2}  (@{1:X8})", lowByte, disp1);
 							break;
 
 						case 0xB:
-							uint disp2 = (uint)(uiInstructionAddress + (lowByte << 1) + 4);
+							uint disp2 = (uint)(uiInstructionAddress + ((sbyte)lowByte << 1) + 4);
 							sb.AppendFormat("BF\t0x{0:X2}  (@{1:X8})", lowByte, disp2);
 							break;
 

@@ -1,11 +1,11 @@
 namespace PELTELOR.ElreVia.CodeSH;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.XmlUtilities;
-using PELTELOR.ElreVia.FilterEngine;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.DebugEngine;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
+// using _3S.ElreVia.XmlUtilities; (not in the host stand-in; nothing of it is used)
+// using _3S.ElreVia.FilterEngine; (not in the host stand-in; nothing of it is used)
+using _3S.ElreVia.Core.LanguageModel;
+// using _3S.ElreVia.DebugEngine; (not in the host stand-in; nothing of it is used)
 using System.IO;
 using System.Text;
 using System.Diagnostics;
@@ -18,6 +18,11 @@ public class InstructionEntry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 {
 	public InstructionEntry()
 	{
+	}
+
+	public InstructionEntry(ushort usInstruction)
+	{
+		m_usInstruction = usInstruction;
 	}
 
 	public InstructionEntry(ushort usInstruction, bool bNeedsNop)
@@ -44,13 +49,13 @@ public class InstructionEntry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 		if (m_bAlign)
 		{
 			if (BackEnd.Options.MotorolaByteOrder)
-				bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(SH.NOP));
+				bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(SH.OC_SH_NOP));
 			else
-				bw.Write(SH.NOP);
+				bw.Write(SH.OC_SH_NOP);
 		}
 		// Every halfword is byte-swapped for big-endian targets.
 		if (BackEnd.Options.MotorolaByteOrder)
-			bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(m_usInstruction));
+			bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(m_usInstruction));
 		else
 			bw.Write(m_usInstruction);
 		// A breakpoint on an instruction that needs a nop gets a trailing nop. CodeSize and
@@ -58,9 +63,9 @@ public class InstructionEntry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 		if (m_Breakpoint != null && m_bNeedsNop)
 		{
 			if (BackEnd.Options.MotorolaByteOrder)
-				bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(SH.NOP));
+				bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(SH.OC_SH_NOP));
 			else
-				bw.Write(SH.NOP);
+				bw.Write(SH.OC_SH_NOP);
 		}
 	}
 
@@ -94,8 +99,8 @@ public class InstructionEntry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 		bool bSuccess = true;
 		if (m_bAlign)
 		{
-			sb.AppendFormat("{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.NOP);
-			bSuccess = SHDisassembler.DisassembleInstruction(SH.NOP, uiStartAddress, sb, sh.CPU);
+			sb.AppendFormat("{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.OC_SH_NOP);
+			bSuccess = SHDisassembler.DisassembleInstruction(SH.OC_SH_NOP, uiStartAddress, sb, sh.CPU);
 			sb.Append("\r\n");
 			stPrefix = "  ";
 			uiStartAddress += 2;
@@ -106,8 +111,8 @@ public class InstructionEntry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 		{
 			stPrefix = "  ";
 			uiStartAddress += 2;
-			sb.AppendFormat("\r\n{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.NOP);
-			bSuccess = bSuccess && SHDisassembler.DisassembleInstruction(SH.NOP, uiStartAddress, sb, sh.CPU);
+			sb.AppendFormat("\r\n{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.OC_SH_NOP);
+			bSuccess = bSuccess && SHDisassembler.DisassembleInstruction(SH.OC_SH_NOP, uiStartAddress, sb, sh.CPU);
 		}
 		return bSuccess;
 	}
@@ -240,7 +245,7 @@ public class Instruction32Entry : ISHCompiledCodeEntry, IRiscCompiledCodeEntry
 	public void WriteCode(BinaryWriter bw, IRiscBackEnd BackEnd)
 	{
 		if (BackEnd.Options.MotorolaByteOrder)
-			bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(m_uiInstruction));
+			bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(m_uiInstruction));
 		else
 			bw.Write(m_uiInstruction);
 	}
@@ -344,6 +349,12 @@ public class LoadConstantInstructionEntry : ISHCompiledCodeEntry, IRiscCompiledC
 	ConstantTableEntry m_cte;
 	private bool m_bNeedsNop = true;
 
+	public LoadConstantInstructionEntry(ushort usInstruction, ConstantTableEntry cte)
+	{
+		m_usInstruction = usInstruction;
+		m_cte = cte;
+	}
+
 	public LoadConstantInstructionEntry(ushort usInstruction, ConstantTableEntry cte, bool bNeedsNop)
 	{
 		m_usInstruction = usInstruction;
@@ -405,15 +416,15 @@ public class LoadConstantInstructionEntry : ISHCompiledCodeEntry, IRiscCompiledC
 	public void WriteCode(BinaryWriter bw, IRiscBackEnd BackEnd)
 	{
 		if (BackEnd.MotorolaByteOrder)
-			bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(m_usInstruction));
+			bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(m_usInstruction));
 		else
 			bw.Write(m_usInstruction);
 		if (m_Breakpoint != null && m_bNeedsNop)
 		{
 			if (BackEnd.MotorolaByteOrder)
-				bw.Write(PELTELOR.ElreVia.Utilities.BitHelper.Swap(SH.NOP));
+				bw.Write(_3S.ElreVia.Utilities.BitHelper.Swap(SH.OC_SH_NOP));
 			else
-				bw.Write(SH.NOP);
+				bw.Write(SH.OC_SH_NOP);
 		}
 	}
 
@@ -429,8 +440,8 @@ public class LoadConstantInstructionEntry : ISHCompiledCodeEntry, IRiscCompiledC
 		{
 			stPrefix = "  ";
 			uiStartAddress += 2;
-			sb.AppendFormat("\r\n{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.NOP);
-			bSuccess = bSuccess && SHDisassembler.DisassembleInstruction(SH.NOP, uiStartAddress, sb, sh.CPU);
+			sb.AppendFormat("\r\n{0:X8} {1} {2:X4}:\t", uiStartAddress, stPrefix, SH.OC_SH_NOP);
+			bSuccess = bSuccess && SHDisassembler.DisassembleInstruction(SH.OC_SH_NOP, uiStartAddress, sb, sh.CPU);
 		}
 		return bSuccess;
 	}

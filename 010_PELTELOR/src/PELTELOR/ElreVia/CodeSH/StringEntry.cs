@@ -1,7 +1,7 @@
 using System.Text;
 using System.IO;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeSH
 {

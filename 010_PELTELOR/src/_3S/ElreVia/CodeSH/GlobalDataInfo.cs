@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
     internal class GlobalDataInfo
     {

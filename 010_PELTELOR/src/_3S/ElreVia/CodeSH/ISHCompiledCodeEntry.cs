@@ -1,6 +1,6 @@
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
 	public enum InstructionType : byte
 	{

@@ -2,7 +2,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
 	/// <summary>
 	/// The fixed type GUID identifies this class to the component system, so it must stay

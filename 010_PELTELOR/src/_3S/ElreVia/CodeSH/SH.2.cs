@@ -13,7 +13,7 @@ using System.IO;
 
 using System.Diagnostics;
 
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
 	/// <summary>The SH code generator plugin</summary>
 	public partial class SH :
@@ -872,7 +872,7 @@ namespace _3S.ElreVia.CodeSH
 		/// <param name="nSignatureId">ID des aufgerufenen POU</param>
 		public void CodeGenerateAbsoluteCallRelocation(IRegister RegDest, int nSignatureId)
 		{
-			var constantEntry = new ConstantTableEntry(SHConstantType.INT32, 0, true, -1, true, nSignatureId);
+			var constantEntry = new ConstantTableEntry(SHConstantType.SH_32Bit, 0, true, -1, true, nSignatureId);
 			var entry = new LoadConstantInstructionEntry(MakeInstruction((uint)ProcessorInstruction.LoadLongPCR, RegDest.Num, 0), constantEntry, true);
 			AppendInstruction(entry, constantEntry);
 		}

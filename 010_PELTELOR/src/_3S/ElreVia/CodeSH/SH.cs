@@ -5,7 +5,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Utilities;
 
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
     public partial class SH : IRiscBackEnd12,
         IRiscBackEnd11,
@@ -275,7 +275,7 @@ namespace _3S.ElreVia.CodeSH
                 if (bGenerateExceptionInfo)
                 {
                     CodePush(R_FP, null, true);
-                    CodeLoadConstant(CodegeneratorConstants.STACKMARKER32, TypeClass.DWord, R_FP);
+                    CodeLoadConstant(CGConstants.STACKMARKER32, TypeClass.DWord, R_FP);
                     CodePush(R_FP, null, true);
                     CodeLoadConstant(0L, TypeClass.DWord, R_FP);
                 }
@@ -467,13 +467,13 @@ namespace _3S.ElreVia.CodeSH
                 {
                     if(FitsInSigned16(uiConstant) && !bRelocate)
                     {
-                        ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.cstLowData, uiConstant, false, -1, false);
+                        ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.SH_16Bit, uiConstant, false, -1, false);
                         LoadConstantInstructionEntry lcie=new LoadConstantInstructionEntry(MakeInstruction(9, uiRegister, 0), cte, true);
                         AppendInstruction(lcie, cte);
                     }
                     else
                     {
-                        ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.cstHighData, uiConstant, bRelocate, iArea, false);
+                        ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.SH_32Bit, uiConstant, bRelocate, iArea, false);
                         LoadConstantInstructionEntry lcie=new LoadConstantInstructionEntry(MakeInstruction(13, uiRegister, 0), cte, true);
                         AppendInstruction(lcie, cte);
                     }
@@ -483,7 +483,7 @@ namespace _3S.ElreVia.CodeSH
 
         public void CodeLoad32BitRealConstant(uint uiConstant, uint uiRegister)
         {
-            ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.cstHighData, uiConstant, false, -1, false);
+            ConstantTableEntry cte=new ConstantTableEntry(SHConstantType.SH_32Bit, uiConstant, false, -1, false);
             LoadConstantInstructionEntry lcie=new LoadConstantInstructionEntry(MakeInstruction(12, 7, 0), cte, true);
             AppendInstruction(lcie, cte);
             AppendInstruction(MakeInstruction(15, uiRegister, R_0.Num, 0x8));
@@ -629,7 +629,7 @@ namespace _3S.ElreVia.CodeSH
 
             // The target address goes through a constant table entry so the branch can reach any
             // label.
-            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.cstHighData, 0, false, -1, true);
+            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.SH_32Bit, 0, false, -1, true);
             BranchInstruction bi = new BranchInstruction(cte, bJumpIfFalse);
             AppendInstruction(bi, cte);
             m_code.UseLabel(stLabel);
@@ -639,7 +639,7 @@ namespace _3S.ElreVia.CodeSH
         public void CodeJump(string stLabel)
         {
             m_globaldatainfo.Invalidate();
-            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.cstHighData, 0, false, -1, true);
+            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.SH_32Bit, 0, false, -1, true);
             BranchInstruction bi = new BranchInstruction(cte);
             AppendInstruction(bi, cte);
             m_code.UseLabel(stLabel);
@@ -648,7 +648,7 @@ namespace _3S.ElreVia.CodeSH
         public void CodeJump(IRegister RegCond, string stLabel, bool bJumpIfFalse)
         {
             m_globaldatainfo.Invalidate();
-            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.cstHighData, 0, false, -1, true);
+            ConstantTableEntry cte = new ConstantTableEntry(SHConstantType.SH_32Bit, 0, false, -1, true);
             BranchInstruction bi = new BranchInstruction(cte, RegCond, bJumpIfFalse);
             AppendInstruction(bi, cte);
             m_code.UseLabel(stLabel);

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Security.Permissions;
 using _3S.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeSH
+namespace PELTELOR.ElreVia.CodeSH
 {
 	/// <summary>
 	/// Einstellungen für den Hitachi Codegenerator.

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: one version of the compiled-POU interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ICompiledPOU5 : ICompiledPOU
+    {
+        /// <summary>The most bytes the code generator itself pushes on the stack in the POU.</summary>
+        int CodeGeneratorStackSize { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: what a lookup at a source position finds.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public enum WhatToFind
+    {
+        /// <summary>The statement that starts at the position (where the program runs through).</summary>
+        ControlFlow,
+    }
+}

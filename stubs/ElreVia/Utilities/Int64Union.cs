@@ -1,0 +1,17 @@
+// Stand-in for the host platform: the 64 bits of a value seen as one integer, its two words or its
+// lowest byte (this machine's byte order: part 0 is the lowest).
+using System.Runtime.InteropServices;
+
+namespace _3S.ElreVia.Utilities
+{
+    [StructLayout(LayoutKind.Explicit)]
+    public struct Int64Union
+    {
+        [FieldOffset(0)] public long m_long;
+        [FieldOffset(0)] public ulong m_ulong;
+        [FieldOffset(0)] public int m_int0;
+        [FieldOffset(0)] public uint m_uint0;
+        [FieldOffset(4)] public uint m_uint1;
+        [FieldOffset(0)] public byte m_byte0;
+    }
+}
