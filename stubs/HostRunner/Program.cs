@@ -23,22 +23,39 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
-//   compile <back-end type guid> <file.st> [<device>]  compiles the POU in the file with the back end (target
-//                                          settings of the device's type): its listing, code, relocations, breakpoints,
-//                                          and the back end's disassembly of the code where it has one
+//   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
+//                                          in the file with the back end (target settings of the device's type): its
+//                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
+//                                          where it has one, and the code its relocater relocates to the data areas'
+//                                          addresses; for an application the POU joins its compile information
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
 //   modular-profile <device>               the profile of a modular EtherCAT device from every profile factory that serves it
+//   login <application> [<state>], logout <application>   logs the application in (its state on the controller: Run,
+//                                          Stop, …) or out
+//   write-variable <application> <expression> <value>   writes the value to the variable of the logged-in application
+//   clean-all                              clears the compile information of every application ("Clean all")
+//   call <type-guid|-> <method|property> [args ...]   calls a component as another plug-in does: creates it ("-": the
+//                                          object the last call returned or called) and prints what the member gives;
+//                                          "$name=" before a type guid keeps the component it creates under the name,
+//                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
+//                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
+//                                          "a,b,c" a list
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
@@ -176,13 +193,28 @@ namespace HostRunner
                     Refactor(new[] { verb }.Concat(a).ToArray());
                     break;
                 case "compile":
-                    Compile(new Guid(a[0]), a[1], a.Length > 2 ? a[2] : null);
+                    Compile(new Guid(a[0]), a[1], a.Skip(2).FirstOrDefault(x => !x.Contains("=")), a.Skip(2).Where(x => x.Contains("=")).ToArray());
                     break;
                 case "import-device-description":
                     ImportDeviceDescription(a[0], a[1]);
                     break;
                 case "modular-profile":
                     ModularProfile(a[0]);
+                    break;
+                case "login":
+                    ((OnlineManager)SystemInstances.OnlineMgr).Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run);
+                    break;
+                case "logout":
+                    ((OnlineManager)SystemInstances.OnlineMgr).Logout(Find(a[0]).ObjectGuid);
+                    break;
+                case "write-variable":
+                    WriteVariable(Find(a[0]).ObjectGuid, a[1], a[2]);
+                    break;
+                case "clean-all":
+                    ((LanguageModelManager)SystemInstances.LanguageModelMgr).ClearAll();
+                    break;
+                case "call":
+                    Call(a[0], a[1], a.Skip(2).ToArray());
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))
@@ -264,7 +296,7 @@ namespace HostRunner
             var languageModelMgr = (LanguageModelManager)SystemInstances.LanguageModelMgr;
             languageModelMgr.Compile(application.ObjectGuid);
             foreach (var put in languageModelMgr.PutModels)
-                Console.WriteLine($"== {((IObject)put.Key).MetaObject?.Name} (put before compile)\n{put.Value}");
+                Console.WriteLine($"== {(put.Key as IObject)?.MetaObject?.Name ?? put.Key.GetType().Name} (put before compile)\n{put.Value}");
             foreach (IObject obj in new ObjectManagerUtilities().GetAllObjects(Project, typeof(ILanguageModelProvider), application.ObjectGuid))
                 Console.WriteLine($"== {obj.MetaObject.Name}\n{LanguageModelManager.GetModel((ILanguageModelProvider)obj) ?? "(no language model)"}");
         }
@@ -298,7 +330,9 @@ namespace HostRunner
             return ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance<T>(g)).ToList();
         }
 
-        private static IMetaObject Resolve(string path) => SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(path).ObjectGuid);
+        private static IMetaObject Resolve(string path) => Resolve(Find(path));
+
+        private static IMetaObject Resolve(IMetaObjectStub stub) => stub == null ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, stub.ObjectGuid);
 
         private static XElement Stored(IMetaObject mo)
         {
@@ -379,12 +413,14 @@ namespace HostRunner
         /// <summary>As the build does for a POU of an application of the device: the code generator's front
         /// end compiles it through the back end; a POU with errors has no code (its errors are the build's
         /// messages).</summary>
-        private static void Compile(Guid backEndType, string file, string devicePath)
+        private static void Compile(Guid backEndType, string file, string devicePath, string[] dataAddresses)
         {
-            IDeviceIdentification deviceId = devicePath == null ? null : ((IDeviceObject)Resolve(devicePath).Object).DeviceIdentification;
+            IMetaObject target = devicePath == null ? null : Resolve(devicePath);
+            bool bApplication = target?.Object is IApplicationObject;
+            IMetaObject device = bApplication ? Resolve(new ObjectManagerUtilities().FindOwningObject(Project, target.ObjectGuid, typeof(IDeviceObject))) : target;
+            IDeviceIdentification deviceId = ((IDeviceObject)device?.Object)?.DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            var backEnd = ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType);
-            var frontEnd = new RiscFrontEnd(backEnd, settings);
+            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
             RiscCompiledCode code = frontEnd.Compile(pou);
             if (code == null)
@@ -395,12 +431,25 @@ namespace HostRunner
             foreach (var relocation in code.Relocations)
                 Console.WriteLine($"relocation: area {relocation.Key} at {relocation.Value:X4}");
             foreach (var breakpoint in code.Breakpoints)
-                Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {(breakpoint.Expression as StPou.Statement)?.Text}");
-            if (backEnd is IRiscBackEndDisassembler disassembler)
+                Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+            if (bApplication)
             {
-                // As the host's disassembly view does with the code it reads back from the device.
+                ((LanguageModelManager)SystemInstances.LanguageModelMgr).AddCompiledPou(target.ObjectGuid, settings, pou, code);
+                Console.WriteLine($"{pou.Name}: code at area {code.Location.Area}, offset {code.Location.Offset:X4} of {devicePath}");
+            }
+            if (frontEnd.BackEnd is IRiscBackEndDisassembler disassembler)
+            {
                 Console.WriteLine("disassembly of the code:");
                 disassembler.DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, Console.Out);
+            }
+            if (dataAddresses.Length > 0 && frontEnd.BackEnd is ICodeRelocater relocater)
+            {
+                // As the download does: each place that holds an address in a data area gets the area's address on the device.
+                var addresses = dataAddresses.Select(x => x.Split('=')).ToDictionary(x => int.Parse(x[0]), x => Convert.ToInt32(x[1], 16));
+                var stream = new MemoryStream(code.Code);
+                foreach (var relocation in code.Relocations.Where(r => addresses.ContainsKey(r.Key)))
+                    relocater.DoRelocation(stream, relocation.Value, addresses[relocation.Key]);
+                Console.WriteLine("relocated code: " + BitConverter.ToString(stream.ToArray()).Replace('-', ' '));
             }
         }
 
@@ -496,6 +545,98 @@ namespace HostRunner
                 foreach (IDictionaryObject entry in pdo.Entries)
                     Console.WriteLine($"  0x{entry.Index:X4}:{entry.SubIndex:X2} {entry.Name} ({entry.Type}, {entry.BitSize} bits)");
             }
+        }
+
+        /// <summary>As the host's "Write Values" does: the value is prepared on a watch of the expression and written.</summary>
+        private static void WriteVariable(Guid application, string stExpression, string stValue)
+        {
+            IVarRef varRef = SystemInstances.LanguageModelMgr.GetVarReference(application, stExpression)
+                ?? throw new ArgumentException("The application has no variable " + stExpression);
+            IOnlineVarRef watch = SystemInstances.OnlineMgr.CreateWatch(varRef);
+            watch.PreparedValue = stValue;
+            SystemInstances.OnlineMgr.GetApplication(application).WriteVariables(new[] { watch });
+            Console.WriteLine($"{stExpression} = {watch.Value}");
+            watch.Release();
+        }
+
+        private static object s_lastObject;
+        private static object s_lastResult;
+        private static readonly Dictionary<string, object> s_kept = new Dictionary<string, object>();
+
+        private static object Kept(string stName) => s_kept.TryGetValue(stName, out object kept) ? kept : throw new ArgumentException("Nothing is kept as " + stName);
+
+        /// <summary>As another plug-in calls a component: creates it by its type guid ("-": the last object a call
+        /// returned that is no value or list, or called with no result) and calls its method or reads its property
+        /// of that name. A Guid argument may name an object by its path; "null" passes null. "$name=" before a type guid
+        /// keeps the component it creates under the name, before "-" or "$other" what the call leaves as "-"; "$name"
+        /// then names it as target or argument; argument "-" passes the last result, "@file" the bytes of the file,
+        /// "a,b,c" a list (array or enumerable).</summary>
+        private static void Call(string stTarget, string stMember, string[] args)
+        {
+            string stKeepAs = stTarget.StartsWith("$") && stTarget.Contains("=") ? stTarget.Substring(0, stTarget.IndexOf('=')) : null;
+            if (stKeepAs != null)
+                stTarget = stTarget.Substring(stKeepAs.Length + 1);
+            object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
+                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
+            Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
+            MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
+            object result = method != null
+                ? method.Invoke(target, method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray())
+                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember}")).GetValue(target);
+            if (method?.ReturnType == typeof(void))
+                s_lastObject = target;
+            else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))
+                s_lastObject = result;
+            s_lastResult = result;
+            if (stKeepAs != null)
+                s_kept[stKeepAs] = stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
+            if (result is IEnumerable list && !(result is string) && !(result is byte[]))
+                foreach (object item in list)
+                    Console.WriteLine(Format(item, 1));
+            else if (method?.ReturnType != typeof(void))
+                Console.WriteLine(result == s_lastObject && result != null ? result.GetType().FullName : Format(result, 1));
+        }
+
+        private static object Argument(string stValue, Type type)
+        {
+            if (stValue == "null")
+                return null;
+            if (stValue == "-")
+                return s_lastResult;
+            if (stValue.StartsWith("$"))
+                return Kept(stValue);
+            if (stValue.StartsWith("@") && type == typeof(byte[]))
+                return File.ReadAllBytes(stValue.Substring(1));
+            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null)
+            {
+                string[] items = stValue.Split(',');
+                Array array = Array.CreateInstance(element, items.Length);
+                for (int i = 0; i < items.Length; i++)
+                    array.SetValue(Argument(items[i], element), i);
+                return array;
+            }
+            if (type == typeof(Guid))
+                return Guid.TryParse(stValue, out Guid guid) ? guid : Find(stValue).ObjectGuid;
+            return type.IsEnum ? Enum.Parse(type, stValue) : Convert.ChangeType(stValue, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A value as text; an object with its properties (two levels deep), a list in brackets.</summary>
+        private static string Format(object value, int nDepth)
+        {
+            if (value == null || value is string || value is Guid || value is Enum || value.GetType().IsPrimitive)
+                return Convert.ToString(value ?? "null", CultureInfo.InvariantCulture);
+            if (value is byte[] bytes)
+                return bytes.Length + " bytes: " + BitConverter.ToString(bytes).Replace('-', ' ');
+            Type type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+                return Format(type.GetProperty("Key").GetValue(value), nDepth) + ": " + Format(type.GetProperty("Value").GetValue(value), nDepth);
+            if (value is IEnumerable list)
+                return "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+            if (nDepth > 2)
+                return type.Name;
+            return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)
+                .Select(p => p.Name + "=" + Format(p.GetValue(value), nDepth + 1))) + "}";
         }
     }
 }

@@ -54,8 +54,8 @@ namespace ElreVia.Tests
         [Fact]
         public void AMotorolaByteOrderDeviceGetsSwappedCodeAndAConstantTable()
         {
-            // Device type 4096 "1000 0010" of the target settings stand-in sets memory-layout\motorola-byteorder.
-            RiscCompiledCode code = Compile(Program, out _, "1000 0010");
+            // Device type 4096 "1000 0020" of the target settings stand-in sets memory-layout\motorola-byteorder.
+            RiscCompiledCode code = Compile(Program, out _, "1000 0020");
             string listing = code.Listing();
             // R10 points at the table behind the code (MVFC PC + 76), so the string is addressed from it.
             Assert.StartsWith("00000000    FD6A11           : MVFC     0x01, R1", listing);

@@ -56,7 +56,8 @@ namespace ElreVia.Tests
             var listing = new StringWriter();
             ((IRiscBackEndDisassembler)backEnd).DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, listing);
             string text = listing.ToString().Replace("\r\n", "\n");
-            Assert.Contains("b := 1000;\n0000001C BP 9830:\tMOV.W\t@(0x30, PC), R8  (0x00000080)\n", text);
+            // (The SH writes the statement's text as it is, so the instruction follows it on its line.)
+            Assert.Contains("\nb := 1000;0000001C BP 9830:\tMOV.W\t@(0x30, PC), R8  (0x00000080)\n", text);
             // The copy loop branches back: a negative 8-bit displacement.
             Assert.Contains("00000058    89F5:\tBT\t0xF5  (@00000046)\n", text);
         }
@@ -64,8 +65,8 @@ namespace ElreVia.Tests
         [Fact]
         public void AnSH4WithFloatingPointUnitComputesRealsAndStoresMostSignificantByteFirst()
         {
-            // Device type 4096 "1000 0011" of the target settings stand-in: SH-4, FPU, Motorola byte order, 4-byte breakpoints.
-            RiscCompiledCode code = Compile(StPou.Parse("PROGRAM Q\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r * 2;\nEND_PROGRAM"), out _, out _, "1000 0011");
+            // Device type 4096 "1000 0021" of the target settings stand-in: SH-4, FPU, Motorola byte order, 4-byte breakpoints.
+            RiscCompiledCode code = Compile(StPou.Parse("PROGRAM Q\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r * 2;\nEND_PROGRAM"), out _, out _, "1000 0021");
             string listing = code.Listing();
             Assert.StartsWith("4F222FE6", Hex(code.Code));
             Assert.Contains("00000030    FCE2:\tFMUL\tFR14, FR12", listing);

@@ -11,7 +11,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
     using System.Threading;
     using System.Windows.Forms;
 
-    using ELREVIA.ZALDETOR.AutomationServerCommon.ConnectorUtilities.UserOptions;
+    // using ELREVIA.ZALDETOR.AutomationServerCommon.ConnectorUtilities.UserOptions; // no such namespace in the repo, and nothing from it is used here
     using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Project;
     using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
     using ELREVIA.ZALDETOR.Connector.Plugin.Extensions;
@@ -23,7 +23,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
     using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.OnlineHelp;
     using _3S.ElreVia.Controls.Common;
-    using _3S.ElreVia.FileCommands;
+    // using _3S.ElreVia.FileCommands; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.ProjectArchive;
 
     [ExcludeFromCodeCoverage]
@@ -440,7 +440,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                         progress.NextTask("Fetching all projects...");
                         this._projects.Clear();
                         List<ProjectModelBinding> projects = APEnvironment.ZaldetorRestApiService
-                            .GetAllProjectsAsync(serverUrl, cancellationToken: cancellationToken)
+                            .GetAllProjectsAsync(serverUrl, token: cancellationToken)
                             .AwaitMessageLoop(progress, this._refreshTokenSource);
                         if (projects != null)
                         {
@@ -630,10 +630,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                     control.Enabled = false;
                 }
 
-                Application.DoEvents();
+                System.Windows.Forms.Application.DoEvents();
                 var projectPath = this.ProjectPath;
                 this._continuationInfo.CheckoutInfo = new ZaldetorCheckoutInfo(this.ServerUrl, this.SelectedCommit, projectPath, this.GetArchiveExtractInfo());
-                return APEnvironment.ProjectInspectionHelper.CheckCompatibility(this._continuationInfo, progress, Application.DoEvents);
+                return APEnvironment.ProjectInspectionHelper.CheckCompatibility(this._continuationInfo, progress, System.Windows.Forms.Application.DoEvents);
             }
             finally
             {
@@ -644,7 +644,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 
                 this.UseWaitCursor = false;
                 progress?.Finish();
-                Application.DoEvents();
+                System.Windows.Forms.Application.DoEvents();
             }
         }
 

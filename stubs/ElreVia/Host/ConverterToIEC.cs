@@ -3,12 +3,11 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class ConverterToIEC : IConverterToIEC
+    public class ConverterToIEC : IConverterToIEC3
     {
         private readonly bool _bWithoutTypePrefix;
 
@@ -49,10 +48,16 @@ namespace _3S.ElreVia.Host
 
         public string GetBoolean(bool bValue) => GetLiteralText(bValue, TypeClass.Bool);
 
+        /// <summary>A WSTRING literal: the text in double quotes, with $, " and line ends escaped;
+        /// bWithoutTypePrefix is the literal without "WSTRING#".</summary>
+        public string GetDoubleByteString(string stValue, bool bWithoutTypePrefix) =>
+            "\"" + (stValue ?? string.Empty).Replace("$", "$$").Replace("\"", "$\"").Replace("\r", "$R").Replace("\n", "$N").Replace("\t", "$T") + "\"";
+
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 
-        /// <summary>The type's IEC name: its first name (the enum gives several names to one type class).</summary>
+        /// <summary>The type's IEC name: the value's name, upper case (of its spellings, not the "t_" ones).</summary>
         private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" :
-            typeof(TypeClass).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), typeClass)).Name.ToUpperInvariant() + "#";
+            Enum.GetNames(typeof(TypeClass)).Where(n => !n.StartsWith("t_") && (TypeClass)Enum.Parse(typeof(TypeClass), n) == typeClass)
+                .Select(n => n.ToUpperInvariant()).OrderBy(n => n, StringComparer.Ordinal).First() + "#";
     }
 }

@@ -70,10 +70,17 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        /// <summary>The interfaces of the device's parent connectors.</summary>
+        public string[] GetPossibleInterfacesForInsert(int nInsertPosition) =>
+            Connectors.Where(c => c.ConnectorRole == ConnectorRole.Parent).Select(c => c.Interface).Distinct().ToArray();
+
         public bool Disable
         {
             get => _bDisable;
             set => _bDisable = value;
         }
+        /// <summary>Where the device is reached; kept in memory with the object.</summary>
+
+        public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
     }
 }

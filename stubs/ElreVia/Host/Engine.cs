@@ -6,7 +6,9 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using System.Linq;
 using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Utilities;
@@ -62,9 +64,18 @@ namespace _3S.ElreVia.Host
 
             public void TaskProgress(string stText, int nSteps) => _texts.Add(stText);
 
+            public void TaskProgress(string stText) => _texts.Add(stText);
+
+            public bool Abortable { get; set; }
+
+            public bool Aborting => false;
+
             public void Finish()
             {
             }
+
+
+
         }
 
         public IProjects Projects { get; } = new OpenProjects();
@@ -104,5 +115,9 @@ namespace _3S.ElreVia.Host
         public void Shutdown() => IsShutDown = true;
 
         public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync) => method.DynamicInvoke(args);
+
+        public string GetTempFile(string stName, string stExtension) => Path.Combine(GetTempFolder(stName), Guid.NewGuid().ToString("N") + stExtension);
+
+        public IEditorManager EditorManager { get; } = new EditorManager();
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
-// of the IEC types, the commutative operators, unique labels, and the errors of the POU being
-// compiled (kept, and added to the message storage as "Build" messages), the negated comparisons, and
-// the application's memory areas (the data area holds the global data).
+// of the IEC types, the commutative operators and their text, the negated comparisons, unique labels,
+// the POU being compiled and its errors (kept, and added to the message storage as "Build" messages),
+// and the memory areas the front end places things in (the data area holds the global data).
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
@@ -10,13 +10,36 @@ using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCodeAdapter : ICodeAdapter3
+    public class RiscCodeAdapter : ICodeAdapter4
     {
         private int _nLabels;
 
         public string POUName { get; set; }
 
         public ICompiledPOU CurrentPOU { get; set; }
+
+        public string GetOperatorText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.Plus: return "+";
+                case Operator.Minus: return "-";
+                case Operator.Mul: return "*";
+                case Operator.Div: return "/";
+                case Operator.Equal: return "=";
+                case Operator.NotEqual: return "<>";
+                case Operator.Less: return "<";
+                case Operator.Greater: return ">";
+                case Operator.LessEqual: return "<=";
+                case Operator.GreaterEqual: return ">=";
+                case Operator.Mod: return "MOD";
+                case Operator.And: return "AND";
+                case Operator.Or: return "OR";
+                case Operator.Xor: return "XOR";
+                case Operator.Not: return "NOT";
+                default: return Enum.GetName(typeof(Operator), op).ToUpperInvariant();
+            }
+        }
 
         public List<string> Errors { get; } = new List<string>();
 
@@ -75,6 +98,8 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        public bool IsLikeScalar(ICompiledType type) => IsScalar(type.Class);
+
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
 
         public Operator NegateCondition(Operator op)
@@ -97,19 +122,24 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        public IArea[] GetAreasRecursive() => new IArea[] { new Area(StPou.DataArea, AreaFlags.Data), new Area(StPou.MemoryArea, 0), new Area(RiscScope.FunctionArea, 0) };
+        /// <summary>The areas of StPou's variables and of RiscScope's function slots.</summary>
+        public IArea[] GetAreasRecursive() => new IArea[]
+            { new Area(StPou.DataArea, DataSegmentFlags.Data), new Area(StPou.MemoryArea, DataSegmentFlags.Memory), new Area(RiscScope.FunctionArea, DataSegmentFlags.None) };
 
         private sealed class Area : IArea
         {
-            public Area(int index, AreaFlags flags)
+            public Area(int nIndex, DataSegmentFlags flags)
             {
-                Index = index;
+                Index = nIndex;
                 Flags = flags;
             }
 
             public int Index { get; }
 
-            public AreaFlags Flags { get; }
+            /// <summary>The code adapter does not size the areas (the data manager of the compile information does).</summary>
+            public int Size => 0;
+
+            public DataSegmentFlags Flags { get; }
         }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the host platform: the compiled code a RISC back end builds for one POU: its
 // entries in order, its labels (where defined, which entries use them) and breakpoints. Generate
-// resolves the labels and writes the code, its relocations and the breakpoints' successors;
-// Listing gives each entry's disassembly at its address. It is the POU's breakpoint list as well.
+// resolves the labels (a label an entry cannot reach is reported through the back end's Assert)
+// and writes the code, its relocations and the breakpoints' successors;
+// Listing gives each entry's disassembly at its address. Its breakpoints are found by their code
+// offset, as the host's breakpoint list does. A back end may rewrite the code in its stream.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +29,9 @@ namespace _3S.ElreVia.Host
 
         public Stream CodeStream { get; private set; } = new MemoryStream();
 
+        /// <summary>The code offset and signature id of each place that holds a called POU's address.</summary>
+        public List<KeyValuePair<int, int>> CallRelocations { get; } = new List<KeyValuePair<int, int>>();
+
         /// <summary>The area and code offset of each place that holds an address in a data area.</summary>
         public List<KeyValuePair<int, int>> Relocations { get; } = new List<KeyValuePair<int, int>>();
 
@@ -34,22 +39,20 @@ namespace _3S.ElreVia.Host
 
         public List<string> Errors { get; } = new List<string>();
 
-        /// <summary>The code offset and signature id of each place that holds a called POU's address.</summary>
-        public List<KeyValuePair<int, int>> CallRelocations { get; } = new List<KeyValuePair<int, int>>();
+        public IList<IRiscCompiledCodeEntry> InstructionList => _entries;
 
-        /// <summary>The stand-in places no code in an application: listings start at 0.</summary>
-        public IDataLocation Location => null;
+        public IDictionary<string, IRiscLabel> LabelTable => _labels;
 
         public uint CurrentOffset => (uint)Offset(_entries.Count);
 
         public IBreakpoint PendingBreakpoint => _pending;
 
-        public IList<IRiscCompiledCodeEntry> InstructionList => _entries;
+        public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
 
-        public IDictionary<string, IRiscLabel> LabelTable => _labels;
+        public void AddCallRelocation(int nOffset, int nSignatureId) => CallRelocations.Add(new KeyValuePair<int, int>(nOffset, nSignatureId));
 
         /// <summary>A pending breakpoint goes to the next instruction appended.</summary>
-        public void AppendEntry(IRiscCompiledCodeEntry entry)
+        public int AppendEntry(IRiscCompiledCodeEntry entry)
         {
             _entries.Add(entry);
             if (_pending != null && entry.IsInstruction())
@@ -57,6 +60,7 @@ namespace _3S.ElreVia.Host
                 entry.Breakpoint = _pending;
                 _pending = null;
             }
+            return _entries.Count - 1;
         }
 
         public string DefineLabel(string stLabel)
@@ -88,7 +92,7 @@ namespace _3S.ElreVia.Host
                 foreach (int usage in label.Value.Usages)
                 {
                     if (!_entries[usage].ResolveLabel(GetDistance(label.Value.InstructionIndex, usage), label.Key, _backEnd))
-                        Errors.Add($"Label {label.Key} not resolved at entry {usage}");
+                        _backEnd.Assert(false, $"Unable to resolve label {label.Key} at entry {usage}");
                 }
             }
             var writer = new BinaryWriter(CodeStream = new MemoryStream());
@@ -110,10 +114,6 @@ namespace _3S.ElreVia.Host
         }
 
         public void AddRelocation(int iArea, int nOffset) => Relocations.Add(new KeyValuePair<int, int>(iArea, nOffset));
-
-        public void AddCallRelocation(int nOffset, int nSignatureId) => CallRelocations.Add(new KeyValuePair<int, int>(nOffset, nSignatureId));
-
-        public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
 
         /// <summary>The disassembly of the entries, one line each (lines end with "\n").</summary>
         public string Listing()
@@ -171,5 +171,10 @@ namespace _3S.ElreVia.Host
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
         }
+
+        public int CodeSize => Code.Length;
+
+        /// <summary>Where the application's compile context placed the code; null until then.</summary>
+        public IDataLocation Location { get; set; }
     }
 }

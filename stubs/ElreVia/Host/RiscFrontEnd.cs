@@ -9,8 +9,8 @@
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
 // no runtime functions. A string is assigned by the back end's string copy, from a string literal
 // (the back end's string constant) or from the address of a string variable; a back end may leave
-// the copy to the front end, which copies character by character. String comparisons,
-// MIN/MAX and 64-bit comparisons are not joined (no POU of the stand-in has them).
+// the copy to the front end, which copies character by character. String comparisons, MIN/MAX, SEL
+// and 64-bit comparisons are not joined (no POU of the stand-in has them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +31,8 @@ namespace _3S.ElreVia.Host
             backEnd.Setup(targetSettings);
             backEnd.Initialize(this, Adapter, Scope);
         }
+
+        public IRiscBackEnd BackEnd => _backEnd;
 
         public RiscCodeAdapter Adapter { get; } = new RiscCodeAdapter();
 
@@ -57,9 +59,9 @@ namespace _3S.ElreVia.Host
 
         public IRegisterManager CreateDefaultRegisterManager() => new RegisterManager();
 
-        public IRegister Generate(IExpression expr) => Expression((StPou.Node)expr);
-
         public IRiscCompiledCode CreateDefaultCompiledCode() => new RiscCompiledCode(_backEnd);
+
+        public IRegister Generate(IExpression expr) => Expression((StPou.Node)expr);
 
         private void Block(IEnumerable<StPou.Statement> statements)
         {
@@ -136,8 +138,10 @@ namespace _3S.ElreVia.Host
                 return reg;
             }
             var right = (StPou.Node)node.Operands[1];
-            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref reg, false))
-                return reg;
+            // A comparison of reals gives its BOOL in a register of the result's kind.
+            IRegister dest = Adapter.IsReal(tc) && !Adapter.IsReal(node.Class) ? _backEnd.AllocateRegister(node.Class) : reg;
+            if (right.IsLiteral && _backEnd.CodeOperatorConst(node.Code, tc, reg, right.Value, ref dest, false))
+                return Result(reg, dest);
             if (right.Variable != null && _backEnd is IRiscBackEndWithMemoryOperands2 memory && memory.IsMemoryOperand(right, tc, node.Code))
             {
                 memory.CodeRegisterMemoryOperatorEx(node.Code, tc, ref reg, right);
@@ -147,16 +151,26 @@ namespace _3S.ElreVia.Host
             if (other == null)
             {
                 _backEnd.FreeRegister(reg);
+                if (dest != reg)
+                    _backEnd.FreeRegister(dest);
                 return null;
             }
-            _backEnd.CodeOperator(node.Code, tc, reg, other, ref reg);
+            _backEnd.CodeOperator(node.Code, tc, reg, other, ref dest);
             _backEnd.FreeRegister(other);
-            return reg;
+            return Result(reg, dest);
         }
 
-        /// <summary>The operator's first name (the enum gives several names to one operator).</summary>
+        /// <summary>The operator's first name: the other back ends' spellings of it have the same value.</summary>
         private static string Name(Operator op) =>
             typeof(Operator).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), op)).Name;
+
+        /// <summary>The result's register; the operand's register is freed when the result has one of its own.</summary>
+        private IRegister Result(IRegister reg, IRegister dest)
+        {
+            if (dest != reg)
+                _backEnd.FreeRegister(reg);
+            return dest;
+        }
 
         /// <summary>Copies a string literal or string variable into the string variable: at most the
         /// variable's size, terminating zero included.</summary>
@@ -249,7 +263,7 @@ namespace _3S.ElreVia.Host
             _backEnd.FreeRegister(count);
         }
 
-        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX or 64-bit comparisons.
+        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX, SEL or 64-bit comparisons.
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
 
@@ -258,6 +272,8 @@ namespace _3S.ElreVia.Host
         public void CodeLIntegerCompare(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeMinMax(Operator op, TypeClass tc, IRegister RegDest, IRegister RegOther) => throw new NotImplementedException();
+
+        public void CodeSel(TypeClass tc, IRegister Reg1, IRegister Reg2, IRegister RegDest) => throw new NotImplementedException();
 
         public void CodeInlineStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
 

@@ -43,12 +43,14 @@ namespace _3S.ElreVia.Host
 
         public List<Statement> Statements { get; } = new List<Statement>();
 
+        /// <summary>The stand-in's scope holds no signatures of POUs.</summary>
+        public int SignatureId => -1;
+
         /// <summary>The POU's code, once the front end has compiled it.</summary>
         public ICompiledCode CompiledCode { get; set; }
 
         public int CodeGeneratorStackSize { get; set; }
 
-        /// <summary>The line (counted from 1) of the statement the breakpoint stands for.</summary>
         public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) =>
             ((RiscCompiledCode.Breakpoint)bp).Expression is Statement statement ? new SourcePosition(this, statement.Line) : null;
 
@@ -59,9 +61,11 @@ namespace _3S.ElreVia.Host
         {
             foreach (Statement statement in statements ?? new Statement[0])
             {
-                Statement found = statement.Line == nLine ? statement : FindStatement(statement.Then, nLine) ?? FindStatement(statement.Else, nLine);
-                if (found != null)
-                    return found;
+                if (statement.Line == nLine)
+                    return statement;
+                Statement inner = FindStatement(statement.Then, nLine) ?? FindStatement(statement.Else, nLine);
+                if (inner != null)
+                    return inner;
             }
             return null;
         }
@@ -157,7 +161,6 @@ namespace _3S.ElreVia.Host
                     statement.Value = Typed(Expression(), statement.Target.Class);
                 }
                 Expect(";");
-                statement.Source = string.Concat(_lines.Skip(statement.Line - 1).Take(_tokens[_pos - 1].Value + 2 - statement.Line).Select(l => l + "\r\n"));
                 statements.Add(statement);
             }
             return statements;
@@ -284,9 +287,6 @@ namespace _3S.ElreVia.Host
             /// <summary>The line the statement starts on (counted from 1).</summary>
             public int Line { get; set; }
 
-            /// <summary>The source lines the statement stands on, each with its line break.</summary>
-            public string Source { get; set; }
-
             public Variable Target { get; set; }
 
             public Node Value { get; set; }
@@ -299,7 +299,7 @@ namespace _3S.ElreVia.Host
 
             public List<Statement> Else { get; set; }
 
-            public override string ToString() => Source;
+            public override string ToString() => Text;
         }
 
         /// <summary>An expression: a number, a variable or an operator with its operands.</summary>
@@ -365,6 +365,10 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public ICompiledType DeRefType => this;
+
+            public ICompiledType BaseType => null;
+
+            public int Size(IScope scope) => s_adapter.GetTypeSize(Class);
         }
 
         /// <summary>A line of the POU's source.</summary>

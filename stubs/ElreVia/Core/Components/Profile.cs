@@ -2,10 +2,11 @@
 // it, at any version, unless a constraint was set for it.
 using System;
 using System.Collections.Generic;
+using _3S.ElreVia.Core.ComponentModel;
 
 namespace _3S.ElreVia.Core.Components
 {
-    public class Profile
+    public class Profile : IProfileInformation
     {
         public Profile(string name)
         {
@@ -13,6 +14,8 @@ namespace _3S.ElreVia.Core.Components
         }
 
         public string Name { get; }
+
+        public string ProfileName => Name;
 
         private readonly Dictionary<Guid, VersionConstraint> _constraints = new Dictionary<Guid, VersionConstraint>();
 
@@ -27,5 +30,6 @@ namespace _3S.ElreVia.Core.Components
         }
 
         public bool IsExtension(Guid plugInGuid) => false;
+
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the host platform: the kinds of access to a bit. Get/Read and SetReset/Write are the same
-// values as BitAccessRead and BitAccessWrite.
+// Stand-in for the host platform: the kinds of access to a bit.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum Access
@@ -8,11 +7,12 @@ namespace _3S.ElreVia.Core.LanguageModel
         BitAccessWrite,
         BitAccessSet,
         BitAccessReset,
-        Get = BitAccessRead,
+        Read = BitAccessRead,
+        SetResetAccess = BitAccessWrite,
         SetReset = BitAccessWrite,
         Set = BitAccessSet,
         Reset = BitAccessReset,
-        Read = BitAccessRead,
+        Get = BitAccessRead,
         Write = BitAccessWrite,
     }
 }

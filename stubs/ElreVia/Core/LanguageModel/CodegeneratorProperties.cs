@@ -5,6 +5,13 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Strings on the left of an assignment are copied as memory.</summary>
         MemCopyStringsOnLeftDirective,
+        SizeInputFlexible,
+        OutputInternalSupport,
+        LongIntegerInternalSupport,
+        InterfaceSupported,
+        CDeclSupported,
+        cgpCompiledROM,
+        cgpIsDebuggingSupported,
         /// <summary>The back end does not check array bounds itself.</summary>
         DisallowCheckArrayBounds,
     }

@@ -1,11 +1,13 @@
-// Stand-in for the host platform: a memory area of an application (data, memory, functions …).
+// Stand-in for the host platform: one memory area of an application's data manager.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IArea
     {
-        /// <summary>The number by which code and relocations name the area.</summary>
         int Index { get; }
 
-        AreaFlags Flags { get; }
+        /// <summary>The size of the area in bytes.</summary>
+        int Size { get; }
+
+        DataSegmentFlags Flags { get; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the host platform: a breakpoint that knows what the global data pointer holds there.
+// Stand-in for the host platform: one version of the breakpoint: what the global data pointer holds there.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IBreakpoint2 : IBreakpoint

@@ -3,7 +3,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledCode
     {
-        /// <summary>Where the code lies in the application's code area; null while it is not placed.</summary>
+        /// <summary>Where the code lies.</summary>
         IDataLocation Location { get; }
+
+        int CodeSize { get; }
     }
 }

@@ -7,6 +7,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         string Name { get; }
 
+        /// <summary>The id of the POU's signature in the scope.</summary>
+        int SignatureId { get; }
+
         /// <summary>The POU's code once it is placed in the application; null before.</summary>
         ICompiledCode CompiledCode { get; }
 

@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one version of the compiled-POU interface.
+// Stand-in for the host platform: one version of the compiled POU: the stack its generated code needs.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledPOU5 : ICompiledPOU

@@ -30,6 +30,19 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A converter to IEC literals; without bWithoutTypePrefix they carry their type ("LREAL#1.5").</summary>
         IConverterToIEC GetConverterToIEC(bool bPlcFloat, bool bWithoutTypePrefix, DisplayMode displayMode);
 
+        /// <summary>Raised after an application was compiled.</summary>
+        event EventHandler<CompileEventArgs> AfterCompile;
+
+        /// <summary>Raised when the compiled code of an application changed (an online change).</summary>
+        event EventHandler<CompileEventArgs> CodeChanged;
+
+        /// <summary>Raised before the compile information of all applications is cleared.</summary>
+        event EventHandler BeforeClearAll;
+        /// <summary>Removes the language models put for the object (a POU or an application of the model).</summary>
+        void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
+
+        IPreCompileContext GetPrecompileContext(Guid applicationGuid);
+
         /// <summary>The expression or statement at the source position (null when there is none there).</summary>
         IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context);
 

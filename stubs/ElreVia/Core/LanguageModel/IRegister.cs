@@ -15,10 +15,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>Allocated at least once since the register manager was reset.</summary>
         bool EverUsed { get; }
 
-        /// <summary>Allocates the register once more (outside the register manager).</summary>
+        /// <summary>Allocates the register once more.</summary>
         void Use();
 
-        /// <summary>Gives back one allocation taken with Use.</summary>
+        /// <summary>Frees one allocation of the register.</summary>
         void Free();
     }
 }

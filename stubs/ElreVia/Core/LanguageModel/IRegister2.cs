@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one version of the register interface.
+// Stand-in for the host platform: one version of the register.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRegister2 : IRegister

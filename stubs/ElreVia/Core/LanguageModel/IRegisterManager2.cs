@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one version of the register-manager interface.
+// Stand-in for the host platform: one version of the register manager: a register of the pool by its number.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRegisterManager2 : IRegisterManager

@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one version of the register-manager interface.
+// Stand-in for the host platform: one version of the register manager: the register to hand out next.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRegisterManager3 : IRegisterManager2

@@ -3,7 +3,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRiscCompiledCode : ICompiledCode
     {
-        void AppendEntry(IRiscCompiledCodeEntry entry);
+        /// <summary>Appends the entry; returns its index.</summary>
+        int AppendEntry(IRiscCompiledCodeEntry entry);
 
         /// <summary>Defines the label at the next entry; returns its name.</summary>
         string DefineLabel(string stLabel);
@@ -16,6 +17,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Resolves the labels and writes the code of the POU.</summary>
         void Generate(ICompiledPOU cpou);
+
+        /// <summary>The code offset of the next entry appended.</summary>
+        uint CurrentOffset { get; }
 
         /// <summary>Bytes from the end of the entry nFromIndex to the start of the entry nToIndex.</summary>
         int GetDistance(int nToIndex, int nFromIndex);

@@ -8,8 +8,5 @@ namespace _3S.ElreVia.Core.LanguageModel
         IList<IRiscCompiledCodeEntry> InstructionList { get; }
 
         IDictionary<string, IRiscLabel> LabelTable { get; }
-
-        /// <summary>The code offset after the entries appended so far.</summary>
-        uint CurrentOffset { get; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the host platform: one version of the relocation list: places that hold a called POU's address.
+// Stand-in for the host platform: one version of the relocation list: places that hold a function's address.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IRiscRelocationList2 : IRiscRelocationList

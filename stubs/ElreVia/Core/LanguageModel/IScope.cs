@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The signature with the id, or null.</summary>
         ISignature this[int nSignatureId] { get; }
+
+        /// <summary>True when the compiler define is set.</summary>
+        bool IsDefined(string stDefine);
     }
 }

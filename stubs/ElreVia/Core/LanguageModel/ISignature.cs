@@ -21,6 +21,13 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The value of the attribute; empty where it is given without one.</summary>
         string GetAttributeValue(string stAttribute);
 
+        /// <summary>All variables of the signature.</summary>
+        IVariable[] All { get; }
+
+        /// <summary>The variables that keep their values between calls.</summary>
+        IVariable[] Statics { get; }
+        IVariable[] AllInputs { get; }
+
         IVariable[] Outputs { get; }
 
         bool GetFlag(SignatureFlag flag);

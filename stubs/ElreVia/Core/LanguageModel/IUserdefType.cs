@@ -1,4 +1,4 @@
-// Stand-in for the host platform: a user-defined type (structure, union, function block …).
+// Stand-in for the host platform: a user-defined type (structure, union, function block).
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IUserdefType : IType

@@ -1,5 +1,4 @@
-// Stand-in for the host platform: the kinds of machine registers. The back ends name the general and
-// the floating-point registers in several ways: the other names are the same values.
+// Stand-in for the host platform: the kinds of machine registers.
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public enum RegisterType
@@ -8,15 +7,25 @@ namespace _3S.ElreVia.Core.LanguageModel
         Address,
         General,
         FloatingPoint,
+        // Other back ends name the same kinds so.
+        GP = General,
+        GPR = General,
+        GPReg = General,
+        INT = General,
+        INTEGER = General,
+        FP = FloatingPoint,
+        FPU = FloatingPoint,
+        FPUReg = FloatingPoint,
+        FLOAT = FloatingPoint,
+        KFloat = FloatingPoint,
+        // The RX and SH back ends' names.
         gp = General,
         INT32 = General,
         Normal = General,
         GeneralRegister = General,
         GENERAL_PURPOSE = General,
-        GPR = General,
         R = General,
         Caller = General,
-        FPU = FloatingPoint,
         Real = FloatingPoint,
         FloatPointRegister = FloatingPoint,
         FLOATING_POINT = FloatingPoint,

@@ -4,6 +4,7 @@ namespace _3S.ElreVia.Core.Online
     public enum TargetByteOrder
     {
         Little,
+        LittleEndian = Little,
         BigEndian,
         Unknown,
     }

@@ -7,5 +7,7 @@ namespace _3S.ElreVia.Core.Options
         Machine,
         Project,
         LanguageIndependent,
+        UserOptions = User,
+        CurrentUser,
     }
 }

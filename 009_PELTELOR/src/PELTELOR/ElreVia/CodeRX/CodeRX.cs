@@ -4126,7 +4126,7 @@ namespace PELTELOR.ElreVia.CodeRX
 			int iGlobalMemArea = -1;
 			foreach (IArea area in ((Adapter as ICodeAdapter3).GetAreasRecursive()))
 			{
-				if((area.Flags & AreaFlags.Data) > 0)
+				if((area.Flags & DataSegmentFlags.Data) > 0)
 				{
 					iGlobalMemArea = area.Index;
 					break;

@@ -1,0 +1,15 @@
+// Stand-in for the host platform: a gateway through which devices are reached.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IGateway
+    {
+        System.Guid GatewayGuid { get; }
+
+        string Name { get; }
+
+        System.Guid DriverGuid { get; }
+
+        IGatewayParams DriverParameters { get; }
+    }
+}

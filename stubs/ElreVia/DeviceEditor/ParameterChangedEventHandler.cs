@@ -1,5 +1,0 @@
-// Stand-in for the host platform: handles a changed parameter.
-namespace _3S.ElreVia.DeviceEditor
-{
-    public delegate void ParameterChangedEventHandler(object sender, ParameterChangedEventArgs e);
-}
