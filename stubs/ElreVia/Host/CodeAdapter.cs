@@ -18,7 +18,7 @@ using _3S.ElreVia.Core.TargetSettings;
 
 namespace _3S.ElreVia.Host
 {
-    public class CodeAdapter : RiscCodeAdapter, ICodeAdapter3, ICodeAdapter6
+    public class CodeAdapter : RiscCodeAdapter, ICodeAdapter2, ICodeAdapter6
     {
         private readonly ICodegenerator _codegen;
         private readonly Dictionary<IExprement, ICodeGeneratorAttributes> _attributes = new Dictionary<IExprement, ICodeGeneratorAttributes>();
@@ -124,8 +124,6 @@ namespace _3S.ElreVia.Host
 
         public int GetInstancePtrOffset(ISignature sign) => throw new NotSupportedException($"{sign.Name}: the stand-in's POUs are no methods.");
 
-        public Operator NegateCondition(Operator op) => StParseTree.Negated(op) ?? throw new ArgumentException($"{op} is no comparison");
-
         public IBreakpoint SetBreakpoint(IExprement expr, int nIndex, BreakpointPosition position)
         {
             var breakpoint = new RiscCompiledCode.Breakpoint(expr);
@@ -133,8 +131,9 @@ namespace _3S.ElreVia.Host
             return breakpoint;
         }
 
-        public IArea[] GetAreasRecursive() =>
-            new[] { StPou.DataArea, StPou.MemoryArea, RiscScope.FunctionArea }.Select(i => (IArea)new Area(i, 0x8000 + 0x1000 * i, i == RiscScope.FunctionArea ? DataSegmentFlags.Code : DataSegmentFlags.Data)).ToArray();
+        /// <summary>The three areas, 0x1000 words of two bytes each from word 0x8000 on.</summary>
+        public new IArea[] GetAreasRecursive() =>
+            new[] { StPou.DataArea, StPou.MemoryArea, RiscScope.FunctionArea }.Select(i => (IArea)new Area(i, i == RiscScope.FunctionArea ? DataSegmentFlags.Code : DataSegmentFlags.Data, 0x8000 + 0x1000 * i, 0x2000)).ToArray();
 
         /// <summary>The stand-in has no structured types.</summary>
         public bool IsLikeScalar(ICompiledType type) => false;
@@ -165,25 +164,6 @@ namespace _3S.ElreVia.Host
             }
 
             public bool GetAccessMode(AccessModeFlags flag) => (_flags & flag) != 0;
-        }
-
-        private sealed class Area : IArea
-        {
-            public Area(int nIndex, int nStartAddress, DataSegmentFlags flags)
-            {
-                Index = nIndex;
-                StartAddress = nStartAddress;
-                Flags = flags;
-            }
-
-            public int Index { get; }
-
-            /// <summary>0x1000 words of two bytes.</summary>
-            public int Size => 0x2000;
-
-            public int StartAddress { get; }
-
-            public DataSegmentFlags Flags { get; }
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
-// of the IEC types, the commutative operators and their source texts, unique labels, the POU being
-// compiled and its errors (kept, and added to the message storage as "Build" messages).
+// of the IEC types, the commutative operators and their source texts, the negated comparisons,
+// unique labels, the POU being compiled and its errors (kept, and added to the message storage as
+// "Build" messages), and the memory areas the front end places things in (the data area holds the
+// global data).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,6 +96,33 @@ namespace _3S.ElreVia.Host
                 case Operator.CASEOF: return "OF";
                 default: return StPou.OperatorText(op) ?? Enum.GetName(typeof(Operator), op).ToUpperInvariant();
             }
+        }
+
+        public Operator NegateCondition(Operator op) => StParseTree.Negated(op) ?? throw new ArgumentException($"{op} is no comparison");
+
+        /// <summary>The areas of StPou's variables and of RiscScope's function slots.</summary>
+        public IArea[] GetAreasRecursive() => new IArea[]
+            { new Area(StPou.DataArea, DataSegmentFlags.Data), new Area(StPou.MemoryArea, DataSegmentFlags.Memory), new Area(RiscScope.FunctionArea, DataSegmentFlags.None) };
+
+        protected sealed class Area : IArea
+        {
+            public Area(int nIndex, DataSegmentFlags flags, int nStartAddress = 0, int nSize = 0)
+            {
+                Index = nIndex;
+                Flags = flags;
+                StartAddress = nStartAddress;
+                Size = nSize;
+            }
+
+            public int Index { get; }
+
+            /// <summary>The bytes of the area; 0 where the adapter does not size it (the RISC code adapter: the data manager of the compile information does).</summary>
+            public int Size { get; }
+
+            /// <summary>0 where the adapter does not place the area (the RISC code adapter: the download relocates the code to it).</summary>
+            public int StartAddress { get; }
+
+            public DataSegmentFlags Flags { get; }
         }
     }
 }

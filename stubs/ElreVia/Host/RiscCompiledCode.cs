@@ -3,7 +3,7 @@
 // resolves the labels (a label an entry cannot reach is reported through the back end's Assert)
 // and writes the code, its relocations and the breakpoints' successors;
 // Listing gives each entry's disassembly at its address. Its breakpoints are found by their code
-// offset, as the host's breakpoint list does.
+// offset, as the host's breakpoint list does. A back end may rewrite the code in its stream.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList, IBreakpointList
+    public class RiscCompiledCode : IRiscCompiledCode5, IRiscRelocationList2, IBreakpointList
     {
         private readonly IRiscBackEnd _backEnd;
         private readonly List<IRiscCompiledCodeEntry> _entries = new List<IRiscCompiledCodeEntry>();
@@ -25,7 +25,12 @@ namespace _3S.ElreVia.Host
             _backEnd = backEnd;
         }
 
-        public byte[] Code { get; private set; } = new byte[0];
+        public byte[] Code => ((MemoryStream)CodeStream).ToArray();
+
+        public Stream CodeStream { get; private set; } = new MemoryStream();
+
+        /// <summary>The code offset and signature id of each place that holds a called POU's address.</summary>
+        public List<KeyValuePair<int, int>> CallRelocations { get; } = new List<KeyValuePair<int, int>>();
 
         /// <summary>The area and code offset of each place that holds an address in a data area.</summary>
         public List<KeyValuePair<int, int>> Relocations { get; } = new List<KeyValuePair<int, int>>();
@@ -43,6 +48,8 @@ namespace _3S.ElreVia.Host
         public IBreakpoint PendingBreakpoint => _pending;
 
         public IBreakpoint GetByCodePosition(int nCodePosition) => Breakpoints.FirstOrDefault(b => b.Offset == nCodePosition);
+
+        public void AddCallRelocation(int nOffset, int nSignatureId) => CallRelocations.Add(new KeyValuePair<int, int>(nOffset, nSignatureId));
 
         /// <summary>A pending breakpoint goes to the next instruction appended.</summary>
         public int AppendEntry(IRiscCompiledCodeEntry entry)
@@ -88,8 +95,7 @@ namespace _3S.ElreVia.Host
                         _backEnd.Assert(false, $"Unable to resolve label {label.Key} at entry {usage}");
                 }
             }
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
+            var writer = new BinaryWriter(CodeStream = new MemoryStream());
             int offset = 0;
             foreach (IRiscCompiledCodeEntry entry in _entries)
             {
@@ -105,7 +111,6 @@ namespace _3S.ElreVia.Host
                 offset += (int)entry.CodeSize;
             }
             writer.Flush();
-            Code = stream.ToArray();
         }
 
         public void AddRelocation(int iArea, int nOffset) => Relocations.Add(new KeyValuePair<int, int>(iArea, nOffset));

@@ -5,12 +5,14 @@
 // every register is free again; the back end's GenerateCode. Variables are read and written through
 // the global data pointer (misaligned ones through the back end's misaligned access) or the frame
 // pointer; the back end gets the RISC operators (ADD, SUB, EQ … GE for + - = <> < > <= >=, which
-// both RISC back ends take); a REAL number is handed as the bits of its float; an operator with a
+// the RISC back ends take); a REAL number is handed as the bits of its float; an operator with a
 // number takes the back end's constant form when it has one, and a
 // variable as right operand is read from memory where the back end takes memory operands. An
 // operator the back end leaves to a runtime function is reported as an error: the stand-in links
-// no runtime functions. Strings, MIN/MAX, SEL and 64-bit comparisons are not joined (no POU of the
-// stand-in has them).
+// no runtime functions. A string is assigned by the back end's string copy, from a string literal
+// (the back end's string constant) or from the address of a string variable; a back end may leave
+// the copy to the front end, which copies character by character. String comparisons, MIN/MAX, SEL
+// and 64-bit comparisons are not joined (no POU of the stand-in has them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +52,7 @@ namespace _3S.ElreVia.Host
             if (Adapter.Errors.Count > errors)
                 return null;
             var code = (RiscCompiledCode)_backEnd.GenerateCode(pou);
+            pou.CompiledCode = code;
             foreach (string error in code.Errors)
                 Adapter.AddError(error);
             return Adapter.Errors.Count > errors ? null : code;
@@ -71,6 +74,11 @@ namespace _3S.ElreVia.Host
         {
             _backEnd.AppendComment(statement.Text);
             _backEnd.DefineBreakpoint(statement);
+            if (statement.Target != null && Adapter.IsString(statement.Target.Class))
+            {
+                StringCopy(statement.Target, statement.Value);
+                return;
+            }
             if (statement.Target != null)
             {
                 IRegister value = Expression(statement.Value);
@@ -177,21 +185,53 @@ namespace _3S.ElreVia.Host
             return i < 0 ? node : new StPou.Node(s_risc[i], node.Class, node.Operands.Cast<StPou.Node>().ToArray());
         }
 
+        /// <summary>Copies a string literal or string variable into the string variable: at most the
+        /// variable's size, terminating zero included.</summary>
+        private void StringCopy(StPou.Variable target, StPou.Node value)
+        {
+            uint size = (uint)Adapter.GetTypeSize(target.Class);
+            IRegister regSource = _backEnd.AllocateRegister(TypeClass.Pointer);
+            if (value.Text != null)
+            {
+                byte[] bytes = System.Text.Encoding.Default.GetBytes(value.Text + "\0");
+                size = Math.Min(size, (uint)bytes.Length);
+                if (_backEnd is IRiscBackEnd10 backEnd10)
+                {
+                    int align = Math.Max(1, backEnd10.StringConstantAlignment);
+                    Array.Resize(ref bytes, (bytes.Length + align - 1) / align * align);
+                    backEnd10.CodeLoadStringByteArray(value.Text, bytes, target.Class, regSource);
+                }
+                else
+                    _backEnd.CodeLoadConstant(value.Text, target.Class, regSource);
+            }
+            else
+                _backEnd.CodeLoadAddress(Base(value.Variable, out int offset, out _), null, offset, regSource, 1);
+            IRegister regDest = _backEnd.AllocateRegister(TypeClass.Pointer);
+            _backEnd.CodeLoadAddress(Base(target, out int targetOffset, out _), null, targetOffset, regDest, 1);
+            _backEnd.CodeStringCopy(regSource, regDest, size, target.Class);
+            _backEnd.FreeRegister(regDest);
+            _backEnd.FreeRegister(regSource);
+        }
+
+        /// <summary>The register the variable is addressed from, and its offset from it.</summary>
+        private IRegister Base(StPou.Variable variable, out int offset, out bool misaligned)
+        {
+            offset = variable.Location.Offset;
+            misaligned = false;
+            if (variable.Location.IsRelativ)
+                return _backEnd.FramePointer;
+            if (_backEnd is IRiscBackEndMisalignedAccess misalignedAccess)
+                return misalignedAccess.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset, out misaligned);
+            if (_backEnd is IRiscBackEnd4 backEnd4)
+                return backEnd4.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset);
+            return _backEnd.GetGlobalDataPointer(offset, variable.Location.Area, out offset);
+        }
+
         /// <summary>Loads the variable into the register, or stores the register into it.</summary>
         private void Access(StPou.Variable variable, IRegister reg, bool bLoad)
         {
-            int offset = variable.Location.Offset;
-            bool misaligned = false;
-            IRegister regBase;
+            IRegister regBase = Base(variable, out int offset, out bool misaligned);
             var misalignedAccess = _backEnd as IRiscBackEndMisalignedAccess;
-            if (variable.Location.IsRelativ)
-                regBase = _backEnd.FramePointer;
-            else if (misalignedAccess != null)
-                regBase = misalignedAccess.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset, out misaligned);
-            else if (_backEnd is IRiscBackEnd4 backEnd4)
-                regBase = backEnd4.GetGlobalDataPointer(variable.Class, offset, variable.Location.Area, out offset);
-            else
-                regBase = _backEnd.GetGlobalDataPointer(offset, variable.Location.Area, out offset);
             if (misaligned && bLoad)
                 misalignedAccess.CodeLoadMisaligned(variable.Class, regBase, null, offset, reg, -1);
             else if (misaligned)
@@ -202,8 +242,41 @@ namespace _3S.ElreVia.Host
                 _backEnd.CodeStore(variable.Class, regBase, null, offset, reg, -1);
         }
 
-        // Not joined yet: the stand-in's POUs have no strings, MIN/MAX, SEL or 64-bit comparisons.
-        public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc) => throw new NotImplementedException();
+        /// <summary>For a back end that leaves string copies to the front end: copies the characters at RegSrc
+        /// to RegDest up to the terminating zero, at most uiSize bytes with the zero (a longer string is cut
+        /// and ends with a zero). RegSrc and RegDest are moved on.</summary>
+        public void CodeStringCopy(IRegister RegSrc, IRegister RegDest, uint uiSize, TypeClass tc)
+        {
+            TypeClass tcChar = tc == TypeClass.WString ? TypeClass.Word : TypeClass.Byte;
+            byte charSize = (byte)Adapter.GetTypeSize(tcChar);
+            string loop = Adapter.MakeUniqueLabel("STRINGCOPY"), cut = Adapter.MakeUniqueLabel("STRINGCUT"), end = Adapter.MakeUniqueLabel("END_STRINGCOPY");
+            IRegister count = _backEnd.AllocateRegister(TypeClass.DWord);
+            IRegister ch = _backEnd.AllocateRegister(tcChar);
+            _backEnd.CodeLoadConstant(uiSize / charSize - 1, TypeClass.DWord, count);
+            _backEnd.DefineLabel(loop);
+            _backEnd.CodeJump(count, cut, true);
+            _backEnd.CodeLoad(tcChar, RegSrc, null, 0, ch, -1);
+            _backEnd.CodeStore(tcChar, RegDest, null, 0, ch, -1);
+            _backEnd.CodeIncrement(RegSrc, charSize);
+            _backEnd.CodeIncrement(RegDest, charSize);
+            if (!_backEnd.CodeOperatorConst(Operator.Minus, TypeClass.DWord, count, 1, ref count, false))
+            {
+                IRegister one = _backEnd.AllocateRegister(TypeClass.DWord);
+                _backEnd.CodeLoadConstant(1, TypeClass.DWord, one);
+                _backEnd.CodeOperator(Operator.Minus, TypeClass.DWord, count, one, ref count);
+                _backEnd.FreeRegister(one);
+            }
+            _backEnd.CodeJump(ch, loop, false);
+            _backEnd.CodeJump(end);
+            _backEnd.DefineLabel(cut);
+            _backEnd.CodeLoadConstant(0, tcChar, ch);
+            _backEnd.CodeStore(tcChar, RegDest, null, 0, ch, -1);
+            _backEnd.DefineLabel(end);
+            _backEnd.FreeRegister(ch);
+            _backEnd.FreeRegister(count);
+        }
+
+        // Not joined yet: the stand-in's POUs have no string comparisons, MIN/MAX, SEL or 64-bit comparisons.
 
         public void CodeMemcopy(IRegister RegSrc, IRegister RegDest, uint count) => throw new NotImplementedException();
 

@@ -12,8 +12,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         SetReset = BitAccessWrite,
         Set = BitAccessSet,
         Reset = BitAccessReset,
-        // The names of the TriCore back end.
+        // The names of the TriCore, RX and SH back ends.
         Get = BitAccessRead,
         Clear = BitAccessReset,
+        Write = BitAccessWrite,
     }
 }

@@ -150,6 +150,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string TRG_DP_REGISTER_ADDRESSING = @"codegenerator\dp_register_addressing";
         /// <summary>A division by zero traps (TriCore).</summary>
         public const string TRG_GENERATE_TRAP_FOR_DIV_BY_ZERO = @"codegenerator\generate_trap_for_div_by_zero";
+        public const string TRG_BREAKPOINT_SIZE = @"codegenerator\breakpoint-size";
+        public const string TRG_RTS_GLOBALDATAPOINTER_AREA = @"codegenerator\rts-globaldatapointer-area";
 
         /// <summary>The word that marks a call's frame on the stack for the exception handling.</summary>
         public const uint STACKMARKER32 = 0xAFFEAFFE;

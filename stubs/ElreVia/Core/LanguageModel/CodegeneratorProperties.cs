@@ -22,5 +22,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         CONSTBUFFER,
         /// <summary>The back end addresses the application's areas.</summary>
         AREAS,
+        /// <summary>The back end does not check array bounds itself.</summary>
+        DisallowCheckArrayBounds,
     }
 }

@@ -17,9 +17,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The byte offset in the frame of the instance pointer a method gets.</summary>
         int GetInstancePtrOffset(ISignature sign);
 
-        /// <summary>The comparison that holds when the given one does not.</summary>
-        Operator NegateCondition(Operator op);
-
         /// <summary>A breakpoint at the node (the code generator puts it on its next instruction).</summary>
         IBreakpoint SetBreakpoint(IExprement expr, int nIndex, BreakpointPosition position);
     }

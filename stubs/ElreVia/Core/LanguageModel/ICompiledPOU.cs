@@ -10,6 +10,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The id of the POU's signature in the scope.</summary>
         int SignatureId { get; }
 
+        /// <summary>The POU's code once it is placed in the application; null before.</summary>
+        ICompiledCode CompiledCode { get; }
+
         /// <summary>The source position of the statement the breakpoint stands for.</summary>
         ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
 

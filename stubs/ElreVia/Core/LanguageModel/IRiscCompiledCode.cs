@@ -20,5 +20,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The code offset of the next entry appended.</summary>
         uint CurrentOffset { get; }
+
+        /// <summary>Bytes from the end of the entry nFromIndex to the start of the entry nToIndex.</summary>
+        int GetDistance(int nToIndex, int nFromIndex);
     }
 }

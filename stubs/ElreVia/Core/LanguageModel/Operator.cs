@@ -85,6 +85,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         SAR = GetLTimeEx + 1, GetLTick, MemoryBarrier, Sel, Conv, GET_FIELD_ADDR, PTR_DIF,
         SETREAD, SETWRITE, SETINVOKE, SETRESTORE, SETRESTORE_READ, SETRESTORE_WRITE, SETINVOKE_READ, SETINVOKE_WRITE,
         GetPointerFromADIMap, CastOperator,
+        // relocate adds a relocated address to the value at an address; the manip operators write part of
+        // a variable (never a runtime function); PointerOffset: a pointer's address with an offset;
+        // MergeFloat: a floating-point value moved into a general register.
+        relocate, manip, manip_bit, manip_byte, manip_word, manip_dword, manip_lword, manip_real, manip_lreal,
+        PointerOffset, MergeFloat,
         // Other back ends name the same operators so: the first name of a pair (Plus, Minus, Mul, Div,
         // And, Or, Xor, Equal, NotEqual, Greater, GreaterEqual, Less, LessEqual) and the second one
         // (Add, Sub, Multiplication, Divide, VarBitAnd, VarBitOr, VarBitXor, Eq, Ne, Gt, Ge, Lt, Le),
@@ -135,8 +140,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         TEST_AND_SET = TestAndSet,
         COMPARE_AND_SWAP = CompareAndSwap,
         SEL = Sel,
-        Times = 1100,
-        UnaryMinus,
+        UnaryMinus = 1100,
         NEG,
         Plus_ASSIGN,
         Minus_ASSIGN,
@@ -169,7 +173,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         ELSE,
         ENDCASE,
         // The TriCore back end's names: its comparisons lie in two ranges (Equals..LessEquals and
-        // ULessEquals..UGreaterEquals), which it tests by value.
+        // ULessEquals..UGreaterEquals), which it tests by value (its LessThan, which it reads in its
+        // FPU compare only, is the RX and SH back ends' name of Less, below).
         ACos = Acos,
         ASin = Asin,
         ATan = Atan,
@@ -177,7 +182,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         Neg = NEG,
         Modulo = Mod,
         Equals = 2000,
-        LessThan,
         LessEquals,
         ULessEquals,
         ULessThan,
@@ -235,5 +239,25 @@ namespace _3S.ElreVia.Core.LanguageModel
         BoolAndLogical = AndAssign,
         BoolOrLogical = OrAssign,
         BoolXorLogical = XorAssign,
+        // The RX and SH back ends' names ("x_ex", "cmp_x", "unary_x", "IsX" … are the second name of a pair;
+        // Times, the second name of Mul, is the TI C28x back end's too).
+        none = Jump, add = Plus, add_ex = Add, sub = Minus, sub_ex = Sub, mul = Mul, mul_ex = Multiplication,
+        div = Div, div_ex = Divide, mod = Mod, and = And, and_ex = VarBitAnd, or = Or, or_ex = VarBitOr,
+        xor = Xor, xor_ex = VarBitXor, not = Not, shl = Shl, shr = Shr, rol = Rol, ror = Ror, eq = Equal,
+        eq_ex = Eq, neq = NotEqual, neq_ex = Ne, lt = Less, lt_ex = Lt, gt = Greater, gt_ex = Gt,
+        lte = LessEqual, lte_ex = Le, gte = GreaterEqual, gte_ex = Ge, abs = Abs, min = Min, max = Max,
+        range = Limit, power_2 = Sqrt, power_e = Ln, power_10 = Log, exp = Exp, expt = Expt, sin = Sin,
+        cos = Cos, tan = Tan, asin = Asin, acos = Acos, atan = Atan, trunc_real = Trunc,
+        test_and_set = TestAndSet, exchange2 = ExchangeAndAdd, compare_and_swap = CompareAndSwap,
+        get_time = GetTime, get_ltime = GetLTime, get_ltime2 = GetLTimeEx, plus = Plus, unary_plus = Add,
+        minus = Minus, unary_minus = Sub, times = Mul, times_multime = Multiplication, div_divtime = Divide,
+        cmp_eq = Eq, notEq = NotEqual, cmp_ne = Ne, less = Less, cmp_lt = Lt, lessOrEq = LessEqual,
+        cmp_le = Le, greater = Greater, cmp_gt = Gt, greaterOrEq = GreaterEqual, cmp_ge = Ge, limit = Limit,
+        trunc = Trunc, ln = Ln, log = Log, sqrt = Sqrt, xadd = ExchangeAndAdd, fb_get_time = GetTime,
+        fb_get_ltime = GetLTimeEx, Assign = relocate, EXTENDED = Add, BitAND = VarBitAnd, BitOR = VarBitOr,
+        Times = Multiplication, Complement = Not, GreaterThan = Greater, LessThan = Less,
+        GreaterOrEqualThan = GreaterEqual, LessOrEqualThan = LessEqual, CmpEqual = Eq, CmpNotEqual = Ne,
+        CmpLart = Lt, CmpGart = Gt, CmpLartEqual = Le, CmpGartEqual = Ge, IsEqual = Eq, IsNotEqual = Ne,
+        IsLess = Lt, IsGreater = Gt, IsLessOrEqual = Le, IsGreaterOrEqual = Ge,
     }
 }

@@ -23,5 +23,20 @@ namespace _3S.ElreVia.Core.LanguageModel
         AR = Address,
         dRegister = Data,
         aRegister = Address,
+        // The RX and SH back ends' names.
+        gp = General,
+        INT32 = General,
+        Normal = General,
+        GeneralRegister = General,
+        GENERAL_PURPOSE = General,
+        R = General,
+        Caller = General,
+        Real = FloatingPoint,
+        FloatPointRegister = FloatingPoint,
+        FLOATING_POINT = FloatingPoint,
+        FPR = FloatingPoint,
+        FR = FloatingPoint,
+        RFloat = FloatingPoint,
+        Single = FloatingPoint,
     }
 }

@@ -7,5 +7,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         UNION,
         /// <summary>Comparisons in the POU are signed.</summary>
         CmpSigned,
+        /// <summary>The signature is a union that holds an interface.</summary>
+        INTERFACEUNION,
     }
 }

@@ -128,5 +128,16 @@ namespace _3S.ElreVia.Core.LanguageModel
         I4 = DInt,
         I8 = LInt,
         R8 = LReal,
+        // The RX and SH back ends' names.
+        boolean = Bool, bit = Bit, any8bit = Byte, any16bit = Word, any32bit = DWord, any64bit = LWord,
+        nbit8 = SInt, nbit16 = Int, nbit32 = DInt, lint = LInt, ubit8 = USInt, ubit16 = UInt, ubit32 = UDInt,
+        ulint = ULInt, real = Real, lreal = LReal, instanceof_string = String, wstring = WString, time = Time,
+        date = Date, date_and_time = DateAndTime, time_of_day = TimeOfDay, ltime = LTime, ldate = LDate,
+        ldate_and_time = LDateAndTime, ltime_of_day = LTimeOfDay, enumeration = Enum, pointer = Pointer,
+        users = Void, tcBool = Bool, tcBit = Bit, tcByte = Byte, tcWord = Word, tcDWord = DWord,
+        tcSInt = SInt, tcInt = Int, tcDInt = DInt, tcUSInt = USInt, tcUInt = UInt, tcUDInt = UDInt,
+        tcReal = Real, tcLReal = LReal, tcString = String, tcWString = WString, tcTime = Time, tcDate = Date,
+        tcDateAndTime = DateAndTime, tcTimeOfDay = TimeOfDay, tcEnum = Enum, tcReference = Reference,
+        RefWORD = Reference,
     }
 }
