@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the compile information of one application as its build leaves it.
 // Its data areas are those of the device's memory layout (target settings
-// "memory-layout\areas\<area>\size" and "\flags", the areas in the order the settings name them);
+// "memory-layout\areas\<area>\size" and "\flags", the areas in the order the settings name them,
+// one after another from address 0);
 // each POU compiled for the application (see the runner's compile verb) brings its variables, in
 // the areas the front end placed them, and its code, which follows the code before it in the first
 // area with the Code flag. A variable counts as referenced when a statement of its POU uses it.
@@ -20,11 +21,13 @@ namespace _3S.ElreVia.Host
         public CompileContext(ITargetSettings settings)
         {
             ITargetSectionList areas = settings?.Sections["memory-layout"]?.SubSections["areas"]?.SubSections;
+            int nStartAddress = 0;
             for (int i = 0; i < (areas?.Count ?? 0); i++)
             {
                 ITargetSettingList area = areas[i].Settings;
                 var flags = area["flags"] == null ? DataSegmentFlags.None : (DataSegmentFlags)Enum.Parse(typeof(DataSegmentFlags), area["flags"].DefaultValue.ToString());
-                _areas.Add(new Area(i, area["size"] == null ? 0 : Convert.ToInt32(area["size"].DefaultValue), flags));
+                _areas.Add(new Area(i, area["size"] == null ? 0 : Convert.ToInt32(area["size"].DefaultValue), nStartAddress, flags));
+                nStartAddress += _areas[i].Size;
             }
         }
 
@@ -73,16 +76,19 @@ namespace _3S.ElreVia.Host
 
         private sealed class Area : IArea
         {
-            public Area(int nIndex, int nSize, DataSegmentFlags flags)
+            public Area(int nIndex, int nSize, int nStartAddress, DataSegmentFlags flags)
             {
                 Index = nIndex;
                 Size = nSize;
+                StartAddress = nStartAddress;
                 Flags = flags;
             }
 
             public int Index { get; }
 
             public int Size { get; }
+
+            public int StartAddress { get; }
 
             public DataSegmentFlags Flags { get; }
         }
@@ -137,6 +143,16 @@ namespace _3S.ElreVia.Host
             public IVariable[] AllInputs => new IVariable[0];
 
             public IVariable[] Outputs => new IVariable[0];
+
+            /// <summary>A program's instance is its variables in the data area; the stand-in's functions have no parameters.</summary>
+            public int Size => _pou.IsProgram ? _pou.Variables.Where(v => !v.Location.IsRelativ && v.Location.Area == StPou.DataArea)
+                .Select(v => v.Location.Offset + new RiscCodeAdapter().GetTypeSize(v.Class)).DefaultIfEmpty(0).Max() : 0;
+
+            public int CalleeSize => _pou.FrameSize;
+
+            public int ParentSignatureId => -1;
+
+            public int ScratchSize => _pou.ScratchSize;
 
             public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) => _pou.GetSourcePositionOfBreakpoint(bp);
 

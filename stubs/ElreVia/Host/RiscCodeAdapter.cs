@@ -1,8 +1,12 @@
 // Stand-in for the host platform: the code adapter of the RISC code generator: the sizes and kinds
-// of the IEC types, the commutative operators and their text, unique labels, the POU being
-// compiled and its errors (kept, and added to the message storage as "Build" messages).
+// of the IEC types, the commutative operators and their source texts, the negated comparisons,
+// unique labels, the POU being compiled and its errors (kept, and added to the message storage as
+// "Build" messages), and the memory areas the front end places things in (the data area holds the
+// global data).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
@@ -16,29 +20,6 @@ namespace _3S.ElreVia.Host
         public string POUName { get; set; }
 
         public ICompiledPOU CurrentPOU { get; set; }
-
-        public string GetOperatorText(Operator op)
-        {
-            switch (op)
-            {
-                case Operator.Plus: return "+";
-                case Operator.Minus: return "-";
-                case Operator.Mul: return "*";
-                case Operator.Div: return "/";
-                case Operator.Equal: return "=";
-                case Operator.NotEqual: return "<>";
-                case Operator.Less: return "<";
-                case Operator.Greater: return ">";
-                case Operator.LessEqual: return "<=";
-                case Operator.GreaterEqual: return ">=";
-                case Operator.Mod: return "MOD";
-                case Operator.And: return "AND";
-                case Operator.Or: return "OR";
-                case Operator.Xor: return "XOR";
-                case Operator.Not: return "NOT";
-                default: return Enum.GetName(typeof(Operator), op).ToUpperInvariant();
-            }
-        }
 
         public List<string> Errors { get; } = new List<string>();
 
@@ -100,5 +81,48 @@ namespace _3S.ElreVia.Host
         public bool IsLikeScalar(ICompiledType type) => IsScalar(type.Class);
 
         public string MakeUniqueLabel(string stPrefix) => stPrefix + "_" + ++_nLabels;
+
+        /// <summary>The value's first name (Operator and TypeClass have the aliases of other versions, which ToString may give).</summary>
+        public static string FirstName(Enum value) =>
+            value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).First(f => f.GetValue(null).Equals(value)).Name;
+
+        public string GetOperatorText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.EndWHILE: return "END_WHILE";
+                case Operator.EndFOR: return "END_FOR";
+                case Operator.ENDCASE: return "END_CASE";
+                case Operator.CASEOF: return "OF";
+                default: return StPou.OperatorText(op) ?? Enum.GetName(typeof(Operator), op).ToUpperInvariant();
+            }
+        }
+
+        public Operator NegateCondition(Operator op) => StParseTree.Negated(op) ?? throw new ArgumentException($"{op} is no comparison");
+
+        /// <summary>The areas of StPou's variables and of RiscScope's function slots.</summary>
+        public IArea[] GetAreasRecursive() => new IArea[]
+            { new Area(StPou.DataArea, DataSegmentFlags.Data), new Area(StPou.MemoryArea, DataSegmentFlags.Memory), new Area(RiscScope.FunctionArea, DataSegmentFlags.None) };
+
+        protected sealed class Area : IArea
+        {
+            public Area(int nIndex, DataSegmentFlags flags, int nStartAddress = 0, int nSize = 0)
+            {
+                Index = nIndex;
+                Flags = flags;
+                StartAddress = nStartAddress;
+                Size = nSize;
+            }
+
+            public int Index { get; }
+
+            /// <summary>The bytes of the area; 0 where the adapter does not size it (the RISC code adapter: the data manager of the compile information does).</summary>
+            public int Size { get; }
+
+            /// <summary>0 where the adapter does not place the area (the RISC code adapter: the download relocates the code to it).</summary>
+            public int StartAddress { get; }
+
+            public DataSegmentFlags Flags { get; }
+        }
     }
 }

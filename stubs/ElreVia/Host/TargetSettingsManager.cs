@@ -53,8 +53,10 @@ namespace _3S.ElreVia.Host
 
         public ITargetSettingsCollection Settings => this;
 
-        public IRegisteredTargetSetting GetSetting(string stPath) =>
-            _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : throw new ArgumentException("No registered target setting " + stPath);
+        public IRegisteredTargetSetting GetSetting(string stPath) => GetSetting(stPath, true);
+
+        public IRegisteredTargetSetting GetSetting(string stPath, bool bThrowIfUnknown) =>
+            _registered.TryGetValue(stPath, out RegisteredSetting setting) ? setting : bThrowIfUnknown ? throw new ArgumentException("No registered target setting " + stPath) : (IRegisteredTargetSetting)null;
 
         public IRegisteredTargetSetting RegisterSetting(string stPath, object defaultValue, string stDescription, string stCategory, object minValue, object maxValue) =>
             _registered[stPath] = new RegisteredSetting(stPath, defaultValue);

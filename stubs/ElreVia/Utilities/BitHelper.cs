@@ -8,6 +8,8 @@ namespace _3S.ElreVia.Utilities
 
         public static uint GetBit(uint ui, int nPos) => (ui >> nPos) & 1;
 
+        public static byte GetBit(byte by, int nPos) => (byte)((by >> nPos) & 1);
+
         /// <summary>Sets the nLen bits from bit nPos on to the low bits of uiValue.</summary>
         public static void SetBits(ref uint ui, int nPos, int nLen, uint uiValue) =>
             ui = (ui & ~(Mask(nLen) << nPos)) | ((uiValue & Mask(nLen)) << nPos);
@@ -28,6 +30,10 @@ namespace _3S.ElreVia.Utilities
 
         /// <summary>The 32-bit value of the two halves.</summary>
         public static uint MakeLong(ushort usLow, ushort usHigh) => ((uint)usHigh << 16) | usLow;
+
+        public static ushort LoWord(uint ui) => (ushort)ui;
+
+        public static ushort HiWord(uint ui) => (ushort)(ui >> 16);
 
         private static uint Mask(int nLen) => nLen >= 32 ? uint.MaxValue : (1u << nLen) - 1;
     }

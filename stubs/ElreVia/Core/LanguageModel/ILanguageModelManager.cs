@@ -43,5 +43,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         IPreCompileContext GetPrecompileContext(Guid applicationGuid);
 
+        /// <summary>The expression or statement at the source position (null when there is none there).</summary>
+        IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context);
+
     }
 }

@@ -8,8 +8,5 @@ namespace _3S.ElreVia.Core.LanguageModel
         IList<IRiscCompiledCodeEntry> InstructionList { get; }
 
         IDictionary<string, IRiscLabel> LabelTable { get; }
-
-        /// <summary>Bytes from the end of the entry nFromIndex to the start of the entry nToIndex.</summary>
-        int GetDistance(int nToIndex, int nFromIndex);
     }
 }
