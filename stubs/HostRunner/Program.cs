@@ -27,7 +27,9 @@
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
 //                                          where it has one, and the code its relocater relocates to the data areas'
-//                                          addresses; for an application the POU joins its compile information
+//                                          addresses; for an application the POU joins its compile information;
+//                                          a RISC back end through the RISC front end, a code generator through the code
+//                                          adapter (its listing, code, relocations, breakpoints only)
 //   import-device-description <converter-factory-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
@@ -42,6 +44,8 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list
+//                                          (a system class gives its system instance)
+//   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   install-library <name> [<key>=<value> ...]   installs a library into the library repository, with the values
 //                                          of its project information (a key may name a device: "4096-1000 0001")
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
@@ -57,7 +61,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
@@ -124,6 +127,7 @@ namespace HostRunner
             ComponentManager.Singleton.InitializePlugInCache(null, null, out bool _);
             ComponentManager.Singleton.ActiveProfileName = DefaultProfile;
             ComponentManager.Singleton.CreateSystemInstances(null);
+            SystemInstances.Engine.Initialize();
         }
 
         /// <summary>Runs one verb; false for an unknown verb.</summary>
@@ -217,6 +221,9 @@ namespace HostRunner
                     break;
                 case "call":
                     Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
+                case "oem-value":
+                    OemValue(a[0] == "-" ? null : a[0], a[1]);
                     break;
                 case "install-library":
                     new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));
@@ -347,22 +354,8 @@ namespace HostRunner
 
         private static void OpenProject(string file)
         {
-            XDocument doc = XDocument.Load(file);
-            string path = Path.GetFullPath(file);
-            IProject project = SystemInstances.Engine.Projects.CreateProject(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path), new[] { ProjectAttributes.Primary });
-            int count = 0;
-            void AddObjects(Guid parent, XElement element)
-            {
-                foreach (XElement child in element.Elements("Object"))
-                {
-                    var obj = (IObject)ObjectArchive.Read(child);
-                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
-                    count++;
-                    AddObjects(guid, child);
-                }
-            }
-            AddObjects(Guid.Empty, doc.Root);
-            Console.WriteLine($"opened {file}: {count} objects");
+            IProject project = SystemInstances.Engine.Projects.OpenProject(file, ProjectAttributes.Primary);
+            Console.WriteLine($"opened {file}: {SystemInstances.ObjectMgr.GetAllObjects(project.Handle).Count()} objects");
         }
 
         private static void Create(Guid typeGuid, IEnumerable<string> values)
@@ -425,8 +418,28 @@ namespace HostRunner
             IMetaObject device = bApplication ? Resolve(new ObjectManagerUtilities().FindOwningObject(Project, target.ObjectGuid, typeof(IDeviceObject))) : target;
             IDeviceIdentification deviceId = ((IDeviceObject)device?.Object)?.DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.CreateInstance<IRiscBackEnd>(backEndType), settings);
             StPou pou = StPou.Parse(File.ReadAllText(file));
+            object component = ComponentManager.Singleton.CreateInstance<object>(backEndType);
+            if (component is ICodegenerator codegen)
+            {
+                // A code generator that walks the parse tree itself, through the code adapter.
+                var adapter = new CodeAdapter(codegen, settings);
+                ICompiledCode4 compiled = adapter.Compile(pou);
+                if (compiled == null)
+                    throw new InvalidOperationException($"{pou.Name}: {adapter.Errors.Count} error(s): {string.Join("; ", adapter.Errors)}");
+                var placed = adapter.Breakpoints.Where(b => b.Offset >= 0).ToList();
+                Console.WriteLine($"{pou.Name}: {compiled.CodeSize} bytes, {compiled.RelocationList.Count} relocation(s), {placed.Count} breakpoint(s)");
+                compiled.GenerateDisassembly(Console.Out);
+                var bytes = new MemoryStream();
+                compiled.GetCode(new BinaryWriter(bytes));
+                Console.WriteLine("code: " + BitConverter.ToString(bytes.ToArray()).Replace('-', ' '));
+                for (int i = 0; i < compiled.RelocationList.Count; i++)
+                    Console.WriteLine($"relocation: area {compiled.RelocationList[i].Key} at {compiled.RelocationList[i].Value:X4}");
+                foreach (var breakpoint in placed)
+                    Console.WriteLine($"breakpoint at {breakpoint.Offset:X4}, next {string.Join(" ", breakpoint.Successors.Select(o => o.ToString("X4")))}: {breakpoint.Expression}");
+                return;
+            }
+            var frontEnd = new RiscFrontEnd((IRiscBackEnd)component, settings);
             RiscCompiledCode code = frontEnd.Compile(pou);
             if (code == null)
                 throw new InvalidOperationException($"{pou.Name}: {frontEnd.Adapter.Errors.Count} error(s): {string.Join("; ", frontEnd.Adapter.Errors)}");
@@ -564,6 +577,14 @@ namespace HostRunner
             watch.Release();
         }
 
+        /// <summary>As the host asks for a product customization: whether a value is there, and the value.</summary>
+        private static void OemValue(string stSection, string stKey)
+        {
+            IOEMCustomization customization = ((IEngine10)SystemInstances.Engine).OEMCustomization;
+            string name = (stSection == null ? string.Empty : stSection + "/") + stKey;
+            Console.WriteLine(customization.HasValue(stSection, stKey) ? $"{name} = {Format(customization.GetValue(stSection, stKey), 1)}" : $"{name}: no value");
+        }
+
         private static object s_lastObject;
         private static object s_lastResult;
         private static readonly Dictionary<string, object> s_kept = new Dictionary<string, object>();
@@ -582,7 +603,7 @@ namespace HostRunner
             if (stKeepAs != null)
                 stTarget = stTarget.Substring(stKeepAs.Length + 1);
             object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
-                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.CreateInstance(new Guid(stTarget));
+                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
             object result = method != null

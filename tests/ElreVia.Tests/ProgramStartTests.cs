@@ -80,12 +80,24 @@ namespace ElreVia.Tests
         [Fact]
         public void NoUiStartSendsEngineMessagesToTheConsole()
         {
-            // The program's start makes a host of its own; the fixture's host is put back at the end, as the
-            // parts' system instances of the first start keep to it.
-            ComponentManager host = ComponentManager.Singleton;
             Type elreVia = Program.GetType("FenveZa.MachineControlStudio.ElreVia", true);
             object start = Activator.CreateInstance(elreVia, true);
             var cmdLine = new CommandLine(new[] { "--noUI", "--profile=" + HostRunner.Program.DefaultProfile });
+            // The start makes a second host in this process; the parts' caches of the host's services
+            // (filled when the first host started) belong to the first, so it is the host again afterwards.
+            ComponentManager host = ComponentManager.Singleton;
+            try
+            {
+                NoUiStart(elreVia, start, cmdLine);
+            }
+            finally
+            {
+                typeof(ComponentManager).GetProperty(nameof(ComponentManager.Singleton)).SetValue(null, host);
+            }
+        }
+
+        private static void NoUiStart(Type elreVia, object start, CommandLine cmdLine)
+        {
             Run(string.Empty, () => elreVia.GetMethod("RunNoUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(start, new object[] { cmdLine, false, false }), out _, out _);
 
             Assert.Equal("FenveZa.MachineControlStudio.Messages.ConsoleMessageService", SystemInstances.Engine.MessageService.GetType().FullName);
@@ -99,7 +111,6 @@ namespace ElreVia.Tests
             Assert.Equal("printed by a script" + Environment.NewLine, stdout);
             Assert.Contains("Build: Warning: unused variable", stderr);
             Assert.Contains("Error: broken", stderr);
-            typeof(ComponentManager).GetProperty(nameof(ComponentManager.Singleton)).SetValue(null, host);
         }
 
         [Fact]

@@ -10,12 +10,15 @@ namespace _3S.ElreVia.Core
 
         public System.Guid CommandGuid { get; }
 
-        public CommandExecutingEventArgs(System.Guid commandGuid, string[] batchArguments) : this(commandGuid)
+        public CommandExecutingEventArgs(System.Guid commandGuid, Commands.ICommand command, string[] batchArguments)
+            : this(commandGuid)
         {
+            Command = command;
             BatchArguments = batchArguments;
         }
 
-        /// <summary>The arguments the command runs with (its batch arguments).</summary>
+        public Commands.ICommand Command { get; }
+
         public string[] BatchArguments { get; } = new string[0];
 
         /// <summary>A handler stops the command; the host throws the exception given.</summary>

@@ -1,11 +1,9 @@
-// Stand-in for the host platform: a connector of a device that is an object of its own in the project tree.
+// Stand-in for the host platform: a connector that stands in the project tree as an object of its own.
 using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.DeviceObject
 {
-    public interface IExplicitConnector : IObject
+    public interface IExplicitConnector : IConnector, IObject
     {
-        /// <summary>The interface the connector offers (e.g. a PLCopen axis pool).</summary>
-        string Interface { get; }
     }
 }

@@ -32,7 +32,7 @@ namespace _3S.ElreVia.Host
         /// command's exception. The exception is told to CommandRaisedException before it leaves.</summary>
         private void Run(Guid commandGuid, ICommand command, string[] arguments)
         {
-            var executing = new CommandExecutingEventArgs(commandGuid, arguments);
+            var executing = new CommandExecutingEventArgs(commandGuid, command, arguments);
             CommandExecuting?.Invoke(this, executing);
             try
             {
@@ -47,8 +47,13 @@ namespace _3S.ElreVia.Host
             }
             finally
             {
-                CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid));
+                CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid, command, arguments));
             }
         }
+
+        /// <summary>Runs this command object (of the type guid) with the batch arguments, as --executecommand does.</summary>
+        public void ExecuteCommand(Guid commandGuid, ICommand command, string[] arguments) => Run(commandGuid, command, arguments ?? new string[0]);
+
+        public ICommand GetCommand(Guid commandGuid) => ComponentManager.Singleton.TryCreateInstance<ICommand>(commandGuid);
     }
 }

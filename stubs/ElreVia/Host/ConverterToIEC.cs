@@ -55,9 +55,7 @@ namespace _3S.ElreVia.Host
 
         public string GetSingleByteString(string stValue) => "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 
-        /// <summary>The type's IEC name: the value's name, upper case (of its spellings, not the "t_" ones).</summary>
-        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" :
-            Enum.GetNames(typeof(TypeClass)).Where(n => !n.StartsWith("t_") && (TypeClass)Enum.Parse(typeof(TypeClass), n) == typeClass)
-                .Select(n => n.ToUpperInvariant()).OrderBy(n => n, StringComparer.Ordinal).First() + "#";
+        /// <summary>The type's IEC name: the value's first name, upper case (not one of its aliases).</summary>
+        private string Prefix(TypeClass typeClass) => _bWithoutTypePrefix ? "" : RiscCodeAdapter.FirstName(typeClass).ToUpperInvariant() + "#";
     }
 }

@@ -52,6 +52,13 @@ namespace _3S.ElreVia.Host
 
         public IConverterFromIEC GetConverterFromIEC() => new ConverterFromIEC();
 
+        /// <summary>The stand-in's source positions are lines of POUs compiled from their text: the statement that starts there.</summary>
+        public IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context)
+        {
+            context = null;
+            return position is StPou.SourcePosition line ? line.Pou.FindStatement(line.Line) : null;
+        }
+
         public void Compile(Guid applicationGuid)
         {
             BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
@@ -166,6 +173,11 @@ namespace _3S.ElreVia.Host
         {
             BeforeClearAll?.Invoke(this, EventArgs.Empty);
             _contexts.Clear();
+        }
+
+        /// <summary>The stand-in keeps no download context (every download is a full one), so there is nothing to forget.</summary>
+        public void ClearDownloadContext(Guid applicationGuid)
+        {
         }
     }
 }

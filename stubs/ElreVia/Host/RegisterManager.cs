@@ -67,7 +67,7 @@ namespace _3S.ElreVia.Host
         public IRegister NextRegister { get; set; }
 
         /// <summary>The registers the clone ever used count as ever used here too (their values are saved in this level's code).</summary>
-        public void RemoveClone(IRegisterManager2 clone)
+        public void RemoveClone(IRegisterManager clone)
         {
             foreach (Register register in ((RegisterManager)clone)._pool.Where(r => r.EverUsed))
                 _pool.Where(r => r.Num == register.Num && r.Type == register.Type).ToList().ForEach(r => r.EverUsed = true);

@@ -1,16 +1,20 @@
 // Stand-in for the host platform: a POU in a small part of Structured Text, parsed and typed as the
 // compiler's front end hands it to code generation. The part: "PROGRAM name" (variables in the
 // data area; its code is a system entry) or "FUNCTION name : type" (variables in the frame), VAR
-// blocks of elementary types up to 32 bits ("x AT %MB<n> : type" places x at byte n of the memory area),
-// assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD, NOT,
-// parentheses, numbers (16#.. too), TRUE and FALSE. A binary operator works in the larger of its
-// operands' types (a number takes the other's, a REAL's value being the bits of the real); a
-// comparison gives BOOL.
+// blocks of elementary types up to 32 bits and STRING ("x AT %MB<n> : type" places x at byte n of the
+// memory area), assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD,
+// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string. A
+// binary operator works in the larger of its operands' types (a number takes the other's); a
+// comparison gives BOOL. For a code generator that walks the parse tree itself, ParseTree is the POU
+// in the compiler's tree form (StParseTree); what it generates is left in the POU (CompiledCode,
+// CodeGeneratorStackSize).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
@@ -19,9 +23,9 @@ namespace _3S.ElreVia.Host
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
 
-        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|(?<t>16#[0-9A-Fa-f_]+|\d+|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
+        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|(?<t>16#[0-9A-Fa-f_]+|\d+|'[^']*'|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
         private static readonly TypeClass[] s_types = { TypeClass.Bool, TypeClass.Byte, TypeClass.Word, TypeClass.DWord, TypeClass.SInt,
-            TypeClass.Int, TypeClass.DInt, TypeClass.USInt, TypeClass.UInt, TypeClass.UDInt, TypeClass.Real };
+            TypeClass.Int, TypeClass.DInt, TypeClass.USInt, TypeClass.UInt, TypeClass.UDInt, TypeClass.Real, TypeClass.String };
         private static readonly RiscCodeAdapter s_adapter = new RiscCodeAdapter();
 
         private readonly List<KeyValuePair<string, int>> _tokens = new List<KeyValuePair<string, int>>();
@@ -31,8 +35,21 @@ namespace _3S.ElreVia.Host
 
         public string Name { get; }
 
-        /// <summary>The stand-in's POUs are compiled straight from their text: there is no parse tree.</summary>
-        public IStatement ParseTree => null;
+        private IStatement _parseTree;
+
+        public IStatement ParseTree => _parseTree ?? (_parseTree = StParseTree.Build(this));
+
+        /// <summary>The stand-in's scope holds no signatures of POUs: the POU has none.</summary>
+        public int SignatureId => -1;
+
+        public int ScratchSize => 0;
+
+        public bool GetFlag(CompiledPOUFlags flag) => false;
+
+        public int CodeGeneratorStackSize { get; set; }
+
+        /// <summary>The POU's code, once the front end has compiled it.</summary>
+        public ICompiledCode CompiledCode { get; set; }
 
         public bool IsProgram { get; }
 
@@ -42,11 +59,6 @@ namespace _3S.ElreVia.Host
         public List<Variable> Variables { get; } = new List<Variable>();
 
         public List<Statement> Statements { get; } = new List<Statement>();
-
-        /// <summary>The stand-in's scope holds no signatures of POUs.</summary>
-        public int SignatureId => -1;
-
-        public int CodeGeneratorStackSize { get; set; }
 
         public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) =>
             ((RiscCompiledCode.Breakpoint)bp).Expression is Statement statement ? new SourcePosition(this, statement.Line) : null;
@@ -170,6 +182,20 @@ namespace _3S.ElreVia.Host
             new[] { Operator.Equal, Operator.NotEqual, Operator.Less, Operator.Greater, Operator.LessEqual, Operator.GreaterEqual },
             new[] { Operator.Plus, Operator.Minus }, new[] { Operator.Mul, Operator.Div, Operator.Mod } };
 
+        /// <summary>The operator as the source writes it.</summary>
+        public static string OperatorText(Operator op)
+        {
+            if (op == Operator.Not)
+                return "NOT";
+            for (int level = 0; level < s_operators.Length; level++)
+            {
+                int i = Array.IndexOf(s_operators[level], op);
+                if (i >= 0)
+                    return s_levels[level][i];
+            }
+            return null;
+        }
+
         private Node Binary(int nLevel)
         {
             if (nLevel == s_levels.Length)
@@ -202,21 +228,16 @@ namespace _3S.ElreVia.Host
             string token = Next();
             if (string.Equals(token, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(token, "FALSE", StringComparison.OrdinalIgnoreCase))
                 return new Node(token.Length == 4 ? 1 : 0, TypeClass.Bool);
+            if (token[0] == '\'')
+                return new Node(token.Substring(1, token.Length - 2));
             if (char.IsDigit(token[0]))
                 return new Node(token.StartsWith("16#") ? Convert.ToInt64(token.Substring(3).Replace("_", ""), 16) : long.Parse(token), TypeClass.DInt);
             _pos--;
             return new Node(Find(Identifier()));
         }
 
-        /// <summary>A number takes the type it is used with; as a REAL its value is the bits of the real.</summary>
-        private static Node Typed(Node node, TypeClass tc)
-        {
-            if (!node.IsLiteral)
-                return node;
-            if (tc == TypeClass.Real && node.Class != tc)
-                return new Node(BitConverter.ToInt32(BitConverter.GetBytes((float)node.Value), 0), tc);
-            return new Node(node.Value, tc);
-        }
+        /// <summary>A number takes the type it is used with (a string literal keeps its own).</summary>
+        private static Node Typed(Node node, TypeClass tc) => node.IsLiteral && node.Text == null ? new Node(node.Value, tc) : node;
 
         private TypeClass Type()
         {
@@ -294,17 +315,31 @@ namespace _3S.ElreVia.Host
 
             public List<Statement> Else { get; set; }
 
+            public void AddError(string stError) => StPou.AddError(stError);
+
             public override string ToString() => Text;
         }
 
+        /// <summary>A compile error at a node goes to the message storage as the compiler's messages do.</summary>
+        internal static void AddError(string stError) =>
+            SystemInstances.MessageStorage?.AddMessage(new CompilerMessageCategory(), new CompilerMessage(Severity.Error, stError));
+
         /// <summary>An expression: a number, a variable or an operator with its operands.</summary>
-        public sealed class Node : IOperatorExpression
+        public sealed class Node : IOperatorExpression, ILiteralExpression, IVariableExpression
         {
             public Node(long lValue, TypeClass tc)
             {
                 IsLiteral = true;
                 Value = lValue;
                 Class = tc;
+                Operands = new IExpression[0];
+            }
+
+            public Node(string stText)
+            {
+                IsLiteral = true;
+                Text = stText;
+                Class = TypeClass.String;
                 Operands = new IExpression[0];
             }
 
@@ -326,6 +361,9 @@ namespace _3S.ElreVia.Host
 
             public long Value { get; }
 
+            /// <summary>The text of a string literal.</summary>
+            public string Text { get; }
+
             public Variable Variable { get; }
 
             public TypeClass Class { get; }
@@ -337,6 +375,55 @@ namespace _3S.ElreVia.Host
             public ICompiledType Type => new CompiledType(Class);
 
             public IDataLocation DataLocation(IScope scope) => Variable?.Location;
+
+            public ILiteralValue LiteralValue => IsLiteral ? new Literal(Value, Class) : null;
+
+            public ILiteralValue Literal(IScope scope) => LiteralValue;
+
+            /// <summary>The stand-in's POUs have no scratch area: no intermediate result lies in the frame.</summary>
+            public int ScratchOffset => 0;
+
+            public void AddError(string stError) => StPou.AddError(stError);
+
+            public override string ToString()
+            {
+                if (IsLiteral)
+                    return Class == TypeClass.Bool ? (Value != 0 ? "TRUE" : "FALSE") : Value.ToString();
+                if (Variable != null)
+                    return Variable.Name;
+                if (Operands.Length == 1)
+                    return $"{OperatorText(Code)} {Inner(0)}";
+                return $"{Inner(0)} {OperatorText(Code)} {Inner(1)}";
+            }
+
+            private string Inner(int i) => Operands[i] is Node node && node.Operands.Length > 0 ? $"({node})" : Operands[i].ToString();
+        }
+
+        /// <summary>A number as the code generator reads it: BOOL, signed, unsigned or (for REAL) a float.</summary>
+        public sealed class Literal : ILiteralValue
+        {
+            private readonly long _lValue;
+            private readonly TypeClass _tc;
+
+            public Literal(long lValue, TypeClass tc)
+            {
+                _lValue = lValue;
+                _tc = tc;
+            }
+
+            public KindOfLiteral KindOf => _tc == TypeClass.Bool ? KindOfLiteral.Bool
+                : s_adapter.IsReal(_tc) ? KindOfLiteral.Float
+                : s_adapter.IsSigned(_tc) ? KindOfLiteral.Signed : KindOfLiteral.Unsigned;
+
+            public bool Bool => _lValue != 0;
+
+            public long SignedLong => _lValue;
+
+            public ulong UnsignedLong => (ulong)_lValue;
+
+            public double Float => _lValue;
+
+            public string String => null;
         }
 
         public sealed class CompiledType : IType

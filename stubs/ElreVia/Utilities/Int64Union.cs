@@ -12,6 +12,7 @@ namespace _3S.ElreVia.Utilities
         [FieldOffset(0)] public double m_double;
         [FieldOffset(0)] public float m_float;
         [FieldOffset(0)] public int m_int0;
+        [FieldOffset(4)] public int m_int1;
         [FieldOffset(0)] public uint m_uint0;
         [FieldOffset(4)] public uint m_uint1;
         [FieldOffset(0)] public byte m_byte0;

@@ -93,7 +93,19 @@ namespace _3S.ElreVia.Core.Components
             }
             AllSystemInstancesCreated = true;
             foreach (Type type in types)
-                (GetOrCreateSystemInstance(type) as ISystemInstanceRequiresInitialization)?.OnAllSystemInstancesAvailable();
+            {
+                // A system instance whose initialisation fails is reported (error output and
+                // UnhandledException); the others are still initialised.
+                try
+                {
+                    (GetOrCreateSystemInstance(type) as ISystemInstanceRequiresInitialization)?.OnAllSystemInstancesAvailable();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine($"{type.FullName}: initialisation failed: {e.Message}");
+                    NotifyUnhandledException(new UnhandledExceptionEventArgs(e, false));
+                }
+            }
         }
 
         public object CreateInstance(Guid typeGuid)
@@ -144,6 +156,13 @@ namespace _3S.ElreVia.Core.Components
             Type type = FindSystemType(typeof(T));
             lock (_systemInstances)
                 return type != null && _systemInstances.ContainsKey(type);
+        }
+
+        /// <summary>The component of the type guid: the system instance of a system class, else a new one.</summary>
+        public object GetSystemInstanceOrCreate(Guid typeGuid)
+        {
+            Type type = GetPlugInType(typeGuid, true);
+            return type.IsDefined(typeof(SystemInterfaceAttribute), false) ? GetOrCreateSystemInstance(type) : CreateInstance(typeGuid);
         }
 
         public void NotifyUnhandledException(UnhandledExceptionEventArgs e) => UnhandledException?.Invoke(this, e);

@@ -120,6 +120,22 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string uint64_limit = "uint64_limit";
         public const string real32_to_string = "real32_to_string";
         public const string real32_to_wstring = "real32_to_wstring";
+        public const string int64_eq = "int64_eq";
+        public const string int64_ge = "int64_ge";
+        public const string int64_gt = "int64_gt";
+        public const string int64_le = "int64_le";
+        public const string int64_lt = "int64_lt";
+        public const string int64_ne = "int64_ne";
+        public const string uint64_and = "uint64_and";
+        public const string uint64_eq = "uint64_eq";
+        public const string uint64_ge = "uint64_ge";
+        public const string uint64_gt = "uint64_gt";
+        public const string uint64_le = "uint64_le";
+        public const string uint64_lt = "uint64_lt";
+        public const string uint64_ne = "uint64_ne";
+        public const string uint64_not = "uint64_not";
+        public const string uint64_or = "uint64_or";
+        public const string uint64_xor = "uint64_xor";
 
         // The target settings the code generators read.
         public const string TRG_MOTOROLABYTEORDER = @"memory-layout\motorola-byteorder";
@@ -130,6 +146,12 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string TRG_RESERVED_REGISTERS = @"codegenerator\reserved-registers";
         public const string TRG_LOAD_STORE_REGISTER_EXCLUSIVE = @"codegenerator\load-store-register-exclusive";
         public const string TRG_GENERATE_DIV = @"codegenerator\generate-div";
+        /// <summary>Global data is addressed through the data page register (TI C28x).</summary>
+        public const string TRG_DP_REGISTER_ADDRESSING = @"codegenerator\dp_register_addressing";
+        /// <summary>A division by zero traps (TriCore).</summary>
+        public const string TRG_GENERATE_TRAP_FOR_DIV_BY_ZERO = @"codegenerator\generate_trap_for_div_by_zero";
+        public const string TRG_BREAKPOINT_SIZE = @"codegenerator\breakpoint-size";
+        public const string TRG_RTS_GLOBALDATAPOINTER_AREA = @"codegenerator\rts-globaldatapointer-area";
 
         /// <summary>The word that marks a call's frame on the stack for the exception handling.</summary>
         public const uint STACKMARKER32 = 0xAFFEAFFE;

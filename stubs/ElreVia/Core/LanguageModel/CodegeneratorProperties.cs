@@ -12,5 +12,17 @@ namespace _3S.ElreVia.Core.LanguageModel
         CDeclSupported,
         cgpCompiledROM,
         cgpIsDebuggingSupported,
+        /// <summary>The code does not depend on the POU's source language.</summary>
+        LangindependentCode,
+        /// <summary>The code generator needs the names of traced variables.</summary>
+        NeedsTraceName,
+        /// <summary>The caller clears the stack after a function call.</summary>
+        NeedClearStackAfterFunctionCall,
+        /// <summary>The back end places constants in a buffer of the code.</summary>
+        CONSTBUFFER,
+        /// <summary>The back end addresses the application's areas.</summary>
+        AREAS,
+        /// <summary>The back end does not check array bounds itself.</summary>
+        DisallowCheckArrayBounds,
     }
 }

@@ -33,5 +33,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The operator as the language writes it (for messages).</summary>
         string GetOperatorText(Operator op);
+
+        /// <summary>The comparison that holds when the operator's does not (Less for GreaterEqual, …).</summary>
+        Operator NegateCondition(Operator op);
     }
 }

@@ -8,5 +8,13 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Where the expression's data lies; null when it has none.</summary>
         IDataLocation DataLocation(IScope scope);
+
+        bool IsLiteral { get; }
+
+        /// <summary>The value of a literal expression.</summary>
+        ILiteralValue Literal(IScope scope);
+
+        /// <summary>The offset of the expression's intermediate result in the frame's scratch area.</summary>
+        int ScratchOffset { get; }
     }
 }

@@ -6,10 +6,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The register of the pool with this number and type; null when the pool has none.</summary>
         IRegister GetRegister(uint uiNum, RegisterType type);
 
-        /// <summary>Two registers of the type, the second as the first one's PartnerReg (bEvenOdd as in AllocateRegisterPair).</summary>
-        IRegister AllocateRegisterPair(RegisterType type, bool bEvenOdd);
-
         /// <summary>Takes back what the clone (a register level above this one) used.</summary>
-        void RemoveClone(IRegisterManager2 clone);
+        void RemoveClone(IRegisterManager clone);
     }
 }

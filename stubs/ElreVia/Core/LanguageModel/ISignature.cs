@@ -31,5 +31,13 @@ namespace _3S.ElreVia.Core.LanguageModel
         IVariable[] Outputs { get; }
 
         bool GetFlag(SignatureFlag flag);
+
+        /// <summary>The bytes of the instance (or of a function's parameters).</summary>
+        int Size { get; }
+
+        /// <summary>The bytes of the frame's callee area (the locals).</summary>
+        int CalleeSize { get; }
+
+        int ParentSignatureId { get; }
     }
 }

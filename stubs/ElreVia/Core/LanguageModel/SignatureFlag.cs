@@ -5,5 +5,9 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         Executable,
         UNION,
+        /// <summary>Comparisons in the POU are signed.</summary>
+        CmpSigned,
+        /// <summary>The signature is a union that holds an interface.</summary>
+        INTERFACEUNION,
     }
 }
