@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 TypeClass type = default(TypeClass);
                 // The converter is used only to prove the text is a valid IEC integer. The parsed
                 // value is discarded.
-                converter.GetInteger(tbID.Text, ref value, ref type);
+                converter.GetInteger(tbID.Text, out value, out type);
                 epID.SetError(tbID, null);
             }
             catch

@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion {
 	using System;
 	using System.Collections.Generic;
-	using PELTELOR.ElreVia.DeviceObject;
+	using _3S.ElreVia.DeviceObject;
 
 	internal class CANSupportedLogicalProfiles
 	{

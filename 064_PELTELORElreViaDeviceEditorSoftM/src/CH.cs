@@ -4,14 +4,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using PELTELOR.ElreVia;
-	using PELTELOR.ElreVia.DeviceObject;
-	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.Views;
-	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.NavigatorControl;
-	using PELTELOR.ElreVia.SoftMotion;
+	using _3S.ElreVia;
+	using _3S.ElreVia.DeviceObject;
+	using _3S.ElreVia.Core.Objects;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.Views;
+	using _3S.ElreVia.Utilities;
+	using _3S.ElreVia.NavigatorControl;
+	using _3S.ElreVia.SoftMotion;
 	
 	/// <summary>
 	/// Static helpers for the SoftMotion device editor: finding the selected device in the project

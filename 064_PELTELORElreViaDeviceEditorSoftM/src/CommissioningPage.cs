@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		{
 			object obj = (object)null;
 			TypeClass typeClass = default(TypeClass);
-			APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s, ref obj, ref typeClass);
+			APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s, out obj, out typeClass);
 			ushort result;
 			if (!ushort.TryParse(obj.ToString(), out result))
 			{
@@ -348,9 +348,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 			int num2 = 0;
 			try
 			{
-				converterFromIEC.GetInteger(sIndex, ref obj, ref typeClass);
+				converterFromIEC.GetInteger(sIndex, out obj, out typeClass);
 				num = int.Parse(obj.ToString());
-				converterFromIEC.GetInteger(sSubindex, ref obj, ref typeClass);
+				converterFromIEC.GetInteger(sSubindex, out obj, out typeClass);
 				num2 = int.Parse(obj.ToString());
 			}
 			catch
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 			int num = 0;
 			try
 			{
-				converterFromIEC.GetInteger(sIndex, ref obj, ref typeClass);
+				converterFromIEC.GetInteger(sIndex, out obj, out typeClass);
 				num = int.Parse(obj.ToString());
 			}
 			catch
@@ -399,9 +399,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 				IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 				object obj = null;
 				TypeClass typeClass = default(TypeClass);
-				converterFromIEC.GetInteger(sModul, ref obj, ref typeClass);
+				converterFromIEC.GetInteger(sModul, out obj, out typeClass);
 				num = ushort.Parse(obj.ToString());
-				converterFromIEC.GetInteger(sParameter, ref obj, ref typeClass);
+				converterFromIEC.GetInteger(sParameter, out obj, out typeClass);
 				num2 = ushort.Parse(obj.ToString());
 			}
 			catch

@@ -2,7 +2,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion {
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;
-	using PELTELOR.ElreVia.DeviceObject;
+	using _3S.ElreVia.DeviceObject;
 
 	/// <summary>
 	/// Mailbox capabilities read from the first child connector of an EtherCAT slave.

@@ -1,16 +1,16 @@
 using System;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.MessageService;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.EngineConnection;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.SoftMotion;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.MessageService;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.EngineConnection;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.SoftMotion;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

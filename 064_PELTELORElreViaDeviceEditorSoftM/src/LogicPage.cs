@@ -1,10 +1,10 @@
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
-	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.LanguageModel;
-	using PELTELOR.ElreVia.Core.Online;
-	using PELTELOR.ElreVia.Core.OnlineHelp;
-	using PELTELOR.ElreVia.DeviceObject;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.Online;
+	using _3S.ElreVia.Core.OnlineHelp;
+	using _3S.ElreVia.DeviceObject;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.Core.Engineering;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LazyLoading;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.LanguageModel;
-using PELTELOR.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Engineering;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LazyLoading;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.LanguageModel;
+using _3S.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

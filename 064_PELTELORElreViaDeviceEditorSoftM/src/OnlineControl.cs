@@ -4,9 +4,9 @@ using System.Windows.Forms;
 using System.Data;
 using System.Drawing;
 using System.ComponentModel;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
             varNameAndCallback.Add(Tuple.Create<string, OnlineVarRefEventHandler>("uiDriveInterfaceError", OnDriveInterfaceErrorChanged));
             varNameAndCallback.Add(Tuple.Create<string, OnlineVarRefEventHandler>("strDriveInterfaceError", OnDriveInterfaceErrorStrChanged));
 
-            DeviceObject.IDeviceObject axisDev = this.m_smc.GetDevice(false);
+            _3S.ElreVia.DeviceObject.IDeviceObject axisDev = this.m_smc.GetDevice(false);
             // Watches are made only when an axis device exists and the application guid is not
             // empty. Otherwise the list stays empty and the text boxes keep their old text.
             if (axisDev != null && this.m_smc.GetAppGuid() != Guid.Empty)

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		{
 			object oValue = null;
 			TypeClass typeClass = default(TypeClass);
-			s_convFromIEC.GetInteger(stParamVal, ref oValue, ref typeClass);
+			s_convFromIEC.GetInteger(stParamVal, out oValue, out typeClass);
 			// The IEC integer string is converted to an object and parsed again as int. A value
 			// outside the int range makes int.Parse throw.
 			return int.Parse(oValue.ToString());

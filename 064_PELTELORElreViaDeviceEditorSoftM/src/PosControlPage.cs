@@ -5,17 +5,17 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Globalization;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.ElreViaPluginIntegration;
-using PELTELOR.ElreVia.Core.CmdMgmt;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Menu;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.ElreViaPluginIntegration;
+using _3S.ElreVia.Core.CmdMgmt;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Menu;
 
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.LanguageModel;
 
 
 using System.Drawing.Printing;
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
             // shared by all three checks.
             try
 			{
-                conv.GetInteger(tbMinOutVelInt.Text, ref value, ref type);
+                conv.GetInteger(tbMinOutVelInt.Text, out value, out type);
 				epMinOutVelInt.SetError(tbMinOutVelInt, null);
 			}
 			catch
@@ -247,7 +247,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 			}
 			try
 			{
-                conv.GetInteger(tbZeroOutVelInt.Text, ref value, ref type);
+                conv.GetInteger(tbZeroOutVelInt.Text, out value, out type);
                 epZeroOutVelInt.SetError(tbZeroOutVelInt, null);
 			}
 			catch
@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 			}
 			try
 			{
-                conv.GetInteger(tbMaxOutVelInt.Text, ref value, ref type);
+                conv.GetInteger(tbMaxOutVelInt.Text, out value, out type);
                 epMaxOutVelInt.SetError(tbMaxOutVelInt, null);
 			}
 			catch

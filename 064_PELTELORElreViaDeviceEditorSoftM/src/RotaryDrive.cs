@@ -1,11 +1,11 @@
-using PELTELOR.ElreVia.ElreViaPluginIntegration;
+using _3S.ElreVia.ElreViaPluginIntegration;
 
 using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -3,31 +3,31 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Resources;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Threading;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.AddOnRegistry;
-using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.Engine.NewOnlineDialog;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Logging;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Reporter;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.XmlExtensions;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Threading;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.AddOnRegistry;
+using _3S.ElreVia.Core.Engine;
+using _3S.ElreVia.Core.Engine.NewOnlineDialog;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.Core.Logging;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Reporter;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Utilities.XmlExtensions;
 
-using PELTELOR.ElreVia.UndoManager;
+using _3S.ElreVia.UndoManager;
 
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.Compiler;
-using PELTELOR.ElreVia.DeviceObject.Prototypes;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject.Compiler;
+using _3S.ElreVia.DeviceObject.Prototypes;
 
-using PELTELOR.Components.ElreVia.LibraryManager;
+using _3S.Components.ElreVia.LibraryManager;
 
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceEditorEthercat;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceEditorEthercat;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -1,7 +1,7 @@
 using System;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.OnlineHelp;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -449,7 +449,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 
 		// PARAMETER IDENTIFICATION ------------------------------------------------------------------
 		// GUID of SoftMotion PlugIn
-		public static readonly Guid PLUGIN_GUID = PELTELOR.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(System.Reflection.Assembly.GetExecutingAssembly()).Guid;
+		public static readonly Guid PLUGIN_GUID = _3S.ElreVia.Core.Components.PlugInGuidAttribute.FromAssembly(System.Reflection.Assembly.GetExecutingAssembly()).Guid;
 
 		// Identification of "HiddenOnlineConfigModeApp"
 		public static readonly string HIDDENONLINECONFIGAPPLICATION = "HiddenOnlineConfigModeApp";

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -6,25 +6,25 @@ using System.IO;
 using System.Xml;
 
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.MessageService;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Core.MessageService;
 
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.EngineConnection;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.EngineConnection;
+using _3S.ElreVia.Utilities;
 
 
-using PELTELOR.ElreVia.DeviceObject.MappingEditor;
-using PELTELOR.ElreVia.DeviceObject.CustomParameter;
-using PELTELOR.ElreVia.SoftMotion;
+using _3S.ElreVia.DeviceObject.MappingEditor;
+using _3S.ElreVia.DeviceObject.CustomParameter;
+using _3S.ElreVia.SoftMotion;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		protected UserControl _control = null;
 
 		private List<ISMEditorPage> _pages = null;
-		protected DeviceConnectionState _dcs = null;
+		protected DeviceConnectionState _dcs = DeviceConnectionState.UNKNOWN;
 
 		#region construction
 		/// <summary>

@@ -1,13 +1,13 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                     {
                         object value = null;
                         TypeClass itemType = TypeClass.Unknown;
-                        _util.GetInteger(param.Value, ref value, ref itemType);
+                        _util.GetInteger(param.Value, out value, out itemType);
                         long movementtype = (long.Parse(value.ToString()));
                         // Only 0 and 1 are mapped, so any other stored value leaves both movement
                         // buttons unchecked.
@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                     // Any exception in this block, such as a missing RAMPTYPE parameter or a value
                     // GetInteger cannot parse, skips the remaining reads and hides the mapping
                     // group.
-                    _util.GetInteger(rampParam.Value, ref rampValue, ref rampType);
+                    _util.GetInteger(rampParam.Value, out rampValue, out rampType);
                     long rampTypeVelocity = (long.Parse(rampValue.ToString()));
 
 					// The ramp codes are 0 for trapezoid and 1 for sin², and any other value

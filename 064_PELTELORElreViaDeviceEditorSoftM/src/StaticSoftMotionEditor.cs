@@ -6,18 +6,18 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Core.MessageStorage;
-using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Core.IEC;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Core.MessageStorage;
+using _3S.ElreVia.Online;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core.IEC;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {

@@ -27,6 +27,9 @@ namespace _3S.ElreVia.Core
         void Close();
 
         /// <summary>The nodes selected in the device tree.</summary>
-        _3S.ElreVia.LogicObject.ISVNode[] SelectedSVNodes { get; }
+        _3S.ElreVia.Core.Objects.ISVNode[] SelectedSVNodes { get; }
+
+        /// <summary>The project is a library (its file a ".library").</summary>
+        bool Library { get; }
     }
 }

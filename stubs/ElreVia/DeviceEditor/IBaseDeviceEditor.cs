@@ -11,11 +11,6 @@ namespace _3S.ElreVia.DeviceEditor
         /// <summary>Writes the pages' data to the device; bCommit when the user's change is final.</summary>
         void Save(bool bCommit);
 
-        /// <summary>The page that shows the position of a message; null when none does.</summary>
-        IEditorPage Select(long lPosition, int nOffset, int nLength);
-
-        int ComparePositions(long nPosition1, int nOffset1, long nPosition2, int nOffset2);
-
         HideParameterDelegate GetParameterFilter();
     }
 }

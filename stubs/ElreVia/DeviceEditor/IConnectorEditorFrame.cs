@@ -13,5 +13,8 @@ namespace _3S.ElreVia.DeviceEditor
 
         /// <summary>The edited device; writable opens it for modification.</summary>
         IDeviceObject GetAssociatedDeviceObject(bool bToModify);
+
+        /// <summary>The device editor's view, which edits the device.</summary>
+        _3S.ElreVia.Core.Views.IEditorView Editor { get; }
     }
 }

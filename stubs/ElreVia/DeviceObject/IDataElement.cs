@@ -38,5 +38,8 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The IEC variables the element is mapped to.</summary>
         IIoMapping IoMapping { get; }
+
+        /// <summary>The IEC type as a declaration names it, e.g. "INT".</summary>
+        string GetTypeString();
     }
 }

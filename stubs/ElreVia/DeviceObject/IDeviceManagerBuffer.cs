@@ -7,6 +7,6 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceManagerBuffer
     {
-        IEnumerable<Guid> DeviceGuids { get; }
+        Guid[] DeviceGuids { get; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the host platform: a connector that provides IO: its application and its address
-// among the modules of its type.
+// Stand-in for the host platform: a connector that provides IO: its application, its address
+// among the modules of its type and its place in the IO tree.
 using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.DeviceObject
@@ -10,5 +10,11 @@ namespace _3S.ElreVia.DeviceObject
         IMetaObject GetApplication();
 
         void GetModuleAddress(out uint uiModuleType, out uint uiInstance);
+
+        /// <summary>The provider above in the IO tree; null at its top.</summary>
+        IIoProvider Parent { get; }
+
+        /// <summary>The providers below in the IO tree.</summary>
+        IIoProvider[] Children { get; }
     }
 }

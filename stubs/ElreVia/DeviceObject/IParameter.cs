@@ -6,5 +6,8 @@ namespace _3S.ElreVia.DeviceObject
         long Id { get; }
 
         AccessRight GetAccessRight(bool bOnline);
+
+        /// <summary>The description's own XML items of the parameter.</summary>
+        ICustomItemList CustomItems { get; }
     }
 }

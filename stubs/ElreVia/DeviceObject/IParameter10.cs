@@ -8,8 +8,6 @@ namespace _3S.ElreVia.DeviceObject
 
         bool Download { get; }
 
-        /// <summary>The description's own XML items of the parameter.</summary>
-        ICustomItemList CustomItems { get; }
 
         IParameterSection Section { get; }
     }

@@ -5,8 +5,8 @@ namespace _3S.ElreVia.DeviceObject
     {
         long Id { get; }
 
-        string Variable { get; }
+        string Variable { get; set; }
 
-        bool CreateVariable { get; }
+        bool CreateVariable { get; set; }
     }
 }

@@ -13,5 +13,8 @@ namespace _3S.ElreVia.DeviceObject
         IVariableMapping AddMapping(string stVariable, bool bCreateVariable);
 
         void RemoveAt(int nIndex);
+
+        /// <summary>The mapping of the id; null when there is none.</summary>
+        IVariableMapping GetById(long lId);
     }
 }

@@ -39,6 +39,9 @@ namespace _3S.ElreVia.Host
             return (IDeviceObject)(_toModify ?? SystemInstances.ObjectMgr.GetObjectToRead(_nProjectHandle, _objectGuid)).Object;
         }
 
+        /// <summary>The frame of the stand-in stands in no editor view.</summary>
+        public _3S.ElreVia.Core.Views.IEditorView Editor => null;
+
         /// <summary>Ends the modification that a connector to modify began.</summary>
         public void Save()
         {

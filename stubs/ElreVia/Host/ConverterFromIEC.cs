@@ -1,4 +1,5 @@
-// Stand-in for the host platform: reads decimal IEC literals, typed ("ULINT#5") or not. An integer
+// Stand-in for the host platform: reads IEC literals, typed ("ULINT#5") or not, integers also in
+// base 2, 8 or 16 ("16#6040"). An integer
 // is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit); a
 // real as double (REAL: float). Surrounding blanks and NUL characters are ignored. A TIME literal
 // ("T#1m30s") gives its duration.
@@ -9,7 +10,7 @@ using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.Host
 {
-    public class ConverterFromIEC : IConverterFromIEC
+    public class ConverterFromIEC : IConverterFromIEC2
     {
         private static readonly Regex s_time = new Regex(@"^(?:T|TIME)#(?:(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)_?)+$", RegexOptions.IgnoreCase);
 
@@ -41,6 +42,9 @@ namespace _3S.ElreVia.Host
             string s = Split(stLiteral, out TypeClass? typed);
             var inv = CultureInfo.InvariantCulture;
             const NumberStyles ns = NumberStyles.AllowLeadingSign;
+            int nBase = s.IndexOf('#');
+            if (nBase > 0)
+                s = Convert.ToUInt64(s.Substring(nBase + 1), int.Parse(s.Substring(0, nBase), inv)).ToString(inv);
             typeClass = typed ?? (long.TryParse(s, ns, inv, out long l) && l >= int.MinValue && l <= int.MaxValue ? TypeClass.DInt : TypeClass.LInt);
             switch (typeClass)
             {
@@ -67,6 +71,25 @@ namespace _3S.ElreVia.Host
                 value = d;
             else
                 throw new FormatException("Not a real literal: " + stLiteral);
+        }
+
+        /// <summary>A typed literal as its type; an untyped real as the real type given (REAL or LREAL),
+        /// an untyped integer as a number of no type (long, or ulong when it does not fit).</summary>
+        public void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass, TypeClass realType)
+        {
+            string s = Split(stLiteral, out TypeClass? typed);
+            if (typed == TypeClass.Real || typed == TypeClass.LReal || typed == null && s.IndexOfAny(new[] { '.', 'e', 'E' }) >= 0)
+            {
+                GetReal(typed == null ? realType + "#" + s : stLiteral, out value, out typeClass);
+                return;
+            }
+            if (typed != null)
+            {
+                GetInteger(stLiteral, out value, out typeClass);
+                return;
+            }
+            GetInteger("LINT#" + s, out value, out typeClass);
+            typeClass = TypeClass.Virtual;
         }
 
         public bool GetBoolean(string stLiteral)
@@ -117,7 +140,7 @@ namespace _3S.ElreVia.Host
             string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");
             typed = null;
             int hash = s.IndexOf('#');
-            if (hash < 0)
+            if (hash < 0 || char.IsDigit(s[0]))
                 return s;
             if (!Enum.TryParse(s.Substring(0, hash), true, out TypeClass tc) || !char.IsLetter(s[0]))
                 throw new FormatException("Unknown literal type: " + stLiteral);

@@ -16,8 +16,9 @@ namespace _3S.ElreVia.Host
             _bWithoutTypePrefix = bWithoutTypePrefix;
         }
 
-        public string GetReal(double dValue, TypeClass typeClass)
+        public string GetReal(object value, TypeClass typeClass)
         {
+            double dValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
             string s = typeClass == TypeClass.Real
                 ? ((float)dValue).ToString("R", CultureInfo.InvariantCulture)
                 : dValue.ToString("R", CultureInfo.InvariantCulture);

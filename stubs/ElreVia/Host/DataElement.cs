@@ -93,6 +93,9 @@ namespace _3S.ElreVia.Host
 
         public IIoMapping IoMapping => _ioMapping ?? (_ioMapping = new IoMapping());
 
+        /// <summary>The type without its namespace ("std:INT" gives "INT").</summary>
+        public string GetTypeString() => _stType == null ? null : _stType.Substring(_stType.IndexOf(':') + 1);
+
         private sealed class DataElementCollection : IDataElementCollection
         {
             private readonly DataElement[] _elements;

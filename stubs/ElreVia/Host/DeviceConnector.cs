@@ -1,7 +1,8 @@
 // Stand-in for the host platform: a connector of a device, as the device keeps it: its kind, role,
 // interface, slots and host parameters. What is plugged into it follows from the project tree: a
 // child connector is plugged into the parent device's parent connector of the same interface; a
-// parent connector holds the child devices whose child connector has its interface.
+// parent connector holds the child devices whose child connector has its interface. In the IO tree
+// a device's parent connectors hang below its child connector.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +14,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
-    public class DeviceConnector : GenericObject2, IConnector, IIoProvider
+    public class DeviceConnector : GenericObject2, IConnector11, IIoProvider
     {
         [DefaultSerialization("ModuleType")]
         private int _nModuleType;
@@ -36,6 +37,12 @@ namespace _3S.ElreVia.Host
 
         [DefaultSerialization("Sections")]
         internal string[] _sections = new string[0];
+
+        [DefaultSerialization("AlwaysMapping")]
+        private bool _bAlwaysMapping;
+
+        [DefaultSerialization("AlwaysMappingMode")]
+        private AlwaysMappingMode _alwaysMappingMode;
 
         public DeviceConnector()
         {
@@ -144,6 +151,66 @@ namespace _3S.ElreVia.Host
                     }
                     n++;
                 }
+            }
+        }
+
+        public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList();
+
+        public bool AlwaysMapping
+        {
+            get => _bAlwaysMapping;
+            set => _bAlwaysMapping = value;
+        }
+
+        public AlwaysMappingMode AlwaysMappingMode
+        {
+            get => _alwaysMappingMode;
+            set => _alwaysMappingMode = value;
+        }
+
+        /// <summary>The device at the top of the device tree above the connector's device.</summary>
+        public IDeviceObject GetHost()
+        {
+            IMetaObject meta = Device?.MetaObject;
+            if (meta == null)
+                return Device;
+            while (meta.ParentObjectGuid != Guid.Empty && Read(meta.ProjectHandle, meta.ParentObjectGuid) is DeviceObject)
+                meta = SystemInstances.ObjectMgr.GetObjectToRead(meta.ProjectHandle, meta.ParentObjectGuid);
+            return (IDeviceObject)meta.Object;
+        }
+
+        public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
+
+        /// <summary>A child connector hangs below the parent connector of the same interface of the
+        /// device above; a parent connector below its device's child connector.</summary>
+        public IIoProvider Parent
+        {
+            get
+            {
+                IMetaObject meta = Device?.MetaObject;
+                if (_role != ConnectorRole.Child)
+                    return (IIoProvider)Device?.Connectors.FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Child);
+                if (meta == null || meta.ParentObjectGuid == Guid.Empty || !(Read(meta.ProjectHandle, meta.ParentObjectGuid) is DeviceObject parent))
+                    return null;
+                return (IIoProvider)parent.Connectors.FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Parent && c.Interface == _stInterface);
+            }
+        }
+
+        /// <summary>Below a child connector its device's parent connectors; below a parent connector
+        /// the child connectors of the same interface of the devices below its device.</summary>
+        public IIoProvider[] Children
+        {
+            get
+            {
+                if (Device == null)
+                    return new IIoProvider[0];
+                if (_role == ConnectorRole.Child)
+                    return Device.Connectors.Where(c => c.ConnectorRole == ConnectorRole.Parent).Cast<IIoProvider>().ToArray();
+                IMetaObject meta = Device.MetaObject;
+                if (meta == null)
+                    return new IIoProvider[0];
+                return meta.SubObjectGuids.Select(g => Read(meta.ProjectHandle, g)).OfType<DeviceObject>()
+                    .SelectMany(d => d.Connectors.Where(c => c.ConnectorRole == ConnectorRole.Child && c.Interface == _stInterface)).Cast<IIoProvider>().ToArray();
             }
         }
 

@@ -41,9 +41,9 @@ namespace _3S.ElreVia.Host
                 _predicate = predicate;
             }
 
-            public IEnumerable<Guid> DeviceGuids => SystemInstances.Engine.Projects.Projects
+            public Guid[] DeviceGuids => SystemInstances.Engine.Projects.Projects
                 .SelectMany(p => SystemInstances.ObjectMgr.GetAllObjects(p.Handle).Select(g => SystemInstances.ObjectMgr.GetObjectToRead(p.Handle, g).Object))
-                .OfType<IDeviceObject>().Select(d => _manager.CreateInfo(d)).Where(i => _predicate(i)).Select(i => i.ObjectGuid).ToList();
+                .OfType<IDeviceObject>().Select(d => _manager.CreateInfo(d)).Where(i => _predicate(i)).Select(i => i.ObjectGuid).ToArray();
         }
     }
 }

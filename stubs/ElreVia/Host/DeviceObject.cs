@@ -2,9 +2,13 @@
 // (and the module id for a module of a description) (stored fields). A new device takes its
 // connectors and their parameters from the installed description of its identification (see
 // DeviceRepository); without one it has none. The descriptions here carry no vendor block, so a
-// device has no DeviceInfo.
+// device has no DeviceInfo. Its generic function "AddConnector" adds a parent connector (the
+// host's connector XML) and plugs a device of the slot's default module into it.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Objects;
@@ -13,7 +17,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject5
+    public class DeviceObject : PlainObject, IDeviceObject5, IGenericInterfaceExtensionProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -82,5 +86,41 @@ namespace _3S.ElreVia.Host
         /// <summary>Where the device is reached; kept in memory with the object.</summary>
 
         public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
-    }
+
+        /// <summary>The application below the device runs its IO.</summary>
+        public IDriverInfo DriverInfo => new DriverInfo(MetaObject?.SubObjectGuids.FirstOrDefault(g =>
+            SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
+
+        public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
+
+        public bool IsFunctionAvailable(string stFunction) => stFunction == "AddConnector";
+
+        /// <summary>"AddConnector": the device (in the project) gets the connector of the XML; a device
+        /// of the slot's default module is added below it, named after its description.</summary>
+        public XmlDocument CallFunction(string stFunction, XmlDocument xmlParams)
+        {
+            if (!IsFunctionAvailable(stFunction))
+                throw new NotSupportedException("The device has no function " + stFunction);
+            XmlElement con = xmlParams.DocumentElement;
+            XmlElement slot = (XmlElement)con.SelectSingleNode("Slot");
+            var connector = new DeviceConnector(int.Parse(con.GetAttribute("moduleType")),
+                con.GetAttribute("role") == "child" ? ConnectorRole.Child : ConnectorRole.Parent,
+                int.Parse(con.GetAttribute("connectorId")), con.GetAttribute("interface"),
+                slot == null ? 0 : int.Parse(slot.GetAttribute("count")));
+            IMetaObject toModify = SystemInstances.ObjectMgr.GetObjectToModify(MetaObject.ProjectHandle, MetaObject.ObjectGuid);
+            _connectors = _connectors.Concat(new[] { connector }).ToArray();
+            SystemInstances.ObjectMgr.SetObject(toModify, true, null);
+            var module = (XmlElement)slot?.SelectSingleNode("DefaultModule/DeviceIdentification");
+            if (module != null)
+            {
+                var device = new DeviceObject(int.Parse(module.GetAttribute("deviceType")), module.GetAttribute("deviceId"), module.GetAttribute("version"));
+                string stName = ((string)DeviceRepository.Instance?.GetDescription(device.DeviceIdentification)?.Element("DeviceInfo")?.Attribute("Name") ?? "Module").Replace(' ', '_');
+                string stUnique = stName;
+                for (int i = 1; MetaObject.SubObjectGuids.Any(g => SystemInstances.ObjectMgr.GetMetaObjectStub(MetaObject.ProjectHandle, g).Name == stUnique); i++)
+                    stUnique = stName + "_" + i;
+                SystemInstances.ObjectMgr.AddObject(MetaObject.ProjectHandle, MetaObject.ObjectGuid, Guid.NewGuid(), device, stUnique, -1);
+            }
+            return new XmlDocument();
+        }
+}
 }

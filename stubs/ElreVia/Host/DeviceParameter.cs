@@ -81,6 +81,8 @@ namespace _3S.ElreVia.Host
 
             public int Count => _parameter._customItems.Length;
 
+            public System.Collections.IEnumerator GetEnumerator() => _parameter._customItems.Select(x => (ICustomItem)new CustomItem(x)).GetEnumerator();
+
             public string this[int nIndex] => _parameter._customItems[nIndex];
 
             public int[] FindCustomItems(string stName) => Enumerable.Range(0, Count)
@@ -100,6 +102,16 @@ namespace _3S.ElreVia.Host
                 items.RemoveAt(nIndex);
                 _parameter._customItems = items.ToArray();
             }
+        }
+
+        private sealed class CustomItem : ICustomItem
+        {
+            public CustomItem(string stData)
+            {
+                Data = stData;
+            }
+
+            public string Data { get; }
         }
     }
 }

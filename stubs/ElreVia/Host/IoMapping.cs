@@ -58,5 +58,7 @@ namespace _3S.ElreVia.Host
         }
 
         public IEnumerator GetEnumerator() => _mappings.GetEnumerator();
+
+        public IVariableMapping GetById(long lId) => _mappings.FirstOrDefault(m => m.Id == lId);
     }
 }

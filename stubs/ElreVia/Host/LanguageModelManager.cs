@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the language-model manager. PutLanguageModel takes the
 // provider's model at once and keeps the last one of each provider; Compile raises BeforeCompile
-// for an application, as the host does before it builds, and AfterCompile. The compile information
+// for an application, as the host does before it builds (the messages its handlers add are build
+// messages), and AfterCompile. The compile information
 // of an application (CompileContext) holds the POUs compiled for it (AddCompiledPou); variable
 // references name its variables and the runtime's task information; ClearAll drops it all.
 // Scanner and parser are the plain ones of Scanner and Parser.
@@ -25,7 +26,7 @@ namespace _3S.ElreVia.Host
 
         public event SignatureChangedEventHandler SignatureChanged;
 
-        public event EventHandler<CompileEventArgs> BeforeCompile;
+        public event CompileEventHandler BeforeCompile;
 
         /// <summary>The models put, in the order of their providers' first put.</summary>
         public IEnumerable<KeyValuePair<ILanguageModelProvider, string>> PutModels => _models;
@@ -54,7 +55,10 @@ namespace _3S.ElreVia.Host
 
         public void Compile(Guid applicationGuid)
         {
-            BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+            var before = new BeforeCompileEventArgs(applicationGuid);
+            BeforeCompile?.Invoke(this, before);
+            foreach (Core.Messages.IMessage message in before.Messages)
+                SystemInstances.MessageStorage?.AddMessage(new CompilerMessageCategory(), message);
             AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
         }
 
@@ -100,6 +104,15 @@ namespace _3S.ElreVia.Host
         }
 
         public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
+
+        /// <summary>The expressions here name global variables: the scope does not change them.</summary>
+        public IVarRef GetVarReference(Guid applicationGuid, string stScope, string stExpression, int nProjectHandle, Guid objectGuid) =>
+            GetVarReference(applicationGuid, string.IsNullOrEmpty(stScope) ? stExpression : stScope + "." + stExpression);
+
+        public string GetApplicationNameByGuid(Guid applicationGuid) => SystemInstances.Engine.Projects.Projects
+            .Where(p => SystemInstances.ObjectMgr.ExistsObject(p.Handle, applicationGuid))
+            .Select(p => SystemInstances.ObjectMgr.GetObjectToRead(p.Handle, applicationGuid))
+            .FirstOrDefault(m => m.Object is _3S.ElreVia.ApplicationObject.IApplicationObject)?.Name;
         /// <summary>Removes the models put whose language model has an element with the object's id.</summary>
         public void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid)
         {

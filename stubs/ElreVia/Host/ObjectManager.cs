@@ -89,6 +89,11 @@ namespace _3S.ElreVia.Host
 
         public bool IsObjectToModify(IMetaObject metaObject) => metaObject != null && metaObject.IsToModify;
 
+        public IMetaObject GetObjectToModify(IMetaObject metaObject) => GetObjectToModify(metaObject.ProjectHandle, metaObject.ObjectGuid);
+
+        /// <summary>The project's undo history.</summary>
+        public IUndoManager GetUndoManager(int nProjectHandle) => Project(nProjectHandle).Undo;
+
         public string GetFullName(int nProjectHandle, Guid objectGuid) => Get(nProjectHandle, objectGuid).GetName(true);
 
         public void SetObject(IMetaObject metaObject, bool bModified, object data)
@@ -165,6 +170,7 @@ namespace _3S.ElreVia.Host
             public readonly Dictionary<Guid, MetaObject> Objects = new Dictionary<Guid, MetaObject>();
             public readonly ProjectStructure Structure = new ProjectStructure();
             public Profile Profile;
+            public readonly UndoManager Undo = new UndoManager();
         }
 
         private sealed class ProjectStructure : IProjectStructure

@@ -1,6 +1,7 @@
 // Stand-in for the host platform: an application as the online manager sees it, on a plain
 // stand-in controller that keeps the values written to the application's variables (by
-// expression) and answers its watches from them; a variable never written holds 0. Login and
+// expression) and answers its watches from them (a suspended watch reads nothing); a variable
+// never written holds 0. Login and
 // logout go through the online manager.
 using System;
 using System.Collections.Generic;
@@ -76,7 +77,22 @@ namespace _3S.ElreVia.Host
 
             public event OnlineVarRefEventHandler Changed;
 
-            public void Read() => Changed?.Invoke(this);
+            public void Read()
+            {
+                if (!_bSuspended)
+                    Changed?.Invoke(this);
+            }
+
+            private bool _bSuspended;
+
+            public void SuspendMonitoring() => _bSuspended = true;
+
+            /// <summary>Monitoring again reads the value at once.</summary>
+            public void ResumeMonitoring()
+            {
+                _bSuspended = false;
+                Read();
+            }
 
             public void Release() => _application._watches.Remove(this);
         }

@@ -36,6 +36,8 @@ namespace _3S.ElreVia.Host
 
         public void Close() => Owner?.Close(this);
 
-        public _3S.ElreVia.LogicObject.ISVNode[] SelectedSVNodes { get; set; } = new _3S.ElreVia.LogicObject.ISVNode[0];
+        public _3S.ElreVia.Core.Objects.ISVNode[] SelectedSVNodes { get; set; } = new _3S.ElreVia.Core.Objects.ISVNode[0];
+
+        public bool Library => Id.EndsWith(".library", StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -75,6 +75,9 @@ namespace _3S.ElreVia.Host
             settings.Values[stPath] = stValue;
         }
 
+        /// <summary>One setting of the device type; null when the type does not set it.</summary>
+        public string GetValue(IDeviceIdentification deviceId, string stPath) => ((DeviceSettings)GetTargetSettingsById(deviceId)).GetValue(stPath);
+
         private static object Parse(string value)
         {
             if (bool.TryParse(value, out bool b))

@@ -36,9 +36,17 @@ namespace _3S.ElreVia.Host
 
         public long Id => _lId;
 
-        public string Variable => _stVariable;
+        public string Variable
+        {
+            get => _stVariable;
+            set => _stVariable = value;
+        }
 
-        public bool CreateVariable => _bCreateVariable;
+        public bool CreateVariable
+        {
+            get => _bCreateVariable;
+            set => _bCreateVariable = value;
+        }
 
         public string DefaultVariable
         {

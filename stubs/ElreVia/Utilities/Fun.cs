@@ -8,7 +8,7 @@ namespace _3S.ElreVia.Utilities
     public static class Fun
     {
         /// <summary>The first item that matches, or the default.</summary>
-        public static T Find<T>(Predicate<T> match, IEnumerable<T> items) => items.FirstOrDefault(i => match(i));
+        public static T Find<T>(Fun1<T, bool> match, IEnumerable<T> items) => items.FirstOrDefault(i => match(i));
 
         /// <summary>Folds the items from the left, starting with the first; an empty sequence gives the default.</summary>
         /// <summary>Calls the action on each item.</summary>
@@ -19,5 +19,24 @@ namespace _3S.ElreVia.Utilities
         }
 
         public static T Foldl1<T>(IEnumerable<T> items, Func<T, T, T> fold) => items.Any() ? items.Aggregate(fold) : default(T);
+
+        /// <summary>The items given, as a list.</summary>
+        public static T[] Tuple<T>(params T[] items) => items;
+
+        /// <summary>The items of the sequences, one sequence after the other.</summary>
+        public static IEnumerable<T> Join<T>(params IEnumerable<T>[] sequences) => sequences.SelectMany(s => s).ToArray();
+
+        public static IEnumerable<T> Cast<T>(System.Collections.IEnumerable items) => items.Cast<T>();
+
+        public static IEnumerable<T> Filter<T>(Fun1<T, bool> match, IEnumerable<T> items) => items.Where(i => match(i));
+
+        public static IEnumerable<R> Map<A, R>(Fun1<A, R> map, IEnumerable<A> items) => items.Select(i => map(i));
+
+        public static int Count<T>(IEnumerable<T> items) => items.Count();
+
+        /// <summary>True when an item matches.</summary>
+        public static bool Exists<T>(this IEnumerable<T> items, Fun1<T, bool> match) => items.Any(i => match(i));
+
+        public static Pair<A, B> Pair<A, B>(A first, B second) => new Pair<A, B>(first, second);
     }
 }

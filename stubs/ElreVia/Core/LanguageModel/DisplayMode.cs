@@ -6,5 +6,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Decimal,
         DisplayText,
         IEC_General,
+        /// <summary>As the editors show values.</summary>
+        EDITOR,
     }
 }

@@ -3,7 +3,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IConverterToIEC
     {
-        string GetReal(double dValue, TypeClass typeClass);
+        /// <summary>A REAL or LREAL literal of the number (any numeric value).</summary>
+        string GetReal(object value, TypeClass typeClass);
 
         string GetInteger(object value, TypeClass typeClass);
 

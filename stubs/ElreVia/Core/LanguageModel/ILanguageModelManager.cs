@@ -13,7 +13,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         event SignatureChangedEventHandler SignatureChanged;
 
         /// <summary>Raised before an application (ApplicationGuid) or a library (Guid.Empty) is compiled.</summary>
-        event EventHandler<CompileEventArgs> BeforeCompile;
+        event CompileEventHandler BeforeCompile;
         IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict);
 
         IParser CreateParser(IScanner scanner);
@@ -42,6 +42,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
 
         IPreCompileContext GetPrecompileContext(Guid applicationGuid);
+
+        /// <summary>The name of the application; null for a guid that names no application.</summary>
+        string GetApplicationNameByGuid(Guid applicationGuid);
 
     }
 }

@@ -7,5 +7,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         Identifier,
         Operator,
         Number,
+        /// <summary>A typed literal ("LREAL#2.5").</summary>
+        Literal,
+        Comment,
+        /// <summary>The end of the text.</summary>
+        EOS = Eof,
     }
 }

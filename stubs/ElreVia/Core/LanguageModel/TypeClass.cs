@@ -83,5 +83,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         TOD = TimeOfDay,
         REF = Reference,
         REFTOTYPE = Reference,
+        /// <summary>A number literal without a type of its own.</summary>
+        Virtual = 64,
+        TC_VIRTUAL = Virtual,
+        TC_REAL = Real,
+        TC_LREAL = LReal,
     }
 }

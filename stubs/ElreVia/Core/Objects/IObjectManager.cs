@@ -46,5 +46,10 @@ namespace _3S.ElreVia.Core.Objects
         IObjectFactoryManager ObjectFactoryManager { get; }
 
         event ObjectRenamedEventHandler ObjectRenamed;
+
+        /// <summary>As the other GetObjectToModify, for the object of the meta object.</summary>
+        IMetaObject GetObjectToModify(IMetaObject metaObject);
+
+        IUndoManager GetUndoManager(int nProjectHandle);
     }
 }

@@ -17,6 +17,11 @@ namespace _3S.ElreVia.Core.Online
         event OnlineVarRefEventHandler Changed;
 
         void Release();
+
+        /// <summary>No new values are read until ResumeMonitoring.</summary>
+        void SuspendMonitoring();
+
+        void ResumeMonitoring();
     }
 
     public delegate void OnlineVarRefEventHandler(IOnlineVarRef onlineVarRef);

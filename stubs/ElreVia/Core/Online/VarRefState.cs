@@ -5,5 +5,7 @@ namespace _3S.ElreVia.Core.Online
     {
         None,
         Succeeded,
+        /// <summary>The name some callers use for a read that succeeded.</summary>
+        Ok = Succeeded,
     }
 }

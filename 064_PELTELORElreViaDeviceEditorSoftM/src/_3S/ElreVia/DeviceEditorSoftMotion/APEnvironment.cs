@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System;
 using _3S.ElreVia.SoftMotion;
 
-namespace _3S.ElreVia.DeviceEditorSoftMotion
+namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
     /// <summary>
     /// Static access point for environment services; every property resolves through one lazily

@@ -8,7 +8,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.LanguageModelUtilities;
 
-namespace _3S.ElreVia.DeviceEditorSoftMotion
+namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
     internal static class CompileChecks
     {

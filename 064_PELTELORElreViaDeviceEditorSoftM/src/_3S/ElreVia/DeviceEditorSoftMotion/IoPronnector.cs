@@ -9,7 +9,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Commands;
 
-namespace _3S.ElreVia.DeviceEditorSoftMotion
+namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
     /// <summary>
     /// Pairs the connector view and the I/O provider view of the same object so callers can use

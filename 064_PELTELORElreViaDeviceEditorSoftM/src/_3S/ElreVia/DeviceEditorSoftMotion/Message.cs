@@ -2,7 +2,7 @@ using System;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Utilities;
 
-namespace _3S.ElreVia.DeviceEditorSoftMotion
+namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 {
     #region Message class definition
 

@@ -1,5 +1,5 @@
 // Stand-in for the host platform: packs an editor position (48 bits) and an offset into it (16 bits) into one position.
-namespace _3S.ElreVia.CodeGeneration
+namespace _3S.ElreVia.Utilities
 {
     public static class PositionHelper
     {

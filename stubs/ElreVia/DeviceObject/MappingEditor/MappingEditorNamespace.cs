@@ -1,0 +1,8 @@
+// Stand-in for the host platform: the mapping-editor namespace. Parts import it, but none calls a type from
+// it yet; this empty class only makes the namespace known.
+namespace _3S.ElreVia.DeviceObject.MappingEditor
+{
+    internal static class MappingEditorNamespace
+    {
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the host platform: an installed library.
+using System;
+
+namespace _3S.ElreVia.LibManObject
+{
+    public interface IManagedLibrary
+    {
+        string Title { get; }
+
+        string Company { get; }
+
+        Version Version { get; }
+
+        /// <summary>"Title, Version (Company)".</summary>
+        string DisplayName { get; }
+    }
+}
