@@ -830,7 +830,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 if (pa == null)
                 {
                     con = this.m_smc.GetConnector(true);
-                    pa = con.HostParameterSet.AddParameter(Param, "Commisioning." + stVar, AccessRight.none, AccessRight.none, ChannelType.None, stType) as IParameter4;
+                    pa = con.HostParameterSet.AddParameter(Param, "Commisioning." + stVar, AccessRight.None, AccessRight.None, ChannelType.None, stType) as IParameter4;
                     if (pa != null)
                     {
                         pa.Value = stValue;

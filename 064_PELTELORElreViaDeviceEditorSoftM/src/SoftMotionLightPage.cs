@@ -48,8 +48,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 IParameter param = connector.HostParameterSet.GetParameter((long)DeviceParameter.MOVEMENTTYPE);
                 if (param != null)
                 {
-                    rbRotary.Visible = param.GetAccessRight(false) == AccessRight.readwrite;
-                    rbLinear.Visible = param.GetAccessRight(false) == AccessRight.readwrite;
+                    rbRotary.Visible = param.GetAccessRight(false) == AccessRight.ReadWrite;
+                    rbLinear.Visible = param.GetAccessRight(false) == AccessRight.ReadWrite;
                     gbRotarySettings.Visible = rbRotary.Checked;
                 }
                 else
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 param = connector.HostParameterSet.GetParameter((long)DeviceParameter.POSITIONPERIOD);
                 if (param != null)
                 {
-                    tbPositionPeriod.Visible = param.GetAccessRight(false) == AccessRight.readwrite;
+                    tbPositionPeriod.Visible = param.GetAccessRight(false) == AccessRight.ReadWrite;
                 }
                 else
                 {

@@ -105,6 +105,8 @@ namespace HostRunner
             catch (Exception e)
             {
                 Console.WriteLine($"{command.Name} failed: {e.Message}");
+                if (Environment.GetEnvironmentVariable("HOSTRUNNER_TRACE") != null)
+                    Console.Error.WriteLine(e);
                 return 1;
             }
             Console.WriteLine($"{command.Name}: done");

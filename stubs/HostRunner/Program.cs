@@ -42,6 +42,7 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list
+//   select <object>                        selects the object in the device tree (the node commands act on)
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -215,6 +216,9 @@ namespace HostRunner
                     break;
                 case "call":
                     Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
+                case "select":
+                    ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))

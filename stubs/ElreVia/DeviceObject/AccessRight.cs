@@ -10,7 +10,5 @@ namespace _3S.ElreVia.DeviceObject
         Read = 1,
         Write = 2,
         ReadWrite = Read | Write,
-        none = None,
-        readwrite = ReadWrite,
     }
 }

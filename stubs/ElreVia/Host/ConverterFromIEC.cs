@@ -1,7 +1,8 @@
 // Stand-in for the host platform: reads IEC literals, typed ("ULINT#5") or not, integers also in
 // base 2, 8 or 16 ("16#6040"). An integer
 // is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit); a
-// real as double (REAL: float). Surrounding blanks and NUL characters are ignored. A TIME literal
+// real as double (REAL: float). Surrounding blanks and NUL characters are ignored, and so is a
+// closing quote after a literal (left over from a quoted address, "'%IW3'"). A TIME literal
 // ("T#1m30s") gives its duration.
 using System;
 using System.Globalization;
@@ -138,6 +139,8 @@ namespace _3S.ElreVia.Host
         private static string Split(string stLiteral, out TypeClass? typed)
         {
             string s = (stLiteral ?? "").Trim('\0', ' ', '\t', '\r', '\n').Replace("_", "");
+            if (!s.StartsWith("'"))
+                s = s.TrimEnd('\'');
             typed = null;
             int hash = s.IndexOf('#');
             if (hash < 0 || char.IsDigit(s[0]))

@@ -1,7 +1,8 @@
 // Stand-in for the host platform: a connector of a device, as the device keeps it: its kind, role,
 // interface, slots and host parameters. What is plugged into it follows from the project tree: a
 // child connector is plugged into the parent device's parent connector of the same interface; a
-// parent connector holds the child devices whose child connector has its interface. In the IO tree
+// parent connector holds the child devices whose child connector has its interface (several
+// parent connectors of one interface share them out by their slots). In the IO tree
 // a device's parent connectors hang below its child connector.
 using System;
 using System.Collections.Generic;
@@ -93,13 +94,34 @@ namespace _3S.ElreVia.Host
                     bool plugged = parent != null && parent.Connectors.Any(c => c.ConnectorRole == ConnectorRole.Parent && c.Interface == _stInterface);
                     return new IAdapter[] { new Adapter(new[] { plugged ? meta.ParentObjectGuid : Guid.Empty }) };
                 }
-                List<Guid> children = meta.SubObjectGuids
-                    .Where(g => Read(meta.ProjectHandle, g) is DeviceObject child && child.Connectors.Any(c => c.ConnectorRole == ConnectorRole.Child && c.Interface == _stInterface))
-                    .ToList();
+                List<Guid> children = Plugged();
                 while (children.Count < _nSlots)
                     children.Add(Guid.Empty);
                 return new IAdapter[] { new Adapter(children.ToArray()) };
             }
+        }
+
+        /// <summary>The devices below the connector's device whose child connector has its interface;
+        /// where several parent connectors of the device have that interface, each holds as many as
+        /// it has slots, in order (the last one, or one without slots, all that are left).</summary>
+        internal List<Guid> Plugged()
+        {
+            IMetaObject meta = Device?.MetaObject;
+            if (meta == null || _role != ConnectorRole.Parent)
+                return new List<Guid>();
+            List<Guid> devices = meta.SubObjectGuids
+                .Where(g => Read(meta.ProjectHandle, g) is DeviceObject child && child.Connectors.Any(c => c.ConnectorRole == ConnectorRole.Child && c.Interface == _stInterface))
+                .ToList();
+            List<DeviceConnector> same = Device.Connectors.OfType<DeviceConnector>().Where(c => c._role == ConnectorRole.Parent && c._stInterface == _stInterface).ToList();
+            int nSkip = 0;
+            foreach (DeviceConnector connector in same)
+            {
+                int nTake = connector == same.Last() || connector._nSlots <= 0 ? devices.Count : connector._nSlots;
+                if (ReferenceEquals(connector, this))
+                    return devices.Skip(nSkip).Take(nTake).ToList();
+                nSkip += nTake;
+            }
+            return new List<Guid>();
         }
 
         internal ParameterSection AddSection(string stPath)
@@ -192,12 +214,12 @@ namespace _3S.ElreVia.Host
                     return (IIoProvider)Device?.Connectors.FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Child);
                 if (meta == null || meta.ParentObjectGuid == Guid.Empty || !(Read(meta.ProjectHandle, meta.ParentObjectGuid) is DeviceObject parent))
                     return null;
-                return (IIoProvider)parent.Connectors.FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Parent && c.Interface == _stInterface);
+                return parent.Connectors.OfType<DeviceConnector>().FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Parent && c.Interface == _stInterface && c.Plugged().Contains(meta.ObjectGuid));
             }
         }
 
         /// <summary>Below a child connector its device's parent connectors; below a parent connector
-        /// the child connectors of the same interface of the devices below its device.</summary>
+        /// the child connectors of the same interface of the devices plugged into it.</summary>
         public IIoProvider[] Children
         {
             get
@@ -207,9 +229,7 @@ namespace _3S.ElreVia.Host
                 if (_role == ConnectorRole.Child)
                     return Device.Connectors.Where(c => c.ConnectorRole == ConnectorRole.Parent).Cast<IIoProvider>().ToArray();
                 IMetaObject meta = Device.MetaObject;
-                if (meta == null)
-                    return new IIoProvider[0];
-                return meta.SubObjectGuids.Select(g => Read(meta.ProjectHandle, g)).OfType<DeviceObject>()
+                return Plugged().Select(g => (DeviceObject)Read(meta.ProjectHandle, g))
                     .SelectMany(d => d.Connectors.Where(c => c.ConnectorRole == ConnectorRole.Child && c.Interface == _stInterface)).Cast<IIoProvider>().ToArray();
             }
         }
