@@ -29,7 +29,7 @@ namespace ElreVia.Tests
     public class DeviceEditorSoftMotionTests
     {
         private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", Application = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
-        private const string AddCiA402 = "A9B7850C-B309-4931-838A-BB8C928A2528", AddSercos = "9A7BDC11-AF13-4478-ADB8-967943652ED6", AddSoE = "2DEA501C-F290-4930-9A54-11B266889C07";
+        private const string AddCiA402 = "A9B7850C-B309-4931-838A-BB8C928A2528", AddLight = "6BACCA9E-B0E1-4D69-934E-6AB2767471FA", AddSercos = "9A7BDC11-AF13-4478-ADB8-967943652ED6", AddSoE = "2DEA501C-F290-4930-9A54-11B266889C07";
         private const string Slave = "PLC/Master/Slave", Drive1 = Slave + "/SM_Drive_GenericDSP402", Drive2 = Slave + "/SM_Drive_GenericDSP402_1";
         private static readonly string ColdFire = "{D606AFCB-1826-4FE0-B6D4-B9E285176C8D}";
 
@@ -40,7 +40,7 @@ namespace ElreVia.Tests
         {
             SystemInstances.Engine.Projects.PrimaryProject?.Close();
             Run("new-project", "SoftMotion");
-            foreach (string file in new[] { "plc", "master", "slave", "drive" })
+            foreach (string file in new[] { "plc", "master", "slave", "drive", "modules" })
                 Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorSoftMotionTests).Assembly.Location), "SoftMotionData", file + ".devdesc.xml"));
             Run("add-object", Device, "-", "PLC", "4096", "0000 0064", "1.0.0.0");
             Run("add-object", Application, "PLC", "App");
@@ -93,6 +93,9 @@ namespace ElreVia.Tests
             // The slave declares two CiA 402 channels, both taken now; it speaks no SoE.
             Assert.False(ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(AddCiA402)).IsVisible(false));
             Assert.False(ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(AddSoE)).IsVisible(false));
+            // A SoftMotion Light axis whose drive is not installed gets no drive: the command says so.
+            Run("run-command", AddLight);
+            Assert.Equal("Error: The axis could not be added to the device.", messages.Shown.Last());
         }
 
         [Fact]
@@ -134,6 +137,20 @@ namespace ElreVia.Tests
             frame.Save();
             Assert.False(Service.ValuesCorrect((IDeviceObject3)Dev("PLC")));
             form.Close();
+        }
+
+        [Fact]
+        public void EachKindOfModuleGetsItsPages()
+        {
+            Project(0);
+            var pages = new Dictionary<string, string>();
+            foreach (string module in new[] { "", "Encoder", "Logic", "Light", "General" })
+            {
+                Run(new[] { "add-object", Device, "-", "Axis" + module, "1025", "0000 0002", "1.0.0.0", module }.Where(a => a != "").ToArray());
+                HostRunner.HostVerbs.OpenDeviceEditor("Axis" + module, out ConnectorEditorFrame frame, out Form form).ForEach(e => pages[module] = string.Join(", ", ((IBaseDeviceEditor)e).Pages.Select(p => p.PageName)));
+                form.Close();
+            }
+            Assert.Equal(new[] { "General, Scaling/Mapping, Position control, Commissioning", "Encoder", "Logic axis", "SoftMotion Light", "General, Commissioning" }, pages.Values);
         }
 
         [Fact]
