@@ -3,11 +3,13 @@
 // connectors and their parameters from the installed description of its identification (see
 // DeviceRepository); without one it has none. The descriptions here carry no vendor block, so a
 // device has no DeviceInfo. Its generic function "AddConnector" adds a parent connector (the
-// host's connector XML) and plugs a device of the slot's default module into it.
+// host's connector XML) and plugs a device of the slot's default module into it when that module
+// is installed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
@@ -96,7 +98,8 @@ namespace _3S.ElreVia.Host
         public bool IsFunctionAvailable(string stFunction) => stFunction == "AddConnector";
 
         /// <summary>"AddConnector": the device (in the project) gets the connector of the XML; a device
-        /// of the slot's default module is added below it, named after its description.</summary>
+        /// of the slot's default module is added below it, named after its description (a module
+        /// that is not installed leaves the slot empty).</summary>
         public XmlDocument CallFunction(string stFunction, XmlDocument xmlParams)
         {
             if (!IsFunctionAvailable(stFunction))
@@ -111,10 +114,12 @@ namespace _3S.ElreVia.Host
             _connectors = _connectors.Concat(new[] { connector }).ToArray();
             SystemInstances.ObjectMgr.SetObject(toModify, true, null);
             var module = (XmlElement)slot?.SelectSingleNode("DefaultModule/DeviceIdentification");
-            if (module != null)
+            var moduleId = module == null ? null : new DeviceIdentification(int.Parse(module.GetAttribute("deviceType")), module.GetAttribute("deviceId"), module.GetAttribute("version"));
+            XElement description = moduleId == null ? null : DeviceRepository.Instance?.GetDescription(moduleId);
+            if (description != null)
             {
-                var device = new DeviceObject(int.Parse(module.GetAttribute("deviceType")), module.GetAttribute("deviceId"), module.GetAttribute("version"));
-                string stName = ((string)DeviceRepository.Instance?.GetDescription(device.DeviceIdentification)?.Element("DeviceInfo")?.Attribute("Name") ?? "Module").Replace(' ', '_');
+                var device = new DeviceObject(moduleId.Type, moduleId.Id, moduleId.Version);
+                string stName = ((string)description.Element("DeviceInfo")?.Attribute("Name") ?? "Module").Replace(' ', '_');
                 string stUnique = stName;
                 for (int i = 1; MetaObject.SubObjectGuids.Any(g => SystemInstances.ObjectMgr.GetMetaObjectStub(MetaObject.ProjectHandle, g).Name == stUnique); i++)
                     stUnique = stName + "_" + i;
