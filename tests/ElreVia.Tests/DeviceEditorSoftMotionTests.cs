@@ -80,7 +80,7 @@ namespace ElreVia.Tests
             Run("select", Slave);
             Run("run-command", AddCiA402);
             Run("run-command", AddCiA402);
-            // The slave got a generic CiA 402 connector an axis; the drives are numbered by their connector and their drive id.
+            // The slave got a generic CiA 402 connector for each axis; the drives are numbered by their connector and their drive id.
             Assert.Equal(new[] { 1000, 1001 }, Dev(Slave).Connectors.Cast<IConnector>().Where(c => c.ModuleType == SMConstants.SM_DRIVE_CiA402_GENERIC).Select(c => c.ConnectorId));
             Assert.Equal(new[] { "0", "1" }, new[] { Drive1, Drive2 }.Select(d => Value(d, DeviceParameter.LOGICALDEVICE)));
             Assert.Equal(new[] { "0", "1" }, new[] { Drive1, Drive2 }.Select(d => Value(d, DeviceParameter.DRIVEID)));
