@@ -46,6 +46,7 @@
 //                                          "a,b,c" a list
 //                                          (a system class gives its system instance)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
+//   select <object>                        selects the object in the device tree (the node commands act on)
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -222,6 +223,9 @@ namespace HostRunner
                     break;
                 case "oem-value":
                     OemValue(a[0] == "-" ? null : a[0], a[1]);
+                    break;
+                case "select":
+                    ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))

@@ -13,7 +13,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         event SignatureChangedEventHandler SignatureChanged;
 
         /// <summary>Raised before an application (ApplicationGuid) or a library (Guid.Empty) is compiled.</summary>
-        event EventHandler<CompileEventArgs> BeforeCompile;
+        event CompileEventHandler BeforeCompile;
         IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict);
 
         IParser CreateParser(IScanner scanner);
@@ -45,6 +45,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The expression or statement at the source position (null when there is none there).</summary>
         IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context);
+        /// <summary>The name of the application; null for a guid that names no application.</summary>
+        string GetApplicationNameByGuid(Guid applicationGuid);
 
     }
 }

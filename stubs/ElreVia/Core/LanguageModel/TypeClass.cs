@@ -139,5 +139,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         tcReal = Real, tcLReal = LReal, tcString = String, tcWString = WString, tcTime = Time, tcDate = Date,
         tcDateAndTime = DateAndTime, tcTimeOfDay = TimeOfDay, tcEnum = Enum, tcReference = Reference,
         RefWORD = Reference,
+        /// <summary>A number literal without a type of its own.</summary>
+        Virtual = 64,
+        TC_VIRTUAL = Virtual,
+        TC_REAL = Real,
+        TC_LREAL = LReal,
     }
 }
