@@ -46,8 +46,9 @@
 //                                          "a,b,c" a list
 //                                          (a system class gives its system instance)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
-//   install-library <name> [<key>=<value> ...]   installs a library into the library repository, with the values
-//                                          of its project information (a key may name a device: "4096-1000 0001")
+//   select <object>                        selects the object in the device tree (the node commands act on)
+//   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
+//                                          with the values of its project information (a key may name a device: "4096-1000 0001")
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
@@ -224,6 +225,9 @@ namespace HostRunner
                     break;
                 case "oem-value":
                     OemValue(a[0] == "-" ? null : a[0], a[1]);
+                    break;
+                case "select":
+                    ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
                     break;
                 case "install-library":
                     new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));

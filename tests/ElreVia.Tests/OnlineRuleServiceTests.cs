@@ -66,8 +66,8 @@ namespace ElreVia.Tests
         [Fact]
         public void AFailureWithoutAFixCancelsTheDownloadAndNoFixRuns()
         {
-            HostRunner.Program.Run("install-library", "RulesA", "4096-1000 0044=PlcOpenMinDriveDb=30.0");
-            HostRunner.Program.Run("install-library", "RulesB", "4096-1000 0044=plcopenmindrivedb=34.0;Other=1");
+            HostRunner.Program.Run("install-library", "RulesA, 1.0.0.0 (Tests)", "4096-1000 0044=PlcOpenMinDriveDb=30.0");
+            HostRunner.Program.Run("install-library", "RulesB, 1.0.0.0 (Tests)", "4096-1000 0044=plcopenmindrivedb=34.0;Other=1");
             var d = Device(false, "RulesA", "RulesB");
             string[] messages = Download(d, out Exception error);
             Assert.IsType<CancelledByUserException>(error);
@@ -85,7 +85,7 @@ namespace ElreVia.Tests
             rules["IsSuppressed"] = true;
             try
             {
-                HostRunner.Program.Run("install-library", "RulesC", "4096-1000 0044=PlcOpenMinDriveDb=34.0");
+                HostRunner.Program.Run("install-library", "RulesC, 1.0.0.0 (Tests)", "4096-1000 0044=PlcOpenMinDriveDb=34.0");
                 // Below a parent device without a PLCopen drive axis the constraint holds.
                 var d = Device(true, "RulesC");
                 string[] messages = Download(d, out Exception error);

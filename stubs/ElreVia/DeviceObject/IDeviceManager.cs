@@ -14,5 +14,7 @@ namespace _3S.ElreVia.DeviceObject
         event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
 
         event EventHandler<DeviceEventArgs> DeviceUpdated;
+        /// <summary>A buffer of the devices of the open projects that the predicate accepts.</summary>
+        IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> predicate);
     }
 }

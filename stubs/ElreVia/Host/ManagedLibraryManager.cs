@@ -1,9 +1,12 @@
 // Stand-in for the host platform: the library repository: the libraries installed on this machine
 // (kept in memory, shared by every instance as the host's repository on disk is), each with its
-// project information. Install puts a library in, as the host's "Install library" does.
+// project information. Install puts a library in, as the host's "Install library" does. A library
+// is found by its title or its display name "Title, Version (Company)".
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.ProjectInfoObject;
@@ -13,34 +16,51 @@ namespace _3S.ElreVia.Host
     [TypeGuid("{2846AD45-4AB1-4511-8FB7-FA0376C588D6}")]
     public class ManagedLibraryManager : IManagedLibraryManager
     {
-        private static readonly Dictionary<string, IManagedLibrary> s_installed = new Dictionary<string, IManagedLibrary>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Regex s_displayName = new Regex(@"^\s*(.+?)\s*,\s*(\d+(?:\.\d+){1,3})\s*\((.+)\)\s*$");
+
+        private static readonly List<IManagedLibrary> s_installed = new List<IManagedLibrary>();
 
         public IManagedLibraryRepository[] GetAllRepositories() => new IManagedLibraryRepository[] { new Repository() };
 
         public IManagedLibrary FindLibrary(string stName)
         {
             lock (s_installed)
-                return s_installed.TryGetValue(stName, out IManagedLibrary library) ? library : null;
+                return s_installed.FirstOrDefault(l => string.Equals(l.Title, stName, StringComparison.OrdinalIgnoreCase) || string.Equals(l.DisplayName, stName, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>Installs the library (replacing one of the same name) with its project information.</summary>
-        public void Install(string stName, IDictionary<string, string> projectInfo)
+        /// <summary>Installs the library "Title, Version (Company)" (replacing the one of that title) with its project information.</summary>
+        public void Install(string stDisplayName, IDictionary<string, string> projectInfo)
         {
+            Match match = s_displayName.Match(stDisplayName);
+            if (!match.Success)
+                throw new ArgumentException("A library is named \"Title, Version (Company)\": " + stDisplayName);
+            var library = new Library(match.Groups[1].Value, new Version(match.Groups[2].Value), match.Groups[3].Value, new Dictionary<string, string>(projectInfo));
             lock (s_installed)
-                s_installed[stName] = new Library(stName, new Dictionary<string, string>(projectInfo));
+            {
+                s_installed.RemoveAll(l => string.Equals(l.Title, library.Title, StringComparison.OrdinalIgnoreCase));
+                s_installed.Add(library);
+            }
         }
 
         private sealed class Library : IManagedLibrary, IProjectInfoObject
         {
             private readonly Dictionary<string, string> _values;
 
-            public Library(string stName, Dictionary<string, string> values)
+            public Library(string stTitle, Version version, string stCompany, Dictionary<string, string> values)
             {
-                Name = stName;
+                Title = stTitle;
+                Version = version;
+                Company = stCompany;
                 _values = values;
             }
 
-            public string Name { get; }
+            public string Title { get; }
+
+            public string Company { get; }
+
+            public Version Version { get; }
+
+            public string DisplayName => $"{Title}, {Version} ({Company})";
 
             public IProjectInfoObject ProjectInfo => this;
 
