@@ -49,6 +49,14 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public virtual bool AcceptsChildObject(Type childObjectType) => false;
 
+        public virtual void HandleRenamed()
+        {
+        }
+
+        public virtual string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+        public virtual int CheckRelationships(IObject parentObject, IObject[] childObjects) => 0;
+
         /// <summary>True for a name that is an IEC identifier.</summary>
         internal static bool IsValidObjectName(string stName) => stName != null && s_identifier.IsMatch(stName);
 

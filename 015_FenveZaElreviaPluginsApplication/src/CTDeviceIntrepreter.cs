@@ -29,6 +29,13 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Source = 9,
         DrivePortion = 10,
         ControlPortion = 11,
+        // Device kinds that 016's commands and monitors ask for (NMv2 and NMv2RAM hide the soft
+        // motion and IO mapping commands, NC shows the external library command, URHC renames
+        // slot devices).
+        NMv2 = 12,
+        NMv2RAM = 13,
+        NC = 14,
+        URHC = 15,
     }
 
     /// <summary>

@@ -16,6 +16,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Background,
         Clock,
         Position,
-        Event
+        Event,
+        // Task kinds that device descriptions also name (016's editor, generator and cache allocator).
+        Cyclic,
+        PRIO,
+        class1,
+        class2
     }
 }

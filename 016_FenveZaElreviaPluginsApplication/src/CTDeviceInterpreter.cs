@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Xml;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Common;
+// using _3S.ElreVia.Common; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Device;
@@ -13,11 +13,11 @@ using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.TextModel;
-using FenveZa.Common;
+// using _3S.ElreVia.TextModel; (not in the host stand-in; nothing of it is used)
+// using FenveZa.Common; (not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.ElreviaTypes;
-using FenveZa.MachineControlStudio.Common.Help;
+// using FenveZa.MachineControlStudio.Common.Help; (not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common.Helpers;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
@@ -74,7 +74,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             {
                 // An identification section counts only if it names a device type or marks a
                 // development device; otherwise the id decides.
-                if (ctDeviceInfo.DeviceType != FenveZa.MachineControlStudio.Common.ElreviaTypes.DeviceType.None || ctDeviceInfo.IsCTDevelopmentDevice)
+                if (ctDeviceInfo.DeviceType != DeviceType.Unknown || ctDeviceInfo.IsCTDevelopmentDevice)
                 {
                     // It has a CT device identification section.
                     return true;
@@ -83,7 +83,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
             // Fallback for devices whose custom data carries no usable identification: classify by
             // vendor id and product code.
-            return GetCTProgramImageType(deviceObject.DeviceIdentification) != CTProgramImageType.None;
+            return GetCTProgramImageType(deviceObject.DeviceIdentification) != CTProgramImageType.NotCTProgramImage;
         }
 
         /// <summary>
@@ -106,14 +106,14 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
             if (ctDeviceInfo != null)
             {
-                if (ctDeviceInfo.DeviceType != FenveZa.MachineControlStudio.Common.ElreviaTypes.DeviceType.None || ctDeviceInfo.IsCTDevelopmentDevice)
+                if (ctDeviceInfo.DeviceType != DeviceType.Unknown || ctDeviceInfo.IsCTDevelopmentDevice)
                 {
                     // It has a CT device identification section.
                     return true;
                 }
             }
 
-            return GetCTProgramImageType(devdesc.DeviceIdentification) != CTProgramImageType.None;
+            return GetCTProgramImageType(devdesc.DeviceIdentification) != CTProgramImageType.NotCTProgramImage;
         }
 
         /// <summary>
@@ -153,63 +153,63 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             {
                 if (split[0] != CTVendorId)
                 {
-                    return CTProgramImageType.None;
+                    return CTProgramImageType.NotCTProgramImage;
                 }
 
                 // Split 1 will be the product code
                 try
                 {
-                    // A non-numeric product code throws here and is caught below as None.
+                    // A non-numeric product code throws here and is caught below as NotCTProgramImage.
                     // int.Parse accepts leading zeros, so "0205" gives 205.
                     int productCode = int.Parse(split[1]);
 
                     // Codes below 1000 are told apart by device type; an unmatched type falls
-                    // through to the range checks below and ends as Future.
+                    // through to the range checks below and ends as OtherCTDevice.
                     if (productCode < 1000)
                     {
                         if (deviceId.Type == 4096)
                         {
-                            // Example: type 4096 with code 205 gives IA, with code 300 gives x86.
+                            // Example: type 4096 with code 205 gives DriveUserProgram, with code 300 gives NextGenApplicationsModule.
                             if (productCode < 300) // All ARM devices are below this
                             {
-                                return CTProgramImageType.IA;
+                                return CTProgramImageType.DriveUserProgram;
                             }
                             else
                             {
-                                return CTProgramImageType.x86;
+                                return CTProgramImageType.NextGenApplicationsModule;
                             }
                         }
                         else if (deviceId.Type == 42001)
                         {
-                            return CTProgramImageType.Diab;
+                            return CTProgramImageType.CommsModule;
                         }
                         else if (deviceId.Type == 43000)
                         {
-                            return CTProgramImageType.Simulation;
+                            return CTProgramImageType.NonProgammableHost;
                         }
                     }
 
-                    // Codes 1000 to 1999 give OpenPowerlink; every other code, including negative
-                    // ones and codes of 2000 or more, gives Future.
+                    // Codes 1000 to 1999, and every other code, including negative ones and codes of
+                    // 2000 or more, give OtherCTDevice.
                     if (productCode >= 1000 && productCode < 2000)
                     {
-                        return CTProgramImageType.OpenPowerlink;
+                        return CTProgramImageType.OtherCTDevice;
                     }
                     else
                     {
-                        return CTProgramImageType.Future;
+                        return CTProgramImageType.OtherCTDevice;
                     }
                 }
                 catch (Exception)
                 {
                     // Not a valid device id
-                    return CTProgramImageType.None;
+                    return CTProgramImageType.NotCTProgramImage;
                 }
             }
             else
             {
                 // Not a device id associated with FenveZa.
-                return CTProgramImageType.None;
+                return CTProgramImageType.NotCTProgramImage;
             }
         }
 

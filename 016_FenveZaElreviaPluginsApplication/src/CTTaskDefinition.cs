@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.TaskConfig;

@@ -4,7 +4,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
     using _3S.ElreVia.DeviceObject;
     using _3S.ElreVia.ImplementationObject;
     using _3S.ElreVia.POUObject;

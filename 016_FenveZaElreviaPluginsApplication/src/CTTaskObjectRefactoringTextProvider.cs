@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 
+using _3S.ElreVia.CodeGeneration;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Tool;
+using _3S.ElreVia.Core.Storage;
+// using _3S.ElreVia.Core.Tool; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.TaskConfig;
 using _3S.ElreVia.TextDocument;
 using _3S.ElreVia.Utilities;

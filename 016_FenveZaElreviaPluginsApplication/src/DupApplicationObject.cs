@@ -50,7 +50,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// Fixed to single-task; the parent checks below reject devices whose image type differs
         /// from this one.
         /// </summary>
-        public CTProgramImageType ApplicationType => CTProgramImageType.SingleTaskPosix;
+        public CTProgramImageType ApplicationType => CTProgramImageType.DriveUserProgram;
 
         #endregion
 
@@ -210,7 +210,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
             if (deviceObject == null) return false;
             
-            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.SingleTaskPosix)
+            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.DriveUserProgram)
                 return false;
 
             return BaseApplicationObject.AcceptsParentObject(parentObject);

@@ -95,7 +95,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             if (deviceObject == null)
                 return false;
 
-            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.SingleTaskPosix)
+            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.DriveUserProgram)
                 return false;
 
             // Children are looked up in the primary project, so this assumes the parent belongs to

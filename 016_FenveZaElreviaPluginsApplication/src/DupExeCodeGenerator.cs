@@ -10,10 +10,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     using System.Text;
     using System.Xml;
     using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DriveServiceProxy;
-    using FenveZa.Elrevia.Plugins.Common;
+    using FenveZa.ElreVia.Plugins.Common;
     using FenveZa.Elrevia.Plugins.CustomMenus;
     using FenveZa.Elrevia.Plugins.Image;
-    using FenveZa.Elrevia.Plugins.OfflineCyclicData;
+    // using FenveZa.Elrevia.Plugins.OfflineCyclicData; (not in the repository; nothing of it is used)
     using FenveZa.MachineControlStudio.Common.ElreviaTypes;
     using FenveZa.MachineControlStudio.Common.Guids;
     using FenveZa.MachineControlStudio.Common.Helpers;
@@ -1438,7 +1438,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
                 foreach (IArea area in elreviaDownloadInformation.Areas)
                 {
-                    if ((area.Flags & AreaFlags.Data) == AreaFlags.Data)
+                    if ((area.Flags & DataSegmentFlags.Data) == DataSegmentFlags.Data)
                     {
                         // Only the first data area is used, truncated to 16 bits.
                         fileHeader.SizeData = (ushort)area.Size;            // total size of COSYS data memory
@@ -1643,7 +1643,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             foreach (var application in applications)
             {
                 // Only drive applications are relinked, with their task POUs marked link-always.
-                if (application.ApplicationType == CTProgramImageType.Drive)
+                if (application.ApplicationType == CTProgramImageType.DriveUserProgram)
                 {
                     string cyclicpou;
                     string freewheelingpou;

@@ -112,7 +112,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             if (deviceObj == null)
                 return false;
             
-            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObj) != CTProgramImageType.SingleTaskPosix)
+            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObj) != CTProgramImageType.DriveUserProgram)
                 return false;
             
             // The device must list this object's type GUID among its functional child types.

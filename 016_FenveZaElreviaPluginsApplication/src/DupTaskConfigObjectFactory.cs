@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -101,7 +101,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 return false;
             }
 
-            return (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(parentDeviceObject) == CTProgramImageType.ElreViaApplication);
+            return (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(parentDeviceObject) == CTProgramImageType.DriveUserProgram);
         }
         #endregion
 

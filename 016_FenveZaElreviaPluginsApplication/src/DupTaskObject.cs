@@ -2,7 +2,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.PLCopenXML;
 using _3S.ElreVia.POUObject;
@@ -392,7 +392,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         #endregion
 
         #region private classes
-        private class LocalUniqueIdGenerator : _3S.ElreVia.Utilities.DefaultUniqueIdGenerator, IUniqueIdGenerator
+        private class LocalUniqueIdGenerator : _3S.ElreVia.Core.Objects.DefaultUniqueIdGenerator, IUniqueIdGenerator
         {
             public LocalUniqueIdGenerator()
                 :base()
@@ -580,7 +580,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             objectFactoryTypeGuid = (Attribute.GetCustomAttribute(typeof(DupTaskObjectFactory), typeof(TypeGuidAttribute)) as TypeGuidAttribute)?.Guid ?? Guid.Empty;
 
             // The task is always exported as Freewheeling, whatever KindOf returns.
-            PLCopenXMLTaskObjectHelper.AppendPLCopenXMLWriter(writer, TaskType.Freewheeling, Interval, IntervalUnit, KindOf, POUs, null);
+            PLCopenXMLTaskObjectHelper.AppendPLCopenXMLWriter(writer, TaskType.DUP, Interval, IntervalUnit, KindOf, POUs, null);
         }
 
         public void Import(int nProjectHandle, Guid parentObjectGuid, System.Xml.XmlElement rootElement, IPLCopenXMLImportReporter reporter)
@@ -599,7 +599,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             // inside the device found above it.
             Guid insertBeforeGuid = ProjectHelper.FindObjectIdBelow<IDupTaskConfigObject>(parentObjectGuid);
 
-            Guid taskGuid = PLCopenXMLTaskObjectHelper.AddTaskFromImport(node, parentDevice, insertBeforeGuid, TaskType.Freewheeling);
+            Guid taskGuid = PLCopenXMLTaskObjectHelper.AddTaskFromImport(node, parentDevice, insertBeforeGuid, TaskType.DUP);
 
             if (taskGuid != Guid.Empty)
             {

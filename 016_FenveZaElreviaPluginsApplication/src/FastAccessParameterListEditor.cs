@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;
     using FenveZa.MachineControlStudio.Common;
     using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.OnlineHelp;
     using _3S.ElreVia.Core.Printing;

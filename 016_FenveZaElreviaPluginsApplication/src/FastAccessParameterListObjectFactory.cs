@@ -107,7 +107,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             var deviceInterpreter = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>();
             // The list is offered only when the device keeps its program image data inside the
             // project; the page factory applies the same test.
-            return deviceInterpreter.GetCTProgramImageType(device) == CTProgramImageType.DataInsideProject;
+            return deviceInterpreter.GetCTProgramImageType(device) == CTProgramImageType.DriveUserProgram;
         }
 
         /// <summary>

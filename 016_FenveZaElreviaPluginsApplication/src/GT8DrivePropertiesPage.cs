@@ -14,7 +14,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     /// editor page class to display GT8xx specific settings.
     /// </summary>
     [TypeGuid("{398B9365-8686-4F2D-944B-CEE5C61D1293}")]
-    public class GT8DrivePropertiesPage : UserControl, IConnectorEditor
+    public class GT8DrivePropertiesPage : UserControl, IConnectorEditor, IEditorPage
     {
         /// <summary>
         /// Required designer variable.

@@ -45,7 +45,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             {
                 // Both conditions must hold: program image data inside the project and a drive
                 // connector interface. Otherwise the page does not match.
-                if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.DataInsideProject || !(connector.Interface == CTIdentifiers.DriveConnectorInterface))
+                if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) != CTProgramImageType.DriveUserProgram || !(connector.Interface == CTIdentifiers.DriveConnectorInterface))
                 {
                     return -1;
                 }

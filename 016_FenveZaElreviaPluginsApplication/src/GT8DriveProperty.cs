@@ -11,7 +11,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     /// </summary>
     [TypeGuid("{33E6531E-C60F-4C50-9FFA-574DFF5C3F58}")]
     [StorageVersion("1.0.0.1")]
-    public class GT8DriveProperty : GenericObject2
+    public class GT8DriveProperty : GenericObject2, IObjectProperty
     {
         /// <summary>
         /// Gets the object type guid.

@@ -23,7 +23,7 @@ using _3S.ElreVia.TraceObject;
 using _3S.ElreVia.VisualObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.Elrevia.Plugins.CustomMenus;
-using FenveZa.Customisation.CTCustomisation.Interfaces;
+// using FenveZa.Customisation.CTCustomisation.Interfaces; (a library not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -137,7 +137,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
         public CTProgramImageType ApplicationType
         {
-            get { return CTProgramImageType.NonDerivedGFAPP; }
+            get { return CTProgramImageType.NextGenApplicationsModule; }
         }
 
         public event EventHandler ApplicationBuiltOrRebuiltEvent;

@@ -155,8 +155,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 return false;
             }
 
-            // Only x86 images are checked; every other image type passes.
-            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) == CTProgramImageType.x86)
+            // Only NextGenApplicationsModule images are checked; every other image type passes.
+            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject) == CTProgramImageType.NextGenApplicationsModule)
             {
                 try
                 {

@@ -2,7 +2,7 @@ using System;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using FenveZa.Customisation.CTCustomisation.Interfaces;
+// using FenveZa.Customisation.CTCustomisation.Interfaces; (a library not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.PlcLogicObject;
@@ -189,7 +189,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             // Devices with any other program image type never get this logic node, which keeps
             // this object type to non-derived applications only.
             if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceNode) !=
-                CTProgramImageType.NonDerivedGFAPP)
+                CTProgramImageType.NextGenApplicationsModule)
             {
                 return false;
             }

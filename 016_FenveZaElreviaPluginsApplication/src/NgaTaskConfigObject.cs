@@ -5,7 +5,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
     using _3S.ElreVia.Core.LanguageModel;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.LibraryManagerObject;
+    // using _3S.ElreVia.LibraryManagerObject; (not in the host stand-in; nothing of it is used)
     using _3S.ElreVia.TaskConfig;
     using FenveZa.MachineControlStudio.Common.Guids;
     using FenveZa.MachineControlStudio.Common.Helpers;

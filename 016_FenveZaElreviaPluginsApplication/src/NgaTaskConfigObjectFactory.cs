@@ -29,10 +29,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// the factory.
         /// </summary>
         private readonly DescriptionOnlyWizardControl _wizardPage = new DescriptionOnlyWizardControl(
-            supportsGoingBack: true,
-            supportsGettingNext: true,
-            nextButtonText: Properties.Resources.Open,
-            previousButtonText: Properties.Resources.Cancel);
+            showAcceptButton: true,
+            showCancelButton: true,
+            acceptButtonText: Properties.Resources.Open,
+            cancelButtonText: Properties.Resources.Cancel);
 
         /// <summary>
         /// Initializes a new instance of the NgaTaskConfigObjectFactory class.

@@ -3,22 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using FenveZa.Elrevia.Editors.ApplicationsProgramming.TaskConfiguration.Controls;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Compiler;
+// using FenveZa.Elrevia.Editors.ApplicationsProgramming.TaskConfiguration.Controls; (not in the repository; nothing of it is used)
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Compiler; (no type of it is in the repository; nothing of it is used)
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML;
-using FenveZa.ElreVia.Common.Dialogs;
+// using FenveZa.ElreVia.Common.Dialogs; (not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Services.Refactoring;
+// using FenveZa.MachineControlStudio.Common.Services.Refactoring; (not in the repository; nothing of it is used)
 using _3S.ElreVia;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Localization;
+// using _3S.ElreVia.Core.Localization; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Online;
+// using _3S.ElreVia.Online; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.PLCopenXML;
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.TaskConfig;
@@ -427,7 +427,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             var textProvider = new CTTaskObjectRefactoringTextProvider(this);
             // When the refactoring service or its helper is not available, the rename does nothing
             // and reports false.
-            var helper = APEnvironment.RefactoringServiceOrNull?.Helper;
+            var helper = APEnvironment.RefactoringServiceOrNull?.Helper as IRefactoringHelper;
             return helper?.PerformRenameInText(crossReferences, textProvider, textProvider) ?? false;
         }
 
@@ -461,7 +461,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             if (baseTask != null)
             {
                 // The entry is always exported as a CT task, with no watchdog argument.
-                PLCopenXMLTaskObjectHelper.AppendPLCopenXMLWriter(writer, TaskType.CTTask, baseTask.Interval, baseTask.IntervalUnit, KindOf, POUs, null);
+                PLCopenXMLTaskObjectHelper.AppendPLCopenXMLWriter(writer, TaskType.NGA, baseTask.Interval, baseTask.IntervalUnit, KindOf, POUs, null);
             }
         }
 
@@ -488,7 +488,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             var TaskConfiguration = ProjectHelper.FindObjectIdBelow<ITaskConfigObject>(parentObjectGuid);
 
             // Add the task to the project
-            var TaskConfigurationGuid = PLCopenXMLTaskObjectHelper.AddTaskFromImport(taskConfigurationParent, firstDeviceParent, TaskConfiguration, TaskType.CTTask);
+            var TaskConfigurationGuid = PLCopenXMLTaskObjectHelper.AddTaskFromImport(taskConfigurationParent, firstDeviceParent, TaskConfiguration, TaskType.NGA);
 
             // An empty Guid means no task was added, so nothing is reported.
             if (TaskConfigurationGuid != Guid.Empty)

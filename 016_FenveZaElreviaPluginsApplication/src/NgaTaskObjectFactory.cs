@@ -34,10 +34,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         private bool _disposed;
 
         private DescriptionOnlyWizardControl _allTasksUsedWizard = new DescriptionOnlyWizardControl(
-            supportsGoingBack: false,
-            supportsGettingNext: true,
-            nextButtonText: null,
-            previousButtonText: "OK");
+            showAcceptButton: false,
+            showCancelButton: true,
+            acceptButtonText: null,
+            cancelButtonText: "OK");
 
         /// <summary>
         /// Looked up from the factory manager on every access rather than cached.
@@ -162,7 +162,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 }
             }
 
-            SystemInstances.ObjectMgr.SetObject(taskMetaObject, done: true);
+            SystemInstances.ObjectMgr.SetObject(taskMetaObject, true, null);
         }
 
         public IObject Create(string[] stBatchArguments) => ((IObjectFactory)this).Create();
@@ -280,7 +280,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 var deviceObject = ProjectHelper.FindObjectAbove<IDeviceObject>(parentObject);
                 // Only drives whose program image type is Compositor accept these tasks.
                 if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(deviceObject)
-                    != CTProgramImageType.Compositor)
+                    != CTProgramImageType.NextGenApplicationsModule)
                 {
                     return false;
                 }

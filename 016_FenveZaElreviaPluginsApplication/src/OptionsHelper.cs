@@ -1,7 +1,7 @@
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 {
     using _3S.ElreVia.Core.Options;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
 
     using System;
 

@@ -3,9 +3,9 @@ using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.TargetSettings; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Common;
+// using _3S.ElreVia.Common; (not in the host stand-in; nothing of it is used)
 
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.Elrevia.PCAInterfaces;

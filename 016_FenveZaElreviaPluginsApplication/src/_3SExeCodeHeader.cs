@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 {

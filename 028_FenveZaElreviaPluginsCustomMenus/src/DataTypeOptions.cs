@@ -17,5 +17,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         UINT,
         DINT,
         UDINT,
+        // Other names that 016's boot-image generator uses.
+        Bit = BOOL, Byte = SINT, UByte = USINT, Word = INT, UWord = UINT, DWord = DINT, UDWord = UDINT,
     }
 }

@@ -11,6 +11,9 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         /// </summary>
         Volatile,
         User_Save,
-        Power_Down_Save
+        Power_Down_Save,
+        // Other names that 016's boot-image generator uses.
+        RAM = Volatile,
+        FLASH = User_Save
     }
 }

@@ -9,7 +9,10 @@ namespace FenveZa.Elrevia.Plugins.Image
     public enum ImageFlags
     {
         Readable,
-        NotReadable
+        NotReadable,
+        // Other names that 016's boot-image generator uses (user-program protection).
+        NoProtection = Readable,
+        Protected = NotReadable
     }
 
     /// <summary>

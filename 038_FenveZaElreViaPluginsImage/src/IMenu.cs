@@ -13,6 +13,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         Option,
         Custom,
         AdvancedUser,
+        // The name 016's boot-image generator uses for a custom menu.
+        CustomRecord = Custom,
     }
     /// <summary>
     /// Finer grouping of a menu within its type.
@@ -25,7 +27,9 @@ namespace FenveZa.Elrevia.Plugins.Image
         UserProgram,
         OptionSetup,
         OptionApplication,
-        Parameter
+        Parameter,
+        // The name 016's boot-image generator uses for a menu of the user program.
+        Custom = UserProgram
     }
 
     /// <summary>

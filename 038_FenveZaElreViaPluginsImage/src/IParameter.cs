@@ -19,7 +19,12 @@ namespace FenveZa.Elrevia.Plugins.Image
         Bits,
         VL,
         VL_ND,
-        VL_ND_I_D
+        VL_ND_I_D,
+        // Other names that 016's boot-image generator uses for a custom-menu parameter's storage,
+        // and a parameter with no storage of its own.
+        RAM = Volatile,
+        Flash = UserSave,
+        None = 100
     }
 
     /// <summary>
@@ -51,7 +56,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         RamGroupUnknown = None,
         Group1bit = _1Bit, Group8bit = _8Bit, Group16bit = _16Bit, Group32bit = _32Bit, Group64bit = _64Bit,
         bit1 = _1Bit, bit8 = _8Bit, bit16 = _16Bit, bit32 = _32Bit, bit64 = _64Bit,
-        RAM1 = _1Bit, RAM8 = _8Bit, RAM16 = _16Bit, RAM32 = _32Bit, RAM64 = _64Bit
+        RAM1 = _1Bit, RAM8 = _8Bit, RAM16 = _16Bit, RAM32 = _32Bit, RAM64 = _64Bit,
+        Bit = _1Bit, Byte = _8Bit, Word = _16Bit, DWord = _32Bit
     }
 
     /// <summary>

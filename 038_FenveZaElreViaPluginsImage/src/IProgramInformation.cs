@@ -15,6 +15,12 @@ namespace FenveZa.Elrevia.Plugins.Image
         ModifiedDate,
         ProjectName,
         IdeNameAndVersion,
+        // Other names that 016's boot-image generator uses.
+        ProjectTitle = Title,
+        CompanyName = Company,
+        CompilationDate = ModifiedDate,
+        FileName = ProjectName,
+        ProfileName = IdeNameAndVersion,
     }
 
     /// <summary>

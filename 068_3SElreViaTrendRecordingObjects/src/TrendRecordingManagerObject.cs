@@ -32,6 +32,14 @@ namespace _3S.ElreVia.TrendRecordingObjects
 
 		public bool AcceptsChildObject(Type childObjectType) => typeof(TrendRecordingObject).IsAssignableFrom(childObjectType);
 
+		public void HandleRenamed()
+		{
+		}
+
+		public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+		public int CheckRelationships(IObject parentObject, IObject[] childObjects) => 0;
+
 		/// <summary>
 		/// The description of the trend recordings below this manager that the runtime reads: one
 		/// TrendRecording element a recording, in tree order, with its name (the packet name),

@@ -52,6 +52,14 @@ namespace _3S.ElreVia.TrendRecordingObjects
 
 		public bool AcceptsChildObject(Type childObjectType) => false;
 
+		public void HandleRenamed()
+		{
+		}
+
+		public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+		public int CheckRelationships(IObject parentObject, IObject[] childObjects) => 0;
+
 		public ETrendRecordingMode RecordingMode
 		{
 			get { return _recordingMode; }

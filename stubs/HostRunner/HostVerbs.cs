@@ -2,8 +2,10 @@
 // host's user does in its main window (made when the first of them needs it).
 //   open-editor <name>                        opens the object in the editor whose factory accepts its type
 //   open-view <view factory type guid>        opens the tool view of the factory (the View menu)
-//   run-command <command type guid> [args…]   creates the command by its type guid and runs it with these
-//                                             batch arguments on the active view (as --executecommand does)
+//   run-command <command type guid> [args…]   gets the command of the type guid from the command manager (a
+//                                             plug-in's customization in the place of the command it customizes)
+//                                             and runs it with these batch arguments on the active view (as
+//                                             --executecommand does)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -122,7 +124,8 @@ namespace HostRunner
 
         public static int RunCommand(Guid typeGuid, string[] arguments)
         {
-            var command = (ICommand)ComponentManager.Singleton.CreateInstance(typeGuid);
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
+                ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
             Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
             if (!command.Enabled)
                 return 1;

@@ -20,7 +20,7 @@ namespace ElreVia.Tests
     public class AlarmConfigurationTests
     {
         private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
-        private const string ApplicationFactory = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
+        private const string ApplicationFactory = "ECADC42E-716E-4FF3-A93C-0CD143F9743F";
         private const string AlarmConfigurationFactory = "9648A4D4-B4EA-4911-BF8B-CB330FFEE21B";
         private const string AlarmGroup = "21F4ED1D-EC95-4666-820E-4ABF64D93D6B";
         private const string Alarm = "24DB3D30-991E-4330-9002-3D2815BBA445";

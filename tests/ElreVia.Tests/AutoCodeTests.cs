@@ -23,7 +23,7 @@ namespace ElreVia.Tests
     public class AutoCodeTests
     {
         private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
-        private const string ApplicationFactory = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
+        private const string ApplicationFactory = "ECADC42E-716E-4FF3-A93C-0CD143F9743F";
         private const string FolderType = "FDBB2EE4-C768-49FF-A36D-8B438555514F";
         private static readonly Guid GvlFactory = new Guid("{13AA635E-C95F-4DB7-9FBE-2E354613C83C}");
         private static readonly Guid PouFactory = new Guid("{9FE51CE4-D150-4563-AB7F-F36DDE471FC5}");
@@ -150,7 +150,7 @@ namespace ElreVia.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "autocode-legacy-" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(file, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\">"
-                + "<Object Name=\"App\" Type=\"{4A3B2C1D-5E6F-4071-8293-A4B5C6D7E8F9}\">"
+                + "<Object Name=\"App\" Type=\"{639B491F-5557-464C-AF91-1471BAC9F549}\">"
                 + "<Object Name=\"Aliases\" Type=\"{2AA00164-3573-4E6C-8040-56AD07CD8C29}\"><Field Key=\"OwnerCrc\">305419896</Field>"
                 + "<Field Key=\"BaseGvlObject\" Type=\"{FFBFA93A-B94D-45fc-A329-229860183B1D}\"><Field Key=\"Declaration\">VAR_GLOBAL Drive_Speed : INT; END_VAR</Field></Field>"
                 + "</Object></Object></Object></Project>");

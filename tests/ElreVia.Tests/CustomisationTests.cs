@@ -249,12 +249,12 @@ namespace ElreVia.Tests
             const string missing = "Device description for '<Empty>' is missing";
             SystemInstances.MessageStorage.AddMessage(category, new Message(Severity.Warning, missing));
             SystemInstances.MessageStorage.AddMessage(category, new Message(Severity.Warning, "Slow cycle"));
-            Assert.Contains("Warning: " + missing, view.Lines);
 
-            // The modifier refreshes the list when the listed message goes; another removal leaves the list as it was.
-            SystemInstances.MessageStorage.RemoveMessages(category, m => m.Text == missing);
+            // 016's monitor removes the message of the missing description as soon as it comes, and the
+            // list does not show it; another removal leaves the list as it was.
             Application.DoEvents();
             Assert.DoesNotContain("Warning: " + missing, view.Lines);
+            Assert.Contains("Warning: Slow cycle", view.Lines);
             SystemInstances.MessageStorage.RemoveMessages(category, m => m.Text == "Slow cycle");
             Application.DoEvents();
             Assert.Contains("Warning: Slow cycle", view.Lines);

@@ -23,7 +23,7 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class DeviceEditorJ1939Tests
     {
-        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", Application = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
+        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", Application = "ECADC42E-716E-4FF3-A93C-0CD143F9743F";
         private const string LoggerFactory = "{538C75FB-83D0-45D8-A1E2-B9DADF163855}";
 
         private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939Tests).Assembly.Location), "J1939Data", file);

@@ -28,7 +28,7 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class DeviceEditorSoftMotionTests
     {
-        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", Application = "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7";
+        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", Application = "ECADC42E-716E-4FF3-A93C-0CD143F9743F";
         private const string AddCiA402 = "A9B7850C-B309-4931-838A-BB8C928A2528", AddLight = "6BACCA9E-B0E1-4D69-934E-6AB2767471FA", AddSercos = "9A7BDC11-AF13-4478-ADB8-967943652ED6", AddSoE = "2DEA501C-F290-4930-9A54-11B266889C07";
         private const string Slave = "PLC/Master/Slave", Drive1 = Slave + "/SM_Drive_GenericDSP402", Drive2 = Slave + "/SM_Drive_GenericDSP402_1";
         private static readonly string ColdFire = "{D606AFCB-1826-4FE0-B6D4-B9E285176C8D}";

@@ -22,7 +22,7 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class TrendRecordingObjectsTests
     {
-        private const string Device = "{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}", App = "{4A3B2C1D-5E6F-4071-8293-A4B5C6D7E8F9}";
+        private const string Device = "{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}", App = "{639B491F-5557-464C-AF91-1471BAC9F549}";
         private const string Manager = "{577030EC-AAEE-4406-9D12-AE8D333DD561}", Variable = "{2BCD54DC-A526-4402-8D85-2B8F4C645DEF}";
 
         /// <summary>Two devices; the first has two applications with a manager each, one recording with three variables.</summary>

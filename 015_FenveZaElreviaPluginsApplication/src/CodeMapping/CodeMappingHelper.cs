@@ -68,7 +68,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.CodeMapping
         /// <summary>
         /// A null POU or a missing parse tree yields an empty list.
         /// </summary>
-        public static IEnumerable<IStatement> GetFilteredStatements(ICompiledPOU cPOU, IEnumerable<StatementFilters> filters)
+        public static IEnumerable<IStatement> GetFilteredStatements(this ICompiledPOU cPOU, IEnumerable<StatementFilters> filters)
         {
             IStatement rootStatement = cPOU?.ParseTree;
 
@@ -184,7 +184,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.CodeMapping
         /// </summary>
         private static string _mcsDocsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenveZa", "Machine Control Studio");
 
-        public static POUType GetPouImplementationType(_3S.ElreVia.ImplementationObject.IImplementationObject impObj)
+        public static POUType GetPouImplementationType(this _3S.ElreVia.ImplementationObject.IImplementationObject impObj)
         {
             _3S.ElreVia.ImplementationObject.IImplementationObject o = impObj;
             

@@ -13,6 +13,13 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache
         None = 0,
         Default = 1,
         Always = 2,
-        Never = 3
+        Never = 3,
+        // Values of the attribute that 016's cache manager and signature checker read.
+        RunInCache = 4,
+        RunOutOfCache = 5,
+        RunOutOfCacheIfOverridden = 6,
+        Cyclic = 7,
+        Background = 8,
+        Invalid = 9
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 using _3S.ElreVia;
 using _3S.ElreVia.CFCObject;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Application.Views;
+// using _3S.ElreVia.Core.Application.Views; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.POUObject;

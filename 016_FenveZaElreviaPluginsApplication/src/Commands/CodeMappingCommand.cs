@@ -9,7 +9,7 @@ using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Online;
+// using _3S.ElreVia.Online; (not in the host stand-in; nothing of it is used)
 using System;
 using System.Drawing;
 using System.IO;
@@ -120,7 +120,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
             // Shown only in menus and toolbars, never in context menus, and only for
             // program-and-variable application images.
             return !bContextMenu &&
-                CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.CTProgramAndVariable);
+                CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.NextGenApplicationsModule);
         }
 
         public void RemovedFromUI()

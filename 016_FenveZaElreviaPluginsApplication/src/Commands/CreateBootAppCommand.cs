@@ -6,7 +6,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
     #region using
 
     using _3S.ElreVia.ApplicationObject;
-    using _3S.ElreVia.Commands;
+    // using _3S.ElreVia.Commands; (not in the host stand-in; nothing of it is used)
     using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.Commands;
     using _3S.ElreVia.Core.Components;
@@ -16,7 +16,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
     using _3S.ElreVia.Core.Online;
     using _3S.ElreVia.DeviceObject;
     using FenveZa.Elrevia.Customisation.OperationMonitor;
-    using FenveZa.Common.ErrorHandling;
+    // using FenveZa.Common.ErrorHandling; (not in the repository; nothing of it is used)
     using FenveZa.MachineControlStudio.Common.Helpers;
     using FenveZa.MachineControlStudio.Common.Utils;
     using System;
@@ -112,7 +112,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
         {
             get
             {
-                return SystemInstances.MessageService;
+                return SystemInstances.MessageService as IMessageServiceWithKeys;
             }
         }
 
@@ -215,7 +215,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
             // native command only when logged in, and every other type keeps the native behaviour.
             switch (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(devObject))
             {
-                case CTProgramImageType.AP:
+                case CTProgramImageType.DriveUserProgram:
                     if (string.IsNullOrEmpty(exportPath))
                     {
                         string filename;
@@ -245,7 +245,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
                         DupExeCodeGenerator.Singleton.CreateBootApplication(devObject, appObject, exportPath);
                     }
                     break;
-                case CTProgramImageType.AP_OLD:
+                case CTProgramImageType.NextGenApplicationsModule:
                     // The native command needs an online application; offline, the boot files are
                     // built from a local compile instead.
                     if (IsLoggedIn(appGuid))
@@ -255,7 +255,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
                     else
                     {
                         //the device is not connected to the pc so the command can not be executed as normal
-                        HandleMciOfflineBootApplication(devObject, appObject, exportPath);
+                        HandleMciOfflineBootApplication(devObject, (IOnlineApplicationObject)appObject, exportPath);
                     }
                     break;
                 default:

@@ -1,9 +1,11 @@
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
 {
+    using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.Commands;
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Online;
     using global::FenveZa.MachineControlStudio.Common;
+    using Guids = global::FenveZa.MachineControlStudio.Common.Guids;
     using System;
 
     /// <summary>

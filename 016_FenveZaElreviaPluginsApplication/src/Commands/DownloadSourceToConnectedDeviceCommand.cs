@@ -2,6 +2,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
 {
     using _3S.ElreVia.Core.Components;
     using global::FenveZa.MachineControlStudio.Common;
+    using Guids = global::FenveZa.MachineControlStudio.Common.Guids;
     using System;
 
     /// <summary>

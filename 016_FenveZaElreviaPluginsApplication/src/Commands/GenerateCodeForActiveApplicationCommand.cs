@@ -2,7 +2,7 @@ using FenveZa.MachineControlStudio.Common;
 using System;
 
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Commands;
+// using _3S.ElreVia.Commands; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
@@ -80,7 +80,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
 
             // AP devices get a boot application from the custom generator with no output path, and
             // every other device type uses the native code generation.
-            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(devObject) == CTProgramImageType.AP)
+            if (CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().GetCTProgramImageType(devObject) == CTProgramImageType.DriveUserProgram)
             {
                 DupExeCodeGenerator.Singleton.CreateBootApplication(devObject,appObject);
             }

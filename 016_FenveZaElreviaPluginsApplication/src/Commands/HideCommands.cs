@@ -3,6 +3,7 @@ using System;
 using _3S.ElreVia.Core;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
 {
@@ -16,7 +17,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
     {
         public override bool IsVisible(bool bContextMenu, _3S.ElreVia.Core.Commands.ICommand originalCommand)
         {
-            return CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.AP) ==
+            return CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.DriveUserProgram) ==
                    false && originalCommand.IsVisible(bContextMenu);
         }
     }

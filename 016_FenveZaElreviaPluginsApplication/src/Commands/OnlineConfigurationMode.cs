@@ -2,7 +2,7 @@ using FenveZa.MachineControlStudio.Common;
 using System;
 using System.Drawing;
 
-using _3S.ElreVia.Commands;
+// using _3S.ElreVia.Commands; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
@@ -114,7 +114,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
                     if (deviceObject != null)
                     {
                         CTProgramImageType imageType = Interpreter.GetCTProgramImageType(deviceObject);
-                        if (imageType == CTProgramImageType.AP || imageType == CTProgramImageType.AP_OLD)
+                        if (imageType == CTProgramImageType.DriveUserProgram || imageType == CTProgramImageType.NextGenApplicationsModule)
                         {
                             return false;
                         }

@@ -1,6 +1,7 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using FenveZa.MachineControlStudio.Common;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Commands;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using System;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs;
 using FenveZa.MachineControlStudio.Common;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Commands;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager;
@@ -156,7 +157,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
                 // as offline.
                 if (project?.ActiveApplication != null)
                 {
-                    projectGuid = project.ActiveApplication.Value;
+                    projectGuid = project.ActiveApplication;
 
                     var application = SystemInstances.OnlineMgr.GetApplication(projectGuid);
                     if (application != null && application.IsLoggedIn)

@@ -1,5 +1,5 @@
 using FenveZa.ElreVia.DralaTia.WinForms;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

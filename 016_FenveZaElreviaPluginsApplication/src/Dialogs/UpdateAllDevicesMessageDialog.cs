@@ -8,7 +8,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs
     /// Shows a prompt message dialog that warns the user about a project upgrade.
     /// </summary>
     [TypeGuid("{0E966BE0-D06F-49C0-94D5-EB7EE373FC7B}")]
-    public class UpdateAllDevicesMessageDialog : IPromptMessageDialog
+    public class UpdateAllDevicesMessageDialog : IMessageDialog, IPromptMessageDialog
     {
         /// <summary>
         /// Caption, group, icon and text are read by the host's prompt dialog service, which finds

@@ -171,7 +171,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Hidden
         /// Reported as Hidden so callers that check ApplicationType, such as the boot check in the
         /// error locator, can tell it apart.
         /// </summary>
-        public CTProgramImageType ApplicationType => CTProgramImageType.Hidden;
+        public CTProgramImageType ApplicationType => CTProgramImageType.HiddenApplication;
 
         public event EventHandler ApplicationBuiltOrRebuiltEvent;
         #endregion IGenericInterfaceExtensionProvider

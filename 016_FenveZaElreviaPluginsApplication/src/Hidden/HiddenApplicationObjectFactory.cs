@@ -9,7 +9,7 @@ using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances.ObjectMgr;
+// using _3S.ElreVia.Core.SystemInstances.ObjectMgr; (a property of a class, no namespace: the call below names it in full)
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Hidden
 {
@@ -27,7 +27,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Hidden
         /// </summary>
         private static IObjectFactory BaseObjectFactory
         {
-           get { return ObjectFactoryManager.GetFactory(ObjectGuids.Elrevia.ApplicationObjectFactory); }
+           get { return _3S.ElreVia.Core.SystemInstances.ObjectMgr.ObjectFactoryManager.GetFactory(ObjectGuids.Elrevia.ApplicationObjectFactory); }
         }
 
 

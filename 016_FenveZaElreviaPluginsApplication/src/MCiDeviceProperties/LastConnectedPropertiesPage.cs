@@ -17,7 +17,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.MCiDeviceProperties
     /// WinForms.
     /// </summary>
     [TypeGuid("{2D939A85-CAD7-45DF-B23F-9117517AFDF4}")]
-    public class LastConnectedPropertiesPage : UserControl, IConnectorEditor
+    public class LastConnectedPropertiesPage : UserControl, IConnectorEditor, IEditorPage
     {
         private LastConnectedControl _ctrl;
         private IContainer components;

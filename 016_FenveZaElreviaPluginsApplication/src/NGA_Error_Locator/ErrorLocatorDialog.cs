@@ -53,7 +53,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.NGA_Error_Locator
 
             // Input is only allowed when the active application is a boot application; otherwise
             // only Cancel stays usable.
-            bool isBootApp = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.Boot);
+            bool isBootApp = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().IsActiveApplicationType(CTProgramImageType.NextGenApplicationsModule);
 
             if (!isBootApp)
             {

@@ -1,6 +1,6 @@
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Tasks.Definitions;
-using FenveZa.MachineControlStudio.GuidCommon.Definitions;
+// using FenveZa.MachineControlStudio.Common.Tasks.Definitions; (not in the repository; nothing of it is used)
+// using FenveZa.MachineControlStudio.GuidCommon.Definitions; (not in the repository; nothing of it is used)
 using _3S.ElreVia.TaskConfig;
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Xml;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.Core;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.DeviceObject;
@@ -54,7 +54,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
         public static void AppendPLCopenXMLWriter(XmlWriter exportedWriter, TaskType type, string interval, string intUnit, KindOfTask kindOf, IPouObjectList pous, string priority = null)
         {
             // create correct name for the xml
-            var customobjectElementName = type == TaskType.NgaTask ? "NGATaskObject" : (type == TaskType.DupTask ? "DUPTaskObject" : null);
+            var customobjectElementName = type == TaskType.NGA ? "NGATaskObject" : (type == TaskType.DUP ? "DUPTaskObject" : null);
             // Only NGA and DUP tasks are written; other types leave the writer untouched.
             if (customobjectElementName == null)
                 return;
@@ -73,7 +73,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
             // import.
             exportedWriter.WriteAttributeString("KindOfTask", ((int)kindOf).ToString());
             // DUP tasks carry no priority, so the attribute is left out for them.
-            if (type != TaskType.DupTask)
+            if (type != TaskType.DUP)
                 exportedWriter.WriteAttributeString("Priority", priority);
 
             // if Task is new and/or empty --> skip else write all calls into the xml
@@ -122,7 +122,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
         public static Guid AddTaskFromImport(XmlNode objectNode, IDeviceObject parentDevice, Guid taskConfigObject, TaskType type)
         {
             var newInstanceId = Guid.Empty;
-            var customobjectElementName = type == TaskType.NgaTask ? "NGATaskObject" : (type == TaskType.DupTask ? "DUPTaskObject" : null); ;
+            var customobjectElementName = type == TaskType.NGA ? "NGATaskObject" : (type == TaskType.DUP ? "DUPTaskObject" : null); ;
             // Returns Guid.Empty for an unsupported type or missing input, telling the caller that
             // nothing was imported.
             if (customobjectElementName == null || objectNode == null || parentDevice == null)
@@ -164,7 +164,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
                     if (int.TryParse(customObject.Attributes["KindOfTask"]?.Value, out kindOf))
                     {
                         tskObject.KindOf = (KindOfTask)kindOf;
-                        if (type != TaskType.DupTask)
+                        if (type != TaskType.DUP)
                             tskObject.Priority = customObject.Attributes["Priority"]?.Value;
 
                         // Any failure while creating the task or adding its calls is swallowed,
@@ -197,10 +197,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
                 var taskObjectFactory = default(IObjectFactory);
                 switch (importedTask.Type)
                 {
-                    case TaskType.DupTask:
+                    case TaskType.DUP:
                         taskObjectFactory = ObjectMgr.ObjectFactoryManager.GetFactory(ObjectGuids.Mcs.DupTaskObjectFactory);
                         break;
-                    case TaskType.NgaTask:
+                    case TaskType.NGA:
                         taskObjectFactory = ObjectMgr.ObjectFactoryManager.GetFactory(ObjectGuids.Mcs.NgaTaskObjectFactory);
                         break;
                 }
@@ -220,7 +220,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
                     task.KindOf = importedTask.KindOf;
 
                     // 3. configure the watchdog if free running
-                    if (importedTask.Type != TaskType.DupTask && task.Watchdog != null)
+                    if (importedTask.Type != TaskType.DUP && task.Watchdog != null)
                     {
                         // Free-running tasks get an enabled watchdog with the task's own interval
                         // and unit and a sensitivity of 1.
@@ -321,12 +321,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
 
                 // A fresh guid is used only when a task of the same type already holds the
                 // original id; otherwise the original id is kept.
-                if (taskType == TaskType.DupTask)
+                if (taskType == TaskType.DUP)
                 {
                     var list = ProjectHelper.FindAllObjectIds<IDupTaskObject>();
                     if (list.Any(o => o == origTaskId)) return Guid.NewGuid();
                 }
-                else if (taskType == TaskType.NgaTask)
+                else if (taskType == TaskType.NGA)
                 {
                     var list = ProjectHelper.FindAllObjectIds<INgaTaskObject>();
                     if (list.Any(o => o == origTaskId)) return Guid.NewGuid();

@@ -6,8 +6,8 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.LibManObject;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Library;
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device; (no type of it is in the repository; nothing of it is used)
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Library; (no type of it is in the repository; nothing of it is used)
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;
 using FenveZa.MachineControlStudio.Common.ExtensionMethods;

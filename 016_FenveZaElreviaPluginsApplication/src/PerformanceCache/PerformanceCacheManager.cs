@@ -1,7 +1,7 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.OnlineHelp;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.AssemblyAdmin;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.ValueObject;
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.AssemblyAdmin; (no type of it is in the repository; nothing of it is used)
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.ValueObject; (no type of it is in the repository; nothing of it is used)
 using FenveZa.ElreVia.Plugins.Common.Generic;
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
@@ -11,7 +11,7 @@ using _3S.ElreVia.Utilities;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using System;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device;
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device; (no type of it is in the repository; nothing of it is used)
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache

@@ -1,12 +1,13 @@
 using System.Drawing;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
 using System;
 using System.Windows.Forms;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device;
+// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Device; (no type of it is in the repository; nothing of it is used)
 using SystemInstance = _3S.ElreVia.Core.SystemInstances;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;

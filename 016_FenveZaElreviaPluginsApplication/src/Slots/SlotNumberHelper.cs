@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.PlcLogicObject;
 
@@ -14,7 +14,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots
     /// PLC and -1 when no number applies.
     /// </summary>
     [TypeGuid("{761FBA4C-9CF2-40AD-8EDA-611D645CB833}")]
-    public class SlotNumberHelper : FenveZa.MachineControlStudio.Common.SlotNumberHelper.ISlotNumberHelper
+    public class SlotNumberHelper : FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots.ISlotNumberHelper
     {
         public int GetSlotNumber(IMetaObject meta)
         {

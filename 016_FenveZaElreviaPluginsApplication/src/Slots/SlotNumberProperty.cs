@@ -11,7 +11,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots
     /// </summary>
     [TypeGuid("{043B12D9-3D19-45C8-85BE-477CC8E8560E}")]
     [StorageVersion("1.1.90.14")]
-    class SlotNumberProperty : GenericObject2 , FenveZa.MachineControlStudio.Common.SlotNumberHelper.ISlotNumberProperty
+    class SlotNumberProperty : GenericObject2 , FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots.ISlotNumberProperty
     {
         /// <summary>
         /// Parameterless constructor kept for deserialization.

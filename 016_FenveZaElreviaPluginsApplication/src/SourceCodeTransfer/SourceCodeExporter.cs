@@ -3,7 +3,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer
     using _3S.ElreVia.ApplicationObject;
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
     using _3S.ElreVia.PLCopenXML;
 
     using FenveZa.MachineControlStudio.Common;
@@ -26,7 +26,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer
             // Guid.Empty means no application is active in the primary project.
             if (activeApplicationGuid == Guid.Empty)
             {
-                throw new SourceCodeTransferException("Unable to find active application", SourceCodeError.UnableToExport);
+                throw new SourceCodeTransferException("Unable to find active application", SourceCodeError.UnableToExportApplication);
             }
 
             return ExportApplicationSourceCode(activeApplicationGuid);
@@ -39,7 +39,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer
             // exporting.
             if (!(ObjectMgr.GetObjectToRead(projectHandle, applicationGuid).Object is IApplicationObject))
             {
-                throw new SourceCodeTransferException("Unable to request application object", SourceCodeError.UnableToExport);
+                throw new SourceCodeTransferException("Unable to request application object", SourceCodeError.UnableToExportApplication);
             }
 
             IPLCopenXMLExportService exporter =

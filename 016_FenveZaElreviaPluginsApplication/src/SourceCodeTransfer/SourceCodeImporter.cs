@@ -23,7 +23,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer
         {
             if (device == null)
             {
-                throw new SourceCodeTransferException("No device supplied", SourceCodeError.UnableToImport);
+                throw new SourceCodeTransferException("No device supplied", SourceCodeError.UnableToImportApplication);
             }
 
             Guid applicationGuid = ProjectHelper.FindObjectIdBelow<IApplicationObject>(device);
@@ -44,7 +44,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer
 
             if (!imageReader.HasSourcecode)
             {
-                throw new SourceCodeTransferException("No source code available on the device.", SourceCodeError.SourceCodeEmpty);
+                throw new SourceCodeTransferException("No source code available on the device.", SourceCodeError.NoSourceCodeFoundInImage);
             }
 
             try

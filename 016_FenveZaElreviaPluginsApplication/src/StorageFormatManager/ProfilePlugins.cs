@@ -61,7 +61,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager
 					{
 						if (!getDiscrepancies)
 							return false;
-						var discrepancy = compareResult > 0 ? PluginDiscrepancy.ProjectHasUpgradedPlugin : PluginDiscrepancy.McsHasUpgradedPlugin;
+						var discrepancy = compareResult > 0 ? PluginDiscrepancy.VersionHigher : PluginDiscrepancy.VersionLower;
 						discrepancies.Add(plugin.Key, new Tuple<Version, PluginDiscrepancy>(plugin.Value, discrepancy));
 					}
 				}
@@ -70,7 +70,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager
 				{
 					if (!getDiscrepancies)
 						return false;
-					discrepancies.Add(plugin.Key, new Tuple<Version, PluginDiscrepancy>(plugin.Value, PluginDiscrepancy.ProjectHasNewPlugin));
+					discrepancies.Add(plugin.Key, new Tuple<Version, PluginDiscrepancy>(plugin.Value, PluginDiscrepancy.Missing));
 				}
 			}
 
@@ -85,7 +85,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager
 				{
 					if (!getDiscrepancies)
 						return false;
-					discrepancies.Add(plugin.Key, new Tuple<Version, PluginDiscrepancy>(plugin.Value, PluginDiscrepancy.McsHasNewPlugin));
+					discrepancies.Add(plugin.Key, new Tuple<Version, PluginDiscrepancy>(plugin.Value, PluginDiscrepancy.MissingInRef));
 				}
 			}
 			// With discrepancies requested, the result is true only when no entry of any kind was

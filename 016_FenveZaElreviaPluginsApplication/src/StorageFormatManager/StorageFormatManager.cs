@@ -3,8 +3,9 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using FenveZa.APSystemInstances;
+// using FenveZa.APSystemInstances; (not in the repository; nothing of it is used)
 using FenveZa.MachineControlStudio.Common.Guids;
+using FenveZa.MachineControlStudio.Common.ExtensionMethods;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager.ProjectMigration;
 using System;

@@ -4,8 +4,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.Linq;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
-	using FenveZa.Elrevia.Plugins.Common;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
+	using FenveZa.ElreVia.Plugins.Common;
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Helpers;
 	using _3S.ElreVia.Core;
@@ -47,7 +47,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 
 			// object to login
 			ICTApplication obj = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, e.ObjectGuid).Object as ICTApplication;
-			if (obj != null && obj.ApplicationType == CTProgramImageType.Controller)
+			if (obj != null && obj.ApplicationType == CTProgramImageType.NextGenApplicationsModule)
 			{
 				// Do not delete the compilation results, if we login with the latest compiled version
 				bool upToDate = false;

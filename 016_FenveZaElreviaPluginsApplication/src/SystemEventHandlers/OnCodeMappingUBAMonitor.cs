@@ -80,7 +80,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                 var app = SystemInstances.ObjectMgr.GetObjectToRead(APEnvironment.PrimaryProjectHandle, e.GuidObject).Object as ICTApplication;
                                 // Mapping is attempted only for applications whose image type is
                                 // protected.
-                                if (app != null && app.ApplicationType == CTProgramImageType.CTImageProtected)
+                                if (app != null && app.ApplicationType == CTProgramImageType.NextGenApplicationsModule)
                                 {
                                     MapMemoryLocationToPou(app, area, offset);
                                 }
@@ -150,7 +150,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                         // get Implementation for action or method
                         var parentPouName = string.Empty;
                         IImplementationObject imp = null;
-                        SubPOUObjectType subPouType = SubPOUObjectType.Undefined;
+                        SubPOUObjectType subPouType = SubPOUObjectType.None;
                         var isPropertySetter = false;
                         switch (actionOrMethod)
                         {
@@ -180,7 +180,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                 {
                                     isPropertySetter = true;
                                 }
-                                subPouType = SubPOUObjectType.Property;
+                                subPouType = SubPOUObjectType.PropertyAccessor;
                                 parentPouName = parentProp.MetaObject.Name;
                                 break;
                             default:
@@ -196,7 +196,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                                                      subPouType,
                                                                      pou.MetaObject.Name,
                                                                      isPropertySetter,
-                                                                     subPouType == SubPOUObjectType.Property ? parentPouName : actionOrMethod.MetaObject.Name);
+                                                                     subPouType == SubPOUObjectType.PropertyAccessor ? parentPouName : actionOrMethod.MetaObject.Name);
                             // Failures for a single child, including a duplicate key, are
                             // swallowed so that one bad object does not stop the scan.
                             appPous.Add(actionOrMethod.MetaObject.ObjectGuid, mappedActionOrMethod);
@@ -284,7 +284,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                 var mappedPos = codePositions.FirstOrDefault(cp => offset >= cp.StartOffset && offset <= cp.EndOffset);
                                 if (mappedPos != null)
                                 {
-                                    var statements = compiledPou.GetFilteredStatements(new List<StatementFilters>() { StatementFilters.ByteCode, StatementFilters.Empty });
+                                    var statements = compiledPou.GetFilteredStatements(new List<StatementFilters>() { StatementFilters.ExcludeCommentStatements, StatementFilters.ExcludeSequenceStatements });
                                     positionMapped = true;
 
                                     // build path string
@@ -296,7 +296,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                             pouPath = $"{appPou.ParentPouName} > {appPou.Name}";
                                         }
 
-                                        if (appPou.SubPouType == SubPOUObjectType.Property)
+                                        if (appPou.SubPouType == SubPOUObjectType.PropertyAccessor)
                                         {
                                             var accessorType = appPou.IsPropertySetter ? "Set" : "Get";
                                             pouPath = $"{pouPath} ({accessorType})";
@@ -321,11 +321,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                                 }
                                             }
                                         }
-                                        // For function blocks, a condition statement is reported
+                                        // For function block diagrams, a condition statement is reported
                                         // by its condition expression instead of the whole
                                         // statement text.
-                                        var stmntStr = pouType == POUType.FunctionBlock 
-                                            && CodeMappingHelper.IsConditionStatement(stmnt, ref conditionExpression)
+                                        var stmntStr = pouType == POUType.FBD 
+                                            && CodeMappingHelper.IsConditionStatement(stmnt, out conditionExpression)
                                             ? conditionExpression.ToString() : stmnt.ToString();
                                         MessageHelper.AddMessage(MessageHelper.BuildCategoryGuid, $"Error statement: {stmntStr}", Severity.Information);
                                     }
@@ -430,7 +430,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 
             // select line in editor
             var defaultEditorViewFactory = SystemInstances.Engine.Frame.ViewFactoryManager.GetDefaultEditorViewFactory(_mappedPou.Item1.ObjectType, _mappedPou.Item1.EmbeddedObjectTypes);
-            var editorView = SystemInstances.Engine.Frame.OpenEditorView(_mappedPou.Item1, defaultEditorViewFactory, null);
+            var editorView = SystemInstances.Engine.Frame.OpenEditorView(_mappedPou.Item1, defaultEditorViewFactory, null) as IEditor;
             // Selection uses the code position as the offset with a length of zero.
             editorView?.Select(_mappedPou.Item2, 0);
 

@@ -3,7 +3,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 	using System;
 	using System.Linq;
 	using FenveZa.Elrevia.Customisation.Messages;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.MachineControlStudio.Common;
 	using _3S.ElreVia.Core;
 	using _3S.ElreVia.Core.Components;

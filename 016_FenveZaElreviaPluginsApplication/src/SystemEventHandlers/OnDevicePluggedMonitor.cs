@@ -3,7 +3,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 	using System;
 	using System.Linq;
 	using FenveZa.Elrevia.Customisation.OperationMonitor;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Helpers;

@@ -2,14 +2,14 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 {
 	using System;
 	using System.Collections.Generic;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs.SMC;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Enums;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs.SMC; (no type of it is in the repository; nothing of it is used)
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Enums; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache;
 	using FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects;
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Helpers;
-	using FenveZa.MachineControlStudio.UserInterface;
+	// using FenveZa.MachineControlStudio.UserInterface; (not in the repository; nothing of it is used)
 	using _3S.ElreVia.Core.Components;
 	using _3S.ElreVia.Core.LanguageModel;
 	using _3S.ElreVia.Core.Objects;

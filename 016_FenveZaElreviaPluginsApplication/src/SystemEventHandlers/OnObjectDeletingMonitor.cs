@@ -1,6 +1,6 @@
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 {
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.MachineControlStudio.Common.Helpers;
 	using _3S.ElreVia.Core;
 	using _3S.ElreVia.Core.Components;

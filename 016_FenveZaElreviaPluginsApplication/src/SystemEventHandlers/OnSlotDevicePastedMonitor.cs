@@ -2,7 +2,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 {
 	using System;
 	using System.Collections.Generic;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Guids;
 	using FenveZa.MachineControlStudio.Common.Helpers;

@@ -27,7 +27,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 		{
 			if (args.PreviousCompilerVersion < this.FixedCompilerVersion)
 			{
-				CFCRepair.RepairCFCPinConnections(showMessage: false);
+				CFCRepair.RepairCFCPinConnections();
 			}
 		}
 	}

@@ -4,8 +4,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 	using System.Windows.Forms;
 	using FenveZa.Elrevia.Customisation.OperationMonitor;
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Common_Controls;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess;
-	using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs.SMC;
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DataAccess; (no type of it is in the repository; nothing of it is used)
+	// using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Dialogs.SMC; (no type of it is in the repository; nothing of it is used)
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Guids;
 	using FenveZa.MachineControlStudio.Common.Helpers;

@@ -116,7 +116,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                 && SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, applicationGuid)
                 is {Object: ICTApplication app})
             {
-                return app.ApplicationType == CTProgramImageType.Hidden;
+                return app.ApplicationType == CTProgramImageType.HiddenApplication;
             }
 
             return false;

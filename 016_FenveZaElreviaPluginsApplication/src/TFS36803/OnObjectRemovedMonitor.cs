@@ -4,7 +4,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.TFS36803
 
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
 
     using FenveZa.MachineControlStudio.Common;
     using FenveZa.MachineControlStudio.Common.Guids;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands.AddObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Properties;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -20,7 +20,7 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Printing;
-using _3S.ElreVia.Core.Projects;
+// using _3S.ElreVia.Core.Projects; (not in the host stand-in; nothing of it is used)
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.InputAssistant;
@@ -2061,7 +2061,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Tasks
             // 
             // _changePouButton
             // 
-            _changePouButton.Image = (Image)resources.GetObject("_changePouButton.Image");
+            _changePouButton.Image = (System.Drawing.Image)resources.GetObject("_changePouButton.Image");
             _changePouButton.ImageAlign = ContentAlignment.MiddleLeft;
             _changePouButton.Location = new Point(6, 109);
             _changePouButton.Name = "_changePouButton";

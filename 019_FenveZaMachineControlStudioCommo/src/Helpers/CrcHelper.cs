@@ -19,5 +19,15 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 			}
 			return ~crc;
 		}
+
+		/// <summary>
+		/// The CRC-32 of all the bytes.
+		/// </summary>
+		public static uint CalculateCrc(System.Collections.Generic.IList<byte> data)
+		{
+			var bytes = new byte[data.Count];
+			data.CopyTo(bytes, 0);
+			return CalculateCrc(bytes, 0, bytes.Length);
+		}
 	}
 }

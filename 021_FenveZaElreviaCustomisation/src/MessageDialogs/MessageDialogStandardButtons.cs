@@ -20,5 +20,7 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
         Close = 32,
         YesNo = Yes | No,
         YesNoCancel = Yes | No | Cancel,
+        // The pair the update-all-devices prompt (016) offers.
+        OKCancel = Ok | Cancel,
     }
 }

@@ -11,6 +11,11 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
         None = 0,
 
         /// <summary>
+        /// The icon of a prompt to upgrade the project (016's update-all-devices prompt).
+        /// </summary>
+        Upgrade = 0xFFFB,
+
+        /// <summary>
         /// Values run consecutively from 0xFFFC to 0xFFFF, so a new icon cannot be added above
         /// Warning without leaving the 16-bit range.
         /// </summary>

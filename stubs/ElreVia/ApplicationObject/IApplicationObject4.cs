@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.ApplicationObject
 {
-    public interface IApplicationObject4 : IApplicationObject
+    public interface IApplicationObject4 : IApplicationObject3
     {
 
         string ApplicationName { get; }

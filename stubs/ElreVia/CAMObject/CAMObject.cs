@@ -32,6 +32,14 @@ namespace _3S.ElreVia.CAMObject
 
         public bool AcceptsChildObject(Type childObjectType) => false;
 
+        public void HandleRenamed()
+        {
+        }
+
+        public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+        public int CheckRelationships(IObject parentObject, IObject[] childObjects) => 0;
+
         /// <summary>A cam with a copy of this one's content.</summary>
         public object Clone()
         {

@@ -23,6 +23,17 @@ namespace _3S.ElreVia.Core
 
         void SetDirty();
 
+        /// <summary>Marks the project as changed or (false) as unchanged.</summary>
+        void SetDirty(bool bDirty);
+
+        /// <summary>The selection in the project's tree changed.</summary>
+        event ProjectChangedEventHandler SelectionChanged;
+
+        event ProjectChangedEventHandler ActiveApplicationChanged;
+
+        /// <summary>The storage profile of the project (the plug-in versions it asks for) and its name.</summary>
+        bool GetProfile(out _3S.ElreVia.Core.Components.Profile profile, out string stProfileName);
+
         /// <summary>Closes the project (unsaved changes are lost).</summary>
         void Close();
 

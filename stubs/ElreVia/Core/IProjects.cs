@@ -14,6 +14,9 @@ namespace _3S.ElreVia.Core
         /// <summary>Raised before another project becomes the primary project.</summary>
         event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched;
 
+        /// <summary>Raised after PrimaryProjectSwitched, when every listener of that has run.</summary>
+        event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
         IProject GetProjectByHandle(int nHandle);
 
         IProject CreateProject(string stLocation, string stName, Guid[] attributes);

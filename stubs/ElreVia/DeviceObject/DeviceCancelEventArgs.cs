@@ -1,19 +1,18 @@
-// Stand-in for the host platform: a device of a project is about to be plugged or updated.
+// Stand-in for the host platform: the device manager is about to change a device; a handler may cancel it with a reason.
 using System;
-using System.ComponentModel;
 
 namespace _3S.ElreVia.DeviceObject
 {
-    public class DeviceCancelEventArgs : CancelEventArgs
+    public class DeviceCancelEventArgs : DeviceEventArgs
     {
         public DeviceCancelEventArgs(int nProjectHandle, Guid objectGuid)
+            : base(nProjectHandle, objectGuid)
         {
-            ProjectHandle = nProjectHandle;
-            ObjectGuid = objectGuid;
         }
 
-        public int ProjectHandle { get; }
+        /// <summary>The reason a handler cancelled the change (null: not cancelled).</summary>
+        public Exception CancelReason { get; private set; }
 
-        public Guid ObjectGuid { get; }
+        public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceManager10 : IDeviceManager9
     {
+        /// <summary>Raised after a device was updated to another version or description.</summary>
+        event System.EventHandler<DeviceEventArgs> DeviceUpdated;
     }
 }

@@ -9,7 +9,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    [TypeGuid("{8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7}")]
+    [TypeGuid("{ECADC42E-716E-4FF3-A93C-0CD143F9743F}")]
     public class ApplicationObjectFactory : IObjectFactory
     {
         public Guid Namespace => Guid.Empty;

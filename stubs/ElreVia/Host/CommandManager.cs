@@ -1,4 +1,5 @@
-// Stand-in for the host platform: the command manager of the engine.
+// Stand-in for the host platform: the command manager of the engine. A plug-in's customization of a
+// command (ICustomizedCommand) stands in the place of the command it customizes (see GetCommand).
 using _3S.ElreVia.Core;
 
 using System;
@@ -15,16 +16,16 @@ namespace _3S.ElreVia.Host
 
         public void ExecuteCommand(Guid commandGuid) => ExecuteStandardCommand(commandGuid, false);
 
-        /// <summary>Creates the command through the component manager and runs its batch entry with the arguments it asks for (none: it is not run).</summary>
+        /// <summary>Gets the command (GetCommand) and runs its batch entry with the arguments it asks for (none: it is not run).</summary>
         public void ExecuteStandardCommand(Guid commandGuid, bool bContextMenu)
         {
-            var command = ComponentManager.Singleton.CreateInstance(commandGuid);
+            var command = GetCommand(commandGuid) ?? ComponentManager.Singleton.CreateInstance(commandGuid);
             string[] arguments = command is IStandardCommand2 c2 ? c2.CreateBatchArguments(bContextMenu) : ((ICommand)command).CreateBatchArguments();
             if (arguments != null)
                 Run(commandGuid, (ICommand)command, arguments);
         }
 
-        public void ExecuteCommand(Guid commandGuid, params string[] arguments) => Run(commandGuid, (ICommand)ComponentManager.Singleton.CreateInstance(commandGuid), arguments ?? new string[0]);
+        public void ExecuteCommand(Guid commandGuid, params string[] arguments) => Run(commandGuid, GetCommand(commandGuid) ?? (ICommand)ComponentManager.Singleton.CreateInstance(commandGuid), arguments ?? new string[0]);
 
         private void Run(Guid commandGuid, ICommand command, string[] arguments)
         {
@@ -42,6 +43,64 @@ namespace _3S.ElreVia.Host
         /// <summary>Runs this command object (of the type guid) with the batch arguments, as --executecommand does.</summary>
         public void ExecuteCommand(Guid commandGuid, ICommand command, string[] arguments) => Run(commandGuid, command, arguments ?? new string[0]);
 
-        public ICommand GetCommand(Guid commandGuid) => ComponentManager.Singleton.TryCreateInstance<ICommand>(commandGuid);
+        /// <summary>The command of the type guid as the menus offer it: a plug-in's customization of the
+        /// command stands in its place and gets the command itself to fall back on; the guid of a
+        /// customization gives it with the command it customizes. Null: there is no such command.</summary>
+        public ICommand GetCommand(Guid commandGuid)
+        {
+            object component = ComponentManager.Singleton.GetPlugInType(commandGuid, false) == null ? null : ComponentManager.Singleton.CreateInstance(commandGuid);
+            if (component is ICustomizedCommand customization)
+                return new CustomizedCommand(customization, GetCommand(customization.OriginalCommandGuid));
+            if (!(component is ICommand command))
+                return null;
+            foreach (Guid guid in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(ICustomizedCommand).FullName))
+                if (ComponentManager.Singleton.CreateInstance(guid) is ICustomizedCommand other && other.OriginalCommandGuid == commandGuid)
+                    return new CustomizedCommand(other, command);
+            return command;
+        }
+
+        /// <summary>A customization in the place of the command it customizes.</summary>
+        private sealed class CustomizedCommand : IStandardCommand2
+        {
+            private readonly ICustomizedCommand _customization;
+            private readonly ICommand _original;
+
+            public CustomizedCommand(ICustomizedCommand customization, ICommand original)
+            {
+                _customization = customization;
+                _original = original;
+            }
+
+            public void AddedToUI() => _customization.AddedToUI(_original);
+
+            public void RemovedFromUI() => _customization.RemovedFromUI(_original);
+
+            public string[] BatchCommand => _customization.GetBatchCommand(_original);
+
+            public Guid Category => _customization.GetCategory(_original);
+
+            public string Name => _customization.GetName(_original);
+
+            public string Description => _customization.GetDescription(_original);
+
+            public string ToolTipText => _customization.GetToolTipText(_original);
+
+            public System.Drawing.Icon SmallIcon => _customization.GetSmallIcon(_original);
+
+            public System.Drawing.Icon LargeIcon => _customization.GetLargeIcon(_original);
+
+            public bool Enabled => _customization.GetEnabled(_original);
+
+            public bool IsVisible(bool bContextMenu) => _customization.IsVisible(bContextMenu, _original);
+
+            public string[] CreateBatchArguments() => CreateBatchArguments(false);
+
+            public string[] CreateBatchArguments(bool bInvokedByContextMenu) =>
+                _customization is ICustomizedStandardCommand standard && _original is IStandardCommand originalStandard
+                    ? standard.CreateBatchArguments(bInvokedByContextMenu, originalStandard)
+                    : _original?.CreateBatchArguments();
+
+            public void ExecuteBatch(string[] arguments) => _customization.ExecuteBatch(arguments, _original);
+        }
     }
 }

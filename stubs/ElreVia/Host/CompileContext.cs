@@ -18,8 +18,9 @@ namespace _3S.ElreVia.Host
         private readonly List<Area> _areas = new List<Area>();
         private readonly List<Pou> _pous = new List<Pou>();
 
-        public CompileContext(ITargetSettings settings)
+        public CompileContext(ITargetSettings settings, Guid applicationGuid = default(Guid))
         {
+            ApplicationGuid = applicationGuid;
             ITargetSectionList areas = settings?.Sections["memory-layout"]?.SubSections["areas"]?.SubSections;
             int nStartAddress = 0;
             for (int i = 0; i < (areas?.Count ?? 0); i++)
@@ -31,19 +32,38 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        /// <summary>Adds a POU compiled for the application; its code is placed after the code before it.</summary>
-        public void Add(StPou pou, RiscCompiledCode code)
+        public Guid ApplicationGuid { get; }
+
+        /// <summary>Adds a POU compiled for the application (for the POU object of the project with that
+        /// guid, if any); its code is placed after the code before it.</summary>
+        public void Add(StPou pou, RiscCompiledCode code, Guid objectGuid = default(Guid))
         {
             ushort codeArea = (ushort)(_areas.FirstOrDefault(a => a.Flags.HasFlag(DataSegmentFlags.Code))?.Index ?? 0);
             code.Location = new StPou.Location(codeArea, _pous.Where(p => p.Code.Location.Area == codeArea).Sum(p => p.Code.CodeSize));
-            _pous.Add(new Pou(pou, code, _pous.Count));
+            _pous.Add(new Pou(pou, code, _pous.Count, objectGuid));
+        }
+
+        public ISignature GetSignature(Guid objectGuid) => objectGuid == Guid.Empty ? null : _pous.FirstOrDefault(p => p.ObjectGuid == objectGuid);
+
+        public ICompiledPOU GetCompiledPOU(Guid objectGuid) => objectGuid == Guid.Empty ? null : _pous.FirstOrDefault(p => p.ObjectGuid == objectGuid);
+
+        public ICompiledPOU GetCompiledPOUById(int nSignatureId) => nSignatureId >= 0 && nSignatureId < _pous.Count ? _pous[nSignatureId] : null;
+
+        /// <summary>The breakpoint whose code starts at the offset, in the POU whose code holds the offset.</summary>
+        public IBreakpoint GetBreakpointByCodePosition(ushort nArea, uint nOffset, ref ICompiledPOU compiledPou)
+        {
+            Pou pou = _pous.FirstOrDefault(p => p.Code.Location.Area == nArea && nOffset >= p.Code.Location.Offset && nOffset < p.Code.Location.Offset + p.Code.CodeSize);
+            if (pou == null)
+                return null;
+            compiledPou = pou;
+            return pou.Code.GetByCodePosition((int)nOffset - pou.Code.Location.Offset);
         }
 
         public ISignature[] AllSignatures => _pous.Cast<ISignature>().ToArray();
 
         public ISignature GetSignatureById(int nSignatureId) => nSignatureId >= 0 && nSignatureId < _pous.Count ? _pous[nSignatureId] : null;
 
-        public ICompiledPOU[] GetAllCompiledPOUsEx() => _pous.Cast<ICompiledPOU>().ToArray();
+        public ICompiledPOU4[] GetAllCompiledPOUsEx() => _pous.Cast<ICompiledPOU4>().ToArray();
 
         public ISignature GetSignature(string stName) => _pous.FirstOrDefault(p => string.Equals(p.Name, stName, StringComparison.OrdinalIgnoreCase));
 
@@ -67,12 +87,19 @@ namespace _3S.ElreVia.Host
             _pous.Sum(p => p.All.Where(v => v.DataLocation.Area == nArea && !v.DataLocation.IsRelativ).Select(v => v.DataLocation.Offset + v.CompiledType.Size(this)).DefaultIfEmpty(0).Max())
             + _pous.Where(p => p.Code.Location.Area == nArea).Sum(p => p.Code.CodeSize));
 
-        /// <summary>The compile context keeps what its POUs were compiled to: it is up to date.</summary>
+        private bool _bOutdated;
+
+        /// <summary>The compile context keeps what its POUs were compiled to: it is up to date until a rebuild of
+        /// everything is asked for (Outdated), and again after the code generation (Rebuilt).</summary>
         public bool IsUpToDate(out bool bOnlyCodeGenerationNeeded)
         {
             bOnlyCodeGenerationNeeded = false;
-            return true;
+            return !_bOutdated;
         }
+
+        public void Outdated() => _bOutdated = true;
+
+        public void Rebuilt() => _bOutdated = false;
 
         private sealed class Area : IArea
         {
@@ -108,11 +135,12 @@ namespace _3S.ElreVia.Host
         {
             private readonly StPou _pou;
 
-            public Pou(StPou pou, RiscCompiledCode code, int nId)
+            public Pou(StPou pou, RiscCompiledCode code, int nId, Guid objectGuid)
             {
                 _pou = pou;
                 Code = code;
                 SignatureId = nId;
+                ObjectGuid = objectGuid;
                 var used = new HashSet<StPou.Variable>();
                 Used(pou.Statements, used);
                 All = pou.Variables.Select(v => (IVariable)new Variable(v, used.Contains(v))).ToArray();
@@ -122,7 +150,13 @@ namespace _3S.ElreVia.Host
 
             public string Name => _pou.Name;
 
-            public Guid ObjectGuid => Guid.Empty;
+            public Guid ObjectGuid { get; }
+
+            public int Id => SignatureId;
+
+            public string OrgName => _pou.Name;
+
+            public string LibraryPath => string.Empty;
 
             public Operator POUType => _pou.IsProgram ? Operator.PROGRAM : Operator.FUNCTION;
 

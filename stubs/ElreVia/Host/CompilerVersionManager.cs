@@ -14,7 +14,7 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler<CompilerVersionChangingEventArgs> CompilerVersionChanging;
 
-        public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged;
+        public event CompilerVersionChangedEventHandler CompilerVersionChanged;
 
         public bool CompilerVersionGreaterEq(int nMajor, int nMinor, int nServicePack, int nPatch) =>
             CompilerVersion >= new Version(nMajor, nMinor, nServicePack, nPatch);

@@ -1,8 +1,9 @@
 // Stand-in for the host platform: a device of a project, identified by device type, id and version
 // (and the module id for a module of a description) (stored fields). A new device takes its
 // connectors and their parameters from the installed description of its identification (see
-// DeviceRepository); without one it has none. The descriptions here carry no vendor block, so a
-// device has no DeviceInfo. Its generic function "AddConnector" adds a parent connector (the
+// DeviceRepository); without one it has none. Its DeviceInfo (with the vendor's own block) and the
+// types of its functional children are those of that description (without one: an empty DeviceInfo
+// and no functional children). Its generic function "AddConnector" adds a parent connector (the
 // host's connector XML) and plugs a device of the slot's default module into it when that module
 // is installed.
 using System;
@@ -64,7 +65,9 @@ namespace _3S.ElreVia.Host
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
-        public IDeviceInfo DeviceInfo => null;
+        public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);
+
+        public Guid[] FunctionalChildrenTypeGuids => DeviceRepository.Instance?.GetFunctionalChildren(DeviceIdentification) ?? new Guid[0];
 
         public IConnectorCollection Connectors
         {

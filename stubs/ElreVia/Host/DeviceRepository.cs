@@ -4,7 +4,10 @@
 // numbers, <Connector Interface="…" Additional="…;…"/> and the vendor's own XML block in <Custom>.
 // Descriptions installed later (Install) are kept in memory, in the stand-in's own plain form (see
 // DeviceDescriptionBuilder), by the identification of their device and of each of their modules; a
-// device added to a project takes its connectors and parameters from them.
+// device added to a project takes its connectors and parameters from them. In both forms a device's
+// <FunctionalChild>{type guid}</FunctionalChild> elements name the object types it has as functional
+// children (its PLC logic); in the installed form its DeviceInfo element may hold the vendor's block
+// in <Custom>.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +66,10 @@ namespace _3S.ElreVia.Host
                 Categories = e.Elements("Category").Select(c => (int)c).ToArray();
                 Custom = string.Concat(e.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Connectors = new ConnectorCollection(e.Elements("Connector").Select(c => new Connector(c)));
+                FunctionalChildren = e.Elements("FunctionalChild").Select(f => new Guid(f.Value)).ToArray();
             }
+
+            public Guid[] FunctionalChildren { get; }
 
             public IDeviceIdentification DeviceIdentification { get; }
 
@@ -181,6 +187,43 @@ namespace _3S.ElreVia.Host
         /// <summary>The stand-in keeps no cache beside its descriptions.</summary>
         public void RebuildDeviceCache()
         {
+        }
+
+        /// <summary>The information of the identification's description, of either form; an empty one
+        /// (no name, no vendor block) when none is installed.</summary>
+        public IDeviceInfo GetDeviceInfo(IDeviceIdentification identification)
+        {
+            IDeviceInfo info = identification == null ? null : GetDevice(identification)?.DeviceInfo;
+            XElement installed = info == null && identification != null ? GetDescription(identification)?.Element("DeviceInfo") : null;
+            return info ?? new InstalledInfo(installed ?? new XElement("DeviceInfo"));
+        }
+
+        /// <summary>The type guids of the functional children the identification's description names.</summary>
+        public Guid[] GetFunctionalChildren(IDeviceIdentification identification)
+        {
+            if (identification == null)
+                return new Guid[0];
+            return (GetDevice(identification) as Description)?.FunctionalChildren
+                ?? GetDescription(identification)?.Elements("FunctionalChild").Select(f => new Guid(f.Value)).ToArray() ?? new Guid[0];
+        }
+
+        private sealed class InstalledInfo : IDeviceInfo
+        {
+            public InstalledInfo(XElement info)
+            {
+                Name = (string)info.Attribute("Name") ?? string.Empty;
+                Vendor = (string)info.Attribute("Vendor") ?? string.Empty;
+                Custom = string.Concat(info.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
+                Categories = info.Elements("Category").Select(c => (int)c).ToArray();
+            }
+
+            public string Custom { get; }
+
+            public int[] Categories { get; }
+
+            public string Name { get; }
+
+            public string Vendor { get; }
         }
 
         private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";

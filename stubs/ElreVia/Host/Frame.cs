@@ -20,7 +20,20 @@ namespace _3S.ElreVia.Host
 
         private Form _form;
 
-        public IView ActiveView { get; set; }
+        private IView _activeView;
+
+        /// <summary>The view the user works in; a change raises ActiveViewChanged.</summary>
+        public IView ActiveView
+        {
+            get => _activeView;
+            set
+            {
+                if (_activeView == value)
+                    return;
+                _activeView = value;
+                ActiveViewChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         /// <summary>The host's message service.</summary>
         public _3S.ElreVia.Core.IMessageService MessageService => _3S.ElreVia.Core.SystemInstances.Engine.MessageService;
@@ -52,6 +65,13 @@ namespace _3S.ElreVia.Host
         public Icon GetIconForObject(IMetaObjectStub mos, bool bOpen) => null;
 
         public IEnumerable<IView> OpenViews => _open.Select(o => o.View).ToList();
+
+        public IEditorView[] GetEditorViews(IMetaObjectStub mos) =>
+            OpenViews.OfType<IEditorView>().Where(v => v.ProjectHandle == mos.ProjectHandle && v.ObjectGuid == mos.ObjectGuid).ToArray();
+
+        public void CloseView(IView view) => Close(view);
+
+        public event EventHandler ActiveViewChanged;
 
         public event ViewEventHandler ViewOpened;
 

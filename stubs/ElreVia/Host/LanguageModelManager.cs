@@ -13,6 +13,7 @@ using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.TaskConfig;
 
@@ -79,7 +80,76 @@ namespace _3S.ElreVia.Host
         /// <summary>The application's compile information; null before anything was compiled for it.</summary>
         public ICompileContext GetCompileContext(Guid applicationGuid) => _contexts.TryGetValue(applicationGuid, out CompileContext context) ? context : null;
 
-        public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded) => throw new NotImplementedException();
+        /// <summary>An application is up to date while its compile information is (see ForceRebuildAll); one
+        /// without compile information is not.</summary>
+        public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded)
+        {
+            bOnlyCodeGenerationNeeded = false;
+            return _contexts.TryGetValue(applicationGuid, out CompileContext context) && context.IsUpToDate(out bOnlyCodeGenerationNeeded);
+        }
+
+        /// <summary>As the build's code generation does: BeforeCompile, AfterCompile and AfterGenerateCode are
+        /// raised. The stand-in's compiler keeps the code of the POUs compiled for the application (the runner's
+        /// compile verb): generating succeeds for an application that has such code, which is then up to date,
+        /// and fails for one that has none.</summary>
+        public bool GenerateCode(Guid applicationGuid, bool bOnlyIfNotUpToDate, bool bShowErrors)
+        {
+            if (bOnlyIfNotUpToDate && IsUpToDate(applicationGuid, out bool _))
+                return true;
+            Compile(applicationGuid);
+            if (!_contexts.TryGetValue(applicationGuid, out CompileContext context))
+                return false;
+            context.Rebuilt();
+            AfterGenerateCode?.Invoke(this, new CompileEventArgs(applicationGuid));
+            return true;
+        }
+
+        /// <summary>The application's compile information is no longer up to date: the next code generation builds it anew.</summary>
+        public void ForceRebuildAll(Guid applicationGuid)
+        {
+            if (_contexts.TryGetValue(applicationGuid, out CompileContext context))
+                context.Outdated();
+        }
+
+        /// <summary>The areas of the application's compile information; its code calls no external functions
+        /// (the stand-in's back ends link none); the application's guid is its code's and its data's id.</summary>
+        public IDownloadInfo GetDownloadInfo(Guid applicationGuid, bool bOnlineChange, bool bForBootProject)
+        {
+            if (!_contexts.TryGetValue(applicationGuid, out CompileContext context))
+                throw new InvalidOperationException("The application has no generated code.");
+            return new DownloadInfo(context.Areas, applicationGuid);
+        }
+
+        private sealed class DownloadInfo : IDownloadInfo
+        {
+            public DownloadInfo(IArea[] areas, Guid id)
+            {
+                Areas = areas;
+                CodeId = DataId = id;
+            }
+
+            public IArea[] Areas { get; }
+
+            public IExternalReference[] ExternalReferences => new IExternalReference[0];
+
+            public Guid CodeId { get; }
+
+            public Guid DataId { get; }
+        }
+
+        private readonly Dictionary<Guid, CompileContext> _downloaded = new Dictionary<Guid, CompileContext>();
+
+        public ICompileContext GetReferenceContextIfAvailable(Guid applicationGuid) => _downloaded.TryGetValue(applicationGuid, out CompileContext context) ? context : null;
+
+        public void UpdateDownloadContext(Guid applicationGuid)
+        {
+            if (_contexts.TryGetValue(applicationGuid, out CompileContext context))
+                _downloaded[applicationGuid] = context;
+        }
+
+        public event SignatureChangedEventHandler SignatureInserted;
+
+        public event SignatureChangedEventHandler SignatureDeleted;
 
         /// <summary>A variable of a POU compiled for the application ("POU.variable"), or a member of the
         /// runtime's information on one of its tasks ("__Task.member"); null for a name it does not have.</summary>
@@ -169,15 +239,19 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler BeforeClearAll;
 
-        public event EventHandler<CompileEventArgs> AfterGenerateCode;
+        public event CompileEventHandler AfterGenerateCode;
 
         /// <summary>As the build does: the POU compiled for the application joins its compile information
-        /// (made with the memory layout of the application's device type), then AfterCompile is raised.</summary>
+        /// (made with the memory layout of the application's device type) as the code of the POU object of
+        /// that name below the application, if there is one; then AfterCompile is raised.</summary>
         public void AddCompiledPou(Guid applicationGuid, ITargetSettings settings, StPou pou, RiscCompiledCode code)
         {
             if (!_contexts.TryGetValue(applicationGuid, out CompileContext context))
-                _contexts[applicationGuid] = context = new CompileContext(settings);
-            context.Add(pou, code);
+                _contexts[applicationGuid] = context = new CompileContext(settings, applicationGuid);
+            int project = SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? -1;
+            IObject pouObject = project < 0 ? null : new ObjectManagerUtilities().GetAllObjects(project, typeof(_3S.ElreVia.POUObject.IPOUObject), applicationGuid)
+                .FirstOrDefault(o => string.Equals(o.MetaObject.Name, pou.Name, StringComparison.OrdinalIgnoreCase));
+            context.Add(pou, code, pouObject?.MetaObject.ObjectGuid ?? Guid.Empty);
             AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
         }
 

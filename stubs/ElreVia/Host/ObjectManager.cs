@@ -3,7 +3,8 @@
 // project's structure, as the host does. An object is open for modification once at a time
 // (GetObjectToModify until SetObject); handing it back makes the frame reload the object's other
 // editors. Every change marks the project dirty and goes into the project's undo history
-// (UndoManager); renaming and moving objects raise their events too.
+// (UndoManager); renaming and moving objects raise their events too. A handler of ObjectAdding or
+// ObjectRemoving may cancel the change (the reason is thrown).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +32,11 @@ namespace _3S.ElreVia.Host
         /// nothing is announced and nothing is recorded for undo.</summary>
         internal bool Loading { get; set; }
 
-        public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
+        public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex) => AddObject(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, nIndex, null);
+
+        /// <summary>Adds the object; pastedObject is the object it is a pasted copy of (null: it is new).
+        /// A handler of ObjectAdding may cancel the adding: its reason is thrown.</summary>
+        public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex, IMetaObject pastedObject)
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
@@ -43,7 +48,12 @@ namespace _3S.ElreVia.Host
             if (project.Objects.ContainsKey(objectGuid))
                 throw new ArgumentException("An object with guid " + objectGuid.ToString("B") + " exists already.");
             if (!Loading)
-                ObjectAdding?.Invoke(this, new ObjectAddingEventArgs(nProjectHandle, parentObjectGuid, objectGuid, obj, stName));
+            {
+                var adding = new ObjectAddingEventArgs3(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, pastedObject);
+                ObjectAdding?.Invoke(this, adding);
+                if (adding.CancelReason != null)
+                    throw adding.CancelReason;
+            }
             var meta = new MetaObject(this, nProjectHandle, objectGuid, parent, stName, obj);
             project.Objects.Add(objectGuid, meta);
             if (parent != null)
@@ -56,7 +66,7 @@ namespace _3S.ElreVia.Host
             obj.MetaObject = meta;
             if (Loading)
                 return objectGuid;
-            ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
+            ObjectAdded?.Invoke(this, new ObjectAddedEventArgs(nProjectHandle, objectGuid, pastedObject));
             project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
             Changed(nProjectHandle, "Add " + stName, () => RemoveObject(nProjectHandle, objectGuid));
             return objectGuid;
@@ -64,9 +74,14 @@ namespace _3S.ElreVia.Host
 
         public bool ExistsObject(int nProjectHandle, Guid objectGuid) => _projects.TryGetValue(nProjectHandle, out ProjectData project) && project.Objects.ContainsKey(objectGuid);
 
+        /// <summary>Removes the object and all below it; a handler of ObjectRemoving may cancel it: its reason is thrown.</summary>
         public void RemoveObject(int nProjectHandle, Guid objectGuid)
         {
             MetaObject root = Get(nProjectHandle, objectGuid);
+            var removing = new ObjectCancelEventArgs(nProjectHandle, objectGuid);
+            ObjectRemoving?.Invoke(this, removing);
+            if (removing.CancelReason != null)
+                throw removing.CancelReason;
             ObjectRemoving2?.Invoke(this, new ObjectRemovingEventArgs(nProjectHandle, objectGuid));
             Guid parentGuid = root.ParentObjectGuid;
             int nIndex = root.Parent?.Children.IndexOf(root) ?? -1;
@@ -169,6 +184,9 @@ namespace _3S.ElreVia.Host
         private sealed class FactoryManager : IObjectFactoryManager
         {
             public IObjectFactory GetFactory(Guid factoryGuid) => ComponentManager.Singleton.TryCreateInstance<IObjectFactory>(factoryGuid);
+
+            public IObjectFactory[] Factories => ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IObjectFactory).FullName)
+                .Select(g => ComponentManager.Singleton.TryCreateInstance<IObjectFactory>(g)).Where(f => f != null).ToArray();
         }
 
         private ProjectData Project(int nProjectHandle)
@@ -275,6 +293,10 @@ namespace _3S.ElreVia.Host
 
             IObjectProperty[] IMetaObject.Properties => Properties.ToArray();
 
+            IObjectProperty[] IMetaObjectStub.Properties => Properties.ToArray();
+
+            public int Index => Parent?.Children.IndexOf(this) ?? -1;
+
             public IPSNode ParentNode => Parent;
 
             public IPSNode[] GetNodes() => Children.ToArray<IPSNode>();
@@ -331,6 +353,33 @@ namespace _3S.ElreVia.Host
 
         public event ObjectRemovingEventHandler ObjectRemoving2;
 
+        public event ObjectCancelEventHandler ObjectRemoving;
+
+        public string GetDottedFullName(int nProjectHandle, Guid objectGuid) => Get(nProjectHandle, objectGuid).GetName(true);
+
+        public string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stName, out Guid conflictingObjectGuid)
+        {
+            IEnumerable<MetaObject> siblings = parentObjectGuid == Guid.Empty ? Project(nProjectHandle).Objects.Values.Where(m => m.Parent == null) : Get(nProjectHandle, parentObjectGuid).Children;
+            siblings = siblings.Where(m => m.Object.Namespace == namespaceGuid).ToList();
+            MetaObject conflict = siblings.FirstOrDefault(m => string.Equals(m.Name, stName, StringComparison.OrdinalIgnoreCase));
+            conflictingObjectGuid = conflict?.ObjectGuid ?? Guid.Empty;
+            if (conflict == null)
+                return stName;
+            for (int i = 1; ; i++)
+            {
+                string stCandidate = stName + "_" + i;
+                if (!siblings.Any(m => string.Equals(m.Name, stCandidate, StringComparison.OrdinalIgnoreCase)))
+                    return stCandidate;
+            }
+        }
+
+        /// <summary>The project's profile asks for no particular plug-in version any more: the running ones are used.</summary>
+        public void ForceUpgradeStorageProfile(int nProjectHandle)
+        {
+            ProjectData project = Project(nProjectHandle);
+            project.Profile = new Profile(project.Profile?.Name ?? ComponentManager.Singleton?.ActiveProfileName);
+        }
+
         public event ObjectMovedEventHandler ObjectMoved;
 
         public void SetObject(IMetaObject metaObject) => SetObject(metaObject, true, null);
@@ -346,7 +395,8 @@ namespace _3S.ElreVia.Host
                 throw new ObjectNameNotUniqueException(stNewName);
             string stOldName = meta.Name;
             meta.Name = stNewName;
-            ObjectRenamed?.Invoke(this, new ObjectRenamedEventArgs(nProjectHandle, objectGuid, stOldName));
+            meta.Object.HandleRenamed();
+            ObjectRenamed?.Invoke(this, new ObjectRenamedEventArgs(nProjectHandle, objectGuid, stOldName, stNewName));
             Project(nProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
             Changed(nProjectHandle, "Rename " + stOldName, () => RenameObject(nProjectHandle, objectGuid, stOldName));
         }

@@ -16,7 +16,29 @@ namespace _3S.ElreVia.Host
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Watch> _watches = new List<Watch>();
 
+        private readonly Guid _applicationGuid;
+
+        public OnlineApplication()
+        {
+        }
+
+        public OnlineApplication(Guid applicationGuid)
+        {
+            _applicationGuid = applicationGuid;
+        }
+
         public bool IsLoggedIn { get; internal set; }
+
+        /// <summary>Writes what a download of the logged-in application sends: the code of each POU of its
+        /// compile information, in their order.</summary>
+        public void StreamDownloadCommand(System.IO.BinaryWriter writer)
+        {
+            if (!IsLoggedIn)
+                throw new InvalidOperationException("The application is not logged in.");
+            var context = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.GetCompileContext(_applicationGuid) as ICompileContext10;
+            foreach (ICompiledPOU pou in context?.GetAllCompiledPOUsEx() ?? new ICompiledPOU[0])
+                pou.CompiledCode?.GetCode(writer);
+        }
 
         public ApplicationState ApplicationState { get; internal set; }
 

@@ -35,6 +35,10 @@ namespace _3S.ElreVia.Host
 
         public void Download(Guid applicationGuid)
         {
+            var before = new OnlineCancelEventArgs(applicationGuid);
+            BeforeApplicationDownload?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
             AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
         }
@@ -50,7 +54,7 @@ namespace _3S.ElreVia.Host
                 if (project == null || !SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid)
                     || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, applicationGuid).Object is IApplicationObject))
                     return null;
-                _applications[applicationGuid] = application = new OnlineApplication();
+                _applications[applicationGuid] = application = new OnlineApplication(applicationGuid);
             }
             return application;
         }
@@ -69,6 +73,17 @@ namespace _3S.ElreVia.Host
 
         public event AfterApplicationLoginEventHandler AfterApplicationLogin;
 
+        public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
+        public Guid[] GetLoggedInApplications(bool bAlsoInactive)
+        {
+            var loggedIn = new List<Guid>();
+            foreach (KeyValuePair<Guid, OnlineApplication> application in _applications)
+                if (application.Value.IsLoggedIn)
+                    loggedIn.Add(application.Key);
+            return loggedIn.ToArray();
+        }
+
         public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
 
         public event ApplicationStateChangedEventHandler ApplicationStateChanged;
@@ -81,6 +96,10 @@ namespace _3S.ElreVia.Host
         public void Login(Guid applicationGuid, ApplicationState state)
         {
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            var before = new OnlineCancelEventArgs(applicationGuid);
+            BeforeApplicationLogin?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             application.IsLoggedIn = true;
             AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, state);

@@ -35,12 +35,15 @@ namespace _3S.ElreVia.Host
 
         public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched;
 
+        public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
         private void MakePrimary(IProject project)
         {
             IProject old = PrimaryProject;
             BeforePrimaryProjectSwitched?.Invoke(old, project);
             PrimaryProject = project;
             PrimaryProjectSwitched?.Invoke(old, project);
+            AfterPrimaryProjectSwitched?.Invoke(old, project);
         }
 
         /// <summary>Opens a project written in the stand-in's archive form: one Object element an object,
@@ -89,6 +92,7 @@ namespace _3S.ElreVia.Host
             {
                 PrimaryProject = null;
                 PrimaryProjectSwitched?.Invoke(project, null);
+                AfterPrimaryProjectSwitched?.Invoke(project, null);
             }
         }
     }

@@ -24,5 +24,13 @@ namespace _3S.ElreVia.Host
         public bool AcceptsParentObject(IObject parentObject) => true;
 
         public bool AcceptsChildObject(Type childObjectType) => true;
+
+        public void HandleRenamed()
+        {
+        }
+
+        public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+        public int CheckRelationships(IObject parentObject, IObject[] childObjects) => 0;
     }
 }

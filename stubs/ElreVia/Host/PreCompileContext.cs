@@ -35,6 +35,13 @@ namespace _3S.ElreVia.Host
 
         public IPreCompileScope CreatePrecompileScope(Guid objectGuid) => this;
 
+        /// <summary>The signatures compiled for the application (its compile information).</summary>
+        public ISignature[] AllSignatures => (SystemInstances.LanguageModelMgr.GetCompileContext(_applicationGuid) as ICompileContext13)?.AllSignatures ?? new ISignature[0];
+
+        public ISignature GetSignature(string stName) => AllSignatures.FirstOrDefault(s => string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase));
+
+        public ISignature FindSignatureGlobal(string stName) => GetSignature(stName);
+
         public IIdentifierInfo[] GetAllDeclarations()
         {
             var names = new List<string>();

@@ -35,6 +35,28 @@ namespace _3S.ElreVia.Host
             return collection;
         }
 
+        /// <summary>Each rename replaces the old name at its reference: the line of the reference's position
+        /// (the line's id), at the reference's offset from the line's start.</summary>
+        public bool PerformRenameInText(ICrossRefCollection crossReferences, TextDocument.ITextDocument source, TextDocument.ITextDocument target)
+        {
+            bool bChanged = false;
+            foreach (ICrossReferenceNode node in crossReferences.OrderByDescending(n => n.Position).ThenByDescending(n => n.PositionOffset))
+            {
+                if (!(crossReferences[node] is IRefactoringRenameOperation rename))
+                    continue;
+                int nLine = source.FindLineById(node.Position);
+                if (nLine < 0)
+                    continue;
+                int nOffset = source.GetLineStartOffset(nLine) + node.PositionOffset;
+                if (!string.Equals(source.GetText(nOffset, rename.OldName.Length), rename.OldName, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                target.Remove(nOffset, rename.OldName.Length);
+                target.Insert(nOffset, rename.NewName);
+                bChanged = true;
+            }
+            return bChanged;
+        }
+
         /// <summary>A rename replaces the old name at each reference of the position; a remove empties the text.</summary>
         public bool PerformStandardOperationForTextSnippet(RefactoringExecutionPerformerEventArgs e, ICrossRefCollection crossReferences, Guid objectGuid, long nPosition, ref string stText)
         {

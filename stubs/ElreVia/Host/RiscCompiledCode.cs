@@ -177,9 +177,13 @@ namespace _3S.ElreVia.Host
             public int OffsetGPRegister { get; set; }
 
             public void AddAssemblySuccessor(int nOffset) => Successors.Add(nOffset);
+
+            public IExprementPosition Position => (Expression as IStatement)?.Position;
         }
 
         public int CodeSize => Code.Length;
+
+        public void GetCode(BinaryWriter writer) => writer.Write(Code);
 
         /// <summary>Where the application's compile context placed the code; null until then.</summary>
         public IDataLocation Location { get; set; }

@@ -40,6 +40,9 @@ namespace _3S.ElreVia.Host
 
             public Guid ObjectGuid => Guid.Empty;
 
+            /// <summary>The runtime functions have no id in a compile context.</summary>
+            public int Id => -1;
+
             public Operator POUType => Operator.Function;
 
             public IDataLocation FPDataLocation { get; }

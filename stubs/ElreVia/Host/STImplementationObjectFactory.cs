@@ -7,6 +7,8 @@ namespace _3S.ElreVia.Host
     [TypeGuid("{CC393387-A21C-4f68-A3E3-84C36951965D}")]
     public class STImplementationObjectFactory : IImplementationObjectFactory
     {
+        public string Name => "Structured Text (ST)";
+
         public IImplementationObject Create() => new STImplementationObject();
     }
 }

@@ -34,5 +34,7 @@ namespace _3S.ElreVia.Host
         public IMetaObjectStub GetMetaObjectStub() => SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, ObjectGuid);
 
         public IMetaObject GetObjectToRead() => SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, ObjectGuid);
+
+        public void AddObject(Guid objectGuid, IObject obj, string stName, int nIndex) => SystemInstances.ObjectMgr.AddObject(ProjectHandle, ObjectGuid, objectGuid, obj, stName, nIndex);
     }
 }

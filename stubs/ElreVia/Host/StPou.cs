@@ -51,6 +51,8 @@ namespace _3S.ElreVia.Host
         /// <summary>The POU's code, once the front end has compiled it.</summary>
         public ICompiledCode CompiledCode { get; set; }
 
+        public Guid ObjectGuid => Guid.Empty;
+
         public bool IsProgram { get; }
 
         /// <summary>The bytes of the frame's variables (a multiple of 4).</summary>

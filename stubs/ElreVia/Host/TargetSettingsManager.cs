@@ -97,6 +97,8 @@ namespace _3S.ElreVia.Host
 
             public int GetIntValue(string stPath, int nDefault) => Values.TryGetValue(stPath, out string value) ? int.Parse(value) : nDefault;
 
+            public bool GetBoolValue(string stPath, bool bDefault) => Values.TryGetValue(stPath, out string value) ? bool.Parse(value) : bDefault;
+
             public string GetValue(string stPath) => Values.TryGetValue(stPath, out string value) ? value : null;
 
             public ITargetSectionList Sections => new Section(Values, string.Empty);

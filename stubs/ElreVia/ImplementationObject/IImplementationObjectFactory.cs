@@ -3,6 +3,9 @@ namespace _3S.ElreVia.ImplementationObject
 {
     public interface IImplementationObjectFactory
     {
+        /// <summary>The name of the language.</summary>
+        string Name { get; }
+
         IImplementationObject Create();
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.ProjectInfoObject
     public interface IProjectInfoObject
     {
         object GetValue(string stKey);
+
+        bool ContainsValue(string stKey);
     }
 }

@@ -4,7 +4,7 @@ using _3S.ElreVia.LanguageModelUtilities;
 
 namespace _3S.ElreVia.Refactoring
 {
-    public interface IRefactoringHelper3
+    public interface IRefactoringHelper3 : IRefactoringHelper
     {
         ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation);
 

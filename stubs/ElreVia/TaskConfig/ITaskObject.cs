@@ -1,4 +1,5 @@
 // Stand-in for the host platform: a task of a task configuration.
+using System;
 using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.TaskConfig
@@ -23,5 +24,22 @@ namespace _3S.ElreVia.TaskConfig
 
         /// <summary>A new call of the POU of that name (not yet in POUs).</summary>
         IPouObject CreatePOU(string stPouName);
+
+        /// <summary>The POU an event task calls on its event (Guid.Empty: none).</summary>
+        Guid EventPOUGuid { get; }
+
+        string Event { get; set; }
+
+        string ExternalEvent { get; set; }
+
+        IParamInstanceList CustomParameters { get; }
+
+        IParamInstanceList EventParameters { get; }
+
+        IParamInstanceList IntervalParameters { get; }
+
+        IParamInstanceList ExternalEventParameters { get; }
+
+        IParamInstanceList FreewheelingParameters { get; }
     }
 }

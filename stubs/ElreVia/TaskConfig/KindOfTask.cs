@@ -6,5 +6,10 @@ namespace _3S.ElreVia.TaskConfig
         CLASSIC_TASK,
         Ipc_Task_Class1,
         Cyclic,
+        Event,
+        Freewheeling,
+        Free,
+        Status,
+        CT_TASK_CYCLIC,
     }
 }

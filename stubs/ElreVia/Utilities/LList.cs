@@ -6,6 +6,15 @@ namespace _3S.ElreVia.Utilities
 {
     public class LList<T> : List<T>
     {
+        public LList()
+        {
+        }
+
+        public LList(int nCapacity)
+            : base(nCapacity)
+        {
+        }
+
         /// <summary>The items that match, as an LList.</summary>
         public new LList<T> FindAll(Predicate<T> match)
         {

@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.VisualObject
 {
-    public interface IVisualManagerObject4
+    public interface IVisualManagerObject4 : IVisualManagerObject
     {
     }
 }

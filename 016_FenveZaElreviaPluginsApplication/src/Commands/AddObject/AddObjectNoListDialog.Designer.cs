@@ -126,7 +126,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands.AddObject {
             // Determine unique object name
             string objectName = _objectFactory.ObjectBaseName ?? _objectFactory.Name;
             Guid conflictingObjectGuid = Guid.Empty;
-            _objectFactory.ObjectNameControl.Text = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetUniqueName(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle, _selectedNonFolderParentObjectGuid, _objectFactory.Namespace, objectName, ref conflictingObjectGuid);
+            _objectFactory.ObjectNameControl.Text = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetUniqueName(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle, _selectedNonFolderParentObjectGuid, _objectFactory.Namespace, objectName, out conflictingObjectGuid);
             
             if (wizard is ICTAddObjectWizard)
             {
@@ -197,7 +197,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands.AddObject {
                 // Check if object name is unique
                 _3S.ElreVia.Core.IProject primaryProject = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject;
                 Guid conflictingObjectGuid = Guid.Empty;
-                string newObjectName = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetUniqueName(primaryProject.Handle, _selectedNonFolderParentObjectGuid, _objectFactory.Namespace, objectName, ref conflictingObjectGuid);
+                string newObjectName = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetUniqueName(primaryProject.Handle, _selectedNonFolderParentObjectGuid, _objectFactory.Namespace, objectName, out conflictingObjectGuid);
                 if (string.Compare(objectName, newObjectName, System.StringComparison.OrdinalIgnoreCase) != 0)
                 {
                     string msg = _3S.ElreVia.Core.SystemInstances.Engine.ResourceManager.GetString(typeof(Strings), "ObjectAlreadyExists");

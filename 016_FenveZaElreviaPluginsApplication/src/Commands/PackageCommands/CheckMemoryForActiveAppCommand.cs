@@ -1,6 +1,7 @@
 using System;
 using _3S.ElreVia.Core.Components;
 using FenveZa.MachineControlStudio.Common;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Commands;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands.PackageCommands

@@ -5,34 +5,8 @@ using System.Drawing;
 
 namespace _3S.ElreVia.Core.Commands
 {
-    public interface ICustomizedStandardCommand
+    public interface ICustomizedStandardCommand : ICustomizedCommand
     {
-        Guid OriginalCommandGuid { get; }
-
-        Guid GetCategory(ICommand originalCommand);
-
-        string GetName(ICommand originalCommand);
-
-        string GetDescription(ICommand originalCommand);
-
-        string GetToolTipText(ICommand originalCommand);
-
-        Icon GetSmallIcon(ICommand originalCommand);
-
-        Icon GetLargeIcon(ICommand originalCommand);
-
-        bool GetEnabled(ICommand originalCommand);
-
-        string[] GetBatchCommand(ICommand originalCommand);
-
-        bool IsVisible(bool bContextMenu, ICommand originalCommand);
-
-        void AddedToUI(ICommand originalCommand);
-
-        void RemovedFromUI(ICommand originalCommand);
-
         string[] CreateBatchArguments(bool bInvokedByContextMenu, IStandardCommand originalCommand);
-
-        void ExecuteBatch(string[] arguments, ICommand originalCommand);
     }
 }

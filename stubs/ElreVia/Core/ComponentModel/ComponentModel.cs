@@ -79,9 +79,22 @@ namespace _3S.ElreVia.Core.ComponentModel
         {
             var manager = ComponentManager.Singleton ?? throw new InvalidOperationException("No component manager has been created.");
             return manager.PlugInCache.AllTypes
-                .Where(t => wanted.IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
+                .Where(t => Assignable(wanted, t) && !t.IsAbstract && !t.IsInterface)
                 .OrderBy(t => t.Assembly == typeof(ComponentModel).Assembly ? 1 : 0)
                 .ToList();
+        }
+
+        /// <summary>A type that cannot be loaded (one with a field of a WPF type, under Mono) implements nothing.</summary>
+        private static bool Assignable(Type wanted, Type type)
+        {
+            try
+            {
+                return wanted.IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         internal object Shared(Type wanted, bool optional)

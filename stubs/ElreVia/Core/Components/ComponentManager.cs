@@ -67,7 +67,8 @@ namespace _3S.ElreVia.Core.Components
 
         public CultureInfo CultureOverride { get; set; }
 
-        public bool AllSystemInstancesCreated { get; private set; }
+        /// <summary>Raised once every system instance has been created (before they are initialized).</summary>
+        public event EventHandler AllSystemInstancesCreated;
 
         public event UnhandledExceptionEventHandler UnhandledException;
 
@@ -89,9 +90,20 @@ namespace _3S.ElreVia.Core.Components
             {
                 var entry = PlugInCache.GetEntry(types[i]);
                 callback?.Invoke(entry.PlugIn, entry.TypeGuid, i + 1, types.Count);
-                GetOrCreateSystemInstance(types[i]);
+                // A system instance that cannot be created (one that exists once a process, say) is
+                // reported as a failing initialisation is; the others are still created.
+                try
+                {
+                    GetOrCreateSystemInstance(types[i]);
+                }
+                catch (Exception e)
+                {
+                    Exception reason = (e as System.Reflection.TargetInvocationException)?.InnerException ?? e;
+                    Console.Error.WriteLine($"{types[i].FullName}: creation failed: {reason.Message}");
+                    NotifyUnhandledException(new UnhandledExceptionEventArgs(reason, false));
+                }
             }
-            AllSystemInstancesCreated = true;
+            AllSystemInstancesCreated?.Invoke(this, EventArgs.Empty);
             foreach (Type type in types)
             {
                 // A system instance whose initialisation fails is reported (error output and
@@ -114,7 +126,7 @@ namespace _3S.ElreVia.Core.Components
             return Activator.CreateInstance(type, true);
         }
 
-        public T CreateInstance<T>(Guid typeGuid) => (T)CreateInstance(typeGuid);
+        public T CreateInstance<T>(Guid type) => (T)CreateInstance(type);
 
         public T TryCreateInstance<T>(Guid typeGuid) where T : class
         {

@@ -31,5 +31,8 @@ namespace _3S.ElreVia.Core.Components
 
         public bool IsExtension(Guid plugInGuid) => false;
 
+        /// <summary>The plug-ins of the profile: every plug-in found.</summary>
+        public IEnumerable<Guid> GetEntries() => ComponentManager.Singleton?.PlugInCache.GetPlugInsFast() ?? new Guid[0];
+
     }
 }

@@ -3,12 +3,12 @@ using System;
 
 namespace _3S.ElreVia.Core.Components
 {
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum, AllowMultiple = false, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum, AllowMultiple = false, Inherited = false)]
     public sealed class TypeGuidAttribute : Attribute
     {
-        public TypeGuidAttribute(string guid)
+        public TypeGuidAttribute(string guidString)
         {
-            Guid = new Guid(guid);
+            Guid = new Guid(guidString);
         }
 
         public Guid Guid { get; }

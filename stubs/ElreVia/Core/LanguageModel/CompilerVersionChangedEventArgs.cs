@@ -3,6 +3,8 @@ using System;
 
 namespace _3S.ElreVia.Core.LanguageModel
 {
+    public delegate void CompilerVersionChangedEventHandler(object sender, CompilerVersionChangedEventArgs e);
+
     public class CompilerVersionChangedEventArgs : EventArgs
     {
         public CompilerVersionChangedEventArgs(Version previousVersion, Version newVersion)

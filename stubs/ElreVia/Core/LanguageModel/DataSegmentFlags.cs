@@ -11,5 +11,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Memory = 1 << 4,
         Retain = 1 << 5,
         Code = 1 << 6,
+        /// <summary>Data that atomic operations reach (the generator must not move it).</summary>
+        MATOM = 1 << 7,
     }
 }

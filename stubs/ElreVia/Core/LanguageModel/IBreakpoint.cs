@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The code offset of the breakpoint's first instruction.</summary>
         int Offset { get; set; }
+
+        /// <summary>Where the statement of the breakpoint stands in its source.</summary>
+        IExprementPosition Position { get; }
     }
 }

@@ -1,16 +1,12 @@
 // Stand-in for the host platform: one version of the CompileContext interface.
 namespace _3S.ElreVia.Core.LanguageModel
 {
-    public interface ICompileContext13 : ICompileContext7
+    public interface ICompileContext13 : ICompileContext10
     {
         ISignature[] AllSignatures { get; }
 
-        ISignature GetSignatureById(int nSignatureId);
-
-        ICompiledPOU[] GetAllCompiledPOUsEx();
-
-        /// <summary>The scope of the application's global names.</summary>
-        IScope CreateGlobalIScope();
+        /// <summary>The breakpoint whose code starts at the offset of the area, and the POU it is in (null: none starts there).</summary>
+        IBreakpoint GetBreakpointByCodePosition(ushort nArea, uint nOffset, ref ICompiledPOU compiledPou);
 
         IDataManager GetDataManager();
 

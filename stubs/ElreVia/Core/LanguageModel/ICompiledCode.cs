@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         IDataLocation Location { get; }
 
         int CodeSize { get; }
+
+        /// <summary>Writes the code's bytes.</summary>
+        void GetCode(System.IO.BinaryWriter writer);
     }
 }

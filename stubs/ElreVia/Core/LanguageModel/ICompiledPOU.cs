@@ -1,4 +1,6 @@
 // Stand-in for the host platform: a POU as the compiler generates its code.
+using System;
+
 namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompiledPOU
@@ -12,6 +14,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The POU's code once it is placed in the application; null before.</summary>
         ICompiledCode CompiledCode { get; }
+
+        /// <summary>The object of the project the POU comes from (Guid.Empty for none).</summary>
+        Guid ObjectGuid { get; }
 
         /// <summary>The source position of the statement the breakpoint stands for.</summary>
         ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);

@@ -17,6 +17,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         event EventHandler<CompilerVersionChangingEventArgs> CompilerVersionChanging;
 
-        event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged;
+        event CompilerVersionChangedEventHandler CompilerVersionChanged;
     }
 }

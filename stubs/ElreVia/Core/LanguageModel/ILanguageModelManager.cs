@@ -48,5 +48,14 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The name of the application; null for a guid that names no application.</summary>
         string GetApplicationNameByGuid(Guid applicationGuid);
 
+        /// <summary>Generates the code of the application (bOnlyIfNotUpToDate: only when it is not up to date); false when that failed.</summary>
+        bool GenerateCode(Guid applicationGuid, bool bOnlyIfNotUpToDate, bool bShowErrors);
+
+        /// <summary>The next code generation of the application builds everything anew.</summary>
+        void ForceRebuildAll(Guid applicationGuid);
+
+        /// <summary>What the download of the application's generated code needs.</summary>
+        IDownloadInfo GetDownloadInfo(Guid applicationGuid, bool bOnlineChange, bool bForBootProject);
+
     }
 }

@@ -6,6 +6,6 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface ILanguageModelManager15 : ILanguageModelManager12
     {
         /// <summary>Raised after the code of an application was generated.</summary>
-        event EventHandler<CompileEventArgs> AfterGenerateCode;
+        event CompileEventHandler AfterGenerateCode;
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.Core.LanguageModel
 {
-    public interface ILanguageModelProviderWithDependencies : ILanguageModelProvider
+    public interface ILanguageModelProviderWithDependencies
     {
         Guid[] ObjectsToUpdate { get; }
     }

@@ -10,5 +10,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The scope of the POU (Guid.Empty: the application's global scope).</summary>
         IPreCompileScope CreatePrecompileScope(Guid objectGuid);
+
+        ISignature GetSignature(string stName);
+
+        ISignature[] AllSignatures { get; }
     }
 }

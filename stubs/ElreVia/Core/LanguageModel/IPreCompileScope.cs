@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IPreCompileScope
     {
         IIdentifierInfo[] GetAllDeclarations();
+
+        /// <summary>The signature of the global name (upper case) in the scope; null for none.</summary>
+        ISignature FindSignatureGlobal(string stName);
     }
 }

@@ -39,5 +39,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         int CalleeSize { get; }
 
         int ParentSignatureId { get; }
+
+        /// <summary>The signature's id in its compile context.</summary>
+        int Id { get; }
     }
 }

@@ -259,5 +259,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         GreaterOrEqualThan = GreaterEqual, LessOrEqualThan = LessEqual, CmpEqual = Eq, CmpNotEqual = Ne,
         CmpLart = Lt, CmpGart = Gt, CmpLartEqual = Le, CmpGartEqual = Ge, IsEqual = Eq, IsNotEqual = Ne,
         IsLess = Lt, IsGreater = Gt, IsLessOrEqual = Le, IsGreaterOrEqual = Ge,
+        /// <summary>A POU that is an object (class) of its own.</summary>
+        Object = 3000,
+        FB = FunctionBlock, Prog = Program,
     }
 }

@@ -14,6 +14,15 @@ namespace _3S.ElreVia.Core.LanguageModel
         public ISignature OldSignature { get; }
 
         public ISignature NewSignature { get; }
+
+        /// <summary>The application whose signature changed (Guid.Empty: the project's global one).</summary>
+        public Guid ApplicationGuid { get; }
+
+        public SignatureChangedEventArgs(ISignature oldSignature, ISignature newSignature, Guid applicationGuid)
+            : this(oldSignature, newSignature)
+        {
+            ApplicationGuid = applicationGuid;
+        }
     }
 
     public delegate void SignatureChangedEventHandler(object sender, SignatureChangedEventArgs e);

@@ -11,6 +11,9 @@ namespace _3S.ElreVia.Core.Objects
         Guid,
         Shallow,
         DeepCopy,
-        None
+        None,
+        Recreate,
+        ShallowDuplicate,
+        Normal
     }
 }

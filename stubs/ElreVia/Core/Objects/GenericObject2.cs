@@ -1,5 +1,5 @@
 // Stand-in for the host platform: the base of the stored objects. Clone copies every field the
-// way its [DefaultDuplication] asks: Deep fields are cloned (generic objects, lists, tables),
+// way its [DefaultDuplication] asks: Deep (and Recreate) fields are cloned (generic objects, lists, tables),
 // New Guid fields get a new Guid, all others are copied as they are.
 using System;
 using System.Collections;
@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace _3S.ElreVia.Core.Objects
 {
-    public class GenericObject2 : ICloneable
+    public class GenericObject2 : ICloneable, IComparable
     {
         public virtual object Clone()
         {
@@ -20,7 +20,7 @@ namespace _3S.ElreVia.Core.Objects
                     if (duplication == null)
                         continue;
                     object value = field.GetValue(this);
-                    if (duplication.Method == DuplicationMethod.Deep || duplication.Method == DuplicationMethod.DeepCopy)
+                    if (duplication.Method == DuplicationMethod.Deep || duplication.Method == DuplicationMethod.DeepCopy || duplication.Method == DuplicationMethod.Recreate)
                         field.SetValue(clone, DeepCopy(value));
                     else if ((duplication.Method == DuplicationMethod.New || duplication.Method == DuplicationMethod.Guid) && value is Guid)
                         field.SetValue(clone, Guid.NewGuid());
@@ -28,6 +28,9 @@ namespace _3S.ElreVia.Core.Objects
             }
             return clone;
         }
+
+        /// <summary>Stored objects have no order of their own: only an object is the same as itself.</summary>
+        public virtual int CompareTo(object obj) => ReferenceEquals(this, obj) ? 0 : -1;
 
         private static object DeepCopy(object value)
         {

@@ -27,5 +27,9 @@ namespace _3S.ElreVia.Core.Objects
         Guid ObjectGuid { get; }
 
         IMetaObject GetObjectToRead();
+
+        IMetaObject GetObjectToModify();
+
+        void Save(bool bCommit);
     }
 }

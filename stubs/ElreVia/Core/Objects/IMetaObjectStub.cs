@@ -22,5 +22,10 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>The property of the object with the guid; null when it has none.</summary>
         IObjectProperty GetProperty(Guid propertyGuid);
+
+        /// <summary>The position among the parent's children (-1 for an object at the top).</summary>
+        int Index { get; }
+
+        IObjectProperty[] Properties { get; }
     }
 }

@@ -23,5 +23,14 @@ namespace _3S.ElreVia.Core.Objects
         bool AcceptsParentObject(IObject parentObject);
 
         bool AcceptsChildObject(Type childObjectType);
+
+        /// <summary>Called after the object manager has renamed the object.</summary>
+        void HandleRenamed();
+
+        /// <summary>The text at a position (for find and replace); the position and length may be moved.</summary>
+        string GetContentString(ref long nPosition, ref int nLength, bool bWord);
+
+        /// <summary>0 where the parent and the children fit, -1 for a parent that does not, else the 1-based index of the first child that does not.</summary>
+        int CheckRelationships(IObject parentObject, IObject[] childObjects);
     }
 }

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.Core.Objects
     public interface IObjectFactoryManager
     {
         IObjectFactory GetFactory(Guid factoryGuid);
+
+        /// <summary>Every object factory of the plug-ins.</summary>
+        IObjectFactory[] Factories { get; }
     }
 }

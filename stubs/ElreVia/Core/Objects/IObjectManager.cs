@@ -15,7 +15,7 @@ namespace _3S.ElreVia.Core.Objects
         event ObjectModifiedEventHandler ObjectModified;
 
         /// <summary>Adds obj below the parent (Guid.Empty: at the top of the project); the name must be free among the siblings of the same namespace.</summary>
-        Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex);
+        Guid AddObject(int proHandle, Guid parentId, Guid objectId, IObject obj, string objectName, int nPosition);
 
         void RemoveObject(int nProjectHandle, Guid objectGuid);
 
@@ -60,5 +60,15 @@ namespace _3S.ElreVia.Core.Objects
         event ObjectMovedEventHandler ObjectMoved;
 
         IUndoManager GetUndoManager(int nProjectHandle);
+
+        /// <summary>Raised before an object (and all below it) is removed; a handler may cancel the removal.</summary>
+        event ObjectCancelEventHandler ObjectRemoving;
+
+        /// <summary>The object's name with the names of the objects above it, joined by dots.</summary>
+        string GetDottedFullName(int nProjectHandle, Guid objectGuid);
+
+        /// <summary>The name, or the name with the lowest number appended that no other object of the
+        /// namespace below the parent has; the object that has the name is given out (Guid.Empty for none).</summary>
+        string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stName, out Guid conflictingObjectGuid);
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.Objects
     {
         /// <summary>Raised before an object (and what is below it) is removed.</summary>
         event ObjectRemovingEventHandler ObjectRemoving2;
+
+        /// <summary>The project's profile asks for the versions of the running plug-ins from now on.</summary>
+        void ForceUpgradeStorageProfile(int nProjectHandle);
     }
 }

@@ -20,5 +20,8 @@ namespace _3S.ElreVia.Core.Objects
         IMetaObjectStub GetMetaObjectStub();
 
         IMetaObject GetObjectToRead();
+
+        /// <summary>Adds the object below this node's object.</summary>
+        void AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);
     }
 }

@@ -23,6 +23,11 @@ namespace _3S.ElreVia.Core.Objects
         public IObject Object { get; }
 
         public string Name { get; }
+
+        /// <summary>The reason a handler cancelled the adding (null: not cancelled).</summary>
+        public Exception CancelReason { get; private set; }
+
+        public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 
     public delegate void ObjectAddingEventHandler(object sender, ObjectAddingEventArgs e);

@@ -14,8 +14,15 @@ namespace _3S.ElreVia.Core.Objects
             OldName = stOldName;
         }
 
+        public ObjectRenamedEventArgs(int nProjectHandle, Guid objectGuid, string stOldName, string stNewName) : this(nProjectHandle, objectGuid, stOldName)
+        {
+            NewName = stNewName;
+        }
+
         /// <summary>The name before the rename.</summary>
         public string OldName { get; }
+
+        public string NewName { get; }
     }
 
     public delegate void ObjectRenamedEventHandler(object sender, ObjectRenamedEventArgs e);

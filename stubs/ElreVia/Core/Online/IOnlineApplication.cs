@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Writes the prepared value of each watch to the application's variable.</summary>
         void WriteVariables(IOnlineVarRef[] varRefs);
+
+        /// <summary>Writes the download of the logged-in application (the code the controller runs).</summary>
+        void StreamDownloadCommand(System.IO.BinaryWriter writer);
     }
 }

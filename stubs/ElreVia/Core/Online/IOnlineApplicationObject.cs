@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core.Online
 
         System.Guid DeviceGuid { get; }
         Guid ApplicationGuid { get; }
+
+        /// <summary>The application this one is a child of (Guid.Empty for none).</summary>
+        Guid ParentApplicationGuid { get; }
     }
 }

@@ -24,7 +24,12 @@ namespace _3S.ElreVia.Core.Online
         event AfterApplicationLogoutEventHandler AfterApplicationLogout;
 
         event ApplicationStateChangedEventHandler ApplicationStateChanged;
+
+        /// <summary>Raised before an application logs in; a handler may cancel the login.</summary>
+        event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
     }
+
+    public delegate void BeforeApplicationLoginEventHandler(object sender, OnlineCancelEventArgs e);
 
     public delegate void AfterApplicationLoginEventHandler(object sender, OnlineEventArgs e);
 

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>An empty set of gateway parameters.</summary>
         IGatewayParams CreateGatewayParams();
+
+        /// <summary>The guids of the applications that are logged in (bAlsoInactive: those of every project).</summary>
+        System.Guid[] GetLoggedInApplications(bool bAlsoInactive);
     }
 }

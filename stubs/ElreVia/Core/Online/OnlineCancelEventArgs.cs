@@ -15,5 +15,10 @@ namespace _3S.ElreVia.Core.Online
         }
 
         public Guid ObjectGuid { get; }
+
+        /// <summary>The reason a handler cancelled the operation (null: not cancelled).</summary>
+        public Exception CancelReason { get; private set; }
+
+        public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 }

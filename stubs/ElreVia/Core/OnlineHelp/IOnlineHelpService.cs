@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.OnlineHelp
 {
     public interface IOnlineHelpService
     {
+        bool HasContextSensitiveHelp(System.Windows.Forms.Control control, bool bRecursive);
+
+        void ShowContextSensitiveHelp(System.Windows.Forms.Control control);
     }
 }

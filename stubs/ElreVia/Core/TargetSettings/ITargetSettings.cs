@@ -5,6 +5,8 @@ namespace _3S.ElreVia.Core.TargetSettings
     {
         int GetIntValue(string stPath, int nDefault);
 
+        bool GetBoolValue(string stPath, bool bDefault);
+
         /// <summary>The top sections (the first part of the paths).</summary>
         ITargetSectionList Sections { get; }
     }

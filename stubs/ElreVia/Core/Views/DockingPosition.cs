@@ -12,5 +12,8 @@ namespace _3S.ElreVia.Core.Views
         Top = 4,
         Bottom = 8,
         Floating = 16,
+        Float = Floating,
+        /// <summary>In the middle of the main window, as an editor.</summary>
+        Document = 32,
     }
 }

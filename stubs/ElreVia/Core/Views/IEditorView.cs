@@ -4,7 +4,7 @@ using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.Core.Views
 {
-    public interface IEditorView : IView
+    public interface IEditorView : IView, IEditor
     {
         int ProjectHandle { get; }
 

@@ -16,6 +16,11 @@ namespace _3S.ElreVia.Core.Views
 
         IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData);
 
+        /// <summary>The open editor views of the object.</summary>
+        IEditorView[] GetEditorViews(IMetaObjectStub mos);
+
+        void CloseView(IView view);
+
         Icon GetIconForObject(IMetaObjectStub mos, bool bOpen);
 
 

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame14 : IFrame12
     {
+        event System.EventHandler ActiveViewChanged;
     }
 }

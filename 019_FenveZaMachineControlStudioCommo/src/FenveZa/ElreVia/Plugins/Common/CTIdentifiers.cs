@@ -7,5 +7,10 @@ namespace FenveZa.ElreVia.Plugins.Common
     public static class CTIdentifiers
     {
         public const string ProductName = "Machine Control Studio";
+
+        /// <summary>
+        /// The interface of a drive's own connector (016's drive properties page).
+        /// </summary>
+        public const string DriveConnectorInterface = "FenveZa.Drive";
     }
 }

@@ -83,5 +83,23 @@ namespace FenveZa.ElreVia.Plugins.Common
         public static bool operator >(IecTimeInterval left, IecTimeInterval right) => left.TotalMicroseconds() > right.TotalMicroseconds();
 
         public static bool operator <(IecTimeInterval left, IecTimeInterval right) => left.TotalMicroseconds() < right.TotalMicroseconds();
+
+        /// <summary>
+        /// How many periods of the base (in seconds) the duration lasts: t#8ms on a base of 0.004 s is 2.
+        /// </summary>
+        public decimal IntervalFromBase(decimal baseSeconds) => TotalMicroseconds() / (baseSeconds * 1000000M);
+
+        /// <summary>
+        /// Whether the task's interval is this duration: a TIME literal, or with the unit "µs" a number of
+        /// microseconds. A task without an interval, or with one that is neither, has another.
+        /// </summary>
+        public bool EqualsTaskObjectInterval(_3S.ElreVia.TaskConfig.ITaskObject task)
+        {
+            if (task == null || string.IsNullOrEmpty(task.Interval))
+                return false;
+            if (task.IntervalUnit == "µs")
+                return long.TryParse(task.Interval, NumberStyles.Integer, CultureInfo.InvariantCulture, out long lMicroseconds) && lMicroseconds == TotalMicroseconds();
+            return TryParse(task.Interval, out IecTimeInterval other) && other.TotalMicroseconds() == TotalMicroseconds();
+        }
     }
 }

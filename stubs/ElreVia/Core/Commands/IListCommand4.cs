@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one version of the ListCommand interface.
+namespace _3S.ElreVia.Core.Commands
+{
+    public interface IListCommand4 : IListCommand2
+    {
+        int DefaultIndex { get; }
+    }
+}

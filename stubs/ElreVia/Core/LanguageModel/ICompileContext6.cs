@@ -1,0 +1,10 @@
+// Stand-in for the host platform: one version of the CompileContext interface.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ICompileContext6 : ICompileContext
+    {
+        System.Guid ApplicationGuid { get; }
+
+        ISignature GetSignatureById(int nSignatureId);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: changes the list of editor factories the host offers for an object type.
+using System;
+using System.Collections.Generic;
+
+namespace _3S.ElreVia.Core.Views
+{
+    public interface ICustomizedEditorViewFactorySelector
+    {
+    }
+}
