@@ -65,6 +65,8 @@ namespace _3S.ElreVia.Host
             public IProjectInfoObject ProjectInfo => this;
 
             public object GetValue(string stKey) => _values.TryGetValue(stKey, out string value) ? value : null;
+
+            public bool ContainsValue(string stKey) => _values.ContainsKey(stKey);
         }
 
         private sealed class Repository : IManagedLibraryRepository

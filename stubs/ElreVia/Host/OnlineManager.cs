@@ -55,7 +55,7 @@ namespace _3S.ElreVia.Host
                 if (project == null || !SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid)
                     || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, applicationGuid).Object is IApplicationObject))
                     return null;
-                _applications[applicationGuid] = application = new OnlineApplication();
+                _applications[applicationGuid] = application = new OnlineApplication(applicationGuid);
             }
             return application;
         }
@@ -74,6 +74,17 @@ namespace _3S.ElreVia.Host
 
         public event AfterApplicationLoginEventHandler AfterApplicationLogin;
 
+        public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
+        public Guid[] GetLoggedInApplications(bool bAlsoInactive)
+        {
+            var loggedIn = new List<Guid>();
+            foreach (KeyValuePair<Guid, OnlineApplication> application in _applications)
+                if (application.Value.IsLoggedIn)
+                    loggedIn.Add(application.Key);
+            return loggedIn.ToArray();
+        }
+
         public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
 
         public event ApplicationStateChangedEventHandler ApplicationStateChanged;
@@ -81,8 +92,6 @@ namespace _3S.ElreVia.Host
         public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
         public event AfterApplicationDownloadEventHandler AfterApplicationDownload;
-
-        public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
 
         /// <summary>Logs the application in (the controller runs it in the state given).</summary>
         public void Login(Guid applicationGuid, ApplicationState state)

@@ -25,7 +25,7 @@ namespace _3S.ElreVia.Core.Online
 
         event ApplicationStateChangedEventHandler ApplicationStateChanged;
 
-        /// <summary>Raised before an application (ObjectGuid) logs in; a handler may cancel the login.</summary>
+        /// <summary>Raised before an application logs in; a handler may cancel the login.</summary>
         event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
     }
 

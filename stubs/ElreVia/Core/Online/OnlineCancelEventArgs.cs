@@ -1,6 +1,5 @@
 // Stand-in for the host platform: an online event that its handlers may cancel.
 using System;
-using _3S.ElreVia.Core;
 
 namespace _3S.ElreVia.Core.Online
 {
@@ -17,13 +16,9 @@ namespace _3S.ElreVia.Core.Online
 
         public Guid ObjectGuid { get; }
 
-        /// <summary>A handler stops the operation; the host throws the exception given.</summary>
-        public void Cancel(Exception reason)
-        {
-            CancelReason = reason ?? new CancelledByUserException();
-        }
-
-        /// <summary>Why a handler cancelled the operation; null while none did.</summary>
+        /// <summary>The reason a handler cancelled the operation (null: not cancelled).</summary>
         public Exception CancelReason { get; private set; }
+
+        public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 }

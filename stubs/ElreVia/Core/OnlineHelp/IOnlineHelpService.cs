@@ -4,6 +4,10 @@ namespace _3S.ElreVia.Core.OnlineHelp
 {
     public interface IOnlineHelpService
     {
+        bool HasContextSensitiveHelp(System.Windows.Forms.Control control, bool bRecursive);
+
+        void ShowContextSensitiveHelp(System.Windows.Forms.Control control);
+
         /// <summary>Shows the help topic ("file.chm::/page.htm").</summary>
         void ShowTopic(string stTopic);
     }
