@@ -23,9 +23,9 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class OnlineRuleServiceTests
     {
-        /// <summary>In the primary project: [a parent device ›] a device "1000 0044" › App › a library manager
+        /// <summary>In the primary project: [a parent device ›] a device of the id › App › a library manager
         /// referencing the libraries through placeholders.</summary>
-        private static (Guid device, string app) Device(bool bParent, params string[] libraries)
+        private static (Guid device, string app) Device(string id, bool bParent, params string[] libraries)
         {
             if (SystemInstances.Engine.Projects.PrimaryProject == null)
                 HostRunner.Program.Run("new-project", "Rules");
@@ -33,7 +33,7 @@ namespace ElreVia.Tests
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             string name = "Drive" + Guid.NewGuid().ToString("N");
             Guid parent = bParent ? om.AddObject(h, Guid.Empty, Guid.NewGuid(), new DeviceObject(4096, "1000 0001", "1.0"), "Rack" + name, -1) : Guid.Empty;
-            Guid device = om.AddObject(h, parent, Guid.NewGuid(), new DeviceObject(4096, RulesFileFactory.DeviceId, "1.0"), name, -1);
+            Guid device = om.AddObject(h, parent, Guid.NewGuid(), new DeviceObject(4096, id, "1.0"), name, -1);
             Guid app = om.AddObject(h, device, Guid.NewGuid(), new ApplicationObject(), "App", -1);
             var manager = new LibManObject();
             foreach (string library in libraries)
@@ -68,7 +68,7 @@ namespace ElreVia.Tests
         {
             HostRunner.Program.Run("install-library", "RulesA, 1.0.0.0 (Tests)", "4096-1000 0044=PlcOpenMinDriveDb=30.0");
             HostRunner.Program.Run("install-library", "RulesB, 1.0.0.0 (Tests)", "4096-1000 0044=plcopenmindrivedb=34.0;Other=1");
-            var d = Device(false, "RulesA", "RulesB");
+            var d = Device(RulesFileFactory.DeviceId, false, "RulesA", "RulesB");
             string[] messages = Download(d, out Exception error);
             Assert.IsType<CancelledByUserException>(error);
             // Every rule's result: the device rule's warning, the application's library constraint (the strictest,
@@ -87,7 +87,7 @@ namespace ElreVia.Tests
             {
                 HostRunner.Program.Run("install-library", "RulesC, 1.0.0.0 (Tests)", "4096-1000 0044=PlcOpenMinDriveDb=34.0");
                 // Below a parent device without a PLCopen drive axis the constraint holds.
-                var d = Device(true, "RulesC");
+                var d = Device(RulesFileFactory.DeviceId, true, "RulesC");
                 string[] messages = Download(d, out Exception error);
                 Assert.Null(error);
                 Assert.False(HasRulesFile(d.device));
@@ -97,6 +97,15 @@ namespace ElreVia.Tests
             {
                 rules["IsSuppressed"] = false;
             }
+        }
+
+        [Fact]
+        public void TheSafeTorqueOffRuleOfADriveFailsWhenItCannotReachTheDrive()
+        {
+            // 016's interpreter sees a drive in "1060 0205"; the device has no CT comms address to read its enable from.
+            string[] messages = Download(Device("1060 0205", false), out Exception error);
+            Assert.IsType<CancelledByUserException>(error);
+            Assert.Equal(new[] { "Error: Safe Torque Off Enable failed: Communications with the device before application login are not supported." }, messages);
         }
     }
 
