@@ -5,7 +5,8 @@
 //   run-command <command type guid> [args…]   gets the command of the type guid from the command manager (a
 //                                             plug-in's customization in the place of the command it customizes)
 //                                             and runs it with these batch arguments on the active view (as
-//                                             --executecommand does)
+//                                             --executecommand does); "{path}" in an argument stands for the
+//                                             guid of the object at the path
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -61,7 +62,7 @@ namespace HostRunner
                 {
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
-                    case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).ToArray());
+                    case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -76,6 +77,10 @@ namespace HostRunner
                 return 2;
             }
         }
+
+        /// <summary>The argument with each "{path}" in it replaced by the guid of the object at the path.</summary>
+        private static string ObjectGuids(string argument) =>
+            System.Text.RegularExpressions.Regex.Replace(argument, @"\{([^{}]+)\}", m => Guid.TryParse(m.Groups[1].Value, out Guid _) ? m.Value : Program.Find(m.Groups[1].Value).ObjectGuid.ToString());
 
         public static IMetaObjectStub FindObject(string name)
         {

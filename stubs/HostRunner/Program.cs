@@ -3,6 +3,7 @@
 // memory only):
 //   list                                   each component found: type guid, class, what it implements, part
 //   new-project <name>                     a new primary project
+//   active-application <application>       makes the application the project's active one (the build commands act on it)
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
 //   create <type-guid> <parent|-> <name>   adds a new component of the type (no factory) as an object
@@ -43,7 +44,8 @@
 //                                          "$name=" before a type guid keeps the component it creates under the name,
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
-//                                          "a,b,c" a list
+//                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
+//                                          its meta object's); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
@@ -139,6 +141,9 @@ namespace HostRunner
                     break;
                 case "new-project":
                     SystemInstances.Engine.Projects.CreateProject(Path.GetTempPath(), a[0], new[] { ProjectAttributes.Primary });
+                    break;
+                case "active-application":
+                    SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication = Find(a[0]).ObjectGuid;
                     break;
                 case "add-object":
                     AddObject(new Guid(a[0]), a[1], a[2], a.Skip(3).ToArray());
@@ -270,16 +275,25 @@ namespace HostRunner
                 obj = factory.Create(batchArguments);
             else
             {
-                // The dialog shows the factory's wizard page and its name box; the page must
-                // validate before the factory creates.
+                // The dialog shows the factory's wizard page (which loads then) and its name box;
+                // the page must validate before the dialog closes with OK and the factory creates.
                 using (Control page = factory.WizardPage)
+                using (var dialog = new Form { Text = "Add " + factory.Name, ShowInTaskbar = false })
                 {
+                    if (page != null)
+                    {
+                        dialog.Controls.Add(page);
+                        dialog.Show();
+                        Application.DoEvents();
+                    }
                     if (factory.ObjectNameControl != null)
                         factory.ObjectNameControl.Text = stName;
                     string message = null;
                     Control failed = null;
                     if (page is IValidateableControl validateable && !validateable.Validate(ref message, ref failed))
                         throw new InvalidOperationException($"{factory.Name}: {message}");
+                    dialog.DialogResult = DialogResult.OK;
+                    dialog.Close();
                     obj = factory.Create();
                 }
             }
@@ -604,10 +618,21 @@ namespace HostRunner
             object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
                 : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
-            MethodInfo method = types.SelectMany(t => t.GetMethods()).FirstOrDefault(m => m.Name == stMember && m.GetParameters().Length == args.Length);
+            // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
+            MethodInfo method = null;
+            object[] values = null;
+            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods()).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length))
+            {
+                values = TryArguments(candidate, args);
+                if (values != null)
+                {
+                    method = candidate;
+                    break;
+                }
+            }
             object result = method != null
-                ? method.Invoke(target, method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray())
-                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember}")).GetValue(target);
+                ? method.Invoke(target, values)
+                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember} that takes these arguments")).GetValue(target);
             if (method?.ReturnType == typeof(void))
                 s_lastObject = target;
             else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))
@@ -620,6 +645,19 @@ namespace HostRunner
                     Console.WriteLine(Format(item, 1));
             else if (method?.ReturnType != typeof(void))
                 Console.WriteLine(result == s_lastObject && result != null ? result.GetType().FullName : Format(result, 1));
+        }
+
+        /// <summary>The arguments converted to the method's parameters; null when one does not convert.</summary>
+        private static object[] TryArguments(MethodInfo method, string[] args)
+        {
+            try
+            {
+                return method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
+            }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
+            {
+                return null;
+            }
         }
 
         private static object Argument(string stValue, Type type)
@@ -643,6 +681,13 @@ namespace HostRunner
             }
             if (type == typeof(Guid))
                 return Guid.TryParse(stValue, out Guid guid) ? guid : Find(stValue).ObjectGuid;
+            // A parameter of an object's type (or of its meta object's) takes the object at the path.
+            if (type.IsInterface || typeof(IObject).IsAssignableFrom(type))
+            {
+                IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stValue).ObjectGuid);
+                return type.IsInstanceOfType(meta) ? meta : type.IsInstanceOfType(meta.Object) ? meta.Object
+                    : throw new InvalidCastException($"{stValue} is no {type.Name}");
+            }
             return type.IsEnum ? Enum.Parse(type, stValue) : Convert.ChangeType(stValue, type, CultureInfo.InvariantCulture);
         }
 

@@ -19,12 +19,6 @@ using DeviceParameter = PELTELOR.ElreVia.DeviceEditorSoftMotion.DeviceParameter;
 
 namespace ElreVia.Tests
 {
-    /// <summary>The online-config application of the program (part 016's, not in the build yet): the
-    /// SoftMotion editor knows it by its type's name.</summary>
-    public class HiddenApplicationObject : ApplicationObject
-    {
-    }
-
     [Collection("Host")]
     public class DeviceEditorSoftMotionTests
     {
@@ -32,6 +26,9 @@ namespace ElreVia.Tests
         private const string AddCiA402 = "A9B7850C-B309-4931-838A-BB8C928A2528", AddLight = "6BACCA9E-B0E1-4D69-934E-6AB2767471FA", AddSercos = "9A7BDC11-AF13-4478-ADB8-967943652ED6", AddSoE = "2DEA501C-F290-4930-9A54-11B266889C07";
         private const string Slave = "PLC/Master/Slave", Drive1 = Slave + "/SM_Drive_GenericDSP402", Drive2 = Slave + "/SM_Drive_GenericDSP402_1";
         private static readonly string ColdFire = "{D606AFCB-1826-4FE0-B6D4-B9E285176C8D}";
+
+        /// <summary>The online-config application of the program (part 016's): the SoftMotion editor knows it by its type's name.</summary>
+        private static IObject HiddenApplication => ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{E6FD3A29-3AB1-47A2-961B-0A681AB53EE8}"));
 
         private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
 
@@ -195,7 +192,7 @@ namespace ElreVia.Tests
         public void TheOnlineConfigApplicationGetsTheCommissioningCode()
         {
             Project(2);
-            SystemInstances.ObjectMgr.AddObject(HostRunner.Program.Project, HostRunner.Program.Find("PLC").ObjectGuid, Guid.NewGuid(), new HiddenApplicationObject(), "HiddenOnlineConfigModeApp", -1);
+            SystemInstances.ObjectMgr.AddObject(HostRunner.Program.Project, HostRunner.Program.Find("PLC").ObjectGuid, Guid.NewGuid(), HiddenApplication, "HiddenOnlineConfigModeApp", -1);
             Run("generate-code", "PLC/HiddenOnlineConfigModeApp");
             string model = Models().Single();
             Assert.Contains("SM_Drive_GenericDSP402 : SM_CommissioningDrive;", model);

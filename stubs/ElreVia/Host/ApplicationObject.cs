@@ -8,6 +8,7 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.PlcLogicObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -35,7 +36,7 @@ namespace _3S.ElreVia.Host
 
         public Guid ApplicationGuid => MetaObject?.ObjectGuid ?? Guid.Empty;
 
-        /// <summary>The nearest application above this one, below its device; Guid.Empty for none.</summary>
+        /// <summary>The nearest application above this one, below its device and its PLC logic; Guid.Empty for none.</summary>
         public Guid ParentApplicationGuid
         {
             get
@@ -43,7 +44,7 @@ namespace _3S.ElreVia.Host
                 for (Guid guid = MetaObject?.ParentObjectGuid ?? Guid.Empty; guid != Guid.Empty;)
                 {
                     IMetaObjectStub parent = SystemInstances.ObjectMgr.GetMetaObjectStub(MetaObject.ProjectHandle, guid);
-                    if (typeof(IDeviceObject).IsAssignableFrom(parent.ObjectType))
+                    if (typeof(IDeviceObject).IsAssignableFrom(parent.ObjectType) || typeof(IPlcLogicObject).IsAssignableFrom(parent.ObjectType))
                         return Guid.Empty;
                     if (typeof(IOnlineApplicationObject).IsAssignableFrom(parent.ObjectType))
                         return guid;

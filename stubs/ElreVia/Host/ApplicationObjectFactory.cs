@@ -1,4 +1,4 @@
-// Stand-in for the host platform: adds an application below a device (or another application).
+// Stand-in for the host platform: adds an application below a device, its PLC logic or another application.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -6,6 +6,7 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.PlcLogicObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -40,6 +41,6 @@ namespace _3S.ElreVia.Host
 
         public Type[] EmbeddedObjectTypes => null;
 
-        public bool AcceptsParentObject(IObject parentObject) => parentObject is IDeviceObject || parentObject is IApplicationObject;
+        public bool AcceptsParentObject(IObject parentObject) => parentObject is IDeviceObject || parentObject is IPlcLogicObject || parentObject is IApplicationObject;
     }
 }

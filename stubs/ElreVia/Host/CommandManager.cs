@@ -50,7 +50,7 @@ namespace _3S.ElreVia.Host
         {
             object component = ComponentManager.Singleton.GetPlugInType(commandGuid, false) == null ? null : ComponentManager.Singleton.CreateInstance(commandGuid);
             if (component is ICustomizedCommand customization)
-                return new CustomizedCommand(customization, GetCommand(customization.OriginalCommandGuid));
+                return new CustomizedCommand(customization, ComponentManager.Singleton.TryCreateInstance<ICommand>(customization.OriginalCommandGuid));
             if (!(component is ICommand command))
                 return null;
             foreach (Guid guid in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(ICustomizedCommand).FullName))

@@ -1,10 +1,14 @@
 // Stand-in for the host platform: adds a device; batch arguments: device type, device id, version
-// and, for a module of a device description, its module id.
+// and, for a module of a device description, its module id. A new device gets the functional children its
+// description names (the object of each type, named and finished by the factory of that type).
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -39,6 +43,14 @@ namespace _3S.ElreVia.Host
 
         public void ObjectCreated(int nProjectHandle, Guid guidObject)
         {
+            var device = (IDeviceObject2)SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, guidObject).Object;
+            foreach (Guid typeGuid in device.FunctionalChildrenTypeGuids)
+            {
+                var child = (IObject)ComponentManager.Singleton.CreateInstance(typeGuid);
+                IObjectFactory factory = SystemInstances.ObjectMgr.ObjectFactoryManager.Factories.FirstOrDefault(f => f.ObjectType == child.GetType());
+                Guid childGuid = SystemInstances.ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), child, factory?.ObjectBaseName ?? child.GetType().Name, -1);
+                factory?.ObjectCreated(nProjectHandle, childGuid);
+            }
         }
 
         public Type ObjectType => typeof(DeviceObject);

@@ -78,7 +78,7 @@ namespace _3S.ElreVia.Host
 
         }
 
-        public IProjects Projects { get; } = new OpenProjects();
+        public IProjects Projects => ComponentManager.Singleton.GetSystemInstance<IProjects>();
 
         /// <summary>The main window: null until the program's start (or the host runner's first
         /// window verb) creates it and reports the user interface ready (ReportUIReady).</summary>
@@ -127,7 +127,7 @@ namespace _3S.ElreVia.Host
 
         public string GetTempFile(string stName, string stExtension) => Path.Combine(GetTempFolder(stName), Guid.NewGuid().ToString("N") + stExtension);
 
-        public IEditorManager EditorManager { get; } = new EditorManager();
+        public IEditorManager EditorManager => ComponentManager.Singleton.GetSystemInstance<IEditorManager>();
 
         public event EngineStateHandler ConsoleReady;
 

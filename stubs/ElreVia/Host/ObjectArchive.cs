@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the host's storage of objects, as XML. An object is written as
 // its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field (or property
 // whose key no field has): text for
-// strings, numbers, enums and guids; <Item> elements for arrays; a nested object for the rest.
+// strings, numbers, enums and guids; <Item> elements for arrays and generic lists; a nested object
+// for the rest (with <Item> elements after its fields where it is a list).
 // Reading creates the object through the component manager and fills the fields it finds.
 using System;
 using System.Collections.Generic;
@@ -28,6 +29,12 @@ namespace _3S.ElreVia.Host
             Guid typeGuid = new Guid((string)element.Attribute("Type") ?? throw new FormatException(element.Name + " has no Type"));
             object obj = ComponentManager.Singleton.CreateInstance(typeGuid);
             ReadFields(element, obj);
+            if (obj is System.Collections.IList items)
+            {
+                Type itemType = obj.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))?.GetGenericArguments()[0] ?? typeof(object);
+                foreach (XElement item in element.Elements("Item"))
+                    items.Add(ReadValue(item, itemType));
+            }
             return obj;
         }
 
@@ -74,8 +81,8 @@ namespace _3S.ElreVia.Host
                 target.SetAttributeValue("Null", true);
             else if (value is string || value is Guid || value.GetType().IsPrimitive || value.GetType().IsEnum)
                 target.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
-            else if (value is Array array)
-                foreach (object item in array)
+            else if (value is Array || IsList(value.GetType()))
+                foreach (object item in (System.Collections.IEnumerable)value)
                     target.Add(Write("Item", item));
             else
             {
@@ -93,8 +100,14 @@ namespace _3S.ElreVia.Host
                     WriteValue(fieldElement, property.Value.GetValue(value));
                     target.Add(fieldElement);
                 }
+                if (value is System.Collections.IList items)
+                    foreach (object item in items)
+                        target.Add(Write("Item", item));
             }
         }
+
+        /// <summary>A generic list is stored as an array is: its items in order.</summary>
+        private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
 
         private static object ReadValue(XElement source, Type type)
         {
@@ -108,6 +121,13 @@ namespace _3S.ElreVia.Host
                 return Enum.Parse(type, source.Value);
             if (type.IsPrimitive)
                 return Convert.ChangeType(source.Value, type, CultureInfo.InvariantCulture);
+            if (IsList(type))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (XElement item in source.Elements("Item"))
+                    list.Add(ReadValue(item, type.GetGenericArguments()[0]));
+                return list;
+            }
             if (type.IsArray)
             {
                 var items = source.Elements("Item").Select(e => ReadValue(e, type.GetElementType())).ToList();

@@ -1,13 +1,17 @@
 // Stand-in for the host platform: the projects open in the engine, held in memory. Handles count
-// up from 1; a project created with ProjectAttributes.Primary becomes the primary project.
+// up from 1; a project created with ProjectAttributes.Primary becomes the primary project. It is the
+// engine's system instance of the project list.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 
 namespace _3S.ElreVia.Host
 {
+    [TypeGuid("{8B2F4C61-3E7D-4A95-B0C8-1D6E5F7A9B24}")]
+    [SystemInterface("_3S.ElreVia.Core.IProjects")]
     public class OpenProjects : IProjects
     {
         private readonly List<Project> _projects = new List<Project>();

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.POUObject;
+using _3S.ElreVia.TaskConfig;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Part 016: the application-programming plug-in, as the host joins it.</summary>
+    [Collection("Host")]
+    public class ApplicationsProgrammingPluginTests
+    {
+        private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", DupTaskFactory = "22D01865-843E-472E-9021-00B99C576FA4",
+            DupApplicationFactory = "D749C383-F337-4917-B80D-6919633843CA", Arm = "CC6D601F-AB32-4991-AC54-1EE1B3E1C871";
+        private const string CreateBootApp = "D7F0B0D3-F665-4F87-93D0-E0F51517B892", GenerateCode = "B3704E3B-59E5-442E-A10B-CC3CB5939238";
+        private static readonly Guid HostGenerateCode = new Guid("{095EB048-7E69-4A49-8C7C-3B3EFB494BC5}");
+        private const string App = "Drive/Plc Logic/Application", Tasks = App + "/TaskConfiguration", ModuleApp = "Module/Plc Logic/Application";
+
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(ApplicationsProgrammingPluginTests).Assembly.Location), "ApplicationsProgrammingData", file);
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static T Obj<T>(string path) => (T)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid).Object;
+
+        /// <summary>A new project with the drive of drive.devdesc.xml (a drive user program).</summary>
+        private static void Project()
+        {
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("new-project", "Apps");
+            Run("import-device-description", "-", Data("drive.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0205", "1.0.0.0");
+        }
+
+        /// <summary>The device's memory: one area for code and data.</summary>
+        private static void Memory(string device)
+        {
+            Run("target-setting", device, "memory-layout\\areas\\area_0\\flags", "Data, Code");
+            Run("target-setting", device, "memory-layout\\areas\\area_0\\size", "65536");
+            Run("target-setting", device, "memory-layout\\areas\\area_0\\maximal-area-size", "65536");
+        }
+
+        /// <summary>The drive's clock task (with the POU it calls), the POU compiled for the application (ARM back end).</summary>
+        private static void ClockTask()
+        {
+            Run("add-object", DupTaskFactory, Tasks, "Clock");
+            Memory("Drive");
+            Run("compile", Arm, Data("clock.st"), App);
+        }
+
+        private static int IndexOf(byte[] data, byte[] part) =>
+            Enumerable.Range(0, data.Length - part.Length + 1).Where(i => data.Skip(i).Take(part.Length).SequenceEqual(part)).DefaultIfEmpty(-1).First();
+
+        [Fact]
+        public void TheDeviceInterpreterReadsTheDriveFromItsDescription()
+        {
+            Project();
+            var interpreter = ComponentManager.Singleton.GetSystemInstance<ICTDeviceInterpreter>();
+            var drive = Obj<IDeviceObject>("Drive");
+            Assert.True(interpreter.DeviceIsCTDevice(drive));
+            Assert.Equal(CTProgramImageType.DriveUserProgram, interpreter.GetCTProgramImageType(drive));
+            var tasks = interpreter.SupportedTasks(drive);
+            Assert.Equal(new[] { "Clock", "Background" }, tasks.Select(t => t.DefaultName));
+            Assert.Equal(CTKindOfTask.Clock, tasks[0].CTKindOfTask);
+            Assert.Equal("t#8ms", tasks[0].IntervalDefinition.Default);
+            Assert.Equal(2, tasks[0].MaximumNumberOfPous);
+            Assert.Equal(new Dictionary<string, int> { { "ReadParameter", 1 }, { "WriteParameter", 2 } }, interpreter.ExternalFunctionMap(drive));
+            Assert.Equal(0x10000, interpreter.CodeBaseAddress(drive));
+            Assert.Equal(12, interpreter.UserProgramImageID(drive));
+            Assert.Equal(16, interpreter.ProgramInfoStringMaxLength(drive));
+            Run("active-application", App);
+            Assert.True(interpreter.IsActiveApplicationType(CTProgramImageType.DriveUserProgram));
+
+            // A code base address off the 4-byte boundary is refused; another vendor's device is none of the maker's.
+            Run("import-device-description", "-", Data("misaligned.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Misaligned", "4096", "1060 0206", "1.0.0.0");
+            Assert.Contains("4 byte boundary", Assert.Throws<XmlException>(() => interpreter.CodeBaseAddress(Obj<IDeviceObject>("Misaligned"))).Message);
+            Assert.Equal(CTProgramImageType.NotCTProgramImage, interpreter.GetCTProgramImageType(new DeviceObject(4096, "0200 0007", "2.0.0.0").DeviceIdentification));
+        }
+
+        [Fact]
+        public void TheDrivesLogicApplicationAndTasksComeThroughTheFactories()
+        {
+            // The description's functional child, the PLC logic, adds the application, which gets its task configuration.
+            Project();
+            Assert.IsType<DupPlcLogicObject>(Obj<object>("Drive/Plc Logic"));
+            Assert.IsType<DupApplicationObject>(Obj<object>(App));
+            Assert.IsType<DupTaskConfigObject>(Obj<object>(Tasks));
+
+            // The task wizard offers the description's tasks: the clock task gets its definition and interval, and a new POU it calls.
+            Run("add-object", DupTaskFactory, Tasks, "Clock");
+            var clock = Obj<IDupTaskObject>(Tasks + "/Clock");
+            Assert.Equal("ClockTask", clock.CTTaskDefinition.InternalName);
+            Assert.Equal("t#8ms", clock.Interval);
+            Assert.Equal("Clock", Assert.Single(clock.POUs).Name);
+            Assert.IsAssignableFrom<IPOUObject>(Obj<object>(App + "/Clock"));
+            Assert.True(DeviceHelper.IsLinkAlwaysEnabled(Obj<IApplicationObject>(App), "Clock"));
+            Run("add-object", DupTaskFactory, Tasks, "Background");
+            Assert.Equal(CTKindOfTask.Background, Obj<IDupTaskObject>(Tasks + "/Background").CTTaskDefinition.CTKindOfTask);
+
+            // Each supported task once, one application a logic.
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("add-object", DupTaskFactory, Tasks, "Third"));
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("add-object", DupApplicationFactory, "Drive/Plc Logic", "Second"));
+
+            // An applications module has its own logic and application, with the host's task configuration.
+            Run("import-device-description", "-", Data("module.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
+            Assert.IsType<NgaApplicationObject>(Obj<object>(ModuleApp));
+            Assert.IsType<TaskConfigObject>(Obj<object>(ModuleApp + "/TaskConfiguration"));
+        }
+
+        [Fact]
+        public void TheBootApplicationHoldsTheProxyAndTheCodeOfTheClockTask()
+        {
+            Project();
+            ClockTask();
+            var generator = ComponentManager.Singleton.GetSystemInstance<IDupExeCodeGenerator>();
+            Guid drive = HostRunner.Program.Find("Drive").ObjectGuid, pou = HostRunner.Program.Find(App + "/Clock").ObjectGuid;
+            string file = Path.Combine(Path.GetTempPath(), "apps_drive.app");
+            Assert.Equal(file, generator.CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), file));
+
+            // The drive-service proxy of the description, then the code of the POU the clock task calls.
+            byte[] image = File.ReadAllBytes(file);
+            var context = (ICompileContext10)SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find(App).ObjectGuid);
+            var code = new MemoryStream();
+            context.GetCompiledPOU(pou).CompiledCode.GetCode(new BinaryWriter(code));
+            int nProxy = IndexOf(image, System.Text.Encoding.ASCII.GetBytes("Stand-in drive service proxy"));
+            Assert.True(nProxy > 0 && IndexOf(image, code.ToArray()) > nProxy);
+            IDupExeCodeInfo info = generator.GetLastCodeGenerationResult(drive);
+            Assert.True(info.SuccessfulBuild);
+            Assert.Equal("Clock", info.CyclicPouName);
+            Assert.Equal("Clock", Assert.Single(info.CompiledPous).Key);
+
+            // A clock interval that is no multiple of the task's resolution (4 ms) is refused: no file.
+            IMetaObject task = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find(Tasks + "/Clock").ObjectGuid);
+            ((ITaskObject)task.Object).Interval = "t#6ms";
+            SystemInstances.ObjectMgr.SetObject(task, true, null);
+            Assert.Null(generator.CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), file));
+            Assert.False(File.Exists(file));
+            Assert.False(generator.GetLastCodeGenerationResult(drive).SuccessfulBuild);
+            Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.Contains("multiples of 4ms"));
+        }
+
+        [Fact]
+        public void TheHostsBuildCommandsRunThroughThePluginsOverrides()
+        {
+            // A drive user program's boot application is the plug-in's image, written where the command says.
+            Project();
+            ClockTask();
+            Run("active-application", App);
+            string file = Path.Combine(Path.GetTempPath(), "apps_command.app");
+            File.Delete(file);
+            Run("run-command", CreateBootApp, "application={" + App + "}", "path=" + file);
+            Assert.True(File.Exists(file));
+
+            // Generate Code of an applications module is the host's own code generation.
+            Run("import-device-description", "-", Data("module.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
+            Memory("Module");
+            Run("compile", Arm, Data("clock.st"), ModuleApp);
+            var generated = new List<Guid>();
+            CompileEventHandler handler = (sender, e) => generated.Add(e.ApplicationGuid);
+            var languageModel = (ILanguageModelManager15)SystemInstances.LanguageModelMgr;
+            languageModel.AfterGenerateCode += handler;
+            try
+            {
+                Run("run-command", GenerateCode, "--applicationGuid={" + ModuleApp + "}");
+            }
+            finally
+            {
+                languageModel.AfterGenerateCode -= handler;
+            }
+            Assert.Equal(new[] { HostRunner.Program.Find(ModuleApp).ObjectGuid }, generated);
+
+            // The host's command, as the menus get it, is the plug-in's: with the host's name, checking its argument.
+            ICommand command = SystemInstances.Engine.CommandManager.GetCommand(HostGenerateCode);
+            Assert.Equal("Generate Code", command.Name);
+            Assert.Throws<BatchWrongArgumentTypeException>(() => command.ExecuteBatch(new[] { "--application=" + HostRunner.Program.Find(ModuleApp).ObjectGuid }));
+        }
+    }
+}
