@@ -61,6 +61,14 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin
             get { return s_bag.Value.EngineProvider.Value; }
         }
 
+        /// <summary>
+        /// The engine's command manager.
+        /// </summary>
+        public static ICommandManager CommandManager
+        {
+            get { return Engine.CommandManager; }
+        }
+
         public static IOptionStorage OptionStorage
         {
             get { return s_bag.Value.OptionStorageProvider.Value; }

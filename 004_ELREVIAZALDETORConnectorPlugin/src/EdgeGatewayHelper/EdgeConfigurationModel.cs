@@ -12,6 +12,7 @@ using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings;
 using ELREVIA.ZALDETOR.Connector.Plugin.Extensions;
 using ELREVIA.ZALDETOR.Connector.Plugin.Services;
 using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
+using BlockDriverFlags = ELREVIA.ZALDETOR.Connector.Plugin.Utilities.BlockDriverFlags; // not the gateway client's flags
 
 namespace ELREVIA.ZALDETOR.Connector.Plugin.EdgeGatewayHelper
 {

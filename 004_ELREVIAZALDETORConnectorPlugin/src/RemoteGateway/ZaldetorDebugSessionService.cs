@@ -132,7 +132,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     // without one it counts as off.
                     var message = FormatSessionMessage(notification.PlcId, session, existingState.LastEvent?.Response?.SyncAppInfos == true);
                     var curMessage = ZALDETORMessage.CreateAndAddMessage(message,
-                        color: ZALDETORMessage.ColorFor.NormalText, data: existingState, onClickAction: ShowSessionDetailsDialog);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText, detailsData: existingState, handler: ShowSessionDetailsDialog);
                     existingState.CurrentMessage = curMessage;
                 }
                 else
@@ -145,7 +145,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     // and is shown as off.
                     var message = FormatSessionMessage(notification.PlcId, session, false);
                     var curMessage = ZALDETORMessage.CreateAndAddMessage(message,
-                        color: ZALDETORMessage.ColorFor.NormalText, data: state, onClickAction: ShowSessionDetailsDialog);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText, detailsData: state, handler: ShowSessionDetailsDialog);
                     state.CurrentMessage = curMessage;
                     _stateKeeper[key] = state;
                 }
@@ -176,7 +176,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     existingState.ActiveSession = null;
                     var message = FormatSessionMessage(notification.PlcId, null, existingState.LastEvent?.Response?.SyncAppInfos == true);
                     var curMessage = ZALDETORMessage.CreateAndAddMessage(message,
-                        color: ZALDETORMessage.ColorFor.NormalText, data: existingState, onClickAction: ShowSessionDetailsDialog);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText, detailsData: existingState, handler: ShowSessionDetailsDialog);
                     existingState.CurrentMessage = curMessage;
                 }
             }
@@ -211,7 +211,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     existingState.ActiveSession = e.Response.DebugSession;
                     var message = FormatSessionMessage(e.PlcId, existingState.ActiveSession, syncAppInfos);
                     var curMessage = ZALDETORMessage.CreateAndAddMessage(message,
-                        color: ZALDETORMessage.ColorFor.NormalText, data: existingState, onClickAction: ShowSessionDetailsDialog);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText, detailsData: existingState, handler: ShowSessionDetailsDialog);
                     existingState.CurrentMessage = curMessage;
                 }
                 else
@@ -226,7 +226,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     };
 
                     var curMessage = ZALDETORMessage.CreateAndAddMessage(message,
-                        color: ZALDETORMessage.ColorFor.NormalText, data: state, onClickAction: ShowSessionDetailsDialog);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText, detailsData: state, handler: ShowSessionDetailsDialog);
                     state.CurrentMessage = curMessage;
                     _stateKeeper[key] = state;
                 }
@@ -287,8 +287,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                             established?.PlcId),
                         PromptChoice.YesNo,
                         PromptResult.No,
-                        reaction: (s, e) => OpenPlcOnServer(established.GatewayUrl, established.PlcId),
-                        args: EventArgs.Empty, promptId: "ZaldetorEnableDebugSessionPrompt", promptData: new[] { message, established });
+                        detailsClickHandler: (s, e) => OpenPlcOnServer(established.GatewayUrl, established.PlcId),
+                        detailsClickArgs: EventArgs.Empty, stMessageKey: "ZaldetorEnableDebugSessionPrompt", messageArguments: new object[] { message, established });
 
                     if (proceed == PromptResult.Yes)
                     {
@@ -329,8 +329,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                         warning,
                         PromptChoice.YesNo,
                         PromptResult.No,
-                        reaction: (s, e) => OpenPlcOnServer(established.GatewayUrl, established.PlcId),
-                        args: EventArgs.Empty, promptId: "ZaldetorEnableDebugSessionPrompt", promptData: new[] { message, established });
+                        detailsClickHandler: (s, e) => OpenPlcOnServer(established.GatewayUrl, established.PlcId),
+                        detailsClickArgs: EventArgs.Empty, stMessageKey: "ZaldetorEnableDebugSessionPrompt", messageArguments: new object[] { message, established });
 
                     if (proceed == PromptResult.Yes)
                     {

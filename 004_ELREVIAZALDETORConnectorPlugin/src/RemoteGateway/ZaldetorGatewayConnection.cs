@@ -50,21 +50,21 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
         {
             private readonly EnumDevicesCallback _deviceCallback;
             public EnumDevicesAsyncResult(ZaldetorGatewayConnection connection, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
-                : base(asyncCallback, state, finishSynchronously: true)
+                : base(asyncCallback, state, forcePrimaryThread: true)
             {
                 this._deviceCallback = deviceCallback;
                 Task task = connection.EnumDevicesAsync(DeviceCallback);
                 RegisterOriginalTask(task);
             }
             public EnumDevicesAsyncResult(ZaldetorGatewayConnection asyncConnection, byte byAddrComponentLength, byte[] byAddress, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
-                : base(asyncCallback, state, finishSynchronously: true)
+                : base(asyncCallback, state, forcePrimaryThread: true)
             {
                 this._deviceCallback = deviceCallback;
                 Task task = asyncConnection.ResolveAddressAsync(byAddrComponentLength, byAddress, DeviceCallback);
                 this.RegisterOriginalTask(task);
             }
             public EnumDevicesAsyncResult(ZaldetorGatewayConnection asyncConnection, string stNodeName, bool bFinishWithFirstNode, EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
-                : base(asyncCallback, state, finishSynchronously: true)
+                : base(asyncCallback, state, forcePrimaryThread: true)
             {
                 this._deviceCallback = deviceCallback;
                 Task task = asyncConnection.ResolveNameAsync(stNodeName, DeviceCallback, bFinishWithFirstNode);
@@ -399,7 +399,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
 
             if (description is ITargetDescription3 description3)
             {
-                description3.BlockDriver = info.BlockDriver;
+                description3.BlockDriver = (_3S.ElreVia.Core.Online.GwClient.BlockDriverType)info.BlockDriver;
                 description3.BlockDriverAddress = info.BlockDriverAddress;
             }
 
@@ -412,8 +412,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 // The double cast keeps the 16-bit pattern. For example, 0xFFFF is stored as -1.
                 description4.GwRtsNsVersion = (short)(ushort)info.GwRtsNsVersion;
                 description4.GwClientGwVersion = info.GwClientGwVersion;
-                description4.RuntimeBlockDriver = info.RuntimeBlockDriver;
-                description4.GatewayBlockDriver = info.GatewayBlockDriver;
+                description4.RuntimeBlockDriver = (_3S.ElreVia.Core.Online.GwClient.BlockDriverType)info.RuntimeBlockDriver;
+                description4.GatewayBlockDriver = (_3S.ElreVia.Core.Online.GwClient.BlockDriverType)info.GatewayBlockDriver;
 
                 description4.Encryption = RuntimeEncryptionSupport.RuntimeEncryptionSupportNone;
                 // The supported flag is tested first, so when both bits are set the result is

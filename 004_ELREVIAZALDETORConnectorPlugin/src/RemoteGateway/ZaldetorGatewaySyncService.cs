@@ -7,8 +7,8 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-// using _3S.ElreVia.DeviceEditor; // host namespace that nothing here uses (the stand-in has no type in it)
-// using _3S.ElreVia.DeviceCommunicationEditor; // host namespace that nothing here uses (the stand-in has no type in it)
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceCommunicationEditor;
 using _3S.ElreVia.Core.Views;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication;

@@ -159,7 +159,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.ScriptDriver
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                     if (!overwrite && File.Exists(path))
                         throw new IOException($"File {path} already exists", unchecked((int)0x80030050));
-                    var i = new ZaldetorCheckoutInfo(server_url, commit, path);
+                    var i = new ZaldetorCheckoutInfo(server_url, commit, path, null);
                     if (_encryptionPasswordForCheckout != null)
                     {
                         // The handler is attached only for this checkout and removed in finally,
@@ -168,7 +168,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.ScriptDriver
                         _objectManager.ProvideEncryptionPassword += passwordHandler;
                     }
                     var handle = _workflowService.CheckoutProjectFromServer(i, Progress,
-                        loadProjectAfterCheckout: true, loadFlags: VersionUpdateFlags.Default);
+                        bPrimaryProject: true, updateFlags: VersionUpdateFlags.Default);
                     return _projectDriver.CreateScriptProject(handle);
                 }
             }

@@ -219,7 +219,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.ScriptDriver
                     return null;
                 }
 
-                var checkoutInfo = new ZaldetorCheckoutInfo(NormalizeUrl(zaldetorRef.ServerUrl), newestCommit, project.Path);
+                var checkoutInfo = new ZaldetorCheckoutInfo(NormalizeUrl(zaldetorRef.ServerUrl), newestCommit, project.Path, null);
 
                 // close project to be permitted to overwrite it
                 project.Close();

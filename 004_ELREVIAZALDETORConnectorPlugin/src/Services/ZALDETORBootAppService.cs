@@ -17,7 +17,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
-// using _3S.ElreVia.SymbolConfigObject; // host namespace that nothing here uses (the stand-in has no type in it)
+using _3S.ElreVia.SymbolConfigObject;
 // using _3S.ElreVia.TargetSettings; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisualObject;
 using ELREVIA.ZALDETOR.AutomationServerCommon;
@@ -64,14 +64,14 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
                 {
                     var result = await client.PostStreamReceiveJsonAsync<BootApplicationInfo>(destination, "application/zip", dataStream);
                     ZALDETORMessage.CreateAndAddMessage(string.Format(Properties.Resources.MessageUploadBootApplicationCompleted, app.Name),
-                        color: ZALDETORMessage.ColorFor.NormalText);
+                        colorFor: ZALDETORMessage.ColorFor.NormalText);
                     return result;
                 }
             }
             catch (Exception ex)
             {
                 ZALDETORMessage.CreateAndAddErrorMessage(string.Format(Properties.Resources.MessageUploadBootApplicationError, app.Name, ex.ToHumanReadableString()),
-                    color: ZALDETORMessage.ColorFor.NormalText);
+                    colorFor: ZALDETORMessage.ColorFor.NormalText);
                 // The error is shown to the user and then rethrown unchanged, so callers still see
                 // the failure.
                 throw;

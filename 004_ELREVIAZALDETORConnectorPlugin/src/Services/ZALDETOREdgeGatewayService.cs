@@ -16,6 +16,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
     using ELREVIA.ZALDETOR.Connector.Plugin.Properties;
     using ELREVIA.ZALDETOR.Connector.Plugin.UI;
     using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
+    using BlockDriverFlags = ELREVIA.ZALDETOR.Connector.Plugin.Utilities.BlockDriverFlags; // not the gateway client's flags
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -101,7 +101,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
                         // The details button offers deletion. It captures this login's info, which
                         // can be stale by the time it is clicked.
                         ZALDETORMessage.CreateAndAddMessage(msg, projectHandle, deviceMos.ObjectGuid,
-                            messageColor: ZALDETORMessage.ColorFor.NormalText, messageSeverity: Severity.Warning, detailsActionOrAny:
+                            colorFor: ZALDETORMessage.ColorFor.NormalText, severity: Severity.Warning, handler:
                             (message) =>
                             {
                                 OfferIdSettingFileForDeletion(deviceMos, info, message);

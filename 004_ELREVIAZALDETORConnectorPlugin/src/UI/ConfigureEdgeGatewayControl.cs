@@ -552,7 +552,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
             // host.
             string host = (_edgeGatewayAddressComboBox.SelectedItem as GatewayComboboxItem)?.Host ?? _edgeGatewayAddressComboBox.Text;
             // The port control's range is 1 to 65535, so the cast to ushort cannot overflow.
-            await StartTaskAsync( p => _dataModel.CheckRefreshEdgeGateway( p, host, ( ushort )_edgeGatewayPortNumeric.Value, showUnsuccessfulResult: true ) );
+            await StartTaskAsync( p => _dataModel.CheckRefreshEdgeGateway( p, host, ( ushort )_edgeGatewayPortNumeric.Value ) );
         }
 
         private void _edgeGatewayAddressComboBox_TextChanged( object sender, EventArgs e )
@@ -693,7 +693,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
             if (_dataModel is null)
                 return;
 
-            await StartTaskAsync( p => _dataModel.DisconnectEdge( p, _autoDisableConfigMode.Checked, showUnsuccessfulResult: true ) );
+            await StartTaskAsync( p => _dataModel.DisconnectEdge( p, _autoDisableConfigMode.Checked ) );
         }
 
         private async void _repairButton_Click( object sender, EventArgs e )
@@ -709,7 +709,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
             if (_dataModel is null)
                 return;
 
-            await StartTaskAsync( p => _dataModel.EnableCommunicationState( p, _autoDisableConfigMode.Checked, showUnsuccessfulResult: true ) );
+            await StartTaskAsync( p => _dataModel.EnableCommunicationState( p, _autoDisableConfigMode.Checked ) );
         }
 
         private async void _disableButton_Click( object sender, EventArgs e )
@@ -717,7 +717,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
             if (_dataModel is null)
                 return;
 
-            await StartTaskAsync( p => _dataModel.DisableCommunicationState( p, _autoDisableConfigMode.Checked, showUnsuccessfulResult: true ) );
+            await StartTaskAsync( p => _dataModel.DisableCommunicationState( p, _autoDisableConfigMode.Checked ) );
         }
 
         private async void _renewCertButton_Click( object sender, EventArgs e )
@@ -758,7 +758,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
         {
             if (!ValidateProxySettings( out var proxyUrl ))
                 return;
-           await StartTaskAsync( p => _dataModel.SaveProxySettings( p, proxyUrl, _proxyUserTextBox.Text, _proxyPasswordTextBox.Text, _autoDisableConfigMode.Checked, showUnsuccessfulResult: true ) );
+           await StartTaskAsync( p => _dataModel.SaveProxySettings( p, proxyUrl, _proxyUserTextBox.Text, _proxyPasswordTextBox.Text, _autoDisableConfigMode.Checked ) );
         }
 
         private bool ValidateProxySettings( out Uri proxyUrl )
@@ -804,7 +804,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
             _proxyUserTextBox.Text = null;
             _proxyPasswordTextBox.Text = null;
             // The fields are cleared first, and null is saved for URL, user and password.
-            await StartTaskAsync( p => _dataModel.SaveProxySettings( p, null, null, null, _autoDisableConfigMode.Checked, showUnsuccessfulResult: true ) );
+            await StartTaskAsync( p => _dataModel.SaveProxySettings( p, null, null, null, _autoDisableConfigMode.Checked ) );
         }
 
         private void _proxyUrlTextBox_TextChanged( object sender, EventArgs e )

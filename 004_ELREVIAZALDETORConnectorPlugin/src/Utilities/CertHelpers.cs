@@ -26,7 +26,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
         }
 
 
-        public static bool ThumbprintEqual(string thumbprint1, string thumbprint2)
+        public static bool ThumbprintEqual(this string thumbprint1, string thumbprint2)
         {
             // Two nulls compare equal, and a null never equals a non-null value. Otherwise hex
             // case is ignored, so "ab" matches "AB".

@@ -10,6 +10,8 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.Common
         ElreviaEdgeGateway,
         ElreviaGateway,
         Arti3,
-        OpcUa
+        OpcUa,
+        // The uplink of an edge gateway to the server.
+        Http
     }
 }

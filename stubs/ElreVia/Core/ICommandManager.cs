@@ -10,5 +10,8 @@ namespace _3S.ElreVia.Core
 
         /// <summary>Runs the command of the type guid with the batch arguments it asks for.</summary>
         void ExecuteCommand(System.Guid commandGuid);
+
+        /// <summary>The command that runs now (Guid.Empty: none).</summary>
+        System.Guid CurrentCommand { get; }
     }
 }

@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core
 
         /// <summary>Runs a standard command as its menu entry does (bContextMenu: from a context menu).</summary>
         void ExecuteStandardCommand(System.Guid commandGuid, bool bContextMenu);
+
+        /// <summary>The command of the type guid (null: no such command).</summary>
+        Commands.ICommand GetCommand(System.Guid commandGuid);
     }
 }

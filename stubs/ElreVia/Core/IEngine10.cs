@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core
 {
     public interface IEngine10 : IEngine9
     {
+        /// <summary>True while a lengthy operation (StartLengthyOperation … Finish) runs.</summary>
+        bool LengthyOperationIsActive { get; }
     }
 }

@@ -4,5 +4,12 @@ namespace _3S.ElreVia.Core
 {
     public interface IVersion
     {
+        int Major { get; set; }
+
+        int Minor { get; set; }
+
+        int Build { get; set; }
+
+        int Revision { get; set; }
     }
 }

@@ -24,17 +24,25 @@ namespace _3S.ElreVia.Host
                 Run(commandGuid, (ICommand)command, arguments);
         }
 
+        public ICommand GetCommand(Guid commandGuid) => ComponentManager.Singleton.TryCreateInstance<ICommand>(commandGuid);
+
+        /// <summary>The command that runs now (Guid.Empty: none).</summary>
+        public Guid CurrentCommand { get; private set; }
+
         public void ExecuteCommand(Guid commandGuid, params string[] arguments) => Run(commandGuid, (ICommand)ComponentManager.Singleton.CreateInstance(commandGuid), arguments ?? new string[0]);
 
         private void Run(Guid commandGuid, ICommand command, string[] arguments)
         {
             CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(commandGuid));
+            Guid outer = CurrentCommand;
+            CurrentCommand = commandGuid;
             try
             {
                 command.ExecuteBatch(arguments);
             }
             finally
             {
+                CurrentCommand = outer;
                 CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid));
             }
         }

@@ -38,6 +38,8 @@ namespace _3S.ElreVia.Host
 
         public Version CompilerVersionToUse(int nProjectHandle) => throw new NotImplementedException();
 
+        public Version CompilerVersionToUse() => CompilerVersion;
+
         public void SetCompilerVersion(Version version) => throw new NotImplementedException();
 
         public void ClearLanguageModel() => throw new NotImplementedException();

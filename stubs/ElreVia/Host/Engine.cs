@@ -26,7 +26,15 @@ namespace _3S.ElreVia.Host
         /// <summary>The texts that lengthy operations reported, in order.</summary>
         public List<string> ProgressTexts { get; } = new List<string>();
 
-        public IProgressCallback StartLengthyOperation() => new ProgressCallback(ProgressTexts);
+        public IProgressCallback StartLengthyOperation()
+        {
+            _lengthyOperations++;
+            return new ProgressCallback(ProgressTexts, () => _lengthyOperations--);
+        }
+
+        private int _lengthyOperations;
+
+        public bool LengthyOperationIsActive => _lengthyOperations > 0;
 
         public Icon GetIcon(Type type, string stResourceName)
         {
@@ -53,9 +61,12 @@ namespace _3S.ElreVia.Host
         {
             private readonly List<string> _texts;
 
-            public ProgressCallback(List<string> texts)
+            private Action _finished;
+
+            public ProgressCallback(List<string> texts, Action finished)
             {
                 _texts = texts;
+                _finished = finished;
             }
 
             public void NextTask(string stTask, int nSteps, string stUnit) => _texts.Add(stTask);
@@ -70,6 +81,8 @@ namespace _3S.ElreVia.Host
 
             public void Finish()
             {
+                _finished?.Invoke();
+                _finished = null;
             }
         }
 

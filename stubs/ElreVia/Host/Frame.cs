@@ -106,5 +106,12 @@ namespace _3S.ElreVia.Host
         }
 
         public Form GetForm(IView view) => _open.FirstOrDefault(o => o.View == view).Form;
+
+        public IView[] GetViews(Guid factoryGuid) => _open.Where(o => o.Factory == factoryGuid).Select(o => o.View).ToArray();
+
+        public void CloseView(IView view) => Close(view);
+
+        /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
+        public bool LengthyOperationIsActive => false;
     }
 }

@@ -70,5 +70,10 @@ namespace _3S.ElreVia.Host
         public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
         {
         }
+
+        // Not joined yet: no job generates code for a download.
+        public bool GenerateCode(Guid applicationGuid, bool forceGeneration, bool ignoreChecksumForDownload) => throw new NotImplementedException();
+
+        public void UpdateDownloadContext(Guid applicationGuid) => throw new NotImplementedException();
     }
 }

@@ -164,6 +164,8 @@ namespace _3S.ElreVia.Host
         {
             public readonly Dictionary<Guid, MetaObject> Objects = new Dictionary<Guid, MetaObject>();
             public readonly ProjectStructure Structure = new ProjectStructure();
+
+            public readonly UndoManager Undo = new UndoManager();
             public Profile Profile;
         }
 
@@ -253,6 +255,11 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        public sealed class UndoManager : IUndoManager
+        {
+            public bool InCompoundAction => false;
+        }
+
         public event EventHandler<ProjectSavedEventArgs> ProjectSaved;
 
         public event EventHandler<ProjectClosedEventArgs> ProjectClosed;
@@ -276,6 +283,17 @@ namespace _3S.ElreVia.Host
             if (_projects.Remove(nProjectHandle))
                 ProjectClosed?.Invoke(this, new ProjectClosedEventArgs(nProjectHandle));
         }
+
+        public Guid[] GetAllObjects(int nProjectHandle, string[] path) =>
+            Project(nProjectHandle).Objects.Values.Where(o => o.GetName(true) == string.Join(".", path)).Select(o => o.ObjectGuid).ToArray();
+
+        public event PromptEncryptionPasswordEventHandler ProvideEncryptionPassword;
+
+        /// <summary>The stand-in keeps no undo history: no action is ever being gathered.</summary>
+        public IUndoManager GetUndoManager(int nProjectHandle) => Project(nProjectHandle).Undo;
+
+        /// <summary>Saving is critical while an object is open for modification.</summary>
+        public bool IsSaveCritical(int nProjectHandle) => Project(nProjectHandle).Objects.Values.Any(o => o.IsToModify);
 
         /// <summary>Tells the listeners that the project was saved.</summary>
         public void RaiseProjectSaved(int nProjectHandle) => ProjectSaved?.Invoke(this, new ProjectSavedEventArgs(nProjectHandle));

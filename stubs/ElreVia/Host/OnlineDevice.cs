@@ -27,6 +27,12 @@ namespace _3S.ElreVia.Host
 
         public void SharedConnect(object user) => _users.Add(user);
 
+        public ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand) =>
+            throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
+
+        public IServiceReader ExecuteService(ITaggedServiceWriter writer) =>
+            throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
+
         public void SharedDisconnect(object user) => _users.Remove(user);
 
         public IFileUpload CreateFileUpload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));

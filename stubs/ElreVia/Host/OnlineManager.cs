@@ -37,5 +37,46 @@ namespace _3S.ElreVia.Host
         public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new InvalidOperationException("No application is online.");
 
         public IGatewayParams CreateGatewayParams() => new GatewayParams();
+
+        private readonly List<IGateway> _gateways = new List<IGateway>();
+
+        public IGateway[] GetGateways() => _gateways.ToArray();
+
+        public IGateway GetGateway(Guid gatewayGuid) => _gateways.Find(g => g.GatewayGuid == gatewayGuid);
+
+        public IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParameters) => AddGateway(stName, Guid.NewGuid(), driverGuid, driverParameters);
+
+        public IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters)
+        {
+            var gateway = new Gateway(stName, gatewayGuid, driverGuid, driverParameters);
+            _gateways.Add(gateway);
+            return gateway;
+        }
+
+        public void RemoveGateway(Guid gatewayGuid) => _gateways.RemoveAll(g => g.GatewayGuid == gatewayGuid);
+
+        /// <summary>The gateway driver of the guid among the components found.</summary>
+        public IGatewayDriver GetGatewayDriver(Guid driverGuid)
+        {
+            foreach (Guid type in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayDriver).FullName))
+            {
+                var driver = ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver;
+                if (driver?.DriverGuid == driverGuid)
+                    return driver;
+            }
+            return null;
+        }
+
+        public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address) =>
+            throw new NotSupportedException("The stand-in reaches devices only through their device objects.");
+
+        public ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName) =>
+            throw new NotSupportedException("No gateway runs behind the stand-in's gateways.");
+
+        public event EventHandler<OnlineEventArgs> AfterDeviceLogin;
+
+        public event EventHandler<OnlineCancelEventArgs> BeforeApplicationDownload;
+
+        public event EventHandler<OnlineEventArgs> AfterApplicationDownload;
     }
 }

@@ -9,5 +9,7 @@ namespace _3S.ElreVia.LogicObject
         System.Guid ObjectGuid { get; }
 
         System.Type ObjectType { get; }
+
+        string Name { get; }
     }
 }

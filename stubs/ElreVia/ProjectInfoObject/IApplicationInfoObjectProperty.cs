@@ -2,8 +2,10 @@
 
 namespace _3S.ElreVia.ProjectInfoObject
 {
-    public interface IApplicationInfoObjectProperty
+    public interface IApplicationInfoObjectProperty : _3S.ElreVia.Core.Objects.IObjectProperty
     {
         object GetValue(string stKey);
+
+        void PutValue(string stKey, object value);
     }
 }

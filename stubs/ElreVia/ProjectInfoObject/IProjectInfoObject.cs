@@ -2,8 +2,10 @@
 
 namespace _3S.ElreVia.ProjectInfoObject
 {
-    public interface IProjectInfoObject
+    public interface IProjectInfoObject : _3S.ElreVia.Core.Objects.IObject
     {
         object GetValue(string stKey);
+
+        void PutValue(string stKey, object value);
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.ScriptEngine
 {
     public interface IScriptDriver
     {
+        /// <summary>Called for each executor when it loads its drivers.</summary>
+        void OnDriverLoad(IScriptExecutor executor);
     }
 }

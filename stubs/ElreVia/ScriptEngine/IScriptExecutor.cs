@@ -4,5 +4,9 @@ namespace _3S.ElreVia.ScriptEngine
 {
     public interface IScriptExecutor
     {
+        /// <summary>Makes the object known to the scripts under the name.</summary>
+        void ProvideObjectForScript(string stName, object obj);
+
+        IScriptEngine Engine { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.ScriptEngine
 {
     public interface IScriptProject
     {
+        /// <summary>The project's handle (the scripts' name).</summary>
+        int handle { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualManagerObject4
     {
+        /// <summary>Writes the visualisation's files to the folder; false if it did not.</summary>
+        bool CreateVisualizationFiles(string stFolder, bool bForDownload);
     }
 }

@@ -369,13 +369,13 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services.BootAppDrivers
             {
                 ZALDETORMessage.CreateAndAddErrorMessage(
                     string.Format(Properties.Resources.ReferencedImageNotFound, file.Name),
-                    guid: null);
+                    objectGuid: null);
             }
             else
             {
                 ZALDETORMessage.CreateAndAddErrorMessage(
                     string.Format(Properties.Resources.SyncOnlineFileNotFound, file.Name, file.Provider.Name),
-                    guid: null);
+                    objectGuid: null);
             }
         }
 

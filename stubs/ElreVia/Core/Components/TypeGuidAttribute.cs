@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Core.Components
         {
             return o == null ? null : (TypeGuidAttribute)GetCustomAttribute(o.GetType(), typeof(TypeGuidAttribute), false);
         }
+
+        /// <summary>The attribute of the class, or null where it has none.</summary>
+        public static TypeGuidAttribute FromType(System.Type type) => (TypeGuidAttribute)GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
     }
 }

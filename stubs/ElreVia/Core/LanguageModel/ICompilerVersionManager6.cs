@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompilerVersionManager6 : ICompilerVersionManager2
     {
+        /// <summary>The compiler version the primary project builds with.</summary>
+        System.Version CompilerVersionToUse();
     }
 }

@@ -6,10 +6,18 @@ namespace _3S.ElreVia.Core.Online
     {
         System.Guid GatewayGuid { get; }
 
-        string Name { get; }
+        string Name { get; set; }
 
         System.Guid DriverGuid { get; }
 
-        IGatewayParams DriverParameters { get; }
+        IGatewayParams DriverParameters { get; set; }
+
+        GatewayFlags Flags { get; set; }
+
+        bool IsConnected { get; }
+
+        void Connect();
+
+        void Disconnect();
     }
 }

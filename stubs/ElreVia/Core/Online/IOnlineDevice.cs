@@ -3,5 +3,12 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice
     {
+        bool IsConnected { get; }
+
+        /// <summary>A request of the device's service group and service, to be filled with tags.</summary>
+        ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand);
+
+        /// <summary>Sends the request to the device and reads its answer.</summary>
+        IServiceReader ExecuteService(ITaggedServiceWriter writer);
     }
 }

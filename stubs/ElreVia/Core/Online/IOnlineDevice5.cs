@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice5 : IOnlineDevice3
     {
+        /// <summary>Whether the device reported the property when it was connected.</summary>
+        bool HasProperty(TargetProperties property);
     }
 }

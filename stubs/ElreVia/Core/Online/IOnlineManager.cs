@@ -18,6 +18,12 @@ namespace _3S.ElreVia.Core.Online
         IOnlineApplication GetApplication(Guid applicationGuid);
 
         IOnlineVarRef CreateWatch(IVarRef varRef);
+
+        /// <summary>The gateways the user has configured.</summary>
+        IGateway[] GetGateways();
+
+        /// <summary>A connection to the device at the address behind the gateway of the name.</summary>
+        IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
     }
 
     public delegate void DuringApplicationDownloadEventHandler(object sender, OnlineEventArgs e);

@@ -1,4 +1,6 @@
 // Stand-in for the host platform: one version of the OnlineManager interface.
+using System;
+
 namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineManager13 : IOnlineManager11
@@ -6,5 +8,24 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>An empty set of gateway parameters.</summary>
         IGatewayParams CreateGatewayParams();
+
+        IGateway GetGateway(Guid gatewayGuid);
+
+        IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParameters);
+
+        IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
+
+        void RemoveGateway(Guid gatewayGuid);
+
+        /// <summary>The installed gateway driver of the guid (null: none).</summary>
+        IGatewayDriver GetGatewayDriver(Guid driverGuid);
+
+        ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName);
+
+        event EventHandler<OnlineEventArgs> AfterDeviceLogin;
+
+        event EventHandler<OnlineCancelEventArgs> BeforeApplicationDownload;
+
+        event EventHandler<OnlineEventArgs> AfterApplicationDownload;
     }
 }

@@ -4,5 +4,14 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IServiceTagReader
     {
+        int TagId { get; }
+
+        ushort ReadUShort();
+
+        int ReadInt();
+
+        uint ReadUInt();
+
+        string ReadString(System.Text.Encoding encoding);
     }
 }

@@ -5,5 +5,11 @@ namespace _3S.ElreVia.Core.Online
 {
     public class OnlineCancelEventArgs : EventArgs
     {
+        public OnlineCancelEventArgs(Guid objectGuid)
+        {
+            ObjectGuid = objectGuid;
+        }
+
+        public Guid ObjectGuid { get; }
     }
 }

@@ -7,5 +7,16 @@ namespace _3S.ElreVia.Core.Online
         public OnlineDownloadEventArgs3(System.Guid guidObject, System.Exception downloadException) : base(guidObject, downloadException)
         {
         }
+
+        public OnlineDownloadEventArgs3(System.Guid guidObject, System.Exception downloadException, KindOfDownloadCommand kindOf, BootProjectTransferMode transferMode)
+            : base(guidObject, downloadException)
+        {
+            KindOf = kindOf;
+            TransferMode = transferMode;
+        }
+
+        public KindOfDownloadCommand KindOf { get; }
+
+        public BootProjectTransferMode TransferMode { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.OnlineHelp
 {
     public interface IOnlineHelpService
     {
+        /// <summary>Shows the help topic (a path in the help).</summary>
+        void ShowTopic(string stTopic);
     }
 }

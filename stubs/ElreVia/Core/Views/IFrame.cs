@@ -23,5 +23,10 @@ namespace _3S.ElreVia.Core.Views
 
         event ViewEventHandler ViewClosed;
         Form Form { get; }
+
+        /// <summary>The open views that the factory of the guid created.</summary>
+        IView[] GetViews(Guid factoryGuid);
+
+        void CloseView(IView view);
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame12 : IFrame9
     {
+        /// <summary>True while the frame shows the progress of a lengthy operation.</summary>
+        bool LengthyOperationIsActive { get; }
     }
 }

@@ -4,5 +4,6 @@ namespace _3S.ElreVia.ScriptEngine.BasicFunctionality
 {
     public interface IExtendedObject<T>
     {
+        T BaseObject { get; }
     }
 }

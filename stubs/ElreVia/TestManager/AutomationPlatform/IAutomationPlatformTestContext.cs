@@ -4,5 +4,8 @@ namespace _3S.ElreVia.TestManager.AutomationPlatform
 {
     public interface IAutomationPlatformTestContext
     {
+        Execution.IExecutionContext ExecutionContext { get; }
+
+        Execution.IScriptRunner ScriptRunner { get; }
     }
 }

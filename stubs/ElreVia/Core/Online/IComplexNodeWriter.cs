@@ -1,0 +1,11 @@
+// Stand-in for the host platform: a tag of a service request that holds other tags.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IComplexNodeWriter
+    {
+        IComplexNodeWriter AddComplexTag(int nTagId);
+
+        IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the host platform: the connected device is not the one the device object describes.
+
+namespace _3S.ElreVia.Core.Online
+{
+    public class TargetMismatchException : OnlineManagerException
+    {
+        public TargetMismatchException(string stMessage) : base(stMessage)
+        {
+        }
+    }
+}
