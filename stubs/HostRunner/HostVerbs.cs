@@ -7,6 +7,10 @@
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
+//   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
+//                                             for this user; "{server}" in the later verbs' arguments is its address
+//   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
+//                                             store, as its user does
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -45,6 +49,8 @@ namespace HostRunner
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
+                    case "automation-server": return StartAutomationServer(args[0], args[1]);
+                    case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     default:
                         return 2;
                 }
@@ -54,6 +60,35 @@ namespace HostRunner
                 Console.Error.WriteLine("missing arguments for " + verb);
                 return 2;
             }
+        }
+
+        /// <summary>The automation-server stand-in that automation-server started (null: none).</summary>
+        public static AutomationServer.StandInServer Server { get; private set; }
+
+        /// <summary>The arguments with "{server}" replaced by the address of the automation-server stand-in.</summary>
+        public static string[] WithServer(string[] args) => Server == null ? args : Array.ConvertAll(args, a => a.Replace("{server}", Server.Url.AbsoluteUri));
+
+        private static int StartAutomationServer(string user, string password)
+        {
+            Server?.Dispose();
+            Server = new AutomationServer.StandInServer(user, password);
+            Console.WriteLine("automation server at " + Server.Url);
+            return 0;
+        }
+
+        /// <summary>The file of the credential-store stand-in (stubs/WindowsCredentialStore): one credential a
+        /// line, target, user and secret separated by tabs.</summary>
+        public static string CredentialStoreFile => Environment.GetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE") is string file && file.Length > 0
+            ? file : System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(HostVerbs).Assembly.Location), "CredentialStore.txt");
+
+        private static int StoreCredential(string target, string user, string secret)
+        {
+            string path = CredentialStoreFile;
+            var lines = System.IO.File.Exists(path) ? System.IO.File.ReadAllLines(path).Where(l => !l.StartsWith(target + "\t", StringComparison.OrdinalIgnoreCase)).ToList() : new System.Collections.Generic.List<string>();
+            lines.Add(target + "\t" + user + "\t" + secret);
+            System.IO.File.WriteAllLines(path, lines);
+            Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
         }
 
         public static IMetaObjectStub FindObject(string name)

@@ -109,6 +109,7 @@ namespace HostRunner
         /// <summary>Runs one verb; false for an unknown verb.</summary>
         public static bool Run(string verb, params string[] a)
         {
+            a = HostVerbs.WithServer(a);
             switch (verb)
             {
                 case "list":

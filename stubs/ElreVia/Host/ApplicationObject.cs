@@ -10,9 +10,11 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{4A3B2C1D-5E6F-4071-8293-A4B5C6D7E8F9}")]
-    public class ApplicationObject : PlainObject, IApplicationObject, IOnlineApplicationObject
+    public class ApplicationObject : PlainObject, IApplicationObject4, IOnlineApplicationObject
     {
         public string Name => MetaObject?.Name;
+
+        public string ApplicationName => Name;
 
         public Guid DeviceGuid
         {

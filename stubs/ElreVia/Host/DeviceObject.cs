@@ -1,8 +1,8 @@
 // Stand-in for the host platform: a device of a project, identified by device type, id and version
 // (and the module id for a module of a description) (stored fields). A new device takes its
 // connectors and their parameters from the installed description of its identification (see
-// DeviceRepository); without one it has none. The descriptions here carry no vendor block, so a
-// device has no DeviceInfo.
+// DeviceRepository); without one it has none. Its DeviceInfo (name, vendor, …) is the one of that
+// description (null without one).
 using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
@@ -58,7 +58,7 @@ namespace _3S.ElreVia.Host
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
-        public IDeviceInfo DeviceInfo => null;
+        public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDevice(DeviceIdentification)?.DeviceInfo;
 
         public IConnectorCollection Connectors
         {

@@ -57,7 +57,12 @@ namespace _3S.ElreVia.Host
 
         public ICompileContext GetCompileContext(Guid applicationGuid) => throw new NotImplementedException();
 
-        public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded) => throw new NotImplementedException();
+        /// <summary>Up to date: the code generated last is what the application's objects give now.</summary>
+        public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded)
+        {
+            bOnlyCodeGenerationNeeded = false;
+            return _generated.TryGetValue(applicationGuid, out Generated generated) && generated.Code == CurrentCode(applicationGuid, out _);
+        }
 
         public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => throw new NotImplementedException();
 
@@ -66,14 +71,67 @@ namespace _3S.ElreVia.Host
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
 
-        /// <summary>No application has been compiled for a download under the stand-in: the ids stay as given.</summary>
-        public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
+        private sealed class Generated
         {
+            public string Code;
+            public Guid CodeId, DataId;
         }
 
-        // Not joined yet: no job generates code for a download.
-        public bool GenerateCode(Guid applicationGuid, bool forceGeneration, bool ignoreChecksumForDownload) => throw new NotImplementedException();
+        private readonly Dictionary<Guid, Generated> _generated = new Dictionary<Guid, Generated>();
 
-        public void UpdateDownloadContext(Guid applicationGuid) => throw new NotImplementedException();
+        private readonly Dictionary<Guid, Generated> _downloads = new Dictionary<Guid, Generated>();
+
+        /// <summary>The ids of the code that UpdateDownloadContext took last; they stay as given for an application never downloaded.</summary>
+        public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
+        {
+            if (!_downloads.TryGetValue(applicationGuid, out Generated download))
+                return;
+            codeId = download.CodeId;
+            dataId = download.DataId;
+        }
+
+        /// <summary>As a build does: BeforeCompile, then the language models of the application's providers
+        /// make its code; the code id is the hash of the code, the data id the hash of the objects' layout.</summary>
+        public bool GenerateCode(Guid applicationGuid, bool forceGeneration, bool ignoreChecksumForDownload)
+        {
+            Compile(applicationGuid);
+            string code = CurrentCode(applicationGuid, out string layout);
+            _generated[applicationGuid] = new Generated { Code = code, CodeId = IdOf(code), DataId = IdOf(layout) };
+            return true;
+        }
+
+        public void UpdateDownloadContext(Guid applicationGuid)
+        {
+            if (_generated.TryGetValue(applicationGuid, out Generated generated))
+                _downloads[applicationGuid] = generated;
+        }
+
+        /// <summary>The code generated last for the application (null: none).</summary>
+        public byte[] GetGeneratedCode(Guid applicationGuid) =>
+            _generated.TryGetValue(applicationGuid, out Generated generated) ? System.Text.Encoding.UTF8.GetBytes(generated.Code) : null;
+
+        private static string CurrentCode(Guid applicationGuid, out string layout)
+        {
+            var code = new System.Text.StringBuilder();
+            var objects = new System.Text.StringBuilder();
+            foreach (_3S.ElreVia.Core.IProject project in _3S.ElreVia.Core.SystemInstances.Engine.Projects.Projects)
+            {
+                if (!_3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid))
+                    continue;
+                foreach (_3S.ElreVia.Core.Objects.IObject obj in new ObjectManagerUtilities().GetAllObjects(project.Handle, typeof(ILanguageModelProvider), applicationGuid))
+                {
+                    code.AppendLine(GetModel((ILanguageModelProvider)obj));
+                    objects.AppendLine(obj.MetaObject.ObjectGuid + " " + obj.MetaObject.Name);
+                }
+            }
+            layout = objects.ToString();
+            return code.ToString();
+        }
+
+        private static Guid IdOf(string text)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text)));
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{5B0E3F71-2C8D-4E6A-9B14-7D3A6C2E8F05}")]
     [SystemInterface("_3S.ElreVia.Core.IMessageService")]
-    public class MessageService : IMessageService5
+    public class MessageService : IMessageService5, IMessageServiceWithKeys
     {
         /// <summary>The messages shown, in order, each as "Severity: text".</summary>
         public List<string> Shown { get; } = new List<string>();

@@ -9,6 +9,7 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -39,6 +40,8 @@ namespace _3S.ElreVia.Host
                 throw new ArgumentException("An object with guid " + objectGuid.ToString("B") + " exists already.");
             ObjectAdding?.Invoke(this, new ObjectAddingEventArgs(nProjectHandle, parentObjectGuid, objectGuid, obj, stName));
             var meta = new MetaObject(this, nProjectHandle, objectGuid, parent, stName, obj);
+            if (obj is IDeviceObject device)
+                meta.Properties.Add(new DeviceProperty(device.DeviceIdentification));
             project.Objects.Add(objectGuid, meta);
             if (parent != null)
             {
@@ -50,6 +53,7 @@ namespace _3S.ElreVia.Host
             obj.MetaObject = meta;
             ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
             project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
+            Changed(nProjectHandle);
             return objectGuid;
         }
 
@@ -67,7 +71,11 @@ namespace _3S.ElreVia.Host
             foreach (MetaObject meta in removed)
                 ObjectRemoved?.Invoke(this, new ObjectRemovedEventArgs2(meta, nProjectHandle, objectGuid));
             project.Structure.Raise(new PSChange(PSChangeAction.Remove, root));
+            Changed(nProjectHandle);
         }
+
+        /// <summary>A change of the project's objects makes it differ from its file.</summary>
+        private static void Changed(int nProjectHandle) => SystemInstances.EngineOrNull?.Projects.GetProjectByHandle(nProjectHandle)?.SetDirty();
 
         private static void Collect(MetaObject meta, List<MetaObject> into)
         {
@@ -101,6 +109,7 @@ namespace _3S.ElreVia.Host
             {
                 ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid));
                 Project(meta.ProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
+                Changed(meta.ProjectHandle);
             }
         }
 

@@ -1,10 +1,13 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
 // WriteBootApplication raise the events the host raises while it downloads an application or
-// writes its boot application to a folder. No application is ever online under the stand-in.
+// writes its boot application to a folder. No application is ever logged in under the stand-in.
 using System;
 using System.Collections.Generic;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
 
@@ -32,7 +35,20 @@ namespace _3S.ElreVia.Host
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
             AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));
-        public IOnlineApplication GetApplication(Guid applicationGuid) => null;
+        /// <summary>The application of an open project, with the connection to the device it is below; null for any other guid.</summary>
+        public IOnlineApplication GetApplication(Guid applicationGuid)
+        {
+            foreach (IProject project in SystemInstances.Engine.Projects.Projects)
+            {
+                if (!SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid))
+                    continue;
+                IMetaObjectStub device = SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, applicationGuid);
+                while (device != null && !typeof(IDeviceObject).IsAssignableFrom(device.ObjectType))
+                    device = device.ParentObjectGuid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, device.ParentObjectGuid);
+                return new OnlineApplication(applicationGuid, device == null ? null : GetOnlineDevice(device.ObjectGuid));
+            }
+            return null;
+        }
 
         public IOnlineVarRef CreateWatch(IVarRef varRef) => throw new InvalidOperationException("No application is online.");
 

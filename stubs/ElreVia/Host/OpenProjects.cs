@@ -38,7 +38,8 @@ namespace _3S.ElreVia.Host
         }
 
         /// <summary>Opens a project written in the stand-in's archive form: one Object element an object,
-        /// nested as the objects are; the project gets the file's name.</summary>
+        /// nested as the objects are (with its Guid, where the file gives it); the project gets the
+        /// file's name.</summary>
         public IProject OpenProject(string stPath, params Guid[] attributes)
         {
             using (var stream = System.IO.File.OpenRead(stPath))
@@ -55,12 +56,32 @@ namespace _3S.ElreVia.Host
                 foreach (var child in element.Elements("Object"))
                 {
                     var obj = (_3S.ElreVia.Core.Objects.IObject)ObjectArchive.Read(child);
-                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
+                    Guid guid = SystemInstances.ObjectMgr.AddObject(project.Handle, parent, (Guid?)child.Attribute("Guid") ?? Guid.NewGuid(), obj, (string)child.Attribute("Name"), -1);
                     AddObjects(guid, child);
                 }
             }
             AddObjects(Guid.Empty, doc.Root);
+            ((Project)project).Saved();
             return project;
+        }
+
+        /// <summary>Writes the project to its file in the form OpenProject reads; the project is then clean.</summary>
+        public void Save(IProject project)
+        {
+            var mgr = SystemInstances.ObjectMgr;
+            System.Xml.Linq.XElement Write(Guid guid)
+            {
+                var mo = mgr.GetObjectToRead(project.Handle, guid);
+                var stored = ObjectArchive.Write("Object", mo.Object);
+                var element = new System.Xml.Linq.XElement("Object", new System.Xml.Linq.XAttribute("Name", mo.Name), new System.Xml.Linq.XAttribute("Guid", guid), stored.Attributes(), stored.Nodes());
+                foreach (Guid child in mo.SubObjectGuids)
+                    element.Add(Write(child));
+                return element;
+            }
+            var top = mgr.GetAllObjects(project.Handle).Where(g => mgr.GetMetaObjectStub(project.Handle, g).ParentObjectGuid == Guid.Empty);
+            new System.Xml.Linq.XDocument(new System.Xml.Linq.XElement("Project", top.Select(Write))).Save(project.Path);
+            ((Project)project).Saved();
+            (mgr as ObjectManager)?.RaiseProjectSaved(project.Handle);
         }
 
         internal void Close(Project project)
