@@ -123,6 +123,7 @@ namespace HostRunner
 
         public static int RunCommand(Guid typeGuid, string[] arguments)
         {
+            _ = Frame; // the host runs commands in its main window
             var command = (ICommand)ComponentManager.Singleton.CreateInstance(typeGuid);
             Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
             if (!command.Enabled)

@@ -1,9 +1,13 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Host;
+using AutomationServer;
 using ELREVIA.ZALDETOR.Connector;
 using Xunit;
 
@@ -77,6 +81,98 @@ namespace ElreVia.Tests
             IProject project = OpenLinkedProject("Line2", false);
             Assert.False(Service.IsProjectConnected(project.Handle));
             Assert.False(((ICommand)ComponentManager.Singleton.CreateInstance(DisconnectCommand)).Enabled);
+        }
+
+        private const string Connect = "D8B9D886-EEB7-4434-BDCA-0F9484710293", Synchronize = "B5742453-9036-4D18-AD69-AE508B4FFBEC",
+            Checkout = "9B9DE1DE-8476-4DD5-A649-F28C4F660520", Update = "9526EAE9-CA19-4CBA-9971-7A22871F861E",
+            Compare = "33964A9C-98AD-4C83-9271-D92F47628ED9", Save = "0E1415D3-E28C-46ec-93B1-10A1D470F9DF", Close = "7B7D5056-5CD3-4132-9E49-D64781BF4A7C";
+
+        private static void Run(string verb, params string[] args) => Assert.True(HostRunner.Program.Run(verb, args));
+
+        /// <summary>A saved project (of a new name) with a PLC and its application, connected to a new
+        /// automation-server stand-in whose user has stored the credentials the plug-in signs in with.</summary>
+        private static StandInServer ConnectNewProject(out string name)
+        {
+            name = "Line" + Guid.NewGuid().ToString("N");
+            Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "zaldetor-tests-credentials.txt"));
+            Run("new-project", name);
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1060 0001", "1.2.0.0");
+            Run("add-object", "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7", "PLC", "App");
+            Run("run-command", Save);
+            Run("automation-server", "anna", "secret");
+            Run("store-credential", "ELREVIA.ZALDETOR.CREDS://{server}", "anna", "secret");
+            Run("run-command", Connect, Handle, "{server}", name, "first");
+            return HostRunner.HostVerbs.Server;
+        }
+
+        private static string Handle => SystemInstances.Engine.Projects.PrimaryProject.Handle.ToString();
+
+        private static IZaldetorServerReference Link => Service.GetZaldetorRef(SystemInstances.Engine.Projects.PrimaryProject.Handle);
+
+        [Fact]
+        public void ConnectCreatesTheServerProjectWithTheApplicationAndItsBootApplication()
+        {
+            StandInServer server = ConnectNewProject(out string name);
+            var project = server.Projects.Values.Single();
+            Assert.Equal(name, project.Binding.Name);
+            var commit = project.Commits.Single();
+            Assert.Equal("first", commit.Message);
+            Assert.Equal("anna", commit.UserName);
+            Assert.Equal("PLC", commit.PLCs.Single().Name);
+            var app = commit.Applications.Single();
+            Assert.Equal(HostRunner.Program.Find("PLC/App").ObjectGuid, app.ObjectGuid);
+            Assert.False(string.IsNullOrEmpty(app.BuildChecksum));
+            using (var zip = new ZipArchive(new MemoryStream(server.BootApplications[app.ID].Item2)))
+                Assert.NotNull(zip.GetEntry("App/App.app"));
+            Assert.Equal(commit.ID, Link.BaseCommit);
+            Assert.Equal(project.Binding.ID, Link.ProjectId);
+        }
+
+        [Fact]
+        public void CommitSendsTheChangedProjectAndSendsAnUnchangedProjectFileOnce()
+        {
+            StandInServer server = ConnectNewProject(out string name);
+            Run("add-object", "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7", "PLC", "App2");
+            Run("run-command", Synchronize, "SyncCommit", Handle, "{server}", "1", "second");
+            Run("run-command", Synchronize, "SyncCommit", Handle, "{server}", "1", "third");
+            var commits = server.Projects[1].Commits;
+            Assert.Equal(new[] { "first", "second", "third" }, commits.Select(c => c.Message));
+            Assert.Equal(new[] { "App", "App2" }, commits[1].Applications.Select(a => a.Name).OrderBy(n => n));
+            Assert.Equal(commits[1].SourceInfo.BlobStoragePath, commits[2].SourceInfo.BlobStoragePath);
+            Assert.Equal(2, server.Log.Count(l => l.StartsWith("POST api/fs/blobs/")));
+            using (var unzip = new GZipStream(new MemoryStream(server.Projects[1].Blobs[commits[1].SourceInfo.BlobStoragePath.ToString()].Data), CompressionMode.Decompress))
+                Assert.Contains("Name=\"App2\"", new StreamReader(unzip).ReadToEnd());
+            Assert.Equal(commits[2].ID, Link.BaseCommit);
+        }
+
+        [Fact]
+        public void CheckoutOpensACommitAndUpdateBringsTheNewestOne()
+        {
+            StandInServer server = ConnectNewProject(out string name);
+            Run("add-object", "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7", "PLC", "App2");
+            Run("run-command", Synchronize, "SyncCommit", Handle, "{server}", "1", "second");
+            var commits = server.Projects[1].Commits;
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zaldetor-tests", Guid.NewGuid().ToString("N"))).FullName;
+            Run("run-command", Close);
+            Run("run-command", Checkout, "{server}", "1", commits[0].ID.ToString(), folder, name);
+            Assert.Equal(Path.Combine(folder, name + ".project"), SystemInstances.Engine.Projects.PrimaryProject.Path);
+            Assert.NotNull(HostRunner.Program.Find("PLC/App"));
+            Assert.Throws<ArgumentException>(() => HostRunner.Program.Find("PLC/App2"));
+            Assert.Equal(commits[0].ID, Link.BaseCommit);
+            Run("run-command", Update, Handle, "{server}", "1", commits[1].ID.ToString());
+            Assert.NotNull(HostRunner.Program.Find("PLC/App2"));
+            Assert.Equal(commits[1].ID, Link.BaseCommit);
+        }
+
+        [Fact]
+        public void CompareShowsTheObjectsThatDifferFromTheCommit()
+        {
+            StandInServer server = ConnectNewProject(out string name);
+            Run("add-object", "8E9F0A1B-2C3D-4E5F-9061-728394A5B6C7", "PLC", "App2");
+            Run("run-command", Compare, Handle, "{server}", "1", server.Projects[1].Commits[0].ID.ToString());
+            var view = (ProjectDiffView)SystemInstances.Engine.Frame.GetViews(new Guid("{D88D5B21-A5A3-44be-9A00-A0C03DAB7E84}")).Last();
+            Assert.Equal(new[] { "- PLC.App2" }, view.Differences);
+            SystemInstances.Engine.Frame.CloseView(view);
         }
 
         [Fact]
