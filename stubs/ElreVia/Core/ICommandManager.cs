@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core
 
         /// <summary>The command of that type guid (null: there is none).</summary>
         _3S.ElreVia.Core.Commands.ICommand GetCommand(System.Guid commandGuid);
+
+        /// <summary>The command that runs now (Guid.Empty: none).</summary>
+        System.Guid CurrentCommand { get; }
     }
 }

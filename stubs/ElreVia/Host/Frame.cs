@@ -140,5 +140,10 @@ namespace _3S.ElreVia.Host
         public event ViewCancelEventHandler ViewOpening;
 
         public IView[] GetViews() => OpenViews.ToArray();
+
+        public IView[] GetViews(Guid factoryGuid) => _open.Where(o => o.Factory == factoryGuid).Select(o => o.View).ToArray();
+
+        /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
+        public bool LengthyOperationIsActive => false;
     }
 }

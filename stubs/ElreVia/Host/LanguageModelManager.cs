@@ -80,25 +80,32 @@ namespace _3S.ElreVia.Host
         /// <summary>The application's compile information; null before anything was compiled for it.</summary>
         public ICompileContext GetCompileContext(Guid applicationGuid) => _contexts.TryGetValue(applicationGuid, out CompileContext context) ? context : null;
 
-        /// <summary>An application is up to date while its compile information is (see ForceRebuildAll); one
-        /// without compile information is not.</summary>
+        /// <summary>An application is up to date while its compile information is (see ForceRebuildAll) and the
+        /// code generated last is what the application's objects give now; one with neither is not.</summary>
         public bool IsUpToDate(Guid applicationGuid, out bool bOnlyCodeGenerationNeeded)
         {
             bOnlyCodeGenerationNeeded = false;
-            return _contexts.TryGetValue(applicationGuid, out CompileContext context) && context.IsUpToDate(out bOnlyCodeGenerationNeeded);
+            bool bContext = _contexts.TryGetValue(applicationGuid, out CompileContext context);
+            bool bGenerated = _generated.TryGetValue(applicationGuid, out Generated generated);
+            if (!bContext && !bGenerated)
+                return false;
+            return (!bContext || context.IsUpToDate(out bOnlyCodeGenerationNeeded))
+                && (!bGenerated || generated.Code == CurrentCode(applicationGuid, out _));
         }
 
         /// <summary>As the build's code generation does: BeforeCompile, AfterCompile and AfterGenerateCode are
         /// raised. The stand-in's compiler keeps the code of the POUs compiled for the application (the runner's
-        /// compile verb): generating succeeds for an application that has such code, which is then up to date,
-        /// and fails for one that has none.</summary>
+        /// compile verb), and the code the language models of the application's providers make (its code id the
+        /// hash of the code, its data id the hash of the objects' layout); both are then up to date.</summary>
         public bool GenerateCode(Guid applicationGuid, bool bOnlyIfNotUpToDate, bool bShowErrors)
         {
             if (bOnlyIfNotUpToDate && IsUpToDate(applicationGuid, out bool _))
                 return true;
             Compile(applicationGuid);
+            string code = CurrentCode(applicationGuid, out string layout);
+            _generated[applicationGuid] = new Generated { Code = code, CodeId = IdOf(code), DataId = IdOf(layout) };
             if (!_contexts.TryGetValue(applicationGuid, out CompileContext context))
-                return false;
+                return true;
             context.Rebuilt();
             AfterGenerateCode?.Invoke(this, new CompileEventArgs(applicationGuid));
             return true;
@@ -141,10 +148,13 @@ namespace _3S.ElreVia.Host
 
         public ICompileContext GetReferenceContextIfAvailable(Guid applicationGuid) => _downloaded.TryGetValue(applicationGuid, out CompileContext context) ? context : null;
 
+        /// <summary>The compile information and the code generated last are what was downloaded.</summary>
         public void UpdateDownloadContext(Guid applicationGuid)
         {
             if (_contexts.TryGetValue(applicationGuid, out CompileContext context))
                 _downloaded[applicationGuid] = context;
+            if (_generated.TryGetValue(applicationGuid, out Generated generated))
+                _downloads[applicationGuid] = generated;
         }
 
         public event SignatureChangedEventHandler SignatureInserted;
@@ -219,9 +229,51 @@ namespace _3S.ElreVia.Host
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;
 
-        /// <summary>No application has been compiled for a download under the stand-in: the ids stay as given.</summary>
+        private sealed class Generated
+        {
+            public string Code;
+            public Guid CodeId, DataId;
+        }
+
+        private readonly Dictionary<Guid, Generated> _generated = new Dictionary<Guid, Generated>();
+
+        private readonly Dictionary<Guid, Generated> _downloads = new Dictionary<Guid, Generated>();
+
+        /// <summary>The ids of the code that UpdateDownloadContext took last; they stay as given for an application never downloaded.</summary>
         public void GetDownloadIds(Guid applicationGuid, ref Guid codeId, ref Guid dataId)
         {
+            if (!_downloads.TryGetValue(applicationGuid, out Generated download))
+                return;
+            codeId = download.CodeId;
+            dataId = download.DataId;
+        }
+
+        /// <summary>The code generated last for the application (null: none).</summary>
+        public byte[] GetGeneratedCode(Guid applicationGuid) =>
+            _generated.TryGetValue(applicationGuid, out Generated generated) ? System.Text.Encoding.UTF8.GetBytes(generated.Code) : null;
+
+        private static string CurrentCode(Guid applicationGuid, out string layout)
+        {
+            var code = new System.Text.StringBuilder();
+            var objects = new System.Text.StringBuilder();
+            foreach (_3S.ElreVia.Core.IProject project in _3S.ElreVia.Core.SystemInstances.Engine.Projects.Projects)
+            {
+                if (!_3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid))
+                    continue;
+                foreach (_3S.ElreVia.Core.Objects.IObject obj in new ObjectManagerUtilities().GetAllObjects(project.Handle, typeof(ILanguageModelProvider), applicationGuid))
+                {
+                    code.AppendLine(GetModel((ILanguageModelProvider)obj));
+                    objects.AppendLine(obj.MetaObject.ObjectGuid + " " + obj.MetaObject.Name);
+                }
+            }
+            layout = objects.ToString();
+            return code.ToString();
+        }
+
+        private static Guid IdOf(string text)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text)));
         }
 
         private readonly Dictionary<Guid, CompileContext> _contexts = new Dictionary<Guid, CompileContext>();

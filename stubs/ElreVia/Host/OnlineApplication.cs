@@ -1,10 +1,13 @@
-// Stand-in for the host platform: an application as the online manager sees it, on a plain
-// stand-in controller that keeps the values written to the application's variables (by
-// expression) and answers its watches from them (a suspended watch reads nothing); a variable
-// never written holds 0. Login and
-// logout go through the online manager.
+// Stand-in for the host platform: an application as the online manager sees it, with the
+// connection to its device, on a plain stand-in controller that keeps the values written to the
+// application's variables (by expression) and answers its watches from them (a suspended watch
+// reads nothing); a variable never written holds 0. Login and logout go through the online
+// manager. Its download is the code of its compile information (once logged in), or else the code
+// that the language-model manager generated for it last; the download's CRC file goes beside the
+// file it is written to.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
@@ -16,28 +19,58 @@ namespace _3S.ElreVia.Host
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Watch> _watches = new List<Watch>();
 
-        private readonly Guid _applicationGuid;
-
-        public OnlineApplication()
+        public OnlineApplication(Guid applicationGuid, IOnlineDevice onlineDevice)
         {
+            ApplicationGuid = applicationGuid;
+            OnlineDevice = onlineDevice;
         }
 
-        public OnlineApplication(Guid applicationGuid)
-        {
-            _applicationGuid = applicationGuid;
-        }
+        public Guid ApplicationGuid { get; }
 
         public bool IsLoggedIn { get; internal set; }
 
-        /// <summary>Writes what a download of the logged-in application sends: the code of each POU of its
-        /// compile information, in their order.</summary>
-        public void StreamDownloadCommand(System.IO.BinaryWriter writer)
+        public IOnlineDevice OnlineDevice { get; }
+
+        /// <summary>Writes what a download of the application sends: for an application with compile
+        /// information (which must be logged in) the code of each POU of it, in their order; else the code
+        /// generated last (none: it throws). The CRC of what was written goes to a ".crc" file beside a file
+        /// written to.</summary>
+        public void StreamDownloadCommand(BinaryWriter writer)
         {
-            if (!IsLoggedIn)
-                throw new InvalidOperationException("The application is not logged in.");
-            var context = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.GetCompileContext(_applicationGuid) as ICompileContext10;
-            foreach (ICompiledPOU pou in context?.GetAllCompiledPOUsEx() ?? new ICompiledPOU[0])
-                pou.CompiledCode?.GetCode(writer);
+            var context = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.GetCompileContext(ApplicationGuid) as ICompileContext10;
+            byte[] code;
+            if (context != null)
+            {
+                if (!IsLoggedIn)
+                    throw new InvalidOperationException("The application is not logged in.");
+                using (var stream = new MemoryStream())
+                using (var compiled = new BinaryWriter(stream))
+                {
+                    foreach (ICompiledPOU pou in context.GetAllCompiledPOUsEx() ?? new ICompiledPOU[0])
+                        pou.CompiledCode?.GetCode(compiled);
+                    compiled.Flush();
+                    code = stream.ToArray();
+                }
+            }
+            else
+                code = ((LanguageModelManager)_3S.ElreVia.Core.SystemInstances.LanguageModelMgr).GetGeneratedCode(ApplicationGuid)
+                    ?? throw new InvalidOperationException("The application has no generated code: build it first.");
+            writer.Write(code);
+            writer.Flush();
+            if (writer.BaseStream is FileStream file)
+                File.WriteAllBytes(Path.ChangeExtension(file.Name, ".crc"), BitConverter.GetBytes(Crc32(code)));
+        }
+
+        private static uint Crc32(byte[] data)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in data)
+            {
+                crc ^= b;
+                for (int i = 0; i < 8; i++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return ~crc;
         }
 
         public ApplicationState ApplicationState { get; internal set; }

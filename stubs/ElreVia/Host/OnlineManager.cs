@@ -2,13 +2,15 @@
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
 // WriteBootApplication raise the events the host raises before, while and after it downloads an
 // application or writes its boot application to a folder; a handler that cancels the download (or
-// the login) before it starts makes it throw the handler's reason. Each application of the primary project has its online
-// side (OnlineApplication); Login and Logout log it in and out as the user's commands do.
+// the login) before it starts makes it throw the handler's reason. Each application of an open project has its online
+// side (OnlineApplication), with the connection to the device it is below; Login and Logout log it in and out as the user's commands do.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
 
@@ -46,16 +48,18 @@ namespace _3S.ElreVia.Host
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
             AfterOfflineBootApplication?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.CompleteBootApplicationToFlash, stBootApplicationFile));
-        /// <summary>The online side of an application of the primary project; null for any other object.</summary>
+        /// <summary>The online side of an application of an open project, with the connection to the device it is below; null for any other object.</summary>
         public IOnlineApplication GetApplication(Guid applicationGuid)
         {
             if (!_applications.TryGetValue(applicationGuid, out OnlineApplication application))
             {
-                IProject project = SystemInstances.Engine.Projects.PrimaryProject;
-                if (project == null || !SystemInstances.ObjectMgr.ExistsObject(project.Handle, applicationGuid)
-                    || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, applicationGuid).Object is IApplicationObject))
+                IProject project = Array.Find(SystemInstances.Engine.Projects.Projects ?? new IProject[0], p => SystemInstances.ObjectMgr.ExistsObject(p.Handle, applicationGuid));
+                if (project == null || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, applicationGuid).Object is IApplicationObject))
                     return null;
-                _applications[applicationGuid] = application = new OnlineApplication(applicationGuid);
+                IMetaObjectStub device = SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, applicationGuid);
+                while (device != null && !typeof(IDeviceObject).IsAssignableFrom(device.ObjectType))
+                    device = device.ParentObjectGuid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, device.ParentObjectGuid);
+                _applications[applicationGuid] = application = new OnlineApplication(applicationGuid, device == null ? null : GetOnlineDevice(device.ObjectGuid));
             }
             return application;
         }
@@ -120,5 +124,42 @@ namespace _3S.ElreVia.Host
             ((OnlineApplication)GetApplication(applicationGuid)).ApplicationState = state;
             ApplicationStateChanged?.Invoke(this, new OnlineEventArgs(applicationGuid));
         }
+
+        private readonly List<IGateway> _gateways = new List<IGateway>();
+
+        public IGateway[] GetGateways() => _gateways.ToArray();
+
+        public IGateway GetGateway(Guid gatewayGuid) => _gateways.Find(g => g.GatewayGuid == gatewayGuid);
+
+        public IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParameters) => AddGateway(stName, Guid.NewGuid(), driverGuid, driverParameters);
+
+        public IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters)
+        {
+            var gateway = new Gateway(stName, gatewayGuid, driverGuid, driverParameters);
+            _gateways.Add(gateway);
+            return gateway;
+        }
+
+        public void RemoveGateway(Guid gatewayGuid) => _gateways.RemoveAll(g => g.GatewayGuid == gatewayGuid);
+
+        /// <summary>The gateway driver of the guid among the components found.</summary>
+        public IGatewayDriver GetGatewayDriver(Guid driverGuid)
+        {
+            foreach (Guid type in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayDriver).FullName))
+            {
+                var driver = ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver;
+                if (driver?.DriverGuid == driverGuid)
+                    return driver;
+            }
+            return null;
+        }
+
+        public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address) =>
+            throw new NotSupportedException("The stand-in reaches devices only through their device objects.");
+
+        public ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName) =>
+            throw new NotSupportedException("No gateway runs behind the stand-in's gateways.");
+
+        public event EventHandler<OnlineEventArgs> AfterDeviceLogin;
     }
 }

@@ -31,6 +31,8 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        public string Name => GetMetaObjectStub().Name;
+
         public IMetaObjectStub GetMetaObjectStub() => SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, ObjectGuid);
 
         public IMetaObject GetObjectToRead() => SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, ObjectGuid);

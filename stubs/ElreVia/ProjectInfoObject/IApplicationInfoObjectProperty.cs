@@ -2,10 +2,12 @@
 
 namespace _3S.ElreVia.ProjectInfoObject
 {
-    public interface IApplicationInfoObjectProperty
+    public interface IApplicationInfoObjectProperty : _3S.ElreVia.Core.Objects.IObjectProperty
     {
         object GetValue(string stKey);
 
         bool ContainsValue(string stKey);
+
+        void PutValue(string stKey, object value);
     }
 }

@@ -2,10 +2,12 @@
 
 namespace _3S.ElreVia.ProjectInfoObject
 {
-    public interface IProjectInfoObject
+    public interface IProjectInfoObject : _3S.ElreVia.Core.Objects.IObject
     {
         object GetValue(string stKey);
 
         bool ContainsValue(string stKey);
+
+        void PutValue(string stKey, object value);
     }
 }

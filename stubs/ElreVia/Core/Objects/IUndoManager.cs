@@ -4,6 +4,7 @@ namespace _3S.ElreVia.Core.Objects
 {
     public interface IUndoManager
     {
+        /// <summary>True while actions are being gathered into one undo step.</summary>
         bool InCompoundAction { get; }
 
         bool InUndo { get; }

@@ -10,7 +10,10 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>Writes the prepared value of each watch to the application's variable.</summary>
         void WriteVariables(IOnlineVarRef[] varRefs);
 
-        /// <summary>Writes the download of the logged-in application (the code the controller runs).</summary>
+        /// <summary>The connection to the application's device.</summary>
+        IOnlineDevice OnlineDevice { get; }
+
+        /// <summary>Writes the download of the logged-in application (the code the controller runs; its boot application) with the writer.</summary>
         void StreamDownloadCommand(System.IO.BinaryWriter writer);
     }
 }

@@ -8,6 +8,12 @@ namespace _3S.ElreVia.Core.Online
         event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
         event AfterDeviceLogoutEventHandler AfterDeviceLogout;
+
+        /// <summary>A request of the device's service group and service, to be filled with tags.</summary>
+        ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand);
+
+        /// <summary>Sends the request to the device and reads its answer.</summary>
+        IServiceReader ExecuteService(ITaggedServiceWriter writer);
     }
 
     public delegate void AfterDeviceLoginEventHandler(object sender, OnlineEventArgs e);

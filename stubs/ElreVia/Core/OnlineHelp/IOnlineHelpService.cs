@@ -8,7 +8,7 @@ namespace _3S.ElreVia.Core.OnlineHelp
 
         void ShowContextSensitiveHelp(System.Windows.Forms.Control control);
 
-        /// <summary>Shows the help topic ("file.chm::/page.htm").</summary>
+        /// <summary>Shows the help topic (a path in the help, "file.chm::/page.htm").</summary>
         void ShowTopic(string stTopic);
     }
 }
