@@ -13,6 +13,10 @@
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
+//   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
+//                                             for this user; "{server}" in the later verbs' arguments is its address
+//   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
+//                                             store, as its user does
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -38,15 +42,18 @@ namespace HostRunner
 
         private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
 
-        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.</summary>
+        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.
+        /// The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
         private static Frame Frame
         {
             get
             {
                 if (SystemInstances.Engine.Frame == null)
                 {
+                    var context = System.Threading.SynchronizationContext.Current;
                     SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
                     ((Engine)SystemInstances.Engine).ReportUIReady();
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
                 return (Frame)SystemInstances.Engine.Frame;
             }
@@ -67,6 +74,8 @@ namespace HostRunner
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
+                    case "automation-server": return StartAutomationServer(args[0], args[1]);
+                    case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     default:
                         return 2;
                 }
@@ -81,6 +90,34 @@ namespace HostRunner
         /// <summary>The argument with each "{path}" in it replaced by the guid of the object at the path.</summary>
         private static string ObjectGuids(string argument) =>
             System.Text.RegularExpressions.Regex.Replace(argument, @"\{([^{}]+)\}", m => Guid.TryParse(m.Groups[1].Value, out Guid _) ? m.Value : Program.Find(m.Groups[1].Value).ObjectGuid.ToString());
+        /// <summary>The automation-server stand-in that automation-server started (null: none).</summary>
+        public static AutomationServer.StandInServer Server { get; private set; }
+
+        /// <summary>The arguments with "{server}" replaced by the address of the automation-server stand-in.</summary>
+        public static string[] WithServer(string[] args) => Server == null ? args : Array.ConvertAll(args, a => a.Replace("{server}", Server.Url.AbsoluteUri));
+
+        private static int StartAutomationServer(string user, string password)
+        {
+            Server?.Dispose();
+            Server = new AutomationServer.StandInServer(user, password);
+            Console.WriteLine("automation server at " + Server.Url);
+            return 0;
+        }
+
+        /// <summary>The file of the credential-store stand-in (stubs/WindowsCredentialStore): one credential a
+        /// line, target, user and secret separated by tabs.</summary>
+        public static string CredentialStoreFile => Environment.GetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE") is string file && file.Length > 0
+            ? file : System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(HostVerbs).Assembly.Location), "CredentialStore.txt");
+
+        private static int StoreCredential(string target, string user, string secret)
+        {
+            string path = CredentialStoreFile;
+            var lines = System.IO.File.Exists(path) ? System.IO.File.ReadAllLines(path).Where(l => !l.StartsWith(target + "\t", StringComparison.OrdinalIgnoreCase)).ToList() : new System.Collections.Generic.List<string>();
+            lines.Add(target + "\t" + user + "\t" + secret);
+            System.IO.File.WriteAllLines(path, lines);
+            Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
+        }
 
         public static IMetaObjectStub FindObject(string name)
         {
@@ -129,6 +166,7 @@ namespace HostRunner
 
         public static int RunCommand(Guid typeGuid, string[] arguments)
         {
+            _ = Frame; // the host runs commands in its main window
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
                 ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
             Console.WriteLine($"{command.Name}: enabled {command.Enabled}");

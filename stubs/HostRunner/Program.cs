@@ -133,9 +133,24 @@ namespace HostRunner
             SystemInstances.Engine.Initialize();
         }
 
-        /// <summary>Runs one verb; false for an unknown verb.</summary>
+        /// <summary>Runs one verb; false for an unknown verb. The runner runs no message loop, so a window a
+        /// verb makes must not leave WinForms' synchronisation context on the thread.</summary>
         public static bool Run(string verb, params string[] a)
         {
+            var context = System.Threading.SynchronizationContext.Current;
+            try
+            {
+                return RunVerb(verb, a);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        private static bool RunVerb(string verb, string[] a)
+        {
+            a = HostVerbs.WithServer(a);
             switch (verb)
             {
                 case "list":

@@ -27,6 +27,9 @@ namespace _3S.ElreVia.Host
 
         public void ExecuteCommand(Guid commandGuid, params string[] arguments) => Run(commandGuid, GetCommand(commandGuid) ?? (ICommand)ComponentManager.Singleton.CreateInstance(commandGuid), arguments ?? new string[0]);
 
+        /// <summary>The command that runs now (Guid.Empty: none).</summary>
+        public Guid CurrentCommand { get; private set; }
+
         public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
 
         /// <summary>A handler of CommandExecuting may cancel the command: it does not run, and the reason is thrown as the
@@ -35,6 +38,8 @@ namespace _3S.ElreVia.Host
         {
             var executing = new CommandExecutingEventArgs(commandGuid, command, arguments);
             CommandExecuting?.Invoke(this, executing);
+            Guid outer = CurrentCommand;
+            CurrentCommand = commandGuid;
             try
             {
                 if (executing.CancelReason != null)
@@ -48,6 +53,7 @@ namespace _3S.ElreVia.Host
             }
             finally
             {
+                CurrentCommand = outer;
                 CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(commandGuid, command, arguments));
             }
         }

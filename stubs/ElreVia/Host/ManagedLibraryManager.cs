@@ -42,7 +42,7 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        private sealed class Library : IManagedLibrary, IProjectInfoObject
+        private sealed class Library : PlainObject, IManagedLibrary, IProjectInfoObject
         {
             private readonly Dictionary<string, string> _values;
 
@@ -67,6 +67,8 @@ namespace _3S.ElreVia.Host
             public object GetValue(string stKey) => _values.TryGetValue(stKey, out string value) ? value : null;
 
             public bool ContainsValue(string stKey) => _values.ContainsKey(stKey);
+
+            public void PutValue(string stKey, object value) => _values[stKey] = value?.ToString();
         }
 
         private sealed class Repository : IManagedLibraryRepository

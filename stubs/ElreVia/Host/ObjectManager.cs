@@ -11,6 +11,7 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -55,6 +56,8 @@ namespace _3S.ElreVia.Host
                     throw adding.CancelReason;
             }
             var meta = new MetaObject(this, nProjectHandle, objectGuid, parent, stName, obj);
+            if (obj is IDeviceObject device)
+                meta.Properties.Add(new DeviceProperty(device.DeviceIdentification));
             project.Objects.Add(objectGuid, meta);
             if (parent != null)
             {
@@ -346,6 +349,14 @@ namespace _3S.ElreVia.Host
                 ProjectClosed?.Invoke(this, new ProjectClosedEventArgs(nProjectHandle));
         }
 
+        public Guid[] GetAllObjects(int nProjectHandle, string[] path) =>
+            Project(nProjectHandle).Objects.Values.Where(o => o.GetName(true) == string.Join(".", path)).Select(o => o.ObjectGuid).ToArray();
+
+        public event PromptEncryptionPasswordEventHandler ProvideEncryptionPassword;
+
+        /// <summary>Saving is critical while an object is open for modification.</summary>
+        public bool IsSaveCritical(int nProjectHandle) => Project(nProjectHandle).Objects.Values.Any(o => o.IsToModify);
+
         /// <summary>Tells the listeners that the project was saved.</summary>
         public void RaiseProjectSaved(int nProjectHandle) => ProjectSaved?.Invoke(this, new ProjectSavedEventArgs(nProjectHandle));
         /// <summary>Raised after an object was renamed.</summary>
@@ -438,10 +449,10 @@ namespace _3S.ElreVia.Host
             Project(nProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
         }
 
-        /// <summary>A change of the project: it is dirty, and the change can be undone.</summary>
+        /// <summary>A change of the project: it is dirty (differs from its file), and the change can be undone.</summary>
         private void Changed(int nProjectHandle, string stDescription, Action undo)
         {
-            SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle)?.SetDirty();
+            SystemInstances.EngineOrNull?.Projects.GetProjectByHandle(nProjectHandle)?.SetDirty();
             Project(nProjectHandle).Undo.Record(stDescription, undo);
         }
     }

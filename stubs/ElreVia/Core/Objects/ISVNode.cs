@@ -11,6 +11,8 @@ namespace _3S.ElreVia.Core.Objects
 
         Type ObjectType { get; }
 
+        string Name { get; }
+
         /// <summary>A folder node carries no object of its own.</summary>
         bool IsFolder { get; }
 

@@ -27,6 +27,12 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Raised before an application logs in; a handler may cancel the login.</summary>
         event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
+        /// <summary>The gateways the user has configured.</summary>
+        IGateway[] GetGateways();
+
+        /// <summary>A connection to the device at the address behind the gateway of the name.</summary>
+        IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
     }
 
     public delegate void BeforeApplicationLoginEventHandler(object sender, OnlineCancelEventArgs e);

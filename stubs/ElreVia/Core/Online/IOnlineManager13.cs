@@ -1,4 +1,6 @@
 // Stand-in for the host platform: one version of the OnlineManager interface.
+using System;
+
 namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineManager13 : IOnlineManager11
@@ -9,5 +11,20 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>The guids of the applications that are logged in (bAlsoInactive: those of every project).</summary>
         System.Guid[] GetLoggedInApplications(bool bAlsoInactive);
+
+        IGateway GetGateway(Guid gatewayGuid);
+
+        IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParameters);
+
+        IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
+
+        void RemoveGateway(Guid gatewayGuid);
+
+        /// <summary>The installed gateway driver of the guid (null: none).</summary>
+        IGatewayDriver GetGatewayDriver(Guid driverGuid);
+
+        ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName);
+
+        event EventHandler<OnlineEventArgs> AfterDeviceLogin;
     }
 }

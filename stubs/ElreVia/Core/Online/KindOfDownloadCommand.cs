@@ -1,4 +1,5 @@
-// Stand-in for the host platform: what a download does with the application on the controller.
+// Stand-in for the host platform: what a download does with the application on the controller
+// (the command that downloaded an application).
 namespace _3S.ElreVia.Core.Online
 {
     public enum KindOfDownloadCommand
@@ -6,6 +7,8 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The whole application is downloaded.</summary>
         Download,
         /// <summary>Only the changes are downloaded while the application runs.</summary>
-        OnlineChange
+        OnlineChange,
+        UpdateOnlineChange,
+        Transfer
     }
 }

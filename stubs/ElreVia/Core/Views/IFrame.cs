@@ -31,5 +31,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>The message service of the main window.</summary>
         IMessageService MessageService { get; }
+
+        /// <summary>The open views that the factory of the guid created.</summary>
+        IView[] GetViews(Guid factoryGuid);
     }
 }
