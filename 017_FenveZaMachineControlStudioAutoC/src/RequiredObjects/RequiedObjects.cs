@@ -16,6 +16,8 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         HiddenSt = HiddenPouSt,
         ParameterAccessExposed = Gvl,
         ParameterAccessHidden = HiddenGvl,
+        // The name the Modbus TCP master generator (033) uses for an ST program.
+        ST_PROGRAM = PouSt,
     }
 
     /// <summary>
@@ -32,6 +34,9 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         // task, NoSpecification before the last.
         Beginning = Second,
         NoSpecification = Any,
+        // The names the Modbus TCP master generator (033) uses: the task's start and end.
+        Start = First,
+        End = Last,
     }
 
     #region Required object interfaces

@@ -1,5 +1,5 @@
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.ModbusTCPMaster.Modbus

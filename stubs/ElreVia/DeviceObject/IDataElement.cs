@@ -41,5 +41,11 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The IEC type as a declaration names it, e.g. "INT".</summary>
         string GetTypeString();
+
+        /// <summary>The description's text for the element.</summary>
+        string Description { get; }
+
+        /// <summary>The comment the user gave the element.</summary>
+        string UserComment { get; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the parameters of a connector, by id.
 namespace _3S.ElreVia.DeviceObject
 {
-    public interface IParameterSet : IConnectorParameterSet
+    public interface IParameterSet : IConnectorParameterSet, System.Collections.IEnumerable
     {
         /// <summary>Null when the set has no parameter with the id.</summary>
         IParameter GetParameter(long lParameterId);

@@ -96,6 +96,11 @@ namespace _3S.ElreVia.Host
         /// <summary>The type without its namespace ("std:INT" gives "INT").</summary>
         public string GetTypeString() => _stType == null ? null : _stType.Substring(_stType.IndexOf(':') + 1);
 
+        /// <summary>A component of a structure has no description of its own here.</summary>
+        public virtual string Description => null;
+
+        public string UserComment { get; set; }
+
         private sealed class DataElementCollection : IDataElementCollection
         {
             private readonly DataElement[] _elements;

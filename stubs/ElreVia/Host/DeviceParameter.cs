@@ -46,7 +46,7 @@ namespace _3S.ElreVia.Host
 
         public long Id => _lId;
 
-        public string Description => _stDescription;
+        public override string Description => _stDescription;
 
         public bool Download => _bDownload;
 

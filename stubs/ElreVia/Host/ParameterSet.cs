@@ -56,5 +56,8 @@ namespace _3S.ElreVia.Host
         public void EndUpdate()
         {
         }
+
+        /// <summary>The parameters, in their order.</summary>
+        public System.Collections.IEnumerator GetEnumerator() => _connector._parameters.GetEnumerator();
     }
 }

@@ -64,6 +64,8 @@ namespace _3S.ElreVia.Host
             return names.Distinct().Select(n => (IIdentifierInfo)new IdentifierInfo { Name = n }).ToArray();
         }
 
+        public IIdentifierInfo[] GetIdentifierInfo(Guid objectGuid, string stIdentifier) => GetAllDeclarations().Where(i => string.Equals(i.Name, stIdentifier, StringComparison.OrdinalIgnoreCase)).ToArray();
+
         private static void CreatedVariables(IDataElement element, List<string> names)
         {
             foreach (IVariableMapping mapping in element.IoMapping.VariableMappings)

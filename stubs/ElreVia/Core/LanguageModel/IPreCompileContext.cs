@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         ISignature GetSignature(string stName);
 
         ISignature[] AllSignatures { get; }
+
+        /// <summary>What the identifier stands for in the object's scope; empty when it is declared nowhere.</summary>
+        IIdentifierInfo[] GetIdentifierInfo(Guid objectGuid, string stIdentifier);
     }
 }

@@ -144,5 +144,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         TC_VIRTUAL = Virtual,
         TC_REAL = Real,
         TC_LREAL = LReal,
+        UNKNOWN = Unknown,
     }
 }
