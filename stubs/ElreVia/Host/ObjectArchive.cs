@@ -2,7 +2,8 @@
 // its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field (or property
 // whose key no field has): text for
 // strings, numbers, enums and guids; <Item> elements for arrays and generic lists; a nested object
-// for the rest (with <Item> elements after its fields where it is a list).
+// for the rest (with <Item> elements after its fields where it is a list); a generic dictionary as
+// <Item> elements, each with a <Key> and a <Value>.
 // Reading creates the object through the component manager and fills the fields it finds.
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,9 @@ namespace _3S.ElreVia.Host
                 target.SetAttributeValue("Null", true);
             else if (value is string || value is Guid || value.GetType().IsPrimitive || value.GetType().IsEnum)
                 target.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
+            else if (IsDictionary(value.GetType()))
+                foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)value)
+                    target.Add(new XElement("Item", Write("Key", entry.Key), Write("Value", entry.Value)));
             else if (value is Array || IsList(value.GetType()))
                 foreach (object item in (System.Collections.IEnumerable)value)
                     target.Add(Write("Item", item));
@@ -109,6 +113,9 @@ namespace _3S.ElreVia.Host
         /// <summary>A generic list is stored as an array is: its items in order.</summary>
         private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
 
+        /// <summary>A generic dictionary is stored as its entries in order, each an Item with a Key and a Value.</summary>
+        private static bool IsDictionary(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>);
+
         private static object ReadValue(XElement source, Type type)
         {
             if ((bool?)source.Attribute("Null") == true)
@@ -127,6 +134,13 @@ namespace _3S.ElreVia.Host
                 foreach (XElement item in source.Elements("Item"))
                     list.Add(ReadValue(item, type.GetGenericArguments()[0]));
                 return list;
+            }
+            if (IsDictionary(type))
+            {
+                var dictionary = (System.Collections.IDictionary)Activator.CreateInstance(type);
+                foreach (XElement item in source.Elements("Item"))
+                    dictionary.Add(ReadValue(item.Element("Key"), type.GetGenericArguments()[0]), ReadValue(item.Element("Value"), type.GetGenericArguments()[1]));
+                return dictionary;
             }
             if (type.IsArray)
             {
