@@ -52,5 +52,10 @@ namespace FenveZa.MachineControlStudio.Common
         /// The engine's commands in the shown main frame.
         /// </summary>
         CommandManager = WaitForEngine | WaitForFrame,
+
+        /// <summary>
+        /// The main user interface is up: the engine with its main frame.
+        /// </summary>
+        UiMain = WaitForEngine | WaitForFrame,
     }
 }

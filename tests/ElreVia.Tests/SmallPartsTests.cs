@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Host;
 using Xunit;
 
@@ -26,6 +28,20 @@ namespace ElreVia.Tests
             Assert.False(obj.AcceptsParentObject(null));
             Assert.False(obj.AcceptsParentObject((IObject)ComponentManager.Singleton.CreateInstance(CyclicLinkData)));
             Assert.False(obj.AcceptsChildObject(obj.GetType()));
+        }
+
+        [Fact]
+        public void GatewayMonitorAddsTheStandardGatewayOnceWhenProjectsOpen()
+        {
+            Guid driver = new Guid("{1A8061B1-CBEF-4374-910E-34758A8B914C}");
+            var online = (IOnlineManager13)SystemInstances.OnlineMgr;
+            foreach (IGateway gateway in online.GetGateways().Where(g => g.DriverGuid == driver))
+                online.RemoveGateway(gateway.GatewayGuid);
+            ((Engine)SystemInstances.Engine).ReportUIReady(); // the main user interface is up
+            Assert.True(HostRunner.Program.Run("new-project", "GatewayFirst"));
+            Assert.True(HostRunner.Program.Run("new-project", "GatewaySecond"));
+            IGateway added = Assert.Single(online.GetGateways(), g => g.DriverGuid == driver);
+            Assert.Equal("Elrevia Gateway", added.Name);
         }
     }
 }

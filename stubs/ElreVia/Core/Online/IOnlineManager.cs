@@ -33,6 +33,12 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>A connection to the device at the address behind the gateway of the name.</summary>
         IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
+
+        /// <summary>The installed gateway driver of the guid (null: none).</summary>
+        IGatewayDriver GetGatewayDriver(System.Guid driverGuid);
+
+        /// <summary>Adds a gateway of the driver under a new guid.</summary>
+        IGateway AddGateway(string stName, System.Guid driverGuid, IGatewayParams driverParameters);
     }
 
     public delegate void BeforeApplicationLoginEventHandler(object sender, OnlineCancelEventArgs e);

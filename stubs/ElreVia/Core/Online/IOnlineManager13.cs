@@ -14,14 +14,9 @@ namespace _3S.ElreVia.Core.Online
 
         IGateway GetGateway(Guid gatewayGuid);
 
-        IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams driverParameters);
-
         IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
 
         void RemoveGateway(Guid gatewayGuid);
-
-        /// <summary>The installed gateway driver of the guid (null: none).</summary>
-        IGatewayDriver GetGatewayDriver(Guid driverGuid);
 
         ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName);
 
