@@ -3,9 +3,11 @@ using System.Linq;
 using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Host;
+using FenveZa.Elrevia.ApplicationAnalysis;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -37,11 +39,25 @@ namespace ElreVia.Tests
             var online = (IOnlineManager13)SystemInstances.OnlineMgr;
             foreach (IGateway gateway in online.GetGateways().Where(g => g.DriverGuid == driver))
                 online.RemoveGateway(gateway.GatewayGuid);
-            ((Engine)SystemInstances.Engine).ReportUIReady(); // the main user interface is up
+            // A monitor as the host starts it; the host initialises it once its main window is up.
+            object monitor = ComponentManager.Singleton.CreateInstance(new Guid("{242C5A1A-F116-4749-9B71-55027B648B94}"));
+            monitor.GetType().GetMethod("OnInitialize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(monitor, null);
             Assert.True(HostRunner.Program.Run("new-project", "GatewayFirst"));
             Assert.True(HostRunner.Program.Run("new-project", "GatewaySecond"));
             IGateway added = Assert.Single(online.GetGateways(), g => g.DriverGuid == driver);
             Assert.Equal("Elrevia Gateway", added.Name);
+        }
+
+        [Fact]
+        public void AnalyzerFindsCallsOnlyOfTheWholeNameAndTellsPropertySettersFromGetters()
+        {
+            Assert.True(AnalyzerHelper.HasCallReferences("x := Scale(a);", "Scale", PropertyType.None, Operator.Function, false, out _));
+            Assert.False(AnalyzerHelper.HasCallReferences("x := Scaled(a) + MyScale(b);", "Scale", PropertyType.None, Operator.Function, false, out _));
+            Assert.True(AnalyzerHelper.HasCallReferences("fbAxis.Move(1) ;", "fbAxis", PropertyType.None, Operator.FB, false, out bool sub, new[] { "Move" }));
+            Assert.True(sub);
+            Assert.True(AnalyzerHelper.HasCallReferences("Speed := 5;", "Speed", PropertyType.Setter, Operator.FB, false, out _));
+            Assert.False(AnalyzerHelper.HasCallReferences("Speed := 5;", "Speed", PropertyType.Getter, Operator.FB, false, out _));
+            Assert.True(AnalyzerHelper.HasCallReferences("y := Speed;", "Speed", PropertyType.Getter, Operator.FB, false, out _));
         }
     }
 }
