@@ -1,7 +1,6 @@
 // Stand-in for the host platform: File / Open Project in batch mode: opens the project file (the
 // stand-in's archive form) as the primary project, in place of the primary project open before.
 using System;
-using System.Drawing;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
@@ -9,34 +8,18 @@ using _3S.ElreVia.Core.Components;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{9D09E965-6254-46fd-9C21-B27FD2E97B52}")]
-    public class FileOpenCommand : IStandardCommand
+    public class FileOpenCommand : FileCommand
     {
-        public void AddedToUI() { }
+        public override string[] BatchCommand => new[] { "file", "open" };
 
-        public void RemovedFromUI() { }
+        public override string Name => "Open Project";
 
-        public string[] BatchCommand => new[] { "file", "open" };
-
-        public Guid Category => Guid.Empty;
-
-        public string Name => "Open Project";
-
-        public string Description => "Opens a project file.";
-
-        public string ToolTipText => Name;
-
-        public Icon SmallIcon => null;
-
-        public Icon LargeIcon => null;
-
-        public bool Enabled => true;
-
-        public bool IsVisible(bool bContextMenu) => !bContextMenu;
+        public override string Description => "Opens a project file.";
 
         /// <summary>The file dialog is not shown here: batch mode names the file.</summary>
-        public string[] CreateBatchArguments() => null;
+        public override string[] CreateBatchArguments() => null;
 
-        public void ExecuteBatch(string[] arguments)
+        public override void ExecuteBatch(string[] arguments)
         {
             if (arguments.Length < 1)
                 throw new BatchTooFewArgumentsException(BatchCommand, arguments.Length, 1);

@@ -1,6 +1,5 @@
 // Stand-in for the host platform: File / Save Project: writes the primary project to its file.
 using System;
-using System.Drawing;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
@@ -8,33 +7,15 @@ using _3S.ElreVia.Core.Components;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{0E1415D3-E28C-46ec-93B1-10A1D470F9DF}")]
-    public class FileSaveCommand : IStandardCommand
+    public class FileSaveCommand : FileCommand
     {
-        public void AddedToUI() { }
+        public override string[] BatchCommand => new[] { "file", "save" };
 
-        public void RemovedFromUI() { }
+        public override string Name => "Save Project";
 
-        public string[] BatchCommand => new[] { "file", "save" };
+        public override string Description => "Saves the primary project to its file.";
 
-        public Guid Category => Guid.Empty;
-
-        public string Name => "Save Project";
-
-        public string Description => "Saves the primary project to its file.";
-
-        public string ToolTipText => Name;
-
-        public Icon SmallIcon => null;
-
-        public Icon LargeIcon => null;
-
-        public bool Enabled => true;
-
-        public bool IsVisible(bool bContextMenu) => !bContextMenu;
-
-        public string[] CreateBatchArguments() => new string[0];
-
-        public void ExecuteBatch(string[] arguments)
+        public override void ExecuteBatch(string[] arguments)
         {
             if (arguments.Length > 0)
                 throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 0);
