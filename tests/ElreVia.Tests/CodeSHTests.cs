@@ -56,10 +56,18 @@ namespace ElreVia.Tests
             var listing = new StringWriter();
             ((IRiscBackEndDisassembler)backEnd).DisassembleCodeBuffer(new MemoryStream(code.Code), code, pou, listing);
             string text = listing.ToString().Replace("\r\n", "\n");
-            // (The SH writes the statement's text as it is, so the instruction follows it on its line.)
-            Assert.Contains("\nb := 1000;0000001C BP 9830:\tMOV.W\t@(0x30, PC), R8  (0x00000080)\n", text);
+            Assert.Contains("\nb := 1000;\n0000001C BP 9830:\tMOV.W\t@(0x30, PC), R8  (0x00000080)\n", text);
             // The copy loop branches back: a negative 8-bit displacement.
             Assert.Contains("00000058    89F5:\tBT\t0xF5  (@00000046)\n", text);
+        }
+
+        [Fact]
+        public void MovWFromTheConstantTableListsTheWordItReads()
+        {
+            string listing = Compile("PROGRAM W\nVAR a : INT; d : INT; END_VAR\na := 16#4D2B;\nd := 300;\nEND_PROGRAM", out _).Listing();
+            // The second word constant lies at an address that is no multiple of 4.
+            Assert.Contains("00000018 BP 980D:\tMOV.W\t@(0x0D, PC), R8  (0x00000036)\n", listing);
+            Assert.Contains("\n00000036    012C:\t300\n", listing);
         }
 
         [Fact]

@@ -73,6 +73,19 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ABreakpointOnABranchContinuesWhereTheBranchGoes()
+        {
+            string listing = Listing(Compile("PROGRAM B\nVAR a : DINT; b : DINT; END_VAR\nIF a > b THEN\na := 1;\nELSE\nb := 2;\nEND_IF;\nEND_PROGRAM", out CodeAdapter adapter));
+            Assert.Contains("00000020 BP 6F08:      SB        8,UNC  (0x00000030)", listing);
+            Assert.Equal(new[] { "20:30" }, adapter.Breakpoints.Where(b => b.Offset == 0x20).Select(b => $"{b.Offset:X}:{string.Join(",", b.Successors.Select(o => o.ToString("X")))}"));
+            // A conditional branch goes on to the next instruction or to its target.
+            var branch = new _3S.ElreVia.CodeTIC28x.BranchInstruction(_3S.ElreVia.CodeTIC28x.TICondition.GEQ_SIGNED) { ShortBranch = true, Breakpoint = new RiscCompiledCode.Breakpoint(null) };
+            Assert.True(branch.ResolveLabel(12, "L", null));
+            branch.AddBreakpointSuccessors(0x30);
+            Assert.Equal(new[] { 0x32, 0x3E }, ((RiscCompiledCode.Breakpoint)branch.Breakpoint).Successors);
+        }
+
+        [Fact]
         public void OperatorsLeftToTheRuntimeGiveNoCode()
         {
             Assert.Null(Compile("PROGRAM E\nVAR a : DINT; r : REAL; s : REAL; END_VAR\na := a MOD 3;\nr := r + s;\nEND_PROGRAM", out CodeAdapter adapter));

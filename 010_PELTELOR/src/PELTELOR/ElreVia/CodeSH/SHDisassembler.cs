@@ -911,10 +911,9 @@ namespace PELTELOR.ElreVia.CodeSH
 					break;
 
 				case 0x9:
-					// The target is address plus 4 plus twice the displacement, with the low two
-					// bits then cleared. For example, 0x1002 with 3 gives 0x100C.
+					// The target is address plus 4 plus twice the displacement. For example, 0x1002
+					// with 3 gives 0x100C.
 					uint disp3 = (uint)(uiInstructionAddress + (lowByte << 1) + 4);
-					disp3 &= ~3U;
 					sb.AppendFormat("MOV.W\t@(0x{0:X2}, PC), R{1:D}  (0x{2:X8})", lowByte, nib3, disp3);
 					break;
 

@@ -1028,7 +1028,7 @@ namespace PELTELOR.ElreVia.CodeSH
 								// line break are kept.
 								strExpr = strExpr.Remove(index + 2);
 							}
-							tw.Write(strExpr);
+							tw.WriteLine(strExpr.TrimEnd('\r', '\n'));
 						}
 					}
 					bool Active = true;

@@ -109,7 +109,7 @@ namespace _3S.ElreVia.CodeTIC28x {
             if (_condition != TICondition.UNC) {
                 _Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)CodeSize);
             }
-            _Breakpoint.AddAssemblySuccessor(nCurrentOffset + _nDistance);
+            _Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)CodeSize + _nDistance);
         }
 
         public override IBreakpoint Breakpoint {
