@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Object;
 using _3S.ElreVia.DeviceObject;
 
 using FenveZa.CommsServer;
-using FenveZa.Dictionary;
-using FenveZa.MachineControlStudio.CtCanOpenDevice;
-using FenveZa.MachineControlStudio.CtCanOpenDevice.ObjectDictionary;
 
 namespace FenveZa.MachineControlStudio.NetworkScanner
 {
@@ -67,6 +63,10 @@ namespace FenveZa.MachineControlStudio.NetworkScanner
 		/// <summary>
 		/// The device category or module type was not as expected
 		/// </summary>
-		IncorrectDevice
+		IncorrectDevice,
+		// The names the scanner (043) gives the same three results
+		Success = Ok,
+		NotDS401 = IncorrectDevice,
+		CommsError = Timeout
 	}	// CouplerScanStatus
 }	// FenveZa.MachineControlStudio.NetworkScanner

@@ -1,8 +1,6 @@
 using System;
 
-using _3S.ElreVia.Core.Object;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.MachineControlStudio.CtCanOpenDevice;
 
 namespace FenveZa.MachineControlStudio.NetworkScanner
 {

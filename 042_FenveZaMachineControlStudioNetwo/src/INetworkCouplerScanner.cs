@@ -3,18 +3,10 @@ using System.Windows.Forms;
 
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.Core.Session;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceRepositoryInterface;
-using _3S.ElreVia.DeviceRepositoryDialog;
 
 using FenveZa.CommsServer;
 using FenveZa.Comms.Discovery;
-using FenveZa.Comms.Discovery.NVCCListeners;
-using FenveZa.CANDictionaryControl.CANopenDevice;
-using FenveZa.SoMove.DeviceRepository.UI.Common;
-using Applications.Services.NetworkScannerStatus;
 
 
 namespace FenveZa.MachineControlStudio.NetworkScanner

@@ -5,25 +5,12 @@ using System.Collections.Generic;
 
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.Core.Session;
-using _3S.ElreVia.Core.Command;
-using _3S.ElreVia.Core.Project;
 using _3S.ElreVia.Core.Storage;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceRepositoryInterface;
-using _3S.ElreVia.DeviceRepositoryDialog;
-using _3S.ElreVia.ExpertView;
 
 using FenveZa.CommsServer;
 using FenveZa.Comms.Discovery;
-using FenveZa.Comms.Discovery.NVCCListeners;
 
-using NetworkScannerStatus = Applications.Services.NetworkScannerStatus.INetworkScannerStatus;
-using Applications.Services.NetworkScannerStatus;
-using FenveZa.SoMove.DeviceRepository.UI.Common;
-using Applications.Services.Framework.Utility.Options;
-using Applications.Services.Framework.Utility.Modal;
 
 namespace FenveZa.MachineControlStudio.NetworkScanner
 {	
@@ -37,6 +24,12 @@ namespace FenveZa.MachineControlStudio.NetworkScanner
 		Name = 1 << 0,
 		// a device with the given name should be found and deselected/closed prior to downloading new device
 		DeselectExisting = 1 << 1,
+		// The names the scanner (043) gives the same flags: no lookup; name the devices found in the
+		// project; deselect them; both, against the active project
+		NoDeviceAddressLookup = None,
+		ShowProjectDeviceName = Name,
+		DeselectProjectDevices = DeselectExisting,
+		ActiveProject = ShowProjectDeviceName | DeselectProjectDevices,
 	}
 
 	#region INetworkScanner interface

@@ -2,7 +2,7 @@
 
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Comms.Discovery;
 using FenveZa.Comms.UI;

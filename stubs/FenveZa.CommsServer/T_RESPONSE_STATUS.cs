@@ -5,6 +5,7 @@ namespace FenveZa.CommsServer
     {
         OK,
         CS_SUCCESS = OK,
+        Success = OK,
         CS_TIMED_OUT,
     }
 }

@@ -5,5 +5,6 @@ namespace FenveZa.CommsServer
     {
         OK,
         CS_SUCCESS = OK,
+        Started = OK,
     }
 }

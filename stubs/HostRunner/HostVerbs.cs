@@ -7,6 +7,8 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
+//                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -70,6 +72,7 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -185,6 +188,21 @@ namespace HostRunner
             }
             Console.WriteLine($"{command.Name}: done");
             return 0;
+        }
+
+        private static int MenuCommand(Guid typeGuid)
+        {
+            _ = Frame;
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
+                ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
+            string[] arguments = command.Enabled ? command.CreateBatchArguments() : new string[0];
+            if (arguments == null)
+            {
+                Console.WriteLine($"{command.Name}: asks for no arguments, not run");
+                return 0;
+            }
+            Console.WriteLine($"{command.Name}: arguments {string.Join(" ", arguments.Select(a => "\"" + a + "\""))}");
+            return RunCommand(typeGuid, arguments);
         }
 
         private static int PrintView(string prefix)

@@ -47,6 +47,8 @@
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
 //                                          its meta object's); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
+//                                          a class's full name in place of the type guid calls its static members ("$name="
+//                                          before it keeps what the member gives)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
@@ -635,9 +637,12 @@ namespace HostRunner
             string stKeepAs = stTarget.StartsWith("$") && stTarget.Contains("=") ? stTarget.Substring(0, stTarget.IndexOf('=')) : null;
             if (stKeepAs != null)
                 stTarget = stTarget.Substring(stKeepAs.Length + 1);
-            object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
+            // A class's full name in place of the type guid: its static members.
+            Type staticType = stTarget == "-" || stTarget.StartsWith("$") || Guid.TryParse(stTarget, out Guid _) ? null
+                : AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(stTarget)).FirstOrDefault(t => t != null) ?? throw new ArgumentException("No class " + stTarget);
+            object target = staticType != null ? null : stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
                 : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
-            Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
+            Type[] types = staticType != null ? new[] { staticType } : new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
             MethodInfo method = null;
             object[] values = null;
@@ -652,14 +657,14 @@ namespace HostRunner
             }
             object result = method != null
                 ? method.Invoke(target, values)
-                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember} that takes these arguments")).GetValue(target);
+                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{types[0].Name} has no {stMember} that takes these arguments")).GetValue(target);
             if (method?.ReturnType == typeof(void))
                 s_lastObject = target;
             else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))
                 s_lastObject = result;
             s_lastResult = result;
             if (stKeepAs != null)
-                s_kept[stKeepAs] = stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
+                s_kept[stKeepAs] = staticType != null ? result : stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
             if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));

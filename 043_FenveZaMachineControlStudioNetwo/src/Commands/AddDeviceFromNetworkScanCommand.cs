@@ -148,6 +148,11 @@ namespace FenveZa.MachineControlStudio.NetworkScanner.Commands
         }
 
         /// <summary>
+        /// Shown in the menu and in the context menu of the device tree alike.
+        /// </summary>
+        public bool IsVisible(bool bContextMenu) => true;
+
+        /// <summary>
         /// Creates command arguments that have to be sent to ExecuteBatch to restore the command execution.
         /// They will be stored by shell scripts for restoring commands. Commands that return an empty
         /// string[] are simply not restored.

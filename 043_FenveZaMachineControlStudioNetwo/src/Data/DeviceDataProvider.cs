@@ -2,7 +2,7 @@
 
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.Comms.Discovery;
-using FenveZa.ElreVia.Plugins.ApplicationsProgramming;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using System;
 using System.Collections.Generic;
 using System.Linq;

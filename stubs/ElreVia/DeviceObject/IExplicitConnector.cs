@@ -5,5 +5,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IExplicitConnector : IConnector, IObject
     {
+        /// <summary>The interfaces a device inserted at the position below the connector may have.</summary>
+        string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }
 }

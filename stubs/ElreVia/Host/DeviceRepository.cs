@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the device repository. The descriptions installed with the
 // program come from the plain file "DeviceDescriptions.xml" beside it, one element a description:
 // <Device Type="4096" Id="1060 0001" Version="1.0.0.0" Name="…" Vendor="…"> with <Category>
-// numbers, <Connector Interface="…" Additional="…;…"/> and the vendor's own XML block in <Custom>.
+// numbers, <Connector Interface="…" Additional="…;…" ModuleType="…"/> (with the <Parameter> elements of
+// its host parameters, as in the installed form) and the vendor's own XML block in <Custom>.
 // Descriptions installed later (Install) are kept in memory, in the stand-in's own plain form (see
 // DeviceDescriptionBuilder), by the identification of their device and of each of their modules; a
 // device added to a project takes its connectors and parameters from them. In both forms a device's
@@ -56,7 +57,7 @@ namespace _3S.ElreVia.Host
             public string LocationUrl { get; }
         }
 
-        private sealed class Description : IDeviceDescription, IDeviceInfo
+        private sealed class Description : IDeviceDescription, IDeviceInfo4
         {
             public Description(XElement e)
             {
@@ -92,14 +93,18 @@ namespace _3S.ElreVia.Host
             {
                 Interface = (string)e.Attribute("Interface");
                 AdditionalInterfaces = new ArrayList(((string)e.Attribute("Additional") ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+                ModuleType = (int?)e.Attribute("ModuleType") ?? 0;
+                if (e.Elements("Parameter").Any())
+                    HostParameterSet = new DeviceConnector(ModuleType, ConnectorRole, 0, Interface, 0) { _parameters = Parameters(e, null) }.HostParameterSet;
             }
 
             public string Interface { get; }
 
             public ArrayList AdditionalInterfaces { get; }
 
-            // A description's connector belongs to no device: nothing is plugged in, it holds no parameters.
-            public int ModuleType => 0;
+            // A description's connector belongs to no device: nothing is plugged in; it holds the
+            // parameters of its description only.
+            public int ModuleType { get; }
 
             public ConnectorRole ConnectorRole => ConnectorRole.Parent;
 
@@ -107,7 +112,7 @@ namespace _3S.ElreVia.Host
 
             public IEnumerable<IAdapter> Adapters => Enumerable.Empty<IAdapter>();
 
-            public IParameterSet HostParameterSet => null;
+            public IParameterSet HostParameterSet { get; }
 
             public IDeviceObject GetDeviceObject() => null;
         }
@@ -167,12 +172,15 @@ namespace _3S.ElreVia.Host
             {
                 var connector = new DeviceConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
                     (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0);
-                connector._parameters = c.Elements("Parameter")
-                    .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")), (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
-                    .ToArray();
+                connector._parameters = Parameters(c, types);
                 return connector;
             }).ToArray();
         }
+
+        /// <summary>The parameters of the connector element, with their defaults.</summary>
+        private static DeviceParameter[] Parameters(XElement connector, XElement types) => connector.Elements("Parameter")
+            .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")), (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
+            .ToArray();
 
         /// <summary>The descriptions of the source; the stand-in has one source, the program's folder.</summary>
         public IDeviceDescription[] GetAllDevices(IRepositorySource source) => source?.Name == "System" ? GetAllDevices() : new IDeviceDescription[0];

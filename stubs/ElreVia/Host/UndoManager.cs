@@ -67,6 +67,8 @@ namespace _3S.ElreVia.Host
             ActionUndone?.Invoke(this, args);
         }
 
+        public void Clear() => _history.Clear();
+
         /// <summary>Records how to reverse a change (not while undoing).</summary>
         internal void Record(string stDescription, Action undo)
         {

@@ -20,5 +20,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>The description of the step the next Undo undoes; null for none.</summary>
         string NextUndoAction { get; }
+
+        /// <summary>Forgets every step: nothing can be undone.</summary>
+        void Clear();
     }
 }

@@ -14,5 +14,8 @@ namespace _3S.ElreVia.Core.Options
         Application,
         /// <summary>The options stored with the primary project.</summary>
         ProjectOptions = Project,
+        USER = User,
+        /// <summary>The options of the settings pages (the options dialog).</summary>
+        Settings,
     }
 }

@@ -1,0 +1,21 @@
+// Stand-in for the maker's network discovery library: explores one address of the network (the
+// network stand-in, FenveZa.CommsServer's StandInNetwork).
+using FenveZa.CommsServer;
+
+namespace FenveZa.Comms.Discovery
+{
+    public class NetworkExplorer
+    {
+        /// <summary>The node at the address, as what it answers to be; null where nothing answers.</summary>
+        public DiscoveredNode DiscoverNode(Protocol protocol, CommsAddress address) => Node(StandInNetwork.Find(protocol, address));
+
+        internal static DiscoveredNode Node(StandInNetwork.Device device)
+        {
+            if (device == null)
+                return null;
+            if (device.CANopenProfileId == 401)
+                return new DiscoveredCANOpenDevice401(device.Protocol, device.Address, device.Modules);
+            return device.Kind == "CANopen" ? new DiscoveredCANOpenDevice(device.Protocol, device.Address) : new DiscoveredNode(device.Protocol, device.Address);
+        }
+    }
+}

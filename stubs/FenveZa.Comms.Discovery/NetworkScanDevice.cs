@@ -1,0 +1,40 @@
+// Stand-in for the maker's network discovery library: a device in the list of a network scan; a
+// drive or CANopen device by what it answered to be.
+using FenveZa.CommsServer;
+
+namespace FenveZa.Comms.Discovery
+{
+    public class NetworkScanDevice : INetworkScanDevice
+    {
+        public CommsAddress Address => CommsDiscoveredNode.Address;
+
+        public DiscoveredNode CommsDiscoveredNode { get; private set; }
+
+        public string DeviceName { get; set; }
+
+        /// <summary>The name of the device's type, as the program's device data provider gives it.</summary>
+        public string TypeName { get; private set; }
+
+        public string StatusText { get; set; }
+
+        public bool IsSelected { get; set; }
+
+        internal static NetworkScanDevice Create(StandInNetwork.Device device, DiscoveredNode node, string typeName)
+        {
+            NetworkScanDevice found = device.Kind == "Drive" ? new Drive() : node is DiscoveredCANOpenDevice ? new CanOpenDevice() : new NetworkScanDevice();
+            found.CommsDiscoveredNode = node;
+            found.DeviceName = device.Name;
+            found.TypeName = typeName;
+            return found;
+        }
+
+        private sealed class Drive : NetworkScanDevice, INetworkScanDrive
+        {
+        }
+
+        private sealed class CanOpenDevice : NetworkScanDevice, INetworkScanCanOpenDevice
+        {
+            public DiscoveredCANOpenDevice CommsDiscoveredCANOpenDevice => (DiscoveredCANOpenDevice)CommsDiscoveredNode;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's comms server library: the attribute an identify request asks a device for.
+namespace FenveZa.CommsServer
+{
+    public enum T_IDENTIFY_ATTRIBUTE
+    {
+        PRODUCT_STRING,
+    }
+}
