@@ -13,7 +13,7 @@ using Xunit;
 namespace ElreVia.Tests
 {
     /// <summary>The network scanner (042, 043) as the host joins it; the devices on the network are the
-    /// network stand-in's, listed in a file of the test's own.</summary>
+    /// network stand-in's, listed in NetworkScannerData/network.xml.</summary>
     [Collection("Host")]
     public class NetworkScannerTests : IDisposable
     {
@@ -22,22 +22,12 @@ namespace ElreVia.Tests
         private static readonly Guid AddDeviceFromNetworkScan = new Guid("{C99008BD-45D9-4DA4-B175-86ED72140ACD}");
         private static readonly Guid NewProjectFromNetworkScan = new Guid("{2D299096-1F52-4B1B-90A0-E69BE26E075F}");
 
-        private readonly string _network = Path.Combine(Path.GetTempPath(), "network-" + Guid.NewGuid().ToString("N") + ".xml");
-
         public NetworkScannerTests()
         {
-            File.WriteAllText(_network, @"<Network>
-  <Device Address='127.0.0.2' Name='Coupler' Kind='CANopen' Product='IO coupler' Profile='401' Modules='1A 2B' />
-  <Device Address='127.0.0.3' Name='Gateway' Kind='CANopen' Product='CAN gateway' Profile='402' />
-</Network>");
-            Environment.SetEnvironmentVariable("COMMS_NETWORK", _network);
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(Path.GetDirectoryName(typeof(NetworkScannerTests).Assembly.Location), "NetworkScannerData", "network.xml"));
         }
 
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
-            File.Delete(_network);
-        }
+        public void Dispose() => Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
 
         private static INetworkCoupler Scan(string stAddress)
         {
