@@ -55,7 +55,7 @@ namespace FenveZa.Comms.UI
                     CheckDevice?.Invoke(this, new DeviceCheckEventArgs(device));
             }
             foreach (INetworkScanDevice device in TopLevelDiscoveredDevices)
-                Console.Error.WriteLine($"{Title}: [{(device.IsSelected ? "x" : " ")}] {device.Address} {device.DeviceName} {device.StatusText}");
+                Console.Error.WriteLine($"{Title}: [{(device.IsSelected ? "x" : " ")}] {device.Address} {device.DeviceName} {(device as NetworkScanDevice)?.TypeName} {device.StatusText}");
             return true;
         }
     }
