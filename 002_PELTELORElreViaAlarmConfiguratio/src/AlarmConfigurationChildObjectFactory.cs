@@ -25,7 +25,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public abstract IObject Create();
 
-        public IObject Create(string[] stBatchArguments) => Create();
+        /// <summary>As in the dialog: the page is made first (the factory reads it), then the object.</summary>
+        public IObject Create(string[] stBatchArguments)
+        {
+            _ = WizardPage;
+            return Create();
+        }
 
         public void ObjectCreated(int nProjectHandle, Guid guidObject)
         {

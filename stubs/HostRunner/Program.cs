@@ -24,6 +24,7 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//                                          (full matches in an object with searchable texts, else matches by name)
 //   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
@@ -52,7 +53,8 @@
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
 //   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
-// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
+// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration"; "Name:Type"
+// names the object of that type (class or interface) where objects share a name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -269,7 +271,8 @@ namespace HostRunner
 
         public static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
 
-        /// <summary>The object at the path ("PLC/App/…") of the primary project.</summary>
+        /// <summary>The object at the path ("PLC/App/…") of the primary project. Where objects of other
+        /// types share a name, "Name:Type" names the one of that type (its class or an interface).</summary>
         public static IMetaObjectStub Find(string stPath)
         {
             IObjectManager mgr = SystemInstances.ObjectMgr;
@@ -277,7 +280,11 @@ namespace HostRunner
             IMetaObjectStub found = null;
             foreach (string name in stPath.Split('/'))
             {
-                found = level.Select(g => mgr.GetMetaObjectStub(Project, g)).FirstOrDefault(s => s.Name == name)
+                var stubs = level.Select(g => mgr.GetMetaObjectStub(Project, g)).ToList();
+                int colon = name.LastIndexOf(':');
+                found = stubs.FirstOrDefault(s => s.Name == name)
+                    ?? (colon < 0 ? null : stubs.FirstOrDefault(s => s.Name == name.Substring(0, colon)
+                        && new[] { s.ObjectType }.Concat(s.ObjectType.GetInterfaces()).Any(t => t.Name == name.Substring(colon + 1))))
                     ?? throw new ArgumentException("No object " + stPath);
                 level = found.SubObjectGuids;
             }
@@ -520,10 +527,14 @@ namespace HostRunner
             }
             var calculator = new TraceEditorPositionCalculator();
             var references = new CrossRefCollection();
+            // The host finds the references in an object's searchable texts as full matches of the
+            // name (which carry the text they shadow), in other objects by name.
+            bool bTexts = mo.Object is IObjectWithSearchableText;
             foreach (string[] r in a.Skip(first).Select(r => r.Split(':')))
             {
                 long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), int.Parse(r[1]));
-                references.Add(new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
+                references.Add(bTexts ? new CrossReference(position, short.Parse(r[2]), a[3], first == 5 ? a[4] : string.Empty)
+                    : (ICrossReferenceNode)new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
             }
             bool changed = false;
             foreach (ISupportExternalRefactoring support in Components<ISupportExternalRefactoring>())

@@ -24,6 +24,9 @@ namespace ElreVia.Tests
         private const string AlarmConfigurationFactory = "9648A4D4-B4EA-4911-BF8B-CB330FFEE21B";
         private const string AlarmGroup = "21F4ED1D-EC95-4666-820E-4ABF64D93D6B";
         private const string Alarm = "24DB3D30-991E-4330-9002-3D2815BBA445";
+        private const string AlarmClassFactory = "F479A5CE-C1B3-42c5-8B3A-2248ABFBED0E";
+        private const string DigitalObservation = "6F1D2A40-8C3B-4E57-9A21-3B7C5D0E4F12";
+        private const string RangeObservation = "0B9E6C51-27D4-4A8F-B3E6-91F0A2C7D835";
 
         private static int Project => SystemInstances.Engine.Projects.PrimaryProject.Handle;
 
@@ -42,6 +45,19 @@ namespace ElreVia.Tests
         /// <summary>The alarm group of the configuration (its text list has the same name).</summary>
         private static IAlarmGroupObject Group(string stConfiguration) =>
             Run.Find(stConfiguration).SubObjectGuids.Select(g => SystemInstances.ObjectMgr.GetObjectToRead(Project, g).Object).OfType<IAlarmGroupObject>().Single();
+
+        /// <summary>An alarm of the class Error of the configuration, supervised by an observation of the type with these texts.</summary>
+        private static IAlarm3 NewAlarm(string stConfiguration, string stID, string stObservation, params string[] texts)
+        {
+            var alarm = ComponentManager.Singleton.CreateInstance<IAlarm3>(new Guid(Alarm));
+            alarm.ID = stID;
+            alarm.SetAlarmClass((IAlarmClassObject)Get(stConfiguration + "/Error"));
+            object observation = ComponentManager.Singleton.CreateInstance(new Guid(stObservation));
+            for (int i = 0; i < texts.Length; i++)
+                observation.GetType().GetMethod("SetText").Invoke(observation, new object[] { i, texts[i] });
+            alarm.ObservationType = (IObservationType)observation;
+            return alarm;
+        }
 
         private static string[] Children(string stPath) =>
             Run.Find(stPath).SubObjectGuids.Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(Project, g).Name).ToArray();
@@ -174,6 +190,88 @@ namespace ElreVia.Tests
             Assert.True(support.Perform(new _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs(rename), group.MetaObject, references));
             Assert.Equal("NOT xRun AND bRunning", group.GetAlarm("Stuck").Deactivation);
             Assert.Equal("xRun", group.Deactivation);
+        }
+
+        [Fact]
+        public void BatchModeAddsAnAlarmClass()
+        {
+            string app = NewApplication("PLC11");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("add-object", AlarmClassFactory, app + "/Alarm Configuration", "Critical", "batch");
+            Assert.IsAssignableFrom<IAlarmClassObject>(Get(app + "/Alarm Configuration/Critical"));
+        }
+
+        [Fact]
+        public void DigitalAndRangeAlarmsGenerateTheirConditions()
+        {
+            string app = NewApplication("PLC7");
+            string configuration = app + "/Alarm Configuration";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, configuration, "Drives");
+            IAlarmGroupObject group = Group(configuration);
+            group.AddAlarm(NewAlarm(configuration, "Overheat", DigitalObservation, "bOverheat"));
+            group.AddAlarm(NewAlarm(configuration, "Pressure", RangeObservation, "rPressure", "2", "rMax"));
+
+            string model = LanguageModelManager.GetModel((ILanguageModelProvider)group);
+            Assert.Matches(@"ID_Overheat : \s*IsTrue := \s*\{p \d+\}\(bOverheat\) = \s*\{p \d+\}\(TRUE\);", model);
+            Assert.Matches(@"ID_Pressure : \s*IsTrue := \s*\{p \d+\}\(rPressure\) >= \s*\{p \d+\}\(2\) AND \s*\{p \d+\}\(rPressure\) <= \s*\{p \d+\}\(rMax\);", model);
+            Assert.Contains("gen_ObservationType2.m_expressionEvaluator := gen_exprEvaluator;", model);
+        }
+
+        [Fact]
+        public void AnAlarmProjectIsSavedAndOpenedAgain()
+        {
+            string app = NewApplication("PLC12");
+            string configuration = app + "/Alarm Configuration";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, configuration, "Conveyors");
+            IAlarm3 alarm = NewAlarm(configuration, "Jam", DigitalObservation, "bJam", "FALSE");
+            alarm.AddLatchVariable();
+            alarm.SetLatchVariable(3, "bAck");
+            Group(configuration).AddAlarm(alarm);
+            var error = (IAlarmClassObject)Get(configuration + "/Error");
+            IDisplayOptions options = ComponentManager.Singleton.CreateInstance<IDisplayOptions>(new Guid("74597755-018F-4257-A457-2C597F62CF72"));
+            options.FontName = "Arial";
+            error.SetDisplayOptions(AlarmState.Active, options);
+
+            Run.Run("run-command", "0E1415D3-E28C-46ec-93B1-10A1D470F9DF");
+            Run.Run("open-project", SystemInstances.Engine.Projects.PrimaryProject.Path);
+            var read = (IAlarm3)Group(configuration).GetAlarm("Jam");
+            Assert.Equal(("bAck", "bJam"), (read.GetLatchVariable(3), ((IExpressionObservation)read.ObservationType).Expression));
+            Assert.Equal("Arial", ((IAlarmClassObject)Get(configuration + "/Error")).GetDisplayOptions(AlarmState.Active).FontName);
+        }
+
+        [Fact]
+        public void ADownloadAfterNewLatchVariablesWidensTheDatabaseOnce()
+        {
+            string app = NewApplication("PLC8");
+            string configuration = app + "/Alarm Configuration";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, configuration, "Pumps");
+            IAlarm3 alarm = NewAlarm(configuration, "Leak", DigitalObservation, "bLeak");
+            Group(configuration).AddAlarm(alarm);
+            Run.Run("download", app);
+            alarm.AddLatchVariable();
+            alarm.SetLatchVariable(3, "bAck");
+            Run.Run("download", app);
+            Run.Run("download", app);
+            var device = (OnlineDevice)SystemInstances.OnlineMgr.GetOnlineDevice(Run.Find("PLC8").ObjectGuid);
+            Assert.Equal("6;3", System.Text.Encoding.ASCII.GetString(device.Files["alarms/history/App.AlarmStorage.sqlite.metadata"]));
+        }
+
+        [Fact]
+        public void TheRunnerRenamesInAGroupNamedByItsType()
+        {
+            string app = NewApplication("PLC10");
+            string group = app + "/Alarm Configuration/Valves";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, app + "/Alarm Configuration", "Valves");
+            Group(app + "/Alarm Configuration").Deactivation = "bRun OR bStop";
+            Assert.NotEqual("AlarmGroupObject", Run.Find(group).ObjectType.Name);
+
+            // The group's deactivation (position 2) as the runner names a position: part 0, index 2.
+            Run.Run("refactor", "rename-variable", group + ":IAlarmGroupObject", "bRun", "xRun", "0:2:0");
+            Assert.Equal("xRun OR bStop", ((IAlarmGroupObject)Get(group + ":AlarmGroupObject")).Deactivation);
         }
 
         [Fact]

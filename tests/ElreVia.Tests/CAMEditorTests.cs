@@ -217,11 +217,65 @@ namespace ElreVia.Tests
 
             var viewer = HostVerbs.Compare("LeftCam", "RightCam");
             Assert.True(viewer.Differences.Count() > 3);
-            Assert.Equal(4, viewer.AcceptAll());
+            Assert.Equal(7, viewer.AcceptAll());
             viewer.Finish(true);
 
             Assert.Empty(HostVerbs.Compare("LeftCam", "RightCam").Differences);
             Assert.Equal((3, 360.0, 90.0), (left.NumberOfPoints, left.Dimension.dSlaveEnd, left.GetTappetTrackByID(3).GetTappet(0).X));
+        }
+
+        [Fact]
+        public void OneAcceptTakesChangedAndRemovedSegmentsAndARenumberedTappetTrack()
+        {
+            ICAMObject3 left = AddCam("LeftCam2"), right = AddCam("RightCam2");
+            left.InsertPoint(90, 100, 1, 0, 0);
+            left.InsertPoint(180, 200, 1, 0, 0);
+            left.InsertPoint(270, 300, 1, 0, 0);
+            left.AppendTappetTrack(1);
+            left.GetTappetTrackByID(1).InsertTappet(10);
+            left.GetTappetTrackByID(1).InsertTappet(20);
+            right.InsertPoint(90, 120, 1, 0, 0);
+            right.InsertPoint(270, 280, 1, 0, 0);
+            right.AppendTappetTrack(2);
+            right.GetTappetTrackByID(2).InsertTappet(10);
+            right.GetTappetTrackByID(2).InsertTappet(40);
+
+            var viewer = HostVerbs.Compare("LeftCam2", "RightCam2");
+            viewer.AcceptAll();
+            viewer.Finish(true);
+
+            Assert.Empty(HostVerbs.Compare("LeftCam2", "RightCam2").Differences);
+            Assert.Equal(new[] { 10.0, 40.0 }, new[] { 0, 1 }.Select(i => left.GetTappetTrackByID(2).GetTappet(i).X));
+        }
+
+        [Fact]
+        public void AxisLabelsOfValuesBelowZeroStayBesideTheAxis()
+        {
+            ICAMObject3 cam = AddCam("FallingCam");
+            cam.InsertPoint(240, -300, -1, 0, 0);
+            CAMEditor editor = Open("FallingCam");
+            try
+            {
+                IPrintPainterEx painter = ((IPrintableEx)editor).CreatePrintPainter(0, 0);
+                using (var page = new Bitmap(400, 600))
+                using (Graphics g = Graphics.FromImage(page))
+                {
+                    // The second page is the velocity, which falls below zero.
+                    for (int i = 0; i < 2; i++)
+                    {
+                        g.Clear(Color.White);
+                        painter.PrintPage(new PrintContext(g, new Rectangle(0, 0, 400, 600)), out int _);
+                    }
+                    Func<int, int, bool> dark = (x, y) => page.GetPixel(x, y).GetBrightness() < 0.3;
+                    // The Y axis is the darkest column; its tick marks reach to its left.
+                    int axis = Enumerable.Range(0, 400).OrderByDescending(x => Enumerable.Range(0, 600).Count(y => dark(x, y))).First();
+                    Assert.True(Enumerable.Range(0, 600).Count(y => dark(axis - 2, y)) > 3);
+                }
+            }
+            finally
+            {
+                Frame.Close(editor);
+            }
         }
     }
 }

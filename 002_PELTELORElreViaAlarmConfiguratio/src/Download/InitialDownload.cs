@@ -19,10 +19,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
         {
             _iCountLatchVariables = iCountLatchVariables;
             _iPageSize = iPageSize;
-            _stSubdirectoryOnPlc = stSubdirectory;
         }
-
-        private readonly string _stSubdirectoryOnPlc;
 
         private void CreateDatabase()
         {
@@ -34,18 +31,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
             AlarmStorageUpdaterFactory.Instance.CreateVersionUpdater(_stLocalFilePath).PerformUpdate();
         }
 
-        /// <summary>Sends the new database and its metadata file ("&lt;version&gt;;&lt;latch variables&gt;").</summary>
         public override void Perform(IOnlineDevice3 onlineDevice, IProgressCallback cb)
         {
             CreateDatabase();
             base.Perform(onlineDevice, cb);
-            byte[] metaData = System.Text.Encoding.ASCII.GetBytes(string.Format("{0};{1}", AlarmStorageUpdater.ALARM_STORAGE_FILE_VERSION_CURRENT, _iCountLatchVariables));
-            string stSubdirectory = string.IsNullOrEmpty(_stSubdirectoryOnPlc) ? string.Empty : _stSubdirectoryOnPlc + "/";
-            using (var stream = new MemoryStream(metaData))
-            {
-                IFileDownload download = onlineDevice.CreateFileDownload(stream, stSubdirectory + _stAlarmStorageFileName + ".metadata");
-                download.EndDownload(download.BeginDownload(true, null, null));
-            }
         }
 
         public override FileStream GetFileStream()

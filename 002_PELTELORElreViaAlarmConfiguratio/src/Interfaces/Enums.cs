@@ -21,7 +21,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         Fixed
     }
 
-    /// <summary>The kinds of supervision of an alarm.</summary>
+    /// <summary>The kinds of supervision of an alarm. The code generators name the five expression
+    /// kinds in two ways (the evaluator by the start of their places, the alarm group by their
+    /// observation block), the change kind too: each pair is one kind.</summary>
     public enum ObservationType
     {
         Boolean,
@@ -30,20 +32,20 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         BitString,
         String,
         Change,
-        ValueChange,
         Event,
         meEvent = Event,
-        BoolExpression,
-        SintExpression,
-        IntExpression,
-        DintExpression,
-        RealExpression,
         PLC_Exposion_Property,
         PLC_Exposion_Expression,
         PLC_Visu_Property,
         PLC_Visu_Expression,
         HMI_Alarmserver_Property,
-        HMI_Alarmserver_Expression
+        HMI_Alarmserver_Expression,
+        ValueChange = Change,
+        BoolExpression = Boolean,
+        SintExpression = Numeric,
+        IntExpression = NumericArray,
+        DintExpression = BitString,
+        RealExpression = String
     }
 
     /// <summary>The columns of the alarm table of an alarm group.</summary>

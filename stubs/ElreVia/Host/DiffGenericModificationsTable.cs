@@ -1,6 +1,6 @@
-// Stand-in for the host platform: the accepted differences of one compare. Applying them copies
-// each accepted value from the right node into the object through the left node, then hands each
-// list its accepted insertions and deletions.
+// Stand-in for the host platform: the accepted differences of one compare. Applying them hands each
+// list its accepted insertions and deletions, then copies each accepted value from the right node
+// into the object through the left node.
 using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
@@ -23,14 +23,19 @@ namespace _3S.ElreVia.Host
 
         public bool IsDirty() => _values.Count > 0 || _lists.Count > 0;
 
+        /// <summary>A list is rebuilt from the members read when the compare began, so the lists go first (an
+        /// outer list before the lists in it, as they were accepted); then the values, the innermost first, so
+        /// that a member's value comes after the changes within it (a tappet track's new ID takes its tappets).</summary>
         public void AssignModifications(IObject obj)
         {
-            foreach (IDiffGenericNodePair pair in _values)
-                ((IDiffGenericNodeWithSimpleValue)pair.Left).AssignValue(obj, ((IDiffGenericNodeWithSimpleValue)pair.Right).Value);
             foreach (var group in _lists.GroupBy(m => m.List))
                 group.Key.InsertAndDeleteFromList(obj, group.Where(m => m.Insert).Select(m => m.Member).ToList(), group.Where(m => !m.Insert).Select(m => m.Member).ToList());
+            foreach (IDiffGenericNodePair pair in _values.OrderByDescending(Depth))
+                ((IDiffGenericNodeWithSimpleValue)pair.Left).AssignValue(obj, ((IDiffGenericNodeWithSimpleValue)pair.Right).Value);
             _values.Clear();
             _lists.Clear();
         }
+
+        private static int Depth(IDiffGenericNodePair pair) => pair is DiffGenericNodePair p && p.Parent != null ? 1 + Depth(p.Parent) : 0;
     }
 }

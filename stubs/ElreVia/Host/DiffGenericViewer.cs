@@ -59,7 +59,8 @@ namespace _3S.ElreVia.Host
             return true;
         }
 
-        /// <summary>Accepts every difference that can be, the uppermost first; a pair taken takes its children with it.</summary>
+        /// <summary>Accepts every difference that can be, the uppermost first; a node taken on one side takes its
+        /// children with it, a changed node leaves the differences within it to be taken on their own.</summary>
         public int AcceptAll()
         {
             int n = 0;
@@ -70,7 +71,8 @@ namespace _3S.ElreVia.Host
                 if (pair.IsDifference && Accept(pair))
                 {
                     n++;
-                    continue;
+                    if (pair.Left == null || pair.Right == null)
+                        continue;
                 }
                 for (int i = pair.Children.Count - 1; i >= 0; i--)
                     stack.Push(pair.Children[i]);

@@ -1,9 +1,10 @@
 // Stand-in for the host platform: the host's storage of objects, as XML. An object is written as
 // its [TypeGuid] and, under each [DefaultSerialization] key, the value of that field (or property
 // whose key no field has): text for
-// strings, numbers, enums and guids; <Item> elements for arrays and generic lists; a nested object
-// for the rest (with <Item> elements after its fields where it is a list); a generic dictionary as
-// <Item> elements, each with a <Key> and a <Value>.
+// strings, numbers, enums and guids; <Item> elements for arrays and lists; a nested object
+// for the rest (with <Item> elements after its fields where it is a list); a dictionary as
+// <Item> elements, each with a <Key> and a <Value>. In a list or dictionary that names no item type
+// (ArrayList, Hashtable) an item that has no TypeGuid names its class.
 // Reading creates the object through the component manager and fills the fields it finds.
 using System;
 using System.Collections.Generic;
@@ -40,15 +41,18 @@ namespace _3S.ElreVia.Host
         }
 
         /// <summary>Fills the stored fields of the object from the element's Field children; a
-        /// field that the element does not name keeps its value, a key the object lacks throws.</summary>
+        /// field that the element does not name keeps its value, a key the object lacks throws. Fields
+        /// stored under the same key take the values of that key in order.</summary>
         public static void ReadFields(XElement element, object obj)
         {
-            var fields = StoredFields(obj.GetType()).ToDictionary(f => f.Key, f => f.Value);
+            var fields = StoredFields(obj.GetType()).ToLookup(f => f.Key, f => f.Value);
             var properties = StoredProperties(obj.GetType()).ToDictionary(f => f.Key, f => f.Value);
+            var read = new Dictionary<string, int>();
             foreach (XElement fieldElement in element.Elements("Field"))
             {
                 string key = (string)fieldElement.Attribute("Key");
-                if (fields.TryGetValue(key, out FieldInfo field))
+                read[key] = read.TryGetValue(key, out int n) ? n + 1 : 0;
+                if (fields[key].ElementAtOrDefault(Math.Min(read[key], fields[key].Count() - 1)) is FieldInfo field)
                     field.SetValue(obj, ReadValue(fieldElement, field.FieldType));
                 else if (properties.TryGetValue(key, out PropertyInfo property))
                     property.SetValue(obj, ReadValue(fieldElement, property.PropertyType));
@@ -84,10 +88,10 @@ namespace _3S.ElreVia.Host
                 target.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
             else if (IsDictionary(value.GetType()))
                 foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)value)
-                    target.Add(new XElement("Item", Write("Key", entry.Key), Write("Value", entry.Value)));
+                    target.Add(new XElement("Item", WriteItem("Key", entry.Key, value), WriteItem("Value", entry.Value, value)));
             else if (value is Array || IsList(value.GetType()))
                 foreach (object item in (System.Collections.IEnumerable)value)
-                    target.Add(Write("Item", item));
+                    target.Add(WriteItem("Item", item, value));
             else
             {
                 Guid typeGuid = TypeGuidAttribute.FromObject(value)?.Guid ?? throw new ArgumentException(value.GetType() + " has no TypeGuid and cannot be stored");
@@ -110,16 +114,29 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        /// <summary>A generic list is stored as an array is: its items in order.</summary>
-        private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+        /// <summary>An item of an untyped list or dictionary that has no TypeGuid names its class.</summary>
+        private static XElement WriteItem(string stElementName, object item, object collection)
+        {
+            XElement element = Write(stElementName, item);
+            if (!collection.GetType().IsGenericType && !(collection is Array) && element.Attribute("Type") == null && item != null)
+                element.SetAttributeValue("Class", item.GetType().Assembly == typeof(object).Assembly ? item.GetType().FullName : item.GetType().FullName + ", " + item.GetType().Assembly.GetName().Name);
+            return element;
+        }
 
-        /// <summary>A generic dictionary is stored as its entries in order, each an Item with a Key and a Value.</summary>
-        private static bool IsDictionary(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>);
+        /// <summary>A list is stored as an array is: its items in order.</summary>
+        private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type == typeof(System.Collections.ArrayList);
+
+        /// <summary>A dictionary is stored as its entries in order, each an Item with a Key and a Value.</summary>
+        private static bool IsDictionary(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>) || type == typeof(System.Collections.Hashtable);
+
+        private static Type ItemType(Type type, int iArgument) => type.IsGenericType ? type.GetGenericArguments()[iArgument] : typeof(object);
 
         private static object ReadValue(XElement source, Type type)
         {
             if ((bool?)source.Attribute("Null") == true)
                 return null;
+            if (source.Attribute("Class") != null)
+                type = Type.GetType((string)source.Attribute("Class"), true);
             if (type == typeof(string))
                 return source.Value;
             if (type == typeof(Guid))
@@ -132,14 +149,14 @@ namespace _3S.ElreVia.Host
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(type);
                 foreach (XElement item in source.Elements("Item"))
-                    list.Add(ReadValue(item, type.GetGenericArguments()[0]));
+                    list.Add(ReadValue(item, ItemType(type, 0)));
                 return list;
             }
             if (IsDictionary(type))
             {
                 var dictionary = (System.Collections.IDictionary)Activator.CreateInstance(type);
                 foreach (XElement item in source.Elements("Item"))
-                    dictionary.Add(ReadValue(item.Element("Key"), type.GetGenericArguments()[0]), ReadValue(item.Element("Value"), type.GetGenericArguments()[1]));
+                    dictionary.Add(ReadValue(item.Element("Key"), ItemType(type, 0)), ReadValue(item.Element("Value"), ItemType(type, 1)));
                 return dictionary;
             }
             if (type.IsArray)

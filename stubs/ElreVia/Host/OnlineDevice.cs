@@ -139,6 +139,7 @@ namespace _3S.ElreVia.Host
                     var buffer = new MemoryStream();
                     _stream.CopyTo(buffer);
                     _device.Files[_path] = buffer.ToArray();
+                    ControllerAlarmManager.FileWritten(_device.Files, _path);
                     int slash = _path.LastIndexOf('/');
                     if (slash > 0)
                         new DirectoryFunctionService(_device).CreateDirectory(_path.Substring(0, slash));

@@ -85,9 +85,11 @@ namespace _3S.ElreVia._PlotLib
             AxisSystemConfigClass c = axis.Config;
             Func<PointF, PointF> toPixel = v => axis.ToPixel(v, r);
             var font = c.fDescriptionXFont ?? Font;
-            DrawTicks(g, c.psubX, axis.X0, axis.X1, true, r, toPixel, c.tcConverterX, font);
-            DrawTicks(g, c.psubY, axis.Y0, axis.Y1, false, r, toPixel, c.tcConverterY, font);
-            float yAxis = toPixel(new PointF(0, (float)Math.Min(Math.Max(0, axis.Y0), axis.Y1))).Y;
+            // The X axis lies at the value 0 of Y (or the nearest edge), the Y axis at the first X.
+            float yAt = (float)Math.Min(Math.Max(0, axis.Y0), axis.Y1);
+            DrawTicks(g, c.psubX, axis.X0, axis.X1, true, r, toPixel, c.tcConverterX, font, yAt);
+            DrawTicks(g, c.psubY, axis.Y0, axis.Y1, false, r, toPixel, c.tcConverterY, font, (float)axis.X0);
+            float yAxis = toPixel(new PointF(0, yAt)).Y;
             g.DrawLine(c.pPen ?? Pens.Black, r.Left, yAxis, r.Right, yAxis);
             g.DrawLine(c.pPen ?? Pens.Black, r.Left, r.Top, r.Left, r.Bottom);
             if (!string.IsNullOrEmpty(c.stDescriptionXText))
@@ -108,7 +110,7 @@ namespace _3S.ElreVia._PlotLib
         }
 
         private static void DrawTicks(Graphics g, SubDivisionConfigClass[] subs, double v0, double v1, bool bX, Rectangle r,
-            Func<PointF, PointF> toPixel, PlotLibTypeConverter converter, Font font)
+            Func<PointF, PointF> toPixel, PlotLibTypeConverter converter, Font font, float fAxisAt)
         {
             foreach (SubDivisionConfigClass sub in subs ?? new SubDivisionConfigClass[0])
             {
@@ -117,7 +119,7 @@ namespace _3S.ElreVia._PlotLib
                     continue;
                 for (double v = Math.Ceiling(v0 / step) * step; v <= v1 + step * 1e-9; v += step)
                 {
-                    PointF p = bX ? toPixel(new PointF((float)v, (float)Math.Min(Math.Max(0, v0), v1))) : toPixel(new PointF((float)v0, (float)v));
+                    PointF p = bX ? toPixel(new PointF((float)v, fAxisAt)) : toPixel(new PointF(fAxisAt, (float)v));
                     if (sub.bGrid && sub.pGridPen != null)
                     {
                         if (bX)
