@@ -532,7 +532,7 @@ namespace HostRunner
             bool bTexts = mo.Object is IObjectWithSearchableText;
             foreach (string[] r in a.Skip(first).Select(r => r.Split(':')))
             {
-                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), int.Parse(r[1]));
+                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), unchecked((int)long.Parse(r[1])));
                 references.Add(bTexts ? new CrossReference(position, short.Parse(r[2]), a[3], first == 5 ? a[4] : string.Empty)
                     : (ICrossReferenceNode)new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
             }
