@@ -41,6 +41,14 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 035's device support uses: the drives that take option modules (with a user
+        // program, or a host without one), the option module's application (MCi) and its motion
+        // task, and a PLCopen application.
+        Tostandard = DriveUserProgram,
+        Toboot = NonProgammableHost,
+        Toapplication = NextGenApplicationsModule,
+        MotionTask = NextGenApplicationsModule,
+        PLCopen = 17,
     }
 
     /// <summary>

@@ -83,6 +83,17 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         }
 
         /// <summary>
+        /// Removes every handler of the object's event that keeps its handlers in a field of the
+        /// event's name (a field-like event), e.g. an online device's "AfterDeviceLogin" (035).
+        /// </summary>
+        public static void RemoveEventHandlersEx(this object obj, string eventName)
+        {
+            FieldInfo field = obj.GetFieldInfo(eventName);
+            if (field != null && typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(obj, null);
+        }
+
+        /// <summary>
         /// The value at the dotted path of fields or properties ("Item.Text"); false when a step is
         /// missing or null, or the value is no T.
         /// </summary>

@@ -5,7 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceUpdate
 	using _3S.ElreVia.Core.Components;
 	using _3S.ElreVia.Core.Device;
 	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.SystemInstances;
+	using static _3S.ElreVia.Core.SystemInstances;
 	using _3S.ElreVia.DeviceObject;
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
     using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots;

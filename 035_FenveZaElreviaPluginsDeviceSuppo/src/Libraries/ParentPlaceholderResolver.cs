@@ -9,7 +9,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.Libraries
 	using _3S.ElreVia.Core.Device;
 	using _3S.ElreVia.Core.LanguageModel;
 	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.SystemInstances;
+	using static _3S.ElreVia.Core.SystemInstances;
 	using _3S.ElreVia.Core.TargetSettings;
 	using _3S.ElreVia.DeviceObject;
 	using _3S.ElreVia.LibManObject;

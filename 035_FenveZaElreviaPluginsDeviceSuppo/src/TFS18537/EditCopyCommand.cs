@@ -7,12 +7,13 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.TFS18537
 	using _3S.ElreVia.Core.Commands;
 	using _3S.ElreVia.Core.Components;
 	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.SystemInstances;
+	using static _3S.ElreVia.Core.SystemInstances;
 	using _3S.ElreVia.DeviceObject;
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 	using FenveZa.MachineControlStudio.Common.Guids;
 	using FenveZa.MachineControlStudio.Common.Helpers;
 	using MachineControlStudio.Common;
+	using Identifiers = FenveZa.MachineControlStudio.Common.Identifiers;
 
 	#region Intercepted EditCut, EditCopy, EditDelete commands in support of TFS#18537
 

@@ -14,5 +14,8 @@ namespace _3S.ElreVia.DeviceObject
         public int ProjectHandle { get; }
 
         public Guid ObjectGuid { get; }
+
+        /// <summary>The device's identification (after an update: the new one).</summary>
+        public _3S.ElreVia.Core.Device.IDeviceIdentification DeviceIdentification { get; set; }
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDriverInfo
     {
+        IRequiredLibsList RequiredLibs { get; }
     }
 }

@@ -110,7 +110,7 @@ namespace _3S.ElreVia.Host
 
             public int ConnectorId => 0;
 
-            public IEnumerable<IAdapter> Adapters => Enumerable.Empty<IAdapter>();
+            public IList<IAdapter> Adapters => new IAdapter[0];
 
             public IParameterSet HostParameterSet { get; }
 

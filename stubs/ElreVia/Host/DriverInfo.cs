@@ -12,5 +12,7 @@ namespace _3S.ElreVia.Host
         }
 
         public Guid IoApplication { get; }
+
+        public IRequiredLibsList RequiredLibs { get; } = new RequiredLibsList();
     }
 }

@@ -31,6 +31,11 @@ namespace _3S.ElreVia.Host
 
         public void Disconnect() => IsConnected = false;
 
+        // The stand-in keeps no device cache: each device is looked up when it is asked for.
+        public void ClearDeviceCache()
+        {
+        }
+
         public IAsyncResult BeginResolveBlockDriverAddress(_3S.ElreVia.Core.Online.GwClient.BlockDriverType blockDriver, byte byBlockDriverFlags, byte byAddressBitLength, byte[] byAddress,
             EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state) =>
             throw new NotSupportedException("No gateway runs behind the stand-in's gateway " + Name + ".");

@@ -31,6 +31,10 @@ namespace _3S.ElreVia.Host
             return items.ToArray();
         }
 
+        public void Remove(ILibManItem item) => _libraries.Remove(item.Name);
+
+        public System.Collections.IEnumerator GetEnumerator() => GetAllLibraries(false).GetEnumerator();
+
         public override object Clone()
         {
             var clone = (LibManObject)base.Clone();

@@ -28,6 +28,13 @@ namespace _3S.ElreVia.Host
                 return s_installed.FirstOrDefault(l => string.Equals(l.Title, stName, StringComparison.OrdinalIgnoreCase) || string.Equals(l.DisplayName, stName, StringComparison.OrdinalIgnoreCase));
         }
 
+        public IManagedLibrary FindLibrary(string stName, out string stReason)
+        {
+            IManagedLibrary library = FindLibrary(stName);
+            stReason = library == null ? "The library " + stName + " is not installed." : null;
+            return library;
+        }
+
         /// <summary>Installs the library "Title, Version (Company)" (replacing the one of that title) with its project information.</summary>
         public void Install(string stDisplayName, IDictionary<string, string> projectInfo)
         {

@@ -144,7 +144,7 @@ namespace _3S.ElreVia.Host
             (SystemInstances.EngineOrNull?.Frame as Frame)?.ObjectChanged(meta, data);
             if (bModified)
             {
-                ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid));
+                ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(meta.ProjectHandle, meta.ObjectGuid, data));
                 Project(meta.ProjectHandle).Structure.Raise(new PSChange(PSChangeAction.Modify, meta));
                 IObject before = meta.Before;
                 List<IObjectProperty> propertiesBefore = meta.PropertiesBefore;

@@ -35,6 +35,8 @@ namespace _3S.ElreVia.Host
 
         public void SharedDisconnect(object user) => _users.Remove(user);
 
+        public void Disconnect() => _users.Clear();
+
         public IFileUpload CreateFileUpload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));
 
         public IFileDownload CreateFileDownload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));

@@ -3,8 +3,10 @@ using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.LibManObject
 {
-    public interface ILibManObject : IObject
+    public interface ILibManObject : IObject, System.Collections.IEnumerable
     {
+        void Remove(ILibManItem item);
+
         int Count { get; }
 
         ILibManItem this[int nIndex] { get; }

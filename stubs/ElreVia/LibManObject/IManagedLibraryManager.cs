@@ -8,5 +8,8 @@ namespace _3S.ElreVia.LibManObject
 
         /// <summary>The installed library of the name; null when none is installed.</summary>
         IManagedLibrary FindLibrary(string stName);
+
+        /// <summary>The installed library of the name; else null, and why.</summary>
+        IManagedLibrary FindLibrary(string stName, out string stReason);
     }
 }

@@ -2,7 +2,6 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
 {
     using FenveZa.Elrevia.Plugins.DeviceSupport.Properties;
     using FenveZa.MachineControlStudio.Common.Helpers;
-    using FenveZa.MachineControlStudio.Common.Interfaces.MachineControlStudio;
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;

@@ -5,5 +5,9 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>The compiler version the primary project builds with.</summary>
         System.Version CompilerVersionToUse();
+
+        System.Version[] AvailableCompilerVersions { get; }
+
+        void SetCompilerVersion(System.Version version);
     }
 }

@@ -5,11 +5,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompilerVersionManager7 : ICompilerVersionManager6
     {
-        Version[] AvailableCompilerVersions { get; }
-
         Version CompilerVersionToUse(int nProjectHandle);
-
-        void SetCompilerVersion(Version version);
 
         void ClearLanguageModel();
     }

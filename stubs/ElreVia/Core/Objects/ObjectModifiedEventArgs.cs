@@ -8,6 +8,14 @@ namespace _3S.ElreVia.Core.Objects
         public ObjectModifiedEventArgs(int nProjectHandle, Guid objectGuid) : base(nProjectHandle, objectGuid)
         {
         }
+
+        public ObjectModifiedEventArgs(int nProjectHandle, Guid objectGuid, object editor) : base(nProjectHandle, objectGuid)
+        {
+            Editor = editor;
+        }
+
+        /// <summary>Who stored the change (the data given to SetObject).</summary>
+        public object Editor { get; }
     }
 
     public delegate void ObjectModifiedEventHandler(object sender, ObjectModifiedEventArgs e);

@@ -19,5 +19,8 @@ namespace _3S.ElreVia.Core.Online
         void Connect();
 
         void Disconnect();
+
+        /// <summary>Forgets the devices the gateway has found, so that they are looked up again.</summary>
+        void ClearDeviceCache();
     }
 }

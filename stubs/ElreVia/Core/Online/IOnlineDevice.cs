@@ -5,6 +5,8 @@ namespace _3S.ElreVia.Core.Online
     {
         bool IsConnected { get; }
 
+        void Disconnect();
+
         event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
         event AfterDeviceLogoutEventHandler AfterDeviceLogout;

@@ -31,6 +31,8 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The gateways the user has configured.</summary>
         IGateway[] GetGateways();
 
+        IGateway GetGateway(Guid gatewayGuid);
+
         /// <summary>A connection to the device at the address behind the gateway of the name.</summary>
         IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
 

@@ -34,5 +34,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>The open views that the factory of the guid created.</summary>
         IView[] GetViews(Guid factoryGuid);
+
+        /// <summary>Every open view.</summary>
+        IView[] GetViews();
     }
 }

@@ -12,5 +12,11 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// The interface of a drive's own connector (016's drive properties page).
         /// </summary>
         public const string DriveConnectorInterface = "FenveZa.Drive";
+
+        /// <summary>
+        /// The interface of a drive's connector that takes option modules in its slots (one adapter
+        /// a slot; 035's device-update filter).
+        /// </summary>
+        public const string OptionModuleConnectorInterface = "FenveZa.OptionModule";
     }
 }

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: one version of the DeviceObject interface.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IDeviceObject10 : IDeviceObject5
+    {
+        IDriverInfo DriverInfo { get; }
+    }
+}

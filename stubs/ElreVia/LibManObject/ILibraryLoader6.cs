@@ -1,0 +1,13 @@
+// Stand-in for the host platform: the library loader: unloads a system library (or a placeholder's)
+// from the library manager of an application.
+using System;
+
+namespace _3S.ElreVia.LibManObject
+{
+    public interface ILibraryLoader6
+    {
+        void UnloadSystemLibrary(string stLibrary, int nProjectHandle, Guid applicationGuid);
+
+        void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid applicationGuid, Guid placeholderResolutionGuid);
+    }
+}
