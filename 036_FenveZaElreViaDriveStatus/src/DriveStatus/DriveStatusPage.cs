@@ -13,7 +13,7 @@ namespace DriveStatus
     /// Connector editor page that hosts the WPF drive status view inside Windows Forms through an
     /// ElementHost.
     /// </summary>
-    public class DriveStatusPage: UserControl, IConnectorEditor
+    public class DriveStatusPage: UserControl, IConnectorEditor, IBaseDeviceEditor, IEditorPage
     {
         private System.Windows.Forms.Integration.ElementHost _eh;
 

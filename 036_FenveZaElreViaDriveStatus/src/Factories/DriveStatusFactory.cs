@@ -1,7 +1,6 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.ElreVia.DCP.Interface;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;

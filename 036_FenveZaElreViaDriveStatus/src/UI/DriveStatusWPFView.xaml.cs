@@ -6,7 +6,7 @@ using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.SystemInstances;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.ElreVia.Comms;
 using FenveZa.ElreVia.DriveStatus.Status;

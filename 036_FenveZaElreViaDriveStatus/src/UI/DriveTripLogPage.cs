@@ -13,7 +13,7 @@ namespace FenveZa.ElreVia.DriveStatus.UI
     /// Connector editor page hosting the WPF trip log view; HasOnlineMode marks it as a page that
     /// works while online.
     /// </summary>
-    public class DriveTripLogPage : UserControl, IConnectorEditor, IEditorPageAppearance2
+    public class DriveTripLogPage : UserControl, IConnectorEditor, IBaseDeviceEditor, IEditorPage, IEditorPageAppearance2
     {
         private System.Windows.Forms.Integration.ElementHost _eh;
         
@@ -108,6 +108,15 @@ namespace FenveZa.ElreVia.DriveStatus.UI
         public bool HasOnlineMode
         {
             get { return true; }
+        }
+
+        // The page only shows the drive's trips and its buttons act on the drive: nothing is locked
+        // while online.
+        public System.Collections.Generic.IList<Control> OnlineModeExcludeList => new Control[0];
+
+        public bool IsOnline
+        {
+            set { }
         }
 
         protected override void Dispose(bool disposing)

@@ -8,7 +8,7 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.SystemInstances;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.ElreVia.Comms;
 using FenveZa.ElreVia.Comms.Trips;

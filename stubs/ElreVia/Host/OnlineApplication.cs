@@ -29,6 +29,14 @@ namespace _3S.ElreVia.Host
 
         public bool IsLoggedIn { get; internal set; }
 
+        public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+        internal void RaiseLogin(OnlineEventArgs e) => AfterApplicationLogin?.Invoke(this, e);
+
+        internal void RaiseLogout(OnlineEventArgs e) => AfterApplicationLogout?.Invoke(this, e);
+
         public IOnlineDevice OnlineDevice { get; }
 
         /// <summary>Writes what a download of the application sends: for an application with compile

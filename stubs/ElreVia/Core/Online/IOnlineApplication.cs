@@ -5,6 +5,10 @@ namespace _3S.ElreVia.Core.Online
     {
         bool IsLoggedIn { get; }
 
+        event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
         ApplicationState ApplicationState { get; }
 
         /// <summary>Writes the prepared value of each watch to the application's variable.</summary>

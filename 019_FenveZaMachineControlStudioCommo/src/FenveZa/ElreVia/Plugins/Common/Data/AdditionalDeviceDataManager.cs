@@ -59,5 +59,22 @@ namespace FenveZa.ElreVia.Plugins.Common.Data
                 ? files.FirstOrDefault(f => f.FileId == fileId)?.Path
                 : null;
         }
+
+        /// <summary>
+        /// Gets a data file of a device as XML, or null when the device has no such file.
+        /// </summary>
+        public static XDocument GetXDocument(string deviceId, string fileId)
+        {
+            string path = GetFilePath(deviceId, fileId);
+            return path != null && File.Exists(path) ? XDocument.Load(path) : null;
+        }
+
+        /// <summary>
+        /// Gets the first element of the name in a data file, or null when it has none.
+        /// </summary>
+        public static XElement GetElement(XDocument document, string name)
+        {
+            return document.Descendants(name).FirstOrDefault();
+        }
     }
 }

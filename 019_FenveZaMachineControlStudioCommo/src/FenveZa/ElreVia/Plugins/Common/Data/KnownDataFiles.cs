@@ -9,5 +9,10 @@ namespace FenveZa.ElreVia.Plugins.Common.Data
         /// The trip captions of a device.
         /// </summary>
         public const string TripData = "Trips";
+
+        /// <summary>
+        /// The status parameters of a drive that its status page monitors (036).
+        /// </summary>
+        public const string StatusParameterData = "StatusParameters";
     }
 }
