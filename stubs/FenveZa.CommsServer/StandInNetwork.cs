@@ -3,7 +3,7 @@
 // Network.xml beside the program), read again at each request:
 //   <Network>
 //     <Device Address="127.0.0.2" Name="Coupler" Kind="CANopen" Product="IO coupler" Profile="401" Modules="1A 2B" />
-//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" />
+//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" Firmware="01.02.03.04" />
 //   </Network>
 // Every device is reached over Ethernet at a loopback address; one at any other address is not there.
 // Nothing is sent: a device answers from its entry.
@@ -44,6 +44,7 @@ namespace FenveZa.CommsServer
                     .Select(m => uint.Parse(m, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToArray();
                 ProductId = (int?)e.Attribute("ProductId") ?? 0;
                 DerivativeId = (int?)e.Attribute("DerivativeId") ?? 0;
+                Firmware = (string)e.Attribute("Firmware") ?? "00.00.00.00";
             }
 
             public Protocol Protocol { get; } = Protocol.EthernetProtocol();
@@ -65,6 +66,9 @@ namespace FenveZa.CommsServer
             public int ProductId { get; }
 
             public int DerivativeId { get; }
+
+            /// <summary>The firmware version the device reports, "aa.bb.cc.dd".</summary>
+            public string Firmware { get; }
         }
     }
 }

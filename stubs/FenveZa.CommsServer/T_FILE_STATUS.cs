@@ -4,5 +4,6 @@ namespace FenveZa.CommsServer
     public enum T_FILE_STATUS
     {
         FILE_SUCCESSFUL,
+        FILE_OK = FILE_SUCCESSFUL,
     }
 }

@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_IDENTIFY_ATTRIBUTE
     {
         PRODUCT_STRING,
+        /// <summary>The versions of the device's parts, "key=value;…" (the firmware: "fw=V01.02.03.04").</summary>
+        IA_PROD_VERSION_SUMMARY,
     }
 }

@@ -6,6 +6,8 @@ namespace FenveZa.CommsServer
         OK,
         CS_SUCCESS = OK,
         Success = OK,
+        RSP_OK = OK,
         CS_TIMED_OUT,
+        RSP_TIMEOUT = CS_TIMED_OUT,
     }
 }

@@ -6,5 +6,6 @@ namespace FenveZa.CommsServer
         OK,
         CS_SUCCESS = OK,
         Started = OK,
+        STATUS_OK = OK,
     }
 }

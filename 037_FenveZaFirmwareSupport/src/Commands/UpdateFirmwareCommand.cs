@@ -8,7 +8,6 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.FirmwareSupport.Exceptions;
 using FenveZa.FirmwareSupport.Info;
 using FenveZa.FirmwareSupport.Utils;
 using FenveZa.FirmwareSupport.Windows;
@@ -183,7 +182,7 @@ namespace FenveZa.FirmwareSupport.Commands
                     XmlDocument myXmlDoc = null;
                     // The document is passed by reference and filled in by the interpreter; only
                     // the returned element is used here.
-                    XmlElement myDataElement = Interpreter.GetCustomDeviceDataElement(SelectedDeviceObject, ref myXmlDoc);
+                    XmlElement myDataElement = Interpreter.GetCustomDeviceDataElement(SelectedDeviceObject, out myXmlDoc);
 
                     if (myDataElement != null)
                     {

@@ -1,0 +1,67 @@
+// Stand-in for the maker's comms server library: a comms user whose requests run in the background
+// and report their end through Response. The devices are those of the network stand-in
+// (StandInNetwork); a file written to one is kept by StandInDeviceFiles; nothing is sent anywhere.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace FenveZa.CommsServer
+{
+    public delegate void CommsUserResponseEventHandler(ASynchronousCommsUser sender, object data, T_RESPONSE_STATUS status);
+
+    public class ASynchronousCommsUser : IDisposable
+    {
+        private const int BlockSize = 4096;
+
+        private static CommunicationsTimeouts _timeouts = new CommunicationsTimeouts();
+
+        private Protocol _protocol;
+
+        public static CommunicationsTimeouts Timeouts() => _timeouts;
+
+        public static void SetTimeouts(CommunicationsTimeouts timeouts) => _timeouts = timeouts;
+
+        public event CommsUserResponseEventHandler Response;
+
+        public event EventHandler<FileTransferProgressChangedEventArgs> FileTransferProgressChanged;
+
+        /// <summary>Starts the comms user on the protocol.</summary>
+        public T_STATUS Go(Protocol protocol)
+        {
+            _protocol = protocol;
+            return T_STATUS.Started;
+        }
+
+        /// <summary>
+        /// Starts writing the file to the device at the address, block by block; Response gives the
+        /// end (a timeout where no device answers). The file must exist on this machine.
+        /// </summary>
+        public T_STATUS FileWriteDisk(CommsAddress address, FileWriteDiskMessageRequest request)
+        {
+            byte[] data = File.ReadAllBytes(request.SourceFile);
+            new Thread(() =>
+            {
+                if (StandInNetwork.Find(_protocol, address) == null)
+                {
+                    Response?.Invoke(this, null, T_RESPONSE_STATUS.CS_TIMED_OUT);
+                    return;
+                }
+                for (int sent = 0; sent < data.Length; sent += BlockSize)
+                    FileTransferProgressChanged?.Invoke(this, new FileTransferProgressChangedEventArgs(sent * 100 / data.Length));
+                StandInDeviceFiles.Write(address, request.TargetPath, data);
+                FileTransferProgressChanged?.Invoke(this, new FileTransferProgressChangedEventArgs(100));
+                Response?.Invoke(this, new FileWriteDiskMessageResponse { Status = T_FILE_STATUS.FILE_OK }, T_RESPONSE_STATUS.RSP_OK);
+            }) { IsBackground = true }.Start();
+            return T_STATUS.Started;
+        }
+
+        public void Stop()
+        {
+            _protocol = null;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

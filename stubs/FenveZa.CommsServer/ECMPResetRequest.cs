@@ -1,0 +1,13 @@
+// Stand-in for the maker's comms server library: asks a device to reset, in one of its ways.
+namespace FenveZa.CommsServer
+{
+    public class ECMPResetRequest
+    {
+        public ECMPResetRequest(ResetType resetType)
+        {
+            ResetType = resetType;
+        }
+
+        public ResetType ResetType { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the maker's comms server library: how a device resets (the number a request carries).
+namespace FenveZa.CommsServer
+{
+    public enum ResetType
+    {
+        Normal = 0,
+        Hardware = 1,
+    }
+}
