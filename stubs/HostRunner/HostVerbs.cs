@@ -11,6 +11,7 @@
 //                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
+//   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -75,6 +76,7 @@ namespace HostRunner
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);

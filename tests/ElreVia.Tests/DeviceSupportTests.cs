@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using System.Xml.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Host;
+using FenveZa.CommsServer;
+using FenveZa.ElreVia.DriveStatus.Status;
+using FenveZa.FirmwareSupport.Actions;
+using FenveZa.FirmwareSupport.Utils;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>
+    /// Parts 035 (device support glue), 036 (drive status pages) and 037 (firmware update), reached
+    /// as the host reaches them: through the component manager, the command manager and the
+    /// network stand-in.
+    /// </summary>
+    [Collection("Host")]
+    public class DeviceSupportTests : IDisposable
+    {
+        private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "DeviceSupport" + Guid.NewGuid().ToString("N"));
+
+        // A drive whose custom data describes its firmware update, with the connector of the drive pages.
+        private const string Drive = @"<DeviceDescription><Device>
+  <DeviceIdentification Type=""4096"" Id=""1060 0101"" Version=""1.0.0.0"" />
+  <DeviceInfo Name=""Drive 101"" Vendor=""FenveZa""><Custom><CTData>
+    <CTDeviceIdentification><Product>101</Product><Type>Drive</Type></CTDeviceIdentification>
+    <Firmware supportUpgrading=""true"">
+      <action name=""updatefirmware"">
+        <action name=""transfer"" value=""/fw/image.bin"" />
+        <action name=""reset"" value=""1"" />
+        <action name=""checkfirmwareversion"" />
+      </action>
+    </Firmware>
+  </CTData></Custom></DeviceInfo>
+  <Connector ModuleType=""4096"" Interface=""FenveZa.Drive"" Role=""Parent"" ConnectorId=""1"" />
+</Device></DeviceDescription>";
+
+        public DeviceSupportTests()
+        {
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(Path.Combine(_folder, "network.xml"),
+                @"<Network><Device Address=""127.0.0.3"" Name=""Drive"" Kind=""Drive"" Firmware=""01.02.03.04"" /></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(_folder, "network.xml"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            Directory.Delete(_folder, true);
+        }
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private IDeviceObject NewDrive()
+        {
+            string file = Path.Combine(_folder, "drive.devdesc.xml");
+            File.WriteAllText(file, Drive);
+            Run("new-project", "DeviceSupport" + Guid.NewGuid().ToString("N"));
+            Run("import-device-description", "-", file);
+            Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0101", "1.0.0.0");
+            Run("add-object", DeviceFactory, "-", "Slice", "68", "0200 0007", "2.0.0.0");
+            return Device("Drive");
+        }
+
+        private static IDeviceObject Device(string path) =>
+            (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid).Object;
+
+        [Fact]
+        public void DeviceCategoriesHangBelowTheirGroups()
+        {
+            var categories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCategory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCategory>(g))
+                .Where(c => c.GetType().Assembly.GetName().Name == "FenveZa.Elrevia.Plugins.DeviceSupport").ToList();
+            Guid parentOf(int category) => categories.Single(c => c.Category == category).ParentDeviceCategory;
+
+            IDeviceCategory plcOpen = categories.Single(c => c.Name == "PLCopen Devices");
+            Assert.Equal(new[] { "Drive Axes", "Encoder Axes", "Virtual Axes", "Remote Axes", "Remote Axis Controller" },
+                Enumerable.Range(45000, 5).Select(n => categories.Single(c => c.Category == n).Name));
+            Assert.All(Enumerable.Range(45000, 5), n => Assert.Equal(new Guid("{7D50B4B6-6E54-4F9C-B148-B1AB25A288C7}"), parentOf(n)));
+            Assert.All(Enumerable.Range(42004, 4), n => Assert.Equal(new Guid("{03FD2C98-4531-403D-A9EC-FA3A7745388D}"), parentOf(n)));
+            Assert.Equal(new Guid("{8C798324-0957-4AFD-8DD6-8D2D0752322D}"), categories.Single(c => c.GetType().Name == "FieldbusRTMoEDeviceCategory").ParentDeviceCategory);
+            Assert.Equal("Option Modules", categories.Single(c => c.Category == 42001).Name);
+            // The icons come from the part's resources; a category's large icon is its small one.
+            Assert.Same(plcOpen.SmallIcon.GetType(), plcOpen.LargeIcon.GetType());
+            Assert.All(categories.Where(c => c.Category != 44000), c => Assert.NotNull(c.SmallIcon));
+        }
+
+        [Fact]
+        public void UpdateCatalogueHidesNothingWhenAddingOrOfferingTheSameDevice()
+        {
+            NewDrive();
+            Run("add-object", DeviceFactory, "-", "Old", "4096", "1060 0001", "1.0.0.0");
+            IDeviceObject drive = Device("Old");
+            var check = ComponentManager.Singleton.CreateInstance<IDeviceCatalogueFactory>(new Guid("{A2B749BA-501F-443F-B06F-670177C22ACA}"));
+            // A newer version of the drive, from the installed descriptions.
+            IDeviceDescription same = DeviceRepository.Instance.GetAllDevices().Single(d => d.DeviceIdentification.Id == "1060 0001" && d.DeviceIdentification.Version == "1.2.0.0");
+
+            Assert.False(check.Match(null, same, null, out bool hiddenWhenAdding));
+            Assert.False(hiddenWhenAdding);
+            Assert.False(check.Match(drive.MetaObject, same, null, out bool hiddenWhenSame));
+            Assert.False(hiddenWhenSame);
+        }
+
+        [Fact]
+        public void DrivePagesAreOfferedForTheDriveConnectorOnly()
+        {
+            IDeviceObject drive = NewDrive();
+            IDeviceObject slice = Device("Slice");
+            foreach (string factory in new[] { "{58AC09D3-77AA-45A6-A446-C1741C7F9BCC}", "{6C6F539F-AB28-4FD8-AD70-66DF1BC4E748}" })
+            {
+                var pages = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(new Guid(factory));
+                Assert.Equal(200, pages.GetMatch(drive, drive.Connectors.Cast<IConnector>().Single(c => c.Interface == "FenveZa.Drive")));
+                Assert.All(slice.Connectors.Cast<IConnector>(), c => Assert.Equal(-1, pages.GetMatch(slice, c)));
+            }
+        }
+
+        [Fact]
+        public void StatusMonitorsComeFromTheDrivesStatusData()
+        {
+            var manager = new ParameterStatusManager();
+            Assert.True(manager.Load(XDocument.Parse(@"<StatusParameters>
+  <Captions><English><String CaptionId=""1"" Text=""Drive healthy"" /><String CaptionId=""2"" Text=""Tripped"" /></English></Captions>
+  <MonitoredParameters>
+    <Monitor CaptionId=""1"" Menu=""10"" Parameter=""1"" StatusIndicator=""solid"" StatusColor=""green"" />
+    <Monitor CaptionId=""2"" Menu=""10"" Parameter=""2"" StatusIndicator=""Blink"" StatusColor=""Red"" />
+    <Monitor CaptionId=""9"" Menu=""10"" Parameter=""3"" StatusIndicator=""Solid"" StatusColor=""Red"" />
+  </MonitoredParameters>
+</StatusParameters>")));
+            // The monitor whose caption is missing is skipped.
+            Assert.Equal(new[] { "Drive healthy 10.1 Solid Green", "Tripped 10.2 Blink Red" },
+                manager.Monitors.Select(m => $"{m.Caption} {m.Parameter.Menu}.{m.Parameter.Parameter} {m.StatusIndicator} {m.StatusColor}"));
+
+            // A drive without status data shows one red light that says so.
+            var none = new ParameterStatusManager();
+            Assert.False(none.Load("1060 0101"));
+            Assert.Equal("No status information is available for this drive", none.Monitors.Single().Caption);
+        }
+
+        [Fact]
+        public void UpdateFirmwareIsOfferedForADriveThatSupportsIt()
+        {
+            NewDrive();
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{7085D18D-0F21-4517-94D9-FA65F337D8E1}"));
+            Run("select", "Drive");
+            Assert.True(command.IsVisible(true));
+            Assert.False(command.IsVisible(false));
+            Run("select", "Slice");
+            Assert.False(command.IsVisible(true));
+        }
+
+        [Fact]
+        public void FirmwareUpdateWritesTheFileResetsAndReadsTheVersion()
+        {
+            IDeviceObject drive = NewDrive();
+            var firmware = new XmlDocument();
+            firmware.LoadXml(XElement.Parse(Drive).Descendants("Firmware").Single().ToString());
+            var update = XmlHelper.GetDetailedFirmwareNode(firmware.DocumentElement, drive).UpdateAction;
+            Assert.Equal(new[] { "Transfer", "Reset", "Check Current Firmware Version" }, update.SubActions.Select(a => a.Name));
+
+            update.SourceFilePath = Path.Combine(_folder, "image.bin");
+            Assert.Equal(update.SourceFilePath + " does not exist", update.GetErrors().Single());
+            File.WriteAllBytes(update.SourceFilePath, Enumerable.Range(0, 10000).Select(i => (byte)i).ToArray());
+
+            CommsAddress address = CommsAddress.CreateIPAddress("127.0.0.3");
+            var done = new ManualResetEventSlim();
+            update.Complete += (s, e) => done.Set();
+            Assert.True(update.Perform(Protocol.EthernetProtocol(), address));
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(ActionState.Success, update.State);
+            Assert.Equal(10000, StandInDeviceFiles.Read(address, "/fw/image.bin").Length);
+            Assert.Equal("V1.2.3.4", update.SubActions.Last().StatusText);
+
+            // A drive that does not answer fails the first step, and the update stops there.
+            update = XmlHelper.GetDetailedFirmwareNode(firmware.DocumentElement, drive).UpdateAction;
+            update.SourceFilePath = Path.Combine(_folder, "image.bin");
+            done.Reset();
+            update.Complete += (s, e) => done.Set();
+            update.Perform(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.9"));
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("Failed Failed Unknown Unknown", string.Join(" ", new[] { update }.Concat(update.SubActions).Select(a => a.State)));
+
+            var unknown = new XmlDocument();
+            unknown.LoadXml(@"<action name=""updatefirmware""><action name=""erase"" /></action>");
+            Assert.Throws<InvalidOperationException>(() => BaseAction.BuildAction<BaseAction>(unknown.DocumentElement));
+        }
+    }
+}
