@@ -30,28 +30,12 @@ namespace ElreVia.Tests
         private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "DeviceSupport" + Guid.NewGuid().ToString("N"));
 
-        // A drive whose custom data describes its firmware update, with the connector of the drive pages.
-        private const string Drive = @"<DeviceDescription><Device>
-  <DeviceIdentification Type=""4096"" Id=""1060 0101"" Version=""1.0.0.0"" />
-  <DeviceInfo Name=""Drive 101"" Vendor=""FenveZa""><Custom><CTData>
-    <CTDeviceIdentification><Product>101</Product><Type>Drive</Type></CTDeviceIdentification>
-    <Firmware supportUpgrading=""true"">
-      <action name=""updatefirmware"">
-        <action name=""transfer"" value=""/fw/image.bin"" />
-        <action name=""reset"" value=""1"" />
-        <action name=""checkfirmwareversion"" />
-      </action>
-    </Firmware>
-  </CTData></Custom></DeviceInfo>
-  <Connector ModuleType=""4096"" Interface=""FenveZa.Drive"" Role=""Parent"" ConnectorId=""1"" />
-</Device></DeviceDescription>";
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(DeviceSupportTests).Assembly.Location), "DeviceSupportData", file);
 
         public DeviceSupportTests()
         {
             Directory.CreateDirectory(_folder);
-            File.WriteAllText(Path.Combine(_folder, "network.xml"),
-                @"<Network><Device Address=""127.0.0.3"" Name=""Drive"" Kind=""Drive"" Firmware=""01.02.03.04"" /></Network>");
-            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(_folder, "network.xml"));
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Data("network.xml"));
         }
 
         public void Dispose()
@@ -64,10 +48,8 @@ namespace ElreVia.Tests
 
         private IDeviceObject NewDrive()
         {
-            string file = Path.Combine(_folder, "drive.devdesc.xml");
-            File.WriteAllText(file, Drive);
             Run("new-project", "DeviceSupport" + Guid.NewGuid().ToString("N"));
-            Run("import-device-description", "-", file);
+            Run("import-device-description", "-", Data("drive.devdesc.xml"));
             Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0101", "1.0.0.0");
             Run("add-object", DeviceFactory, "-", "Slice", "68", "0200 0007", "2.0.0.0");
             return Device("Drive");
@@ -164,9 +146,9 @@ namespace ElreVia.Tests
         {
             IDeviceObject drive = NewDrive();
             var firmware = new XmlDocument();
-            firmware.LoadXml(XElement.Parse(Drive).Descendants("Firmware").Single().ToString());
+            firmware.LoadXml(XElement.Load(Data("drive.devdesc.xml")).Descendants("Firmware").Single().ToString());
             var update = XmlHelper.GetDetailedFirmwareNode(firmware.DocumentElement, drive).UpdateAction;
-            Assert.Equal(new[] { "Transfer", "Reset", "Check Current Firmware Version" }, update.SubActions.Select(a => a.Name));
+            Assert.Equal(new[] { "Check Current Firmware Version", "Transfer", "Reset", "Wait", "Check Current Firmware Version" }, update.SubActions.Select(a => a.Name));
 
             update.SourceFilePath = Path.Combine(_folder, "image.bin");
             Assert.Equal(update.SourceFilePath + " does not exist", update.GetErrors().Single());
@@ -188,7 +170,8 @@ namespace ElreVia.Tests
             update.Complete += (s, e) => done.Set();
             update.Perform(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.9"));
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Equal("Failed Failed Unknown Unknown", string.Join(" ", new[] { update }.Concat(update.SubActions).Select(a => a.State)));
+            // (The first step may fail: continueOnFail.)
+            Assert.Equal("Failed Failed Failed Unknown Unknown Unknown", string.Join(" ", new[] { update }.Concat(update.SubActions).Select(a => a.State)));
 
             var unknown = new XmlDocument();
             unknown.LoadXml(@"<action name=""updatefirmware""><action name=""erase"" /></action>");
