@@ -33,14 +33,14 @@ namespace _3S.ElreVia.Host
             CompilerVersionChanged?.Invoke(this, new CompilerVersionChangedEventArgs(previous, newVersion));
             return true;
         }
-        // Not joined yet: no job runs through the compiler versions.
-        public Version[] AvailableCompilerVersions => throw new NotImplementedException();
+        /// <summary>The compilers installed with the host: the one a new project starts with.</summary>
+        public Version[] AvailableCompilerVersions => new[] { new Version(3, 5, 17, 0) };
 
-        public Version CompilerVersionToUse(int nProjectHandle) => throw new NotImplementedException();
+        public Version CompilerVersionToUse(int nProjectHandle) => CompilerVersion;
 
         public Version CompilerVersionToUse() => CompilerVersion;
 
-        public void SetCompilerVersion(Version version) => throw new NotImplementedException();
+        public void SetCompilerVersion(Version version) => ChangeCompilerVersion(version, out _);
 
         public void ClearLanguageModel() => throw new NotImplementedException();
     }

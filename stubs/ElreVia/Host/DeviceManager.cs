@@ -29,7 +29,8 @@ namespace _3S.ElreVia.Host
 
         public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> predicate) => new DeviceManagerBuffer(this, predicate);
 
-        /// <summary>The stand-in plugs and updates no devices, so these are never raised.</summary>
+        /// <summary>The stand-in plugs no devices, so DevicePlugging and DevicePlugged are never raised;
+        /// the updates are those of the host's Update Device (ReplaceDeviceCommand).</summary>
         public event EventHandler<DeviceCancelEventArgs> DevicePlugging;
 
         public event EventHandler<DeviceEventArgs> DevicePlugged;
@@ -37,6 +38,26 @@ namespace _3S.ElreVia.Host
         public event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
 
         public event EventHandler<DeviceEventArgs> DeviceUpdated;
+
+        /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
+        /// its reason is thrown), the device takes the identification, DeviceUpdated.</summary>
+        public void UpdateDevice(int nProjectHandle, Guid objectGuid, Core.Device.IDeviceIdentification identification)
+        {
+            var updating = new DeviceCancelEventArgs(nProjectHandle, objectGuid) { DeviceIdentification = identification };
+            DeviceUpdating?.Invoke(this, updating);
+            if (updating.CancelReason != null)
+                throw updating.CancelReason;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(nProjectHandle, objectGuid);
+            try
+            {
+                ((DeviceObject)meta.Object).SetIdentification(identification);
+            }
+            finally
+            {
+                SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            }
+            DeviceUpdated?.Invoke(this, new DeviceEventArgs(nProjectHandle, objectGuid) { DeviceIdentification = identification });
+        }
 
         /// <summary>Asks the open projects each time it is read, so it is always up to date.</summary>
         private sealed class DeviceManagerBuffer : IDeviceManagerBuffer

@@ -65,6 +65,14 @@ namespace _3S.ElreVia.Host
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
+        /// <summary>The device becomes one of this identification (Update Device); its connectors stay.</summary>
+        internal void SetIdentification(Core.Device.IDeviceIdentification identification)
+        {
+            _nDeviceType = identification.Type;
+            _stDeviceId = identification.Id;
+            _stDeviceVersion = identification.Version;
+        }
+
         public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);
 
         public Guid[] FunctionalChildrenTypeGuids => DeviceRepository.Instance?.GetFunctionalChildren(DeviceIdentification) ?? new Guid[0];
