@@ -8,9 +8,11 @@ using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.LibManObject;
 using FenveZa.CommsServer;
 using FenveZa.ElreVia.DriveStatus.Status;
 using FenveZa.FirmwareSupport.Actions;
@@ -92,6 +94,28 @@ namespace ElreVia.Tests
             Assert.False(hiddenWhenAdding);
             Assert.False(check.Match(drive.MetaObject, same, null, out bool hiddenWhenSame));
             Assert.False(hiddenWhenSame);
+        }
+
+        [Fact]
+        public void MciUpgradeRemovesTheOldAdvancedLibrary()
+        {
+            NewDrive();
+            Run("add-object", DeviceFactory, "-", "Host", "4096", "1060 0001", "1.2.0.0");
+            Run("add-object", DeviceFactory, "Host", "MCi", "4096", "1060 0310", "1.0.0.0");
+            Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", "Host/MCi", "Library Manager");
+            Guid libraries = HostRunner.Program.Find("Host/MCi/Library Manager").ObjectGuid;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, libraries);
+            ((ILibManObject)meta.Object).AddLibrary("CTAdvanced, 1.0.2.0 (FenveZa)");
+            ((ILibManObject)meta.Object).AddLibrary("Standard, 3.5.17.0 (System)");
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            string[] Libraries() => ((ILibManObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, libraries).Object).GetAllLibraries(false).Select(l => l.Name).ToArray();
+            void Update(string id) => Run("run-command", "361C88A2-559E-4893-9FC5-C2FC635DCBC4", HostRunner.Program.Project.ToString(), "4096", id, "1.0.0.0", HostRunner.Program.Find("Host/MCi").ObjectGuid.ToString());
+
+            // Between two versions of 1.5 nothing is removed; from 1.5 to 1.6 the old library goes.
+            Update("1060 0311");
+            Assert.Equal(2, Libraries().Length);
+            Update("1060 0312");
+            Assert.Equal(new[] { "Standard, 3.5.17.0 (System)" }, Libraries());
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace _3S.ElreVia.Host
             public IManagedLibrary EffectiveResolution => new ManagedLibraryManager().FindLibrary(Name.Substring(1));
         }
 
-        private sealed class LibItem : ILibManItem
+        private sealed class LibItem : ILibManItem5
         {
             public LibItem(string stName)
             {
@@ -62,6 +62,11 @@ namespace _3S.ElreVia.Host
             }
 
             public string Name { get; }
+
+            // A library the user added; the stand-in's libraries depend on none.
+            public bool SystemLibrary => false;
+
+            public ILibManItem[] GetDependencies() => new ILibManItem[0];
         }
     }
 }
