@@ -41,6 +41,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 029's custom menus use: a drive's own program image and an option module's
+        // (its menus are reached through the module's slot); a control-word image of its own.
+        ApplicationProgram = DriveUserProgram, Current = DriveUserProgram,
+        MapleProgram = NextGenApplicationsModule, Compatibility = NextGenApplicationsModule,
+        Option_slot = NextGenApplicationsModule, DurApp = NextGenApplicationsModule,
+        ControlWord = 17,
     }
 
     /// <summary>

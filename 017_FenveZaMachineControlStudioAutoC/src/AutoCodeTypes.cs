@@ -411,6 +411,8 @@ namespace FenveZa.MachineControlStudio.AutoCode
         // user-parameter functions, and the generator's own declaration (IoTypeValue) as it is.
         Function,
         IoConfig,
+        // 029's name for reading and writing through the user-parameter functions.
+        Read_write = Function,
     }
 
     /// <summary>

@@ -8,5 +8,8 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         Yes,
         No_NameExists,
         No_NumberTaken,
+        // Other names that 029 uses.
+        CanAdd = Yes, Success = Yes, DuplicateName = No_NameExists, DuplicateParameterName = No_NameExists,
+        DuplicateNumber = No_NumberTaken, DuplicateParameterNumber = No_NumberTaken,
     }
 }

@@ -19,6 +19,12 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         /// <summary>
         ///  Options Applications menu
         /// </summary>
-        OptionApplicationMenus
+        OptionApplicationMenus,
+        // Other names that 029 uses: the drive's own (customisable) menu is a normal one, the
+        // extended drive menus are extended ones, and the menus of an option module's application
+        // (adaptation menus 18 to 20, addressed in their own slot) are option application menus.
+        Standard = Normal, Customisable = Normal, Drive = Normal, ExtendedDrive = Extended,
+        ApplicationMenu = OptionApplicationMenus, TechModApplication = OptionApplicationMenus,
+        Adaptation = OptionApplicationMenus, Slot = OptionApplicationMenus
     }
 }

@@ -19,5 +19,11 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         UDINT,
         // Other names that 016's boot-image generator uses.
         Bit = BOOL, Byte = SINT, UByte = USINT, Word = INT, UWord = UINT, DWord = DINT, UDWord = UDINT,
+        // Other names that 029 uses.
+        Bool = BOOL, Sint = SINT, Usint = USINT, Int = INT, Uint = UINT, Dint = DINT, Udint = UDINT,
+        Int8 = SINT, UInt8 = USINT, Int16 = INT, UInt16 = UINT, Int32 = DINT, UInt32 = UDINT,
+        BOOL_Bit = BOOL, USINT_BitString8 = USINT, UINT_BitString16 = UINT, UDINT_BitString32 = UDINT,
+        // The bounds of 029's walk through the types that are not BOOL: no REAL here, UDINT is the last.
+        Unsigned8 = USINT, Real32 = UDINT,
     }
 }

@@ -14,5 +14,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         Bits8,
         Bits16,
         Bits32,
+        // Other names that 029 uses.
+        Bit = Bits1, Bit1 = Bits1, Byte = Bits8, Bit8 = Bits8, Word = Bits16, Bit16 = Bits16, Double = Bits32, DWord = Bits32, Bit32 = Bits32,
     }
 }

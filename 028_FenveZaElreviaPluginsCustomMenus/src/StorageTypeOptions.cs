@@ -14,6 +14,8 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         Power_Down_Save,
         // Other names that 016's boot-image generator uses.
         RAM = Volatile,
-        FLASH = User_Save
+        FLASH = User_Save,
+        // Other names that 029 uses; its editor treats the first storage type as pseudo read-only.
+        UserSave = User_Save, PowerDownSave = Power_Down_Save, PowerDown = Power_Down_Save, PsuedoRo = Volatile
     }
 }

@@ -1,14 +1,14 @@
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.DataAccessLayer;
+// using _3S.ElreVia.Core.DataAccessLayer; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.ProjectStructure;
+// using _3S.ElreVia.ProjectStructure; // host namespace that nothing here uses (the stand-in has no type in it)
 using System;
 using System.Collections.Generic;
 using FenveZa.Elrevia.Plugins.CustomMenus.Helpers;
-using _3S.ElreVia.Engine;
+// using _3S.ElreVia.Engine; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Utilities;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;

@@ -53,7 +53,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
             if (parentObject is IApplicationObject)
             {
                 IApplicationObject parentApplication = parentObject as IApplicationObject;
-                List<Guid> objectGuids = SystemInstances.ObjectMgr.GetAllObjects(parentApplication.MetaObject.ProjectHandle);
+                List<Guid> objectGuids = new List<Guid>(SystemInstances.ObjectMgr.GetAllObjects(parentApplication.MetaObject.ProjectHandle));
                 foreach (Guid objectGuid in objectGuids)
                 {
                     IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(parentApplication.MetaObject.ProjectHandle, objectGuid);

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using FenveZa.Elrevia.Plugins.CustomMenus.Properties;
 using FenveZa.Elrevia.Plugins.CustomMenus.UI;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
 

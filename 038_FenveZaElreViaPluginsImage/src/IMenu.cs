@@ -29,7 +29,9 @@ namespace FenveZa.Elrevia.Plugins.Image
         OptionApplication,
         Parameter,
         // The name 016's boot-image generator uses for a menu of the user program.
-        Custom = UserProgram
+        Custom = UserProgram,
+        // 029's custom menus: the sub type follows from the menu number.
+        ByMenuNumber = 7
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnifedGlobalObjectService.To;
+// using UnifedGlobalObjectService.To; // library namespace that nothing here uses (no library declares it)
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
@@ -120,19 +120,19 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.AutoCode
             switch (dataType)
             {
                 case DataTypeOptions.BOOL_Bit:
-                    return IecDataType.@bool;
+                    return IecDataType.BOOL;
                 case DataTypeOptions.USINT_BitString8:
-                    return IecDataType.@usint;
+                    return IecDataType.USINT;
                 case DataTypeOptions.SINT:
-                    return IecDataType.@sint;
+                    return IecDataType.SINT;
                 case DataTypeOptions.INT:
-                    return IecDataType.@int;
+                    return IecDataType.INT;
                 case DataTypeOptions.UINT_BitString16:
-                    return IecDataType.@uint;
+                    return IecDataType.UINT;
                 case DataTypeOptions.UDINT_BitString32:
-                    return IecDataType.@udint;
+                    return IecDataType.UDINT;
                 case DataTypeOptions.DINT:
-                    return IecDataType.@dint;
+                    return IecDataType.DINT;
                 default:
                     // Any data type not listed above, including one added to DataTypeOptions
                     // later, throws instead of mapping silently.
@@ -177,7 +177,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.AutoCode
                 Parameter = param.ParameterNumber,
                 ReadOnly = false,
                 BitAccess = param.DataType != DataTypeOptions.BOOL_Bit,
-                DataType = bLreal ? IecDataType.@lreal : ConvertMenuDataType(param.DataType)
+                DataType = bLreal ? IecDataType.LREAL : ConvertMenuDataType(param.DataType)
             };
         }
 
@@ -269,7 +269,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.AutoCode
         {
             // Deletes every generated menu GVL below the application before each generation, so
             // GVLs from earlier runs cannot outlive their menu.
-            Guid[] guids = ProjectHelper.FindAllObjectIdsBelow<CustomMenuGVLObject2>(ApplicationObjectId);
+            Guid[] guids = ProjectHelper.FindAllObjectIdsBelow<CustomMenuGVLObject2>(ApplicationObjectId).ToArray();
             foreach (var guid in guids)
             {
                 APEnvironment.ObjectMgr.RemoveObject(APEnvironment.PrimaryProjectHandle, guid);

@@ -5,14 +5,14 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.DataTypes
     /// <summary>
     ///   A class to allow conversion of <see cref="DataTypeOptions" /> to and from other formats associated with custom parameters
     /// </summary>
-    public class DataTypeConverters
+    public static class DataTypeConverters
     {
         #region Conversion Methods
 
         /// <summary>
         ///   Converts the data type option of the custom parameter to its respective <see cref="DataTypeSize" />
         /// </summary>
-        public static DataTypeSize TypeToSizeConverter(DataTypeOptions type)
+        public static DataTypeSize TypeToSizeConverter(this DataTypeOptions type)
         {
             // Bool maps to Bit, the 8-bit types to Byte, the 16-bit types to Word and the 32-bit
             // types to Double. Any other option throws, so an enum value added later has to get a

@@ -3,9 +3,9 @@ using System.Globalization;
 using _3S.ElreVia.Core.Components;
 using FenveZa.Elrevia.Plugins.Image;
 using FenveZa.Elrevia.Plugins.CustomMenus.DataTypes;
-using FenveZa.ElreVia.Plugins.Image;
-using FenveZa.ElreVia.Plugins.ParameterObjectHandling;
-using FenveZa.ElreVia.Plugins.ParameterTableManagement;
+// using FenveZa.ElreVia.Plugins.Image; // the same namespace as FenveZa.Elrevia.Plugins.Image above, in another spelling
+// using FenveZa.ElreVia.Plugins.ParameterObjectHandling; // library namespace that nothing here uses (no library declares it)
+// using FenveZa.ElreVia.Plugins.ParameterTableManagement; // library namespace that nothing here uses (no library declares it)
 using FenveZa.MachineControlStudio.Common.Guids;
 
 namespace FenveZa.Elrevia.Plugins.CustomMenus.Helpers

@@ -1,9 +1,9 @@
 using _3S.ElreVia.Core.Components;
-using FenveZa.AutoCode.Common;
-using FenveZa.ElreVia.Plugins.Image;
-using FenveZa.ElreVia.Plugins.ParameterObjectHandling;
-using FenveZa.ElreVia.Plugins.ParameterTableManagement;
-using FenveZa.Common.BasicParameterFile;
+// using FenveZa.AutoCode.Common; // library namespace that nothing here uses (no library declares it)
+// using FenveZa.ElreVia.Plugins.Image; // namespace that nothing here uses
+// using FenveZa.ElreVia.Plugins.ParameterObjectHandling; // library namespace that nothing here uses (no library declares it)
+// using FenveZa.ElreVia.Plugins.ParameterTableManagement; // library namespace that nothing here uses (no library declares it)
+// using FenveZa.Common.BasicParameterFile; // library namespace that nothing here uses (no library declares it)
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.Parameters.Values;
 using System;

@@ -9,6 +9,8 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.Helpers
         /// Drive is 0, the value used for entries from non-slot menus.
         /// </summary>
         Drive,
+        // No slot fitted: the drive's own menus.
+        None = Drive,
         Slot1,
         Slot2,
         Slot3

@@ -7,7 +7,7 @@ using FenveZa.MachineControlStudio.Common.Guids;
 
 namespace FenveZa.Elrevia.Plugins.CustomMenus.Helpers
 {
-    internal class SlotHelper
+    internal static class SlotHelper
     {
         internal static Slot GetFittedSlot(IDeviceObject device)
         {
@@ -32,7 +32,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.Helpers
         /// These are the names that GetDriveCustomMenuDefaultName can produce, so a name in this
         /// list is treated as generated rather than chosen by the user.
         /// </summary>
-        public static bool IsDefaultMenuName(string name)
+        public static bool IsDefaultMenuName(this string name)
         {
             switch (name)
             {

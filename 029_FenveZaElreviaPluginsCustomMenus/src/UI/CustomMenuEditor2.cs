@@ -32,6 +32,8 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.UI
     using _3S.ElreVia.Core.Views;
     using _3S.ElreVia.DeviceObject;
     using _3S.ElreVia.Core.Online;
+    // The exported parameter is the parameter library's (the host's device objects name one too).
+    using IParameter = FenveZa.Parameters.IParameter;
 
     [TypeGuid("{79529BC9-4518-427D-8D2C-C5BAE1F29BB9}")]
     [AssociatedOnlineHelpTopic("devices.chm::/custom_menus.htm")]

@@ -273,6 +273,8 @@ namespace _3S.ElreVia.Host
 
             public Guid ParentObjectGuid => Parent?.ObjectGuid ?? Guid.Empty;
 
+            public Guid ParentSVNodeGuid => ParentObjectGuid;
+
             public Guid[] SubObjectGuids => Children.Select(c => c.ObjectGuid).ToArray();
 
             public string Name { get; set; }

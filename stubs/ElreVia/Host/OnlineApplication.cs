@@ -29,6 +29,19 @@ namespace _3S.ElreVia.Host
 
         public bool IsLoggedIn { get; internal set; }
 
+        public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+        /// <summary>The online manager reports the login or logout of the application.</summary>
+        internal void RaiseLoggedIn(bool bLoggedIn, OnlineEventArgs e)
+        {
+            if (bLoggedIn)
+                AfterApplicationLogin?.Invoke(this, e);
+            else
+                AfterApplicationLogout?.Invoke(this, e);
+        }
+
         public IOnlineDevice OnlineDevice { get; }
 
         /// <summary>Writes what a download of the application sends: for an application with compile

@@ -107,6 +107,7 @@ namespace _3S.ElreVia.Host
                 throw before.CancelReason;
             application.IsLoggedIn = true;
             AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(applicationGuid));
+            application.RaiseLoggedIn(true, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, state);
         }
 
@@ -115,6 +116,7 @@ namespace _3S.ElreVia.Host
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
             application.IsLoggedIn = false;
             AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(applicationGuid));
+            application.RaiseLoggedIn(false, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, ApplicationState.None);
         }
 

@@ -19,6 +19,16 @@ namespace _3S.ElreVia.Utilities
             return this;
         }
 
+        public int Length => _sb.Length;
+
+        public char this[int index] => _sb[index];
+
+        public LStringBuilder Remove(int startIndex, int length)
+        {
+            _sb.Remove(startIndex, length);
+            return this;
+        }
+
         public override string ToString() => _sb.ToString();
     }
 }

@@ -3,6 +3,12 @@ namespace FenveZa.Parameters.Values
 {
     public enum ParameterDisplayFormat
     {
-        Standard
+        Standard,
+        String,
+        Binary,
+        Date,
+        Time,
+        IPAddress,
+        Slot
     }
 }

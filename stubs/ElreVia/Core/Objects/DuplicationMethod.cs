@@ -14,6 +14,7 @@ namespace _3S.ElreVia.Core.Objects
         None,
         Recreate,
         ShallowDuplicate,
-        Normal
+        Normal,
+        Child
     }
 }

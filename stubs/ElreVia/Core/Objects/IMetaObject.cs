@@ -17,5 +17,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>The properties attached to the object.</summary>
         IObjectProperty[] Properties { get; }
+
+        /// <summary>The node the object stands below in the device tree (a pasted object: where it is pasted).</summary>
+        Guid ParentSVNodeGuid { get; }
     }
 }

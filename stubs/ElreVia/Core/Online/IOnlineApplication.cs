@@ -15,5 +15,9 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Writes the download of the logged-in application (the code the controller runs; its boot application) with the writer.</summary>
         void StreamDownloadCommand(System.IO.BinaryWriter writer);
+
+        event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        event AfterApplicationLogoutEventHandler AfterApplicationLogout;
     }
 }
