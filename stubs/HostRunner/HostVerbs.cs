@@ -17,6 +17,13 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   set-value <control> <value>               the user sets a control of the active view (named as in its
+//                                             code): a text, the item of a list (by its text), a number, a check
+//                                             ("true"/"false"), the items of a list view (their texts, "a,b")
+//   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view; a dialog
+//                                             that opens is printed and answered: its controls set, then the button
+//                                             with that text clicked (none given: OK, Yes or its first button)
+//   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -76,6 +83,9 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "set-value": return SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]);
+                    case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
+                    case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     default:
                         return 2;
                 }
@@ -189,8 +199,8 @@ namespace HostRunner
 
         private static int PrintView(string prefix)
         {
-            var printable = Frame.ActiveView as IPrintableEx ?? throw new InvalidOperationException("The active view cannot be printed.");
-            IPrintPainterEx painter = printable.CreatePrintPainter(0, 0);
+            IPrintPainterEx painter = (Frame.ActiveView as IPrintableEx)?.CreatePrintPainter(0, 0);
+            IPrintPainter older = painter == null ? (Frame.ActiveView as IPrintable ?? throw new InvalidOperationException("The active view cannot be printed.")).CreatePrintPainter(0, 0) : null;
             bool more = true;
             for (int page = 1; more && page <= 50; page++)
             {
@@ -199,7 +209,8 @@ namespace HostRunner
                 {
                     g.Clear(Color.White);
                     var rect = new Rectangle(50, 50, 727, 1069);
-                    more = painter.PrintPage(new PrintContext(g, rect), out int consumed);
+                    int consumed;
+                    more = painter != null ? painter.PrintPage(new PrintContext(g, rect), out consumed) : older.PrintPage(g, rect, out consumed);
                     bitmap.Save(prefix + page + ".png", ImageFormat.Png);
                     Console.WriteLine($"page {page}: {consumed} of {rect.Height} px high -> {prefix}{page}.png");
                 }
@@ -221,6 +232,92 @@ namespace HostRunner
                 bitmap.Save(file, ImageFormat.Png);
             }
             Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            return 0;
+        }
+
+        private static Control FindControl(Control parent, string name) =>
+            parent.Controls.Find(name, true).FirstOrDefault() ?? throw new ArgumentException($"{parent.Text} has no control {name}");
+
+        /// <summary>The user sets the control to the value (see the verbs above).</summary>
+        private static int SetValue(Form form, string name, string value)
+        {
+            Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            switch (control)
+            {
+                case ComboBox combo:
+                    combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value) is int index && index >= 0
+                        ? index : throw new ArgumentException($"{name} has no item {value}: {string.Join(", ", combo.Items.Cast<object>())}");
+                    break;
+                case NumericUpDown number:
+                    number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                    break;
+                case CheckBox check:
+                    check.Checked = bool.Parse(value);
+                    break;
+                case ListView list:
+                    string[] texts = value.Split(',');
+                    foreach (ListViewItem item in list.Items)
+                        item.Selected = texts.Contains(item.Text);
+                    break;
+                default:
+                    control.Text = value;
+                    break;
+            }
+            Application.DoEvents();
+            Console.WriteLine($"{name} = {value}");
+            return 0;
+        }
+
+        /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
+        private static int Click(string name, string stButton, string[] values)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Control control = FindControl(form, name);
+            if (!control.Visible || !control.Enabled)
+                throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
+            var open = Application.OpenForms.Cast<Form>().ToList();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !open.Contains(f) && f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                Answer(dialog, stButton, values);
+            };
+            timer.Start();
+            (control as IButtonControl ?? throw new ArgumentException(name + " is no button")).PerformClick();
+            timer.Stop();
+            Application.DoEvents();
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        private static void Answer(Form dialog, string stButton, string[] values)
+        {
+            // The text of a message box (Mono draws it, it has no label).
+            string text = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(dialog) as string
+                ?? string.Join(" | ", dialog.Controls.OfType<Label>().Select(l => l.Text));
+            Console.WriteLine($"dialog \"{dialog.Text}\": {text}");
+            foreach (string pair in values)
+                SetValue(dialog, pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
+            List<Button> buttons = Descendants(dialog).OfType<Button>().ToList();
+            Button button = stButton != null ? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == stButton)
+                : buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK") ?? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons.FirstOrDefault();
+            Console.WriteLine("answered " + (button?.Text.Replace("&", "") ?? "(closed)"));
+            if (button != null)
+                button.PerformClick();
+            else
+                dialog.Close();
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static int Paste(string source, string parent, string stName)
+        {
+            Guid guid = ObjectMgr.PasteObject(Project, Program.Find(source).ObjectGuid, Program.Find(parent).ObjectGuid, stName);
+            Console.WriteLine($"pasted {source} below {parent} as {ObjectMgr.GetMetaObjectStub(Project, guid).Name}");
             return 0;
         }
 

@@ -106,6 +106,8 @@ namespace _3S.ElreVia.Host
             _open.Add((view, form, factoryGuid));
             if (bActivate)
                 ActiveView = view;
+            // An editor that opens reads its object.
+            (view as IEditorView)?.Reload();
             form.Show();
             Application.DoEvents();
             ViewOpened?.Invoke(this, new ViewEventArgs(view));

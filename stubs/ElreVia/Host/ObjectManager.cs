@@ -75,6 +75,20 @@ namespace _3S.ElreVia.Host
             return objectGuid;
         }
 
+        /// <summary>Pastes a copy of the object (and of the objects below it) below the parent, as the host's
+        /// "Paste" does: the copy is the object as the clipboard stores it, read back; the adding names the
+        /// pasted object, which stands below the parent.</summary>
+        public Guid PasteObject(int nProjectHandle, Guid sourceGuid, Guid parentObjectGuid, string stName)
+        {
+            MetaObject source = Get(nProjectHandle, sourceGuid);
+            var copy = (IObject)ObjectArchive.Read(ObjectArchive.Write("Object", source.Object));
+            var pasted = new MetaObject(this, nProjectHandle, Guid.NewGuid(), parentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, parentObjectGuid), stName ?? source.Name, copy);
+            AddObject(nProjectHandle, parentObjectGuid, pasted.ObjectGuid, copy, pasted.Name, -1, pasted);
+            foreach (MetaObject child in source.Children.ToList())
+                PasteObject(nProjectHandle, child.ObjectGuid, pasted.ObjectGuid, child.Name);
+            return pasted.ObjectGuid;
+        }
+
         public bool ExistsObject(int nProjectHandle, Guid objectGuid) => _projects.TryGetValue(nProjectHandle, out ProjectData project) && project.Objects.ContainsKey(objectGuid);
 
         /// <summary>Removes the object and all below it; a handler of ObjectRemoving may cancel it: its reason is thrown.</summary>
