@@ -17,12 +17,13 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
-//   set-value <control> <value>               the user sets a control of the active view (named as in its
+//   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
 //                                             code): a text, the item of a list (by its text), a number, a check
 //                                             ("true"/"false"), the items of a list view (their texts, "a,b")
-//   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view; a dialog
-//                                             that opens is printed and answered: its controls set, then the button
-//                                             with that text clicked (none given: OK, Yes or its first button)
+//   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
+//                                             A dialog that opens meanwhile is printed and answered: its controls set,
+//                                             then the button with that text clicked (none given, or a later dialog:
+//                                             OK, Yes or its first button)
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
 using System;
 using System.Collections.Generic;
@@ -83,7 +84,7 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
-                    case "set-value": return SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]);
+                    case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     default:
@@ -275,21 +276,38 @@ namespace HostRunner
             Control control = FindControl(form, name);
             if (!control.Visible || !control.Enabled)
                 throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
-            var open = Application.OpenForms.Cast<Form>().ToList();
+            var button = control as IButtonControl ?? throw new ArgumentException(name + " is no button");
+            WithDialogs(button.PerformClick, stButton, values);
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>Does the user's action; each dialog that opens meanwhile is answered (the first as given).</summary>
+        private static int WithDialogs(Action action, string stButton, string[] values)
+        {
+            var seen = Application.OpenForms.Cast<Form>().ToList();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !open.Contains(f) && f.Visible);
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !seen.Contains(f) && f.Visible);
                 if (dialog == null)
                     return;
-                timer.Stop();
+                seen.Add(dialog);
                 Answer(dialog, stButton, values);
+                stButton = null;
+                values = new string[0];
             };
             timer.Start();
-            (control as IButtonControl ?? throw new ArgumentException(name + " is no button")).PerformClick();
-            timer.Stop();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
             Application.DoEvents();
-            Console.WriteLine("clicked " + name);
             return 0;
         }
 
