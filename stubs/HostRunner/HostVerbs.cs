@@ -18,10 +18,11 @@
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
 //   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
-//                                             code): a text, the item of a list (by its text), a number, a check
+//                                             code): a text, the item of a fixed list (by its text), a number, a check
 //                                             ("true"/"false"), the items of a list view (their texts, "a,b")
 //   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
-//                                             A dialog that opens meanwhile is printed and answered: its controls set,
+//                                             A dialog that opens meanwhile is printed and answered: its controls set
+//                                             (a control without a name by the text of its label),
 //                                             then the button with that text clicked (none given, or a later dialog:
 //                                             OK, Yes or its first button)
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
@@ -236,8 +237,16 @@ namespace HostRunner
             return 0;
         }
 
-        private static Control FindControl(Control parent, string name) =>
-            parent.Controls.Find(name, true).FirstOrDefault() ?? throw new ArgumentException($"{parent.Text} has no control {name}");
+        /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
+        private static Control FindControl(Control parent, string name)
+        {
+            Control control = parent.Controls.Find(name, true).FirstOrDefault();
+            Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
+            if (label != null)
+                control = Descendants(label.Parent).Where(c => !(c is Label) && c.Left > label.Left && Math.Abs(c.Top + c.Height / 2 - label.Top - label.Height / 2) < c.Height)
+                    .OrderBy(c => c.Left).FirstOrDefault();
+            return control ?? throw new ArgumentException($"{parent.Text} has no control {name}");
+        }
 
         /// <summary>The user sets the control to the value (see the verbs above).</summary>
         private static int SetValue(Form form, string name, string value)
@@ -245,7 +254,7 @@ namespace HostRunner
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
             switch (control)
             {
-                case ComboBox combo:
+                case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
                     combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value) is int index && index >= 0
                         ? index : throw new ArgumentException($"{name} has no item {value}: {string.Join(", ", combo.Items.Cast<object>())}");
                     break;

@@ -116,6 +116,34 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheExportWritesTheMenusBelow50ToAParameterFile()
+        {
+            Project();
+            string file = Path.Combine(Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N") + ".customMenu");
+            FenveZa.MachineControlStudio.Common.APEnvironment.InCanaryMode = true; // the export shows in canary mode only
+            CustomMenuEditor2 editor = null;
+            try
+            {
+                Menu(new CustomParameter(1, "Speed") { DataType = DataTypeOptions.DINT, MaxValue = 900 });
+                Collections().MenuCollectionsList[0].AddMenu(new CustomMenu(51, "Extended") { MenuType = CustomMenuType.Extended });
+                Collections().GetMenu(51).AddParameter(new CustomParameter(1, "Hidden"));
+                editor = (CustomMenuEditor2)HostVerbs.OpenEditor("Custom Menus", out IEditorViewFactory _);
+                Run("click", "btnExportCustomMenu", "Save", "File name=" + file);
+                var menu = System.Xml.Linq.XElement.Load(file).Elements("Menu").Single();
+                Assert.Equal(("25", "Speed", "32", "900"), ((string)menu.Attribute("Number"), (string)menu.Element("Parameter").Attribute("Name"),
+                    (string)menu.Element("Parameter").Attribute("Size"), (string)menu.Element("Parameter").Attribute("Maximum")));
+            }
+            finally
+            {
+                FenveZa.MachineControlStudio.Common.APEnvironment.InCanaryMode = false;
+                if (editor != null)
+                    Frame.Close(editor);
+                RemoveMenus();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TheBuildDeclaresTheParametersOfEachMenuThatHasAny()
         {
             Project();
