@@ -17,6 +17,8 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
+//                                             does at start), the arguments in sys.argv after the file
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -76,6 +78,7 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
                     default:
                         return 2;
                 }
@@ -116,6 +119,12 @@ namespace HostRunner
             lines.Add(target + "\t" + user + "\t" + secret);
             System.IO.File.WriteAllLines(path, lines);
             Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
+        }
+
+        private static int RunScript(string path, string[] args)
+        {
+            ((_3S.ElreVia.ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<_3S.ElreVia.ScriptEngine.IScriptEngine>()).ExecuteFile(path, args);
             return 0;
         }
 

@@ -51,7 +51,8 @@
 //   select <object>                        selects the object in the device tree (the node commands act on)
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
-//   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
+//   open-editor, run-command, print-view, snapshot, compare, run-script: see HostVerbs
+// Options of the host's command line (--runscript=file.py …) may stand before the first verb: the start handles them.
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
 using System.Collections;
@@ -86,7 +87,16 @@ namespace HostRunner
     {
         public const string DefaultProfile = "Machine Control Studio (stand-in)";
 
+        /// <summary>Runs the verbs; then the process ends, even while a connection that a server stand-in keeps open
+        /// still waits for a request (Mono would wait for it).</summary>
         public static int Main(string[] args)
+        {
+            int rc = RunVerbs(args);
+            Environment.Exit(rc);
+            return rc;
+        }
+
+        private static int RunVerbs(string[] args)
         {
             if (args.Length == 0)
             {
@@ -95,7 +105,8 @@ namespace HostRunner
             }
             Start();
             var commands = new List<List<string>> { new List<string>() };
-            foreach (string arg in args)
+            // The host's own options (--name=value) before the first verb: the start has handled them.
+            foreach (string arg in args.SkipWhile(a => a.StartsWith("--")))
             {
                 if (arg == "+")
                     commands.Add(new List<string>());

@@ -145,7 +145,7 @@ namespace _3S.ElreVia.Host
             foreach (char c in (stValue ?? string.Empty) + "\0")
             {
                 byte[] element = BitConverter.GetBytes((ulong)(tc == TypeClass.WString ? c : Encoding.Default.GetBytes(c.ToString())[0])).Take(nElementSize).ToArray();
-                bytes.AddRange(bMotorolaByteOrder ? element.Reverse() : element);
+                bytes.AddRange(bMotorolaByteOrder ? Enumerable.Reverse(element) : element);
             }
             return bytes.ToArray();
         }

@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the engine: the open projects, the main frame, the commands, the
-// message service (the host's own until one is set), and the command line it was started with.
+// message service (the host's own until one is set), and the command line it was started with
+// (--runscript=file.py: the script engine runs the script).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -121,6 +122,23 @@ namespace _3S.ElreVia.Host
         {
             CommandLineManager = new CommandLineManager(switches, options, args == null ? new CommandLine() : new CommandLine(args));
             IsInitialized = true;
+            RunScript(CommandLineManager.GetOption("runscript"));
+        }
+
+        /// <summary>The command line's script (--runscript=file.py): run by the script engine; its failure is an error
+        /// message.</summary>
+        private void RunScript(string stPath)
+        {
+            if (stPath == null)
+                return;
+            try
+            {
+                ((ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<ScriptEngine.IScriptEngine>()).ExecuteFile(stPath);
+            }
+            catch (Exception e)
+            {
+                MessageService.Error(stPath + ": " + e.Message);
+            }
         }
 
         public void ReportConsoleReady()
@@ -136,7 +154,19 @@ namespace _3S.ElreVia.Host
             IsShutDown = true;
         }
 
-        public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync) => method.DynamicInvoke(args);
+        /// <summary>Calls the method here; what it throws reaches the caller as it was thrown.</summary>
+        public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync)
+        {
+            try
+            {
+                return method.DynamicInvoke(args);
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
 
         public string GetTempFile(string stName, string stExtension) => Path.Combine(GetTempFolder(stName), Guid.NewGuid().ToString("N") + stExtension);
 

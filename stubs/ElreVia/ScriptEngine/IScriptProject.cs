@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.ScriptEngine
 {
-    public interface IScriptProject
+    public interface IScriptProject : BasicFunctionality.IBaseObject<IScriptProject>
     {
         /// <summary>The project's handle (the scripts' name).</summary>
         int handle { get; }
