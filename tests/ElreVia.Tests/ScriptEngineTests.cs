@@ -9,7 +9,7 @@ using Xunit;
 namespace ElreVia.Tests
 {
     /// <summary>The host's script engine: Python scripts with the host's script objects and the objects of every
-    /// script driver; the scripts write what they see into the file named by their last argument.</summary>
+    /// script driver.</summary>
     [Collection("Host")]
     public class ScriptEngineTests
     {
@@ -52,24 +52,18 @@ namespace ElreVia.Tests
         public void ScriptConnectsTheProjectCommitsAndReadsTheLinkBackButNotWithAWrongPassword()
         {
             Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "zaldetor-tests-credentials.txt"));
-            string file = Script(@"import sys
-server, password, result = sys.argv[1:4]
-zaldetor.credentials.store(server, 'anna', password)
-project = projects.primary.zaldetor
-project.connect(server, 'first', 'Line')
-project.synchronize('second')
-link = project.zaldetor_reference_info
-with open(result, 'w') as out:
-    out.write('%d %d %s' % (link.project_id, link.commit_id, link.commit_message))");
+            string file = Path.Combine(Path.GetDirectoryName(typeof(ScriptEngineTests).Assembly.Location), "ScriptData", "connect.py");
             var service = ComponentManager.Singleton.GetSystemInstance<IAutomationServerProjectService>();
             NewProjectAndServer();
-            Run("run-script", file, "{server}", "secret", file + ".out");
+            Run("run-script", file, "{server}", "anna", "secret");
             IZaldetorServerReference link = service.GetZaldetorRef(Handle);
-            Assert.Equal($"{link.ProjectId} {link.BaseCommit} second", File.ReadAllText(file + ".out"));
-            Assert.Equal(new[] { "first", "second" }, HostRunner.HostVerbs.Server.Projects[link.ProjectId].Commits.Select(c => c.Message));
+            var project = HostRunner.HostVerbs.Server.Projects[link.ProjectId];
+            Assert.Equal("Line1", project.Binding.Name);
+            Assert.Equal(new[] { "first", "second" }, project.Commits.Select(c => c.Message));
+            Assert.Equal(project.Commits.Last().ID, link.BaseCommit);
 
             NewProjectAndServer();
-            Assert.ThrowsAny<Exception>(() => HostRunner.Program.Run("run-script", file, "{server}", "wrong", file + ".out"));
+            Assert.ThrowsAny<Exception>(() => HostRunner.Program.Run("run-script", file, "{server}", "anna", "wrong"));
             // The refused credentials are removed; nothing reached the server.
             Assert.DoesNotContain(HostRunner.HostVerbs.Server.Url.AbsoluteUri, File.ReadAllText(Environment.GetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE")));
             Assert.Empty(HostRunner.HostVerbs.Server.Projects);
