@@ -1,6 +1,5 @@
 // Stand-in for the host platform: the script driver for projects: gives scripts "projects", and
 // makes the script object of an open project (with the members its extenders add).
-using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.ScriptEngine.BasicFunctionality;
 
@@ -11,11 +10,6 @@ namespace _3S.ElreVia.ScriptEngine
     {
         public void OnDriverLoad(IScriptExecutor executor) => executor.ProvideObjectForScript("projects", new ScriptProjects(this));
 
-        public IExtendedObject<IScriptProject> CreateScriptProject(int nProjectHandle)
-        {
-            if (SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle) == null)
-                throw new System.ArgumentException("No open project has the handle " + nProjectHandle);
-            return new ScriptProject(nProjectHandle);
-        }
+        public IExtendedObject<IScriptProject> CreateScriptProject(int nProjectHandle) => new ScriptProject(nProjectHandle);
     }
 }

@@ -39,7 +39,5 @@ namespace _3S.ElreVia.ScriptEngine
             result = null;
             return false;
         }
-
-        public override IEnumerable<string> GetDynamicMemberNames() => Extensions.SelectMany(e => e.GetType().GetProperties().Select(p => p.Name));
     }
 }
