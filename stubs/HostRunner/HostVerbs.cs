@@ -7,6 +7,8 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
+//                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -17,6 +19,8 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
+//                                             does at start), the arguments in sys.argv after the file
 //   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
 //                                             code): a text, the item of a fixed list (by its text), a number, a check
 //                                             ("true"/"false"), the items of a list view (their texts, "a,b")
@@ -79,12 +83,14 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
                     case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
@@ -128,6 +134,12 @@ namespace HostRunner
             lines.Add(target + "\t" + user + "\t" + secret);
             System.IO.File.WriteAllLines(path, lines);
             Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
+        }
+
+        private static int RunScript(string path, string[] args)
+        {
+            ((_3S.ElreVia.ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<_3S.ElreVia.ScriptEngine.IScriptEngine>()).ExecuteFile(path, args);
             return 0;
         }
 
@@ -197,6 +209,21 @@ namespace HostRunner
             }
             Console.WriteLine($"{command.Name}: done");
             return 0;
+        }
+
+        private static int MenuCommand(Guid typeGuid)
+        {
+            _ = Frame;
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
+                ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
+            string[] arguments = command.Enabled ? command.CreateBatchArguments() : new string[0];
+            if (arguments == null)
+            {
+                Console.WriteLine($"{command.Name}: asks for no arguments, not run");
+                return 0;
+            }
+            Console.WriteLine($"{command.Name}: arguments {string.Join(" ", arguments.Select(a => "\"" + a + "\""))}");
+            return RunCommand(typeGuid, arguments);
         }
 
         private static int PrintView(string prefix)
