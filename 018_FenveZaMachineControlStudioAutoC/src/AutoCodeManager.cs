@@ -1544,11 +1544,23 @@ namespace FenveZa.MachineControlStudio.AutoCode
                     {
                         return false;
                     }
-                    return prop.UniqueId == uniqueId;
+                    return IsLinkedTo(prop, codeGen, uniqueId);
                 }
 
                 return false;
             })?.MetaObject.ObjectGuid ?? Guid.Empty;
+        }
+
+        /// <summary>
+        /// Whether the property marks the object as the one the generator links under the unique
+        /// id. A generator's own required objects belong to its master, as two masters of one kind
+        /// require the same ids; the manager's shared objects (the IoConfig globals) belong to the
+        /// application.
+        /// </summary>
+        private static bool IsLinkedTo(IAutoCodeObjectProperty prop, IAutoCodeGenerator codeGen, Guid uniqueId)
+        {
+            return prop.UniqueId == uniqueId && (prop.PrimaryObjectId == codeGen.PrimaryMonitoredObject.ObjectId
+                || codeGen.RequiredObjects?.Any(r => r.UniqueId == uniqueId) != true);
         }
 
         private IObject GetLinkedObjectToModify(IAutoCodeGenerator codeGen, Guid uniqueId)
@@ -1997,7 +2009,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
                     return false;
                 }
 
-                return prop.UniqueId == uniqueId;
+                return IsLinkedTo(prop, codeGen, uniqueId);
             });
         }
 
@@ -2465,7 +2477,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
             ICTTaskObject taskObject = null;
             try
             {
-                taskObject = ProjectHelper.FindAllObjectsBelow<ICTTaskObject>(taskConfigObjectId)?.FirstOrDefault(o => o.Name == taskName);
+                taskObject = ProjectHelper.FindAllObjectsBelow<ICTTaskObject>(taskConfigObjectId)?.FirstOrDefault(o => o.CTTaskDefinition?.DefaultName == taskName);
                 if (taskObject != null)
                 {
                     // A scheduled entry is considered redundant when it carries the AutoCode
@@ -2546,7 +2558,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
         private void RemovePouFromTask(Guid taskConfigObjectId, string taskName, string pouName, TaskPosition originalPosition, out bool wasMoved)
         {
             wasMoved = false;
-            ICTTaskObject taskObject = ProjectHelper.FindAllObjectsBelow<ICTTaskObject>(taskConfigObjectId)?.FirstOrDefault(o => o.Name == taskName);
+            ICTTaskObject taskObject = ProjectHelper.FindAllObjectsBelow<ICTTaskObject>(taskConfigObjectId)?.FirstOrDefault(o => o.CTTaskDefinition?.DefaultName == taskName);
             bool modified = false;
             if (taskObject != null)
             {
@@ -2567,9 +2579,10 @@ namespace FenveZa.MachineControlStudio.AutoCode
                                 modified = true;
                                 // wasMoved reports that the removed entry was not in the position
                                 // its required object asked for. This tells the callers that the
-                                // user had reordered the task.
+                                // user had reordered the task. The entry is already removed, so
+                                // a last entry stood at the new count.
                                 if ((originalPosition == TaskPosition.First && i != 0) ||
-                                    (originalPosition == TaskPosition.Last && i != taskObject.POUs.Count - 1))
+                                    (originalPosition == TaskPosition.Last && i != taskObject.POUs.Count))
                                 {
                                     wasMoved = true;
                                 }

@@ -1239,10 +1239,9 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.ModbusTCPMaster
                                     {
                                         this.AppendImplicitOn(copyReadPouSB);
                                     }
-                                    // Register i of the filtered list is copied to element i of
-                                    // the buffer. Mappings without variables are dropped first and
-                                    // do not shift the element index.
-                                    copyReadPouSB.AppendLine($"{variable} := {slave.ShortSlaveName}_ScanChannel{matchingChannel}ReadValue[{i}];");
+                                    // Each mapped register is copied from its own element of
+                                    // the buffer, which holds one element a register.
+                                    copyReadPouSB.AppendLine($"{variable} := {slave.ShortSlaveName}_ScanChannel{matchingChannel}ReadValue[{Array.IndexOf(currentMapping.RegisterMapping, registerList[i])}];");
                                     if (localPOUVariableMapping)
                                     {
                                         copyReadPouSB.AppendLine(ImplicitOff);
@@ -1265,7 +1264,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.ModbusTCPMaster
                                 {
                                     for (int i = 0; i < registerList.Count; i++)
                                     {
-                                        copyWritePouSB.AppendLine($"{slave.ShortSlaveName}_ScanChannel{matchingChannel}WriteValue[{i}] := {this.GetVariableName(registerList[i].VariableMappings[0].Variable)};");
+                                        copyWritePouSB.AppendLine($"{slave.ShortSlaveName}_ScanChannel{matchingChannel}WriteValue[{Array.IndexOf(currentMapping.RegisterMapping, registerList[i])}] := {this.GetVariableName(registerList[i].VariableMappings[0].Variable)};");
                                     }
                                 }
                             }
@@ -1512,10 +1511,10 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.ModbusTCPMaster
                             {
                                 IIoMapping ioMapping = registerList[i];
                                 // A register variable is declared only when it is to be created.
-                                // Its description is taken from the same filtered position i.
+                                // Its description is that of its register.
                                 if (ioMapping.VariableMappings[0].CreateVariable)
                                 {
-                                    entriesToAdd.Add(this.Factories.CreateGlobalsConfigMappingEntry(slaveDevice.MetaObject.ObjectGuid, this.GetVariableName(ioMapping.VariableMappings[0].Variable) as string ?? "", readWriteDatatype as string ?? "", false, null, slave.ShortSlaveName + " : " + currentMapping.RegisterDescription[i]));
+                                    entriesToAdd.Add(this.Factories.CreateGlobalsConfigMappingEntry(slaveDevice.MetaObject.ObjectGuid, this.GetVariableName(ioMapping.VariableMappings[0].Variable) as string ?? "", readWriteDatatype as string ?? "", false, null, slave.ShortSlaveName + " : " + currentMapping.RegisterDescription[Array.IndexOf(currentMapping.RegisterMapping, ioMapping)]));
                                 }
                             }
                         }

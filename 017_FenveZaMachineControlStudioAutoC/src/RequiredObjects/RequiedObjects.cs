@@ -34,8 +34,9 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         // task, NoSpecification before the last.
         Beginning = Second,
         NoSpecification = Any,
-        // The names the Modbus TCP master generator (033) uses: the task's start and end.
-        Start = First,
+        // The names the Modbus TCP master generator (033) uses: the task's start and end. Its
+        // programs at the start keep the order it asks for them in, as at the Beginning.
+        Start = Beginning,
         End = Last,
     }
 
