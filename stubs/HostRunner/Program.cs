@@ -7,6 +7,7 @@
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
 //   create <type-guid> <parent|-> <name>   adds a new component of the type (no factory) as an object
+//                                          (both add verbs: only where parent and object accept each other)
 //   tree                                   the objects of the primary project
 //   generate-code <application>            the build's code generation: BeforeCompile, then the language
 //                                          model of each language-model provider below the application
@@ -321,10 +322,14 @@ namespace HostRunner
             factory.ObjectCreated(Project, guid);
         }
 
+        /// <summary>As the host's add does: below a parent only where parent and object accept each other.</summary>
         private static Guid Add(IObject obj, string stParent, string stName)
         {
             Guid guid = Guid.NewGuid();
-            SystemInstances.ObjectMgr.AddObject(Project, stParent == "-" ? Guid.Empty : Find(stParent).ObjectGuid, guid, obj, stName, -1);
+            IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
+            if (parent != null && (!obj.AcceptsParentObject(parent) || !parent.AcceptsChildObject(obj.GetType())))
+                throw new InvalidOperationException($"{stName} cannot be added below {stParent}.");
+            SystemInstances.ObjectMgr.AddObject(Project, parent?.MetaObject.ObjectGuid ?? Guid.Empty, guid, obj, stName, -1);
             return guid;
         }
 

@@ -33,6 +33,17 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheHostAddsTheCyclicLinkObjectToTheProjectButNotBelowADevice()
+        {
+            Assert.True(HostRunner.Program.Run("new-project", "Links"));
+            Assert.True(HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001"));
+            var refused = Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("create", CyclicLinkData.ToString(), "PLC", "Links"));
+            Assert.Equal("Links cannot be added below PLC.", refused.Message);
+            Assert.True(HostRunner.Program.Run("create", CyclicLinkData.ToString(), "-", "Links"));
+            Assert.Equal(Guid.Empty, HostRunner.Program.Find("Links").ParentObjectGuid);
+        }
+
+        [Fact]
         public void GatewayMonitorAddsTheStandardGatewayOnceWhenProjectsOpen()
         {
             Guid driver = new Guid("{1A8061B1-CBEF-4374-910E-34758A8B914C}");
