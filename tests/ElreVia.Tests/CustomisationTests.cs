@@ -298,6 +298,17 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheHostsHomepageCommandOpensTheDrivesPageUnderItsOwnName()
+        {
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{96897ABE-7708-40af-B691-002366D5CACF}"));
+            Assert.Equal("Braranex Drives Homepage...", command.Name);
+            Assert.True(command.Enabled);
+            Assert.Equal(new[] { "help", "homepage" }, command.BatchCommand);
+            // The page is handed to the shell, which has no browser on this machine.
+            Assert.Throws<Win32Exception>(() => command.ExecuteBatch(new string[0]));
+        }
+
+        [Fact]
         public void TheGettingStartedGuideIsOpenedFromTheDocumentationFolder()
         {
             var command = ComponentManager.Singleton.CreateInstance<ICommand>(GettingStartedGuide);
