@@ -25,6 +25,8 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//   refactor rename-object <object> <new name>   renames the object with refactoring: the operations that follow
+//                                          from it (from the plug-ins' providers), then the rename
 //   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
@@ -514,6 +516,11 @@ namespace HostRunner
         private static void Refactor(string[] a)
         {
             IMetaObject mo = Resolve(a[2]);
+            if (a[1] == "rename-object")
+            {
+                RenameObject(mo, a[3]);
+                return;
+            }
             IRefactoringOperation operation;
             int first = 5;
             switch (a[1])
@@ -541,6 +548,21 @@ namespace HostRunner
                 changed |= performed;
             }
             Console.WriteLine(changed ? $"{a[2]} changed" : $"{a[2]} unchanged");
+        }
+
+        /// <summary>As the host's rename with refactoring does: the operations that follow from renaming the object (each
+        /// plug-in's provider adds its own) are shown, then the object is renamed.</summary>
+        private static void RenameObject(IMetaObject mo, string stNewName)
+        {
+            var service = (RefactoringService)ComponentManager.Singleton.GetSystemInstance<IRefactoringService>();
+            foreach (IRefactoringOperation operation in service.CollectDependentRefactorings(new RenameObjectOperation(mo.ObjectGuid, mo.Name, stNewName)))
+            {
+                Guid target = (operation as RenameObjectOperation)?.ObjectGuid ?? (operation as RenameVariableOperation)?.ObjectGuid ?? Guid.Empty;
+                string stIn = target == Guid.Empty ? string.Empty : " in " + SystemInstances.ObjectMgr.GetMetaObjectStub(mo.ProjectHandle, target).Name;
+                var rename = operation as IRefactoringRenameOperation;
+                Console.WriteLine($"{operation.GetType().Name}{stIn}: {rename?.OldName} -> {rename?.NewName}");
+            }
+            SystemInstances.ObjectMgr.RenameObject(mo.ProjectHandle, mo.ObjectGuid, stNewName);
         }
 
         /// <summary>As the device repository's install dialog does: a file of another format goes

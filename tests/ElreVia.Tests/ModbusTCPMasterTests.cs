@@ -4,7 +4,10 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.TaskConfig;
 using Xunit;
 
@@ -111,6 +114,19 @@ namespace ElreVia.Tests
             // The tasks that the generators made go with their last calls.
             Assert.Empty(Calls("BackgroundTask"));
             Assert.DoesNotContain("InitialTask", Names());
+        }
+
+        [Fact]
+        public void RenamingASlaveWithRefactoringRenamesItsGlobalsToo()
+        {
+            Controller();
+            Master("Modbus", "Slave");
+            Run("generate-code", "PLC/App");
+            var service = (RefactoringService)ComponentManager.Singleton.GetSystemInstance<IRefactoringService>();
+            var renames = service.CollectDependentRefactorings(new RenameObjectOperation(HostRunner.Program.Find("PLC/Modbus/Slave").ObjectGuid, "Slave", "Pump"))
+                .OfType<RenameVariableOperation>().ToList();
+            Assert.Equal(new[] { "Slave -> Pump", "Slave_Server -> Pump_Server" }, renames.Select(r => r.OldName + " -> " + r.NewName));
+            Assert.All(renames, r => Assert.Equal(HostRunner.Program.Find("PLC/App/AutoCode/IoConfig_Globals").ObjectGuid, r.ObjectGuid));
         }
 
         [Fact]

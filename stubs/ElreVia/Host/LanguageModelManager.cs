@@ -190,7 +190,13 @@ namespace _3S.ElreVia.Host
             return new VarRef(applicationGuid, stExpression, type);
         }
 
-        public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context) => throw new NotImplementedException();
+        /// <summary>The object's signature in the compile information of an application (null: it is not compiled); no
+        /// precompile context.</summary>
+        public ISignature FindSignature(Guid objectGuid, out IPreCompileContext context)
+        {
+            context = null;
+            return _contexts.Values.Select(c => c.GetSignature(objectGuid)).FirstOrDefault(s => s != null);
+        }
 
         /// <summary>The expressions here name global variables: the scope does not change them.</summary>
         public IVarRef GetVarReference(Guid applicationGuid, string stScope, string stExpression, int nProjectHandle, Guid objectGuid) =>

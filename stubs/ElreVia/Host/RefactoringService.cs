@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the refactoring service: its helper applies rename and remove
-// operations to the references in object texts (CrossReference, RefactoringOperation).
+// operations to the references in object texts (CrossReference, RefactoringOperation); the plug-ins'
+// providers add the operations that follow from a refactoring.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,8 +24,18 @@ namespace _3S.ElreVia.Host
             /// <summary>The signature is the one the language-model manager finds for the object.</summary>
             public IRefactoringRenameVariableOperation CreateRenameVariableOperation(Guid objectGuid, string stOldName, string stCategory, string stNewName)
             {
-                return new RenameVariableOperation(stOldName, stNewName) { Signature = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.FindSignature(objectGuid, out _) };
+                return new RenameVariableOperation(stOldName, stNewName) { Signature = _3S.ElreVia.Core.SystemInstances.LanguageModelMgr.FindSignature(objectGuid, out _), ObjectGuid = objectGuid };
             }
+        }
+
+        /// <summary>The operations of a refactoring with those that follow from them: as the host does, each plug-in's
+        /// provider of dependent refactorings adds its own.</summary>
+        public IList<IRefactoringOperation> CollectDependentRefactorings(params IRefactoringOperation[] operations)
+        {
+            var args = new RefactoringCollectDependingRefactoringsEventArgs(operations);
+            foreach (Guid guid in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IProvideDependentRefactorings).FullName))
+                ComponentManager.Singleton.CreateInstance<IProvideDependentRefactorings>(guid).ProvideDependentRefactorings(args);
+            return args.Operation.ToList();
         }
 
         public ICrossRefCollection CreateCrossRefCollection(ICrossReferenceNode[] nodes, IRefactoringOperation operation)

@@ -17,5 +17,8 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The signature whose variable is renamed; null where the operation names none.</summary>
         public _3S.ElreVia.Core.LanguageModel.ISignature Signature { get; set; }
+
+        /// <summary>The object whose variable is renamed (Guid.Empty: where the operation names none).</summary>
+        public System.Guid ObjectGuid { get; set; }
     }
 }
