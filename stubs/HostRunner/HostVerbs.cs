@@ -8,7 +8,7 @@
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view as an image
+//   snapshot <file.png>                       saves the window the last verb opened (else the active view's) as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -60,6 +60,9 @@ namespace HostRunner
         }
 
         private static int Project => Program.Project;
+
+        /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
+        private static Form s_lastWindow;
 
         public static int Run(string verb, string[] args)
         {
@@ -138,7 +141,7 @@ namespace HostRunner
                 ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
             IEditorView view = factory.Create();
             view.SetObject(Project, stub.ObjectGuid);
-            Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
+            s_lastWindow = Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
             return view;
         }
 
@@ -153,7 +156,7 @@ namespace HostRunner
         public static IView OpenView(Guid factoryGuid, out Form form)
         {
             IView view = Frame.OpenView(factoryGuid, null);
-            form = Frame.GetForm(view);
+            form = s_lastWindow = Frame.GetForm(view);
             return view;
         }
 
@@ -209,7 +212,7 @@ namespace HostRunner
 
         private static int Snapshot(string file)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No window is open.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
@@ -220,7 +223,7 @@ namespace HostRunner
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            Console.WriteLine($"saved {form.Text} to {file}");
             return 0;
         }
 
@@ -259,6 +262,7 @@ namespace HostRunner
             }
             form.Show();
             Application.DoEvents();
+            s_lastWindow = form;
             return editors;
         }
 
@@ -274,7 +278,7 @@ namespace HostRunner
                 frame.Save();
                 Console.WriteLine("saved " + devicePath);
             }
-            form.Close();
+            // The editor stays open, as the host's does, until the program ends.
             return 0;
         }
 

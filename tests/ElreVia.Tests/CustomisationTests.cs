@@ -298,6 +298,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ASnapshotPicturesTheWindowThatTheLastVerbOpened()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "snapshot-" + Guid.NewGuid().ToString("N") + ".png");
+            Assert.True(Program.Run("open-view", MessageViewFactory.ToString()));
+            Assert.True(Program.Run("snapshot", file));
+            HostVerbs.OpenView(MessageViewFactory, out Form window);
+            using (var image = Image.FromFile(file))
+                Assert.Equal(window.Size, image.Size);
+            File.Delete(file);
+        }
+
+        [Fact]
         public void TheHostsHomepageCommandOpensTheDrivesPageUnderItsOwnName()
         {
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{96897ABE-7708-40af-B691-002366D5CACF}"));
