@@ -17,6 +17,7 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -42,16 +43,20 @@ namespace HostRunner
 
         private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
 
-        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.
-        /// The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
+        private static IFrame s_mainWindow;
+
+        /// <summary>The main window, created once as the program's start creates it; the engine then reports the user interface
+        /// ready. The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
         private static Frame Frame
         {
             get
             {
+                if (SystemInstances.Engine.Frame == null && s_mainWindow != null)
+                    SystemInstances.Engine.Frame = s_mainWindow;
                 if (SystemInstances.Engine.Frame == null)
                 {
                     var context = System.Threading.SynchronizationContext.Current;
-                    SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
@@ -79,6 +84,7 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
                     default:
                         return 2;
                 }
@@ -187,6 +193,19 @@ namespace HostRunner
                 return 1;
             }
             Console.WriteLine($"{command.Name}: done");
+            return 0;
+        }
+
+        /// <summary>As the user drops files on the main window: its DragEnter, then, where it takes them, its DragDrop.</summary>
+        private static int Drop(string[] files)
+        {
+            Form main = Frame.Form;
+            var args = new DragEventArgs(new DataObject(DataFormats.FileDrop, files.Select(System.IO.Path.GetFullPath).ToArray()), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+            typeof(Control).GetMethod("OnDragEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
+            Console.WriteLine($"dropped {string.Join(", ", files)} on the main window: {args.Effect}");
+            if (args.Effect == DragDropEffects.None)
+                return 1;
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
             return 0;
         }
 

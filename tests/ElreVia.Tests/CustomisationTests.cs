@@ -310,6 +310,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AProjectDroppedOnTheMainWindowIsOpenedInPlaceOfTheOpenOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drop-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string project = Path.Combine(folder, "Dropped.project"), notes = Path.Combine(folder, "notes.txt");
+            File.WriteAllText(project, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\" /></Project>");
+            File.WriteAllText(notes, "not a project");
+            Program.Run("new-project", "Open");
+            // Any other file is taken and ignored.
+            Assert.True(Program.Run("drop", notes));
+            Assert.Equal("Open", SystemInstances.Engine.Projects.PrimaryProject.Name);
+            Assert.True(Program.Run("drop", project));
+            Assert.Equal("Dropped", SystemInstances.Engine.Projects.PrimaryProject.Name);
+            Assert.Equal("PLC", Program.Find("PLC").Name);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void TheHostsHomepageCommandOpensTheDrivesPageUnderItsOwnName()
         {
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{96897ABE-7708-40af-B691-002366D5CACF}"));
