@@ -17,6 +17,7 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
 //   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
 using System;
 using System.Collections.Generic;
@@ -84,6 +85,7 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
                     default:
                         return 2;
@@ -193,6 +195,32 @@ namespace HostRunner
                 return 1;
             }
             Console.WriteLine($"{command.Name}: done");
+            return 0;
+        }
+
+        /// <summary>As the host's options dialog does: the page of the option editor in a window; "save" stores what it holds.</summary>
+        private static int OptionPage(Guid editorGuid, bool bSave)
+        {
+            _ = Frame; // the options dialog belongs to the main window
+            var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
+            Control page = editor.CreateControl();
+            var form = new Form { Text = "Options: " + editor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
+            page.Dock = DockStyle.Fill;
+            form.Controls.Add(page);
+            form.Show();
+            Application.DoEvents();
+            s_lastWindow = form;
+            Console.WriteLine($"{editor.Name} ({editor.OptionRoot}): {editor.Description}");
+            if (!bSave)
+                return 0;
+            string message = null;
+            Control failed = null;
+            if (!editor.Save(page, ref message, ref failed))
+            {
+                Console.WriteLine($"{editor.Name} not saved: {message}");
+                return 1;
+            }
+            Console.WriteLine($"{editor.Name} saved");
             return 0;
         }
 

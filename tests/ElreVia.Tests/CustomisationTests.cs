@@ -306,6 +306,11 @@ namespace ElreVia.Tests
             HostVerbs.OpenView(MessageViewFactory, out Form window);
             using (var image = Image.FromFile(file))
                 Assert.Equal(window.Size, image.Size);
+            // The options dialog's page of the message dialogs, saved as it is shown.
+            Assert.True(Program.Run("option-page", "54986AEE-1476-4567-91DE-9B095DC7C842", "save"));
+            Assert.True(Program.Run("snapshot", file));
+            using (var image = Image.FromFile(file))
+                Assert.Equal(new Size(700, 500), image.Size);
             File.Delete(file);
         }
 
