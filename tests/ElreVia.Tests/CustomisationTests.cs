@@ -333,6 +333,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheStartPageIsRestyledBeforeItIsShown()
+        {
+            Control page = HostVerbs.OpenView(new Guid("{7A3C5E91-2B4D-4F68-9E13-5C7A2D4B8F60}"), out Form _).Control;
+            Assert.False(page.GetField<Panel>("_topPanel").Visible);
+            Assert.Equal(Color.GhostWhite, page.GetField<Panel>("_bigPanel1").BackColor);
+            Assert.Equal(Color.FromArgb(0, 122, 204), page.GetField<Panel>("_bigPanel1").Controls.OfType<LinkLabel>().First().LinkColor);
+        }
+
+        [Fact]
         public void TheHostsHomepageCommandOpensTheDrivesPageUnderItsOwnName()
         {
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{96897ABE-7708-40af-B691-002366D5CACF}"));
