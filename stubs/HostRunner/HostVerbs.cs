@@ -10,7 +10,7 @@
 //   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
 //                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view as an image
+//   snapshot <file.png>                       saves the window the last verb opened (else the active view's) as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -30,6 +30,8 @@
 //                                             then the button with that text clicked (none given, or a later dialog:
 //                                             OK, Yes or its first button)
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
+//   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
+//   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -55,16 +57,20 @@ namespace HostRunner
 
         private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
 
-        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.
-        /// The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
+        private static IFrame s_mainWindow;
+
+        /// <summary>The main window, created once as the program's start creates it; the engine then reports the user interface
+        /// ready. The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
         private static Frame Frame
         {
             get
             {
+                if (SystemInstances.Engine.Frame == null && s_mainWindow != null)
+                    SystemInstances.Engine.Frame = s_mainWindow;
                 if (SystemInstances.Engine.Frame == null)
                 {
                     var context = System.Threading.SynchronizationContext.Current;
-                    SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
@@ -73,6 +79,9 @@ namespace HostRunner
         }
 
         private static int Project => Program.Project;
+
+        /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
+        private static Form s_lastWindow;
 
         public static int Run(string verb, string[] args)
         {
@@ -94,6 +103,8 @@ namespace HostRunner
                     case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
+                    case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
+                    case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
                     default:
                         return 2;
                 }
@@ -162,7 +173,7 @@ namespace HostRunner
                 ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
             IEditorView view = factory.Create();
             view.SetObject(Project, stub.ObjectGuid);
-            Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
+            s_lastWindow = Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
             return view;
         }
 
@@ -177,7 +188,7 @@ namespace HostRunner
         public static IView OpenView(Guid factoryGuid, out Form form)
         {
             IView view = Frame.OpenView(factoryGuid, null);
-            form = Frame.GetForm(view);
+            form = s_lastWindow = Frame.GetForm(view);
             return view;
         }
 
@@ -226,6 +237,45 @@ namespace HostRunner
             return RunCommand(typeGuid, arguments);
         }
 
+        /// <summary>As the host's options dialog does: the page of the option editor in a window; "save" stores what it holds.</summary>
+        private static int OptionPage(Guid editorGuid, bool bSave)
+        {
+            _ = Frame; // the options dialog belongs to the main window
+            var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
+            Control page = editor.CreateControl();
+            var form = new Form { Text = "Options: " + editor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
+            page.Dock = DockStyle.Fill;
+            form.Controls.Add(page);
+            form.Show();
+            Application.DoEvents();
+            s_lastWindow = form;
+            Console.WriteLine($"{editor.Name} ({editor.OptionRoot}): {editor.Description}");
+            if (!bSave)
+                return 0;
+            string message = null;
+            Control failed = null;
+            if (!editor.Save(page, ref message, ref failed))
+            {
+                Console.WriteLine($"{editor.Name} not saved: {message}");
+                return 1;
+            }
+            Console.WriteLine($"{editor.Name} saved");
+            return 0;
+        }
+
+        /// <summary>As the user drops files on the main window: its DragEnter, then, where it takes them, its DragDrop.</summary>
+        private static int Drop(string[] files)
+        {
+            Form main = Frame.Form;
+            var args = new DragEventArgs(new DataObject(DataFormats.FileDrop, files.Select(System.IO.Path.GetFullPath).ToArray()), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+            typeof(Control).GetMethod("OnDragEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
+            Console.WriteLine($"dropped {string.Join(", ", files)} on the main window: {args.Effect}");
+            if (args.Effect == DragDropEffects.None)
+                return 1;
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
+            return 0;
+        }
+
         private static int PrintView(string prefix)
         {
             IPrintPainterEx painter = (Frame.ActiveView as IPrintableEx)?.CreatePrintPainter(0, 0);
@@ -249,7 +299,7 @@ namespace HostRunner
 
         private static int Snapshot(string file)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No window is open.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
@@ -260,7 +310,7 @@ namespace HostRunner
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            Console.WriteLine($"saved {form.Text} to {file}");
             return 0;
         }
 
@@ -410,6 +460,7 @@ namespace HostRunner
             }
             form.Show();
             Application.DoEvents();
+            s_lastWindow = form;
             return editors;
         }
 
@@ -425,7 +476,7 @@ namespace HostRunner
                 frame.Save();
                 Console.WriteLine("saved " + devicePath);
             }
-            form.Close();
+            // The editor stays open, as the host's does, until the program ends.
             return 0;
         }
 

@@ -7,6 +7,7 @@
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
 //   create <type-guid> <parent|-> <name>   adds a new component of the type (no factory) as an object
+//                                          (both add verbs: only where parent and object accept each other)
 //   tree                                   the objects of the primary project
 //   generate-code <application>            the build's code generation: BeforeCompile, then the language
 //                                          model of each language-model provider below the application
@@ -25,6 +26,8 @@
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
 //                                          (full matches in an object with searchable texts, else matches by name)
+//   refactor rename-object <object> <new name>   renames the object with refactoring: the operations that follow
+//                                          from it (from the plug-ins' providers), then the rename
 //   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
@@ -341,10 +344,14 @@ namespace HostRunner
             factory.ObjectCreated(Project, guid);
         }
 
+        /// <summary>As the host's add does: below a parent only where parent and object accept each other.</summary>
         private static Guid Add(IObject obj, string stParent, string stName)
         {
             Guid guid = Guid.NewGuid();
-            SystemInstances.ObjectMgr.AddObject(Project, stParent == "-" ? Guid.Empty : Find(stParent).ObjectGuid, guid, obj, stName, -1);
+            IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
+            if (parent != null && (!obj.AcceptsParentObject(parent) || !parent.AcceptsChildObject(obj.GetType())))
+                throw new InvalidOperationException($"{stName} cannot be added below {stParent}.");
+            SystemInstances.ObjectMgr.AddObject(Project, parent?.MetaObject.ObjectGuid ?? Guid.Empty, guid, obj, stName, -1);
             return guid;
         }
 
@@ -529,6 +536,11 @@ namespace HostRunner
         private static void Refactor(string[] a)
         {
             IMetaObject mo = Resolve(a[2]);
+            if (a[1] == "rename-object")
+            {
+                RenameObject(mo, a[3]);
+                return;
+            }
             IRefactoringOperation operation;
             int first = 5;
             switch (a[1])
@@ -560,6 +572,21 @@ namespace HostRunner
                 changed |= performed;
             }
             Console.WriteLine(changed ? $"{a[2]} changed" : $"{a[2]} unchanged");
+        }
+
+        /// <summary>As the host's rename with refactoring does: the operations that follow from renaming the object (each
+        /// plug-in's provider adds its own) are shown, then the object is renamed.</summary>
+        private static void RenameObject(IMetaObject mo, string stNewName)
+        {
+            var service = (RefactoringService)ComponentManager.Singleton.GetSystemInstance<IRefactoringService>();
+            foreach (IRefactoringOperation operation in service.CollectDependentRefactorings(new RenameObjectOperation(mo.ObjectGuid, mo.Name, stNewName)))
+            {
+                Guid target = (operation as RenameObjectOperation)?.ObjectGuid ?? (operation as RenameVariableOperation)?.ObjectGuid ?? Guid.Empty;
+                string stIn = target == Guid.Empty ? string.Empty : " in " + SystemInstances.ObjectMgr.GetMetaObjectStub(mo.ProjectHandle, target).Name;
+                var rename = operation as IRefactoringRenameOperation;
+                Console.WriteLine($"{operation.GetType().Name}{stIn}: {rename?.OldName} -> {rename?.NewName}");
+            }
+            SystemInstances.ObjectMgr.RenameObject(mo.ProjectHandle, mo.ObjectGuid, stNewName);
         }
 
         /// <summary>As the device repository's install dialog does: a file of another format goes
