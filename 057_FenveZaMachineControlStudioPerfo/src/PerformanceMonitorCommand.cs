@@ -3,7 +3,7 @@ using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.PerformanceMonitor.Properties;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using System.Drawing;
 
 namespace FenveZa.MachineControlStudio.PerformanceMonitor

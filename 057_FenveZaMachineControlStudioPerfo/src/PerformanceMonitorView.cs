@@ -8,8 +8,8 @@ using FenveZa.Elrevia.Common.CustomControls;
 using FenveZa.ElreVia.DralaTia;
 using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.MachineControlStudio.Common.Guids;
-using FenveZa.MachineControlStudio.Common.Guids.CommandGuids;
-using FenveZa.MachineControlStudio.Common.Guids.ObjectGuids;
+using static FenveZa.MachineControlStudio.Common.Guids.CommandGuids;
+using static FenveZa.MachineControlStudio.Common.Guids.ObjectGuids;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.MonitoringProviders;
 using FenveZa.MachineControlStudio.PerformanceMonitor.Properties;
@@ -20,6 +20,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
+using ContentAlignment = System.Drawing.ContentAlignment;
 
 namespace FenveZa.MachineControlStudio.PerformanceMonitor
 {
@@ -402,7 +403,7 @@ namespace FenveZa.MachineControlStudio.PerformanceMonitor
 
             var mode = _applicationMonitoringProvider.ResourceResetMode;
 
-            // A reset applies only when the menu was opened from a task scope. In ResetAll mode it
+            // A reset applies only when the menu was opened from a task scope. In PerTask mode it
             // passes that task's metric names keyed by task Id, and in the other modes it passes
             // null.
             if (contextMenu.SourceControl is Scope scope)
@@ -412,7 +413,7 @@ namespace FenveZa.MachineControlStudio.PerformanceMonitor
 
                 if (taskKvp.Value != null)
                 {
-                    if (mode == ResourceResetMode.ResetAll)
+                    if (mode == ResourceResetMode.PerTask)
                     {
                         var task = _applicationMonitoringProvider.Tasks.FirstOrDefault(t => t.Id == taskKvp.Key);
 
@@ -604,14 +605,14 @@ namespace FenveZa.MachineControlStudio.PerformanceMonitor
 
                                 switch (_applicationMonitoringProvider.ResourceResetMode)
                                 {
-                                    // ResetAll mode offers a per-task reset item, and
-                                    // ResetOptimized offers a reset of all tasks. ResetClick
-                                    // builds a per-task dictionary only in ResetAll mode and
+                                    // PerTask mode offers a per-task reset item, and
+                                    // PerApplication offers a reset of all tasks. ResetClick
+                                    // builds a per-task dictionary only in PerTask mode and
                                     // passes null otherwise.
-                                    case ResourceResetMode.ResetAll:
+                                    case ResourceResetMode.PerTask:
                                         AddContextMenuItem(cm, "Reset", "Reset");
                                         break;
-                                    case ResourceResetMode.ResetOptimized:
+                                    case ResourceResetMode.PerApplication:
                                         AddContextMenuItem(cm, "ResetAll", "Reset All");
                                         break;
                                 }

@@ -547,7 +547,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor
 
                 if (_storageMonitoringProvider != null)
                 {
-                    StorageDeviceUsage[] usages = _storageMonitoringProvider.GetUsage();
+                    StorageDeviceUsage[] usages = _storageMonitoringProvider.GetUsage().ToArray();
                     foreach (StorageDeviceUsage usage in usages)
                     {
                         PieChart chart = new PieChart();
@@ -580,12 +580,12 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor
                 return false;
             switch (provider.OnlineRequirement)
             {
-                case OnlineRequirement.Required:
+                case OnlineRequirement.Online:
                     return false;
-                case OnlineRequirement.Enhancement:
+                case OnlineRequirement.OnlineEnhanced:
                     return true;
                 default:
-                case OnlineRequirement.NotRequired:
+                case OnlineRequirement.Offline:
                     return true;
             }
 
@@ -835,7 +835,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor
                     {
                         areaOverrun = true;
                     }
-                    else if (IsRam(_memoryAreaMonitoringProvider.GetMemoryAreaType(memoryAreaType)))
+                    else if (IsRam((DataSegmentFlagsEx)_memoryAreaMonitoringProvider.GetMemoryAreaType(memoryAreaType)))
                     {
                         pieChart.PercentageCap = 95;
 
@@ -877,7 +877,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor
 
             if (_storageMonitoringProvider != null)
             {
-                StorageDeviceUsage[] usages = _storageMonitoringProvider.GetUsage();
+                StorageDeviceUsage[] usages = _storageMonitoringProvider.GetUsage().ToArray();
 
                 foreach (StorageDeviceUsage usage in usages)
                 {

@@ -4,7 +4,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor
     using System.Drawing;
     using _3S.ElreVia.Core.Commands;
     using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
     using Common.Guids;
     using Properties;
 

@@ -8,7 +8,7 @@
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view as an image
+//   snapshot <file.png>                       saves the window of the active view (else of the view opened last) as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -17,6 +17,9 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   click-link <link label name>              the user clicks the link of the link label in the window of the active
+//                                             view (else of the view opened last)
+//   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -76,6 +79,8 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "click-link": return ClickLink(args[0]);
+                    case "wait": return Wait(int.Parse(args[0]));
                     default:
                         return 2;
                 }
@@ -207,9 +212,38 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>The user clicks the link of the link label of the name in the window of the active view (else of the view opened last).</summary>
+        private static int ClickLink(string name)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView ?? Frame.OpenViews.LastOrDefault()) ?? throw new InvalidOperationException("No open view.");
+            LinkLabel link = form.Controls.Find(name, true).OfType<LinkLabel>().FirstOrDefault() ?? throw new ArgumentException("No link label named " + name);
+            if (!link.Visible)
+                throw new InvalidOperationException(name + " is not shown.");
+            // A click on the link raises LinkClicked for it, as the label's own mouse handling does.
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Application.DoEvents();
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>The user waits: the windows' messages and timers run for the milliseconds given.</summary>
+        private static int Wait(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return 0;
+        }
+
         private static int Snapshot(string file)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            // The active view, else the tool view opened last.
+            IView view = Frame.ActiveView ?? Frame.OpenViews.LastOrDefault();
+            Form form = Frame.GetForm(view) ?? throw new InvalidOperationException("No active view.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
@@ -220,7 +254,7 @@ namespace HostRunner
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            Console.WriteLine($"saved {view.Caption} to {file}");
             return 0;
         }
 

@@ -109,7 +109,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
             metroImageButtonExpandCollapse.Name = "metroImageButtonExpandCollapse";
             metroImageButtonExpandCollapse.Pulse = false;
             metroImageButtonExpandCollapse.Size = new System.Drawing.Size(32, 48);
-            metroImageButtonExpandCollapse.Style = FenveZa.Elrevia.Common.CustomControls.MetroImageButtonStyle.Image;
+            metroImageButtonExpandCollapse.Style = FenveZa.Elrevia.Common.CustomControls.MetroImageButtonStyle.Custom;
             metroImageButtonExpandCollapse.TabIndex = 4;
             toolTip.SetToolTip(metroImageButtonExpandCollapse, "Toggle whether to display a detailed memory usage breakdown.");
             metroImageButtonExpandCollapse.Visible = false;

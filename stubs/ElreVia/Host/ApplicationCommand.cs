@@ -1,6 +1,6 @@
 // Stand-in for the host platform: what the host's commands on an application share: in batch mode
 // the application is given as "--applicationGuid=GUID" (or as "application=GUID", the boot
-// application's form), else it is the active application of the primary project; it must exist.
+// application's form) or as its bare guid, else it is the active application of the primary project; it must exist.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace _3S.ElreVia.Host
 
         public void ExecuteBatch(string[] arguments)
         {
-            string given = arguments?.FirstOrDefault(a => a.StartsWith("--applicationGuid=") || a.StartsWith("application="));
+            string given = arguments?.FirstOrDefault(a => a.StartsWith("--applicationGuid=") || a.StartsWith("application=") || Guid.TryParse(a, out Guid _));
             Guid application = given == null ? SystemInstances.Engine.Projects.PrimaryProject?.ActiveApplication ?? Guid.Empty : Guid.Parse(given.Substring(given.IndexOf('=') + 1));
             IProject project = SystemInstances.Engine.Projects.PrimaryProject;
             if (project == null || application == Guid.Empty || !SystemInstances.ObjectMgr.ExistsObject(project.Handle, application))

@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the frame: shows each view in a window of its own (editors on the
 // left, tool views on the right) and keeps the open views and the active one. Tool views are
-// opened by their factory's type guid, once each.
+// opened by their factory's type guid, once each. A view that asks for it is told when its window is
+// shown or hidden.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -106,6 +107,8 @@ namespace _3S.ElreVia.Host
             _open.Add((view, form, factoryGuid));
             if (bActivate)
                 ActiveView = view;
+            if (view is INotifyOnVisibilityChanged notified)
+                form.VisibleChanged += (s, e) => notified.OnVisibilityChanged(form.Visible);
             form.Show();
             Application.DoEvents();
             ViewOpened?.Invoke(this, new ViewEventArgs(view));

@@ -21,11 +21,24 @@ namespace _3S.ElreVia.Host
 
         public bool IsConnected => _users.Count > 0;
 
+        /// <summary>The device object of this connection.</summary>
+        public Guid DeviceGuid { get; internal set; }
+
+        /// <summary>The user's own connection.</summary>
+        public void Connect() => SharedConnect(this);
+
         private static string Normalize(string stPath) => (stPath ?? string.Empty).Replace('\\', '/').Trim('/');
 
         public IDirectoryFunctionService CreateDirFunctionService() => new DirectoryFunctionService(this);
 
-        public void SharedConnect(object user) => _users.Add(user);
+        /// <summary>Connects for the user; the first user's connection logs the device in.</summary>
+        public void SharedConnect(object user)
+        {
+            bool connected = IsConnected;
+            _users.Add(user);
+            if (!connected)
+                AfterDeviceLogin?.Invoke(this, new OnlineEventArgs(DeviceGuid));
+        }
 
         public ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand) =>
             throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
@@ -33,7 +46,12 @@ namespace _3S.ElreVia.Host
         public IServiceReader ExecuteService(ITaggedServiceWriter writer) =>
             throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
 
-        public void SharedDisconnect(object user) => _users.Remove(user);
+        /// <summary>Ends the user's connection; the last one logs the device out.</summary>
+        public void SharedDisconnect(object user)
+        {
+            if (_users.Remove(user) && !IsConnected)
+                AfterDeviceLogout?.Invoke(this, new OnlineEventArgs(DeviceGuid));
+        }
 
         public IFileUpload CreateFileUpload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));
 

@@ -3,7 +3,8 @@
 // WriteBootApplication raise the events the host raises before, while and after it downloads an
 // application or writes its boot application to a folder; a handler that cancels the download (or
 // the login) before it starts makes it throw the handler's reason. Each application of an open project has its online
-// side (OnlineApplication), with the connection to the device it is below; Login and Logout log it in and out as the user's commands do.
+// side (OnlineApplication), with the connection to the device it is below; Login and Logout log it in and out as the user's commands do
+// (the application's connection to its device with it: the device's first connection logs it in, its last one out).
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.ApplicationObject;
@@ -32,7 +33,11 @@ namespace _3S.ElreVia.Host
         public IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid)
         {
             if (!_devices.TryGetValue(deviceObjectGuid, out OnlineDevice device))
-                _devices[deviceObjectGuid] = device = new OnlineDevice();
+            {
+                _devices[deviceObjectGuid] = device = new OnlineDevice { DeviceGuid = deviceObjectGuid };
+                device.AfterDeviceLogin += (s, e) => AfterDeviceLogin?.Invoke(this, e);
+                device.AfterDeviceLogout += (s, e) => AfterDeviceLogout?.Invoke(this, e);
+            }
             return device;
         }
 
@@ -105,6 +110,7 @@ namespace _3S.ElreVia.Host
             BeforeApplicationLogin?.Invoke(this, before);
             if (before.CancelReason != null)
                 throw before.CancelReason;
+            (application.OnlineDevice as IOnlineDevice3)?.SharedConnect(application);
             application.IsLoggedIn = true;
             AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, state);
@@ -114,6 +120,7 @@ namespace _3S.ElreVia.Host
         {
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
             application.IsLoggedIn = false;
+            (application.OnlineDevice as IOnlineDevice3)?.SharedDisconnect(application);
             AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(applicationGuid));
             SetState(applicationGuid, ApplicationState.None);
         }
@@ -161,5 +168,7 @@ namespace _3S.ElreVia.Host
             throw new NotSupportedException("No gateway runs behind the stand-in's gateways.");
 
         public event EventHandler<OnlineEventArgs> AfterDeviceLogin;
+
+        public event EventHandler<OnlineEventArgs> AfterDeviceLogout;
     }
 }

@@ -22,6 +22,12 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
         ScaleFromZero,
 
         /// <summary>The range only widens with the sampled values, until Clear.</summary>
-        Latch
+        Latch,
+
+        /// <summary>The performance monitor's name for None: a fixed range.</summary>
+        Static = None,
+
+        /// <summary>The performance monitor's name for ScaleBoth: the range follows the data.</summary>
+        Dynamic = ScaleBoth
     }
 }

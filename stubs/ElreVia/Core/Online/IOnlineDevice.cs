@@ -5,6 +5,9 @@ namespace _3S.ElreVia.Core.Online
     {
         bool IsConnected { get; }
 
+        /// <summary>Connects to the device (as the user does).</summary>
+        void Connect();
+
         event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
         event AfterDeviceLogoutEventHandler AfterDeviceLogout;

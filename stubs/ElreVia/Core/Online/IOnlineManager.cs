@@ -39,6 +39,12 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Adds a gateway of the driver under a new guid.</summary>
         IGateway AddGateway(string stName, System.Guid driverGuid, IGatewayParams driverParameters);
+
+        /// <summary>Raised after a device (GuidObject) was connected.</summary>
+        event EventHandler<OnlineEventArgs> AfterDeviceLogin;
+
+        /// <summary>Raised after a device (GuidObject) was disconnected.</summary>
+        event EventHandler<OnlineEventArgs> AfterDeviceLogout;
     }
 
     public delegate void BeforeApplicationLoginEventHandler(object sender, OnlineCancelEventArgs e);

@@ -15,5 +15,9 @@ namespace _3S.ElreVia.Core.Views
         Float = Floating,
         /// <summary>In the middle of the main window, as an editor.</summary>
         Document = 32,
+        /// <summary>Inside another view's control.</summary>
+        Control = 64,
+        /// <summary>Docked to a side of the main window.</summary>
+        Docked = 128,
     }
 }
