@@ -10,7 +10,8 @@
 //   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
 //                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window the last verb opened (else the active view's) as an image
+//   snapshot <file.png>                       saves the window the last verb opened (else the active view's, else the
+//                                             view opened last) as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -32,6 +33,9 @@
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
 //   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
 //   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
+//   click-link <link label name>              the user clicks the link of the link label in the window of the active
+//                                             view (else of the view opened last)
+//   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -105,6 +109,8 @@ namespace HostRunner
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
+                    case "click-link": return ClickLink(args[0]);
+                    case "wait": return Wait(int.Parse(args[0]));
                     default:
                         return 2;
                 }
@@ -297,9 +303,38 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>The user clicks the link of the link label of the name in the window of the active view (else of the view opened last).</summary>
+        private static int ClickLink(string name)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView ?? Frame.OpenViews.LastOrDefault()) ?? throw new InvalidOperationException("No open view.");
+            LinkLabel link = form.Controls.Find(name, true).OfType<LinkLabel>().FirstOrDefault() ?? throw new ArgumentException("No link label named " + name);
+            if (!link.Visible)
+                throw new InvalidOperationException(name + " is not shown.");
+            // A click on the link raises LinkClicked for it, as the label's own mouse handling does.
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Application.DoEvents();
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>The user waits: the windows' messages and timers run for the milliseconds given.</summary>
+        private static int Wait(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return 0;
+        }
+
         private static int Snapshot(string file)
         {
-            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No window is open.");
+            // The window the last verb opened, else the active view's, else the tool view's opened last.
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null)
+                ?? Frame.GetForm(Frame.ActiveView ?? Frame.OpenViews.LastOrDefault()) ?? throw new InvalidOperationException("No window is open.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
