@@ -486,7 +486,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             }
             catch (Exception ex)
             {
-                ShowMessage(string.Format(CultureInfo.CurrentCulture, "{0} {1}", Prt.ErrorGeneratingFile, ex.Message), Severity.Error);
+                ShowMessage(string.Format(CultureInfo.CurrentCulture, Prt.ErrorGeneratingFile + " {1}", stFileName, ex.Message), Severity.Error);
                 bFailed = true;
             }
             finally

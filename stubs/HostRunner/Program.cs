@@ -12,7 +12,8 @@
 //                                          model of each language-model provider below the application
 //   set-compiler-version <version>         changes the project's compiler version
 //   pin-plugin <plugin-guid> <version>     the project's profile asks for this version of the plug-in
-//   download <application>                 downloads the application to its device
+//   download <application>                 downloads the application to its device (a download or login that a
+//                                          handler cancels is reported with its reason; the next verb runs)
 //   boot-application <application> <folder> writes the boot application to the folder (offline)
 //   device-files <device>                  the files on the device
 //   input-assistant <item> [<parent item>] the documentation of generated items from every provider
@@ -94,6 +95,13 @@ namespace HostRunner
                 return 2;
             }
             Start();
+            return RunAll(args);
+        }
+
+        /// <summary>Runs the verbs of the command line, separated by "+", one after the other: 0 when all ran,
+        /// 1 when one failed (the later ones do not run), 2 for an unknown verb.</summary>
+        public static int RunAll(string[] args)
+        {
             var commands = new List<List<string>> { new List<string>() };
             foreach (string arg in args)
             {
@@ -112,6 +120,11 @@ namespace HostRunner
                         return 2;
                     }
                 }
+                catch (Exception e) when (e == s_cancelReason)
+                {
+                    // As the host reports a download or login that a handler cancelled, and goes on.
+                    Console.WriteLine(command[0] + " cancelled: " + e.Message);
+                }
                 catch (Exception e)
                 {
                     Console.Error.WriteLine(command[0] + " failed: " + (e.InnerException ?? e).Message);
@@ -121,6 +134,28 @@ namespace HostRunner
                 }
             }
             return 0;
+        }
+
+        /// <summary>The reason the last handler gave that cancelled a download or login (null: none).</summary>
+        private static Exception s_cancelReason;
+
+        /// <summary>Runs a download or login, noting the reason of a handler that cancels it before it starts.</summary>
+        private static void Cancellable(Action<OnlineManager> run)
+        {
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            BeforeApplicationDownloadEventHandler download = (s, e) => s_cancelReason = e.CancelReason;
+            BeforeApplicationLoginEventHandler login = (s, e) => s_cancelReason = e.CancelReason;
+            online.BeforeApplicationDownload += download;
+            online.BeforeApplicationLogin += login;
+            try
+            {
+                run(online);
+            }
+            finally
+            {
+                online.BeforeApplicationDownload -= download;
+                online.BeforeApplicationLogin -= login;
+            }
         }
 
         /// <summary>What the program's start does before any plug-in is called.</summary>
@@ -186,7 +221,7 @@ namespace HostRunner
                     profile.SetVersionConstraint(new Guid(a[0]), new ExactVersionConstraint(new Version(a[1])));
                     break;
                 case "download":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Download(Find(a[0]).ObjectGuid);
+                    Cancellable(online => online.Download(Find(a[0]).ObjectGuid));
                     break;
                 case "boot-application":
                     IMetaObjectStub application = Find(a[0]);
@@ -229,7 +264,7 @@ namespace HostRunner
                     ModularProfile(a[0]);
                     break;
                 case "login":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run);
+                    Cancellable(online => online.Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run));
                     break;
                 case "logout":
                     ((OnlineManager)SystemInstances.OnlineMgr).Logout(Find(a[0]).ObjectGuid);

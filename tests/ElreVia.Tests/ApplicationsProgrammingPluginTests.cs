@@ -142,6 +142,11 @@ namespace ElreVia.Tests
             Assert.Equal("Clock", info.CyclicPouName);
             Assert.Equal("Clock", Assert.Single(info.CompiledPous).Key);
 
+            // A file that cannot be created is named in the error.
+            string missing = Path.Combine(Path.GetTempPath(), "apps_missing", "drive.app");
+            Assert.Null(generator.CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), missing));
+            Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.StartsWith("Error creating file " + missing + " "));
+
             // A clock interval that is no multiple of the task's resolution (4 ms) is refused: no file.
             IMetaObject task = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find(Tasks + "/Clock").ObjectGuid);
             ((ITaskObject)task.Object).Interval = "t#6ms";
@@ -182,6 +187,9 @@ namespace ElreVia.Tests
                 languageModel.AfterGenerateCode -= handler;
             }
             Assert.Equal(new[] { HostRunner.Program.Find(ModuleApp).ObjectGuid }, generated);
+
+            // The module's memory check before a download: the build's areas fit the device's memory layout.
+            Assert.True(ComponentManager.Singleton.GetSystemInstance<INgaMemoryAreaChecker>().CheckMemoryAreas(HostRunner.Program.Find(ModuleApp).ObjectGuid));
 
             // The host's command, as the menus get it, is the plug-in's: with the host's name, checking its argument.
             ICommand command = SystemInstances.Engine.CommandManager.GetCommand(HostGenerateCode);

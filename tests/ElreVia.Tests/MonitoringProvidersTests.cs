@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.MonitoringProviders;
 using FenveZa.MachineControlStudio.MonitoringProviders.Generic;
@@ -110,6 +113,8 @@ namespace ElreVia.Tests
                 var context = (ICompileContext13)SystemInstances.LanguageModelMgr.GetCompileContext(big.app);
                 int code = ((ICompiledPOU4)context.GetAllCompiledPOUsEx().Single()).CompiledCode.CodeSize;
                 Assert.Equal(code, memory.GetItemizedUsage(0)["App"]["Code"]);
+                // The program's a and b, once.
+                Assert.Equal(6, memory.GetItemizedUsage(0)["App"]["Variables"]);
                 Assert.Equal(memory.GetItemizedUsage(0)["App"].Values.Sum(), memory.GetTotalUsage(0));
             }
             using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(small.plc, true))
@@ -123,6 +128,42 @@ namespace ElreVia.Tests
                 Assert.Equal(new[] { "Program + Data" }, memory.GetAllMemoryAreas().Values);
                 // No largest size set: the area's own size; no pack mode set: 8.
                 Assert.Equal((16384, 8), (memory.GetCapacity(0), memory.PackMode));
+            }
+        }
+
+        [Fact]
+        public void ADriveProgramsClockTaskHasItsLoadAndItsBuildFillsTheOneAreaOfItsMemory()
+        {
+            // A drive user program (part 016's description and factories) with its clock task; the drive's memory is one area.
+            string data = Path.Combine(Path.GetDirectoryName(typeof(MonitoringProvidersTests).Assembly.Location), "ApplicationsProgrammingData");
+            const string app = "Drive/Plc Logic/Application";
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            foreach (string[] verb in new[]
+            {
+                new[] { "new-project", "DriveMonitoring" }, new[] { "import-device-description", "-", Path.Combine(data, "drive.devdesc.xml") },
+                new[] { "add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0205", "1.0.0.0" },
+                new[] { "add-object", "22D01865-843E-472E-9021-00B99C576FA4", app + "/TaskConfiguration", "Clock" },
+                new[] { "add-object", "22D01865-843E-472E-9021-00B99C576FA4", app + "/TaskConfiguration", "Background" },
+                new[] { "target-setting", "Drive", "memory-layout\\areas\\area_0\\flags", "Data, Code" },
+                new[] { "target-setting", "Drive", "memory-layout\\areas\\area_0\\size", "65536" },
+                new[] { "target-setting", "Drive", "memory-layout\\areas\\area_0\\maximal-area-size", "65536" },
+                new[] { "compile", "CC6D601F-AB32-4991-AC54-1EE1B3E1C871", Path.Combine(data, "clock.st"), app },
+            })
+                Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+            Guid drive = HostRunner.Program.Find("Drive").ObjectGuid, application = HostRunner.Program.Find(app).ObjectGuid;
+            using (IApplicationMonitoringProvider tasks = Factory.CreateApplicationMonitoringProvider(drive, application, true))
+            {
+                Assert.Equal("TaskTimeUsed", tasks.Tasks.Single(t => t.Name == "Clock").Metrics.Single().Key.Name);
+                Assert.Empty(tasks.Tasks.Single(t => t.Name == "Background").Metrics);
+            }
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(drive, true))
+            {
+                // The boot application's build refreshes the monitor.
+                IObjectManager om = SystemInstances.ObjectMgr;
+                Assert.NotNull(ComponentManager.Singleton.GetSystemInstance<IDupExeCodeGenerator>().CreateBootApplication((IDeviceObject)om.GetObjectToRead(HostRunner.Program.Project, drive).Object,
+                    (IApplicationObject)om.GetObjectToRead(HostRunner.Program.Project, application).Object, Path.Combine(Path.GetTempPath(), "monitoring_drive.app")));
+                Assert.Equal(new[] { "ROM" }, memory.GetAllMemoryAreas().Values);
+                Assert.True(memory.GetItemizedUsage(0)["Application"]["POUs"] > 0);
             }
         }
 

@@ -107,6 +107,28 @@ namespace ElreVia.Tests
             Assert.IsType<CancelledByUserException>(error);
             Assert.Equal(new[] { "Error: Safe Torque Off Enable failed: Communications with the device before application login are not supported." }, messages);
         }
+
+        [Fact]
+        public void TheRunnerReportsADownloadARuleCancelledAndItsNextVerbShowsWhy()
+        {
+            var d = Device("1060 0205", false);
+            IFrame frame = SystemInstances.Engine.Frame;
+            SystemInstances.Engine.Frame = null;
+            TextWriter output = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                Assert.Equal(0, HostRunner.Program.RunAll(new[] { "logout", d.app, "+", "download", d.app, "+", "messages" }));
+            }
+            finally
+            {
+                Console.SetOut(output);
+                SystemInstances.Engine.Frame = frame;
+            }
+            Assert.Contains("download cancelled: Cancelled by the user." + System.Environment.NewLine, written.ToString());
+            Assert.Contains("Error: Safe Torque Off Enable failed:", written.ToString());
+        }
     }
 
     /// <summary>Input: another plug-in's rule for the devices "1000 0044": the device should hold the file rules.ok

@@ -294,13 +294,15 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.DUP
 				{
 					foreach (IArea area in GetMemoryAreas())
 					{
-						// RefreshRom and RefreshRam index these area entries directly, so the
-						// entries must exist before either is called.
+						// RefreshRom and RefreshRam index these area entries directly, so each
+						// is called only when its area's entry exists.
 						ItemizedUsage.Add(area.Index, new Dictionary<string, IDictionary<string, int>>());
 					}
 
-					RefreshRom();
-					RefreshRam();
+					if (ItemizedUsage.ContainsKey((int)MemoryArea.ROM))
+						RefreshRom();
+					if (ItemizedUsage.ContainsKey((int)MemoryArea.RAM))
+						RefreshRam();
 				}
 			}
 		}

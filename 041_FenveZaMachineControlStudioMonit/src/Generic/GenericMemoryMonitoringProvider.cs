@@ -147,16 +147,6 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 				_isCompiling = true;
 			}
 		}
-
-		private bool IsRetainOrFastRamNGAMemory(ushort memArea, Guid appId)
-		{
-			// Check for RETAIN/fast RAM area.
-			if (memArea != 1 && memArea != 4)
-				return false;
-			
-			// Check for NGA.
-			return ProjectHelper.FindObjectAbove<IDeviceObject>(appId) is ISlotDeviceObject;
-		}
 		#endregion
 		
 		#region Protected Methods
@@ -287,7 +277,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 				// application gets its own entry.
 				// For this purpose, we will iterate over all POUs an check each variable usage.
 
-				List<ICompiledVariable> retainVariables = new List<ICompiledVariable>();
+				List<ICompiledVariable> countedVariables = new List<ICompiledVariable>();
 				foreach (Guid appId in ApplicationIds)
 				{
 					ICompileContext13 compileContext = SystemInstances.LanguageModelMgr.GetCompileContext(appId) as ICompileContext13;
@@ -332,12 +322,9 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 							if (!ItemizedUsage[var.DataLocation.Area][appMetaStub.Name].ContainsKey("Variables"))
 								ItemizedUsage[var.DataLocation.Area][appMetaStub.Name].Add("Variables", 0);
 
-							// Variables in RETAIN or fast RAM areas of a slot device are recorded
-							// so that the per-POU pass below can recognise and skip them.
-							if (IsRetainOrFastRamNGAMemory(var.DataLocation.Area, appId))
-							{
-								retainVariables.Add(new CompiledVariable(var.DataLocation.Area, var.DataLocation.Offset, var.CompiledType.Size(scope), var.Name));
-							}
+							// Each variable counted here is recorded so that the per-POU pass below
+							// can recognise and skip it.
+							countedVariables.Add(new CompiledVariable(var.DataLocation.Area, var.DataLocation.Offset, var.CompiledType.Size(scope), var.Name));
 
 							ItemizedUsage[var.DataLocation.Area][appMetaStub.Name]["Variables"] += var.CompiledType.Size(scope);
 						}
@@ -384,18 +371,15 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 										if (!ItemizedUsage[var.DataLocation.Area][appMetaStub.Name].ContainsKey("Variables"))
 											ItemizedUsage[var.DataLocation.Area][appMetaStub.Name].Add("Variables", 0);
 
-										if (IsRetainOrFastRamNGAMemory(var.DataLocation.Area, appId))
-										{
-											CompiledVariable potentialRetainVariable = new CompiledVariable(var.DataLocation.Area, var.DataLocation.Offset, var.CompiledType.Size(scope), var.Name);
+										CompiledVariable potentialCountedVariable = new CompiledVariable(var.DataLocation.Area, var.DataLocation.Offset, var.CompiledType.Size(scope), var.Name);
 
-											// A variable in a RETAIN or fast RAM area on a slot
-											// device was already counted in the globals pass if an
-											// equal CompiledVariable was recorded there, so it is
-											// skipped here to avoid counting its size twice. This
-											// relies on CompiledVariable equality covering area,
-											// offset, size and name.
-											if (retainVariables.Contains(potentialRetainVariable)) continue;
-										}
+										// A variable (a program's, or one in a RETAIN or fast RAM
+										// area) was already counted in the globals pass if an
+										// equal CompiledVariable was recorded there, so it is
+										// skipped here to avoid counting its size twice. This
+										// relies on CompiledVariable equality covering area,
+										// offset, size and name.
+										if (countedVariables.Contains(potentialCountedVariable)) continue;
 										
 										ItemizedUsage[var.DataLocation.Area][appMetaStub.Name]["Variables"] += var.CompiledType.Size(scope);
 									}

@@ -105,8 +105,8 @@ namespace _3S.ElreVia.Host
         }
 
         /// <summary>The settings below a path ("memory-layout\areas\"): a path part with more parts
-        /// below it is a sub section, in the order the file sets them.</summary>
-        private sealed class Section : ITargetSection, ITargetSectionList, ITargetSettingList
+        /// below it is a sub section, in the order the file sets them. The sub sections are a collection.</summary>
+        private sealed class Section : ITargetSection, ITargetSectionList, ITargetSettingList, System.Collections.ICollection
         {
             private readonly Dictionary<string, string> _values;
             private readonly string _prefix;
@@ -131,6 +131,14 @@ namespace _3S.ElreVia.Host
             public ITargetSection this[int nIndex] => new Section(_values, _prefix + Names[nIndex] + "\\");
 
             ITargetSetting ITargetSettingList.this[string stName] => _values.TryGetValue(_prefix + stName, out string value) ? new Setting(Parse(value)) : null;
+
+            public System.Collections.IEnumerator GetEnumerator() => Enumerable.Range(0, Count).Select(i => this[i]).GetEnumerator();
+
+            public void CopyTo(Array array, int nIndex) => Enumerable.Range(0, Count).Select(i => this[i]).ToArray().CopyTo(array, nIndex);
+
+            public object SyncRoot => this;
+
+            public bool IsSynchronized => false;
         }
 
         private sealed class Setting : ITargetSetting
