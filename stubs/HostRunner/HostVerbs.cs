@@ -138,6 +138,7 @@ namespace HostRunner
                 ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
             IEditorView view = factory.Create();
             view.SetObject(Project, stub.ObjectGuid);
+            view.Reload(); // the host has the editor read its object before it shows it
             Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
             return view;
         }

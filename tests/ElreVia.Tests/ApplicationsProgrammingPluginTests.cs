@@ -158,6 +158,20 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheFastAccessListEditorShowsTheStoredEntriesWhenItOpens()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "apps_fast.xml");
+            string entry(int menu, int parameter) => $"<Item Type=\"{{4E642B02-4968-4207-9513-74A7F98ADDC9}}\"><Field Key=\"Menu\">{menu}</Field><Field Key=\"Parameter\">{parameter}</Field></Item>";
+            File.WriteAllText(file, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\"><Object Name=\"App\" Type=\"{639B491F-5557-464C-AF91-1471BAC9F549}\">"
+                + "<Object Name=\"FastList\" Type=\"{4479596E-7729-4A92-8650-DE21AB83588E}\"><Field Key=\"Parameters\">" + entry(3, 12) + entry(18, 2) + "</Field></Object></Object></Object></Project>");
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("open-project", file);
+            Run("open-editor", "FastList");
+            Assert.Equal(new[] { "M03.P012", "M18.P002" }, SystemInstances.Engine.Frame.ActiveView.Control.Controls.OfType<System.Windows.Forms.ListBox>().Single().Items.Cast<object>().Select(i => i.ToString()));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void TheHostsBuildCommandsRunThroughThePluginsOverrides()
         {
             // A drive user program's boot application is the plug-in's image, written where the command says.
