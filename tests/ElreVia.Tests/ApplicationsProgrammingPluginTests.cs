@@ -202,6 +202,14 @@ namespace ElreVia.Tests
             }
             Assert.Equal(new[] { HostRunner.Program.Find(ModuleApp).ObjectGuid }, generated);
 
+            // The module's boot application offline: the host streams the compiled code into Application.app, merged into the file asked for.
+            string folder = Path.Combine(Path.GetTempPath(), "apps_module_boot");
+            Directory.CreateDirectory(folder);
+            Run("run-command", CreateBootApp, "application={" + ModuleApp + "}", "path=" + Path.Combine(folder, "module.uba"));
+            Assert.Equal(40, new FileInfo(Path.Combine(folder, "Application.app")).Length);
+            Assert.True(File.Exists(Path.Combine(folder, "module.uba")));
+            Directory.Delete(folder, true);
+
             // The module's memory check before a download: the build's areas fit the device's memory layout.
             Assert.True(ComponentManager.Singleton.GetSystemInstance<INgaMemoryAreaChecker>().CheckMemoryAreas(HostRunner.Program.Find(ModuleApp).ObjectGuid));
 

@@ -2,7 +2,7 @@
 // connection to its device, on a plain stand-in controller that keeps the values written to the
 // application's variables (by expression) and answers its watches from them (a suspended watch
 // reads nothing); a variable never written holds 0. Login and logout go through the online
-// manager. Its download is the code of its compile information (once logged in), or else the code
+// manager. Its download is the code of its compile information (online or offline), or else the code
 // that the language-model manager generated for it last; the download's CRC file goes beside the
 // file it is written to.
 using System;
@@ -32,7 +32,7 @@ namespace _3S.ElreVia.Host
         public IOnlineDevice OnlineDevice { get; }
 
         /// <summary>Writes what a download of the application sends: for an application with compile
-        /// information (which must be logged in) the code of each POU of it, in their order; else the code
+        /// information (logged in, or offline for a boot application) the code of each POU of it, in their order; else the code
         /// generated last (none: it throws). The CRC of what was written goes to a ".crc" file beside a file
         /// written to.</summary>
         public void StreamDownloadCommand(BinaryWriter writer)
@@ -41,8 +41,6 @@ namespace _3S.ElreVia.Host
             byte[] code;
             if (context != null)
             {
-                if (!IsLoggedIn)
-                    throw new InvalidOperationException("The application is not logged in.");
                 using (var stream = new MemoryStream())
                 using (var compiled = new BinaryWriter(stream))
                 {
