@@ -7,6 +7,8 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   subcommands <list command type guid>      the subcommands of the list command as its menu shows them, with
+//                                             the index run-command takes for each
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -70,6 +72,7 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "subcommands": return Subcommands(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -185,6 +188,20 @@ namespace HostRunner
                 return 1;
             }
             Console.WriteLine($"{command.Name}: done");
+            return 0;
+        }
+
+        /// <summary>The subcommands of a list command as its menu shows them (a plug-in's customization in the place of the
+        /// command it customizes), with the index that run-command takes for each.</summary>
+        private static int Subcommands(Guid typeGuid)
+        {
+            _ = Frame;
+            var command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid) as IListCommand
+                ?? throw new ArgumentException("No list command with type guid " + typeGuid.ToString("B"));
+            Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
+            string[] subcommands = command.Subcommands ?? new string[0];
+            for (int i = 0; i < subcommands.Length; i++)
+                Console.WriteLine($"  {i}: {subcommands[i]}");
             return 0;
         }
 

@@ -52,7 +52,7 @@
 //   select <object>                        selects the object in the device tree (the node commands act on)
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
-//   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
+//   open-editor, run-command, subcommands, print-view, snapshot, compare: see HostVerbs
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
 using System;
 using System.Collections;

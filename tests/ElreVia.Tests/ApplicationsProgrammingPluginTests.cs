@@ -118,6 +118,12 @@ namespace ElreVia.Tests
             Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
             Assert.IsType<NgaApplicationObject>(Obj<object>(ModuleApp));
             Assert.IsType<TaskConfigObject>(Obj<object>(ModuleApp + "/TaskConfiguration"));
+
+            // The plug-in's "Add Object" list of the selected task configuration offers the host's task (the module's task factory replaces it).
+            Run("select", ModuleApp + "/TaskConfiguration");
+            var addObject = (IListCommand)SystemInstances.Engine.CommandManager.GetCommand(new Guid("{A960311A-5FD0-4DB6-8368-BD1CAF82E967}"));
+            Assert.True(addObject.Enabled);
+            Assert.Equal(new[] { "Task..." }, addObject.Subcommands);
         }
 
         [Fact]

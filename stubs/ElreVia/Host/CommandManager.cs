@@ -68,17 +68,39 @@ namespace _3S.ElreVia.Host
         {
             object component = ComponentManager.Singleton.GetPlugInType(commandGuid, false) == null ? null : ComponentManager.Singleton.CreateInstance(commandGuid);
             if (component is ICustomizedCommand customization)
-                return new CustomizedCommand(customization, ComponentManager.Singleton.TryCreateInstance<ICommand>(customization.OriginalCommandGuid));
+                return Customized(customization, ComponentManager.Singleton.TryCreateInstance<ICommand>(customization.OriginalCommandGuid));
             if (!(component is ICommand command))
                 return null;
             foreach (Guid guid in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(ICustomizedCommand).FullName))
                 if (ComponentManager.Singleton.CreateInstance(guid) is ICustomizedCommand other && other.OriginalCommandGuid == commandGuid)
-                    return new CustomizedCommand(other, command);
+                    return Customized(other, command);
             return command;
         }
 
+        private static ICommand Customized(ICustomizedCommand customization, ICommand original) => customization is ICustomizedListCommand3 list
+            ? new CustomizedListCommand(list, original) : new CustomizedCommand(customization, original);
+
+        /// <summary>A customization of a list command in its place: its subcommands too.</summary>
+        private sealed class CustomizedListCommand : CustomizedCommand, IListCommand4
+        {
+            private readonly ICustomizedListCommand3 _customization;
+            private readonly IListCommand4 _original;
+
+            public CustomizedListCommand(ICustomizedListCommand3 customization, ICommand original) : base(customization, original)
+            {
+                _customization = customization;
+                _original = original as IListCommand4;
+            }
+
+            public string[] Subcommands => _customization.GetSubcommands(_original);
+
+            public string[] CreateBatchArguments(int nIndex) => _customization.CreateBatchArguments(nIndex, false, _original);
+
+            public int DefaultIndex => _customization.GetDefaultIndex(_original);
+        }
+
         /// <summary>A customization in the place of the command it customizes.</summary>
-        private sealed class CustomizedCommand : IStandardCommand2
+        private class CustomizedCommand : IStandardCommand2
         {
             private readonly ICustomizedCommand _customization;
             private readonly ICommand _original;

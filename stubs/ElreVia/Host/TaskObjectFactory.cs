@@ -21,9 +21,12 @@ namespace _3S.ElreVia.Host
 
         public Icon LargeIcon => null;
 
-        public Control WizardPage => null;
+        private TextBox _name;
 
-        public Control ObjectNameControl => null;
+        /// <summary>The wizard page of the "Add Object" dialog: the box for the task's name.</summary>
+        public Control WizardPage => ObjectNameControl;
+
+        public Control ObjectNameControl => _name ?? (_name = new TextBox { Text = ObjectBaseName });
 
         public string ObjectBaseName => "Task";
 
