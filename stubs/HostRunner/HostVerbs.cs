@@ -244,7 +244,7 @@ namespace HostRunner
 
         /// <summary>As the device editor does: each connector of the device gets the editor of the
         /// connector-editor factory with the highest match (none below 0), joined to the device
-        /// through the editor frame and reloaded; its pages are shown in the tabs of one window.</summary>
+        /// through the editor frame and reloaded; its pages (or the editor itself, a page) are shown in the tabs of one window.</summary>
         public static List<IConnectorEditor> OpenDeviceEditor(string devicePath, out ConnectorEditorFrame frame, out Form form)
         {
             IMetaObjectStub stub = Program.Find(devicePath);
@@ -264,9 +264,8 @@ namespace HostRunner
                     continue;
                 editor.ConnectorId = connector.ConnectorId;
                 editor.ConnectorEditorFrame = frame;
-                var pages = editor as IBaseDeviceEditor;
-                pages?.Reload();
-                foreach (IEditorPage page in pages?.Pages ?? new IEditorPage[0])
+                (editor as IBaseDeviceEditor)?.Reload();
+                foreach (IEditorPage page in Pages(editor))
                 {
                     var tab = new TabPage(page.PageName);
                     page.Control.Dock = DockStyle.Fill;
@@ -280,11 +279,15 @@ namespace HostRunner
             return editors;
         }
 
+        /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
+        private static IEditorPage[] Pages(IConnectorEditor editor) =>
+            (editor as IBaseDeviceEditor)?.Pages ?? (editor is IEditorPage page ? new[] { page } : new IEditorPage[0]);
+
         private static int DeviceEditor(string devicePath, bool bSave)
         {
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
-                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", ((editor as IBaseDeviceEditor)?.Pages ?? new IEditorPage[0]).Select(p => p.PageName))}");
+                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())

@@ -9,6 +9,7 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.POUObject;
@@ -161,6 +162,19 @@ namespace ElreVia.Tests
             Assert.False(File.Exists(file));
             Assert.False(generator.GetLastCodeGenerationResult(drive).SuccessfulBuild);
             Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.Contains("multiples of 4ms"));
+        }
+
+        [Fact]
+        public void TheDeviceEditorShowsTheDrivePropertiesPageAndKeepsTheProgramProtection()
+        {
+            Project();
+            List<IConnectorEditor> editors = HostRunner.HostVerbs.OpenDeviceEditor("Drive", out ConnectorEditorFrame frame, out System.Windows.Forms.Form form);
+            var page = Assert.IsType<GT8DrivePropertiesPage>(editors.Single());
+            Assert.Equal("Drive Properties", form.Controls.OfType<System.Windows.Forms.TabControl>().Single().TabPages.Cast<System.Windows.Forms.TabPage>().Single().Text);
+            page.Controls.Find("_DupProtectionEnabledCheckBox", true).OfType<System.Windows.Forms.CheckBox>().Single().Checked = true;
+            frame.Save();
+            form.Close();
+            Assert.True(((GT8DriveProperty)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive").ObjectGuid).GetProperty(GT8DriveProperty.TypeGuid)).DupProtectionEnabled);
         }
 
         [Fact]
