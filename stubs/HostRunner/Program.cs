@@ -50,6 +50,7 @@
 //                                          (a system class gives its system instance)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
+//   add-library <library manager> <library|#placeholder>   the library manager references the library
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
 //   open-editor, run-command, subcommands, print-view, snapshot, compare: see HostVerbs
@@ -283,6 +284,12 @@ namespace HostRunner
                     break;
                 case "select":
                     ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
+                    break;
+                case "add-library":
+                    // As the library manager's "Add Library" does: the library manager references the library (or "#Name" placeholder).
+                    IMetaObject manager = SystemInstances.ObjectMgr.GetObjectToModify(Project, Find(a[0]).ObjectGuid);
+                    ((LibManObject)manager.Object).AddLibrary(a[1]);
+                    SystemInstances.ObjectMgr.SetObject(manager, true, null);
                     break;
                 case "install-library":
                     new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));

@@ -109,6 +109,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnOpenedProjectKeepsItsLibraryReferencesAndTheRunnerAddsOne()
+        {
+            HostRunner.Program.Run("install-library", "RulesD, 1.0.0.0 (Tests)", "4096-1000 0045=PlcOpenMinDriveDb=31.0");
+            HostRunner.Program.Run("install-library", "RulesE, 1.0.0.0 (Tests)", "4096-1000 0045=PlcOpenMinDriveDb=33.0");
+            string file = Path.Combine(Path.GetTempPath(), "rules_libraries.xml");
+            File.WriteAllText(file, "<Project><Object Name=\"Axis\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\"><Field Key=\"DeviceType\">4096</Field>"
+                + "<Field Key=\"DeviceId\">1000 0045</Field><Field Key=\"DeviceVersion\">1.0</Field><Object Name=\"App\" Type=\"{639B491F-5557-464C-AF91-1471BAC9F549}\">"
+                + "<Object Name=\"Library Manager\" Type=\"{9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A}\"><Field Key=\"Libraries\"><Item>#RulesD</Item></Field></Object></Object></Object></Project>");
+            Assert.True(HostRunner.Program.Run("open-project", file));
+            File.Delete(file);
+            var d = (HostRunner.Program.Find("Axis").ObjectGuid, "Axis/App");
+            Assert.Contains(Download(d, out Exception _), m => m.StartsWith("Error: Library #RulesD requires"));
+            // A stricter library added to the library manager is the one the rule names.
+            Assert.True(HostRunner.Program.Run("add-library", "Axis/App/Library Manager", "#RulesE"));
+            Assert.Contains(Download(d, out Exception _), m => m.StartsWith("Error: Library #RulesE requires"));
+        }
+
+        [Fact]
         public void TheRunnerReportsADownloadARuleCancelledAndItsNextVerbShowsWhy()
         {
             var d = Device("1060 0205", false);

@@ -1,8 +1,9 @@
 // Stand-in for the host platform: a library manager: the names of the libraries it references
-// ("#Name": a placeholder, resolved to the installed library of that name).
+// ("#Name": a placeholder, resolved to the installed library of that name), stored with the project.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.LibManObject;
 
 namespace _3S.ElreVia.Host
@@ -10,6 +11,7 @@ namespace _3S.ElreVia.Host
     [TypeGuid("{9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A}")]
     public class LibManObject : PlainObject, ILibManObject
     {
+        [DefaultSerialization("Libraries")]
         private List<string> _libraries = new List<string>();
 
         public int Count => _libraries.Count;
