@@ -9,6 +9,10 @@
 //                                             guid of the object at the path
 //   subcommands <list command type guid>      the subcommands of the list command as its menu shows them, with
 //                                             the index run-command takes for each
+//   export-plcopen <object> <file.xml>        exports the object and every object below it as PLCopen XML
+//   import-plcopen <file.xml> <parent|->      imports every object of the PLCopen XML file below the object (an object
+//                                             of the same name is replaced); objects that write their own PLCopen XML
+//                                             read it into that object
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -34,6 +38,7 @@ using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.PLCopenXML;
 using _3S.ElreVia.ProjectCompare;
 
 namespace HostRunner
@@ -73,6 +78,8 @@ namespace HostRunner
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
                     case "subcommands": return Subcommands(new Guid(args[0]));
+                    case "export-plcopen": return ExportPLCopenXML(args[0], args[1]);
+                    case "import-plcopen": return ImportPLCopenXML(args[0], args[1]);
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -203,6 +210,60 @@ namespace HostRunner
             for (int i = 0; i < subcommands.Length; i++)
                 Console.WriteLine($"  {i}: {subcommands[i]}");
             return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML export does: the object and every object below it, marked for export, to the file.</summary>
+        private static int ExportPLCopenXML(string path, string file)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLExportService>(new Guid("{6ACC2EB0-195F-4884-B197-68AD1D6FB791}"));
+            IPLCopenXMLExportObject node = service.CreateExportObject(Project, Program.Find(path).ObjectGuid);
+            void Mark(IPLCopenXMLExportObject n)
+            {
+                n.MarkedForExport = true;
+                foreach (IPLCopenXMLExportObject child in n.Children ?? new IPLCopenXMLExportObject[0])
+                    Mark(child);
+            }
+            Mark(node);
+            using (var stream = System.IO.File.Create(file))
+                service.Export(Project, new[] { node }, stream, new PLCopenXMLReporter());
+            Console.WriteLine($"exported {path} to {file}");
+            return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML import does: every object of the file, below the object ("-": the project).</summary>
+        private static int ImportPLCopenXML(string file, string parent)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{6A91E8FB-0A23-4085-93D7-2079ACC8DF8A}"));
+            IPLCopenXMLFile opened;
+            using (var stream = System.IO.File.OpenRead(file))
+                opened = service.Open(stream);
+            service.Import(Project, parent == "-" ? Guid.Empty : Program.Find(parent).ObjectGuid, opened, opened.Objects, true, new PLCopenXMLReporter());
+            return 0;
+        }
+
+        /// <summary>The import and export dialogs' report: what was done, the problems; an object of the name there already is replaced.</summary>
+        private sealed class PLCopenXMLReporter : IPLCopenXMLImportReporter, IPLCopenXMLExportReporter
+        {
+            private static string Name(int nProjectHandle, Guid objectGuid) =>
+                ObjectMgr.ExistsObject(nProjectHandle, objectGuid) ? ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Name : objectGuid.ToString("B");
+
+            public bool Aborting => false;
+
+            public void ReportAdded(int nProjectHandle, Guid objectGuid) => Console.WriteLine("added " + Name(nProjectHandle, objectGuid));
+
+            public void ReportReplaced(int nProjectHandle, Guid objectGuid) => Console.WriteLine("replaced " + Name(nProjectHandle, objectGuid));
+
+            public void ReportSkipped(string stObjectName) => Console.WriteLine("skipped " + stObjectName);
+
+            public void ReportError(string stMessage) => Console.WriteLine("error: " + stMessage);
+
+            public void ReportWarning(string stMessage) => Console.WriteLine("warning: " + stMessage);
+
+            public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) => ReportError(stMessage);
+
+            public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) => ReportWarning(stMessage);
+
+            public ConflictResolve ResolveConflict(int nProjectHandle, Guid objectGuid) => ConflictResolve.OverwriteObject;
         }
 
         private static int PrintView(string prefix)

@@ -192,6 +192,33 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheSourceInTheBootImageMakesTheApplicationAgainThroughPLCopenXML()
+        {
+            // The drive keeps the application's source (PLCopen XML, the task in its own form) in its boot image.
+            Project();
+            ClockTask();
+            Run("active-application", App);
+            IMetaObject drive = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("Drive").ObjectGuid);
+            drive.AddProperty(new GT8DriveProperty { SourceCodeTransfer = true });
+            SystemInstances.ObjectMgr.SetObject(drive, true, null);
+            string file = Path.Combine(Path.GetTempPath(), "apps_source.app");
+            ComponentManager.Singleton.GetSystemInstance<IDupExeCodeGenerator>().CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), file);
+            string xml = Path.Combine(Path.GetTempPath(), "apps_source.xml");
+            Run("export-plcopen", App, xml);
+            Assert.Contains("<DUPTaskObject Interval=\"t#8ms\"", File.ReadAllText(xml));
+            File.Delete(xml);
+
+            // A new project's drive gets the clock task (its own import) and the POU it calls from the image.
+            Project();
+            var importer = ComponentManager.Singleton.CreateInstance<FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer.ISourceCodeImporter>(new Guid("{35192C6A-F1E2-411D-9EC7-E7EA7E30E420}"));
+            Assert.True(importer.ImportToDevice(HostRunner.Program.Project, Obj<IDeviceObject>("Drive"), File.ReadAllBytes(file)));
+            var clock = Obj<IDupTaskObject>(Tasks + "/Clock");
+            Assert.Equal(("t#8ms", "Clock"), (clock.Interval, Assert.Single(clock.POUs).Name));
+            Assert.IsAssignableFrom<IPOUObject>(Obj<object>(App + "/Clock"));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void TheHostsBuildCommandsRunThroughThePluginsOverrides()
         {
             // A drive user program's boot application is the plug-in's image, written where the command says.
