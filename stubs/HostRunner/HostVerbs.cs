@@ -13,6 +13,8 @@
 //   import-plcopen <file.xml> <parent|->      imports every object of the PLCopen XML file below the object (an object
 //                                             of the same name is replaced); objects that write their own PLCopen XML
 //                                             read it into that object
+//   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
+//                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
@@ -23,6 +25,8 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
+//                                             does at start), the arguments in sys.argv after the file
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -80,12 +84,14 @@ namespace HostRunner
                     case "subcommands": return Subcommands(new Guid(args[0]));
                     case "export-plcopen": return ExportPLCopenXML(args[0], args[1]);
                     case "import-plcopen": return ImportPLCopenXML(args[0], args[1]);
+                    case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
                     default:
                         return 2;
                 }
@@ -126,6 +132,12 @@ namespace HostRunner
             lines.Add(target + "\t" + user + "\t" + secret);
             System.IO.File.WriteAllLines(path, lines);
             Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
+        }
+
+        private static int RunScript(string path, string[] args)
+        {
+            ((_3S.ElreVia.ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<_3S.ElreVia.ScriptEngine.IScriptEngine>()).ExecuteFile(path, args);
             return 0;
         }
 
@@ -264,6 +276,21 @@ namespace HostRunner
             public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) => ReportWarning(stMessage);
 
             public ConflictResolve ResolveConflict(int nProjectHandle, Guid objectGuid) => ConflictResolve.OverwriteObject;
+        }
+
+        private static int MenuCommand(Guid typeGuid)
+        {
+            _ = Frame;
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
+                ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
+            string[] arguments = command.Enabled ? command.CreateBatchArguments() : new string[0];
+            if (arguments == null)
+            {
+                Console.WriteLine($"{command.Name}: asks for no arguments, not run");
+                return 0;
+            }
+            Console.WriteLine($"{command.Name}: arguments {string.Join(" ", arguments.Select(a => "\"" + a + "\""))}");
+            return RunCommand(typeGuid, arguments);
         }
 
         private static int PrintView(string prefix)
