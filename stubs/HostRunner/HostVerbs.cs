@@ -7,6 +7,12 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   subcommands <list command type guid>      the subcommands of the list command as its menu shows them, with
+//                                             the index run-command takes for each
+//   export-plcopen <object> <file.xml>        exports the object and every object below it as PLCopen XML
+//   import-plcopen <file.xml> <parent|->      imports every object of the PLCopen XML file below the object (an object
+//                                             of the same name is replaced); objects that write their own PLCopen XML
+//                                             read it into that object
 //   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
 //                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
@@ -51,6 +57,7 @@ using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.PLCopenXML;
 using _3S.ElreVia.ProjectCompare;
 
 namespace HostRunner
@@ -96,6 +103,9 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "subcommands": return Subcommands(new Guid(args[0]));
+                    case "export-plcopen": return ExportPLCopenXML(args[0], args[1]);
+                    case "import-plcopen": return ImportPLCopenXML(args[0], args[1]);
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
@@ -226,6 +236,74 @@ namespace HostRunner
             }
             Console.WriteLine($"{command.Name}: done");
             return 0;
+        }
+
+        /// <summary>The subcommands of a list command as its menu shows them (a plug-in's customization in the place of the
+        /// command it customizes), with the index that run-command takes for each.</summary>
+        private static int Subcommands(Guid typeGuid)
+        {
+            _ = Frame;
+            var command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid) as IListCommand
+                ?? throw new ArgumentException("No list command with type guid " + typeGuid.ToString("B"));
+            Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
+            string[] subcommands = command.Subcommands ?? new string[0];
+            for (int i = 0; i < subcommands.Length; i++)
+                Console.WriteLine($"  {i}: {subcommands[i]}");
+            return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML export does: the object and every object below it, marked for export, to the file.</summary>
+        private static int ExportPLCopenXML(string path, string file)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLExportService>(new Guid("{6ACC2EB0-195F-4884-B197-68AD1D6FB791}"));
+            IPLCopenXMLExportObject node = service.CreateExportObject(Project, Program.Find(path).ObjectGuid);
+            void Mark(IPLCopenXMLExportObject n)
+            {
+                n.MarkedForExport = true;
+                foreach (IPLCopenXMLExportObject child in n.Children ?? new IPLCopenXMLExportObject[0])
+                    Mark(child);
+            }
+            Mark(node);
+            using (var stream = System.IO.File.Create(file))
+                service.Export(Project, new[] { node }, stream, new PLCopenXMLReporter());
+            Console.WriteLine($"exported {path} to {file}");
+            return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML import does: every object of the file, below the object ("-": the project).</summary>
+        private static int ImportPLCopenXML(string file, string parent)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{6A91E8FB-0A23-4085-93D7-2079ACC8DF8A}"));
+            IPLCopenXMLFile opened;
+            using (var stream = System.IO.File.OpenRead(file))
+                opened = service.Open(stream);
+            service.Import(Project, parent == "-" ? Guid.Empty : Program.Find(parent).ObjectGuid, opened, opened.Objects, true, new PLCopenXMLReporter());
+            return 0;
+        }
+
+        /// <summary>The import and export dialogs' report: what was done, the problems; an object of the name there already is replaced.</summary>
+        private sealed class PLCopenXMLReporter : IPLCopenXMLImportReporter, IPLCopenXMLExportReporter
+        {
+            private static string Name(int nProjectHandle, Guid objectGuid) =>
+                ObjectMgr.ExistsObject(nProjectHandle, objectGuid) ? ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Name : objectGuid.ToString("B");
+
+            public bool Aborting => false;
+
+            public void ReportAdded(int nProjectHandle, Guid objectGuid) => Console.WriteLine("added " + Name(nProjectHandle, objectGuid));
+
+            public void ReportReplaced(int nProjectHandle, Guid objectGuid) => Console.WriteLine("replaced " + Name(nProjectHandle, objectGuid));
+
+            public void ReportSkipped(string stObjectName) => Console.WriteLine("skipped " + stObjectName);
+
+            public void ReportError(string stMessage) => Console.WriteLine("error: " + stMessage);
+
+            public void ReportWarning(string stMessage) => Console.WriteLine("warning: " + stMessage);
+
+            public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) => ReportError(stMessage);
+
+            public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) => ReportWarning(stMessage);
+
+            public ConflictResolve ResolveConflict(int nProjectHandle, Guid objectGuid) => ConflictResolve.OverwriteObject;
         }
 
         private static int MenuCommand(Guid typeGuid)
@@ -462,7 +540,7 @@ namespace HostRunner
 
         /// <summary>As the device editor does: each connector of the device gets the editor of the
         /// connector-editor factory with the highest match (none below 0), joined to the device
-        /// through the editor frame and reloaded; its pages are shown in the tabs of one window.</summary>
+        /// through the editor frame and reloaded; its pages (or the editor itself, a page) are shown in the tabs of one window.</summary>
         public static List<IConnectorEditor> OpenDeviceEditor(string devicePath, out ConnectorEditorFrame frame, out Form form)
         {
             IMetaObjectStub stub = Program.Find(devicePath);
@@ -482,9 +560,8 @@ namespace HostRunner
                     continue;
                 editor.ConnectorId = connector.ConnectorId;
                 editor.ConnectorEditorFrame = frame;
-                var pages = editor as IBaseDeviceEditor;
-                pages?.Reload();
-                foreach (IEditorPage page in pages?.Pages ?? new IEditorPage[0])
+                (editor as IBaseDeviceEditor)?.Reload();
+                foreach (IEditorPage page in Pages(editor))
                 {
                     var tab = new TabPage(page.PageName);
                     page.Control.Dock = DockStyle.Fill;
@@ -499,11 +576,15 @@ namespace HostRunner
             return editors;
         }
 
+        /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
+        private static IEditorPage[] Pages(IConnectorEditor editor) =>
+            (editor as IBaseDeviceEditor)?.Pages ?? (editor is IEditorPage page ? new[] { page } : new IEditorPage[0]);
+
         private static int DeviceEditor(string devicePath, bool bSave)
         {
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
-                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", ((editor as IBaseDeviceEditor)?.Pages ?? new IEditorPage[0]).Select(p => p.PageName))}");
+                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())

@@ -13,7 +13,8 @@
 //                                          model of each language-model provider below the application
 //   set-compiler-version <version>         changes the project's compiler version
 //   pin-plugin <plugin-guid> <version>     the project's profile asks for this version of the plug-in
-//   download <application>                 downloads the application to its device
+//   download <application>                 downloads the application to its device (a download or login that a
+//                                          handler cancels is reported with its reason; the next verb runs)
 //   boot-application <application> <folder> writes the boot application to the folder (offline)
 //   device-files <device>                  the files on the device
 //   input-assistant <item> [<parent item>] the documentation of generated items from every provider
@@ -55,9 +56,10 @@
 //                                          before it keeps what the member gives)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
+//   add-library <library manager> <library|#placeholder>   the library manager references the library
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
-//   open-editor, run-command, print-view, snapshot, compare, run-script: see HostVerbs
+//   open-editor, run-command, subcommands, export-plcopen, import-plcopen, print-view, snapshot, compare, run-script: see HostVerbs
 // Options of the host's command line (--runscript=file.py …) may stand before the first verb: the start handles them.
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration"; "Name:Type"
 // names the object of that type (class or interface) where objects share a name.
@@ -111,6 +113,13 @@ namespace HostRunner
                 return 2;
             }
             Start();
+            return RunAll(args);
+        }
+
+        /// <summary>Runs the verbs of the command line, separated by "+", one after the other: 0 when all ran,
+        /// 1 when one failed (the later ones do not run), 2 for an unknown verb.</summary>
+        public static int RunAll(string[] args)
+        {
             var commands = new List<List<string>> { new List<string>() };
             // The host's own options (--name=value) before the first verb: the start has handled them.
             foreach (string arg in args.SkipWhile(a => a.StartsWith("--")))
@@ -130,6 +139,11 @@ namespace HostRunner
                         return 2;
                     }
                 }
+                catch (Exception e) when (e == s_cancelReason)
+                {
+                    // As the host reports a download or login that a handler cancelled, and goes on.
+                    Console.WriteLine(command[0] + " cancelled: " + e.Message);
+                }
                 catch (Exception e)
                 {
                     Console.Error.WriteLine(command[0] + " failed: " + (e.InnerException ?? e).Message);
@@ -139,6 +153,28 @@ namespace HostRunner
                 }
             }
             return 0;
+        }
+
+        /// <summary>The reason the last handler gave that cancelled a download or login (null: none).</summary>
+        private static Exception s_cancelReason;
+
+        /// <summary>Runs a download or login, noting the reason of a handler that cancels it before it starts.</summary>
+        private static void Cancellable(Action<OnlineManager> run)
+        {
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            BeforeApplicationDownloadEventHandler download = (s, e) => s_cancelReason = e.CancelReason;
+            BeforeApplicationLoginEventHandler login = (s, e) => s_cancelReason = e.CancelReason;
+            online.BeforeApplicationDownload += download;
+            online.BeforeApplicationLogin += login;
+            try
+            {
+                run(online);
+            }
+            finally
+            {
+                online.BeforeApplicationDownload -= download;
+                online.BeforeApplicationLogin -= login;
+            }
         }
 
         /// <summary>What the program's start does before any plug-in is called.</summary>
@@ -204,7 +240,7 @@ namespace HostRunner
                     profile.SetVersionConstraint(new Guid(a[0]), new ExactVersionConstraint(new Version(a[1])));
                     break;
                 case "download":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Download(Find(a[0]).ObjectGuid);
+                    Cancellable(online => online.Download(Find(a[0]).ObjectGuid));
                     break;
                 case "boot-application":
                     IMetaObjectStub application = Find(a[0]);
@@ -247,7 +283,7 @@ namespace HostRunner
                     ModularProfile(a[0]);
                     break;
                 case "login":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run);
+                    Cancellable(online => online.Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run));
                     break;
                 case "logout":
                     ((OnlineManager)SystemInstances.OnlineMgr).Logout(Find(a[0]).ObjectGuid);
@@ -266,6 +302,12 @@ namespace HostRunner
                     break;
                 case "select":
                     ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
+                    break;
+                case "add-library":
+                    // As the library manager's "Add Library" does: the library manager references the library (or "#Name" placeholder).
+                    IMetaObject manager = SystemInstances.ObjectMgr.GetObjectToModify(Project, Find(a[0]).ObjectGuid);
+                    ((LibManObject)manager.Object).AddLibrary(a[1]);
+                    SystemInstances.ObjectMgr.SetObject(manager, true, null);
                     break;
                 case "install-library":
                     new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));

@@ -9,6 +9,7 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.POUObject;
@@ -118,6 +119,12 @@ namespace ElreVia.Tests
             Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
             Assert.IsType<NgaApplicationObject>(Obj<object>(ModuleApp));
             Assert.IsType<TaskConfigObject>(Obj<object>(ModuleApp + "/TaskConfiguration"));
+
+            // The plug-in's "Add Object" list of the selected task configuration offers the host's task (the module's task factory replaces it).
+            Run("select", ModuleApp + "/TaskConfiguration");
+            var addObject = (IListCommand)SystemInstances.Engine.CommandManager.GetCommand(new Guid("{A960311A-5FD0-4DB6-8368-BD1CAF82E967}"));
+            Assert.True(addObject.Enabled);
+            Assert.Equal(new[] { "Task..." }, addObject.Subcommands);
         }
 
         [Fact]
@@ -142,6 +149,11 @@ namespace ElreVia.Tests
             Assert.Equal("Clock", info.CyclicPouName);
             Assert.Equal("Clock", Assert.Single(info.CompiledPous).Key);
 
+            // A file that cannot be created is named in the error.
+            string missing = Path.Combine(Path.GetTempPath(), "apps_missing", "drive.app");
+            Assert.Null(generator.CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), missing));
+            Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.StartsWith("Error creating file " + missing + " "));
+
             // A clock interval that is no multiple of the task's resolution (4 ms) is refused: no file.
             IMetaObject task = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find(Tasks + "/Clock").ObjectGuid);
             ((ITaskObject)task.Object).Interval = "t#6ms";
@@ -150,6 +162,60 @@ namespace ElreVia.Tests
             Assert.False(File.Exists(file));
             Assert.False(generator.GetLastCodeGenerationResult(drive).SuccessfulBuild);
             Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.Contains("multiples of 4ms"));
+        }
+
+        [Fact]
+        public void TheDeviceEditorShowsTheDrivePropertiesPageAndKeepsTheProgramProtection()
+        {
+            Project();
+            List<IConnectorEditor> editors = HostRunner.HostVerbs.OpenDeviceEditor("Drive", out ConnectorEditorFrame frame, out System.Windows.Forms.Form form);
+            var page = Assert.IsType<GT8DrivePropertiesPage>(editors.Single());
+            Assert.Equal("Drive Properties", form.Controls.OfType<System.Windows.Forms.TabControl>().Single().TabPages.Cast<System.Windows.Forms.TabPage>().Single().Text);
+            page.Controls.Find("_DupProtectionEnabledCheckBox", true).OfType<System.Windows.Forms.CheckBox>().Single().Checked = true;
+            frame.Save();
+            form.Close();
+            Assert.True(((GT8DriveProperty)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive").ObjectGuid).GetProperty(GT8DriveProperty.TypeGuid)).DupProtectionEnabled);
+        }
+
+        [Fact]
+        public void TheFastAccessListEditorShowsTheStoredEntriesWhenItOpens()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "apps_fast.xml");
+            string entry(int menu, int parameter) => $"<Item Type=\"{{4E642B02-4968-4207-9513-74A7F98ADDC9}}\"><Field Key=\"Menu\">{menu}</Field><Field Key=\"Parameter\">{parameter}</Field></Item>";
+            File.WriteAllText(file, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\"><Object Name=\"App\" Type=\"{639B491F-5557-464C-AF91-1471BAC9F549}\">"
+                + "<Object Name=\"FastList\" Type=\"{4479596E-7729-4A92-8650-DE21AB83588E}\"><Field Key=\"Parameters\">" + entry(3, 12) + entry(18, 2) + "</Field></Object></Object></Object></Project>");
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("open-project", file);
+            Run("open-editor", "FastList");
+            Assert.Equal(new[] { "M03.P012", "M18.P002" }, SystemInstances.Engine.Frame.ActiveView.Control.Controls.OfType<System.Windows.Forms.ListBox>().Single().Items.Cast<object>().Select(i => i.ToString()));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void TheSourceInTheBootImageMakesTheApplicationAgainThroughPLCopenXML()
+        {
+            // The drive keeps the application's source (PLCopen XML, the task in its own form) in its boot image.
+            Project();
+            ClockTask();
+            Run("active-application", App);
+            IMetaObject drive = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("Drive").ObjectGuid);
+            drive.AddProperty(new GT8DriveProperty { SourceCodeTransfer = true });
+            SystemInstances.ObjectMgr.SetObject(drive, true, null);
+            string file = Path.Combine(Path.GetTempPath(), "apps_source.app");
+            ComponentManager.Singleton.GetSystemInstance<IDupExeCodeGenerator>().CreateBootApplication(Obj<IDeviceObject>("Drive"), Obj<IApplicationObject>(App), file);
+            string xml = Path.Combine(Path.GetTempPath(), "apps_source.xml");
+            Run("export-plcopen", App, xml);
+            Assert.Contains("<DUPTaskObject Interval=\"t#8ms\"", File.ReadAllText(xml));
+            File.Delete(xml);
+
+            // A new project's drive gets the clock task (its own import) and the POU it calls from the image.
+            Project();
+            var importer = ComponentManager.Singleton.CreateInstance<FenveZa.Elrevia.Plugins.ApplicationsProgramming.SourceCodeTransfer.ISourceCodeImporter>(new Guid("{35192C6A-F1E2-411D-9EC7-E7EA7E30E420}"));
+            Assert.True(importer.ImportToDevice(HostRunner.Program.Project, Obj<IDeviceObject>("Drive"), File.ReadAllBytes(file)));
+            var clock = Obj<IDupTaskObject>(Tasks + "/Clock");
+            Assert.Equal(("t#8ms", "Clock"), (clock.Interval, Assert.Single(clock.POUs).Name));
+            Assert.IsAssignableFrom<IPOUObject>(Obj<object>(App + "/Clock"));
+            File.Delete(file);
         }
 
         [Fact]
@@ -182,6 +248,17 @@ namespace ElreVia.Tests
                 languageModel.AfterGenerateCode -= handler;
             }
             Assert.Equal(new[] { HostRunner.Program.Find(ModuleApp).ObjectGuid }, generated);
+
+            // The module's boot application offline: the host streams the compiled code into Application.app, merged into the file asked for.
+            string folder = Path.Combine(Path.GetTempPath(), "apps_module_boot");
+            Directory.CreateDirectory(folder);
+            Run("run-command", CreateBootApp, "application={" + ModuleApp + "}", "path=" + Path.Combine(folder, "module.uba"));
+            Assert.Equal(40, new FileInfo(Path.Combine(folder, "Application.app")).Length);
+            Assert.True(File.Exists(Path.Combine(folder, "module.uba")));
+            Directory.Delete(folder, true);
+
+            // The module's memory check before a download: the build's areas fit the device's memory layout.
+            Assert.True(ComponentManager.Singleton.GetSystemInstance<INgaMemoryAreaChecker>().CheckMemoryAreas(HostRunner.Program.Find(ModuleApp).ObjectGuid));
 
             // The host's command, as the menus get it, is the plug-in's: with the host's name, checking its argument.
             ICommand command = SystemInstances.Engine.CommandManager.GetCommand(HostGenerateCode);
