@@ -41,6 +41,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 029's custom menus use: a drive's own program image and an option module's
+        // (its menus are reached through the module's slot); a control-word image of its own.
+        ApplicationProgram = DriveUserProgram, Current = DriveUserProgram,
+        MapleProgram = NextGenApplicationsModule, Compatibility = NextGenApplicationsModule,
+        Option_slot = NextGenApplicationsModule, DurApp = NextGenApplicationsModule,
+        ControlWord = 17,
         // The names 035's device support uses: the drives that take option modules (with a user
         // program, or a host without one), the option module's application (MCi) and its motion
         // task, and a PLCopen application.
@@ -48,7 +54,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Toboot = NonProgammableHost,
         Toapplication = NextGenApplicationsModule,
         MotionTask = NextGenApplicationsModule,
-        PLCopen = 17,
+        PLCopen = 18,
     }
 
     /// <summary>

@@ -5,10 +5,6 @@ namespace _3S.ElreVia.Core.Online
     {
         bool IsLoggedIn { get; }
 
-        event AfterApplicationLoginEventHandler AfterApplicationLogin;
-
-        event AfterApplicationLogoutEventHandler AfterApplicationLogout;
-
         ApplicationState ApplicationState { get; }
 
         /// <summary>Writes the prepared value of each watch to the application's variable.</summary>
@@ -19,5 +15,9 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Writes the download of the logged-in application (the code the controller runs; its boot application) with the writer.</summary>
         void StreamDownloadCommand(System.IO.BinaryWriter writer);
+
+        event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+        event AfterApplicationLogoutEventHandler AfterApplicationLogout;
     }
 }

@@ -7,6 +7,9 @@ namespace _3S.ElreVia.Core.Online
 
         void Disconnect();
 
+        /// <summary>Connects to the device (as the user does).</summary>
+        void Connect();
+
         event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
         event AfterDeviceLogoutEventHandler AfterDeviceLogout;
