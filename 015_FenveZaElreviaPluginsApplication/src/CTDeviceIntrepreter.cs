@@ -41,6 +41,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 046's project builder uses: no CT image, a drive user program, an applications
+        // module, a runtime (controller) device.
+        Undefined = NotCTProgramImage,
+        Dup = DriveUserProgram,
+        Nga = NextGenApplicationsModule,
+        Runtime = OtherCTDevice,
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ using FenveZa.CommsServer;
 
 namespace FenveZa.Comms.Discovery
 {
-    public class DiscoveredNode
+    public class DiscoveredNode : INode
     {
         public DiscoveredNode(Protocol protocol, CommsAddress address)
         {
@@ -14,5 +14,9 @@ namespace FenveZa.Comms.Discovery
         public Protocol Protocol { get; }
 
         public CommsAddress Address { get; }
+
+        /// <summary>The devices of the network stand-in are on this machine: its loopback interface
+        /// reaches them.</summary>
+        public CommsAddress InterfaceAddress => CommsAddress.CreateIPAddress("127.0.0.1");
     }
 }

@@ -15,6 +15,8 @@ namespace FenveZa.Comms.Discovery
                 return null;
             if (device.CANopenProfileId == 401)
                 return new DiscoveredCANOpenDevice401(device.Protocol, device.Address, device.Modules);
+            if (device.Kind == "Drive")
+                return new DiscoveredDrive(device.Protocol, device.Address);
             return device.Kind == "CANopen" ? new DiscoveredCANOpenDevice(device.Protocol, device.Address) : new DiscoveredNode(device.Protocol, device.Address);
         }
     }

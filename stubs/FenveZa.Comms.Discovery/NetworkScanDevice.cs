@@ -1,5 +1,7 @@
 // Stand-in for the maker's network discovery library: a device in the list of a network scan; a
 // drive or CANopen device by what it answered to be.
+using System.Collections.Generic;
+using System.Linq;
 using FenveZa.CommsServer;
 
 namespace FenveZa.Comms.Discovery
@@ -28,8 +30,16 @@ namespace FenveZa.Comms.Discovery
             return found;
         }
 
+        /// <summary>A drive of the network stand-in: reached directly, no option modules listed.</summary>
         private sealed class Drive : NetworkScanDevice, INetworkScanDrive
         {
+            public DiscoveredDrive CommsDiscoveredDrive => (DiscoveredDrive)CommsDiscoveredNode;
+
+            public IEnumerable<INetworkScanOptionModule> OptionModules => Enumerable.Empty<INetworkScanOptionModule>();
+
+            public IEnumerable<INetworkScanSlot> Slots => Enumerable.Empty<INetworkScanSlot>();
+
+            public INode EntryOption => null;
         }
 
         private sealed class CanOpenDevice : NetworkScanDevice, INetworkScanCanOpenDevice

@@ -2163,7 +2163,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// </summary>
         /// <param name="name">The name to make valid</param>
         /// <returns>The name without any invalid characters.</returns>
-        public static string MakeObjectNameValid(string name)
+        public static string MakeObjectNameValid(this string name)
         {
             // Invalid characters are removed outright. Example: "my var" becomes "myvar".
             return MakeObjectNameValid(name, string.Empty);

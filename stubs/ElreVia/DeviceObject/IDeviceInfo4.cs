@@ -4,5 +4,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceInfo4 : IDeviceInfo
     {
+        /// <summary>The name a new device of the description gets.</summary>
+        string DefaultInstanceName { get; }
     }
 }

@@ -37,6 +37,8 @@ namespace _3S.ElreVia.Host
 
         public IDeviceDescription[] GetAllDevices() => (IDeviceDescription[])_devices.Clone();
 
+        public IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion) => new DeviceIdentification(nType, stId, stVersion);
+
         /// <summary>The installed description of the identification (type, id and version); null when there is none.</summary>
         public IDeviceDescription GetDevice(IDeviceIdentification deviceId) => _devices.FirstOrDefault(d =>
             d.DeviceIdentification.Type == deviceId.Type && d.DeviceIdentification.Id == deviceId.Id && d.DeviceIdentification.Version == deviceId.Version);
@@ -57,12 +59,13 @@ namespace _3S.ElreVia.Host
             public string LocationUrl { get; }
         }
 
-        private sealed class Description : IDeviceDescription, IDeviceInfo4
+        private sealed class Description : IDeviceDescription9, IDeviceInfo4
         {
             public Description(XElement e)
             {
                 DeviceIdentification = new DeviceIdentification((int)e.Attribute("Type"), (string)e.Attribute("Id"), (string)e.Attribute("Version") ?? string.Empty);
                 Name = (string)e.Attribute("Name") ?? string.Empty;
+                DefaultInstanceName = (string)e.Attribute("DefaultInstanceName") ?? Name;
                 Vendor = (string)e.Attribute("Vendor") ?? string.Empty;
                 Categories = e.Elements("Category").Select(c => (int)c).ToArray();
                 Custom = string.Concat(e.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
@@ -83,6 +86,8 @@ namespace _3S.ElreVia.Host
             public int[] Categories { get; }
 
             public string Name { get; }
+
+            public string DefaultInstanceName { get; }
 
             public string Vendor { get; }
         }

@@ -11,5 +11,6 @@ namespace _3S.ElreVia.TaskConfig
         Free,
         Status,
         CT_TASK_CYCLIC,
+        CyclicTask = Cyclic,
     }
 }
