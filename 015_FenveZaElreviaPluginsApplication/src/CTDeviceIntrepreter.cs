@@ -47,6 +47,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Dup = DriveUserProgram,
         Nga = NextGenApplicationsModule,
         Runtime = OtherCTDevice,
+        // 047's controller wizard: the controllers (product codes 1000 to 1999).
+        Controller = OtherCTDevice,
     }
 
     /// <summary>

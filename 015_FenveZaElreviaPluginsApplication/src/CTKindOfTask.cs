@@ -21,6 +21,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Cyclic,
         PRIO,
         class1,
-        class2
+        class2,
+        // The name 047's wizards use for the clock task.
+        ClockTask = Clock
     }
 }

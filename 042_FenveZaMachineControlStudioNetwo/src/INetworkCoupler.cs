@@ -67,6 +67,8 @@ namespace FenveZa.MachineControlStudio.NetworkScanner
 		// The names the scanner (043) gives the same three results
 		Success = Ok,
 		NotDS401 = IncorrectDevice,
-		CommsError = Timeout
+		CommsError = Timeout,
+		// The name 047's coupler I/O tab uses for a device that did not respond
+		TimedOut = Timeout
 	}	// CouplerScanStatus
 }	// FenveZa.MachineControlStudio.NetworkScanner

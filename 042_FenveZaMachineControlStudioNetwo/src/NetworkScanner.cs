@@ -30,6 +30,8 @@ namespace FenveZa.MachineControlStudio.NetworkScanner
 		ShowProjectDeviceName = Name,
 		DeselectProjectDevices = DeselectExisting,
 		ActiveProject = ShowProjectDeviceName | DeselectProjectDevices,
+		// The name 047's network scan wizard gives a scan for a new project: no project to look up
+		Native = None,
 	}
 
 	#region INetworkScanner interface

@@ -7,13 +7,13 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImplementationObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.ProjectBuilder;
 using FenveZa.MachineControlStudio.ProjectWizards.Controls;
 using FenveZa.ElreVia.DralaTia.WinForms;
-using _3S.ElreVia.OptionStorage;
+// using _3S.ElreVia.OptionStorage; (no such host namespace; nothing of it is used)
 using ObjectGuids = FenveZa.MachineControlStudio.Common.Guids.ObjectGuids;
 
 namespace FenveZa.MachineControlStudio.ProjectWizards

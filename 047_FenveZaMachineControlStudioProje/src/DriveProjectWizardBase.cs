@@ -74,6 +74,57 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
             _wizardForm?.Dispose();
         }
 
+        /// <summary>
+        /// The drive with the tasks chosen (in the language chosen); the onboard MCi, when its tab
+        /// was shown, with its own tasks; the coupler, when modules were chosen for it.
+        /// </summary>
+        protected override void PopulateProject()
+        {
+            var deviceName = string.IsNullOrEmpty(_wizardForm.NewDeviceName)
+                ? Properties.Resources.Drive
+                : _wizardForm.NewDeviceName;
+            var targetId = ProjectBuilder.AddTarget(_wizardForm.SelectedDeviceDescription.DeviceIdentification, deviceName);
+            if (targetId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the drive " + deviceName);
+            }
+
+            ProjectBuilder.AddDefaultObjectsToTarget(targetId, _wizardForm.TasksToCreate,
+                _wizardForm.SelectedPouImplementationObjectFactory, false);
+
+            var onboardMCi = _wizardForm.FFMCiWizard;
+            if (onboardMCi?.TasksToCreate != null)
+            {
+                var onboardMCiId = ProjectHelper.FindAllObjectsBelow<IDeviceObject>(targetId)?.FirstOrDefault(DeviceTypeHelper.IsFFMCi)?.MetaObject.ObjectGuid ?? Guid.Empty;
+                ProjectBuilder.AddDefaultObjectsToTarget(onboardMCiId, onboardMCi.TasksToCreate,
+                    onboardMCi.SelectedPouImplementationObjectFactory, false);
+            }
+
+            if (_wizardForm.AddCouplerToProject)
+            {
+                AddCoupler();
+            }
+        }
+
+        /// <summary>
+        /// The coupler chosen on the coupler tab, as a device of the project (named on the tab), with
+        /// the modules of its table and the address entered for it.
+        /// </summary>
+        private void AddCoupler()
+        {
+            var couplerId = ProjectBuilder.AddTarget(AppsModuleHelper.GetCtDeviceIdentificationFromIdOnly(_wizardForm.CoulplerId), _wizardForm.CouplerIoWizard.DeviceName);
+            if (couplerId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the coupler " + _wizardForm.CoulplerId);
+            }
+
+            AddCouplerModules(_wizardForm.CouplerIoWizard.InitialSliceOptions, couplerId);
+            if (_wizardForm.CouplerIoWizard.CommsAddressAndProtocol != null)
+            {
+                ProjectWizardHelper.AddDeviceCommsAddress(couplerId, _wizardForm.CouplerIoWizard.CommsAddressAndProtocol);
+            }
+        }
+
         protected override bool ShowWizard()
         {
             // The default name comes from resources and the type from the subclass's DeviceId.

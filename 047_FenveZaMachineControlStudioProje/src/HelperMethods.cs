@@ -1,7 +1,7 @@
 using System;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.CommsServer;
-using FenveZa.Common;
+// using FenveZa.Common; (not in the repository; nothing of it is used)
 using FenveZa.ElreVia.Comms.Address;
 using FenveZa.Common.WPFUserControls.Views;
 using FenveZa.Common.WPFUserControls.ViewModels;

@@ -19,6 +19,21 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 
         }
 
+        /// <summary>
+        /// The coupler of the wizard's device id, named after its description; an id with no
+        /// installed description fails the wizard.
+        /// </summary>
+        protected override void PopulateProject()
+        {
+            var description = AppsModuleHelper.GetCtDeviceDescriptionFromIdOnly(DeviceId)
+                ?? throw new System.Exception("No device description for the coupler " + DeviceId);
+            var entry = HelperMethods.DeviceDescriptionEntryFactory.CreateDeviceDescriptionEntry(description);
+            if (ProjectBuilder.AddTarget(description.DeviceIdentification, entry.InstanceName) == System.Guid.Empty)
+            {
+                throw new System.Exception("Failed to add the coupler " + entry.InstanceName);
+            }
+        }
+
         protected override bool ShowWizard()
         {
             return true;

@@ -75,6 +75,57 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
             _wizardForm?.Dispose();
         }
 
+        /// <summary>
+        /// In drive selection mode the drive chosen, with the module plugged into the slot chosen;
+        /// otherwise the device itself. The module gets the tasks chosen (in the language chosen)
+        /// and the address entered; the coupler is added when modules were chosen for it.
+        /// </summary>
+        protected override void PopulateProject()
+        {
+            var deviceName = string.IsNullOrEmpty(_wizardForm.NewParentDeviceName)
+                ? Properties.Resources.Drive
+                : _wizardForm.NewParentDeviceName;
+            var targetId = ProjectBuilder.AddTarget(_wizardForm.SelectedDeviceDescription.DeviceIdentification, deviceName);
+            var moduleId = _wizardForm.IsDriveSelectionMode && targetId != Guid.Empty
+                ? ProjectBuilder.AddOptionModule(targetId, DeviceId, _wizardForm.SlotNumber)
+                : targetId;
+            if (moduleId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the module " + DeviceId);
+            }
+
+            ProjectBuilder.AddDefaultObjectsToTarget(moduleId, _wizardForm.TasksToCreate,
+                _wizardForm.SelectedPouImplementationObjectFactory, false);
+            if (_wizardForm.OptionModuleCommsAddressAndProtocol != null)
+            {
+                ProjectWizardHelper.AddDeviceCommsAddress(moduleId, _wizardForm.OptionModuleCommsAddressAndProtocol);
+            }
+
+            if (_wizardForm.AddCouplerToProject)
+            {
+                AddCoupler();
+            }
+        }
+
+        /// <summary>
+        /// The coupler chosen on the coupler tab, as a device of the project (named on the tab), with
+        /// the modules of its table and the address entered for it.
+        /// </summary>
+        private void AddCoupler()
+        {
+            var couplerId = ProjectBuilder.AddTarget(AppsModuleHelper.GetCtDeviceIdentificationFromIdOnly(_wizardForm.CoulplerId), _wizardForm.CouplerIoWizard.DeviceName);
+            if (couplerId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the coupler " + _wizardForm.CoulplerId);
+            }
+
+            AddCouplerModules(_wizardForm.CouplerIoWizard.InitialSliceOptions, couplerId);
+            if (_wizardForm.CouplerIoWizard.CommsAddressAndProtocol != null)
+            {
+                ProjectWizardHelper.AddDeviceCommsAddress(couplerId, _wizardForm.CouplerIoWizard.CommsAddressAndProtocol);
+            }
+        }
+
         protected override bool ShowWizard()
         {
             // The form is kept in a field so PopulateProject can read the selections after the

@@ -13,7 +13,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImplementationObject;
 using _3S.ElreVia.TaskConfig;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.CommsServer;
@@ -603,7 +603,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 					if (ProjectHelper.CheckConnectorForInterface(c, CTIdentifiers.OptionModuleConnectorInterface))
 					{
 						// There is one slot entry per adapter on the first matching connector.
-						for (int i = 0; i < ((IConnector)c).Adapters.Count; i++)
+						for (int i = 0; i < ((IConnector)c).Adapters.Count(); i++)
 							_slotNumberCombo.Items.Add($"Slot {i + 1}");
 						break;
 					}

@@ -23,7 +23,7 @@ using FenveZa.ElreVia.DralaTia.WinForms;
 using _3S.ElreVia.ImplementationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 
 namespace FenveZa.MachineControlStudio.ProjectWizards
 {

@@ -17,6 +17,21 @@ namespace FenveZa.CommsServer
         /// <summary>The address of the Ethernet device at the IP address ("a.b.c.d").</summary>
         public static CommsAddress CreateIPAddress(string ipAddress) => new CommsAddress { IpAddress = IPAddress.Parse(ipAddress) };
 
+        public CommsAddress()
+        {
+        }
+
+        /// <summary>The address with the option slot given.</summary>
+        public CommsAddress(CommsAddress address, int option)
+        {
+            IpAddress = address.IpAddress;
+            PrimaryAddressAsInteger = address.PrimaryAddressAsInteger;
+            OptionAddressAsInteger = option;
+        }
+
+        /// <summary>The IP address, or the node of a serial link, as text.</summary>
+        public string PrimaryAddressAsString => IpAddress?.ToString() ?? PrimaryAddressAsInteger.ToString();
+
         /// <summary>The node address of a device on a serial (RTU) link.</summary>
         public int PrimaryAddressAsInteger { get; private set; }
 

@@ -8,6 +8,7 @@ namespace FenveZa.CommsServer
         {
             T_ETHERNET,
             T_RTU,
+            PROTOCOL_AUTODETECT,
         }
 
         public T_PROTOCOL Value { get; set; }

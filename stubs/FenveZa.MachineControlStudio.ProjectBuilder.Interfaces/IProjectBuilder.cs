@@ -6,6 +6,7 @@ using System.Net;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.ImplementationObject;
+using _3S.ElreVia.TaskConfig;
 using FenveZa.Comms.Discovery;
 using FenveZa.CommsServer;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
@@ -53,6 +54,9 @@ namespace FenveZa.MachineControlStudio.ProjectBuilder
         /// <summary>Adds the application objects, the tasks given (with their intervals) and their POUs
         /// (in the language of the factory) to the device.</summary>
         void AddDefaultObjectsToTarget(Guid targetObjectGuid, Dictionary<ICTTaskDefinition, IecTimeInterval> tasks, IImplementationObjectFactory pouImplementationFactory, bool bCreateApplication);
+
+        /// <summary>The same with the tasks by POU name, interval and kind (the host's task factory).</summary>
+        void AddDefaultObjectsToTarget(Guid deviceObjectId, List<Tuple<string, IecTimeInterval, KindOfTask>> tasks, IImplementationObjectFactory implementationObjectFactory, bool allowNonProgrammable);
 
         /// <summary>Adds the devices a network scan found (their programs in the language of the factory).</summary>
         void PopulateFromNetworkScan(IList<INetworkScanDevice> discoveredDevices, IImplementationObjectFactory pouImplementationObjectFactory);

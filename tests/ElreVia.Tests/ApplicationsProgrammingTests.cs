@@ -81,7 +81,7 @@ namespace ElreVia.Tests
         {
             Assert.Equal("Drive", DeviceHelper.GetDeviceTypeName("1060 0001", 4096));
             Assert.Null(DeviceHelper.GetDeviceTypeName("1060 0001", 68));
-            Assert.Equal(3, DeviceHelper.AllDevicesLatestOnly.Count());
+            Assert.Equal(4, DeviceHelper.AllDevicesLatestOnly.Count());
 
             Assert.True(DeviceHelper.IsGenericDevice(Description("1060 0040", "1.0.0.0")));
             Assert.True(DeviceHelper.IsIdExcluded(Description("1060 0040", "1.0.0.0")));

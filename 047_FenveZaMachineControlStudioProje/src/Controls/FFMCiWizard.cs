@@ -7,7 +7,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImplementationObject;
 using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.ProjectBuilder;
 using FenveZa.MachineControlStudio.ProjectWizards.Properties;

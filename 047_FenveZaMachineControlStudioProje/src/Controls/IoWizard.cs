@@ -111,7 +111,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
         {
             this._deviceNameTextBox.Text = this.DeviceName;
 
-            Dictionary<DeviceIdAndType, IDeviceDescription> availableSlices = DeviceHelper.FenveZaIoSlices;
+            IDictionary<DeviceIdAndType, IDeviceDescription> availableSlices = DeviceHelper.FenveZaIoSlices;
             foreach (var slice in availableSlices)
             {
                 string ddfDescription;
@@ -262,7 +262,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
             string currentAddress = this.ipAddressLab.Text != AddressDefaultValue
                 ? this.ipAddressLab.Text : null;
 
-            Tuple<string, Tuple<CommsAddress, Protocol>> result = ProjectWizardHelper.CreateAddress(usingTcpIp: true, usingRs485Addr: null, ipAddress: currentAddress, rs485Port: null, detectPort: false);
+            Tuple<string, Tuple<CommsAddress, Protocol>> result = ProjectWizardHelper.CreateAddress(isEthernetOnly: true, presetAddress: currentAddress);
             // A null result leaves the previous address and label unchanged.
             if (result != null)
             {

@@ -12,5 +12,10 @@ namespace _3S.ElreVia.DeviceObject
         string Name { get; }
 
         string Vendor { get; }
+
+        string Description { get; }
+
+        /// <summary>The picture of the device; null when the description has none.</summary>
+        System.Drawing.Image Image { get; }
     }
 }

@@ -66,6 +66,7 @@ namespace _3S.ElreVia.Host
                 DeviceIdentification = new DeviceIdentification((int)e.Attribute("Type"), (string)e.Attribute("Id"), (string)e.Attribute("Version") ?? string.Empty);
                 Name = (string)e.Attribute("Name") ?? string.Empty;
                 DefaultInstanceName = (string)e.Attribute("DefaultInstanceName") ?? Name;
+                _description = (string)e.Attribute("Description") ?? Name;
                 Vendor = (string)e.Attribute("Vendor") ?? string.Empty;
                 Categories = e.Elements("Category").Select(c => (int)c).ToArray();
                 Custom = string.Concat(e.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
@@ -90,6 +91,12 @@ namespace _3S.ElreVia.Host
             public string DefaultInstanceName { get; }
 
             public string Vendor { get; }
+
+            string IDeviceInfo.Description => _description;
+
+            private readonly string _description;
+
+            public System.Drawing.Image Image => null;
         }
 
         private sealed class Connector : IConnector7
@@ -224,11 +231,18 @@ namespace _3S.ElreVia.Host
         {
             public InstalledInfo(XElement info)
             {
+                _info = info;
                 Name = (string)info.Attribute("Name") ?? string.Empty;
                 Vendor = (string)info.Attribute("Vendor") ?? string.Empty;
                 Custom = string.Concat(info.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Categories = info.Elements("Category").Select(c => (int)c).ToArray();
             }
+
+            public string Description => (string)_info.Attribute("Description") ?? string.Empty;
+
+            public System.Drawing.Image Image => null;
+
+            private readonly XElement _info;
 
             public string Custom { get; }
 

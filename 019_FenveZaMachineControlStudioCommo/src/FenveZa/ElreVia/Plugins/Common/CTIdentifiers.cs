@@ -12,5 +12,11 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// The interface of a drive's own connector (016's drive properties page).
         /// </summary>
         public const string DriveConnectorInterface = "FenveZa.Drive";
+
+        /// <summary>The interface of a drive's option slot connector (the connector names' MCi).</summary>
+        public static string OptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi;
+
+        /// <summary>The interface of a drive's factory-fit (onboard) option module connector.</summary>
+        public static string FFOptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi_FactoryFit;
     }
 }
