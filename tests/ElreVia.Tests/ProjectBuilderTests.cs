@@ -113,6 +113,27 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>A project from a network scan (NetworkScannerData/network.xml) takes only the devices selected
+        /// in the scan: with none selected it stays empty. (A selected device's type comes from the comms part's
+        /// network helper, 024, not in the build yet.)</summary>
+        [Fact]
+        public void APopulationFromAScanTakesOnlyTheSelectedDevices()
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Data("NetworkScannerData", "network.xml"));
+            try
+            {
+                IProjectBuilder builder = NewBuilder();
+                IList<FenveZa.Comms.Discovery.INetworkScanDevice> found = FenveZa.Comms.Discovery.DiscoveryManager.DiscoveryService.Discover(FenveZa.Comms.Discovery.DiscoverySettings.LoadDefaults(null));
+                Assert.Equal(3, found.Count);
+                builder.PopulateFromNetworkScan(found, ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(StFactory));
+                Assert.Empty(SystemInstances.ObjectMgr.GetAllObjects(builder.Project.Handle));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
         /// <summary>File / New with a template that names the I/O coupler wizard: a project of the coupler; a
         /// project file that is there already (overwrite: no) gives none.</summary>
         [Fact]
