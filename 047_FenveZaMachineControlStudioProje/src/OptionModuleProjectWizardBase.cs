@@ -76,19 +76,27 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
         }
 
         /// <summary>
-        /// In drive selection mode the drive chosen, with the module plugged into the slot chosen;
-        /// otherwise the device itself. The module gets the tasks chosen (in the language chosen)
-        /// and the address entered; the coupler is added when modules were chosen for it.
+        /// The drive with the module plugged into the slot chosen. The roles swap with the mode, as
+        /// in the form: in drive selection mode the device chosen is the drive and the wizard's device
+        /// the module; otherwise the wizard's device is the drive and the device chosen the module.
+        /// The module gets the tasks chosen (in the language chosen) and the address entered; the
+        /// coupler is added when modules were chosen for it.
         /// </summary>
         protected override void PopulateProject()
         {
             var deviceName = string.IsNullOrEmpty(_wizardForm.NewParentDeviceName)
                 ? Properties.Resources.Drive
                 : _wizardForm.NewParentDeviceName;
-            var targetId = ProjectBuilder.AddTarget(_wizardForm.SelectedDeviceDescription.DeviceIdentification, deviceName);
-            var moduleId = _wizardForm.IsDriveSelectionMode && targetId != Guid.Empty
-                ? ProjectBuilder.AddOptionModule(targetId, DeviceId, _wizardForm.SlotNumber)
-                : targetId;
+            var driveIdentification = _wizardForm.IsDriveSelectionMode
+                ? _wizardForm.SelectedDeviceDescription.DeviceIdentification
+                : AppsModuleHelper.GetCtDeviceIdentification(DeviceId, DeviceType);
+            var moduleDeviceId = _wizardForm.IsDriveSelectionMode
+                ? DeviceId
+                : _wizardForm.SelectedDeviceDescription.DeviceIdentification.Id;
+            var targetId = ProjectBuilder.AddTarget(driveIdentification, deviceName);
+            var moduleId = targetId != Guid.Empty
+                ? ProjectBuilder.AddOptionModule(targetId, moduleDeviceId, _wizardForm.SlotNumber)
+                : Guid.Empty;
             if (moduleId == Guid.Empty)
             {
                 throw new Exception("Failed to add the module " + DeviceId);
