@@ -49,6 +49,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Runtime = OtherCTDevice,
         // 047's controller wizard: the controllers (product codes 1000 to 1999).
         Controller = OtherCTDevice,
+        // The names 029's custom menus use: a drive's own program image and an option module's
+        // (its menus are reached through the module's slot); a control-word image of its own.
+        ApplicationProgram = DriveUserProgram, Current = DriveUserProgram,
+        MapleProgram = NextGenApplicationsModule, Compatibility = NextGenApplicationsModule,
+        Option_slot = NextGenApplicationsModule, DurApp = NextGenApplicationsModule,
+        ControlWord = 17,
     }
 
     /// <summary>

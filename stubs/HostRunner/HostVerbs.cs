@@ -7,10 +7,17 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   subcommands <list command type guid>      the subcommands of the list command as its menu shows them, with
+//                                             the index run-command takes for each
+//   export-plcopen <object> <file.xml>        exports the object and every object below it as PLCopen XML
+//   import-plcopen <file.xml> <parent|->      imports every object of the PLCopen XML file below the object (an object
+//                                             of the same name is replaced); objects that write their own PLCopen XML
+//                                             read it into that object
 //   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
 //                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view as an image
+//   snapshot <file.png>                       saves the window the last verb opened (else the active view's, else the
+//                                             view opened last) as an image
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -19,6 +26,22 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
+//                                             does at start), the arguments in sys.argv after the file
+//   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
+//                                             code): a text, the item of a fixed list (by its text), a number, a check
+//                                             ("true"/"false"), the items of a list view (their texts, "a,b")
+//   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
+//                                             A dialog that opens meanwhile is printed and answered: its controls set
+//                                             (a control without a name by the text of its label),
+//                                             then the button with that text clicked (none given, or a later dialog:
+//                                             OK, Yes or its first button)
+//   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
+//   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
+//   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
+//   click-link <link label name>              the user clicks the link of the link label in the window of the active
+//                                             view (else of the view opened last)
+//   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -34,6 +57,7 @@ using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.PLCopenXML;
 using _3S.ElreVia.ProjectCompare;
 
 namespace HostRunner
@@ -44,16 +68,20 @@ namespace HostRunner
 
         private static ObjectManager ObjectMgr => (ObjectManager)SystemInstances.ObjectMgr;
 
-        /// <summary>The main window, created as the program's start creates it; the engine then reports the user interface ready.
-        /// The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
+        private static IFrame s_mainWindow;
+
+        /// <summary>The main window, created once as the program's start creates it; the engine then reports the user interface
+        /// ready. The runner runs no message loop: the synchronization context that the first controls install is taken back.</summary>
         private static Frame Frame
         {
             get
             {
+                if (SystemInstances.Engine.Frame == null && s_mainWindow != null)
+                    SystemInstances.Engine.Frame = s_mainWindow;
                 if (SystemInstances.Engine.Frame == null)
                 {
                     var context = System.Threading.SynchronizationContext.Current;
-                    SystemInstances.Engine.Frame = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
@@ -62,6 +90,9 @@ namespace HostRunner
         }
 
         private static int Project => Program.Project;
+
+        /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
+        private static Form s_lastWindow;
 
         public static int Run(string verb, string[] args)
         {
@@ -72,6 +103,9 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "subcommands": return Subcommands(new Guid(args[0]));
+                    case "export-plcopen": return ExportPLCopenXML(args[0], args[1]);
+                    case "import-plcopen": return ImportPLCopenXML(args[0], args[1]);
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
@@ -79,6 +113,14 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
+                    case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
+                    case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
+                    case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
+                    case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
+                    case "click-link": return ClickLink(args[0]);
+                    case "wait": return Wait(int.Parse(args[0]));
                     default:
                         return 2;
                 }
@@ -122,6 +164,12 @@ namespace HostRunner
             return 0;
         }
 
+        private static int RunScript(string path, string[] args)
+        {
+            ((_3S.ElreVia.ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<_3S.ElreVia.ScriptEngine.IScriptEngine>()).ExecuteFile(path, args);
+            return 0;
+        }
+
         public static IMetaObjectStub FindObject(string name)
         {
             return ObjectMgr.GetAllObjects(Project).Select(g => ObjectMgr.GetMetaObjectStub(Project, g)).FirstOrDefault(m => m.Name == name)
@@ -141,7 +189,7 @@ namespace HostRunner
                 ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
             IEditorView view = factory.Create();
             view.SetObject(Project, stub.ObjectGuid);
-            Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
+            s_lastWindow = Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);
             return view;
         }
 
@@ -156,7 +204,7 @@ namespace HostRunner
         public static IView OpenView(Guid factoryGuid, out Form form)
         {
             IView view = Frame.OpenView(factoryGuid, null);
-            form = Frame.GetForm(view);
+            form = s_lastWindow = Frame.GetForm(view);
             return view;
         }
 
@@ -190,6 +238,74 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>The subcommands of a list command as its menu shows them (a plug-in's customization in the place of the
+        /// command it customizes), with the index that run-command takes for each.</summary>
+        private static int Subcommands(Guid typeGuid)
+        {
+            _ = Frame;
+            var command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid) as IListCommand
+                ?? throw new ArgumentException("No list command with type guid " + typeGuid.ToString("B"));
+            Console.WriteLine($"{command.Name}: enabled {command.Enabled}");
+            string[] subcommands = command.Subcommands ?? new string[0];
+            for (int i = 0; i < subcommands.Length; i++)
+                Console.WriteLine($"  {i}: {subcommands[i]}");
+            return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML export does: the object and every object below it, marked for export, to the file.</summary>
+        private static int ExportPLCopenXML(string path, string file)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLExportService>(new Guid("{6ACC2EB0-195F-4884-B197-68AD1D6FB791}"));
+            IPLCopenXMLExportObject node = service.CreateExportObject(Project, Program.Find(path).ObjectGuid);
+            void Mark(IPLCopenXMLExportObject n)
+            {
+                n.MarkedForExport = true;
+                foreach (IPLCopenXMLExportObject child in n.Children ?? new IPLCopenXMLExportObject[0])
+                    Mark(child);
+            }
+            Mark(node);
+            using (var stream = System.IO.File.Create(file))
+                service.Export(Project, new[] { node }, stream, new PLCopenXMLReporter());
+            Console.WriteLine($"exported {path} to {file}");
+            return 0;
+        }
+
+        /// <summary>As the host's PLCopen XML import does: every object of the file, below the object ("-": the project).</summary>
+        private static int ImportPLCopenXML(string file, string parent)
+        {
+            var service = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{6A91E8FB-0A23-4085-93D7-2079ACC8DF8A}"));
+            IPLCopenXMLFile opened;
+            using (var stream = System.IO.File.OpenRead(file))
+                opened = service.Open(stream);
+            service.Import(Project, parent == "-" ? Guid.Empty : Program.Find(parent).ObjectGuid, opened, opened.Objects, true, new PLCopenXMLReporter());
+            return 0;
+        }
+
+        /// <summary>The import and export dialogs' report: what was done, the problems; an object of the name there already is replaced.</summary>
+        private sealed class PLCopenXMLReporter : IPLCopenXMLImportReporter, IPLCopenXMLExportReporter
+        {
+            private static string Name(int nProjectHandle, Guid objectGuid) =>
+                ObjectMgr.ExistsObject(nProjectHandle, objectGuid) ? ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Name : objectGuid.ToString("B");
+
+            public bool Aborting => false;
+
+            public void ReportAdded(int nProjectHandle, Guid objectGuid) => Console.WriteLine("added " + Name(nProjectHandle, objectGuid));
+
+            public void ReportReplaced(int nProjectHandle, Guid objectGuid) => Console.WriteLine("replaced " + Name(nProjectHandle, objectGuid));
+
+            public void ReportSkipped(string stObjectName) => Console.WriteLine("skipped " + stObjectName);
+
+            public void ReportError(string stMessage) => Console.WriteLine("error: " + stMessage);
+
+            public void ReportWarning(string stMessage) => Console.WriteLine("warning: " + stMessage);
+
+            public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) => ReportError(stMessage);
+
+            public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) => ReportWarning(stMessage);
+
+            public ConflictResolve ResolveConflict(int nProjectHandle, Guid objectGuid) => ConflictResolve.OverwriteObject;
+        }
+
         private static int MenuCommand(Guid typeGuid)
         {
             _ = Frame;
@@ -205,10 +321,49 @@ namespace HostRunner
             return RunCommand(typeGuid, arguments);
         }
 
+        /// <summary>As the host's options dialog does: the page of the option editor in a window; "save" stores what it holds.</summary>
+        private static int OptionPage(Guid editorGuid, bool bSave)
+        {
+            _ = Frame; // the options dialog belongs to the main window
+            var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
+            Control page = editor.CreateControl();
+            var form = new Form { Text = "Options: " + editor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
+            page.Dock = DockStyle.Fill;
+            form.Controls.Add(page);
+            form.Show();
+            Application.DoEvents();
+            s_lastWindow = form;
+            Console.WriteLine($"{editor.Name} ({editor.OptionRoot}): {editor.Description}");
+            if (!bSave)
+                return 0;
+            string message = null;
+            Control failed = null;
+            if (!editor.Save(page, ref message, ref failed))
+            {
+                Console.WriteLine($"{editor.Name} not saved: {message}");
+                return 1;
+            }
+            Console.WriteLine($"{editor.Name} saved");
+            return 0;
+        }
+
+        /// <summary>As the user drops files on the main window: its DragEnter, then, where it takes them, its DragDrop.</summary>
+        private static int Drop(string[] files)
+        {
+            Form main = Frame.Form;
+            var args = new DragEventArgs(new DataObject(DataFormats.FileDrop, files.Select(System.IO.Path.GetFullPath).ToArray()), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+            typeof(Control).GetMethod("OnDragEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
+            Console.WriteLine($"dropped {string.Join(", ", files)} on the main window: {args.Effect}");
+            if (args.Effect == DragDropEffects.None)
+                return 1;
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { args });
+            return 0;
+        }
+
         private static int PrintView(string prefix)
         {
-            var printable = Frame.ActiveView as IPrintableEx ?? throw new InvalidOperationException("The active view cannot be printed.");
-            IPrintPainterEx painter = printable.CreatePrintPainter(0, 0);
+            IPrintPainterEx painter = (Frame.ActiveView as IPrintableEx)?.CreatePrintPainter(0, 0);
+            IPrintPainter older = painter == null ? (Frame.ActiveView as IPrintable ?? throw new InvalidOperationException("The active view cannot be printed.")).CreatePrintPainter(0, 0) : null;
             bool more = true;
             for (int page = 1; more && page <= 50; page++)
             {
@@ -217,7 +372,8 @@ namespace HostRunner
                 {
                     g.Clear(Color.White);
                     var rect = new Rectangle(50, 50, 727, 1069);
-                    more = painter.PrintPage(new PrintContext(g, rect), out int consumed);
+                    int consumed;
+                    more = painter != null ? painter.PrintPage(new PrintContext(g, rect), out consumed) : older.PrintPage(g, rect, out consumed);
                     bitmap.Save(prefix + page + ".png", ImageFormat.Png);
                     Console.WriteLine($"page {page}: {consumed} of {rect.Height} px high -> {prefix}{page}.png");
                 }
@@ -225,9 +381,38 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>The user clicks the link of the link label of the name in the window of the active view (else of the view opened last).</summary>
+        private static int ClickLink(string name)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView ?? Frame.OpenViews.LastOrDefault()) ?? throw new InvalidOperationException("No open view.");
+            LinkLabel link = form.Controls.Find(name, true).OfType<LinkLabel>().FirstOrDefault() ?? throw new ArgumentException("No link label named " + name);
+            if (!link.Visible)
+                throw new InvalidOperationException(name + " is not shown.");
+            // A click on the link raises LinkClicked for it, as the label's own mouse handling does.
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Application.DoEvents();
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>The user waits: the windows' messages and timers run for the milliseconds given.</summary>
+        private static int Wait(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return 0;
+        }
+
         private static int Snapshot(string file)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            // The window the last verb opened, else the active view's, else the tool view's opened last.
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null)
+                ?? Frame.GetForm(Frame.ActiveView ?? Frame.OpenViews.LastOrDefault()) ?? throw new InvalidOperationException("No window is open.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
@@ -238,13 +423,124 @@ namespace HostRunner
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+            Console.WriteLine($"saved {form.Text} to {file}");
+            return 0;
+        }
+
+        /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
+        private static Control FindControl(Control parent, string name)
+        {
+            Control control = parent.Controls.Find(name, true).FirstOrDefault();
+            Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
+            if (label != null)
+                control = Descendants(label.Parent).Where(c => !(c is Label) && c.Left > label.Left && Math.Abs(c.Top + c.Height / 2 - label.Top - label.Height / 2) < c.Height)
+                    .OrderBy(c => c.Left).FirstOrDefault();
+            return control ?? throw new ArgumentException($"{parent.Text} has no control {name}");
+        }
+
+        /// <summary>The user sets the control to the value (see the verbs above).</summary>
+        private static int SetValue(Form form, string name, string value)
+        {
+            Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            switch (control)
+            {
+                case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
+                    combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value) is int index && index >= 0
+                        ? index : throw new ArgumentException($"{name} has no item {value}: {string.Join(", ", combo.Items.Cast<object>())}");
+                    break;
+                case NumericUpDown number:
+                    number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                    break;
+                case CheckBox check:
+                    check.Checked = bool.Parse(value);
+                    break;
+                case ListView list:
+                    string[] texts = value.Split(',');
+                    foreach (ListViewItem item in list.Items)
+                        item.Selected = texts.Contains(item.Text);
+                    break;
+                default:
+                    control.Text = value;
+                    break;
+            }
+            Application.DoEvents();
+            Console.WriteLine($"{name} = {value}");
+            return 0;
+        }
+
+        /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
+        private static int Click(string name, string stButton, string[] values)
+        {
+            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Control control = FindControl(form, name);
+            if (!control.Visible || !control.Enabled)
+                throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
+            var button = control as IButtonControl ?? throw new ArgumentException(name + " is no button");
+            WithDialogs(button.PerformClick, stButton, values);
+            Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>Does the user's action; each dialog that opens meanwhile is answered (the first as given).</summary>
+        private static int WithDialogs(Action action, string stButton, string[] values)
+        {
+            var seen = Application.OpenForms.Cast<Form>().ToList();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !seen.Contains(f) && f.Visible);
+                if (dialog == null)
+                    return;
+                seen.Add(dialog);
+                Answer(dialog, stButton, values);
+                stButton = null;
+                values = new string[0];
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            Application.DoEvents();
+            return 0;
+        }
+
+        private static void Answer(Form dialog, string stButton, string[] values)
+        {
+            // The text of a message box (Mono draws it, it has no label).
+            string text = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(dialog) as string
+                ?? string.Join(" | ", dialog.Controls.OfType<Label>().Select(l => l.Text));
+            Console.WriteLine($"dialog \"{dialog.Text}\": {text}");
+            foreach (string pair in values)
+                SetValue(dialog, pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
+            List<Button> buttons = Descendants(dialog).OfType<Button>().ToList();
+            Button button = stButton != null ? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == stButton)
+                : buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK") ?? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons.FirstOrDefault();
+            Console.WriteLine("answered " + (button?.Text.Replace("&", "") ?? "(closed)"));
+            if (button != null)
+                button.PerformClick();
+            else
+                dialog.Close();
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static int Paste(string source, string parent, string stName)
+        {
+            Guid guid = ObjectMgr.PasteObject(Project, Program.Find(source).ObjectGuid, Program.Find(parent).ObjectGuid, stName);
+            Console.WriteLine($"pasted {source} below {parent} as {ObjectMgr.GetMetaObjectStub(Project, guid).Name}");
             return 0;
         }
 
         /// <summary>As the device editor does: each connector of the device gets the editor of the
         /// connector-editor factory with the highest match (none below 0), joined to the device
-        /// through the editor frame and reloaded; its pages are shown in the tabs of one window.</summary>
+        /// through the editor frame and reloaded; its pages (or the editor itself, a page) are shown in the tabs of one window.</summary>
         public static List<IConnectorEditor> OpenDeviceEditor(string devicePath, out ConnectorEditorFrame frame, out Form form)
         {
             IMetaObjectStub stub = Program.Find(devicePath);
@@ -264,9 +560,8 @@ namespace HostRunner
                     continue;
                 editor.ConnectorId = connector.ConnectorId;
                 editor.ConnectorEditorFrame = frame;
-                var pages = editor as IBaseDeviceEditor;
-                pages?.Reload();
-                foreach (IEditorPage page in pages?.Pages ?? new IEditorPage[0])
+                (editor as IBaseDeviceEditor)?.Reload();
+                foreach (IEditorPage page in Pages(editor))
                 {
                     var tab = new TabPage(page.PageName);
                     page.Control.Dock = DockStyle.Fill;
@@ -277,14 +572,19 @@ namespace HostRunner
             }
             form.Show();
             Application.DoEvents();
+            s_lastWindow = form;
             return editors;
         }
+
+        /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
+        private static IEditorPage[] Pages(IConnectorEditor editor) =>
+            (editor as IBaseDeviceEditor)?.Pages ?? (editor is IEditorPage page ? new[] { page } : new IEditorPage[0]);
 
         private static int DeviceEditor(string devicePath, bool bSave)
         {
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
-                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", ((editor as IBaseDeviceEditor)?.Pages ?? new IEditorPage[0]).Select(p => p.PageName))}");
+                Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())
@@ -292,7 +592,7 @@ namespace HostRunner
                 frame.Save();
                 Console.WriteLine("saved " + devicePath);
             }
-            form.Close();
+            // The editor stays open, as the host's does, until the program ends.
             return 0;
         }
 

@@ -7,12 +7,14 @@
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
 //   create <type-guid> <parent|-> <name>   adds a new component of the type (no factory) as an object
+//                                          (both add verbs: only where parent and object accept each other)
 //   tree                                   the objects of the primary project
 //   generate-code <application>            the build's code generation: BeforeCompile, then the language
 //                                          model of each language-model provider below the application
 //   set-compiler-version <version>         changes the project's compiler version
 //   pin-plugin <plugin-guid> <version>     the project's profile asks for this version of the plug-in
-//   download <application>                 downloads the application to its device
+//   download <application>                 downloads the application to its device (a download or login that a
+//                                          handler cancels is reported with its reason; the next verb runs)
 //   boot-application <application> <folder> writes the boot application to the folder (offline)
 //   device-files <device>                  the files on the device
 //   input-assistant <item> [<parent item>] the documentation of generated items from every provider
@@ -24,6 +26,9 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//                                          (full matches in an object with searchable texts, else matches by name)
+//   refactor rename-object <object> <new name>   renames the object with refactoring: the operations that follow
+//                                          from it (from the plug-ins' providers), then the rename
 //   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
@@ -51,10 +56,13 @@
 //                                          before it keeps what the member gives)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
+//   add-library <library manager> <library|#placeholder>   the library manager references the library
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
-//   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
-// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
+//   open-editor, run-command, subcommands, export-plcopen, import-plcopen, print-view, snapshot, compare, run-script: see HostVerbs
+// Options of the host's command line (--runscript=file.py …) may stand before the first verb: the start handles them.
+// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration"; "Name:Type"
+// names the object of that type (class or interface) where objects share a name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,7 +96,16 @@ namespace HostRunner
     {
         public const string DefaultProfile = "Machine Control Studio (stand-in)";
 
+        /// <summary>Runs the verbs; then the process ends, even while a connection that a server stand-in keeps open
+        /// still waits for a request (Mono would wait for it).</summary>
         public static int Main(string[] args)
+        {
+            int rc = RunVerbs(args);
+            Environment.Exit(rc);
+            return rc;
+        }
+
+        private static int RunVerbs(string[] args)
         {
             if (args.Length == 0)
             {
@@ -96,8 +113,16 @@ namespace HostRunner
                 return 2;
             }
             Start();
+            return RunAll(args);
+        }
+
+        /// <summary>Runs the verbs of the command line, separated by "+", one after the other: 0 when all ran,
+        /// 1 when one failed (the later ones do not run), 2 for an unknown verb.</summary>
+        public static int RunAll(string[] args)
+        {
             var commands = new List<List<string>> { new List<string>() };
-            foreach (string arg in args)
+            // The host's own options (--name=value) before the first verb: the start has handled them.
+            foreach (string arg in args.SkipWhile(a => a.StartsWith("--")))
             {
                 if (arg == "+")
                     commands.Add(new List<string>());
@@ -114,6 +139,11 @@ namespace HostRunner
                         return 2;
                     }
                 }
+                catch (Exception e) when (e == s_cancelReason)
+                {
+                    // As the host reports a download or login that a handler cancelled, and goes on.
+                    Console.WriteLine(command[0] + " cancelled: " + e.Message);
+                }
                 catch (Exception e)
                 {
                     Console.Error.WriteLine(command[0] + " failed: " + (e.InnerException ?? e).Message);
@@ -123,6 +153,28 @@ namespace HostRunner
                 }
             }
             return 0;
+        }
+
+        /// <summary>The reason the last handler gave that cancelled a download or login (null: none).</summary>
+        private static Exception s_cancelReason;
+
+        /// <summary>Runs a download or login, noting the reason of a handler that cancels it before it starts.</summary>
+        private static void Cancellable(Action<OnlineManager> run)
+        {
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            BeforeApplicationDownloadEventHandler download = (s, e) => s_cancelReason = e.CancelReason;
+            BeforeApplicationLoginEventHandler login = (s, e) => s_cancelReason = e.CancelReason;
+            online.BeforeApplicationDownload += download;
+            online.BeforeApplicationLogin += login;
+            try
+            {
+                run(online);
+            }
+            finally
+            {
+                online.BeforeApplicationDownload -= download;
+                online.BeforeApplicationLogin -= login;
+            }
         }
 
         /// <summary>What the program's start does before any plug-in is called.</summary>
@@ -188,7 +240,7 @@ namespace HostRunner
                     profile.SetVersionConstraint(new Guid(a[0]), new ExactVersionConstraint(new Version(a[1])));
                     break;
                 case "download":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Download(Find(a[0]).ObjectGuid);
+                    Cancellable(online => online.Download(Find(a[0]).ObjectGuid));
                     break;
                 case "boot-application":
                     IMetaObjectStub application = Find(a[0]);
@@ -231,7 +283,7 @@ namespace HostRunner
                     ModularProfile(a[0]);
                     break;
                 case "login":
-                    ((OnlineManager)SystemInstances.OnlineMgr).Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run);
+                    Cancellable(online => online.Login(Find(a[0]).ObjectGuid, a.Length > 1 ? (ApplicationState)Enum.Parse(typeof(ApplicationState), a[1]) : ApplicationState.Run));
                     break;
                 case "logout":
                     ((OnlineManager)SystemInstances.OnlineMgr).Logout(Find(a[0]).ObjectGuid);
@@ -250,6 +302,12 @@ namespace HostRunner
                     break;
                 case "select":
                     ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
+                    break;
+                case "add-library":
+                    // As the library manager's "Add Library" does: the library manager references the library (or "#Name" placeholder).
+                    IMetaObject manager = SystemInstances.ObjectMgr.GetObjectToModify(Project, Find(a[0]).ObjectGuid);
+                    ((LibManObject)manager.Object).AddLibrary(a[1]);
+                    SystemInstances.ObjectMgr.SetObject(manager, true, null);
                     break;
                 case "install-library":
                     new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));
@@ -271,7 +329,8 @@ namespace HostRunner
 
         public static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
 
-        /// <summary>The object at the path ("PLC/App/…") of the primary project.</summary>
+        /// <summary>The object at the path ("PLC/App/…") of the primary project. Where objects of other
+        /// types share a name, "Name:Type" names the one of that type (its class or an interface).</summary>
         public static IMetaObjectStub Find(string stPath)
         {
             IObjectManager mgr = SystemInstances.ObjectMgr;
@@ -279,7 +338,11 @@ namespace HostRunner
             IMetaObjectStub found = null;
             foreach (string name in stPath.Split('/'))
             {
-                found = level.Select(g => mgr.GetMetaObjectStub(Project, g)).FirstOrDefault(s => s.Name == name)
+                var stubs = level.Select(g => mgr.GetMetaObjectStub(Project, g)).ToList();
+                int colon = name.LastIndexOf(':');
+                found = stubs.FirstOrDefault(s => s.Name == name)
+                    ?? (colon < 0 ? null : stubs.FirstOrDefault(s => s.Name == name.Substring(0, colon)
+                        && new[] { s.ObjectType }.Concat(s.ObjectType.GetInterfaces()).Any(t => t.Name == name.Substring(colon + 1))))
                     ?? throw new ArgumentException("No object " + stPath);
                 level = found.SubObjectGuids;
             }
@@ -323,10 +386,14 @@ namespace HostRunner
             factory.ObjectCreated(Project, guid);
         }
 
+        /// <summary>As the host's add does: below a parent only where parent and object accept each other.</summary>
         private static Guid Add(IObject obj, string stParent, string stName)
         {
             Guid guid = Guid.NewGuid();
-            SystemInstances.ObjectMgr.AddObject(Project, stParent == "-" ? Guid.Empty : Find(stParent).ObjectGuid, guid, obj, stName, -1);
+            IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
+            if (parent != null && (!obj.AcceptsParentObject(parent) || !parent.AcceptsChildObject(obj.GetType())))
+                throw new InvalidOperationException($"{stName} cannot be added below {stParent}.");
+            SystemInstances.ObjectMgr.AddObject(Project, parent?.MetaObject.ObjectGuid ?? Guid.Empty, guid, obj, stName, -1);
             return guid;
         }
 
@@ -511,6 +578,11 @@ namespace HostRunner
         private static void Refactor(string[] a)
         {
             IMetaObject mo = Resolve(a[2]);
+            if (a[1] == "rename-object")
+            {
+                RenameObject(mo, a[3]);
+                return;
+            }
             IRefactoringOperation operation;
             int first = 5;
             switch (a[1])
@@ -522,10 +594,14 @@ namespace HostRunner
             }
             var calculator = new TraceEditorPositionCalculator();
             var references = new CrossRefCollection();
+            // The host finds the references in an object's searchable texts as full matches of the
+            // name (which carry the text they shadow), in other objects by name.
+            bool bTexts = mo.Object is IObjectWithSearchableText;
             foreach (string[] r in a.Skip(first).Select(r => r.Split(':')))
             {
-                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), int.Parse(r[1]));
-                references.Add(new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
+                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), unchecked((int)long.Parse(r[1])));
+                references.Add(bTexts ? new CrossReference(position, short.Parse(r[2]), a[3], first == 5 ? a[4] : string.Empty)
+                    : (ICrossReferenceNode)new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
             }
             bool changed = false;
             foreach (ISupportExternalRefactoring support in Components<ISupportExternalRefactoring>())
@@ -538,6 +614,21 @@ namespace HostRunner
                 changed |= performed;
             }
             Console.WriteLine(changed ? $"{a[2]} changed" : $"{a[2]} unchanged");
+        }
+
+        /// <summary>As the host's rename with refactoring does: the operations that follow from renaming the object (each
+        /// plug-in's provider adds its own) are shown, then the object is renamed.</summary>
+        private static void RenameObject(IMetaObject mo, string stNewName)
+        {
+            var service = (RefactoringService)ComponentManager.Singleton.GetSystemInstance<IRefactoringService>();
+            foreach (IRefactoringOperation operation in service.CollectDependentRefactorings(new RenameObjectOperation(mo.ObjectGuid, mo.Name, stNewName)))
+            {
+                Guid target = (operation as RenameObjectOperation)?.ObjectGuid ?? (operation as RenameVariableOperation)?.ObjectGuid ?? Guid.Empty;
+                string stIn = target == Guid.Empty ? string.Empty : " in " + SystemInstances.ObjectMgr.GetMetaObjectStub(mo.ProjectHandle, target).Name;
+                var rename = operation as IRefactoringRenameOperation;
+                Console.WriteLine($"{operation.GetType().Name}{stIn}: {rename?.OldName} -> {rename?.NewName}");
+            }
+            SystemInstances.ObjectMgr.RenameObject(mo.ProjectHandle, mo.ObjectGuid, stNewName);
         }
 
         /// <summary>As the device repository's install dialog does: a file of another format goes

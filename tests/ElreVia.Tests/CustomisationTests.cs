@@ -298,6 +298,61 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ASnapshotPicturesTheWindowThatTheLastVerbOpened()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "snapshot-" + Guid.NewGuid().ToString("N") + ".png");
+            Assert.True(Program.Run("open-view", MessageViewFactory.ToString()));
+            Assert.True(Program.Run("snapshot", file));
+            HostVerbs.OpenView(MessageViewFactory, out Form window);
+            using (var image = Image.FromFile(file))
+                Assert.Equal(window.Size, image.Size);
+            // The options dialog's page of the message dialogs, saved as it is shown.
+            Assert.True(Program.Run("option-page", "54986AEE-1476-4567-91DE-9B095DC7C842", "save"));
+            Assert.True(Program.Run("snapshot", file));
+            using (var image = Image.FromFile(file))
+                Assert.Equal(new Size(700, 500), image.Size);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AProjectDroppedOnTheMainWindowIsOpenedInPlaceOfTheOpenOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drop-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string project = Path.Combine(folder, "Dropped.project"), notes = Path.Combine(folder, "notes.txt");
+            File.WriteAllText(project, "<Project><Object Name=\"PLC\" Type=\"{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}\" /></Project>");
+            File.WriteAllText(notes, "not a project");
+            Program.Run("new-project", "Open");
+            // Any other file is taken and ignored.
+            Assert.True(Program.Run("drop", notes));
+            Assert.Equal("Open", SystemInstances.Engine.Projects.PrimaryProject.Name);
+            Assert.True(Program.Run("drop", project));
+            Assert.Equal("Dropped", SystemInstances.Engine.Projects.PrimaryProject.Name);
+            Assert.Equal("PLC", Program.Find("PLC").Name);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheStartPageIsRestyledBeforeItIsShown()
+        {
+            Control page = HostVerbs.OpenView(new Guid("{7A3C5E91-2B4D-4F68-9E13-5C7A2D4B8F60}"), out Form _).Control;
+            Assert.False(page.GetField<Panel>("_topPanel").Visible);
+            Assert.Equal(Color.GhostWhite, page.GetField<Panel>("_bigPanel1").BackColor);
+            Assert.Equal(Color.FromArgb(0, 122, 204), page.GetField<Panel>("_bigPanel1").Controls.OfType<LinkLabel>().First().LinkColor);
+        }
+
+        [Fact]
+        public void TheHostsHomepageCommandOpensTheDrivesPageUnderItsOwnName()
+        {
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(new Guid("{96897ABE-7708-40af-B691-002366D5CACF}"));
+            Assert.Equal("Braranex Drives Homepage...", command.Name);
+            Assert.True(command.Enabled);
+            Assert.Equal(new[] { "help", "homepage" }, command.BatchCommand);
+            // The page is handed to the shell, which has no browser on this machine.
+            Assert.Throws<Win32Exception>(() => command.ExecuteBatch(new string[0]));
+        }
+
+        [Fact]
         public void TheGettingStartedGuideIsOpenedFromTheDocumentationFolder()
         {
             var command = ComponentManager.Singleton.CreateInstance<ICommand>(GettingStartedGuide);
