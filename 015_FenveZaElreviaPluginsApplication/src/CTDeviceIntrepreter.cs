@@ -41,6 +41,14 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 046's project builder uses: no CT image, a drive user program, an applications
+        // module, a runtime (controller) device.
+        Undefined = NotCTProgramImage,
+        Dup = DriveUserProgram,
+        Nga = NextGenApplicationsModule,
+        Runtime = OtherCTDevice,
+        // 047's controller wizard: the controllers (product codes 1000 to 1999).
+        Controller = OtherCTDevice,
         // The names 029's custom menus use: a drive's own program image and an option module's
         // (its menus are reached through the module's slot); a control-word image of its own.
         ApplicationProgram = DriveUserProgram, Current = DriveUserProgram,

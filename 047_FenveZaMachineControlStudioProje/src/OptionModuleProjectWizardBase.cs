@@ -75,6 +75,65 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
             _wizardForm?.Dispose();
         }
 
+        /// <summary>
+        /// The drive with the module plugged into the slot chosen. The roles swap with the mode, as
+        /// in the form: in drive selection mode the device chosen is the drive and the wizard's device
+        /// the module; otherwise the wizard's device is the drive and the device chosen the module.
+        /// The module gets the tasks chosen (in the language chosen) and the address entered; the
+        /// coupler is added when modules were chosen for it.
+        /// </summary>
+        protected override void PopulateProject()
+        {
+            var deviceName = string.IsNullOrEmpty(_wizardForm.NewParentDeviceName)
+                ? Properties.Resources.Drive
+                : _wizardForm.NewParentDeviceName;
+            var driveIdentification = _wizardForm.IsDriveSelectionMode
+                ? _wizardForm.SelectedDeviceDescription.DeviceIdentification
+                : AppsModuleHelper.GetCtDeviceIdentification(DeviceId, DeviceType);
+            var moduleDeviceId = _wizardForm.IsDriveSelectionMode
+                ? DeviceId
+                : _wizardForm.SelectedDeviceDescription.DeviceIdentification.Id;
+            var targetId = ProjectBuilder.AddTarget(driveIdentification, deviceName);
+            var moduleId = targetId != Guid.Empty
+                ? ProjectBuilder.AddOptionModule(targetId, moduleDeviceId, _wizardForm.SlotNumber)
+                : Guid.Empty;
+            if (moduleId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the module " + DeviceId);
+            }
+
+            ProjectBuilder.AddDefaultObjectsToTarget(moduleId, _wizardForm.TasksToCreate,
+                _wizardForm.SelectedPouImplementationObjectFactory, false);
+            if (_wizardForm.OptionModuleCommsAddressAndProtocol != null)
+            {
+                ProjectWizardHelper.AddDeviceCommsAddress(moduleId, _wizardForm.OptionModuleCommsAddressAndProtocol);
+            }
+
+            if (_wizardForm.AddCouplerToProject)
+            {
+                AddCoupler();
+            }
+        }
+
+        /// <summary>
+        /// The coupler chosen on the coupler tab, as a device of the project (named on the tab), with
+        /// the modules of its table and the address entered for it.
+        /// </summary>
+        private void AddCoupler()
+        {
+            var couplerId = ProjectBuilder.AddTarget(AppsModuleHelper.GetCtDeviceIdentificationFromIdOnly(_wizardForm.CoulplerId), _wizardForm.CouplerIoWizard.DeviceName);
+            if (couplerId == Guid.Empty)
+            {
+                throw new Exception("Failed to add the coupler " + _wizardForm.CoulplerId);
+            }
+
+            AddCouplerModules(_wizardForm.CouplerIoWizard.InitialSliceOptions, couplerId);
+            if (_wizardForm.CouplerIoWizard.CommsAddressAndProtocol != null)
+            {
+                ProjectWizardHelper.AddDeviceCommsAddress(couplerId, _wizardForm.CouplerIoWizard.CommsAddressAndProtocol);
+            }
+        }
+
         protected override bool ShowWizard()
         {
             // The form is kept in a field so PopulateProject can read the selections after the

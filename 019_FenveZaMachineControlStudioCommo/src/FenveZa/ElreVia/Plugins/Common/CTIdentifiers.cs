@@ -13,10 +13,10 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// </summary>
         public const string DriveConnectorInterface = "FenveZa.Drive";
 
-        /// <summary>
-        /// The interface of a drive's connector that takes option modules in its slots (one adapter
-        /// a slot; 035's device-update filter).
-        /// </summary>
-        public const string OptionModuleConnectorInterface = "FenveZa.OptionModule";
+        /// <summary>The interface of a drive's option slot connector (the connector names' MCi).</summary>
+        public static string OptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi;
+
+        /// <summary>The interface of a drive's factory-fit (onboard) option module connector.</summary>
+        public static string FFOptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi_FactoryFit;
     }
 }
