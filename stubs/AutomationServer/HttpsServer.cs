@@ -11,6 +11,7 @@ using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace AutomationServer
@@ -109,18 +110,19 @@ namespace AutomationServer
                 {
                     return; // stopped
                 }
-                var _ = Task.Run(() => Serve(client));
+                // A thread of its own that does not keep the process alive: a keep-alive connection waits for the next request.
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }
 
-        private async Task Serve(TcpClient client)
+        private void Serve(TcpClient client)
         {
             try
             {
                 using (client)
                 using (var ssl = new SslStream(client.GetStream(), false))
                 {
-                    await ssl.AuthenticateAsServerAsync(_certificate, false, SslProtocols.Tls12, false).ConfigureAwait(false);
+                    ssl.AuthenticateAsServer(_certificate, false, SslProtocols.Tls12, false);
                     while (true)
                     {
                         HttpRequest request = ReadRequest(ssl);

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using Xunit;
 
 // The tests share one component manager, as the program does: they run one after another.
@@ -11,6 +14,29 @@ namespace ElreVia.Tests
         public HostFixture()
         {
             HostRunner.Program.Start();
+        }
+
+        /// <summary>Runs the program's host runner (bin/HostRunner.exe, beside the parts, not the tests' copy) under Mono
+        /// with the arguments, on this display, credentials in a file of its own; its output, or null when it has not
+        /// ended within a minute (then it is ended).</summary>
+        public static string RunProgram(string arguments, out int exitCode)
+        {
+            string runner = Path.Combine(Path.GetDirectoryName(typeof(HostFixture).Assembly.Location), "..", "..", "..", "bin", "HostRunner.exe");
+            var start = new ProcessStartInfo("mono", "\"" + runner + "\" " + arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.EnvironmentVariables["WINDOWS_CREDENTIAL_STORE"] = Path.Combine(Path.GetTempPath(), "runner-tests-credentials.txt");
+            using (Process process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(60000))
+                {
+                    process.Kill();
+                    exitCode = -1;
+                    return null;
+                }
+                exitCode = process.ExitCode;
+                return output.Result + error.Result;
+            }
         }
     }
 

@@ -151,5 +151,24 @@ namespace ElreVia.Tests
             info.LicenseProtectionData = null;
             Assert.Throws<ArgumentNullException>(() => reporter.CheckLicense(info));
         }
+
+        [Fact]
+        public void MissingLicenceReportNamesAPlugInOfSeveralProductCodes()
+        {
+            Type type = Program.GetType("FenveZa.MachineControlStudio.Reporters.NoUiLicensingInitializationReporter", true);
+            var reporter = (ILicensingInitializationReporter)Activator.CreateInstance(type, true);
+            var info = new PlugInInformation(new PlugInName(Guid.NewGuid(), new Version(1, 0)), "Axis plug-in", "", "Maker", "") { LicenseProtectionData = new[] { "CodeMeter", "7,8", "1", "Axes", "Axis licence" } };
+            Assert.True(Run(string.Empty, () => reporter.ReportMissingLicenses(new[] { info }), out _, out string stderr));
+            Assert.Contains("Maker Axis plug-in: missing licence Axes (product code 7, feature map 1)", stderr);
+        }
+
+        [Fact]
+        public void TheProgramLoadsNoTestClasses()
+        {
+            string listed = HostFixture.RunProgram("list", out int exitCode);
+            Assert.Equal(0, exitCode);
+            Assert.Contains("ELREVIA.ZALDETOR.Connector.Plugin.Commands.LogoutCommand", listed);
+            Assert.DoesNotContain(typeof(ProgramStartTests).Namespace + ".", listed);
+        }
     }
 }

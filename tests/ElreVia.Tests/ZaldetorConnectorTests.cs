@@ -62,7 +62,7 @@ namespace ElreVia.Tests
             Service.ZaldetorRefChanged += handler;
             try
             {
-                var command = (ICommand)ComponentManager.Singleton.CreateInstance(DisconnectCommand);
+                var command = (IStandardCommand)ComponentManager.Singleton.CreateInstance(DisconnectCommand);
                 Assert.True(command.Enabled);
                 command.ExecuteBatch(command.CreateBatchArguments());
             }
@@ -178,6 +178,46 @@ namespace ElreVia.Tests
             var view = (ProjectDiffView)SystemInstances.Engine.Frame.GetViews(new Guid("{D88D5B21-A5A3-44be-9A00-A0C03DAB7E84}")).Last();
             Assert.Equal(new[] { "- PLC.App2" }, view.Differences);
             SystemInstances.Engine.Frame.CloseView(view);
+        }
+
+        private const string Logout = "8457DDCC-247E-427B-A408-B814E3FF921A", LogoutFromCurrentServer = "6A5A9D93-3C0D-4123-B11C-5C2211806DA5";
+
+        /// <summary>The logout list command's entry of the server's user (user @ server).</summary>
+        private static string[] KnownUsers => ((IListCommand)ComponentManager.Singleton.CreateInstance(new Guid(Logout))).Subcommands;
+
+        [Fact]
+        public void ConnectExampleRunsAgainAndTheRunnerEnds()
+        {
+            // The README's example, by the program's runner: the second run's new project is not linked by the first run's.
+            const string example = "new-project Line1 + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - PLC 4096 \"1060 0001\" 1.2.0.0 + add-object ECADC42E-716E-4FF3-A93C-0CD143F9743F PLC App"
+                + " + run-command 0E1415D3-E28C-46ec-93B1-10A1D470F9DF + automation-server anna secret + store-credential \"ELREVIA.ZALDETOR.CREDS://{server}\" anna secret"
+                + " + run-command D8B9D886-EEB7-4434-BDCA-0F9484710293 1 \"{server}\" Line1 first";
+            for (int run = 0; run < 2; run++)
+            {
+                string output = HostFixture.RunProgram(example, out int exitCode);
+                Assert.Contains("Connect to server: done", output);
+                Assert.Equal(0, exitCode);
+            }
+        }
+
+        [Fact]
+        public void LogoutListCommandLogsOutFromTheChosenServer()
+        {
+            StandInServer server = ConnectNewProject(out _);
+            string user = "anna @ " + server.Url.AbsoluteUri;
+            var command = (IListCommand)ComponentManager.Singleton.CreateInstance(new Guid(Logout));
+            Run("run-command", Logout, command.CreateBatchArguments(Array.IndexOf(command.Subcommands, user))[0]);
+            Assert.Contains("DELETE api/db/token 200", server.Log);
+            Assert.DoesNotContain(user, KnownUsers);
+        }
+
+        [Fact]
+        public void LogoutFromCurrentServerLogsOutFromTheServerOfTheProject()
+        {
+            StandInServer server = ConnectNewProject(out _);
+            Run("run-command", LogoutFromCurrentServer);
+            Assert.Contains("DELETE api/db/token 200", server.Log);
+            Assert.DoesNotContain("anna @ " + server.Url.AbsoluteUri, KnownUsers);
         }
 
         [Fact]

@@ -1311,7 +1311,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             {
                 if (APEnvironment.ZaldetorWorkflowService.TryGetZaldetorRef(project.Handle, out ZaldetorRef zaldetorRef))
                 {
-                    return zaldetorRef.ServerUrl.Host.ToWithHttps();
+                    return zaldetorRef.ServerUrl.Authority.ToWithHttps();
                 }
             }
 

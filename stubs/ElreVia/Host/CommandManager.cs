@@ -20,7 +20,7 @@ namespace _3S.ElreVia.Host
         public void ExecuteStandardCommand(Guid commandGuid, bool bContextMenu)
         {
             var command = GetCommand(commandGuid) ?? ComponentManager.Singleton.CreateInstance(commandGuid);
-            string[] arguments = command is IStandardCommand2 c2 ? c2.CreateBatchArguments(bContextMenu) : ((ICommand)command).CreateBatchArguments();
+            string[] arguments = command is IStandardCommand2 c2 ? c2.CreateBatchArguments(bContextMenu) : ((IStandardCommand)command).CreateBatchArguments();
             if (arguments != null)
                 Run(commandGuid, (ICommand)command, arguments);
         }
@@ -116,7 +116,7 @@ namespace _3S.ElreVia.Host
             public string[] CreateBatchArguments(bool bInvokedByContextMenu) =>
                 _customization is ICustomizedStandardCommand standard && _original is IStandardCommand originalStandard
                     ? standard.CreateBatchArguments(bInvokedByContextMenu, originalStandard)
-                    : _original?.CreateBatchArguments();
+                    : (_original as IStandardCommand)?.CreateBatchArguments();
 
             public void ExecuteBatch(string[] arguments) => _customization.ExecuteBatch(arguments, _original);
         }

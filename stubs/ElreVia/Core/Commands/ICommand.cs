@@ -1,5 +1,5 @@
-// Stand-in for the host platform: a command of the menus; the host runs it with the arguments
-// CreateBatchArguments asks the user for, or with batch arguments given on the command line.
+// Stand-in for the host platform: a command of the menus; the host runs it with the arguments the
+// command asks the user for (a standard or a list command), or with batch arguments given on the command line.
 using System;
 using System.Drawing;
 
@@ -29,8 +29,6 @@ namespace _3S.ElreVia.Core.Commands
         bool Enabled { get; }
 
         bool IsVisible(bool bContextMenu);
-
-        string[] CreateBatchArguments();
 
         void ExecuteBatch(string[] arguments);
     }

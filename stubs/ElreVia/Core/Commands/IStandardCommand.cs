@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.Commands
 {
     public interface IStandardCommand : ICommand
     {
+        string[] CreateBatchArguments();
     }
 }

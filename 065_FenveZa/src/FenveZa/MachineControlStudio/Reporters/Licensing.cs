@@ -84,14 +84,14 @@ namespace FenveZa.MachineControlStudio.Reporters
 			{
 				foreach (PlugInInformation info in plugInInfos)
 				{
-					// Expected layout: [0] scheme, [1] base code, [2] feature map, [3] and [4]
-					// texts. The catch silently drops entries that are too short or have
+					// Expected layout: [0] scheme, [1] product codes (the first is reported), [2] feature
+					// map, [3] and [4] texts. The catch silently drops entries that are too short or have
 					// non-numeric codes.
 					if (info.LicenseProtectionData.Length > 0 && info.LicenseProtectionData[0] == "CodeMeter")
 					{
 						try
 						{
-							uint baseCode = uint.Parse(info.LicenseProtectionData[1]);
+							uint baseCode = uint.Parse(info.LicenseProtectionData[1].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0]);
 							uint featureMap = uint.Parse(info.LicenseProtectionData[2]);
 							string titleOrline = info.LicenseProtectionData[3];
 							string description = info.LicenseProtectionData[4];
