@@ -45,7 +45,7 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
-//                                          its meta object's); of overloads, the first the arguments convert to
+//                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
@@ -651,9 +651,28 @@ namespace HostRunner
                     break;
                 }
             }
-            object result = method != null
-                ? method.Invoke(target, values)
-                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember} that takes these arguments")).GetValue(target);
+            // As the host hands a plug-in an object: open for modification during the call (unless it is already), stored after it.
+            var opened = new List<IMetaObject>();
+            for (int i = 0; method != null && i < values.Length; i++)
+            {
+                IMetaObject meta = values[i] as IMetaObject ?? (values[i] as IObject)?.MetaObject;
+                if (meta == null || args[i] == "-" || args[i].StartsWith("$") || meta.IsToModify)
+                    continue;
+                opened.Add(SystemInstances.ObjectMgr.GetObjectToModify(meta.ProjectHandle, meta.ObjectGuid));
+                values[i] = values[i] is IMetaObject ? opened.Last() : opened.Last().Object;
+            }
+            object result;
+            try
+            {
+                result = method != null
+                    ? method.Invoke(target, values)
+                    : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember} that takes these arguments")).GetValue(target);
+            }
+            finally
+            {
+                foreach (IMetaObject meta in opened)
+                    SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            }
             if (method?.ReturnType == typeof(void))
                 s_lastObject = target;
             else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))

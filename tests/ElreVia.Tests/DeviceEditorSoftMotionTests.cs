@@ -242,8 +242,9 @@ namespace ElreVia.Tests
             // 1 increment for 10^10 units is no ratio a drive takes: nothing is written.
             Assert.Throws<ArgumentOutOfRangeException>(() => Service.ChangeDriveScalingSettings(drive, 1, 1, 1, 1, 1, 4000000000, false));
             Assert.Equal("4096", Value(Drive1, DeviceParameter.SCALINGINCS));
-            Service.ChangeDriveScalingSettings(drive, 10000, 3, 1, 1, 2, 360, true);
-            SystemInstances.ObjectMgr.SetObject(mo, true, null);
+            SystemInstances.ObjectMgr.SetObject(mo, false, null);
+            // Called as another plug-in calls it: the host hands it the drive to modify.
+            Run("call", "C3D82A8D-DB08-49bc-8EDB-B2381E391579", "ChangeDriveScalingSettings", Drive1, "10000", "3", "1", "1", "2", "360", "true");
             Assert.Equal(new[] { "-27", "500" }, new[] { DeviceParameter.RATIOTECHUNITSNUM, DeviceParameter.RATIOTECHUNITSDENOM }.Select(id => Value(Drive1, id)));
             Assert.Throws<ArgumentException>(() => Service.ChangeDriveScalingSettings(Dev(Drive1), 1, 1, 1, 1, 1, 1, false));
 
