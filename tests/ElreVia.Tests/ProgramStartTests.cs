@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
@@ -160,6 +161,15 @@ namespace ElreVia.Tests
             var info = new PlugInInformation(new PlugInName(Guid.NewGuid(), new Version(1, 0)), "Axis plug-in", "", "Maker", "") { LicenseProtectionData = new[] { "CodeMeter", "7,8", "1", "Axes", "Axis licence" } };
             Assert.True(Run(string.Empty, () => reporter.ReportMissingLicenses(new[] { info }), out _, out string stderr));
             Assert.Contains("Maker Axis plug-in: missing licence Axes (product code 7, feature map 1)", stderr);
+        }
+
+        [Fact]
+        public void TheUiStartFindsTheResourcesItMerges()
+        {
+            // Run() merges "MergedResources.xaml", relative to the application: the program's compiled XAML.
+            using (Stream stream = Program.GetManifestResourceStream(Program.GetName().Name + ".g.resources"))
+            using (var reader = new System.Resources.ResourceReader(stream))
+                Assert.Contains("mergedresources.baml", reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key));
         }
 
         [Fact]
