@@ -8,7 +8,11 @@
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view as an image
+//   snapshot <file.png>                       saves the window of the active view (else the view opened last) as an image
+//   menu-command <command type guid>          runs the command as its menu entry does: it asks for its arguments
+//                                             (its dialogs), then runs with them
+//   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
+//                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
 //                                             that matches best, its pages in tabs; "save" saves every editor
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -72,6 +76,8 @@ namespace HostRunner
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "menu-command": return MenuCommand(new Guid(args[0]));
+                    case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
@@ -209,18 +215,63 @@ namespace HostRunner
 
         private static int Snapshot(string file)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            IView view = Frame.ActiveView ?? Frame.OpenViews.LastOrDefault(); // else the view opened last
+            Form form = Frame.GetForm(view) ?? throw new InvalidOperationException("No active view.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
             Application.DoEvents();
+            Save(form, file);
+            Console.WriteLine($"saved {view.Caption} to {file}");
+            return 0;
+        }
+
+        private static void Save(Form form, string file)
+        {
             using (var bitmap = new Bitmap(form.Width, form.Height))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {Frame.ActiveView.Caption} to {file}");
+        }
+
+        private static int MenuCommand(Guid typeGuid)
+        {
+            _ = Frame;
+            Console.WriteLine($"{((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)?.Name ?? typeGuid.ToString("B")}: from the menu");
+            ((CommandManager)SystemInstances.Engine.CommandManager).ExecuteStandardCommand(typeGuid, false);
+            return 0;
+        }
+
+        /// <summary>Looks for the dialog every half second (it may be shown on any thread); saves it on its own thread
+        /// at the look after the one that first sees it (it is on the screen then).</summary>
+        private static int SnapshotDialog(string file)
+        {
+            Form seen = null;
+            int done = 0;
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(state =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null || dialog != seen)
+                {
+                    seen = dialog;
+                    return;
+                }
+                if (System.Threading.Interlocked.Exchange(ref done, 1) == 1)
+                    return;
+                timer.Dispose();
+                dialog.Invoke((Action)(() =>
+                {
+                    dialog.Location = Point.Empty; // all on the screen
+                    Application.DoEvents();
+                    dialog.Refresh();
+                    Save(dialog, file);
+                    Console.WriteLine($"saved the dialog {dialog.Text} ({dialog.GetType().FullName}) to {file}; cancelled");
+                    dialog.DialogResult = DialogResult.Cancel;
+                }));
+            }, null, 500, 500);
             return 0;
         }
 

@@ -9,6 +9,7 @@ using _3S.ElreVia.Core.Options;
 using _3S.ElreVia.Host;
 using AutomationServer;
 using ELREVIA.ZALDETOR.Connector;
+using ELREVIA.ZALDETOR.Connector.Plugin.UI;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -218,6 +219,15 @@ namespace ElreVia.Tests
             Run("run-command", LogoutFromCurrentServer);
             Assert.Contains("DELETE api/db/token 200", server.Log);
             Assert.DoesNotContain("anna @ " + server.Url.AbsoluteUri, KnownUsers);
+        }
+
+        [Fact]
+        public void TheDialogsAndTheEdgeGatewayViewReadTheirLayout()
+        {
+            foreach (Type type in new[] { typeof(ZaldetorLoginDialog), typeof(ZaldetorCommitDialog), typeof(ZaldetorCheckoutDialog), typeof(CheckoutCategorySelectionDialog),
+                typeof(ConfigureEdgeGatewayControl), typeof(ExternalLoginDialog), typeof(DongleRequiredDialog) })
+                using (var control = (System.Windows.Forms.Control)Activator.CreateInstance(type))
+                    Assert.NotEqual(System.Drawing.Size.Empty, control.Controls[0].Size);
         }
 
         [Fact]
