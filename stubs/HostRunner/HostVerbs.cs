@@ -8,13 +8,14 @@
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
 //   print-view <file prefix>                  prints the active view, one PNG file a page
-//   snapshot <file.png>                       saves the window of the active view (else the view opened last) as an image
+//   snapshot <file.png>                       saves the window of the active view (else the window opened last) as an image
 //   menu-command <command type guid>          runs the command as its menu entry does: it asks for its arguments
 //                                             (its dialogs), then runs with them
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
-//   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
-//                                             that matches best, its pages in tabs; "save" saves every editor
+//   device-editor <device path> [save] [open] opens the device editor: for each connector the editor of the factory
+//                                             that matches best, its pages in tabs; "save" saves every editor; "open"
+//                                             leaves its window open (for snapshot)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
 //   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
@@ -78,7 +79,7 @@ namespace HostRunner
                     case "snapshot": return Snapshot(args[0]);
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
-                    case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
+                    case "device-editor": return DeviceEditor(args[0], args.Contains("save"), args.Contains("open"));
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
@@ -215,14 +216,13 @@ namespace HostRunner
 
         private static int Snapshot(string file)
         {
-            IView view = Frame.ActiveView ?? Frame.OpenViews.LastOrDefault(); // else the view opened last
-            Form form = Frame.GetForm(view) ?? throw new InvalidOperationException("No active view.");
+            Form form = Frame.GetForm(Frame.ActiveView) ?? Application.OpenForms.Cast<Form>().LastOrDefault() ?? throw new InvalidOperationException("No window.");
             Application.DoEvents();
             form.Activate();
             form.Refresh();
             Application.DoEvents();
             Save(form, file);
-            Console.WriteLine($"saved {view.Caption} to {file}");
+            Console.WriteLine($"saved {form.Text} to {file}");
             return 0;
         }
 
@@ -313,7 +313,7 @@ namespace HostRunner
             return editors;
         }
 
-        private static int DeviceEditor(string devicePath, bool bSave)
+        private static int DeviceEditor(string devicePath, bool bSave, bool bStayOpen)
         {
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
@@ -325,7 +325,8 @@ namespace HostRunner
                 frame.Save();
                 Console.WriteLine("saved " + devicePath);
             }
-            form.Close();
+            if (!bStayOpen)
+                form.Close();
             return 0;
         }
 

@@ -99,14 +99,16 @@ namespace ElreVia.Tests
             string db = Install("network");
             List<IConnectorEditor> editors = HostRunner.HostVerbs.OpenDeviceEditor("PLC/Manager", out ConnectorEditorFrame frame, out Form form);
             var page = (DatabaseEditorPage)((IBaseDeviceEditor)editors.Single()).Pages.Single();
-            // The list box's chained binding sources do not follow the model under Mono: the page's model is used as the list box would.
-            object model = Field<object>(page, "_configModel");
-            var databases = (IEnumerable<DatabaseNode>)model.GetType().GetProperty("DatabaseList").GetValue(model);
-            model.GetType().GetProperty("DefaultDatabaseNode").SetValue(model, databases.Single(n => n.FilePath == db));
+            // The list box shows the installed databases, the pre-installed one its default; "Set as default" takes the one selected.
+            var list = Field<ListBox>(page, "_databaseListBox");
+            Assert.Equal(new[] { "J1939Default (default)", "network" }, list.Items.Cast<DatabaseNode>().Select(n => n.DisplayName));
+            list.ClearSelected();
+            list.SelectedItem = list.Items.Cast<DatabaseNode>().Single(n => n.FilePath == db);
+            Field<ToolStripButton>(page, "_btSetAsDefault").PerformClick();
             ((IBaseDeviceEditor)editors.Single()).Save(true);
             frame.Save();
             Assert.Equal("network.db", Connector("PLC/Manager", J1939Constants.MANAGER_TYPE).HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME).Value);
-            Assert.Equal(new[] { "network (default)" }, databases.Select(n => n.DisplayName));
+            Assert.Equal(new[] { "J1939Default", "network (default)" }, list.Items.Cast<DatabaseNode>().Select(n => n.DisplayName));
             Assert.Equal(db, J1939Helper.GetCurrentDatabasePath(ObjectOf("PLC/Manager")));
             File.Delete(db);
             form.Close();

@@ -43,6 +43,10 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
 
             _managerConfigBindingSource.DataSource = _configModel;
             ((System.ComponentModel.ISupportInitialize)_managerConfigBindingSource).EndInit();
+            // Mono's binding drops the list's member while the model is only the designer's type, and reads the
+            // list anew only when the model's binding is reset.
+            databaseListBindingSource.DataMember = "DatabaseList";
+            _configModel.PropertyChanged += (sender, e) => _managerConfigBindingSource.ResetBindings(true);
         }
 
         internal void Unregister()
