@@ -84,6 +84,9 @@ namespace AutomationServer
                 _sessions.Remove(session);
                 return Json(200, new { });
             }
+            // Its one user may do everything: each right the connector asks about is granted.
+            if (Match(route, @"^GET api/db/User/authorized/[^/]+$").Success)
+                return Json(200, new { });
             if (route == "GET api/fs/project")
                 return Json(200, Projects.Values.Select(p => View(p, r.Query.TryGetValue("withCommits", out string w) && bool.Parse(w))).ToList());
             if ((m = Match(route, @"^GET api/fs/project/(\d+)$")).Success)
