@@ -11,6 +11,8 @@
 //   snapshot <file.png>                       saves the window of the active view (else the window opened last) as an image
 //   menu-command <command type guid>          runs the command as its menu entry does: it asks for its arguments
 //                                             (its dialogs), then runs with them
+//   click <text>                              presses the button (or tool-strip button) of this text in the window
+//                                             opened last, as its user does
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   device-editor <device path> [save] [open] opens the device editor: for each connector the editor of the factory
@@ -79,6 +81,7 @@ namespace HostRunner
                     case "snapshot": return Snapshot(args[0]);
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
+                    case "click": return Click(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Contains("save"), args.Contains("open"));
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
@@ -241,6 +244,26 @@ namespace HostRunner
             _ = Frame;
             Console.WriteLine($"{((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)?.Name ?? typeGuid.ToString("B")}: from the menu");
             ((CommandManager)SystemInstances.Engine.CommandManager).ExecuteStandardCommand(typeGuid, false);
+            return 0;
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
+
+        private static int Click(string text)
+        {
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault() ?? throw new InvalidOperationException("No window.");
+            ToolStripItem item = AllControls(form).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text == text);
+            Control control = (Control)item?.Owner ?? AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text == text) ?? throw new ArgumentException($"No button {text} in {form.Text}");
+            // The tab that holds it comes to the front first.
+            for (Control c = control; c.Parent != null; c = c.Parent)
+                if (c is TabPage page && c.Parent is TabControl tabs)
+                    tabs.SelectedTab = page;
+            Application.DoEvents();
+            if (item != null)
+                item.PerformClick();
+            else
+                ((Button)control).PerformClick();
+            Console.WriteLine($"clicked {text} in {form.Text}");
             return 0;
         }
 
