@@ -11,7 +11,6 @@ using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace AutomationServer
@@ -110,19 +109,18 @@ namespace AutomationServer
                 {
                     return; // stopped
                 }
-                // A thread of its own that does not keep the process alive: a keep-alive connection waits for the next request.
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                var _ = Task.Run(() => Serve(client));
             }
         }
 
-        private void Serve(TcpClient client)
+        private async Task Serve(TcpClient client)
         {
             try
             {
                 using (client)
                 using (var ssl = new SslStream(client.GetStream(), false))
                 {
-                    ssl.AuthenticateAsServer(_certificate, false, SslProtocols.Tls12, false);
+                    await ssl.AuthenticateAsServerAsync(_certificate, false, SslProtocols.Tls12, false).ConfigureAwait(false);
                     while (true)
                     {
                         HttpRequest request = ReadRequest(ssl);

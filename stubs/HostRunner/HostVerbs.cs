@@ -7,10 +7,10 @@
 //                                             and runs it with these batch arguments on the active view (as
 //                                             --executecommand does); "{path}" in an argument stands for the
 //                                             guid of the object at the path
+//   menu-command <command type guid>          runs the command as its menu item does: with the batch arguments it
+//                                             asks for (none: it is not run)
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window of the active view (else the window opened last) as an image
-//   menu-command <command type guid>          runs the command as its menu entry does: it asks for its arguments
-//                                             (its dialogs), then runs with them
 //   click <text>                              presses the button (or tool-strip button) of this text in the window
 //                                             opened last, as its user does
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
@@ -24,6 +24,8 @@
 //                                             for this user; "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
+//   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
+//                                             does at start), the arguments in sys.argv after the file
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -77,15 +79,16 @@ namespace HostRunner
                     case "open-editor": return OpenEditor(args[0]);
                     case "open-view": return OpenView(new Guid(args[0]));
                     case "run-command": return RunCommand(new Guid(args[0]), args.Skip(1).Select(ObjectGuids).ToArray());
+                    case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
-                    case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "click": return Click(args[0]);
                     case "device-editor": return DeviceEditor(args[0], args.Contains("save"), args.Contains("open"));
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
+                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
                     default:
                         return 2;
                 }
@@ -126,6 +129,12 @@ namespace HostRunner
             lines.Add(target + "\t" + user + "\t" + secret);
             System.IO.File.WriteAllLines(path, lines);
             Console.WriteLine("stored the credential of " + user + " for " + target);
+            return 0;
+        }
+
+        private static int RunScript(string path, string[] args)
+        {
+            ((_3S.ElreVia.ScriptEngine.PythonScriptEngine)ComponentManager.Singleton.GetSystemInstance<_3S.ElreVia.ScriptEngine.IScriptEngine>()).ExecuteFile(path, args);
             return 0;
         }
 
@@ -197,6 +206,21 @@ namespace HostRunner
             return 0;
         }
 
+        private static int MenuCommand(Guid typeGuid)
+        {
+            _ = Frame;
+            ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
+                ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
+            string[] arguments = command.Enabled ? (command as IStandardCommand)?.CreateBatchArguments() : new string[0];
+            if (arguments == null)
+            {
+                Console.WriteLine($"{command.Name}: asks for no arguments, not run");
+                return 0;
+            }
+            Console.WriteLine($"{command.Name}: arguments {string.Join(" ", arguments.Select(a => "\"" + a + "\""))}");
+            return RunCommand(typeGuid, arguments);
+        }
+
         private static int PrintView(string prefix)
         {
             var printable = Frame.ActiveView as IPrintableEx ?? throw new InvalidOperationException("The active view cannot be printed.");
@@ -237,14 +261,6 @@ namespace HostRunner
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-        }
-
-        private static int MenuCommand(Guid typeGuid)
-        {
-            _ = Frame;
-            Console.WriteLine($"{((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)?.Name ?? typeGuid.ToString("B")}: from the menu");
-            ((CommandManager)SystemInstances.Engine.CommandManager).ExecuteStandardCommand(typeGuid, false);
-            return 0;
         }
 
         private static IEnumerable<Control> AllControls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));

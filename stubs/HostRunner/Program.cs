@@ -24,6 +24,7 @@
 //   sync-files <device> <folder>           does the file synchronisation of a download into <folder>
 //   refactor <rename-variable|rename-signature|remove-variable> <object> <old> [<new>] <position>:<index>:<offset> ...
 //                                          applies a refactoring with the given cross references to the object
+//                                          (full matches in an object with searchable texts, else matches by name)
 //   compile <back-end type guid> <file.st> [<device>|<application>] [<area>=<hex address> ...]  compiles the POU
 //                                          in the file with the back end (target settings of the device's type): its
 //                                          listing, code, relocations, breakpoints, the back end's disassembly of the code
@@ -47,12 +48,16 @@
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
 //                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
+//                                          a class's full name in place of the type guid calls its static members ("$name="
+//                                          before it keeps what the member gives)
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
-//   open-editor, run-command, print-view, snapshot, compare: see HostVerbs
-// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration".
+//   open-editor, run-command, print-view, snapshot, compare, run-script: see HostVerbs
+// Options of the host's command line (--runscript=file.py …) may stand before the first verb: the start handles them.
+// A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration"; "Name:Type"
+// names the object of that type (class or interface) where objects share a name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +91,16 @@ namespace HostRunner
     {
         public const string DefaultProfile = "Machine Control Studio (stand-in)";
 
+        /// <summary>Runs the verbs; then the process ends, even while a connection that a server stand-in keeps open
+        /// still waits for a request (Mono would wait for it).</summary>
         public static int Main(string[] args)
+        {
+            int rc = RunVerbs(args);
+            Environment.Exit(rc);
+            return rc;
+        }
+
+        private static int RunVerbs(string[] args)
         {
             if (args.Length == 0)
             {
@@ -95,7 +109,8 @@ namespace HostRunner
             }
             Start();
             var commands = new List<List<string>> { new List<string>() };
-            foreach (string arg in args)
+            // The host's own options (--name=value) before the first verb: the start has handled them.
+            foreach (string arg in args.SkipWhile(a => a.StartsWith("--")))
             {
                 if (arg == "+")
                     commands.Add(new List<string>());
@@ -270,7 +285,8 @@ namespace HostRunner
 
         public static int Project => SystemInstances.Engine.Projects.PrimaryProject?.Handle ?? throw new InvalidOperationException("No project is open (new-project).");
 
-        /// <summary>The object at the path ("PLC/App/…") of the primary project.</summary>
+        /// <summary>The object at the path ("PLC/App/…") of the primary project. Where objects of other
+        /// types share a name, "Name:Type" names the one of that type (its class or an interface).</summary>
         public static IMetaObjectStub Find(string stPath)
         {
             IObjectManager mgr = SystemInstances.ObjectMgr;
@@ -278,7 +294,11 @@ namespace HostRunner
             IMetaObjectStub found = null;
             foreach (string name in stPath.Split('/'))
             {
-                found = level.Select(g => mgr.GetMetaObjectStub(Project, g)).FirstOrDefault(s => s.Name == name)
+                var stubs = level.Select(g => mgr.GetMetaObjectStub(Project, g)).ToList();
+                int colon = name.LastIndexOf(':');
+                found = stubs.FirstOrDefault(s => s.Name == name)
+                    ?? (colon < 0 ? null : stubs.FirstOrDefault(s => s.Name == name.Substring(0, colon)
+                        && new[] { s.ObjectType }.Concat(s.ObjectType.GetInterfaces()).Any(t => t.Name == name.Substring(colon + 1))))
                     ?? throw new ArgumentException("No object " + stPath);
                 level = found.SubObjectGuids;
             }
@@ -521,10 +541,14 @@ namespace HostRunner
             }
             var calculator = new TraceEditorPositionCalculator();
             var references = new CrossRefCollection();
+            // The host finds the references in an object's searchable texts as full matches of the
+            // name (which carry the text they shadow), in other objects by name.
+            bool bTexts = mo.Object is IObjectWithSearchableText;
             foreach (string[] r in a.Skip(first).Select(r => r.Split(':')))
             {
-                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), int.Parse(r[1]));
-                references.Add(new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
+                long position = calculator.CalculateEditorPosition((EEditorPosition)Enum.Parse(typeof(EEditorPosition), r[0]), unchecked((int)long.Parse(r[1])));
+                references.Add(bTexts ? new CrossReference(position, short.Parse(r[2]), a[3], first == 5 ? a[4] : string.Empty)
+                    : (ICrossReferenceNode)new CrossReferenceNode(position, short.Parse(r[2]), CrossReferenceMatchType.ByName), operation);
             }
             bool changed = false;
             foreach (ISupportExternalRefactoring support in Components<ISupportExternalRefactoring>())
@@ -636,9 +660,12 @@ namespace HostRunner
             string stKeepAs = stTarget.StartsWith("$") && stTarget.Contains("=") ? stTarget.Substring(0, stTarget.IndexOf('=')) : null;
             if (stKeepAs != null)
                 stTarget = stTarget.Substring(stKeepAs.Length + 1);
-            object target = stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
+            // A class's full name in place of the type guid: its static members.
+            Type staticType = stTarget == "-" || stTarget.StartsWith("$") || Guid.TryParse(stTarget, out Guid _) ? null
+                : AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(stTarget)).FirstOrDefault(t => t != null) ?? throw new ArgumentException("No class " + stTarget);
+            object target = staticType != null ? null : stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
                 : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
-            Type[] types = new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
+            Type[] types = staticType != null ? new[] { staticType } : new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
             MethodInfo method = null;
             object[] values = null;
@@ -666,7 +693,7 @@ namespace HostRunner
             {
                 result = method != null
                     ? method.Invoke(target, values)
-                    : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{target.GetType().Name} has no {stMember} that takes these arguments")).GetValue(target);
+                    : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{types[0].Name} has no {stMember} that takes these arguments")).GetValue(target);
             }
             finally
             {
@@ -679,7 +706,7 @@ namespace HostRunner
                 s_lastObject = result;
             s_lastResult = result;
             if (stKeepAs != null)
-                s_kept[stKeepAs] = stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
+                s_kept[stKeepAs] = staticType != null ? result : stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
             if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));
