@@ -21,6 +21,8 @@
 //   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
 //                                             that match it, best first, their pages in tabs; "save" saves every editor
+//   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
+//                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
 //   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
@@ -111,6 +113,7 @@ namespace HostRunner
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
@@ -314,7 +317,7 @@ namespace HostRunner
             _ = Frame;
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
                 ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
-            string[] arguments = command.Enabled ? command.CreateBatchArguments() : new string[0];
+            string[] arguments = command.Enabled ? (command as IStandardCommand)?.CreateBatchArguments() : new string[0];
             if (arguments == null)
             {
                 Console.WriteLine($"{command.Name}: asks for no arguments, not run");
@@ -420,14 +423,19 @@ namespace HostRunner
             form.Activate();
             form.Refresh();
             Application.DoEvents();
+            Save(form, file);
+            Console.WriteLine($"saved {form.Text} to {file}");
+            return 0;
+        }
+
+        private static void Save(Form form, string file)
+        {
             using (var bitmap = new Bitmap(form.Width, form.Height))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {form.Text} to {file}");
-            return 0;
         }
 
         /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
@@ -474,13 +482,21 @@ namespace HostRunner
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
-            Control control = FindControl(form, name);
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No window is open.");
+            // By its name; else a tool-strip button or a button of that text; else the field of that label.
+            Control control = form.Controls.Find(name, true).FirstOrDefault();
+            ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text == name) : null;
+            control = control ?? item?.Owner ?? Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == name) ?? FindControl(form, name);
+            // The tab that holds it comes to the front first.
+            for (Control c = control; c.Parent != null; c = c.Parent)
+                if (c is TabPage page && c.Parent is TabControl tabs)
+                    tabs.SelectedTab = page;
+            Application.DoEvents();
             if (!control.Visible || !control.Enabled)
                 throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
-            var button = control as IButtonControl ?? throw new ArgumentException(name + " is no button");
-            WithDialogs(button.PerformClick, stButton, values);
-            Console.WriteLine("clicked " + name);
+            Action press = item != null ? item.PerformClick : (control as IButtonControl ?? throw new ArgumentException(name + " is no button")).PerformClick;
+            WithDialogs(press, stButton, values);
+            Console.WriteLine($"clicked {name} in {form.Text}");
             return 0;
         }
 
@@ -538,6 +554,37 @@ namespace HostRunner
         {
             Guid guid = ObjectMgr.PasteObject(Project, Program.Find(source).ObjectGuid, Program.Find(parent).ObjectGuid, stName);
             Console.WriteLine($"pasted {source} below {parent} as {ObjectMgr.GetMetaObjectStub(Project, guid).Name}");
+            return 0;
+        }
+
+        /// <summary>Looks for the dialog every half second (it may be shown on any thread); saves it on its own thread
+        /// at the look after the one that first sees it (it is on the screen then).</summary>
+        private static int SnapshotDialog(string file)
+        {
+            Form seen = null;
+            int done = 0;
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(state =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null || dialog != seen)
+                {
+                    seen = dialog;
+                    return;
+                }
+                if (System.Threading.Interlocked.Exchange(ref done, 1) == 1)
+                    return;
+                timer.Dispose();
+                dialog.Invoke((Action)(() =>
+                {
+                    dialog.Location = Point.Empty; // all on the screen
+                    Application.DoEvents();
+                    dialog.Refresh();
+                    Save(dialog, file);
+                    Console.WriteLine($"saved the dialog {dialog.Text} ({dialog.GetType().FullName}) to {file}; cancelled");
+                    dialog.DialogResult = DialogResult.Cancel;
+                }));
+            }, null, 500, 500);
             return 0;
         }
 
