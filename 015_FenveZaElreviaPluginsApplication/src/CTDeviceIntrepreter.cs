@@ -47,6 +47,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         MapleProgram = NextGenApplicationsModule, Compatibility = NextGenApplicationsModule,
         Option_slot = NextGenApplicationsModule, DurApp = NextGenApplicationsModule,
         ControlWord = 17,
+        // The name 031's device check uses: both devices compared as application images.
+        Application = DriveUserProgram,
     }
 
     /// <summary>

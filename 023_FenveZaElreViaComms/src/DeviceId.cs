@@ -28,6 +28,9 @@ namespace FenveZa.ElreVia.Comms
         /// </summary>
         public ushort TargetId => (ushort)RawValue;
 
+        /// <summary>The upper 16 bits of the raw value.</summary>
+        public ushort VendorId => (ushort)(RawValue >> 16);
+
         /// <summary>
         /// Parses an id of the form "1060 0001".
         /// </summary>

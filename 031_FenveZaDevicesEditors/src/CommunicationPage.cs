@@ -13,7 +13,7 @@ using FenveZa.Elrevia.Plugins.ApplicationsProgramming.Slots;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.Common.WPFUserControls.Controls.TargetSettings;
+// using FenveZa.Common.WPFUserControls.Controls.TargetSettings; (not in the repository; nothing of it is used)
 using FenveZa.Common.WPFUserControls.ViewModels;
 using FenveZa.Common.WPFUserControls.Views;
 using FenveZa.ElreVia.DralaTia.WpfHelpers;
@@ -24,7 +24,7 @@ using FenveZa.MachineControlStudio.NetworkScanner;
 using FenveZa.Devices.Editors.Properties;
 
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Collections;
+// using _3S.ElreVia.Controls.Collections; (not in the repository; nothing of it is used)
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
@@ -814,7 +814,7 @@ namespace FenveZa.Devices.Editors
 		            CommsServer.Protocol currProtocol = ctCommsAddress.CreateCommsProtocol();
 
 		            Connection.CommsAddress currentTargetCommsAddress = null;
-		            if (currProtocol.Value == CommsServer.Protocol.T_PROTOCOL.SERIAL)
+		            if (currProtocol.Value == CommsServer.Protocol.T_PROTOCOL.T_RTU)
 		            {
 		                currentTargetCommsAddress =
                             Connection.CommsAddress.CreateRTUAddress(currAddress.PrimaryAddressAsInteger, currAddress.OptionAddressAsInteger, currProtocol.ComPort > 0 ? currProtocol.ComPort : 1);
@@ -838,7 +838,7 @@ namespace FenveZa.Devices.Editors
 			        Window window = new CommsAddressEditorView(commsAddressEditorViewModel);
 			        window.Title = "Communication Settings";
 
-			        if (currProtocol.Value == CommsServer.Protocol.T_PROTOCOL.SERIAL)
+			        if (currProtocol.Value == CommsServer.Protocol.T_PROTOCOL.T_RTU)
 			        {
 			            commsAddressEditorViewModel.CommsAddressProperties.BaudRate = (CommsServer.BaudRate.ToInt(currProtocol.BaudRate));
 			        }
@@ -853,7 +853,7 @@ namespace FenveZa.Devices.Editors
 			            // Are we an IP address or a serial address
 			            if (commsAddressEditorViewModel.NewCommsAddress.IsIPAddress)
 			            {
-			                currProtocol.Value = CommsServer.Protocol.T_PROTOCOL.ETHERNET;
+			                currProtocol.Value = CommsServer.Protocol.T_PROTOCOL.T_ETHERNET;
 			                // A slot number of -1 means the device is not in a slot, so a plain IP
 			                // address is used; otherwise the slot becomes the option part of the
 			                // address.
@@ -884,7 +884,7 @@ namespace FenveZa.Devices.Editors
 			            }
 			            else
 			            {
-			                currProtocol.Value = FenveZa.CommsServer.Protocol.T_PROTOCOL.SERIAL;
+			                currProtocol.Value = FenveZa.CommsServer.Protocol.T_PROTOCOL.T_RTU;
 			                currProtocol.BaudRate =
 			                    CommsServer.BaudRate.Convert(commsAddressEditorViewModel.CommsAddressProperties.BaudRate);
 			                currProtocol.ComPort =commsAddressEditorViewModel.NewCommsAddress.ComPort;
@@ -1641,7 +1641,7 @@ namespace FenveZa.Devices.Editors
 		        CommsServer.Protocol currProtocol = ctAddress.CreateCommsProtocol();
 
 		        // Ethernet device address as a string
-                if (ctAddress.Protocol == CommsServer.Protocol.T_PROTOCOL.ETHERNET)
+                if (ctAddress.Protocol == CommsServer.Protocol.T_PROTOCOL.T_ETHERNET)
 		        {
                     this._labelAddress.Text = currCommsAddress.WholeAddressAsString;
 		        }

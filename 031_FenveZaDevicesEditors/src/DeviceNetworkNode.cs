@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using FenveZa.ElreVia.Comms;
 using FenveZa.CommsServer;
-using FenveZa.CommsServer.Protocol;
+using static FenveZa.CommsServer.Protocol; // Protocol is a class: its T_PROTOCOL
 using FenveZa.Devices.Editors.Models;
 using FenveZa.Devices.Editors.Properties;
 using System.Collections;
@@ -89,7 +89,7 @@ namespace FenveZa.Devices.Editors
     public override string GetNodeAddress()
     {
       ICTDeviceAddress address = DeviceAddress as ICTDeviceAddress;
-      if (address != null && address.Protocol == T_PROTOCOL.TCP_IP)
+      if (address != null && address.Protocol == T_PROTOCOL.T_ETHERNET)
       {
         CommsAddress commsAddress = address.CreateCommsAddress();
         if (commsAddress != null)

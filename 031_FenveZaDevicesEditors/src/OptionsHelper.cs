@@ -1,7 +1,7 @@
 namespace FenveZa.Devices.Editors
 {
 	using _3S.ElreVia.Core.Options;
-	using _3S.ElreVia.Core.SystemInstances;
+	using _3S.ElreVia.Core; // SystemInstances is a class of this namespace
 	using System.ComponentModel;
 	using System.Drawing;
 

@@ -4,7 +4,7 @@ namespace FenveZa.Devices.Editors
 	using _3S.ElreVia.Core.Commands;
 	using _3S.ElreVia.Core.Device;
 	using _3S.ElreVia.Core.Online;
-	using _3S.ElreVia.Core.SystemInstances;
+	using _3S.ElreVia.Core; // SystemInstances is a class of this namespace
 	using FenveZa.Devices.Editors.Exceptions;
 	using FenveZa.Devices.Editors.Models;
 	using FenveZa.Devices.Editors.Properties;

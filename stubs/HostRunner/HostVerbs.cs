@@ -570,11 +570,34 @@ namespace HostRunner
                 }
                 editors.Add(editor);
             }
+            // The device's communication editor (of the factory with the highest match) works through
+            // the device editor's view, which becomes the editor view in front.
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs);
+            CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
+                .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
+            if (CommunicationEditor != null)
+            {
+                CommunicationEditor.DeviceEditorFrame = view;
+                CommunicationEditor.Reload();
+                foreach (IEditorPage page in CommunicationEditor.Pages)
+                {
+                    var tab = new TabPage(page.PageName);
+                    page.Control.Dock = DockStyle.Fill;
+                    tab.Controls.Add(page.Control);
+                    tabs.TabPages.Add(tab);
+                }
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                Frame.ActiveView = view;
+            }
             form.Show();
             Application.DoEvents();
             s_lastWindow = form;
             return editors;
         }
+
+        /// <summary>The communication editor of the device editor opened last (null: none matched).</summary>
+        public static ICommunicationEditor CommunicationEditor { get; private set; }
 
         /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
         private static IEditorPage[] Pages(IConnectorEditor editor) =>
@@ -585,6 +608,8 @@ namespace HostRunner
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
                 Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
+            if (CommunicationEditor != null)
+                Console.WriteLine($"communication: {CommunicationEditor.GetType().Name}: {string.Join(", ", CommunicationEditor.Pages.Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())

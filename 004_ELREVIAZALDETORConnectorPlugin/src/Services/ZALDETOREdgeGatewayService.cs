@@ -17,6 +17,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
     using ELREVIA.ZALDETOR.Connector.Plugin.UI;
     using ELREVIA.ZALDETOR.Connector.Plugin.Utilities;
     using BlockDriverFlags = ELREVIA.ZALDETOR.Connector.Plugin.Utilities.BlockDriverFlags; // not the gateway client's flags
+    using DeviceAddressHandler = ELREVIA.ZALDETOR.Connector.Plugin.Utilities.DeviceAddressHandler; // not the host's address checks
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,7 +1,7 @@
 using _3S.ElreVia;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Bars;
-using _3S.ElreVia.Core.Bars.Popup;
+// using _3S.ElreVia.Core.Bars; (not in the repository; nothing of it is used)
+// using _3S.ElreVia.Core.Bars.Popup; (not in the repository; nothing of it is used)
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.DeviceCommunicationEditor;
 using _3S.ElreVia.DeviceEditor;

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Bars;
-using _3S.ElreVia.Core.Bars.Popup;
+// using _3S.ElreVia.Core.Bars; (not in the repository; nothing of it is used)
+// using _3S.ElreVia.Core.Bars.Popup; (not in the repository; nothing of it is used)
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceCommunicationEditor;
 using _3S.ElreVia.Core.Commands;

@@ -1,17 +1,17 @@
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Objects.OnlineWin;
+// using _3S.ElreVia.Controls.Objects.OnlineWin; (not in the repository; nothing of it is used)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Online.GwClient;
 using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.CoreEngine;
+// using _3S.ElreVia.CoreEngine; (not in the repository; nothing of it is used)
 using _3S.ElreVia.DeviceCommunicationEditor;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.ElreVia.Comms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Common.Engine;
+// using FenveZa.Common.Engine; (not in the repository; nothing of it is used)
 using FenveZa.Devices.Editors.Exceptions;
 using FenveZa.Devices.Editors.GatewayConfig;
 using FenveZa.Devices.Editors.Models;
@@ -38,6 +38,17 @@ namespace FenveZa.Devices.Editors.Models
 		private readonly long _lTargetID = -1;
 		private readonly long _lTargetType = -1;
 		#endregion
+
+		/// <summary>The icons of devices below others, by their index in the page's image list.</summary>
+		public enum IconOrder
+		{
+			Module = CommunicationPage.ImageOptionModule,
+			Ethernet = CommunicationPage.ImageOptionEthernet,
+			DeafultModule = CommunicationPage.ImageOptionOther,
+			Computer = CommunicationPage.ImageUnknownDevice,
+			Coupler = CommunicationPage.ImageCoupler,
+			FFMCi = CommunicationPage.ImageFFOptionModule
+		}
 
 		#region Constructor
 		internal NetworkModel(CommunicationPage compage, ImageList networkImageList, long lTargetID, long lTargetType)
@@ -593,8 +604,8 @@ namespace FenveZa.Devices.Editors.Models
 						{
 						    try
 						    {
-						        IOnlineDevice11 parentDevice = SystemInstances.OnlineMgr.CreateOnlineDevice(gatewayNode.Name, devDesc.ParentAddress) as IOnlineDevice11;
-						        if (parentDevice != null)
+						        IOnlineDevice11 parentOnlineDevice = SystemInstances.OnlineMgr.CreateOnlineDevice(gatewayNode.Name, devDesc.ParentAddress) as IOnlineDevice11;
+						        if (parentOnlineDevice != null)
 						        {
 						            if (DeviceAddressHandler.CheckIfValidAddressForConnection(devDesc.ParentAddress))
 						            {
@@ -602,14 +613,14 @@ namespace FenveZa.Devices.Editors.Models
 						                // The token pairs this SharedConnect with the
 						                // SharedDisconnect below. The same object must be passed
 						                // to both calls.
-						                parentDevice.SharedConnect(objToken);
-						                if (parentDevice.IsConnected)
+						                parentOnlineDevice.SharedConnect(objToken);
+						                if (parentOnlineDevice.IsConnected)
 						                {
 						                    string uiTargetID, uiTargetType;
-						                    parentDevice.GetTargetIdent(out uiTargetID, out uiTargetType, out stParentName);
+						                    parentOnlineDevice.GetTargetIdent(out uiTargetID, out uiTargetType, out stParentName);
 						                    if (!string.IsNullOrEmpty(stParentName)) // just as a sanity check, but closing the connection will happen either way
 						                        bRealDevice = true;
-						                    parentDevice.SharedDisconnect(objToken);
+						                    parentOnlineDevice.SharedDisconnect(objToken);
 						                }
 						            }
 						        }
@@ -741,12 +752,12 @@ namespace FenveZa.Devices.Editors.Models
 								SystemInstances.Engine.MessageService.Prompt(
 									string.Format(Resources.NetworkModel_DifferentDeviceId,
 										        currentDeviceName ?? currentDeviceId.ToString(), 
-							                    taskDeviceName ?? taskDeviceId.ToString()));
+							                    taskDeviceName ?? taskDeviceId.ToString()), PromptChoice.OK, PromptResult.OK);
 							else if (deviceObj.DeviceIdentification.Type != devNode.DeviceDescription.Ident.Type)
 								SystemInstances.Engine.MessageService.Prompt(
-									string.Format(Resources.NetworkModel_DifferentDeviceType, deviceObj.DeviceIdentification.Type, devNode.DeviceDescription.Ident.Type));
+									string.Format(Resources.NetworkModel_DifferentDeviceType, deviceObj.DeviceIdentification.Type, devNode.DeviceDescription.Ident.Type), PromptChoice.OK, PromptResult.OK);
 							else
-								SystemInstances.Engine.MessageService.Prompt(Resources.NetworkModel_DifferentDevice);
+								SystemInstances.Engine.MessageService.Prompt(Resources.NetworkModel_DifferentDevice, PromptChoice.OK, PromptResult.OK);
 						}
 						return;
 					}

@@ -242,6 +242,9 @@ namespace FenveZa.Devices.Editors.Models
             }
         }
 
+        // The host's view asks for the cell as text under this name.
+        public string GetText(TreeTableViewNode node, int nColumnIndex) => GetStringRepresentation(node, nColumnIndex);
+
         // Return a string representation for the node.
         public string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex)
         {

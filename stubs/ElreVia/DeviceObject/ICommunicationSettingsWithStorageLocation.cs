@@ -6,6 +6,9 @@ namespace _3S.ElreVia.DeviceObject
     {
         bool SaveLocally { get; }
 
+        /// <summary>The settings kept in the project (beside those kept on this machine).</summary>
+        ICommunicationSettings ProjectCommunicationSettings { get; }
+
         void SetLocalCommunicationSettings(System.Guid gatewayGuid, _3S.ElreVia.Core.Online.IDeviceAddress address);
     }
 }

@@ -18,6 +18,9 @@ namespace _3S.ElreVia.DeviceObject
         bool Disable { get; }
 
         ICommunicationSettings CommunicationSettings { get; }
+
+        /// <summary>Whether the host may connect to the device itself (it has its own communication settings).</summary>
+        bool AllowsDirectCommunication { get; }
         /// <summary>The interfaces of the devices that may be inserted below this one at the position.</summary>
         string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }

@@ -15,7 +15,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
-    public class DeviceConnector : GenericObject2, IConnector11, IIoProvider
+    public class DeviceConnector : GenericObject2, IConnector11, IConnector12, IIoProvider
     {
         [DefaultSerialization("ModuleType")]
         private int _nModuleType;
@@ -38,6 +38,9 @@ namespace _3S.ElreVia.Host
 
         [DefaultSerialization("Sections")]
         internal string[] _sections = new string[0];
+
+        [DefaultSerialization("AllowedPages")]
+        internal string[] _allowedPages = new string[0];
 
         [DefaultSerialization("AlwaysMapping")]
         private bool _bAlwaysMapping;
@@ -62,6 +65,8 @@ namespace _3S.ElreVia.Host
         internal DeviceObject Device { get; set; }
 
         public string Interface => _stInterface;
+
+        public IList<string> AllowedPages => _allowedPages;
 
         public int ModuleType => _nModuleType;
 

@@ -1,6 +1,9 @@
 // Stand-in for the host platform: a gateway the user configured: its name, driver and parameters.
-// It connects as the user asks; it finds no devices (no gateway runs behind it).
+// It connects as the user asks; it finds no devices (no gateway runs behind it): its cache of
+// devices holds those that the host's users put in it.
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
@@ -19,7 +22,9 @@ namespace _3S.ElreVia.Host
 
         public string Name { get; set; }
 
-        public Guid DriverGuid { get; }
+        public Guid DriverGuid { get; set; }
+
+        public string DriverName => _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetGatewayDriver(DriverGuid)?.Name;
 
         public IGatewayParams DriverParameters { get; set; }
 
@@ -30,6 +35,63 @@ namespace _3S.ElreVia.Host
         public void Connect() => IsConnected = true;
 
         public void Disconnect() => IsConnected = false;
+
+        public IGatewayDriver Driver => _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetGatewayDriver(DriverGuid);
+
+        public IAsyncResult BeginConnect(AsyncCallback callback, object state)
+        {
+            Connect();
+            return Completed(callback, state);
+        }
+
+        public void EndConnect(IAsyncResult asyncResult)
+        {
+        }
+
+        /// <summary>Completes at once: no device answers behind the stand-in's gateway.</summary>
+        public IAsyncResult BeginEnumDevices(EnumDevicesCallback deviceCallback, AsyncCallback callback, object state)
+        {
+            if (!IsConnected)
+                throw new GWNotConnectedException("The gateway " + Name + " is not connected.");
+            return Completed(callback, state);
+        }
+
+        public void EndEnumDevices(IAsyncResult asyncResult)
+        {
+        }
+
+        private readonly List<ITargetDescription> _cachedDevices = new List<ITargetDescription>();
+
+        public ITargetDescription[] GetCachedDevices() => _cachedDevices.ToArray();
+
+        public void AddDeviceToCache(ITargetDescription targetDescription) => _cachedDevices.Add(targetDescription);
+
+        public void RemoveDeviceFromCache(ITargetDescription targetDescription) => _cachedDevices.Remove(targetDescription);
+
+        public void ClearDeviceCache() => _cachedDevices.Clear();
+
+        private static IAsyncResult Completed(AsyncCallback callback, object state)
+        {
+            var result = new CompletedResult(state);
+            callback?.Invoke(result);
+            return result;
+        }
+
+        private sealed class CompletedResult : IAsyncResult
+        {
+            public CompletedResult(object state)
+            {
+                AsyncState = state;
+            }
+
+            public object AsyncState { get; }
+
+            public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
+
+            public bool CompletedSynchronously => true;
+
+            public bool IsCompleted => true;
+        }
 
         public IAsyncResult BeginResolveBlockDriverAddress(_3S.ElreVia.Core.Online.GwClient.BlockDriverType blockDriver, byte byBlockDriverFlags, byte byAddressBitLength, byte[] byAddress,
             EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state) =>

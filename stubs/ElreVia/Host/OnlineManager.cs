@@ -7,6 +7,7 @@
 // (the application's connection to its device with it: the device's first connection logs it in, its last one out).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
@@ -162,6 +163,16 @@ namespace _3S.ElreVia.Host
             }
             return null;
         }
+
+        public IGatewayDriver[] GetGatewayDrivers() => ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayDriver).FullName)
+            .Select(type => ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver).Where(d => d != null).ToArray();
+
+        /// <summary>The component's editor factory for the driver, among the components found.</summary>
+        public IGatewayConfigEditorFactory GetGatewayConfigEditorFactory(Guid driverGuid) => ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayConfigEditorFactory).FullName)
+            .Select(type => ComponentManager.Singleton.CreateInstance(type) as IGatewayConfigEditorFactory).FirstOrDefault(f => f?.DriverGuid == driverGuid);
+
+        public ITargetDescription CreateTargetDescription(IDeviceAddress parentAddress, IDeviceAddress address, string stName, string stVendorName, string stTypeName) =>
+            new TargetDescription(address, parentAddress, 0, 0, 0, stName, stTypeName);
 
         public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address) =>
             throw new NotSupportedException("The stand-in reaches devices only through their device objects.");

@@ -21,5 +21,7 @@ namespace _3S.ElreVia.Host
             throw new NotSupportedException("The stand-in reaches devices only through their device objects.");
 
         public IDeviceAddress CreateDeviceAddress(string stAddress) => CreateDeviceAddress();
+
+        public int MinPingInterval => 5;
     }
 }

@@ -99,6 +99,8 @@ namespace _3S.ElreVia.Host
 
             public bool GetBoolValue(string stPath, bool bDefault) => Values.TryGetValue(stPath, out string value) ? bool.Parse(value) : bDefault;
 
+            public string GetStringValue(string stPath, string stDefault) => Values.TryGetValue(stPath, out string value) ? value : stDefault;
+
             public string GetValue(string stPath) => Values.TryGetValue(stPath, out string value) ? value : null;
 
             public ITargetSectionList Sections => new Section(Values, string.Empty);

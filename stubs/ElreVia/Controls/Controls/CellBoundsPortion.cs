@@ -4,6 +4,8 @@ namespace _3S.ElreVia.Controls.Controls
     public enum CellBoundsPortion
     {
         Entire,
-        Text
+        Text,
+        /// <summary>The cell without its tree indent and expander.</summary>
+        ContentArea
     }
 }

@@ -89,6 +89,28 @@ namespace _3S.ElreVia.Controls.Controls
 
         public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
 
+        /// <summary>The row of the model node (null: not shown).</summary>
+        public TreeTableViewNode GetViewNode(ITreeTableNode node) => _rows.FirstOrDefault(r => r.ModelNode == node);
+
+        /// <summary>The number of rows (every row is shown: the rows are always expanded).</summary>
+        public int GetNodeCount(bool bVisibleOnly) => _rows.Count;
+
+        public TreeTableViewNode GetNodeAtRow(int nRow) => _rows[nRow];
+
+        /// <summary>The focused row, and its first column.</summary>
+        public TreeTableViewNode GetFocusedNode(out int nColumnIndex)
+        {
+            nColumnIndex = 0;
+            return FocusedNode;
+        }
+
+        /// <summary>The rows are always expanded.</summary>
+        public void ExpandAll()
+        {
+        }
+
+        public ImageList SmallImageList { get => _list.SmallImageList; set => _list.SmallImageList = value; }
+
         public void BeginUpdate()
         {
             _nUpdate++;

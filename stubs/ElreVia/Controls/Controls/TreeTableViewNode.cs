@@ -36,6 +36,17 @@ namespace _3S.ElreVia.Controls.Controls
         /// <summary>The model's value of each column.</summary>
         public object[] CellValues => Enumerable.Range(0, View.Model?.ColumnCount ?? 0).Select(c => ModelNode.GetValue(c)).ToArray();
 
+        /// <summary>The rows are always expanded.</summary>
+        public void Expand()
+        {
+        }
+
+        public void ExpandAll()
+        {
+        }
+
+        public void EnsureVisible(int nColumnIndex) => Item?.EnsureVisible();
+
         public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
         {
             if (Item == null || nColumnIndex >= Item.SubItems.Count)

@@ -24,5 +24,7 @@ namespace _3S.ElreVia.Core.Components
 
         /// <summary>The component of the type guid (its newest version here), or null when there is none of type T.</summary>
         public T CreateInstance<T>(Guid typeGuid, VersionConstraint constraint) where T : class => _manager.TryCreateInstance<T>(typeGuid);
+
+        public T CreateInstance<T>(Guid typeGuid) where T : class => _manager.TryCreateInstance<T>(typeGuid);
     }
 }

@@ -9,6 +9,8 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The host's default gateway.</summary>
         Default = 1,
         /// <summary>A gateway that runs on a device.</summary>
-        OnCDS = 2
+        OnCDS = 2,
+        /// <summary>A gateway the host added by itself (not one the user configured).</summary>
+        ImplicitlyAdded = 4
     }
 }

@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core.Online
         IDeviceAddress CreateDeviceAddress();
 
         IDeviceAddress CreateDeviceAddress(string stAddress);
+
+        /// <summary>Seconds between two pings of a gateway of the driver.</summary>
+        int MinPingInterval { get; }
     }
 }

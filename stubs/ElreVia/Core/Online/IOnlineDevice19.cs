@@ -7,6 +7,5 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The gateway of the connection (Guid.Empty: none).</summary>
         System.Guid GetGatewayInUse();
 
-        IDeviceAddress GetDeviceAddressInUse();
     }
 }

@@ -6,5 +6,13 @@ namespace _3S.ElreVia.Core.Online
     {
         /// <summary>Whether the device reported the property when it was connected.</summary>
         bool HasProperty(TargetProperties property);
+
+        void Disconnect();
+
+        /// <summary>The address the connection uses.</summary>
+        IDeviceAddress GetDeviceAddressInUse();
+
+        /// <summary>The identification the connected device reports, with its names.</summary>
+        Device.IDeviceIdentification GetTargetIdent(out string stDeviceName, out string stVendorName, out string stNodeName);
     }
 }

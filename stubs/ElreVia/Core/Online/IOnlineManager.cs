@@ -37,6 +37,19 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The installed gateway driver of the guid (null: none).</summary>
         IGatewayDriver GetGatewayDriver(System.Guid driverGuid);
 
+        IGateway GetGateway(System.Guid gatewayGuid);
+
+        void RemoveGateway(Guid gatewayGuid);
+
+        /// <summary>Every installed gateway driver.</summary>
+        IGatewayDriver[] GetGatewayDrivers();
+
+        /// <summary>The factory of the editor of the driver's parameters (null: none; the caller shows its own).</summary>
+        IGatewayConfigEditorFactory GetGatewayConfigEditorFactory(Guid driverGuid);
+
+        /// <summary>The description of a device at the address (behind the device at the parent address).</summary>
+        ITargetDescription CreateTargetDescription(IDeviceAddress parentAddress, IDeviceAddress address, string stName, string stVendorName, string stTypeName);
+
         /// <summary>Adds a gateway of the driver under a new guid.</summary>
         IGateway AddGateway(string stName, System.Guid driverGuid, IGatewayParams driverParameters);
 

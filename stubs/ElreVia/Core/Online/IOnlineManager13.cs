@@ -12,11 +12,7 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The guids of the applications that are logged in (bAlsoInactive: those of every project).</summary>
         System.Guid[] GetLoggedInApplications(bool bAlsoInactive);
 
-        IGateway GetGateway(Guid gatewayGuid);
-
         IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
-
-        void RemoveGateway(Guid gatewayGuid);
 
         ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName);
 

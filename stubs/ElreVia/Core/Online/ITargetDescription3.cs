@@ -8,6 +8,5 @@ namespace _3S.ElreVia.Core.Online
 
         string BlockDriverAddress { get; set; }
 
-        IDeviceAddress Address { get; }
     }
 }

@@ -6,5 +6,7 @@ namespace _3S.ElreVia.Core.Online
         int Id { get; }
 
         int Type { get; }
+
+        int Version { get; }
     }
 }

@@ -7,6 +7,8 @@ namespace _3S.ElreVia.Core.TargetSettings
 
         bool GetBoolValue(string stPath, bool bDefault);
 
+        string GetStringValue(string stPath, string stDefault);
+
         /// <summary>The top sections (the first part of the paths).</summary>
         ITargetSectionList Sections { get; }
     }

@@ -34,5 +34,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>The open views that the factory of the guid created.</summary>
         IView[] GetViews(Guid factoryGuid);
+
+        /// <summary>The editor view in front: the active view if it is one, else the editor view opened last.</summary>
+        IEditorView EditorViewInFront { get; }
     }
 }

@@ -6,6 +6,7 @@ namespace _3S.ElreVia.Core.Online.GwClient
 {
     public enum BlockDriverType
     {
+        None = 0,
         BD_Ethernet4Router = 1,
     }
 }

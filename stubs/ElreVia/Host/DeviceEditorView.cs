@@ -1,0 +1,100 @@
+// Stand-in for the host platform: the device editor as an editor view: the tabs of the device's
+// editor pages, the frame its communication editor works through (the device, read or opened for
+// modification through the connector editors' frame) and the page on the tab in front.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+
+namespace _3S.ElreVia.Host
+{
+    public class DeviceEditorView : IEditorView, IDeviceEditorFrame, IEditorFrameBase
+    {
+        private readonly ConnectorEditorFrame _frame;
+        private readonly TabControl _tabs;
+
+        public DeviceEditorView(int nProjectHandle, Guid objectGuid, ConnectorEditorFrame frame, TabControl tabs)
+        {
+            ProjectHandle = nProjectHandle;
+            ObjectGuid = objectGuid;
+            _frame = frame;
+            _tabs = tabs;
+        }
+
+        public int ProjectHandle { get; private set; }
+
+        public Guid ObjectGuid { get; private set; }
+
+        public IDeviceObject GetDeviceObject(bool bToModify) => _frame.GetAssociatedDeviceObject(bToModify);
+
+        public IEditorView Editor => this;
+
+        IEditor IEditorView.Editor => this;
+
+        public IEditorPage GetActiveEditorPage() => _tabs.SelectedTab?.Controls.Count > 0 ? _tabs.SelectedTab.Controls[0] as IEditorPage : null;
+
+        public Control Control => _tabs;
+
+        public Control[] Panes => new Control[] { _tabs };
+
+        public string Caption => SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, ObjectGuid).Name;
+
+        public string Description => Caption;
+
+        public Icon SmallIcon => null;
+
+        public Icon LargeIcon => null;
+
+        public DockingPosition DefaultDockingPosition => DockingPosition.None;
+
+        public DockingPosition PossibleDockingPositions => DockingPosition.None;
+
+        public void SetObject(int nProjectHandle, Guid objectGuid)
+        {
+            ProjectHandle = nProjectHandle;
+            ObjectGuid = objectGuid;
+        }
+
+        /// <summary>The pages read the device themselves when they are shown.</summary>
+        public void Reload()
+        {
+        }
+
+        /// <summary>Hands the device, if opened for modification, back to the object manager.</summary>
+        public void Save(bool bCommit) => _frame.Save();
+
+        public IMetaObject GetObjectToRead() => SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, ObjectGuid);
+
+        public IMetaObject GetObjectToModify() => SystemInstances.ObjectMgr.GetObjectToModify(ProjectHandle, ObjectGuid);
+
+        public void Select(long nPosition, int nLength)
+        {
+        }
+
+        public void GetSelection(out long nPosition, out int nLength)
+        {
+            nPosition = 0;
+            nLength = 0;
+        }
+
+        public int ComparePositions(long nPosition1, long nPosition2) => nPosition1.CompareTo(nPosition2);
+
+        public void Mark(long nPosition, int nLength, object tag)
+        {
+        }
+
+        public void UnmarkAll(object tag)
+        {
+        }
+
+        public bool CanExecuteStandardCommand(Guid commandGuid) => false;
+
+        public void ExecuteStandardCommand(Guid commandGuid)
+        {
+        }
+    }
+}
