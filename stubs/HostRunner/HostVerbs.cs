@@ -94,6 +94,12 @@ namespace HostRunner
         /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
         private static Form s_lastWindow;
 
+        /// <summary>The device editor opened last (its view is the active view while it is open).</summary>
+        private static Form s_deviceEditorForm;
+
+        /// <summary>The window of the active view: a view of the frame, or the device editor.</summary>
+        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView) ?? (Frame.ActiveView is DeviceEditorView ? s_deviceEditorForm : null);
+
         public static int Run(string verb, string[] args)
         {
             try
@@ -114,7 +120,7 @@ namespace HostRunner
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
-                    case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "set-value": return WithDialogs(() => SetValue(ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
@@ -442,6 +448,9 @@ namespace HostRunner
         private static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            // The rows of a tree-table view are the items of its list.
+            if (control is _3S.ElreVia.Controls.Controls.TreeTableView)
+                control = control.Controls.OfType<ListView>().Single();
             switch (control)
             {
                 case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
@@ -471,7 +480,7 @@ namespace HostRunner
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            Form form = ActiveForm ?? throw new InvalidOperationException("No active view.");
             Control control = FindControl(form, name);
             if (!control.Visible || !control.Enabled)
                 throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
@@ -589,6 +598,7 @@ namespace HostRunner
                 }
                 tabs.SelectedIndex = tabs.TabCount - 1;
                 Frame.ActiveView = view;
+                s_deviceEditorForm = form;
             }
             form.Show();
             Application.DoEvents();
