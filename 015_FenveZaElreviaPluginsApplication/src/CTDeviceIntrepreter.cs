@@ -63,6 +63,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Toapplication = NextGenApplicationsModule,
         MotionTask = NextGenApplicationsModule,
         PLCopen = 18,
+        // The name 031's device check uses: both devices compared as application images.
+        Application = DriveUserProgram,
     }
 
     /// <summary>

@@ -98,6 +98,12 @@ namespace HostRunner
         /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
         private static Form s_lastWindow;
 
+        /// <summary>The device editor opened last (its view is the active view while it is open).</summary>
+        private static Form s_deviceEditorForm;
+
+        /// <summary>The window of the active view: a view of the frame, or the device editor.</summary>
+        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView) ?? (Frame.ActiveView is DeviceEditorView ? s_deviceEditorForm : null);
+
         public static int Run(string verb, string[] args)
         {
             try
@@ -120,7 +126,7 @@ namespace HostRunner
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
-                    case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "set-value": return WithDialogs(() => SetValue(ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
@@ -453,6 +459,9 @@ namespace HostRunner
         private static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            // The rows of a tree-table view are the items of its list.
+            if (control is _3S.ElreVia.Controls.Controls.TreeTableView)
+                control = control.Controls.OfType<ListView>().Single();
             switch (control)
             {
                 case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
@@ -482,7 +491,7 @@ namespace HostRunner
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
         {
-            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No window is open.");
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? ActiveForm ?? throw new InvalidOperationException("No window is open.");
             // By its name; else a tool-strip button or a button of that text; else the field of that label.
             Control control = form.Controls.Find(name, true).FirstOrDefault();
             ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text == name) : null;
@@ -631,11 +640,35 @@ namespace HostRunner
                 }
                 editors.Add(editor);
             }
+            // The device's communication editor (of the factory with the highest match) works through
+            // the device editor's view, which becomes the editor view in front.
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs);
+            CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
+                .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
+            if (CommunicationEditor != null)
+            {
+                CommunicationEditor.DeviceEditorFrame = view;
+                CommunicationEditor.Reload();
+                foreach (IEditorPage page in CommunicationEditor.Pages)
+                {
+                    var tab = new TabPage(page.PageName);
+                    page.Control.Dock = DockStyle.Fill;
+                    tab.Controls.Add(page.Control);
+                    tabs.TabPages.Add(tab);
+                }
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                Frame.ActiveView = view;
+                s_deviceEditorForm = form;
+            }
             form.Show();
             Application.DoEvents();
             s_lastWindow = form;
             return editors;
         }
+
+        /// <summary>The communication editor of the device editor opened last (null: none matched).</summary>
+        public static ICommunicationEditor CommunicationEditor { get; private set; }
 
         /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
         private static IEditorPage[] Pages(IConnectorEditor editor) =>
@@ -646,6 +679,8 @@ namespace HostRunner
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
                 Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
+            if (CommunicationEditor != null)
+                Console.WriteLine($"communication: {CommunicationEditor.GetType().Name}: {string.Join(", ", CommunicationEditor.Pages.Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())

@@ -5,5 +5,10 @@ namespace _3S.ElreVia.DeviceEditor
     public interface ICommunicationEditor
     {
         void Reload();
+
+        /// <summary>The device editor's frame; set by the device editor before the first Reload.</summary>
+        IDeviceEditorFrame DeviceEditorFrame { get; set; }
+
+        IEditorPage[] Pages { get; }
     }
 }

@@ -14,8 +14,6 @@ namespace _3S.ElreVia.Core.Online
 
         IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
 
-        void RemoveGateway(Guid gatewayGuid);
-
         ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName);
 
         event EventHandler<OnlineEventArgs> AfterDeviceLogin;

@@ -37,5 +37,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>Every open view.</summary>
         IView[] GetViews();
+
+        /// <summary>The editor view in front: the active view if it is one, else the editor view opened last.</summary>
+        IEditorView EditorViewInFront { get; }
     }
 }
