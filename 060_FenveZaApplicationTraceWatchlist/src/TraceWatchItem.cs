@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Controls;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Runtime;
-using _3S.ElreVia.Core.Utilities;
 using FenveZa.ElreVia.DralaTia;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Services;
 
 namespace FenveZa.Application.TraceWatchlist
 {

@@ -472,6 +472,16 @@ namespace HostRunner
         private static int Click(string name, string stButton, string[] values)
         {
             Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
+            // A button of a tool bar is no control of its own.
+            ToolStripItem tool = Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == name);
+            if (tool != null)
+            {
+                if (!tool.Enabled)
+                    throw new InvalidOperationException(name + " cannot be clicked (disabled).");
+                WithDialogs(tool.PerformClick, stButton, values);
+                Console.WriteLine("clicked " + name);
+                return 0;
+            }
             Control control = FindControl(form, name);
             if (!control.Visible || !control.Enabled)
                 throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");

@@ -8,7 +8,6 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Engine;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectAccess;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.OnlineUI;

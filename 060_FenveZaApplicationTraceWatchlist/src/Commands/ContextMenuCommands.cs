@@ -5,7 +5,6 @@ using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Engine;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectAccess;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.OnlineUI;
@@ -40,6 +39,8 @@ namespace FenveZa.Application.TraceWatchlist.Commands
         }
 
         public abstract string BatchCommandSecondComponent { get; }
+
+        public abstract string[] CreateBatchArguments();
         public abstract Guid CommandGuid { get; }
 
         public abstract string Description { get; }
@@ -166,7 +167,7 @@ namespace FenveZa.Application.TraceWatchlist.Commands
         /// <summary>
         /// An empty array matches ExecuteBatch, which rejects any argument.
         /// </summary>
-        public string[] CreateBatchArguments()
+        public override string[] CreateBatchArguments()
         {
             return new string[0];
         }

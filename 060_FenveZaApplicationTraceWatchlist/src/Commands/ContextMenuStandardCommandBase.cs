@@ -11,7 +11,7 @@ namespace FenveZa.Application.TraceWatchlist.Commands
 		/// <summary>
 		/// Batch execution of these commands always receives an empty argument list.
 		/// </summary>
-		public string[] CreateBatchArguments()
+		public override string[] CreateBatchArguments()
 		{
 			return new string[] { };
 		}

@@ -1,4 +1,3 @@
-using FenveZa.Application.TraceWatchlist.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using System;
@@ -99,7 +98,7 @@ namespace FenveZa.Application.TraceWatchlist.Controls
             Guid appId = ProjectHelper.FindObjectIdBelow<IApplicationObject>(device);
             if (appId != Guid.Empty)
             {
-                IApplication app = APEnvironment.OnlineMgr.GetApplication(appId);
+                IOnlineApplication app = APEnvironment.OnlineMgr.GetApplication(appId);
                 return app?.IsLoggedIn ?? false;
             }
             return false;
@@ -110,7 +109,7 @@ namespace FenveZa.Application.TraceWatchlist.Controls
         /// </summary>
         private bool IsLoggedIn(Guid deviceApp)
         {
-            IApplication app = APEnvironment.OnlineMgr.GetApplication(deviceApp);
+            IOnlineApplication app = APEnvironment.OnlineMgr.GetApplication(deviceApp);
             return app?.IsLoggedIn ?? false;
         }
 

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
+using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.MachineControlStudio.Common.Helpers;
 
 namespace FenveZa.Application.TraceWatchlist.Controls

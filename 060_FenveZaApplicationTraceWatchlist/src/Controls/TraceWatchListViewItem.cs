@@ -1,8 +1,9 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Object;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Online;
+using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.Application.TraceWatchlist.Properties;
 using FenveZa.Elrevia.Common.CustomControls;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -60,7 +61,7 @@ namespace FenveZa.Application.TraceWatchlist.Controls
 
 			AddHandlers(this);
 
-			performanceScope.ScaleMode = FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.ActualValue;
+			performanceScope.ScaleMode = FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.Latch;
 			performanceScope.YAxisLabelsInside = true;
 
 			SetPictureBoxImage();
@@ -76,8 +77,8 @@ namespace FenveZa.Application.TraceWatchlist.Controls
 
 		public bool AutoScale
 		{
-			get => performanceScope.ScaleMode == FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.AutoScale;
-			set => performanceScope.ScaleMode = value ? FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.AutoScale : FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.ActualValue;
+			get => performanceScope.ScaleMode == FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.ScaleBoth;
+			set => performanceScope.ScaleMode = value ? FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.ScaleBoth : FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.Latch;
 		}
 
 		public string ExpressionName => labelExName.Text;
@@ -707,7 +708,7 @@ namespace FenveZa.Application.TraceWatchlist.Controls
 			this.performanceScope.MinimumValue = 0D;
 			this.performanceScope.Name = "performanceScope";
 			this.performanceScope.SampleInterval = 200;
-			this.performanceScope.ScaleMode = FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.Fixed;
+			this.performanceScope.ScaleMode = FenveZa.ElreVia.DralaTia.WinForms.ScopeScaleMode.None;
 			this.performanceScope.ShowBorder = true;
 			this.performanceScope.ShowGrid = false;
 			this.performanceScope.ShowXAxisLabels = true;

@@ -9,16 +9,16 @@ namespace FenveZa.Application.TraceWatchlist.Controls
         {
             InitializeComponent();
 
-            this.checkBoxAutoScale.Checked = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.AutoScale;
-            this.checkBoxShowBinaryView.Checked = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.ShowBinaryView;
-            this.checkBoxShowGrid.Checked = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.ShowGrid;
-            this.panelTextColor.BackColor = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.DefaultTextColor;
-            this.panelTraceColor.BackColor = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.DefaultTraceColor;
+            this.checkBoxAutoScale.Checked = OptionsHelper.AutoScale;
+            this.checkBoxShowBinaryView.Checked = OptionsHelper.ShowBinaryView;
+            this.checkBoxShowGrid.Checked = OptionsHelper.ShowGrid;
+            this.panelTextColor.BackColor = OptionsHelper.DefaultTextColor;
+            this.panelTraceColor.BackColor = OptionsHelper.DefaultTraceColor;
             // The colour checkboxes are set after the panel colours because changing Checked
             // raises CheckedChanged, which shows the swatch and button; a false value leaves them
             // hidden as the designer set them.
-            this.checkBoxTextColor.Checked = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.UseSpecificTextColor;
-            this.checkBoxTraceColor.Checked = FenveZa.Application.TraceWatchlist.Common.OptionsHelper.UseSpecificTraceColor;
+            this.checkBoxTextColor.Checked = OptionsHelper.UseSpecificTextColor;
+            this.checkBoxTraceColor.Checked = OptionsHelper.UseSpecificTraceColor;
         }
 
         private void buttonTextColor_Click(object sender, EventArgs e)
@@ -64,13 +64,13 @@ namespace FenveZa.Application.TraceWatchlist.Controls
         /// </summary>
         public bool Save(ref string stMessage, ref Control failedControl)
         {
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.DefaultTextColor = this.panelTextColor.BackColor;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.DefaultTraceColor = this.panelTraceColor.BackColor;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.AutoScale = this.checkBoxAutoScale.Checked;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.ShowBinaryView = this.checkBoxShowBinaryView.Checked;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.ShowGrid = this.checkBoxShowGrid.Checked;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.UseSpecificTextColor = this.checkBoxTextColor.Checked;
-            FenveZa.Application.TraceWatchlist.Common.OptionsHelper.UseSpecificTraceColor = this.checkBoxTraceColor.Checked;
+            OptionsHelper.DefaultTextColor = this.panelTextColor.BackColor;
+            OptionsHelper.DefaultTraceColor = this.panelTraceColor.BackColor;
+            OptionsHelper.AutoScale = this.checkBoxAutoScale.Checked;
+            OptionsHelper.ShowBinaryView = this.checkBoxShowBinaryView.Checked;
+            OptionsHelper.ShowGrid = this.checkBoxShowGrid.Checked;
+            OptionsHelper.UseSpecificTextColor = this.checkBoxTextColor.Checked;
+            OptionsHelper.UseSpecificTraceColor = this.checkBoxTraceColor.Checked;
             return true;
         }
         #endregion

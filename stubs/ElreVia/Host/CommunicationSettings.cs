@@ -5,7 +5,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class CommunicationSettings : ICommunicationSettings5
+    public class CommunicationSettings : ICommunicationSettings7
     {
         public Guid Gateway { get; set; }
 
@@ -14,5 +14,9 @@ namespace _3S.ElreVia.Host
         public string Name { get; set; } = string.Empty;
 
         public DeviceTrackingMode TrackingMode { get; set; }
+
+        public const int DefaultMonitoringIntervalMsec = 200;
+
+        public int MonitoringIntervalMsec { get; set; } = DefaultMonitoringIntervalMsec;
     }
 }

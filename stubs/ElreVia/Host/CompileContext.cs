@@ -241,6 +241,11 @@ namespace _3S.ElreVia.Host
 
             public ICompiledType CompiledType => Type;
 
+            /// <summary>The ST the stand-in compiles declares no attributes.</summary>
+            public string GetAttributeValue(string stAttribute) => null;
+
+            public IType OriginalType => Type;
+
             public bool GetFlag(VarFlag flag) => flag == VarFlag.IsRefd ? _bUsed : flag == VarFlag.StaticFlag && !_variable.Location.IsRelativ;
         }
     }

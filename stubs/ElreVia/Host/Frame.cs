@@ -148,6 +148,26 @@ namespace _3S.ElreVia.Host
 
         public IView[] GetViews(Guid factoryGuid) => _open.Where(o => o.Factory == factoryGuid).Select(o => o.View).ToArray();
 
+        public ViewVisibility GetVisibility(IView view)
+        {
+            var form = GetForm(view);
+            return form == null ? ViewVisibility.Closed : form.Visible ? ViewVisibility.Shown : ViewVisibility.Hidden;
+        }
+
+        public IEditorView EditorViewInFront => ActiveView as IEditorView ?? OpenViews.OfType<IEditorView>().LastOrDefault();
+
+        public void DisplayContextMenu(Guid contextMenuGuid, Guid[] additionalCommands, Guid[] removedCommands, Control control, Point position)
+        {
+            var menu = new ContextMenuStrip();
+            var cache = ComponentManager.Singleton.PlugInCache;
+            foreach (Guid guid in cache.GetTypesFast(typeof(_3S.ElreVia.Core.Commands.ICommand).FullName).Concat(additionalCommands ?? new Guid[0]).Except(removedCommands ?? new Guid[0]).Distinct())
+            {
+                if (ComponentManager.Singleton.CreateInstance(guid) is _3S.ElreVia.Core.Commands.ICommand command && command.IsVisible(true))
+                    menu.Items.Add(command.Name, null, (s, e) => ((ICommandManager2)SystemInstances.Engine.CommandManager).ExecuteStandardCommand(guid, true));
+            }
+            menu.Show(control, position);
+        }
+
         /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
         public bool LengthyOperationIsActive => false;
     }

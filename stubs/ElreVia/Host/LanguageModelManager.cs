@@ -161,15 +161,19 @@ namespace _3S.ElreVia.Host
 
         public event SignatureChangedEventHandler SignatureDeleted;
 
-        /// <summary>A variable of a POU compiled for the application ("POU.variable"), or a member of the
+        /// <summary>A variable of a POU compiled for the application ("POU.variable", also after "Device.Application."), or a member of the
         /// runtime's information on one of its tasks ("__Task.member"); null for a name it does not have.</summary>
         public IVarRef GetVarReference(Guid applicationGuid, string stExpression)
         {
             if (string.IsNullOrEmpty(stExpression) || stExpression.Any(char.IsWhiteSpace))
                 throw new ArgumentException("Not a variable expression: '" + stExpression + "'");
             string[] parts = stExpression.Split('.');
+            // A monitoring expression names the device and the application first ("PLC.App.POU.variable").
+            if (parts.Length == 4 && string.Equals(GetApplicationNameByGuid(applicationGuid), parts[1], StringComparison.OrdinalIgnoreCase))
+                parts = new[] { parts[2], parts[3] };
             if (parts.Length != 2)
                 return null;
+            stExpression = parts[0] + "." + parts[1];
             TypeClass type;
             if (parts[0].StartsWith("__"))
             {
@@ -201,6 +205,18 @@ namespace _3S.ElreVia.Host
         /// <summary>The expressions here name global variables: the scope does not change them.</summary>
         public IVarRef GetVarReference(Guid applicationGuid, string stScope, string stExpression, int nProjectHandle, Guid objectGuid) =>
             GetVarReference(applicationGuid, string.IsNullOrEmpty(stScope) ? stExpression : stScope + "." + stExpression);
+
+        /// <summary>"[Device.Application.]POU.variable"; null where no compiled application has it.</summary>
+        public IVariable GetVariable(string stExpression, bool bWithApplicationPrefix)
+        {
+            string[] parts = (stExpression ?? string.Empty).Split('.');
+            if (parts.Length != (bWithApplicationPrefix ? 4 : 2))
+                return null;
+            return _contexts
+                .Where(c => !bWithApplicationPrefix || string.Equals(GetApplicationNameByGuid(c.Key), parts[1], StringComparison.OrdinalIgnoreCase))
+                .Select(c => c.Value.GetSignature(parts[parts.Length - 2])?.All.FirstOrDefault(v => string.Equals(v.Name, parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase)))
+                .FirstOrDefault(v => v != null);
+        }
 
         public string GetApplicationNameByGuid(Guid applicationGuid) => SystemInstances.Engine.Projects.Projects
             .Where(p => SystemInstances.ObjectMgr.ExistsObject(p.Handle, applicationGuid))

@@ -119,10 +119,20 @@ namespace _3S.ElreVia.Host
             {
                 _application = application;
                 Expression = varRef.Expression;
+                _watchExpression = varRef.WatchExpression;
                 _type = ((StPou.CompiledType)varRef.WatchExpression.Type).Class;
             }
 
             public string Expression { get; }
+
+            private readonly IExpression _watchExpression;
+
+            IExpression IOnlineVarRef.Expression => _watchExpression;
+
+            /// <summary>The application stand-in forces no values.</summary>
+            public bool Forced => false;
+
+            public string GetStateMessage() => _application.IsLoggedIn ? string.Empty : "The application is not logged in.";
 
             public Type ValueType => s_types.TryGetValue(_type, out Type type) ? type : typeof(long);
 

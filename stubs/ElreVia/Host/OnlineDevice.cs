@@ -10,7 +10,7 @@ using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineDevice : IOnlineDevice3
+    public class OnlineDevice : IOnlineDevice15
     {
         private readonly HashSet<object> _users = new HashSet<object>();
 
@@ -23,6 +23,19 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The device object of this connection.</summary>
         public Guid DeviceGuid { get; internal set; }
+
+        /// <summary>The monitoring interval of the device object's communication settings.</summary>
+        public long MonitoringIntervalTicks
+        {
+            get
+            {
+                var project = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject;
+                var settings = project != null && _3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, DeviceGuid)
+                    ? (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, DeviceGuid).Object as _3S.ElreVia.DeviceObject.IDeviceObject)?.CommunicationSettings as _3S.ElreVia.DeviceObject.ICommunicationSettings7
+                    : null;
+                return TimeSpan.FromMilliseconds(settings?.MonitoringIntervalMsec ?? CommunicationSettings.DefaultMonitoringIntervalMsec).Ticks;
+            }
+        }
 
         /// <summary>The user's own connection.</summary>
         public void Connect() => SharedConnect(this);

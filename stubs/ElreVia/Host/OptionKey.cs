@@ -9,11 +9,20 @@ namespace _3S.ElreVia.Host
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, OptionKey> _subKeys = new Dictionary<string, OptionKey>(StringComparer.OrdinalIgnoreCase);
+        private readonly OptionStorage _storage;
+
+        public OptionKey(string name = null, OptionStorage storage = null)
+        {
+            Name = name;
+            _storage = storage;
+        }
+
+        public string Name { get; }
 
         public object this[string stValueName]
         {
             get => _values.TryGetValue(stValueName, out object v) ? v : null;
-            set => _values[stValueName] = value;
+            set { _values[stValueName] = value; _storage?.OnOptionChanged(this); }
         }
 
         public bool HasValue(string stValueName, Type type) => _values.TryGetValue(stValueName, out object v) && type.IsInstanceOfType(v);
@@ -21,7 +30,7 @@ namespace _3S.ElreVia.Host
         public IOptionKey CreateSubKey(string stName)
         {
             if (!_subKeys.TryGetValue(stName, out OptionKey key))
-                _subKeys[stName] = key = new OptionKey();
+                _subKeys[stName] = key = new OptionKey(stName, _storage);
             return key;
         }
 
@@ -31,7 +40,10 @@ namespace _3S.ElreVia.Host
 
         public string[] ValueNames => new List<string>(_values.Keys).ToArray();
 
-        public void DeleteValue(string stName) => _values.Remove(stName);
+        public void DeleteValue(string stName)
+        {
+            if (_values.Remove(stName)) _storage?.OnOptionDeleted(this);
+        }
 
         public bool HasSubKey(string stName) => _subKeys.ContainsKey(stName);
     }

@@ -16,9 +16,17 @@ namespace _3S.ElreVia.Host
         public IOptionKey GetRootKey(OptionRoot root)
         {
             if (!_roots.TryGetValue(root, out OptionKey key))
-                _roots[root] = key = new OptionKey();
+                _roots[root] = key = new OptionKey(root.ToString(), this);
             return key;
         }
+
+        public event EventHandler<OptionEventArgs> OptionChanged;
+
+        public event EventHandler<OptionEventArgs> OptionDeleted;
+
+        internal void OnOptionChanged(OptionKey key) => OptionChanged?.Invoke(this, new OptionEventArgs(key));
+
+        internal void OnOptionDeleted(OptionKey key) => OptionDeleted?.Invoke(this, new OptionEventArgs(key));
 
         // Not joined yet: no job saves options.
         public void Save(OptionRoot root, Stream stream) => throw new NotImplementedException();

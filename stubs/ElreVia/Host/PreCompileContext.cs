@@ -33,6 +33,8 @@ namespace _3S.ElreVia.Host
 
         public string LibraryPath => string.Empty;
 
+        public Guid ApplicationGuid => _applicationGuid;
+
         public IPreCompileScope CreatePrecompileScope(Guid objectGuid) => this;
 
         /// <summary>The signatures compiled for the application (its compile information).</summary>

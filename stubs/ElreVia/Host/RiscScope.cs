@@ -38,6 +38,8 @@ namespace _3S.ElreVia.Host
 
             public string Name { get; }
 
+            public string OrgName => Name;
+
             public Guid ObjectGuid => Guid.Empty;
 
             /// <summary>The runtime functions have no id in a compile context.</summary>

@@ -16,5 +16,22 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
         {
             return SystemInstances.EngineOrNull?.Frame?.Form;
         }
+
+        /// <summary>
+        /// The mouse position of an event raised by a child control (the sender), in the target's
+        /// coordinates (the watch lists' rows hand their clicks on to the list and its view).
+        /// </summary>
+        public static System.Drawing.Point TranslateMouseLocation(this Control target, object sender, MouseEventArgs e)
+        {
+            var source = sender as Control;
+            return source == null || source == target ? e.Location : target.PointToClient(source.PointToScreen(e.Location));
+        }
+
+        /// <summary>The mouse event of a child control (the sender) as the target would have got it.</summary>
+        public static MouseEventArgs TranslateMouseEventArgs(this Control target, object sender, MouseEventArgs e)
+        {
+            var location = TranslateMouseLocation(target, sender, e);
+            return new MouseEventArgs(e.Button, e.Clicks, location.X, location.Y, e.Delta);
+        }
     }
 }

@@ -8,5 +8,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         IEC_General,
         /// <summary>As the editors show values.</summary>
         EDITOR,
+        Binary,
+        Hexadecimal,
     }
 }

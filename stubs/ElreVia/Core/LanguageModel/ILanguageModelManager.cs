@@ -57,5 +57,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>What the download of the application's generated code needs.</summary>
         IDownloadInfo GetDownloadInfo(Guid applicationGuid, bool bOnlineChange, bool bForBootProject);
 
+        /// <summary>The variable the expression names in a compiled application; with the prefix, its
+        /// first two parts name the device and the application, else every compiled application is searched.</summary>
+        IVariable GetVariable(string stExpression, bool bWithApplicationPrefix);
+
     }
 }

@@ -8,6 +8,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>Empty for the project's own POUs, else the library the signature comes from.</summary>
         string LibraryPath { get; }
 
+        Guid ApplicationGuid { get; }
+
         /// <summary>The scope of the POU (Guid.Empty: the application's global scope).</summary>
         IPreCompileScope CreatePrecompileScope(Guid objectGuid);
 

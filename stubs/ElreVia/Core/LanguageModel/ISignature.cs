@@ -7,6 +7,9 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         string Name { get; }
 
+        /// <summary>The name as written in its declaration.</summary>
+        string OrgName { get; }
+
         Guid ObjectGuid { get; }
 
         Operator POUType { get; }

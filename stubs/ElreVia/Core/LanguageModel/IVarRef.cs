@@ -8,5 +8,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         IExpression WatchExpression { get; }
 
         bool GetFlag(VarRefFlag flag);
+
+        System.Guid ApplicationGuid { get; }
     }
 }

@@ -13,5 +13,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         IType Type { get; }
 
         ICompiledType CompiledType { get; }
+
+        /// <summary>The value of the variable's attribute; null where it has none.</summary>
+        string GetAttributeValue(string stAttribute);
+
+        /// <summary>The type as declared (before aliases are resolved).</summary>
+        IType OriginalType { get; }
     }
 }

@@ -9,5 +9,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         CmpSigned,
         /// <summary>The signature is a union that holds an interface.</summary>
         INTERFACEUNION,
+        Struct,
     }
 }

@@ -29,7 +29,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         ULINT = ULInt,
         REAL = Real,
         LREAL = LReal,
-        Bit = Userdef + 1,
+        Bit = Unknown + 1,
         Date,
         DateAndTime,
         TimeOfDay,
@@ -145,5 +145,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         TC_REAL = Real,
         TC_LREAL = LReal,
         UNKNOWN = Unknown,
+        None_Invalid = 1000,
+        Alias = 1001,
     }
 }

@@ -12,5 +12,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         IsRefd,
         Alias,
         dynamicMemoryUsage,
+        Constant,
     }
 }

@@ -7,5 +7,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         Monitor,
         Online,
         Save,
+        NoRead,
     }
 }

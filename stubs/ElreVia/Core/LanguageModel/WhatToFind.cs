@@ -7,5 +7,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         BenutzerVariable,
         /// <summary>The statement that starts at the position (where the program runs through).</summary>
         ControlFlow,
+        /// <summary>The outermost expression around the position.</summary>
+        TopMostExpression,
     }
 }

@@ -5,6 +5,14 @@ namespace _3S.ElreVia.Core.Online
     {
         VarRefState State { get; }
 
+        /// <summary>The watched expression.</summary>
+        _3S.ElreVia.Core.LanguageModel.IExpression Expression { get; }
+
+        bool Forced { get; }
+
+        /// <summary>Why the value cannot be read, as the user reads it.</summary>
+        string GetStateMessage();
+
         /// <summary>The value as the device holds it (little endian bytes of its type).</summary>
         byte[] RawValue { get; }
 

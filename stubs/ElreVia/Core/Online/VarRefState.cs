@@ -7,5 +7,8 @@ namespace _3S.ElreVia.Core.Online
         Succeeded,
         /// <summary>The name some callers use for a read that succeeded.</summary>
         Ok = Succeeded,
+        RefNotFound,
+        NotLoggedIn,
+        NoApplication,
     }
 }

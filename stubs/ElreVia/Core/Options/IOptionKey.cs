@@ -22,5 +22,7 @@ namespace _3S.ElreVia.Core.Options
         void DeleteValue(string stName);
 
         bool HasSubKey(string stName);
+
+        string Name { get; }
     }
 }

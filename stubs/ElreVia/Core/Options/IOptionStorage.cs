@@ -8,5 +8,9 @@ namespace _3S.ElreVia.Core.Options
         IOptionKey GetRootKey(OptionRoot root);
         /// <summary>Writes the options under the root to the stream.</summary>
         void Save(OptionRoot root, Stream stream);
+
+        event System.EventHandler<OptionEventArgs> OptionChanged;
+
+        event System.EventHandler<OptionEventArgs> OptionDeleted;
     }
 }

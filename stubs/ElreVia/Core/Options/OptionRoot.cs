@@ -17,5 +17,7 @@ namespace _3S.ElreVia.Core.Options
         USER = User,
         /// <summary>The options of the settings pages (the options dialog).</summary>
         Settings,
+        /// <summary>The options of the whole installation.</summary>
+        System,
     }
 }

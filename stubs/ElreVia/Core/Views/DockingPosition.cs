@@ -19,5 +19,8 @@ namespace _3S.ElreVia.Core.Views
         Control = 64,
         /// <summary>Docked to a side of the main window.</summary>
         Docked = 128,
+        /// <summary>In the middle of the main window.</summary>
+        Center = Document,
+        All = Left | Right | Top | Bottom | Floating | Document,
     }
 }

@@ -34,5 +34,11 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>The open views that the factory of the guid created.</summary>
         IView[] GetViews(Guid factoryGuid);
+
+        /// <summary>The editor the user sees in front of the others; null for none.</summary>
+        IEditorView EditorViewInFront { get; }
+
+        /// <summary>Shows the context menu (its commands that are visible in a context menu) at the position in the control.</summary>
+        void DisplayContextMenu(Guid contextMenuGuid, Guid[] additionalCommands, Guid[] removedCommands, Control control, Point position);
     }
 }

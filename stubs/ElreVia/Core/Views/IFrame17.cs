@@ -10,6 +10,5 @@ namespace _3S.ElreVia.Core.Views
         event ViewCancelEventHandler ViewOpening;
 
         /// <summary>The open views.</summary>
-        IView[] GetViews();
     }
 }

@@ -3,5 +3,9 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame9 : IFrame8
     {
+        /// <summary>Every open view.</summary>
+        IView[] GetViews();
+
+        ViewVisibility GetVisibility(IView view);
     }
 }
