@@ -181,6 +181,10 @@ namespace FenveZa.Application.TraceWatchlist
         }
         private void Projects_AfterPrimaryProjectSwitched(IProject oldProject, IProject newProject)
         {
+            if (this.IsDisposed)
+            {
+                return;
+            }
             try
             {
                 this.LoadExpressions();

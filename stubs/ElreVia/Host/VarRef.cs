@@ -11,7 +11,7 @@ namespace _3S.ElreVia.Host
         {
             ApplicationGuid = applicationGuid;
             Expression = stExpression;
-            WatchExpression = new Watched(type);
+            WatchExpression = new Watched(type, stExpression);
         }
 
         public Guid ApplicationGuid { get; }
@@ -26,10 +26,16 @@ namespace _3S.ElreVia.Host
 
         private sealed class Watched : IExpression
         {
-            public Watched(TypeClass type)
+            private readonly string _text;
+
+            public Watched(TypeClass type, string stExpression)
             {
                 Type = new StPou.CompiledType(type);
+                _text = stExpression;
             }
+
+            /// <summary>The expression as written.</summary>
+            public override string ToString() => _text;
 
             public ICompiledType Type { get; }
 
