@@ -1,5 +1,4 @@
-using ElreviaApplication;
-using FenveZa.Application.FenveZa.MachineControlStudio.Commands;
+using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.Application.TraceWatchlist.Controls;
 using FenveZa.ElreVia.DralaTia;
 using FenveZa.MachineControlStudio.Common;
@@ -12,7 +11,6 @@ using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Commands;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
@@ -20,7 +18,6 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Options;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Utilities;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.InputAssistant;
@@ -184,6 +181,10 @@ namespace FenveZa.Application.TraceWatchlist
         }
         private void Projects_AfterPrimaryProjectSwitched(IProject oldProject, IProject newProject)
         {
+            if (this.IsDisposed)
+            {
+                return;
+            }
             try
             {
                 this.LoadExpressions();

@@ -491,10 +491,11 @@ namespace HostRunner
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
         {
-            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? ActiveForm ?? throw new InvalidOperationException("No window is open.");
+            // The newer of the window the last verb opened and the active view's.
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
             // By its name; else a tool-strip button or a button of that text; else the field of that label.
             Control control = form.Controls.Find(name, true).FirstOrDefault();
-            ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text == name) : null;
+            ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == name || i.Text == name) : null;
             control = control ?? item?.Owner ?? Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == name) ?? FindControl(form, name);
             // The tab that holds it comes to the front first.
             for (Control c = control; c.Parent != null; c = c.Parent)

@@ -21,5 +21,7 @@ namespace _3S.ElreVia.Core.Options
         Plugin,
         /// <summary>The options of every user of the machine.</summary>
         Global,
+        /// <summary>The options of the whole installation.</summary>
+        System,
     }
 }

@@ -40,5 +40,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>The editor view in front: the active view if it is one, else the editor view opened last.</summary>
         IEditorView EditorViewInFront { get; }
+
+        /// <summary>Shows the context menu (its commands that are visible in a context menu) at the position in the control.</summary>
+        void DisplayContextMenu(Guid contextMenuGuid, Guid[] additionalCommands, Guid[] removedCommands, Control control, Point position);
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface IFrame9 : IFrame8
     {
+        ViewVisibility GetVisibility(IView view);
     }
 }
