@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the engine: the open projects, the main frame, the commands, the
 // message service (the host's own until one is set), and the command line it was started with
-// (--runscript=file.py: the script engine runs the script).
+// (--runscript=file.py: the script engine runs the script; --executecommand="<batch words> [arguments]": the
+// command of those batch words runs with the rest as its arguments).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -123,6 +124,35 @@ namespace _3S.ElreVia.Host
             CommandLineManager = new CommandLineManager(switches, options, args == null ? new CommandLine() : new CommandLine(args));
             IsInitialized = true;
             RunScript(CommandLineManager.GetOption("runscript"));
+            ExecuteCommand(CommandLineManager.GetOption("executecommand"));
+        }
+
+        /// <summary>The command line's command: the command whose batch words begin the text runs with the rest as
+        /// its arguments (a plug-in's customization in place of the command it customizes); its failure is an error message.</summary>
+        private void ExecuteCommand(string stCommand)
+        {
+            if (stCommand == null)
+                return;
+            string[] words = stCommand.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var manager = (CommandManager)CommandManager;
+            try
+            {
+                foreach (Guid guid in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(ICommand).FullName))
+                {
+                    ICommand command = manager.GetCommand(guid);
+                    string[] batch = command?.BatchCommand;
+                    if (batch == null || batch.Length == 0 || batch.Length > words.Length
+                        || batch.Where((w, i) => !string.Equals(w, words[i], StringComparison.OrdinalIgnoreCase)).Any())
+                        continue;
+                    manager.ExecuteCommand(guid, command, words.Skip(batch.Length).ToArray());
+                    return;
+                }
+                MessageService.Error("No command: " + stCommand);
+            }
+            catch (Exception e)
+            {
+                MessageService.Error(stCommand + ": " + e.Message);
+            }
         }
 
         /// <summary>The command line's script (--runscript=file.py): run by the script engine; its failure is an error
