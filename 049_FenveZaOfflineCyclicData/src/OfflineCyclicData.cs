@@ -10,7 +10,7 @@ using FenveZa.OfflineCyclicData.Devices;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.OfflineCyclicData.Files;
 using FenveZa.OfflineCyclicData.Links;

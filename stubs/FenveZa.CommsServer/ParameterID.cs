@@ -16,6 +16,18 @@ namespace FenveZa.CommsServer
             Slot = slot;
         }
 
+        /// <summary>A CANopen object dictionary entry.</summary>
+        public static ParameterID CANDictionaryObject(int index, int subIndex)
+        {
+            return new ParameterID(0, 0) { Index = index, SubIndex = subIndex, AddressingScheme = T_PARAMETER_ADDRESSING_SCHEME.CanOpen };
+        }
+
+        public T_PARAMETER_ADDRESSING_SCHEME AddressingScheme { get; set; } = T_PARAMETER_ADDRESSING_SCHEME.IEC;
+
+        public int Index { get; set; }
+
+        public int SubIndex { get; set; }
+
         public int Slot { get; set; }
 
         public int Menu { get; set; }

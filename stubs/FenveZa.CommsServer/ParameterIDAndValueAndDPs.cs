@@ -3,6 +3,19 @@ namespace FenveZa.CommsServer
 {
     public class ParameterIDAndValueAndDPs
     {
+        public ParameterIDAndValueAndDPs()
+        {
+        }
+
+        public ParameterIDAndValueAndDPs(ParameterID parameterID, ParameterValue value, int decimalPlaces)
+        {
+            ParameterID = parameterID;
+            Value = value;
+            DecimalPlaces = decimalPlaces;
+        }
+
+        public int DecimalPlaces { get; set; }
+
         public ParameterID ParameterID { get; set; }
 
         public ParameterValue Value { get; set; }

@@ -29,6 +29,7 @@ using _3S.ElreVia.POUObject;
 using FenveZa.ElreVia.Plugins.Common.Annotations;
 using FenveZa.MachineControlStudio.Common.Guids;
 using _3S.ElreVia.Core.LanguageModel;
+using ContentAlignment = System.Drawing.ContentAlignment;
 
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Tasks
 {
@@ -1508,7 +1509,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Tasks
                         {
                             // For class2 tasks, any Sync link on the device disables the interval
                             // panel and shows the locked label.
-                            if (link.LinkType == OfflineCyclicData.Links.LinkType.Sync)
+                            if (link.LinkType == OfflineCyclicData.Links.LinkType.Synchronous)
                             {
                                 _intervalPanel.Enabled = false;
                                 _labelIntervallockedToSyncLink.Visible = true;

@@ -1,5 +1,4 @@
 using System;
-using _3S.ElreVia.Core.Globalization;
 
 namespace FenveZa.OfflineCyclicData.Properties
 {

@@ -1,6 +1,5 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Globalization;
 using _3S.ElreVia.Core.Objects;
 using FenveZa.OfflineCyclicData.Links;
 

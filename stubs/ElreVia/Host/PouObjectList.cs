@@ -8,5 +8,10 @@ namespace _3S.ElreVia.Host
     [TypeGuid("{33F568BB-4A2C-48CB-A762-34CCA3066D03}")]
     public class PouObjectList : List<IPouObject>, IPouObjectList
     {
+        int IPouObjectList.Add(IPouObject pou)
+        {
+            Add(pou);
+            return Count - 1;
+        }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.TaskConfig
 {
     public interface IPouObjectList : IList<IPouObject>
     {
+        /// <summary>Appends the call; gives its position.</summary>
+        new int Add(IPouObject pou);
     }
 }

@@ -1,8 +1,6 @@
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Globalization;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Resources;
 using System.ComponentModel;
 
 namespace FenveZa.OfflineCyclicData.Links.Handlers

@@ -19,5 +19,7 @@ namespace _3S.ElreVia.Core.Options
         Settings,
         /// <summary>The options of the plug-ins.</summary>
         Plugin,
+        /// <summary>The options of the user's workspace (every project).</summary>
+        Workspace,
     }
 }

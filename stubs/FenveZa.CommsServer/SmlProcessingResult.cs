@@ -1,0 +1,9 @@
+// Stand-in for the maker's comms server library: how a drive's SML status file parsed.
+namespace FenveZa.CommsServer
+{
+    public enum SmlProcessingResult
+    {
+        OK,
+        ChunkFail
+    }
+}
