@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using _3S.ElreVia.ScriptEngine;
 using _3S.ElreVia.ScriptEngine.BasicFunctionality;
 
 using FenveZa.OfflineCyclicDataInterfaces.Python.Devices;

@@ -57,7 +57,7 @@ namespace _3S.ElreVia.Core.Components
                 foreach (Type type in LoadableTypes(assembly))
                 {
                     var attribute = type.GetCustomAttribute<TypeGuidAttribute>(false);
-                    if (attribute == null || _byGuid.ContainsKey(attribute.Guid))
+                    if (attribute == null || type.IsInterface || _byGuid.ContainsKey(attribute.Guid))
                         continue;
                     var entry = new Entry { TypeGuid = attribute.Guid, Type = type, PlugIn = info.Name };
                     _byGuid[attribute.Guid] = entry;

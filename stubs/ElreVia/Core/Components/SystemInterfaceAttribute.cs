@@ -4,7 +4,7 @@ using System;
 
 namespace _3S.ElreVia.Core.Components
 {
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = true, Inherited = false)]
     public sealed class SystemInterfaceAttribute : Attribute
     {
         public SystemInterfaceAttribute(string interfaceName)

@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.Core.Components
 {
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum, AllowMultiple = false, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface, AllowMultiple = false, Inherited = false)]
     public sealed class TypeGuidAttribute : Attribute
     {
         public TypeGuidAttribute(string guidString)
