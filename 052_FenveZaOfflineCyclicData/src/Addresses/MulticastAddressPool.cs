@@ -12,7 +12,7 @@ namespace FenveZa.OfflineCyclicData.Addresses
 
     using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.SystemInstances;
+    using static _3S.ElreVia.Core.SystemInstances;
 
     [SystemInterface("FenveZa.OfflineCyclicData.Addresses.IMulticastAddressPool")]
     [TypeGuid("{1791E66A-8538-4C97-AFAE-5BB0C6B234E9}")]

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Globalization;
 
-using FenveZa.OfflineCyclicData.Objects;
 
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
@@ -64,6 +63,27 @@ namespace FenveZa.OfflineCyclicData.BaseData
 				throw new NoNullAllowedException("Connector must has parameters to define a link setup");
 
 			parameterSet.RemoveParameter(paramId);
+		}
+
+		public TProperty Get<TProperty>(int paramId)
+		{
+			if (Connector == null)
+				throw new NullReferenceException("Connector");
+
+			IParameterSet parameterSet = Connector.HostParameterSet;
+
+			if (parameterSet == null)
+				throw new NoNullAllowedException("Connector must has parameters to define a link setup");
+
+			// Read back the way Set writes: an enum from its integer value, anything else converted
+			// from the stored text; a missing parameter gives the default.
+			if (parameterSet.GetParameter(paramId) is IParameter16 parameter)
+			{
+				if (typeof(TProperty).IsEnum)
+					return (TProperty)Enum.ToObject(typeof(TProperty), int.Parse(parameter.Value, CultureInfo.InvariantCulture));
+				return StandardConvertType<TProperty>(parameter.Value);
+			}
+			return default(TProperty);
 		}
 
 		public bool Set<TProperty>(int paramId, TProperty value)

@@ -20,7 +20,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Parameters = FenveZa.CommsServer.Parameters;
 
 namespace FenveZa.OfflineCyclicData.Files
 {

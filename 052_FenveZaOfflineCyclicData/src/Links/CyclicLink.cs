@@ -10,24 +10,19 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Compiler;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Utilities;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.PlcLogicObject;
 using _3S.ElreVia.Utilities;
-using FenveZa.ElreVia.Common;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.CTCustomisation;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links.Handlers;
 using FenveZa.OfflineCyclicData.Links.Mappings;
-using FenveZa.OfflineCyclicData.Resources;
 using FenveZa.ElreVia.Plugins.Common.Generic;
 
 namespace FenveZa.OfflineCyclicData.Links

@@ -8,7 +8,7 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.OfflineCyclicData.CyclicSysInstances;
+using static FenveZa.OfflineCyclicData.CyclicSysInstances;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links.Mappings;
 using FenveZa.OfflineCyclicData.Properties;

@@ -6,18 +6,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Engine;
-using FenveZa.ElreVia.Compile;
-using FenveZa.Common;
-using FenveZa.ElreVia.Devices;
-using FenveZa.ElreVia.Devices.IO;
-using FenveZa.MachineControlStudio.Devices.MCI;
-using FenveZa.MachineControlStudio.Devices.MC;
-using FenveZa.ElreVia.Devices.Common;
-using FenveZa.MachineControlStudio.Devices.MCPlus;
-using FenveZa.OfflineCyclicData.Links.Devices;
-using FenveZa.Elrevia.CTCustomisation;
 using FenveZa.MachineControlStudio.Common.Guids;
-using FenveZa.ElreVia.Online;
 using FenveZa.ElreVia.Comms.Trips;
 
 namespace FenveZa.OfflineCyclicData.Monitoring

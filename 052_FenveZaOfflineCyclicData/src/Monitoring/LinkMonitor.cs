@@ -3,7 +3,6 @@ using System.Linq;
 using FenveZa.CommsServer;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Properties;
-using FenveZa.OfflineCyclicData.Util;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;

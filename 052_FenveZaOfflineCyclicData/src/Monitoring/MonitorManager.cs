@@ -7,14 +7,12 @@ using System.Threading;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.ElreVia.Comms;
-using FenveZa.ElreVia.Deployment;
 using FenveZa.ElreVia.Comms.Trips;
 using FenveZa.CommsServer;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Utilities;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Utils;
 

@@ -4,7 +4,6 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
-using FenveZa.CodeGeneration.Common;
 using FenveZa.OfflineCyclicData.Sections;
 using FenveZa.ElreVia.Plugins.Common.Generic;
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Extensions;
 using _3S.ElreVia.Core.Components;
 using FenveZa.OfflineCyclicData.Properties;
 

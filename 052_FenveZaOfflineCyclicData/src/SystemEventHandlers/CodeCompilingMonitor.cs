@@ -11,7 +11,6 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.TaskConfig;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.ElreVia.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.OfflineCyclicData.Addresses;
 using FenveZa.OfflineCyclicData.Devices;

@@ -5,20 +5,16 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.UI;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Utilities;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Devices.Helpers;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Links.Mappings;
-using FenveZa.OfflineCyclicData.Nodes;
 using FenveZa.OfflineCyclicData.Properties;
 using FenveZa.OfflineCyclicData.Sections;
-using FenveZa.OfflineCyclicData.Settings;
 
 namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 {

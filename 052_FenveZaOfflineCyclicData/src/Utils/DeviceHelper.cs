@@ -6,7 +6,7 @@ using FenveZa.OfflineCyclicData.Devices;
 
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 
 namespace FenveZa.OfflineCyclicData.Utils

@@ -1,7 +1,7 @@
 using System;
 
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 
 using FenveZa.OfflineCyclicData;

@@ -378,6 +378,9 @@ namespace _3S.ElreVia.Host
         /// <summary>Raised after an object was renamed.</summary>
         public event ObjectRenamedEventHandler ObjectRenamed;
 
+        /// <summary>Raised before an object is renamed; a handler that throws stops the rename.</summary>
+        public event ObjectRenamingEventHandler ObjectRenaming;
+
         public event ObjectRemovingEventHandler ObjectRemoving2;
 
         public event ObjectCancelEventHandler ObjectRemoving;
@@ -420,6 +423,7 @@ namespace _3S.ElreVia.Host
             IEnumerable<MetaObject> siblings = meta.Parent == null ? Project(nProjectHandle).Objects.Values.Where(m => m.Parent == null) : meta.Parent.Children;
             if (siblings.Any(m => m != meta && m.Object.Namespace == meta.Object.Namespace && string.Equals(m.Name, stNewName, StringComparison.OrdinalIgnoreCase)))
                 throw new ObjectNameNotUniqueException(stNewName);
+            ObjectRenaming?.Invoke(this, new ObjectRenamingEventArgs(nProjectHandle, objectGuid, stNewName));
             string stOldName = meta.Name;
             meta.Name = stNewName;
             meta.Object.HandleRenamed();

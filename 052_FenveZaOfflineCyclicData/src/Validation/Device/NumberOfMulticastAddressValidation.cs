@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.Components;
 
 namespace FenveZa.OfflineCyclicData.Validation.Device
 {
-    using FenveZa.OfflineCyclicData.CyclicSysInstances;
+    using static FenveZa.OfflineCyclicData.CyclicSysInstances;
     using FenveZa.OfflineCyclicData.Links;
     using FenveZa.OfflineCyclicData.Properties;
 

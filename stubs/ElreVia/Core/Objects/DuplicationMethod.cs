@@ -15,6 +15,14 @@ namespace _3S.ElreVia.Core.Objects
         Recreate,
         ShallowDuplicate,
         Normal,
-        Child
+        Child,
+        /// <summary>Cloned as Deep is.</summary>
+        Clone = Deep,
+        /// <summary>The reference is copied, as Reference.</summary>
+        CopyReference = Reference,
+        /// <summary>A new value, as New.</summary>
+        CreateNew = New,
+        /// <summary>The value is copied as it is, as Copy.</summary>
+        MemberwiseClone = Copy
     }
 }

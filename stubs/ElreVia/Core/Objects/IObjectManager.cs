@@ -47,6 +47,8 @@ namespace _3S.ElreVia.Core.Objects
 
         event ObjectRenamedEventHandler ObjectRenamed;
 
+        event ObjectRenamingEventHandler ObjectRenaming;
+
         /// <summary>Hands the object back as modified.</summary>
         void SetObject(IMetaObject metaObject);
 

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using _3S.ElreVia.Core.Objects;
 
 namespace FenveZa.ElreVia.Plugins.Common.Generic
@@ -9,5 +10,12 @@ namespace FenveZa.ElreVia.Plugins.Common.Generic
     /// </summary>
     public class CTGenericObject2 : GenericObject2
     {
+        /// <summary>Raised when a stored value of the object changes (links and mappings tell their editors).</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }
