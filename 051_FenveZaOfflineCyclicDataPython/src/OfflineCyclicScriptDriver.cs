@@ -1,4 +1,3 @@
-using ElreViaPluginFramework;
 using FenveZa.OfflineCyclicData.Python.Monitoring;
 using FenveZa.OfflineCyclicDataInterfaces.Python;
 using FenveZa.OfflineCyclicDataInterfaces.Python.Monitoring;

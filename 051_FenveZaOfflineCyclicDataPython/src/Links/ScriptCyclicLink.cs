@@ -3,7 +3,6 @@ namespace FenveZa.OfflineCyclicData.Python.Links
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using FenveZa.Common.Helpers;
     using FenveZa.MachineControlStudio.Common.Helpers;
     using FenveZa.OfflineCyclicData.Links;
     using FenveZa.OfflineCyclicData.Links.Mappings;

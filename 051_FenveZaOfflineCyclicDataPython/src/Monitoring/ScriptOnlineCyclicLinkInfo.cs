@@ -174,10 +174,10 @@ namespace FenveZa.OfflineCyclicData.Python.Monitoring
                     case OnlineRequestType.Identify:
                         this.IssueRequest(new ECMPIdentifyRequest(T_IDENTIFY_ATTRIBUTE.IDENTIFY_ATTRIBUTE_RESTRICTED_DATA));
                         break;
-                    case OnlineRequestType.LinkRequest:
+                    case OnlineRequestType.GetLinks:
                         this.RequestLinksList();
                         break;
-                    case OnlineRequestType.ConfigRequest:
+                    case OnlineRequestType.GetLinkMappings:
                         this.RequestMappings(linkId, tx);
                         break;
                     default:

@@ -2,7 +2,6 @@ namespace FenveZa.OfflineCyclicData.Python.Links.Mappings
 {
     using FenveZa.CommsServer;
     using FenveZa.OfflineCyclicData;
-    using FenveZa.OfflineCyclicData.CANObjects;
     using FenveZa.OfflineCyclicData.Links.Mappings;
     using FenveZa.OfflineCyclicDataInterfaces.Python.Links.Mappings;
 
