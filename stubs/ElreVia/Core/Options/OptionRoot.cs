@@ -23,5 +23,7 @@ namespace _3S.ElreVia.Core.Options
         Global,
         /// <summary>The options of the whole installation.</summary>
         System,
+        /// <summary>The options of the user's workspace (every project).</summary>
+        Workspace,
     }
 }
