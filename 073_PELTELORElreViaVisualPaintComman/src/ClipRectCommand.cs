@@ -1,8 +1,8 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualEditor;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.VisualEditor;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {

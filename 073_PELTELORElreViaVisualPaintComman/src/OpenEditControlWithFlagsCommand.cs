@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualEditor;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualEditor;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {

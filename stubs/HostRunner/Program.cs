@@ -53,7 +53,8 @@
 //                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //                                          a class's full name in place of the type guid calls its static members ("$name="
-//                                          before it keeps what the member gives)
+//                                          before it keeps what the member gives); member "new": a new instance made by
+//                                          the constructor the arguments convert to
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
 //   select <object>                        selects the object in the device tree (the node commands act on)
 //   add-library <library manager> <library|#placeholder>   the library manager references the library
@@ -735,6 +736,17 @@ namespace HostRunner
             object target = staticType != null ? null : stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
                 : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = staticType != null ? new[] { staticType } : new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
+            // "new": a new instance of the class made from the arguments (its first constructor they convert to), as the host makes one from its data.
+            if (stMember == "new")
+            {
+                ConstructorInfo ctor = types[0].GetConstructors().FirstOrDefault(c => c.GetParameters().Length == args.Length && TryArguments(c, args) != null)
+                    ?? throw new ArgumentException($"{types[0].Name} has no constructor that takes these arguments");
+                s_lastObject = s_lastResult = ctor.Invoke(TryArguments(ctor, args));
+                if (stKeepAs != null)
+                    s_kept[stKeepAs] = s_lastObject;
+                Console.WriteLine(Format(s_lastObject, 1));
+                return;
+            }
             // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
             MethodInfo method = null;
             object[] values = null;
@@ -784,7 +796,7 @@ namespace HostRunner
         }
 
         /// <summary>The arguments converted to the method's parameters; null when one does not convert.</summary>
-        private static object[] TryArguments(MethodInfo method, string[] args)
+        private static object[] TryArguments(MethodBase method, string[] args)
         {
             try
             {

@@ -1,0 +1,11 @@
+namespace PELTELOR.ElreVia.VisualPaintCommands
+{
+	/// <summary>The project's compiler version, asked on every access.</summary>
+	internal static class CompilerVersions
+	{
+		internal static bool GE_V35_6
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 0); }
+		}
+	}
+}
