@@ -1,15 +1,15 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.ConvertedIECCode;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.OnlineExpressionInterpreter;
-using PELTELOR.ElreVia.LanguageModel.OnlineValues;
-using PELTELOR.ElreVia.ExpressionEvaluation;
-using PELTELOR.ElreVia.TextList;
+using _3S.ElreVia.OnlineExpressionInterpreter;
+using _3S.ElreVia.LanguageModel.OnlineValues;
+using _3S.ElreVia.ExpressionEvaluation;
+using _3S.ElreVia.TextList;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement
 {

@@ -3,13 +3,14 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using Xunit;
 
 namespace ElreVia.Tests
 {
-    /// <summary>The visualization parts as the host joins them: paint commands (073).</summary>
+    /// <summary>The visualization parts as the host joins them: paint commands (073), the repository's attribute provider (071).</summary>
     [Collection("Host")]
     public class VisualElementsTests
     {
@@ -55,6 +56,16 @@ namespace ElreVia.Tests
                 Assert.True(renderer.VisuState.FontState.Bold);
                 Assert.Equal(Color.FromArgb(255, 0, 0, 255), ((SolidBrush)renderer.VisuState.FontBrush).Color);
             }
+        }
+
+        [Fact]
+        public void TheAttributeProviderPublishesTheConvertersAttributeNames()
+        {
+            var provider = (IAttributeProvider)ComponentManager.Singleton.CreateInstance(new Guid("C0708C3E-34E4-4C5B-B371-914D77360831"));
+            string[] names = provider.ProvidedAttributes.Select(a => a.Name).ToArray();
+            // The element interface's constants, and the names the provider lists itself.
+            Assert.Contains("visualelementinterface_omit", names);
+            Assert.Contains("ieccodeconversion_publish", names);
         }
     }
 }

@@ -1,7 +1,7 @@
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.ConvertedIECCode;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 {

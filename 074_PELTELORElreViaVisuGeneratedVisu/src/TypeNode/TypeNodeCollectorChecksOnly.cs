@@ -1,11 +1,11 @@
 using System.Diagnostics;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using System;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Components;
 
-using PELTELOR.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 {

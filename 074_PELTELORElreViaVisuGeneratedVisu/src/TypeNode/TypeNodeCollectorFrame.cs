@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.ConvertedIECCode;
-using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+using _3S.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.OnlineExpressionInterpreter;
 using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
-using PELTELOR.ElreVia.LanguageModel.OnlineValues;
-using PELTELOR.ElreVia.ExpressionEvaluation;
+using _3S.ElreVia.LanguageModel.OnlineValues;
+using _3S.ElreVia.ExpressionEvaluation;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         private ITypeNode _nodeWithUseDefaultToggleTapVariableAttribute;
 
         #region Constructors
-        internal AttributeConversionVisitor(PELTELOR.ElreVia.VisualElem.ITypeNodeTree tnt)
+        internal AttributeConversionVisitor(_3S.ElreVia.VisualElem.ITypeNodeTree tnt)
         {
             _tnt = tnt;
             _attributeFound = false;

@@ -4,10 +4,10 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using System.Collections;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.ProjectInfoObject;
 
 
 namespace PELTELOR.ElreVia.VisualElemRepository
@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		private ArrayList _alData = new ArrayList();
 		private bool _bDisplayLongRunningBox;
 		private bool _bOnlyRecentLibs;
-		private PELTELOR.ElreVia.Core.IProgressCallback _longRunningCallback;
+		private _3S.ElreVia.Core.IProgressCallback _longRunningCallback;
 		private RepositoryDialog _reposDialog;
 
 		#endregion

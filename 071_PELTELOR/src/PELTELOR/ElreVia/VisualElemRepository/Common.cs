@@ -1,5 +1,5 @@
 using System.Drawing;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using PELTELOR.ElreVia.Compression;
-using PELTELOR.ElreVia.ProjectArchive;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Compression;
+using _3S.ElreVia.ProjectArchive;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

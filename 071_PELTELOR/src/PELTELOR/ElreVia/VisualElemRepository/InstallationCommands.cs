@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Common;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.ProjectArchive;
-using PELTELOR.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.Controls.Common;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.ProjectArchive;
+using _3S.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 
@@ -502,7 +502,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
     {
         private IVisualElementIdentification[] _selectedElements;
 
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTableView;
+        private _3S.ElreVia.Controls.Controls.TreeTableView _treeTableView;
         
 		private System.ComponentModel.Container components;
 
@@ -540,7 +540,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AvailableExtensionsControl));
-            this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this.SuspendLayout();
             // 
             // _treeTableView

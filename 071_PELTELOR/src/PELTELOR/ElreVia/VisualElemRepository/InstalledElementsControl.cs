@@ -5,12 +5,12 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Collections;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Common;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Collections;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Common;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisualElemRepository.Localization;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		private System.Windows.Forms.Button _dependenciesButton;
 		private System.Windows.Forms.Button _detailsButton;
 		private System.Windows.Forms.Button _uninstallButton;
-		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _treeTableView;
+		private _3S.ElreVia.Controls.Controls.TreeTableView _treeTableView;
 		private System.Windows.Forms.Button _btnUpdate;
 		private System.Windows.Forms.Button _btnUpdateAll;
 		private System.Windows.Forms.Button _btnExportLocalization;
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
             ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InstalledElementsControl));
             this._dependenciesButton = new System.Windows.Forms.Button();
             this._detailsButton = new System.Windows.Forms.Button();
-            this._treeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._treeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._uninstallButton = new System.Windows.Forms.Button();
             this._btnUpdate = new System.Windows.Forms.Button();
             this._btnUpdateAll = new System.Windows.Forms.Button();
@@ -715,7 +715,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         #region IMessageConsumer Members
 
-        public void ProcessMessage(string stMessage, PELTELOR.ElreVia.Core.Messages.Severity eSeverity)
+        public void ProcessMessage(string stMessage, _3S.ElreVia.Core.Messages.Severity eSeverity)
         {
             // Messages go to whichever category the last export or import selected through
             // _bImport.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.LibManObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using Guid = System.Guid;
 

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using PELTELOR.ElreVia.Compression;
-using PELTELOR.ElreVia.ProjectArchive;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Compression;
+using _3S.ElreVia.ProjectArchive;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>
 		/// Gets a list of archive item ids for the project
 		/// </summary>
-		/// <seealso cref="PELTELOR.ElreVia.ProjectArchive.IProjectArchiveCategory.GetArchiveItemDisplayName"/>
+		/// <seealso cref="_3S.ElreVia.ProjectArchive.IProjectArchiveCategory.GetArchiveItemDisplayName"/>
 		/// <param name="nProjectHandle">The handle of the project to get archive item IDs for</param>
 		/// <returns>A list with archive item IDs</returns>
 		public System.Collections.Generic.IEnumerable<string> GetArchiveItemIds(int nProjectHandle)
@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>
 		/// Gets the description of an archive item.
 		/// </summary>
-		/// <seealso cref="PELTELOR.ElreVia.ProjectArchive.IProjectArchiveCategory.GetArchiveItemIds"/>
+		/// <seealso cref="_3S.ElreVia.ProjectArchive.IProjectArchiveCategory.GetArchiveItemIds"/>
 		/// <param name="stArchiveItemId">The archive item ID to get the description for</param>
 		/// <returns>The items description</returns>
    		public string GetArchiveItemDisplayName(string stArchiveItemId)

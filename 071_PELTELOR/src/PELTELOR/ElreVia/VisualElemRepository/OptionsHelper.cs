@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Options;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Options;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 
 namespace PELTELOR.ElreVia.VisualElemRepository

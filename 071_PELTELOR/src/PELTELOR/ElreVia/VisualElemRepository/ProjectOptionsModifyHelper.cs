@@ -1,10 +1,10 @@
 using System;
 using PELTELOR.ElreVia.VisualElemRepository.Options;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.WorkspaceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.WorkspaceObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {

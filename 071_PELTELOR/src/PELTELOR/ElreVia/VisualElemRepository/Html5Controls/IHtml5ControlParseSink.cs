@@ -1,5 +1,5 @@
 using System.Text;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {

@@ -1,6 +1,6 @@
 using System;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 {
@@ -14,12 +14,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 		/// <summary>
 		/// Returns the current project if available or creates one if none.
 		/// </summary>
-		PELTELOR.ElreVia.Core.IProject CreateProjectIfNecessary();
+		_3S.ElreVia.Core.IProject CreateProjectIfNecessary();
 
 		/// <summary>
 		/// Creates a new xml archive reader.
 		/// </summary>
-		PELTELOR.ElreVia.Core.Objects.IArchiveReader CreateXmlArchiveReader();
+		_3S.ElreVia.Core.Objects.IArchiveReader CreateXmlArchiveReader();
 
 		/// <summary>
 		/// Gets the guid of the text list object with specified name from the project.
@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
 		/// <param name="project"> The current project.</param>
 		/// <param name="stTextListName"> The name of the text list.</param>
 		/// <returns>The guid of the text list object.</returns>
-		Guid GetTextListGuid(PELTELOR.ElreVia.Core.IProject project, string stTextListName);
+		Guid GetTextListGuid(_3S.ElreVia.Core.IProject project, string stTextListName);
 
 		/// <summary>
 		/// Imports the text list into the project.

@@ -1,15 +1,15 @@
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.PlcLogicObject;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Compiler;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
-using PELTELOR.ElreVia.ProjectInfoObject;
-using PELTELOR.ElreVia.TargetSettings;
+using _3S.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.TargetSettings;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 {
 	/// <summary>

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: the IEC code converter's pragma names (no part names one of them).
+namespace _3S.ElreVia.IECCodeConverter
+{
+    public static class Pragmas
+    {
+    }
+}
