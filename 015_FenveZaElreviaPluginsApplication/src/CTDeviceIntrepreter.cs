@@ -47,6 +47,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         MapleProgram = NextGenApplicationsModule, Compatibility = NextGenApplicationsModule,
         Option_slot = NextGenApplicationsModule, DurApp = NextGenApplicationsModule,
         ControlWord = 17,
+        // The names 055's test helper uses: a drive user program (tasks by AddTaskDup) and an
+        // applications module (tasks by AddTaskNga).
+        CTUP = DriveUserProgram, NXT = NextGenApplicationsModule,
     }
 
     /// <summary>

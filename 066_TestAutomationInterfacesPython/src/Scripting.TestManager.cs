@@ -10,6 +10,26 @@ namespace TestAutomationInterfaces.Python
     public interface IScriptTestManager
     {
         /// <summary>
+        ///     Clears any test session that may be active.
+        /// </summary>
+        void ClearActiveSession();
+        /// <summary>
+        ///     Ends the active test run.
+        /// </summary>
+        bool EndTestRun();
+        /// <summary>
+        ///     Checks whether a test run is active.
+        /// </summary>
+        bool IsTestRunActive();
+        /// <summary>
+        ///     Starts a test run of the given test plan on the given server's given project.
+        /// </summary>
+        bool StartTestRun(string server, string project, int testPlan);
+        /// <summary>
+        ///     Starts a test run of the given suite of the given test plan on the given server's given project.
+        /// </summary>
+        bool StartTestRun(string server, string project, int testPlan, string suite);
+        /// <summary>
         ///     Get a list of the TFS Test Configurations assigned to the test case from the test case off of the given test plan
         ///     on the given server's given project.
         /// </summary>

@@ -1,4 +1,5 @@
-// Stand-in for the maker's comms server library: the protocol used to reach a device.
+// Stand-in for the maker's comms server library: the protocol used to reach a device: Ethernet,
+// or a serial (RTU) link on a COM port at a baud rate.
 namespace FenveZa.CommsServer
 {
     public class Protocol
@@ -6,22 +7,30 @@ namespace FenveZa.CommsServer
         public enum T_PROTOCOL
         {
             T_ETHERNET,
+            T_RTU,
+            PROTOCOL_AUTODETECT,
         }
 
-        private readonly T_PROTOCOL _protocol;
+        public T_PROTOCOL Value { get; set; }
 
-        private Protocol(T_PROTOCOL protocol)
-        {
-            _protocol = protocol;
-        }
+        /// <summary>The COM port of a serial link; 0 for Ethernet.</summary>
+        public int ComPort { get; set; }
+
+        /// <summary>The baud rate of a serial link.</summary>
+        public BaudRate.T_BAUD_RATE BaudRate { get; set; }
 
         /// <summary>Ethernet (the devices of the network stand-in, see StandInNetwork).</summary>
-        public static Protocol EthernetProtocol() => new Protocol(T_PROTOCOL.T_ETHERNET);
+        public static Protocol EthernetProtocol() => new Protocol { Value = T_PROTOCOL.T_ETHERNET };
 
-        public override bool Equals(object obj) => obj is Protocol other && other._protocol == _protocol;
+        public static Protocol RTUProtocol(int comPort, BaudRate.T_BAUD_RATE baudRate) => new Protocol { Value = T_PROTOCOL.T_RTU, ComPort = comPort, BaudRate = baudRate };
 
-        public override int GetHashCode() => (int)_protocol;
+        /// <summary>A serial link on COM 1 at 19200 Bd.</summary>
+        public static Protocol DefaultRTUProtocol() => RTUProtocol(1, CommsServer.BaudRate.T_BAUD_RATE.BAUD_19200);
 
-        public override string ToString() => _protocol.ToString();
+        public override bool Equals(object obj) => obj is Protocol other && other.Value == Value && other.ComPort == ComPort && other.BaudRate == BaudRate;
+
+        public override int GetHashCode() => (int)Value ^ ComPort;
+
+        public override string ToString() => Value.ToString();
     }
 }

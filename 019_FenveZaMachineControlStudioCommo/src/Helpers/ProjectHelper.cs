@@ -373,7 +373,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// </summary>
         /// <param name="objectGuid">The guid of the running application</param>
         /// <returns>The device-prefixed name of the application</returns>
-        public static string GetDevicePrefixedApplicationName(Guid objectGuid)
+        public static string GetDevicePrefixedApplicationName(this Guid objectGuid)
         {
             var applicationName = new StringBuilder();
 
@@ -1432,7 +1432,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">GUID of object, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectBelow<T>(Guid startObject)
+        public static T FindObjectBelow<T>(this Guid startObject)
         {
             if (startObject == Guid.Empty)
             {
@@ -1553,7 +1553,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">GUID of object, where search must be started.</param>
         /// <returns>GUID of the object of specified type.</returns>
-        public static Guid FindObjectIdBelow<T>(Guid startObject)
+        public static Guid FindObjectIdBelow<T>(this Guid startObject)
         {
             // Also returns empty when no primary project is open, before its handle is read below.
             if (startObject == Guid.Empty || APEnvironment.PrimaryProject == null)

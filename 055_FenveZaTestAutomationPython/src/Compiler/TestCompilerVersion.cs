@@ -5,7 +5,6 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.ScriptEngine;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Commands_2;
 namespace FenveZa.TestAutomation.Python.Compiler
 {
     class TestCompilerVersion : TestAutomationInterfaces.Python.Compiler.ITestCompilerVersionScriptDriver

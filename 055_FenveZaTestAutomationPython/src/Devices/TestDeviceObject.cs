@@ -5,19 +5,14 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 
-using _3S.ElreVia.CmpObjectManagerObject;
 
 
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Commands_2;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.Core.LanguageModel;
 
-using _3S.ElreVia.BatchCommunicationObject;
 
-using _3S.ElreVia.CmpObjectManager;
 
-using _3S.ElreVia.CoreObject;
 
 
 

@@ -1,4 +1,4 @@
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using TestAutomationInterfaces.Python.Project;
 
 namespace FenveZa.TestAutomation.Python.Project

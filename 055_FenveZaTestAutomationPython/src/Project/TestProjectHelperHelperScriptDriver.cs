@@ -6,7 +6,6 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.ProjectDescription;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.GVLObject;
 using _3S.ElreVia.POUObject;
@@ -17,7 +16,8 @@ using _3S.ElreVia.VarDeclObject;
 using _3S.ElreVia.WorkspaceObject;
 using FenveZa.CommsServer;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
+using StorageFormatManager = FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -27,9 +27,6 @@ using FenveZa.TestAutomation.Tests;
 using TestAutomationInterfaces.Python.Project;
 using IDeviceObject = _3S.ElreVia.DeviceObject.IDeviceObject;
 using IProjectInfoObject = _3S.ElreVia.ProjectInfoObject.IProjectInfoObject;
-using FenveZa.MachineControlStudio.Common.Utilities;
-using FenveZa.TestAutomation.Python.PythonAutomation;
-using FenveZa.TestAutomation.Types;
 using _3S.ElreVia.LibManObject;
 
 namespace FenveZa.TestAutomation.Python.Project

@@ -1,4 +1,3 @@
-using FenveZa.VisualStudio.TFS;
 using System;
 
 namespace TestAutomationInterfaces.Python.Compiler

@@ -1,6 +1,5 @@
-using FenveZa.Elrevia.Plugins.Common;
+using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.TestAutomation.Tests;
-using FenveZa.VisualStudio.TFS;
 
 namespace TestAutomationInterfaces.Python.Devices
 {

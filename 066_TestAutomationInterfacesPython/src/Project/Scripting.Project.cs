@@ -1,5 +1,4 @@
-using FenveZa.Elrevia.Plugins.Common;
-using FenveZa.TestAutomation.Compiler;
+using FenveZa.ElreVia.Plugins.Common;
 using TestAutomationInterfaces.Python.Project;
 
 namespace TestAutomationInterfaces.Python.Project

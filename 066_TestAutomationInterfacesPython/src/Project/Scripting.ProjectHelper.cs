@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FenveZa.Elrevia.Plugins.Common;
-using FenveZa.TestAutomation.Compiler;
+using FenveZa.ElreVia.Plugins.Common;
 
 namespace TestAutomationInterfaces.Python.Project
 {

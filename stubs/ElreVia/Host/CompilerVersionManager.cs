@@ -1,5 +1,5 @@
 // Stand-in for the host platform: the compiler-version manager: the compiler version of the
-// project (3.5.17.0 until it is changed).
+// project (3.5.17.0 until it is changed; 3.5.16.0 and 3.5.17.0 are installed).
 using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
@@ -33,15 +33,17 @@ namespace _3S.ElreVia.Host
             CompilerVersionChanged?.Invoke(this, new CompilerVersionChangedEventArgs(previous, newVersion));
             return true;
         }
-        // Not joined yet: no job runs through the compiler versions.
-        public Version[] AvailableCompilerVersions => throw new NotImplementedException();
+        /// <summary>The compilers installed with the stand-in.</summary>
+        public Version[] AvailableCompilerVersions => new[] { new Version(3, 5, 16, 0), new Version(3, 5, 17, 0) };
 
-        public Version CompilerVersionToUse(int nProjectHandle) => throw new NotImplementedException();
+        /// <summary>One compiler version for every project.</summary>
+        public Version CompilerVersionToUse(int nProjectHandle) => CompilerVersion;
 
         public Version CompilerVersionToUse() => CompilerVersion;
 
-        public void SetCompilerVersion(Version version) => throw new NotImplementedException();
+        public void SetCompilerVersion(Version version) => ChangeCompilerVersion(version, out _);
 
-        public void ClearLanguageModel() => throw new NotImplementedException();
+        /// <summary>The compile information of every application is gone (built again with the new compiler).</summary>
+        public void ClearLanguageModel() => ((LanguageModelManager)_3S.ElreVia.Core.SystemInstances.LanguageModelMgr).ClearAll();
     }
 }

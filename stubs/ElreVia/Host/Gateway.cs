@@ -21,6 +21,8 @@ namespace _3S.ElreVia.Host
 
         public Guid DriverGuid { get; }
 
+        public string DriverName => _3S.ElreVia.Core.SystemInstances.OnlineMgr.GetGatewayDriver(DriverGuid)?.Name;
+
         public IGatewayParams DriverParameters { get; set; }
 
         public GatewayFlags Flags { get; set; }

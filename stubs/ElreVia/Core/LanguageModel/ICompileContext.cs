@@ -3,6 +3,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompileContext
     {
+        System.Guid ApplicationGuid { get; }
+
         /// <summary>Null when the application has no POU of that name.</summary>
         ISignature GetSignature(string stName);
 

@@ -3,8 +3,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ICompileContext6 : ICompileContext
     {
-        System.Guid ApplicationGuid { get; }
-
         ISignature GetSignatureById(int nSignatureId);
     }
 }

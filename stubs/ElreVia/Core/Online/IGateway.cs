@@ -10,6 +10,9 @@ namespace _3S.ElreVia.Core.Online
 
         System.Guid DriverGuid { get; }
 
+        /// <summary>The name of the gateway's driver.</summary>
+        string DriverName { get; }
+
         IGatewayParams DriverParameters { get; set; }
 
         GatewayFlags Flags { get; set; }

@@ -37,6 +37,8 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The installed gateway driver of the guid (null: none).</summary>
         IGatewayDriver GetGatewayDriver(System.Guid driverGuid);
 
+        IGateway GetGateway(System.Guid gatewayGuid);
+
         /// <summary>Adds a gateway of the driver under a new guid.</summary>
         IGateway AddGateway(string stName, System.Guid driverGuid, IGatewayParams driverParameters);
     }

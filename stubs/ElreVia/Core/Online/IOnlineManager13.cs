@@ -12,8 +12,6 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The guids of the applications that are logged in (bAlsoInactive: those of every project).</summary>
         System.Guid[] GetLoggedInApplications(bool bAlsoInactive);
 
-        IGateway GetGateway(Guid gatewayGuid);
-
         IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams driverParameters);
 
         void RemoveGateway(Guid gatewayGuid);

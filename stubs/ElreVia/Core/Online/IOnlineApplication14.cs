@@ -1,0 +1,16 @@
+// Stand-in for the host platform: one version of the OnlineApplication interface.
+namespace _3S.ElreVia.Core.Online
+{
+    public interface IOnlineApplication14 : IOnlineApplication
+    {
+        OperatingState OperatingState { get; }
+
+        void Start();
+
+        void Stop();
+
+        void Reset(ResetOption option);
+
+        void Logout();
+    }
+}
