@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+using FenveZa.TestAutomation.Tests;
+using TestAutomationService;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The test-automation script driver (055) on its contracts (066) and the test-service client
+    /// (067), in scripts of the host's script engine.</summary>
+    [Collection("Host")]
+    public class TestAutomationTests
+    {
+        private static string Script(string text)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "test-automation-tests-" + Guid.NewGuid().ToString("N") + ".py");
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        private static void Run(string verb, params string[] args) => Assert.True(HostRunner.Program.Run(verb, args));
+
+        private static string Data(string name) =>
+            Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationData", name);
+
+        [Fact]
+        public void ScriptRunsTheTestCasesOfAPlanAndTheServiceKeepsTheirLogsAttachmentsAndOutcomes()
+        {
+            string attachment = Script("trace of the run");
+            using (var service = new TestAutomationServiceHost(Data("plans.xml")))
+            {
+                Run("new-project", "Tests");
+                Run("run-script", Data("testrun.py"), attachment);
+                TestStore.TestRun run = Assert.Single(service.Store.Runs);
+                Assert.True(run.Ended);
+                Assert.Equal(new[] { "101 1 Passed case 101 on 0001 2000", "102 2 Failed case 102 on 0001 2001" },
+                    run.Results.Select(r => $"{r.TestCaseId} {r.Configuration} {r.Outcome} {string.Join(";", r.Log)}"));
+                Assert.All(run.Results, r => Assert.Equal("trace of the run", System.Text.Encoding.UTF8.GetString(Assert.Single(r.Attachments).Value)));
+                Assert.Equal(new[] { "Drive over Ethernet" }, service.Store.AppliedConfigurations);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheServiceNoRunIsActiveAndTheCallsReportSuccess()
+        {
+            Run("new-project", "Tests");
+            string file = Script("assert not test_manager.IsTestRunActive()\n" +
+                "assert test_manager.StartTestRun('http://tfs.local:8080/tfs', 'MCS', 7)\n" +
+                "assert len(list(test_manager.GetTestConfigurations('http://tfs.local:8080/tfs', 'MCS', 7, 101))) == 0\n" +
+                "test_result_manager.StartTestCase(101)\ntest_result_manager.EndTestCase(TestOutcome.Passed)");
+            Run("run-script", file);
+            Assert.False(TestManager.IsTestRunActive);
+        }
+
+        [Fact]
+        public void ProjectHelperDisablesOnlyDevicesAndRemovesAnObjectOnce()
+        {
+            Run("new-project", "Tests");
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
+            Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1000 0002");
+            Guid app = HostRunner.Program.Find("PLC/App").ObjectGuid, drive = HostRunner.Program.Find("Drive").ObjectGuid;
+            string file = Script("import sys, System\napp, drive = System.Guid(sys.argv[1]), System.Guid(sys.argv[2])\n" +
+                "plc = project_helper.GetFirstDeviceById('1000 0001')\n" +
+                "assert project_helper.get_owner_device_name(app) == 'PLC'\n" +
+                "assert project_helper.disable_object(plc) and not project_helper.disable_object(app)\n" +
+                "assert project_helper.remove_object(drive) and not project_helper.remove_object(drive)");
+            Run("run-script", file, app.ToString(), drive.ToString());
+            int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            Guid plc = HostRunner.Program.Find("PLC").ObjectGuid;
+            Assert.True(((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(handle, plc).Object).Disable);
+            Assert.False(SystemInstances.ObjectMgr.ExistsObject(handle, drive));
+        }
+
+        [Fact]
+        public void CompilerHelperTellsTheLatestInstalledCompilerAndRefusesTextThatIsNoVersion()
+        {
+            Run("new-project", "Tests");
+            string file = Script("assert compiler_helper.latest_compiler.ToString() == '3.5.17.0'\n" +
+                "assert compiler_helper.compiler_greater_or_eq(3, 5, 17, 0) and not compiler_helper.compiler_greater_or_eq(3, 5, 18, 0)\n" +
+                "assert not compiler_helper.set_compiler_version('3.5.x')");
+            Run("run-script", file);
+        }
+    }
+}
