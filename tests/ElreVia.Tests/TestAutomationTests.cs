@@ -1,10 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.TestAutomation.Tests;
-using TestAutomationService;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -30,16 +30,31 @@ namespace ElreVia.Tests
         public void ScriptRunsTheTestCasesOfAPlanAndTheServiceKeepsTheirLogsAttachmentsAndOutcomes()
         {
             string attachment = Script("trace of the run");
-            using (var service = new TestAutomationServiceHost(Data("plans.xml")))
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationService.exe")}\" \"{Data("plans.xml")}\"")
             {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
+            };
+            using (Process service = Process.Start(start))
+            {
+                Assert.StartsWith("TestAutomationService: serving", service.StandardOutput.ReadLine());
                 Run("new-project", "Tests");
-                Run("run-script", Data("testrun.py"), attachment);
-                TestStore.TestRun run = Assert.Single(service.Store.Runs);
-                Assert.True(run.Ended);
-                Assert.Equal(new[] { "101 1 Passed case 101 on 0001 2000", "102 2 Failed case 102 on 0001 2001" },
-                    run.Results.Select(r => $"{r.TestCaseId} {r.Configuration} {r.Outcome} {string.Join(";", r.Log)}"));
-                Assert.All(run.Results, r => Assert.Equal("trace of the run", System.Text.Encoding.UTF8.GetString(Assert.Single(r.Attachments).Value)));
-                Assert.Equal(new[] { "Drive over Ethernet" }, service.Store.AppliedConfigurations);
+                try
+                {
+                    Run("run-script", Data("testrun.py"), attachment);
+                }
+                finally
+                {
+                    // Mono's WCF client leaves an ambient transaction on the thread after its calls; the
+                    // tests after this one would enlist their connections in it.
+                    System.Transactions.Transaction.Current = null;
+                }
+                service.StandardInput.Close();
+                string told = service.StandardOutput.ReadToEnd();
+                service.WaitForExit();
+                foreach (string line in new[] { "StartTestCase(101, 1) -> True", "Log(case 101 on 0001 2000) -> True", $"AddAttachment({attachment}) -> True",
+                    "EndTestCase(Passed) -> True", "StartTestCase(102, 2) -> True", "EndTestCase(Failed) -> True",
+                    "ApplyConfiguration(Drive over Ethernet) -> True", "ApplyConfiguration(No such configuration) -> False" })
+                    Assert.Contains("TestAutomationService: " + line, told);
             }
         }
 
@@ -73,6 +88,20 @@ namespace ElreVia.Tests
             Guid plc = HostRunner.Program.Find("PLC").ObjectGuid;
             Assert.True(((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(handle, plc).Object).Disable);
             Assert.False(SystemInstances.ObjectMgr.ExistsObject(handle, drive));
+        }
+
+        [Fact]
+        public void DownloadAllDownloadsAndStartsTheApplicationOfEachDevice()
+        {
+            Run("new-project", "Tests");
+            foreach (string device in new[] { "PLC", "PLC2" })
+            {
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", device, "4096", "1000 0001");
+                Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", device, "App");
+            }
+            Run("run-script", Script("project_helper.download_all()"));
+            Assert.All(new[] { "PLC/App", "PLC2/App" }, path =>
+                Assert.Equal(_3S.ElreVia.Core.Online.ApplicationState.Run, SystemInstances.OnlineMgr.GetApplication(HostRunner.Program.Find(path).ObjectGuid).ApplicationState));
         }
 
         [Fact]
