@@ -65,6 +65,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         PLCopen = 18,
         // The name 031's device check uses: both devices compared as application images.
         Application = DriveUserProgram,
+        // The names 055's test helper uses: a drive user program (tasks by AddTaskDup) and an
+        // applications module (tasks by AddTaskNga).
+        CTUP = DriveUserProgram, NXT = NextGenApplicationsModule,
     }
 
     /// <summary>
