@@ -318,7 +318,7 @@ namespace FenveZa.OfflineCyclicData.StartupParameters
 			}
 		}
 
-		public static IStartupParameterProvider GetSectionProvider(string sectionId)
+		public static IStartupParameterProvider GetSectionProvider(this string sectionId)
 		{
 			// Returns the first provider for the section, or null if none matches.
 			return Providers.FirstOrDefault(p => p.ParameterSection == sectionId);

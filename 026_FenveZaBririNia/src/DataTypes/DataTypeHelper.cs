@@ -1,6 +1,7 @@
 namespace FenveZa.BririNia.DataTypes
 {
   using System;
+  using System.Linq;
   using FenveZa.OfflineCyclicData.StartupParameters;
 
   internal partial class DataTypeHelper
@@ -158,6 +159,18 @@ namespace FenveZa.BririNia.DataTypes
         default:
           throw new ArgumentOutOfRangeException("dt");
       }
+    }
+
+    /// <summary>
+    /// Only byte arrays are supported, as in ArrayValueBase.Parse: each item of "[0x01,0x02]" must be
+    /// a valid byte.
+    /// </summary>
+    private static bool InternalValidateArrayDatatype(string value, string datatype)
+    {
+      if (datatype.Split(' ').LastOrDefault()?.ToLowerInvariant() != "byte")
+        return false;
+
+      return value.Trim().TrimStart('[').TrimEnd(']').Split(',').All(item => UInt8Value.IsValid(item.Trim()));
     }
 
     private static ValueBase InternalGetStandardDatatype(IStartupParameter paramater, string datatype)

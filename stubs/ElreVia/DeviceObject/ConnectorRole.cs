@@ -10,5 +10,7 @@ namespace _3S.ElreVia.DeviceObject
         /// <summary>The name some callers use for the child side (the connector that carries a module's own parameters).</summary>
         Controller = Child,
         Provider = Child,
+        /// <summary>The name some callers use for the child side (a module plugged into a coupler).</summary>
+        Slave = Child,
     }
 }

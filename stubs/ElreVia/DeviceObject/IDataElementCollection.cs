@@ -10,5 +10,7 @@ namespace _3S.ElreVia.DeviceObject
         IDataElement this[int nIndex] { get; }
 
         IDataElement this[string stIdentifier] { get; }
+
+        bool Contains(string stIdentifier);
     }
 }

@@ -12,5 +12,7 @@ namespace _3S.ElreVia.DeviceObject
         string Name { get; }
 
         string Vendor { get; }
+
+        string Description { get; }
     }
 }

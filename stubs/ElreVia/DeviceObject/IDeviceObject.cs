@@ -8,6 +8,9 @@ namespace _3S.ElreVia.DeviceObject
     {
         IDeviceIdentification DeviceIdentification { get; }
 
+        /// <summary>False for a device view, which is reached through the device that holds it.</summary>
+        bool AllowsDirectCommunication { get; }
+
         /// <summary>The description of the device from its device description file.</summary>
         IDeviceInfo DeviceInfo { get; }
 

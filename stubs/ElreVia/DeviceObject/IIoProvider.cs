@@ -16,5 +16,7 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The providers below in the IO tree.</summary>
         IIoProvider[] Children { get; }
+
+        IParameterSet ParameterSet { get; }
     }
 }

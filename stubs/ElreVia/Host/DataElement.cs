@@ -116,6 +116,8 @@ namespace _3S.ElreVia.Host
 
             public IDataElement this[string stIdentifier] => _elements.FirstOrDefault(e => e._stIdentifier == stIdentifier);
 
+            public bool Contains(string stIdentifier) => this[stIdentifier] != null;
+
             public System.Collections.IEnumerator GetEnumerator() => _elements.GetEnumerator();
         }
 

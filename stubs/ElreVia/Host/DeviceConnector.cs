@@ -15,7 +15,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
-    public class DeviceConnector : GenericObject2, IConnector11, IIoProvider
+    public class DeviceConnector : GenericObject2, IConnector11, IIoProvider2
     {
         [DefaultSerialization("ModuleType")]
         private int _nModuleType;
@@ -81,7 +81,7 @@ namespace _3S.ElreVia.Host
 
         public IDeviceObject GetDeviceObject() => Device;
 
-        public IEnumerable<IAdapter> Adapters
+        public IList<IAdapter> Adapters
         {
             get
             {
@@ -220,6 +220,11 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Below a child connector its device's parent connectors; below a parent connector
         /// the child connectors of the same interface of the devices plugged into it.</summary>
+        /// <summary>The parameters of the connector.</summary>
+        public IParameterSet ParameterSet => HostParameterSet;
+
+        public IMetaObject GetMetaObject() => Device?.MetaObject;
+
         public IIoProvider[] Children
         {
             get

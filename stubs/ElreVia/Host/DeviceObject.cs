@@ -111,6 +111,8 @@ namespace _3S.ElreVia.Host
         {
         }
 
+        public bool AllowsDirectCommunication => true;
+
         public bool IsFunctionAvailable(string stFunction) => stFunction == "AddConnector";
 
         /// <summary>"AddConnector": the device (in the project) gets the connector of the XML; a device

@@ -8,7 +8,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{6EC6A919-31CA-4520-AA53-DA470B671464}")]
-    public class DeviceParameter : DataElement, IParameter12
+    public class DeviceParameter : DataElement, IParameter18
     {
         [DefaultSerialization("Id")]
         private long _lId;
@@ -69,6 +69,8 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The connector that holds the parameter (set by the connector).</summary>
         internal DeviceConnector Connector { get; set; }
+
+        public IDeviceObject GetAssociatedDeviceObject => Connector?.GetDeviceObject();
 
         private sealed class CustomItemList : ICustomItemList2
         {

@@ -64,6 +64,7 @@ namespace _3S.ElreVia.Host
                 DeviceIdentification = new DeviceIdentification((int)e.Attribute("Type"), (string)e.Attribute("Id"), (string)e.Attribute("Version") ?? string.Empty);
                 Name = (string)e.Attribute("Name") ?? string.Empty;
                 Vendor = (string)e.Attribute("Vendor") ?? string.Empty;
+                _stDescription = (string)e.Attribute("Description") ?? Name;
                 Categories = e.Elements("Category").Select(c => (int)c).ToArray();
                 Custom = string.Concat(e.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Connectors = new ConnectorCollection(e.Elements("Connector").Select(c => new Connector(c)));
@@ -85,6 +86,10 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public string Vendor { get; }
+
+            private readonly string _stDescription;
+
+            string IDeviceInfo.Description => _stDescription;
         }
 
         private sealed class Connector : IConnector7
@@ -110,7 +115,7 @@ namespace _3S.ElreVia.Host
 
             public int ConnectorId => 0;
 
-            public IEnumerable<IAdapter> Adapters => Enumerable.Empty<IAdapter>();
+            public IList<IAdapter> Adapters => new IAdapter[0];
 
             public IParameterSet HostParameterSet { get; }
 
@@ -221,6 +226,7 @@ namespace _3S.ElreVia.Host
             {
                 Name = (string)info.Attribute("Name") ?? string.Empty;
                 Vendor = (string)info.Attribute("Vendor") ?? string.Empty;
+                Description = (string)info.Attribute("Description") ?? Name;
                 Custom = string.Concat(info.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Categories = info.Elements("Category").Select(c => (int)c).ToArray();
             }
@@ -232,6 +238,8 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public string Vendor { get; }
+
+            public string Description { get; }
         }
 
         private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";

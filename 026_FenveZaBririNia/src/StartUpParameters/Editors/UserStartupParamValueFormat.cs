@@ -1,10 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
-using FenveZa.ElreVia.Plugins.Common.ImportExport.OptionStorageData;
-using FenveZa.ElreVia.Plugins.Common.TypeEditors.ComboBox;
 using FenveZa.MachineControlStudio.Common.ExtensionMethods;
-using FenveZa.MachineControlStudio.ProjectBuilder.Model;
-using FenveZa.MachineControlStudio.ProjectBuilder.Resolution;
 
 namespace FenveZa.BririNia.StartUpParameters.Editors
 {

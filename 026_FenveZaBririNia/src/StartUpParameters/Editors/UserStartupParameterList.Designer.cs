@@ -3,7 +3,7 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
 	using FenveZa.BririNia.Properties;
 	using _3S.ElreVia.Core.Components;
 	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.Core.SystemInstances;
+	using _3S.ElreVia.Core;
 	using _3S.ElreVia.Core.Views;
 	using _3S.ElreVia.DeviceEditor;
 	using _3S.ElreVia.DeviceObject;

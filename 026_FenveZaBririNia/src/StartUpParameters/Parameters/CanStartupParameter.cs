@@ -14,7 +14,7 @@ namespace FenveZa.BririNia.StartUpParameters.Parameters
 
 		public IParameter18 BaseParameter { get; private set; }
 		public long Id => (BaseParameter as IParameter)?.Id ?? -1;
-		public ParameterType ParameterType => ParameterType.Can;
+		public ParameterType ParameterType => ParameterType.EcmpCanObject;
 		public string Title { get; set; }
 		public string DataType { get; set; }
 		public int Order { get; set; }

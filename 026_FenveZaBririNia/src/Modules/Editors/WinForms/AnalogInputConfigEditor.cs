@@ -38,7 +38,7 @@ namespace FenveZa.BririNia.Modules.Editors.WinForms
             // Everything here is inferred from the device description text. Only the "0 ~ 10vdc"
             // text selects voltage, and any other title is treated as current.
             this.InputType = Title.ToLowerInvariant().Contains("0 ~ 10vdc") ? InputType.Voltage : InputType.Current;
-            this.InputMode = Title.Contains("Differential") ? InputMode.Differential : InputMode.SingleEnded;
+            this.InputMode = Title.Contains("Differential") ? InputMode.Differential : InputMode.Standard;
             if (this.InputType == InputType.Voltage)
             {
                 // assume one of these strings in there to determine the number of channel options

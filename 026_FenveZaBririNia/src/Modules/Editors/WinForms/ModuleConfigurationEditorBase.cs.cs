@@ -11,7 +11,7 @@ namespace FenveZa.BririNia.Modules.Editors.WinForms
 {
   using System.Windows.Forms.Integration;
 
-  public abstract class ModuleConfigurationEditorBase : System.Windows.Forms.UserControl, IConnectorEditor
+  public abstract class ModuleConfigurationEditorBase : System.Windows.Forms.UserControl, IConnectorEditor, IBaseDeviceEditor, IEditorPage, IEditorPageAppearance
   {
     /// <summary>
     /// Host parameter id whose value, when present, overrides the channel count taken from the

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: one version of the Parameter interface.
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface IParameter18 : IParameter12
+    {
+        /// <summary>The device whose connector holds the parameter.</summary>
+        IDeviceObject GetAssociatedDeviceObject { get; }
+    }
+}
