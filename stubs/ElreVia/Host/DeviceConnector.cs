@@ -15,7 +15,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{03F2CEFE-7921-4CA1-8CF4-CBAA8D143E3A}")]
-    public class DeviceConnector : GenericObject2, IConnector11, IIoProvider2
+    public class DeviceConnector : GenericObject2, IConnector11, IConnector12, IIoProvider2
     {
         [DefaultSerialization("ModuleType")]
         private int _nModuleType;
@@ -44,6 +44,9 @@ namespace _3S.ElreVia.Host
 
         [DefaultSerialization("AlwaysMappingMode")]
         private AlwaysMappingMode _alwaysMappingMode;
+
+        [DefaultSerialization("AllowedPages")]
+        internal string[] _allowedPages = new string[0];
 
         public DeviceConnector()
         {
@@ -220,6 +223,9 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Below a child connector its device's parent connectors; below a parent connector
         /// the child connectors of the same interface of the devices plugged into it.</summary>
+        /// <summary>The device editor pages that the description allows for the connector.</summary>
+        public IList<string> AllowedPages => _allowedPages;
+
         /// <summary>The parameters of the connector.</summary>
         public IParameterSet ParameterSet => HostParameterSet;
 
