@@ -53,7 +53,7 @@ namespace ElreVia.Tests
         }
 
         /// <summary>Found in the plug-in cache by section, the providers give the coupler's startup parameters:
-        /// each module's expected type, each module's configuration data and the user's CAN objects, the
+        /// each module's expected type and the first empty of the coupler's four slots, each module's configuration data and the user's CAN objects, the
         /// device's name in place of $(devicename); a plain parameter in the user range is reported, not listed.</summary>
         [Fact]
         public void TheStartupParameterProvidersListTheCouplersParameters()
@@ -63,7 +63,7 @@ namespace ElreVia.Tests
             string List(string section) => string.Join("; ", providers[section].GetParameters(Connector("Coupler")).Keys
                 .Cast<ICanStartupParameter>().Select(p => $"{p.Title} {p.Index:X}/{p.SubIndex} {p.Value.AsString}"));
 
-            Assert.Equal("Module 1 (Expected type) 2021/1 0x00001A; Module 2 (Expected type) 2021/2 0x00001A", List("Coupler Startup Parameters"));
+            Assert.Equal("Module 1 (Expected type) 2021/1 0x00001A; Module 2 (Expected type) 2021/2 0x00001A; Module 3 (First Empty) 2021/3 0x0000", List("Coupler Startup Parameters"));
             Assert.Equal("In Configuration 2200/1 [0x01,0x02,0x03,0x04]; Out Configuration 2200/2 [0x01,0x02,0x03,0x04]", List("Module Configuration Data"));
             Assert.Equal("Watchdog 2100/1 0x01F4; Name 2101/2 Coupler", List("User Startup Parameters"));
             Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text == "The constructor is for CT Startup CAN Objects only");

@@ -4,7 +4,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class Adapter : IAdapter
+    public class Adapter : IVarAdapter2
     {
         public Adapter(Guid[] modules)
         {
@@ -12,5 +12,8 @@ namespace _3S.ElreVia.Host
         }
 
         public Guid[] Modules { get; }
+
+        /// <summary>The slots of the adapter (an empty one holds Guid.Empty).</summary>
+        public int MaxDevices => Modules.Length;
     }
 }

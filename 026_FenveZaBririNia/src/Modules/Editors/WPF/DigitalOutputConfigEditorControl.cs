@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Controls;
 using FenveZa.BririNia.Controls;
 using FenveZa.BririNia.Modules.Editors.WinForms;
