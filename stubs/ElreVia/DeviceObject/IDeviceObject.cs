@@ -8,9 +8,6 @@ namespace _3S.ElreVia.DeviceObject
     {
         IDeviceIdentification DeviceIdentification { get; }
 
-        /// <summary>False for a device view, which is reached through the device that holds it.</summary>
-        bool AllowsDirectCommunication { get; }
-
         /// <summary>The description of the device from its device description file.</summary>
         IDeviceInfo DeviceInfo { get; }
 
@@ -21,6 +18,9 @@ namespace _3S.ElreVia.DeviceObject
         bool Disable { get; }
 
         ICommunicationSettings CommunicationSettings { get; }
+
+        /// <summary>Whether the host may connect to the device itself (it has its own communication settings).</summary>
+        bool AllowsDirectCommunication { get; }
         /// <summary>The interfaces of the devices that may be inserted below this one at the position.</summary>
         string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }

@@ -39,14 +39,14 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("Sections")]
         internal string[] _sections = new string[0];
 
+        [DefaultSerialization("AllowedPages")]
+        internal string[] _allowedPages = new string[0];
+
         [DefaultSerialization("AlwaysMapping")]
         private bool _bAlwaysMapping;
 
         [DefaultSerialization("AlwaysMappingMode")]
         private AlwaysMappingMode _alwaysMappingMode;
-
-        [DefaultSerialization("AllowedPages")]
-        internal string[] _allowedPages = new string[0];
 
         public DeviceConnector()
         {
@@ -65,6 +65,8 @@ namespace _3S.ElreVia.Host
         internal DeviceObject Device { get; set; }
 
         public string Interface => _stInterface;
+
+        public IList<string> AllowedPages => _allowedPages;
 
         public int ModuleType => _nModuleType;
 
@@ -223,9 +225,6 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Below a child connector its device's parent connectors; below a parent connector
         /// the child connectors of the same interface of the devices plugged into it.</summary>
-        /// <summary>The device editor pages that the description allows for the connector.</summary>
-        public IList<string> AllowedPages => _allowedPages;
-
         /// <summary>The parameters of the connector.</summary>
         public IParameterSet ParameterSet => HostParameterSet;
 

@@ -92,6 +92,9 @@ namespace _3S.ElreVia.Host
 
         public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
 
+        /// <summary>As the device's description says (its attribute AllowsDirectCommunication).</summary>
+        public bool AllowsDirectCommunication => (bool?)DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Attribute("AllowsDirectCommunication") ?? false;
+
         /// <summary>The application below the device runs its IO.</summary>
         public IDriverInfo DriverInfo => new DriverInfo(MetaObject?.SubObjectGuids.FirstOrDefault(g =>
             SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
@@ -110,8 +113,6 @@ namespace _3S.ElreVia.Host
         public void RaiseEvent(string stEvent, XmlDocument eventData)
         {
         }
-
-        public bool AllowsDirectCommunication => true;
 
         public bool IsFunctionAvailable(string stFunction) => stFunction == "AddConnector";
 

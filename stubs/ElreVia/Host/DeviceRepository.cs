@@ -178,7 +178,7 @@ namespace _3S.ElreVia.Host
                 var connector = new DeviceConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
                     (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0);
                 connector._parameters = Parameters(c, types);
-                connector._allowedPages = c.Elements("AllowedPage").Select(p => p.Value).ToArray();
+                connector._allowedPages = ((string)c.Attribute("AllowedPages"))?.Split(',') ?? connector._allowedPages;
                 return connector;
             }).ToArray();
         }
