@@ -18,8 +18,11 @@
 //   print-view <file prefix>                  prints the active view, one PNG file a page
 //   snapshot <file.png>                       saves the window the last verb opened (else the active view's, else the
 //                                             view opened last) as an image
-//   device-editor <device path> [save]        opens the device editor: for each connector the editor of the factory
-//                                             that matches best, its pages in tabs; "save" saves every editor
+//   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
+//   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
+//                                             that match it, best first, their pages in tabs; "save" saves every editor
+//   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
+//                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
 //   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
@@ -43,6 +46,7 @@
 //                                             view (else of the view opened last)
 //   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -94,6 +98,12 @@ namespace HostRunner
         /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
         private static Form s_lastWindow;
 
+        /// <summary>The device editor opened last (its view is the active view while it is open).</summary>
+        private static Form s_deviceEditorForm;
+
+        /// <summary>The window of the active view: a view of the frame, or the device editor.</summary>
+        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView) ?? (Frame.ActiveView is DeviceEditorView ? s_deviceEditorForm : null);
+
         public static int Run(string verb, string[] args)
         {
             try
@@ -109,12 +119,14 @@ namespace HostRunner
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "snapshot-dialog": return SnapshotDialog(args[0]);
+                    case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
-                    case "set-value": return WithDialogs(() => SetValue(Frame.GetForm(Frame.ActiveView), args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "set-value": return WithDialogs(() => SetValue(ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
@@ -311,7 +323,7 @@ namespace HostRunner
             _ = Frame;
             ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(typeGuid)
                 ?? throw new ArgumentException("No command with type guid " + typeGuid.ToString("B"));
-            string[] arguments = command.Enabled ? command.CreateBatchArguments() : new string[0];
+            string[] arguments = command.Enabled ? (command as IStandardCommand)?.CreateBatchArguments() : new string[0];
             if (arguments == null)
             {
                 Console.WriteLine($"{command.Name}: asks for no arguments, not run");
@@ -417,14 +429,19 @@ namespace HostRunner
             form.Activate();
             form.Refresh();
             Application.DoEvents();
+            Save(form, file);
+            Console.WriteLine($"saved {form.Text} to {file}");
+            return 0;
+        }
+
+        private static void Save(Form form, string file)
+        {
             using (var bitmap = new Bitmap(form.Width, form.Height))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.CopyFromScreen(form.Location, Point.Empty, form.Size);
                 bitmap.Save(file, ImageFormat.Png);
             }
-            Console.WriteLine($"saved {form.Text} to {file}");
-            return 0;
         }
 
         /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
@@ -442,6 +459,9 @@ namespace HostRunner
         private static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            // The rows of a tree-table view are the items of its list.
+            if (control is _3S.ElreVia.Controls.Controls.TreeTableView)
+                control = control.Controls.OfType<ListView>().Single();
             switch (control)
             {
                 case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
@@ -471,13 +491,21 @@ namespace HostRunner
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
         {
-            Form form = Frame.GetForm(Frame.ActiveView) ?? throw new InvalidOperationException("No active view.");
-            Control control = FindControl(form, name);
+            Form form = (s_lastWindow?.IsDisposed == false ? s_lastWindow : null) ?? ActiveForm ?? throw new InvalidOperationException("No window is open.");
+            // By its name; else a tool-strip button or a button of that text; else the field of that label.
+            Control control = form.Controls.Find(name, true).FirstOrDefault();
+            ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text == name) : null;
+            control = control ?? item?.Owner ?? Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == name) ?? FindControl(form, name);
+            // The tab that holds it comes to the front first.
+            for (Control c = control; c.Parent != null; c = c.Parent)
+                if (c is TabPage page && c.Parent is TabControl tabs)
+                    tabs.SelectedTab = page;
+            Application.DoEvents();
             if (!control.Visible || !control.Enabled)
                 throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
-            var button = control as IButtonControl ?? throw new ArgumentException(name + " is no button");
-            WithDialogs(button.PerformClick, stButton, values);
-            Console.WriteLine("clicked " + name);
+            Action press = item != null ? item.PerformClick : (control as IButtonControl ?? throw new ArgumentException(name + " is no button")).PerformClick;
+            WithDialogs(press, stButton, values);
+            Console.WriteLine($"clicked {name} in {form.Text}");
             return 0;
         }
 
@@ -538,6 +566,37 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>Looks for the dialog every half second (it may be shown on any thread); saves it on its own thread
+        /// at the look after the one that first sees it (it is on the screen then).</summary>
+        private static int SnapshotDialog(string file)
+        {
+            Form seen = null;
+            int done = 0;
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(state =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null || dialog != seen)
+                {
+                    seen = dialog;
+                    return;
+                }
+                if (System.Threading.Interlocked.Exchange(ref done, 1) == 1)
+                    return;
+                timer.Dispose();
+                dialog.Invoke((Action)(() =>
+                {
+                    dialog.Location = Point.Empty; // all on the screen
+                    Application.DoEvents();
+                    dialog.Refresh();
+                    Save(dialog, file);
+                    Console.WriteLine($"saved the dialog {dialog.Text} ({dialog.GetType().FullName}) to {file}; cancelled");
+                    dialog.DialogResult = DialogResult.Cancel;
+                }));
+            }, null, 500, 500);
+            return 0;
+        }
+
         /// <summary>As the device editor does: each connector of the device gets the editor of the
         /// connector-editor factory with the highest match (none below 0), joined to the device
         /// through the editor frame and reloaded; its pages (or the editor itself, a page) are shown in the tabs of one window.</summary>
@@ -552,15 +611,26 @@ namespace HostRunner
             var tabs = new TabControl { Dock = DockStyle.Fill };
             form = new Form { Text = stub.Name, Width = 900, Height = 600 };
             form.Controls.Add(tabs);
+            // Every factory that matches the connector adds its editor, the best match first; an editor
+            // whose code does not load here (a WPF view: WPF is not in Mono) is reported and left out.
             foreach (IConnector connector in device.Connectors)
+            foreach (IConnectorEditorFactory factory in factories.Where(f => f.GetMatch(device, connector) >= 0).OrderByDescending(f => f.GetMatch(device, connector)))
             {
-                IConnectorEditorFactory factory = factories.Where(f => f.GetMatch(device, connector) >= 0).OrderByDescending(f => f.GetMatch(device, connector)).FirstOrDefault();
-                IConnectorEditor editor = factory?.Create(device, connector, null);
-                if (editor == null)
+                IConnectorEditor editor;
+                try
+                {
+                    editor = factory.Create(device, connector, null);
+                    if (editor == null)
+                        continue;
+                    editor.ConnectorId = connector.ConnectorId;
+                    editor.ConnectorEditorFrame = frame;
+                    (editor as IBaseDeviceEditor)?.Reload();
+                }
+                catch (Exception e) when (e is TypeLoadException || e is FileNotFoundException)
+                {
+                    Console.Error.WriteLine($"connector {connector.ConnectorId}: the editor of {factory.GetType().FullName} does not load here: {e.Message}");
                     continue;
-                editor.ConnectorId = connector.ConnectorId;
-                editor.ConnectorEditorFrame = frame;
-                (editor as IBaseDeviceEditor)?.Reload();
+                }
                 foreach (IEditorPage page in Pages(editor))
                 {
                     var tab = new TabPage(page.PageName);
@@ -570,11 +640,35 @@ namespace HostRunner
                 }
                 editors.Add(editor);
             }
+            // The device's communication editor (of the factory with the highest match) works through
+            // the device editor's view, which becomes the editor view in front.
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs);
+            CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
+                .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
+            if (CommunicationEditor != null)
+            {
+                CommunicationEditor.DeviceEditorFrame = view;
+                CommunicationEditor.Reload();
+                foreach (IEditorPage page in CommunicationEditor.Pages)
+                {
+                    var tab = new TabPage(page.PageName);
+                    page.Control.Dock = DockStyle.Fill;
+                    tab.Controls.Add(page.Control);
+                    tabs.TabPages.Add(tab);
+                }
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                Frame.ActiveView = view;
+                s_deviceEditorForm = form;
+            }
             form.Show();
             Application.DoEvents();
             s_lastWindow = form;
             return editors;
         }
+
+        /// <summary>The communication editor of the device editor opened last (null: none matched).</summary>
+        public static ICommunicationEditor CommunicationEditor { get; private set; }
 
         /// <summary>The pages of a connector editor: those of an editor with pages, or the editor itself as its one page.</summary>
         private static IEditorPage[] Pages(IConnectorEditor editor) =>
@@ -585,6 +679,8 @@ namespace HostRunner
             List<IConnectorEditor> editors = OpenDeviceEditor(devicePath, out ConnectorEditorFrame frame, out Form form);
             foreach (IConnectorEditor editor in editors)
                 Console.WriteLine($"connector {editor.ConnectorId}: {editor.GetType().Name}: {string.Join(", ", Pages(editor).Select(p => p.PageName))}");
+            if (CommunicationEditor != null)
+                Console.WriteLine($"communication: {CommunicationEditor.GetType().Name}: {string.Join(", ", CommunicationEditor.Pages.Select(p => p.PageName))}");
             if (bSave)
             {
                 foreach (IBaseDeviceEditor editor in editors.OfType<IBaseDeviceEditor>())

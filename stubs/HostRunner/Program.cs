@@ -2,7 +2,7 @@
 // Verbs run one after the other in one host, separated by "+" (the host keeps its projects in
 // memory only):
 //   list                                   each component found: type guid, class, what it implements, part
-//   new-project <name>                     a new primary project
+//   new-project <name>                     a new primary project (in a new temporary folder)
 //   active-application <application>       makes the application the project's active one (the build commands act on it)
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
@@ -50,7 +50,7 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
-//                                          its meta object's); of overloads, the first the arguments convert to
+//                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //                                          a class's full name in place of the type guid calls its static members ("$name="
 //                                          before it keeps what the member gives)
@@ -211,7 +211,8 @@ namespace HostRunner
                     List();
                     break;
                 case "new-project":
-                    SystemInstances.Engine.Projects.CreateProject(Path.GetTempPath(), a[0], new[] { ProjectAttributes.Primary });
+                    // A folder of its own: no file that an earlier run left beside a project of the same name belongs to it.
+                    SystemInstances.Engine.Projects.CreateProject(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "HostRunner", Guid.NewGuid().ToString("N"))).FullName, a[0], new[] { ProjectAttributes.Primary });
                     break;
                 case "active-application":
                     SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication = Find(a[0]).ObjectGuid;
@@ -746,9 +747,28 @@ namespace HostRunner
                     break;
                 }
             }
-            object result = method != null
-                ? method.Invoke(target, values)
-                : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{types[0].Name} has no {stMember} that takes these arguments")).GetValue(target);
+            // As the host hands a plug-in an object: open for modification during the call (unless it is already), stored after it.
+            var opened = new List<IMetaObject>();
+            for (int i = 0; method != null && i < values.Length; i++)
+            {
+                IMetaObject meta = values[i] as IMetaObject ?? (values[i] as IObject)?.MetaObject;
+                if (meta == null || args[i] == "-" || args[i].StartsWith("$") || meta.IsToModify)
+                    continue;
+                opened.Add(SystemInstances.ObjectMgr.GetObjectToModify(meta.ProjectHandle, meta.ObjectGuid));
+                values[i] = values[i] is IMetaObject ? opened.Last() : opened.Last().Object;
+            }
+            object result;
+            try
+            {
+                result = method != null
+                    ? method.Invoke(target, values)
+                    : (types.Select(t => t.GetProperty(stMember)).FirstOrDefault(p => p != null) ?? throw new ArgumentException($"{types[0].Name} has no {stMember} that takes these arguments")).GetValue(target);
+            }
+            finally
+            {
+                foreach (IMetaObject meta in opened)
+                    SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            }
             if (method?.ReturnType == typeof(void))
                 s_lastObject = target;
             else if (result == null || !(result is IEnumerable || result.GetType().IsPrimitive || result is string || result is Enum))

@@ -88,7 +88,7 @@ namespace ElreVia.Tests
             NetworkScannerOptionsHelper.NewProjectLocations.Insert(0, folder);
             try
             {
-                ICommand command = ((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(NewProjectFromNetworkScan);
+                var command = (IStandardCommand)((CommandManager)SystemInstances.Engine.CommandManager).GetCommand(NewProjectFromNetworkScan);
                 string[] arguments = command.CreateBatchArguments();
                 Assert.Equal(new[] { "NetworkScan2", folder, "NetworkScan2", string.Empty }, arguments.Skip(1));
                 Assert.True(File.Exists(arguments[0]));

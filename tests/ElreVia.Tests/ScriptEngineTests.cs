@@ -63,6 +63,8 @@ namespace ElreVia.Tests
             Assert.Equal(project.Commits.Last().ID, link.BaseCommit);
 
             NewProjectAndServer();
+            // The refused sign-in asks the user, who cancels.
+            Run("snapshot-dialog", Path.Combine(Path.GetTempPath(), "script-login.png"));
             Assert.ThrowsAny<Exception>(() => HostRunner.Program.Run("run-script", file, "{server}", "anna", "wrong"));
             // The refused credentials are removed; nothing reached the server.
             Assert.DoesNotContain(HostRunner.HostVerbs.Server.Url.AbsoluteUri, File.ReadAllText(Environment.GetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE")));

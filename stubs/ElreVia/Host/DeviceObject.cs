@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject5, IGenericInterfaceExtensionProvider
+    public class DeviceObject : PlainObject, IDeviceObject10, IGenericInterfaceExtensionProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -64,6 +64,14 @@ namespace _3S.ElreVia.Host
             : new ModuleIdentification(_nDeviceType, _stDeviceId, _stDeviceVersion, _stModuleId);
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
+
+        /// <summary>The device becomes one of this identification (Update Device); its connectors stay.</summary>
+        internal void SetIdentification(Core.Device.IDeviceIdentification identification)
+        {
+            _nDeviceType = identification.Type;
+            _stDeviceId = identification.Id;
+            _stDeviceVersion = identification.Version;
+        }
 
         public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);
 

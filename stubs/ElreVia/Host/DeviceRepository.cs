@@ -37,6 +37,8 @@ namespace _3S.ElreVia.Host
 
         public IDeviceDescription[] GetAllDevices() => (IDeviceDescription[])_devices.Clone();
 
+        public IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion) => new DeviceIdentification(nType, stId, stVersion);
+
         /// <summary>The installed description of the identification (type, id and version); null when there is none.</summary>
         public IDeviceDescription GetDevice(IDeviceIdentification deviceId) => _devices.FirstOrDefault(d =>
             d.DeviceIdentification.Type == deviceId.Type && d.DeviceIdentification.Id == deviceId.Id && d.DeviceIdentification.Version == deviceId.Version);
@@ -57,14 +59,15 @@ namespace _3S.ElreVia.Host
             public string LocationUrl { get; }
         }
 
-        private sealed class Description : IDeviceDescription, IDeviceInfo4
+        private sealed class Description : IDeviceDescription9, IDeviceInfo4
         {
             public Description(XElement e)
             {
                 DeviceIdentification = new DeviceIdentification((int)e.Attribute("Type"), (string)e.Attribute("Id"), (string)e.Attribute("Version") ?? string.Empty);
                 Name = (string)e.Attribute("Name") ?? string.Empty;
+                DefaultInstanceName = (string)e.Attribute("DefaultInstanceName") ?? Name;
+                _description = (string)e.Attribute("Description") ?? Name;
                 Vendor = (string)e.Attribute("Vendor") ?? string.Empty;
-                _stDescription = (string)e.Attribute("Description") ?? Name;
                 Categories = e.Elements("Category").Select(c => (int)c).ToArray();
                 Custom = string.Concat(e.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Connectors = new ConnectorCollection(e.Elements("Connector").Select(c => new Connector(c)));
@@ -85,11 +88,15 @@ namespace _3S.ElreVia.Host
 
             public string Name { get; }
 
+            public string DefaultInstanceName { get; }
+
             public string Vendor { get; }
 
-            private readonly string _stDescription;
+            string IDeviceInfo.Description => _description;
 
-            string IDeviceInfo.Description => _stDescription;
+            private readonly string _description;
+
+            public System.Drawing.Image Image => null;
         }
 
         private sealed class Connector : IConnector7
@@ -225,12 +232,18 @@ namespace _3S.ElreVia.Host
         {
             public InstalledInfo(XElement info)
             {
+                _info = info;
                 Name = (string)info.Attribute("Name") ?? string.Empty;
                 Vendor = (string)info.Attribute("Vendor") ?? string.Empty;
-                Description = (string)info.Attribute("Description") ?? Name;
                 Custom = string.Concat(info.Element("Custom")?.Elements().Select(c => c.ToString()) ?? Enumerable.Empty<string>());
                 Categories = info.Elements("Category").Select(c => (int)c).ToArray();
             }
+
+            public string Description => (string)_info.Attribute("Description") ?? string.Empty;
+
+            public System.Drawing.Image Image => null;
+
+            private readonly XElement _info;
 
             public string Custom { get; }
 
@@ -239,8 +252,6 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public string Vendor { get; }
-
-            public string Description { get; }
         }
 
         private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";

@@ -33,6 +33,10 @@ namespace _3S.ElreVia.Host
             return items.ToArray();
         }
 
+        public void Remove(ILibManItem item) => _libraries.Remove(item.Name);
+
+        public System.Collections.IEnumerator GetEnumerator() => GetAllLibraries(false).GetEnumerator();
+
         public override object Clone()
         {
             var clone = (LibManObject)base.Clone();
@@ -52,7 +56,7 @@ namespace _3S.ElreVia.Host
             public IManagedLibrary EffectiveResolution => new ManagedLibraryManager().FindLibrary(Name.Substring(1));
         }
 
-        private sealed class LibItem : ILibManItem
+        private sealed class LibItem : ILibManItem5
         {
             public LibItem(string stName)
             {
@@ -60,6 +64,11 @@ namespace _3S.ElreVia.Host
             }
 
             public string Name { get; }
+
+            // A library the user added; the stand-in's libraries depend on none.
+            public bool SystemLibrary => false;
+
+            public ILibManItem[] GetDependencies() => new ILibManItem[0];
         }
     }
 }

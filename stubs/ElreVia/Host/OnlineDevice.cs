@@ -53,6 +53,8 @@ namespace _3S.ElreVia.Host
                 AfterDeviceLogout?.Invoke(this, new OnlineEventArgs(DeviceGuid));
         }
 
+        public void Disconnect() => _users.Clear();
+
         public IFileUpload CreateFileUpload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));
 
         public IFileDownload CreateFileDownload(Stream stream, string stFileNameOnDevice) => new Transfer(this, stream, Normalize(stFileNameOnDevice));

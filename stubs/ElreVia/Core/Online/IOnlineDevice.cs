@@ -5,6 +5,8 @@ namespace _3S.ElreVia.Core.Online
     {
         bool IsConnected { get; }
 
+        void Disconnect();
+
         /// <summary>Connects to the device (as the user does).</summary>
         void Connect();
 

@@ -31,11 +31,24 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The gateways the user has configured.</summary>
         IGateway[] GetGateways();
 
+        IGateway GetGateway(Guid gatewayGuid);
+
         /// <summary>A connection to the device at the address behind the gateway of the name.</summary>
         IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address);
 
         /// <summary>The installed gateway driver of the guid (null: none).</summary>
         IGatewayDriver GetGatewayDriver(System.Guid driverGuid);
+
+        void RemoveGateway(Guid gatewayGuid);
+
+        /// <summary>Every installed gateway driver.</summary>
+        IGatewayDriver[] GetGatewayDrivers();
+
+        /// <summary>The factory of the editor of the driver's parameters (null: none; the caller shows its own).</summary>
+        IGatewayConfigEditorFactory GetGatewayConfigEditorFactory(Guid driverGuid);
+
+        /// <summary>The description of a device at the address (behind the device at the parent address).</summary>
+        ITargetDescription CreateTargetDescription(IDeviceAddress parentAddress, IDeviceAddress address, string stName, string stVendorName, string stTypeName);
 
         /// <summary>Adds a gateway of the driver under a new guid.</summary>
         IGateway AddGateway(string stName, System.Guid driverGuid, IGatewayParams driverParameters);
