@@ -3,5 +3,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IParameter18 : IParameter12
     {
+        /// <summary>The device whose connector holds the parameter.</summary>
+        IDeviceObject GetAssociatedDeviceObject { get; }
     }
 }
