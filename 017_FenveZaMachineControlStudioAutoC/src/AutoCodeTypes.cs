@@ -41,6 +41,9 @@ namespace FenveZa.MachineControlStudio.AutoCode
         All,
         Subset,
         None,
+        // The names the PLCopen axis clone (034) uses: the whole section, a part of it.
+        Full = All,
+        Part = Subset,
     }
 
     public interface IHostParameterSection
@@ -134,7 +137,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
         /// <param name="taskName">The required name of the IEC task. If not empty, the call is created in this task.</param>
         /// <param name="taskPosition">Specifies the position in the task. If taskName is empty, the call is inserted in the first or last task in the application IL code.</param>
         /// <param name="taskInterval">taskInterval Specifies the task interval. Used only in the last task in the IL code. </param>
-        IRequiredScheduledCodeNgaObject CreateRequiredScheduledCodeNgaObject(Guid uniqueId, RequiredCodeObjectType type, string name, bool autoName, string taskName, TaskPosition taskPosition, uint taskInterval);
+        IRequiredScheduledCodeNgaObject CreateRequiredScheduledCodeNgaObject(Guid uniqueId, RequiredCodeObjectType type, string name, bool autoName, string taskName, TaskPosition taskPosition, uint taskInterval = 0);
 
         /// <summary>
         /// Creates a IRequiredScheduledCodeNgaObject. Treated as a GVL object.

@@ -24,9 +24,9 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
                             Severity severity,
                             int projectHandle, 
                             Guid objectGuid, 
-                            long position, 
-                            short positionOffset, 
-                            short length
+                            long position = 0, 
+                            short positionOffset = 0, 
+                            short length = 0
                             ) : this()
         {
             Text = text;

@@ -1,3 +1,4 @@
+using FenveZa.ElreVia.Plugins.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +8,6 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -143,7 +143,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
                 double timeFreewheel = timeInterval == null ? 1 : (double)timeInterval.TotalMilliseconds();
                 // MotorPositionBits gives counts per turn as a power of two. Example: 16 bits give
                 // 65536 counts.
-                double motorPositions = Math.Pow(2, configModel.MotorPositionBits);
+                double motorPositions = Math.Pow(2, (double)configModel.MotorPositionBits);
                 double gearRatio1 = configModel.GearingHidden ? 1 : (double)configModel.GearInputTurns;
                 double finalLoadRatio = (double)configModel.LoadTurns;
                 double motorPostiionCommon = motorPositions * gearRatio1 * finalLoadRatio;
@@ -159,7 +159,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
 
                 // common_DP_Calc equals configModel.DecimalPlaces again, because it is the log10
                 // of 10^DecimalPlaces.
-                double decimalPlaces = Math.Pow(10, configModel.DecimalPlaces);
+                double decimalPlaces = Math.Pow(10, (double)configModel.DecimalPlaces);
                 double common_DP_Calc = Math.Log10(decimalPlaces);
 
                 double numerator_FinalRatio_UU_AEP = numerator_FinalRatio_UU * decimalPlaces;
@@ -1337,7 +1337,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
                 return SchedulingState.Freewheeling;
             }
 
-            if (!IecTimeInterval.TryParse(scheduledTasks[taskGuid].Item1, ref timeInterval))
+            if (!IecTimeInterval.TryParse(scheduledTasks[taskGuid].Item1, out timeInterval))
             {
                 return SchedulingState.Invalid;
             }

@@ -18,6 +18,8 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         ParameterAccessHidden = HiddenGvl,
         // The name the Modbus TCP master generator (033) uses for an ST program.
         ST_PROGRAM = PouSt,
+        // The name the PLCopen axis generator (034) uses for an ST program.
+        Program = PouSt,
     }
 
     /// <summary>
@@ -38,6 +40,9 @@ namespace FenveZa.MachineControlStudio.AutoCode.RequiredObjects
         // programs at the start keep the order it asks for them in, as at the Beginning.
         Start = Beginning,
         End = Last,
+        // The names the PLCopen axis generator (034) uses: the task's calls before and after the PLC logic's.
+        BeforePlcLogic = First,
+        AfterPlcLogic = Last,
     }
 
     #region Required object interfaces

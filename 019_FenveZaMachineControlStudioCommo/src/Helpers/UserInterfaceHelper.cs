@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace FenveZa.MachineControlStudio.Common.Helpers
 {
@@ -34,6 +36,25 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 			}
 
 			// The main window of the stand-in host shows no navigator: nothing to fill.
+		}
+
+		/// <summary>
+		/// Redraws the nodes of the objects in the navigator.
+		/// </summary>
+		public static void UpdateNavigatorNodes(Guid[] objectGuids)
+		{
+			// The main window of the stand-in host shows no navigator: nothing to redraw.
+		}
+
+		/// <summary>
+		/// The guids of the objects of the type whose nodes are selected in the navigator (those of the primary project).
+		/// </summary>
+		public static IEnumerable<Guid> GetSelectedNodeObjects<T>() where T : class
+		{
+			var project = APEnvironment.EngineOrNull?.Projects?.PrimaryProject;
+			return (project?.SelectedSVNodes ?? new _3S.ElreVia.Core.Objects.ISVNode[0])
+				.Where(n => APEnvironment.ObjectMgr.GetObjectToRead(n.ProjectHandle, n.ObjectGuid)?.Object is T)
+				.Select(n => n.ObjectGuid).ToList();
 		}
 	}
 }

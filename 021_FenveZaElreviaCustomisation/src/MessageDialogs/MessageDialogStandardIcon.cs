@@ -28,5 +28,10 @@ namespace FenveZa.Elrevia.Customisation.MessageDialogs
         /// A question that warns of a loss: the task dialog's shield on a red bar.
         /// </summary>
         QuestionError = 0xFFF9,
+
+        /// <summary>
+        /// The icon of a notice to the user (034's offset-renumbering notice).
+        /// </summary>
+        UserIcon = 0xFFFA,
     }
 }

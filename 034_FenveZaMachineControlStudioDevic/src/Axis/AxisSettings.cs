@@ -1,3 +1,4 @@
+using FenveZa.ElreVia.Plugins.Common;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,9 +10,7 @@ using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.AutoCode;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
-using FenveZa.ElreVia.UtilitiesWrappers;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.Elrevia.Plugins.Common;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis
 {

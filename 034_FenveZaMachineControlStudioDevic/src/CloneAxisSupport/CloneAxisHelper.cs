@@ -7,7 +7,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
 using System.Globalization;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.VarDecl;
+using _3S.ElreVia.VarDeclObject;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.VarDeclObject;
 

@@ -5,9 +5,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
     using _3S.ElreVia.DeviceObject;
     using _3S.ElreVia.DeviceEditor;
     using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
-    using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Commands;
     using System.Windows.Forms;
-    using Interfaces;
 
     /// <summary>
     /// The factory is registered under this fixed type GUID.

@@ -7,12 +7,10 @@ using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.Elrevia.Common.CustomControls;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.ExtensionMethods;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis;
-using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Common;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages.Cards;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Properties;
@@ -25,9 +23,7 @@ using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceEditor.Commands;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.TaskConfig;
-using FenveZa.Elrevia.Plugins.Settings;
 using FenveZa.MachineControlStudio.Common.Guids;
-using FenveZa.PLCopenAxisMonitoring.Services.Services.Interfaces;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
 {

@@ -1,9 +1,5 @@
 using System;
-using FenveZa.Elrevia.Apps.SupportClasses.ElreviaToAppsMappers;
-using FenveZa.Elrevia.Common.Constants;
-using FenveZa.Elrevia.Common.Properties;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
-using FenveZa.MachineControlStudio.Types;
 using _3S.ElreVia.Core.Scripting;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
@@ -16,7 +12,6 @@ using _3S.ElreVia.Core.Device;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
-using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Messages;
 using _3S.ElreVia.Core.IndexedProperties;
 using _3S.ElreVia.Core.Command;
 using _3S.ElreVia.Core.Extensibility;
@@ -24,11 +19,7 @@ using System.Windows.Forms;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.DeviceEditorFrame;
-using FenveZa.AutoCode;
 using _3s.ElreVia.Core.Undo;
-using FenveZa.MachineControlStudio.ProjectBuilder.Services;
-using FenveZa.Elrevia.Apps.SupportClasses;
-using FenveZa.MachineControlStudio.Common.Constants;
 
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages

@@ -17,7 +17,6 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
-using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Per_Axis_General_Page;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Properties;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
 

@@ -1,9 +1,9 @@
+using FenveZa.ElreVia.Plugins.Common;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.TaskConfig;
-using FenveZa.Elrevia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common.ExtensionMethods;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis;

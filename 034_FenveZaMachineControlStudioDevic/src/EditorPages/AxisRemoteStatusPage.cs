@@ -1,10 +1,7 @@
-using FenveZa.Elrevia.Apps;
-using FenveZa.Elrevia.Common.Constants;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
-using FenveZa.MachineControlStudio.Types;
 using System.ComponentModel;
 using System;
 using System.Drawing;
@@ -13,12 +10,9 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.PropertyView;
-using static FenveZa.MachineControlStudio.Common.AppCommon;
 using System.Windows.Forms;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Device;
-using FenveZa.MachineControlStudio.Language;
-using static FenveZa.Elrevia.Apps.AppsDevice;
 using MessageDialogs = FenveZa.Elrevia.Customisation.MessageDialogs;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages

@@ -1,11 +1,8 @@
-using FenveZa.Elrevia.Apps;
-using FenveZa.Elrevia.Common.Constants;
 using FenveZa.Elrevia.Common.CustomControls;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
-using FenveZa.MachineControlStudio.Types;
 using System.ComponentModel;
 using System;
 using System.Collections.Generic;
@@ -15,14 +12,9 @@ using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.PropertyView;
-using static FenveZa.MachineControlStudio.Common.AppCommon;
 using System.Windows.Forms;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Device;
-using FenveZa.MachineControlStudio.Language;
-using FenveZa.Elrevia.Common.Constants;
-using FenveZa.Elrevia.Common.Helpers;
-using static FenveZa.Elrevia.Apps.AppsDevice;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
 {

@@ -1,5 +1,4 @@
 using System;
-using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.ParameterMapping;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
 using _3S.ElreVia.DeviceObject;
 

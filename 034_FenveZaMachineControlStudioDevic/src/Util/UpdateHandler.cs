@@ -2,6 +2,7 @@ using _3S.ElreVia;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceEditor;
 using System;
+using _3S.ElreVia.DeviceObject;
 using System.ComponentModel;
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util

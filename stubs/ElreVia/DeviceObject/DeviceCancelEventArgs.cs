@@ -13,6 +13,9 @@ namespace _3S.ElreVia.DeviceObject
         /// <summary>The reason a handler cancelled the change (null: not cancelled).</summary>
         public Exception CancelReason { get; private set; }
 
+        /// <summary>The device type an update changes the device to.</summary>
+        public _3S.ElreVia.Core.Device.IDeviceIdentification DeviceIdentification { get; set; }
+
         public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 }

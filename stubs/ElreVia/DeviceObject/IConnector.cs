@@ -17,7 +17,7 @@ namespace _3S.ElreVia.DeviceObject
         int ConnectorId { get; }
 
         /// <summary>What is plugged into the connector: for a parent connector the child devices, for a child connector its parent device.</summary>
-        IEnumerable<IAdapter> Adapters { get; }
+        IList<IAdapter> Adapters { get; }
 
         /// <summary>The parameters that the connector's device holds for this connector.</summary>
         IParameterSet HostParameterSet { get; }

@@ -15,7 +15,7 @@ namespace _3S.ElreVia.DeviceObject
         IConnectorCollection Connectors { get; }
 
         /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
-        bool Disable { get; }
+        bool Disable { get; set; }
 
         ICommunicationSettings CommunicationSettings { get; }
         /// <summary>The interfaces of the devices that may be inserted below this one at the position.</summary>

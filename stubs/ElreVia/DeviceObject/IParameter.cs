@@ -5,6 +5,9 @@ namespace _3S.ElreVia.DeviceObject
     {
         long Id { get; }
 
+        /// <summary>The filter flags the device description gives the parameter (null: none).</summary>
+        string[] FilterFlags { get; }
+
         AccessRight GetAccessRight(bool bOnline);
 
         /// <summary>The description's own XML items of the parameter.</summary>

@@ -8,6 +8,11 @@ namespace _3S.ElreVia.DeviceObject
 
         bool Contains(long lParameterId);
 
+        /// <summary>The number of parameters; the indexer gives them in their order.</summary>
+        int Count { get; }
+
+        IParameter this[int nIndex] { get; }
+
         void RemoveParameter(long lParameterId);
 
         IParameter AddParameter(long lParameterId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType);

@@ -81,7 +81,7 @@ namespace _3S.ElreVia.Host
 
         public IDeviceObject GetDeviceObject() => Device;
 
-        public IEnumerable<IAdapter> Adapters
+        public IList<IAdapter> Adapters
         {
             get
             {

@@ -44,7 +44,12 @@ namespace _3S.ElreVia.Host
             _stDescription = stDescription;
         }
 
+        [DefaultSerialization("FilterFlags")]
+        internal string[] _filterFlags;
+
         public long Id => _lId;
+
+        public string[] FilterFlags => _filterFlags;
 
         public override string Description => _stDescription;
 

@@ -122,7 +122,7 @@ namespace _3S.ElreVia.Host
 
             public int ConnectorId => 0;
 
-            public IEnumerable<IAdapter> Adapters => Enumerable.Empty<IAdapter>();
+            public IList<IAdapter> Adapters => new IAdapter[0];
 
             public IParameterSet HostParameterSet { get; }
 
@@ -191,7 +191,8 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The parameters of the connector element, with their defaults.</summary>
         private static DeviceParameter[] Parameters(XElement connector, XElement types) => connector.Elements("Parameter")
-            .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")), (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
+            .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")) { _filterFlags = ((string)p.Attribute("FilterFlags"))?.Split(' ') },
+                (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
             .ToArray();
 
         /// <summary>The descriptions of the source; the stand-in has one source, the program's folder.</summary>

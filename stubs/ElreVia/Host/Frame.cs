@@ -74,6 +74,8 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler ActiveViewChanged;
 
+        public IEditorView EditorViewInFront => ActiveView as IEditorView;
+
         public event ViewEventHandler ViewOpened;
 
         public event ViewEventHandler ViewClosed;

@@ -59,5 +59,9 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The parameters, in their order.</summary>
         public System.Collections.IEnumerator GetEnumerator() => _connector._parameters.GetEnumerator();
+
+        public int Count => _connector._parameters.Length;
+
+        public IParameter this[int nIndex] => _connector._parameters[nIndex];
     }
 }

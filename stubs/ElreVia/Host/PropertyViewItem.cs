@@ -15,6 +15,8 @@ namespace _3S.ElreVia.Host
 
         public object DataObject { get; set; }
 
+        public string Category { get; set; }
+
         public IPropertyViewObjectWrapper ObjectWrapper { get; set; }
     }
 }

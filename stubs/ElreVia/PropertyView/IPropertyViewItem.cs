@@ -13,6 +13,9 @@ namespace _3S.ElreVia.PropertyView
 
         object DataObject { get; set; }
 
+        /// <summary>The category the view groups the property under.</summary>
+        string Category { get; set; }
+
         IPropertyViewObjectWrapper ObjectWrapper { get; set; }
     }
 }

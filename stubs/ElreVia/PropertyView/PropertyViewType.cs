@@ -5,5 +5,7 @@ namespace _3S.ElreVia.PropertyView
     {
         REAL,
         ENUM,
+        String,
+        Info,
     }
 }

@@ -10,6 +10,9 @@ namespace _3S.ElreVia.Core.Views
     {
         IView ActiveView { get; set; }
 
+        /// <summary>The editor view in front (null: none).</summary>
+        IEditorView EditorViewInFront { get; }
+
         IViewFactoryManager ViewFactoryManager { get; }
 
         IView OpenView(Guid factoryGuid, string stInstanceData);

@@ -32,6 +32,9 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// Reads a TIME literal ("t#", "T#" or "TIME#" and then parts with the units d, h, m, s, ms,
         /// us). Anything else, such as a bare number, gives false and a null interval.
         /// </summary>
+        /// <summary>The interval in milliseconds.</summary>
+        public decimal TotalMilliseconds() => TotalMicroseconds() / 1000M;
+
         public static bool TryParse(string text, out IecTimeInterval interval)
         {
             interval = null;

@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the property view, which shows the properties of a given provider.
+namespace _3S.ElreVia.PropertyView
+{
+    public interface IPropertyViewEx3 : IPropertyViewEx2
+    {
+        /// <summary>Takes the editor view in front as the one whose properties are shown.</summary>
+        void CheckEditorViewInFront();
+
+        /// <summary>Shows the properties of the provider (an editor page that provides them).</summary>
+        void SetPropertyModelProvider(object provider);
+    }
+}
