@@ -44,7 +44,25 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// <summary>
         /// Monitoring status is unknown
         /// </summary>
-        UNKNOWN
+        UNKNOWN,
+
+        // The names the axis monitor (058) uses: those of the states above, and the states it tells apart besides.
+        InProgress = INPROGRESS,
+        Error = ERROR,
+        PLCOpenError = PLCOPENERROR,
+        CommsError = NOCOMMS,
+        NotMonitoring = UNMONITORED,
+        NoRunningApp = NORUNNINGAPP,
+        Unknown = UNKNOWN,
+        AppNotRunning,
+        Comms,
+        DeviceError,
+        Info,
+        MonitoringInactive,
+        Undefined,
+        Undetermined,
+        Uninitialized,
+        Unset
     };
 
     /// <summary>
@@ -88,6 +106,9 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// State Ununssigned or no value or None
         /// </summary>
         UnspecifiedOrNone,
+        // The names the axis monitor (058) uses.
+        SynchronizedMotion = SyncMotion,
+        Undefined = UnspecifiedOrNone,
     }
 
     /// <summary>
@@ -115,11 +136,18 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// its MCiParent device object.
         /// </summary>
         MCi,
+        // The names the axis monitor (058) uses: an MCi device, and the types it tells apart besides.
+        GenericMCiDevice = MCi,
+        Controller,
+        Axis,
+        VirtualAxis,
+        AxisGroup,
         /// <summary>
         /// Being last, Unspecified leaves the meaning of every earlier value unchanged, so new
         /// device types should be added above it.
         /// </summary>
-        Unspecified
+        Unspecified,
+        Unknown = Unspecified
     };
 
     /// <summary>
@@ -149,7 +177,15 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// <summary>
         /// None means there is nothing to apply, so newValue carries nothing of use for this kind.
         /// </summary>
-        None
+        None,
+        // The names the axis monitor (058) uses: the decimal places, and the updates it tells apart besides.
+        DecimalPlaces = DPs,
+        DeviceName,
+        UserDefinedUnits,
+        Colour,
+        Fingerprint,
+        Scope,
+        Refresh
     };
 
     /// <summary>

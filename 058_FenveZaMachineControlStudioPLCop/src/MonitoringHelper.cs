@@ -69,6 +69,18 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor
         /// Menu numbers are fixed at 60 for the controller and 61 for the local axis. Remote axes
         /// count upward from 62 in the order given by GetRemoteAxisMenuNumber.
         /// </summary>
+        /// <summary>Whether the device is an MCi whose version is above 1.6 (see DeviceHelper).</summary>
+        public static bool IsMciGreaterThan1Point6(this IDeviceObject device) => DeviceHelper.IsMciGreaterThan1Point6(device);
+
+        public static bool IsMciGreaterThan1Point6(this IDeviceIdentification deviceId) => DeviceHelper.IsMciGreaterThan1Point6(deviceId);
+
+        /// <summary>The value of the device's host parameter (its first connector's), as text; null: the device has none.</summary>
+        public static string GetHostParameterValue(IDeviceObject device, long parameterId)
+        {
+            IParameterSet parameters = device?.Connectors.Cast<IConnector>().FirstOrDefault()?.HostParameterSet;
+            return parameters != null && parameters.Contains(parameterId) ? parameters.GetParameter(parameterId).Value : null;
+        }
+
         public static int AxisControllerMenuNumber = 60;
         public static int LocalAxisMenuNumber = 61;
         public static int StartRemoteAxisMenuNo = 62;

@@ -3,6 +3,21 @@ namespace FenveZa.CommsServer
 {
     public class ParameterValueAndStatus
     {
+        public ParameterValueAndStatus()
+        {
+        }
+
+        public ParameterValueAndStatus(T_PARAMETER_ACCESS_STATUS status, ParameterValue value)
+        {
+            Status = status;
+            Value = value;
+        }
+
         public ParameterValue Value { get; set; }
+
+        public T_PARAMETER_ACCESS_STATUS Status { get; set; }
+
+        /// <summary>Whether the parameter was read.</summary>
+        public bool OK => Status == T_PARAMETER_ACCESS_STATUS.CS_SUCCESS;
     }
 }

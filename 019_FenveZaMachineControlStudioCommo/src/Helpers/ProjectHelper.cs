@@ -1308,7 +1308,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="objectGuid">GUID of the object.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObject<T>(Guid objectGuid)
+        public static T FindObject<T>(this Guid objectGuid)
         {
             // Loads every object of type T in the project and then picks the one with the given
             // GUID. Only instances that also implement IObject can match; otherwise default is
@@ -1553,7 +1553,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">GUID of object, where search must be started.</param>
         /// <returns>GUID of the object of specified type.</returns>
-        public static Guid FindObjectIdBelow<T>(Guid startObject)
+        public static Guid FindObjectIdBelow<T>(this Guid startObject)
         {
             // Also returns empty when no primary project is open, before its handle is read below.
             if (startObject == Guid.Empty || APEnvironment.PrimaryProject == null)

@@ -100,8 +100,8 @@ namespace FenveZa.MotionManager.Parameter
             Value = value;
         }
 
-        public MotionManagerParameter(string name, int num, long? id, int value, int? maxValue)
-            : this(name, num, id, maxValue)
+        public MotionManagerParameter(string name, int num, long? parameter, int value, int? maxValue)
+            : this(name, num, parameter, maxValue)
         {
             Value = value;
         }

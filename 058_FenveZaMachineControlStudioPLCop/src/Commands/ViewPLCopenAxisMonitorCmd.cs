@@ -1,8 +1,8 @@
 using System;
+using static _3S.ElreVia.Core.SystemInstances;
 using System.Drawing;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.Core.Views;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitor.Properties;

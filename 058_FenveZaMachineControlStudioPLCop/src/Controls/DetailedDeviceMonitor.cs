@@ -2,7 +2,6 @@ using FenveZa.ElreVia.DralaTia.WinForms;
 using FenveZa.CommsServer;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Plcopen;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitor.MonitorObjects;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitor.ParameterIds;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitoring;

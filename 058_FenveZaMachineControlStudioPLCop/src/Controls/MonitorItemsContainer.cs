@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Forms;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.CommsServer;
-using FenveZa.DNCServiceOld.Common;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitor.MonitorObjects;
 using FenveZa.MachineControlStudio.PLCopenAxisMonitoring;
 

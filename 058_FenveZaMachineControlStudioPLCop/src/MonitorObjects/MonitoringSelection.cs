@@ -45,7 +45,7 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.MonitorObjects
             // position among all listed children.
             int index = -1;
             // Only resource devices are listed here, not function blocks.
-            foreach (IDeviceObject child in MonitoringHelper.GetMonitorableSubDevices(this.MCiParent, monitorFunctionBlock: false, monitorResource: true))
+            foreach (IDeviceObject child in MonitoringHelper.GetMonitorableSubDevices(this.MCiParent, includeMCi: false))
             {
                 // The checks run in order and the first match wins, so a device matching more than
                 // one type is taken as a controller before a local or remote axis.

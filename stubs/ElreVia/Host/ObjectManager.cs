@@ -347,6 +347,12 @@ namespace _3S.ElreVia.Host
 
         public bool ExistsProject(int nProjectHandle) => SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle) != null;
 
+        public bool IsLoadProjectFinished(int nProjectHandle, out bool bLoadSuccessful)
+        {
+            bLoadSuccessful = ExistsProject(nProjectHandle);
+            return true;
+        }
+
         public int LoadProject(System.IO.Stream stream, string stPath, string stTempFolder)
         {
             return ((OpenProjects)SystemInstances.Engine.Projects).Load(stream, stPath, new Guid[0]).Handle;

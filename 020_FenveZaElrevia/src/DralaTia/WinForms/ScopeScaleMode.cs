@@ -28,6 +28,10 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
         Static = None,
 
         /// <summary>The performance monitor's name for ScaleBoth: the range follows the data.</summary>
-        Dynamic = ScaleBoth
+        Dynamic = ScaleBoth,
+        /// <summary>The axis monitor's name for None: a fixed range.</summary>
+        StaticScale = None,
+        /// <summary>The axis monitor's name for Latch: the range only widens.</summary>
+        IncreaseScale = Latch
     }
 }

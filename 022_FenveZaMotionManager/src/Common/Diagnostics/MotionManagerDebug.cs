@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 
 namespace FenveZa.MotionManager.Common.Diagnostics
@@ -18,8 +19,13 @@ namespace FenveZa.MotionManager.Common.Diagnostics
         /// </summary>
         static string _logFile = "MMLog_" + DateTime.Now.ToString("ddMMyyyyHHmmss") + ".log";
 
-        public static void Log(string logEntry, bool incTimeStamp = false)
+        public static void Log(string logEntry, bool incTimeStamp = false, bool showWarning = false)
         {
+            // A warning is also written to the trace output.
+            if (showWarning)
+            {
+                Trace.TraceWarning(logEntry);
+            }
             try
             {
                 // Include the timestamp?

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>The project's profile asks for the versions of the running plug-ins from now on.</summary>
         void ForceUpgradeStorageProfile(int nProjectHandle);
+
+        /// <summary>Whether the project has finished loading (projects load at once here); bLoadSuccessful: it is there.</summary>
+        bool IsLoadProjectFinished(int nProjectHandle, out bool bLoadSuccessful);
     }
 }

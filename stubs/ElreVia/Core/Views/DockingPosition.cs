@@ -19,5 +19,7 @@ namespace _3S.ElreVia.Core.Views
         Control = 64,
         /// <summary>Docked to a side of the main window.</summary>
         Docked = 128,
+        /// <summary>Not docked: a window of its own.</summary>
+        NotDockable = 256,
     }
 }
