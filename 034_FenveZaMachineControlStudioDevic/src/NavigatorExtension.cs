@@ -1,6 +1,6 @@
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.NavigatorControl;
 using FenveZa.MachineControlStudio.Common.Helpers;

@@ -65,8 +65,8 @@ namespace ElreVia.Tests
             Assert.NotNull(CoreHelper.CreateInstanceSafe<IMessageCategory>(MessageCategoryGuids.Elrevia.CompilerMessageCategory));
             Assert.Null(CoreHelper.CreateInstanceSafe<IMessageCategory>(Guid.NewGuid()));
             Assert.Null(CoreHelper.CreateInstanceSafe<IObjectManager>(MessageCategoryGuids.Elrevia.CompilerMessageCategory));
-            Assert.Null(CoreHelper.GetSystemInstanceSafe<IRemoteAxisControllerManager>());
-            Assert.Throws<InvalidOperationException>(() => CoreHelper.GetSystemInstance<IRemoteAxisControllerManager>());
+            Assert.Null(CoreHelper.GetSystemInstanceSafe<FenveZa.MachineControlStudio.PLCopenAxisMonitoring.IPLCopenAxisMonitorView>());
+            Assert.Throws<InvalidOperationException>(() => CoreHelper.GetSystemInstance<FenveZa.MachineControlStudio.PLCopenAxisMonitoring.IPLCopenAxisMonitorView>());
             Assert.True(CoreHelper.IsRunningNoUi());
             Assert.Equal(new Guid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}"), CoreHelper.GetTypeGuid(new DeviceObject(1, "1", "1")));
             Assert.Throws<ArgumentException>(() => CoreHelper.GetTypeGuid(typeof(string)));

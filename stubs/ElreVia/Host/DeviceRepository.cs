@@ -189,10 +189,10 @@ namespace _3S.ElreVia.Host
             }).ToArray();
         }
 
-        /// <summary>The parameters of the connector element, with their defaults.</summary>
+        /// <summary>The parameters of the connector element, with their defaults; a parameter's identifier is its id.</summary>
         private static DeviceParameter[] Parameters(XElement connector, XElement types) => connector.Elements("Parameter")
             .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")) { _filterFlags = ((string)p.Attribute("FilterFlags"))?.Split(' ') },
-                (string)p.Attribute("Name"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
+                (string)p.Attribute("Id"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
             .ToArray();
 
         /// <summary>The descriptions of the source; the stand-in has one source, the program's folder.</summary>

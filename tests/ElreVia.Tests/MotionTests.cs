@@ -1,0 +1,148 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+using FenveZa.CommsServer;
+using FenveZa.MachineControlStudio.PLCopenAxisMonitor.MonitorObjects;
+using FenveZa.MachineControlStudio.PLCopenAxisMonitoring;
+using FenveZa.MotionManager.Common;
+using FenveZa.MotionManager.UI;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Parts 022, 034, 054 and 058: the motion manager, PLCopen axis support and the axis monitor.</summary>
+    [Collection("Host")]
+    public class MotionTests
+    {
+        private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
+        private const string MotionManagerFactory = "ACF53AAB-5D84-4D06-8798-215341388F61";
+
+        private static bool Run(params string[] a) => HostRunner.Program.Run(a[0], a.Skip(1).ToArray());
+
+        private static IDeviceObject Device(string path) =>
+            (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid).Object;
+
+        /// <summary>Installs a description of the device type with the connector's parameters (id, name, default).</summary>
+        private static void Describe(int type, params (long Id, string Name, string Value)[] parameters)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".devdesc.xml");
+            File.WriteAllText(file, $@"<DeviceDescription><Device><DeviceIdentification Type=""{type}"" Id=""1060 0001"" Version=""1.8.0.0"" />
+<DeviceInfo Name=""Axis {type}"" Vendor=""Example"" /><Connector ModuleType=""{type}"" Interface=""FenveZa.PLCopen.AxisPool"" Role=""Child"" ConnectorId=""0"">"
+                + string.Concat(parameters.Select(p => $@"<Parameter Id=""{p.Id}"" Type=""std:STRING"" Name=""{p.Name}""><Default>{p.Value}</Default></Parameter>"))
+                + "</Connector></Device></DeviceDescription>");
+            Assert.True(Run("import-device-description", "-", file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void MotionManagerControlSendsTheStopWordAndTriggerToItsDriveOnly()
+        {
+            string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(network, @"<Network><Device Address=""127.0.0.7"" Name=""Drive"" Kind=""Drive"" /></Network>");
+            string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            try
+            {
+                var drive = CommsAddress.CreateIPAddress("127.0.0.7");
+                var absent = CommsAddress.CreateIPAddress("127.0.0.8");
+                using (var control = new MotionManagerControl(2, 0, Protocol.EthernetProtocol(), drive, null, true, false))
+                using (var other = new MotionManagerControl(3, 0, Protocol.EthernetProtocol(), absent, null, true, false))
+                {
+                    int executed = 0;
+                    control.MotionManagerCommandExecuted += (s, e) => executed++;
+                    other.MotionManagerCommandExecuting += (s, e) => e.Cancel = e.Command == MotionManagerCommand.Stop;
+                    control.EnableControl(true);
+                    other.EnableControl(true);
+                    control.StopMotion();
+                    other.StopMotion();
+                    var watch = Stopwatch.StartNew();
+                    while (Written(drive).Length < 4 && watch.ElapsedMilliseconds < 5000)
+                        Application.DoEvents();
+                    control.EnableControl(false);
+                    other.EnableControl(false);
+
+                    // Stop (1) on axis 2: the axis, the command above it, 0xFF in the second byte; then the axis alone; each followed by the trigger.
+                    Assert.Equal(new[] { "60.39=65298", "60.38=1", "60.39=2", "60.38=1" }, Written(drive).Take(4).ToArray());
+                    Assert.Equal(2, executed);
+                    Assert.Empty(Written(absent));
+                    Assert.True(MMHelper.IsSelectionParameter("Home_ReferenceMode"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", old);
+                File.Delete(network);
+            }
+        }
+
+        private static string[] Written(CommsAddress address)
+        {
+            lock (ASynchronousCommsUser.Written)
+                return ASynchronousCommsUser.Written.Where(w => Equals(w.Item1, address))
+                    .Select(w => w.Item2.Menu + "." + w.Item2.Parameter + "=" + w.Item3.INTData).ToArray();
+        }
+
+        [Fact]
+        public void MotionManagerObjectGoesBelowDrivesAndRemoteAxesWithTheDefaults()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Remote", "45003", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "PLC", "4096", "1000 0001"));
+            Assert.True(Run("add-object", MotionManagerFactory, "Axis1", "MM"));
+            Assert.True(Run("add-object", MotionManagerFactory, "Remote", "MM"));
+            Assert.Contains("cannot be added below PLC", Assert.Throws<InvalidOperationException>(() => Run("add-object", MotionManagerFactory, "PLC", "MM")).Message);
+
+            var mm = (IMotionManagerObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Axis1/MM").ObjectGuid).Object;
+            Assert.Equal((int?)MotionManagerHelper.GetDefaultValue("Jog_Speed"), mm.GetMotionManagerValue("Jog_Speed"));
+            Assert.Equal(MotionManagerHelper.DefaultValues.Count, MotionManagerHelper.DefaultValues.Keys.Count(k => mm.GetMotionManagerValue(k) == MotionManagerHelper.GetDefaultValue(k)));
+        }
+
+        [Fact]
+        public void RemoteAxisControllerInitialisesWithItsParametersButTheHiddenOnes()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45004, (450040001L, "CyclicLinkTimeout", "100"), (450040004L, "Hidden", "7"), (450040006L, "AutoEnable", "TRUE"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            var manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<FenveZa.MachineControlStudio.AutoCode.IRemoteAxisControllerManager>();
+
+            Assert.True(manager.IsAxisController(Device("Ctrl")));
+            Assert.False(manager.IsAxisController(Device("Axis1")));
+            string block = manager.GenerateInitImplementationBlock(Device("Ctrl"));
+            Assert.Contains("Ctrl.Initialise(", block);
+            Assert.Contains("CyclicLinkTimeout := 100", block);
+            Assert.Contains("AutoEnable := TRUE", block);
+            Assert.DoesNotContain("Hidden", block);
+            Assert.Equal(string.Empty, manager.GenerateInitImplementationBlock(null));
+        }
+
+        [Fact]
+        public void AxisMonitorSelectionTakesTheAxisScalingFromItsHostParameters()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45000, (450000000L, "Units", "mm"), (450000002L, "DecimalPlaces", "3"));
+            Describe(45003, (450000000L, "Units", "deg"), (450000002L, "DecimalPlaces", "two"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Local", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Remote", "45003", "1060 0001", "1.8.0.0"));
+
+            var local = new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Local").ObjectGuid).SelectedAxisDevice;
+            Assert.Equal(MonitoredPLCopenDeviceType.LocalAxis, local.DeviceType);
+            Assert.Equal(3, local.UserValues.DecimalPlaces);
+            Assert.Equal("mm", local.UserValues.UserUnits);
+            // A remote axis is monitored only where the MCi has an axis controller.
+            Assert.Null(new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Remote").ObjectGuid).SelectedAxisDevice);
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+            // Decimal places that are no number: none.
+            var remote = new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Remote").ObjectGuid).SelectedAxisDevice;
+            Assert.Equal(MonitoredPLCopenDeviceType.RemoteAxis, remote.DeviceType);
+            Assert.Equal(0, remote.UserValues.DecimalPlaces);
+            Assert.Equal("deg", remote.UserValues.UserUnits);
+        }
+    }
+}
