@@ -28,6 +28,9 @@ namespace FenveZa.MachineControlStudio.Common
 	/// </summary>
 	public static class APEnvironment
 	{
+		/// <summary>The common texts of the program's parts.</summary>
+		public static MCSResources MCSResources { get; } = new MCSResources();
+
 		/// <summary>
 		/// A null field means "not yet resolved", so a failed TryGet lookup is retried on every
 		/// access rather than cached.

@@ -111,7 +111,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <summary>
         /// Returns the AxisType corresponding to this device type.
         /// </summary>
-        public static AxisType DeviceTypeToAxisType(int deviceType)
+        public static AxisType DeviceTypeToAxisType(this int deviceType)
         {
             // Device types 45000 to 45003 map to axis kinds; any other value throws.
             switch (deviceType)
@@ -1001,7 +1001,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="comboBox">The combo box object to apply the selection to.</param>
         /// <param name="value">The item's value to select.</param>
-        public static void SetComboBoxSelectedItem(ComboBox comboBox, int value)
+        public static void SetComboBoxSelectedItem(this ComboBox comboBox, int value)
         {
             // Items must all be ComboBoxEntry, or Cast throws; an unmatched value leaves the
             // selection unchanged.
@@ -1020,7 +1020,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <param name="max">The maximum value at Spinner.</param>
         /// <param name="dp">Decimal Places value at spinner.</param>
         /// <param name="setDPandInc">if true, value of min, max, dp and inc will get set  on spinner.</param>
-        public static void SetupSpinner(NumericUpDown spinner, decimal min, decimal max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
+        public static void SetupSpinner(this NumericUpDown spinner, decimal min, decimal max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
         {
             if (spinner == null)
             {
@@ -1063,7 +1063,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <param name="max">The maximum value at Spinner.</param>
         /// <param name="dp">Decimal Places value at spinner.</param>
         /// <param name="setDPandInc">if true, value of min, max, dp and inc will get set  on spinner.</param>
-        public static void SetupSpinner(NumericUpDown spinner, double min, double max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
+        public static void SetupSpinner(this NumericUpDown spinner, double min, double max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
         {
             SetupSpinner(spinner, (decimal)min, (decimal)max, toolTip, con, paramId, dp, setDPandInc);
         }
@@ -1073,7 +1073,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="spinner">The spinner.</param>
         /// <param name="value">The value.</param>
-        public static void SetSpinnerValue(NumericUpDown spinner, decimal value)
+        public static void SetSpinnerValue(this NumericUpDown spinner, decimal value)
         {
             if (spinner == null)
             {
@@ -1102,7 +1102,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="spinner">The spinner.</param>
         /// <param name="value">The value.</param>
-        public static void SetSpinnerValue(NumericUpDown spinner, AbstractViewModel model, string valueName, bool notNil = true)
+        public static void SetSpinnerValue(this NumericUpDown spinner, AbstractViewModel model, string valueName, bool notNil = true)
         {
             if (spinner == null || model == null)
             {
@@ -1476,7 +1476,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="propertyView">The properties view.</param>
         /// <param name="updatingPage">The page requesting the update.</param>
-        public static void UpdatePropertiesView(IPropertyViewEx3 propertyView, IAxisEditorPage updatingPage)
+        public static void UpdatePropertiesView(this IPropertyViewEx3 propertyView, IAxisEditorPage updatingPage)
         {
             IFrame frame = APEnvironment.Engine.Frame;
             // The property view is refreshed only when this page's editor is the one in front.

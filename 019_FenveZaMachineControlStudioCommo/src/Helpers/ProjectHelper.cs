@@ -62,7 +62,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <param name="connector">Connector object.</param>
         /// <param name="interfaceName">Interface name constant.</param>
         /// <returns>True if the connector has the specified interface.</returns>
-        public static bool CheckConnectorForInterface(IConnector connector, string interfaceName)
+        public static bool CheckConnectorForInterface(this IConnector connector, string interfaceName)
         {
             // A null connector or an empty interface name never matches.
             if (connector == null || string.IsNullOrEmpty(interfaceName))
@@ -1987,7 +1987,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type to check.</typeparam>
         /// <param name="objectGuid">GUID of object.</param>
         /// <returns>True if object fits specified type, otherwise returns false.</returns>
-        public static bool IsObjectOfType<T>(Guid objectGuid)
+        public static bool IsObjectOfType<T>(this Guid objectGuid)
         {
             return IsObjectOfType(objectGuid, typeof(T));
         }
@@ -1998,7 +1998,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type to check.</typeparam>
         /// <param name="metaObject">Meta object.</param>
         /// <returns>True if object fits specified type, otherwise returns false.</returns>
-        public static bool IsObjectOfType<T>(IMetaObject metaObject)
+        public static bool IsObjectOfType<T>(this IMetaObject metaObject)
         {
             return IsObjectOfType(metaObject, typeof(T));
         }

@@ -20,7 +20,6 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditor.Commands;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.TaskConfig;
 using FenveZa.MachineControlStudio.Common.Guids;

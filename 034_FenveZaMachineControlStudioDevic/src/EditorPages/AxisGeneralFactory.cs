@@ -1,25 +1,18 @@
 using System;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
-using _3S.ElreVia.Core.Scripting;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.STObject;
-using _3S.ElreVia.Core.Services;
 using _3S.ElreVia.Core.Device;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
-using _3S.ElreVia.Core.IndexedProperties;
-using _3S.ElreVia.Core.Command;
-using _3S.ElreVia.Core.Extensibility;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.DeviceEditorFrame;
-using _3s.ElreVia.Core.Undo;
 
 
 namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages

@@ -31,7 +31,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages {
     private FeedbackScalingParameterModel _configModel;
     private IPropertyViewEx3 _propertyView;
     private bool _registered;
-    private FenveZa.Elrevia.Plugins.Common.IecTimeInterval _timeInterval;
+    private FenveZa.ElreVia.Plugins.Common.IecTimeInterval _timeInterval;
     private UpdateHandler _updateHandler;
     private bool _dpChangeNotify;
     #endregion

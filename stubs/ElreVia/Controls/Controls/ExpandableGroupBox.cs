@@ -7,6 +7,13 @@ namespace _3S.ElreVia.Controls.Controls
     {
         public int ExpandedHeight { get; set; }
 
+        /// <summary>Whether the user may collapse the box by its header.</summary>
+        public bool Collapsible { get; set; }
+
+        public bool AutoScroll { get; set; }
+
+        public event ScrollEventHandler Scroll;
+
         public string HeaderTooltip { get; set; }
     }
 }
