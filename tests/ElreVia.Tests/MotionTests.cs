@@ -122,6 +122,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void CloneAxisCopiesTheSourceParametersOnlyWithTheSameDecimalPlacesForASubset()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45000, (450000000L, "Units", "mm"), (450000002L, "DecimalPlaces", "3"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Axis2", "45000", "1060 0001", "1.8.0.0"));
+            var source = Device("Axis1").Connectors.Cast<IConnector>().First();
+            source.HostParameterSet.GetParameter(450000000L).Value = "'deg'";
+
+            Assert.Equal(2, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Axis2"), new FenveZa.MachineControlStudio.AutoCode.IHostParameterSection[0], 2, out string error));
+            Assert.Contains("decimal places", error);
+            Assert.Equal("mm", Device("Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
+            Assert.Equal(0, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Axis2"), null, null, out error));
+            Assert.Equal("'deg'", Device("Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
+        }
+
+        [Fact]
         public void AxisMonitorSelectionTakesTheAxisScalingFromItsHostParameters()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
