@@ -41,6 +41,12 @@ namespace FenveZa.MachineControlStudio.AutoCode
         All,
         Subset,
         None,
+        // The names the PLCopen axis clone (034) uses: the whole section, a part of it.
+        Full = All,
+        Part = Subset,
+        // The names the PLCopen axis general page (034) uses: the axis' own and its settings' sections.
+        Axis,
+        Settings,
     }
 
     public interface IHostParameterSection
@@ -134,7 +140,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
         /// <param name="taskName">The required name of the IEC task. If not empty, the call is created in this task.</param>
         /// <param name="taskPosition">Specifies the position in the task. If taskName is empty, the call is inserted in the first or last task in the application IL code.</param>
         /// <param name="taskInterval">taskInterval Specifies the task interval. Used only in the last task in the IL code. </param>
-        IRequiredScheduledCodeNgaObject CreateRequiredScheduledCodeNgaObject(Guid uniqueId, RequiredCodeObjectType type, string name, bool autoName, string taskName, TaskPosition taskPosition, uint taskInterval);
+        IRequiredScheduledCodeNgaObject CreateRequiredScheduledCodeNgaObject(Guid uniqueId, RequiredCodeObjectType type, string name, bool autoName, string taskName, TaskPosition taskPosition, uint taskInterval = 0);
 
         /// <summary>
         /// Creates a IRequiredScheduledCodeNgaObject. Treated as a GVL object.

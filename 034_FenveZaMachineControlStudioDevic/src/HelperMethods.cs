@@ -1,3 +1,4 @@
+using FenveZa.ElreVia.Plugins.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +8,6 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Common;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;
@@ -111,7 +111,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <summary>
         /// Returns the AxisType corresponding to this device type.
         /// </summary>
-        public static AxisType DeviceTypeToAxisType(int deviceType)
+        public static AxisType DeviceTypeToAxisType(this int deviceType)
         {
             // Device types 45000 to 45003 map to axis kinds; any other value throws.
             switch (deviceType)
@@ -143,7 +143,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
                 double timeFreewheel = timeInterval == null ? 1 : (double)timeInterval.TotalMilliseconds();
                 // MotorPositionBits gives counts per turn as a power of two. Example: 16 bits give
                 // 65536 counts.
-                double motorPositions = Math.Pow(2, configModel.MotorPositionBits);
+                double motorPositions = Math.Pow(2, (double)configModel.MotorPositionBits);
                 double gearRatio1 = configModel.GearingHidden ? 1 : (double)configModel.GearInputTurns;
                 double finalLoadRatio = (double)configModel.LoadTurns;
                 double motorPostiionCommon = motorPositions * gearRatio1 * finalLoadRatio;
@@ -159,7 +159,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
 
                 // common_DP_Calc equals configModel.DecimalPlaces again, because it is the log10
                 // of 10^DecimalPlaces.
-                double decimalPlaces = Math.Pow(10, configModel.DecimalPlaces);
+                double decimalPlaces = Math.Pow(10, (double)configModel.DecimalPlaces);
                 double common_DP_Calc = Math.Log10(decimalPlaces);
 
                 double numerator_FinalRatio_UU_AEP = numerator_FinalRatio_UU * decimalPlaces;
@@ -1001,7 +1001,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="comboBox">The combo box object to apply the selection to.</param>
         /// <param name="value">The item's value to select.</param>
-        public static void SetComboBoxSelectedItem(ComboBox comboBox, int value)
+        public static void SetComboBoxSelectedItem(this ComboBox comboBox, int value)
         {
             // Items must all be ComboBoxEntry, or Cast throws; an unmatched value leaves the
             // selection unchanged.
@@ -1020,7 +1020,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <param name="max">The maximum value at Spinner.</param>
         /// <param name="dp">Decimal Places value at spinner.</param>
         /// <param name="setDPandInc">if true, value of min, max, dp and inc will get set  on spinner.</param>
-        public static void SetupSpinner(NumericUpDown spinner, decimal min, decimal max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
+        public static void SetupSpinner(this NumericUpDown spinner, decimal min, decimal max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
         {
             if (spinner == null)
             {
@@ -1063,7 +1063,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// <param name="max">The maximum value at Spinner.</param>
         /// <param name="dp">Decimal Places value at spinner.</param>
         /// <param name="setDPandInc">if true, value of min, max, dp and inc will get set  on spinner.</param>
-        public static void SetupSpinner(NumericUpDown spinner, double min, double max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
+        public static void SetupSpinner(this NumericUpDown spinner, double min, double max, ToolTip toolTip, IConnector con, long paramId, decimal dp = 0, bool setDPandInc = false)
         {
             SetupSpinner(spinner, (decimal)min, (decimal)max, toolTip, con, paramId, dp, setDPandInc);
         }
@@ -1073,7 +1073,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="spinner">The spinner.</param>
         /// <param name="value">The value.</param>
-        public static void SetSpinnerValue(NumericUpDown spinner, decimal value)
+        public static void SetSpinnerValue(this NumericUpDown spinner, decimal value)
         {
             if (spinner == null)
             {
@@ -1102,7 +1102,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="spinner">The spinner.</param>
         /// <param name="value">The value.</param>
-        public static void SetSpinnerValue(NumericUpDown spinner, AbstractViewModel model, string valueName, bool notNil = true)
+        public static void SetSpinnerValue(this NumericUpDown spinner, AbstractViewModel model, string valueName, bool notNil = true)
         {
             if (spinner == null || model == null)
             {
@@ -1337,7 +1337,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
                 return SchedulingState.Freewheeling;
             }
 
-            if (!IecTimeInterval.TryParse(scheduledTasks[taskGuid].Item1, ref timeInterval))
+            if (!IecTimeInterval.TryParse(scheduledTasks[taskGuid].Item1, out timeInterval))
             {
                 return SchedulingState.Invalid;
             }
@@ -1476,7 +1476,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         /// </summary>
         /// <param name="propertyView">The properties view.</param>
         /// <param name="updatingPage">The page requesting the update.</param>
-        public static void UpdatePropertiesView(IPropertyViewEx3 propertyView, IAxisEditorPage updatingPage)
+        public static void UpdatePropertiesView(this IPropertyViewEx3 propertyView, IAxisEditorPage updatingPage)
         {
             IFrame frame = APEnvironment.Engine.Frame;
             // The property view is refreshed only when this page's editor is the one in front.

@@ -1,27 +1,32 @@
 // Stand-in for the maker's comms server library: a comms user whose requests run in the background
 // and report their end through Response. The devices are those of the network stand-in
-// (StandInNetwork); a file written to one is kept by StandInDeviceFiles; nothing is sent anywhere.
+// (StandInNetwork); a file written to one is kept by StandInDeviceFiles, the parameters written to one
+// by Written; nothing is sent anywhere.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
 namespace FenveZa.CommsServer
 {
-    public delegate void CommsUserResponseEventHandler(ASynchronousCommsUser sender, object data, T_RESPONSE_STATUS status);
-
     public class ASynchronousCommsUser : IDisposable
     {
+        public delegate void ResponseHandler(ASynchronousCommsUser user, object responseData, T_RESPONSE_STATUS status);
+
         private const int BlockSize = 4096;
 
         private static CommunicationsTimeouts _timeouts = new CommunicationsTimeouts();
 
         private Protocol _protocol;
 
+        /// <summary>The parameters written to the devices: (address, slot, menu, parameter) → value, in the order written.</summary>
+        public static List<Tuple<CommsAddress, ParameterID, ParameterValue>> Written { get; } = new List<Tuple<CommsAddress, ParameterID, ParameterValue>>();
+
         public static CommunicationsTimeouts Timeouts() => _timeouts;
 
         public static void SetTimeouts(CommunicationsTimeouts timeouts) => _timeouts = timeouts;
 
-        public event CommsUserResponseEventHandler Response;
+        public event ResponseHandler Response;
 
         public event EventHandler<FileTransferProgressChangedEventArgs> FileTransferProgressChanged;
 
@@ -53,6 +58,23 @@ namespace FenveZa.CommsServer
                 Response?.Invoke(this, new FileWriteDiskMessageResponse { Status = T_FILE_STATUS.FILE_OK }, T_RESPONSE_STATUS.RSP_OK);
             }) { IsBackground = true }.Start();
             return T_STATUS.Started;
+        }
+
+        /// <summary>Writes the parameters to the device at the address; Response gives the end (a timeout where no device answers).</summary>
+        public T_STATUS Write(CommsAddress address, ECMPWriteRequest request)
+        {
+            if (_protocol == null || StandInNetwork.Find(_protocol, address) == null)
+            {
+                Response?.Invoke(this, null, T_RESPONSE_STATUS.CS_TIMED_OUT);
+                return T_STATUS.OK;
+            }
+            lock (Written)
+            {
+                foreach (ParameterIDAndValueAndDPs p in request.Parameters)
+                    Written.Add(Tuple.Create(address, p.ParameterID, p.Value));
+            }
+            Response?.Invoke(this, request, T_RESPONSE_STATUS.OK);
+            return T_STATUS.OK;
         }
 
         public void Stop()

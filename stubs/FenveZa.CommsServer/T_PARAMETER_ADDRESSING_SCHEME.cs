@@ -5,6 +5,9 @@ namespace FenveZa.CommsServer
     {
         Cia402,
         IEC,
-        CanOpen
+        CanOpen,
+        PARAM_ADDR_SLOT_ID,
+        PARAM_ADDR_RELATIVE_OPTION_SLOT_ID,
+        LINEAR,
     }
 }

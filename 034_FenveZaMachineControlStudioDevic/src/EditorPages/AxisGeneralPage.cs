@@ -17,7 +17,6 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models;
-using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Per_Axis_General_Page;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Properties;
 using FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Util;
 
@@ -32,7 +31,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages {
     private FeedbackScalingParameterModel _configModel;
     private IPropertyViewEx3 _propertyView;
     private bool _registered;
-    private FenveZa.Elrevia.Plugins.Common.IecTimeInterval _timeInterval;
+    private FenveZa.ElreVia.Plugins.Common.IecTimeInterval _timeInterval;
     private UpdateHandler _updateHandler;
     private bool _dpChangeNotify;
     #endregion

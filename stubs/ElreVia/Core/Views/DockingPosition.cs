@@ -22,5 +22,7 @@ namespace _3S.ElreVia.Core.Views
         /// <summary>In the middle of the main window.</summary>
         Center = Document,
         All = Left | Right | Top | Bottom | Floating | Document,
+        /// <summary>Not docked: a window of its own.</summary>
+        NotDockable = 256,
     }
 }

@@ -23,7 +23,6 @@ namespace _3S.ElreVia.Core.Views
 
         Icon GetIconForObject(IMetaObjectStub mos, bool bOpen);
 
-
         event ViewEventHandler ViewOpened;
 
         event ViewEventHandler ViewClosed;
