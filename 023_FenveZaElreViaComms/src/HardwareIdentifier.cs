@@ -67,6 +67,16 @@ namespace FenveZa.ElreVia.Comms
         Null,
         // The hardware revisions a GT8 reports online (045's hardware compatibility check).
         Unspecified,
-        Rev_1
+        Rev_1,
+        // The hardware versions 024's compatibility helper reads from a drive's comms option code.
+        NotChecked,
+        V1V01,
+        V1V13,
+        V1V15,
+        V1V16,
+        V2,
+        UnknownVersion,
+        UnknownVersionLT5,
+        UnknownVersionGT5
     }
 }

@@ -74,7 +74,7 @@ namespace FenveZa.ElreVia.Comms
                 CommsServer.PollingCommsUser.Timeouts();
             // A timeout of 0 means the drive connection default is used.
             communicationsTimeouts.DefaultTimeout =
-                timeout == 0 ? ExternalTimeoutValues.DriveConnectionTimeout : timeout;
+                timeout == 0 ? CommsServer.ExternalTimeoutValues.DriveConnectionTimeout : timeout;
             // A file deletion timeout is only set when it is positive; otherwise the value
             // returned by Timeouts() is kept.
             if (fileDeletionTimeout > 0)

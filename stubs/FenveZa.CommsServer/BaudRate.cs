@@ -5,6 +5,10 @@ namespace FenveZa.CommsServer
     {
         public enum T_BAUD_RATE
         {
+            BAUD_19200,
+            BAUD_38400,
+            BAUD_57600,
+            BAUD_115200,
         }
     }
 }

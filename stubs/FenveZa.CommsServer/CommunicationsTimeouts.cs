@@ -4,5 +4,15 @@ namespace FenveZa.CommsServer
     public class CommunicationsTimeouts
     {
         public int DefaultTimeout { get; set; }
+
+        public int FileWriteTimeout { get; set; }
+
+        public int FileCreateTimeout { get; set; }
+
+        public int FileReadTimeout { get; set; }
+
+        public int FileDeleteTimeout { get; set; }
+
+        public int FileCloseTimeout { get; set; }
     }
 }

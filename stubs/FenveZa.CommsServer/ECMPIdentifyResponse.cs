@@ -3,10 +3,14 @@ namespace FenveZa.CommsServer
 {
     public class ECMPIdentifyResponse
     {
-        /// <summary>The value of the attribute asked for (the product string).</summary>
         public string AttributeData { get; set; }
 
-        /// <summary>The CANopen device profile the device follows (401: I/O modules); 0 for none.</summary>
         public int CANopenProfileId { get; set; }
+
+        public int ProductType { get; set; }
+
+        public int DriveDerivative { get; set; }
+
+        public int OptionID { get; set; }
     }
 }

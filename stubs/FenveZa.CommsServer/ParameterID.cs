@@ -16,10 +16,19 @@ namespace FenveZa.CommsServer
             Slot = slot;
         }
 
+        public ParameterID(int slot, int menu, int parameter, T_PARAMETER_ADDRESSING_SCHEME addressingScheme) : this(slot, menu, parameter)
+        {
+            AddressingScheme = addressingScheme;
+        }
+
         public int Slot { get; set; }
 
         public int Menu { get; set; }
 
         public int Parameter { get; set; }
+
+        public T_PARAMETER_ADDRESSING_SCHEME AddressingScheme { get; set; }
+
+        public override string ToString() => Slot + "." + Menu + "." + Parameter;
     }
 }

@@ -1,10 +1,86 @@
-// Stand-in for the maker's comms server library: the value of a drive parameter.
+// Stand-in for the maker's comms server library: the value of a drive parameter, with its data type.
 namespace FenveZa.CommsServer
 {
     public class ParameterValue
     {
+        public enum T_PARAMETER_ACCESS_DATA
+        {
+            T_BOOLEAN,
+            T_INT,
+            T_INT16,
+            T_INT8,
+            T_DWORD,
+            T_UINT16,
+            T_UINT8,
+            T_INT64,
+            T_UINT64,
+            T_REAL32,
+            T_REAL64,
+            T_STRING,
+            T_VECTOR32,
+        }
+
+        public ParameterValue()
+        {
+        }
+
+        public ParameterValue(bool value)
+        {
+            DataType = T_PARAMETER_ACCESS_DATA.T_BOOLEAN;
+            BOOLEANData = value;
+            INTData = value ? 1 : 0;
+        }
+
+        public ParameterValue(int value)
+        {
+            DataType = T_PARAMETER_ACCESS_DATA.T_INT;
+            INTData = value;
+            BOOLEANData = value != 0;
+        }
+
+        public ParameterValue(uint value)
+        {
+            DataType = T_PARAMETER_ACCESS_DATA.T_DWORD;
+            UINTData = value;
+            INTData = (int)value;
+            BOOLEANData = value != 0;
+        }
+
+        public ParameterValue(long value)
+        {
+            DataType = T_PARAMETER_ACCESS_DATA.T_INT64;
+            INT64Data = value;
+            INTData = (int)value;
+            BOOLEANData = value != 0;
+        }
+
+        public T_PARAMETER_ACCESS_DATA DataType { get; set; }
+
         public int INTData { get; set; }
 
         public bool BOOLEANData { get; set; }
+
+        public uint UINTData { get; set; }
+
+        public long INT64Data { get; set; }
+
+        public ulong UINT64Data { get; set; }
+
+        public float SINGLEData { get; set; }
+
+        public double DOUBLEData { get; set; }
+
+        public string STRING_IDData { get; set; }
+
+        public override string ToString()
+        {
+            switch (DataType)
+            {
+                case T_PARAMETER_ACCESS_DATA.T_BOOLEAN: return BOOLEANData.ToString();
+                case T_PARAMETER_ACCESS_DATA.T_DWORD: return UINTData.ToString();
+                case T_PARAMETER_ACCESS_DATA.T_INT64: return INT64Data.ToString();
+                default: return INTData.ToString();
+            }
+        }
     }
 }

@@ -3,10 +3,26 @@ namespace FenveZa.CommsServer
 {
     public class ParameterWithType
     {
+        public ParameterWithType()
+        {
+        }
+
+        public ParameterWithType(ParameterValueAndStatus valueAndStatus, int decimalPlaces, decimal decimalValue, string units)
+        {
+            ValueAndStatus = valueAndStatus;
+            DecimalPlaces = decimalPlaces;
+            DecimalValue = decimalValue;
+            Units = units;
+        }
+
         /// <summary>The value with its decimal places applied (e.g. 34.2).</summary>
         public decimal DecimalValue { get; set; }
 
         /// <summary>The raw value and the status of its read.</summary>
         public ParameterValueAndStatus ValueAndStatus { get; set; }
+
+        public int DecimalPlaces { get; set; }
+
+        public string Units { get; set; }
     }
 }

@@ -1,29 +1,156 @@
 // Stand-in for the maker's comms server library: a comms user that sends requests to a device and
-// is polled for the answers. No part's job reaches a device through it yet (the parts that give a
-// device its comms address are not in the build), so it does not connect.
+// is polled for the answers. The devices are those of the network stand-in (StandInNetwork); a
+// drive (StandInDrive) answers from the parameters and files it keeps. A request to an address
+// where no device is answers CS_TIMED_OUT. Nothing is sent anywhere.
 using System;
+using System.IO;
+using System.Linq;
 
 namespace FenveZa.CommsServer
 {
     public class PollingCommsUser : IDisposable
     {
         private static CommunicationsTimeouts _timeouts = new CommunicationsTimeouts();
+        private Protocol _protocol;
+        private object _response;
+        private T_RESPONSE_STATUS _status;
 
         public static CommunicationsTimeouts Timeouts() => _timeouts;
 
         public static void SetTimeouts(CommunicationsTimeouts timeouts) => _timeouts = timeouts;
 
-        public T_STATUS Go(Protocol protocol) => throw new NotImplementedException();
+        public T_STATUS Go(Protocol protocol)
+        {
+            _protocol = protocol;
+            return T_STATUS.OK;
+        }
 
-        public void GetDiagnostics(CommsAddress address, ECMPDiagnosticRequest request) => throw new NotImplementedException();
+        public void Stop()
+        {
+        }
 
-        public void FileInfo(CommsAddress address, FileInfoRequest request) => throw new NotImplementedException();
+        public T_STATUS GetDiagnostics(CommsAddress address, ECMPDiagnosticRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                // The drive's file system: its capacity (the entry's Capacity, in bytes) less the files it keeps.
+                long capacity = (long?)device.Entry.Attribute("Capacity") ?? 0;
+                long used;
+                lock (drive)
+                    used = drive.Files.Values.Sum(f => (long)f.Length);
+                return new ECMPDiagnosticResponse
+                {
+                    FileSystemSpace = new[] { new MountSpace { MountPoint = "/fs", TotalSize = capacity, FreeSize = capacity - used } },
+                    SystemStatus = capacity == 0 ? 0 : (uint)(used * 100 / capacity),
+                };
+            });
 
-        public T_STATUS Read(CommsAddress address, ECMPReadRequest request) => throw new NotImplementedException();
+        public void FileInfo(CommsAddress address, FileInfoRequest request) =>
+            Answer(address, (device, drive) => new FileInfoResponse { Status = drive.Files.ContainsKey(request.FileName) ? T_FILE_STATUS.FILE_SUCCESSFUL : T_FILE_STATUS.FILE_NOT_FOUND });
 
-        public T_STATUS ReadWithType(CommsAddress address, ECMPReadWithTypeRequest request) => throw new NotImplementedException();
+        public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) =>
+            Answer(address, (device, drive) => new ECMPIdentifyResponse
+            {
+                // The product string, or for a version the version summary (the entry's Version, e.g. "fw=V01020304;DDF=1060 2004").
+                AttributeData = request.Attribute == T_IDENTIFY_ATTRIBUTE.PRODUCT_STRING ? device.ProductString : (string)device.Entry.Attribute("Version"),
+                CANopenProfileId = device.CANopenProfileId,
+                ProductType = device.ProductId,
+                DriveDerivative = device.DerivativeId,
+            });
 
-        public bool ResponseWaiting(out object responseData, out T_RESPONSE_STATUS status) => throw new NotImplementedException();
+        public T_STATUS Read(CommsAddress address, int menu, int parameter) => Read(address, new ECMPReadRequest(menu, parameter));
+
+        public T_STATUS Read(CommsAddress address, ECMPReadRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                var response = new ECMPReadResponse();
+                foreach (ParameterID id in request.Parameters)
+                {
+                    ParameterValue value = drive.Read(id);
+                    response.ParameterValues.Add(new ParameterValueAndStatus { Value = value, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK });
+                }
+                return response;
+            });
+
+        public T_STATUS ReadWithType(CommsAddress address, ECMPReadWithTypeRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                var response = new ECMPReadWithTypeResponse();
+                foreach (ParameterID id in request.Parameters)
+                {
+                    ParameterValue value = drive.Read(id);
+                    response.ParameterValues.Add(new ParameterWithType
+                    {
+                        DecimalValue = value?.INTData ?? 0,
+                        ValueAndStatus = new ParameterValueAndStatus { Value = value, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK },
+                    });
+                }
+                response.OverallStatus = response.ParameterValues.Select(p => p.ValueAndStatus.Status).FirstOrDefault(s => s != T_PARAMETER_ACCESS_STATUS.OK);
+                return response;
+            });
+
+        public T_STATUS Write(CommsAddress address, ECMPWriteRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                var response = new ECMPWriteResponse();
+                foreach (ParameterIDAndValueAndDPs p in request.Parameters)
+                    response.ParameterAccessStatuses.Add(drive.Write(p.ParameterID, p.Value) ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST);
+                return response;
+            });
+
+        public T_STATUS Reset(CommsAddress address, ECMPResetRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                drive.Reset();
+                return new ECMPResetResponse();
+            });
+
+        /// <summary>A tunnelled service frame: the drive stand-in answers it with an empty frame.</summary>
+        public T_STATUS TunnelFrame(CommsAddress address, TunnelFrameRequest request) =>
+            Answer(address, (device, drive) => new TunnelFrameResponse());
+
+        public T_STATUS GetProgramStatus(CommsAddress address, ECMPProgramStatusRequest request) =>
+            Answer(address, (device, drive) => new ECMPProgramStatusResponse());
+
+        /// <summary>Writes the local file into the folder on the device; a missing local file is not sent.</summary>
+        public T_STATUS FileWriteDisk(CommsAddress address, FileWriteDiskMessageRequest request)
+        {
+            if (!File.Exists(request.LocalPath))
+                return T_STATUS.NOT_STARTED;
+            byte[] content = File.ReadAllBytes(request.LocalPath);
+            return Answer(address, (device, drive) =>
+            {
+                lock (drive)
+                    drive.Files[request.DevicePath.TrimEnd('/') + "/" + Path.GetFileName(request.LocalPath)] = content;
+                return new FileWriteDiskMessageResponse { Status = T_FILE_STATUS.FILE_SUCCESSFUL };
+            });
+        }
+
+        public T_STATUS FileDelete(CommsAddress address, FileDeleteMessageRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                bool deleted;
+                lock (drive)
+                    deleted = drive.Files.Remove(request.TargetFileName);
+                return new FileDeleteMessageResponse { Status = deleted ? T_FILE_STATUS.FILE_STATUS_DELETE_FILE_SUCCESSFUL : T_FILE_STATUS.FILE_NOT_FOUND };
+            });
+
+        /// <summary>True when the answer to the last request is there (here at once).</summary>
+        public bool ResponseWaiting(out object responseData, out T_RESPONSE_STATUS status)
+        {
+            responseData = _response;
+            status = _status;
+            return true;
+        }
+
+        internal T_STATUS Answer(CommsAddress address, Func<StandInNetwork.Device, StandInDrive, object> answer)
+        {
+            if (_protocol == null)
+                return T_STATUS.NOT_STARTED;
+            StandInNetwork.Device device = address == null ? null : StandInNetwork.Find(_protocol, new CommsAddress(address, 0));
+            _response = device == null ? null : answer(device, StandInDrive.Find(_protocol, address));
+            _status = device == null ? T_RESPONSE_STATUS.CS_TIMED_OUT : T_RESPONSE_STATUS.OK;
+            return T_STATUS.OK;
+        }
 
         public void Dispose()
         {

@@ -3,7 +3,9 @@
 // Network.xml beside the program), read again at each request:
 //   <Network>
 //     <Device Address="127.0.0.2" Name="Coupler" Kind="CANopen" Product="IO coupler" Profile="401" Modules="1A 2B" />
-//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" />
+//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3">
+//       <Parameter Menu="10" Number="2" Value="1" Type="bool" />   (Slot="0", Type="int" unless given; see StandInDrive)
+//     </Device>
 //   </Network>
 // Every device is reached over Ethernet at a loopback address; one at any other address is not there.
 // Nothing is sent: a device answers from its entry.
@@ -44,7 +46,11 @@ namespace FenveZa.CommsServer
                     .Select(m => uint.Parse(m, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToArray();
                 ProductId = (int?)e.Attribute("ProductId") ?? 0;
                 DerivativeId = (int?)e.Attribute("DerivativeId") ?? 0;
+                Entry = e;
             }
+
+            /// <summary>The device's entry in the file (a drive's parameters: its Parameter elements).</summary>
+            public XElement Entry { get; }
 
             public Protocol Protocol { get; } = Protocol.EthernetProtocol();
 

@@ -5,5 +5,6 @@ namespace FenveZa.CommsServer
     {
         FILE_SYSTEM_TOTAL_USAGE,
         SYSTEM_STATUS,
+        DIAGNOSTIC_ATTRIBUTE_BYTES_OF_MEMORY_TOO_LITTLE,
     }
 }

@@ -4,5 +4,6 @@ namespace FenveZa.CommsServer
     public enum T_DIAGNOSTIC_MODE
     {
         DIAGNOSTIC_PEEK,
+        DIAGNOSTIC_RESET,
     }
 }

@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_FILE_STATUS
     {
         FILE_SUCCESSFUL,
+        FILE_STATUS_DELETE_FILE_SUCCESSFUL,
+        FILE_NOT_FOUND,
     }
 }

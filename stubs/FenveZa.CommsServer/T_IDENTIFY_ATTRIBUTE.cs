@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_IDENTIFY_ATTRIBUTE
     {
         PRODUCT_STRING,
+        PHYS_FIRMWARE_VERSION,
+        IDENTIFY_ATTRIBUTE_VERSION_INFORMATION,
     }
 }

@@ -6,6 +6,11 @@ namespace FenveZa.CommsServer
         OK,
         CS_SUCCESS = OK,
         Success = OK,
+        SUCCESS = OK,
+        RESPONSE_STATUS_OK = OK,
+        RSP_OK = OK,
+        STATUS_OK = OK,
         CS_TIMED_OUT,
+        RSP_TIMEOUT = CS_TIMED_OUT,
     }
 }

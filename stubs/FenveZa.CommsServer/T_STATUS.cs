@@ -6,5 +6,9 @@ namespace FenveZa.CommsServer
         OK,
         CS_SUCCESS = OK,
         Started = OK,
+        STATUS_OK = OK,
+        SUCCESS = OK,
+        COMMS_STATUS_NO_ERROR = OK,
+        NOT_STARTED,
     }
 }
