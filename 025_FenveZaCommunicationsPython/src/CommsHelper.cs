@@ -79,7 +79,7 @@ namespace FenveZa.Communications.Python
                 T_RESPONSE_STATUS responseStatus = 0;
                 // Polls until a response arrives; DoEvents keeps the Windows Forms UI pumping
                 // messages while the script waits on this thread.
-                while (!pcu.ResponseWaiting(ref response, ref responseStatus))
+                while (!pcu.ResponseWaiting(out response, out responseStatus))
                 {
                     System.Windows.Forms.Application.DoEvents();
                 }

@@ -13,7 +13,7 @@ namespace FenveZa.CommsServer
         private static CommunicationsTimeouts _timeouts = new CommunicationsTimeouts();
         private Protocol _protocol;
         private object _response;
-        private T_RESPONSE_STATUS _status;
+        private T_RESPONSE_STATUS _status = T_RESPONSE_STATUS.CS_TIMED_OUT;
 
         public static CommunicationsTimeouts Timeouts() => _timeouts;
 
@@ -115,7 +115,11 @@ namespace FenveZa.CommsServer
         public T_STATUS FileWriteDisk(CommsAddress address, FileWriteDiskMessageRequest request)
         {
             if (!File.Exists(request.LocalPath))
+            {
+                _response = null;
+                _status = T_RESPONSE_STATUS.RESPONSE_STATUS_FILE_UNABLE_TO_READ_FROM_DISK;
                 return T_STATUS.NOT_STARTED;
+            }
             byte[] content = File.ReadAllBytes(request.LocalPath);
             return Answer(address, (device, drive) =>
             {

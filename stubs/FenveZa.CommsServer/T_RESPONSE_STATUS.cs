@@ -12,5 +12,6 @@ namespace FenveZa.CommsServer
         STATUS_OK = OK,
         CS_TIMED_OUT,
         RSP_TIMEOUT = CS_TIMED_OUT,
+        RESPONSE_STATUS_FILE_UNABLE_TO_READ_FROM_DISK,
     }
 }

@@ -81,7 +81,7 @@ namespace HostRunner
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1]);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
-                    case "run-script": return RunScript(args[0], args.Skip(1).ToArray());
+                    case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
                     default:
                         return 2;
                 }

@@ -660,10 +660,12 @@ namespace HostRunner
             if (stKeepAs != null)
                 stTarget = stTarget.Substring(stKeepAs.Length + 1);
             // A class's full name in place of the type guid: its static members.
-            Type staticType = stTarget == "-" || stTarget.StartsWith("$") || Guid.TryParse(stTarget, out Guid _) ? null
+            Type staticType = stTarget == "-" || stTarget.StartsWith("$") || stTarget.StartsWith("/") || Guid.TryParse(stTarget, out Guid _) ? null
                 : AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(stTarget)).FirstOrDefault(t => t != null) ?? throw new ArgumentException("No class " + stTarget);
             object target = staticType != null ? null : stTarget == "-" ? s_lastObject ?? throw new InvalidOperationException("No object to call")
-                : stTarget.StartsWith("$") ? Kept(stTarget) : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
+                : stTarget.StartsWith("$") ? Kept(stTarget)
+                // "/<path>": the object at the path in the primary project.
+                : stTarget.StartsWith("/") ? SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stTarget.Substring(1)).ObjectGuid).Object : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = staticType != null ? new[] { staticType } : new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
             // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
             MethodInfo method = null;
