@@ -45,7 +45,14 @@ namespace FenveZa.CommsServer
             });
 
         public void FileInfo(CommsAddress address, FileInfoRequest request) =>
-            Answer(address, (device, drive) => new FileInfoResponse { Status = drive.Files.ContainsKey(request.FileName) ? T_FILE_STATUS.FILE_SUCCESSFUL : T_FILE_STATUS.FILE_NOT_FOUND });
+            Answer(address, (device, drive) =>
+            {
+                byte[] content;
+                lock (drive)
+                    drive.Files.TryGetValue(request.FileName, out content);
+                return content == null ? new FileInfoResponse { Status = T_FILE_STATUS.FILE_NOT_FOUND, FileAttributes = new FileAttribute[0] }
+                    : new FileInfoResponse { Status = T_FILE_STATUS.FILE_SUCCESSFUL, FileAttributes = new[] { new FileAttribute { AttribType = request.AttributeType, FileLength = content.Length } } };
+            });
 
         public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) =>
             Answer(address, (device, drive) => new ECMPIdentifyResponse

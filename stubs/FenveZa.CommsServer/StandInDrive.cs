@@ -13,7 +13,8 @@ namespace FenveZa.CommsServer
 {
     public sealed class StandInDrive
     {
-        private static readonly Dictionary<CommsAddress, StandInDrive> _drives = new Dictionary<CommsAddress, StandInDrive>();
+        // The drives met so far, by network file and address.
+        private static readonly Dictionary<Tuple<string, CommsAddress>, StandInDrive> _drives = new Dictionary<Tuple<string, CommsAddress>, StandInDrive>();
         private readonly Dictionary<Tuple<int, int, int>, ParameterValue> _defaults;
 
         private StandInDrive(XElement entry)
@@ -35,8 +36,9 @@ namespace FenveZa.CommsServer
             {
                 if (device == null)
                     return null;
-                if (!_drives.TryGetValue(driveAddress, out StandInDrive drive))
-                    _drives[driveAddress] = drive = new StandInDrive(device.Entry);
+                var key = Tuple.Create(StandInNetwork.FileName, driveAddress);
+                if (!_drives.TryGetValue(key, out StandInDrive drive))
+                    _drives[key] = drive = new StandInDrive(device.Entry);
                 return drive;
             }
         }
