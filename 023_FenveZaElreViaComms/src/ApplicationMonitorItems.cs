@@ -33,6 +33,15 @@ namespace FenveZa.ElreVia.Comms
         /// <summary>
         /// Cyclic link information
         /// </summary>
-        CyclicLinks = 5
+        CyclicLinks = 5,
+
+        // The items 024's application monitor asks a controller for.
+        PlcProgramStatus,
+
+        FreeMemory,
+
+        DtsPerSec,
+
+        Tick
     }
 }

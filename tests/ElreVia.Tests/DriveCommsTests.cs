@@ -127,6 +127,29 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheNgaOnlineServiceReadsTheVersionAndParametersOfTheDriveAtItsAddress()
+        {
+            string folder = Network(false);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "net.xml"), File.ReadAllText(Path.Combine(folder, "net.xml")).Replace("Capacity=", "Version=\"fw=V01020304;DDF=1060 0205\" Capacity="));
+                var address = new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3");
+                var service = ComponentManager.Singleton.CreateInstance<FenveZa.ElreVia.Comms.INgaOnlineService>(ObjectGuids.Mcs.NgaOnlineService);
+                Assert.True(service.Connect(address));
+                Assert.Equal(new Version(1, 2, 3, 4), service.ReadTargetVersion().Version);
+                Assert.Equal(1500, service.GetParameterValueManager().ReadValue(1, 6).ValueAndStatus.Value.INTData);
+                Assert.False(service.DeleteFile("Application.app"));
+                // No drive answers at another address.
+                Assert.True(service.Connect(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.9")));
+                Assert.Null(service.ReadTargetVersion());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
+        [Fact]
         public void ScriptsReadWriteDefaultAndResetTheDriveAndSendItAFile()
         {
             string folder = Network(false);
