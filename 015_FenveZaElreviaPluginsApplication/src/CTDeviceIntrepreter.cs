@@ -41,6 +41,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The names 024's firmware rules use: a high-speed image (axis count check), and the CT
+        // application image of an applications module (PLCopen axes).
+        HighSpeed = 17,
+        CTApplicationImage = NextGenApplicationsModule,
     }
 
     /// <summary>

@@ -105,6 +105,37 @@ namespace ElreVia.Tests
             }
         }
 
+        [Fact]
+        public void TheMinimumFirmwareRuleComparesTheDrivesFirmwareWithItsDescription()
+        {
+            string folder = Network(false);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "net.xml"), File.ReadAllText(Path.Combine(folder, "net.xml")).Replace("Capacity=", "Version=\"fw=V01020304\" Capacity="));
+                // The drive's description asks for firmware 2.0 at least.
+                string description = Path.Combine(folder, "drive.devdesc.xml");
+                File.WriteAllText(description, File.ReadAllText(Data("drive.devdesc.xml")).Replace("</CTDeviceIdentification>", "<MinFirmware>2.0</MinFirmware></CTDeviceIdentification>"));
+                Project(folder, "127.0.0.3", description: description);
+                Guid device = HostRunner.Program.Find("Drive").ObjectGuid;
+                IFrame frame = SystemInstances.Engine.Frame;
+                SystemInstances.Engine.Frame = null;
+                try
+                {
+                    HostRunner.Program.Run("logout", App);
+                    Assert.IsType<CancelledByUserException>(Record.Exception(() => HostRunner.Program.Run("download", App)));
+                }
+                finally
+                {
+                    SystemInstances.Engine.Frame = frame;
+                }
+                Assert.Contains("Error: The firmware version (V01.02.03.04", string.Join("\n", SystemInstances.MessageStorage.GetMessages(null).Where(m => m.ObjectGuid == device).Select(m => $"{m.Severity}: {m.Text}")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
         [Theory]
         [InlineData("127.0.0.3", "Storage 1048576")]
         [InlineData("127.0.0.9", "")]

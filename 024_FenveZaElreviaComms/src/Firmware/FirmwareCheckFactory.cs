@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Integration;
 using FenveZa.MachineControlStudio.OnlineRuleService;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
