@@ -181,6 +181,34 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheCommsTimeoutsPageShowsAndSavesTheTimeoutsInSeconds()
+        {
+            var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(new Guid("{0A2E34FF-D63C-44A2-8DB4-9AFFCFC29F33}"));
+            Assert.Equal(_3S.ElreVia.Core.Options.OptionRoot.Application, editor.OptionRoot);
+            FenveZa.CommsServer.ExternalTimeoutValues.DriveConnectionTimeout = 2500;
+            FenveZa.CommsServer.ExternalTimeoutValues.IdentifyTimeout = 7000;
+            try
+            {
+                using (var form = new System.Windows.Forms.Form())
+                {
+                    System.Windows.Forms.Control page = editor.CreateControl();
+                    form.Controls.Add(page);
+                    form.Show();
+                    string message = null;
+                    System.Windows.Forms.Control failed = null;
+                    FenveZa.CommsServer.ExternalTimeoutValues.DriveConnectionTimeout = 0;
+                    Assert.True(editor.Save(page, ref message, ref failed));
+                }
+                Assert.Equal(2500, FenveZa.CommsServer.ExternalTimeoutValues.DriveConnectionTimeout);
+                Assert.Equal(7000, FenveZa.CommsServer.ExternalTimeoutValues.IdentifyTimeout);
+            }
+            finally
+            {
+                FenveZa.CommsServer.ExternalTimeoutValues.SetDefaultValues();
+            }
+        }
+
+        [Fact]
         public void ScriptsReadWriteDefaultAndResetTheDriveAndSendItAFile()
         {
             string folder = Network(false);

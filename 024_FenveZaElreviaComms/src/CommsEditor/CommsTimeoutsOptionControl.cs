@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using FenveZa.ElreVia.Comms.Properties;
+using FenveZa.CommsServer;
 
 namespace FenveZa.ElreVia.Comms.CommsEditor
 {

@@ -12,6 +12,7 @@ namespace _3S.ElreVia.Core.Options
         LocalMachine,
         UserPerDevice,
         Application,
+        ApplicationOptions = Application,
         /// <summary>The options stored with the primary project.</summary>
         ProjectOptions = Project,
         USER = User,
