@@ -73,7 +73,8 @@ namespace FenveZa.CommsServer
                 foreach (ParameterID id in request.Parameters)
                 {
                     ParameterValue value = drive.Read(id);
-                    response.ParameterValues.Add(new ParameterValueAndStatus { Value = value, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK });
+                    ParameterValue answered = value ?? new ParameterValue();
+                    response.ParameterValues.Add(new ParameterValueAndStatus { Value = answered, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK });
                 }
                 return response;
             });
@@ -85,10 +86,11 @@ namespace FenveZa.CommsServer
                 foreach (ParameterID id in request.Parameters)
                 {
                     ParameterValue value = drive.Read(id);
+                    ParameterValue answered = value ?? new ParameterValue();
                     response.ParameterValues.Add(new ParameterWithType
                     {
                         DecimalValue = value?.INTData ?? 0,
-                        ValueAndStatus = new ParameterValueAndStatus { Value = value, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK },
+                        ValueAndStatus = new ParameterValueAndStatus { Value = answered, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK },
                     });
                 }
                 response.OverallStatus = response.ParameterValues.Select(p => p.ValueAndStatus.Status).FirstOrDefault(s => s != T_PARAMETER_ACCESS_STATUS.OK);
@@ -110,6 +112,8 @@ namespace FenveZa.CommsServer
                 drive.Reset();
                 return new ECMPResetResponse();
             });
+
+        // A parameter the drive does not have is answered with an empty value and the status PAS_DOES_NOT_EXIST.
 
         /// <summary>A tunnelled service frame: the drive stand-in answers it with an empty frame.</summary>
         public T_STATUS TunnelFrame(CommsAddress address, TunnelFrameRequest request) =>
