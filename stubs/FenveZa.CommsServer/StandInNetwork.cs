@@ -25,8 +25,10 @@ namespace FenveZa.CommsServer
             ? file : Path.Combine(Path.GetDirectoryName(typeof(StandInNetwork).Assembly.Location), "Network.xml");
 
         /// <summary>The devices on the network, in the order of the file.</summary>
-        public static IList<Device> Devices => File.Exists(FileName)
-            ? XDocument.Load(FileName).Root.Elements("Device").Select(e => new Device(e)).Where(d => IPAddress.IsLoopback(d.Address.IpAddress)).ToList()
+        public static IList<Device> Devices => Read(FileName);
+
+        private static IList<Device> Read(string file) => File.Exists(file)
+            ? XDocument.Load(file).Root.Elements("Device").Select(e => new Device(e)).Where(d => IPAddress.IsLoopback(d.Address.IpAddress)).ToList()
             : new List<Device>();
 
         /// <summary>The device that answers at the address over the protocol; null: none.</summary>
