@@ -13,6 +13,8 @@ namespace FenveZa.CommsServer
 
         public int FileReadTimeout { get; set; }
 
+        public int FileDeleteTimeout { get; set; }
+
         public int FileCloseTimeout { get; set; }
     }
 }

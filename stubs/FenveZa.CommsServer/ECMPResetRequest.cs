@@ -1,7 +1,7 @@
 // Stand-in for the maker's comms server library: asks a device to reset, in one of its ways.
 namespace FenveZa.CommsServer
 {
-    public class ECMPResetRequest
+    public class ECMPResetRequest : ECMPUserRequest
     {
         public ECMPResetRequest(ResetType resetType)
         {
@@ -9,5 +9,8 @@ namespace FenveZa.CommsServer
         }
 
         public ResetType ResetType { get; }
+
+        /// <summary>The kind of the reset (as ResetType).</summary>
+        public ResetType Type => ResetType;
     }
 }

@@ -4,5 +4,6 @@ namespace FenveZa.CommsServer
     public enum FileWriteOptions
     {
         FILE_WRITE_NONE,
+        Save,
     }
 }

@@ -28,10 +28,17 @@ namespace FenveZa.CommsServer
 
         public int SubIndex { get; set; }
 
+        public ParameterID(int slot, int menu, int parameter, T_PARAMETER_ADDRESSING_SCHEME addressingScheme) : this(slot, menu, parameter)
+        {
+            AddressingScheme = addressingScheme;
+        }
+
         public int Slot { get; set; }
 
         public int Menu { get; set; }
 
         public int Parameter { get; set; }
+
+        public override string ToString() => Slot + "." + Menu + "." + Parameter;
     }
 }

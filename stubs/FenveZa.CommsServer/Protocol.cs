@@ -9,6 +9,8 @@ namespace FenveZa.CommsServer
             T_ETHERNET,
             T_RTU,
             PROTOCOL_AUTODETECT,
+            UDP_PROTOCOL = T_ETHERNET,
+            RTU_PROTOCOL = T_RTU,
         }
 
         public T_PROTOCOL Value { get; set; }
@@ -17,11 +19,12 @@ namespace FenveZa.CommsServer
         public int ComPort { get; set; }
 
         /// <summary>The baud rate of a serial link.</summary>
-        public BaudRate.T_BAUD_RATE BaudRate { get; set; }
+        public BaudRate.T_BAUD_RATE BaudRate { get; set; } = CommsServer.BaudRate.T_BAUD_RATE.BAUD_115200;
 
         /// <summary>Ethernet (the devices of the network stand-in, see StandInNetwork).</summary>
         public static Protocol EthernetProtocol() => new Protocol { Value = T_PROTOCOL.T_ETHERNET };
 
+        /// <summary>Modbus RTU over the serial port at the baud rate.</summary>
         public static Protocol RTUProtocol(int comPort, BaudRate.T_BAUD_RATE baudRate) => new Protocol { Value = T_PROTOCOL.T_RTU, ComPort = comPort, BaudRate = baudRate };
 
         /// <summary>A serial link on COM 1 at 19200 Bd.</summary>

@@ -3,7 +3,9 @@
 // Network.xml beside the program), read again at each request:
 //   <Network>
 //     <Device Address="127.0.0.2" Name="Coupler" Kind="CANopen" Product="IO coupler" Profile="401" Modules="1A 2B" />
-//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" Firmware="01.02.03.04" />
+//     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" Firmware="01.02.03.04">
+//       <Parameter Menu="10" Number="2" Value="1" Type="bool" />   (Slot="0", Type="int" unless given; see StandInDrive)
+//     </Device>
 //   </Network>
 // Every device is reached over Ethernet at a loopback address; one at any other address is not there.
 // Nothing is sent: a device answers from its entry.
@@ -23,8 +25,10 @@ namespace FenveZa.CommsServer
             ? file : Path.Combine(Path.GetDirectoryName(typeof(StandInNetwork).Assembly.Location), "Network.xml");
 
         /// <summary>The devices on the network, in the order of the file.</summary>
-        public static IList<Device> Devices => File.Exists(FileName)
-            ? XDocument.Load(FileName).Root.Elements("Device").Select(e => new Device(e)).Where(d => IPAddress.IsLoopback(d.Address.IpAddress)).ToList()
+        public static IList<Device> Devices => Read(FileName);
+
+        private static IList<Device> Read(string file) => File.Exists(file)
+            ? XDocument.Load(file).Root.Elements("Device").Select(e => new Device(e)).Where(d => IPAddress.IsLoopback(d.Address.IpAddress)).ToList()
             : new List<Device>();
 
         /// <summary>The device that answers at the address over the protocol; null: none.</summary>
@@ -45,7 +49,11 @@ namespace FenveZa.CommsServer
                 ProductId = (int?)e.Attribute("ProductId") ?? 0;
                 DerivativeId = (int?)e.Attribute("DerivativeId") ?? 0;
                 Firmware = (string)e.Attribute("Firmware") ?? "00.00.00.00";
+                Entry = e;
             }
+
+            /// <summary>The device's entry in the file (a drive's parameters: its Parameter elements).</summary>
+            public XElement Entry { get; }
 
             public Protocol Protocol { get; } = Protocol.EthernetProtocol();
 

@@ -5,5 +5,7 @@ namespace FenveZa.CommsServer
     {
         FILE_SUCCESSFUL,
         FILE_OK = FILE_SUCCESSFUL,
+        FILE_STATUS_DELETE_FILE_SUCCESSFUL,
+        FILE_NOT_FOUND,
     }
 }
