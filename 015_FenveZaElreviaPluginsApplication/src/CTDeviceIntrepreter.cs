@@ -68,6 +68,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         // The names 055's test helper uses: a drive user program (tasks by AddTaskDup) and an
         // applications module (tasks by AddTaskNga).
         CTUP = DriveUserProgram, NXT = NextGenApplicationsModule,
+        // The names 024's firmware rules use: a high-speed image (axis count check), and the CT
+        // application image of an applications module (PLCopen axes).
+        HighSpeed = 19,
+        CTApplicationImage = NextGenApplicationsModule,
     }
 
     /// <summary>

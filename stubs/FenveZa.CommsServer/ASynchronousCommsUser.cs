@@ -1,7 +1,8 @@
-// Stand-in for the maker's comms server library: a comms user whose requests run in the background
-// and report their end through Response. The devices are those of the network stand-in
-// (StandInNetwork); a file written to one is kept by StandInDeviceFiles, the parameters written to one
-// by Written; nothing is sent anywhere.
+// Stand-in for the maker's comms server library: a comms user whose requests report their end
+// through Response. A file write runs in the background; the other requests are answered at once,
+// from the same devices as PollingCommsUser. The devices are those of the network stand-in
+// (StandInNetwork); a file written to one is kept by StandInDeviceFiles, the parameters written to
+// one by Written; nothing is sent anywhere.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +17,8 @@ namespace FenveZa.CommsServer
         private const int BlockSize = 4096;
 
         private static CommunicationsTimeouts _timeouts = new CommunicationsTimeouts();
+
+        private readonly PollingCommsUser _user = new PollingCommsUser();
 
         private Protocol _protocol;
 
@@ -34,7 +37,7 @@ namespace FenveZa.CommsServer
         public T_STATUS Go(Protocol protocol)
         {
             _protocol = protocol;
-            return T_STATUS.Started;
+            return _user.Go(protocol);
         }
 
         /// <summary>
@@ -77,13 +80,25 @@ namespace FenveZa.CommsServer
             return T_STATUS.OK;
         }
 
+        public T_STATUS GetDiagnostics(CommsAddress address, ECMPDiagnosticRequest request) => Report(_user.GetDiagnostics(address, request));
+
+        public T_STATUS ReadWithType(CommsAddress address, ECMPReadWithTypeRequest request) => Report(_user.ReadWithType(address, request));
+
+        public T_STATUS GetProgramStatus(CommsAddress address, ECMPProgramStatusRequest request) => Report(_user.GetProgramStatus(address, request));
+
+        private T_STATUS Report(T_STATUS sent)
+        {
+            if (sent == T_STATUS.OK && _user.ResponseWaiting(out object data, out T_RESPONSE_STATUS status))
+                Response?.Invoke(this, data, status);
+            return sent;
+        }
+
         public void Stop()
         {
             _protocol = null;
+            _user.Stop();
         }
 
-        public void Dispose()
-        {
-        }
+        public void Dispose() => _user.Dispose();
     }
 }

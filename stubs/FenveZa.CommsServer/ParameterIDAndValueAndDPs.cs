@@ -14,10 +14,10 @@ namespace FenveZa.CommsServer
             DecimalPlaces = decimalPlaces;
         }
 
-        public int DecimalPlaces { get; set; }
-
         public ParameterID ParameterID { get; set; }
 
         public ParameterValue Value { get; set; }
+
+        public int DecimalPlaces { get; set; }
     }
 }

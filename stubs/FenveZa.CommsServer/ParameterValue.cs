@@ -56,6 +56,7 @@ namespace FenveZa.CommsServer
 
         public ParameterValue(string value)
         {
+            DataType = T_PARAMETER_ACCESS_DATA.T_STRING;
             STRINGData = value;
         }
 

@@ -5,5 +5,7 @@ namespace FenveZa.CommsServer
     {
         Normal = 0,
         Hardware = 1,
+        /// <summary>The plain reset (as Normal).</summary>
+        Simple = Normal,
     }
 }

@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_DIAGNOSTIC_MODE
     {
         DIAGNOSTIC_PEEK,
+        DIAGNOSTIC_RESET,
+        DIAGNOSTIC_GET_DATA,
     }
 }

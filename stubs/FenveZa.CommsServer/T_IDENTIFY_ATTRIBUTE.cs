@@ -6,5 +6,7 @@ namespace FenveZa.CommsServer
         PRODUCT_STRING,
         /// <summary>The versions of the device's parts, "key=value;…" (the firmware: "fw=V01.02.03.04").</summary>
         IA_PROD_VERSION_SUMMARY,
+        PHYS_FIRMWARE_VERSION,
+        IDENTIFY_ATTRIBUTE_VERSION_INFORMATION,
     }
 }

@@ -7,5 +7,8 @@ namespace FenveZa.CommsServer
         CS_SUCCESS = OK,
         Started = OK,
         STATUS_OK = OK,
+        SUCCESS = OK,
+        COMMS_STATUS_NO_ERROR = OK,
+        NOT_STARTED,
     }
 }
