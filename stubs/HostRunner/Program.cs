@@ -761,9 +761,10 @@ namespace HostRunner
                     break;
                 }
             }
-            // As the host hands a plug-in an object: open for modification during the call (unless it is already), stored after it.
+            // As the host hands a plug-in an object: open for modification during the call (unless it is already), stored after it
+            // (not so for the object manager's own calls, which open and store objects themselves).
             var opened = new List<IMetaObject>();
-            for (int i = 0; method != null && i < values.Length; i++)
+            for (int i = 0; method != null && !(target is _3S.ElreVia.Core.Objects.IObjectManager) && i < values.Length; i++)
             {
                 IMetaObject meta = values[i] as IMetaObject ?? (values[i] as IObject)?.MetaObject;
                 if (meta == null || args[i] == "-" || args[i].StartsWith("$") || meta.IsToModify)
