@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
@@ -125,6 +126,46 @@ namespace ElreVia.Tests
             var addObject = (IListCommand)SystemInstances.Engine.CommandManager.GetCommand(new Guid("{A960311A-5FD0-4DB6-8368-BD1CAF82E967}"));
             Assert.True(addObject.Enabled);
             Assert.Equal(new[] { "Task..." }, addObject.Subcommands);
+        }
+
+        /// <summary>The user answers the next "Add" dialog: the POU name, then OK; the dialog's result is added to the list (None: it stays open, and is then cancelled).</summary>
+        private static void AnswerAddDialog(string pouName, List<DialogResult> results)
+        {
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null)
+                    return;
+                Application.Idle -= idle;
+                dialog.Controls.Find("_pouNameTextBox", true)[0].Text = pouName;
+                ((Button)dialog.Controls.Find("_openButton", true)[0]).PerformClick();
+                results.Add(dialog.DialogResult);
+                if (dialog.DialogResult == DialogResult.None)
+                    dialog.Close();
+            };
+            Application.Idle += idle;
+        }
+
+        [Fact]
+        public void TheAddObjectListAddsTheModulesTaskThroughItsDialog()
+        {
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("new-project", "Apps");
+            Run("import-device-description", "-", Data("module.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
+            Run("select", ModuleApp + "/TaskConfiguration");
+
+            // An empty POU name is refused: the dialog stays open and nothing is added; a valid one adds the task and its POU.
+            var results = new List<DialogResult>();
+            AnswerAddDialog("", results);
+            Run("run-command", "A960311A-5FD0-4DB6-8368-BD1CAF82E967", "0");
+            Assert.Empty(HostRunner.Program.Find(ModuleApp + "/TaskConfiguration").SubObjectGuids);
+            AnswerAddDialog("Motion", results);
+            Run("run-command", "A960311A-5FD0-4DB6-8368-BD1CAF82E967", "0");
+            Assert.Equal(new[] { DialogResult.None, DialogResult.OK }, results.ToArray());
+            Assert.IsType<NgaTaskObject>(Obj<object>(ModuleApp + "/TaskConfiguration/MainTask"));
+            Assert.IsAssignableFrom<IPOUObject>(Obj<object>(ModuleApp + "/Motion"));
         }
 
         [Fact]
