@@ -147,7 +147,7 @@ namespace FenveZa.OfflineCyclicData
 		/// <param name="samplePeriod">The sample period in usec.</param>
 		/// <param name="linkType">The link type.</param>
 		/// <returns>The timeout in msec.</returns>
-        public static uint CalculateMinimumTimeout(ILinkCapabilities capabilities, long samplePeriod, LinkType linkType)
+        public static uint CalculateMinimumTimeout(this ILinkCapabilities capabilities, long samplePeriod, LinkType linkType)
         {
             // Only synchronous links get the capability's minimum timeout addition;
             // non-synchronous links use the multiplied sample period alone. For example, a sample

@@ -86,6 +86,15 @@ namespace FenveZa.CommsServer
 
         public T_STATUS GetProgramStatus(CommsAddress address, ECMPProgramStatusRequest request) => Report(_user.GetProgramStatus(address, request));
 
+        public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) => Report(_user.Identify(address, request));
+
+        public T_STATUS CyclicLink(CommsAddress address, ECMPCyclicLinkRequestBase request) => Report(_user.CyclicLink(address, request));
+
+        /// <summary>The cyclic-link request of the later firmware (answered as CyclicLink).</summary>
+        public T_STATUS CyclicLink2(CommsAddress address, ECMPCyclicLinkRequestBase request) => Report(_user.CyclicLink(address, request));
+
+        public T_STATUS GetSyncInfo(CommsAddress address, ECMPSyncInfoRequest request) => Report(_user.GetSyncInfo(address, request));
+
         private T_STATUS Report(T_STATUS sent)
         {
             if (sent == T_STATUS.OK && _user.ResponseWaiting(out object data, out T_RESPONSE_STATUS status))

@@ -3,6 +3,9 @@ namespace FenveZa.CommsServer
 {
     public class CommunicationsTimeouts
     {
+        /// <summary>The timeouts a comms user starts with (all 0: the library's own).</summary>
+        public static CommunicationsTimeouts Default => new CommunicationsTimeouts();
+
         public int DefaultTimeout { get; set; }
 
         public int IdentifyTimeout { get; set; }

@@ -8,5 +8,20 @@ namespace FenveZa.CommsServer
 
         /// <summary>The storage used, in percent.</summary>
         public uint SystemStatus { get; set; }
+
+        // The cyclic-data diagnostics (null: not asked for or not reported).
+        public T_NETWORK_STATUS? NetworkStatus { get; set; }
+
+        public uint? DeviceStatus { get; set; }
+
+        public bool? DeviceStatusConfigurationValid { get; set; }
+
+        public bool? DeviceStatusRunning { get; set; }
+
+        public uint? CyclicRate { get; set; }
+
+        public uint? TimeoutMessageCount { get; set; }
+
+        public uint? LateMessageCount { get; set; }
     }
 }

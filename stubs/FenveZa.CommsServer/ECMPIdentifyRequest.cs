@@ -1,7 +1,7 @@
 // Stand-in for the maker's comms server library: asks a device to identify itself by one attribute.
 namespace FenveZa.CommsServer
 {
-    public class ECMPIdentifyRequest
+    public class ECMPIdentifyRequest : ECMPUserRequest
     {
         public ECMPIdentifyRequest(T_IDENTIFY_ATTRIBUTE attribute)
         {

@@ -5,6 +5,11 @@ namespace FenveZa.CommsServer
     {
         public string AttributeData { get; set; }
 
+        /// <summary>The attributes answered, and beside them (same index) their data.</summary>
+        public System.Collections.Generic.List<T_IDENTIFY_ATTRIBUTE> Attributes { get; } = new System.Collections.Generic.List<T_IDENTIFY_ATTRIBUTE>();
+
+        public System.Collections.Generic.List<string> AttributesData { get; } = new System.Collections.Generic.List<string>();
+
         public int CANopenProfileId { get; set; }
 
         public int ProductType { get; set; }

@@ -5,6 +5,9 @@ namespace FenveZa.CommsServer
 {
     public class ECMPReadWithTypeResponse
     {
+        /// <summary>The request answered.</summary>
+        public ECMPReadWithTypeRequest Request { get; set; }
+
         public T_PARAMETER_ACCESS_STATUS OverallStatus { get; set; }
 
         public List<ParameterWithType> ParameterValues { get; } = new List<ParameterWithType>();

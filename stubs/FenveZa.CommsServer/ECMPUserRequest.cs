@@ -3,5 +3,7 @@ namespace FenveZa.CommsServer
 {
     public abstract class ECMPUserRequest
     {
+        /// <summary>What the sender keeps with the request (a status file's answer gives it back).</summary>
+        public object Tag { get; set; }
     }
 }

@@ -6,6 +6,9 @@ namespace FenveZa.CommsServer
 {
     public class ECMPWriteResponse : ECMPUserResponse
     {
+        /// <summary>The request answered (a status file's answer gives it back).</summary>
+        public ECMPWriteRequest Request { get; set; }
+
         public List<T_PARAMETER_ACCESS_STATUS> ParameterAccessStatuses { get; } = new List<T_PARAMETER_ACCESS_STATUS>();
 
         /// <summary>OK when every parameter was written.</summary>

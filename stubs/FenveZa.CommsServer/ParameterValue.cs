@@ -18,6 +18,10 @@ namespace FenveZa.CommsServer
             T_REAL64,
             T_STRING,
             T_VECTOR32,
+            T_PARAMETER_ACCESS_DATA_BOOLEAN = T_BOOLEAN,
+            T_PARAMETER_ACCESS_DATA_INTEGER_8 = T_INT8,
+            T_PARAMETER_ACCESS_DATA_INTEGER_32 = T_INT,
+            T_PARAMETER_ACCESS_DATA_UNSIGNED_32 = T_DWORD,
         }
 
         public ParameterValue()

@@ -55,14 +55,21 @@ namespace FenveZa.CommsServer
             });
 
         public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) =>
-            Answer(address, (device, drive) => new ECMPIdentifyResponse
+            Answer(address, (device, drive) => Identified(request, new ECMPIdentifyResponse
             {
                 // The product string, or for a version the version summary (the entry's Version, e.g. "fw=V01020304;DDF=1060 2004").
                 AttributeData = request.Attribute == T_IDENTIFY_ATTRIBUTE.PRODUCT_STRING ? device.ProductString : (string)device.Entry.Attribute("Version"),
                 CANopenProfileId = device.CANopenProfileId,
                 ProductType = device.ProductId,
                 DriveDerivative = device.DerivativeId,
-            });
+            }));
+
+        private static ECMPIdentifyResponse Identified(ECMPIdentifyRequest request, ECMPIdentifyResponse response)
+        {
+            response.Attributes.Add(request.Attribute);
+            response.AttributesData.Add(response.AttributeData);
+            return response;
+        }
 
         public T_STATUS Read(CommsAddress address, int menu, int parameter) => Read(address, new ECMPReadRequest(menu, parameter));
 
@@ -82,7 +89,7 @@ namespace FenveZa.CommsServer
         public T_STATUS ReadWithType(CommsAddress address, ECMPReadWithTypeRequest request) =>
             Answer(address, (device, drive) =>
             {
-                var response = new ECMPReadWithTypeResponse();
+                var response = new ECMPReadWithTypeResponse { Request = request };
                 foreach (ParameterID id in request.Parameters)
                 {
                     ParameterValue value = drive.Read(id);
@@ -147,6 +154,68 @@ namespace FenveZa.CommsServer
                 lock (drive)
                     deleted = drive.Files.Remove(request.TargetFileName);
                 return new FileDeleteMessageResponse { Status = deleted ? T_FILE_STATUS.FILE_STATUS_DELETE_FILE_SUCCESSFUL : T_FILE_STATUS.FILE_NOT_FOUND };
+            });
+
+        /// <summary>
+        /// Writes the bytes to the file on the device. An SML file (".sml") is run by the drive at
+        /// once, as at its start: it writes its answers to status.sml in the same folder.
+        /// </summary>
+        public T_STATUS FileWriteBytes(CommsAddress address, FileWriteBytesMessageRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                string path = request.TargetFileName;
+                lock (drive)
+                    drive.Files[path] = request.Bytes;
+                if (path.EndsWith(".sml", StringComparison.OrdinalIgnoreCase) && !path.EndsWith("/status.sml", StringComparison.OrdinalIgnoreCase))
+                {
+                    byte[] status = SmlCommsUser.Run(request.Bytes, drive);
+                    lock (drive)
+                        drive.Files[path.Substring(0, path.LastIndexOf('/') + 1) + "status.sml"] = status;
+                }
+                return new FileWriteBytesMessageResponse { Status = T_FILE_STATUS.FILE_COPY_OK };
+            });
+
+        public T_STATUS FileReadBytes(CommsAddress address, FileReadBytesMessageRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                byte[] content;
+                lock (drive)
+                    drive.Files.TryGetValue(request.TargetFileName, out content);
+                return new FileReadBytesMessageResponse { Bytes = content, Status = content == null ? T_FILE_STATUS.FILE_NOT_FOUND : T_FILE_STATUS.FILE_SUCCESSFUL };
+            });
+
+        /// <summary>
+        /// A request about a cyclic link: answered from the links an SML file set up on the drive
+        /// (MAPPING_DOES_NOT_EXIST for one it does not have). A get answers the attributes the
+        /// drive keeps (the transport address and sample period of its set-up), the others 0.
+        /// </summary>
+        public T_STATUS CyclicLink(CommsAddress address, ECMPCyclicLinkRequestBase request) =>
+            Answer(address, (device, drive) =>
+            {
+                string setup;
+                lock (drive)
+                    drive.CyclicLinks.TryGetValue($"{request.LinkId} {(int)request.Direction}", out setup);
+                var response = new ECMPCyclicLinkResponse { Request = request, Status = setup == null ? T_CYCLIC_LINK_STATUS.CYCLIC_LINK_STATUS_MAPPING_DOES_NOT_EXIST : T_CYCLIC_LINK_STATUS.CYCLIC_LINK_STATUS_OK };
+                if (setup != null && request is ECMPCyclicLinkGetRequest get)
+                {
+                    string[] create = setup.Split('\n')[0].Split(' ');
+                    if (get.Attributes.Contains(T_CYCLIC_LINK_ATTRIBUTE.TransportAddress))
+                        response.TransportAddress = System.Net.IPAddress.Parse(create[3]);
+                    if (get.Attributes.Contains(T_CYCLIC_LINK_ATTRIBUTE.SamplePeriod))
+                        response.SamplePeriod = Time64.FromMicroseconds(uint.Parse(create[4]));
+                    response.LinkDirection = (byte)request.Direction;
+                }
+                return response;
+            });
+
+        /// <summary>The clock synchronisation of the drive: a stand-in drive is not synchronised (status 1); it answers no other attribute.</summary>
+        public T_STATUS GetSyncInfo(CommsAddress address, ECMPSyncInfoRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                var response = new ECMPSyncInfoResponse();
+                if (request.Attributes.Contains(T_SYNC_INFO_ATTRIBUTE.SYNC_INFO_ATTRIBUTE_SYNC_STATUS))
+                    response.AttributeInfo[T_SYNC_INFO_ATTRIBUTE.SYNC_INFO_ATTRIBUTE_SYNC_STATUS] = response.SyncStatus = 1;
+                return response;
             });
 
         /// <summary>True when the answer to the last request is there (here at once).</summary>

@@ -4,6 +4,7 @@ namespace FenveZa.CommsServer
     public enum SmlProcessingResult
     {
         OK,
+        PROCESSING_SUCCESS = OK,
         ChunkFail
     }
 }

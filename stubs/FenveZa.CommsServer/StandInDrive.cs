@@ -49,6 +49,9 @@ namespace FenveZa.CommsServer
         /// <summary>The files written to the drive: path on the drive → content.</summary>
         public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
 
+        /// <summary>The cyclic links an SML file set up on the drive: "link direction" → its CREATE and SET lines.</summary>
+        public Dictionary<string, string> CyclicLinks { get; } = new Dictionary<string, string>();
+
         public int ResetCount { get; private set; }
 
         public ParameterValue Read(ParameterID id)

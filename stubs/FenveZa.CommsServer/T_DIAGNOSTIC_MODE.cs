@@ -6,5 +6,6 @@ namespace FenveZa.CommsServer
         DIAGNOSTIC_PEEK,
         DIAGNOSTIC_RESET,
         DIAGNOSTIC_GET_DATA,
+        DIAGNOSTIC_MODE_SUMMARY,
     }
 }

@@ -7,5 +7,6 @@ namespace FenveZa.CommsServer
         FILE_OK = FILE_SUCCESSFUL,
         FILE_STATUS_DELETE_FILE_SUCCESSFUL,
         FILE_NOT_FOUND,
+        FILE_COPY_OK = FILE_SUCCESSFUL,
     }
 }

@@ -8,5 +8,6 @@ namespace FenveZa.CommsServer
         PAS_OK = CS_SUCCESS,
         NOT_OK,
         PAS_DOES_NOT_EXIST,
+        PARAMETER_ACCESS_ALL_OK = CS_SUCCESS,
     }
 }

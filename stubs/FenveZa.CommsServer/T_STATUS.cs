@@ -10,5 +10,8 @@ namespace FenveZa.CommsServer
         SUCCESS = OK,
         COMMS_STATUS_NO_ERROR = OK,
         NOT_STARTED,
+        T_STATUS_NOERROR = OK,
+        TS_NO_ERROR = OK,
+        OPERATING = OK,
     }
 }

@@ -43,7 +43,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 		/// </summary>
 		/// <param name="obj">The metaobject.</param>
 		/// <returns><c>true</c> if [is coupler] [the specified metaobject]; otherwise, <c>false</c>.</returns>
-		public static bool IsCoupler([CanBeNull]IMetaObject obj)
+		public static bool IsCoupler([CanBeNull] this IMetaObject obj)
 		{
 			var device = obj?.Object as IDeviceObject;
 			if (device != null)
@@ -58,7 +58,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 		/// </summary>
 		/// <param name="obj">The device.</param>
 		/// <returns><c>true</c> if [is coupler] [the specified device]; otherwise, <c>false</c>.</returns>
-		public static bool IsCoupler([CanBeNull]IDeviceObject obj)
+		public static bool IsCoupler([CanBeNull] this IDeviceObject obj)
 		{
 			return IoCouplers.Contains(obj?.DeviceIdentification?.Id);
 		}

@@ -1351,7 +1351,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">Object, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectAbove<T>(IMetaObject startObject)
+        public static T FindObjectAbove<T>(this IMetaObject startObject)
         {
             if (startObject == null)
             {
@@ -1398,7 +1398,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">MetaObjectStub, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectAbove<T>(IMetaObjectStub startObject)
+        public static T FindObjectAbove<T>(this IMetaObjectStub startObject)
         {
             if (startObject == null)
             {
@@ -1521,7 +1521,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">MetaObjectStub, where search must be started.</param>
         /// <returns>Object of specified type.</returns>
-        public static T FindObjectBelow<T>(IMetaObjectStub startObject)
+        public static T FindObjectBelow<T>(this IMetaObjectStub startObject)
         {
             if (startObject == null)
             {
@@ -2020,7 +2020,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type to check.</typeparam>
         /// <param name="obj">Object.</param>
         /// <returns>True if object fits specified type, otherwise returns false.</returns>
-        public static bool IsObjectOfType<T>(IObject obj)
+        public static bool IsObjectOfType<T>(this IObject obj)
         {
             return IsObjectOfType(obj, typeof(T));
         }

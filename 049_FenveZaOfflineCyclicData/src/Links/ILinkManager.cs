@@ -15,7 +15,7 @@ namespace FenveZa.OfflineCyclicData.Links
         /// <summary>
         /// A null direction leaves the direction unfiltered.
         /// </summary>
-        IEnumerable<ILinkDevice> GetReadOnlyLinkDevices(Int32 linkId, LinkDirection? linkDirection);
+        IEnumerable<ILinkDevice> GetReadOnlyLinkDevices(Int32 linkId, LinkDirection? linkDirection = null);
 
         Boolean IsLinkMulticast(Int32 linkId);
 

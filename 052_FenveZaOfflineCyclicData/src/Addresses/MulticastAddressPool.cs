@@ -118,10 +118,10 @@ namespace FenveZa.OfflineCyclicData.Addresses
             // The regular pool is checked first; the two pools do not overlap, so the order only
             // decides which test runs.
             return IsMulticastAddress(address) == true
-                ? MulticastAddressType.RegularAddress
+                ? MulticastAddressType.EasyMode
                 : (IsMulticastAddress(address, true) == true
-                    ? MulticastAddressType.DynamicAddress
-                    : MulticastAddressType.NotMulticast);
+                    ? MulticastAddressType.Dynamic
+                    : MulticastAddressType.None);
         }
 
         public void OnAllSystemInstancesAvailable()

@@ -252,7 +252,7 @@ namespace FenveZa.OfflineCyclicData.AutoCode
                     false,
                     linkName,
                     linkId,
-                    MappingMode.IecObject,
+                    MappingMode.NameOnly,
                     true);
             }
 
@@ -373,18 +373,18 @@ namespace FenveZa.OfflineCyclicData.AutoCode
             codeBlock.Parameter = mapping.Param;
 
             // 255 marks "no slot" for every mode except Standard.
-            codeBlock.Slot = mode == MappingMode.Standard ? mapping.Slot : 255;
+            codeBlock.Slot = mode == MappingMode.Variable ? mapping.Slot : 255;
 
             codeBlock.DataType = iecStd
                                      ? this.GetStdIecDataType(mapping.IecObjectType?.ToLowerInvariant() ?? string.Empty)
-                                     : IecDataType.Any;
+                                     : IecDataType.DINT;
 
             // Non-standard mode that addresses menus 70..79 uses AppComm. Everything else goes
             // through Sercos.
-            codeBlock.AccessType = (mode != MappingMode.Standard) && (mapping.Menu >= 70)
+            codeBlock.AccessType = (mode != MappingMode.Variable) && (mapping.Menu >= 70)
                                    && (mapping.Menu <= 79)
-                                       ? ParameterAccessType.AppComm
-                                       : ParameterAccessType.Sercos;
+                                       ? ParameterAccessType.PlcRegister
+                                       : ParameterAccessType.Normal;
 
             codeBlock.Comment = iecStd ? mapping.Description ?? "Custom Mapping" : $"Mapping for {linkName} ({linkId})";
 
@@ -426,11 +426,11 @@ namespace FenveZa.OfflineCyclicData.AutoCode
                 {
                     // A link with IEC mappings on either side but only Standard mappings of its
                     // own is skipped entirely. It lands in no GVL.
-                    if (!link.Mappings.All(m => m.Type == MappingType.Standard))
+                    if (!link.Mappings.All(m => m.Type == MappingType.Empty))
                     {
                         // An output link with more than one partner looks for the coupler among
                         // all partners. Otherwise only the first partner is checked.
-                        bool linkOutputFBCZ = link.LinkDirection == LinkDirection.Output && otherLinks.Count() > 1;
+                        bool linkOutputFBCZ = link.LinkDirection == LinkDirection.Publish && otherLinks.Count() > 1;
                         IDeviceObject coupler = null;
                         bool isDirectOutBlock = false;
 
@@ -495,7 +495,7 @@ namespace FenveZa.OfflineCyclicData.AutoCode
                         }
                     }
                 }
-                else if (link.LinkDirection == LinkDirection.Output)
+                else if (link.LinkDirection == LinkDirection.Publish)
                 {
                     requiredLinks.RequiresOutGvl = true;
                     requiredLinks.Links.Add(new AutoCodeLinkObject(link, AutoCodeLinkType.OUT));
@@ -528,13 +528,13 @@ namespace FenveZa.OfflineCyclicData.AutoCode
             switch (type)
             {
                 case "std:udint":
-                    return IecDataType.DWord;
+                    return IecDataType.UDINT;
                 case "std:uint":
-                    return IecDataType.Word;
+                    return IecDataType.UINT;
                 case "std:int":
-                    return IecDataType.Int;
+                    return IecDataType.INT;
                 default:
-                    return IecDataType.Any;
+                    return IecDataType.DINT;
             }
         }
 
@@ -581,7 +581,7 @@ namespace FenveZa.OfflineCyclicData.AutoCode
                 {
                     List<IMapping> cumulativeMappings = new List<IMapping>();
 
-                    foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Standard))
+                    foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Empty))
                     {
                         // Skips mappings already emitted as part of an owner group. This needs
                         // IMapping equality to match the instances that come from
@@ -645,12 +645,12 @@ namespace FenveZa.OfflineCyclicData.AutoCode
             foreach (AutoCodeLinkObject req in this._requiredLinks.Links.Where(
                 l => l.LinkType == AutoCodeLinkType.IN))
             {
-                foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Standard))
+                foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Empty))
                 {
                     gvlInCodeBlocks.Add(
                         this.GenerateStandardParameterCodeBlock(
                             mapping,
-                            req.LinkDirection == LinkDirection.Input,
+                            req.LinkDirection == LinkDirection.Subscribe,
                             req.Name,
                             req.Id,
                             req.MappingMode));
@@ -671,12 +671,12 @@ namespace FenveZa.OfflineCyclicData.AutoCode
             foreach (AutoCodeLinkObject req in this._requiredLinks.Links.Where(
                 l => l.LinkType == AutoCodeLinkType.OUT))
             {
-                foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Standard))
+                foreach (IMapping mapping in req.Link.Mappings.Where(m => m.Type != MappingType.Empty))
                 {
                     gvlOutCodeBlocks.Add(
                         this.GenerateStandardParameterCodeBlock(
                             mapping,
-                            req.LinkDirection == LinkDirection.Input,
+                            req.LinkDirection == LinkDirection.Subscribe,
                             req.Name,
                             req.Id,
                             req.MappingMode));

@@ -100,7 +100,7 @@ namespace FenveZa.OfflineCyclicData.Command
                     }
                     if (!commandFailed)
                     {
-                        MachineControlStudio.Common.Helpers.UserInterfaceHelper.UpdateNavigatorNode(metaObject.ObjectGuid);
+                        MachineControlStudio.Common.Helpers.UserInterfaceHelper.UpdateNavigatorNodes(new[] { metaObject.ObjectGuid });
                     }
                 }
             }
@@ -116,7 +116,7 @@ namespace FenveZa.OfflineCyclicData.Command
                         {
                             // Only the editor open on the commanded object is considered; the
                             // first match with the drive family type and id prefix is saved.
-                            if (view.Editor.ProjectHandle == projectHandle && view.Editor.ObjectGuid == objectGuid)
+                            if (view.ProjectHandle == projectHandle && view.Editor.ObjectGuid == objectGuid)
                             {
                                 var dev = view.Editor.GetObjectToRead()?.Object as IDeviceObject;
                                 if (dev?.DeviceIdentification != null && dev.DeviceIdentification.Type == 110 && dev.DeviceIdentification.Id.StartsWith("1060"))

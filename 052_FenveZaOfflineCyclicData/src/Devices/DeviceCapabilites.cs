@@ -77,7 +77,7 @@ namespace FenveZa.OfflineCyclicData.Devices
       /// </summary>
       public DownloadMode DownloadMode => ParameterExists(DeviceCapabiltiesIds.DownloadMode)
                                           ? Get<DownloadMode>(DeviceCapabiltiesIds.DownloadMode)
-                                          : DownloadMode.Dynamic;
+                                          : DownloadMode.Sml;
 
       private ILinkCapabilities _nonSynCapabilities;
       private ILinkCapabilities _synCapabilities;

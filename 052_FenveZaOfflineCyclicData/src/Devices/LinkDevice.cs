@@ -63,8 +63,8 @@ namespace FenveZa.OfflineCyclicData.Devices
         public LinkDevice()
         {
             this.RtInterfaceAddress = IPAddress.Any;
-            this.GatewayMode = GatewayMode.Off;
-            this.PreferedSyncMaster = PreferredSyncMaster.Ethernet;
+            this.GatewayMode = GatewayMode.Switch;
+            this.PreferedSyncMaster = PreferredSyncMaster.AllowMaster;
 
             this.SyncStableWindow = 20;
             this.JitterThreshold = 1000;

@@ -101,7 +101,7 @@ namespace FenveZa.OfflineCyclicData.Devices
                 // Devices whose capabilities require the link to always be downloaded start out
                 // enabled. All other devices keep the default of disabled.
                 if (linkDevice != null
-                    && linkDevice.DeviceCapabilities.DownloadMode == DownloadMode.Always)
+                    && linkDevice.DeviceCapabilities.DownloadMode == DownloadMode.StandaloneSml)
                 {
                     metaObject = SystemInstances.ObjectMgr.GetObjectToModify(metaObject);
                     linkDevice = metaObject.Object as ILinkDevice;

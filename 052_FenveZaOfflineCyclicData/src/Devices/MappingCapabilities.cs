@@ -105,7 +105,7 @@ namespace FenveZa.OfflineCyclicData.Devices
                     var p = Connector.HostParameterSet.GetParameter(i);
                     var m = new Mapping
                     {
-                        Type = MappingType.RtEthernetRead,
+                        Type = MappingType.Can401,
                         Name = p.VisibleName,
                     };
                     var index = p["Index"].Value;

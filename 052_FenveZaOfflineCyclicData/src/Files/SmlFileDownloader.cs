@@ -10,7 +10,7 @@ namespace FenveZa.OfflineCyclicData.Files
    using FenveZa.ElreVia.Comms;
    using FenveZa.CommsServer;
    using FenveZa.OfflineCyclicData.Devices;
-   using MessageStorage.Provider;
+   // using MessageStorage.Provider; // host namespace that nothing here uses (the stand-in has no type in it)
    using FenveZa.OfflineCyclicData.Messages;
    using FenveZa.OfflineCyclicData.Properties;
    using FenveZa.OfflineCyclicData.Utils;
@@ -149,23 +149,23 @@ namespace FenveZa.OfflineCyclicData.Files
                var status = handler.DownloadToDevice(SmlFileSettings.DefaultSmlConfigFileSettings);
                switch (status)
                {
-                  case FileDownloadStatus.DOWNLOAD_OK:
+                  case FileDownloadStatus.Ok:
                      // The handler is kept alive on success so the after-download event can read
                      // the status file with it.
                      continue;
-                  case FileDownloadStatus.DOWNLOAD_TIMEOUT:
-                  case FileDownloadStatus.DOWNLOAD_VERIFY_FAILED:
-                  case FileDownloadStatus.DOWNLOAD_FAILED:
+                  case FileDownloadStatus.Timeout:
+                  case FileDownloadStatus.FileNotOpened:
+                  case FileDownloadStatus.DeviceNotAvailable:
                      handler.Dispose();
                      // Cancel lets the loop go on with the other devices instead of stopping at
                      // the first failure.
                      e.Cancel(new Exception($"Error downloading configuration {status}"));
                      continue;
-                  case FileDownloadStatus.UNSUPPORTED_FIRMWARE:
+                  case FileDownloadStatus.FirmwareTooOld:
                      handler.Dispose();
                      // Throwing ends the loop, so later devices are not processed at all.
                      throw new UnsupportedFirmwareException("Target firmware version too old");
-                  case FileDownloadStatus.DOWNLOAD_IN_PROGRESS:
+                  case FileDownloadStatus.Unknown:
                      handler.Dispose();
                      throw new InvalidOperationException("Unknown Error");
                   default:

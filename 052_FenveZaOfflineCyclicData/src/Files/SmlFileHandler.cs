@@ -16,7 +16,7 @@ using FenveZa.OfflineCyclicData.StartupParameters;
 using FenveZa.OfflineCyclicData.Utils;
 using System;
 using System.Collections.Generic;
-using System.Data;
+// using System.Data; // nothing here uses it (its MappingType would hide the links' one)
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -135,7 +135,7 @@ namespace FenveZa.OfflineCyclicData.Files
 				{
 					// The UI message loop keeps running while the response is polled, so the
 					// window stays responsive.
-					while (!user.ResponseWaiting(ref body, ref status))
+					while (!user.ResponseWaiting(out body, out status))
 					{
 						Application.DoEvents();
 					}
@@ -160,14 +160,14 @@ namespace FenveZa.OfflineCyclicData.Files
 			try
 			{
 				if (!FirmwareSupported())
-					return FileDownloadStatus.UpdateNeeded;
+					return FileDownloadStatus.FirmwareTooOld;
 			}
 			catch (GeneralCommsStatusException ex)
 			{
 				// Only a non-OK status stops the download here. Any other status falls through and
 				// the write is attempted.
 				if (ex.Status != T_RESPONSE_STATUS.RESPONSE_STATUS_OK)
-					return FileDownloadStatus.NoResponse;
+					return FileDownloadStatus.Timeout;
 			}
 
 			// copy into the drive
@@ -180,7 +180,7 @@ namespace FenveZa.OfflineCyclicData.Files
 			{
 				if (user.FileWriteBytes(Device.Address, request) == T_STATUS.STATUS_OK)
 				{
-					while (!user.ResponseWaiting(ref body, ref status))
+					while (!user.ResponseWaiting(out body, out status))
 					{
 						Application.DoEvents();
 					}
@@ -191,17 +191,17 @@ namespace FenveZa.OfflineCyclicData.Files
 						{
 							if (response.Status == T_FILE_STATUS.FILE_COPY_OK)
 							{
-								return FileDownloadStatus.Done;
+								return FileDownloadStatus.Ok;
 							}
 						}
 
 						switch (status)
 						{
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_MEMORY_WRITE_BLOCKED:
-								return FileDownloadStatus.WriteBlocked;
+								return FileDownloadStatus.FileNotOpened;
 
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_SERVER_NOT_READY:
-								return FileDownloadStatus.NoResponse;
+								return FileDownloadStatus.Timeout;
 
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_MESSAGE_NOT_RECOGNISED:
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_MESSAGE_SWITCH:
@@ -212,7 +212,7 @@ namespace FenveZa.OfflineCyclicData.Files
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_CANT_DO_NOW:
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_WAKE_UP:
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_IDENTIFIER_NOT_RECOGNISED:
-								return FileDownloadStatus.Error;
+								return FileDownloadStatus.DeviceNotAvailable;
 
 							default:
 								throw new ArgumentOutOfRangeException();
@@ -220,12 +220,12 @@ namespace FenveZa.OfflineCyclicData.Files
 					}
 					else if (status == T_RESPONSE_STATUS.RESPONSE_STATUS_SERVER_NOT_READY)
 					{
-						return FileDownloadStatus.NoResponse;
+						return FileDownloadStatus.Timeout;
 					}
 				}
 			}
 
-			return FileDownloadStatus.Error;
+			return FileDownloadStatus.DeviceNotAvailable;
 		}
 
 		/// <summary>
@@ -242,7 +242,7 @@ namespace FenveZa.OfflineCyclicData.Files
 			{
 				if (user.Identify(Device.Address, request) == T_STATUS.STATUS_OK)
 				{
-					while (!user.ResponseWaiting(ref body, ref status))
+					while (!user.ResponseWaiting(out body, out status))
 					{
 						Application.DoEvents();
 					}
@@ -314,7 +314,7 @@ namespace FenveZa.OfflineCyclicData.Files
 						}
 						catch (IOException exception)
 						{
-							throw new FileSmlCreateException(CreateError.FileIOException, exception);
+							throw new FileSmlCreateException(CreateError.FileInUse, exception);
 						}
 					}
 
@@ -322,7 +322,7 @@ namespace FenveZa.OfflineCyclicData.Files
 				}
 				catch (Exception exception)
 				{
-					throw new FileSmlCreateException(CreateError.General, exception);
+					throw new FileSmlCreateException(CreateError.UnknownError, exception);
 				}
 			}
 		}
@@ -365,7 +365,7 @@ namespace FenveZa.OfflineCyclicData.Files
 			{
 				// The direction is inverted relative to the link's name. A ReadOnly link is sent
 				// as TX, and every other direction is sent as RX.
-				T_CYCLIC_LINK_LINK_DIRECTION direction = link.LinkDirection == LinkDirection.ReadOnly
+				T_CYCLIC_LINK_LINK_DIRECTION direction = link.LinkDirection == LinkDirection.Subscribe
 					? T_CYCLIC_LINK_LINK_DIRECTION.LINK_DIRECTION_TX
 					: T_CYCLIC_LINK_LINK_DIRECTION.LINK_DIRECTION_RX;
 
@@ -383,15 +383,15 @@ namespace FenveZa.OfflineCyclicData.Files
 				// The motion engine cycle delay is sent only for write-only IEEE1588 links. The
 				// timeout handler is only for read-only links, and the late data handler only for
 				// read-only IEEE1588 links.
-				if(link.LinkDirection == LinkDirection.WriteOnly)
+				if(link.LinkDirection == LinkDirection.Publish)
 				{
-					if (link.LinkType == LinkType.IEEE1588)
+					if (link.LinkType == LinkType.Synchronous)
 					{
 						request.MotionEngineCycleDelay = new Time64(0, link.ActualMotionEngineDelay);
 						Msg.LogEnhanced(linkGuid, "Actual Motion Engine Cycle Delay set to {0}", request.MotionEngineCycleDelay);
 					}
 				}
-				else if (link.LinkDirection == LinkDirection.ReadOnly)
+				else if (link.LinkDirection == LinkDirection.Subscribe)
 				{
 					var timeoutAction = (int)link.TimeoutHandler.Action;
 					var drvixEventDestination = link.TimeoutHandler.EventDestination;
@@ -400,7 +400,7 @@ namespace FenveZa.OfflineCyclicData.Files
 
 					request.RxTimeoutHandler = new ECMPCyclicLinkRxTimeout((T_CYCLIC_LINK_TIMEOUT_ACTION)timeoutAction, timeout, drvixEventDestination, drvixEventType);
 
-					if (link.LinkType == LinkType.IEEE1588)
+					if (link.LinkType == LinkType.Synchronous)
 					{
 						var lateDataAction = (int)link.LateDataHandler.Action;
 						var outAction = link.LateDataHandler.EventDestination;
@@ -456,7 +456,7 @@ namespace FenveZa.OfflineCyclicData.Files
 			{
 				var mapping = mappings[i];
 
-				if (mapping.Type != MappingType.None)
+				if (mapping.Type != MappingType.Empty)
 				{
 					if (IsPlcRegister(mapping) && !mapping.IsNullMapping)
 					{
@@ -502,9 +502,9 @@ namespace FenveZa.OfflineCyclicData.Files
 
 			switch (mapping.Type)
 			{
-				case MappingType.Drive:
+				case MappingType.Single:
 					return new ParameterAddress(mapping.Slot, mapping.Menu, mapping.Param);
-				case MappingType.CANOpen:
+				case MappingType.Can401:
 					return ParameterAddress.CANOpenDictionaryObject(mapping.CanIndex, mapping.CanSubIndex);
 			}
 
@@ -538,7 +538,7 @@ namespace FenveZa.OfflineCyclicData.Files
 			for (int i = start; i < mappingArray.Length; i++)
 			{
 				IMapping next = mappingArray[i];
-				if (next.IsNullMapping || (next.Type == MappingType.None) || next.Slot != slot || next.Menu != menu || next.Param != param + 1)
+				if (next.IsNullMapping || (next.Type == MappingType.Empty) || next.Slot != slot || next.Menu != menu || next.Param != param + 1)
 				{
 					break;
 				}
@@ -553,7 +553,7 @@ namespace FenveZa.OfflineCyclicData.Files
 		private static void LogMappingMessages(Guid linkGuid, IEnumerable<IMapping> mappings)
 		{
 			var messageText = string.Empty;
-			var recognisedMappings = mappings.Where(m => ((m.Type != MappingType.None) && (!m.IsNullMapping))).ToList();
+			var recognisedMappings = mappings.Where(m => ((m.Type != MappingType.Empty) && (!m.IsNullMapping))).ToList();
 
 			messageText = recognisedMappings.Aggregate(messageText, (current, m) => current + m);
 

@@ -108,7 +108,7 @@ namespace FenveZa.OfflineCyclicData.Files;
 			{
 				// Waits for the response by pumping Windows Forms messages, so the UI stays
 				// responsive. The wait has no limit of its own.
-				while (!_user.ResponseWaiting(ref response, ref status))
+				while (!_user.ResponseWaiting(out response, out status))
 				{
 					System.Windows.Forms.Application.DoEvents();
 				}

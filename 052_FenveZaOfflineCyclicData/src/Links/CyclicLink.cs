@@ -93,7 +93,7 @@ namespace FenveZa.OfflineCyclicData.Links
             {
                 // Returns null when there is no parent link device. Callers such as CoerceTimeout
                 // skip their work in that case.
-                return ParentCapabilities == null ? null : (LinkType == LinkType.Sync ? ParentCapabilities.SyncCapabilities : ParentCapabilities.NonSyncCapabilities);
+                return ParentCapabilities == null ? null : (LinkType == LinkType.Synchronous ? ParentCapabilities.SyncCapabilities : ParentCapabilities.NonSyncCapabilities);
             }
         }
 
@@ -195,7 +195,7 @@ namespace FenveZa.OfflineCyclicData.Links
                 if (LinkId < 256)
                 {
                     var linkDevices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(LinkId);
-                    return linkDevices?.Any((d) => d.DeviceCapabilities?.DownloadMode == DownloadMode.Online) ?? false;
+                    return linkDevices?.Any((d) => d.DeviceCapabilities?.DownloadMode == DownloadMode.Ecmp) ?? false;
                 }
                 return false;
             }
@@ -339,7 +339,7 @@ namespace FenveZa.OfflineCyclicData.Links
             {
                 // Consuming links reject broadcast, and in easy mode they also reject multicast.
                 // Other links need both a non-easy-mode link and a non-broadcast address.
-                return LinkDirection == LinkDirection.Consuming ? IsEasyModeLink ? !IsBroadcastOrMulticast(TransportAddress) : !IsBroadcast(TransportAddress) : !IsEasyModeLink && !IsBroadcast(TransportAddress);
+                return LinkDirection == LinkDirection.Subscribe ? IsEasyModeLink ? !IsBroadcastOrMulticast(TransportAddress) : !IsBroadcast(TransportAddress) : !IsEasyModeLink && !IsBroadcast(TransportAddress);
             }
         }
 
@@ -406,23 +406,23 @@ namespace FenveZa.OfflineCyclicData.Links
                 // AssignMappingsParameters. Start mappings keep their settings and do not use up a
                 // number.
                 var parameter = _mappingStartParam;
-                foreach (var mapping in Mappings.Where((m) => m.Type != MappingType.Start))
+                foreach (var mapping in Mappings.Where((m) => m.Type != MappingType.Empty))
                 {
                     switch (value)
                     {
-                        case MappingMode.IEC:
-                            mapping.Type = MappingType.Iec;
+                        case MappingMode.NameOnly:
+                            mapping.Type = MappingType.NameOnly;
                             break;
                         case MappingMode.Parameter:
-                            mapping.Type = MappingType.Parameter;
+                            mapping.Type = MappingType.Block;
                             // Slot 255 is set for every parameter-based mapping, here and in
                             // AssignMappingsParameters.
                             mapping.Slot = 255;
                             mapping.Menu = _mappingsMenu;
                             mapping.Param = parameter;
                             break;
-                        case MappingMode.CanOpenObject:
-                            mapping.Type = MappingType.IndexParameterMapping;
+                        case MappingMode.CanOpen:
+                            mapping.Type = MappingType.Can401;
                             mapping.Slot = 255;
                             mapping.Menu = _mappingsMenu;
                             mapping.Param = parameter;
@@ -456,9 +456,9 @@ namespace FenveZa.OfflineCyclicData.Links
             switch (mode)
             {
                 case MappingMode.Parameter:
-                case MappingMode.IEC:
-                case MappingMode.IecCanOpen:
-                case MappingMode.CanOpenObject:
+                case MappingMode.NameOnly:
+                case MappingMode.Variable:
+                case MappingMode.CanOpen:
                     // Register and parameter numbers are set only in Parameter mode. The other
                     // modes reach only the type assignment below.
                     if (mode == MappingMode.Parameter)
@@ -494,8 +494,8 @@ namespace FenveZa.OfflineCyclicData.Links
         {
             // Sync links start at parameter 0 and non-sync links at parameter 20. Consuming links
             // use register 73 and producing links register 72.
-            var param = LinkType == LinkType.Sync ? 0 : 20;
-            var register = LinkDirection == LinkDirection.Consuming ? 73 : 72;
+            var param = LinkType == LinkType.Synchronous ? 0 : 20;
+            var register = LinkDirection == LinkDirection.Subscribe ? 73 : 72;
             // This count is of the mappings present at this call. The constructor fills them in
             // first through UpdatePropertiesForLinkType.
             var mappingsCount = Mappings.Count();
@@ -582,7 +582,7 @@ namespace FenveZa.OfflineCyclicData.Links
             if (ld != null)
             {
                 SetDeviceMappingMode(ld);
-                var capabilities = LinkType == LinkType.Sync ? ld.DeviceCapabilities.SyncCapabilities : ld.DeviceCapabilities.NonSyncCapabilities;
+                var capabilities = LinkType == LinkType.Synchronous ? ld.DeviceCapabilities.SyncCapabilities : ld.DeviceCapabilities.NonSyncCapabilities;
                 if (capabilities != null)
                 {
                     int mappingIndexCount = capabilities.MappingsPerLink;
@@ -629,15 +629,15 @@ namespace FenveZa.OfflineCyclicData.Links
         {
             // The checks run in priority order. Online download wins, then block parameter
             // mappings, then CANopen index mappings, and IEC is the fallback.
-            if (parent.DeviceCapabilities.DownloadMode == DownloadMode.Online) MappingMode = MappingMode.IecCanOpen;
+            if (parent.DeviceCapabilities.DownloadMode == DownloadMode.Ecmp) MappingMode = MappingMode.Variable;
             else if (parent.DeviceCapabilities.SupportBlockParameterMappings) MappingMode = MappingMode.Parameter;
             else if (parent.DeviceCapabilities.SupportCanOpenIndexMappings)
             {
-                MappingMode = MappingMode.CanOpenObject;
+                MappingMode = MappingMode.CanOpen;
                 // Writes the field directly, so no IecObjectMappings change event is raised here.
                 _iecObjectMappings = true;
             }
-            else MappingMode = MappingMode.IEC;
+            else MappingMode = MappingMode.NameOnly;
         }
 
         private uint CreateCrc()
@@ -654,7 +654,7 @@ namespace FenveZa.OfflineCyclicData.Links
             bytes.AddRange(TimeoutHandler.ToBytes());
             // The late-data settings and the actual motion engine delay count toward the checksum
             // only for sync links. Changes to them on other links leave Tag unchanged.
-            if (this.LinkType == LinkType.Sync)
+            if (this.LinkType == LinkType.Synchronous)
             {
                 bytes.AddRange(LateDataHandler.ToBytes());
                 bytes.AddRange(BitConverter.GetBytes(ActualMotionEngineDelay));

@@ -78,7 +78,7 @@ namespace FenveZa.OfflineCyclicData.Links
     {
       // The subscriber copies type, sample period, section, ID and address from the publisher; the
       // mapping count is 0 because mappings are copied from the publisher during creation.
-      return InternalCreateLink(parentdevice, publisher.LinkType, LinkDirection.Rx, publisher.SamplePeriod, 0,
+      return InternalCreateLink(parentdevice, publisher.LinkType, LinkDirection.Subscribe, publisher.SamplePeriod, 0,
                                 publisher.SectionId, publisher.LinkId, publisher.TransportAddress, publisher);
     }
 
@@ -86,7 +86,7 @@ namespace FenveZa.OfflineCyclicData.Links
                                        Guid sectionGuid)
     {
       // A new publisher starts with IPAddress.Any as its transport address.
-      return InternalCreateLink(parentdevice, type, LinkDirection.Tx, samplePeriod, mappings, sectionGuid, id, IPAddress.Any);
+      return InternalCreateLink(parentdevice, type, LinkDirection.Publish, samplePeriod, mappings, sectionGuid, id, IPAddress.Any);
     }
 
     public bool CanSubscribeToLink(ICyclicLink publishLink, ILinkDevice subscribeDevice, out List<string> errors)
@@ -108,25 +108,25 @@ namespace FenveZa.OfflineCyclicData.Links
 
       // Check the link properties that will be changed according to whether the target device has the ability to auto program (i.e. ProConOS).
       // For easy mode devices: Ensure that the link id is less than 256.
-      if (subscribeDevice.DeviceCapabilities.DownloadMode == DownloadMode.EasyMode)
+      if (subscribeDevice.DeviceCapabilities.DownloadMode == DownloadMode.Ecmp)
       {
         if (publishLink.LinkId > 255)
           errors.Add("The device can not subscribe to the publishing link as Easy Mode devices need a Link ID less than 256.");
 
-        if (publishLink.LinkType == LinkType.Sync && publishDevice.MetaObject.ObjectGuid == subscribeDevice.MetaObject.ObjectGuid)
+        if (publishLink.LinkType == LinkType.Synchronous && publishDevice.MetaObject.ObjectGuid == subscribeDevice.MetaObject.ObjectGuid)
           errors.Add("Please configure the easy mode device to receive the loop back message manually.");
       }
 
-      var capabilities = publishLink.LinkType == LinkType.Sync
+      var capabilities = publishLink.LinkType == LinkType.Synchronous
         ? subscribeDevice.DeviceCapabilities.SyncCapabilities
         : subscribeDevice.DeviceCapabilities.NonSyncCapabilities;
 
       // Links with the same ID as the publisher are excluded, so a device already subscribed to
       // this link is not counted against its own limit.
-      if (CyclicLinkHelper.GetLinks(subscribeDevice).Count(l => (l.LinkType == publishLink.LinkType) && l.LinkDirection == LinkDirection.Rx && l.LinkId != publishLink.LinkId && l.Active) >= capabilities.NumberOfActiveLinks)
+      if (CyclicLinkHelper.GetLinks(subscribeDevice).Count(l => (l.LinkType == publishLink.LinkType) && l.LinkDirection == LinkDirection.Subscribe && l.LinkId != publishLink.LinkId && l.Active) >= capabilities.NumberOfActiveLinks)
       {
         // RTMoE IO couplers don't support sync links
-        if (publishLink.LinkType == LinkType.Sync && DeviceTypeHelper.IsCoupler(ProjectHelper.FindObjectAbove<IDeviceObject>(subscribeDevice.MetaObject)))
+        if (publishLink.LinkType == LinkType.Synchronous && DeviceTypeHelper.IsCoupler(ProjectHelper.FindObjectAbove<IDeviceObject>(subscribeDevice.MetaObject)))
         {
           errors.Add(subscribeDevice.FullDevicePathName + " cannot subscribe to the publishing link as RTMoE IO couplers do not support synchronous links");
         }
@@ -147,11 +147,11 @@ namespace FenveZa.OfflineCyclicData.Links
       {
         errors.Add(string.Format("{0} can not support {1} transmitted data mappings.", subscribeDevice.FullDevicePathName, publishLink.Mappings.Count(m => m.Type != MappingType.Empty)));
       } 
-      else if (publishLink.LinkType == LinkType.Cyclic && publishDevice.MetaObject.ObjectGuid == subscribeDevice.MetaObject.ObjectGuid)
+      else if (publishLink.LinkType == LinkType.NonSynchronous && publishDevice.MetaObject.ObjectGuid == subscribeDevice.MetaObject.ObjectGuid)
       {
         errors.Add(subscribeDevice.FullDevicePathName + " can not subscribe to a loopback. A loopback link is only valid for synchronous communication.");
       }
-      else if (publishLink.MappingMode == MappingMode.Name)
+      else if (publishLink.MappingMode == MappingMode.NameOnly)
       {
         // Devices with CANopen index mappings can't subscribe to an RTMoE IO coupler
         if(subscribeDevice.DeviceCapabilities.SupportCanOpenIndexMappings) 
@@ -159,7 +159,7 @@ namespace FenveZa.OfflineCyclicData.Links
           errors.Add("Only an MCi or Ethernet module can subscribe to RTMoE coupler data.");
         }
         // If it already exists, it should be OK
-        else if (!CollectionContainsLinkDevice(GetReadOnlyLinkDevices(publishLink.LinkId, LinkDirection.Rx), subscribeDevice))
+        else if (!CollectionContainsLinkDevice(GetReadOnlyLinkDevices(publishLink.LinkId, LinkDirection.Subscribe), subscribeDevice))
         {
           var subscriberIecMappings = new List<IMapping>();
           foreach (var l in CyclicLinkHelper.GetLinks(subscribeDevice))
@@ -182,7 +182,7 @@ namespace FenveZa.OfflineCyclicData.Links
       {
         // Name-mode Rx links on this ID that do not belong to the subscriber mean another coupler
         // already subscribes, and only one is allowed.
-        if (GetReadOnlyLinks(publishLink.LinkId).Where(l => l.MappingMode == MappingMode.Name && l.LinkDirection == LinkDirection.Rx).Any(l => !subscribeDevice.MetaObject.SubObjectGuids.Contains(l.MetaObject.ObjectGuid)))
+        if (GetReadOnlyLinks(publishLink.LinkId).Where(l => l.MappingMode == MappingMode.NameOnly && l.LinkDirection == LinkDirection.Subscribe).Any(l => !subscribeDevice.MetaObject.SubObjectGuids.Contains(l.MetaObject.ObjectGuid)))
         {
           errors.Add("Only 1 RTMoE coupler can subscribe to mappings within the current version of Machine Control Studio.");
         }
@@ -203,7 +203,7 @@ namespace FenveZa.OfflineCyclicData.Links
           if (linkSubscribers != null && (linkSubscribers.Count() < 1 || !linkSubscribers.Contains(subscribeDevice)))
           {
             // Are there already 5 multicast links being received...
-            if (multicastSubscribers.Count(l => l.LinkDirection == LinkDirection.Rx) >= MaxMultiRxLinks)
+            if (multicastSubscribers.Count(l => l.LinkDirection == LinkDirection.Subscribe) >= MaxMultiRxLinks)
             {
               errors.Add(subscribeDevice.FullDevicePathName + " has reached the maximum of 5 allowed multicast receiving links.");
             }
@@ -223,7 +223,7 @@ namespace FenveZa.OfflineCyclicData.Links
         else
         {
           // Is subscribeDevice listening to link it's being asked to subscribe to?...
-          var subscribers = GetReadOnlyLinkDevices(publishLink.LinkId, LinkDirection.Rx);
+          var subscribers = GetReadOnlyLinkDevices(publishLink.LinkId, LinkDirection.Subscribe);
           if (subscribers != null && !subscribers.Contains(subscribeDevice))
           {
             // Prevents exceeding total number of devices on multicast link...
@@ -249,7 +249,7 @@ namespace FenveZa.OfflineCyclicData.Links
       {
         if (parentdevice != null)
         {
-          if (parentdevice.DeviceCapabilities.DownloadMode == DownloadMode.EasyMode)
+          if (parentdevice.DeviceCapabilities.DownloadMode == DownloadMode.Ecmp)
           {
             var nonSync = parentdevice.DeviceCapabilities.NonSyncCapabilities;
             // Easy mode devices share the non-sync limit across all link types in one direction,
@@ -258,7 +258,7 @@ namespace FenveZa.OfflineCyclicData.Links
             {
               return false;
             }
-            else if (type == LinkType.Sync)
+            else if (type == LinkType.Synchronous)
             {
               var sync = parentdevice.DeviceCapabilities.SyncCapabilities;
               return CyclicLinkHelper.GetLinks(parentdevice).Count(l => l.LinkType == type && l.LinkDirection == direction && l.Active) < sync.NumberOfActiveLinks;
@@ -270,7 +270,7 @@ namespace FenveZa.OfflineCyclicData.Links
           }
           else
           {
-            var capabilities = type == LinkType.Sync 
+            var capabilities = type == LinkType.Synchronous 
               ? parentdevice.DeviceCapabilities.SyncCapabilities
               : parentdevice.DeviceCapabilities.NonSyncCapabilities;
 
@@ -316,7 +316,7 @@ namespace FenveZa.OfflineCyclicData.Links
 
       // Late data handling is copied only to sync links; the late data timeout is never copied,
       // unlike the timeout handler's timeout.
-      if (destination.LinkType == LinkType.Sync)
+      if (destination.LinkType == LinkType.Synchronous)
       {
         destination.LateDataHandler.Action = source.LateDataHandler.Action;
         destination.LateDataHandler.EventDestination = source.LateDataHandler.EventDestination;
@@ -332,8 +332,8 @@ namespace FenveZa.OfflineCyclicData.Links
     { 
       // The name follows prefix, Sync or Cyclic, then the ID, for example prefix + "Sync_ID12" for
       // sync link 12.
-      string prefix = direction == LinkDirection.Tx ? CommonResources.Publish_Prefix : CommonResources.Subscribe_Prefix;
-      string suffix = type == LinkType.Sync ? "Sync" : "Cyclic";
+      string prefix = direction == LinkDirection.Publish ? CommonResources.Publish_Prefix : CommonResources.Subscribe_Prefix;
+      string suffix = type == LinkType.Synchronous ? "Sync" : "Cyclic";
 
       IMetaObject m = parent.MetaObject;
       var link = new CyclicLink(type, direction, parent.MetaObject, mappings, sampleperiod) 
@@ -345,7 +345,7 @@ namespace FenveZa.OfflineCyclicData.Links
         {
           // The mappings are shaped to match the publisher's before the link is added to the
           // project.
-          MappingHelper.MakeMappingsMatch(mapping, link);
+          CyclicSysInstances.MappingHelper.MakeMappingsMatch(mapping, link);
         }
         // Copies error handling from the first existing subscriber of the same link ID, so all
         // subscribers to one link share the same settings.
@@ -379,7 +379,7 @@ namespace FenveZa.OfflineCyclicData.Links
     {
       // Finds the first Rx link with this ID in the project; when none exists the new link keeps
       // its default handlers.
-      var subscriber = GetReadOnlyLinks(link.LinkId).FirstOrDefault(l => l.LinkDirection == LinkDirection.Rx);
+      var subscriber = GetReadOnlyLinks(link.LinkId).FirstOrDefault(l => l.LinkDirection == LinkDirection.Subscribe);
       if (subscriber != null)
       {
         SetLinkErrorHandlers(subscriber, link);
@@ -391,7 +391,7 @@ namespace FenveZa.OfflineCyclicData.Links
       error = string.Empty;
       // The subscribing device is excluded because its own limit was checked by the caller; others
       // are flagged at 5 multicast Rx links, which adding one more would exceed.
-      var devicesOverMaxMulticastLinks = otherSubscribers.Where(ld => ld.MetaObject.ObjectGuid != subscribeDevice.MetaObject.ObjectGuid).Where(dev => CyclicLinkHelper.GetLinks(dev).Count(l => l.LinkDirection == LinkDirection.Rx && IsLinkMulticast(l.LinkId)) >= MaxMultiRxLinks);
+      var devicesOverMaxMulticastLinks = otherSubscribers.Where(ld => ld.MetaObject.ObjectGuid != subscribeDevice.MetaObject.ObjectGuid).Where(dev => CyclicLinkHelper.GetLinks(dev).Count(l => l.LinkDirection == LinkDirection.Subscribe && IsLinkMulticast(l.LinkId)) >= MaxMultiRxLinks);
         if (devicesOverMaxMulticastLinks != null && devicesOverMaxMulticastLinks.Count() > 0)
         {
           var strBuilder = new StringBuilder();

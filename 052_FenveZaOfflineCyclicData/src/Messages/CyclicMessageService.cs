@@ -66,17 +66,17 @@ namespace FenveZa.OfflineCyclicData.Messages
 
         public void LogWarning(Guid objectGuid, string format, params object[] args)
         {
-            LogMessage(MessageType.Standard, Severity.Warning, objectGuid, format, args);
+            LogMessage(MessageType.Normal, Severity.Warning, objectGuid, format, args);
         }
 
         public void LogInfo(Guid objectGuid, string format, params object[] args)
         {
-            LogMessage(MessageType.Standard, Severity.Information, objectGuid, format, args);
+            LogMessage(MessageType.Normal, Severity.Information, objectGuid, format, args);
         }
 
         public void LogError(Guid objectGuid, string format, params object[] args)
         {
-            LogMessage(MessageType.Standard, Severity.Error, objectGuid, format, args);
+            LogMessage(MessageType.Normal, Severity.Error, objectGuid, format, args);
         }
 
         public void LogEnhanced(Guid objectGuid, string format, params object[] args)

@@ -155,7 +155,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             LegacyDevice = legacy;
             SubMonitors = new Dictionary<IMonitor, int>();
             // Starts as NotSet so that the first poll sends only an identify request.
-            RtmoeVersion = RtmoeVersion.NotSet;
+            RtmoeVersion = RtmoeVersion.Probe;
         }
 
         public bool Equals(CommsAddress other)
@@ -177,7 +177,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         /// </summary>
         public override IEnumerable<ECMPUserRequest> GetRequests(RtmoeVersion scheme)
         {
-            if (RtmoeVersion == RtmoeVersion.NotSet)
+            if (RtmoeVersion == RtmoeVersion.Probe)
             {
                 // Only an identify request required to solve rtmoe version.
                 return new[] { new ECMPIdentifyRequest(T_IDENTIFY_ATTRIBUTE.DEVICE_OPTION_VERSION) };
@@ -187,7 +187,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             var result = new List<ECMPUserRequest>(); // Not the most efficient way, but its less trouble than other approaches.
 
             // Populate requests from sub monitors.
-            if (RtmoeVersion != RtmoeVersion.NoComsDevice)
+            if (RtmoeVersion != RtmoeVersion.Unknown)
             {
                 foreach (var subMonitor in GetSubMonitorsSafe())
                 {
@@ -206,7 +206,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             if (status == T_RESPONSE_STATUS.TIMEOUT)
             {
                 // We need to reset RT status to NotSet to try again to identify current project/no project.
-                RtmoeVersion = RtmoeVersion.NotSet;
+                RtmoeVersion = RtmoeVersion.Probe;
             }
 
             var ident = response as ECMPIdentifyResponse;
@@ -259,15 +259,15 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 {
                     if (v == Version.Parse("1.0"))
                     {
-                        return RtmoeVersion.RestrictedCyclic;
+                        return RtmoeVersion.OnePointZero;
                     }
                     if (v == Version.Parse("1.1"))
                     {
-                        return RtmoeVersion.Extended;
+                        return RtmoeVersion.OnePointOne;
                     }
                     if (v >= Version.Parse("1.2"))
                     {
-                        return RtmoeVersion.FullyFeatured;
+                        return RtmoeVersion.OnePointTwo;
                     }
                 }
             }
@@ -276,7 +276,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             {
                 // Display option.
                 var attributeData = ident.AttributeData;
-                if (attributeData == null) return RtmoeVersion.NotSupported;
+                if (attributeData == null) return RtmoeVersion.EasyModeMonitoring;
                 var fw = attributeData.Split(';')
                     .FirstOrDefault(s => s.ToLowerInvariant().StartsWith("fw=v"));
                 if (fw != null)
@@ -289,13 +289,13 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                         Version.Parse("2.0"))
                     {
                         LegacyDevice = false;
-                        return RtmoeVersion.FullyFeatured;
+                        return RtmoeVersion.OnePointTwo;
                     }
                 }
-                return RtmoeVersion.NotSupported;
+                return RtmoeVersion.EasyModeMonitoring;
             }
 
-            return RtmoeVersion.NoComsDevice;
+            return RtmoeVersion.Unknown;
         }
 
         /// <summary>

@@ -37,32 +37,32 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             {
                 IsFFEVersionTwo = false
             };
-            _configurationOk = new OnlineValue<bool>("ConfigurationOk", OnlineValueReadType.ParameterAndCommand);
-            _operational = new OnlineValue<bool>("Operational", OnlineValueReadType.ParameterAndCommand);
-            _isGrandMaster = new OnlineValue<bool>("IsGrandMaster", OnlineValueReadType.ParameterAndCommand);
-            _preferredSyncMaster = new OnlineValue<byte>("PreferredSyncMaster", OnlineValueReadType.CommandOnly);
-            _clockDomain = new OnlineValue<byte>("ClockDomain", OnlineValueReadType.CommandOnly);
-            _syncStableWindow = new OnlineValue<uint>("SyncStableWindow", OnlineValueReadType.CommandOnly);
-            _networkStatus = new OnlineValue<NetworkStatus>("NetworkStatus", OnlineValueReadType.ParameterAndCommand);
-            _messagePerSec = new OnlineValue<uint>("MessagePerSec", OnlineValueReadType.ParameterAndCommand);
-            _timeoutHandlerCount = new OnlineValue<uint>("TimeoutHandlerCount", OnlineValueReadType.ParameterAndCommand);
-            _latedataHandlerCount = new OnlineValue<uint>("LatedataHandlerCount", OnlineValueReadType.ParameterAndCommand);
-            _syncStatus = new OnlineValue<SyncStatus>("SyncStatus", OnlineValueReadType.ParameterAndCommand);
-            _grandmasterEUI = new OnlineValue<ulong>("GrandmasterEUI", OnlineValueReadType.ParameterAndCommand);
-            _motionCycleTime = new OnlineValue<uint>("MotionCycleTime", OnlineValueReadType.CommandOnly);
-            _jitterFromGM = new OnlineValue<int>("JitterFromGM", OnlineValueReadType.ParameterAndCommand);
-            _jitterThreshold = new OnlineValue<uint>("JitterThreshold", OnlineValueReadType.CommandOnly);
-            _ptpTime = new OnlineValue<uint>("PTPTime", OnlineValueReadType.ParameterAndCommand);
-            _protocolLayer = new OnlineValue<T_SYNC_INFO_PROTOCOL_LAYER>("ProtocolLayer", OnlineValueReadType.CommandOnly);
-            _delayMethod = new OnlineValue<T_SYNC_INFO_DELAY_METHOD>("DelayMethod", OnlineValueReadType.CommandOnly);
-            _oneStepTwoStep = new OnlineValue<T_SYNC_INFO_ONE_STEP_TWO_STEP>("OneStepTwoStep", OnlineValueReadType.CommandOnly);
-            _inhibitDriveSync = new OnlineValue<byte>("InhibitDriveSync", OnlineValueReadType.CommandOnly);
-            _timeToProcessLinks = new OnlineValue<uint>("TimeToProcessLinks", OnlineValueReadType.ParameterAndCommand);
+            _configurationOk = new OnlineValue<bool>("ConfigurationOk", OnlineValueReadType.Polled);
+            _operational = new OnlineValue<bool>("Operational", OnlineValueReadType.Polled);
+            _isGrandMaster = new OnlineValue<bool>("IsGrandMaster", OnlineValueReadType.Polled);
+            _preferredSyncMaster = new OnlineValue<byte>("PreferredSyncMaster", OnlineValueReadType.Polled);
+            _clockDomain = new OnlineValue<byte>("ClockDomain", OnlineValueReadType.Polled);
+            _syncStableWindow = new OnlineValue<uint>("SyncStableWindow", OnlineValueReadType.Polled);
+            _networkStatus = new OnlineValue<NetworkStatus>("NetworkStatus", OnlineValueReadType.Polled);
+            _messagePerSec = new OnlineValue<uint>("MessagePerSec", OnlineValueReadType.Polled);
+            _timeoutHandlerCount = new OnlineValue<uint>("TimeoutHandlerCount", OnlineValueReadType.Polled);
+            _latedataHandlerCount = new OnlineValue<uint>("LatedataHandlerCount", OnlineValueReadType.Polled);
+            _syncStatus = new OnlineValue<SyncStatus>("SyncStatus", OnlineValueReadType.Polled);
+            _grandmasterEUI = new OnlineValue<ulong>("GrandmasterEUI", OnlineValueReadType.Polled);
+            _motionCycleTime = new OnlineValue<uint>("MotionCycleTime", OnlineValueReadType.Polled);
+            _jitterFromGM = new OnlineValue<int>("JitterFromGM", OnlineValueReadType.Polled);
+            _jitterThreshold = new OnlineValue<uint>("JitterThreshold", OnlineValueReadType.Polled);
+            _ptpTime = new OnlineValue<uint>("PTPTime", OnlineValueReadType.Polled);
+            _protocolLayer = new OnlineValue<T_SYNC_INFO_PROTOCOL_LAYER>("ProtocolLayer", OnlineValueReadType.Polled);
+            _delayMethod = new OnlineValue<T_SYNC_INFO_DELAY_METHOD>("DelayMethod", OnlineValueReadType.Polled);
+            _oneStepTwoStep = new OnlineValue<T_SYNC_INFO_ONE_STEP_TWO_STEP>("OneStepTwoStep", OnlineValueReadType.Polled);
+            _inhibitDriveSync = new OnlineValue<byte>("InhibitDriveSync", OnlineValueReadType.Polled);
+            _timeToProcessLinks = new OnlineValue<uint>("TimeToProcessLinks", OnlineValueReadType.Polled);
 
             // The ids of cyclic Rx links are captured once, at construction. Links added to the
             // device later are not counted when Operational is gated.
             var rxLinks = ProjectDevice.GetLinks()
-              .Where(l => l.LinkType == LinkType.CyclicLink && l.LinkDirection == LinkDirection.Rx);
+              .Where(l => l.LinkType == LinkType.NonSynchronous && l.LinkDirection == LinkDirection.Subscribe);
             // Count() runs the query again; an empty result leaves _hasRxSyncLinks false.
             if (rxLinks != null && rxLinks.Count() > 0)
             {
@@ -184,13 +184,13 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         {
             get
             {
-                if (CommsState == CommsState.Running && Operational.Value && ConfigurationOk.Value)
+                if (CommsState == CommsState.Ok && Operational.Value && ConfigurationOk.Value)
                 {
                     // With no link monitors, All is true, so health then depends only on the comms
                     // state and the two device flags.
                     return _linkMonitors.All(l =>
                     {
-                        return l.Value.State.Value != LinkState.VeryBad;
+                        return l.Value.State.Value != CyclicLinkState.Error;
                     });
                 }
                 return false;
@@ -228,17 +228,17 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             this.EasyModeMonitoringValues.IsEasyModeMonitoring = false;
             switch (scheme)
             {
-                case RtmoeVersion.V2_0:
+                case RtmoeVersion.EasyModeMonitoring:
                     requests.AddRange(EasyModeMonitoringCommands());
                     break;
-                case RtmoeVersion.V3_0:
+                case RtmoeVersion.OnePointZero:
                     requests.AddRange(ParameterMonitoringCommands());
                     break;
                 default:
                     // Schemes other than V2.0 and V3.0 use command-only requests, but only from
                     // V3.0.3 upward. Schemes below that get no device requests, only link
                     // requests.
-                    if (scheme >= RtmoeVersion.V3_0_3)
+                    if (scheme >= RtmoeVersion.OnePointOne)
                     {
                         requests.AddRange(CommandOnlyMonitoringCommands());
                     }
@@ -680,13 +680,13 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 switch (reponse.NetworkStatus.Value)
                 {
                     case T_NETWORK_STATUS.NETWORK_STATUS_OK:
-                        _networkStatus.SetValue(Monitoring.NetworkStatus.Normal);
+                        _networkStatus.SetValue(Monitoring.NetworkStatus.Active);
                         break;
                     case T_NETWORK_STATUS.NETWORK_STATUS_NOT_FOUND:
-                        _networkStatus.SetValue(Monitoring.NetworkStatus.DeviceMissing);
+                        _networkStatus.SetValue(Monitoring.NetworkStatus.LinksDown);
                         break;
                     case T_NETWORK_STATUS.NETWORK_STATUS_BAD_SYNCHRONIZATION:
-                        _networkStatus.SetValue(Monitoring.NetworkStatus.Desynchronized);
+                        _networkStatus.SetValue(Monitoring.NetworkStatus.Initialising);
                         break;
                     default:
                         // A network status outside the three known values throws. The status

@@ -110,38 +110,38 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 
 	    private bool IsRx
         {
-            get { return LinkDirection == LinkDirection.Rx; }
+            get { return LinkDirection == LinkDirection.Subscribe; }
         }
 
         private bool IsTx
         {
-            get { return LinkDirection == LinkDirection.Tx; }
+            get { return LinkDirection == LinkDirection.Publish; }
         }
 
         private bool IsSync
         {
-		    get { return BaseLink.LinkType == LinkType.Sync; }
+		    get { return BaseLink.LinkType == LinkType.Synchronous; }
 	    }
 
         private LinkMonitor()
         {
             // Read types: IfShown values are requested while displayed, Once values are requested
             // once, such as the sample period and address.
-            _lateDataCounter = new OnlineValue<uint>("LateDataCounter", OnlineValueReadType.IfShown);
-		    _timeoutCounter = new OnlineValue<uint>("TimeoutCounter", OnlineValueReadType.IfShown);
-            _state = new OnlineValue<CyclicLinkState>("State", OnlineValueReadType.IfShown);
-            _status = new OnlineValue<T_CYCLIC_LINK_STATUS>("Status", OnlineValueReadType.IfShown);
-		    _syncLostCounter = new OnlineValue<uint>("SyncLostCounter", OnlineValueReadType.IfShown);
-		    _receiverLostCounter = new OnlineValue<uint>("ReceiverLostCounter", OnlineValueReadType.IfShown);
-		    _resyncCounter = new OnlineValue<uint>("ResyncCounter", OnlineValueReadType.IfShown);
-		    _networkDownCounter = new OnlineValue<uint>("NetworkDownCounter", OnlineValueReadType.IfShown);
-            _synchronised = new OnlineValue<bool>("Synchronised", OnlineValueReadType.IfShown);
-		    _motionEngineCycleOffset = new OnlineValue<uint>("MotionEngineCycleOffset", OnlineValueReadType.Once);
-            _samplePeriod = new OnlineValue<Time64>("SamplePeriod", OnlineValueReadType.Once);
-            _transportAddress = new OnlineValue<System.Net.IPAddress>("TransportAddress", OnlineValueReadType.Once);
-		    _linkStatus = new OnlineValue<LinkStatus>("LinkStatus", OnlineValueReadType.IfShown);
-		    _linkProcessOverrun = new OnlineValue<bool>("LinkProcessOverrun", OnlineValueReadType.IfShown);
-		    _linkStatusRaw = new OnlineValue<int>("LinkStatusRaw", OnlineValueReadType.IfShown);
+            _lateDataCounter = new OnlineValue<uint>("LateDataCounter", OnlineValueReadType.Polled);
+		    _timeoutCounter = new OnlineValue<uint>("TimeoutCounter", OnlineValueReadType.Polled);
+            _state = new OnlineValue<CyclicLinkState>("State", OnlineValueReadType.Polled);
+            _status = new OnlineValue<T_CYCLIC_LINK_STATUS>("Status", OnlineValueReadType.Polled);
+		    _syncLostCounter = new OnlineValue<uint>("SyncLostCounter", OnlineValueReadType.Polled);
+		    _receiverLostCounter = new OnlineValue<uint>("ReceiverLostCounter", OnlineValueReadType.Polled);
+		    _resyncCounter = new OnlineValue<uint>("ResyncCounter", OnlineValueReadType.Polled);
+		    _networkDownCounter = new OnlineValue<uint>("NetworkDownCounter", OnlineValueReadType.Polled);
+            _synchronised = new OnlineValue<bool>("Synchronised", OnlineValueReadType.Polled);
+		    _motionEngineCycleOffset = new OnlineValue<uint>("MotionEngineCycleOffset", OnlineValueReadType.SingleRead);
+            _samplePeriod = new OnlineValue<Time64>("SamplePeriod", OnlineValueReadType.SingleRead);
+            _transportAddress = new OnlineValue<System.Net.IPAddress>("TransportAddress", OnlineValueReadType.SingleRead);
+		    _linkStatus = new OnlineValue<LinkStatus>("LinkStatus", OnlineValueReadType.Polled);
+		    _linkProcessOverrun = new OnlineValue<bool>("LinkProcessOverrun", OnlineValueReadType.Polled);
+		    _linkStatusRaw = new OnlineValue<int>("LinkStatusRaw", OnlineValueReadType.Polled);
 		 
 		}
 
@@ -154,7 +154,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 			{
 				// The LinkStatus is built before LinkDirection is copied from the link, so IsTx
 				// here sees the default direction.
-				_linkStatus.SetValue(new LinkStatus(IsSync, IsTx), OnlineValueStatus.Offline);
+				_linkStatus.SetValue(new LinkStatus(IsSync, IsTx), OnlineValueStatus.Unknown);
                 LinkId = BaseLink.LinkId;
 				LinkDirection = BaseLink.LinkDirection;
 			}
@@ -180,7 +180,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 				// the flag is dropped here, so the clear is sent only once per request.
 				var linkSetRequest =
 					new ECMPCyclicLinkSetRequest(LinkId,
-						LinkDirection == LinkDirection.Tx
+						LinkDirection == LinkDirection.Publish
 						? T_CYCLIC_LINK_LINK_DIRECTION.TX_DIRECTION
 						: T_CYCLIC_LINK_LINK_DIRECTION.RX_DIRECTION)
                     {
@@ -196,7 +196,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 			{
 				var linkSetLateDataCounterRequest =
 				   new ECMPCyclicLinkSetRequest(LinkId,
-					LinkDirection == LinkDirection.Tx
+					LinkDirection == LinkDirection.Publish
 						? T_CYCLIC_LINK_LINK_DIRECTION.TX_DIRECTION
 						: T_CYCLIC_LINK_LINK_DIRECTION.RX_DIRECTION)
 				   {
@@ -220,7 +220,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 				linkGetAttributes.Add(T_CYCLIC_LINK_ATTRIBUTE.Synchronised);
 			}
 
-            if (scheme != RtmoeVersion.Version0)
+            if (scheme != RtmoeVersion.EasyModeMonitoring)
             {
 		        // LinkStatus is fetched when either the decoded or the raw view is shown, since
 		        // both come from the same attribute.
@@ -264,13 +264,13 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 			{
 			    // Version0 has no status or counter attributes, so these values are set offline
 			    // and invalid instead of being requested.
-			    _status.SetValue(T_CYCLIC_LINK_STATUS.T_NOT_SUPPORTED, OnlineValueStatus.OfflineInvalid);
-                _timeoutCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
-			    _syncLostCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
-			    _networkDownCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
-			    _receiverLostCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
-			    _lateDataCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
-			    _resyncCounter.SetValue(0, OnlineValueStatus.OfflineInvalid);
+			    _status.SetValue(T_CYCLIC_LINK_STATUS.T_NOT_SUPPORTED, OnlineValueStatus.Unsupported);
+                _timeoutCounter.SetValue(0, OnlineValueStatus.Unsupported);
+			    _syncLostCounter.SetValue(0, OnlineValueStatus.Unsupported);
+			    _networkDownCounter.SetValue(0, OnlineValueStatus.Unsupported);
+			    _receiverLostCounter.SetValue(0, OnlineValueStatus.Unsupported);
+			    _lateDataCounter.SetValue(0, OnlineValueStatus.Unsupported);
+			    _resyncCounter.SetValue(0, OnlineValueStatus.Unsupported);
 			}
 
 			if (IsSync)
@@ -284,7 +284,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             {
                 // A non-sync link never requests the cycle offset, so it is shown as zero and
                 // invalid.
-                _motionEngineCycleOffset.SetValue(0, OnlineValueStatus.OfflineInvalid);
+                _motionEngineCycleOffset.SetValue(0, OnlineValueStatus.Unsupported);
             }
 
 			if (_samplePeriod.RequestValue)
@@ -318,8 +318,8 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 
             if (Timeout)
             {
-                _status.SetValue(T_CYCLIC_LINK_STATUS.T_TIMEOUT, OnlineValueStatus.Offline);
-                _state.SetValue(CyclicLinkState.Error, OnlineValueStatus.Offline);
+                _status.SetValue(T_CYCLIC_LINK_STATUS.T_TIMEOUT, OnlineValueStatus.Unknown);
+                _state.SetValue(CyclicLinkState.Error, OnlineValueStatus.Unknown);
             }
             else
             {
@@ -331,7 +331,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                     // reply also carries a state, which is applied next and wins.
                     if (res.Status == T_CYCLIC_LINK_STATUS.T_NOT_SUPPORTED)
                     {
-                        _state.SetValue(CyclicLinkState.Undefined);
+                        _state.SetValue(CyclicLinkState.Unknown);
                     }
                     
                     if (res.State != null) _state.SetValue((CyclicLinkState) res.State.Value);
@@ -454,7 +454,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         /// </summary>
         private T_CYCLIC_LINK_LINK_DIRECTION GetDirection()
         {
-            if (BaseLink == null || BaseLink.LinkDirection != LinkDirection.Tx)
+            if (BaseLink == null || BaseLink.LinkDirection != LinkDirection.Publish)
                 return T_CYCLIC_LINK_LINK_DIRECTION.RX_DIRECTION;
             
             return T_CYCLIC_LINK_LINK_DIRECTION.TX_DIRECTION;

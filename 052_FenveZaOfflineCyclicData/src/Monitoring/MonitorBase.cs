@@ -90,7 +90,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             CommsState newState = GetCommsState(status);
             // On a move to Ok or Timeout every value is marked dirty; Waiting keeps them as they
             // are, so a sent request does not blank the display.
-            if (newState != CommsState && newState != CommsState.Waiting)
+            if (newState != CommsState && newState != CommsState.Unknown)
             {
                 foreach (var line in OnlineValues)
                 {
@@ -117,7 +117,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             switch (status)
             {
                 case T_RESPONSE_STATUS.SENT :
-                    return CommsState.Waiting;
+                    return CommsState.Unknown;
                 case T_RESPONSE_STATUS.TIMED_OUT :
                     return CommsState.Timeout;
                 default:

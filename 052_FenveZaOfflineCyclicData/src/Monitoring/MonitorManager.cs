@@ -66,7 +66,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             {
                 // Captured before the device lookup below, because the new AddressMonitor needs it
                 // to choose how to power off the drive.
-                var isOnlineConfigDevice = meta.Object is ILinkDevice linkDevice && linkDevice.DeviceCapabilities.DownloadMode == DownloadMode.Offline;
+                var isOnlineConfigDevice = meta.Object is ILinkDevice linkDevice && linkDevice.DeviceCapabilities.DownloadMode == DownloadMode.Ecmp;
 
                 IDeviceObject device = null;
                 if (meta.Object is IDeviceObject)
@@ -399,7 +399,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 
                             // On the first failed request, the rest of this monitor's requests are
                             // skipped for this cycle.
-                            if (monitor.CommsState != CommsState.Success)
+                            if (monitor.CommsState != CommsState.Ok)
                                 break;
                         }
 
@@ -457,7 +457,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         {
             if (this._processInfos.ContainsKey(monitor))
             {
-                this._processInfos[monitor].Processed(monitor.CommsState == CommsState.Success);
+                this._processInfos[monitor].Processed(monitor.CommsState == CommsState.Ok);
             }
         }
 

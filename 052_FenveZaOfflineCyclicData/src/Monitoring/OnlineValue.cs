@@ -30,7 +30,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             this.Identifier = identifier;
             // Starts as NeverRequested, so RequestValue is true as soon as the value becomes
             // visible.
-            this.CommsState = CommsState.NeverRequested;
+            this.CommsState = CommsState.Unknown;
         }
 
         /// <inheritdoc/>
@@ -158,7 +158,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 // A visible value is requested until it reads once; after that, only Monitor read
                 // types keep being polled. For example, a single-read value that has succeeded is
                 // no longer requested.
-                if (this.IsVisible && ((this.CommsState != CommsState.Success) || (this.OnlineValueReadType == OnlineValueReadType.Monitor)))
+                if (this.IsVisible && ((this.CommsState != CommsState.Ok) || (this.OnlineValueReadType == OnlineValueReadType.Polled)))
                     return true;
 
                 return false;
@@ -185,8 +185,8 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         {
             // Going back to NeverRequested makes a visible value be requested again on the next
             // poll.
-            this.CommsState = CommsState.NeverRequested;
-            this.Status = OnlineValueStatus.Disconnected;
+            this.CommsState = CommsState.Unknown;
+            this.Status = OnlineValueStatus.Unknown;
         }
     }
 
@@ -220,7 +220,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         }
 
         /// <inheritdoc/>
-        internal bool SetValue(T value, OnlineValueStatus status)
+        internal bool SetValue(T value, OnlineValueStatus status = OnlineValueStatus.Good)
         {
             try
             {
@@ -229,7 +229,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 // left unset.
                 Value = value;
                 Status = status;
-                CommsState = CommsState.Success;
+                CommsState = CommsState.Ok;
             }
             catch (Exception)
             {

@@ -66,7 +66,7 @@ namespace FenveZa.OfflineCyclicData.Sections
                 };
                 if (i < defaultactive)
                 {
-                    mapping.Type = MappingType.Valid;
+                    mapping.Type = MappingType.Single;
                 }
                 mappings.Add(mapping);
             }

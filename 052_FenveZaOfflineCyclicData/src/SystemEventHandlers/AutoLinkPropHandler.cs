@@ -20,7 +20,7 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Utils;
-using DevComCs;
+// using DevComCs; // a namespace that nothing here uses (no library declares it)
 
 namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 {
@@ -176,7 +176,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
                     // Position links also resync the position task intervals of all enabled
                     // devices and switch on VLAN for the parent device.
-                    if (link.LinkType == LinkType.Position)
+                    if (link.LinkType == LinkType.Synchronous)
                     {
                         SetMciPositionTasks();
                         SetParentVLanEnable(metaObject.ProjectHandle, metaObject.ParentObjectGuid);
@@ -231,7 +231,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
                 // Only producer position links define a sample period, so only their changes
                 // trigger the interval resync.
-                if (cyclicLink.LinkType == LinkType.Position && cyclicLink.LinkDirection == LinkDirection.Producer)
+                if (cyclicLink.LinkType == LinkType.Synchronous && cyclicLink.LinkDirection == LinkDirection.Publish)
                 {
                     SetMciPositionTasks();
                 }
@@ -374,15 +374,15 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
             sampleperiod = 0;
             foreach (ICyclicLink link in device.GetLinks())
             {
-                if (link.LinkType == LinkType.Position)
+                if (link.LinkType == LinkType.Synchronous)
                 {
-                    if (link.LinkDirection == LinkDirection.Consumer)
+                    if (link.LinkDirection == LinkDirection.Subscribe)
                     {
                         foreach (ILinkDevice linkDevice in devices)
                         {
                             foreach (ICyclicLink mapping in linkDevice.GetLinks())
                             {
-                                if (mapping.LinkDirection == LinkDirection.Producer && mapping.LinkId == link.LinkId)
+                                if (mapping.LinkDirection == LinkDirection.Publish && mapping.LinkId == link.LinkId)
                                 {
                                     sampleperiod = mapping.SamplePeriod;
                                     // The break leaves only the inner loop; the outer loop goes on

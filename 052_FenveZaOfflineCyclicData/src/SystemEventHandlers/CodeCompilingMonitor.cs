@@ -52,7 +52,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
 				// VLAN is forced on for any enabled device that has a Transport link, whatever the
 				// link's direction or active state.
-				if (links.Any(l => l.LinkType == LinkType.Transport) && !enabledDevice.VlanEnabled)
+				if (links.Any(l => l.LinkType == LinkType.Synchronous) && !enabledDevice.VlanEnabled)
 				{
 					var deviceMeta = ObjMgr.GetObjectToModify(enabledDevice.MetaObject);
 					try
@@ -75,14 +75,14 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
 				foreach (var transmitLink in links.Where(l => l.Active))
 				{
-					if (transmitLink.LinkDirection == LinkDirection.Transmit)
+					if (transmitLink.LinkDirection == LinkDirection.Publish)
 					{
 						var transmitLinkMeta = transmitLink.MetaObject;
 
 						// Transport addresses are set before the delay, for each active transmit
 						// link.
 						SetTransportAddress(transmitLinkMeta);
-						if (transmitLink.LinkType == LinkType.Transport)
+						if (transmitLink.LinkType == LinkType.Synchronous)
 							SetActualMecDelay(transmitLinkMeta, projectDevices);
 					}
 				}
@@ -101,9 +101,9 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 			var addressType = CyclicSysInstances.MulticastAddressPool.GetMulticastAddressType(address);
 			switch (addressType)
 			{
-				case (MulticastAddressType.Manual):
+				case (MulticastAddressType.None):
 					break;
-				case (MulticastAddressType.Easy):
+				case (MulticastAddressType.EasyMode):
 					if (!pLink.IsEasyModeLink)
 					{
 						// Current address is an Easy Mode address and this Link does not need an Easy Mode address (this must have been 1:1 Tx) so release Easy address and try allocate new address
@@ -131,7 +131,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
 			// Find Receive links that share the same ID as the Transmit link we're looking at
 			var linkReceivers = projectDevices.Where(device => device.GetLinks()
-												  .Any(link => link.Active && link.LinkId == linkId && link.LinkDirection == LinkDirection.Receive))
+												  .Any(link => link.Active && link.LinkId == linkId && link.LinkDirection == LinkDirection.Subscribe))
 											  .ToList();
 
 			// linkCount counts receiving devices, not receive links, so one device with several
@@ -151,7 +151,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 				{
 					// This skips a device whose only matching link is not a Receive link; the
 					// device filter above already ensures one exists.
-					if (linkReceiver.GetLinks().FirstOrDefault(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Receive) == null)
+					if (linkReceiver.GetLinks().FirstOrDefault(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Subscribe) == null)
 						continue;
 					// With no receiver interface address the link gets IPAddress.None and an error
 					// is logged; it is not given broadcast.
@@ -192,7 +192,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 			// An existing non-Easy multicast address is released here whenever it was not kept for
 			// a multicast link, for example when the link became unicast or broadcast.
 			if (tempAddress != null)
-				CyclicSysInstances.MulticastAddressPool.ReleaseAddress(tempAddress, addressType == MulticastAddressType.Unknown);
+				CyclicSysInstances.MulticastAddressPool.ReleaseAddress(tempAddress, addressType == MulticastAddressType.Dynamic);
 
 			return address;
 		}
@@ -203,10 +203,10 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
 			if (taskConfigGuid != Guid.Empty)
 			{
-				var stub = SysInstances.ObjectMgr.GetMetaObjectStub(meta.ProjectHandle, taskConfigGuid);
+				var stub = SystemInstances.ObjectMgr.GetMetaObjectStub(meta.ProjectHandle, taskConfigGuid);
 				foreach (var taskGuid in stub.SubObjectGuids)
 				{
-					if (SysInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, taskGuid).Object is ICTTaskObject task
+					if (SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, taskGuid).Object is ICTTaskObject task
 					&& task.CTTaskDefinition.CTKindOfTask == CTKindOfTask.Position)
 						return true;
 				}
@@ -217,10 +217,10 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 
 		public void OnAllSystemInstancesAvailable()
 		{
-			if (SysInstances.LanguageModelMgr is ILanguageModelManager19 lmm)
+			if (SystemInstances.LanguageModelMgr is ILanguageModelManager19 lmm)
 				lmm.BeforeCompile += OnBeforeCompile;
 
-			if (SysInstances.Engine.CommandManager is ICommandManager12 cmdMgr)
+			if (SystemInstances.Engine.CommandManager is ICommandManager12 cmdMgr)
 			{
 				cmdMgr.CommandExecuting += OnCommandExecuting;
 				cmdMgr.CommandExecuted += OnCommandExecuted;
@@ -301,7 +301,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 			var transmitterDevice = FrameworkObjectHelper.GetParentToRead<ILinkDevice>(pLink);
 			var transmitterDeviceObj = FrameworkObjectHelper.GetParentToRead<IDeviceObject>(pLink);
 
-			var receiverDevices = devices.Where(d => d.GetLinks().Any(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Receive))
+			var receiverDevices = devices.Where(d => d.GetLinks().Any(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Subscribe))
 										 .ToList();
 
 			// Appending 0 keeps Max() from throwing when there are no receivers, so meMax is 0 in
@@ -371,7 +371,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 			// pass.
 			var projectDevices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices().ToList();
 
-			var linkRxConfigs = projectDevices.Where(d => d.GetLinks().Any(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Receive))
+			var linkRxConfigs = projectDevices.Where(d => d.GetLinks().Any(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Subscribe))
 												.ToList();
 
 			// Get the Link address from the project.
@@ -398,7 +398,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 				// Array Tx-Tx can cause multiple instances of this function to be called, we need to get
 				// the correct receive link, not just the first in the list.
 				// Also store a reference to it (will also eliminate seperate find link later)
-				var rxLink = linkRXConfig.GetLinks().FirstOrDefault(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Receive);
+				var rxLink = linkRXConfig.GetLinks().FirstOrDefault(l => l.LinkId == pLink.LinkId && l.LinkDirection == LinkDirection.Subscribe);
 				if (rxLink != null)
 				{
 					var isPairedLink = false;
@@ -406,7 +406,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
 					// A Transport link whose receive side sits on the same device as the
 					// transmitter is paired, so the receive link is set to loopback instead of the
 					// shared address.
-					if (pLink.LinkType == LinkType.Transport &&
+					if (pLink.LinkType == LinkType.Synchronous &&
 						linkRXConfig.MetaObject.ObjectGuid == pLinkMeta.ParentObjectGuid)
 					{
 						isPairedLink = true;

@@ -120,7 +120,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                 var metaObj = ObjMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
                 var device = metaObj.Object as IDeviceObject;
 
-                if(!device.IsFFEthernetDevice() && !device.IsModuleWithEthernet())
+                if(!DeviceHelper.IsFFEthernetDevice(device) && !DeviceHelper.IsModuleWithEthernet(device))
                 {
                     var objectLink = ProjectHelper.FindAllObjectsBelow<ILinkDevice>(metaObj.ObjectGuid).FirstOrDefault(d => d.GetParentToRead<IDeviceObject>().MetaObject.ObjectGuid == metaObj.ObjectGuid);
                     if (objectLink != null)
@@ -130,7 +130,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                 {
                     if (DeviceInterpreter.DeviceIsCTDevice(device))
                     {
-                        if (!device.IsFFEthernetDevice() && !device.IsModuleWithEthernet())
+                        if (!DeviceHelper.IsFFEthernetDevice(device) && !DeviceHelper.IsModuleWithEthernet(device))
                         {
                             var objectLink = ProjectHelper.FindAllObjectsBelow<ILinkDevice>(metaObj.ObjectGuid).FirstOrDefault(d => d.GetParentToRead<IDeviceObject>().MetaObject.ObjectGuid == metaObj.ObjectGuid);
                             if (objectLink != null)
@@ -140,7 +140,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                         var subscibeLink = ProjectHelper.FindObjectBelow<ILinkDevice>(device);
                         if (subscibeLink != null)
                         {
-                            UserInterfaceHelper.UpdateNavigatorNode(subscibeLink.MetaObject.ObjectGuid);
+                            UserInterfaceHelper.UpdateNavigatorNodes(new[] { subscibeLink.MetaObject.ObjectGuid });
                         }
                     }
                 }
@@ -195,7 +195,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                                 {
                                     // Address mappings are kept, because they do not depend on the
                                     // module's position under the coupler.
-                                    foreach (IMapping mapping in link.Mappings.Where(m => m.Type != MappingType.Address))
+                                    foreach (IMapping mapping in link.Mappings.Where(m => m.Type != MappingType.Block))
                                     {
                                         if (mapping.Owner == selectedObject.MetaObject.ObjectGuid)
                                         {
@@ -338,7 +338,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                             // A pool address on a multicast publisher is swapped for a fresh one.
                             // It is released first so the pool cannot be empty when GetNextAddress
                             // is called. Easy-mode links keep their address.
-                            if(prevType == MulticastAddressType.Pool && !subLink.IsEasyModeLink)
+                            if(prevType == MulticastAddressType.EasyMode && !subLink.IsEasyModeLink)
                             {
                                 //The pool could have run out of addresses, this makes sure there are new ones available
                                 CyclicSysInstances.MulticastAddressPool.ReleaseAddress(subLink.TransportAddress, false);
@@ -351,9 +351,9 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                         // Once the link is no longer multicast, a non-reserved multicast address
                         // is given back. The publisher then sends to the remaining subscriber's
                         // interface address, or to broadcast when no subscriber device is left.
-                        if (prevType != MulticastAddressType.Reserved)
+                        if (prevType != MulticastAddressType.None)
                         {
-                            CyclicSysInstances.MulticastAddressPool.ReleaseAddress(subLink.TransportAddress, prevType== MulticastAddressType.Isolated);
+                            CyclicSysInstances.MulticastAddressPool.ReleaseAddress(subLink.TransportAddress, prevType== MulticastAddressType.Dynamic);
 
                             var destination = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(subLink.LinkId, LinkDirection.Subscribe).FirstOrDefault();
                             UpdateLinkTransportAddress(subLink.MetaObject, destination != null ? destination.RtInterfaceAddress : IPAddress.Broadcast);
@@ -374,7 +374,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                     {
                         foreach (var projectLink in ProjectLinks)
                         {
-                            foreach (IMapping mapping in projectLink.Mappings.Where(m => m.Type != MappingType.Address))
+                            foreach (IMapping mapping in projectLink.Mappings.Where(m => m.Type != MappingType.Block))
                             {
                                 if (mapping.Owner == device.MetaObject.ObjectGuid)
                                 {
@@ -405,11 +405,11 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
             // first, because each removal changes the project search.
             if (e.MetaObject.Object is ISection)
             {
-                foreach (var link in GetSectionLinks(e.MetaObject.ObjectGuid))
+                foreach (var sectionLink in GetSectionLinks(e.MetaObject.ObjectGuid))
                 {
-                    if (ObjMgr.ExistsObject(e.MetaObject.ProjectHandle, link))
+                    if (ObjMgr.ExistsObject(e.MetaObject.ProjectHandle, sectionLink))
                     {
-                        ObjMgr.RemoveObject(e.MetaObject.ProjectHandle, link);
+                        ObjMgr.RemoveObject(e.MetaObject.ProjectHandle, sectionLink);
                     }
                 }
             }
@@ -525,11 +525,11 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
         private static void UnAssignMulticastAddress(ICyclicLink link)
         {
             var address = link.TransportAddress;
-            var addressType = MulticastAddressType.Reserved;
+            var addressType = MulticastAddressType.None;
             if (address != null)
             {
                 addressType = CyclicSysInstances.MulticastAddressPool.GetMulticastAddressType(address);
-                if (addressType == MulticastAddressType.Reserved)
+                if (addressType == MulticastAddressType.None)
                 {
                     return;
                 }
@@ -543,7 +543,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                 }
             }
 
-            CyclicSysInstances.MulticastAddressPool.ReleaseAddress(link.TransportAddress, addressType == MulticastAddressType.Isolated);
+            CyclicSysInstances.MulticastAddressPool.ReleaseAddress(link.TransportAddress, addressType == MulticastAddressType.Dynamic);
         }
 
         /// <summary>

@@ -222,8 +222,8 @@ namespace FenveZa.OfflineCyclicData.Validation
                 case Severity.Warning:
                     Msg.LogWarning(guid, ve.FailureText);
                     break;
-                case Severity.Info:
-                case Severity.Verbose:
+                case Severity.Information:
+                case Severity.Text:
                     Msg.LogInfo(guid, ve.FailureText);
                     break;
                 default:

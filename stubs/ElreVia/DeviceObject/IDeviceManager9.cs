@@ -4,5 +4,7 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceManager9 : IDeviceManager7
     {
+        /// <summary>Raised before a device's communication address changes.</summary>
+        event System.EventHandler<DeviceAddressChangingEventArgs> DeviceAddressChanging;
     }
 }

@@ -39,6 +39,9 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler<DeviceEventArgs> DeviceUpdated;
 
+        /// <summary>The stand-in changes no device's communication address, so this is never raised.</summary>
+        public event EventHandler<DeviceAddressChangingEventArgs> DeviceAddressChanging;
+
         /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
         /// its reason is thrown), the device takes the identification, DeviceUpdated.</summary>
         public void UpdateDevice(int nProjectHandle, Guid objectGuid, Core.Device.IDeviceIdentification identification)

@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject10, IGenericInterfaceExtensionProvider
+    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;

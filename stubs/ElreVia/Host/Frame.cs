@@ -70,6 +70,8 @@ namespace _3S.ElreVia.Host
         public IEditorView[] GetEditorViews(IMetaObjectStub mos) =>
             OpenViews.OfType<IEditorView>().Where(v => v.ProjectHandle == mos.ProjectHandle && v.ObjectGuid == mos.ObjectGuid).ToArray();
 
+        public IEditorView[] GetEditorViews() => OpenViews.OfType<IEditorView>().ToArray();
+
         public IEditorView EditorViewInFront => ActiveView as IEditorView ?? OpenViews.OfType<IEditorView>().LastOrDefault();
 
         public void CloseView(IView view) => Close(view);

@@ -45,7 +45,7 @@ namespace _3S.ElreVia.Host
             MetaObject parent = parentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, parentObjectGuid);
             IEnumerable<MetaObject> siblings = parent == null ? project.Objects.Values.Where(m => m.Parent == null) : parent.Children;
             if (siblings.Any(m => m.Object.Namespace == obj.Namespace && string.Equals(m.Name, stName, StringComparison.OrdinalIgnoreCase)))
-                throw new ObjectNameNotUniqueException(stName);
+                throw new ObjectNameNotUniqueException2(stName);
             if (project.Objects.ContainsKey(objectGuid))
                 throw new ArgumentException("An object with guid " + objectGuid.ToString("B") + " exists already.");
             if (!Loading)
@@ -69,7 +69,7 @@ namespace _3S.ElreVia.Host
             obj.MetaObject = meta;
             if (Loading)
                 return objectGuid;
-            ObjectAdded?.Invoke(this, new ObjectAddedEventArgs(nProjectHandle, objectGuid, pastedObject));
+            ObjectAdded?.Invoke(this, new ObjectAddedEventArgs(nProjectHandle, objectGuid, pastedObject) { Index = parent?.Children.IndexOf(meta) ?? -1 });
             project.Structure.Raise(new PSChange(PSChangeAction.Add, meta));
             Changed(nProjectHandle, "Add " + stName, () => RemoveObject(nProjectHandle, objectGuid));
             return objectGuid;
@@ -99,7 +99,10 @@ namespace _3S.ElreVia.Host
             ObjectRemoving?.Invoke(this, removing);
             if (removing.CancelReason != null)
                 throw removing.CancelReason;
-            ObjectRemoving2?.Invoke(this, new ObjectRemovingEventArgs(nProjectHandle, objectGuid));
+            var removing2 = new ObjectRemovingEventArgs(nProjectHandle, objectGuid);
+            ObjectRemoving2?.Invoke(this, removing2);
+            if (removing2.CancelReason != null)
+                throw removing2.CancelReason;
             Guid parentGuid = root.ParentObjectGuid;
             int nIndex = root.Parent?.Children.IndexOf(root) ?? -1;
             var removed = new List<MetaObject>();
@@ -113,6 +116,9 @@ namespace _3S.ElreVia.Host
             project.Structure.Raise(new PSChange(PSChangeAction.Remove, root));
             Changed(nProjectHandle, "Remove " + root.Name, () => Restore(root, parentGuid, nIndex));
         }
+
+        /// <summary>The stand-in's objects set no rules on their removal, so this is RemoveObject.</summary>
+        public void RemoveObjectWithoutParentCheck(int nProjectHandle, Guid objectGuid) => RemoveObject(nProjectHandle, objectGuid);
 
         /// <summary>Adds a removed object and what was below it back, with their guids and properties.</summary>
         private void Restore(MetaObject old, Guid parentGuid, int nIndex)
@@ -428,7 +434,7 @@ namespace _3S.ElreVia.Host
             MetaObject meta = Get(nProjectHandle, objectGuid);
             IEnumerable<MetaObject> siblings = meta.Parent == null ? Project(nProjectHandle).Objects.Values.Where(m => m.Parent == null) : meta.Parent.Children;
             if (siblings.Any(m => m != meta && m.Object.Namespace == meta.Object.Namespace && string.Equals(m.Name, stNewName, StringComparison.OrdinalIgnoreCase)))
-                throw new ObjectNameNotUniqueException(stNewName);
+                throw new ObjectNameNotUniqueException2(stNewName);
             ObjectRenaming?.Invoke(this, new ObjectRenamingEventArgs(nProjectHandle, objectGuid, stNewName));
             string stOldName = meta.Name;
             meta.Name = stNewName;

@@ -14,7 +14,7 @@ using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineApplication : IOnlineApplication
+    public class OnlineApplication : IOnlineApplication2
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Watch> _watches = new List<Watch>();

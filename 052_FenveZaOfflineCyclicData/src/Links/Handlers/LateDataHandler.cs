@@ -82,7 +82,7 @@ public class LateDataHandler : CTGenericObject2, ILateDataHandler
 	/// <summary>
 	/// A new handler starts with NotifyApplicationFirst, not the enum's zero value.
 	/// </summary>
-	public LateDataHandler() => Action = LateDataAction.NotifyApplicationFirst;
+	public LateDataHandler() => Action = LateDataAction.Use;
 
 	#endregion
 

@@ -97,7 +97,7 @@ public class TimeoutHandler : CTGenericObject2, ITimeoutHandler
 	/// The default action is ShutdownLink. The other constructor chains here, so that default is
 	/// kept when it also sets an initial timeout.
 	/// </summary>
-	public TimeoutHandler() => Action = TimeoutAction.ShutdownLink;
+	public TimeoutHandler() => Action = TimeoutAction.Trip;
 
 	/// <summary>
 	/// Timeout is set after the chained default action, so both values are in place.

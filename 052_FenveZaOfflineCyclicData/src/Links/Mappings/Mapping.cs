@@ -296,7 +296,7 @@ internal class Mapping : CTGenericObject2, IMapping
 		mappingDataByte.AddRange(BitConverter.GetBytes(Index));
 		mappingDataByte.AddRange(BitConverter.GetBytes(IsNullMapping));
 		// CAN fields are added only for UseCanIndex mappings, so the byte length depends on Type.
-		if (Type == MappingType.UseCanIndex)
+		if (Type == MappingType.Can401)
 		{
 			// The subindex is widened to 2 bytes, then the 2-byte CanIndex follows. An empty IEC
 			// type adds nothing, then the 16-byte owner GUID ends the record.
@@ -323,16 +323,16 @@ internal class Mapping : CTGenericObject2, IMapping
 			case MappingType.Empty:
 				value = "Empty";
 				break;
-			case MappingType.UseStartAddress:
+			case MappingType.Block:
 				value = $"Block starting at M{Menu:D2}.{Param:D3}";
 				break;
-			case MappingType.UseSlot:
+			case MappingType.Single:
 				value = $"Parameter S{Slot:D2}.M{Menu:D2}.{Param:D3}";
 				break;
-			case MappingType.UseIecAccessAddress:
+			case MappingType.NameOnly:
 				value = Name;
 				break;
-			case MappingType.UseCanIndex:
+			case MappingType.Can401:
 				// For example, CanIndex 0x2200 with subindex 1 prints "Index:0x2200
 				// SubIndex:0x01".
 				value = $"Index:0x{CanIndex:x4} SubIndex:0x{CanSubIndex:x2}";

@@ -82,14 +82,14 @@ public class MappingHelper: IMappingHelper
 	{
 		switch (link.MappingMode)
 		{
-			case MappingMode.DeviceModule:
-				return MappingType.UseSlot;
-			case MappingMode.DeviceTask:
-				return MappingType.UseStartAddress;
-			case MappingMode.FromDeviceTaskStructure:
-				return MappingType.UseIecAccessAddress;
-			case MappingMode.Rpdo:
-				return MappingType.UseCanIndex;
+			case MappingMode.Variable:
+				return MappingType.Single;
+			case MappingMode.Parameter:
+				return MappingType.Block;
+			case MappingMode.NameOnly:
+				return MappingType.NameOnly;
+			case MappingMode.CanOpen:
+				return MappingType.Can401;
 			default:
 				throw new ArgumentOutOfRangeException();
 		}

@@ -21,7 +21,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring.Messages
         internal static CyclicGetRequest Status(ICyclicLink link)
         {
             // Only From maps to CLLD_FROM; every other direction is sent as CLLD_TO.
-            var direction = link.LinkDirection == LinkDirection.From ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
+            var direction = link.LinkDirection == LinkDirection.Publish ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
             var attribs = new Collection<T_CYCLIC_LINK_ATTRIBUTE>() { T_CYCLIC_LINK_ATTRIBUTE.CLLA_STATUS };
 
             var request = new CyclicGetRequest(link.LinkId, direction, attribs);
@@ -34,8 +34,8 @@ namespace FenveZa.OfflineCyclicData.Monitoring.Messages
 
         internal static CyclicGetRequest Monitored(ICyclicLink link)
         {
-            bool isFrom = link.LinkDirection == LinkDirection.From;
-            bool isCanLink = link.LinkType == LinkType.CanLink;
+            bool isFrom = link.LinkDirection == LinkDirection.Publish;
+            bool isCanLink = link.MappingMode == Links.Mappings.MappingMode.CanOpen;
 
             var attribs = new Collection<T_CYCLIC_LINK_ATTRIBUTE>
             {
@@ -47,7 +47,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring.Messages
             var parentOfflineDevice = link.GetParentToRead<ILinkDevice>();
             // The counter attributes are added only when the parent device is in Online download
             // mode; a missing parent is treated as offline.
-            if ((parentOfflineDevice != null) && (parentOfflineDevice.DeviceCapabilities.DownloadMode == DownloadMode.Online))
+            if ((parentOfflineDevice != null) && (parentOfflineDevice.DeviceCapabilities.DownloadMode == DownloadMode.Ecmp))
             {
                 isOffline = false;
                 attribs.Add(T_CYCLIC_LINK_ATTRIBUTE.CLLA_CPT_INT); //CPT - INT - Count of interrupts from this link
@@ -68,7 +68,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring.Messages
                 attribs.Add(T_CYCLIC_LINK_ATTRIBUTE.CLLA_OBJ_SOURCE_OUTPUT_ID_2); // Object source output ID 2
             }
 
-            var direction = link.LinkDirection == LinkDirection.From ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
+            var direction = link.LinkDirection == LinkDirection.Publish ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
             var request = new CyclicGetRequest(link.LinkId, direction, attribs);
 
             // store the link so we don't have to track it down
@@ -93,7 +93,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring.Messages
                 T_CYCLIC_LINK_ATTRIBUTE.CLLA_FROM_SIZE
             };
 
-            var direction = link.LinkDirection == LinkDirection.From ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
+            var direction = link.LinkDirection == LinkDirection.Publish ? T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM : T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO;
             // Both cases are covered because direction is only ever CLLD_FROM or CLLD_TO here.
             switch (direction)
             {

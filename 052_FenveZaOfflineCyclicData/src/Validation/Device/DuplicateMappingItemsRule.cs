@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using FenveZa.OfflineCyclicData.Devices;
+using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Links.Mappings;
 using FenveZa.OfflineCyclicData.Utils;
 
@@ -24,12 +25,12 @@ namespace FenveZa.OfflineCyclicData.Validation.Device
             {
                 // Only receiving links on devices in Direct download mode are checked; publishing
                 // links never write device parameters here.
-                if (link.LinkDirection != LinkDirection.Publishing && device.DeviceCapabilities.DownloadMode == DownloadMode.Direct)
+                if (link.LinkDirection != LinkDirection.Publish && device.DeviceCapabilities.DownloadMode == DownloadMode.Sml)
                 {
                     foreach (var mapping in link.Mappings)
                     {
                         // Unset and null mappings write nothing, so they cannot collide.
-                        if (mapping.Type != MappingType.NotSet && !mapping.IsNullMapping)
+                        if (mapping.Type != MappingType.Empty && !mapping.IsNullMapping)
                         {
                             if (!paramMap.ContainsKey(mapping.Slot))
                             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Utils;
@@ -19,7 +20,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Device
             int multicastAddressCount = 0;
             int maxAllowedMulticastAddresses = device.DeviceCapabilities.MaxAllowedMulticastAddresses;
 
-            List<ICyclicLink> links = device.GetLinks();
+            List<ICyclicLink> links = device.GetLinks().ToList();
 
             foreach (ICyclicLink link in links)
             {

@@ -25,7 +25,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Device
         public override void Run(IEnumerable<ILinkDevice> devices, ILinkDevice device)
         {
             // Without sync links there is nothing to compare, so the rule passes.
-            List<ICyclicLink> syncLinks = device.GetLinks().Where(l => l.LinkType == LinkType.Sync).ToList();
+            List<ICyclicLink> syncLinks = device.GetLinks().Where(l => l.LinkType == LinkType.Synchronous).ToList();
 
             if (syncLinks.Any())
             {
@@ -33,7 +33,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Device
                 // fastest sync link.
                 long fastestRefreshRate = syncLinks.Min(l => l.SamplePeriod);
 
-                List<ICyclicLink> standardCyclicLinks = device.GetLinks().Where(l => l.LinkType == LinkType.NotSync).ToList();
+                List<ICyclicLink> standardCyclicLinks = device.GetLinks().Where(l => l.LinkType == LinkType.NonSynchronous).ToList();
 
                 if (standardCyclicLinks.Any())
                 {

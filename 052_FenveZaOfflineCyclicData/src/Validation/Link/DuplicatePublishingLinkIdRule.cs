@@ -12,13 +12,13 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
         public override void Run(IEnumerable<ICyclicLink> links, ICyclicLink link)
         {
             // Only publishing links are checked. Receiving links may share IDs.
-            if (link.LinkDirection == LinkDirection.IDP)
+            if (link.LinkDirection == LinkDirection.Publish)
             {
                 // The link itself is excluded by ObjectGuid, so it is not compared with itself.
                 // The checked link does not need to be active, but its rivals do. Both links of a
                 // duplicate pair fail, each on its own pass.
                 if (links
-                    .Where(l => l.Active && l.LinkDirection == LinkDirection.IDP
+                    .Where(l => l.Active && l.LinkDirection == LinkDirection.Publish
                     && l.LinkId == link.LinkId && l.MetaObject.ObjectGuid != link.MetaObject.ObjectGuid)
                     .Any())
                 {

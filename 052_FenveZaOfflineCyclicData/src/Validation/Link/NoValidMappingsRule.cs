@@ -44,7 +44,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
             {
                 // All() is true for an empty sequence, so a link with no mappings at all also
                 // fails.
-                if (link.Mappings.All(m => m.Type == MappingType.None))
+                if (link.Mappings.All(m => m.Type == MappingType.Empty))
                 {
                     ILinkDevice device = FrameworkObjectHelper.GetParentToRead<ILinkDevice>(link);
 

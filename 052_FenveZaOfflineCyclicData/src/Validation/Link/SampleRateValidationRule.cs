@@ -22,7 +22,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
         public override void Run(IEnumerable<ICyclicLink> links, ICyclicLink link)
         {
             // Only publishing links are checked. Receiving links pass regardless of period.
-            if (link.LinkDirection == LinkDirection.IDP)
+            if (link.LinkDirection == LinkDirection.Publish)
             {
                 CheckLinkSamplePeriod(link);
             }
@@ -34,7 +34,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
             // the manager logs as an error.
             var device = FrameworkObjectHelper.GetParentToRead<ILinkDevice>(link);
                 
-            var linkCapabilities = (link.LinkType == LinkType.NonSync)
+            var linkCapabilities = (link.LinkType == LinkType.NonSynchronous)
                 ? device.DeviceCapabilities.NonSyncCapabilities
                 : device.DeviceCapabilities.SyncCapabilities;
 
@@ -55,7 +55,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
 
             // Non-sync periods must also be whole multiples of 1000. For example, 2500 fails and
             // 3000 passes.
-            if (link.LinkType == LinkType.NonSync && link.SamplePeriod%1000 != 0)
+            if (link.LinkType == LinkType.NonSynchronous && link.SamplePeriod%1000 != 0)
             {
                 this.RaiseFailureException("{0} link {1} has an invalid sample period.", device.MetaObject.Name, link.LinkName);
             }            

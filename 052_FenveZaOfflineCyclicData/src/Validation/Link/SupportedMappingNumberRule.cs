@@ -17,15 +17,15 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
     {
         public override void Run(IEnumerable<ICyclicLink> links, ICyclicLink link)
         {
-            if (link.LinkDirection == LinkDirection.Publishing)
+            if (link.LinkDirection == LinkDirection.Publish)
             {
                 // Unset mappings are excluded, so only configured entries count toward the
                 // receiver's limit.
-                int totalMappingCount = link.Mappings.Count(m => m.Type != MappingType.NotSet);
+                int totalMappingCount = link.Mappings.Count(m => m.Type != MappingType.Empty);
 
                 // Every subscriber sharing this LinkId is checked against the publisher's count; a
                 // publisher with no subscribers raises nothing.
-                foreach (ICyclicLink subscribingLink in links.Where(l => l.LinkId == link.LinkId && l.LinkDirection == LinkDirection.Subscribing))
+                foreach (ICyclicLink subscribingLink in links.Where(l => l.LinkId == link.LinkId && l.LinkDirection == LinkDirection.Subscribe))
                 {
                     // Capabilities come from the subscriber's own device, so a single publisher
                     // can fail against one receiver and pass another.
@@ -48,7 +48,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
             // Any link type other than Sync takes the non-sync limits; with no parent link device
             // this returns null.
             return linkDevice != null 
-                ? (link.LinkType != LinkType.Sync ? linkDevice.DeviceCapabilities.NonSyncCapabilities : linkDevice.DeviceCapabilities.SyncCapabilities) 
+                ? (link.LinkType != LinkType.Synchronous ? linkDevice.DeviceCapabilities.NonSyncCapabilities : linkDevice.DeviceCapabilities.SyncCapabilities) 
                 : null;
         }
     }

@@ -38,7 +38,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Link
         public override void Run(IEnumerable<ICyclicLink> links, ICyclicLink link)
         {
             // Only receiving links are checked.
-            if (link.LinkDirection == LinkDirection.ODP)
+            if (link.LinkDirection == LinkDirection.Subscribe)
             {
                 var recommendedTimeout = FrameworkObjectHelper.GetRecommendedTimeout(link);
 

@@ -40,7 +40,7 @@ namespace FenveZa.OfflineCyclicData.Validation.Section
         public AchievableConfigValidation()
         {
             // Failures are informational and never mark the configuration as broken.
-            this.FailSeverity = Severity.Info;
+            this.FailSeverity = Severity.Information;
         }
 
         /// <summary>
@@ -54,13 +54,13 @@ namespace FenveZa.OfflineCyclicData.Validation.Section
 
             bool pass = true;
             // Sync links always pass.
-            if (link.LinkType == Links.LinkType.NonSync && link.SamplePeriod < 2000)
+            if (link.LinkType == Links.LinkType.NonSynchronous && link.SamplePeriod < 2000)
             {
                 Msg.LogInfo(link.MetaObject.ObjectGuid, "IGNORE : Ooooo less than 2ms needed.... best check mappings");
 
                 if (link.Mappings.Count() > 15)
                 {
-                    if (link.MappingMode == Links.Mappings.MappingMode.CtPlcRegisters)
+                    if (link.MappingMode == Links.Mappings.MappingMode.Parameter)
                     {
                         Msg.LogInfo(link.MetaObject.ObjectGuid, "IGNORE : lucky we are PLC registers so will make it....");
                     }
@@ -80,8 +80,8 @@ namespace FenveZa.OfflineCyclicData.Validation.Section
             // Link direction ODP receives data and IDP publishes it.
             List<ICyclicLink> allLinks = CyclicLinkHelper.GetLinks(device).ToList();
 
-            List<ICyclicLink> dataReceivingLinks = allLinks.Where(l => l.LinkDirection == LinkDirection.ODP).ToList();
-            List<ICyclicLink> dataPublishingLinks = allLinks.Where(l => l.LinkDirection == LinkDirection.IDP).ToList();
+            List<ICyclicLink> dataReceivingLinks = allLinks.Where(l => l.LinkDirection == LinkDirection.Subscribe).ToList();
+            List<ICyclicLink> dataPublishingLinks = allLinks.Where(l => l.LinkDirection == LinkDirection.Publish).ToList();
 
             var pass = true;
 

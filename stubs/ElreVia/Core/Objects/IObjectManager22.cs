@@ -11,5 +11,8 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>Whether the project has finished loading (projects load at once here); bLoadSuccessful: it is there.</summary>
         bool IsLoadProjectFinished(int nProjectHandle, out bool bLoadSuccessful);
+
+        /// <summary>Removes the object whatever its parent allows.</summary>
+        void RemoveObjectWithoutParentCheck(int nProjectHandle, System.Guid objectGuid);
     }
 }

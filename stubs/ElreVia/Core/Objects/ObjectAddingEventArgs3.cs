@@ -3,15 +3,11 @@ using System;
 
 namespace _3S.ElreVia.Core.Objects
 {
-    public class ObjectAddingEventArgs3 : ObjectAddingEventArgs
+    public class ObjectAddingEventArgs3 : ObjectAddingEventArgs2
     {
         public ObjectAddingEventArgs3(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, IMetaObject pastedObject)
-            : base(nProjectHandle, parentObjectGuid, objectGuid, obj, stName)
+            : base(nProjectHandle, parentObjectGuid, objectGuid, obj, stName, pastedObject)
         {
-            PastedObject = pastedObject;
         }
-
-        /// <summary>The object this one is a pasted copy of (null: the object is new).</summary>
-        public IMetaObject PastedObject { get; }
     }
 }

@@ -14,6 +14,9 @@ namespace _3S.ElreVia.Core.Objects
         public int ProjectHandle { get; }
 
         public Guid ObjectGuid { get; }
+
+        /// <summary>An added object's position among its siblings (-1: none given).</summary>
+        public int Index { get; set; } = -1;
     }
 
     public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);

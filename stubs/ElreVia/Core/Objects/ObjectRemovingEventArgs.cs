@@ -11,6 +11,11 @@ namespace _3S.ElreVia.Core.Objects
         }
 
         public Guid RootObjectGuid { get; }
+
+        /// <summary>The reason a handler cancelled the removing (null: not cancelled).</summary>
+        public Exception CancelReason { get; private set; }
+
+        public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 
     public delegate void ObjectRemovingEventHandler(object sender, ObjectRemovingEventArgs e);

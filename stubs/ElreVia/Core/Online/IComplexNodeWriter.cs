@@ -7,5 +7,7 @@ namespace _3S.ElreVia.Core.Online
         IComplexNodeWriter AddComplexTag(int nTagId);
 
         IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
+        /// <summary>Checks that the tags written still fit the service request (throws when not).</summary>
+        void CheckAvailableBytesForId();
     }
 }

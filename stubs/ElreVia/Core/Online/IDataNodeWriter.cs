@@ -9,6 +9,7 @@ namespace _3S.ElreVia.Core.Online
         void Write(uint value);
 
         void Write(int value);
+        void Write(byte[] data);
 
         /// <summary>Pads the tag's data to its alignment with the byte.</summary>
         void AlignWithFillByte(byte byFill);

@@ -2,15 +2,12 @@
 
 namespace _3S.ElreVia.Core.Online
 {
-    public interface IOnlineDevice5 : IOnlineDevice3
+    public interface IOnlineDevice5 : IOnlineDevice4
     {
         /// <summary>Whether the device reported the property when it was connected.</summary>
         bool HasProperty(TargetProperties property);
 
         void Disconnect();
-
-        /// <summary>The address the connection uses.</summary>
-        IDeviceAddress GetDeviceAddressInUse();
 
         /// <summary>The identification the connected device reports, with its names.</summary>
         Device.IDeviceIdentification GetTargetIdent(out string stDeviceName, out string stVendorName, out string stNodeName);

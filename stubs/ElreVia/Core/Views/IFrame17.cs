@@ -10,5 +10,8 @@ namespace _3S.ElreVia.Core.Views
         event ViewCancelEventHandler ViewOpening;
 
         /// <summary>The open views.</summary>
+
+        /// <summary>The open editor views, of every object.</summary>
+        IEditorView[] GetEditorViews();
     }
 }
