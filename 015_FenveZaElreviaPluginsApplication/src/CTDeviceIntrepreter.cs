@@ -41,6 +41,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         Module = NextGenApplicationsModule,
         Generic = OtherCTDevice,
         CT_NGA_DS401 = 16,
+        // The name 056's immediate window uses for it: the application whose online application
+        // gives the drive parameters itself (as in 045's parameter helper).
+        PIC_DEVELOPMENT = CT_NGA_DS401,
         // The names 046's project builder uses: no CT image, a drive user program, an applications
         // module, a runtime (controller) device.
         Undefined = NotCTProgramImage,

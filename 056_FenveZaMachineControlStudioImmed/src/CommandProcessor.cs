@@ -10,12 +10,12 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Projects;
+// using _3S.ElreVia.Core.Projects; (not in the host stand-in; nothing of it is used)
 using FenveZa.ElreVia.Comms;
 using FenveZa.CommsServer;
 using FenveZa.Elrevia.Customisation.MessageDialogs;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.MachineControlStudio.Common.Types;
+// using FenveZa.MachineControlStudio.Common.Types; (a namespace that exists nowhere; nothing of it is used)
 
 namespace FenveZa.MachineControlStudio.ImmediateWindow
 {
@@ -687,7 +687,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
                 throw new Exception("Unable to determine application.");
             }
 
-            string applicationName = ProjectHelper.GetApplicationName(applicationObject);
+            string applicationName = ProjectHelper.GetApplicationName(applicationObject as IOnlineApplicationObject);
             // Applications whose names start with "sim." are addressed by the rest of the name.
             // All others are qualified as device.application.
             if (applicationName.ToLowerInvariant().StartsWith("sim."))

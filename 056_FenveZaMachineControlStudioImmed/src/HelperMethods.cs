@@ -1,5 +1,5 @@
 using FenveZa.ElreVia.Comms;
-using FenveZa.Elrevia.CTCustomisation;
+// using FenveZa.Elrevia.CTCustomisation; (a namespace that exists nowhere; nothing of it is used)
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.Helpers;

@@ -44,7 +44,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
     [TypeGuid("{07F4789B-9219-4B75-B44F-3C0E147CDADA}")]
     [StorageVersion("1.4.0")]
     [AssociatedOnlineHelpTopic("onlinediagnostics.chm::/immediate_window.htm")]
-    public sealed class ImmediateWindowView : UserControl, IView, ICloseViewOnClose
+    public sealed partial class ImmediateWindowView : UserControl, IView, ICloseViewOnClose
     {
         #region Private Fields
 
@@ -1319,7 +1319,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
                 {
                     foreach (IApplicationObject applicationObject in ProjectHelper.FindAllObjectsBelow<IApplicationObject>(deviceObject, typeof(IDeviceObject), true))
                     {
-                        this.toolStripComboBoxDefaultApplication.Items.Add(new ComboBoxEntry(deviceObject.MetaObject.Name + "." + applicationObject.GetApplicationName(), applicationObject.MetaObject.ObjectGuid));
+                        this.toolStripComboBoxDefaultApplication.Items.Add(new ComboBoxEntry(deviceObject.MetaObject.Name + "." + ProjectHelper.GetApplicationName(applicationObject as IOnlineApplicationObject), applicationObject.MetaObject.ObjectGuid));
                     }
                 }
             }

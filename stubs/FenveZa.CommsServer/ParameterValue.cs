@@ -18,6 +18,11 @@ namespace FenveZa.CommsServer
             T_REAL64,
             T_STRING,
             T_VECTOR32,
+            T_STRING_ID,
+            // The names of the immediate window (056): by the width of the value each holds.
+            PAT_BOOLEAN = T_BOOLEAN, PAT_DINT = T_INT8, PAT_UDINT = T_UINT8, PAT_INT = T_INT16, PAT_UINT = T_UINT16,
+            PAT_LINT4 = T_INT, PAT_ULINT4 = T_DWORD, PAT_LINT = T_INT64, PAT_ULINT = T_UINT64, PAT_REAL = T_REAL32,
+            PAT_LREAL = T_REAL64, PAT_STRING = T_STRING, PAT_STRING_ID = T_STRING_ID,
         }
 
         public ParameterValue()
@@ -85,7 +90,7 @@ namespace FenveZa.CommsServer
 
         public double DOUBLEData { get; set; }
 
-        public string STRING_IDData { get; set; }
+        public int STRING_IDData { get; set; }
 
         public override string ToString()
         {

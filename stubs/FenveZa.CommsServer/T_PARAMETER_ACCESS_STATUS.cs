@@ -8,5 +8,10 @@ namespace FenveZa.CommsServer
         PAS_OK = CS_SUCCESS,
         NOT_OK,
         PAS_DOES_NOT_EXIST,
+        PAT_SUCCESS = CS_SUCCESS,
+        /// <summary>Read or written, the value converted to the parameter's type.</summary>
+        PAT_SUCCESS_CONVERTED,
+        /// <summary>Read or written, the value clamped to the parameter's range.</summary>
+        PAT_SUCCESS_CLAMPED,
     }
 }

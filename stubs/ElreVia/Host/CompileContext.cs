@@ -244,6 +244,8 @@ namespace _3S.ElreVia.Host
             /// <summary>The ST the stand-in compiles declares no attributes.</summary>
             public string GetAttributeValue(string stAttribute) => null;
 
+            public string[] Attributes => new string[0];
+
             public IType OriginalType => Type;
 
             public bool GetFlag(VarFlag flag) => flag == VarFlag.IsRefd ? _bUsed : flag == VarFlag.StaticFlag && !_variable.Location.IsRelativ;

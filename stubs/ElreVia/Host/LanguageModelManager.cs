@@ -247,6 +247,12 @@ namespace _3S.ElreVia.Host
 
         public IPreCompileContext GetPrecompileContext(Guid applicationGuid) => new PreCompileContext(applicationGuid);
 
+        public Guid GetApplicationGuidByName(string stName)
+        {
+            string[] parts = stName.Split('.');
+            return parts.Length == 2 ? new MonitoringUtilities().GetApplicationGuid(parts[0], parts[1]) : Guid.Empty;
+        }
+
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;

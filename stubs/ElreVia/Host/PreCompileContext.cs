@@ -22,6 +22,10 @@ namespace _3S.ElreVia.Host
             public ISignature Signature => null;
 
             public string Name { get; set; }
+
+            public string Comment => null;
+
+            public System.Drawing.Icon GetIcon() => System.Drawing.SystemIcons.Application;
         }
 
         private readonly Guid _applicationGuid;
@@ -64,6 +68,14 @@ namespace _3S.ElreVia.Host
                 }
             }
             return names.Distinct().Select(n => (IIdentifierInfo)new IdentifierInfo { Name = n }).ToArray();
+        }
+
+        public IIdentifierInfo[] FindSubelements(Guid objectGuid, string stAccessPath, FindSubelementsFlags flags, out bool bSearchAborted)
+        {
+            bSearchAborted = false;
+            if (string.IsNullOrEmpty(stAccessPath) || stAccessPath == ".")
+                return GetAllDeclarations().Concat(AllSignatures.Select(s => new IdentifierInfo { Name = s.Name })).ToArray();
+            return GetSignature(stAccessPath)?.All.Select(v => (IIdentifierInfo)new IdentifierInfo { Name = v.Name }).ToArray() ?? new IIdentifierInfo[0];
         }
 
         public IIdentifierInfo[] GetIdentifierInfo(Guid objectGuid, string stIdentifier) => GetAllDeclarations().Where(i => string.Equals(i.Name, stIdentifier, StringComparison.OrdinalIgnoreCase)).ToArray();

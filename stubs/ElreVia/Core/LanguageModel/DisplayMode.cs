@@ -10,5 +10,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         EDITOR,
         Binary,
         Hexadecimal,
+        /// <summary>The shortest form of a literal.</summary>
+        Min,
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface ICompoAccessExpression : IExpression
     {
         IExpression Left { get; }
+
+        /// <summary>The component accessed (the part after the last dot).</summary>
+        IExpression Right { get; }
     }
 }

@@ -10,5 +10,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         ISignature Signature { get; }
 
         string Name { get; }
+
+        /// <summary>The comment of the declaration (null: none).</summary>
+        string Comment { get; }
+
+        /// <summary>The icon that shows the kind of the identifier.</summary>
+        System.Drawing.Icon GetIcon();
     }
 }

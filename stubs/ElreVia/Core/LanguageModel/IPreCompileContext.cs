@@ -19,5 +19,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>What the identifier stands for in the object's scope; empty when it is declared nowhere.</summary>
         IIdentifierInfo[] GetIdentifierInfo(Guid objectGuid, string stIdentifier);
+
+        /// <summary>The identifiers below the access path ("" or ".": the global ones; a POU's name: its variables).</summary>
+        IIdentifierInfo[] FindSubelements(Guid objectGuid, string stAccessPath, FindSubelementsFlags flags, out bool bSearchAborted);
     }
 }

@@ -17,6 +17,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The value of the variable's attribute; null where it has none.</summary>
         string GetAttributeValue(string stAttribute);
 
+        /// <summary>The names of the attributes declared for the variable.</summary>
+        string[] Attributes { get; }
+
         /// <summary>The type as declared (before aliases are resolved).</summary>
         IType OriginalType { get; }
     }

@@ -8,5 +8,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         Unsigned,
         Float,
         String,
+        klBool = Bool, klSigned = Signed, klUnsigned = Unsigned, klFloat = Float, klString = String,
     }
 }

@@ -262,5 +262,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A POU that is an object (class) of its own.</summary>
         Object = 3000,
         FB = FunctionBlock, Prog = Program,
+        // The names of the immediate window (056's evaluator): the comparisons, and the conversion TO_INT.
+        GtEq = Ge, LtEq = Le, ToInt = Object + 1,
     }
 }

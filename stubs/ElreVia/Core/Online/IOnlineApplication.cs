@@ -3,6 +3,8 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineApplication
     {
+        System.Guid ApplicationGuid { get; }
+
         bool IsLoggedIn { get; }
 
         ApplicationState ApplicationState { get; }

@@ -26,5 +26,8 @@ namespace _3S.ElreVia.Core.Options
         System,
         /// <summary>The options of the user's workspace (every project).</summary>
         Workspace,
+        /// <summary>The options of the environment's views (a page in the options dialog).</summary>
+        EnvironmentViews,
+        UserSettings = User,
     }
 }

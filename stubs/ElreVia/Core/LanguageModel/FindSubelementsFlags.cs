@@ -1,0 +1,10 @@
+// Stand-in for the host platform: what a search for the identifiers below an access path includes.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    [System.Flags]
+    public enum FindSubelementsFlags
+    {
+        None = 0,
+        IncludeLocalSubelements = 1,
+    }
+}
