@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Options;
+using FenveZa.CommsServer;
+using FenveZa.ElreVia.Comms;
+using FenveZa.Elrevia.Customisation.MessageDialogs;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Part 056: the immediate window's command, drive-parameter route, options page and warnings (its view
+    /// and the command processor's output are WPF, which does not load under Mono).</summary>
+    [Collection("Host")]
+    public class ImmediateWindowTests
+    {
+        private static readonly Type HelperMethods = typeof(FenveZa.MachineControlStudio.ImmediateWindow.ImmediateWindowViewFactory).Assembly
+            .GetType("FenveZa.MachineControlStudio.ImmediateWindow.HelperMethods");
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        [Fact]
+        public void TheViewCommandTakesNoArguments()
+        {
+            var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("B5905565-AA27-4967-AC85-F5382A024894"));
+            Assert.Equal(new[] { "view", "immediatewindow" }, command.BatchCommand);
+            Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "now" }));
+        }
+
+        [Fact]
+        public void ADrivesParametersAreReadAndWrittenThroughItsParameterManager()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "immediate_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.3\" Capacity=\"1048576\">" +
+                "<Parameter Menu=\"1\" Number=\"6\" Value=\"1500\" /></Device></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(ImmediateWindowTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0205", "1.0.0.0");
+                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.3");
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$address");
+                var application = (IApplicationObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project,
+                    HostRunner.Program.Find("Drive/Plc Logic/Application").ObjectGuid).Object;
+                var manager = (IParameterValueManager)HelperMethods.GetMethod("GetApplicationParameterValueManager", new[] { typeof(IApplicationObject) })
+                    .Invoke(null, new object[] { application });
+
+                ParameterWithType speed = manager.ReadValue(1, 6);
+                Assert.Equal(1500, speed.ValueAndStatus.Value.INTData);
+                speed.ValueAndStatus.Value.INTData = 1750;
+                Assert.Equal(T_PARAMETER_ACCESS_STATUS.PAT_SUCCESS, manager.WriteValue(1, 6, speed));
+                Assert.Equal(1750, manager.ReadValue(1, 6).ValueAndStatus.Value.INTData);
+                Assert.NotEqual(T_PARAMETER_ACCESS_STATUS.PAT_SUCCESS, manager.ReadValue(99, 1).ValueAndStatus.Status);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
+        [Fact]
+        public void TheOptionsPageSavesEveryColourAndKeepsTheStoredMode()
+        {
+            IOptionKey key = SystemInstances.OptionStorage.GetRootKey(OptionRoot.UserSettings).CreateSubKey("{0EBDEF1B-A0EA-4432-AB5E-510DA1E5A92A}");
+            key["CompactMode"] = true;
+            key["ErrorColor"] = System.Drawing.Color.Purple.ToArgb();
+            Run("option-page", "FF02BA90-45C3-4A53-9234-8A81573ACEBE", "save");
+            Assert.Equal(true, key["CompactMode"]);
+            Assert.Equal(System.Drawing.Color.Purple.ToArgb(), key["ErrorColor"]);
+            Assert.Equal(System.Drawing.Color.DarkOrange.ToArgb(), key["WarningColor"]);
+        }
+
+        [Fact]
+        public void AHiddenWarningAnswersItsDefaultWithoutShowing()
+        {
+            const string OperatorWarning = "CB047BA7-EC75-4E6B-8882-DC4D3CCDD027";
+            Run("option-page", "54986AEE-1476-4567-91DE-9B095DC7C842");
+            var manager = ComponentManager.Singleton.GetSystemInstance<IMessageDialogManager>();
+            var operatorWarning = ComponentManager.Singleton.CreateInstance<IMessageDialog>(new Guid(OperatorWarning));
+            var conversionWarning = ComponentManager.Singleton.CreateInstance<IMessageDialog>(new Guid("0C3B55FE-1341-45E9-8177-69EA55F697FD"));
+            const string Helper = "FenveZa.Elrevia.Customisation.MessageDialogs.MessageDialogOptionHelper";
+            try
+            {
+                Run("call", Helper, "SaveDialog", OperatorWarning, "true", "Cancel");
+                Assert.Equal(MessageDialogResult.Cancel, manager.ShowDialog(operatorWarning));
+                Assert.Equal(MessageDialogResult.Ok, manager.ShowDialog(conversionWarning));
+            }
+            finally
+            {
+                Run("call", Helper, "SaveDialog", OperatorWarning, "false", "None");
+            }
+        }
+    }
+}
