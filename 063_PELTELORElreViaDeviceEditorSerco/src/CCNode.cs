@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

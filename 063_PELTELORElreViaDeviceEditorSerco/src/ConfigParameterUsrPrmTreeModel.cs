@@ -5,11 +5,11 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Collections;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Collections;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -1054,12 +1054,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 	{
 		public static long GetNumeric(string stvalue)
 		{
-			PELTELOR.ElreVia.Core.LanguageModel.IToken current = null;
+			_3S.ElreVia.Core.LanguageModel.IToken current = null;
 			ulong val = 0;
 			bool has_sign = false;
 			bool undefined_basis = false;
 			Operator op;
-			PELTELOR.ElreVia.Core.LanguageModel.IScanner myScanner = APEnvironment.LanguageModelMgr.CreateScanner(stvalue, false, false, false, false);
+			_3S.ElreVia.Core.LanguageModel.IScanner myScanner = APEnvironment.LanguageModelMgr.CreateScanner(stvalue, false, false, false, false);
 			myScanner.GetNext(out current);
 			if (current.Type == TokenType.Number)
 				myScanner.GetInteger(current, out val, out has_sign, out op, out undefined_basis);
@@ -1074,14 +1074,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
 		public static long GetNumeric(string stvalue, bool bSigned)
 		{
-			PELTELOR.ElreVia.Core.LanguageModel.IToken current = null;
+			_3S.ElreVia.Core.LanguageModel.IToken current = null;
 			ulong val = 0;
 			bool has_sign = false;
 			bool _bSigned = false;
 			bool undefined_basis = false;
 			Operator op;
 
-			PELTELOR.ElreVia.Core.LanguageModel.IScanner myScanner = APEnvironment.LanguageModelMgr.CreateScanner(stvalue, false, false, false, false);
+			_3S.ElreVia.Core.LanguageModel.IScanner myScanner = APEnvironment.LanguageModelMgr.CreateScanner(stvalue, false, false, false, false);
 			myScanner.GetNext(out current);
 			// A leading minus token is consumed here and applied after scanning. The number itself
 			// is read as unsigned.

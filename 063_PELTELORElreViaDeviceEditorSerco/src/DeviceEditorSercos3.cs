@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorSercos3;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 using System.ComponentModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.ControlsContrib.Common;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.ControlsContrib.Common;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,6 +1,6 @@
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Sercos3Utilities;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Sercos3Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -5,17 +5,17 @@ using System.Drawing;
 using System.Xml;
 using System.Windows.Forms;
 using System.Resources;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.DeviceIdentification;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.DeviceIdentification;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,9 +1,9 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.DeviceObject;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Engine;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Engine;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.XMLUtilities;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.OnlineContrib;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.XMLUtilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.OnlineContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Sercos3Utilities;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Sercos3Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

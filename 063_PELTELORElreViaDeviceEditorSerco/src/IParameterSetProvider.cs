@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 namespace PELTELOR.ElreVia.DeviceEditorSercos3 
 {
     #region using

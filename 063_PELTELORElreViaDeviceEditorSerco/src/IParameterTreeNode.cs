@@ -2,7 +2,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
     #region using
 
-    using PELTELOR.ElreVia.DeviceObject;
+    using _3S.ElreVia.DeviceObject;
 
     #endregion
 
@@ -11,6 +11,6 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         /// <summary>
         /// path is the chain of element names leading to the data element.
         /// </summary>
-        DataElementNode Get(PELTELOR.ElreVia.DeviceObject.IParameter parameter, PELTELOR.ElreVia.DeviceObject.IDataElement dataelement, string[] path);
+        DataElementNode Get(_3S.ElreVia.DeviceObject.IParameter parameter, _3S.ElreVia.DeviceObject.IDataElement dataelement, string[] path);
     }
 }

@@ -3,7 +3,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     #region using
 
     using System;
-    using PELTELOR.ElreVia.Core.Online;
+    using _3S.ElreVia.Core.Online;
 
     #endregion
 

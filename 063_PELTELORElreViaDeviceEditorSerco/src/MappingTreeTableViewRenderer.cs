@@ -1,8 +1,8 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,6 +1,6 @@
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceObject;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		private bool _bShowActive;
 
 		private System.ComponentModel.IContainer components;
-		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _parametersTree;
+		private _3S.ElreVia.Controls.Controls.TreeTableView _parametersTree;
 		private System.Windows.Forms.Button _btOK;
 		private System.Windows.Forms.Button _btCancel;
 		private System.Windows.Forms.Label _lblIDN;
@@ -1046,7 +1046,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ModuleIDNSelect));
-			this._parametersTree = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+			this._parametersTree = new _3S.ElreVia.Controls.Controls.TreeTableView();
 			this._btOK = new System.Windows.Forms.Button();
 			this._btCancel = new System.Windows.Forms.Button();
 			this._lblIDN = new System.Windows.Forms.Label();

@@ -1,16 +1,16 @@
 using System;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.ObjectsWin;
-using PELTELOR.ElreVia.Core.XMLUtilities;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.UtilitiesContrib;
+using _3S.ElreVia;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.ObjectsWin;
+using _3S.ElreVia.Core.XMLUtilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.UtilitiesContrib;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     /// Draws bool cell values as centred checked or unchecked bitmaps, with the same read-only and
     /// non-editable washes as the label renderer.
     /// </summary>
-    class MyCheckBoxTreeTableViewRenderer : PELTELOR.ElreVia.Controls.Controls.CheckBoxTreeTableViewRenderer
+    class MyCheckBoxTreeTableViewRenderer : _3S.ElreVia.Controls.Controls.CheckBoxTreeTableViewRenderer
     {
         /// <summary>
         /// The bitmaps are loaded once from the TreeTableView resources and shared by all cells.

@@ -1,6 +1,6 @@
 using System;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -238,10 +238,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			new MyCheckBoxLabelTreeTableViewRenderer(false);
 
 		private static System.Drawing.Image s_checkedImage =
-		PELTELOR.ElreVia.UtilitiesContrib.ResourceHelper.LoadBitmap(typeof(TreeTableView), "PELTELOR.ElreVia.Controls.Controls.Checked.bmp",
+		_3S.ElreVia.UtilitiesContrib.ResourceHelper.LoadBitmap(typeof(TreeTableView), "PELTELOR.ElreVia.Controls.Controls.Checked.bmp",
 			System.Drawing.Point.Empty);
 		private static System.Drawing.Image s_uncheckedImage =
-			PELTELOR.ElreVia.UtilitiesContrib.ResourceHelper.LoadBitmap(typeof(TreeTableView), "PELTELOR.ElreVia.Controls.Controls.Unchecked.bmp",
+			_3S.ElreVia.UtilitiesContrib.ResourceHelper.LoadBitmap(typeof(TreeTableView), "PELTELOR.ElreVia.Controls.Controls.Unchecked.bmp",
 			System.Drawing.Point.Empty);
 
 		public MyCheckBoxLabelTreeTableViewRenderer(bool bPathEllipses)

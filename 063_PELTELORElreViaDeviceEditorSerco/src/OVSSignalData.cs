@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 	/// A flat table row for one signal. Column indexes are used as given: 0 checked, 1 offset, 2
 	/// length.
 	/// </summary>
-	public class OVSSignalNode : PELTELOR.ElreVia.Controls.Controls.ITreeTableNode
+	public class OVSSignalNode : _3S.ElreVia.Controls.Controls.ITreeTableNode
 	{
 		OVSSignalData _data;
 		OVSSignalModel _model;

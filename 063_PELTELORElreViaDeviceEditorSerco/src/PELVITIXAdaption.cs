@@ -1,9 +1,9 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

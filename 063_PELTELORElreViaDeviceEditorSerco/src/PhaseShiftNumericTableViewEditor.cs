@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Sercos3.Controller;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Sercos3.Controller;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

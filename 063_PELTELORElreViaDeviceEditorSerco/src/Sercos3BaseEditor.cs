@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 using System.Xml.XPath;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -4,17 +4,17 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.PropertyView;
-using PELTELOR.ElreVia.Core.Help;
-using PELTELOR.ElreVia.DeviceMessages;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Devicedefinitionobject;
-using PELTELOR.ElreVia.OnlineCommands;
-using PELTELOR.ElreVia.ObjectPropertyDialog;
-using PELTELOR.ElreVia.DeviceIdentification;
+using _3S.ElreVia.Core.Object;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.PropertyView;
+using _3S.ElreVia.Core.Help;
+using _3S.ElreVia.DeviceMessages;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Devicedefinitionobject;
+using _3S.ElreVia.OnlineCommands;
+using _3S.ElreVia.ObjectPropertyDialog;
+using _3S.ElreVia.DeviceIdentification;
 
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         private DeviceEditor.IUsrPrmContainer _usrPrm;
         private Sercos3ConfigHelper _confighelper;
-        private PELTELOR.ElreVia.DeviceEditor.IConnectorEditorFrame _frame;
+        private _3S.ElreVia.DeviceEditor.IConnectorEditorFrame _frame;
         private int _nConnectorId;
         private List<SercosPropritaryParameterSet> _proparameters;
         private Sercos3XMLFileHelper _filehelper;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
  public class Sercos3ConfigHelper
  {
-  private PELTELOR.ElreVia.DeviceObject.IConnector _con;
+  private _3S.ElreVia.DeviceObject.IConnector _con;
   private System.Collections.ArrayList _idnArray;
   private System.Collections.ArrayList _ArrayPhase2;
   private System.Collections.ArrayList _ArrayPhase3;
@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// object missing from the project, is swallowed, which leaves instance 0 and _bInstanceNeeded as
   /// CheckModularSlave left it.
   /// </summary>
-  public Sercos3ConfigHelper(PELTELOR.ElreVia.DeviceObject.IConnector con)
+  public Sercos3ConfigHelper(_3S.ElreVia.DeviceObject.IConnector con)
   {
    _con = con;
    if(_con != null)
@@ -37,9 +37,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   }
 
   //Find the sercos morphed interface and access the data via this interface
-  public Sercos3ConfigHelper(PELTELOR.ElreVia.DeviceObject.IDeviceObject device)
+  public Sercos3ConfigHelper(_3S.ElreVia.DeviceObject.IDeviceObject device)
   {
-   foreach(PELTELOR.ElreVia.DeviceObject.IConnector con in device.Connectors)
+   foreach(_3S.ElreVia.DeviceObject.IConnector con in device.Connectors)
    {
     if(con.ModuleType == Sercos3Constants.SERCOSMODUL_TYPE)
     {
@@ -85,13 +85,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// </summary>
   public ArrayList GetAvailableIDN()
   {
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
    if(_con == null)
     return null;
    if(_idnArray != null)
     return _idnArray;
    _idnArray = new ArrayList();
-   PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+   _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
    object objTarget;
    int iNumberOfParams = 0;
    string stValue;
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     if(_con.HostParameterSet.Contains(Sercos3Constants.NUMBEROFAVAILABLEPARAMS + i + 1))
     {
-     PELTELOR.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(Sercos3Constants.NUMBEROFAVAILABLEPARAMS + i + 1);
+     _3S.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(Sercos3Constants.NUMBEROFAVAILABLEPARAMS + i + 1);
      if(param != null)
      {
       System.Collections.ArrayList arrayAttribute = new System.Collections.ArrayList();
@@ -314,7 +314,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    System.Collections.ArrayList arrayPhase = new System.Collections.ArrayList();
    int iNumber = 0;
    string stValue;
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
    if(_con.HostParameterSet.Contains(iStartID))
    {
     stValue = _con.HostParameterSet.GetParameter(iStartID).Value;
@@ -328,10 +328,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     int id = iStartID + 1 + i*2;
     if(_con.HostParameterSet.Contains(id))
     {
-     PELTELOR.ElreVia.DeviceObject.IParameter paramInstanceAttr = _con.HostParameterSet.GetParameter(id);
-     PELTELOR.ElreVia.DeviceObject.IParameter paramValue = _con.HostParameterSet.GetParameter(id + 1);
-     PELTELOR.ElreVia.DeviceObject.IParameter paramMask = _con.HostParameterSet.GetParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET);
-     PELTELOR.ElreVia.DeviceObject.IParameter paramCmd = _con.HostParameterSet.GetParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET);
+     _3S.ElreVia.DeviceObject.IParameter paramInstanceAttr = _con.HostParameterSet.GetParameter(id);
+     _3S.ElreVia.DeviceObject.IParameter paramValue = _con.HostParameterSet.GetParameter(id + 1);
+     _3S.ElreVia.DeviceObject.IParameter paramMask = _con.HostParameterSet.GetParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET);
+     _3S.ElreVia.DeviceObject.IParameter paramCmd = _con.HostParameterSet.GetParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET);
      if(paramInstanceAttr != null)
      {
       IDNITEM idn = new IDNITEM();
@@ -342,7 +342,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        idn.stValue = paramValue.Value;
        if(paramValue.CustomItems.Count > 0)
        {
-        PELTELOR.ElreVia.DeviceObject.ICustomItem item = paramValue.CustomItems[0];
+        _3S.ElreVia.DeviceObject.ICustomItem item = paramValue.CustomItems[0];
         idn.stListType = item.Name;
         if(!string.IsNullOrEmpty(idn.stListType))
         {
@@ -375,7 +375,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        uint objEIDN = 0;
        object objTarget;
-       PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+       _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
        try
        {
         cfIEC.GetInteger(stValue, out objTarget, out TypeConversion);
@@ -422,7 +422,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        if(!string.IsNullOrEmpty(stValue))
        {
         object objTarget;
-        PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+        _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
         try
         {
          cfIEC.GetInteger(stValue, out objTarget, out TypeConversion);
@@ -475,24 +475,24 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// created again. Execute entries never keep a value or mask parameter. The command parameter
   /// exists only when the command is not Ignore or the after-module flag is set.
   /// </summary>
-  private void SaveParameterPhase(PELTELOR.ElreVia.DeviceObject.IConnector con, int iStartID, System.Collections.ArrayList arrayPhase, string stSection)
+  private void SaveParameterPhase(_3S.ElreVia.DeviceObject.IConnector con, int iStartID, System.Collections.ArrayList arrayPhase, string stSection)
   {
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
+   _3S.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, _3S.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
    int iNumberOfParams = 0;
    string stValue;
-   PELTELOR.ElreVia.DeviceObject.IParameterSet2 hostset = null;
-   PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = null;
-   PELTELOR.ElreVia.DeviceObject.IStringRef refName, refDesc;
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
-   PELTELOR.ElreVia.DeviceObject.IParameter paramInstAttr = null;
-   PELTELOR.ElreVia.DeviceObject.IParameter paramData = null;
-   PELTELOR.ElreVia.DeviceObject.IParameter paramCmd =null;;
-   PELTELOR.ElreVia.DeviceObject.IParameter paramDataMask = null ;
+   _3S.ElreVia.DeviceObject.IParameterSet2 hostset = null;
+   _3S.ElreVia.DeviceObject.IStringTable hoststringtable = null;
+   _3S.ElreVia.DeviceObject.IParameterSection2 psection = null;
+   _3S.ElreVia.DeviceObject.IStringRef refName, refDesc;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.DeviceObject.IParameter paramInstAttr = null;
+   _3S.ElreVia.DeviceObject.IParameter paramData = null;
+   _3S.ElreVia.DeviceObject.IParameter paramCmd =null;;
+   _3S.ElreVia.DeviceObject.IParameter paramDataMask = null ;
 
    try
    {
-    hostset = con.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2;
+    hostset = con.HostParameterSet as _3S.ElreVia.DeviceObject.IParameterSet2;
     hoststringtable = hostset.StringTable;
    }
    catch
@@ -533,8 +533,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", string.Format("{0} {1}", strings.ParameterNumber, stSection));
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(iStartID, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
+     param = hostset.AddParameter(iStartID, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
     }
     catch
     {
@@ -608,23 +608,23 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     param = hostset.AddParameter(id, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, 
+     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, 
        "localTypes:StructSercosParameter", psection);
     }
     if(!bValueAvailable && idn.command != IDNCOMMAND.Execute)
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     paramInstAttr = hostset.AddParameter(id+1, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-      PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
+     paramInstAttr = hostset.AddParameter(id+1, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+      _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
     } 
     if(!bValueMaskAvailable && idn.command != IDNCOMMAND.Execute && !string.IsNullOrEmpty(idn.stDataMask))
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     paramDataMask = hostset.AddParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-      PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
+     paramDataMask = hostset.AddParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+      _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
     }
     if(!bCommandAvailable)
     {
@@ -632,8 +632,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      {
       refName = hoststringtable.CreateStringRef("", "", idn.stName + "_Command");
       refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-      paramCmd = hostset.AddParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +"USINT", psection);
+      paramCmd = hostset.AddParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +"USINT", psection);
      }
     }
     param = con.HostParameterSet.GetParameter(id);
@@ -650,7 +650,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       paramInstAttr.Value = idn.stValue;
       if(idn.bIsList)
       {
-       PELTELOR.ElreVia.DeviceObject.ICustomItemList2 items = paramInstAttr.CustomItems as PELTELOR.ElreVia.DeviceObject.ICustomItemList2;
+       _3S.ElreVia.DeviceObject.ICustomItemList2 items = paramInstAttr.CustomItems as _3S.ElreVia.DeviceObject.ICustomItemList2;
        items.Clear();
        items.Add(string.Format("<{0}/>", idn.stListType), -1);
       }
@@ -706,13 +706,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        idn.ulSize = 0;
       }
-      string stIDN = ctIEC.GetInteger(idn.EIDN.Bin, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      string stIDN = ctIEC.GetInteger(idn.EIDN.Bin, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
       param.SubElements[Sercos3Constants.SERCOSPARAMETER_IDN].Value = stIDN;
       param.SubElements[Sercos3Constants.SERCOSPARAMETER_SIZE].Value = idn.ulSize.ToString();
       param.SubElements[Sercos3Constants.SERCOSPARAMETER_ABORTIFERROR].Value = idn.bAbortWhenError.ToString();
       param.SubElements[Sercos3Constants.SERCOSPARAMETER_JUMPTOLINE].Value = idn.bJumpLineWhenError.ToString();
       param.SubElements[Sercos3Constants.SERCOSPARAMETER_LINE].Value = idn.uiJumpLine.ToString();
-      param.SubElements[Sercos3Constants.SERCOSPARAMETER_SERCOSATTRIBUTE].Value = ctIEC.GetInteger(idn.ulSercosAttribute, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      param.SubElements[Sercos3Constants.SERCOSPARAMETER_SERCOSATTRIBUTE].Value = ctIEC.GetInteger(idn.ulSercosAttribute, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
      }
      catch
      {
@@ -720,19 +720,19 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     }
    }
   }
-  public void SaveParametersPhase2(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
+  public void SaveParametersPhase2(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
   {
    if(arrayphase == null)
     return;
    SaveParameterPhase(con, Sercos3Constants.NUMBERPARAMSPHASE2, arrayphase, "Parameters for Phase 2");
   }
-  public void SaveParametersPhase3(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
+  public void SaveParametersPhase3(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
   {
    if(arrayphase == null)
     return;
    SaveParameterPhase(con, Sercos3Constants.NUMBERPARAMSPHASE3, arrayphase, "Parameters for Phase 3");
   }
-  public void SaveParametersPhase4(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
+  public void SaveParametersPhase4(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayphase)
   {
    if(arrayphase == null)
     return;
@@ -770,17 +770,17 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// starting after the count at first. Channels whose width is not a whole number of bytes are
   /// split into single bits, and the bits are padded to a byte boundary with "Dummy" entries.
   /// </summary>
-  internal static void CreateIOMappingOld(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, PELTELOR.ElreVia.DeviceObject.ChannelType chtype)
+  internal static void CreateIOMappingOld(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, _3S.ElreVia.DeviceObject.ChannelType chtype)
   {
-   PELTELOR.ElreVia.DeviceObject.IParameterSet2 hostset = null;
-   PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSection2 ionameSec = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = null;
-   PELTELOR.ElreVia.DeviceObject.IStringRef refName, refDesc;
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.DeviceObject.IParameterSet2 hostset = null;
+   _3S.ElreVia.DeviceObject.IStringTable hoststringtable = null;
+   _3S.ElreVia.DeviceObject.IParameterSection2 ionameSec = null;
+   _3S.ElreVia.DeviceObject.IParameterSection2 psection = null;
+   _3S.ElreVia.DeviceObject.IStringRef refName, refDesc;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
    try
    {
-    hostset = con.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2;
+    hostset = con.HostParameterSet as _3S.ElreVia.DeviceObject.IParameterSet2;
     hoststringtable = hostset.StringTable;
    }
    catch
@@ -794,7 +794,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
    int iSize = 0;
    int first = 0;
-   if(chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter)
+   if(chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
     first = Sercos3Constants.INPUTSTARTADDRESS;
    else
     first = Sercos3Constants.OUTPUTSTARTADDRESS;
@@ -802,7 +802,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    for(int i = 0; i < arrayFG.Count; i++)
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-    if(chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter && data.PDIn.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
+    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter && data.PDIn.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
     {
      int channelWidth = data.PDIn.uiChannelWidth;
      // Odd-width channels count as single bits rounded up to whole bytes. For example, 3 channels
@@ -821,7 +821,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       iSize += data.PDIn.uiChannelNbr;
      }
     }
-    if(chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter && data.PDOut.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 )
+    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter && data.PDOut.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 )
     {
      int channelWidth = data.PDOut.uiChannelWidth;
      if(channelWidth%8 != 0)
@@ -864,8 +864,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(first, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -881,13 +881,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
     psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
-    if(data.PDOut.uiChannelWidth > 0 && chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 ||
-     data.PDIn.uiChannelWidth > 0 && chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
+    if(data.PDOut.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 ||
+     data.PDIn.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
     {
-     int iNumberOfChannels = chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelNbr: data.PDOut.uiChannelNbr;
-     string chType = chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter? GetFunctionDataType(data.PDIn.uiChannelWidth) 
+     int iNumberOfChannels = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelNbr: data.PDOut.uiChannelNbr;
+     string chType = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? GetFunctionDataType(data.PDIn.uiChannelWidth) 
       : GetFunctionDataType(data.PDOut.uiChannelWidth);
-     int iWidth = chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelWidth: data.PDOut.uiChannelWidth;
+     int iWidth = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelWidth: data.PDOut.uiChannelWidth;
      // Non-byte widths are expanded to one BIT parameter per bit. For example, 5 channels of 2
      // bits become 10 BIT entries.
      if(iWidth % 8 != 0)
@@ -908,11 +908,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        {
         param = con.HostParameterSet.GetParameter(first + iSize);
         string paramType = string.Empty;
-        if(param is PELTELOR.ElreVia.DeviceObject.IParameter10)
+        if(param is _3S.ElreVia.DeviceObject.IParameter10)
         {
-         paramType = (param as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType;
+         paramType = (param as _3S.ElreVia.DeviceObject.IParameter10).ParamType;
         }
-        else if((param as PELTELOR.ElreVia.DeviceObject.IDataElement2).HasBaseType)
+        else if((param as _3S.ElreVia.DeviceObject.IDataElement2).HasBaseType)
         {
          paramType = param.BaseType;
         }
@@ -930,13 +930,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
          refName = hoststringtable.CreateStringRef("", "", visName);
          refDesc = hoststringtable.CreateStringRef("", "", "");
-         param = hostset.AddParameter(first + iSize, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, 
-           PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType, psection);
+         param = hostset.AddParameter(first + iSize, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, 
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType, psection);
         }
         else
         {
-         param = hostset.AddParameter (first + iSize, visName, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, 
-           PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType);
+         param = hostset.AddParameter (first + iSize, visName, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, 
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType);
         }
        }
       }
@@ -960,11 +960,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
          param = con.HostParameterSet.GetParameter(first + iSize);
          string paramType = string.Empty;
-         if(param is PELTELOR.ElreVia.DeviceObject.IParameter10)
+         if(param is _3S.ElreVia.DeviceObject.IParameter10)
          {
-          paramType = (param as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType;
+          paramType = (param as _3S.ElreVia.DeviceObject.IParameter10).ParamType;
          }
-         else if((param as PELTELOR.ElreVia.DeviceObject.IDataElement2).HasBaseType)
+         else if((param as _3S.ElreVia.DeviceObject.IDataElement2).HasBaseType)
          {
           paramType = param.BaseType;
          }
@@ -980,8 +980,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
          refName = hoststringtable.CreateStringRef("", "", visName);
          refDesc = hoststringtable.CreateStringRef("", "", "");
-         param = hostset.AddParameter(first + iSize, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, 
-           PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType, psection);
+         param = hostset.AddParameter(first + iSize, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, 
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, "std:" + chType, psection);
         }
        }
        catch
@@ -998,16 +998,16 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// per started group of 8 channels for each enabled direction. For example, 12 input channels
   /// give 2 monitoring entries. It must match what CreateIoMappingFunctionData creates afterwards.
   /// </summary>
-  internal static void CreateIOMapping(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, PELTELOR.ElreVia.DeviceObject.ChannelType chtype)
+  internal static void CreateIOMapping(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, _3S.ElreVia.DeviceObject.ChannelType chtype)
   {
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSet2 hostset = null;
-   PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSection2 ionameSec = null;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.DeviceObject.IParameterSet2 hostset = null;
+   _3S.ElreVia.DeviceObject.IStringTable hoststringtable = null;
+   _3S.ElreVia.DeviceObject.IParameterSection2 ionameSec = null;
    int iSize = 0;
    try
    {
-    hostset = con.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2;
+    hostset = con.HostParameterSet as _3S.ElreVia.DeviceObject.IParameterSet2;
     hoststringtable = hostset.StringTable;
    }
    catch
@@ -1022,7 +1022,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    for (int i = 0; i < arrayFG.Count; i++)
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-    if (chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
     {
      if (data.DiagIn.uiChannelWidth > 0)
      {
@@ -1044,7 +1044,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       }
      }
     }
-    if (chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter)
     {
      if (data.DiagOut.uiChannelWidth > 0)
      {
@@ -1057,14 +1057,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     }
    }
    int first = 0;
-   if (chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter)
+   if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
     first = Sercos3Constants.INPUTSTARTADDRESS;
    else
     first = Sercos3Constants.OUTPUTSTARTADDRESS;
 
    const string stFormat = "{0}. {1}";
    int iNumberChannels = 0;
-   PELTELOR.ElreVia.DeviceObject.IStringRef refName, refDesc;
+   _3S.ElreVia.DeviceObject.IStringRef refName, refDesc;
    if (con.HostParameterSet.Contains(first))
    {
     param = con.HostParameterSet.GetParameter(first);
@@ -1087,8 +1087,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(first, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly,
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly,
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -1102,12 +1102,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    for (int i = 0; i < arrayFG.Count; i++)
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-    PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = null;
+    _3S.ElreVia.DeviceObject.IParameterSection2 psection = null;
     if (hostset != null)
     {
      psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
     }
-    if (chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
     {
      CreateIoMappingFunctionData(psection, hostset, chtype, data.DiagIn, "DiagIn", first, ref iSize);
      if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
@@ -1137,7 +1137,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       }
      }
     }
-    if (chtype == PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter)
     {
      CreateIoMappingFunctionData(psection, hostset, chtype, data.DiagOut, "DiagOut", first, ref iSize);
      if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0)
@@ -1153,10 +1153,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// is used in place of the bitfield layout. Parameters that exist with a different name or type
   /// are replaced. Existing ones are moved into the given section. Width 0 creates nothing.
   /// </summary>
-  internal static void CreateIoMappingFunctionData(PELTELOR.ElreVia.DeviceObject.IParameterSection2 section, PELTELOR.ElreVia.DeviceObject.IParameterSet paramset,
-   PELTELOR.ElreVia.DeviceObject.ChannelType chtype, FunctionGroupData data, string stName, long lStartID, ref int iNumberChannels)
+  internal static void CreateIoMappingFunctionData(_3S.ElreVia.DeviceObject.IParameterSection2 section, _3S.ElreVia.DeviceObject.IParameterSet paramset,
+   _3S.ElreVia.DeviceObject.ChannelType chtype, FunctionGroupData data, string stName, long lStartID, ref int iNumberChannels)
   {
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
    if (data.liMultipleChannels.Count > 0)
    {
     bool bCreated = false;
@@ -1172,7 +1172,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       if (paramset.Contains(lStartID + iNumberChannels))
       {
        param = paramset.GetParameter(lStartID + iNumberChannels);
-       if (param is PELTELOR.ElreVia.DeviceObject.IParameter10 && (param as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType != multiCh.stStructureName)
+       if (param is _3S.ElreVia.DeviceObject.IParameter10 && (param as _3S.ElreVia.DeviceObject.IParameter10).ParamType != multiCh.stStructureName)
        {
         paramset.RemoveParameter(lStartID + iNumberChannels);
         param = null;
@@ -1182,15 +1182,15 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        try
        {
-        param = paramset.AddParameter(lStartID + iNumberChannels, stName, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite,
-         PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, multiCh.stStructureName);
+        param = paramset.AddParameter(lStartID + iNumberChannels, stName, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
+         _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, multiCh.stStructureName);
        }
        catch
        { }
       }
       if (param != null && section != null && section != param.Section)
       {
-       (param as PELTELOR.ElreVia.DeviceObject.IParameter3).MoveToSection(section);
+       (param as _3S.ElreVia.DeviceObject.IParameter3).MoveToSection(section);
       }
 
      }
@@ -1257,11 +1257,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      param = paramset.GetParameter(lStartID + iNumberChannels);
      string paramType = string.Empty;
-     if (param is PELTELOR.ElreVia.DeviceObject.IParameter10)
+     if (param is _3S.ElreVia.DeviceObject.IParameter10)
      {
-      paramType = (param as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType;
+      paramType = (param as _3S.ElreVia.DeviceObject.IParameter10).ParamType;
      }
-     else if (param is PELTELOR.ElreVia.DeviceObject.IDataElement2 && (param as PELTELOR.ElreVia.DeviceObject.IDataElement2).HasBaseType)
+     else if (param is _3S.ElreVia.DeviceObject.IDataElement2 && (param as _3S.ElreVia.DeviceObject.IDataElement2).HasBaseType)
      {
       paramType = param.BaseType;
      }
@@ -1274,18 +1274,18 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     // Widths with no bitfield type, such as 12, get no parameter, yet their ID is still consumed.
     if (param == null && !string.IsNullOrEmpty(chType))
     {
-     param = paramset.AddParameter(lStartID + iNumberChannels, stName, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite,
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, chType);
+     param = paramset.AddParameter(lStartID + iNumberChannels, stName, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
+       _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chtype, chType);
     }
     if (param != null && section != null && section != param.Section)
     {
-     (param as PELTELOR.ElreVia.DeviceObject.IParameter3).MoveToSection(section);
+     (param as _3S.ElreVia.DeviceObject.IParameter3).MoveToSection(section);
     }
    }
   }
-  internal static void CollectDataElement(LList<PELTELOR.ElreVia.DeviceObject.IDataElement> liDataElements, PELTELOR.ElreVia.DeviceObject.IDataElement dataElement)
+  internal static void CollectDataElement(LList<_3S.ElreVia.DeviceObject.IDataElement> liDataElements, _3S.ElreVia.DeviceObject.IDataElement dataElement)
   {
-   foreach (PELTELOR.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
+   foreach (_3S.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
    {
     CollectDataElement(liDataElements, subElement);
    }
@@ -1297,24 +1297,24 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// the parameters are rebuilt. Subelement identifiers drop the parent parameter's identifier
   /// prefix.
   /// </summary>
-  private static void StoreMappings(LDictionary<string, string> dictMappings, PELTELOR.ElreVia.DeviceObject.IDataElement dataElement, string stPath)
+  private static void StoreMappings(LDictionary<string, string> dictMappings, _3S.ElreVia.DeviceObject.IDataElement dataElement, string stPath)
   {
    if (dataElement.IoMapping.VariableMappings.Count > 0)
    {
     dictMappings[stPath] = dataElement.IoMapping.VariableMappings[0].Variable;
     dataElement.IoMapping.VariableMappings.RemoveAt(0);
    }
-   foreach (PELTELOR.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
+   foreach (_3S.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
    {
     string Identifier = subElement.Identifier;
-    if (dataElement is PELTELOR.ElreVia.DeviceObject.IParameter && Identifier.StartsWith(dataElement.Identifier))
+    if (dataElement is _3S.ElreVia.DeviceObject.IParameter && Identifier.StartsWith(dataElement.Identifier))
     {
      Identifier = Identifier.Replace(dataElement.Identifier, "");
     }
     StoreMappings(dictMappings, subElement, stPath + "." + Identifier);
    }
   }
-  private static bool RestoreMappings(System.Collections.Generic.KeyValuePair<string, string> mapping, PELTELOR.ElreVia.DeviceObject.IDataElement dataElement, string stPath)
+  private static bool RestoreMappings(System.Collections.Generic.KeyValuePair<string, string> mapping, _3S.ElreVia.DeviceObject.IDataElement dataElement, string stPath)
   {
    if (stPath == mapping.Key)
    {
@@ -1322,10 +1322,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     dataElement.IoMapping.VariableMappings.AddMapping(mapping.Value, !mapping.Value.Contains("."));
     return true;
    }
-   foreach (PELTELOR.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
+   foreach (_3S.ElreVia.DeviceObject.IDataElement subElement in dataElement.SubElements)
    {
     string Identifier = subElement.Identifier;
-    if (dataElement is PELTELOR.ElreVia.DeviceObject.IParameter && Identifier.StartsWith(dataElement.Identifier))
+    if (dataElement is _3S.ElreVia.DeviceObject.IParameter && Identifier.StartsWith(dataElement.Identifier))
     {
      Identifier = Identifier.Replace(dataElement.Identifier, "");
     }
@@ -1334,7 +1334,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
    return false;
   }
-  internal static void RestoreMappings(LDictionary<string, string> dictMappings, PELTELOR.ElreVia.DeviceObject.IParameter param)
+  internal static void RestoreMappings(LDictionary<string, string> dictMappings, _3S.ElreVia.DeviceObject.IParameter param)
   {
    foreach (System.Collections.Generic.KeyValuePair<string, string> mapping in dictMappings)
    {
@@ -1352,12 +1352,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// the mappings are restored, the counts are stored, and trailing stale IDs are removed. Any
   /// exception stops the rebuild silently, possibly partway through.
   /// </summary>
-  internal static void CreateMapping(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, OversamplingData ovsData)
+  internal static void CreateMapping(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, OversamplingData ovsData)
   {
    uint majorRevision = 0;
    if (con.HostParameterSet.Contains(Sercos3Constants.SDDMAJORREVISION))
    {
-    PELTELOR.ElreVia.DeviceObject.IParameter param = con.HostParameterSet.GetParameter(Sercos3Constants.SDDMAJORREVISION);
+    _3S.ElreVia.DeviceObject.IParameter param = con.HostParameterSet.GetParameter(Sercos3Constants.SDDMAJORREVISION);
     if (!string.IsNullOrEmpty(param.Value))
     {
      uint.TryParse(param.Value, out majorRevision);
@@ -1366,8 +1366,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
    if (majorRevision == 0)
    {
-    CreateIOMappingOld(con, arrayFG, PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter);
-    CreateIOMappingOld(con, arrayFG, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter);
+    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter);
+    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.InputParameter);
     return;
    }
 
@@ -1377,14 +1377,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    int iOutputCount = 0;
    try
    {
-    PELTELOR.ElreVia.DeviceObject.IParameterSet2 hostset = con.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2;
-    PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = hostset.StringTable;
+    _3S.ElreVia.DeviceObject.IParameterSet2 hostset = con.HostParameterSet as _3S.ElreVia.DeviceObject.IParameterSet2;
+    _3S.ElreVia.DeviceObject.IStringTable hoststringtable = hostset.StringTable;
     if (hostset != null)
     {
      LDictionary<string, string> dictMappings = new LDictionary<string, string>();
-     foreach (PELTELOR.ElreVia.DeviceObject.IParameter param in hostset)
+     foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
      {
-      if (param.ChannelType != PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel)
+      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
       {
        string stPath = param.VisibleName;
        if (param.Section != null)
@@ -1397,7 +1397,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      for (int i = 0; i < arrayFG.Count; i++)
      {
       FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-      PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
+      _3S.ElreVia.DeviceObject.IParameterSection2 psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
       string stDiagInName = "DiagIn";
       // A single diagnostic channel with a channel name takes that name in place of "DiagIn". The
       // same applies to DiagOut below.
@@ -1405,10 +1405,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        stDiagInName = data.DiagIn.liMultipleChannels[0].liChannelNames[0];
       }
-      CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter, data.DiagIn, stDiagInName, lStartIdInput, ref iInputCount);
+      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, data.DiagIn, stDiagInName, lStartIdInput, ref iInputCount);
       if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
       {
-       CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter, data.PDIn, data.stName, lStartIdInput, ref iInputCount);
+       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, data.PDIn, data.stName, lStartIdInput, ref iInputCount);
        if (data.IoMonitoring.bEnabled)
        {
         for (int y = data.PDIn.uiChannelNbr; y > 0; y -= 8)
@@ -1416,7 +1416,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          FunctionGroupData monitorDataIn = new FunctionGroupData();
          monitorDataIn.uiChannelWidth = y > 8 ? (ushort)8 : (ushort)y;
          monitorDataIn.uiChannelNbr = 1;
-         CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataIn, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
+         CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataIn, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
         }
        }
       }
@@ -1427,7 +1427,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         FunctionGroupData monitorDataOut = new FunctionGroupData();
         monitorDataOut.uiChannelWidth = y > 8 ? (ushort)8 : (ushort)y;
         monitorDataOut.uiChannelNbr = 1;
-        CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataOut, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
+        CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataOut, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
        }
       }
       stDiagInName = "DiagOut";
@@ -1435,10 +1435,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        stDiagInName = data.DiagOut.liMultipleChannels[0].liChannelNames[0];
       }
-      CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter, data.DiagOut, stDiagInName, lStartIdOutput, ref iOutputCount);
+      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, data.DiagOut, stDiagInName, lStartIdOutput, ref iOutputCount);
       if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0)
       {
-       CreateIoMappingFunctionData(psection, hostset, PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter, data.PDOut, data.stName, lStartIdOutput, ref iOutputCount);
+       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, data.PDOut, data.stName, lStartIdOutput, ref iOutputCount);
       }
      }
      if (ovsData != null)
@@ -1449,7 +1449,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        if (domain.NumberOfSamples > 0)
        {
         bool bControl = domain.ControlStatus;
-        PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = SectionHelper.GetOrCreateSection(hostset, null, domain.DomainName);
+        _3S.ElreVia.DeviceObject.IParameterSection2 psection = SectionHelper.GetOrCreateSection(hostset, null, domain.DomainName);
         foreach (OVSSignalData signal in domain.Signals)
         {
          bool bIsAvailable = false;
@@ -1472,21 +1472,21 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
           if (bIsAvailable)
           {
            collectedSignals.Add(signal.SymbolicName);
-           PELTELOR.ElreVia.DeviceObject.ChannelType chType = PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel;
+           _3S.ElreVia.DeviceObject.ChannelType chType = _3S.ElreVia.DeviceObject.ChannelType.NoChannel;
            long lStartId = 0;
            if (signal.IsInput)
            {
-            chType = PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter;
+            chType = _3S.ElreVia.DeviceObject.ChannelType.InputParameter;
             ++iInputCount;
             lStartId = lStartIdInput + iInputCount;
            }
            if (signal.IsOutput)
            {
-            chType = PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter;
+            chType = _3S.ElreVia.DeviceObject.ChannelType.OutputParameter;
             ++iOutputCount;
             lStartId = lStartIdOutput + iOutputCount;
            }
-           if (chType != PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel)
+           if (chType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
            {
             string stSignalType = string.Empty;
             switch (signal.Length)
@@ -1509,20 +1509,20 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             string stParamType = string.Empty;
             if (signal.Length == 1)
             {
-             PELTELOR.ElreVia.DeviceObject.IDeviceObject14 deviceobject = con.GetDeviceObject() as PELTELOR.ElreVia.DeviceObject.IDeviceObject14;
+             _3S.ElreVia.DeviceObject.IDeviceObject14 deviceobject = con.GetDeviceObject() as _3S.ElreVia.DeviceObject.IDeviceObject14;
              if (deviceobject != null && deviceobject.TypeDefinitions != null)
              {
-              PELTELOR.ElreVia.DeviceObject.IStringTable devicestringtable = deviceobject.StringTable;
+              _3S.ElreVia.DeviceObject.IStringTable devicestringtable = deviceobject.StringTable;
               stParamType = "localTypes:TestStructBits" + domain.NumberOfSamples;
               // The bit struct is padded to a multiple of 8 components. Components beyond the
               // sample count get no offline access; for example, 10 samples give 16 components, of
               // which 6 are hidden.
               ushort nrSamplesMultipleOf8 = (ushort)(((domain.NumberOfSamples + 7) / 8) * 8);
-              PELTELOR.ElreVia.DeviceObject.ITypeStructureUnion type = null;
-              PELTELOR.ElreVia.DeviceObject.ITypeDefinition typedefbase;
+              _3S.ElreVia.DeviceObject.ITypeStructureUnion type = null;
+              _3S.ElreVia.DeviceObject.ITypeDefinition typedefbase;
               if (deviceobject.TypeDefinitions.Types.TryGetValue(stParamType, out typedefbase))
               {
-               type = typedefbase as PELTELOR.ElreVia.DeviceObject.ITypeStructureUnion;
+               type = typedefbase as _3S.ElreVia.DeviceObject.ITypeStructureUnion;
               }
               if (type == null)
               {
@@ -1542,7 +1542,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 var typeComp = type.AddComponent(sampleName, "std:BIT", refSampleName, "");
                 if (i >= domain.NumberOfSamples)
                 {
-                 typeComp.OfflineAccess = PELTELOR.ElreVia.DeviceObject.AccessRight.NoAccess;
+                 typeComp.OfflineAccess = _3S.ElreVia.DeviceObject.AccessRight.NoAccess;
                 }
                }
               }
@@ -1552,13 +1552,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             {
              stParamType = string.Format("std:ARRAY[0..{0}] OF {1}", domain.NumberOfSamples - 1, stSignalType);
             }
-            PELTELOR.ElreVia.DeviceObject.IParameter parameter = null;
+            _3S.ElreVia.DeviceObject.IParameter parameter = null;
             if (hostset.Contains(lStartId))
             {
              parameter = hostset.GetParameter(lStartId);
              // Without parentheses this reads (IParameter10 && type differs) || wrong section. A
              // parameter in another section is always replaced.
-             if (parameter is PELTELOR.ElreVia.DeviceObject.IParameter10 && (parameter as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType != stParamType || parameter.Section != psection)
+             if (parameter is _3S.ElreVia.DeviceObject.IParameter10 && (parameter as _3S.ElreVia.DeviceObject.IParameter10).ParamType != stParamType || parameter.Section != psection)
              {
               hostset.RemoveParameter(lStartId);
               parameter = null;
@@ -1566,25 +1566,25 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             }
             if (parameter == null)
             {
-             PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", signal.SymbolicName);
-             PELTELOR.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
-             parameter = hostset.AddParameter(lStartId, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite,
-              PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, chType, stParamType, psection);
+             _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", signal.SymbolicName);
+             _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
+             parameter = hostset.AddParameter(lStartId, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
+              _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, chType, stParamType, psection);
             }
             if (parameter != null)
             {
-             if (parameter is PELTELOR.ElreVia.DeviceObject.IParameter3)
+             if (parameter is _3S.ElreVia.DeviceObject.IParameter3)
              {
-              PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", signal.SymbolicName);
-              (parameter as PELTELOR.ElreVia.DeviceObject.IParameter3).SetName(refName);
+              _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", signal.SymbolicName);
+              (parameter as _3S.ElreVia.DeviceObject.IParameter3).SetName(refName);
              }
              int iCounter = 1;
-             foreach (PELTELOR.ElreVia.DeviceObject.IDataElement subEle in parameter.SubElements)
+             foreach (_3S.ElreVia.DeviceObject.IDataElement subEle in parameter.SubElements)
              {
-              if (subEle is PELTELOR.ElreVia.DeviceObject.IDataElement4)
+              if (subEle is _3S.ElreVia.DeviceObject.IDataElement4)
               {
-               PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", string.Format(strings.VisibleNameSample, iCounter));
-               (subEle as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refName);
+               _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", string.Format(strings.VisibleNameSample, iCounter));
+               (subEle as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refName);
               }
               ++iCounter;
              }
@@ -1600,11 +1600,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          ++iInputCount;
          ++iOutputCount;
          string stStrudralaTiatatus = "localTypes:TBitFieldWord";
-         PELTELOR.ElreVia.DeviceObject.IParameter parameter = null;
+         _3S.ElreVia.DeviceObject.IParameter parameter = null;
          if (hostset.Contains(lStartIdOutput + iOutputCount))
          {
           parameter = hostset.GetParameter(lStartIdOutput + iOutputCount);
-          if (parameter is PELTELOR.ElreVia.DeviceObject.IParameter10 && (parameter as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType != stStrudralaTiatatus || parameter.Section != psection)
+          if (parameter is _3S.ElreVia.DeviceObject.IParameter10 && (parameter as _3S.ElreVia.DeviceObject.IParameter10).ParamType != stStrudralaTiatatus || parameter.Section != psection)
           {
            hostset.RemoveParameter(lStartIdOutput + iOutputCount);
            parameter = null;
@@ -1612,23 +1612,23 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          }
          if (parameter == null)
          {
-          PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSControl);
-          PELTELOR.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
-          parameter = hostset.AddParameter(lStartIdOutput + iOutputCount, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite,
-           PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, PELTELOR.ElreVia.DeviceObject.ChannelType.OutputParameter, stStrudralaTiatatus, psection);
+          _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSControl);
+          _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
+          parameter = hostset.AddParameter(lStartIdOutput + iOutputCount, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, stStrudralaTiatatus, psection);
           if (parameter != null && parameter.HasSubElements && parameter.SubElements.Count >= 15)
           {
-           PELTELOR.ElreVia.DeviceObject.IStringRef refNameFlow = hoststringtable.CreateStringRef("", "", strings.VisibleNameFlowControl);
-           (parameter.SubElements[8] as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refNameFlow);
-           PELTELOR.ElreVia.DeviceObject.IStringRef refNameError = hoststringtable.CreateStringRef("", "", strings.VisibleNameQuitError);
-           (parameter.SubElements[15] as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refNameError);
+           _3S.ElreVia.DeviceObject.IStringRef refNameFlow = hoststringtable.CreateStringRef("", "", strings.VisibleNameFlowControl);
+           (parameter.SubElements[8] as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refNameFlow);
+           _3S.ElreVia.DeviceObject.IStringRef refNameError = hoststringtable.CreateStringRef("", "", strings.VisibleNameQuitError);
+           (parameter.SubElements[15] as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refNameError);
           }
          }
          parameter = null;
          if (hostset.Contains(lStartIdInput + iInputCount))
          {
           parameter = hostset.GetParameter(lStartIdInput + iInputCount);
-          if (parameter is PELTELOR.ElreVia.DeviceObject.IParameter10 && (parameter as PELTELOR.ElreVia.DeviceObject.IParameter10).ParamType != stStrudralaTiatatus || parameter.Section != psection)
+          if (parameter is _3S.ElreVia.DeviceObject.IParameter10 && (parameter as _3S.ElreVia.DeviceObject.IParameter10).ParamType != stStrudralaTiatatus || parameter.Section != psection)
           {
            hostset.RemoveParameter(lStartIdInput + iInputCount);
            parameter = null;
@@ -1636,14 +1636,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          }
          if (parameter == null)
          {
-          PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStatus);
-          PELTELOR.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
-          parameter = hostset.AddParameter(lStartIdInput + iInputCount, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite,
-           PELTELOR.ElreVia.DeviceObject.AccessRight.ReadWrite, PELTELOR.ElreVia.DeviceObject.ChannelType.InputParameter, stStrudralaTiatatus, psection);
+          _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStatus);
+          _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
+          parameter = hostset.AddParameter(lStartIdInput + iInputCount, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, stStrudralaTiatatus, psection);
           if (parameter != null && parameter.HasSubElements && parameter.SubElements.Count >= 8)
           {
-           PELTELOR.ElreVia.DeviceObject.IStringRef refNameOvs = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStop);
-           (parameter.SubElements[8] as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refNameOvs);
+           _3S.ElreVia.DeviceObject.IStringRef refNameOvs = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStop);
+           (parameter.SubElements[8] as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refNameOvs);
           }
          }
         }
@@ -1652,9 +1652,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       // The oversampled prefix is added to mapped signals outside the domain sections and removed
       // from signals that are no longer collected. Only names of channel parameters and their
       // subelements are changed.
-      LList<PELTELOR.ElreVia.DeviceObject.IDataElement> liDataElements = new LList<PELTELOR.ElreVia.DeviceObject.IDataElement>();
+      LList<_3S.ElreVia.DeviceObject.IDataElement> liDataElements = new LList<_3S.ElreVia.DeviceObject.IDataElement>();
 
-      foreach (PELTELOR.ElreVia.DeviceObject.IParameter param in hostset)
+      foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
       {
        bool bIsInSection = false;
        foreach (OVSDomainData domain in ovsData.DomainList)
@@ -1665,36 +1665,36 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          break;
         }
        }
-       if (!bIsInSection && param.ChannelType != PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel)
+       if (!bIsInSection && param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
        {
         CollectDataElement(liDataElements, param);
        }
       }
       string stPrefix = strings.VisibleNameOversampledPrefix;
-      foreach (PELTELOR.ElreVia.DeviceObject.IDataElement dataElement in liDataElements)
+      foreach (_3S.ElreVia.DeviceObject.IDataElement dataElement in liDataElements)
       {
        if (dataElement.VisibleName.StartsWith(stPrefix))
        {
         string stNewName = dataElement.VisibleName.Substring(stPrefix.Length);
         if (!collectedSignals.Contains(stNewName))
         {
-         PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", stNewName);
-         (dataElement as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refName);
+         _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", stNewName);
+         (dataElement as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refName);
         }
        }
        else
        {
         if (collectedSignals.Contains(dataElement.VisibleName))
         {
-         PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", stPrefix + dataElement.VisibleName);
-         (dataElement as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetName(refName);
+         _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", stPrefix + dataElement.VisibleName);
+         (dataElement as _3S.ElreVia.DeviceObject.IDataElement4).SetName(refName);
         }
        }
       }
      }
-     foreach (PELTELOR.ElreVia.DeviceObject.IParameter param in hostset)
+     foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
      {
-      if (param.ChannelType != PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel)
+      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
       {
        RestoreMappings(dictMappings, param);
       }
@@ -1719,9 +1719,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
    catch { }
   }
-  internal static void SaveNbrChannels(PELTELOR.ElreVia.DeviceObject.IParameterSet2 paramset, long lParameterId, int iNumberChannels)
+  internal static void SaveNbrChannels(_3S.ElreVia.DeviceObject.IParameterSet2 paramset, long lParameterId, int iNumberChannels)
   {
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
    if (paramset.Contains(lParameterId))
    {
     param = paramset.GetParameter(lParameterId);
@@ -1730,12 +1730,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     try
     {
-     PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = paramset.StringTable;
-     PELTELOR.ElreVia.DeviceObject.IParameterSection2 ionameSec = SectionHelper.GetOrCreateSection(paramset, null, strings.SectionInputOutput);
-     PELTELOR.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
-     PELTELOR.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = paramset.AddParameter(lParameterId, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly,
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     _3S.ElreVia.DeviceObject.IStringTable hoststringtable = paramset.StringTable;
+     _3S.ElreVia.DeviceObject.IParameterSection2 ionameSec = SectionHelper.GetOrCreateSection(paramset, null, strings.SectionInputOutput);
+     _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
+     _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
+     param = paramset.AddParameter(lParameterId, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly,
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -1751,17 +1751,17 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// above 0 an extended struct goes to FUNCTIONGROUPSTARTIDEXTENDED+1+i. Surplus entries of both
   /// kinds are removed. An entry whose name changed is recreated together with its extended entry.
   /// </summary>
-  public void SaveFunctionsGroups(PELTELOR.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG)
+  public void SaveFunctionsGroups(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG)
   {
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
-   PELTELOR.ElreVia.DeviceObject.IParameterSet2 hostset = null;
-   PELTELOR.ElreVia.DeviceObject.IStringTable hoststringtable = null;
-   PELTELOR.ElreVia.DeviceObject.IParameterSection2 psection = null;
-   PELTELOR.ElreVia.DeviceObject.IStringRef refName, refDesc;
-   PELTELOR.ElreVia.DeviceObject.IParameter param = null;
+   _3S.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, _3S.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
+   _3S.ElreVia.DeviceObject.IParameterSet2 hostset = null;
+   _3S.ElreVia.DeviceObject.IStringTable hoststringtable = null;
+   _3S.ElreVia.DeviceObject.IParameterSection2 psection = null;
+   _3S.ElreVia.DeviceObject.IStringRef refName, refDesc;
+   _3S.ElreVia.DeviceObject.IParameter param = null;
    try
    {
-    hostset = con.HostParameterSet as PELTELOR.ElreVia.DeviceObject.IParameterSet2;
+    hostset = con.HostParameterSet as _3S.ElreVia.DeviceObject.IParameterSet2;
     hoststringtable = hostset.StringTable;
    }
    catch
@@ -1818,8 +1818,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionFunctionGroups);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(id, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
+     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
     }
     catch
     {
@@ -1829,7 +1829,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     param.Value = arrayFG.Count.ToString();          
    }
-   PELTELOR.ElreVia.DeviceObject.IParameter paramExt = null;
+   _3S.ElreVia.DeviceObject.IParameter paramExt = null;
    for(int i = 0; i < arrayFG.Count; i++)
    {
     int iIndex = id + 1 + i;
@@ -1858,8 +1858,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", data.stName);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(iIndex, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructInOutChannel", psection);
+     param = hostset.AddParameter(iIndex, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructInOutChannel", psection);
     }
     else
     {
@@ -1869,7 +1869,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      try
      {
-      string stIDN = ctIEC.GetInteger(data.EIDN.Bin, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      string stIDN = ctIEC.GetInteger(data.EIDN.Bin, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_CONFIGFG].Value = data.uiConfigFG.ToString();
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_CONFIGWRITEABLE))    
        param.SubElements[Sercos3Constants.FUNCTIONGROUP_CONFIGWRITEABLE].Value = data.uiConfigWriteable.ToString();
@@ -1880,11 +1880,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = stIDN;
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_INCHANNELNBR].Value = data.PDIn.uiChannelNbr.ToString();
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_INCHANNELWIDTH].Value = data.PDIn.uiChannelWidth.ToString();
-      param.SubElements[Sercos3Constants.FUNCTIONGROUP_INSERCOSATTRIBUTE].Value = ctIEC.GetInteger(data.PDIn.ulSercosAttribute, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      param.SubElements[Sercos3Constants.FUNCTIONGROUP_INSERCOSATTRIBUTE].Value = ctIEC.GetInteger(data.PDIn.ulSercosAttribute, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
 
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_OUTCHANNELNBR].Value = data.PDOut.uiChannelNbr.ToString();
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_OUTCHANNELWIDTH].Value = data.PDOut.uiChannelWidth.ToString();
-      param.SubElements[Sercos3Constants.FUNCTIONGROUP_OUTSERCOSATTRIBUTE].Value = ctIEC.GetInteger(data.PDOut.ulSercosAttribute, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      param.SubElements[Sercos3Constants.FUNCTIONGROUP_OUTSERCOSATTRIBUTE].Value = ctIEC.GetInteger(data.PDOut.ulSercosAttribute, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
      }
      catch
      {
@@ -1901,12 +1901,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      {
       refName = hoststringtable.CreateStringRef("", "", data.stName);
       refDesc = hoststringtable.CreateStringRef("", "", "");
-      paramExt = hostset.AddParameter(iIndexExtended, refName, refDesc, PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       PELTELOR.ElreVia.DeviceObject.AccessRight.ReadOnly, PELTELOR.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructExtendedChannel", psection);
+      paramExt = hostset.AddParameter(iIndexExtended, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
+       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructExtendedChannel", psection);
      }
      if(paramExt != null)
      {
-      string stIDN = ctIEC.GetInteger(data.EIDN.Bin, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+      string stIDN = ctIEC.GetInteger(data.EIDN.Bin, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
       paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_CONFIGFG].Value = data.uiConfigFG.ToString();
       if(paramExt.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_CONFIGWRITEABLE))
        paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_CONFIGWRITEABLE].Value = data.uiConfigWriteable.ToString();
@@ -1917,41 +1917,41 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_REPLACE].Value = data.bReplace.ToString();
       if(paramExt.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDOUT))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
-       if(sub is PELTELOR.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.PDOut.stDataType))
+       _3S.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
+       if(sub is _3S.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.PDOut.stDataType))
        {
         refDesc = hoststringtable.CreateStringRef("", "", data.PDOut.stDataType);
-        (sub as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
+        (sub as _3S.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
        }
        SaveFunctionGroupData(sub, data.PDOut);
       }
       if(paramExt.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDIN))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
-       if(sub is PELTELOR.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.PDIn.stDataType))
+       _3S.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
+       if(sub is _3S.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.PDIn.stDataType))
        {
         refDesc = hoststringtable.CreateStringRef("", "", data.PDIn.stDataType);
-        (sub as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
+        (sub as _3S.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
        }
        SaveFunctionGroupData(sub, data.PDIn);
       }
       if(paramExt.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGOUT))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
-       if(sub is PELTELOR.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.DiagOut.stDataType))
+       _3S.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
+       if(sub is _3S.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.DiagOut.stDataType))
        {
         refDesc = hoststringtable.CreateStringRef("", "", data.DiagOut.stDataType);
-        (sub as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
+        (sub as _3S.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
        }
        SaveFunctionGroupData(sub, data.DiagOut);
       }
       if(paramExt.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGIN))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
-       if(sub is PELTELOR.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.DiagIn.stDataType))
+       _3S.ElreVia.DeviceObject.IDataElement sub = paramExt.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
+       if(sub is _3S.ElreVia.DeviceObject.IDataElement4 && !string.IsNullOrEmpty(data.DiagIn.stDataType))
        {
         refDesc = hoststringtable.CreateStringRef("", "", data.DiagIn.stDataType);
-        (sub as PELTELOR.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
+        (sub as _3S.ElreVia.DeviceObject.IDataElement4).SetDescription(refDesc);
        }
        SaveFunctionGroupData(sub, data.DiagIn);
       }
@@ -1964,11 +1964,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// empty, the type is derived from the width (8 gives BYTE, 16 gives WORD, 32 gives DWORD) and
   /// left empty for other widths.
   /// </summary>
-  private void ReadFunctionGroupData(PELTELOR.ElreVia.DeviceObject.IDataElement dataelement, FunctionGroupData data)
+  private void ReadFunctionGroupData(_3S.ElreVia.DeviceObject.IDataElement dataelement, FunctionGroupData data)
   {
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
    data.stDataType = dataelement.Description;
-   PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+   _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
    object objTarget;
    string stValue = dataelement.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value;
    if(!string.IsNullOrEmpty(stValue))
@@ -2045,10 +2045,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     data.stDataType = "DWORD";
    }
   }
-  private void SaveFunctionGroupData(PELTELOR.ElreVia.DeviceObject.IDataElement dataelement, FunctionGroupData data)
+  private void SaveFunctionGroupData(_3S.ElreVia.DeviceObject.IDataElement dataelement, FunctionGroupData data)
   {
-   string stIDN = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant)
-    .GetInteger(data.EIDN.Bin, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt);
+   string stIDN = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, _3S.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant)
+    .GetInteger(data.EIDN.Bin, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt);
    dataelement.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = stIDN;
    if(dataelement.SubElements.Contains(Sercos3Constants.FUNCTIONGROUPDATA_CHANNELNBR))
    {
@@ -2079,9 +2079,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     return _ArrayFunctionsgroups;
    int iNumberOfFunctionGroups = 0;
    string stValue;
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
    _ArrayFunctionsgroups = new System.Collections.ArrayList();
-   PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+   _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
    object objTarget;
    int iIndex = Sercos3Constants.FUNCTIONGROUPSTARTID;
    if(_con.HostParameterSet.Contains(iIndex))
@@ -2103,7 +2103,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     iIndex++;
     if(_con.HostParameterSet.Contains(Sercos3Constants.FUNCTIONGROUPSTARTIDEXTENDED + i + 1))
     {
-     PELTELOR.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(Sercos3Constants.FUNCTIONGROUPSTARTIDEXTENDED + i + 1);
+     _3S.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(Sercos3Constants.FUNCTIONGROUPSTARTIDEXTENDED + i + 1);
      if(param != null)
      {
       FunctionGroupItem item = new FunctionGroupItem();
@@ -2165,27 +2165,27 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        }      
        if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDOUT))
        {
-        PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
+        _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
         ReadFunctionGroupData(sub, item.PDOut);
        }
        if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDIN))
        {
-        PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
+        _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
         ReadFunctionGroupData(sub, item.PDIn);
        }
        if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGOUT))
        {
-        PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
+        _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
         ReadFunctionGroupData(sub, item.DiagOut);
        }
        if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGIN))
        {
-        PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
+        _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
         ReadFunctionGroupData(sub, item.DiagIn);
        }
        if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_IOMONITORING))
        {
-        PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_IOMONITORING];
+        _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_IOMONITORING];
         if(sub.SubElements.Contains(Sercos3Constants.FUNCTIONGROUPIOMONITORING_IDN_IN))
         {
          stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUPIOMONITORING_IDN_IN].Value;
@@ -2273,7 +2273,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     }
     if(_con.HostParameterSet.Contains(iIndex))
     {
-     PELTELOR.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(iIndex);
+     _3S.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(iIndex);
      if(param != null)
      {
       // In the basic format, any parse error ends reading for that entry: later fields and the
@@ -2444,18 +2444,18 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// </summary>
   private void CheckModularSlave()
   {
-   PELTELOR.ElreVia.Core.Objects.IMetaObject mobject = _con.GetDeviceObject().MetaObject;
+   _3S.ElreVia.Core.Objects.IMetaObject mobject = _con.GetDeviceObject().MetaObject;
    _bInstanceNeeded = true;
    if(mobject != null && mobject.ParentObjectGuid != System.Guid.Empty)
    {
     if(APEnvironment.ObjectMgr.ExistsObject(mobject.ProjectHandle, mobject.ParentObjectGuid))
     {
-     PELTELOR.ElreVia.Core.Objects.IMetaObject parentMobject = APEnvironment.ObjectMgr.GetObjectToRead(mobject.ProjectHandle, mobject.ParentObjectGuid);
+     _3S.ElreVia.Core.Objects.IMetaObject parentMobject = APEnvironment.ObjectMgr.GetObjectToRead(mobject.ProjectHandle, mobject.ParentObjectGuid);
      if(parentMobject != null)
      {
-      if(parentMobject.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
+      if(parentMobject.Object is _3S.ElreVia.DeviceObject.IDeviceObject)
       {
-       PELTELOR.ElreVia.DeviceObject.IDeviceObject masterdevice = (PELTELOR.ElreVia.DeviceObject.IDeviceObject)parentMobject.Object;
+       _3S.ElreVia.DeviceObject.IDeviceObject masterdevice = (_3S.ElreVia.DeviceObject.IDeviceObject)parentMobject.Object;
        if(masterdevice != null)
        {
         if(masterdevice.DeviceIdentification.Type == Sercos3Constants.SERCOSMASTER_TYPE)
@@ -2463,7 +2463,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          _bInstanceNeeded = false;
          return;
         }
-        foreach (PELTELOR.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
+        foreach (_3S.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
         {
          if(con.ModuleType == Sercos3Constants.SERCOSMASTER_TYPE)
          {
@@ -2476,19 +2476,19 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        {
         _bInstanceNeeded = false;
         bool bIsFirstModule = false;
-        foreach (PELTELOR.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
+        foreach (_3S.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
         {
          // An upstream connector that is not itself of slave module type ends the check with
          // _bInstanceNeeded still false.
-         if (con.ConnectorRole == PELTELOR.ElreVia.DeviceObject.ConnectorRole.Upstream && con.ModuleType != Sercos3Constants.SERCOSSLAVE_TYPE) // modular slave connector can be downstream or upstream
+         if (con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Upstream && con.ModuleType != Sercos3Constants.SERCOSSLAVE_TYPE) // modular slave connector can be downstream or upstream
          {
           return;
          }
-         if(con.ConnectorRole == PELTELOR.ElreVia.DeviceObject.ConnectorRole.Downstream)
+         if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Downstream)
          {
-          foreach(PELTELOR.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
+          foreach(_3S.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
           {
-           if(typeof (PELTELOR.ElreVia.DeviceObject.IFixedAdapter).IsAssignableFrom(adapter.GetType()) == false || bIsFirstModule == true)
+           if(typeof (_3S.ElreVia.DeviceObject.IFixedAdapter).IsAssignableFrom(adapter.GetType()) == false || bIsFirstModule == true)
            {
             _bInstanceNeeded = true;
            }
@@ -2501,13 +2501,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         }
        }
       }
-      else if(parentMobject.Object is PELTELOR.ElreVia.DeviceObject.IExplicitConnector)
+      else if(parentMobject.Object is _3S.ElreVia.DeviceObject.IExplicitConnector)
       {
        // When the parent is an explicit connector, any non-fixed adapter on it switches the
        // instance on. Otherwise the default true set above stays in force.
-       foreach (PELTELOR.ElreVia.DeviceObject.IAdapter adapter in (((PELTELOR.ElreVia.DeviceObject.IExplicitConnector)(parentMobject.Object)) as PELTELOR.ElreVia.DeviceObject.IConnector).Adapters)
+       foreach (_3S.ElreVia.DeviceObject.IAdapter adapter in (((_3S.ElreVia.DeviceObject.IExplicitConnector)(parentMobject.Object)) as _3S.ElreVia.DeviceObject.IConnector).Adapters)
        {
-        if(typeof (PELTELOR.ElreVia.DeviceObject.IFixedAdapter).IsAssignableFrom(adapter.GetType()) == false)
+        if(typeof (_3S.ElreVia.DeviceObject.IFixedAdapter).IsAssignableFrom(adapter.GetType()) == false)
         {
          _bInstanceNeeded = true;
         }
@@ -2522,7 +2522,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
   }
 
-  private static bool IsExcludedFromBuild(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject)
+  private static bool IsExcludedFromBuild(_3S.ElreVia.Core.Objects.IMetaObject metaObject)
   {
    return APEnvironment.LanguageModelMgr.IsExcludedFromBuild(metaObject.ProjectHandle, metaObject.ObjectGuid);
   }
@@ -2535,7 +2535,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    System.Guid parentID = System.Guid.Empty;
    if(!APEnvironment.ObjectMgr.ExistsObject(nProjectHandle,guidObject))
     return;
-   PELTELOR.ElreVia.Core.Objects.IMetaObject mobject = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,guidObject);
+   _3S.ElreVia.Core.Objects.IMetaObject mobject = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,guidObject);
    if(mobject == null)
     return;
    parentID = mobject.ParentObjectGuid;
@@ -2545,24 +2545,24 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     if(parentID != System.Guid.Empty)
     {
-     PELTELOR.ElreVia.Core.Objects.IMetaObject parentmobject = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,parentID);
-     PELTELOR.ElreVia.DeviceObject.IDeviceObject parentdevice = null;
-     if(parentmobject.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
+     _3S.ElreVia.Core.Objects.IMetaObject parentmobject = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,parentID);
+     _3S.ElreVia.DeviceObject.IDeviceObject parentdevice = null;
+     if(parentmobject.Object is _3S.ElreVia.DeviceObject.IDeviceObject)
      {
-      parentdevice = (PELTELOR.ElreVia.DeviceObject.IDeviceObject)parentmobject.Object;
+      parentdevice = (_3S.ElreVia.DeviceObject.IDeviceObject)parentmobject.Object;
      }
-     if(parentmobject.Object is PELTELOR.ElreVia.DeviceObject.IExplicitConnector)
+     if(parentmobject.Object is _3S.ElreVia.DeviceObject.IExplicitConnector)
      {
-      parentdevice = (((PELTELOR.ElreVia.DeviceObject.IExplicitConnector)parentmobject.Object) as PELTELOR.ElreVia.DeviceObject.IConnector).GetDeviceObject();
+      parentdevice = (((_3S.ElreVia.DeviceObject.IExplicitConnector)parentmobject.Object) as _3S.ElreVia.DeviceObject.IConnector).GetDeviceObject();
      }
      // parentdevice stays null if the parent is neither a device nor an explicit connector. This
      // line then throws, and the constructor's catch swallows the exception.
      if(parentdevice.DeviceIdentification.Type != Sercos3Constants.SERCOSSLAVE_TYPE)
      {
       parentmobject = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,parentmobject.ParentObjectGuid);
-      if(parentmobject != null && parentmobject.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
+      if(parentmobject != null && parentmobject.Object is _3S.ElreVia.DeviceObject.IDeviceObject)
       {
-       parentdevice = (PELTELOR.ElreVia.DeviceObject.IDeviceObject)parentmobject.Object;
+       parentdevice = (_3S.ElreVia.DeviceObject.IDeviceObject)parentmobject.Object;
       }
      }
 
@@ -2572,15 +2572,15 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       int iCount = 0;
       bool bFirstSlotFound = false;
 
-      foreach(PELTELOR.ElreVia.DeviceObject.IConnector con in parentdevice.Connectors)
+      foreach(_3S.ElreVia.DeviceObject.IConnector con in parentdevice.Connectors)
       {
-       if(con.ConnectorRole == PELTELOR.ElreVia.DeviceObject.ConnectorRole.Downstream)
+       if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Downstream)
        {
-        foreach(PELTELOR.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
+        foreach(_3S.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
         {
          for(int i = 0; i < adapter.Modules.Length; i++)
          {
-          if (adapter is PELTELOR.ElreVia.DeviceObject.ISlotAdapter || adapter is PELTELOR.ElreVia.DeviceObject.IFixedAdapter)
+          if (adapter is _3S.ElreVia.DeviceObject.ISlotAdapter || adapter is _3S.ElreVia.DeviceObject.IFixedAdapter)
           {
            if (false == bFirstSlotFound)
            {
@@ -2594,21 +2594,21 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
           {
            if(adapter.Modules[i] == guidObject)
            {
-            if(adapter is PELTELOR.ElreVia.DeviceObject.IFixedAdapter && bFirstSlotFound == false)
+            if(adapter is _3S.ElreVia.DeviceObject.IFixedAdapter && bFirstSlotFound == false)
             {
              _iModuleInstance = -1;
              return;
             }
             _iModuleInstance = iCount;
            }
-           PELTELOR.ElreVia.Core.Objects.IMetaObject mobject2 = null;
+           _3S.ElreVia.Core.Objects.IMetaObject mobject2 = null;
            if(APEnvironment.ObjectMgr.ExistsObject(nProjectHandle,adapter.Modules[i]))
            {
             mobject2 = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle,adapter.Modules[i]);
            }
-           if(mobject2 != null && mobject2.Object is PELTELOR.ElreVia.DeviceObject.IDeviceObject)
+           if(mobject2 != null && mobject2.Object is _3S.ElreVia.DeviceObject.IDeviceObject)
            {
-            PELTELOR.ElreVia.DeviceObject.IDeviceObject objectmodule = (PELTELOR.ElreVia.DeviceObject.IDeviceObject)mobject2.Object;
+            _3S.ElreVia.DeviceObject.IDeviceObject objectmodule = (_3S.ElreVia.DeviceObject.IDeviceObject)mobject2.Object;
             bool isExcludedFromBuildGlobal = false;
 
             isExcludedFromBuildGlobal = objectmodule.Disable;
@@ -2620,7 +2620,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             {
              foreach(object conobj in objectmodule.Connectors)
              {
-              foreach(PELTELOR.ElreVia.DeviceObject.IAdapter moduleadapter in ((PELTELOR.ElreVia.DeviceObject.IConnector)conobj).Adapters)
+              foreach(_3S.ElreVia.DeviceObject.IAdapter moduleadapter in ((_3S.ElreVia.DeviceObject.IConnector)conobj).Adapters)
               {
                iPos = System.Array.IndexOf(moduleadapter.Modules,guidObject);
                if(iPos >= 0)
@@ -2659,7 +2659,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    CheckModularSlave();
    if(_bInstanceNeeded)
    {
-    PELTELOR.ElreVia.Core.Objects.IMetaObject mobject = _con.GetDeviceObject().MetaObject;
+    _3S.ElreVia.Core.Objects.IMetaObject mobject = _con.GetDeviceObject().MetaObject;
     CalculateInstance(mobject.ObjectGuid,mobject.ProjectHandle);
     // CalculateInstance leaves a zero-based index here; adding one gives the SI value that
     // CalcIdnWithInstance and the phase readers write. For example, the third module in the rack
@@ -2671,7 +2671,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     _iModuleInstance = 0;
     return false;
    }
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
    int iNumber = 0;
    EIDN eidn = new EIDN();
 
@@ -2682,7 +2682,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     iID = iBaseID + 1 + iNumber;
     if(_con.HostParameterSet.Contains(iID))
     {
-     PELTELOR.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(iID);
+     _3S.ElreVia.DeviceObject.IParameter param = _con.HostParameterSet.GetParameter(iID);
      if(param != null)
      {
       try
@@ -2691,7 +2691,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        if(stValue != null && stValue.Length > 0)
        {
         uint objIDN = 0;
-        PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+        _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
         object objTarget;
         try
         {
@@ -2740,9 +2740,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   {
    if(!string.IsNullOrEmpty(stIDN))
    {
-    PELTELOR.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, PELTELOR.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
-    PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-    PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+    _3S.ElreVia.Core.LanguageModel.IConverterToIEC ctIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, _3S.ElreVia.Core.LanguageModel.DisplayMode.NonRelevant);
+    _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+    _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
     object objTarget;
     EIDN eidn = new EIDN();
     try
@@ -2761,7 +2761,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      catch
      {
      }
-     return(ctIEC.GetInteger(eidn.Bin, PELTELOR.ElreVia.Core.LanguageModel.TypeClass.UDInt));
+     return(ctIEC.GetInteger(eidn.Bin, _3S.ElreVia.Core.LanguageModel.TypeClass.UDInt));
     }
     catch
     {
@@ -2772,9 +2772,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// <summary>
   /// This Function Calculates the IDN with the current Instance
   /// </summary>
-  private void SavePhaseParametersNewInstance(PELTELOR.ElreVia.DeviceObject.IConnector con, int iStartID)
+  private void SavePhaseParametersNewInstance(_3S.ElreVia.DeviceObject.IConnector con, int iStartID)
   {
-   PELTELOR.ElreVia.DeviceObject.IParameter param;
+   _3S.ElreVia.DeviceObject.IParameter param;
    int iNumber = 0;
    int id;
    do
@@ -2853,7 +2853,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// CheckInstance has set _bInstanceChange, and it clears the flag first so it runs once per
   /// change.
   /// </summary>
-  public void SaveNewInstance(PELTELOR.ElreVia.DeviceObject.IConnector con)
+  public void SaveNewInstance(_3S.ElreVia.DeviceObject.IConnector con)
   {
    if(_bInstanceChange == true)
    {
@@ -2864,7 +2864,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     this.CalculateInstance(con.GetDeviceObject().MetaObject.ObjectGuid,con.GetDeviceObject().MetaObject.ProjectHandle);
     int iNumber = 0;
     int iIndex;
-    PELTELOR.ElreVia.DeviceObject.IParameter param;
+    _3S.ElreVia.DeviceObject.IParameter param;
     do
     {
      iIndex = id + 1 + iNumber;
@@ -2888,31 +2888,31 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       param.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = this.CalcIdnWithInstance(stValue);
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDOUT))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
+       _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDOUT];
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value;
        sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = this.CalcIdnWithInstance(stValue);
       }
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_PDIN))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
+       _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_PDIN];
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value;
        sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = this.CalcIdnWithInstance(stValue);
       }
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGOUT))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
+       _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGOUT];
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value;
        sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = this.CalcIdnWithInstance(stValue);
       }
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_DIAGIN))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
+       _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_DIAGIN];
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value;
        sub.SubElements[Sercos3Constants.FUNCTIONGROUP_IDN].Value = this.CalcIdnWithInstance(stValue);
       }
       if(param.SubElements.Contains(Sercos3Constants.FUNCTIONGROUP_IOMONITORING))
       {
-       PELTELOR.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_IOMONITORING];
+       _3S.ElreVia.DeviceObject.IDataElement sub = param.SubElements[Sercos3Constants.FUNCTIONGROUP_IOMONITORING];
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUPIOMONITORING_IDN_IN].Value;
        sub.SubElements[Sercos3Constants.FUNCTIONGROUPIOMONITORING_IDN_IN].Value = this.CalcIdnWithInstance(stValue);
        stValue = sub.SubElements[Sercos3Constants.FUNCTIONGROUPIOMONITORING_IDN_OUT].Value;
@@ -2974,8 +2974,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   {
    string[] arrayAll = stIecArray.Replace("[", "").Replace("]", "").Split(',');
    uint[] parsedArray = new uint[arrayAll.Length];
-   PELTELOR.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-   PELTELOR.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
+   _3S.ElreVia.Core.LanguageModel.IConverterFromIEC cfIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+   _3S.ElreVia.Core.LanguageModel.TypeClass TypeConversion;
    object objTarget;
    for (int i = 0; i < arrayAll.Length; ++i)
    {
@@ -2993,10 +2993,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// <summary>
   /// If several connectors carry the setting, the last one read wins.
   /// </summary>
-  internal static bool TopologyAddressByIndex(PELTELOR.ElreVia.DeviceObject.IDeviceObject masterdevice)
+  internal static bool TopologyAddressByIndex(_3S.ElreVia.DeviceObject.IDeviceObject masterdevice)
   {
    bool bIsUsed = false;
-   foreach (PELTELOR.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
+   foreach (_3S.ElreVia.DeviceObject.IConnector con in masterdevice.Connectors)
    {
     if (con.HostParameterSet.Contains (Sercos3Constants.SERCOS_MASTERTOPOLOGYBYINDEX))
     {
@@ -3005,7 +3005,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
    return bIsUsed;
   }
-  internal static ushort GetTopologyAddressByIndex(PELTELOR.ElreVia.DeviceObject.IDeviceObject slavedevice)
+  internal static ushort GetTopologyAddressByIndex(_3S.ElreVia.DeviceObject.IDeviceObject slavedevice)
   {
    // The topology address is the one-based object index: index 0 gives address 1.
    return (ushort)(slavedevice.MetaObject.Index + 1);

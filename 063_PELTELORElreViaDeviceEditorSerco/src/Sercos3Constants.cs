@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
     /// <summary>

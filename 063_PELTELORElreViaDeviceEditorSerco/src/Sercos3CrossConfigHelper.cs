@@ -1,7 +1,7 @@
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;

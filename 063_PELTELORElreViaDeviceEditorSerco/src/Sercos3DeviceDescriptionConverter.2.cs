@@ -10,17 +10,17 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 // In the Compiler
-using PELTELOR.ElreVia.Core.ModuleManager;
-using PELTELOR.ElreVia.Core.ApplicationObject;
-using PELTELOR.ElreVia.Core.ObjectManager;
-using PELTELOR.ElreVia.Core.Message;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.ModuleManager;
+using _3S.ElreVia.Core.ApplicationObject;
+using _3S.ElreVia.Core.ObjectManager;
+using _3S.ElreVia.Core.Message;
+using _3S.ElreVia.Core.LanguageModel;
 
 // In the DeviceObject
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 
-using PELTELOR.ElreVia.DeviceObject.BuilderEngine;
+using _3S.ElreVia.DeviceObject.BuilderEngine;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

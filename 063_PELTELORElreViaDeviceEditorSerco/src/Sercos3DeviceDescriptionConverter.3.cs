@@ -5,9 +5,9 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 

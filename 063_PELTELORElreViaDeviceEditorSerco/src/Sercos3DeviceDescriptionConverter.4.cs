@@ -4,14 +4,14 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Collections;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.DescriptionReader;
-using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
-using PELTELOR.ElreVia.DeviceObject.Interior;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Compiler;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject.DescriptionReader;
+using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.DeviceObject.Interior;
 
 using ArgumentException = System.ArgumentException;
 

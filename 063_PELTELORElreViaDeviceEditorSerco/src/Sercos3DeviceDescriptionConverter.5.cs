@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 using System;
 using System.Xml.Serialization;

@@ -1,30 +1,30 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia;
+using _3S.ElreVia.Controls;
 using System.IO;
-using PELTELOR.ElreVia.UndoManager;
+using _3S.ElreVia.UndoManager;
 using PELTELOR.ElreVia.DeviceEditorSercos3;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 using Microsoft.Win32;
 
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.DeviceObject;
 using System.Globalization;
 using System.Resources;
 using System.Reflection;
 
-using PELTELOR.ElreVia.ObjectsWin;
+using _3S.ElreVia.ObjectsWin;
 using System.Xml;
 using System.Xml.Serialization;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Device;
-using PELTELOR.ElreVia.DeviceObject.Automation.Physical;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.DeviceObject.Automation.Physical;
 using System.Linq;
-using PELTELOR.ElreVia.OnlineDialogs;
+using _3S.ElreVia.OnlineDialogs;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

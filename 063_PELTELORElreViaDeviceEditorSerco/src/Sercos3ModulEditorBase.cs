@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
 using System.Xml.XPath;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             string stValue = connector.HostParameterSet.GetParameter((long)Sercos3Constants.SERCOS_SLAVEFSPTYPE).Value;
                             try
                             {
-                                PELTELOR.ElreVia.Core.LanguageModel.TypeClass tc;
+                                _3S.ElreVia.Core.LanguageModel.TypeClass tc;
                                 object oValue;
                                 // The value is in IEC literal form; any parse or convert failure
                                 // is swallowed and leaves the realtime data page in use.

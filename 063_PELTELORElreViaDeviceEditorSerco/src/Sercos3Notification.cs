@@ -7,14 +7,14 @@ using System.Text;
 using System.Collections.Generic;
 using System.Reflection;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -54,16 +54,16 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		{
 			// The handlers are registered only after all system instances exist, because they use
 			// the object manager and the language model manager.
-			APEnvironment.ObjectMgr.ObjectModified	+= new PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventHandler(OnObjectModified);
-			APEnvironment.ObjectMgr.ObjectAdded += new PELTELOR.ElreVia.Core.Objects.ObjectEventHandler(this.ObjectMgr_ObjectAdded);
-			APEnvironment.ObjectMgr.ObjectRemoving += new PELTELOR.ElreVia.Core.Objects.ObjectCancelEventHandler(this.ObjectMgr_ObjectRemoving);
-			APEnvironment.LanguageModelMgr.BeforeCompile += new PELTELOR.ElreVia.Core.LanguageModel.CompileEventHandler(OnCompile);
+			APEnvironment.ObjectMgr.ObjectModified	+= new _3S.ElreVia.Core.Objects.ObjectModifiedEventHandler(OnObjectModified);
+			APEnvironment.ObjectMgr.ObjectAdded += new _3S.ElreVia.Core.Objects.ObjectEventHandler(this.ObjectMgr_ObjectAdded);
+			APEnvironment.ObjectMgr.ObjectRemoving += new _3S.ElreVia.Core.Objects.ObjectCancelEventHandler(this.ObjectMgr_ObjectRemoving);
+			APEnvironment.LanguageModelMgr.BeforeCompile += new _3S.ElreVia.Core.LanguageModel.CompileEventHandler(OnCompile);
 		}
 		#endregion miscellaneous
 
 		private void CheckData(int iProjectHandle, Guid ObjectGuid)
 		{
-			IUndoManager objectMgrUndoManager = PELTELOR.ElreVia.Core.APEnvironment.ObjectMgr.GetUndoManager(iProjectHandle);
+			IUndoManager objectMgrUndoManager = _3S.ElreVia.Core.APEnvironment.ObjectMgr.GetUndoManager(iProjectHandle);
 			if (objectMgrUndoManager != null)
 			{ 
 				// No checks run during undo or redo. The restored state must not be changed again
@@ -119,7 +119,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
 							foreach (IConnector con in device.Connectors)
 							{
-								if (con.ConnectorRole == PELTELOR.ElreVia.DeviceObject.ConnectorRole.Parent)
+								if (con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Parent)
 								{
 									IEditor[] editors = APEnvironment.Engine.EditorManager.GetEditors();
 									foreach (IAdapter ad in con.Adapters)
@@ -331,7 +331,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 											bHasWarning = true;
 										if (bHasWarning)
 										{	// Warning message
-											Sercos3Message message = new Sercos3Message(strings.ErrorMasterCycleTime, PELTELOR.ElreVia.Core.Messages.Severity.Warning, ObjectGuid, 0);
+											Sercos3Message message = new Sercos3Message(strings.ErrorMasterCycleTime, _3S.ElreVia.Core.Messages.Severity.Warning, ObjectGuid, 0);
 											AddMessage(rootmo.ObjectGuid, message);
 										}
 									}
@@ -534,19 +534,19 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			return Guid.Empty;
 		}
 
-		internal static void AddMessage(Guid hostGuid, PELTELOR.ElreVia.Core.Messages.IMessage message)
+		internal static void AddMessage(Guid hostGuid, _3S.ElreVia.Core.Messages.IMessage message)
 		{
 		
-			if(APEnvironment.DeviceMgr is PELTELOR.ElreVia.DeviceObject.IDeviceManagerMessageStorage)
-				(APEnvironment.DeviceMgr as PELTELOR.ElreVia.DeviceObject.IDeviceManagerMessageStorage).AddMessage(GetIoApplication(hostGuid), hostGuid, TypeGuid, message);
+			if(APEnvironment.DeviceMgr is _3S.ElreVia.DeviceObject.IDeviceManagerMessageStorage)
+				(APEnvironment.DeviceMgr as _3S.ElreVia.DeviceObject.IDeviceManagerMessageStorage).AddMessage(GetIoApplication(hostGuid), hostGuid, TypeGuid, message);
 			else
 				APEnvironment.MessageStorage.AddMessage(Sercos3MessageCategory.Instance, message);
 		}
 
 		internal static void ClearMessages(Guid hostGuid)
 		{
-			if(APEnvironment.DeviceMgr is PELTELOR.ElreVia.DeviceObject.IDeviceManagerMessageStorage)
-				(APEnvironment.DeviceMgr as PELTELOR.ElreVia.DeviceObject.IDeviceManagerMessageStorage).ClearMessages(GetIoApplication(hostGuid), hostGuid, TypeGuid);
+			if(APEnvironment.DeviceMgr is _3S.ElreVia.DeviceObject.IDeviceManagerMessageStorage)
+				(APEnvironment.DeviceMgr as _3S.ElreVia.DeviceObject.IDeviceManagerMessageStorage).ClearMessages(GetIoApplication(hostGuid), hostGuid, TypeGuid);
 			else
 				APEnvironment.MessageStorage.ClearMessages(Sercos3MessageCategory.Instance);
 		}
@@ -571,7 +571,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 						Guid slaveGuid = Guid.Empty;
 						if (_htDoubleTopologicalObjectGuid.Contains(key))
 							slaveGuid = (Guid)_htDoubleTopologicalObjectGuid[key];
-						Sercos3Message message = new Sercos3Message(strMessage, PELTELOR.ElreVia.Core.Messages.Severity.Warning, slaveGuid, 0);
+						Sercos3Message message = new Sercos3Message(strMessage, _3S.ElreVia.Core.Messages.Severity.Warning, slaveGuid, 0);
 						AddMessage(hostGuid, message);
 					}
 					catch { }
@@ -589,7 +589,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 						Guid slaveGuid = Guid.Empty;
 						if (_htDoubleSercosObjectGuid.Contains(key))
 							slaveGuid = (Guid)_htDoubleSercosObjectGuid[key];
-						Sercos3Message message = new Sercos3Message(strMessage, PELTELOR.ElreVia.Core.Messages.Severity.Warning, slaveGuid, 0);
+						Sercos3Message message = new Sercos3Message(strMessage, _3S.ElreVia.Core.Messages.Severity.Warning, slaveGuid, 0);
 						AddMessage(hostGuid, message);
 					}
 					catch { }
@@ -710,7 +710,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			return 1; // no previous value or last is in use
 		}
 
-		private void ObjectMgr_ObjectAdded(object sender, PELTELOR.ElreVia.Core.Objects.ObjectEventArgs e)
+		private void ObjectMgr_ObjectAdded(object sender, _3S.ElreVia.Core.Objects.ObjectEventArgs e)
 		{
 			if (APEnvironment.Engine.Projects.PrimaryProject == null ||
 				e.ProjectHandle != APEnvironment.Engine.Projects.PrimaryProject.Handle)
@@ -809,7 +809,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			catch { }
 		}
 		
-		private void OnObjectModified(object sender, PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventArgs e)
+		private void OnObjectModified(object sender, _3S.ElreVia.Core.Objects.ObjectModifiedEventArgs e)
 		{
 			if (APEnvironment.Engine.Projects.PrimaryProject == null ||
 				e.ProjectHandle != APEnvironment.Engine.Projects.PrimaryProject.Handle)
@@ -822,7 +822,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			CheckData(e.ProjectHandle, e.ObjectGuid);
 		}
 
-		private void ObjectMgr_ObjectRemoving(object sender, PELTELOR.ElreVia.Core.Objects.ObjectCancelEventArgs e)
+		private void ObjectMgr_ObjectRemoving(object sender, _3S.ElreVia.Core.Objects.ObjectCancelEventArgs e)
 		{
 			if (APEnvironment.Engine.Projects.PrimaryProject == null ||
 				e.ProjectHandle != APEnvironment.Engine.Projects.PrimaryProject.Handle)
@@ -852,7 +852,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 						{
 							IDeviceObject device = (IDeviceObject)mo.Object;
 							if (device.DeviceIdentification.Type == Sercos3Constants.SERCOSMODUL_TYPE
-								|| (device.DeviceIdentification is PELTELOR.ElreVia.Core.Device.IModuleIdentification 
+								|| (device.DeviceIdentification is _3S.ElreVia.Core.Device.IModuleIdentification 
 								   && device.DeviceIdentification.Type == Sercos3Constants.SERCOSSLAVE_TYPE))
 							{
 								// A change to a module queues its parent slave. A master change
@@ -1767,7 +1767,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		}
 		#endregion compound action
 		#region Compile
-		private void OnCompile(object sender, PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs e)
+		private void OnCompile(object sender, _3S.ElreVia.Core.LanguageModel.CompileEventArgs e)
 		{
 			// Before each compile, all Sercos masters of the compiled application are checked
 			// again.

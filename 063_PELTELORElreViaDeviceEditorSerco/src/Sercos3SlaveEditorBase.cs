@@ -1,6 +1,6 @@
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
 using System.Xml.XPath;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 using System.Xml;
 using System.Xml.Serialization;

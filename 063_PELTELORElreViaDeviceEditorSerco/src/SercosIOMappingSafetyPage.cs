@@ -3,15 +3,15 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Sercos3Utilities;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Sercos3Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		private void InitializeComponent()
 		{
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SercosIOMappingSafetyPage));
-			this._mappingTreeTableView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+			this._mappingTreeTableView = new _3S.ElreVia.Controls.Controls.TreeTableView();
 			this.label1 = new System.Windows.Forms.Label();
 			this._explanationLabel2 = new System.Windows.Forms.Label();
 			this._pictureBox1 = new System.Windows.Forms.PictureBox();
@@ -273,10 +273,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			this._mappingTreeTableView.ShowPlusMinus = true;
 			this._mappingTreeTableView.ShowRootLines = true;
 			this._mappingTreeTableView.ToggleOnDblClk = false;
-			this._mappingTreeTableView.BeforeEdit += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._mappingTreeTableView_BeforeEdit);
+			this._mappingTreeTableView.BeforeEdit += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._mappingTreeTableView_BeforeEdit);
 			this._mappingTreeTableView.SelectionChanged += new System.EventHandler(this._mappingTreeTableView_SelectionChanged);
-			this._mappingTreeTableView.AfterCollapse += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._mappingTreeTableView_AfterCollapse);
-			this._mappingTreeTableView.AfterExpand += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._mappingTreeTableView_AfterExpand);
+			this._mappingTreeTableView.AfterCollapse += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._mappingTreeTableView_AfterCollapse);
+			this._mappingTreeTableView.AfterExpand += new _3S.ElreVia.Controls.Controls.TreeTableViewEventHandler(this._mappingTreeTableView_AfterExpand);
 			this._mappingTreeTableView.Scroll += new System.EventHandler(this._mappingTreeTableView_Scroll);
 			this._mappingTreeTableView.SizeChanged += new System.EventHandler(this._mappingTreeTableView_SizeChanged);
 			// 

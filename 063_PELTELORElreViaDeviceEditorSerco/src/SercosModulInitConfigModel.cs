@@ -2,20 +2,20 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.DataTypes;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Projects;
-using PELTELOR.ElreVia.Core.XMLUtilities;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.OnlineContrib;
-using PELTELOR.ElreVia.UtilitiesContrib;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.DataTypes;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Projects;
+using _3S.ElreVia.Core.XMLUtilities;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceIdentification;
+using _3S.ElreVia.OnlineContrib;
+using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Collections;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Collections;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
@@ -99,12 +99,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 				// non-null frame is stored and subscribed.
 				if(value == null && _ParentFrame != null)
 				{
-					_ParentFrame.ParameterChanged -= new PELTELOR.ElreVia.DeviceObject.ParameterChangedEventHandler(this._ehParameterChanged);
+					_ParentFrame.ParameterChanged -= new _3S.ElreVia.DeviceObject.ParameterChangedEventHandler(this._ehParameterChanged);
 				}
 				else
 				{
 					_ParentFrame = value; 
-					_ParentFrame.ParameterChanged += new PELTELOR.ElreVia.DeviceObject.ParameterChangedEventHandler(this._ehParameterChanged);			
+					_ParentFrame.ParameterChanged += new _3S.ElreVia.DeviceObject.ParameterChangedEventHandler(this._ehParameterChanged);			
 				}
 			}
 		}
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			get { return strings.Sercos3ModulInitPageName; }
 		}
 
-		private void _ehParameterChanged(object sender, PELTELOR.ElreVia.DeviceObject.ParameterChangedEventArgs e)
+		private void _ehParameterChanged(object sender, _3S.ElreVia.DeviceObject.ParameterChangedEventArgs e)
 		{
 			// Reloading waits for the next Paint, so repeated parameter changes cause only one
 			// Reload.
@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		{
 			_bReloadActive = true;
 
-			PELTELOR.ElreVia.DeviceObject.IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
+			_3S.ElreVia.DeviceObject.IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
 
 			confighelper = new Sercos3ConfigHelper(connector);
 
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 {
                     List<SercosPropritaryParameterSet> params2save = _editor.Conditions.Parameters;
 
-                    PELTELOR.ElreVia.DeviceObject.IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, true);
+                    _3S.ElreVia.DeviceObject.IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, true);
                     ArrayList array2Save = new ArrayList();
                     ArrayList array3Save = new ArrayList();
                     ArrayList array4Save = new ArrayList();
@@ -645,7 +645,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			return true;
 		}
 
-		private void _parametersTree_AfterEditAccepted(object sender, PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventArgs e)
+		private void _parametersTree_AfterEditAccepted(object sender, _3S.ElreVia.Controls.Controls.TreeTableViewEditEventArgs e)
 		{		
 			SetProjectChange();
 			_bEditAccepted = true;
@@ -1095,7 +1095,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		}
 		public bool HasOnlineMode { get { return false; } }
 
-		private void _parametersTree_BeforeEdit(object sender, PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventArgs e)
+		private void _parametersTree_BeforeEdit(object sender, _3S.ElreVia.Controls.Controls.TreeTableViewEditEventArgs e)
 		{
 			// Cancels the inline edit when the project may not be changed.
 			if(!SetProjectChange())
@@ -1124,7 +1124,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SercosModulInitPage));
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this._parametersTree = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._parametersTree = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._btMoveDown = new System.Windows.Forms.Button();
             this._btMoveUp = new System.Windows.Forms.Button();
             this._btDelete = new System.Windows.Forms.Button();
@@ -1182,8 +1182,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             this._parametersTree.ShowPlusMinus = true;
             this._parametersTree.ShowRootLines = true;
             this._parametersTree.ToggleOnDblClk = false;
-            this._parametersTree.BeforeEdit += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._parametersTree_BeforeEdit);
-            this._parametersTree.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._parametersTree_AfterEditAccepted);
+            this._parametersTree.BeforeEdit += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._parametersTree_BeforeEdit);
+            this._parametersTree.AfterEditAccepted += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._parametersTree_AfterEditAccepted);
             this._parametersTree.SelectionChanged += new System.EventHandler(this.OnTreeTableViewSelectionChanged);
             this._parametersTree.DoubleClick += new System.EventHandler(this._parametersTree_DoubleClick);
             this._parametersTree.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this._parametersTree_KeyPress);

@@ -4,18 +4,18 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorSercos3;
-using PELTELOR.ElreVia.OnlineContrib;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.XMLUtilities;
+using _3S.ElreVia.OnlineContrib;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.XMLUtilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -4,16 +4,16 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.UtilitiesContrib;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Object;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,12 +1,12 @@
 using System;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Online;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Online;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -32,12 +32,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SercosOversamplingPage));
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this._lblRequiredCycleTime = new System.Windows.Forms.Label();
-            this._ovsDomains = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._ovsDomains = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._lblSignalNbr = new System.Windows.Forms.Label();
             this._btSelectNone = new System.Windows.Forms.Button();
             this._btSelectAll = new System.Windows.Forms.Button();
             this._ckbSymbolic = new System.Windows.Forms.CheckBox();
-            this._ovsSignals = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._ovsSignals = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.panel1 = new System.Windows.Forms.Panel();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).BeginInit();
@@ -99,8 +99,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             this._ovsDomains.ShowPlusMinus = false;
             this._ovsDomains.ShowRootLines = false;
             this._ovsDomains.ToggleOnDblClk = false;
-            this._ovsDomains.AfterEdit += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsDomains_AfterEdit);
-            this._ovsDomains.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsDomains_AfterEditAccepted);
+            this._ovsDomains.AfterEdit += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsDomains_AfterEdit);
+            this._ovsDomains.AfterEditAccepted += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsDomains_AfterEditAccepted);
             this._ovsDomains.SelectionChanged += new System.EventHandler(this._ovsDomains_SelectionChanged);
             // 
             // _lblSignalNbr
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             this._ovsSignals.ShowPlusMinus = false;
             this._ovsSignals.ShowRootLines = false;
             this._ovsSignals.ToggleOnDblClk = false;
-            this._ovsSignals.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsSignals_AfterEditAccepted);
+            this._ovsSignals.AfterEditAccepted += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._ovsSignals_AfterEditAccepted);
             // 
             // groupBox1
             // 
@@ -195,12 +195,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.SplitContainer splitContainer1;
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ovsDomains;
+        private _3S.ElreVia.Controls.Controls.TreeTableView _ovsDomains;
         private System.Windows.Forms.Label _lblSignalNbr;
         private System.Windows.Forms.Button _btSelectNone;
         private System.Windows.Forms.Button _btSelectAll;
         private System.Windows.Forms.CheckBox _ckbSymbolic;
-        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _ovsSignals;
+        private _3S.ElreVia.Controls.Controls.TreeTableView _ovsSignals;
         private System.Windows.Forms.Label _lblRequiredCycleTime;
         private System.Windows.Forms.Panel panel1;
     }

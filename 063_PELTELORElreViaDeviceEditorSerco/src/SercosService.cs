@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Online;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Online;
 
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1,12 +1,12 @@
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.OnlineContrib;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.UtilitiesContrib;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.OnlineContrib;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

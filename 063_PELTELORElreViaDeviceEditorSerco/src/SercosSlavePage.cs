@@ -5,15 +5,15 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.LanguageModel;
 
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.Controls.Controls;
 
 
 

@@ -6,14 +6,14 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Online;
+using _3S.ElreVia;
+using _3S.ElreVia.Online;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Online;
 using System.Windows.Forms;
 using System.Threading;
-using PELTELOR.ElreVia.Core.AddInManagement;
+using _3S.ElreVia.Core.AddInManagement;
 using System.Windows.Forms.VisualStyles;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
-    [PELTELOR.ElreVia.Core.Components.TypeGuid("{154D09F0-CCC9-4120-957A-08D7C43AFC17}")]
-    [PELTELOR.ElreVia.Core.Components.SystemInterface("PELTELOR.ElreVia.DeviceEditorSercos3.ISystemSercosServices")]
+    [_3S.ElreVia.Core.Components.TypeGuid("{154D09F0-CCC9-4120-957A-08D7C43AFC17}")]
+    [_3S.ElreVia.Core.Components.SystemInterface("PELTELOR.ElreVia.DeviceEditorSercos3.ISystemSercosServices")]
     public class SystemSercosService : ISercosServices
     {
         /// <summary>

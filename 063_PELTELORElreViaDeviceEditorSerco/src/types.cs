@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceEditor;
+using _3S.ElreVia;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 #endregion

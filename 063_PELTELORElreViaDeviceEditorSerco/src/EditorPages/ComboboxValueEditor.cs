@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls;
+using _3S.ElreVia.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3.EditorPages
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorSercos3;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorSercos3.Events;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 using System.Text;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3.EditorPages

@@ -3,7 +3,7 @@ using System;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.DeviceEditorSercos3
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
 	#region SPDML_Database
 	internal partial class SPDML_Database

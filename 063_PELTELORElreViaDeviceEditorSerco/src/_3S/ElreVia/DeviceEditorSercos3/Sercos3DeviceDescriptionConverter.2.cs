@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceEditorSercos3
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
     using _3S.ElreVia.Core;
     using _3S.ElreVia.Core.Components;
@@ -36,7 +36,7 @@ namespace _3S.ElreVia.DeviceEditorSercos3
     using IBuilderSlotAdapter = _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderSlotAdapter;
     using IBuilderStringRef = _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef;
     using IBuilderValueType = _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderValueType;
-    using IExternalConverter2 = _3S.ElreVia.DeviceEditorSercos3.ExternalConverter.IExternalConverter2;
+    using IExternalConverter2 = PELTELOR.ElreVia.DeviceEditorSercos3.ExternalConverter.IExternalConverter2;
 
     /// <summary>
     /// Converter for Sercos3 device descriptions.

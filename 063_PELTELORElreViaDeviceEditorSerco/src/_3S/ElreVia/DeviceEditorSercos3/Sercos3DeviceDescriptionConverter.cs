@@ -7,10 +7,10 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.DeviceEditorSercos3.SPDML;
-using _3S.ElreVia.DeviceEditorSercos3.SDDML;
+using PELTELOR.ElreVia.DeviceEditorSercos3.SPDML;
+using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
-namespace _3S.ElreVia.DeviceEditorSercos3
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
     [TypeGuid("{4847EC7B-9354-4187-A77C-C5E839BC8F38}")]
     public partial class Sercos3DeviceDescriptionConverter : IDeviceDescriptionConverter2,

@@ -13,7 +13,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.OptionStorage;
 using _3S.ElreVia.DeviceEditor;
 
-namespace _3S.ElreVia.DeviceEditorSercos3
+namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
 	/// <summary>
 	/// Editor page for the Sercos III master settings.
@@ -635,9 +635,9 @@ namespace _3S.ElreVia.DeviceEditorSercos3
             this._ckbAutoRestart = new System.Windows.Forms.CheckBox();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.label8 = new System.Windows.Forms.Label();
-            this._cbComVersion = new _3S.ElreVia.DeviceEditorSercos3.MyComboBox();
+            this._cbComVersion = new PELTELOR.ElreVia.DeviceEditorSercos3.MyComboBox();
             this.label7 = new System.Windows.Forms.Label();
-            this._cbTimingMethod = new _3S.ElreVia.DeviceEditorSercos3.MyComboBox();
+            this._cbTimingMethod = new PELTELOR.ElreVia.DeviceEditorSercos3.MyComboBox();
             this._grpIPChannel = new System.Windows.Forms.GroupBox();
             this.label10 = new System.Windows.Forms.Label();
             this.label9 = new System.Windows.Forms.Label();
