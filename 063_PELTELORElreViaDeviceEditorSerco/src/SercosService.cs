@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Online;
 using _3S.ElreVia.DeviceObject;

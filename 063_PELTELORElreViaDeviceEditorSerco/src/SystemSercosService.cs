@@ -8,7 +8,6 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 using System.Windows.Forms;
 using System.Threading;
-using _3S.ElreVia.Core.AddInManagement;
 using System.Windows.Forms.VisualStyles;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

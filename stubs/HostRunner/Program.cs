@@ -796,6 +796,9 @@ namespace HostRunner
                     Console.WriteLine(Format(item, 1));
             else if (method?.ReturnType != typeof(void))
                 Console.WriteLine(result == s_lastObject && result != null ? result.GetType().FullName : Format(result, 1));
+            // What the member gives back through its out parameters (the arguments given for them are not read).
+            foreach (ParameterInfo parameter in method?.GetParameters().Where(p => p.IsOut) ?? Enumerable.Empty<ParameterInfo>())
+                Console.WriteLine(parameter.Name + " = " + Format(values[parameter.Position], 1));
         }
 
         /// <summary>The arguments converted to the method's parameters; null when one does not convert.</summary>

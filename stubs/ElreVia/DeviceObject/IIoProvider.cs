@@ -18,5 +18,10 @@ namespace _3S.ElreVia.DeviceObject
         IIoProvider[] Children { get; }
 
         IParameterSet ParameterSet { get; }
+
+        /// <summary>The module type of the provider (a device's: its device type).</summary>
+        int TypeId { get; }
+
+        IMetaObject GetMetaObject();
     }
 }

@@ -5,6 +5,5 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IIoProvider2 : IIoProvider
     {
-        IMetaObject GetMetaObject();
     }
 }

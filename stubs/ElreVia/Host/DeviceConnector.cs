@@ -230,6 +230,8 @@ namespace _3S.ElreVia.Host
 
         public IMetaObject GetMetaObject() => Device?.MetaObject;
 
+        public int TypeId => _nModuleType;
+
         public IIoProvider[] Children
         {
             get

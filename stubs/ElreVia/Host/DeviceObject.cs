@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject10, IGenericInterfaceExtensionProvider
+    public class DeviceObject : PlainObject, IDeviceObject10, IGenericInterfaceExtensionProvider, IIoProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -108,6 +108,29 @@ namespace _3S.ElreVia.Host
             SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
 
         public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
+
+        /// <summary>As the top of the IO tree, a device provides through its connectors: its child
+        /// connector's application and place, its parent connectors below it, its own type.</summary>
+        private IIoProvider ChildConnector => (IIoProvider)Connectors.OfType<DeviceConnector>().FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Child);
+
+        IMetaObject IIoProvider.GetApplication() => ChildConnector?.GetApplication();
+
+        void IIoProvider.GetModuleAddress(out uint uiModuleType, out uint uiInstance)
+        {
+            uiModuleType = (uint)_nDeviceType;
+            uiInstance = 0;
+            ChildConnector?.GetModuleAddress(out uiModuleType, out uiInstance);
+        }
+
+        IIoProvider IIoProvider.Parent => ChildConnector?.Parent;
+
+        IIoProvider[] IIoProvider.Children => Connectors.OfType<DeviceConnector>().Where(c => c.ConnectorRole == ConnectorRole.Parent).Cast<IIoProvider>().ToArray();
+
+        IParameterSet IIoProvider.ParameterSet => ChildConnector?.ParameterSet;
+
+        int IIoProvider.TypeId => _nDeviceType;
+
+        IMetaObject IIoProvider.GetMetaObject() => MetaObject;
 
         /// <summary>A device raises none of its own events under the stand-in: nothing is kept.</summary>
         public void AttachToEvent(string stEvent, GenericEventDelegate callback)

@@ -1,5 +1,5 @@
 // Stand-in for the host platform: a device's file system, kept in memory: what is downloaded to
-// it stays there and is uploaded from there. Folders are separated by "/"; every transfer
+// it stays there and is uploaded from there; its Sercos III master (SercosMaster) answers its services. Folders are separated by "/"; every transfer
 // completes at once.
 using System;
 using System.Collections.Generic;
@@ -53,11 +53,20 @@ namespace _3S.ElreVia.Host
                 AfterDeviceLogin?.Invoke(this, new OnlineEventArgs(DeviceGuid));
         }
 
-        public ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand) =>
-            throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
+        /// <summary>The Sercos III master of the device's runtime (service group 0x21).</summary>
+        public SercosMaster Sercos { get; } = new SercosMaster();
 
-        public IServiceReader ExecuteService(ITaggedServiceWriter writer) =>
-            throw new NotSupportedException("The device stand-in answers no services, only file transfers.");
+        public ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand) => new TaggedService(usCommandGroup, usCommand);
+
+        /// <summary>The device answers the services of its Sercos III master; no others, only file transfers.</summary>
+        public IServiceReader ExecuteService(ITaggedServiceWriter writer) => (writer as TaggedService)?.CommandGroup == SercosMaster.ServiceGroup
+            ? Sercos.Answer((TaggedService)writer)
+            : throw new NotSupportedException("The device stand-in answers no services but its Sercos III master's, only file transfers.");
+
+        /// <summary>Answered at once (CompletedSynchronously; the callback is not called).</summary>
+        public IAsyncResult BeginExecuteService(ITaggedServiceWriter writer, AsyncCallback callback, object state) => new Completed(state) { Answer = ExecuteService(writer) };
+
+        public IServiceReader EndExecuteService(IAsyncResult asyncResult) => ((Completed)asyncResult).Answer;
 
         /// <summary>Ends the user's connection; the last one logs the device out.</summary>
         public void SharedDisconnect(object user)
@@ -88,6 +97,8 @@ namespace _3S.ElreVia.Host
             public bool IsCompleted => true;
 
             public Exception Error { get; set; }
+
+            public IServiceReader Answer { get; set; }
         }
 
         private sealed class DirInfo : IDirInfo

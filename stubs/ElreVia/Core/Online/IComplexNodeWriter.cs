@@ -7,5 +7,9 @@ namespace _3S.ElreVia.Core.Online
         IComplexNodeWriter AddComplexTag(int nTagId);
 
         IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
+
+        IComplexNodeWriter AddComplexTag(uint uiTagId);
+
+        IDataNodeWriter AddDataTag(uint uiTagId, ContentAlignment alignment);
     }
 }

@@ -10,6 +10,12 @@ namespace _3S.ElreVia.Core.Online
 
         void Write(int value);
 
+        void Write(byte value);
+
+        void Write(ushort value);
+
+        void Write(byte[] data);
+
         /// <summary>Pads the tag's data to its alignment with the byte.</summary>
         void AlignWithFillByte(byte byFill);
     }

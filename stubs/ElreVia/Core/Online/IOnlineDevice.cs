@@ -19,6 +19,10 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Sends the request to the device and reads its answer.</summary>
         IServiceReader ExecuteService(ITaggedServiceWriter writer);
+
+        System.IAsyncResult BeginExecuteService(ITaggedServiceWriter writer, System.AsyncCallback callback, object state);
+
+        IServiceReader EndExecuteService(System.IAsyncResult asyncResult);
     }
 
     public delegate void AfterDeviceLoginEventHandler(object sender, OnlineEventArgs e);

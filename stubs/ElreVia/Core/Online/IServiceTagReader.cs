@@ -2,8 +2,16 @@
 
 namespace _3S.ElreVia.Core.Online
 {
-    public interface IServiceTagReader
+    public interface IServiceTagReader : System.Collections.Generic.IEnumerable<IServiceTagReader>
     {
+        /// <summary>True for a tag that holds data, false for one that holds other tags (enumerated).</summary>
+        bool IsDataTag { get; }
+
+        byte ReadByte();
+
+        /// <summary>The rest of the tag's data.</summary>
+        byte[] ReadBytes();
+
         int TagId { get; }
 
         ushort ReadUShort();
