@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Collections;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.Core.LanguageModel;

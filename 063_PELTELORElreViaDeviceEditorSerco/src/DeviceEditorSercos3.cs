@@ -12,7 +12,6 @@ using System.ComponentModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.ControlsContrib.Common;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

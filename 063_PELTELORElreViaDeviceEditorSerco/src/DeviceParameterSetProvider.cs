@@ -1,6 +1,5 @@
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Sercos3Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -11,11 +11,9 @@ using _3S.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Engine;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.DeviceIdentification;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -3,7 +3,6 @@ using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.DeviceObject;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Engine;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -5,9 +5,7 @@ using System.Collections;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.XMLUtilities;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.OnlineContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -6,7 +6,6 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Sercos3Utilities;
 using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

@@ -6,11 +6,8 @@ using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.ObjectsWin;
-using _3S.ElreVia.Core.XMLUtilities;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.UtilitiesContrib;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

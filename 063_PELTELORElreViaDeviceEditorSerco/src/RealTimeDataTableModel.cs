@@ -1,5 +1,4 @@
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Sercos3.Controller;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -4,17 +4,9 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Object;
 using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.PropertyView;
-using _3S.ElreVia.Core.Help;
-using _3S.ElreVia.DeviceMessages;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.Devicedefinitionobject;
-using _3S.ElreVia.OnlineCommands;
-using _3S.ElreVia.ObjectPropertyDialog;
-using _3S.ElreVia.DeviceIdentification;
 
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 

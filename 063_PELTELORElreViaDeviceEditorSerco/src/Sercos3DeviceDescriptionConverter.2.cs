@@ -10,17 +10,12 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 // In the Compiler
-using _3S.ElreVia.Core.ModuleManager;
-using _3S.ElreVia.Core.ApplicationObject;
-using _3S.ElreVia.Core.ObjectManager;
-using _3S.ElreVia.Core.Message;
 using _3S.ElreVia.Core.LanguageModel;
 
 // In the DeviceObject
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 
-using _3S.ElreVia.DeviceObject.BuilderEngine;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

@@ -5,13 +5,10 @@ using System.IO;
 using System.Collections;
 
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Compiler;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObject.DescriptionReader;
 using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
-using _3S.ElreVia.DeviceObject.Interior;
 
 using ArgumentException = System.ArgumentException;
 

@@ -15,16 +15,12 @@ using System.Globalization;
 using System.Resources;
 using System.Reflection;
 
-using _3S.ElreVia.ObjectsWin;
 using System.Xml;
 using System.Xml.Serialization;
-using _3S.ElreVia.IECTextEditor;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject.Automation.Physical;
 using System.Linq;
-using _3S.ElreVia.OnlineDialogs;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -4,18 +4,11 @@ using System.ComponentModel.Design;
 
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Engine;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.DataTypes;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.Core.XMLUtilities;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceIdentification;
-using _3S.ElreVia.OnlineContrib;
-using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -8,7 +8,6 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Controls.Collections;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -13,9 +13,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorSercos3;
-using _3S.ElreVia.OnlineContrib;
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.XMLUtilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -6,14 +6,12 @@ using System.Drawing;
 
 using _3S.ElreVia;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Object;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core.Application;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

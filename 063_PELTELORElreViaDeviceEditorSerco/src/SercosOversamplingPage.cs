@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Collections;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.OnlineHelp;

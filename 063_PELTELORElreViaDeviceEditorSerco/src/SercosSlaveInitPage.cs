@@ -4,9 +4,7 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.OnlineContrib;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -12,5 +12,8 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The description's own XML items of the parameter.</summary>
         ICustomItemList CustomItems { get; }
+
+        /// <summary>Whether (and how) the parameter is an IO channel.</summary>
+        ChannelType ChannelType { get; }
     }
 }

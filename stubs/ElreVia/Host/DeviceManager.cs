@@ -40,7 +40,8 @@ namespace _3S.ElreVia.Host
         public event EventHandler<DeviceEventArgs> DeviceUpdated;
 
         /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
-        /// its reason is thrown), the device takes the identification, DeviceUpdated.</summary>
+        /// its reason is thrown), the device takes the identification (and the connectors of its description,
+        /// merged by the update factories: DeviceObject.UpdateConnectors), DeviceUpdated.</summary>
         public void UpdateDevice(int nProjectHandle, Guid objectGuid, Core.Device.IDeviceIdentification identification)
         {
             var updating = new DeviceCancelEventArgs(nProjectHandle, objectGuid) { DeviceIdentification = identification };
@@ -51,6 +52,7 @@ namespace _3S.ElreVia.Host
             try
             {
                 ((DeviceObject)meta.Object).SetIdentification(identification);
+                ((DeviceObject)meta.Object).UpdateConnectors();
             }
             finally
             {

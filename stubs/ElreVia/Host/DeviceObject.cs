@@ -65,12 +65,42 @@ namespace _3S.ElreVia.Host
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
-        /// <summary>The device becomes one of this identification (Update Device); its connectors stay.</summary>
+        /// <summary>The device becomes one of this identification (Update Device; then UpdateConnectors).</summary>
         internal void SetIdentification(Core.Device.IDeviceIdentification identification)
         {
             _nDeviceType = identification.Type;
             _stDeviceId = identification.Id;
             _stDeviceVersion = identification.Version;
+        }
+
+        /// <summary>Update Device: the device takes the connectors of its (new) installed description, if there is one; each
+        /// shares the values of the old connector of its id as the plug-ins' update factories that match it decide
+        /// (a parameter takes the new description's value unless one of them keeps the old value).</summary>
+        internal void UpdateConnectors()
+        {
+            DeviceConnector[] fresh = DeviceRepository.Instance?.CreateConnectors(DeviceIdentification);
+            if (fresh == null || fresh.Length == 0)
+                return;
+            DeviceConnector[] old = _connectors;
+            _connectors = fresh;
+            var factories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IUpdateDeviceParametersFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance(g) as IUpdateDeviceParametersFactory).Where(f => f != null).ToList();
+            foreach (DeviceConnector connector in Connectors)
+            {
+                DeviceConnector previous = old.FirstOrDefault(c => c.ConnectorId == connector.ConnectorId);
+                var matching = factories.Where(f => f.GetMatch(this, connector)).ToList();
+                matching.ForEach(f => f.StartUpdateParameters(this, connector));
+                IParameterSet set = connector.HostParameterSet;
+                foreach (IParameter parameter in set.Cast<IParameter>().ToList())
+                {
+                    IParameter before = previous?.HostParameterSet.GetParameter(parameter.Id);
+                    if (before == null ? !matching.All(f => f.AddParameter(set, parameter)) : false)
+                        set.RemoveParameter(parameter.Id);
+                    else if (before != null && !matching.All(f => f.MergeParameter(set, before, parameter)))
+                        parameter.Value = before.Value;
+                }
+                matching.ForEach(f => f.EndUpdateParameters(this, connector));
+            }
         }
 
         public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);

@@ -34,9 +34,14 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("OfflineAccess")]
         internal AccessRight _offlineAccess = AccessRight.ReadWrite;
 
+        [DefaultSerialization("ChannelType")]
+        internal ChannelType _channelType = ChannelType.None;
+
         public DeviceParameter()
         {
         }
+
+        public ChannelType ChannelType => _channelType;
 
         public DeviceParameter(long lId, string stDescription)
         {

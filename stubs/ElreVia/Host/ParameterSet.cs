@@ -27,6 +27,7 @@ namespace _3S.ElreVia.Host
             DeviceParameter parameter = DataElement.Create(new DeviceParameter(lParameterId, null), stName, stName, stType, null, DeviceRepository.Instance?.GetTypes(_connector.Device?.DeviceIdentification));
             parameter._onlineAccess = onlineAccess;
             parameter._offlineAccess = offlineAccess;
+            parameter._channelType = channelType;
             parameter.Connector = _connector;
             _connector._parameters = _connector._parameters.Concat(new[] { parameter }).ToArray();
             return parameter;

@@ -5,12 +5,8 @@ using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.OnlineUserInterface;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.Core.Xml;
 using System.ComponentModel;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.OptionStorage;
 using _3S.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
