@@ -1,6 +1,5 @@
-using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Sercos3Utilities;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

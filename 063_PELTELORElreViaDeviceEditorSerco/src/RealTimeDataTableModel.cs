@@ -1,5 +1,4 @@
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Sercos3.Controller;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -10,17 +10,12 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 // In the Compiler
-using PELTELOR.ElreVia.Core.ModuleManager;
-using PELTELOR.ElreVia.Core.ApplicationObject;
-using PELTELOR.ElreVia.Core.ObjectManager;
-using PELTELOR.ElreVia.Core.Message;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 // In the DeviceObject
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 
-using PELTELOR.ElreVia.DeviceObject.BuilderEngine;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

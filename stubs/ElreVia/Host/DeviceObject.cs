@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider
+    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider, IIoProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -65,12 +65,42 @@ namespace _3S.ElreVia.Host
 
         public IDeviceIdentification DeviceIdentificationNoSimulation => DeviceIdentification;
 
-        /// <summary>The device becomes one of this identification (Update Device); its connectors stay.</summary>
+        /// <summary>The device becomes one of this identification (Update Device; then UpdateConnectors).</summary>
         internal void SetIdentification(Core.Device.IDeviceIdentification identification)
         {
             _nDeviceType = identification.Type;
             _stDeviceId = identification.Id;
             _stDeviceVersion = identification.Version;
+        }
+
+        /// <summary>Update Device: the device takes the connectors of its (new) installed description, if there is one; each
+        /// shares the values of the old connector of its id as the plug-ins' update factories that match it decide
+        /// (a parameter takes the new description's value unless one of them keeps the old value).</summary>
+        internal void UpdateConnectors()
+        {
+            DeviceConnector[] fresh = DeviceRepository.Instance?.CreateConnectors(DeviceIdentification);
+            if (fresh == null || fresh.Length == 0)
+                return;
+            DeviceConnector[] old = _connectors;
+            _connectors = fresh;
+            var factories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IUpdateDeviceParametersFactory).FullName)
+                .Select(g => ComponentManager.Singleton.CreateInstance(g) as IUpdateDeviceParametersFactory).Where(f => f != null).ToList();
+            foreach (DeviceConnector connector in Connectors)
+            {
+                DeviceConnector previous = old.FirstOrDefault(c => c.ConnectorId == connector.ConnectorId);
+                var matching = factories.Where(f => f.GetMatch(this, connector)).ToList();
+                matching.ForEach(f => f.StartUpdateParameters(this, connector));
+                IParameterSet set = connector.HostParameterSet;
+                foreach (IParameter parameter in set.Cast<IParameter>().ToList())
+                {
+                    IParameter before = previous?.HostParameterSet.GetParameter(parameter.Id);
+                    if (before == null ? !matching.All(f => f.AddParameter(set, parameter)) : false)
+                        set.RemoveParameter(parameter.Id);
+                    else if (before != null && !matching.All(f => f.MergeParameter(set, before, parameter)))
+                        parameter.Value = before.Value;
+                }
+                matching.ForEach(f => f.EndUpdateParameters(this, connector));
+            }
         }
 
         public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);
@@ -108,6 +138,29 @@ namespace _3S.ElreVia.Host
             SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
 
         public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
+
+        /// <summary>As the top of the IO tree, a device provides through its connectors: its child
+        /// connector's application and place, its parent connectors below it, its own type.</summary>
+        private IIoProvider ChildConnector => (IIoProvider)Connectors.OfType<DeviceConnector>().FirstOrDefault(c => c.ConnectorRole == ConnectorRole.Child);
+
+        IMetaObject IIoProvider.GetApplication() => ChildConnector?.GetApplication();
+
+        void IIoProvider.GetModuleAddress(out uint uiModuleType, out uint uiInstance)
+        {
+            uiModuleType = (uint)_nDeviceType;
+            uiInstance = 0;
+            ChildConnector?.GetModuleAddress(out uiModuleType, out uiInstance);
+        }
+
+        IIoProvider IIoProvider.Parent => ChildConnector?.Parent;
+
+        IIoProvider[] IIoProvider.Children => Connectors.OfType<DeviceConnector>().Where(c => c.ConnectorRole == ConnectorRole.Parent).Cast<IIoProvider>().ToArray();
+
+        IParameterSet IIoProvider.ParameterSet => ChildConnector?.ParameterSet;
+
+        int IIoProvider.TypeId => _nDeviceType;
+
+        IMetaObject IIoProvider.GetMetaObject() => MetaObject;
 
         /// <summary>A device raises none of its own events under the stand-in: nothing is kept.</summary>
         public void AttachToEvent(string stEvent, GenericEventDelegate callback)

@@ -9,5 +9,9 @@ namespace _3S.ElreVia.Core.Online
         IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
         /// <summary>Checks that the tags written still fit the service request (throws when not).</summary>
         void CheckAvailableBytesForId();
+
+        IComplexNodeWriter AddComplexTag(uint uiTagId);
+
+        IDataNodeWriter AddDataTag(uint uiTagId, ContentAlignment alignment);
     }
 }
