@@ -98,11 +98,11 @@ namespace HostRunner
         /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
         private static Form s_lastWindow;
 
-        /// <summary>The device editor opened last (its view is the active view while it is open).</summary>
-        private static Form s_deviceEditorForm;
+        /// <summary>The device editor's type guid, as the frame knows its view.</summary>
+        private static readonly Guid DeviceEditorGuid = new Guid("{c316ab8f-76a5-4e9e-9c41-3304a6f77a99}");
 
-        /// <summary>The window of the active view: a view of the frame, or the device editor.</summary>
-        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView) ?? (Frame.ActiveView is DeviceEditorView ? s_deviceEditorForm : null);
+        /// <summary>The window of the active view (a view of the frame, the device editor among them).</summary>
+        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView);
 
         public static int Run(string verb, string[] args)
         {
@@ -609,9 +609,7 @@ namespace HostRunner
             var factories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IConnectorEditorFactory).FullName)
                 .Select(g => ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(g)).ToList();
             var editors = new List<IConnectorEditor>();
-            var tabs = new TabControl { Dock = DockStyle.Fill };
-            form = new Form { Text = stub.Name, Width = 900, Height = 600 };
-            form.Controls.Add(tabs);
+            var tabs = new DeviceEditorTabControl { Dock = DockStyle.Fill };
             // Every factory that matches the connector adds its editor, the best match first; an editor
             // whose code does not load here (a WPF view: WPF is not in Mono) is reported and left out.
             foreach (IConnector connector in device.Connectors)
@@ -643,7 +641,7 @@ namespace HostRunner
             }
             // The device's communication editor (of the factory with the highest match) works through
             // the device editor's view, which becomes the editor view in front.
-            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs);
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs, editors.OfType<IBaseDeviceEditor>().ToArray());
             CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
                 .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
                 .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
@@ -659,12 +657,9 @@ namespace HostRunner
                     tabs.TabPages.Add(tab);
                 }
                 tabs.SelectedIndex = tabs.TabCount - 1;
-                Frame.ActiveView = view;
-                s_deviceEditorForm = form;
             }
-            form.Show();
-            Application.DoEvents();
-            s_lastWindow = form;
+            // The frame shows the device editor as the editor view in front (the plug-ins' view modifiers see it open).
+            form = s_lastWindow = Frame.Show(view, DeviceEditorGuid, true);
             return editors;
         }
 

@@ -56,7 +56,8 @@
 //                                          before it keeps what the member gives); member "new": a new instance made by
 //                                          the constructor the arguments convert to
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
-//   select <object>                        selects the object in the device tree (the node commands act on)
+//   select <object>                        selects the object in the device tree (the node commands act on; an open
+//                                          navigator shows it and becomes the view in front)
 //   add-library <library manager> <library|#placeholder>   the library manager references the library
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
@@ -102,6 +103,10 @@ namespace HostRunner
         public static int Main(string[] args)
         {
             int rc = RunVerbs(args);
+            // As the host's main window closes at exit: each view closes (its plug-ins let go of it).
+            if (SystemInstances.EngineOrNull?.Frame is Frame frame)
+                foreach (var view in frame.GetViews())
+                    frame.CloseView(view);
             Environment.Exit(rc);
             return rc;
         }
@@ -304,6 +309,12 @@ namespace HostRunner
                     break;
                 case "select":
                     ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
+                    // The user selects in the open navigator: it shows the selection and is the view in front.
+                    if ((SystemInstances.Engine.Frame as Frame)?.GetViews().FirstOrDefault(v => v is _3S.ElreVia.NavigatorControl.INavigatorControl) is _3S.ElreVia.NavigatorControl.NavigatorControl navigator)
+                    {
+                        navigator.SelectedSVNodes = SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes;
+                        ((Frame)SystemInstances.Engine.Frame).ActiveView = navigator;
+                    }
                     break;
                 case "add-library":
                     // As the library manager's "Add Library" does: the library manager references the library (or "#Name" placeholder).

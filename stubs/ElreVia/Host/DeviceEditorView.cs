@@ -1,10 +1,12 @@
 // Stand-in for the host platform: the device editor as an editor view: the tabs of the device's
 // editor pages, the frame its communication editor works through (the device, read or opened for
-// modification through the connector editors' frame) and the page on the tab in front.
+// modification through the connector editors' frame), the page on the tab in front and the
+// editors of its connectors.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
@@ -12,18 +14,22 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class DeviceEditorView : IEditorView, IDeviceEditorFrame, IEditorFrameBase
+    [TypeGuid("{c316ab8f-76a5-4e9e-9c41-3304a6f77a99}")]
+    public class DeviceEditorView : IEditorView, IDeviceEditorFrame, IDeviceEditorFrame2, IEditorFrameBase
     {
         private readonly ConnectorEditorFrame _frame;
-        private readonly TabControl _tabs;
+        private readonly TabControl _tabControl;
 
-        public DeviceEditorView(int nProjectHandle, Guid objectGuid, ConnectorEditorFrame frame, TabControl tabs)
+        public DeviceEditorView(int nProjectHandle, Guid objectGuid, ConnectorEditorFrame frame, TabControl tabs, IBaseDeviceEditor[] editors)
         {
             ProjectHandle = nProjectHandle;
             ObjectGuid = objectGuid;
             _frame = frame;
-            _tabs = tabs;
+            _tabControl = tabs;
+            BaseDeviceEditors = editors;
         }
+
+        public IBaseDeviceEditor[] BaseDeviceEditors { get; }
 
         public int ProjectHandle { get; private set; }
 
@@ -35,11 +41,11 @@ namespace _3S.ElreVia.Host
 
         IEditor IEditorView.Editor => this;
 
-        public IEditorPage GetActiveEditorPage() => _tabs.SelectedTab?.Controls.Count > 0 ? _tabs.SelectedTab.Controls[0] as IEditorPage : null;
+        public IEditorPage GetActiveEditorPage() => _tabControl.SelectedTab?.Controls.Count > 0 ? _tabControl.SelectedTab.Controls[0] as IEditorPage : null;
 
-        public Control Control => _tabs;
+        public Control Control => _tabControl;
 
-        public Control[] Panes => new Control[] { _tabs };
+        public Control[] Panes => new Control[] { _tabControl };
 
         public string Caption => SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, ObjectGuid).Name;
 
