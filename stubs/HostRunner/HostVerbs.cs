@@ -45,6 +45,9 @@
 //   click-link <link label name>              the user clicks the link of the link label in the window of the active
 //                                             view (else of the view opened last)
 //   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
+//   move <object> <parent|->                  the user drags the object onto the parent in the device tree: a device is
+//                                             plugged there (the device manager's DevicePlugging, which a handler may
+//                                             cancel, then DevicePlugged), another object moves there
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -133,6 +136,7 @@ namespace HostRunner
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
                     case "click-link": return ClickLink(args[0]);
                     case "wait": return Wait(int.Parse(args[0]));
+                    case "move": return Move(args[0], args[1]);
                     default:
                         return 2;
                 }
@@ -405,6 +409,20 @@ namespace HostRunner
                 .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
             Application.DoEvents();
             Console.WriteLine("clicked " + name);
+            return 0;
+        }
+
+        /// <summary>The user drags the object onto the parent in the device tree: a device is plugged there (which
+        /// a handler may cancel), any other object moves there.</summary>
+        private static int Move(string source, string parent)
+        {
+            IMetaObjectStub stub = Program.Find(source);
+            Guid parentGuid = parent == "-" ? Guid.Empty : Program.Find(parent).ObjectGuid;
+            if (typeof(IDeviceObject).IsAssignableFrom(stub.ObjectType))
+                ((DeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>()).PlugDevice(Project, stub.ObjectGuid, parentGuid, -1);
+            else
+                ObjectMgr.MoveObject(Project, stub.ObjectGuid, parentGuid, -1);
+            Console.WriteLine($"moved {source} below {parent}");
             return 0;
         }
 

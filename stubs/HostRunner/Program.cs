@@ -802,6 +802,8 @@ namespace HostRunner
             s_lastResult = result;
             if (stKeepAs != null)
                 s_kept[stKeepAs] = staticType != null ? result : stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
+            foreach (ParameterInfo parameter in method?.GetParameters().Where(p => p.IsOut) ?? new ParameterInfo[0])
+                Console.WriteLine($"{parameter.Name} = {Format(values[parameter.Position], 1)}");
             if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));
@@ -814,7 +816,9 @@ namespace HostRunner
         {
             try
             {
-                return method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
+                // An out parameter ("out" in its place) starts with its type's default; the call prints what it gives.
+                return method.GetParameters().Select((p, i) => p.IsOut ? (p.ParameterType.GetElementType().IsValueType ? Activator.CreateInstance(p.ParameterType.GetElementType()) : null)
+                    : Argument(args[i], p.ParameterType)).ToArray();
             }
             catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
             {

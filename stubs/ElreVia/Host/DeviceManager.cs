@@ -29,8 +29,7 @@ namespace _3S.ElreVia.Host
 
         public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> predicate) => new DeviceManagerBuffer(this, predicate);
 
-        /// <summary>The stand-in plugs no devices, so DevicePlugging and DevicePlugged are never raised;
-        /// the updates are those of the host's Update Device (ReplaceDeviceCommand).</summary>
+        /// <summary>Raised by PlugDevice; the updates are those of the host's Update Device (ReplaceDeviceCommand).</summary>
         public event EventHandler<DeviceCancelEventArgs> DevicePlugging;
 
         public event EventHandler<DeviceEventArgs> DevicePlugged;
@@ -38,6 +37,18 @@ namespace _3S.ElreVia.Host
         public event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
 
         public event EventHandler<DeviceEventArgs> DeviceUpdated;
+
+        /// <summary>Plugs the device below the new parent (as a drag in the device tree does): DevicePlugging
+        /// (a handler may cancel: its reason is thrown), the device moves there, DevicePlugged.</summary>
+        public void PlugDevice(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex)
+        {
+            var plugging = new DeviceCancelEventArgs(nProjectHandle, objectGuid);
+            DevicePlugging?.Invoke(this, plugging);
+            if (plugging.CancelReason != null)
+                throw plugging.CancelReason;
+            SystemInstances.ObjectMgr.MoveObject(nProjectHandle, objectGuid, newParentObjectGuid, nIndex);
+            DevicePlugged?.Invoke(this, new DeviceEventArgs(nProjectHandle, objectGuid));
+        }
 
         /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
         /// its reason is thrown), the device takes the identification, DeviceUpdated.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the host platform: adds a device; batch arguments: device type, device id, version
 // and, for a module of a device description, its module id. A new device gets the functional children its
-// description names (the object of each type, named and finished by the factory of that type).
+// description names (the object of each type, named and finished by the factory of that type), and
+// its explicit connectors as objects below it.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -51,12 +52,16 @@ namespace _3S.ElreVia.Host
                 Guid childGuid = SystemInstances.ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), child, factory?.ObjectBaseName ?? child.GetType().Name, -1);
                 factory?.ObjectCreated(nProjectHandle, childGuid);
             }
+            // Each explicit connector stands below the device as an object of its own.
+            foreach (ExplicitConnector connector in device.Connectors.OfType<ExplicitConnector>().ToList())
+                SystemInstances.ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), (IObject)ObjectArchive.Read(ObjectArchive.Write("Object", connector)),
+                    connector.Interface.Substring(connector.Interface.LastIndexOf('.') + 1), -1);
         }
 
         public Type ObjectType => typeof(DeviceObject);
 
         public Type[] EmbeddedObjectTypes => null;
 
-        public bool AcceptsParentObject(IObject parentObject) => parentObject == null || parentObject is DeviceObject;
+        public bool AcceptsParentObject(IObject parentObject) => parentObject == null || parentObject is DeviceObject || parentObject is IExplicitConnector;
     }
 }

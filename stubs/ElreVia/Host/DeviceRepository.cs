@@ -173,7 +173,7 @@ namespace _3S.ElreVia.Host
         internal XElement GetTypes(IDeviceIdentification identification) => identification == null ? null : GetDescription(identification)?.Parent.Element("Types");
 
         /// <summary>The connectors of a new device of the identification, with their parameters'
-        /// defaults; none when the identification is not installed.</summary>
+        /// defaults (an explicit one as ExplicitConnector); none when the identification is not installed.</summary>
         internal DeviceConnector[] CreateConnectors(IDeviceIdentification identification)
         {
             XElement description = GetDescription(identification);
@@ -182,8 +182,10 @@ namespace _3S.ElreVia.Host
             XElement types = description.Parent.Element("Types");
             return description.Elements("Connector").Select(c =>
             {
-                var connector = new DeviceConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
-                    (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0);
+                var connector = ((bool?)c.Attribute("Explicit") ?? false ? new ExplicitConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
+                    (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0)
+                    : new DeviceConnector((int)c.Attribute("ModuleType"), (ConnectorRole)Enum.Parse(typeof(ConnectorRole), (string)c.Attribute("Role")),
+                    (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0));
                 connector._parameters = Parameters(c, types);
                 connector._allowedPages = ((string)c.Attribute("AllowedPages"))?.Split(',') ?? connector._allowedPages;
                 return connector;
