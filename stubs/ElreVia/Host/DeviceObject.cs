@@ -103,9 +103,11 @@ namespace _3S.ElreVia.Host
         /// <summary>As the device's description says (its attribute AllowsDirectCommunication).</summary>
         public bool AllowsDirectCommunication => (bool?)DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Attribute("AllowsDirectCommunication") ?? false;
 
-        /// <summary>The application below the device runs its IO.</summary>
+        /// <summary>The application below the device runs its IO; the libraries it requires are its description's.</summary>
         public IDriverInfo DriverInfo => new DriverInfo(MetaObject?.SubObjectGuids.FirstOrDefault(g =>
-            SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
+            SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty,
+            DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Elements("RequiredLib").Select(l => new RequiredLib(
+                (string)l.Attribute("Name"), (string)l.Attribute("Version"), (string)l.Attribute("Vendor"), (string)l.Attribute("Placeholder"))));
 
         public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
 
