@@ -7,7 +7,6 @@ using FenveZa.OfflineCyclicData.Properties;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.DeviceObject;
 using _3S.ElreVia.Core.Objects;
 
 
@@ -93,7 +92,7 @@ namespace FenveZa.OfflineCyclicData.Commands
 					{
 						// Added at project root under a fresh guid; the stub is searched again
 						// because AddObject's result is not used.
-						SystemInstances.ObjectMgr.AddObject(primaryProject.Handle, Guid.Empty, Guid.NewGuid(), instance, CommonResources.RealtimeNetworkName);
+						SystemInstances.ObjectMgr.AddObject(primaryProject.Handle, Guid.Empty, Guid.NewGuid(), instance, CommonResources.RealtimeNetworkName, -1);
 						foundNetworkObject = FindProjectEditorDataObjectStub(primaryProject);
 						if (foundNetworkObject == null)
 						{

@@ -38,7 +38,7 @@ namespace FenveZa.OfflineCyclicData.Editors.WinformsHost
                 // Removes the link name and its trailing space from the device path, then trims
                 // parentheses at either end only.
                 var tmpName = lk.FullDevicePathName.Replace(lk.LinkName + " ", "").Trim(new[] { '(', ')' });
-                var suffix = lk.LinkDirection == LinkDirection.Transmit  ? " (Transmitter - " + tmpName + ")" : " (Reciever - " + tmpName + ")";
+                var suffix = lk.LinkDirection == LinkDirection.Publish  ? " (Transmitter - " + tmpName + ")" : " (Reciever - " + tmpName + ")";
                 sb.AppendLine("Link ID: " + lk.LinkId + suffix); 
 
                 sb.AppendLine(Environment.NewLine + "Mappings:" + Environment.NewLine);
@@ -46,7 +46,7 @@ namespace FenveZa.OfflineCyclicData.Editors.WinformsHost
                 foreach (var lm in lk.Mappings)
                 {
                     // Placeholder mappings are left out of the printout.
-                    if (lm.Type == MappingType.Placeholder)
+                    if (lm.Type == MappingType.Empty)
                         continue;
                     sb.AppendLine("Name: " + lm.Name +
                                   ", Menu: "+ lm.Menu +

@@ -26,5 +26,7 @@ namespace _3S.ElreVia.Core.Options
         System,
         /// <summary>The options of the user's workspace (every project).</summary>
         Workspace,
+        /// <summary>The programming settings (the options dialog's Programming branch).</summary>
+        Programming,
     }
 }
