@@ -8,7 +8,7 @@ using System.Windows.Input;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.CommsServer;
 using FenveZa.ElreVia.Comms;

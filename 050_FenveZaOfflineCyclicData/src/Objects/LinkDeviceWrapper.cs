@@ -5,8 +5,6 @@ using System.Linq;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
-using FenveZa.OfflineCyclicData.Storage;
-using FenveZa.OfflineCyclicData.Utilities;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;

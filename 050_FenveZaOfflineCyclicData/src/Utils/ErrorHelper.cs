@@ -30,8 +30,8 @@ namespace FenveZa.OfflineCyclicData.Utils
                 return true; // The only exit that is checking the device's messages.
             }
 
-            // DeviceMessages depth stops here; deeper depths go on to gather link errors.
-            if (depth == MessageDepth.DeviceMessages)
+            // ParentOnly depth stops here; deeper depths go on to gather link errors.
+            if (depth == MessageDepth.ParentOnly)
             {
                 return false; // we have already returned if any device messages
             }

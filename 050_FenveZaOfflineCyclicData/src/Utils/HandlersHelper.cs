@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using FenveZa.ElreVia.Common.ViewModel;
 using System.Linq;
 using FenveZa.OfflineCyclicData.Converters;
 using FenveZa.OfflineCyclicData.Objects;
@@ -168,7 +169,7 @@ namespace FenveZa.OfflineCyclicData.Utils
         public static IEnumerable<LateDataAction> LateDataActions
         {
             // None is left out, so it never appears as a late-data choice.
-            get { return from LateDataAction action in Enum.GetValues(typeof(LateDataAction)) where action != LateDataAction.None select action; }
+            get { return from LateDataAction action in Enum.GetValues(typeof(LateDataAction)) where action != LateDataAction.NoHandler select action; }
         }
     }
 }

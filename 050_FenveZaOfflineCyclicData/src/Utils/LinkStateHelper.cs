@@ -231,7 +231,7 @@ namespace FenveZa.OfflineCyclicData.Utils
             }
             else
             {
-                group.GroupState = CyclicLinkState.UNKNOWN;
+                group.GroupState = CyclicLinkState.Unknown;
             }
 
             // Ids 1 to 21 are produced by DetermineState; any other id, including 0, falls to the
@@ -455,7 +455,7 @@ namespace FenveZa.OfflineCyclicData.Utils
             bool b_regen = false;
 
             //determine state Id
-            if (commsState != CommsState.Connected)
+            if (commsState != CommsState.Ok)
             {
                 stateId = 1;
             }
@@ -509,7 +509,7 @@ namespace FenveZa.OfflineCyclicData.Utils
                     // graphical element, but to give the user more information about the state of the
                     // system.
                     // OP-POD - Just Report the error.
-                    if (linkIsSync && commsState == CommsState.Connected && linkState == (int)T_LINK_API_STATE.LINK_STATE_RUNNING_SYNC__PREOP)
+                    if (linkIsSync && commsState == CommsState.Ok && linkState == (int)T_LINK_API_STATE.LINK_STATE_RUNNING_SYNC__PREOP)
                     {
                         stateId = 21; //"SyncPreop";
                     }

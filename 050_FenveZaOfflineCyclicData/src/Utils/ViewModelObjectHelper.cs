@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 
 using FenveZa.MachineControlStudio.Common.Helpers;

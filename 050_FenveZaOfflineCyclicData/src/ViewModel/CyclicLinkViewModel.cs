@@ -125,7 +125,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 		{
 			get
 			{
-				return ReadModel.LinkType == LinkType.Cyclic;
+				return ReadModel.LinkType == LinkType.NonSynchronous;
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 		{
 			get
 			{
-				return ReadModel.LinkDirection == LinkDirection.Publishing;
+				return ReadModel.LinkDirection == LinkDirection.Publish;
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 		{
 			get
 			{
-				return ReadModel.LinkDirection == LinkDirection.Subscribing;
+				return ReadModel.LinkDirection == LinkDirection.Subscribe;
 			}
 		}
 
@@ -446,7 +446,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 				}
 				if (Pool.IsMulticastAddress(TransportAddress, false) || multicastAddressesAvailable)
 				{
-					IEnumerable<ILinkDevice> devices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(ReadModel.LinkId, LinkDirection.Subscribing);
+					IEnumerable<ILinkDevice> devices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(ReadModel.LinkId, LinkDirection.Subscribe);
 					if (devices == null)
 					{
 						return false;
@@ -470,7 +470,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 					// then unavailable.
 					if (TransportAddress.Equals(IPAddress.Broadcast) && !Pool.AvailableAddresses.Any())
 					{
-						IEnumerable<ILinkDevice> devices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(ReadModel.LinkId, LinkDirection.Subscribing);
+						IEnumerable<ILinkDevice> devices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(ReadModel.LinkId, LinkDirection.Subscribe);
 						if ((devices != null) && (devices.Count() >= 2))
 						{
 							return false;
@@ -586,7 +586,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 				sampleTime = string.Format("{0} {1}", SamplePeriod / 1000, "ms");
 			}
 			// Mapping slots of type Unused are not counted in the summary.
-			return string.Format("{0} link with {1} mappings running at {2}", linkTypeString, Mappings.Count(m => m.Type != MappingType.Unused), sampleTime);
+			return string.Format("{0} link with {1} mappings running at {2}", linkTypeString, Mappings.Count(m => m.Type != MappingType.Empty), sampleTime);
 		}
 
 		private void OnLinkObjectReloaded(object sender, EventArgs e)

@@ -2,7 +2,7 @@ using System;
 using FenveZa.ElreVia.Common.ViewModel;
 using FenveZa.OfflineCyclicData.Links.Handlers;
 using FenveZa.OfflineCyclicData.Objects;
-using FenveZa.OfflineCyclicData.Utils.HandlersHelper;
+using static FenveZa.OfflineCyclicData.Utils.HandlersHelper;
 
 namespace FenveZa.OfflineCyclicData.ViewModel
 {

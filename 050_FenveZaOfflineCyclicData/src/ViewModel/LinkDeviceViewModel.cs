@@ -16,7 +16,7 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Utils;
 using FenveZa.OfflineCyclicData.Commands;
 using System.Net;
-using FenveZa.OfflineCyclicData.Utils.HandlersHelper;
+using static FenveZa.OfflineCyclicData.Utils.HandlersHelper;
 
 namespace FenveZa.OfflineCyclicData.ViewModel
 {
@@ -39,7 +39,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         public bool IsEasyModeDevice
         {
             // Without capabilities the device is treated as not easy-mode only.
-            get { return Capabilities != null ? Capabilities.DownloadMode == DownloadMode.EasyModeOnly : false; }
+            get { return Capabilities != null ? Capabilities.DownloadMode == DownloadMode.Ecmp : false; }
         }
 
         public bool DisabledWithLinks
@@ -72,6 +72,26 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
 
         public ObservableCollection<CyclicLinkViewModel> Links { get; private set; }
+
+        private object _selectedItem;
+
+        /// <summary>
+        /// The item of the device that its editor shows selected (e.g. one of its links).
+        /// </summary>
+        public object SelectedItem
+        {
+            get { return _selectedItem; }
+            set
+            {
+                if (Equals(_selectedItem, value))
+                {
+                    return;
+                }
+
+                _selectedItem = value;
+                OnPropertyChanged("SelectedItem");
+            }
+        }
 
         public int SlotNumber { get { return Device.SlotNumber; } }
 

@@ -83,7 +83,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         {
             get
             {
-                return this.Count(m => m.Type != MappingType.None);
+                return this.Count(m => m.Type != MappingType.Empty);
             }
 
             set
@@ -95,7 +95,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                     // the last two active mappings become None.
                     for (var i = ActiveMappings; i > value; i--)
                     {
-                        var mapping = this.Last(m => m.Type != MappingType.None);
+                        var mapping = this.Last(m => m.Type != MappingType.Empty);
                         if (mapping != null)
                         {
                             mapping.Reset();
@@ -108,10 +108,10 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                 {
                     // Each set activates at most one mapping, so raising the count from 2 to 5 in
                     // one call gives 3, not 5.
-                    var mappingType = ParentLink != null ? CyclicSysInstances.MappingHelper.GetMappingType(ParentLink.ReadModel) : MappingType.Variable;
+                    var mappingType = ParentLink != null ? CyclicSysInstances.MappingHelper.GetMappingType(ParentLink.ReadModel) : MappingType.Single;
 
                     // The first inactive slot is reused; if none is free, nothing is added.
-                    var mappingToConfigure = this.FirstOrDefault(m => m.Type == MappingType.None);
+                    var mappingToConfigure = this.FirstOrDefault(m => m.Type == MappingType.Empty);
                     if (mappingToConfigure != null)
                     {
                         mappingToConfigure.Type = mappingType;
@@ -121,7 +121,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                         // Names must be unique among active mappings, ignoring case; on a clash
                         // the index is raised until "Mapping" plus index is free, e.g. index 3
                         // taken gives "Mapping4".
-                        while (this.Any(m => string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase) && m.Type != MappingType.None))
+                        while (this.Any(m => string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase) && m.Type != MappingType.Empty))
                         {
                             idx++;
                             name = "Mapping" + idx;
@@ -153,7 +153,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
             errorStr = string.Empty;
 
             // Only active mappings count; inactive placeholders may share names.
-            if (this.Any(m => m.Type != MappingType.None && string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase)))
+            if (this.Any(m => m.Type != MappingType.Empty && string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase)))
             {
                 errorStr = string.Format("This link already contains a mapping called {0}", name);
                 return true;

@@ -1,3 +1,4 @@
+using FenveZa.ElreVia.Common.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -114,7 +115,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                         // treated as device-created. Renaming it detaches it by clearing those
                         // fields and the description, so the new name turns it into an ordinary
                         // user mapping.
-                        var isExIeCMapping = (_baseMapping.Type != MappingType.Null) &&
+                        var isExIeCMapping = (_baseMapping.Type != MappingType.Empty) &&
                                              ((_baseMapping.Owner != Guid.Empty) ||
                                               (_baseMapping.IecObjectType != null));
 
@@ -294,7 +295,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                     GetWriteableMapping();
                     if (_baseMapping != null)
                     {
-                        var wasExIecMapping = _baseMapping.Type != MappingType.Null &&
+                        var wasExIecMapping = _baseMapping.Type != MappingType.Empty &&
                                               _baseMapping.CanIndex != 0 &&
                                               (_baseMapping.Owner != Guid.Empty ||
                                                _baseMapping.IecObjectType != null);
@@ -336,7 +337,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                         // A sub index of zero still counts when the mapping is named ControlWord
                         // or StatusWord, so those two entries are renamed even though their sub
                         // index was zero.
-                        var wasExIecMapping = _baseMapping.Type != MappingType.Null &&
+                        var wasExIecMapping = _baseMapping.Type != MappingType.Empty &&
                                               (_baseMapping.Owner != Guid.Empty || _baseMapping.IecObjectType != null) &&
                                               (_baseMapping.CanSubIndex != 0 ||
                                                (_baseMapping.CanSubIndex == 0 &&
@@ -663,12 +664,12 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                     GetGvlName(), MappingCollection.ParentLink.LinkId, Name, Menu.ToString("D2"), Param.ToString("D3"));
             }
 
-            if (Type == MappingType.CAN)
+            if (Type == MappingType.Can401)
             {
                 return "The data mapping Index " + CanIndexStr + " Sub Index " + CanSubIndexStr + ")";
             }
 
-            if (Type == MappingType.IEC)
+            if (Type == MappingType.NameOnly)
             {
                 return "Refer to menu 10 on the Ethernet module for where the data can be found";
             }
@@ -696,7 +697,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                     // Null mappings are skipped, so their numbers can be reused. Names that
                     // contain the prefix but have extra text after it fail TryParse and are
                     // ignored.
-                    if ((mapping.Type != MappingType.Null) &&
+                    if ((mapping.Type != MappingType.Empty) &&
                         mapping.Name.Contains(defaultExIecMappingName) &&
                         int.TryParse(mapping.Name.Replace(defaultExIecMappingName, ""), out int x))
                     {

@@ -52,7 +52,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                 var parentDevice = FrameworkObjectHelper.GetParentToRead<ILinkDevice>(Monitor.BaseLink);
                 // Devices limited to easy-mode download, or links with no parent device, report no
                 // live link status.
-                return parentDevice != null && parentDevice.DeviceCapabilities.DownloadMode != DownloadMode.EasyModeOnly;
+                return parentDevice != null && parentDevice.DeviceCapabilities.DownloadMode != DownloadMode.Ecmp;
             }
         }
         public bool LinkRunning
@@ -63,10 +63,10 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                 // the Synchronised state; any other link type is never running.
                 switch (Monitor.BaseLink.LinkType)
                 {
-                    case LinkType.Cyclic:
-                        return Monitor.State.Value == CyclicLinkState.Running;
-                    case LinkType.Synchronisation:
-                        return Monitor.State.Value == CyclicLinkState.Synchronised;
+                    case LinkType.NonSynchronous:
+                        return Monitor.State.Value == CyclicLinkState.RunningOp;
+                    case LinkType.Synchronous:
+                        return Monitor.State.Value == CyclicLinkState.RunningSyncOp;
                 }
 
                 return false;
@@ -100,8 +100,8 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                 // Before download or while initialising, the details panel stays hidden and only
                 // the plain status text shows.
                 if (!SupportsLinkStatusMonitoring ||
-                    Monitor.State.Value == CyclicLinkState.NotDownloaded ||
-                    Monitor.State.Value == CyclicLinkState.Initialising)
+                    Monitor.State.Value == CyclicLinkState.NotInUse ||
+                    Monitor.State.Value == CyclicLinkState.RunningPreOp)
                 {
                     // we're not downloaded. Just show normal link status
                     return false;
@@ -126,11 +126,11 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
         public bool IsSync
         {
-            get { return Monitor.BaseLink.LinkType == LinkType.Synchronisation; }
+            get { return Monitor.BaseLink.LinkType == LinkType.Synchronous; }
         }
         public bool IsReceiver
         {
-            get { return Monitor.BaseLink.LinkDirection == LinkDirection.Receiver; }
+            get { return Monitor.BaseLink.LinkDirection == LinkDirection.Subscribe; }
         }
 
         /// <summary>

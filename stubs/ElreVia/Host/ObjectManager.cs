@@ -135,6 +135,7 @@ namespace _3S.ElreVia.Host
         public IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid)
         {
             MetaObject meta = Get(nProjectHandle, objectGuid);
+            ObjectModificationRequested?.Invoke(this, new ObjectCancelEventArgs(nProjectHandle, objectGuid));
             if (meta.IsToModify)
                 throw new InvalidOperationException($"The object {objectGuid:B} is already open for modification.");
             meta.IsToModify = true;
@@ -340,6 +341,8 @@ namespace _3S.ElreVia.Host
                 Properties.RemoveAll(p => TypeGuidAttribute.FromObject(p)?.Guid == propertyGuid);
             }
         }
+
+        public event ObjectCancelEventHandler ObjectModificationRequested;
 
         public event EventHandler<ProjectSavedEventArgs> ProjectSaved;
 

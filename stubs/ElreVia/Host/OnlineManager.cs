@@ -101,6 +101,8 @@ namespace _3S.ElreVia.Host
 
         public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
+        public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout;
+
         public event AfterApplicationDownloadEventHandler AfterApplicationDownload;
 
         /// <summary>Logs the application in (the controller runs it in the state given).</summary>
@@ -121,6 +123,10 @@ namespace _3S.ElreVia.Host
         public void Logout(Guid applicationGuid)
         {
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            var before = new OnlineCancelEventArgs(applicationGuid);
+            BeforeApplicationLogout?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             application.IsLoggedIn = false;
             (application.OnlineDevice as IOnlineDevice3)?.SharedDisconnect(application);
             AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(applicationGuid));

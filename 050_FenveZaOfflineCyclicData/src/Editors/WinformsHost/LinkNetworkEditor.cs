@@ -8,7 +8,6 @@ namespace FenveZa.OfflineCyclicData.Editors.WinformsHost
     using _3S.ElreVia.Core.OnlineHelp;
     using _3S.ElreVia.Core.Printing;
     using _3S.ElreVia.Core.Views;
-    using FenveZa.Common.WPFCustomControls.Undo;
     using FenveZa.OfflineCyclicData.Devices;
     using FenveZa.OfflineCyclicData.Links;
     using FenveZa.OfflineCyclicData.Properties;

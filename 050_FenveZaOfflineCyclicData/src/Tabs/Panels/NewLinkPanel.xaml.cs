@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.Core.SystemModules;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.MessageService;

@@ -14,6 +14,13 @@ namespace _3S.ElreVia.Core.Objects
 
         event ObjectModifiedEventHandler ObjectModified;
 
+        /// <summary>Raised when an object is asked for modification, before it is opened for it.</summary>
+        event ObjectCancelEventHandler ObjectModificationRequested;
+
+        event EventHandler<ProjectSavedEventArgs> ProjectSaved;
+
+        event EventHandler<ProjectClosedEventArgs> ProjectClosed;
+
         /// <summary>Adds obj below the parent (Guid.Empty: at the top of the project); the name must be free among the siblings of the same namespace.</summary>
         Guid AddObject(int proHandle, Guid parentId, Guid objectId, IObject obj, string objectName, int nPosition);
 

@@ -5,9 +5,5 @@ namespace _3S.ElreVia.Core.Objects
     {
         /// <summary>Ends a GetObjectToModify and announces the object as modified when the flag is set.</summary>
         void SetObject(IMetaObject metaObject, bool updateBackReferences);
-
-        event System.EventHandler<ProjectSavedEventArgs> ProjectSaved;
-
-        event System.EventHandler<ProjectClosedEventArgs> ProjectClosed;
     }
 }

@@ -28,6 +28,9 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>Raised before an application logs in; a handler may cancel the login.</summary>
         event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
 
+        /// <summary>Raised before an application logs out; a handler may cancel the logout.</summary>
+        event BeforeApplicationLogoutEventHandler BeforeApplicationLogout;
+
         /// <summary>The gateways the user has configured.</summary>
         IGateway[] GetGateways();
 
