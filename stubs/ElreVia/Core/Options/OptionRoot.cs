@@ -28,6 +28,8 @@ namespace _3S.ElreVia.Core.Options
         Workspace,
         /// <summary>The options of the environment's views (a page in the options dialog).</summary>
         EnvironmentViews,
+        /// <summary>The programming settings (the options dialog's Programming branch).</summary>
+        Programming,
         UserSettings = User,
     }
 }
