@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.ApplicationObject;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -1,7 +1,7 @@
 using System.Collections;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -1,5 +1,5 @@
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using PELTELOR.ElreVia.VisualEditor;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,11 +1,11 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.IECTextEditor;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,8 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.IECTextEditor;
 using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.VisualEditor

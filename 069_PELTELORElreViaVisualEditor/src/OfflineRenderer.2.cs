@@ -1,8 +1,8 @@
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Online;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,18 +3,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ImagePool;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualEditor;
 

@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {

@@ -3,9 +3,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 	using System;
 	using System.Windows.Forms;
 	using System.ComponentModel;
-	using PELTELOR.ElreVia.Controls.Common;
+	using _3S.ElreVia.Controls.Common;
 	using PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection;
-	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using _3S.ElreVia.Core.OnlineHelp;
 	
 	[AssociatedOnlineHelpTopicAttribute("core_visualization.chm::/_visu_dlg_options.htm")]
     [AssociatedOnlineHelpTopicAttribute("core_Visualization.chm::/core_visualeditor_options_home.htm")]
@@ -50,7 +50,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		private RadioButton _rbGS_Default;
 		private Button _bGS_Device;
 		private Label _labelGS1;
-		private PELTELOR.ElreVia.Core.Device.IDeviceIdentification _devId;
+		private _3S.ElreVia.Core.Device.IDeviceIdentification _devId;
 		private Label _labelGS3;
 		private Label _labelGS2;
 		private Label _labelGS_DevVersion;
@@ -532,7 +532,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					// If the repository does not know the identification, the labels show a "not
 					// available" text and the version label is left unchanged, but _devId is still
 					// kept for Save.
-					PELTELOR.ElreVia.DeviceObject.IDeviceDescription deviceDesc = APEnvironment.DeviceRepository.GetDevice(_devId) as PELTELOR.ElreVia.DeviceObject.IDeviceDescription;
+					_3S.ElreVia.DeviceObject.IDeviceDescription deviceDesc = APEnvironment.DeviceRepository.GetDevice(_devId) as _3S.ElreVia.DeviceObject.IDeviceDescription;
 					if (deviceDesc != null)
 					{
 						_labelGS_DevName.Text = deviceDesc.DeviceInfo.Name;

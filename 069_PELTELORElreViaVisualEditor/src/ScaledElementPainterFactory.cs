@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Drawing;
 

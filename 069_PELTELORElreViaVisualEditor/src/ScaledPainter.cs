@@ -6,11 +6,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
 using System.Linq;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 using PELTELOR.ElreVia.VisualElemRepository;
 
 namespace PELTELOR.ElreVia.VisualEditor

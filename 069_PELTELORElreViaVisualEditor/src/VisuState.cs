@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualEditor;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using System.Diagnostics;
 using System.Drawing.Text;

@@ -3,13 +3,13 @@ using System.Collections;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 using PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -915,7 +915,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // storage. The write-back still goes ahead.
                 if (vo is IElementIdsAutomaticallyCorrected && ((IElementIdsAutomaticallyCorrected)vo).ElementIdsAutomaticallyCorrected)
                 {
-                    APEnvironment.MessageStorage.AddMessage(VisualMessageCategory.Singleton, new VisualMessage(PELTELOR.ElreVia.Core.Messages.Severity.Information, String.Format(Strings.VisuAutomaticIdCorrection, mo.Name), mo.ObjectGuid, mo.ProjectHandle));
+                    APEnvironment.MessageStorage.AddMessage(VisualMessageCategory.Singleton, new VisualMessage(_3S.ElreVia.Core.Messages.Severity.Information, String.Format(Strings.VisuAutomaticIdCorrection, mo.Name), mo.ObjectGuid, mo.ProjectHandle));
                 }
                 // Value, insert and delete modifications collected in the table are applied before
                 // the extra column-template nodes and the sub-providers, so their later writes

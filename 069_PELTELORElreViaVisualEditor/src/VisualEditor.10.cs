@@ -2,24 +2,24 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ImagePool;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.ToolBox;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.OnlineUI;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.ToolBox;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualEditor.DnD;
 using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -794,7 +794,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 if (stub.ParentObjectGuid != Guid.Empty)
                 {
                     stub = APEnvironment.ObjectMgr.GetMetaObjectStub(_nProjectHandle, stub.ParentObjectGuid);
-                    if (typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(stub.ObjectType))
+                    if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(stub.ObjectType))
                     {
                         return stub.ObjectGuid;
                     }

@@ -2,33 +2,33 @@ namespace PELTELOR.ElreVia.VisualEditor
 {
     using System;
     using PELTELOR.ElreVia;
-    using PELTELOR.ElreVia.Core.Messages;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.Online;
-    using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.ApplicationObject;
-    using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.OnlineUI;
-    using PELTELOR.ElreVia.LanguageModelUtilities;
-    using PELTELOR.ElreVia.Core;
+    using _3S.ElreVia.Core.Messages;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.Online;
+    using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.ApplicationObject;
+    using _3S.ElreVia.VisualElem;
+    using _3S.ElreVia.OnlineUI;
+    using _3S.ElreVia.LanguageModelUtilities;
+    using _3S.ElreVia.Core;
     using PELTELOR.ElreVia.VisualElemRepository;
     using System.Linq;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.VisualObject;
     using System.Diagnostics;
     using System.Drawing;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.Controls.Common;
+    using _3S.ElreVia.Controls.Common;
 
-    using PELTELOR.ElreVia.Core.LanguageModel;
+    using _3S.ElreVia.Core.LanguageModel;
 
-    using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+    using _3S.ElreVia.OnlineExpressionInterpreter;
 
-    using PELTELOR.ElreVia.ObjectManagerUtilities;
+    using _3S.ElreVia.ObjectManagerUtilities;
 
     using PELTELOR.ElreVia.VisualEditor.Frameselection;
 
-    using PELTELOR.ElreVia.VisuGenerated;
+    using _3S.ElreVia.VisuGenerated;
 
     partial class VisualEditor
     {

@@ -5,21 +5,21 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.ToolBox;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.ToolBox;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	#region VisualEditor
 
 	public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3,
-		PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2,
-		PELTELOR.ElreVia.Core.Views.INotifyOnVisibilityChanged, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally,
-		PELTELOR.ElreVia.PropertyView2.IPropertyView2Support, IVisualEditorCopyPasteCounter
+		_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2,
+		_3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, _3S.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally,
+		_3S.ElreVia.PropertyView2.IPropertyView2Support, IVisualEditorCopyPasteCounter
 	{
 		#region Abstract constants classes
 
@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <param name="xOff">x offset</param>
 		/// <param name="yOff">y offset</param>
 		/// <param name="shiftPressed">shift pressed</param>
-		private void OffsetSelectionInElementList(int xOff, int yOff, bool shiftPressed, PELTELOR.ElreVia.VisualElem.MessageType mtType)
+		private void OffsetSelectionInElementList(int xOff, int yOff, bool shiftPressed, _3S.ElreVia.VisualElem.MessageType mtType)
 		{
 			//
 			// in limit mode the device image can't moved beyond its widths
@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				// get the whole rectangle of selected elements
 
 				bool firstRun = true;
-				foreach (PELTELOR.ElreVia.VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
+				foreach (_3S.ElreVia.VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
 				{
 					elem.GetRect(ref rectOne, true, true);
 
@@ -171,17 +171,17 @@ namespace PELTELOR.ElreVia.VisualEditor
 			this.CurrentVisualElemList.OffsetSelection(xOff, yOff);
 
 			// group/ungroup, if necessary
-			if (mtType == PELTELOR.ElreVia.VisualElem.MessageType.End)
+			if (mtType == _3S.ElreVia.VisualElem.MessageType.End)
 			{
 				this.GroupOrUngroupIfNecessary(shiftPressed);
 			}
 
 			// Runs after the offset so cached paint data matches the new positions.
-			foreach (PELTELOR.ElreVia.VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
+			foreach (_3S.ElreVia.VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
 			{
 				_offlineRenderer.InvalidatePaintCache(elem, true);
 			}
-		} // void OffsetSelectionInElementList(int xOff, int yOff, bool shiftPressed, PELTELOR.ElreVia.VisualElem.MessageType mtType)
+		} // void OffsetSelectionInElementList(int xOff, int yOff, bool shiftPressed, _3S.ElreVia.VisualElem.MessageType mtType)
 
 		private int CheckHorizontalMoving(int xOff, System.Drawing.Rectangle rect, System.Drawing.Rectangle rectContent)
 		{
@@ -314,7 +314,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return this.CheckVerticalMoving(yOff, rect, rectTemp);
 		}
 
-		internal void InvalidateCachedPaintCommands(PELTELOR.ElreVia.VisualElem.IVisualElem elemToAdd)
+		internal void InvalidateCachedPaintCommands(_3S.ElreVia.VisualElem.IVisualElem elemToAdd)
 		{
 			_offlineRenderer.InvalidatePaintCache(elemToAdd, false);
 		}
@@ -334,7 +334,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				if (helper.FindVisualization(name, APEnvironment.Engine.Projects.PrimaryProject.Handle, appGuid, ref projectHandle, ref objectGuid))
 				{
 					// close other editor with the same name
-					foreach (PELTELOR.ElreVia.Core.Views.IEditorView editor in APEnvironment.Engine.Frame.GetEditorViews())
+					foreach (_3S.ElreVia.Core.Views.IEditorView editor in APEnvironment.Engine.Frame.GetEditorViews())
 					{
 						if (string.Equals(editor.Caption, name, StringComparison.OrdinalIgnoreCase))
 						{
@@ -345,9 +345,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 					this._compoundEditor.Reload();
 					APEnvironment.Engine.Frame.UpdateCaption(this._compoundEditor);
 
-					if (APEnvironment.Engine.Frame is PELTELOR.ElreVia.Core.Views.IFrame8)
+					if (APEnvironment.Engine.Frame is _3S.ElreVia.Core.Views.IFrame8)
 					{
-						((PELTELOR.ElreVia.Core.Views.IFrame8)APEnvironment.Engine.Frame).RaiseActiveViewChanged();
+						((_3S.ElreVia.Core.Views.IFrame8)APEnvironment.Engine.Frame).RaiseActiveViewChanged();
 					}
 				}
 
@@ -467,9 +467,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			get { return GUID_EXPANSION_PERSISTENCE; }
 		}
-		public PELTELOR.ElreVia.PropertyView.PropertyViewNodeExpansionType ExpansionType
+		public _3S.ElreVia.PropertyView.PropertyViewNodeExpansionType ExpansionType
 		{
-			get { return PELTELOR.ElreVia.PropertyView.PropertyViewNodeExpansionType.GlobalPersistent; }
+			get { return _3S.ElreVia.PropertyView.PropertyViewNodeExpansionType.GlobalPersistent; }
 		}
 		public string[] GetExpandedNodes(System.Guid persistenceGuid)
 		{
@@ -990,7 +990,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		}
 		#endregion
 		#region IPropertyViewModelProviderSaveWhenFocusedConditionally
-		public bool SaveEditor(PELTELOR.ElreVia.PropertyView.IPropertyView propertyView)
+		public bool SaveEditor(_3S.ElreVia.PropertyView.IPropertyView propertyView)
 		{
 			return false;
 		}

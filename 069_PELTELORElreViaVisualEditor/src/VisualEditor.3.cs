@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.PropertyView2;
-using PELTELOR.ElreVia.ToolBox;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.OnlineUI;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView2;
+using _3S.ElreVia.ToolBox;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor {
 	public partial class VisualEditor : UserControl, IVisualEditor3, IHasOnlineMode2, IHasTagToolBoxItems, IHasToolBoxItems2, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support {

@@ -9,30 +9,30 @@ namespace PELTELOR.ElreVia.VisualEditor
     using System.Runtime.InteropServices;
 
 
-    using PELTELOR.ElreVia.Utilities;
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Backup;
-    using PELTELOR.ElreVia.Core.Messages;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.OnlineHelp;
-    using PELTELOR.ElreVia.Core.Printing;
-    using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.Core.Views;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.ObjectManagerUtilities;
-    using PELTELOR.ElreVia.Online;
-    using PELTELOR.ElreVia.OnlineUI;
-    using PELTELOR.ElreVia.PropertyView;
-    using PELTELOR.ElreVia.TextEditor;
-    using PELTELOR.ElreVia.MessageService;
-    using PELTELOR.ElreVia.OutputView;
-    using PELTELOR.ElreVia.OptionCategories;
-    using PELTELOR.ElreVia.UndoManager;
-    using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.VisualObject;
-    using PELTELOR.ElreVia.LibManObject;
+    using _3S.ElreVia.Utilities;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Backup;
+    using _3S.ElreVia.Core.Messages;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.OnlineHelp;
+    using _3S.ElreVia.Core.Printing;
+    using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.Core.Views;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.ObjectManagerUtilities;
+    using _3S.ElreVia.Online;
+    using _3S.ElreVia.OnlineUI;
+    using _3S.ElreVia.PropertyView;
+    using _3S.ElreVia.TextEditor;
+    using _3S.ElreVia.MessageService;
+    using _3S.ElreVia.OutputView;
+    using _3S.ElreVia.OptionCategories;
+    using _3S.ElreVia.UndoManager;
+    using _3S.ElreVia.VisualElem;
+    using _3S.ElreVia.VisualObject;
+    using _3S.ElreVia.LibManObject;
 
-    using PELTELOR.ElreVia.ToolBox;
+    using _3S.ElreVia.ToolBox;
 
     /// <summary>
     /// Editor for visualization.

@@ -1,26 +1,26 @@
 namespace PELTELOR.ElreVia.VisualEditor
 {
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.LanguageModel;
-    using PELTELOR.ElreVia.Core.Messages;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.OnlineHelp;
-    using PELTELOR.ElreVia.Core.Views;
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.OnlineUI;
-    using PELTELOR.ElreVia.PropertyView;
-    using PELTELOR.ElreVia.PropertyView2;
-    using PELTELOR.ElreVia.ToolBox;
-    using PELTELOR.ElreVia.Utilities;
-    using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.LanguageModel;
+    using _3S.ElreVia.Core.Messages;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.OnlineHelp;
+    using _3S.ElreVia.Core.Views;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.OnlineUI;
+    using _3S.ElreVia.PropertyView;
+    using _3S.ElreVia.PropertyView2;
+    using _3S.ElreVia.ToolBox;
+    using _3S.ElreVia.Utilities;
+    using _3S.ElreVia.VisualElem;
+    using _3S.ElreVia.VisualObject;
     using System;
     using System.Diagnostics;
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
 
-    public partial class VisualEditor : UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, IEditorView, IView, IEditor, IPropertyViewModelProvider4, IPropertyViewModelProvider3, IPropertyViewModelProvider2, IPropertyViewModelProvider, IHasOnlineMode2, IHasOnlineMode, IHasTagToolBoxItems, IHasToolBoxItems2, IHasToolBoxItems, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, IHasAssociatedOnlineHelpTopic, PELTELOR.ElreVia.Core.Views.INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support
+    public partial class VisualEditor : UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, IEditorView, IView, IEditor, IPropertyViewModelProvider4, IPropertyViewModelProvider3, IPropertyViewModelProvider2, IPropertyViewModelProvider, IHasOnlineMode2, IHasOnlineMode, IHasTagToolBoxItems, IHasToolBoxItems2, IHasToolBoxItems, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support
     {
         #region reload, save
 

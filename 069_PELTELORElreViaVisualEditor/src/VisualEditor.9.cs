@@ -6,30 +6,30 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.OnlineHelp;
 
 using PELTELOR.ElreVia.VisualEditor.DnD;
-using PELTELOR.ElreVia.ToolBox;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.OnlineExpressionInterpreter;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.TargetSettingsFramework;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.ClipboardCustomProject;
-using PELTELOR.ElreVia.PropertyView2;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.ToolBox;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.OnlineExpressionInterpreter;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.TargetSettingsFramework;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.OnlineUI;
+using _3S.ElreVia.ClipboardCustomProject;
+using _3S.ElreVia.PropertyView2;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
 using System.Diagnostics;
 
 namespace PELTELOR.ElreVia.VisualEditor
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         internal void OnElementListValueChanged(EventArgs e)
         {
-            PELTELOR.ElreVia.Controls.Controls.TreeTableModelEventArgs tableModelEventArgs = e as PELTELOR.ElreVia.Controls.Controls.TreeTableModelEventArgs;
+            _3S.ElreVia.Controls.Controls.TreeTableModelEventArgs tableModelEventArgs = e as _3S.ElreVia.Controls.Controls.TreeTableModelEventArgs;
             IVisualElemListNode listNode = tableModelEventArgs.Child as IVisualElemListNode;
             IVisualElem[] selElems = CurrentVisualElemList.SelectedElements;
             if (selElems.Length == 0)
@@ -773,7 +773,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             APEnvironment.ObjectMgr.ObjectRemoved += new ObjectRemovedEventHandler(OnObjectRemoved);
 
             APEnvironment.VisualizationStylesRepository.InstallationChanged += OnStylesInstallationChanged;
-            APEnvironment.OptionStorage.OptionChanged += new PELTELOR.ElreVia.Core.Options.OptionEventHandler(OnOptionChanged);
+            APEnvironment.OptionStorage.OptionChanged += new _3S.ElreVia.Core.Options.OptionEventHandler(OnOptionChanged);
 
             APEnvironment.OnlineMgr.AfterApplicationDownload += OnAfterApplicationDownload;
             // The online mode is set up once the handle exists, after all event handlers are
@@ -831,7 +831,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
         }
 
-        private void OnOptionChanged(object sender, PELTELOR.ElreVia.Core.Options.OptionEventArgs e)
+        private void OnOptionChanged(object sender, _3S.ElreVia.Core.Options.OptionEventArgs e)
         {
             // Only this option key affects the editor, and it causes the styles to be reloaded.
             if (e.OptionKey.Name == "{5A544FB7-B807-448a-AF2B-E87654D367AB}")

@@ -9,37 +9,37 @@ namespace PELTELOR.ElreVia.VisualEditor
 	using System.ComponentModel;
 	using System.Windows.Forms;
 
-	using PELTELOR.ElreVia.Core;
-	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.Core.Commands;
-	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.Core.Views;
-	using PELTELOR.ElreVia.Core.Messaging;
-	using PELTELOR.ElreVia.Core.OnlineHelp;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.Commands;
+	using _3S.ElreVia.Core.Objects;
+	using _3S.ElreVia.Core.Views;
+	using _3S.ElreVia.Core.Messaging;
+	using _3S.ElreVia.Core.OnlineHelp;
 
-	using PELTELOR.ElreVia.Engine;
+	using _3S.ElreVia.Engine;
 	using PELTELOR.ElreVia.VisualElemRepository;
-	using PELTELOR.ElreVia.VisualElem;
-	using PELTELOR.ElreVia.VisualObject;
-	using PELTELOR.ElreVia.LanguageModelUtilities;
-	using PELTELOR.ElreVia.VisualStyles;
+	using _3S.ElreVia.VisualElem;
+	using _3S.ElreVia.VisualObject;
+	using _3S.ElreVia.LanguageModelUtilities;
+	using _3S.ElreVia.VisualStyles;
 
-	using PELTELOR.ElreVia.PropertyView;
-	using PELTELOR.ElreVia.PropertyView2;
+	using _3S.ElreVia.PropertyView;
+	using _3S.ElreVia.PropertyView2;
 
-	using PELTELOR.ElreVia.OnlineUI;
+	using _3S.ElreVia.OnlineUI;
 
-	using PELTELOR.ElreVia.OnlineExpressionInterpreter;
+	using _3S.ElreVia.OnlineExpressionInterpreter;
 
-	using PELTELOR.ElreVia.TargetSettings;
+	using _3S.ElreVia.TargetSettings;
 
-	using PELTELOR.ElreVia.DeviceObject;
+	using _3S.ElreVia.DeviceObject;
 
-	using PELTELOR.ElreVia.OptionStorage;
+	using _3S.ElreVia.OptionStorage;
 
-	using PELTELOR.ElreVia.ToolBox;
+	using _3S.ElreVia.ToolBox;
 
-	using PELTELOR.ElreVia.ControlsContrib.CommandBar;
+	using _3S.ElreVia.ControlsContrib.CommandBar;
 
 
 #endregion

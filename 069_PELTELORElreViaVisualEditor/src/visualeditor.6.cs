@@ -1,5 +1,5 @@
 namespace PELTELOR.ElreVia.VisualEditor {
-    public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, PELTELOR.ElreVia.Core.Views.IEditorView, PELTELOR.ElreVia.Core.Views.IView, PELTELOR.ElreVia.Core.Objects.IEditor, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProvider4, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProvider3, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProvider2, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProvider, PELTELOR.ElreVia.OnlineUI.IHasOnlineMode2, PELTELOR.ElreVia.OnlineUI.IHasOnlineMode, PELTELOR.ElreVia.ToolBox.IHasTagToolBoxItems, PELTELOR.ElreVia.ToolBox.IHasToolBoxItems2, PELTELOR.ElreVia.ToolBox.IHasToolBoxItems, PELTELOR.ElreVia.Core.IGenericInterfaceExtensionProvider, PELTELOR.ElreVia.Core.Views.IKeyHandlingView, IVisualElemListProvider, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, PELTELOR.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, PELTELOR.ElreVia.Core.Views.INotifyOnVisibilityChanged, PELTELOR.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, PELTELOR.ElreVia.PropertyView2.IPropertyView2Support {
+    public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, _3S.ElreVia.Core.Views.IEditorView, _3S.ElreVia.Core.Views.IView, _3S.ElreVia.Core.Objects.IEditor, _3S.ElreVia.PropertyView.IPropertyViewModelProvider4, _3S.ElreVia.PropertyView.IPropertyViewModelProvider3, _3S.ElreVia.PropertyView.IPropertyViewModelProvider2, _3S.ElreVia.PropertyView.IPropertyViewModelProvider, _3S.ElreVia.OnlineUI.IHasOnlineMode2, _3S.ElreVia.OnlineUI.IHasOnlineMode, _3S.ElreVia.ToolBox.IHasTagToolBoxItems, _3S.ElreVia.ToolBox.IHasToolBoxItems2, _3S.ElreVia.ToolBox.IHasToolBoxItems, _3S.ElreVia.Core.IGenericInterfaceExtensionProvider, _3S.ElreVia.Core.Views.IKeyHandlingView, IVisualElemListProvider, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, _3S.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, _3S.ElreVia.PropertyView2.IPropertyView2Support {
         /// <summary>
         /// Any exception while reading the clipboard or pasting is swallowed, so a failed paste
         /// leaves the editor unchanged apart from whatever was already applied inside the compound
@@ -8,20 +8,20 @@ namespace PELTELOR.ElreVia.VisualEditor {
         private void Paste() {
                 try {
                     System.Windows.Forms.IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
-                    PELTELOR.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
+                    _3S.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
                     if (data != null && data.GetDataPresent(typeof(byte[])) && obj != null) {
                         try {
                             // Groups every element and hotkey change of this paste into one undo
                             // step named "Paste".
                             _undoMgr.BeginCompoundAction("Paste");
                             this.SetUseNonCompactElementId();
-                            PELTELOR.ElreVia.Utilities.ChunkedMemoryStream stream = new PELTELOR.ElreVia.Utilities.ChunkedMemoryStream((byte[])data.GetData(typeof(byte[])));
+                            _3S.ElreVia.Utilities.ChunkedMemoryStream stream = new _3S.ElreVia.Utilities.ChunkedMemoryStream((byte[])data.GetData(typeof(byte[])));
                             // Clears the current selection first, so only the pasted elements end
                             // up selected; each one is selected as it is added.
                             this.CurrentVisualElemList.SelectAll(false);
                             this.PasteFromStream(stream);
                             stream.Close();
-                            this.CurrentVisualElemList.Update(PELTELOR.ElreVia.VisualElem.VisualUpdateFlags.Content);
+                            this.CurrentVisualElemList.Update(_3S.ElreVia.VisualElem.VisualUpdateFlags.Content);
                             this.UpdatePropertyView();
                             this.UpdateAutoScroll(System.Drawing.Rectangle.Empty);
                             this.Invalidate();
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Clears any other selection so that only this element is selected, then repaints right
         /// away.
         /// </summary>
-        public void SelectVisualElem(PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
+        public void SelectVisualElem(_3S.ElreVia.VisualElem.IVisualElem elem) {
                 CurrentVisualElemList.SelectAll(false);
                 elem.Selected = true;
                 this.Invalidate();
@@ -79,15 +79,15 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Returns null unless the element is a trace element whose "Trace" member holds a packet
         /// container.
         /// </summary>
-        private PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer GetTraceMgrPacketContainerIfElemIsTraceElement(PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
-                PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer container = null;
+        private _3S.ElreVia.VisualElem.ITraceMgrPacketContainer GetTraceMgrPacketContainerIfElemIsTraceElement(_3S.ElreVia.VisualElem.IVisualElem elem) {
+                _3S.ElreVia.VisualElem.ITraceMgrPacketContainer container = null;
                 // Trace == 4.5 name, VisuFbElemRuntimeTrace == 4.0 name
                 if ("Trace".Equals(elem.ElementName) || "VisuFbElemRuntimeTrace".Equals(elem.TypeName)) {
-                    PELTELOR.ElreVia.VisualElem.IVisualElemMember member = elem.GetVisualElemMember("Trace");
+                    _3S.ElreVia.VisualElem.IVisualElemMember member = elem.GetVisualElemMember("Trace");
                     if (member != null) {
                         if (member.Value != null) {
-                            if (member.Value is PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer) {
-                                container = (PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer)member.Value;
+                            if (member.Value is _3S.ElreVia.VisualElem.ITraceMgrPacketContainer) {
+                                container = (_3S.ElreVia.VisualElem.ITraceMgrPacketContainer)member.Value;
                             }
                         }
                     }
@@ -100,13 +100,13 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// </summary>
         private System.Collections.Generic.Dictionary<string, object> CollectAllTracePacketNames() {
                 System.Collections.Generic.Dictionary<string, object> htPaketNamesFound = new System.Collections.Generic.Dictionary<string, object>();
-                PELTELOR.ElreVia.Core.Objects.IMetaObject obj = this.GetObjectToModify();
-                if (obj != null && obj.Object is PELTELOR.ElreVia.VisualObject.IVisualObject) {
-                    PELTELOR.ElreVia.VisualObject.IVisualObject6 visu6obj = obj.Object as PELTELOR.ElreVia.VisualObject.IVisualObject6;
+                _3S.ElreVia.Core.Objects.IMetaObject obj = this.GetObjectToModify();
+                if (obj != null && obj.Object is _3S.ElreVia.VisualObject.IVisualObject) {
+                    _3S.ElreVia.VisualObject.IVisualObject6 visu6obj = obj.Object as _3S.ElreVia.VisualObject.IVisualObject6;
                     if (visu6obj != null) {
                         // 255 is the element type mask passed to get every element.
-                        foreach (PELTELOR.ElreVia.VisualElem.IVisualElem elem in visu6obj.GetVisualElems((PELTELOR.ElreVia.VisualObject.EVisualElemType)255)) {
-                            PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer container = GetTraceMgrPacketContainerIfElemIsTraceElement(elem);
+                        foreach (_3S.ElreVia.VisualElem.IVisualElem elem in visu6obj.GetVisualElems((_3S.ElreVia.VisualObject.EVisualElemType)255)) {
+                            _3S.ElreVia.VisualElem.ITraceMgrPacketContainer container = GetTraceMgrPacketContainerIfElemIsTraceElement(elem);
                             if (container != null) {
                                 if (container.Packet != null) {
                                     if (container.Packet.PacketName != null) {
@@ -129,11 +129,11 @@ namespace PELTELOR.ElreVia.VisualEditor {
         private void PasteFromStream(System.IO.Stream stream) {
                 if (stream == null)
                     throw new System.ArgumentNullException("stream");
-                PELTELOR.ElreVia.Core.Objects.IArchiveReader reader = APEnvironment.CreateBinaryArchiveReader();
+                _3S.ElreVia.Core.Objects.IArchiveReader reader = APEnvironment.CreateBinaryArchiveReader();
                 bool bTargetVisuLightRestriction = false;
                 // When there is no meta object the light checker is set to null, which turns off
                 // all target restrictions.
-                PELTELOR.ElreVia.VisualObject.ITargetVisuLight itvl = APEnvironment.CreateTargetVisuLight();
+                _3S.ElreVia.VisualObject.ITargetVisuLight itvl = APEnvironment.CreateTargetVisuLight();
                 if (_metaObject != null) {
                     itvl.Initialize(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
                 } else {
@@ -154,9 +154,9 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Reads archived objects until Load returns null and pastes each one in turn. Only the
         /// first object can raise the paste offset, so a multi-element paste moves as one block.
         /// </summary>
-        private void TryPasteFromStream(PELTELOR.ElreVia.Core.Objects.IArchiveReader reader, ref bool bTargetVisuLightRestriction, PELTELOR.ElreVia.VisualObject.ITargetVisuLight itvl) {
+        private void TryPasteFromStream(_3S.ElreVia.Core.Objects.IArchiveReader reader, ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl) {
                 System.Collections.Generic.Dictionary<string, object> htTracePacketNames = null;
-                CompoundVisualEditor editor = ((PELTELOR.ElreVia.Core.IEngine)APEnvironment.Engine).Frame.ActiveView as CompoundVisualEditor;
+                CompoundVisualEditor editor = ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).Frame.ActiveView as CompoundVisualEditor;
                 bool bFirstTime = true;
                 // InternClipboardGUID ...PR1551: do not paste duplicates when paste occurs several times on the same visu.
                 for (object loadObj = reader.Load(); loadObj != null; loadObj = reader.Load()) {
@@ -172,14 +172,14 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Accepts either a bare element or clipboard data that wraps an element with its hotkeys.
         /// Any other object leaves elem null and nothing is added.
         /// </summary>
-        private void PasteObjectLoad(ref bool bTargetVisuLightRestriction, PELTELOR.ElreVia.VisualObject.ITargetVisuLight itvl, System.Collections.Generic.IDictionary<string, object> htTracePacketNames, CompoundVisualEditor compoundVisualEditor, bool bFirstTime, object objLoad) {
+        private void PasteObjectLoad(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl, System.Collections.Generic.IDictionary<string, object> htTracePacketNames, CompoundVisualEditor compoundVisualEditor, bool bFirstTime, object objLoad) {
                 bool bIgnoreElement = false, bRemoveElementProperties = false;
-                PELTELOR.ElreVia.VisualElem.IVisualElem elem = null;
-                PELTELOR.ElreVia.VisualObject.IHotkeyInput[] hotkeys = null;
+                _3S.ElreVia.VisualElem.IVisualElem elem = null;
+                _3S.ElreVia.VisualObject.IHotkeyInput[] hotkeys = null;
                 bool bPasteInSameEditor = false;
                 // PR1672: Paste elemens that do not implement IArchivable support.
-                if (objLoad is PELTELOR.ElreVia.VisualElem.IVisualElem) {
-                    elem = (PELTELOR.ElreVia.VisualElem.IVisualElem)objLoad;
+                if (objLoad is _3S.ElreVia.VisualElem.IVisualElem) {
+                    elem = (_3S.ElreVia.VisualElem.IVisualElem)objLoad;
                 } else if (objLoad is VisuEditorClipboardData) {
                     VisuEditorClipboardData clipboardData = (VisuEditorClipboardData)objLoad;
                     elem = clipboardData.VisualElement;
@@ -219,11 +219,11 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Iterates backwards so that removing a member does not shift the indices that are still
         /// to be visited.
         /// </summary>
-        private static void RemoveElementProperties(PELTELOR.ElreVia.VisualObject.ITargetVisuLight itvl, bool bRemoveElementProperties, PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
+        private static void RemoveElementProperties(_3S.ElreVia.VisualObject.ITargetVisuLight itvl, bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
                 if (bRemoveElementProperties) {
-                    PELTELOR.ElreVia.VisualElem.IVisualElemMemberList vml = ((PELTELOR.ElreVia.VisualElem.IVisualElem5)elem).MemberList;
+                    _3S.ElreVia.VisualElem.IVisualElemMemberList vml = ((_3S.ElreVia.VisualElem.IVisualElem5)elem).MemberList;
                     for (int i = vml.Count - 1; i >= 0; --i) {
-                        PELTELOR.ElreVia.VisualElem.IVisualElemMember vm = vml[i];
+                        _3S.ElreVia.VisualElem.IVisualElemMember vm = vml[i];
                         if (!itvl.IsSupportedElementMember(elem, vm.Id, false)) {
                             vml.Remove(vm);
                         }
@@ -236,8 +236,8 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// "Main" and two names already in use, it tries "Main_Trace3" and counts up until a name
         /// is free. The new name is added to the set, so later elements in the same set skip it.
         /// </summary>
-        private void HandleTraceElement(System.Collections.Generic.IDictionary<string, object> htTracePacketNames, PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
-                PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer container = this.GetTraceMgrPacketContainerIfElemIsTraceElement(elem);
+        private void HandleTraceElement(System.Collections.Generic.IDictionary<string, object> htTracePacketNames, _3S.ElreVia.VisualElem.IVisualElem elem) {
+                _3S.ElreVia.VisualElem.ITraceMgrPacketContainer container = this.GetTraceMgrPacketContainerIfElemIsTraceElement(elem);
                 if (container != null) {
                     // A null set is filled from every trace element of the object being edited.
                     if (htTracePacketNames == null) {
@@ -255,11 +255,11 @@ namespace PELTELOR.ElreVia.VisualEditor {
                     }
                 }
             }
-        private void AddHotkeys(PELTELOR.ElreVia.VisualElem.IVisualElem elem, PELTELOR.ElreVia.VisualObject.IHotkeyInput[] hotkeys) {
+        private void AddHotkeys(_3S.ElreVia.VisualElem.IVisualElem elem, _3S.ElreVia.VisualObject.IHotkeyInput[] hotkeys) {
                 if (hotkeys != null) {
-                    PELTELOR.ElreVia.VisualElem.IVisualElem6 elem6 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem6;
+                    _3S.ElreVia.VisualElem.IVisualElem6 elem6 = elem as _3S.ElreVia.VisualElem.IVisualElem6;
                     if (elem6 != null) {
-                        this.PerformUndoActions(new PELTELOR.ElreVia.Core.Objects.IUndoableAction[] { new AddHotkeysAction(this, hotkeys, elem6.Id) }, true);
+                        this.PerformUndoActions(new _3S.ElreVia.Core.Objects.IUndoableAction[] { new AddHotkeysAction(this, hotkeys, elem6.Id) }, true);
                     }
                 }
             }
@@ -267,8 +267,8 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// The language model guid update has to run before the element is added, because the add
         /// or redo call reads it.
         /// </summary>
-        private void UpdateElementProperties(PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
-                PELTELOR.ElreVia.VisualElem.IVisualElem15 elem15 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem15;
+        private void UpdateElementProperties(_3S.ElreVia.VisualElem.IVisualElem elem) {
+                _3S.ElreVia.VisualElem.IVisualElem15 elem15 = elem as _3S.ElreVia.VisualElem.IVisualElem15;
                 if (elem15 != null) {
                     // PR4068: Set the FirstSelected property to true if the nothing has been selected before pasting
                     // the element.
@@ -276,13 +276,13 @@ namespace PELTELOR.ElreVia.VisualEditor {
                         elem15.FirstSelected = true;
                     }
                 }
-                PELTELOR.ElreVia.VisualElem.IVisualElem4 elem4 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem4;
+                _3S.ElreVia.VisualElem.IVisualElem4 elem4 = elem as _3S.ElreVia.VisualElem.IVisualElem4;
                 // PR4170: First issue the update so the elem has the correct language model guid that we can read in the add/redo call.
                 if (elem4 != null) {
                     elem4.UpdateElementSpecificLanguageModelGuids();
                 }
                 // PR4814: Set library version to actual version.
-                PELTELOR.ElreVia.VisualElem.IVisualElem21 elem21 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem21;
+                _3S.ElreVia.VisualElem.IVisualElem21 elem21 = elem as _3S.ElreVia.VisualElem.IVisualElem21;
                 if (elem21 != null) {
                     elem21.UpdateElementVersion(Utilities.GetCurrentVisuElemBaseVersion());
                 }
@@ -292,7 +292,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// supported element with unsupported members is kept and marked so that those members are
         /// removed. Both cases set the restriction flag, which triggers the information message.
         /// </summary>
-        private static void HandleTargetVisuLight(ref bool bTargetVisuLightRestriction, PELTELOR.ElreVia.VisualObject.ITargetVisuLight itvl, ref bool bIgnoreElement, ref bool bRemoveElementProperties, PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
+        private static void HandleTargetVisuLight(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl, ref bool bIgnoreElement, ref bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
                 if (itvl != null && itvl.IsTargetVisuLight() && elem != null) {
                     string stName = VisualEditor.GetElementName(elem);
 
@@ -301,13 +301,13 @@ namespace PELTELOR.ElreVia.VisualEditor {
                         bTargetVisuLightRestriction = true;
                         bIgnoreElement = true;
                     } else {
-                        PELTELOR.ElreVia.VisualElem.IVisualElem5 elem5 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem5;
+                        _3S.ElreVia.VisualElem.IVisualElem5 elem5 = elem as _3S.ElreVia.VisualElem.IVisualElem5;
                         if (elem5 != null) {
-                            PELTELOR.ElreVia.VisualElem.IVisualElemMemberList vml = elem5.MemberList;
+                            _3S.ElreVia.VisualElem.IVisualElemMemberList vml = elem5.MemberList;
                             // This loop only detects unsupported members; the actual removal
                             // happens later in RemoveElementProperties.
                             for (int j = 0; j < vml.Count; ++j) {
-                                PELTELOR.ElreVia.VisualElem.IVisualElemMember vm = vml[j];
+                                _3S.ElreVia.VisualElem.IVisualElemMember vm = vml[j];
                                 bSupported = itvl.IsSupportedElementMember(elem, vm.Id, false);
                                 if (!bSupported) {
                                     bTargetVisuLightRestriction = true;
@@ -334,10 +334,10 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Shape elements are identified by their static type and mapped to the names the light
         /// target checks. An unrecognized shape gives an empty name.
         /// </summary>
-        private static string GetElementName(PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
+        private static string GetElementName(_3S.ElreVia.VisualElem.IVisualElem elem) {
                 string stName = string.Empty;
                 // VisuElemLineMember
-                PELTELOR.ElreVia.VisualElem.IVisualElemMember vemStaticType = elem.GetVisualElemMember("m_StaticType");
+                _3S.ElreVia.VisualElem.IVisualElemMember vemStaticType = elem.GetVisualElemMember("m_StaticType");
                 if (vemStaticType != null && vemStaticType.Value != null) {
                     string stShape = vemStaticType.Value.ToString();
                     if (stShape == "VISU_ST_RECTANGLE")
@@ -359,7 +359,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                 }
                 return stName;
             }
-        private void RecursiveUpdateGuidsAndNames(PELTELOR.ElreVia.VisualElem.IVisualElem elem) {
+        private void RecursiveUpdateGuidsAndNames(_3S.ElreVia.VisualElem.IVisualElem elem) {
                 System.Diagnostics.Debug.Assert(elem != null);
                 // Guids are only regenerated on an object that can be modified; the check is
                 // asserted only in prerelease builds.
@@ -367,16 +367,16 @@ namespace PELTELOR.ElreVia.VisualEditor {
                 elem.Identification = System.Guid.NewGuid();
                 elem.InstanceName = CurrentVisualObject.UniqueIdentifier;
                 // 2943 ff (only in compound-variant where VisuElems are in database?)
-                if (elem is PELTELOR.ElreVia.VisualElem.IVisualElem6) {
-                    ((PELTELOR.ElreVia.VisualElem.IVisualElem6)elem).Id = -1;
-                    if (CurrentVisualObject is PELTELOR.ElreVia.VisualObject.IVisualObject3) {
-                        ((PELTELOR.ElreVia.VisualElem.IVisualElem6)elem).Id = UniqueId;
+                if (elem is _3S.ElreVia.VisualElem.IVisualElem6) {
+                    ((_3S.ElreVia.VisualElem.IVisualElem6)elem).Id = -1;
+                    if (CurrentVisualObject is _3S.ElreVia.VisualObject.IVisualObject3) {
+                        ((_3S.ElreVia.VisualElem.IVisualElem6)elem).Id = UniqueId;
                     }
                 }
-                PELTELOR.ElreVia.VisualElem.IVisualElem5 elemNested;
-                PELTELOR.ElreVia.VisualElem.IVisualElem[] elemChilds;
+                _3S.ElreVia.VisualElem.IVisualElem5 elemNested;
+                _3S.ElreVia.VisualElem.IVisualElem[] elemChilds;
                 if (Utilities.IsNestedElement(elem, out elemNested, out elemChilds)) {
-                    foreach (PELTELOR.ElreVia.VisualElem.IVisualElem child in elemChilds) {
+                    foreach (_3S.ElreVia.VisualElem.IVisualElem child in elemChilds) {
                         this.RecursiveUpdateGuidsAndNames(child);
                     }
                 }
@@ -396,16 +396,16 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// places it on the clipboard, where Paste looks for byte[] data.
         /// </summary>
         public void CopyToClipboard() {
-                PELTELOR.ElreVia.Utilities.ChunkedMemoryStream stream = new PELTELOR.ElreVia.Utilities.ChunkedMemoryStream();
-                PELTELOR.ElreVia.Core.Objects.IArchiveWriter writer = APEnvironment.CreateBinaryArchiveWriter();
+                _3S.ElreVia.Utilities.ChunkedMemoryStream stream = new _3S.ElreVia.Utilities.ChunkedMemoryStream();
+                _3S.ElreVia.Core.Objects.IArchiveWriter writer = APEnvironment.CreateBinaryArchiveWriter();
                 System.Diagnostics.Debug.Assert(writer != null);
                 writer.Initialize(stream, System.Text.Encoding.Unicode);
                 //PR3092: Use sorted list of selected elements.
-                PELTELOR.ElreVia.VisualElem.IVisualElem[] selectedVisualElems = CurrentVisualElemList.SelectedElements;
-                foreach (PELTELOR.ElreVia.VisualElem.IVisualElem elem in selectedVisualElems) {
-                    PELTELOR.ElreVia.VisualObject.IHotkeyInput[] hotkeys = null;
-                    PELTELOR.ElreVia.VisualElem.IVisualElem6 elem6 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem6;
-                    PELTELOR.ElreVia.VisualElem.IVisualElem13 elem13 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem13;
+                _3S.ElreVia.VisualElem.IVisualElem[] selectedVisualElems = CurrentVisualElemList.SelectedElements;
+                foreach (_3S.ElreVia.VisualElem.IVisualElem elem in selectedVisualElems) {
+                    _3S.ElreVia.VisualObject.IHotkeyInput[] hotkeys = null;
+                    _3S.ElreVia.VisualElem.IVisualElem6 elem6 = elem as _3S.ElreVia.VisualElem.IVisualElem6;
+                    _3S.ElreVia.VisualElem.IVisualElem13 elem13 = elem as _3S.ElreVia.VisualElem.IVisualElem13;
                     System.Drawing.Rectangle saveElemRect = new System.Drawing.Rectangle();
                     System.Drawing.Rectangle currElemRect = new System.Drawing.Rectangle();
                     // The element is shifted temporarily from its current rectangle to the
@@ -421,7 +421,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                     // looks them up by element Id.
                     if (CurrentHotkeysConfiguration != null) {
                         if (elem6 != null) {
-                            System.Collections.Generic.List<PELTELOR.ElreVia.VisualObject.IHotkeyInput> elemHotkeys
+                            System.Collections.Generic.List<_3S.ElreVia.VisualObject.IHotkeyInput> elemHotkeys
                                 = Utilities.GetHotkeysForElement(CurrentHotkeysConfiguration, elem6.Id, true);
                             if (elemHotkeys.Count > 0) {
                                 hotkeys = elemHotkeys.ToArray();
@@ -452,21 +452,21 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// container. The action is applied right away through Redo, then recorded for undo without
         /// being run a second time.
         /// </summary>
-        internal void SetPacket(PELTELOR.ElreVia.VisualElem.ITraceMgrPacket packet, string stVisualElemMember) {
-                PELTELOR.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
+        internal void SetPacket(_3S.ElreVia.VisualElem.ITraceMgrPacket packet, string stVisualElemMember) {
+                _3S.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
                 if (obj != null) {
-                    PELTELOR.ElreVia.VisualElem.IVisualElem[] elements = this.CurrentVisualElemList.SelectedElements;
+                    _3S.ElreVia.VisualElem.IVisualElem[] elements = this.CurrentVisualElemList.SelectedElements;
                     if (elements != null && 1 == elements.Length) {
                         // 1 element selected
-                        PELTELOR.ElreVia.VisualElem.IVisualElemMember member = elements[0].GetVisualElemMember(stVisualElemMember);
-                        PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer cntPacketContainer = null;
+                        _3S.ElreVia.VisualElem.IVisualElemMember member = elements[0].GetVisualElemMember(stVisualElemMember);
+                        _3S.ElreVia.VisualElem.ITraceMgrPacketContainer cntPacketContainer = null;
                         if (member != null) {
                             if (member.Value != null) {
-                                cntPacketContainer = member.Value as PELTELOR.ElreVia.VisualElem.ITraceMgrPacketContainer;
+                                cntPacketContainer = member.Value as _3S.ElreVia.VisualElem.ITraceMgrPacketContainer;
                             }
                         }
                         if (cntPacketContainer != null) {
-                            PELTELOR.ElreVia.Core.Objects.IUndoableAction[] out_action = new PELTELOR.ElreVia.Core.Objects.IUndoableAction[1];
+                            _3S.ElreVia.Core.Objects.IUndoableAction[] out_action = new _3S.ElreVia.Core.Objects.IUndoableAction[1];
                             ModifyTraceMgrPacketContainerAction action = new ModifyTraceMgrPacketContainerAction(this, this.FindElementId(elements[0]), stVisualElemMember, cntPacketContainer.Packet, packet);
                             action.Redo();
                             out_action[0] = action;
@@ -480,21 +480,21 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// <summary>
         /// Works the same way as SetPacket, but for XY chart property packets.
         /// </summary>
-        internal void SetXYChartPacket(PELTELOR.ElreVia.VisualElem.IXYChartPropertiesPacket packet, string stVisualElemMember) {
-                PELTELOR.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
+        internal void SetXYChartPacket(_3S.ElreVia.VisualElem.IXYChartPropertiesPacket packet, string stVisualElemMember) {
+                _3S.ElreVia.Core.Objects.IMetaObject obj = GetObjectToModify();
                 if (obj != null) {
-                    PELTELOR.ElreVia.VisualElem.IVisualElem[] elements = this.CurrentVisualElemList.SelectedElements;
+                    _3S.ElreVia.VisualElem.IVisualElem[] elements = this.CurrentVisualElemList.SelectedElements;
                     if (elements != null && 1 == elements.Length) // 1 element selected
                     {
-                        PELTELOR.ElreVia.VisualElem.IVisualElemMember member = elements[0].GetVisualElemMember(stVisualElemMember);
-                        PELTELOR.ElreVia.VisualElem.IXYChartPropertiesPacketContainer cntPacketContainer = null;
+                        _3S.ElreVia.VisualElem.IVisualElemMember member = elements[0].GetVisualElemMember(stVisualElemMember);
+                        _3S.ElreVia.VisualElem.IXYChartPropertiesPacketContainer cntPacketContainer = null;
                         if (member != null) {
                             if (member.Value != null) {
-                                cntPacketContainer = member.Value as PELTELOR.ElreVia.VisualElem.IXYChartPropertiesPacketContainer;
+                                cntPacketContainer = member.Value as _3S.ElreVia.VisualElem.IXYChartPropertiesPacketContainer;
                             }
                         }
                         if (cntPacketContainer != null) {
-                            PELTELOR.ElreVia.Core.Objects.IUndoableAction[] out_action = new PELTELOR.ElreVia.Core.Objects.IUndoableAction[1];
+                            _3S.ElreVia.Core.Objects.IUndoableAction[] out_action = new _3S.ElreVia.Core.Objects.IUndoableAction[1];
                             ModifyXYChartPacketContainerAction action = new ModifyXYChartPacketContainerAction(this, this.FindElementId(elements[0]), stVisualElemMember, cntPacketContainer.Packet, packet);
                             action.Redo();
                             out_action[0] = action;
@@ -517,26 +517,26 @@ namespace PELTELOR.ElreVia.VisualEditor {
                 System.Drawing.Rectangle elemRect = System.Drawing.Rectangle.Empty;
                 // SizeToGrid can record two actions per element, a move and a resize. The other
                 // commands record one.
-                PELTELOR.ElreVia.Core.Objects.IUndoableAction[] actions
-                    = new PELTELOR.ElreVia.Core.Objects.IUndoableAction[vcType == VisualCommandType.SizeToGrid ?
+                _3S.ElreVia.Core.Objects.IUndoableAction[] actions
+                    = new _3S.ElreVia.Core.Objects.IUndoableAction[vcType == VisualCommandType.SizeToGrid ?
                         CurrentVisualElemList.SelectionCount * 2 : CurrentVisualElemList.SelectionCount];
-                PELTELOR.ElreVia.VisualElem.IVisualElem[] selectedVisualElems = this.CurrentVisualElemList.SelectedElements;
+                _3S.ElreVia.VisualElem.IVisualElem[] selectedVisualElems = this.CurrentVisualElemList.SelectedElements;
                 // 1. get rect from first selected elem
-                PELTELOR.ElreVia.VisualElem.IVisualElem13 elem13 = selectedVisualElems[0] as PELTELOR.ElreVia.VisualElem.IVisualElem13;
+                _3S.ElreVia.VisualElem.IVisualElem13 elem13 = selectedVisualElems[0] as _3S.ElreVia.VisualElem.IVisualElem13;
                 if (elem13 != null) {
                     elem13.GetRect(ref mainRect, false, true, true);
                 } else {
                     selectedVisualElems[0].GetRect(ref mainRect, false, true);
                 }
                 count = 0;
-                foreach (PELTELOR.ElreVia.VisualElem.IVisualElem elem in selectedVisualElems) {
+                foreach (_3S.ElreVia.VisualElem.IVisualElem elem in selectedVisualElems) {
                     if (vcType == VisualCommandType.MakeSameWidth || vcType == VisualCommandType.MakeSameHeigth || vcType == VisualCommandType.MakeSameWidthAndHeigth) // Make same Size
                     {
                         if (count == 0) {
                             count++;
                             continue;
                         }
-                        elem13 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem13;
+                        elem13 = elem as _3S.ElreVia.VisualElem.IVisualElem13;
                         if (elem13 != null) {
                             elem13.GetRect(ref elemRect, false, true, true);
                         } else {
@@ -568,7 +568,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                         // truncates toward zero.
                         int iGrid = OptionHelper.GridSize;
                         int iDiffMoveX = 0, iDiffMoveY = 0, iDiffTemp;
-                                                elem13 = elem as PELTELOR.ElreVia.VisualElem.IVisualElem13;
+                                                elem13 = elem as _3S.ElreVia.VisualElem.IVisualElem13;
                         if (elem13 != null) {
                             elem13.GetRect(ref elemRect, false, true, true);
                         } else {

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 	public enum FontStyleFlags : ushort
 	{
 		None = 0,
+		/// <summary>The weights the visual state matches target fonts by (069's VisuState).</summary>
+		Light = 1,
+		Medium = 2,
+		Black = 4,
 	}
 }

@@ -1,7 +1,7 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

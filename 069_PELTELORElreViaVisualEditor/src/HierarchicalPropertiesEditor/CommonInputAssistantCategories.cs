@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using System;
 using System.Linq;
 
@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     internal abstract class CommonInputAssistantCategories
     {
         /// <summary>
-        /// Gets the <see cref="T:PELTELOR.ElreVia.InputAssistant.IVariablesInputAssistantCategory">Input Assistant
+        /// Gets the <see cref="T:_3S.ElreVia.InputAssistant.IVariablesInputAssistantCategory">Input Assistant
         /// Variables Category</see>.
         /// </summary>
         public static IInputAssistantCategory[] InputAssistantCategories(bool bAllowConstants)
@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Returns the <see cref="T:PELTELOR.ElreVia.InputAssistant.IStructuredTypesInputAssistantCategory">Structured Types 
+        /// Returns the <see cref="T:_3S.ElreVia.InputAssistant.IStructuredTypesInputAssistantCategory">Structured Types 
         /// Category</see>.
         /// </summary>
         public static IStructuredTypesInputAssistantCategory[] GetStructeredTypesCategories()
@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Returns the <see cref="T:PELTELOR.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory">Standard Types 
+        /// Returns the <see cref="T:_3S.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory">Standard Types 
         /// Category</see>.
         /// </summary>
         public static IStandardTypesInputAssistantCategory[] GetStandardTypesCategories()

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.InputAssistant;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

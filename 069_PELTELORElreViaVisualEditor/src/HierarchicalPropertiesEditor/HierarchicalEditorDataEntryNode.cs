@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

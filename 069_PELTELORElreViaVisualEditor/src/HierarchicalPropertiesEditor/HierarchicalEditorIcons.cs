@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.UtilitiesContrib;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.UtilitiesContrib;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {

@@ -1,6 +1,6 @@
 using System;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualObject;
 using System.Collections.Generic;
 using System.Diagnostics;
 

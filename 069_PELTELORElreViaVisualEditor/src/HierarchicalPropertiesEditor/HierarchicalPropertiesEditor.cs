@@ -9,14 +9,14 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     using System.Linq;
     using System.Text;
     using System.Windows.Forms;
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.Views;
-    using PELTELOR.ElreVia.UndoManager;
-    using PELTELOR.ElreVia.Utilities;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.Views;
+    using _3S.ElreVia.UndoManager;
+    using _3S.ElreVia.Utilities;
+    using _3S.ElreVia.VisualObject;
     using ICloneable = System.ICloneable;
 
     [TypeGuid("{A15A6199-3510-4354-82E1-B76AAE587FFD}")]

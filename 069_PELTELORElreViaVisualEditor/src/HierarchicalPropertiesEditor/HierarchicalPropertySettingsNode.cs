@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
-    using PELTELOR.ElreVia.ProjectCompare;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.ProjectCompare;
+    using _3S.ElreVia.VisualObject;
     using System;
 
     /// <summary>

@@ -2,19 +2,19 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.Controls.Controls;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
     /// <summary>
-    /// Implements a generic text box editor for <see cref="T:PELTELOR.ElreVia.Controls.Controls.TreeTableView"/> using a
-    /// <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/> extended by facilities of the
-    /// <see cref="T:PELTELOR.ElreVia.InputAssistant.IInputAssistantService">Input Assistant</see>.
+    /// Implements a generic text box editor for <see cref="T:_3S.ElreVia.Controls.Controls.TreeTableView"/> using a
+    /// <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/> extended by facilities of the
+    /// <see cref="T:_3S.ElreVia.InputAssistant.IInputAssistantService">Input Assistant</see>.
     /// </summary>
     internal class InputAssistantTextBoxTreeTableViewEditor : InputAssistantTargetBase, ITreeTableViewEditor2
     {
@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         #endregion
 
         /// <summary>
-        /// Create a <see cref="T:PELTELOR.ElreVia.Controls.Controls.ITreeTableViewEditor"/> with Input Assistant 
+        /// Create a <see cref="T:_3S.ElreVia.Controls.Controls.ITreeTableViewEditor"/> with Input Assistant 
         /// support.
         /// </summary>
         internal InputAssistantTextBoxTreeTableViewEditor(int nProjectHandle, Guid objectGuid, bool bAllowConstants, 
@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Returns a panel that holds the <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
+        /// Returns a panel that holds the <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
         /// control and a button as a place holder for the Input Assistant.
         /// </summary>
         public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
@@ -165,8 +165,8 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Returns the current text content of the surrounded <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
-        /// control in order to update the edited <see cref="T:PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode"/>.
+        /// Returns the current text content of the surrounded <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
+        /// control in order to update the edited <see cref="T:_3S.ElreVia.Controls.Controls.TreeTableViewNode"/>.
         /// </summary>
         public virtual object AcceptEdit(TreeTableViewNode node, Control control)
         {
@@ -195,7 +195,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Sets the selection within the <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
+        /// Sets the selection within the <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
         /// control that is surrounded by a panel.
         /// </summary>
         public void SetPositionOffset(long lPositionOffset, Control control)
@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Gets the selection within the <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
+        /// Gets the selection within the <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>
         /// control that is surrounded by a panel.
         /// </summary>
         public long GetPositionOffset(Control control)
@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         }
 
         /// <summary>
-        /// Collects completion items to be used by the underlying <see cref="T:PELTELOR.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>.
+        /// Collects completion items to be used by the underlying <see cref="T:_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor"/>.
         /// </summary>
         public void EditorIntelliSenseItemsCallback(string stAccessPath, out Icon[] icons, out string[] texts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate)
         {

@@ -1,10 +1,10 @@
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.ProjectCompare;
-    using PELTELOR.ElreVia.VisualElem;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.ProjectCompare;
+    using _3S.ElreVia.VisualElem;
+    using _3S.ElreVia.VisualObject;
     using System;
     using System.Diagnostics;
 

@@ -1,5 +1,5 @@
-using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.VisualObject;
 using System;
 
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor

@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.ProjectCompare;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.ProjectCompare;
     using System;
     using System.Collections.Generic;
 

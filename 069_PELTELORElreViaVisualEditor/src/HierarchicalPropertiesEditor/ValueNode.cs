@@ -1,8 +1,8 @@
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.ProjectCompare;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.ProjectCompare;
+    using _3S.ElreVia.VisualObject;
     using System;
     using System.Drawing;
 

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
 using System;
 using System.Collections;

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.PropertyView;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.Controls.Controls;
 using Drawing = System.Drawing;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView;
 using Drawing = System.Drawing;
 
 

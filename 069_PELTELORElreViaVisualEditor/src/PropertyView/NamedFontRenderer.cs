@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualPaintCommands;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView

@@ -4,12 +4,12 @@ using Drawing = System.Drawing;
 
 using System.Collections;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView
 {
@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView
         /// An item counts as constant-or-expression either through its Tag or through a
         /// "ConstantOrExpression" entry in the Tags dictionary of IPropertyViewItem3.
         /// </summary>
-        bool HasConstantOrExpression(PELTELOR.ElreVia.PropertyView.IPropertyViewItem item)
+        bool HasConstantOrExpression(_3S.ElreVia.PropertyView.IPropertyViewItem item)
         {
             if( item.Tag is VisualElem.ConstantWithOptionalExpressionType)
                 return true;
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView
             return false;
         }
 
-        VisualElem.ConstantWithOptionalExpressionType GetConstantWithOptionalExpressionType(PELTELOR.ElreVia.PropertyView.IPropertyViewItem item)
+        VisualElem.ConstantWithOptionalExpressionType GetConstantWithOptionalExpressionType(_3S.ElreVia.PropertyView.IPropertyViewItem item)
         {
             IPropertyViewItem3 item3 = item as IPropertyViewItem3;
             // The Tags entry takes precedence over Tag; this order must match
@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView
             return false;
         }
 
-        public object CreateTreeTableViewEditor(PELTELOR.ElreVia.PropertyView.IPropertyViewItem item)
+        public object CreateTreeTableViewEditor(_3S.ElreVia.PropertyView.IPropertyViewItem item)
         {
             switch (item.Type)
             {

@@ -2,8 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using System.Collections;
 

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Collections;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.PropertyView2;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView2;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
 using PELTELOR.ElreVia.VisualPaintCommands;
 

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
-using PELTELOR.ElreVia.PropertyView2;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.PropertyView2;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualPaintCommands;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 {

@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.PropertyView2;
+using _3S.ElreVia.PropertyView2;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 {

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Drawing;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.PropertyView2;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
-using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 {

@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.VisualObject;
 
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
     /// <summary>
     /// provides common, static algorithms, as used in visual editor

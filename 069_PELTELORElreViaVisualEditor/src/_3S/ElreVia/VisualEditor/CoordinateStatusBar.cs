@@ -7,7 +7,7 @@ using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Core.VisualStyles;
 using _3S.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
     /// <summary>
     /// Status field which shows the mouse position of the active visual editor.

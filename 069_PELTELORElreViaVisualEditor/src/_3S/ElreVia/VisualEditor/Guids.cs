@@ -2,7 +2,7 @@ using System;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.PropertyView;
 
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>
 	/// Provides guids which are not in _3S.ElreVia.Core.Commands.CommandIDs or _3S.ElreVia.Core.Commands.Types

@@ -28,7 +28,7 @@ using MouseButtons = System.Windows.Forms.MouseButtons;
 
 
 #pragma warning disable 649
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>
 	/// The visual editor.

@@ -40,7 +40,7 @@ using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
 using UserControl = System.Windows.Forms.UserControl;
 
-namespace _3S.ElreVia.VisualEditor
+namespace PELTELOR.ElreVia.VisualEditor
 {
     #region - Class VisualEditor -
     public partial class VisualEditor : UserControl, IVisualEditor3, IVisualEditorCopyPasteCounter
