@@ -1,8 +1,14 @@
 // Stand-in for the host platform: an element of a visualization.
+using System;
+
 namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem
     {
         string TypeName { get; }
+
+        string InstanceName { get; }
+
+        Guid Identification { get; }
     }
 }

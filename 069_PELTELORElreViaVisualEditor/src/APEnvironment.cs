@@ -1,0 +1,35 @@
+using System;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.Messages;
+
+namespace PELTELOR.ElreVia.VisualEditor
+{
+	/// <summary>The host's services the visualization editor uses, injected on first use.</summary>
+	internal static class APEnvironment
+	{
+		private static readonly Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
+
+		public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
+
+		/// <summary>The second property view's node factory, or null when that view is not installed.</summary>
+		public static _3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory TryCreatePropertyView2NodeItemFactory() => s_bag.Value.PropertyView2NodeItemFactoryProvider.Create();
+	}
+
+	internal class DependencyBag : IDependencyInjectable
+	{
+		public DependencyBag()
+		{
+			ComponentModel.Singleton.InjectDependencies(this, GetType());
+		}
+
+		public void InjectionComplete()
+		{
+		}
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }
+
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<_3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory> PropertyView2NodeItemFactoryProvider { get; private set; }
+	}
+}
