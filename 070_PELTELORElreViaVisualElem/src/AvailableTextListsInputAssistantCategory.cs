@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.TextList;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -3,19 +3,20 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.GVLObject;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.TrendRecordingObjects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.GVLObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.TrendRecordingObjects;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.TextDocument;
-using PELTELOR.ElreVia.DeviceObject.Device;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.TextDocument;
+using _3S.ElreVia.DeviceObject.Device;
+using _3S.ElreVia.Core.Objects;
 
-using PELTELOR.ElreVia.Core.Compiler;
+using _3S.ElreVia.Core.Compiler;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -109,7 +110,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		/// <summary>
         /// Returns all variables that can be used. Which are there depends on the current device and the settings
-        /// in the <see cref="PELTELOR.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject"/>
+        /// in the <see cref="_3S.ElreVia.TrendRecordingObjects.ITrendRecordingManagerObject"/>
         /// </summary>
         private TrendVarsInputAssistantItem[] CollectItems(int nRequestingProjHandle, Guid gdrequestingObj)
         {

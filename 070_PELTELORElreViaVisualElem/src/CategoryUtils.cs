@@ -1,10 +1,11 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Variables;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Variables;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository;
 using System.Security.Permissions;
 using System.Windows.Forms;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,12 +1,13 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
     using System.Windows.Forms;
-    using PELTELOR.ElreVia.ObjectManagement;
+    using _3S.ElreVia.ObjectManagement;
 
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.PropertyView;
 
     /// <summary>
     /// Factory that hands out one shared editor for every node, so the editor's state is shared

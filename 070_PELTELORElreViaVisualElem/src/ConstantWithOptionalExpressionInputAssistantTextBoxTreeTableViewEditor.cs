@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
@@ -8,10 +9,10 @@ namespace PELTELOR.ElreVia.VisualElem
     using System.Windows.Forms;
     using System.ComponentModel;
 
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.PropertyView;
-    using PELTELOR.ElreVia.Core;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.PropertyView;
+    using _3S.ElreVia.Core;
 
     /// <summary>
     /// Editor for a constant that can be replaced by an expression. The constant lives in the

@@ -1,9 +1,10 @@
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualObject;
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -3,21 +3,22 @@
 
 using System;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using System.Diagnostics;
 using System.Text;
 using System.Collections.Generic;
 
 #endregion
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
     [StorageVersion("3.3.0.0")]
     [TypeGuid("{B4BECA4D-99BA-4988-8C0E-EFC5C73CC20A}")]
-    public class ExecuteCommandItem : PELTELOR.ElreVia.Core.Objects.GenericObject2
+    public class ExecuteCommandItem : _3S.ElreVia.Core.Objects.GenericObject2
     {
         #region Fields
 

@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
@@ -7,9 +8,9 @@ namespace PELTELOR.ElreVia.VisualElem
     using System.Linq;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.PropertyView;
 
     /// <summary>
     /// Text-box cell editor for font sizes that adds a unit drop-down to the right of the

@@ -1,10 +1,11 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
     using System.Collections;
 
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.PropertyView;
 
     /// <summary>
     /// Factory that hands out one shared font-size editor, passing on the current index-placeholder

@@ -5,27 +5,28 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Security;
-using PELTELOR.ElreVia.ConvertedIECCode;
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.OnlineExpressionInterpreter;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Core.Security;
+using _3S.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.OnlineExpressionInterpreter;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
 
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
     [TypeGuid("{4DF7DF60-C933-4318-97D1-72BCD264F510}")]
     [StorageVersion("3.3.0.0")]
-    public class FrameSelectionChangeInputAction : GenericObject2, IInputActionHasDeclaration, IInputActionHasDeclaration2, IInputAction, IInputActionHasCodeOncePerVisualization, PELTELOR.ElreVia.VisuGenerated.IIntegratedVisuInputAction, IInputActionHasDeclaration3, IInputAction2, IInputAction3, IInputAction4, IInputActionSupportsRefactoring, IInputActionSupportsGenericRefactoring, IInputActionSupportsGetContentString
+    public class FrameSelectionChangeInputAction : GenericObject2, IInputActionHasDeclaration, IInputActionHasDeclaration2, IInputAction, IInputActionHasCodeOncePerVisualization, _3S.ElreVia.VisuGenerated.IIntegratedVisuInputAction, IInputActionHasDeclaration3, IInputAction2, IInputAction3, IInputAction4, IInputActionSupportsRefactoring, IInputActionSupportsGenericRefactoring, IInputActionSupportsGetContentString
     {
         [DefaultSerialization("Selection")]
         [StorageVersion("3.3.0.0")]
@@ -303,7 +304,7 @@ namespace PELTELOR.ElreVia.VisualElem
             IMetaObject metaObj = APEnvironment.ObjectMgr.GetObjectToRead(objInfo.ProjectHandle, objInfo.ObjectGuid);
             
             System.Diagnostics.Debug.Assert(metaObj != null);
-            PELTELOR.ElreVia.VisualObject.IVisualObject obj = (PELTELOR.ElreVia.VisualObject.IVisualObject)metaObj.Object;
+            _3S.ElreVia.VisualObject.IVisualObject obj = (_3S.ElreVia.VisualObject.IVisualObject)metaObj.Object;
             System.Diagnostics.Debug.Assert(obj != null);
             
             return InputUtilities.GetElementListFlatIfPossible(obj);
@@ -733,9 +734,9 @@ namespace PELTELOR.ElreVia.VisualElem
         {
         }
 
-        public PELTELOR.ElreVia.VisuGenerated.IIntegratedVisuInputActionAvailability Available
+        public _3S.ElreVia.VisuGenerated.IIntegratedVisuInputActionAvailability Available
         {
-            get { return PELTELOR.ElreVia.VisuGenerated.IIntegratedVisuInputActionAvailability.Available; }
+            get { return _3S.ElreVia.VisuGenerated.IIntegratedVisuInputActionAvailability.Available; }
         }
 
         public string Message { get { return String.Empty; } }
@@ -1056,7 +1057,7 @@ namespace PELTELOR.ElreVia.VisualElem
             return changed;
         }
 
-        public bool Refactor(PELTELOR.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, ICrossReferenceNode node)
+        public bool Refactor(_3S.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, ICrossReferenceNode node)
         {
             bool changed = false;
             if (FrameSelectionConfigurationType.Globally == _type)

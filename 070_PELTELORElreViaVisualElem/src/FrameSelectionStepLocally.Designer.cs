@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem 
 {
 	partial class FrameSelectionStepLocally 
@@ -30,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrameSelectionStepLocally));
 			this.label1 = new System.Windows.Forms.Label();
-			this._tvFrames = new PELTELOR.ElreVia.Controls.Controls.TreeViewEx();
+			this._tvFrames = new _3S.ElreVia.Controls.Controls.TreeViewEx();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this._rbLast = new System.Windows.Forms.RadioButton();
 			this._rbFirst = new System.Windows.Forms.RadioButton();
@@ -106,7 +107,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		#endregion
 
 		private System.Windows.Forms.Label label1;
-		private PELTELOR.ElreVia.Controls.Controls.TreeViewEx _tvFrames;
+		private _3S.ElreVia.Controls.Controls.TreeViewEx _tvFrames;
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.RadioButton _rbLast;
 		private System.Windows.Forms.RadioButton _rbFirst;

@@ -1,6 +1,7 @@
 using System;
 
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

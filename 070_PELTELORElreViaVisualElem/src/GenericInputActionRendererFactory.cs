@@ -1,6 +1,7 @@
 using System;
 
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -10,7 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// <remarks>
 	/// NoDoc
 	/// </remarks>
-	public class GenericInputActionRendererFactory : PELTELOR.ElreVia.PropertyView.IPropertyViewRendererFactory
+	public class GenericInputActionRendererFactory : _3S.ElreVia.PropertyView.IPropertyViewRendererFactory
 	{
 		#region IPropertyViewRendererFactory Members
 

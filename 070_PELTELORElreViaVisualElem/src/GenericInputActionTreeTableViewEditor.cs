@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     #region Using directives 
@@ -7,9 +8,9 @@ namespace PELTELOR.ElreVia.VisualElem
     using System.Drawing;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.Engine;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.Core.Engine;
+    using _3S.ElreVia.PropertyView;
 
     #endregion
 

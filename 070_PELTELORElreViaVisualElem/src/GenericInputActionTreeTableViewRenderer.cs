@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
 	#region Using directives
@@ -7,8 +8,8 @@ namespace PELTELOR.ElreVia.VisualElem
 	using System.Drawing.Drawing2D;
 	using System.Windows.Forms;
 
-	using PELTELOR.ElreVia.Core.Components;
-	using PELTELOR.ElreVia.PropertyView;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.PropertyView;
 
 	#endregion
 
@@ -20,7 +21,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// NoDoc
 	/// </remarks>
 	[TypeGuid("{107A5320-8231-4fc9-BD3E-4C34750BE843}")]
-	public class GenericInputActionTreeTableViewRenderer : PELTELOR.ElreVia.PropertyView.IPropertyViewRenderer
+	public class GenericInputActionTreeTableViewRenderer : _3S.ElreVia.PropertyView.IPropertyViewRenderer
 	{
 
 		#region Private Data

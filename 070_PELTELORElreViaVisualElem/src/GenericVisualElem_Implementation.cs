@@ -1,30 +1,31 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
-    using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.LanguageModel;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.Objects.Event;
-    using PELTELOR.ElreVia.VisualElemInputAssistant;
+    using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.Core.LanguageModel;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.Objects.Event;
+    using _3S.ElreVia.VisualElemInputAssistant;
     using PELTELOR.ElreVia.VisualElemRepository;
-    using PELTELOR.ElreVia.VisualObject;
-    using PELTELOR.ElreVia.ObjectCommands;
-    using PELTELOR.ElreVia.ObjectManager;
-    using PELTELOR.ElreVia.Utilities;
+    using _3S.ElreVia.VisualObject;
+    using _3S.ElreVia.ObjectCommands;
+    using _3S.ElreVia.ObjectManager;
+    using _3S.ElreVia.Utilities;
     using System;
     using System.Collections;
     using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.PropertyView;
     using System.Xml;
-    using PELTELOR.ElreVia.MessageService;
-    using PELTELOR.ElreVia.MessageStorage.GlobalMessage;
-    using PELTELOR.ElreVia.DeviceObject.Conversion;
-    using PELTELOR.ElreVia.ConvertedIECCode;
-    using PELTELOR.ElreVia.ProjectCompare;
-    using PELTELOR.ElreVia.ST;
+    using _3S.ElreVia.MessageService;
+    using _3S.ElreVia.MessageStorage.GlobalMessage;
+    using _3S.ElreVia.DeviceObject.Conversion;
+    using _3S.ElreVia.ConvertedIECCode;
+    using _3S.ElreVia.ProjectCompare;
+    using _3S.ElreVia.ST;
     using PELTELOR.ElreVia.VisualPaintCommands;
 
     public partial class GenericVisualElem : GenericObject2, IVisualElem24, IVisualElem23, IVisualElem22, IVisualElem21, IVisualElem20, IVisualElem19, IVisualElem18, IVisualElem17, IVisualElem16, IVisualElem15, IVisualElem14, IVisualElem13, IVisualElem12, IVisualElem11, IVisualElem10, IVisualElem9, IVisualElem8, IVisualElem7, IVisualElem6, IVisualElem5, IVisualElem4, IVisualElem3, IVisualElem2, IVisualElem, IGenericObject, IArchivable, ICloneable, IComparable, IVisualElemMemberProvider, IVisualElemSpecialPainting, IVisualElemUndoRedo, IVisualClientObject2, IVisualClientObject

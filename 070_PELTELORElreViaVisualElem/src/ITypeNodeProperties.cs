@@ -1,4 +1,5 @@
 using System.Collections;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using PELTELOR.ElreVia.ProjectCompare;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

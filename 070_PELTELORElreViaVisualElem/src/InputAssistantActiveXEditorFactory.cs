@@ -2,16 +2,17 @@
 
 using System;
 
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.PropertyView;
 
 #endregion // Using Directives
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// The editor factory for InputAssistantActiveXTreeTableViewEditor.
 	/// </summary>
-	public class InputAssistantActiveXEditorFactory : PELTELOR.ElreVia.PropertyView.IPropertyViewEditorFactory
+	public class InputAssistantActiveXEditorFactory : _3S.ElreVia.PropertyView.IPropertyViewEditorFactory
 	{
 		#region Constructor
 		/// <summary>
@@ -30,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		/// <param name="guid">The guid.</param>
 		/// <returns name="IPropertyViewEditor">An IPropertyViewEditor instance.</returns>
-		public PELTELOR.ElreVia.PropertyView.IPropertyViewEditor CreatePropertyViewEditor(Guid guid) {
+		public _3S.ElreVia.PropertyView.IPropertyViewEditor CreatePropertyViewEditor(Guid guid) {
 			// The guid is ignored; every request gets the same instance, so the editor must keep
 			// no state of its own between edits.
 			return _editor;

@@ -5,12 +5,13 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.InputAssistant;
+using _3S.ElreVia;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.InputAssistant;
 
 #endregion // Using Directives
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem {
 	/// <summary>
@@ -18,8 +19,8 @@ namespace PELTELOR.ElreVia.VisualElem {
 	/// and lets the user pick one of the available ActiveX controls with the input assistant.
 	/// </summary>
 	public class InputAssistantActiveXTreeTableViewEditor :
-		PELTELOR.ElreVia.PropertyView.IPropertyViewEditor3, PELTELOR.ElreVia.PropertyView.IPropertyViewEditor2, PELTELOR.ElreVia.PropertyView.IPropertyViewEditor,
-		PELTELOR.ElreVia.InputAssistant.IInputAssistantTarget {
+		_3S.ElreVia.PropertyView.IPropertyViewEditor3, _3S.ElreVia.PropertyView.IPropertyViewEditor2, _3S.ElreVia.PropertyView.IPropertyViewEditor,
+		_3S.ElreVia.InputAssistant.IInputAssistantTarget {
 		#region Constructor
 		/// <summary>
 		/// Owning object identity; passed with the project handle to every completion and

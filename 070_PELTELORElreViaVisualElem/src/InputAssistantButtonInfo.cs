@@ -1,6 +1,7 @@
 using System;
 
-using PELTELOR.ElreVia.IECTextEditor;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -5,15 +5,16 @@ using System.Runtime.InteropServices;
 
 using Microsoft.Win32;
 
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Navigation;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Navigation;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModelWin;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.ComponentModelWin;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,8 +1,9 @@
 using System;
 
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,11 +1,12 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.PropertyView;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.PropertyView;
 
     /// <summary>
     /// Factory that hands out one shared input-assistant text-box editor; the guid is ignored.

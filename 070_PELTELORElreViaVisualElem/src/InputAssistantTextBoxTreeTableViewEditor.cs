@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
@@ -7,12 +8,12 @@ namespace PELTELOR.ElreVia.VisualElem
     using System.Linq;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.InputAssistant;
-    using PELTELOR.ElreVia.IECTextEditor;
-    using PELTELOR.ElreVia.PropertyView;
-    using PELTELOR.ElreVia.VisualElem.RendererEditor;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.InputAssistant;
+    using _3S.ElreVia.IECTextEditor;
+    using _3S.ElreVia.PropertyView;
+    using _3S.ElreVia.VisualElem.RendererEditor;
 
     /// <summary>
     /// Property-grid text-box editor with code completion and a "..." button that opens the input

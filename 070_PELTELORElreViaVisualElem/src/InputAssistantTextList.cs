@@ -4,18 +4,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.TextList;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Controls.Controls;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem {
 	/// <summary>
@@ -237,7 +238,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 				nStart = textBox.SelectionStart;
 				nLen = textBox.SelectionLength;
 			}
-			return PELTELOR.ElreVia.Controls.Controls.ControlPositionHelper.CombinePosition(nStart, nLen);
+			return _3S.ElreVia.Controls.Controls.ControlPositionHelper.CombinePosition(nStart, nLen);
 		}
 
 

@@ -1,8 +1,9 @@
 using System.Windows.Forms;
-using PELTELOR.ElreVia.InputAssistant;
+using _3S.ElreVia.InputAssistant;
 using System;
-using PELTELOR.ElreVia.TextDocument;
-using PELTELOR.ElreVia.VisuGenerated;
+using _3S.ElreVia.TextDocument;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

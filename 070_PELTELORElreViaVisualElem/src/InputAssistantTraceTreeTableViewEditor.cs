@@ -2,23 +2,24 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.PropertyView;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.ImagePool;
-using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.GVLObject;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.RecipeManObject;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.TextList;
+using _3S.ElreVia.Controls.PropertyView;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.ImagePool;
+using _3S.ElreVia.DataSourcesObject;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.GVLObject;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.RecipeManObject;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisuGenerated;
 
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -136,7 +137,7 @@ namespace PELTELOR.ElreVia.VisualElem
         {
             ISingleLineIECTextEditor textBox = control.Controls[0] as ISingleLineIECTextEditor;
             int start; int length;
-            PELTELOR.ElreVia.Controls.Controls.ControlPositionHelper.SplitPosition(lPositionOffset, out start, out length);
+            _3S.ElreVia.Controls.Controls.ControlPositionHelper.SplitPosition(lPositionOffset, out start, out length);
             if (textBox != null)
             {
                 textBox.Select(start, length);
@@ -154,7 +155,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 iLength = textBox.SelectionLength;
             }
 
-            return PELTELOR.ElreVia.Controls.Controls.ControlPositionHelper.CombinePosition(iStart, iLength);
+            return _3S.ElreVia.Controls.Controls.ControlPositionHelper.CombinePosition(iStart, iLength);
         }
 
 

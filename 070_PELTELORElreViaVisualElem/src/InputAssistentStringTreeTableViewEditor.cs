@@ -1,18 +1,19 @@
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ImagePool;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.RefactoringEngine;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.RefactoringEngine;
+using _3S.ElreVia.VisualObject;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -608,7 +609,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		 protected virtual void
-		  OnIntelliSenseDone(object sender, PELTELOR.ElreVia.Controls.Controls.IntelliSenseEventArgs e)
+		  OnIntelliSenseDone(object sender, _3S.ElreVia.Controls.Controls.IntelliSenseEventArgs e)
 		{
 			try
 			{

@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
 using System;
@@ -5,28 +6,28 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Text;
 using System.Xml;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.OptionStorage;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.OptionStorage;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Refactoring;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Refactoring;
 using System.Globalization;
-using PELTELOR.ElreVia.Engine.Commands;
-using PELTELOR.ElreVia.TextList;
-using PELTELOR.ElreVia.Core.Logging;
-using PELTELOR.ElreVia.ConvertedIECCode;
+using _3S.ElreVia.Engine.Commands;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.Core.Logging;
+using _3S.ElreVia.ConvertedIECCode;
 using System.Diagnostics;
 
 	[TypeGuid("{E8E7E747-F76F-4DEE-AB1C-B9637E41AC26}")]
@@ -2921,7 +2922,7 @@ using System.Diagnostics;
 
 		#region IInputActionSupportsGenericRefactoring Members
 
-		public bool Refactor(PELTELOR.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, PELTELOR.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, PELTELOR.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
+		public bool Refactor(_3S.ElreVia.Refactoring.IRefactoringHelper3 refactoringHelper3, _3S.ElreVia.Refactoring.RefactoringExecutionPerformerEventArgs refactoringEvent, _3S.ElreVia.Refactoring.ICrossRefCollection crossReferences, Guid objectGuid, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bRet = false;
 			ConfigurationEntry ce = (ConfigurationEntry)(node.Position & 63L);

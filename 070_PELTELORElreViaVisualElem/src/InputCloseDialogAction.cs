@@ -5,15 +5,16 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Refactoring;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Refactoring;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

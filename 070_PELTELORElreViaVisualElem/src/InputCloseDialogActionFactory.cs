@@ -3,13 +3,14 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.VisualElem.ElementCreation.Inputs;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.VisualElem.ElementCreation.Inputs;
 
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,9 +1,10 @@
 using System;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.IECTextEditor;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem {
     partial class InputOpenDialogControl {
@@ -46,14 +47,14 @@ namespace PELTELOR.ElreVia.VisualElem {
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(VisualElem.InputOpenDialogControl));
-            this.splitContainer1 = new PELTELOR.ElreVia.Controls.Controls.SplitContainerDpiAware();
-            this._parameterTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this.splitContainer1 = new _3S.ElreVia.Controls.Controls.SplitContainerDpiAware();
+            this._parameterTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._lblUpdate3 = new System.Windows.Forms.Label();
             this._lblUpdateInOut = new System.Windows.Forms.Label();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this._lblUpdate = new System.Windows.Forms.Label();
             this._lblUpdateOutput = new System.Windows.Forms.Label();
-            this._resultTable = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
+            this._resultTable = new _3S.ElreVia.Controls.Controls.TreeTableView();
             this._lblUpdate2 = new System.Windows.Forms.Label();
             this._pnConfiguration = new System.Windows.Forms.Panel();
             this._lbDialog = new System.Windows.Forms.Label();

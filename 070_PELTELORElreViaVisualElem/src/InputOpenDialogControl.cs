@@ -4,9 +4,10 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem{
 

@@ -4,12 +4,13 @@ using System.Data;
 using System.Text;
 using System.Collections;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

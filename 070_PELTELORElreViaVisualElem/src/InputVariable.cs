@@ -1,6 +1,7 @@
 using System;
 
-using PELTELOR.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

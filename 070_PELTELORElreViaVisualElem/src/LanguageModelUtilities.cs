@@ -2,8 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -262,8 +263,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			// GenericObject is deep-copied by its own Clone, so it returns before the list, array
 			// and dictionary handling.
-			if (obj is PELTELOR.ElreVia.Core.Objects.GenericObject)
-				return ((PELTELOR.ElreVia.Core.Objects.GenericObject)obj).Clone(); //deep copy our GenericObject
+			if (obj is _3S.ElreVia.Core.Objects.GenericObject)
+				return ((_3S.ElreVia.Core.Objects.GenericObject)obj).Clone(); //deep copy our GenericObject
 
 			//deep or shallow copy other cloneable object
 			object clone = ((ICloneable)obj).Clone();
@@ -285,13 +286,13 @@ namespace PELTELOR.ElreVia.VisualElem
 			{
 				//clone list elements
 				if (obj.GetType().GetArrayRank() > 1)
-					throw new PELTELOR.ElreVia.Core.Objects.MultiDimensionalArraysNotSupportedException();
+					throw new _3S.ElreVia.Core.Objects.MultiDimensionalArraysNotSupportedException();
 				Array source = (Array)obj;
 				Array target = (Array)clone;
 				// Only one-dimensional, zero-based arrays are accepted; other shapes throw rather
 				// than being copied partly.
 				if (source.GetLowerBound(0) != 0)
-					throw new PELTELOR.ElreVia.Core.Objects.NonZeroLowerBoundNotSupportedException();
+					throw new _3S.ElreVia.Core.Objects.NonZeroLowerBoundNotSupportedException();
 				int len = source.GetLength(0);
 				for (int i = 0; i < len; i++)
 				{

@@ -1,5 +1,6 @@
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 using System.Windows.Forms;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

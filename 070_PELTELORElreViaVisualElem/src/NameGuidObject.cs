@@ -1,14 +1,15 @@
 using System;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.Implementation;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects.Implementation;
+using _3S.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.RecipeManObject;
+using _3S.ElreVia.RecipeManObject;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.UnitConversionObject;
+using _3S.ElreVia.UnitConversionObject;
 
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

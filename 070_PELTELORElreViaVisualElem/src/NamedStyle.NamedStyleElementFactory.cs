@@ -1,7 +1,8 @@
 using System;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

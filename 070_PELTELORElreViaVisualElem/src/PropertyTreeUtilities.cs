@@ -2,19 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Permissions;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.PropertyView;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Variables;
-using PELTELOR.ElreVia.Core.VisualElementModel;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ImagePool;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManager;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.PropertyView;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Variables;
+using _3S.ElreVia.Core.VisualElementModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManager;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualPaintCommands;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.PropertyView;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

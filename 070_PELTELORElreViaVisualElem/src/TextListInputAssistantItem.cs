@@ -1,8 +1,9 @@
 using System;
 using System.Drawing;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

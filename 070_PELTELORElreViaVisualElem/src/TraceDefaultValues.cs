@@ -1,5 +1,6 @@
 using System.Drawing;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -3,8 +3,9 @@ using System.Drawing;
 using System.Collections.Generic;
 
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.InputAssistant;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,10 +1,11 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
 
-    using PELTELOR.ElreVia.Core.LanguageModel;
-    using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.VisualObject;
+    using _3S.ElreVia.Core.LanguageModel;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.VisualObject;
 
     /// <summary>
     /// This class generates structure setup tables for a given signature.

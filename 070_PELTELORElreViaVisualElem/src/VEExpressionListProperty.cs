@@ -3,22 +3,23 @@ using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.Security.Permissions;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.PropertyView;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.RuntimeStorage;
-using PELTELOR.ElreVia.Core.Variables;
-using PELTELOR.ElreVia.Core.VisualElementModel;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ImagePool;
-using PELTELOR.ElreVia.Import;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManager;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.TextListObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Controls.PropertyView;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.RuntimeStorage;
+using _3S.ElreVia.Core.Variables;
+using _3S.ElreVia.Core.VisualElementModel;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.Import;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManager;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.TextListObject;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualPaintCommands;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -1,6 +1,7 @@
 using System;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.VisualStyles;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

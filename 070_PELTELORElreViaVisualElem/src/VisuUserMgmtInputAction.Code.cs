@@ -3,17 +3,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 using System.Xml;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.LibManObject;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.VisualObject;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ProjectCompare;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -745,7 +746,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			this._objGuid = objGuid;
 		}
 		
-		public void SetObjectAsMetaObject(PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject)
+		public void SetObjectAsMetaObject(_3S.ElreVia.Core.Objects.IMetaObject MetaObject)
 		{
 			// Any other object clears the stored meta object, so availability falls back to the
 			// guid check.

@@ -5,27 +5,28 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.StatusBarItems;
-using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.VisuGenerated;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Navigation;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ComponentModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.StatusBarItems;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Navigation;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ComponentModel;
 using System.Diagnostics;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using PELTELOR.ElreVia.Core.Objects;
-	using PELTELOR.ElreVia.Core.Storage;
-	using PELTELOR.ElreVia.Core.TargetSettings;
+	using _3S.ElreVia.Core.Objects;
+	using _3S.ElreVia.Core.Storage;
+	using _3S.ElreVia.Core.TargetSettings;
 	using PELTELOR.ElreVia.VisualElemRepository;
-	using PELTELOR.ElreVia.ObjectManagerUtilities;
-	using PELTELOR.ElreVia.VisualObject.Operators;
+	using _3S.ElreVia.ObjectManagerUtilities;
+	using _3S.ElreVia.VisualObject.Operators;
     using VisualElem;
 
     /// <summary>
@@ -319,7 +320,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				}
 			}
 
-			public override PELTELOR.ElreVia.Core.Objects.IUndoableAction[] HandleMouse(
+			public override _3S.ElreVia.Core.Objects.IUndoableAction[] HandleMouse(
 				System.Windows.Forms.Control control,
 				MessageType mtType,
 				int x,
@@ -327,7 +328,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				ref bool bProcessed
 			)
 			{
-				PELTELOR.ElreVia.Core.Objects.IUndoableAction[] ut = null;
+				_3S.ElreVia.Core.Objects.IUndoableAction[] ut = null;
 				// bProcessed starts false so any message other than MouseDown, MouseMove or
 				// MouseUp is reported as unprocessed with a null result.
 				bProcessed = false;
@@ -858,7 +859,7 @@ namespace PELTELOR.ElreVia.VisualElem
  
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using PELTELOR.ElreVia.Core.Objects;
+	using _3S.ElreVia.Core.Objects;
 
     /// <summary>
     /// Implements <see cref="IApplicationConfigurationEvaluator"/>
@@ -928,8 +929,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using PELTELOR.ElreVia.ProjectCompare;
-	using PELTELOR.ElreVia.Core.Objects;
+	using _3S.ElreVia.ProjectCompare;
+	using _3S.ElreVia.Core.Objects;
 
 	/// <summary>
 	/// Comparing an input action from a project with an input action from the code repository
@@ -1023,8 +1024,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using PELTELOR.ElreVia.ProjectCompare;
-	using PELTELOR.ElreVia.Core.Objects;
+	using _3S.ElreVia.ProjectCompare;
+	using _3S.ElreVia.Core.Objects;
 
 	/// <summary>
 	/// Diff node comparing a single IEC command

@@ -6,13 +6,14 @@ using System.Xml.XPath;
 using System.IO;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.TextList;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

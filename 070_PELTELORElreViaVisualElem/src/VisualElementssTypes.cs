@@ -3,14 +3,15 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.PropertyView;
-using PELTELOR.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.TextList;
+using _3S.ElreVia.TextList;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

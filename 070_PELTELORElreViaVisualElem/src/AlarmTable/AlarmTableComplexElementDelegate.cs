@@ -1,7 +1,8 @@
 using System;
 
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {

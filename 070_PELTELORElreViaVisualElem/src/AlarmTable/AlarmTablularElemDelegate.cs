@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {

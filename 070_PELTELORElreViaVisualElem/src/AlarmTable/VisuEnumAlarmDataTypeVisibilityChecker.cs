@@ -4,11 +4,12 @@ using System.Linq;
 
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.DataSourcesObject.Provider;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DataSourcesObject;
+using _3S.ElreVia.DataSourcesObject.Provider;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 {

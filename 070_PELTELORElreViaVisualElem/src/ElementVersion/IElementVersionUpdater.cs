@@ -1,6 +1,7 @@
 using System;
 
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.ElementVersion
 {

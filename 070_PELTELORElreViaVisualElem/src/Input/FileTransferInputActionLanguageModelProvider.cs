@@ -1,10 +1,11 @@
 using System;
 using System.Collections;
 using System.Text;
-using PELTELOR.ElreVia.Core;
+using _3S.ElreVia.Core;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles.UpdateMgr;
-using PELTELOR.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisuGenerated;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.Input
 {

@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem.Trend.Record
 {
     using System;
@@ -5,21 +6,21 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
     using System.Drawing;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Control.Controls;
-    using PELTELOR.ElreVia.Core.TargetSettings;
-    using PELTELOR.ElreVia.Core.UndoManager;
-    using PELTELOR.ElreVia.Core.VariableReferences;
-    using PELTELOR.ElreVia.DataSourcesObject;
-    using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.FPTrace;
-    using PELTELOR.ElreVia.FPTrace.Dialogs;
-    using PELTELOR.ElreVia.RuntimeStorage;
-    using PELTELOR.ElreVia.TraceObject;
-    using PELTELOR.ElreVia.TrendRecordingObjects;
-    using PELTELOR.ElreVia.VisualElem.Trace.Common;
-    using PELTELOR.ElreVia.VisualElem.Trace.Common.Task;
-    using PELTELOR.ElreVia.VisualElem.Trace.Record;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Control.Controls;
+    using _3S.ElreVia.Core.TargetSettings;
+    using _3S.ElreVia.Core.UndoManager;
+    using _3S.ElreVia.Core.VariableReferences;
+    using _3S.ElreVia.DataSourcesObject;
+    using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.FPTrace;
+    using _3S.ElreVia.FPTrace.Dialogs;
+    using _3S.ElreVia.RuntimeStorage;
+    using _3S.ElreVia.TraceObject;
+    using _3S.ElreVia.TrendRecordingObjects;
+    using _3S.ElreVia.VisualElem.Trace.Common;
+    using _3S.ElreVia.VisualElem.Trace.Common.Task;
+    using _3S.ElreVia.VisualElem.Trace.Record;
 
     #region TrendRecordControlController
 
@@ -415,7 +416,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
             else
             {
                 // When the user changes the maximum number of traced variables for the first time then there is a question
-                if (this._bFirstChangeOfMaxNumberOfVariables && PELTELOR.ElreVia.Core.PromptResult.No == APEnvironment.MessageService.Prompt(Strings.ChangeOfMaxNumberOfVariables_Message, PELTELOR.ElreVia.Core.PromptChoice.YesNo, PELTELOR.ElreVia.Core.PromptResult.No, string.Empty, null))
+                if (this._bFirstChangeOfMaxNumberOfVariables && _3S.ElreVia.Core.PromptResult.No == APEnvironment.MessageService.Prompt(Strings.ChangeOfMaxNumberOfVariables_Message, _3S.ElreVia.Core.PromptChoice.YesNo, _3S.ElreVia.Core.PromptResult.No, string.Empty, null))
                 {
                     bValueisWrong = true;
                 }

@@ -1,12 +1,13 @@
 using System.Windows.Forms;
 
-using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.SymFile;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Operations;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Compiler;
+using _3S.ElreVia.Controls;
+using _3S.ElreVia.Core.Engine;
+using _3S.ElreVia.Core.SymFile;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Operations;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common
 {

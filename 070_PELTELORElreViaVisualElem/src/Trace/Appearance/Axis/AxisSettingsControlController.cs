@@ -4,16 +4,17 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.IECTextEditor;
-using PELTELOR.ElreVia.InputAssistant;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.VisualElem.Trace.Common;
-using PELTELOR.ElreVia.VisualElem.Trace.Objects;
-using PELTELOR.ElreVia.VisualStyles;
-using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.TraceObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.InputAssistant;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.VisualElem.Trace.Common;
+using _3S.ElreVia.VisualElem.Trace.Objects;
+using _3S.ElreVia.VisualStyles;
+using _3S.ElreVia.DataSourcesObject;
+using _3S.ElreVia.TraceObject;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis
 {

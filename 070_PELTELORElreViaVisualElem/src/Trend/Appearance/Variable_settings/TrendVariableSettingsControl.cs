@@ -1,15 +1,16 @@
+using _3S.ElreVia.VisualElem;
 namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
 {
 	using System;
     using System.Windows.Forms;
 
-    using PELTELOR.ElreVia.Controls;
-    using PELTELOR.ElreVia.Controls.Collections;
-    using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.DataSourcesObject;
-    using PELTELOR.ElreVia.FPTrace;
-	using PELTELOR.ElreVia.VisualElem.Trace.Common;
+    using _3S.ElreVia.Controls;
+    using _3S.ElreVia.Controls.Collections;
+    using _3S.ElreVia.Controls.Controls;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.DataSourcesObject;
+    using _3S.ElreVia.FPTrace;
+	using _3S.ElreVia.VisualElem.Trace.Common;
 
     /// <summary>
     /// <see cref="ITrendVariableSettingsControl"/>.
