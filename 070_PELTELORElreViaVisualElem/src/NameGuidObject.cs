@@ -2,12 +2,9 @@ using System;
 
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Objects.Implementation;
 using _3S.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElemRepository;
-using _3S.ElreVia.RecipeManObject;
 using PELTELOR.ElreVia.VisualElem;
-using _3S.ElreVia.UnitConversionObject;
 
 using _3S.ElreVia.VisualElem;
 
