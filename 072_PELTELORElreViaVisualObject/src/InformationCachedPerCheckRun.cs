@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

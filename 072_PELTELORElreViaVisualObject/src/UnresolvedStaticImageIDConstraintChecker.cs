@@ -2,8 +2,8 @@ using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

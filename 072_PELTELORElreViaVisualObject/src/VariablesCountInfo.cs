@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
 	/// <summary>
 	/// Stores variable use and frame references per object, together with a total count.
 	/// </summary>
-	[ElreVia.Core.Components.TypeGuid("{803CC288-452C-45ED-B018-2E0118A8E335}"), StorageVersion("4.0.0.0")]
+	[_3S.ElreVia.Core.Components.TypeGuid("{803CC288-452C-45ED-B018-2E0118A8E335}"), StorageVersion("4.0.0.0")]
 	public class VariablesCountInfo : GenericObject2
 	{
 		[DefaultSerialization("VariableList"), StorageVersion("4.0.0.0"), StorageDefaultValueEmptyCollection, DefaultDuplication(DuplicationMethod.Reference)]

@@ -11,17 +11,17 @@ namespace PELTELOR.ElreVia.VisualObject
     using System.Linq;
     using System.Reflection;
 
-    using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.External;
-    using PELTELOR.ElreVia.Core.LanguageModel;
-    using PELTELOR.ElreVia.Core.Messages;
-    using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.LanguageModelUtilities;
-    using PELTELOR.ElreVia.ImagePool;
-    using PELTELOR.ElreVia.DeviceObject;
-    using PELTELOR.ElreVia.RepositoryElementsResolver;
-    using PELTELOR.ElreVia.TextList;
-    using PELTELOR.ElreVia.Utilities;
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.External;
+    using _3S.ElreVia.Core.LanguageModel;
+    using _3S.ElreVia.Core.Messages;
+    using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.LanguageModelUtilities;
+    using _3S.ElreVia.ImagePool;
+    using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.RepositoryElementsResolver;
+    using _3S.ElreVia.TextList;
+    using _3S.ElreVia.Utilities;
     using PELTELOR.ElreVia.VisualEditor;
     using PELTELOR.ElreVia.VisualElem;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
@@ -1312,7 +1312,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     // An application parent sets a provisional guid, but the walk below overwrites
                     // it once a device ancestor is found, and returns empty when the chain runs
                     // out before one.
-                    if (typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(mos.ObjectType))
+                    if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(mos.ObjectType))
                     {
                         guidDevice = mos.ObjectGuid;
                     }

@@ -8,25 +8,25 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Xml;
 
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModel.Enums;
-using PELTELOR.ElreVia.Core.Reference;
-using PELTELOR.ElreVia.Core.StorageTypes;
-using PELTELOR.ElreVia.ObjectsWin;
-using PELTELOR.ElreVia.Core.ObjectManager;
-using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.CompatibilityHooks;
-using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.Engine;
-using PELTELOR.ElreVia.OnlineWin;
-using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.OptionStorage;
-using PELTELOR.ElreVia.EngineWin;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel.Enums;
+using _3S.ElreVia.Core.Reference;
+using _3S.ElreVia.Core.StorageTypes;
+using _3S.ElreVia.ObjectsWin;
+using _3S.ElreVia.Core.ObjectManager;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.CompatibilityHooks;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.Engine;
+using _3S.ElreVia.OnlineWin;
+using _3S.ElreVia.Utilities;
+using _3S.ElreVia.OptionStorage;
+using _3S.ElreVia.EngineWin;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.Compression.Checksums;
-using PELTELOR.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.Compression.Checksums;
+using _3S.ElreVia.ProjectInfoObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -1,11 +1,11 @@
 using System;
 
 using PELTELOR.ElreVia;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.ApplicationObject;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.LibManObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.LibManObject;
 
 using System.Diagnostics;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.ApplicationObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.DeviceObject;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Object;
+using _3S.ElreVia.Core.Application;
+using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.VisualInterfaceInformation;
 using Debug = System.Diagnostics.Debug;

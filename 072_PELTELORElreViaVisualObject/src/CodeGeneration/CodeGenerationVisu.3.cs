@@ -3,14 +3,14 @@
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
   using System.Collections.Generic;
-  using PELTELOR.ElreVia.Core.LanguageModel;
-  using PELTELOR.ElreVia.Core.Objects;
+  using _3S.ElreVia.Core.LanguageModel;
+  using _3S.ElreVia.Core.Objects;
   using Objects;
   using System;
   using System.Collections;
   using System.Diagnostics;
   using System.Text;
-  using PELTELOR.ElreVia.Core.Messages;
+  using _3S.ElreVia.Core.Messages;
   using VisualElem;
   using System.Reflection;
   using Utilities.RefactoringUtilities;
@@ -445,7 +445,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           {
             for (int rowcounter = 0; rowcounter < (GroupId_GroupName_List.Count); rowcounter++)
             {
-              PELTELOR.ElreVia.Core.LanguageModel.IStatement msgStatement = LMHelp.CreateMessageStatement(string.Format(Strings.VisuUserMgmt_Error_Groupname, GroupId_GroupName_List[rowcounter].GroupName, _visuFb.Name.Remove(_visuFb.Name.Length - 5)), Severity.Error, true);
+              _3S.ElreVia.Core.LanguageModel.IStatement msgStatement = LMHelp.CreateMessageStatement(string.Format(Strings.VisuUserMgmt_Error_Groupname, GroupId_GroupName_List[rowcounter].GroupName, _visuFb.Name.Remove(_visuFb.Name.Length - 5)), Severity.Error, true);
               {
                 string errorTextWithConvertedCharacters;
                 StringBuilder sb = new System.Text.StringBuilder();

@@ -5,13 +5,13 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using VS = PELTELOR.ElreVia.Core.LanguageModel;               // Visual Studio denkt, dass das unbenutzt ist, aber dem ist nicht so!
-using VE = PELTELOR.ElreVia.Core.LanguageModel;              // Visual Studio denkt, dass das unbenutzt ist, aber dem ist nicht so!
+using VS = _3S.ElreVia.Core.LanguageModel;               // Visual Studio denkt, dass das unbenutzt ist, aber dem ist nicht so!
+using VE = _3S.ElreVia.Core.LanguageModel;              // Visual Studio denkt, dass das unbenutzt ist, aber dem ist nicht so!
 using VC = PELTELOR.ElreVia.VisualElem;               // Visu-Element-Interfacenamespace
 
-using PELTELOR.ElreVia.Commands;
-using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Commands;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// </summary>
         /// <param name="paintMethod">Die Methode, in der der Hintergrund gezeichnet wird.</param>
         /// <returns>Der generierte Code.</returns>
-        private PELTELOR.ElreVia.Core.LanguageModel.IStatement GeneratePaintBackgroundCode(Method paintMethod)
+        private _3S.ElreVia.Core.LanguageModel.IStatement GeneratePaintBackgroundCode(Method paintMethod)
         {
             Debug.Assert(paintMethod != null, "paintMethod != null");
             Debug.Assert(this._variables.ClientDataVar != null, "_variables.ClientDataVar != null");

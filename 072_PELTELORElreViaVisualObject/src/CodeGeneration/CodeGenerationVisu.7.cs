@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualObject.Compiler;
 using PELTELOR.ElreVia.VisualObject.IecCompatibility;
 using PELTELOR.ElreVia.VisualObject.IO;
-using PELTELOR.ElreVia.Utilities;
-using Fun = PELTELOR.ElreVia.Utilities.Fun;
+using _3S.ElreVia.Utilities;
+using Fun = _3S.ElreVia.Utilities.Fun;
 
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

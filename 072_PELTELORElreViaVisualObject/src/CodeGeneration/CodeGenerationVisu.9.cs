@@ -1,15 +1,15 @@
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.Objects.HelpObjects;
-using PELTELOR.ElreVia.Core.Options;
-using PELTELOR.ElreVia.Core.Utilities;
-using PELTELOR.ElreVia.Core.Utilities.Commands;
-using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.DeviceObject.Utilities;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ProjectInfoObject;
-using PELTELOR.ElreVia.TrendRecordingObject;
-using PELTELOR.ElreVia.UnitConversionObject;
-using PELTELOR.ElreVia.UserManagement;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects.HelpObjects;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Utilities;
+using _3S.ElreVia.Core.Utilities.Commands;
+using _3S.ElreVia.DataSourcesObject;
+using _3S.ElreVia.DeviceObject.Utilities;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.TrendRecordingObject;
+using _3S.ElreVia.UnitConversionObject;
+using _3S.ElreVia.UserManagement;
 using PELTELOR.ElreVia.VisualElem.Utilities;
 using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualElem;
@@ -17,9 +17,9 @@ using PELTELOR.ElreVia.VisualStyles;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using IExpression         = PELTELOR.ElreVia.Core.LanguageModel.IExpression;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using IExpression         = _3S.ElreVia.Core.LanguageModel.IExpression;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         var dwParam1 = this.LMHelp.CreateDerefCompo(this.Param, "dwParam1"); // _paramExpr.dwParam1
         
         // the cases for the element info's parameter dwParam1
-        var presetInfoCases = new List<PELTELOR.ElreVia.Core.LanguageModel.ICase>();
+        var presetInfoCases = new List<_3S.ElreVia.Core.LanguageModel.ICase>();
 
         { // 0 => g_Dataserver.BeginDataConfiguration(TRUE)
           var stmt = this.LMHelp.CreateMethodCallStatement(

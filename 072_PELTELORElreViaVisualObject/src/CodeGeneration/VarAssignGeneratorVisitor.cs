@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Messages;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisualElem;
 using System.Diagnostics;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.OnlineCommands;
-using PELTELOR.ElreVia.POUObject;
-using PELTELOR.ElreVia.VisuElems;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.ObjectManagerUtilities;
+using _3S.ElreVia.OnlineCommands;
+using _3S.ElreVia.POUObject;
+using _3S.ElreVia.VisuElems;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualManagerObject;
 

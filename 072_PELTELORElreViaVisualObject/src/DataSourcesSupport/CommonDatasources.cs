@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
 using System.Diagnostics;
 using PELTELOR.ElreVia.VisualObject.IOGraphic;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.DataSourcesObject;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.DataSourcesObject;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using System.Linq;
 

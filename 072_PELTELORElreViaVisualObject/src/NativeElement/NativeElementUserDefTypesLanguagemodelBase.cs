@@ -1,6 +1,6 @@
-using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.Utilities;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LanguageModelUtilities;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,6 +1,6 @@
 using System;
 
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.VisualElem;
 

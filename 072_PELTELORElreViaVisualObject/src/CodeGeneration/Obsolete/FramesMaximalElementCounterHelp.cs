@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {

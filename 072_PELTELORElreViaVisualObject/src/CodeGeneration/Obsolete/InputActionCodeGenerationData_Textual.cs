@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using PELTELOR.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.VisualElem;
 

@@ -3,10 +3,10 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml;
-using PELTELOR.ElreVia.LanguageModel;
-using PELTELOR.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LanguageModel;
+using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualObject.Properties;
-using PELTELOR.ElreVia.Compression.Checksums;
+using _3S.ElreVia.Compression.Checksums;
 using System.Linq;
 #endregion
 

@@ -16,6 +16,10 @@ namespace _3S.ElreVia.Core.Objects
         ShallowDuplicate,
         Normal,
         Child,
+        /// <summary>The value is copied bit for bit, as it is.</summary>
+        Binary,
+        /// <summary>The clone does not get the value: the field keeps its type's default.</summary>
+        Delete,
         /// <summary>Cloned as Deep is.</summary>
         Clone = Deep,
         /// <summary>The reference is copied, as Reference.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the host platform: the base of the stored objects. Clone copies every field the
 // way its [DefaultDuplication] asks: Deep (and Recreate) fields are cloned (generic objects, lists, tables),
-// New Guid fields get a new Guid, all others are copied as they are.
+// New Guid fields get a new Guid, Delete fields are left at their default, all others are copied as they are.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -24,6 +24,8 @@ namespace _3S.ElreVia.Core.Objects
                         field.SetValue(clone, DeepCopy(value));
                     else if ((duplication.Method == DuplicationMethod.New || duplication.Method == DuplicationMethod.Guid) && value is Guid)
                         field.SetValue(clone, Guid.NewGuid());
+                    else if (duplication.Method == DuplicationMethod.Delete)
+                        field.SetValue(clone, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
             }
             return clone;

@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace _3S.ElreVia.VisualObject.NativeElement
+namespace PELTELOR.ElreVia.VisualObject.NativeElement
 {
     internal class NativeElementTypeGeneratorHelperBase
     {

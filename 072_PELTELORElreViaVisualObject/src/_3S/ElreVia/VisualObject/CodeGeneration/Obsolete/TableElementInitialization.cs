@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.VisualObject.CodeGeneration.Obsolete {
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 	using System.Collections.Generic;
 	using System;
 	using System.Linq;
