@@ -2,6 +2,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
+using _3S.ElreVia.VisualObject;
 using System;
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -1,0 +1,42 @@
+using System;
+using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualObject;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The visualization object's back end (072) as the host joins it: its stored settings and data, created by their type guids.</summary>
+    [Collection("Host")]
+    public class VisualObjectTests
+    {
+        [Fact]
+        public void NumpadSettingsKeepTheirTypeButNotTheirPositionInACopy()
+        {
+            var settings = (VisualManagerGlobalOpenNumpadKeypadSettings)ComponentManager.Singleton.CreateInstance(new Guid("422ED780-41E9-4352-8132-B322B16154C1"));
+            Assert.Equal(GlobalOpenNumpadKeypadType.none, settings.GlobalOpenNumpadKeypadType);
+            settings.GlobalOpenNumpadKeypadType = GlobalOpenNumpadKeypadType.Hex;
+            settings.PositionX = "120";
+            var copy = (VisualManagerGlobalOpenNumpadKeypadSettings)settings.Clone();
+            Assert.Equal(GlobalOpenNumpadKeypadType.Hex, copy.GlobalOpenNumpadKeypadType);
+            Assert.Null(copy.PositionX);
+            Assert.Equal("120", settings.PositionX);
+        }
+
+        [Fact]
+        public void IdRangeHandsOutIdsStepwiseUntilItsEndAndRefusesAnUnsetRange()
+        {
+            // Mask 0xFF0000 from 0x20000: ids from 0x30000 in steps of 0x10000, up to 0x101FFFF.
+            var ids = new IdCalculationHelper(0x20000, 0xFF0000);
+            Assert.Equal(0x30000, ids.NextId());
+            Assert.Equal(0x40000, ids.NextId());
+            Assert.True(ids.IsValidId(0x101FFFF));
+            Assert.False(ids.IsValidId(0x1020000));
+            for (long id = 0x50000; id < 0x101FFFF; id += 0x10000)
+                Assert.Equal(id, ids.NextId());
+            Assert.Equal("IdsExceededException", Record.Exception(() => ids.NextId()).GetType().Name);
+            // A range the host created from storage without values hands out nothing.
+            var unset = (IdCalculationHelper)ComponentManager.Singleton.CreateInstance(new Guid("2E25EBE8-BD76-4922-82A8-9E4B7CA5F741"));
+            Assert.Throws<InvalidOperationException>(() => unset.NextId());
+        }
+    }
+}
