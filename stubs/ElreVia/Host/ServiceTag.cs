@@ -41,6 +41,11 @@ namespace _3S.ElreVia.Host
 
         public IDataNodeWriter AddDataTag(uint uiTagId, ContentAlignment alignment) => AddDataTag((int)uiTagId, alignment);
 
+        /// <summary>A tag of the stand-in has no size limit: every tag fits.</summary>
+        public void CheckAvailableBytesForId()
+        {
+        }
+
         private ServiceTag Add(ServiceTag tag)
         {
             _children.Add(tag);

@@ -9,7 +9,6 @@ namespace _3S.ElreVia.Core.Online
         void Write(uint value);
 
         void Write(int value);
-        void Write(byte[] data);
 
         void Write(byte value);
 
