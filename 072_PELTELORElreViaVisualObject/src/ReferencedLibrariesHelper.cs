@@ -8,6 +8,8 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.VisualObject;
 
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 

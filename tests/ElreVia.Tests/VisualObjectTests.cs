@@ -1,11 +1,16 @@
 using System;
+using System.IO;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject;
 using Xunit;
 
 namespace ElreVia.Tests
 {
-    /// <summary>The visualization object's back end (072) as the host joins it: its stored settings and data, created by their type guids.</summary>
+    /// <summary>The visualization object's back end (072) as the host joins it: its stored settings and data and its services, created by their type guids.</summary>
     [Collection("Host")]
     public class VisualObjectTests
     {
@@ -37,6 +42,35 @@ namespace ElreVia.Tests
             // A range the host created from storage without values hands out nothing.
             var unset = (IdCalculationHelper)ComponentManager.Singleton.CreateInstance(new Guid("2E25EBE8-BD76-4922-82A8-9E4B7CA5F741"));
             Assert.Throws<InvalidOperationException>(() => unset.NextId());
+        }
+
+        [Fact]
+        public void ReferencedLibrariesAreTheOpenLibraryProjectsOnceAndUnknownOnesAreDropped()
+        {
+            IProject library = SystemInstances.Engine.Projects.CreateProject(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "Standard", new Guid[0]);
+            try
+            {
+                if (SystemInstances.Engine.Projects.PrimaryProject == null)
+                    HostRunner.Program.Run("new-project", "Visu");
+                int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                IObjectManager om = SystemInstances.ObjectMgr;
+                Guid plc = om.AddObject(h, Guid.Empty, Guid.NewGuid(), new DeviceObject(4096, "1000 0010", "1.0.0.0"), "PLC" + Guid.NewGuid().ToString("N"), -1);
+                Guid app = om.AddObject(h, plc, Guid.NewGuid(), new ApplicationObject(), "App", -1);
+                var manager = new LibManObject();
+                // The library by its id in another case, again as it is, and one that no open project is.
+                manager.AddLibrary(library.Id.ToUpperInvariant());
+                manager.AddLibrary(library.Id);
+                manager.AddLibrary("Util, 3.5.0.0 (System)");
+                om.AddObject(h, app, Guid.NewGuid(), manager, "Library Manager", -1);
+
+                var searcher = (IReferencedLibrariesSearcher)ComponentManager.Singleton.CreateInstance(new Guid("1FC3F153-5BE3-4d1f-B60B-EDCCC30E4745"));
+                searcher.Initialize(h, app);
+                Assert.Equal(new[] { library }, searcher.AllLibraryProjects);
+            }
+            finally
+            {
+                library.Close();
+            }
         }
     }
 }

@@ -247,6 +247,10 @@ namespace _3S.ElreVia.Host
 
         public IPreCompileContext GetPrecompileContext(Guid applicationGuid) => new PreCompileContext(applicationGuid);
 
+        public IPreCompileContext[] AllPreCompileContexts(bool bWithAccessRight, bool bOrderByProject) => SystemInstances.Engine.Projects.Projects
+            .SelectMany(p => SystemInstances.ObjectMgr.GetAllObjects(p.Handle).Where(g => typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(p.Handle, g).ObjectType)))
+            .Select(g => (IPreCompileContext)new PreCompileContext(g)).ToArray();
+
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;

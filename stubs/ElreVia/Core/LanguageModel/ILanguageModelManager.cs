@@ -43,6 +43,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         IPreCompileContext GetPrecompileContext(Guid applicationGuid);
 
+        /// <summary>The precompile contexts of every application of the open projects (bOrderByProject: project after project).</summary>
+        IPreCompileContext[] AllPreCompileContexts(bool bWithAccessRight, bool bOrderByProject);
+
         /// <summary>The expression or statement at the source position (null when there is none there).</summary>
         IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out IPreCompileContext context);
         /// <summary>The name of the application; null for a guid that names no application.</summary>

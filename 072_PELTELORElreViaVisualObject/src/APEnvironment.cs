@@ -1,0 +1,58 @@
+using System;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.ComponentModel;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.LibManObject;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+    /// <summary>The host's services this part uses, injected on first use.</summary>
+    internal static class APEnvironment
+    {
+        private static readonly Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
+
+        public static IObjectManager22 ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
+
+        public static IEngine Engine => s_bag.Value.EngineProvider.Value;
+
+        public static ILanguageModelManager LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+
+        public static ICompilerVersionManager CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
+
+        public static ITargetSettingsManager TargetSettingsMgr => s_bag.Value.TargetSettingsMgrProvider.Value;
+
+        /// <summary>The placeholder resolution of the type; null where no plug-in has it.</summary>
+        public static ILibraryPlaceholderResolution TryCreateLibraryPlaceholderResolution(Guid resolverType) =>
+            ComponentManager.Singleton.TryCreateInstance<ILibraryPlaceholderResolution>(resolverType);
+    }
+
+    internal class DependencyBag : IDependencyInjectable
+    {
+        public DependencyBag()
+        {
+            ComponentModel.Singleton.InjectDependencies(this, GetType());
+        }
+
+        public void InjectionComplete()
+        {
+        }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<IObjectManager22> ObjectMgrProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<IEngine> EngineProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ICompilerVersionManager> CompilerVersionMgrProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
+{
+	/// <summary>The project's compiler version, asked on every access.</summary>
+	internal static class CompilerVersions
+	{
+		internal static bool GE_V34
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 0, 0); }
+		}
+	}
+}
