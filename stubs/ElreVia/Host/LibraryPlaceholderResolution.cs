@@ -16,5 +16,13 @@ namespace _3S.ElreVia.Host
             stResolutionInfo = string.IsNullOrEmpty(stLibrary) ? "required library" : "target settings";
             return string.IsNullOrEmpty(stLibrary) ? (string.IsNullOrEmpty(stRequiredLibrary) ? null : stRequiredLibrary) : stLibrary;
         }
+
+        /// <summary>The same resolution; the stand-in gives no warning.</summary>
+        string ILibraryPlaceholderResolution.ResolvePlaceholder(ITargetSettings targetSettings, string stPlaceholder, string stRequiredLibrary, out string stWarning)
+        {
+            stWarning = null;
+            string stResolutionInfo = null;
+            return ResolvePlaceholder(targetSettings, stPlaceholder, stRequiredLibrary, ref stResolutionInfo);
+        }
     }
 }
