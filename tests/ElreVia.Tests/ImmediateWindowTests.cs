@@ -5,6 +5,7 @@ using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Options;
 using FenveZa.CommsServer;
 using FenveZa.ElreVia.Comms;
@@ -29,6 +30,22 @@ namespace ElreVia.Tests
             var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("B5905565-AA27-4967-AC85-F5382A024894"));
             Assert.Equal(new[] { "view", "immediatewindow" }, command.BatchCommand);
             Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "now" }));
+        }
+
+        /// <summary>An access that names no variable reaches the drive by its name: "M" menu "." "P" parameter, or a PLC
+        /// register "_P" to "_Y" (menus 70 to 79) with a number up to 99.</summary>
+        [Theory]
+        [InlineData("Drive.App.M05.P012", "TryParseDriveParameter", true, 5, 12)]
+        [InlineData("M5.P12", "TryParseDriveParameter", false, -1, -1)]
+        [InlineData("Drive.App._R.P005", "TryParsePlcRegister", true, 72, 5)]
+        [InlineData("_Y.P100", "TryParsePlcRegister", false, -1, -1)]
+        [InlineData("_Z.P005", "TryParsePlcRegister", false, -1, -1)]
+        public void AnAccessNamesADriveParameterOrRegister(string access, string rule, bool named, int menu, int parameter)
+        {
+            IScanner scanner = SystemInstances.LanguageModelMgr.CreateScanner(access, false, false, false, true);
+            var args = new object[] { ((IParser2)SystemInstances.LanguageModelMgr.CreateParser(scanner)).ParseExpression(), 0, 0 };
+            Assert.Equal(named, HelperMethods.GetMethod(rule).Invoke(null, args));
+            Assert.Equal(new object[] { menu, parameter }, args.Skip(1));
         }
 
         [Fact]
