@@ -10,16 +10,17 @@ namespace ICSharpCode.AvalonEdit.Document
     {
         private readonly StringBuilder _text = new StringBuilder();
 
-        /// <summary>Raised after every change of the text.</summary>
-        public event EventHandler Changed;
+        /// <summary>Raised after every change of the text, with where it took place.</summary>
+        public event EventHandler<DocumentChangeEventArgs> Changed;
 
         public string Text
         {
             get { return _text.ToString(); }
             set
             {
+                int length = _text.Length;
                 _text.Clear().Append(value ?? string.Empty);
-                OnChanged();
+                OnChanged(0, length, _text.Length);
             }
         }
 
@@ -30,19 +31,19 @@ namespace ICSharpCode.AvalonEdit.Document
         public void Insert(int offset, string text)
         {
             _text.Insert(offset, text ?? string.Empty);
-            OnChanged();
+            OnChanged(offset, 0, (text ?? string.Empty).Length);
         }
 
         public void Remove(int offset, int length)
         {
             _text.Remove(offset, length);
-            OnChanged();
+            OnChanged(offset, length, 0);
         }
 
         public void Replace(int offset, int length, string text)
         {
             _text.Remove(offset, length).Insert(offset, text ?? string.Empty);
-            OnChanged();
+            OnChanged(offset, length, (text ?? string.Empty).Length);
         }
 
         public void Replace(ISegment segment, string text)
@@ -91,9 +92,9 @@ namespace ICSharpCode.AvalonEdit.Document
             return lines;
         }
 
-        private void OnChanged()
+        private void OnChanged(int offset, int removalLength, int insertionLength)
         {
-            Changed?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, new DocumentChangeEventArgs(offset, removalLength, insertionLength));
         }
     }
 }

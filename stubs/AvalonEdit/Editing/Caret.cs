@@ -1,5 +1,5 @@
-// Stand-in for the AvalonEdit text editor library: the caret of a text area, an offset in its document;
-// moving it by line keeps its column where the line is long enough.
+// Stand-in for the AvalonEdit text editor library: the caret of a text area, an offset in its document
+// that text changes before it move on; moving it by line keeps its column where the line is long enough.
 using System;
 
 namespace ICSharpCode.AvalonEdit.Editing
@@ -12,6 +12,14 @@ namespace ICSharpCode.AvalonEdit.Editing
         internal Caret(TextArea textArea)
         {
             _textArea = textArea;
+            textArea.Document.Changed += (s, e) =>
+            {
+                // Text put in at the caret or before it moves it on; the caret in removed text goes to the end of the new.
+                if (_offset >= e.Offset + e.RemovalLength)
+                    _offset += e.InsertionLength - e.RemovalLength;
+                else if (_offset > e.Offset)
+                    _offset = e.Offset + e.InsertionLength;
+            };
         }
 
         public event EventHandler PositionChanged;
