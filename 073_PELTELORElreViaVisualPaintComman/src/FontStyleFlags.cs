@@ -5,20 +5,20 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 	public enum FontStyleFlags : ushort
 	{
 		None = 0,
+		/// <summary>The weights the visual state matches target fonts by (069's VisuState).</summary>
+		Light = 1,
+		Medium = 2,
+		Black = 4,
+		/// <summary>The styles of System.Drawing.FontStyle, as the element's font flags carry them (070).</summary>
+		Bold = 8,
+		Italic = 16,
+		Underline = 32,
+		StrikeOut = 64,
 		Normal = None,
-		// The paint stream's own bits (as System.Drawing.FontStyle has them).
-		Italic = 0x1,
-		Bold = 0x2,
-		Underline = 0x4,
-		StrikeOut = 0x8,
-		// The font weights beyond bold.
-		Light = 0x10,
-		Medium = 0x20,
-		Black = 0x40,
-		ItalicBit = Italic,
-		BoldBit = Bold,
 		LightBit = Light,
 		MediumBit = Medium,
 		BlackBit = Black,
+		BoldBit = Bold,
+		ItalicBit = Italic,
 	}
 }

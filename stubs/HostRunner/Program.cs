@@ -853,7 +853,11 @@ namespace HostRunner
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
                 return Format(type.GetProperty("Key").GetValue(value), nDepth) + ": " + Format(type.GetProperty("Value").GetValue(value), nDepth);
             if (value is IEnumerable list)
-                return "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+            {
+                // A list that has a text of its own (a node with its children) shows both.
+                string items = "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+                return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) ? items : value + " " + items;
+            }
             if (nDepth > 2)
                 return type.Name;
             return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)

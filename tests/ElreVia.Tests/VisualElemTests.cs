@@ -1,9 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Drawing;
 using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
@@ -72,6 +76,65 @@ namespace ElreVia.Tests
                 LibraryIdentifiersFactory.LibraryIdentifersChanged -= counter;
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(before, out _);
             }
+        }
+        private class Entry : IHierarchicalPropertiesNodeBase, IHierarchicalPropertiesDataEntry
+        {
+            public Entry(string stName, string stType, params Entry[] children)
+            {
+                Name = stName;
+                VariableType = stType;
+                Children = children;
+            }
+
+            public string Name { get; }
+            public string VariableType { get; }
+            public IHierarchicalPropertiesDataEntry DataEntry => this;
+            public IEnumerable<IHierarchicalPropertiesNodeBase> Children { get; }
+        }
+
+        private class Properties : IHierarchicalProperties
+        {
+            public IEnumerable<IHierarchicalPropertiesNodeBase> StandardEntries { get; set; }
+        }
+
+        private class Kinds : ITypeNodeVisitor
+        {
+            public readonly List<string> Visited = new List<string>();
+            public void visit(IPointerTypeNode node) => Visited.Add("pointer " + node.Name);
+            public void visit(IDynamicArrayNode node) => Visited.Add("dynamic " + node.Name);
+            public void visit(IVisualizationNode node) => Visited.Add("visu " + node.Name);
+            public void visit(IBasicTypeNode node) => Visited.Add("basic " + node.Name);
+            public void visit(IArrayTypeNode node) => Visited.Add("array " + node.Name);
+            public void visit(IStructuredTypeNode node) => Visited.Add("struct " + node.Name);
+        }
+
+        [Fact]
+        public void TheGeneratorDescribesASignatureAndAControlsProperties()
+        {
+            var generator = (ITypeNodeTreeGenerator3)ComponentManager.Singleton.CreateInstance(new Guid("6CD846E5-C780-4553-8A9C-760BA8A2787E"));
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-prg.st");
+            File.WriteAllText(file, "PROGRAM PLC_PRG\nVAR nSpeed : INT; dwCount : DWORD; END_VAR\ndwCount := dwCount + 1;\nEND_PROGRAM\n");
+            Run.Run("new-project", "Visu");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            ISignature sign = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("PLC_PRG");
+            ITypeNodeTree tree = generator.Generate(sign);
+            Assert.Equal(new[] { "nSpeed : INT", "dwCount : DWORD" }, tree.TypeNodes.Select(n => n.ToString()));
+
+            // A control's properties below its type, after the standard nodes; children get their index as id.
+            var properties = new Properties { StandardEntries = new[] { new Entry("Value", "INT"), new Entry("Range", "Range", new Entry("Min", "REAL"), new Entry("Max", "REAL")) } };
+            ITypeNode root = generator.GenerateFromHierarchicalProperties(properties, "Gauge", tree, null).TypeNodes.Single();
+            var kinds = new Kinds();
+            root.Accept(kinds);
+            foreach (ITypeNode child in root)
+                child.Accept(kinds);
+            Assert.Equal(new[] { "struct Gauge", "basic nSpeed", "basic dwCount", "basic Value", "struct Range" }, kinds.Visited);
+            ITypeNode max = root.GetChild(3).GetChild(1);
+            Assert.Equal("Gauge.Range.Max", max.CompletePath);
+            Assert.Equal(1, max.Id);
+            Assert.Throws<ArgumentException>(() => generator.GenerateFromHierarchicalProperties(new object(), "Gauge", null, null));
+            Assert.Throws<ArgumentNullException>(() => generator.Generate(null));
         }
     }
 }

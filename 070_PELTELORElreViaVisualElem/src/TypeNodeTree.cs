@@ -1,0 +1,248 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>
+	/// The description of an element as a tree of type nodes: one top node for each variable of the
+	/// element's signature (structures and function blocks with their members, where a signature
+	/// provider resolves them), or for each entry of an HTML5 control's hierarchical properties.
+	/// </summary>
+	public class TypeNodeTree : ITypeNodeTree
+	{
+		private readonly List<TypeNode> _nodes = new List<TypeNode>();
+		private readonly ISignatureProvider _signProvider;
+		private readonly IElementIdProvider _elementIdProvider;
+
+		public TypeNodeTree(ISignature sign)
+			: this(sign, null, null)
+		{
+		}
+
+		public TypeNodeTree(ISignature sign, ISignatureProvider signProvider, IElementIdProvider elementIdProvider)
+		{
+			_signProvider = signProvider;
+			_elementIdProvider = elementIdProvider;
+			AddVariables(sign, null, new HashSet<int>());
+		}
+
+		public TypeNodeTree(IHierarchicalProperties hierarchicalProperties, string stTypeName, ITypeNodeTree tntStandardNodes, IElementIdProvider elementIdProvider)
+		{
+			_elementIdProvider = elementIdProvider;
+			var root = new StructuredTypeNode(stTypeName, new TypeNodeType(stTypeName));
+			Append(null, root);
+			// The standard nodes of every element come first, then the control's own properties.
+			if (tntStandardNodes != null)
+				foreach (ITypeNode node in tntStandardNodes.TypeNodes)
+					Append(root, Copy(node));
+			foreach (IHierarchicalPropertiesNodeBase entry in hierarchicalProperties.StandardEntries ?? Enumerable.Empty<IHierarchicalPropertiesNodeBase>())
+				AddEntry(root, entry);
+		}
+
+		public ITypeNode[] TypeNodes => _nodes.ToArray();
+
+		public void Accept(ITypeNodeVisitor visitor)
+		{
+			foreach (TypeNode node in _nodes.ToArray())
+				node.Accept(visitor);
+		}
+
+		private void AddVariables(ISignature sign, TypeNode parent, HashSet<int> signaturesOnPath)
+		{
+			foreach (IVariable variable in sign.All ?? new IVariable[0])
+			{
+				ICompiledType type = variable.CompiledType ?? variable.Type;
+				TypeNode node;
+				ISignature memberSign = null;
+				switch (type?.Class ?? TypeClass.Unknown)
+				{
+					case TypeClass.Userdef:
+						if (type is IUserdefType userdef && _signProvider != null)
+							memberSign = _signProvider.GetSignatureById(userdef.SignatureId);
+						node = new StructuredTypeNode(variable.Name, new TypeNodeType(memberSign?.OrgName ?? IecName(TypeClass.Userdef)));
+						break;
+					case TypeClass.Array:
+						node = new ArrayTypeNode(variable.Name, new TypeNodeType(IecName(TypeClass.Array)));
+						break;
+					case TypeClass.Pointer:
+					case TypeClass.Reference:
+						node = new PointerTypeNode(variable.Name, new TypeNodeType(IecName(type.Class)));
+						break;
+					default:
+						node = new BasicTypeNode(variable.Name, new TypeNodeType(IecName(type?.Class ?? TypeClass.Unknown)));
+						break;
+				}
+				Append(parent, node);
+				// A structure that contains itself (through a pointer's signature) is not unfolded again.
+				if (memberSign != null && signaturesOnPath.Add(memberSign.Id))
+				{
+					AddVariables(memberSign, node, signaturesOnPath);
+					signaturesOnPath.Remove(memberSign.Id);
+				}
+			}
+		}
+
+		/// <summary>The type class's IEC name (INT, DWORD, …): of its names, the one written in capitals alone.</summary>
+		private static string IecName(TypeClass typeClass)
+		{
+			return Enum.GetNames(typeof(TypeClass)).FirstOrDefault(n => n == n.ToUpperInvariant() && !n.Contains("_")
+				&& (TypeClass)Enum.Parse(typeof(TypeClass), n) == typeClass) ?? typeClass.ToString().ToUpperInvariant();
+		}
+
+		private void AddEntry(TypeNode parent, IHierarchicalPropertiesNodeBase entry)
+		{
+			var children = (entry.Children ?? Enumerable.Empty<IHierarchicalPropertiesNodeBase>()).ToList();
+			string stName = entry.DataEntry?.Name ?? string.Empty;
+			var type = new TypeNodeType(entry.DataEntry?.VariableType ?? string.Empty);
+			TypeNode node = children.Count == 0 ? (TypeNode)new BasicTypeNode(stName, type) : new StructuredTypeNode(stName, type);
+			Append(parent, node);
+			foreach (IHierarchicalPropertiesNodeBase child in children)
+				AddEntry(node, child);
+		}
+
+		private TypeNode Copy(ITypeNode node)
+		{
+			TypeNode copy = node is IBasicTypeNode ? new BasicTypeNode(node.Name, node.Type)
+				: node is IArrayTypeNode ? new ArrayTypeNode(node.Name, node.Type)
+				: node is IPointerTypeNode ? new PointerTypeNode(node.Name, node.Type)
+				: (TypeNode)new StructuredTypeNode(node.Name, node.Type);
+			if (node.Attributes is TypeNodeAttributes attributes)
+				copy.Attributes.CopyFrom(attributes);
+			for (int i = 0; i < node.ChildCount; i++)
+				copy.AppendChild(Copy(node.GetChild(i)));
+			return copy;
+		}
+
+		/// <summary>Adds the node below the parent (at the top without one) and gives it its id: the
+		/// element's id provider's, else its index below the parent.</summary>
+		private void Append(TypeNode parent, TypeNode node)
+		{
+			if (parent == null)
+			{
+				node.Id = _nodes.Count;
+				_nodes.Add(node);
+			}
+			else
+				parent.AppendChild(node);
+			if (_elementIdProvider != null)
+				node.Id = _elementIdProvider.GetId(node.CompletePath);
+		}
+	}
+
+	/// <summary>A node of a type-node tree.</summary>
+	public abstract class TypeNode : ITypeNode
+	{
+		private readonly List<TypeNode> _children = new List<TypeNode>();
+
+		protected TypeNode(string stName, ITypeNodeType type)
+		{
+			Name = stName;
+			Type = type;
+		}
+
+		public string Name { get; }
+
+		public ITypeNodeType Type { get; }
+
+		public ITypeNode Parent { get; private set; }
+
+		public TypeNodeAttributes Attributes { get; } = new TypeNodeAttributes();
+
+		ITypeNodeAttributes ITypeNode.Attributes => Attributes;
+
+		public long Id { get; internal set; }
+
+		public string CompletePath => Parent == null ? Name : Parent.CompletePath + "." + Name;
+
+		public int ChildCount => _children.Count;
+
+		public ITypeNode GetChild(int nIndex) => _children[nIndex];
+
+		public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
+
+		public abstract void Accept(ITypeNodeVisitor visitor);
+
+		/// <summary>Adds the child; its id is its index below this node.</summary>
+		internal void AppendChild(TypeNode child)
+		{
+			child.Parent = this;
+			child.Id = _children.Count;
+			_children.Add(child);
+		}
+
+		public override string ToString() => Name + " : " + Type?.Name;
+	}
+
+	public sealed class BasicTypeNode : TypeNode, IBasicTypeNode
+	{
+		public BasicTypeNode(string stName, ITypeNodeType type) : base(stName, type)
+		{
+		}
+
+		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+	}
+
+	public sealed class StructuredTypeNode : TypeNode, IStructuredTypeNode
+	{
+		public StructuredTypeNode(string stName, ITypeNodeType type) : base(stName, type)
+		{
+		}
+
+		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+	}
+
+	public sealed class ArrayTypeNode : TypeNode, IArrayTypeNode
+	{
+		public ArrayTypeNode(string stName, ITypeNodeType type) : base(stName, type)
+		{
+		}
+
+		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+	}
+
+	public sealed class PointerTypeNode : TypeNode, IPointerTypeNode
+	{
+		public PointerTypeNode(string stName, ITypeNodeType type) : base(stName, type)
+		{
+		}
+
+		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+	}
+
+	/// <summary>The IEC type of a type node, by its name.</summary>
+	internal sealed class TypeNodeType : ITypeNodeType
+	{
+		public TypeNodeType(string stName)
+		{
+			Name = stName;
+		}
+
+		public string Name { get; }
+
+		public override string ToString() => Name;
+	}
+
+	/// <summary>The attributes of a type node, found whatever the case of their names.</summary>
+	public sealed class TypeNodeAttributes : ITypeNodeAttributes4
+	{
+		private readonly CaseInsensitiveHashtable _attributes = new CaseInsensitiveHashtable();
+
+		public bool HasAttribute(string stName) => _attributes.ContainsKey(stName);
+
+		public string GetAttributeValue(string stName) => (string)_attributes[stName];
+
+		public void AddAttribute(string stName, string stValue) => _attributes[stName] = stValue;
+
+		public void RemoveAttribute(string stName) => _attributes.Remove(stName);
+
+		internal void CopyFrom(TypeNodeAttributes other)
+		{
+			foreach (DictionaryEntry entry in other._attributes)
+				_attributes[entry.Key] = entry.Value;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: a type node whose elements the user adds (e.g. a table's columns).
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IDynamicArrayNode : ITypeNode
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the properties an HTML5 control declares, as a tree.
+using System.Collections.Generic;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IHierarchicalProperties
+    {
+        IEnumerable<IHierarchicalPropertiesNodeBase> StandardEntries { get; }
+    }
+}

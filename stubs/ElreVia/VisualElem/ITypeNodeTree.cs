@@ -1,0 +1,12 @@
+// Stand-in for the host platform: the description of an element as a tree of type nodes.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface ITypeNodeTree
+    {
+        /// <summary>The top nodes.</summary>
+        ITypeNode[] TypeNodes { get; }
+
+        /// <summary>Lets the visitor visit each top node.</summary>
+        void Accept(ITypeNodeVisitor visitor);
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: a type node that holds a visualization (a frame's reference).
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IVisualizationNode : ITypeNode
+    {
+    }
+}
