@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.TextList;
 using _3S.ElreVia.VisualElem;

@@ -8,7 +8,9 @@ using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -135,6 +137,24 @@ namespace ElreVia.Tests
             Assert.Equal(1, max.Id);
             Assert.Throws<ArgumentException>(() => generator.GenerateFromHierarchicalProperties(new object(), "Gauge", null, null));
             Assert.Throws<ArgumentNullException>(() => generator.Generate(null));
+        }
+        [Fact]
+        public void TheTextListCategoryOffersTheRowsThatHaveAnId()
+        {
+            Run.Run("new-project", "Visu");
+            Run.Run("create", "5B4A3928-1706-4F5E-8D7C-6B5A49382716", "-", "Texts");
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            Guid texts = Run.Find("Texts").ObjectGuid;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(project, texts);
+            var list = (TextListObject)meta.Object;
+            list.SetCell(0, 0, "Start");
+            list.SetCell(0, 1, "Start the motor");
+            list.SetCell(1, 1, "a text without an id");
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            IInputAssistantCategory category = new AvailableTextListsInputAssistantCategory(project, texts, "Texts");
+            IInputAssistantItem item = category.GetItems(false, project, texts).Single();
+            Assert.Equal("Start the motor", item.Name);
+            Assert.Equal("Start", ((IInputAssistantItem3)item).Origin);
         }
     }
 }

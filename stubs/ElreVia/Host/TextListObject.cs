@@ -43,6 +43,25 @@ namespace _3S.ElreVia.Host
 
         public void Dump(StreamWriter writer) => Dump(writer, '\t');
 
+        public int Count => Rows.Count;
+
+        /// <summary>The row's ID (column 0) and default text (column 1).</summary>
+        public ITextListRow GetTextListRowAt(int nIndex) => new Row(Rows[nIndex]);
+
+        private sealed class Row : ITextListRow
+        {
+            private readonly string[] _cells;
+
+            public Row(string[] cells)
+            {
+                _cells = cells;
+            }
+
+            public string ID => _cells[0];
+
+            public string Default => _cells.Length > 1 ? _cells[1] : string.Empty;
+        }
+
         public void Dump(StreamWriter writer, char separator)
         {
             foreach (string[] row in Rows)

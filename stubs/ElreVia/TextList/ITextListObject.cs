@@ -8,5 +8,10 @@ namespace _3S.ElreVia.TextList
     {
         /// <summary>Writes the rows, one a line, tab-separated.</summary>
         void Dump(StreamWriter writer);
+
+        /// <summary>The number of rows.</summary>
+        int Count { get; }
+
+        ITextListRow GetTextListRowAt(int nIndex);
     }
 }

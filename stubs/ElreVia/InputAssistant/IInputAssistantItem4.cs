@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the input-assistant item.
+namespace _3S.ElreVia.InputAssistant
+{
+    public interface IInputAssistantItem4 : IInputAssistantItem3
+    {
+    }
+}
