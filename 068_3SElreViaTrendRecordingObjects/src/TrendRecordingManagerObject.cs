@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
@@ -12,11 +14,14 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	/// </summary>
 	[TypeGuid("{577030EC-AAEE-4406-9D12-AE8D333DD561}")]
 	[StorageVersion("3.5.5.0")]
-	public class TrendRecordingManagerObject : GenericObject2, ITrendRecordingManagerObject
+	public class TrendRecordingManagerObject : GenericObject2, ITrendRecordingManagerObject3
 	{
 		public IMetaObject MetaObject { get; set; }
 
 		public Guid Namespace => Guid.Empty;
+
+		public IEnumerable<ITrendRecordingObject2> TrendRecord =>
+			MetaObject.SubObjectGuids.Select(g => APEnvironment.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object).OfType<ITrendRecordingObject2>().ToArray();
 
 		public bool CheckName(string stName) => !string.IsNullOrEmpty(stName);
 

@@ -12,7 +12,7 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	/// </summary>
 	[TypeGuid("{D47FF8BF-22C5-4DDC-8B3B-30ED33B4D468}")]
 	[StorageVersion("3.5.5.0")]
-	public class TrendRecordingObject : GenericObject2, IObject
+	public class TrendRecordingObject : GenericObject2, ITrendRecordingObject2
 	{
 		public static readonly Guid TREND_RECORDING_CLASS_NAMESPACE = new Guid("{D6FAB53F-0ED9-4472-931F-3ED5BA7916DF}");
 

@@ -12,10 +12,8 @@ using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.TrendRecordingObjects;
 using System.Windows.Forms;
 using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.DeviceObject.Device;
 using _3S.ElreVia.Core.Objects;
 
-using _3S.ElreVia.Core.Compiler;
 using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem

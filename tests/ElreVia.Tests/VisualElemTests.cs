@@ -156,5 +156,23 @@ namespace ElreVia.Tests
             Assert.Equal("Start the motor", item.Name);
             Assert.Equal("Start", ((IInputAssistantItem3)item).Origin);
         }
+        [Fact]
+        public void TheTrendCategoryOffersTheVariablesOfTheRecordingOfItsName()
+        {
+            const string Variable = "{2BCD54DC-A526-4402-8D85-2B8F4C645DEF}";
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-trend.xml");
+            File.WriteAllText(file, $@"<Project><Object Type='{{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}}' Name='PLC'><Field Key='DeviceId'>plc</Field>
+  <Object Type='{{639B491F-5557-464C-AF91-1471BAC9F549}}' Name='App'><Object Type='{{577030EC-AAEE-4406-9D12-AE8D333DD561}}' Name='Manager'>
+    <Object Type='{{D47FF8BF-22C5-4DDC-8B3B-30ED33B4D468}}' Name='Temperatures'><Field Key='Packet' Type='{{6872DD04-C62A-45D3-B1C6-86039AE1A4A9}}'>
+      <Field Key='PacketName'>Temperatures</Field><Field Key='Variables'><Item Type='{Variable}'><Field Key='VariableName'>PLC_PRG.rTemp1</Field></Item>
+      <Item Type='{Variable}'><Field Key='VariableName'>PLC_PRG.rTemp2</Field></Item></Field></Field></Object></Object></Object></Object></Project>");
+            Run.Run("open-project", file);
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            IInputAssistantCategory category = new AvailableTrendVariableInputAssistantCategory("Temperatures");
+            Assert.Equal(new[] { "PLC_PRG.rTemp1", "PLC_PRG.rTemp2" }, category.GetItems(false, project, Run.Find("PLC/App").ObjectGuid).Select(i => i.Name));
+            // Outside an application, or for a name no recording has, the category lists nothing.
+            Assert.Empty(category.GetItems(false, project, Run.Find("PLC").ObjectGuid));
+            Assert.Empty(new AvailableTrendVariableInputAssistantCategory("Humidity").GetItems(false, project, Run.Find("PLC/App").ObjectGuid));
+        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the host platform: an item the input assistant lists (a variable, a text, …).
 using System.Drawing;
-using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.InputAssistant
 {
@@ -14,12 +13,10 @@ namespace _3S.ElreVia.InputAssistant
 
         Icon Icon { get; }
 
+        string HtmlDocumentation { get; }
+
+        bool Selectable { get; }
+
         IInputAssistantItem[] GetItems();
-
-        bool GetFlag(ItemFlags itemFlag);
-
-        IDirectVariable Address { get; }
-
-        IPreCompileContext PreCompileContext { get; }
     }
 }

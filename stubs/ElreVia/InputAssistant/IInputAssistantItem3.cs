@@ -1,17 +1,20 @@
-// Stand-in for the host platform: an input-assistant item with its documentation, image and origin.
+// Stand-in for the host platform: an input-assistant item with its image, address and origin.
 using System.Drawing;
+using _3S.ElreVia.Core.LanguageModel;
 
 namespace _3S.ElreVia.InputAssistant
 {
     public interface IInputAssistantItem3 : IInputAssistantItem2
     {
-        new bool Selectable { get; }
-
-        string HtmlDocumentation { get; }
-
         Image Image { get; }
 
+        bool GetFlag(ItemFlags itemFlag);
+
         string GVLPrefix { get; }
+
+        IDirectVariable Address { get; }
+
+        IPreCompileContext PreCompileContext { get; }
 
         string Namespace { get; }
 

@@ -1,8 +1,7 @@
-// Stand-in for the host platform: an input-assistant item with a comment.
+// Stand-in for the host platform: one version of the input-assistant item.
 namespace _3S.ElreVia.InputAssistant
 {
     public interface IInputAssistantItem5 : IInputAssistantItem4
     {
-        string Comment { get; }
     }
 }

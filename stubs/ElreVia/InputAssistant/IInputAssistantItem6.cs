@@ -1,10 +1,7 @@
-// Stand-in for the host platform: an input-assistant item that offers itself to the IntelliSense list.
-using System.Collections.Generic;
-
+// Stand-in for the host platform: one version of the input-assistant item.
 namespace _3S.ElreVia.InputAssistant
 {
     public interface IInputAssistantItem6 : IInputAssistantItem5
     {
-        void AddIntelliSenseItems(string stAccessPath, Dictionary<string, IInputAssistantItem> items);
     }
 }

@@ -1,0 +1,13 @@
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+
+namespace _3S.ElreVia.TrendRecordingObjects
+{
+	/// <summary>
+	/// A trend recording: the packet of variables it records.
+	/// </summary>
+	public interface ITrendRecordingObject2 : IObject
+	{
+		ITraceMgrPacket Packet { get; }
+	}
+}

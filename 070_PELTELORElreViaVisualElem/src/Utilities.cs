@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>
+	/// Helpers of the element model for the objects of a project.
+	/// </summary>
+	internal static class Utilities
+	{
+		/// <summary>
+		/// The application the object lies in (the object itself where it is one); Guid.Empty for an
+		/// object outside any application.
+		/// </summary>
+		internal static Guid GetApplicationGuid(int nProjectHandle, Guid gdObject)
+		{
+			Guid gd = gdObject;
+			while (gd != Guid.Empty)
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (mos == null)
+					break;
+				if (typeof(IApplicationObject).IsAssignableFrom(mos.ObjectType))
+					return gd;
+				gd = mos.ParentObjectGuid;
+			}
+			return Guid.Empty;
+		}
+
+		/// <summary>
+		/// The objects of the type below the application (in tree order), not those below another
+		/// application inside it.
+		/// </summary>
+		internal static IMetaObjectStub[] FindApplicationObjectsByType(int nProjectHandle, Type type, Guid gdApplication)
+		{
+			var found = new List<IMetaObjectStub>();
+			var stack = new Stack<Guid>(new[] { gdApplication });
+			while (stack.Count > 0)
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, stack.Pop());
+				if (mos.ObjectGuid != gdApplication && typeof(IApplicationObject).IsAssignableFrom(mos.ObjectType))
+					continue;
+				if (type.IsAssignableFrom(mos.ObjectType))
+					found.Add(mos);
+				for (int i = mos.SubObjectGuids.Length - 1; i >= 0; i--)
+					stack.Push(mos.SubObjectGuids[i]);
+			}
+			return found.ToArray();
+		}
+	}
+}
