@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualElem
 {

@@ -9,6 +9,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualElem;

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the properties an HTML5 control declares, as a tree.
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.VisualElem
+namespace _3S.ElreVia.VisualObject
 {
     public interface IHierarchicalProperties
     {
