@@ -32,6 +32,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static ITargetSettingsManager TargetSettingsMgr => s_bag.Value.TargetSettingsMgrProvider.Value;
 
 		public static ITargetSettingsProvider TargetSettingsProvider => s_bag.Value.TargetSettingsProviderProvider.Value;
+
+		public static IApplicationConfigurationEvaluator ApplicationConfigurationEvaluator => s_bag.Value.ApplicationConfigurationEvaluatorProvider.Value;
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -71,5 +73,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IApplicationConfigurationEvaluator> ApplicationConfigurationEvaluatorProvider { get; private set; }
 	}
 }

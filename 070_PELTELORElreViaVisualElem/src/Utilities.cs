@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -46,6 +47,24 @@ namespace PELTELOR.ElreVia.VisualElem
 					found.Add(mos);
 				for (int i = mos.SubObjectGuids.Length - 1; i >= 0; i--)
 					stack.Push(mos.SubObjectGuids[i]);
+			}
+			return found.ToArray();
+		}
+
+		/// <summary>
+		/// The nodes at and below the node that carry the attribute, in tree order.
+		/// </summary>
+		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNode node, string stAttribute)
+		{
+			var found = new List<ITypeNode>();
+			var stack = new Stack<ITypeNode>(new[] { node });
+			while (stack.Count > 0)
+			{
+				ITypeNode current = stack.Pop();
+				if (current.Attributes != null && current.Attributes.HasAttribute(stAttribute))
+					found.Add(current);
+				for (int i = current.ChildCount - 1; i >= 0; i--)
+					stack.Push(current.GetChild(i));
 			}
 			return found.ToArray();
 		}

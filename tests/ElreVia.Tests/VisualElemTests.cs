@@ -175,5 +175,58 @@ namespace ElreVia.Tests
             Assert.Empty(category.GetItems(false, project, Run.Find("PLC").ObjectGuid));
             Assert.Empty(new AvailableTrendVariableInputAssistantCategory("Humidity").GetItems(false, project, Run.Find("PLC/App").ObjectGuid));
         }
+        /// <summary>The values of an element by their paths, as the element (GenericVisualElem, not in the build) holds them.</summary>
+        private class Element : IVisualElem, IVisualElemMemberProvider
+        {
+            private class Member : IVisualElemMember
+            {
+                public long Id => 0;
+                public object Value { get; set; }
+            }
+
+            private readonly Dictionary<string, IVisualElemMember> _members = new Dictionary<string, IVisualElemMember>();
+
+            public Element(params object[] pathsAndValues)
+            {
+                for (int i = 0; i < pathsAndValues.Length; i += 2)
+                    _members[(string)pathsAndValues[i]] = new Member { Value = pathsAndValues[i + 1] };
+            }
+
+            public string TypeName => "Element";
+            public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
+            public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
+        }
+
+        [Fact]
+        public void TheBarsOrientationShowsTheScaleOfItsDirectionOnly()
+        {
+            var generator = (ITypeNodeTreeGenerator3)ComponentManager.Singleton.CreateInstance(new Guid("6CD846E5-C780-4553-8A9C-760BA8A2787E"));
+            var properties = new Properties { StandardEntries = new[] { new Entry("Horizontal", "BOOL"), new Entry("Vertical", "BOOL") } };
+            ITypeNode bar = generator.GenerateFromHierarchicalProperties(properties, "Bar", null, null).TypeNodes.Single();
+            ((TypeNodeAttributes)bar.GetChild(0).Attributes).AddAttribute("RunningDirectionHorizontal", "");
+            ((TypeNodeAttributes)bar.GetChild(1).Attributes).AddAttribute("RunningDirectionVertical", "");
+            var listener = (IComplexPropertyChangeListener)ComponentManager.Singleton.CreateInstance(new Guid("7642D8F5-A03B-449b-B584-4B4713EF82B6"));
+            var element = new Element("m_Bar", bar);
+            object vertical = 1;
+            Assert.True(listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref vertical));
+            Assert.Equal(new[] { "false", null }, new[] { bar.GetChild(0), bar.GetChild(1) }.Select(n => n.Attributes.GetAttributeValue("Visible")));
+            object horizontal = 0;
+            listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref horizontal);
+            Assert.Equal(new[] { null, "false" }, new[] { bar.GetChild(0), bar.GetChild(1) }.Select(n => n.Attributes.GetAttributeValue("Visible")));
+            object text = "vertical";
+            Assert.False(listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref text));
+        }
+
+        [Fact]
+        public void TheAlarmTableShowsTheRowsItsHeightHoldsBelowItsHeader()
+        {
+            var tableDelegate = (IAlarmTableComplexElementDelegate2)ComponentManager.Singleton.CreateInstance(new Guid("7BCD4C55-FDB9-4143-8DC7-7E77FF1F8352"));
+            tableDelegate.Initialize(new Element("GeneralTableConfiguration.RowHeight", (short)20, "m_StaticPosition.iHeight", (short)90,
+                "GeneralTableConfiguration.ShowColumnHeader", true, "AlarmConfiguration.PriorityTo", (byte)10));
+            Assert.Equal(4, tableDelegate.GetMaximumNumberOfVisibleRows());
+            Assert.Equal((0, 10), (tableDelegate.GetPriorityFrom(), tableDelegate.GetPriorityTo()));
+            // Without a class of its own the table shows all classes.
+            Assert.Equal(tableDelegate.GetAllValue(), tableDelegate.GetAlarmClasses());
+        }
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualElem
     public interface IVisualElem
     {
         string TypeName { get; }
+
+        /// <summary>The element's value at the path; null where it has none.</summary>
+        IVisualElemMember GetVisualElemMember(string stPath);
     }
 }
