@@ -6,7 +6,9 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.IECTextEditor;
 
-namespace _3S.ElreVia.VisualElem
+using _3S.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualElem
 {
 	public class FrameSelectionGloballyControl : System.Windows.Forms.UserControl, IInputActionControl
 	{

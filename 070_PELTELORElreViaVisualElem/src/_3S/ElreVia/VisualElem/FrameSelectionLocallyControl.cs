@@ -6,7 +6,9 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Controls;
 
 
-namespace _3S.ElreVia.VisualElem
+using _3S.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualElem
 {
 	public class FrameSelectionLocallyControl : UserControl
 	{

@@ -1,4 +1,6 @@
-namespace _3S.ElreVia.VisualElem
+using _3S.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualElem
 {
 	/// <summary>
 	/// Pairs a visualization type node with the structured type node used for frame reference
