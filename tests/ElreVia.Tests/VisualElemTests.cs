@@ -1,10 +1,17 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Drawing;
 using System.Xml.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -72,6 +79,158 @@ namespace ElreVia.Tests
                 LibraryIdentifiersFactory.LibraryIdentifersChanged -= counter;
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(before, out _);
             }
+        }
+        private class Entry : IHierarchicalPropertiesNodeBase, IHierarchicalPropertiesDataEntry
+        {
+            public Entry(string stName, string stType, params Entry[] children)
+            {
+                Name = stName;
+                VariableType = stType;
+                Children = children;
+            }
+
+            public string Name { get; }
+            public string VariableType { get; }
+            public IHierarchicalPropertiesDataEntry DataEntry => this;
+            public IEnumerable<IHierarchicalPropertiesNodeBase> Children { get; }
+        }
+
+        private class Properties : IHierarchicalProperties
+        {
+            public IEnumerable<IHierarchicalPropertiesNodeBase> StandardEntries { get; set; }
+        }
+
+        private class Kinds : ITypeNodeVisitor
+        {
+            public readonly List<string> Visited = new List<string>();
+            public void visit(IPointerTypeNode node) => Visited.Add("pointer " + node.Name);
+            public void visit(IDynamicArrayNode node) => Visited.Add("dynamic " + node.Name);
+            public void visit(IVisualizationNode node) => Visited.Add("visu " + node.Name);
+            public void visit(IBasicTypeNode node) => Visited.Add("basic " + node.Name);
+            public void visit(IArrayTypeNode node) => Visited.Add("array " + node.Name);
+            public void visit(IStructuredTypeNode node) => Visited.Add("struct " + node.Name);
+        }
+
+        [Fact]
+        public void TheGeneratorDescribesASignatureAndAControlsProperties()
+        {
+            var generator = (ITypeNodeTreeGenerator3)ComponentManager.Singleton.CreateInstance(new Guid("6CD846E5-C780-4553-8A9C-760BA8A2787E"));
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-prg.st");
+            File.WriteAllText(file, "PROGRAM PLC_PRG\nVAR nSpeed : INT; dwCount : DWORD; END_VAR\ndwCount := dwCount + 1;\nEND_PROGRAM\n");
+            Run.Run("new-project", "Visu");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            ISignature sign = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("PLC_PRG");
+            ITypeNodeTree tree = generator.Generate(sign);
+            Assert.Equal(new[] { "nSpeed : INT", "dwCount : DWORD" }, tree.TypeNodes.Select(n => n.ToString()));
+
+            // A control's properties below its type, after the standard nodes; children get their index as id.
+            var properties = new Properties { StandardEntries = new[] { new Entry("Value", "INT"), new Entry("Range", "Range", new Entry("Min", "REAL"), new Entry("Max", "REAL")) } };
+            ITypeNode root = generator.GenerateFromHierarchicalProperties(properties, "Gauge", tree, null).TypeNodes.Single();
+            var kinds = new Kinds();
+            root.Accept(kinds);
+            foreach (ITypeNode child in root)
+                child.Accept(kinds);
+            Assert.Equal(new[] { "struct Gauge", "basic nSpeed", "basic dwCount", "basic Value", "struct Range" }, kinds.Visited);
+            ITypeNode max = root.GetChild(3).GetChild(1);
+            Assert.Equal("Gauge.Range.Max", max.CompletePath);
+            Assert.Equal(1, max.Id);
+            Assert.Throws<ArgumentException>(() => generator.GenerateFromHierarchicalProperties(new object(), "Gauge", null, null));
+            Assert.Throws<ArgumentNullException>(() => generator.Generate(null));
+        }
+        [Fact]
+        public void TheTextListCategoryOffersTheRowsThatHaveAnId()
+        {
+            Run.Run("new-project", "Visu");
+            Run.Run("create", "5B4A3928-1706-4F5E-8D7C-6B5A49382716", "-", "Texts");
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            Guid texts = Run.Find("Texts").ObjectGuid;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(project, texts);
+            var list = (TextListObject)meta.Object;
+            list.SetCell(0, 0, "Start");
+            list.SetCell(0, 1, "Start the motor");
+            list.SetCell(1, 1, "a text without an id");
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            IInputAssistantCategory category = new AvailableTextListsInputAssistantCategory(project, texts, "Texts");
+            IInputAssistantItem item = category.GetItems(false, project, texts).Single();
+            Assert.Equal("Start the motor", item.Name);
+            Assert.Equal("Start", ((IInputAssistantItem3)item).Origin);
+        }
+        [Fact]
+        public void TheTrendCategoryOffersTheVariablesOfTheRecordingOfItsName()
+        {
+            const string Variable = "{2BCD54DC-A526-4402-8D85-2B8F4C645DEF}";
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-trend.xml");
+            File.WriteAllText(file, $@"<Project><Object Type='{{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}}' Name='PLC'><Field Key='DeviceId'>plc</Field>
+  <Object Type='{{639B491F-5557-464C-AF91-1471BAC9F549}}' Name='App'><Object Type='{{577030EC-AAEE-4406-9D12-AE8D333DD561}}' Name='Manager'>
+    <Object Type='{{D47FF8BF-22C5-4DDC-8B3B-30ED33B4D468}}' Name='Temperatures'><Field Key='Packet' Type='{{6872DD04-C62A-45D3-B1C6-86039AE1A4A9}}'>
+      <Field Key='PacketName'>Temperatures</Field><Field Key='Variables'><Item Type='{Variable}'><Field Key='VariableName'>PLC_PRG.rTemp1</Field></Item>
+      <Item Type='{Variable}'><Field Key='VariableName'>PLC_PRG.rTemp2</Field></Item></Field></Field></Object></Object></Object></Object></Project>");
+            Run.Run("open-project", file);
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            IInputAssistantCategory category = new AvailableTrendVariableInputAssistantCategory("Temperatures");
+            Assert.Equal(new[] { "PLC_PRG.rTemp1", "PLC_PRG.rTemp2" }, category.GetItems(false, project, Run.Find("PLC/App").ObjectGuid).Select(i => i.Name));
+            // Outside an application, or for a name no recording has, the category lists nothing.
+            Assert.Empty(category.GetItems(false, project, Run.Find("PLC").ObjectGuid));
+            Assert.Empty(new AvailableTrendVariableInputAssistantCategory("Humidity").GetItems(false, project, Run.Find("PLC/App").ObjectGuid));
+        }
+        /// <summary>The values of an element by their paths, as the element (GenericVisualElem, not in the build) holds them.</summary>
+        private class Element : IVisualElem, IVisualElemMemberProvider
+        {
+            private class Member : IVisualElemMember
+            {
+                public long Id => 0;
+                public object Value { get; set; }
+            }
+
+            private readonly Dictionary<string, IVisualElemMember> _members = new Dictionary<string, IVisualElemMember>();
+
+            public Element(params object[] pathsAndValues)
+            {
+                for (int i = 0; i < pathsAndValues.Length; i += 2)
+                    _members[(string)pathsAndValues[i]] = new Member { Value = pathsAndValues[i + 1] };
+            }
+
+            public string TypeName => "Element";
+
+            public string InstanceName => "Element";
+
+            public Guid Identification => Guid.Empty;
+            public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
+            public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
+        }
+
+        [Fact]
+        public void TheBarsOrientationShowsTheScaleOfItsDirectionOnly()
+        {
+            var generator = (ITypeNodeTreeGenerator3)ComponentManager.Singleton.CreateInstance(new Guid("6CD846E5-C780-4553-8A9C-760BA8A2787E"));
+            var properties = new Properties { StandardEntries = new[] { new Entry("Horizontal", "BOOL"), new Entry("Vertical", "BOOL") } };
+            ITypeNode bar = generator.GenerateFromHierarchicalProperties(properties, "Bar", null, null).TypeNodes.Single();
+            ((TypeNodeAttributes)bar.GetChild(0).Attributes).AddAttribute("RunningDirectionHorizontal", "");
+            ((TypeNodeAttributes)bar.GetChild(1).Attributes).AddAttribute("RunningDirectionVertical", "");
+            var listener = (IComplexPropertyChangeListener)ComponentManager.Singleton.CreateInstance(new Guid("7642D8F5-A03B-449b-B584-4B4713EF82B6"));
+            var element = new Element("m_Bar", bar);
+            object vertical = 1;
+            Assert.True(listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref vertical));
+            Assert.Equal(new[] { "false", null }, new[] { bar.GetChild(0), bar.GetChild(1) }.Select(n => n.Attributes.GetAttributeValue("Visible")));
+            object horizontal = 0;
+            listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref horizontal);
+            Assert.Equal(new[] { null, "false" }, new[] { bar.GetChild(0), bar.GetChild(1) }.Select(n => n.Attributes.GetAttributeValue("Visible")));
+            object text = "vertical";
+            Assert.False(listener.PropertyChanged(element, Guid.Empty, null, null, 0, null, ref text));
+        }
+
+        [Fact]
+        public void TheAlarmTableShowsTheRowsItsHeightHoldsBelowItsHeader()
+        {
+            var tableDelegate = (IAlarmTableComplexElementDelegate2)ComponentManager.Singleton.CreateInstance(new Guid("7BCD4C55-FDB9-4143-8DC7-7E77FF1F8352"));
+            tableDelegate.Initialize(new Element("GeneralTableConfiguration.RowHeight", (short)20, "m_StaticPosition.iHeight", (short)90,
+                "GeneralTableConfiguration.ShowColumnHeader", true, "AlarmConfiguration.PriorityTo", (byte)10));
+            Assert.Equal(4, tableDelegate.GetMaximumNumberOfVisibleRows());
+            Assert.Equal((0, 10), (tableDelegate.GetPriorityFrom(), tableDelegate.GetPriorityTo()));
+            // Without a class of its own the table shows all classes.
+            Assert.Equal(tableDelegate.GetAllValue(), tableDelegate.GetAlarmClasses());
         }
     }
 }

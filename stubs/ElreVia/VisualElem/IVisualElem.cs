@@ -10,5 +10,7 @@ namespace _3S.ElreVia.VisualElem
         string InstanceName { get; }
 
         Guid Identification { get; }
+        /// <summary>The element's value at the path; null where it has none.</summary>
+        IVisualElemMember GetVisualElemMember(string stPath);
     }
 }
