@@ -89,6 +89,11 @@ namespace HostRunner
                 {
                     var context = System.Threading.SynchronizationContext.Current;
                     SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    // As the program's start (065) does once the frame is made: the main window shows, and its first status
+                    // strip is the plug-ins' status bar (APEnvironment.StatusBar).
+                    s_mainWindow.Form.Show();
+                    AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("FenveZa.MachineControlStudio.Common.APEnvironment")).FirstOrDefault(t => t != null)
+                        ?.GetField("StatusBar")?.SetValue(null, s_mainWindow.Form.Controls.OfType<StatusStrip>().FirstOrDefault());
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }

@@ -41,7 +41,7 @@ namespace _3S.ElreVia.Host
 
         IEditor IEditorView.Editor => this;
 
-        public IEditorPage GetActiveEditorPage() => _tabControl.SelectedTab?.Controls.Count > 0 ? _tabControl.SelectedTab.Controls[0] as IEditorPage : null;
+        public IEditorPage GetActiveEditorPage() => _tabControl.TabCount > 0 && _tabControl.SelectedTab?.Controls.Count > 0 ? _tabControl.SelectedTab.Controls[0] as IEditorPage : null;
 
         public Control Control => _tabControl;
 

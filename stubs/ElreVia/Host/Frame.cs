@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the frame: shows each view in a window of its own (editors on the
-// left, tool views on the right) and keeps the open views and the active one. Tool views are
+// left, tool views on the right) and keeps the open views and the active one; the main window's status
+// bar shows the operation that runs. The editors of an object close when it goes. Tool views are
 // opened by their factory's type guid, once each. A view that asks for it is told when its window is
 // shown or hidden.
 using System;
@@ -23,6 +24,19 @@ namespace _3S.ElreVia.Host
 
         private IView _activeView;
 
+        /// <summary>The editors of an object close when it is removed, those of a project when it closes.</summary>
+        public Frame()
+        {
+            SystemInstances.ObjectMgr.ObjectRemoved += (s, e) => CloseEditors(v => v.ProjectHandle == e.MetaObject.ProjectHandle && v.ObjectGuid == e.MetaObject.ObjectGuid);
+            ((ObjectManager)SystemInstances.ObjectMgr).ProjectClosed += (s, e) => CloseEditors(v => v.ProjectHandle == e.ProjectHandle);
+        }
+
+        private void CloseEditors(Func<IEditorView, bool> predicate)
+        {
+            foreach (IEditorView view in OpenViews.OfType<IEditorView>().Where(predicate).ToList())
+                Close(view);
+        }
+
         /// <summary>The view the user works in; a change raises ActiveViewChanged.</summary>
         public IView ActiveView
         {
@@ -39,8 +53,34 @@ namespace _3S.ElreVia.Host
         /// <summary>The host's message service.</summary>
         public _3S.ElreVia.Core.IMessageService MessageService => _3S.ElreVia.Core.SystemInstances.Engine.MessageService;
 
-        /// <summary>The main window itself; the views show in windows of their own.</summary>
-        public Form Form => _form ?? (_form = new Form { Text = "Machine Control Studio" });
+        /// <summary>The main window itself, with its status bar; the views show in windows of their own.</summary>
+        public Form Form
+        {
+            get
+            {
+                if (_form == null)
+                {
+                    _form = new Form { Text = "Machine Control Studio" };
+                    _form.Controls.Add(StatusBar);
+                }
+                return _form;
+            }
+        }
+
+        /// <summary>The main window's status bar: the status text, the progress of the operation that runs, and its Cancel
+        /// (shown while one runs).</summary>
+        public StatusStrip StatusBar { get; } = new StatusStrip { Items = { new ToolStripStatusLabel("Ready") { Spring = true, TextAlign = ContentAlignment.MiddleLeft },
+            new ToolStripProgressBar(), new ToolStripStatusLabel("Cancel") { Visible = false } } };
+
+        /// <summary>Shows the operation that runs (its text; a maximum above 0: its progress, and its Cancel); null: "Ready".</summary>
+        public void ShowStatus(string stText, int nValue, int nMaximum)
+        {
+            var progress = (ToolStripProgressBar)StatusBar.Items[1];
+            progress.Maximum = Math.Max(nMaximum, 1);
+            progress.Value = Math.Min(Math.Max(nValue, 0), progress.Maximum);
+            StatusBar.Items[2].Visible = nMaximum > 0;
+            StatusBar.Items[0].Text = stText ?? "Ready";
+        }
 
         public IViewFactoryManager ViewFactoryManager => this;
 

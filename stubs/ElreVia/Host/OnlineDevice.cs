@@ -1,11 +1,12 @@
 // Stand-in for the host platform: a device's file system, kept in memory: what is downloaded to
 // it stays there and is uploaded from there. Folders are separated by "/"; every transfer
-// completes at once.
+// completes at once (the main window's status bar shows a download while it runs).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
@@ -170,8 +171,10 @@ namespace _3S.ElreVia.Host
                 else
                 {
                     var buffer = new MemoryStream();
+                    Status(_path + ": Downloading", 0, _stream.CanSeek ? (int)_stream.Length : 1);
                     _stream.CopyTo(buffer);
                     _device.Files[_path] = buffer.ToArray();
+                    Status(null, 0, 0);
                     ControllerAlarmManager.FileWritten(_device.Files, _path);
                     int slash = _path.LastIndexOf('/');
                     if (slash > 0)
@@ -180,6 +183,9 @@ namespace _3S.ElreVia.Host
                 callback?.Invoke(result);
                 return result;
             }
+
+            /// <summary>The main window's status bar shows the transfer while it runs.</summary>
+            private static void Status(string stText, int nValue, int nMaximum) => (SystemInstances.EngineOrNull?.Frame as Frame)?.ShowStatus(stText, nValue, nMaximum);
 
             public void EndDownload(IAsyncResult asyncResult)
             {

@@ -41,11 +41,29 @@ namespace _3S.ElreVia.NavigatorControl
                 if (!_bRebuilding && SystemInstances.Engine.Projects.PrimaryProject is Project project)
                     project.SelectedSVNodes = _tree.SelectedNodes.Select(n => (ISVNode)new SVNode(project.Handle, ((Node)_tree.GetModelNode(n)).Stub.ObjectGuid)).ToArray();
             };
-            SystemInstances.ObjectMgr.ObjectAdded += (s, e) => Rebuild();
-            SystemInstances.ObjectMgr.ObjectRemoved += (s, e) => Rebuild();
-            SystemInstances.ObjectMgr.ObjectRenamed += (s, e) => Rebuild();
-            SystemInstances.Engine.Projects.PrimaryProjectSwitched += (o, n) => Rebuild();
+            SystemInstances.ObjectMgr.ObjectAdded += OnObjectAdded;
+            SystemInstances.ObjectMgr.ObjectRemoved += OnObjectRemoved;
+            SystemInstances.ObjectMgr.ObjectRenamed += OnObjectRenamed;
+            SystemInstances.Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
             Rebuild();
+        }
+
+        private void OnObjectAdded(object sender, ObjectEventArgs e) => Rebuild();
+
+        private void OnObjectRemoved(object sender, ObjectRemovedEventArgs e) => Rebuild();
+
+        private void OnObjectRenamed(object sender, ObjectRenamedEventArgs e) => Rebuild();
+
+        private void OnPrimaryProjectSwitched(IProject oldProject, IProject newProject) => Rebuild();
+
+        /// <summary>A closed navigator follows the projects no longer.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            SystemInstances.ObjectMgr.ObjectAdded -= OnObjectAdded;
+            SystemInstances.ObjectMgr.ObjectRemoved -= OnObjectRemoved;
+            SystemInstances.ObjectMgr.ObjectRenamed -= OnObjectRenamed;
+            SystemInstances.Engine.Projects.PrimaryProjectSwitched -= OnPrimaryProjectSwitched;
+            base.Dispose(disposing);
         }
 
         public Control Control => this;
