@@ -103,10 +103,12 @@ namespace HostRunner
         public static int Main(string[] args)
         {
             int rc = RunVerbs(args);
-            // As the host's main window closes at exit: each view closes (its plug-ins let go of it).
+            // As the host's main window closes at exit: each view closes (its plug-ins let go of it), then the windows.
             if (SystemInstances.EngineOrNull?.Frame is Frame frame)
                 foreach (var view in frame.GetViews())
                     frame.CloseView(view);
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.Dispose();
             Environment.Exit(rc);
             return rc;
         }

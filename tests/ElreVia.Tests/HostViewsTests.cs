@@ -155,6 +155,20 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ADownloadShownInTheStatusBarStartsTheProgressMonitor()
+        {
+            // In a program of its own: the operation manager hooks the status bar at the first command it sees.
+            string output = HostFixture.RunProgram("new-project P + add-object " + DeviceFactory + " - PLC 4096 \"1000 0001\" + add-object ECADC42E-716E-4FF3-A93C-0CD143F9743F PLC App"
+                + " + add-object 9648A4D4-B4EA-4911-BF8B-CB330FFEE21B PLC/App Alarms + active-application PLC/App + run-command 095EB048-7E69-4A49-8C7C-3B3EFB494BC5"
+                + " + call 185C265B-1C12-4FEB-AEC2-A3FB54FC3B83 get_ActiveMonitoredStdCmd + call - ToString + download PLC/App"
+                + " + call 185C265B-1C12-4FEB-AEC2-A3FB54FC3B83 get_ActiveMonitoredStdCmd + call - ToString", out int exitCode);
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("00000000-0000-0000-0000-000000000000\n", output);
+            Assert.Contains("4bd2a035-8642-45be-b4db-ada2607bbc04\n", output);
+        }
+
+        [Fact]
         public void UpdateCatalogueHidesDrivesWithoutASlotForTheFittedMci()
         {
             DriveWithMci();
