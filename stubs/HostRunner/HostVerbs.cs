@@ -20,7 +20,8 @@
 //                                             view opened last) as an image
 //   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
-//                                             that match it, best first, their pages in tabs; "save" saves every editor
+//                                             that match it, best first, their pages in tabs, in the frame's device editor
+//                                             view (the view in front); "save" saves every editor
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts

@@ -50,7 +50,8 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
-//                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
+//                                          its meta object's; open for modification during the call), "out" an out parameter
+//                                          (printed after the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //                                          a class's full name in place of the type guid calls its static members ("$name="
 //                                          before it keeps what the member gives); member "new": a new instance made by
