@@ -20,7 +20,8 @@
 //                                             view opened last) as an image
 //   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
-//                                             that match it, best first, their pages in tabs; "save" saves every editor
+//                                             that match it, best first, their pages in tabs, in the frame's device editor
+//                                             view (the view in front); "save" saves every editor
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -89,6 +90,11 @@ namespace HostRunner
                 {
                     var context = System.Threading.SynchronizationContext.Current;
                     SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    // As the program's start (065) does once the frame is made: the main window shows, and its first status
+                    // strip is the plug-ins' status bar (APEnvironment.StatusBar).
+                    s_mainWindow.Form.Show();
+                    AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("FenveZa.MachineControlStudio.Common.APEnvironment")).FirstOrDefault(t => t != null)
+                        ?.GetField("StatusBar")?.SetValue(null, s_mainWindow.Form.Controls.OfType<StatusStrip>().FirstOrDefault());
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
