@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using MappingType = FenveZa.OfflineCyclicData.Links.Mappings.MappingType;
 using System.Linq;
 using _3S.ElreVia;
 using _3S.ElreVia.Core.Objects;
@@ -10,6 +11,7 @@ using _3S.ElreVia.ScriptEngine.BasicFunctionality;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Links.Mappings;
@@ -231,7 +233,7 @@ namespace FenveZa.OfflineCyclicData.Python
                     var application = linkDevice.GetParentToRead<IDeviceObject>().FindObjectIdBelow<ICTApplication>();
                     // Serial-link gateway applications are held back and appended after all other
                     // applications, so they come last in the download order.
-                    if (linkDevice.GatewayMode == GatewayMode.SerialLink)
+                    if (linkDevice.GatewayMode == GatewayMode.StrictGateway)
                     {
                         serialLinkEnabledApps.Add(application);
                         continue;
@@ -260,17 +262,17 @@ namespace FenveZa.OfflineCyclicData.Python
             foreach (IMapping mapping in sourceLink.GetCyclicLink().Mappings)
             {
                 IMapping linkMapping = destinationLink.GetCyclicLink().Mappings.ElementAt(mapping.Index);
-                if (mapping.Type == MappingType.Padding)
+                if (mapping.Type == MappingType.Empty)
                 {
                     // Padding in the source clears any real mapping in the same slot of the
                     // destination.
-                    if (linkMapping.Type != MappingType.Padding) linkMapping.Reset();
+                    if (linkMapping.Type != MappingType.Empty) linkMapping.Reset();
                 }
                 else
                 {
                     CyclicSysInstances.MappingHelper.MakeMappingsMatch(mapping, destinationLink.GetCyclicLink());
                     //if app to app Canindex and subindex not updated on subscribing link. So account for this manually
-                    if (destinationLink.GetCyclicLink().MappingMode == MappingMode.Application)
+                    if (destinationLink.GetCyclicLink().MappingMode == MappingMode.CanOpen)
                     {
                         linkMapping.CanIndex = mapping.CanIndex;
                         linkMapping.CanSubIndex = mapping.CanSubIndex;

@@ -10,6 +10,15 @@ namespace FenveZa.CommsServer
 
         public T_CYCLIC_LINK_STATUS Status { get; set; }
 
+        /// <summary>What a list request answered: the link list, or a link's mappings.</summary>
+        public T_CYCLIC_LINK_MODE Mode { get; set; }
+
+        public IEnumerable<int> RxLinks { get; set; } = new int[0];
+
+        public IEnumerable<int> TxLinks { get; set; } = new int[0];
+
+        public IEnumerable<ECMPCyclicLinkMappingItem> MappingItems { get; set; }
+
         /// <summary>The mapping item (from 1) that the status concerns; null: the request as a whole.</summary>
         public uint? ErrorIndex { get; set; }
 

@@ -194,7 +194,38 @@ namespace FenveZa.CommsServer
             {
                 string setup;
                 lock (drive)
+                {
+                    if (request is ECMPCyclicLinkListRequest)
+                    {
+                        // The link list: the ids of the links set up, by direction.
+                        var ids = drive.CyclicLinks.Keys.Select(k => k.Split(' ')).ToList();
+                        return new ECMPCyclicLinkResponse
+                        {
+                            Request = request,
+                            Mode = T_CYCLIC_LINK_MODE.CYCLIC_LINK_MODE_LINK_LIST,
+                            RxLinks = ids.Where(k => k[1] == ((int)T_CYCLIC_LINK_LINK_DIRECTION.CLLD_TO).ToString()).Select(k => int.Parse(k[0])).ToList(),
+                            TxLinks = ids.Where(k => k[1] == ((int)T_CYCLIC_LINK_LINK_DIRECTION.CLLD_FROM).ToString()).Select(k => int.Parse(k[0])).ToList(),
+                        };
+                    }
                     drive.CyclicLinks.TryGetValue($"{request.LinkId} {(int)request.Direction}", out setup);
+                }
+                if (setup != null && request is ECMPCyclicLinkGetMappingsRequest)
+                {
+                    // The mappings of the link's SET line: "name@address:offset;…".
+                    string set = setup.Split('\n').FirstOrDefault(l => l.StartsWith("SET ", StringComparison.Ordinal));
+                    string items = set == null ? string.Empty : string.Join(" ", set.Split(' ').Skip(3));
+                    return new ECMPCyclicLinkResponse
+                    {
+                        Request = request,
+                        Mode = T_CYCLIC_LINK_MODE.CYCLIC_LINK_MODE_LINK_LIST_MAPPINGS,
+                        MappingItems = items.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(i =>
+                        {
+                            int at = i.LastIndexOf('@');
+                            int colon = i.LastIndexOf(':');
+                            return new ECMPCyclicLinkMappingItem { Name = i.Substring(0, at), ParameterAddress = ParameterAddress.Parse(i.Substring(at + 1, colon - at - 1)), ProcessImageOffset = int.Parse(i.Substring(colon + 1)) };
+                        }).ToList(),
+                    };
+                }
                 var response = new ECMPCyclicLinkResponse { Request = request, Status = setup == null ? T_CYCLIC_LINK_STATUS.CYCLIC_LINK_STATUS_MAPPING_DOES_NOT_EXIST : T_CYCLIC_LINK_STATUS.CYCLIC_LINK_STATUS_OK };
                 if (setup != null && request is ECMPCyclicLinkGetRequest get)
                 {

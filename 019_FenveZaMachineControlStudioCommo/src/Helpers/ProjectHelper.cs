@@ -1633,7 +1633,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
         /// <typeparam name="T">Type of object to search.</typeparam>
         /// <param name="startObject">Object, where search must be started.</param>
         /// <returns>GUID of the object of specified type.</returns>
-        public static Guid FindObjectIdBelow<T>(IObject startObject)
+        public static Guid FindObjectIdBelow<T>(this IObject startObject)
         {
             if (startObject == null)
             {

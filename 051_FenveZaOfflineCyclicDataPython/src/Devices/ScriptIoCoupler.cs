@@ -150,7 +150,7 @@ namespace FenveZa.OfflineCyclicData.Python.Devices
 
             // networkCoupler is null when the task has not yet created it by the time the wait
             // ends.
-            if (networkCoupler != null && networkCoupler.ScanStatus == CouplerScanStatus.Complete)
+            if (networkCoupler != null && networkCoupler.ScanStatus == CouplerScanStatus.Ok)
             {
                 // Modules are numbered from 1 in the order the coupler reports them.
                 int count = 1;

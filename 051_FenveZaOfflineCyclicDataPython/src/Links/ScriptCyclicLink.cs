@@ -180,7 +180,7 @@ namespace FenveZa.OfflineCyclicData.Python.Links
                 Tuple<List<IScriptIoModule>, bool> noExisitingMap = this.NoExistingMappingModules(modules.ToList(), publishing);
                 if (noExisitingMap.Item1.Count > 0)
                 {
-                    this.CreateIecObjectMappings(noExisitingMap.Item1, noExisitingMap.Item2, publishing ? LinkDirection.Publish : LinkDirection.Receive);
+                    this.CreateIecObjectMappings(noExisitingMap.Item1, noExisitingMap.Item2, publishing ? LinkDirection.Publish : LinkDirection.Subscribe);
                 }
             }
         }
