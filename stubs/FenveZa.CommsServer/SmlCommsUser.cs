@@ -46,7 +46,14 @@ namespace FenveZa.CommsServer
 
         public T_STATUS Write(ECMPWriteRequest request) =>
             Add(request, "WRITE " + string.Join(";", request.Parameters.Select(p =>
-                $"{p.ParameterID.Slot}.{p.ParameterID.Menu}.{p.ParameterID.Parameter}={p.Value?.INTData.ToString(CultureInfo.InvariantCulture)}")));
+                $"{p.ParameterID.Slot}.{p.ParameterID.Menu}.{p.ParameterID.Parameter}={Text(p.Value)}")));
+
+        /// <summary>The number a value writes, by its data type.</summary>
+        private static string Text(ParameterValue value) =>
+            value == null ? "0"
+            : value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_BOOLEAN ? (value.BOOLEANData ? "1" : "0")
+            : value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_DWORD ? value.UINTData.ToString(CultureInfo.InvariantCulture)
+            : value.INTData.ToString(CultureInfo.InvariantCulture);
 
         public T_STATUS CyclicLink(ECMPCyclicLinkRequestBase request)
         {
@@ -143,7 +150,7 @@ namespace FenveZa.CommsServer
                     {
                         string[] idValue = p.Split('=');
                         int[] id = idValue[0].Split('.').Select(int.Parse).ToArray();
-                        return drive.Write(new ParameterID(id[0], id[1], id[2]), new ParameterValue(int.Parse(idValue[1], CultureInfo.InvariantCulture)))
+                        return drive.Write(new ParameterID(id[0], id[1], id[2]), new ParameterValue(long.Parse(idValue[1], CultureInfo.InvariantCulture)))
                             ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST;
                     }).ToList();
                     fully &= results.All(r => r == T_PARAMETER_ACCESS_STATUS.OK);

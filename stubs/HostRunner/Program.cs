@@ -355,8 +355,8 @@ namespace HostRunner
         {
             var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(factoryGuid);
             IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
-            if (parent != null && !factory.AcceptsParentObject(parent))
-                throw new InvalidOperationException($"{factory.Name} cannot be added below {stParent}.");
+            if (!factory.AcceptsParentObject(parent))
+                throw new InvalidOperationException($"{factory.Name} cannot be added below {(parent == null ? "the project" : stParent)}.");
             IObject obj;
             if (batchArguments.Length > 0)
                 obj = factory.Create(batchArguments);

@@ -10,7 +10,7 @@ using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineDevice : IOnlineDevice15
+    public class OnlineDevice : IOnlineDevice15, IOnlineDevice4
     {
         private readonly HashSet<object> _users = new HashSet<object>();
 
@@ -35,6 +35,15 @@ namespace _3S.ElreVia.Host
                     : null;
                 return TimeSpan.FromMilliseconds(settings?.MonitoringIntervalMsec ?? CommunicationSettings.DefaultMonitoringIntervalMsec).Ticks;
             }
+        }
+
+        /// <summary>The address of the device object's communication settings.</summary>
+        public IDeviceAddress GetDeviceAddressInUse()
+        {
+            var project = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject;
+            return project != null && _3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, DeviceGuid)
+                ? (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, DeviceGuid).Object as _3S.ElreVia.DeviceObject.IDeviceObject)?.CommunicationSettings?.Address
+                : null;
         }
 
         /// <summary>The user's own connection.</summary>

@@ -50,6 +50,7 @@ namespace _3S.ElreVia.Host
                 throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
             AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
+            AfterApplicationDownload?.Invoke(this, new OnlineEventArgs(applicationGuid));
         }
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
