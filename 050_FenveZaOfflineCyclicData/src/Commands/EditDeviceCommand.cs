@@ -3,7 +3,6 @@ using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Utils;
 
 using _3S.ElreVia.Core.Objects;
-using FenveZa.ElreVia.Controls;
 
 
 namespace FenveZa.OfflineCyclicData.Commands

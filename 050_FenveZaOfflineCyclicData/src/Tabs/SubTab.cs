@@ -59,12 +59,12 @@ namespace FenveZa.OfflineCyclicData.Tabs
         }
 
         /// <summary>The tab became the selected one.</summary>
-        protected virtual void OnActivated()
+        internal virtual void OnActivated()
         {
         }
 
         /// <summary>Another tab became the selected one.</summary>
-        protected virtual void OnDeactivated()
+        internal virtual void OnDeactivated()
         {
         }
 
