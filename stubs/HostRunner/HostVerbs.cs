@@ -191,7 +191,7 @@ namespace HostRunner
         private static T Accepting<T>(Func<T, bool> accepts) where T : class
         {
             var cache = ComponentManager.Singleton.PlugInCache;
-            return cache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance(g)).OfType<T>().FirstOrDefault(accepts);
+            return cache.GetTypesFast(typeof(T).FullName).Select(g => _3S.ElreVia.Host.Frame.CreateLoadable(g)).OfType<T>().FirstOrDefault(accepts);
         }
 
         public static IEditorView OpenEditor(string name, out IEditorViewFactory factory)

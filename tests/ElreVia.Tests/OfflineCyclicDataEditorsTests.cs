@@ -62,6 +62,7 @@ namespace ElreVia.Tests
             Program.Run("new-project", "Links");
             var output = new StringWriter();
             TextWriter console = Console.Out;
+            var frame = SystemInstances.Engine.Frame; // the command runs in the main window; it is left as it was
             Console.SetOut(output);
             try
             {
@@ -77,6 +78,7 @@ namespace ElreVia.Tests
             finally
             {
                 Console.SetOut(console);
+                SystemInstances.Engine.Frame = frame;
             }
             Assert.Single(SystemInstances.ObjectMgr.GetAllObjects(Program.Project),
                 g => typeof(ILinkNetwork).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(Program.Project, g).ObjectType));

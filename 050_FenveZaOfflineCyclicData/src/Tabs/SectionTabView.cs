@@ -1,9 +1,11 @@
+using FenveZa.OfflineCyclicData.Tabs.Sections;
 using FenveZa.OfflineCyclicData.ViewModel;
 
 namespace FenveZa.OfflineCyclicData.Tabs
 {
     /// <summary>
-    /// The network editor's tab of one section, titled with the section's name.
+    /// The network editor's tab of one section, titled with the section's name: its devices, gateways
+    /// and error handling.
     /// </summary>
     public class SectionTabView : TopLevelTab
     {
@@ -11,6 +13,9 @@ namespace FenveZa.OfflineCyclicData.Tabs
         {
             Section = section;
             Info = new TabInfo("TAB_Section_" + section.MetaObject.ObjectGuid, section.MetaObject.Name, "Section");
+            AddTab(new DevicesSubTab(TabContext.TopLevel));
+            AddTab(new GatewaysSubTab(TabContext.TopLevel));
+            AddTab(new ErrorsSubTab(TabContext.TopLevel));
         }
     }
 }

@@ -73,6 +73,45 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 
         public ObservableCollection<CyclicLinkViewModel> Links { get; private set; }
 
+        private bool? _isSelected = false;
+        private bool _canSelect = true;
+
+        /// <summary>
+        /// Whether the device is ticked in a list of devices (e.g. as a member of a section).
+        /// </summary>
+        public virtual bool? IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                if (_isSelected == value)
+                {
+                    return;
+                }
+
+                _isSelected = value;
+                OnPropertyChanged("IsSelected");
+            }
+        }
+
+        /// <summary>
+        /// Whether the user may tick the device in such a list.
+        /// </summary>
+        public bool CanSelect
+        {
+            get { return _canSelect; }
+            set
+            {
+                if (_canSelect == value)
+                {
+                    return;
+                }
+
+                _canSelect = value;
+                OnPropertyChanged("CanSelect");
+            }
+        }
+
         private object _selectedItem;
 
         /// <summary>

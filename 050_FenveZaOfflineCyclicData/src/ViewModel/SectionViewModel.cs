@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using FenveZa.ElreVia.Common.ViewModel;
 using FenveZa.OfflineCyclicData.Objects;
+using FenveZa.OfflineCyclicData.Sections;
 using _3S.ElreVia.Core.Objects;
 
 namespace FenveZa.OfflineCyclicData.ViewModel
@@ -13,6 +15,11 @@ namespace FenveZa.OfflineCyclicData.ViewModel
     public class SectionViewModel : ViewModelBase
     {
         private readonly SectionObjectWrapper _section;
+        private MappingCollectionViewModel _masterMappings;
+        private MappingCollectionViewModel _slaveMappings;
+        private LateDataHandlerViewModel _lateDataHandler;
+        private TimeoutHandlerViewModel _timeoutHandler;
+        private TimeoutHandlerViewModel _cyclicTimeoutHandler;
 
         public SectionViewModel(SectionObjectWrapper section)
         {
@@ -25,6 +32,75 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
 
         public IMetaObject MetaObject => _section.MetaObject;
+
+        public ISection ReadModel => _section.ReadObject;
+
+        /// <summary>Opens the section for modification; true when it is open for it.</summary>
+        public bool WriteModel => _section.WriteObject != null && _section.MetaObject.IsToModify;
+
+        public IEnumerable<Guid> SectionDevices => ReadModel.SectionDevices;
+
+        /// <summary>The link device that masters the section's synchronisation (empty: none).</summary>
+        public Guid SectionMaster
+        {
+            get { return ReadModel.SectionMaster; }
+            set
+            {
+                if (value == SectionMaster)
+                {
+                    return;
+                }
+
+                _section.WriteObject.SectionMaster = value;
+                OnPropertyChanged("SectionMaster");
+            }
+        }
+
+        public bool MasterLoopback => ReadModel.MasterLoopback;
+
+        public long MasterSamplePeriod
+        {
+            get { return ReadModel.MasterSamplePeriod; }
+            set
+            {
+                if (value == MasterSamplePeriod)
+                {
+                    return;
+                }
+
+                _section.WriteObject.MasterSamplePeriod = value;
+                OnPropertyChanged("MasterSamplePeriod");
+            }
+        }
+
+        public long SlavesSamplePeriod
+        {
+            get { return ReadModel.SlavesSamplePeriod; }
+            set
+            {
+                if (value == SlavesSamplePeriod)
+                {
+                    return;
+                }
+
+                _section.WriteObject.SlavesSamplePeriod = value;
+                OnPropertyChanged("SlavesSamplePeriod");
+            }
+        }
+
+        /// <summary>The data the master publishes to the section.</summary>
+        public MappingCollectionViewModel MasterMappings => _masterMappings ?? (_masterMappings = new MappingCollectionViewModel(_section.WriteObject.MasterMappings));
+
+        /// <summary>The data each of the other devices publishes.</summary>
+        public MappingCollectionViewModel SlaveMappings => _slaveMappings ?? (_slaveMappings = new MappingCollectionViewModel(_section.WriteObject.SlaveMappings));
+
+        public LateDataHandlerViewModel LateDataHandler => _lateDataHandler ?? (_lateDataHandler = new LateDataHandlerViewModel(_section, IsSyncSection));
+
+        /// <summary>The timeout handler of the synchronised links.</summary>
+        public TimeoutHandlerViewModel TimeoutHandler => _timeoutHandler ?? (_timeoutHandler = new TimeoutHandlerViewModel(_section, true));
+
+        /// <summary>The timeout handler of the cyclic links.</summary>
+        public TimeoutHandlerViewModel CyclicTimeoutHandler => _cyclicTimeoutHandler ?? (_cyclicTimeoutHandler = new TimeoutHandlerViewModel(_section, false));
 
         public bool IsSyncSection
         {
@@ -50,6 +126,17 @@ namespace FenveZa.OfflineCyclicData.ViewModel
             }
 
             return _section.WriteObject.AddDevice(deviceGuid);
+        }
+
+        /// <summary>Takes the link device out of the section; false when it was not in it.</summary>
+        public bool RemoveDevice(Guid deviceGuid)
+        {
+            if (!ReadModel.SectionDevices.Contains(deviceGuid))
+            {
+                return false;
+            }
+
+            return _section.WriteObject.RemoveDevice(deviceGuid);
         }
 
         /// <summary>The position of the publishing link in the section's order, -1 when it has none.</summary>

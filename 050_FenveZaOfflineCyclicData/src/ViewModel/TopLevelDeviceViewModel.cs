@@ -13,9 +13,20 @@ namespace FenveZa.OfflineCyclicData.ViewModel
     public class TopLevelDeviceViewModel : WrappedObjectViewModelBase
     {
         private readonly DeviceObjectWrapper _device;
+        private readonly bool _selectOptions;
 
         public TopLevelDeviceViewModel(DeviceObjectWrapper device, SectionViewModel section)
+            : this(device, section, true)
         {
+        }
+
+        /// <summary>
+        /// selectOptions: ticking the drive ticks its option modules too (otherwise only its fitted
+        /// Ethernet).
+        /// </summary>
+        public TopLevelDeviceViewModel(DeviceObjectWrapper device, SectionViewModel section, bool selectOptions)
+        {
+            _selectOptions = selectOptions;
             if (device == null)
             {
                 throw new ArgumentNullException("device");
@@ -31,6 +42,45 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
 
         public LinkDeviceViewModel FittedEthernet { get; private set; }
+
+        /// <summary>
+        /// The drive is ticked when its fitted Ethernet is (a drive without one: when all its option
+        /// modules are, null when some are); ticking it ticks the link devices that may be ticked.
+        /// </summary>
+        public bool? IsSelected
+        {
+            get
+            {
+                if (FittedEthernet != null)
+                {
+                    return FittedEthernet.IsSelected;
+                }
+
+                if (Options.Count > 0 && Options.All(o => o.IsSelected == true))
+                {
+                    return true;
+                }
+
+                return Options.Any(o => o.IsSelected == true) ? (bool?)null : false;
+            }
+            set
+            {
+                if (FittedEthernet != null && FittedEthernet.CanSelect)
+                {
+                    FittedEthernet.IsSelected = value;
+                }
+
+                if (_selectOptions || FittedEthernet == null)
+                {
+                    foreach (var option in Options.Where(o => o.CanSelect))
+                    {
+                        option.IsSelected = value;
+                    }
+                }
+
+                OnPropertyChanged("IsSelected");
+            }
+        }
 
         public List<LinkDeviceViewModel> Options { get; private set; }
 

@@ -49,7 +49,22 @@ namespace _3S.ElreVia.Host
         {
             var cache = ComponentManager.Singleton.PlugInCache;
             return cache.GetTypesFast(typeof(IEditorViewFactory).FullName)
-                .FirstOrDefault(g => ComponentManager.Singleton.CreateInstance(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+                .FirstOrDefault(g => CreateLoadable(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+        }
+
+        /// <summary>A new component of the type; null (reported) for one whose code does not load here
+        /// (a factory that sets up WPF: WPF is not in Mono), so the others are still found.</summary>
+        public static object CreateLoadable(Guid typeGuid)
+        {
+            try
+            {
+                return ComponentManager.Singleton.CreateInstance(typeGuid);
+            }
+            catch (Exception e) when (e is TypeInitializationException || e.InnerException is TypeInitializationException || e is System.IO.FileNotFoundException || e is TypeLoadException)
+            {
+                Console.Error.WriteLine($"{typeGuid:B} does not load here: {(e.InnerException ?? e).Message}");
+                return null;
+            }
         }
 
         public IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData)

@@ -45,7 +45,7 @@ namespace _3S.ElreVia.Host
             MetaObject parent = parentObjectGuid == Guid.Empty ? null : Get(nProjectHandle, parentObjectGuid);
             IEnumerable<MetaObject> siblings = parent == null ? project.Objects.Values.Where(m => m.Parent == null) : parent.Children;
             if (siblings.Any(m => m.Object.Namespace == obj.Namespace && string.Equals(m.Name, stName, StringComparison.OrdinalIgnoreCase)))
-                throw new ObjectNameNotUniqueException(stName);
+                throw new ObjectNameNotUniqueException2(stName);
             if (project.Objects.ContainsKey(objectGuid))
                 throw new ArgumentException("An object with guid " + objectGuid.ToString("B") + " exists already.");
             if (!Loading)

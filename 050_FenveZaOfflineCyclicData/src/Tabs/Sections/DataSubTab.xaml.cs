@@ -1,9 +1,7 @@
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Objects;
 using FenveZa.OfflineCyclicData.Tabs;
-using FenveZa.OfflineCyclicData.Utilities;
 using FenveZa.OfflineCyclicData.ViewModel;
-using FenveZa.OfflineCyclicData.Views;
 using System;
 using System.Linq;
 
@@ -157,7 +155,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
 
                 // Only synchronized devices count, and their ranges are intersected. Example: sync
                 // ranges 250..4000 and 500..8000 give 500..4000. Defaults 1000 and 2000 give 1000.
-                foreach (var device in Network.LinkDevices.Where(d => d.ReadObject.DeviceCapabilities.DownloadMode == DownloadMode.Synchronized))
+                foreach (var device in Network.LinkDevices.Where(d => d.ReadObject.DeviceCapabilities.DownloadMode == DownloadMode.Sml))
                 {
                     //calculate common mins and maxs of devices with links
                     if (device.ReadObject.DeviceCapabilities.SyncCapabilities.MinSamplePeriod > MinMasterSamplePeriod)

@@ -57,7 +57,7 @@ public partial class DevicesSubTab
     public DevicesSubTab(TabContext mode) : base(mode)
     {
         InitializeComponent();
-        Info = new TabInfo("TAB_Devices", Resources.DevicesSubTab_Title, Resources.DevicesSubTab_Description);
+        Info = new TabInfo("TAB_Devices", Properties.Resources.DevicesSubTab_Title, Properties.Resources.DevicesSubTab_Description);
         DataContext = this;
     }
 
@@ -276,8 +276,8 @@ public partial class DevicesSubTab
                         if (optionDevice.IsSelected != null && optionDevice.IsSelected.Value)
                         {
                             optionDevice.PreferedSyncMaster = optionDevice == SelectedDevice
-                                ? PreferredSyncMaster.Main
-                                : PreferredSyncMaster.None;
+                                ? PreferredSyncMaster.High
+                                : PreferredSyncMaster.NonMaster;
                         }
                     }
                 }

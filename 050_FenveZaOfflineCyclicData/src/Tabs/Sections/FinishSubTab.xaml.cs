@@ -2,12 +2,10 @@ using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common.WPF;
 using FenveZa.OfflineCyclicData.Factories;
+using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Links.Mappings;
-using FenveZa.OfflineCyclicData.Links.Panels;
-using FenveZa.OfflineCyclicData.MethodArgs;
 using FenveZa.OfflineCyclicData.Objects;
-using FenveZa.OfflineCyclicData.Utilities;
 using FenveZa.OfflineCyclicData.ViewModel;
 using System;
 using System.Dynamic;
@@ -86,7 +84,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                     {
                         // Checked before an id is taken, so a refused master consumes no id from
                         // the pool. Returning false keeps the wizard open.
-                        if (!CyclicSysInstances.LinkManager.CanCreate(master.ReadObject, LinkDirection.Publisher, LinkType.Sync))
+                        if (!CyclicSysInstances.LinkManager.CanCreate(master.ReadObject, LinkDirection.Publish, LinkType.Synchronous))
                         {
                             SystemInstances.MessageService.Error(String.Format("{0} can not be the sync master. No publishing sync links remaining", master.ReadObject.FullDevicePathName), "NO_SYNC_MASTER");
                             return false;
@@ -94,7 +92,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
 
                         // Every publisher, sync or cyclic, takes its own id from the pool.
                         int linkid = (int)CyclicSysInstances.LinkIdPool.GetNextId();
-                        ICyclicLink link = CyclicSysInstances.LinkManager.CreatePublisher(master.ReadObject, linkid, LinkType.Sync, Section.MasterSamplePeriod, Section.MasterMappings.ActiveMappings, sectionId);
+                        ICyclicLink link = CyclicSysInstances.LinkManager.CreatePublisher(master.ReadObject, linkid, LinkType.Synchronous, Section.MasterSamplePeriod, Section.MasterMappings.ActiveMappings, sectionId);
                         if (link != null)
                         {
                             // The master and every sync subscriber get a sample task at the master
@@ -118,9 +116,9 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                                     {
                                         // Section devices that are not synchronized get neither a
                                         // sync subscription nor a cyclic publisher.
-                                        if (device.ReadObject.DeviceCapabilities.DownloadMode == DownloadMode.Synchronized)
+                                        if (device.ReadObject.DeviceCapabilities.DownloadMode == DownloadMode.Sml)
                                         {
-                                            if (CyclicSysInstances.LinkManager.CanCreate(device.ReadObject, LinkDirection.Receiver, LinkType.Sync))
+                                            if (CyclicSysInstances.LinkManager.CanCreate(device.ReadObject, LinkDirection.Subscribe, LinkType.Synchronous))
                                             {
                                                 // `link` is reused here. The cyclic publisher
                                                 // further down is attempted even when this device
@@ -148,11 +146,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
 
                                             }
                                             //if allowed cyclic slaves
-                                            if (device != master && Section.SlaveMappings.ActiveMappings != 0 && CyclicSysInstances.LinkManager.CanCreate(device.ReadObject, LinkDirection.Publisher, LinkType.Cyclic))
+                                            if (device != master && Section.SlaveMappings.ActiveMappings != 0 && CyclicSysInstances.LinkManager.CanCreate(device.ReadObject, LinkDirection.Publish, LinkType.NonSynchronous))
                                             {
                                                 //creates the cyclic link
                                                 linkid = (int)CyclicSysInstances.LinkIdPool.GetNextId();
-                                                ICyclicLink cyclicLink = CyclicSysInstances.LinkManager.CreatePublisher(device.ReadObject, linkid, LinkType.Cyclic, Section.SlavesSamplePeriod, Section.SlaveMappings.ActiveMappings, sectionId);
+                                                ICyclicLink cyclicLink = CyclicSysInstances.LinkManager.CreatePublisher(device.ReadObject, linkid, LinkType.NonSynchronous, Section.SlavesSamplePeriod, Section.SlaveMappings.ActiveMappings, sectionId);
                                                 if (cyclicLink != null)
                                                 {
                                                     var slavelink = device.Links.FirstOrDefault(l => l.MetaObject.ObjectGuid == cyclicLink.MetaObject.ObjectGuid);
@@ -217,7 +215,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                     {
                         IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(task.ProjectHandle, child);
                         ICTTaskObject subTask = metaObject.Object as ICTTaskObject;
-                        if (subTask != null && subTask.CTTaskDefinition.CTKindOfTask == CTKindOfTask.SampleTask)
+                        if (subTask != null && subTask.CTTaskDefinition.CTKindOfTask == CTKindOfTask.Position)
                         {
                             IMetaObject editTask = null;
                             try
@@ -251,7 +249,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                     if (!found)
                     {
                         INgaTaskObject newTask = SystemInstances.ObjectMgr.ObjectFactoryManager.GetFactory(ObjectGuids.Mcs.NgaTaskObjectFactory).Create() as INgaTaskObject;
-                        ICTTaskDefinition definition = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().SupportedTasks(ProjectHelper.FindObjectAbove<IDeviceObject>(viewModel.ApplicationGuid)).FirstOrDefault(t => t.CTKindOfTask == CTKindOfTask.SampleTask);
+                        ICTTaskDefinition definition = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().SupportedTasks(ProjectHelper.FindObjectAbove<IDeviceObject>(viewModel.ApplicationGuid)).FirstOrDefault(t => t.CTKindOfTask == CTKindOfTask.Position);
                         if (definition != null)
                         {
                             newTask.Priority = definition.Priority;
@@ -262,7 +260,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                             newTask.POUs.Add(pou);
                             // The task is added before its program exists. It refers to the
                             // program only by the definition's default name.
-                            SystemInstances.ObjectMgr.AddObject(app.MetaObject.ProjectHandle, app.MetaObject.ObjectGuid, System.Guid.NewGuid(), newTask, definition.DefaultName);
+                            SystemInstances.ObjectMgr.AddObject(app.MetaObject.ProjectHandle, app.MetaObject.ObjectGuid, System.Guid.NewGuid(), newTask, definition.DefaultName, -1);
                             IImplementationObjectFactory factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(ObjectGuids.Elrevia.StImplementationObjectFactory);
                             IPOUObject pouObj = ComponentManager.Singleton.CreateInstance<IPOUObject>(ObjectGuids.Elrevia.POUObject);
                             // If the name is refused, the task is left without a program object.
@@ -274,7 +272,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                                 {
                                     // A program with that name that already exists is kept, and
                                     // the duplicate error is ignored.
-                                    SystemInstances.ObjectMgr.AddObject(app.MetaObject.ProjectHandle, viewModel.ApplicationGuid, System.Guid.NewGuid(), pouObj, definition.DefaultName);
+                                    SystemInstances.ObjectMgr.AddObject(app.MetaObject.ProjectHandle, viewModel.ApplicationGuid, System.Guid.NewGuid(), pouObj, definition.DefaultName, -1);
                                 }
                                 catch (_3S.ElreVia.Core.Objects.ObjectNameNotUniqueException2)
                                 {

@@ -84,9 +84,9 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
             get => GatewayMode == GatewayMode.Gateway;
             set
             {
-                // Null and false both become NotGateway, so the getter only ever returns true or
+                // Null and false both become Switch, so the getter only ever returns true or
                 // false.
-                GatewayMode = (value.HasValue && value.Value) ? GatewayMode.Gateway : GatewayMode.NotGateway;
+                GatewayMode = (value.HasValue && value.Value) ? GatewayMode.Gateway : GatewayMode.Switch;
                 // Raised by hand so the checkbox follows the new mode.
                 OnPropertyChanged("IsSelected");
             }
