@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorSercos3;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    [Collection("Host")]
+    public class DeviceEditorSercos3Tests
+    {
+        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", UpdateDevice = "361C88A2-559E-4893-9FC5-C2FC635DCBC4";
+
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorSercos3Tests).Assembly.Location), "Sercos3Data", file);
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static IParameterSet Slave() => ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Slave").ObjectGuid).Object)
+            .Connectors.Cast<IConnector>().Single().HostParameterSet;
+
+        [Fact]
+        public void IdnWrittenToASlaveIsReadBackInPacketsAndAnUnwrittenOneIsAnError()
+        {
+            Run("new-project", "Sercos");
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0001");
+            Guid master = HostRunner.Program.Find("PLC/Master").ObjectGuid;
+            var services = ComponentManager.Singleton.GetSystemInstance<ISercosServices>();
+            byte[] value = Enumerable.Range(0, 600).Select(i => (byte)i).ToArray();
+
+            Assert.True(services.IdnWrite(null, master, 3, true, 36, 7, 1000, value, out uint uiAbort));
+            Assert.Equal(0u, uiAbort);
+            Assert.True(services.IdnRead(null, master, 3, true, 36, 7, 1000, out byte[] read, out uint uiError));
+            Assert.Equal(value, read);
+            Assert.False(services.IdnRead(null, master, 4, true, 36, 7, 1000, out read, out uiError));
+            Assert.Equal(0x1001u, uiError);
+        }
+
+        [Fact]
+        public void DeviceUpdateKeepsTheSlavesAddressesAndRecountsItsStartupParameters()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("slave1.devdesc.xml"));
+            Run("import-device-description", "-", Data("slave2.devdesc.xml"));
+            Run("add-object", Device, "-", "Slave", "5000", "0815 0001", "1.0.0.0");
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("Slave").ObjectGuid);
+            IParameterSet parameters = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+            parameters.GetParameter(0x10107).Value = "12";
+            parameters.GetParameter(0x10109).Value = "3";
+            parameters.GetParameter(0x10110).Value = "250";
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+
+            Run("run-command", UpdateDevice, HostRunner.Program.Project.ToString(), "5000", "0815 0001", "2.0.0.0", meta.ObjectGuid.ToString());
+
+            Assert.Equal(new[] { "12", "3", "200", "2" }, new long[] { 0x10107, 0x10109, 0x10110, 0x10000000 }.Select(id => Slave().GetParameter(id).Value));
+        }
+
+        [Fact]
+        public void SercosVendorSwitchesAreNotAnsweredOutsideTheVendorsProgram()
+        {
+            var provider = ComponentManager.Singleton.CreateInstance<IOEMCustomizationProvider>(new Guid("{B8D8B68A-5B96-40e9-9D6E-488E05EC89D7}"));
+            Assert.False(provider.HasValue("SERCOSIII", "SuppressAutomaticAddress"));
+            Assert.False(((IEngine3)SystemInstances.Engine).OEMCustomization.HasValue("SERCOSIII", "SercosAddressCallback"));
+        }
+    }
+}
