@@ -7,8 +7,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     /// </summary>
     class MappingVariableEditorPanel : Panel
     {
-        private Controls.Controls.IconLabelTreeTableViewCellData _cellData;
-        public Controls.Controls.IconLabelTreeTableViewCellData CellData
+        private _3S.ElreVia.Controls.Controls.IconLabelTreeTableViewCellData _cellData;
+        public _3S.ElreVia.Controls.Controls.IconLabelTreeTableViewCellData CellData
         {
             get { return _cellData; }
             set { _cellData = value; }

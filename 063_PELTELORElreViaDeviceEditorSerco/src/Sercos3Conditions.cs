@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
         #region Members
 
-        private DeviceEditor.IUsrPrmContainer _usrPrm;
+        private _3S.ElreVia.DeviceEditor.IUsrPrmContainer _usrPrm;
         private Sercos3ConfigHelper _confighelper;
         private _3S.ElreVia.DeviceEditor.IConnectorEditorFrame _frame;
         private int _nConnectorId;
@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         #region Constructor
 
-        public Sercos3Conditions(DeviceEditor.IConnectorEditorFrame frame, int nConnectorId, Sercos3XMLFileHelper filehelper)
+        public Sercos3Conditions(_3S.ElreVia.DeviceEditor.IConnectorEditorFrame frame, int nConnectorId, Sercos3XMLFileHelper filehelper)
         {
             _frame = frame;
             _nConnectorId = nConnectorId;
@@ -587,7 +587,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         #region Properties
 
-        public DeviceEditor.IUsrPrmContainer UsrPrm
+        public _3S.ElreVia.DeviceEditor.IUsrPrmContainer UsrPrm
         {
             get { return _usrPrm; }
 

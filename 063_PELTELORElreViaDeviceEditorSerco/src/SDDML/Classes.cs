@@ -561,10 +561,6 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML {
     }
 
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class IOFGType {
         
         private bool removableField;

@@ -19,14 +19,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                                      IDeviceDescriptionConverter,
                                                      IDeviceDescriptionConverterMessages
     {
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase2;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase3;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase4;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionAvailParams;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrAvailParamsNumber;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase2Number;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase3Number;
-        private DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase4Number;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase2;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase3;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionPhase4;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrSectionAvailParams;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrAvailParamsNumber;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase2Number;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase3Number;
+        private _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilderStringRef _bsrPhase4Number;
         private string _stTempPath;
         public bool _bReImportInProgress = false;
 
