@@ -805,8 +805,6 @@ namespace HostRunner
             s_lastResult = result;
             if (stKeepAs != null)
                 s_kept[stKeepAs] = staticType != null ? result : stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
-            foreach (ParameterInfo parameter in method?.GetParameters().Where(p => p.IsOut) ?? new ParameterInfo[0])
-                Console.WriteLine($"{parameter.Name} = {Format(values[parameter.Position], 1)}");
             if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));
@@ -822,7 +820,7 @@ namespace HostRunner
         {
             try
             {
-                // An out parameter ("out" in its place) starts with its type's default; the call prints what it gives.
+                // An out parameter ("out", or any argument, in its place) starts with its type's default; the call prints what it gives.
                 return method.GetParameters().Select((p, i) => p.IsOut ? (p.ParameterType.GetElementType().IsValueType ? Activator.CreateInstance(p.ParameterType.GetElementType()) : null)
                     : Argument(args[i], p.ParameterType)).ToArray();
             }
