@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 	public static class FontCommandHelper
 	{
 		/// <summary>
-		/// Bits 0-3: italic, bold, underline, strike-out; the bits above are the weights. The additional styles keep every bit.
+		/// Bits 0-3: italic, bold, underline, strike-out; the bits above are the additional styles (the weights).
 		/// </summary>
 		public static FontStyle GetFontFlags(uint dwFlags, ref FontStyleFlags additional)
 		{
@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 				style |= FontStyle.Underline;
 			if ((dwFlags & 8) != 0)
 				style |= FontStyle.Strikeout;
-			additional = (FontStyleFlags)(dwFlags & 0xFFFF);
+			additional = (FontStyleFlags)((dwFlags >> 4) & 0xFFFF);
 			return style;
 		}
 

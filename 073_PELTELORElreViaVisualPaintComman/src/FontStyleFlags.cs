@@ -1,6 +1,6 @@
 namespace PELTELOR.ElreVia.VisualPaintCommands
 {
-	/// <summary>The font style bits of the paint stream: the four of GDI+ and the weights beyond bold (kept for font matching).</summary>
+	/// <summary>The font style bits of the paint stream beyond the four of GDI+ (kept for font matching), and the element's font flags.</summary>
 	[System.Flags]
 	public enum FontStyleFlags : ushort
 	{
