@@ -1,18 +1,26 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Printing;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
+using FenveZa.OfflineCyclicData.Links;
+using FenveZa.OfflineCyclicData.Links.Handlers;
+using FenveZa.OfflineCyclicData.Links.Mappings;
 using FenveZa.OfflineCyclicData.Networks;
 using FenveZa.OfflineCyclicData.Options;
 using FenveZa.OfflineCyclicData.Utils;
 using HostRunner;
+using Moq;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -113,6 +121,53 @@ namespace ElreVia.Tests
             var error = Assert.Throws<InvalidOperationException>(() => factory.Create(device("Rt"), device("Rt").Connectors.Cast<IConnector>().Single(), null));
             Assert.Contains("Cannot find RtEthernet node", error.Message);
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ThePrintoutListsEachLinkWithItsDirectionTheMappingsInUseAndItsSettings()
+        {
+            IMapping mapping(MappingType type, string name, int slot)
+            {
+                var m = new Mock<IMapping>();
+                m.SetupGet(x => x.Type).Returns(type);
+                m.SetupGet(x => x.Name).Returns(name);
+                m.SetupGet(x => x.Menu).Returns(18);
+                m.SetupGet(x => x.Param).Returns(11);
+                m.SetupGet(x => x.Slot).Returns(slot);
+                return m.Object;
+            }
+            ICyclicLink link(int id, LinkDirection direction, params IMapping[] mappings)
+            {
+                var l = new Mock<ICyclicLink>();
+                l.SetupGet(x => x.LinkId).Returns(id);
+                l.SetupGet(x => x.LinkName).Returns("Link" + id);
+                l.SetupGet(x => x.FullDevicePathName).Returns("Link" + id + " (Drive1)");
+                l.SetupGet(x => x.LinkDirection).Returns(direction);
+                l.SetupGet(x => x.Mappings).Returns(mappings);
+                l.SetupGet(x => x.SamplePeriod).Returns(4);
+                l.SetupGet(x => x.TransportAddress).Returns(IPAddress.Loopback);
+                l.SetupGet(x => x.TimeoutHandler).Returns(Mock.Of<ITimeoutHandler>(h => h.Action == TimeoutAction.HoldLastValue && h.Timeout == 5000));
+                l.SetupGet(x => x.LateDataHandler).Returns(Mock.Of<ILateDataHandler>(h => h.Action == LateDataAction.Use));
+                return l.Object;
+            }
+            var printed = new[]
+            {
+                link(5, LinkDirection.Publish, mapping(MappingType.Single, "Speed", 255), mapping(MappingType.Empty, "Spare", 1)),
+                link(5, LinkDirection.Subscribe, mapping(MappingType.Block, "Speed", 2)),
+            };
+            var links = Mock.Of<ILinkManager>(m => m.GetReadOnlyLinks() == printed);
+            Type painterType = Type.GetType("FenveZa.OfflineCyclicData.Editors.WinformsHost.CyclicLinkPrintPainter, FenveZa.OfflineCyclicData.Editors.plugin", true);
+            var painter = (IPrintPainter)Activator.CreateInstance(painterType, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { links }, null);
+            string text = ((StringReader)painterType.GetField("_reader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(painter)).ReadToEnd();
+
+            Assert.Contains("Link ID: 5 (Transmitter - Drive1)", text);
+            Assert.Contains("Link ID: 5 (Reciever - Drive1)", text);
+            Assert.Contains("Name: Speed, Menu: 18, Parameter: 11, Slot: Self", text);
+            Assert.Contains("Name: Speed, Menu: 18, Parameter: 11, Slot: 2", text);
+            Assert.DoesNotContain("Spare", text);
+            Assert.Contains("Timout Handler - Action: HoldLastValue, Timeout: 5000", text);
+            Assert.Contains("Late data handler - Action: Use", text);
+            Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(painterType, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { null }, null));
         }
 
         [Fact]
