@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 	public static class FontCommandHelper
 	{
 		/// <summary>
-		/// Bits 0-3: italic, bold, underline, strike-out; the bits above are the additional styles.
+		/// Bits 0-3: italic, bold, underline, strike-out; the bits above are the additional styles (the weights).
 		/// </summary>
 		public static FontStyle GetFontFlags(uint dwFlags, ref FontStyleFlags additional)
 		{

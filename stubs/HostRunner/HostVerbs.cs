@@ -20,7 +20,8 @@
 //                                             view opened last) as an image
 //   dialog <file.png> [<control>=<text> …] [<button> …]  fills in, clicks, prints and saves the next modal dialog (see HostDialogs)
 //   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
-//                                             that match it, best first, their pages in tabs; "save" saves every editor
+//                                             that match it, best first, their pages in tabs, in the frame's device editor
+//                                             view (the view in front); "save" saves every editor
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -45,6 +46,9 @@
 //   click-link <link label name>              the user clicks the link of the link label in the window of the active
 //                                             view (else of the view opened last)
 //   wait <milliseconds>                       the user waits: the windows' messages and timers run meanwhile
+//   move <object> <parent|->                  the user drags the object onto the parent in the device tree: a device is
+//                                             plugged there (the device manager's DevicePlugging, which a handler may
+//                                             cancel, then DevicePlugged), another object moves there
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -86,6 +90,11 @@ namespace HostRunner
                 {
                     var context = System.Threading.SynchronizationContext.Current;
                     SystemInstances.Engine.Frame = s_mainWindow = ComponentManager.Singleton.CreateInstance<IFrame>(GuidFrame);
+                    // As the program's start (065) does once the frame is made: the main window shows, and its first status
+                    // strip is the plug-ins' status bar (APEnvironment.StatusBar).
+                    s_mainWindow.Form.Show();
+                    AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("FenveZa.MachineControlStudio.Common.APEnvironment")).FirstOrDefault(t => t != null)
+                        ?.GetField("StatusBar")?.SetValue(null, s_mainWindow.Form.Controls.OfType<StatusStrip>().FirstOrDefault());
                     ((Engine)SystemInstances.Engine).ReportUIReady();
                     System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 }
@@ -98,11 +107,11 @@ namespace HostRunner
         /// <summary>The window that the last verb which opens one opened: snapshot pictures it.</summary>
         private static Form s_lastWindow;
 
-        /// <summary>The device editor opened last (its view is the active view while it is open).</summary>
-        private static Form s_deviceEditorForm;
+        /// <summary>The device editor's type guid, as the frame knows its view.</summary>
+        private static readonly Guid DeviceEditorGuid = new Guid("{c316ab8f-76a5-4e9e-9c41-3304a6f77a99}");
 
-        /// <summary>The window of the active view: a view of the frame, or the device editor.</summary>
-        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView) ?? (Frame.ActiveView is DeviceEditorView ? s_deviceEditorForm : null);
+        /// <summary>The window of the active view (a view of the frame, the device editor among them).</summary>
+        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView);
 
         public static int Run(string verb, string[] args)
         {
@@ -133,6 +142,7 @@ namespace HostRunner
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
                     case "click-link": return ClickLink(args[0]);
                     case "wait": return Wait(int.Parse(args[0]));
+                    case "move": return Move(args[0], args[1]);
                     default:
                         return 2;
                 }
@@ -191,7 +201,7 @@ namespace HostRunner
         private static T Accepting<T>(Func<T, bool> accepts) where T : class
         {
             var cache = ComponentManager.Singleton.PlugInCache;
-            return cache.GetTypesFast(typeof(T).FullName).Select(g => ComponentManager.Singleton.CreateInstance(g)).OfType<T>().FirstOrDefault(accepts);
+            return cache.GetTypesFast(typeof(T).FullName).Select(g => _3S.ElreVia.Host.Frame.CreateLoadable(g)).OfType<T>().FirstOrDefault(accepts);
         }
 
         public static IEditorView OpenEditor(string name, out IEditorViewFactory factory)
@@ -408,6 +418,20 @@ namespace HostRunner
             return 0;
         }
 
+        /// <summary>The user drags the object onto the parent in the device tree: a device is plugged there (which
+        /// a handler may cancel), any other object moves there.</summary>
+        private static int Move(string source, string parent)
+        {
+            IMetaObjectStub stub = Program.Find(source);
+            Guid parentGuid = parent == "-" ? Guid.Empty : Program.Find(parent).ObjectGuid;
+            if (typeof(IDeviceObject).IsAssignableFrom(stub.ObjectType))
+                ((DeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>()).PlugDevice(Project, stub.ObjectGuid, parentGuid, -1);
+            else
+                ObjectMgr.MoveObject(Project, stub.ObjectGuid, parentGuid, -1);
+            Console.WriteLine($"moved {source} below {parent}");
+            return 0;
+        }
+
         /// <summary>The user waits: the windows' messages and timers run for the milliseconds given.</summary>
         private static int Wait(int milliseconds)
         {
@@ -609,9 +633,7 @@ namespace HostRunner
             var factories = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IConnectorEditorFactory).FullName)
                 .Select(g => ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(g)).ToList();
             var editors = new List<IConnectorEditor>();
-            var tabs = new TabControl { Dock = DockStyle.Fill };
-            form = new Form { Text = stub.Name, Width = 900, Height = 600 };
-            form.Controls.Add(tabs);
+            var tabs = new DeviceEditorTabControl { Dock = DockStyle.Fill };
             // Every factory that matches the connector adds its editor, the best match first; an editor
             // whose code does not load here (a WPF view: WPF is not in Mono) is reported and left out.
             foreach (IConnector connector in device.Connectors)
@@ -643,7 +665,7 @@ namespace HostRunner
             }
             // The device's communication editor (of the factory with the highest match) works through
             // the device editor's view, which becomes the editor view in front.
-            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs);
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs, editors.OfType<IBaseDeviceEditor>().ToArray());
             CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
                 .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
                 .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
@@ -659,12 +681,9 @@ namespace HostRunner
                     tabs.TabPages.Add(tab);
                 }
                 tabs.SelectedIndex = tabs.TabCount - 1;
-                Frame.ActiveView = view;
-                s_deviceEditorForm = form;
             }
-            form.Show();
-            Application.DoEvents();
-            s_lastWindow = form;
+            // The frame shows the device editor as the editor view in front (the plug-ins' view modifiers see it open).
+            form = s_lastWindow = Frame.Show(view, DeviceEditorGuid, true);
             return editors;
         }
 

@@ -50,13 +50,15 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
-//                                          its meta object's; open for modification during the call); of overloads, the first the arguments convert to
+//                                          its meta object's; open for modification during the call), "out" an out parameter
+//                                          (printed after the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //                                          a class's full name in place of the type guid calls its static members ("$name="
 //                                          before it keeps what the member gives); member "new": a new instance made by
 //                                          the constructor the arguments convert to
 //   oem-value <section|-> <key>            the value of the product customization, as the host asks for it
-//   select <object>                        selects the object in the device tree (the node commands act on)
+//   select <object>                        selects the object in the device tree (the node commands act on; an open
+//                                          navigator shows it and becomes the view in front)
 //   add-library <library manager> <library|#placeholder>   the library manager references the library
 //   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
 //                                          with the values of its project information (a key may name a device: "4096-1000 0001")
@@ -102,6 +104,12 @@ namespace HostRunner
         public static int Main(string[] args)
         {
             int rc = RunVerbs(args);
+            // As the host's main window closes at exit: each view closes (its plug-ins let go of it), then the windows.
+            if (SystemInstances.EngineOrNull?.Frame is Frame frame)
+                foreach (var view in frame.GetViews())
+                    frame.CloseView(view);
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.Dispose();
             Environment.Exit(rc);
             return rc;
         }
@@ -304,6 +312,12 @@ namespace HostRunner
                     break;
                 case "select":
                     ((Project)SystemInstances.Engine.Projects.PrimaryProject).SelectedSVNodes = new[] { new SVNode(Project, Find(a[0]).ObjectGuid) };
+                    // The user selects in the open navigator: it shows the selection and is the view in front.
+                    if ((SystemInstances.Engine.Frame as Frame)?.GetViews().FirstOrDefault(v => v is _3S.ElreVia.NavigatorControl.INavigatorControl) is _3S.ElreVia.NavigatorControl.NavigatorControl navigator)
+                    {
+                        navigator.SelectedSVNodes = SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes;
+                        ((Frame)SystemInstances.Engine.Frame).ActiveView = navigator;
+                    }
                     break;
                 case "add-library":
                     // As the library manager's "Add Library" does: the library manager references the library (or "#Name" placeholder).
@@ -355,8 +369,8 @@ namespace HostRunner
         {
             var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(factoryGuid);
             IObject parent = stParent == "-" ? null : SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stParent).ObjectGuid).Object;
-            if (parent != null && !factory.AcceptsParentObject(parent))
-                throw new InvalidOperationException($"{factory.Name} cannot be added below {stParent}.");
+            if (!factory.AcceptsParentObject(parent))
+                throw new InvalidOperationException($"{factory.Name} cannot be added below {(parent == null ? "the project" : stParent)}.");
             IObject obj;
             if (batchArguments.Length > 0)
                 obj = factory.Create(batchArguments);
@@ -806,7 +820,9 @@ namespace HostRunner
         {
             try
             {
-                return method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
+                // An out parameter ("out", or any argument, in its place) starts with its type's default; the call prints what it gives.
+                return method.GetParameters().Select((p, i) => p.IsOut ? (p.ParameterType.GetElementType().IsValueType ? Activator.CreateInstance(p.ParameterType.GetElementType()) : null)
+                    : Argument(args[i], p.ParameterType)).ToArray();
             }
             catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
             {
@@ -856,7 +872,11 @@ namespace HostRunner
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
                 return Format(type.GetProperty("Key").GetValue(value), nDepth) + ": " + Format(type.GetProperty("Value").GetValue(value), nDepth);
             if (value is IEnumerable list)
-                return "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+            {
+                // A list that has a text of its own (a node with its children) shows both.
+                string items = "[" + string.Join("; ", list.Cast<object>().Select(o => Format(o, nDepth))) + "]";
+                return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) ? items : value + " " + items;
+            }
             if (nDepth > 2)
                 return type.Name;
             return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)

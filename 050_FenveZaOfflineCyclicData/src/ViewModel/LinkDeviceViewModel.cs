@@ -16,7 +16,7 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Utils;
 using FenveZa.OfflineCyclicData.Commands;
 using System.Net;
-using FenveZa.OfflineCyclicData.Utils.HandlersHelper;
+using static FenveZa.OfflineCyclicData.Utils.HandlersHelper;
 
 namespace FenveZa.OfflineCyclicData.ViewModel
 {
@@ -39,7 +39,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         public bool IsEasyModeDevice
         {
             // Without capabilities the device is treated as not easy-mode only.
-            get { return Capabilities != null ? Capabilities.DownloadMode == DownloadMode.EasyModeOnly : false; }
+            get { return Capabilities != null ? Capabilities.DownloadMode == DownloadMode.Ecmp : false; }
         }
 
         public bool DisabledWithLinks
@@ -72,6 +72,65 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
 
         public ObservableCollection<CyclicLinkViewModel> Links { get; private set; }
+
+        private bool? _isSelected = false;
+        private bool _canSelect = true;
+
+        /// <summary>
+        /// Whether the device is ticked in a list of devices (e.g. as a member of a section).
+        /// </summary>
+        public virtual bool? IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                if (_isSelected == value)
+                {
+                    return;
+                }
+
+                _isSelected = value;
+                OnPropertyChanged("IsSelected");
+            }
+        }
+
+        /// <summary>
+        /// Whether the user may tick the device in such a list.
+        /// </summary>
+        public bool CanSelect
+        {
+            get { return _canSelect; }
+            set
+            {
+                if (_canSelect == value)
+                {
+                    return;
+                }
+
+                _canSelect = value;
+                OnPropertyChanged("CanSelect");
+            }
+        }
+
+        private object _selectedItem;
+
+        /// <summary>
+        /// The item of the device that its editor shows selected (e.g. one of its links).
+        /// </summary>
+        public object SelectedItem
+        {
+            get { return _selectedItem; }
+            set
+            {
+                if (Equals(_selectedItem, value))
+                {
+                    return;
+                }
+
+                _selectedItem = value;
+                OnPropertyChanged("SelectedItem");
+            }
+        }
 
         public int SlotNumber { get { return Device.SlotNumber; } }
 

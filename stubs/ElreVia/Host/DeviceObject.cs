@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject10, IGenericInterfaceExtensionProvider, IIoProvider
+    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider, IIoProvider
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -133,9 +133,11 @@ namespace _3S.ElreVia.Host
         /// <summary>As the device's description says (its attribute AllowsDirectCommunication).</summary>
         public bool AllowsDirectCommunication => (bool?)DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Attribute("AllowsDirectCommunication") ?? false;
 
-        /// <summary>The application below the device runs its IO.</summary>
+        /// <summary>The application below the device runs its IO; the libraries it requires are its description's.</summary>
         public IDriverInfo DriverInfo => new DriverInfo(MetaObject?.SubObjectGuids.FirstOrDefault(g =>
-            SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty);
+            SystemInstances.ObjectMgr.GetObjectToRead(MetaObject.ProjectHandle, g).Object is ApplicationObject) ?? Guid.Empty,
+            DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Elements("RequiredLib").Select(l => new RequiredLib(
+                (string)l.Attribute("Name"), (string)l.Attribute("Version"), (string)l.Attribute("Vendor"), (string)l.Attribute("Placeholder"))));
 
         public IIoModuleIterator CreateModuleIterator() => new IoModuleIterator(new IoModuleReference(this));
 

@@ -1,5 +1,6 @@
 // Stand-in for the host platform: the frame: shows each view in a window of its own (editors on the
-// left, tool views on the right) and keeps the open views and the active one. Tool views are
+// left, tool views on the right) and keeps the open views and the active one; the main window's status
+// bar shows the operation that runs. The editors of an object close when it goes. Tool views are
 // opened by their factory's type guid, once each. A view that asks for it is told when its window is
 // shown or hidden.
 using System;
@@ -23,6 +24,19 @@ namespace _3S.ElreVia.Host
 
         private IView _activeView;
 
+        /// <summary>The editors of an object close when it is removed, those of a project when it closes.</summary>
+        public Frame()
+        {
+            SystemInstances.ObjectMgr.ObjectRemoved += (s, e) => CloseEditors(v => v.ProjectHandle == e.MetaObject.ProjectHandle && v.ObjectGuid == e.MetaObject.ObjectGuid);
+            ((ObjectManager)SystemInstances.ObjectMgr).ProjectClosed += (s, e) => CloseEditors(v => v.ProjectHandle == e.ProjectHandle);
+        }
+
+        private void CloseEditors(Func<IEditorView, bool> predicate)
+        {
+            foreach (IEditorView view in OpenViews.OfType<IEditorView>().Where(predicate).ToList())
+                Close(view);
+        }
+
         /// <summary>The view the user works in; a change raises ActiveViewChanged.</summary>
         public IView ActiveView
         {
@@ -39,8 +53,34 @@ namespace _3S.ElreVia.Host
         /// <summary>The host's message service.</summary>
         public _3S.ElreVia.Core.IMessageService MessageService => _3S.ElreVia.Core.SystemInstances.Engine.MessageService;
 
-        /// <summary>The main window itself; the views show in windows of their own.</summary>
-        public Form Form => _form ?? (_form = new Form { Text = "Machine Control Studio" });
+        /// <summary>The main window itself, with its status bar; the views show in windows of their own.</summary>
+        public Form Form
+        {
+            get
+            {
+                if (_form == null)
+                {
+                    _form = new Form { Text = "Machine Control Studio" };
+                    _form.Controls.Add(StatusBar);
+                }
+                return _form;
+            }
+        }
+
+        /// <summary>The main window's status bar: the status text, the progress of the operation that runs, and its Cancel
+        /// (shown while one runs).</summary>
+        public StatusStrip StatusBar { get; } = new StatusStrip { Items = { new ToolStripStatusLabel("Ready") { Spring = true, TextAlign = ContentAlignment.MiddleLeft },
+            new ToolStripProgressBar(), new ToolStripStatusLabel("Cancel") { Visible = false } } };
+
+        /// <summary>Shows the operation that runs (its text; a maximum above 0: its progress, and its Cancel); null: "Ready".</summary>
+        public void ShowStatus(string stText, int nValue, int nMaximum)
+        {
+            var progress = (ToolStripProgressBar)StatusBar.Items[1];
+            progress.Maximum = Math.Max(nMaximum, 1);
+            progress.Value = Math.Min(Math.Max(nValue, 0), progress.Maximum);
+            StatusBar.Items[2].Visible = nMaximum > 0;
+            StatusBar.Items[0].Text = stText ?? "Ready";
+        }
 
         public IViewFactoryManager ViewFactoryManager => this;
 
@@ -49,7 +89,22 @@ namespace _3S.ElreVia.Host
         {
             var cache = ComponentManager.Singleton.PlugInCache;
             return cache.GetTypesFast(typeof(IEditorViewFactory).FullName)
-                .FirstOrDefault(g => ComponentManager.Singleton.CreateInstance(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+                .FirstOrDefault(g => CreateLoadable(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+        }
+
+        /// <summary>A new component of the type; null (reported) for one whose code does not load here
+        /// (a factory that sets up WPF: WPF is not in Mono), so the others are still found.</summary>
+        public static object CreateLoadable(Guid typeGuid)
+        {
+            try
+            {
+                return ComponentManager.Singleton.CreateInstance(typeGuid);
+            }
+            catch (Exception e) when (e is TypeInitializationException || e.InnerException is TypeInitializationException || e is System.IO.FileNotFoundException || e is TypeLoadException)
+            {
+                Console.Error.WriteLine($"{typeGuid:B} does not load here: {(e.InnerException ?? e).Message}");
+                return null;
+            }
         }
 
         public IView OpenEditorView(IMetaObjectStub mos, Guid factoryGuid, string stInstanceData)
@@ -69,6 +124,8 @@ namespace _3S.ElreVia.Host
 
         public IEditorView[] GetEditorViews(IMetaObjectStub mos) =>
             OpenViews.OfType<IEditorView>().Where(v => v.ProjectHandle == mos.ProjectHandle && v.ObjectGuid == mos.ObjectGuid).ToArray();
+
+        public IEditorView[] GetEditorViews() => OpenViews.OfType<IEditorView>().ToArray();
 
         public IEditorView EditorViewInFront => ActiveView as IEditorView ?? OpenViews.OfType<IEditorView>().LastOrDefault();
 

@@ -247,6 +247,15 @@ namespace _3S.ElreVia.Host
 
         public IPreCompileContext GetPrecompileContext(Guid applicationGuid) => new PreCompileContext(applicationGuid);
 
+        public Guid GetApplicationGuidByName(string stName)
+        {
+            string[] parts = stName.Split('.');
+            return parts.Length == 2 ? new MonitoringUtilities().GetApplicationGuid(parts[0], parts[1]) : Guid.Empty;
+        }
+        public IPreCompileContext[] AllPreCompileContexts(bool bWithAccessRight, bool bOrderByProject) => SystemInstances.Engine.Projects.Projects
+            .SelectMany(p => SystemInstances.ObjectMgr.GetAllObjects(p.Handle).Where(g => typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(p.Handle, g).ObjectType)))
+            .Select(g => (IPreCompileContext)new PreCompileContext(g)).ToArray();
+
         public bool PrecompileChecksInNoUIMode { get; private set; }
 
         public void EnablePrecompileChecksInNoUIMode() => PrecompileChecksInNoUIMode = true;

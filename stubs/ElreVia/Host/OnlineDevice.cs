@@ -1,16 +1,17 @@
 // Stand-in for the host platform: a device's file system, kept in memory: what is downloaded to
 // it stays there and is uploaded from there; its Sercos III master (SercosMaster) answers its services. Folders are separated by "/"; every transfer
-// completes at once.
+// completes at once (the main window's status bar shows a download while it runs).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineDevice : IOnlineDevice15
+    public class OnlineDevice : IOnlineDevice15, IOnlineDevice4
     {
         private readonly HashSet<object> _users = new HashSet<object>();
 
@@ -35,6 +36,15 @@ namespace _3S.ElreVia.Host
                     : null;
                 return TimeSpan.FromMilliseconds(settings?.MonitoringIntervalMsec ?? CommunicationSettings.DefaultMonitoringIntervalMsec).Ticks;
             }
+        }
+
+        /// <summary>The address of the device object's communication settings.</summary>
+        public IDeviceAddress GetDeviceAddressInUse()
+        {
+            var project = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject;
+            return project != null && _3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, DeviceGuid)
+                ? (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, DeviceGuid).Object as _3S.ElreVia.DeviceObject.IDeviceObject)?.CommunicationSettings?.Address
+                : null;
         }
 
         /// <summary>The user's own connection.</summary>
@@ -181,8 +191,10 @@ namespace _3S.ElreVia.Host
                 else
                 {
                     var buffer = new MemoryStream();
+                    Status(_path + ": Downloading", 0, _stream.CanSeek ? (int)_stream.Length : 1);
                     _stream.CopyTo(buffer);
                     _device.Files[_path] = buffer.ToArray();
+                    Status(null, 0, 0);
                     ControllerAlarmManager.FileWritten(_device.Files, _path);
                     int slash = _path.LastIndexOf('/');
                     if (slash > 0)
@@ -191,6 +203,9 @@ namespace _3S.ElreVia.Host
                 callback?.Invoke(result);
                 return result;
             }
+
+            /// <summary>The main window's status bar shows the transfer while it runs.</summary>
+            private static void Status(string stText, int nValue, int nMaximum) => (SystemInstances.EngineOrNull?.Frame as Frame)?.ShowStatus(stText, nValue, nMaximum);
 
             public void EndDownload(IAsyncResult asyncResult)
             {

@@ -50,6 +50,7 @@ namespace _3S.ElreVia.Host
                 throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
             AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
+            AfterApplicationDownload?.Invoke(this, new OnlineEventArgs(applicationGuid));
         }
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>
@@ -101,6 +102,8 @@ namespace _3S.ElreVia.Host
 
         public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
+        public event BeforeApplicationLogoutEventHandler BeforeApplicationLogout;
+
         public event AfterApplicationDownloadEventHandler AfterApplicationDownload;
 
         /// <summary>Logs the application in (the controller runs it in the state given).</summary>
@@ -121,6 +124,10 @@ namespace _3S.ElreVia.Host
         public void Logout(Guid applicationGuid)
         {
             var application = (OnlineApplication)GetApplication(applicationGuid) ?? throw new ArgumentException("Not an application: " + applicationGuid);
+            var before = new OnlineCancelEventArgs(applicationGuid);
+            BeforeApplicationLogout?.Invoke(this, before);
+            if (before.CancelReason != null)
+                throw before.CancelReason;
             application.IsLoggedIn = false;
             (application.OnlineDevice as IOnlineDevice3)?.SharedDisconnect(application);
             AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(applicationGuid));

@@ -1,8 +1,16 @@
 // Stand-in for the host platform: an element of a visualization.
+using System;
+
 namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem
     {
         string TypeName { get; }
+
+        string InstanceName { get; }
+
+        Guid Identification { get; }
+        /// <summary>The element's value at the path; null where it has none.</summary>
+        IVisualElemMember GetVisualElemMember(string stPath);
     }
 }

@@ -26,5 +26,10 @@ namespace _3S.ElreVia.Core.Options
         System,
         /// <summary>The options of the user's workspace (every project).</summary>
         Workspace,
+        /// <summary>The options of the environment's views (a page in the options dialog).</summary>
+        EnvironmentViews,
+        /// <summary>The programming settings (the options dialog's Programming branch).</summary>
+        Programming,
+        UserSettings = User,
     }
 }
