@@ -17,17 +17,17 @@ namespace FenveZa.BririNia.Converters
             {
                 switch (resolutionAction)
                 {
-                    case ProjectResolutionAction.NoActionRequired:
+                    case ProjectResolutionAction.Ok:
                         return ResourceHelper.CreateResourceUriString("tick.png");
-                    case ProjectResolutionAction.Add:
+                    case ProjectResolutionAction.Add_unknown_device:
                         return ResourceHelper.CreateResourceUriString("Add.png");
-                    case ProjectResolutionAction.Remove:
+                    case ProjectResolutionAction.Remove_module:
                         return ResourceHelper.CreateResourceUriString("cross.png");
-                    case ProjectResolutionAction.UpdateToLatest:
+                    case ProjectResolutionAction.Replace_unknown_device:
                     // Updating and replacing share one icon because both swap the existing device.
-                    case ProjectResolutionAction.Replace:
+                    case ProjectResolutionAction.Replace_module:
                         return ResourceHelper.CreateResourceUriString("Update.png");
-                    case ProjectResolutionAction.NoNewVersion:
+                    case ProjectResolutionAction.Out_of_Scope:
                         return ResourceHelper.CreateResourceUriString("Blocked.png");
                     default:
                         // A new enum member with no icon fails loudly here instead of showing a

@@ -17,17 +17,17 @@ namespace FenveZa.BririNia.Converters
             {
                 switch (resolutionAction)
                 {
-                    case ProjectResolutionAction.NoActionRequired:
+                    case ProjectResolutionAction.Ok:
                         return "No action required to the device.";
-                    case ProjectResolutionAction.Add:
+                    case ProjectResolutionAction.Add_unknown_device:
                         return "The device will be added to the project.";
-                    case ProjectResolutionAction.Remove:
+                    case ProjectResolutionAction.Remove_module:
                         return "The device will be removed from the project.";
-                    case ProjectResolutionAction.UpdateToLatest:
+                    case ProjectResolutionAction.Replace_unknown_device:
                         return "The device will be updated to the latest version.";
-                    case ProjectResolutionAction.Replace:
+                    case ProjectResolutionAction.Replace_module:
                         return "The current device will replaced by the new online device.";
-                    case ProjectResolutionAction.NoNewVersion:
+                    case ProjectResolutionAction.Out_of_Scope:
                         return "There is no matching device definition file available for the found device.";
                     default:
                         // A new enum member needs its own text; otherwise this throws.

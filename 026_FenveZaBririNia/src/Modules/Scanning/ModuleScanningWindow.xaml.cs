@@ -10,9 +10,7 @@ namespace FenveZa.BririNia.Modules.Scanning
 	using System.Windows.Threading;
 	using FenveZa.MachineControlStudio.Common.Helpers;
 	using FenveZa.MachineControlStudio.Common.WPF;
-	using FenveZa.MachineControlStudio.Common.WPFCustomControls.ItemPlaceholders;
 	using FenveZa.MachineControlStudio.ProjectBuilder;
-	using FenveZa.MachineControlStudio.Common.WPFConverters;
 	using System.ComponentModel;
 	using System.Linq;
 	using _3S.ElreVia.Core.Objects;
@@ -332,7 +330,7 @@ namespace FenveZa.BririNia.Modules.Scanning
         {
 	        // The checks below run in this order, and any one of them failing disables Ok:
 	        // resolving in progress, no scan result, a timed-out scan, an Error-level entry, or a
-	        // module with an Unknown action.
+	        // module with an Out_of_Scope action.
 	        if (this.IsResolving)
 	        {
 		        return false;
@@ -357,7 +355,7 @@ namespace FenveZa.BririNia.Modules.Scanning
 
             // Even if there were no scanner errors, if the user has done something
             // silly in the resolution, don't allow reconfigure.
-            if(this.Modules.Any(m => m.ProjectResolutionAction == ProjectResolutionAction.Unknown))
+            if(this.Modules.Any(m => m.ProjectResolutionAction == ProjectResolutionAction.Out_of_Scope))
 			{
 				return false;
 			}

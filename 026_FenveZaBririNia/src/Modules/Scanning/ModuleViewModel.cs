@@ -48,7 +48,7 @@ namespace FenveZa.BririNia.Modules.Scanning
         /// <summary>
         /// The resolution action.
         /// </summary>
-        public ProjectResolutionAction ProjectResolutionAction => this.Resolver?.ProjectResolutionAction ?? ProjectResolutionAction.Unknown;
+        public ProjectResolutionAction ProjectResolutionAction => this.Resolver?.ProjectResolutionAction ?? ProjectResolutionAction.Out_of_Scope;
 
         /// <summary>
         /// The position of the module on the coupler.
