@@ -7,5 +7,7 @@ namespace _3S.ElreVia.DeviceObject
         Input,
         Output,
         Unspecified,
+        /// <summary>A configuration value, no I/O channel.</summary>
+        Configuration,
     }
 }

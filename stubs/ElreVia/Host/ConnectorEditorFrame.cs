@@ -10,7 +10,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class ConnectorEditorFrame : IConnectorEditorFrame
+    public class ConnectorEditorFrame : IConnectorEditorFrame2
     {
         private readonly int _nProjectHandle;
         private readonly Guid _objectGuid;

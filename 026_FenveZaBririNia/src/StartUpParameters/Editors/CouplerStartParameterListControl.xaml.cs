@@ -48,6 +48,9 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
         public void Reload()
         {
             // Reloads both the coupler list and the module configuration list from the connector.
+            // The host sets the editor's frame after creating it: the lists read it again here.
+            CoulperStartupParameterList?.GetBindingExpression(ParameterListControl.ConnectorEditorFrameProperty)?.UpdateTarget();
+            ModuleConfigurationStartupParameterList?.GetBindingExpression(ParameterListControl.ConnectorEditorFrameProperty)?.UpdateTarget();
             CoulperStartupParameterList?.Reload();
             ModuleConfigurationStartupParameterList?.Reload();
         }

@@ -15,7 +15,7 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
 	using FenveZa.MachineControlStudio.Common.ExtensionMethods;
 
 	[TypeGuid("{440C4EF2-9438-4331-ADCF-5F55431EACFE}")]
-    public class CouplerStartupParameterList : UserControl, IConnectorEditor
+    public class CouplerStartupParameterList : UserControl, IConnectorEditor, IBaseDeviceEditor, IEditorPage, IEditorPageAppearance
     {
         private ElementHost _eh;
         private CouplerStartParameterListControl _wpfView;

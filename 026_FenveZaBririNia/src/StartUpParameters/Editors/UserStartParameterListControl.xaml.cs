@@ -48,6 +48,8 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
         public void Reload()
         {
             // Rebuilds the single user list from the connector.
+            // The host sets the editor's frame after creating it: the lists read it again here.
+            UserStartupParameterList?.GetBindingExpression(ParameterListControl.ConnectorEditorFrameProperty)?.UpdateTarget();
             UserStartupParameterList?.Reload();
         }
 

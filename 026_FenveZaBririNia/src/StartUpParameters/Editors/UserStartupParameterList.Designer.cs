@@ -16,7 +16,7 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
 	using FenveZa.MachineControlStudio.Common.ExtensionMethods;
 
 	[TypeGuid("{78A7A8A1-096E-426E-B8C3-DEE590A64DF4}")]
-	public class UserStartupParameterList : UserControl, IConnectorEditor
+	public class UserStartupParameterList : UserControl, IConnectorEditor, IBaseDeviceEditor, IEditorPage, IEditorPageAppearance
 	{
         private ElementHost _eh;
         private UserStartParameterListControl _wpfView;

@@ -31,5 +31,6 @@ namespace _3S.ElreVia.Core.Options
         /// <summary>The programming settings (the options dialog's Programming branch).</summary>
         Programming,
         UserSettings = User,
+        UserConfiguration = User,
     }
 }
