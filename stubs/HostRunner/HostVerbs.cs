@@ -33,12 +33,12 @@
 //                                             does at start), the arguments in sys.argv after the file
 //   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
 //                                             code): a text, the item of a fixed list (by its text), a number, a check
-//                                             ("true"/"false"), the items of a list view (their texts, "a,b")
+//                                             ("true"/"false"), the items of a list view or list box (their texts, "a,b")
 //   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
 //                                             A dialog that opens meanwhile is printed and answered: its controls set
 //                                             (a control without a name by the text of its label),
 //                                             then the button with that text clicked (none given, or a later dialog:
-//                                             OK, Yes or its first button)
+//                                             OK, Yes or its first button); a prompt of the message service takes the button as its answer
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
 //   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
 //   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
@@ -497,6 +497,12 @@ namespace HostRunner
                     foreach (ListViewItem item in list.Items)
                         item.Selected = texts.Contains(item.Text);
                     break;
+                case ListBox box:
+                    box.ClearSelected();
+                    for (int i = 0; i < box.Items.Count; i++)
+                        if (value.Split(',').Contains(box.GetItemText(box.Items[i])))
+                            box.SetSelected(i, true);
+                    break;
                 default:
                     control.Text = value;
                     break;
@@ -544,6 +550,10 @@ namespace HostRunner
                 values = new string[0];
             };
             timer.Start();
+            // A prompt of the host's message service meanwhile is answered with the button too (Yes, No, OK, Cancel …).
+            var prompts = ComponentManager.Singleton.GetSystemInstance<IMessageService>() as MessageService;
+            if (prompts != null && Enum.TryParse(stButton, out PromptResult answer))
+                prompts.Answers.Enqueue(answer);
             try
             {
                 action();
@@ -552,6 +562,7 @@ namespace HostRunner
             {
                 timer.Stop();
                 timer.Dispose();
+                prompts?.Answers.Clear();
             }
             Application.DoEvents();
             return 0;

@@ -2,7 +2,7 @@
 // Verbs run one after the other in one host, separated by "+" (the host keeps its projects in
 // memory only):
 //   list                                   each component found: type guid, class, what it implements, part
-//   new-project <name>                     a new primary project (in a new temporary folder)
+//   new-project <name>                     a new primary project (in a new temporary folder), with its workspace object
 //   active-application <application>       makes the application the project's active one (the build commands act on it)
 //   add-object <factory-guid> <parent|-> <name> [batch args]   adds an object through its factory
 //                                          (the "Add Object" dialog; with batch args as in batch mode)
@@ -218,7 +218,7 @@ namespace HostRunner
                     break;
                 case "new-project":
                     // A folder of its own: no file that an earlier run left beside a project of the same name belongs to it.
-                    SystemInstances.Engine.Projects.CreateProject(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "HostRunner", Guid.NewGuid().ToString("N"))).FullName, a[0], new[] { ProjectAttributes.Primary });
+                    _3S.ElreVia.Host.WorkspaceObject.AddTo(SystemInstances.Engine.Projects.CreateProject(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "HostRunner", Guid.NewGuid().ToString("N"))).FullName, a[0], new[] { ProjectAttributes.Primary }).Handle);
                     break;
                 case "active-application":
                     SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication = Find(a[0]).ObjectGuid;

@@ -146,6 +146,11 @@ namespace _3S.ElreVia.Host
             installed.AddRange(root.Elements("Module").Select(m => new ModuleIdentification(nType, stId, stVersion, (string)m.Attribute("ModuleId"))));
             foreach (IDeviceIdentification identification in installed)
                 _installed[Key(identification)] = root;
+            // The device is offered with the catalogue's descriptions (GetAllDevices, GetDevice), in their form.
+            XElement info = device.Element("DeviceInfo") ?? new XElement("DeviceInfo");
+            var entry = new Description(new XElement("Device", id.Attribute("Type"), id.Attribute("Id"), id.Attribute("Version"), info.Attribute("Name"), info.Attribute("Vendor"),
+                info.Attribute("Description"), info.Elements("Category"), info.Element("Custom"), device.Elements("FunctionalChild")));
+            _devices = _devices.Where(d => Key(d.DeviceIdentification) != Key(entry.DeviceIdentification)).Concat(new[] { entry }).ToArray();
             return installed;
         }
 

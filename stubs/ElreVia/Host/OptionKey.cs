@@ -46,5 +46,7 @@ namespace _3S.ElreVia.Host
         }
 
         public bool HasSubKey(string stName) => _subKeys.ContainsKey(stName);
+
+        internal string[] SubKeyNames => new List<string>(_subKeys.Keys).ToArray();
     }
 }

@@ -1,7 +1,10 @@
 // Stand-in for the host platform: the option storage: keeps option values in memory.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Options;
 
@@ -28,7 +31,11 @@ namespace _3S.ElreVia.Host
 
         internal void OnOptionDeleted(OptionKey key) => OptionDeleted?.Invoke(this, new OptionEventArgs(key));
 
-        // Not joined yet: no job saves options.
-        public void Save(OptionRoot root, Stream stream) => throw new NotImplementedException();
+        /// <summary>Writes the options below the root as XML: a Key element a key, a Value element (name, type, text) a value.</summary>
+        public void Save(OptionRoot root, Stream stream) => Element((OptionKey)GetRootKey(root)).Save(stream);
+
+        private static XElement Element(OptionKey key) => new XElement("Key", new XAttribute("Name", key.Name ?? string.Empty),
+            key.ValueNames.Select(n => new XElement("Value", new XAttribute("Name", n), new XAttribute("Type", key[n]?.GetType().FullName ?? string.Empty), Convert.ToString(key[n], CultureInfo.InvariantCulture))),
+            key.SubKeyNames.Select(n => Element((OptionKey)key.OpenSubKey(n))));
     }
 }
