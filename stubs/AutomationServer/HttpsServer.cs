@@ -1,5 +1,6 @@
 // Stand-in for the automation server: HTTP/1.1 over TLS on 127.0.0.1 at a port free when it starts
-// (keep-alive, Content-Length or chunked bodies, "Expect: 100-continue"). This machine trusts the
+// (keep-alive, Content-Length or chunked bodies, "Expect: 100-continue"); it is also the proxy that
+// connects a client to the server's own names (a tenant's host name, through the machine's proxy setting). This machine trusts the
 // server's certificate as a user who installed it would: the certificate of this server, and no
 // other, passes the certificate check of the process.
 using System;
@@ -51,7 +52,8 @@ namespace AutomationServer
         private static readonly HashSet<string> TrustedThumbprints = new HashSet<string>();
         private static bool s_trustInstalled;
 
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        // The port of AUTOMATION_SERVER_PORT (a machine whose proxy setting points at the server), else a free one.
+        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, int.TryParse(Environment.GetEnvironmentVariable("AUTOMATION_SERVER_PORT"), out int port) ? port : 0);
         private readonly X509Certificate2 _certificate;
 
         protected HttpsServer()
@@ -120,6 +122,14 @@ namespace AutomationServer
                 using (client)
                 using (var ssl = new SslStream(client.GetStream(), false))
                 {
+                    // A client whose proxy is this server first asks it, in plain text, to connect it
+                    // to the server's name (CONNECT host:port); the server is that host.
+                    var first = new byte[1];
+                    if (client.Client.Receive(first, SocketFlags.Peek) == 1 && first[0] == (byte)'C' && ReadRequest(client.GetStream())?.Method == "CONNECT")
+                    {
+                        byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                        client.GetStream().Write(established, 0, established.Length);
+                    }
                     await ssl.AuthenticateAsServerAsync(_certificate, false, SslProtocols.Tls12, false).ConfigureAwait(false);
                     while (true)
                     {

@@ -254,6 +254,17 @@ namespace AutomationServer
             return Json(201, info);
         }
 
+        /// <summary>Communication nodes that registered with the server before (gateways, edges), with their ids.</summary>
+        public void AddNodes(IEnumerable<CommunicationNodeModelBinding> nodes)
+        {
+            lock (_lock)
+                foreach (CommunicationNodeModelBinding node in nodes)
+                {
+                    Nodes.Add(node);
+                    _lastId = Math.Max(_lastId, node.ID);
+                }
+        }
+
         private HttpResponse AddNode(CommunicationNodeModelBindingPost posted)
         {
             var node = JsonConvert.DeserializeObject<CommunicationNodeModelBinding>(JsonConvert.SerializeObject(posted));

@@ -159,19 +159,14 @@ namespace _3S.ElreVia.Host
         public void RemoveGateway(Guid gatewayGuid) => _gateways.RemoveAll(g => g.GatewayGuid == gatewayGuid);
 
         /// <summary>The gateway driver of the guid among the components found.</summary>
-        public IGatewayDriver GetGatewayDriver(Guid driverGuid)
-        {
-            foreach (Guid type in ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayDriver).FullName))
-            {
-                var driver = ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver;
-                if (driver?.DriverGuid == driverGuid)
-                    return driver;
-            }
-            return null;
-        }
+        public IGatewayDriver GetGatewayDriver(Guid driverGuid) => GetGatewayDrivers().FirstOrDefault(d => d.DriverGuid == driverGuid);
 
+        /// <summary>The drivers among the components found, and those that the gateway clients found offer.</summary>
         public IGatewayDriver[] GetGatewayDrivers() => ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayDriver).FullName)
-            .Select(type => ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver).Where(d => d != null).ToArray();
+            .Select(type => ComponentManager.Singleton.CreateInstance(type) as IGatewayDriver)
+            .Concat(ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(_3S.ElreVia.Core.Online.GwClient.IGatewayClient).FullName)
+                .SelectMany(type => (ComponentManager.Singleton.CreateInstance(type) as _3S.ElreVia.Core.Online.GwClient.IGatewayClient)?.GetGatewayDrivers() ?? new IGatewayDriver[0]))
+            .Where(d => d != null).ToArray();
 
         /// <summary>The component's editor factory for the driver, among the components found.</summary>
         public IGatewayConfigEditorFactory GetGatewayConfigEditorFactory(Guid driverGuid) => ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IGatewayConfigEditorFactory).FullName)
