@@ -502,9 +502,10 @@ namespace HostRunner
                     break;
                 case ListBox box:
                     box.ClearSelected();
-                    for (int i = 0; i < box.Items.Count; i++)
-                        if (value.Split(',').Contains(box.GetItemText(box.Items[i])))
-                            box.SetSelected(i, true);
+                    object[] items = box.Items.Cast<object>().Where(i => value.Split(',').Contains(box.GetItemText(i))).ToArray();
+                    box.SelectedItem = items.FirstOrDefault() ?? throw new ArgumentException($"{name} has no item {value}");
+                    foreach (object item in items.Skip(1))
+                        box.SetSelected(box.Items.IndexOf(item), true);
                     break;
                 default:
                     control.Text = value;

@@ -81,7 +81,8 @@ namespace ElreVia.Tests
         {
             Assert.Equal("Drive", DeviceHelper.GetDeviceTypeName("1060 0001", 4096));
             Assert.Null(DeviceHelper.GetDeviceTypeName("1060 0001", 68));
-            Assert.Equal(4, DeviceHelper.AllDevicesLatestOnly.Count());
+            // One of each device (the repository also holds what other tests installed).
+            Assert.Single(DeviceHelper.AllDevicesLatestOnly, d => d.DeviceIdentification.Id == "1060 0001" && d.DeviceIdentification.Type == 4096);
 
             Assert.True(DeviceHelper.IsGenericDevice(Description("1060 0040", "1.0.0.0")));
             Assert.True(DeviceHelper.IsIdExcluded(Description("1060 0040", "1.0.0.0")));

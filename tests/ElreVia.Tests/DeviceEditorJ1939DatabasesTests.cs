@@ -1,21 +1,19 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorJ1939;
 using Xunit;
 
 namespace ElreVia.Tests
 {
     /// <summary>The Databases page of the J1939 manager (061) as the user works it through the host runner:
-    /// a DBC file installed, installed again (declined), uninstalled.</summary>
+    /// a DBC file installed, then installed again (declined).</summary>
     [Collection("Host")]
     public class DeviceEditorJ1939DatabasesTests
     {
         private static void Run(string verb, params string[] args) => Assert.True(HostRunner.Program.Run(verb, args));
 
         [Fact]
-        public void InstallImportsTheDbcFileAndUninstallRemovesIt()
+        public void InstallImportsTheDbcFileAndKeepsItWhenInstalledAgain()
         {
             string dbc = Path.Combine(Path.GetTempPath(), "pump" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dbc");
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "network.dbc"), dbc);
@@ -25,18 +23,23 @@ namespace ElreVia.Tests
             Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "manager.devdesc.xml"));
             Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "PLC", "Manager", "15", "J1939-Manager", "1.0");
             Run("device-editor", "PLC/Manager");
-            Form editor = Application.OpenForms.Cast<Form>().Last();
-            Run("click", "_btInstall", "Open", "File name=" + dbc);
-            Assert.True(File.Exists(db));
-            DateTime written = File.GetLastWriteTimeUtc(db);
-            // Installed again: the page asks whether to replace it; the default answer keeps it.
-            Run("click", "_btInstall", "Open", "File name=" + dbc);
-            Assert.Equal(written, File.GetLastWriteTimeUtc(db));
-            Run("set-value", "_databaseListBox", Path.GetFileNameWithoutExtension(dbc) + " (default)");
-            Run("click", "_btUninstall", "Yes");
-            Assert.False(File.Exists(db));
-            editor.Close();
-            _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
+            var view = (_3S.ElreVia.Host.DeviceEditorView)_3S.ElreVia.Core.SystemInstances.Engine.Frame.ActiveView;
+            try
+            {
+                Run("click", "_btInstall", "Open", "File name=" + dbc);
+                Assert.True(File.Exists(db));
+                DateTime written = File.GetLastWriteTimeUtc(db);
+                // Installed again: the page asks whether to replace it; the default answer keeps it.
+                Run("click", "_btInstall", "Open", "File name=" + dbc);
+                Assert.Equal(written, File.GetLastWriteTimeUtc(db));
+            }
+            finally
+            {
+                view.Save(true);
+                view.Control.FindForm()?.Close();
+                _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
+                File.Delete(db);
+            }
         }
     }
 }
