@@ -26,20 +26,21 @@
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
-//   automation-server <user> <password>       starts the automation-server stand-in on 127.0.0.1 (a free port)
-//                                             for this user; "{server}" in the later verbs' arguments is its address
+//   automation-server <user> <password> [<nodes.json>]  starts the automation-server stand-in on 127.0.0.1 (a free port)
+//                                             for this user (with the communication nodes of the file, a JSON list as
+//                                             the server hands them out); "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
 //   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
 //                                             does at start), the arguments in sys.argv after the file
 //   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
 //                                             code): a text, the item of a fixed list (by its text), a number, a check
-//                                             ("true"/"false"), the items of a list view (their texts, "a,b")
+//                                             ("true"/"false"), the items of a list view or list box (their texts, "a,b")
 //   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
 //                                             A dialog that opens meanwhile is printed and answered: its controls set
 //                                             (a control without a name by the text of its label),
 //                                             then the button with that text clicked (none given, or a later dialog:
-//                                             OK, Yes or its first button)
+//                                             OK, Yes or its first button); a prompt of the message service takes the button as its answer
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
 //   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
 //   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
@@ -132,7 +133,7 @@ namespace HostRunner
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
-                    case "automation-server": return StartAutomationServer(args[0], args[1]);
+                    case "automation-server": return StartAutomationServer(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
                     case "set-value": return WithDialogs(() => SetValue(ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
@@ -163,10 +164,12 @@ namespace HostRunner
         /// <summary>The arguments with "{server}" replaced by the address of the automation-server stand-in.</summary>
         public static string[] WithServer(string[] args) => Server == null ? args : Array.ConvertAll(args, a => a.Replace("{server}", Server.Url.AbsoluteUri));
 
-        private static int StartAutomationServer(string user, string password)
+        private static int StartAutomationServer(string user, string password, string nodesFile)
         {
             Server?.Dispose();
             Server = new AutomationServer.StandInServer(user, password);
+            if (nodesFile != null)
+                Server.AddNodes(Newtonsoft.Json.JsonConvert.DeserializeObject<List<ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication.CommunicationNodeModelBinding>>(File.ReadAllText(nodesFile)));
             Console.WriteLine("automation server at " + Server.Url);
             return 0;
         }
@@ -503,6 +506,13 @@ namespace HostRunner
                     foreach (ListViewItem item in list.Items)
                         item.Selected = texts.Contains(item.Text);
                     break;
+                case ListBox box:
+                    box.ClearSelected();
+                    object[] items = box.Items.Cast<object>().Where(i => value.Split(',').Contains(box.GetItemText(i))).ToArray();
+                    box.SelectedItem = items.FirstOrDefault() ?? throw new ArgumentException($"{name} has no item {value}");
+                    foreach (object item in items.Skip(1))
+                        box.SetSelected(box.Items.IndexOf(item), true);
+                    break;
                 default:
                     control.Text = value;
                     break;
@@ -550,6 +560,10 @@ namespace HostRunner
                 values = new string[0];
             };
             timer.Start();
+            // A prompt of the host's message service meanwhile is answered with the button too (Yes, No, OK, Cancel …).
+            var prompts = ComponentManager.Singleton.GetSystemInstance<IMessageService>() as MessageService;
+            if (prompts != null && Enum.TryParse(stButton, out PromptResult answer))
+                prompts.Answers.Enqueue(answer);
             try
             {
                 action();
@@ -558,6 +572,7 @@ namespace HostRunner
             {
                 timer.Stop();
                 timer.Dispose();
+                prompts?.Answers.Clear();
             }
             Application.DoEvents();
             return 0;
