@@ -162,7 +162,7 @@ namespace _3S.ElreVia.NavigatorControl
                 _model.ClearRootNodes();
                 if (project != null)
                     foreach (Node node in Nodes(project.Handle, SystemInstances.ObjectMgr.GetAllObjects(project.Handle)
-                        .Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, g)).Where(s => s.ParentObjectGuid == Guid.Empty)))
+                        .Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, g)).Where(s => s.ParentObjectGuid == Guid.Empty && s.ObjectGuid != Host.WorkspaceObject.ObjectGuid)))
                         _model.AddRootNode(node);
                 _tree.Refresh();
                 var selected = new HashSet<Guid>((project?.SelectedSVNodes ?? new ISVNode[0]).Select(n => n.ObjectGuid));
