@@ -9,6 +9,11 @@ namespace FenveZa.CommsServer
         /// <summary>The storage used, in percent.</summary>
         public uint SystemStatus { get; set; }
 
+        /// <summary>The application's share of the core, in percent, and the most since the last reset.</summary>
+        public uint AppCoreUsagePercentage { get; set; }
+
+        public uint AppCoreUsagePercentageWorstCase { get; set; }
+
         // The cyclic-data diagnostics (null: not asked for or not reported).
         public T_NETWORK_STATUS? NetworkStatus { get; set; }
 

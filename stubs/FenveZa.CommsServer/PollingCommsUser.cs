@@ -35,12 +35,19 @@ namespace FenveZa.CommsServer
                 // The drive's file system: its capacity (the entry's Capacity, in bytes) less the files it keeps.
                 long capacity = (long?)device.Entry.Attribute("Capacity") ?? 0;
                 long used;
+                // The application's core usage (the entry's CoreUsage, in percent); a reset starts its worst case again.
+                uint usage = (uint?)device.Entry.Attribute("CoreUsage") ?? 0, worst;
                 lock (drive)
+                {
                     used = drive.Files.Values.Sum(f => (long)f.Length);
+                    worst = drive.CoreUsageWorstCase = request.Mode == T_DIAGNOSTIC_MODE.DIAGNOSTIC_RESET ? usage : Math.Max(drive.CoreUsageWorstCase, usage);
+                }
                 return new ECMPDiagnosticResponse
                 {
                     FileSystemSpace = new[] { new MountSpace { MountPoint = "/fs", TotalSize = capacity, FreeSize = capacity - used } },
                     SystemStatus = capacity == 0 ? 0 : (uint)(used * 100 / capacity),
+                    AppCoreUsagePercentage = usage,
+                    AppCoreUsagePercentageWorstCase = worst,
                 };
             });
 

@@ -25,6 +25,9 @@ namespace FenveZa.CommsServer
             Parameters = new Dictionary<Tuple<int, int, int>, ParameterValue>(_defaults);
         }
 
+        /// <summary>The most core usage its diagnostics reported since the last diagnostic reset.</summary>
+        public uint CoreUsageWorstCase { get; set; }
+
         /// <summary>The drive at the address (its option module's address names the same drive); null: none answers.</summary>
         public static StandInDrive Find(Protocol protocol, CommsAddress address)
         {

@@ -100,6 +100,11 @@ namespace FenveZa.ElreVia.Comms.Online_Services
                 result.DriveStatus = (DriveStatus)driveStatResponse.ParameterValues[0].ValueAndStatus.Value.INTData;
               }
             }
+            // The task information: the application's load as the Global task (free share of the core).
+            if (items.Contains(ApplicationMonitorItems.TaskStatus))
+            {
+              result.Tasks.Add(new MonitoredTaskObject { ID = TaskIds.Global, ResourceFree = 100 - (int)diagResponse.AppCoreUsagePercentage, ResourceFreeWorstCase = 100 - (int)diagResponse.AppCoreUsagePercentageWorstCase });
+            }
             if (items.Contains(ApplicationMonitorItems.PlcProgramStatus) && !CancellationPending)
             {
               var programResponse = GetResponse<ECMPProgramStatusResponse>(new ECMPProgramStatusRequest());
@@ -167,10 +172,11 @@ namespace FenveZa.ElreVia.Comms.Online_Services
       {
         switch (item)
         {
-          // Both of these need a diagnostic request to be sent, so each adds the core-usage
+          // These need a diagnostic request to be sent, so each adds the core-usage
           // attribute.
           case ApplicationMonitorItems.DriveStatus:
           case ApplicationMonitorItems.PlcProgramStatus:
+          case ApplicationMonitorItems.TaskStatus:
             result.Add(T_DIAGNOSTIC_ATTRIBUTE.DIAGNOSTIC_ATTRIBUTE_APP_CORE_USAGE_PERCENTAGE);
             break;
           case ApplicationMonitorItems.FreeMemory:

@@ -24,7 +24,7 @@ namespace _3S.ElreVia.Host
         public IParameter AddParameter(long lParameterId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType)
         {
             RemoveParameter(lParameterId);
-            DeviceParameter parameter = DataElement.Create(new DeviceParameter(lParameterId, null), stName, stName, stType, null, DeviceRepository.Instance?.GetTypes(_connector.Device?.DeviceIdentification));
+            DeviceParameter parameter = DataElement.Create(new DeviceParameter(lParameterId, null), lParameterId.ToString(), stName, stType, null, DeviceRepository.Instance?.GetTypes(_connector.Device?.DeviceIdentification));
             parameter._onlineAccess = onlineAccess;
             parameter._offlineAccess = offlineAccess;
             parameter._channelType = channelType;
