@@ -213,13 +213,19 @@ namespace ElreVia.Tests
             // The ECU does not show its logger entries.
             Assert.Null(factory.CreateLoggerPageFilter(Connector("PLC/Manager/Engine", J1939Constants.DEVICE_TYPE)));
 
+            // The converters read the default database: the test's one stands in for the shipped one, which comes back after.
+            string shipped = Path.Combine(J1939Helper.GetDatabaseFolder(), "J1939Default.db");
+            byte[] original = File.Exists(shipped) ? File.ReadAllBytes(shipped) : null;
             string db = Install("J1939Default");
             string Convert(string converter, string text) => (string)typeof(J1939Helper).Assembly.GetType("PELTELOR.ElreVia.DeviceEditorJ1939.LoggerPage.Converters." + converter)
                 .GetMethod("Convert").Invoke(null, new object[] { text });
             Assert.Equal(new[] { "EEC1", "Command", "unknown", "EngineSpeed", "Root cause not known", "Unknown failure mode", "No memory", "Operational" },
                 new[] { Convert("PgnConverter", "61444"), Convert("PgnConverter", "61201"), Convert("PgnConverter", "x"), Convert("SpnConverter", "190"),
                     Convert("FmiConverter", "10"), Convert("FmiConverter", "22"), Convert("CAAErrorConverter", "30103"), Convert("EcuStateConverter", "2") });
-            File.Delete(db);
+            if (original != null)
+                File.WriteAllBytes(db, original);
+            else
+                File.Delete(db);
         }
     }
 }
