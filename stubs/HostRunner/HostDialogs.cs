@@ -1,6 +1,6 @@
 // Part of the host program stand-in (see Program.cs): the verb "dialog", for the modal dialogs a
-// later verb opens (a command's window): the next one that opens gets the texts given to its
-// controls (by control name), has its buttons clicked in order (each time it waits until the
+// later verb opens (a command's window): the next one that opens gets the values given to its
+// controls (by control name, as set-value sets them), has its buttons clicked in order (each time it waits until the
 // dialog's buttons are enabled again: a busy dialog disables them), prints what it shows, is saved
 // as an image and closed, as a user would.
 using System;
@@ -29,8 +29,9 @@ namespace HostRunner
                 if (dialog == null)
                     return;
                 Application.Idle -= idle;
+                // As the user sets them: a text, a list's item, a tree-table view's row (see set-value).
                 foreach (string[] text in texts)
-                    Find(dialog, text[0]).Text = text[1];
+                    HostVerbs.SetValue(dialog, text[0], text[1]);
                 foreach (string button in buttons)
                 {
                     ((Button)Find(dialog, button)).PerformClick();

@@ -474,7 +474,7 @@ namespace HostRunner
         }
 
         /// <summary>The user sets the control to the value (see the verbs above).</summary>
-        private static int SetValue(Form form, string name, string value)
+        internal static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
             // The rows of a tree-table view are the items of its list.

@@ -802,8 +802,6 @@ namespace HostRunner
             s_lastResult = result;
             if (stKeepAs != null)
                 s_kept[stKeepAs] = staticType != null ? result : stTarget == "-" || stTarget.StartsWith("$") ? s_lastObject : target;
-            foreach (ParameterInfo parameter in method?.GetParameters().Where(p => p.IsOut) ?? new ParameterInfo[0])
-                Console.WriteLine($"{parameter.Name} = {Format(values[parameter.Position], 1)}");
             if (result is IEnumerable list && !(result is string) && !(result is byte[]))
                 foreach (object item in list)
                     Console.WriteLine(Format(item, 1));
@@ -875,7 +873,20 @@ namespace HostRunner
             if (nDepth > 2)
                 return type.Name;
             return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)
-                .Select(p => p.Name + "=" + Format(p.GetValue(value), nDepth + 1))) + "}";
+                .Select(p => p.Name + "=" + FormatProperty(p, value, nDepth + 1))) + "}";
+        }
+
+        /// <summary>The property's value; one whose getter refuses (a drive address's baud rate when it has none) shows why.</summary>
+        private static string FormatProperty(PropertyInfo property, object value, int nDepth)
+        {
+            try
+            {
+                return Format(property.GetValue(value), nDepth);
+            }
+            catch (TargetInvocationException e)
+            {
+                return "(" + e.InnerException?.Message + ")";
+            }
         }
     }
 }

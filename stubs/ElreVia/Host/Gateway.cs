@@ -70,12 +70,9 @@ namespace _3S.ElreVia.Host
 
         public void ClearDeviceCache() => _cachedDevices.Clear();
 
-        private static IAsyncResult Completed(AsyncCallback callback, object state)
-        {
-            var result = new CompletedResult(state);
-            callback?.Invoke(result);
-            return result;
-        }
+        /// <summary>Completed at once: its callers end a synchronous completion themselves (031's network scan),
+        /// so the callback, which is for a completion that comes later, is not called.</summary>
+        private static IAsyncResult Completed(AsyncCallback callback, object state) => new CompletedResult(state);
 
         private sealed class CompletedResult : IAsyncResult
         {
