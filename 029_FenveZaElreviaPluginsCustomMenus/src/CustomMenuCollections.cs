@@ -131,8 +131,9 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
             //
             DdfHelper ddf = new DdfHelper(editor);
             // Creates the menu from the drive definition for this number and copies in every
-            // parameter that the definition reports.
-            CustomMenu cm = new CustomMenu(menuNumber, ddf.GetMenuDefinition(menuNumber).MenuName);
+            // parameter that the definition reports. The menus populated so (18 to 20) are the
+            // module's application menus, counted in their own storage.
+            CustomMenu cm = new CustomMenu(menuNumber, ddf.GetMenuDefinition(menuNumber).MenuName) { MenuType = CustomMenuType.TechModApplication };
             foreach(ICustomParameter p in ddf.GetParameters(menuNumber))
             {
                 cm.AddParameter(p);
