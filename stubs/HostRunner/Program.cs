@@ -880,7 +880,20 @@ namespace HostRunner
             if (nDepth > 2)
                 return type.Name;
             return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)
-                .Select(p => p.Name + "=" + Format(p.GetValue(value), nDepth + 1))) + "}";
+                .Select(p => p.Name + "=" + FormatProperty(p, value, nDepth + 1))) + "}";
+        }
+
+        /// <summary>The property's value; one whose getter refuses (a drive address's baud rate when it has none) shows why.</summary>
+        private static string FormatProperty(PropertyInfo property, object value, int nDepth)
+        {
+            try
+            {
+                return Format(property.GetValue(value), nDepth);
+            }
+            catch (TargetInvocationException e)
+            {
+                return "(" + e.InnerException?.Message + ")";
+            }
         }
     }
 }
