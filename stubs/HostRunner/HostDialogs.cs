@@ -30,7 +30,7 @@ namespace HostRunner
                     return;
                 Application.Idle -= idle;
                 foreach (string[] text in texts)
-                    Find(dialog, text[0]).Text = text[1];
+                    HostVerbs.SetValue(dialog, text[0], text[1]);
                 foreach (string button in buttons)
                 {
                     ((Button)Find(dialog, button)).PerformClick();

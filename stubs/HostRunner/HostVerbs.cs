@@ -480,7 +480,7 @@ namespace HostRunner
         }
 
         /// <summary>The user sets the control to the value (see the verbs above).</summary>
-        private static int SetValue(Form form, string name, string value)
+        internal static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
             // The rows of a tree-table view are the items of its list.
@@ -497,6 +497,16 @@ namespace HostRunner
                     break;
                 case CheckBox check:
                     check.Checked = bool.Parse(value);
+                    break;
+                case CheckedListBox checkedList:
+                    string[] checkedTexts = value.Split(',');
+                    // As the user clicks each item to change: it is selected, then checked or cleared.
+                    for (int i = 0; i < checkedList.Items.Count; i++)
+                        if (checkedList.GetItemChecked(i) != checkedTexts.Contains(checkedList.Items[i].ToString()))
+                        {
+                            checkedList.SelectedIndex = i;
+                            checkedList.SetItemChecked(i, !checkedList.GetItemChecked(i));
+                        }
                     break;
                 case ListView list:
                     string[] texts = value.Split(',');

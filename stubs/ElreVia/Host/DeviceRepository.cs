@@ -4,8 +4,8 @@
 // numbers, <Connector Interface="…" Additional="…;…" ModuleType="…"/> (with the <Parameter> elements of
 // its host parameters, as in the installed form) and the vendor's own XML block in <Custom>.
 // Descriptions installed later (Install) are kept in memory, in the stand-in's own plain form (see
-// DeviceDescriptionBuilder), by the identification of their device and of each of their modules; a
-// device added to a project takes its connectors and parameters from them. In both forms a device's
+// DeviceDescriptionBuilder), by the identification of their device and of each of their modules, and
+// are listed beside those of the file; a device added to a project takes its connectors and parameters from them. In both forms a device's
 // <FunctionalChild>{type guid}</FunctionalChild> elements name the object types it has as functional
 // children (its PLC logic); in the installed form its DeviceInfo element may hold the vendor's block
 // in <Custom>.
@@ -146,6 +146,12 @@ namespace _3S.ElreVia.Host
             installed.AddRange(root.Elements("Module").Select(m => new ModuleIdentification(nType, stId, stVersion, (string)m.Attribute("ModuleId"))));
             foreach (IDeviceIdentification identification in installed)
                 _installed[Key(identification)] = root;
+            // The device is one of the repository's descriptions from now on (as those of the program's file).
+            XElement info = device.Element("DeviceInfo") ?? new XElement("DeviceInfo");
+            var description = new Description(new XElement("Device", id.Attributes(), info.Attributes().Where(a => a.Name != "Type"),
+                device.Elements("Category"), device.Elements("Connector"), new XElement("Custom", info.Element("Custom")?.Elements()), device.Elements("FunctionalChild")));
+            _devices = _devices.Where(d => !(d.DeviceIdentification.Type == nType && d.DeviceIdentification.Id == stId && d.DeviceIdentification.Version == stVersion))
+                .Concat(new[] { description }).ToArray();
             return installed;
         }
 
