@@ -82,7 +82,7 @@ namespace ElreVia.Tests
             Assert.Equal("Drive", DeviceHelper.GetDeviceTypeName("1060 0001", 4096));
             Assert.Null(DeviceHelper.GetDeviceTypeName("1060 0001", 68));
             // Those of the file (descriptions that other tests install are listed too).
-            Assert.Equal(4, DeviceHelper.AllDevicesLatestOnly.Count(d => !DeviceRepository.Instance.Devices.Any(i => i.Id == d.DeviceIdentification.Id)));
+            Assert.Equal(4, DeviceHelper.AllDevicesLatestOnly.Count(d => !DeviceRepository.Instance.Devices.Any(i => i.Type == d.DeviceIdentification.Type && i.Id == d.DeviceIdentification.Id)));
 
             Assert.True(DeviceHelper.IsGenericDevice(Description("1060 0040", "1.0.0.0")));
             Assert.True(DeviceHelper.IsIdExcluded(Description("1060 0040", "1.0.0.0")));
