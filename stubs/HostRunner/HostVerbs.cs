@@ -501,6 +501,16 @@ namespace HostRunner
                 case CheckBox check:
                     check.Checked = bool.Parse(value);
                     break;
+                case CheckedListBox checkedList:
+                    string[] checkedTexts = value.Split(',');
+                    // As the user clicks each item to change: it is selected, then checked or cleared.
+                    for (int i = 0; i < checkedList.Items.Count; i++)
+                        if (checkedList.GetItemChecked(i) != checkedTexts.Contains(checkedList.Items[i].ToString()))
+                        {
+                            checkedList.SelectedIndex = i;
+                            checkedList.SetItemChecked(i, !checkedList.GetItemChecked(i));
+                        }
+                    break;
                 case ListView list:
                     string[] texts = value.Split(',');
                     foreach (ListViewItem item in list.Items)
