@@ -12,7 +12,7 @@ namespace ElreVia.Tests
 {
     /// <summary>Part 034's axis code generator, which 018's manager picks for an axis pool (an explicit connector).</summary>
     [Collection("Host")]
-    public class AxisCodeGeneratorTests
+    public class AxisCodeGeneratorTests : IDisposable
     {
         private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
 
@@ -24,6 +24,13 @@ namespace ElreVia.Tests
             File.WriteAllText(file, "<DeviceDescription><Device>" + description + "</Device></DeviceDescription>");
             Assert.True(Run("import-device-description", "-", file));
             File.Delete(file);
+        }
+
+        /// <summary>The drive installed here (a newer version of the program's drive) leaves the repository again: other tests look up the newest.</summary>
+        public void Dispose()
+        {
+            var repository = _3S.ElreVia.Host.DeviceRepository.Instance;
+            repository.RemoveDevice(repository.CreateDeviceIdentification(4096, "1060 0001", "1.8.0.0"), repository.Sources[0]);
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace ElreVia.Tests
             {
                 SystemInstances.Engine.Frame.ActiveView = null;
                 form.Close();
+                SystemInstances.Engine.Frame = null;
             }
         }
     }

@@ -41,6 +41,7 @@ namespace ElreVia.Tests
             finally
             {
                 ((Frame)SystemInstances.Engine.Frame).Close(editor);
+                SystemInstances.Engine.Frame = null;
                 SystemInstances.ObjectMgr.RemoveObject(Program.Project, Program.Find(App + "/Custom Menus").ObjectGuid);
             }
         }
