@@ -140,7 +140,8 @@ namespace ElreVia.Tests
         }
 
         /// <summary>A link device's SML file goes to its drive, which runs it and answers in its status file; a
-        /// drive with firmware older than the device's minimum gets none.</summary>
+        /// drive with firmware older than the device's minimum gets none. The script driver then reads the
+        /// drive's links online.</summary>
         [Fact]
         public void TheSmlFileGoesToTheDriveAndItsStatusFileIsRead()
         {
@@ -151,11 +152,15 @@ namespace ElreVia.Tests
                 string output = HostFixture.RunProgram(ProgramProject() + " + generate-code PLC/App"
                     + $" + call $s={Settings} new /ecmp/cyclic/config.sml 0 5000 + call $t={Settings} new /ecmp/cyclic/status.sml 10 1000"
                     + $" + call {Manager} CreateHandler D1/RT + call $h=- get_IsStatusFileUploaded + call $h DownloadToDevice $s + call $h GetStatusFileDownloadResult $t"
-                    + $" + call {Manager} CreateHandler D2/RT + call - DownloadToDevice $s + messages", out int exitCode);
+                    + $" + call {Manager} CreateHandler D2/RT + call - DownloadToDevice $s + messages + run-script \"{Data("online.py")}\"", out int exitCode);
                 Assert.Equal(0, exitCode);
                 string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
                 Assert.Equal(new[] { "Ok", "PROCESSING_SUCCESS", "FirmwareTooOld" }, lines.Where(l => l == "Ok" || l == "PROCESSING_SUCCESS" || l == "FirmwareTooOld").ToArray());
                 Assert.Contains("Information: Device configuration: all parameters written.", lines);
+                // The script driver's online queries answer from the links the SML file set up on D1.
+                Assert.Contains("D1 online: rx 1 tx 1 ok True", lines);
+                Assert.Contains("D1 link 5 mappings: 3 ok True", lines);
+                Assert.Contains("D3 online: ok False", lines);
             }
             finally
             {
