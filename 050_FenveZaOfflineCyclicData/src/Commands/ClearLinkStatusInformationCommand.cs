@@ -1,7 +1,6 @@
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Controls.Links.ViewModel;
 using FenveZa.OfflineCyclicData.Monitoring;
-using FenveZa.OfflineCyclicData.Monitoring.Custom;
 using FenveZa.OfflineCyclicData.Tabs.Panels;
 using FenveZa.OfflineCyclicData.Utils;
 using System;

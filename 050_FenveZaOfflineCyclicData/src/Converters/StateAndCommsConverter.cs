@@ -25,7 +25,7 @@ namespace FenveZa.OfflineCyclicData.Converters
                     {
                         var commsState = (Monitoring.CommsState)comms;
 
-                        if (commsState == Monitoring.CommsState.CommsActive)
+                        if (commsState == Monitoring.CommsState.Ok)
                         {
                             return GetEnumDescription(enum1);
                         }

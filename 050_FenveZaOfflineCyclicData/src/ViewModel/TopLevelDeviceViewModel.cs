@@ -86,6 +86,13 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 
         public override IMetaObject MetaObject => _device.MetaObject;
 
+        /// <summary>
+        /// The address the drive is reached at: its fitted Ethernet's, else its first option's that
+        /// has one (null while the addresses are not known yet).
+        /// </summary>
+        public FenveZa.CommsServer.CommsAddress CommsAddress =>
+            FittedEthernet?.ReadModel.Address ?? Options.Select(o => o.ReadModel.Address).FirstOrDefault(a => a != null);
+
         public override string DisplayName => MetaObject?.Name;
 
         public override void Dispose()

@@ -263,31 +263,31 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 		/// <summary>
 		/// Raised while a new link is dragged over a possible target.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.LinkAddingEventArgs> PreviewLinkAdding;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkAddingEventArgs> PreviewLinkAdding;
 		/// <summary>
 		/// Raised when a new link is dropped on a target.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.LinkAddingEventArgs> LinkAdding;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkAddingEventArgs> LinkAdding;
 		/// <summary>
 		/// Raised before the selection changes; can be cancelled.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.SelectionChangingEventArgs> SelectionChanging;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.SelectionChangingEventArgs> SelectionChanging;
 		/// <summary>
 		/// Raised after the selection has changed.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.SelectionChangedEventArgs> SelectionChanged;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.SelectionChangedEventArgs> SelectionChanged;
 		/// <summary>
 		/// Raised when the user deletes a link.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.DeletingLinkEventArgs> DeletingLink;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.DeletingLinkEventArgs> DeletingLink;
 		/// <summary>
 		/// Raised when a link line is double-clicked.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.LinkLineEventArgs> LinkLineDoubleClicked;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkLineEventArgs> LinkLineDoubleClicked;
 		/// <summary>
 		/// Raised when a device is double-clicked.
 		/// </summary>
-		public event System.EventHandler<FenveZa.OfflineCyclicData.Utils.DeviceEventArgs> DeviceDoubleClicked;
+		public event System.EventHandler<FenveZa.OfflineCyclicData.Controls.Links.ViewModel.DeviceEventArgs> DeviceDoubleClicked;
 		#endregion Events
 
 		#region General things
@@ -1530,7 +1530,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 			// the end of Draw stays silent.
 			if (changed && SelectionChanged != null)
 			{
-				SelectionChanged(this, new FenveZa.OfflineCyclicData.Utils.SelectionChangedEventArgs(oldExternalSelection, newExternalSelection
+				SelectionChanged(this, new FenveZa.OfflineCyclicData.Controls.Links.ViewModel.SelectionChangedEventArgs(oldExternalSelection, newExternalSelection
 					));
 			}
 

@@ -1,3 +1,4 @@
+using FenveZa.ElreVia.Common.ViewModel;
 using System;
 
 namespace FenveZa.OfflineCyclicData.ViewModel.Tooltips
@@ -43,5 +44,26 @@ namespace FenveZa.OfflineCyclicData.ViewModel.Tooltips
         }
 
         public string Text { get; private set; }
+    }
+}
+
+namespace FenveZa.OfflineCyclicData.ViewModel.Tooltips
+{
+    /// <summary>
+    /// Tooltip that frames one item: the item learns its frame, is initialised when the tooltip
+    /// opens and disposed when it closes.
+    /// </summary>
+    public class TooltipFrame : System.Windows.Controls.ToolTip
+    {
+        public TooltipFrame(TooltipFrameItem item)
+        {
+            Item = item;
+            Content = item;
+            item.Frame = this;
+            Opened += (s, e) => Item.Initialise();
+            Closed += (s, e) => Item.Dispose();
+        }
+
+        public TooltipFrameItem Item { get; private set; }
     }
 }

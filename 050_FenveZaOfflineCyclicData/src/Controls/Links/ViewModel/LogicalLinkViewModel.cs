@@ -7,6 +7,7 @@ using System.Net;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Monitoring;
 using FenveZa.OfflineCyclicData.ViewModel;
+using FenveZa.ElreVia.Common.ViewModel;
 
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
@@ -14,7 +15,6 @@ using _3S.ElreVia.Core.Objects;
 namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 {
 	using System.Collections.ObjectModel;
-	using FenveZa.MachineControlStudio.Common.IoMapping;
 	using Devices;
 
 	/// <summary>
@@ -330,7 +330,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 				{
 					// The publisher is watched in the Publishing direction and every subscriber in
 					// the Subscribing direction, all keyed by the publish link's id.
-					var pubMon = Publisher.OnlineDevice.GetLinkMonitor(PublishLink.LinkId, LinkDirection.Publishing);
+					var pubMon = Publisher.OnlineDevice.GetLinkMonitor(PublishLink.LinkId, LinkDirection.Publish);
 					pubMon.PropertyChanged += OnMonitorPropertyChanged;
 					// Both the monitor and its State object feed OnMonitorPropertyChanged, because
 					// state values arrive through State's own notifications.
@@ -351,7 +351,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 					{
 						if (subscriber.OnlineDevice != null)
 						{
-							var subMon = subscriber.OnlineDevice.GetLinkMonitor(PublishLink.LinkId, LinkDirection.Subscribing);
+							var subMon = subscriber.OnlineDevice.GetLinkMonitor(PublishLink.LinkId, LinkDirection.Subscribe);
 							subMon.PropertyChanged += OnMonitorPropertyChanged;
 							subMon.State.PropertyChanged += OnMonitorPropertyChanged;							
 							_monitors.Add(subMon);
@@ -410,16 +410,16 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 					continue;
 				}
 				
-				var devDesc = mon.BaseLink.LinkDirection == LinkDirection.Publishing ? "publishing" : "subscribing";
+				var devDesc = mon.BaseLink.LinkDirection == LinkDirection.Publish ? "publishing" : "subscribing";
 
 				var linkState = mon.State.Value;
 				switch (linkState)
 				{
-					case CyclicLinkState.Unconfigured:
+					case CyclicLinkState.NotInUse:
 						newState = LogicalLinkState.Error;
 						Errors.Add(String.Format("No {0} link configured on device {1}.", devDesc, dev.FullDevicePathName));
 						break;
-					case CyclicLinkState.EditMode:
+					case CyclicLinkState.Edit:
 						newState = LogicalLinkState.Warning;
 						Errors.Add(String.Format("The {0} link on {1} is in Edit Mode.", devDesc, dev.FullDevicePathName));
 						break;
@@ -427,8 +427,8 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 						newState = LogicalLinkState.Error;
 						Errors.Add(String.Format("The {0} link on {1} is in an Error state.", devDesc, dev.FullDevicePathName));
 						break;
-					case CyclicLinkState.NegotiatingState:
-					case CyclicLinkState.StreamConfigState:
+					case CyclicLinkState.Validating:
+					case CyclicLinkState.RunningPreOp:
 						// Negotiation and stream setup are transient, so they only raise Ok to
 						// Warning and never lower a worse state.
 						if (newState == LogicalLinkState.Ok)
@@ -442,14 +442,14 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 				// any other state turns Ok into Warning.
 				if (this.PublishLink.IsSync)
 				{
-					if (linkState != CyclicLinkState.Exchanging && newState == LogicalLinkState.Ok)
+					if (linkState != CyclicLinkState.RunningSyncOp && newState == LogicalLinkState.Ok)
 					{
 						newState = LogicalLinkState.Warning;
 					}
 				}
 				else
 				{
-					if (linkState != CyclicLinkState.Prepared && newState == LogicalLinkState.Ok)
+					if (linkState != CyclicLinkState.RunningOp && newState == LogicalLinkState.Ok)
 					{
 						newState = LogicalLinkState.Warning;
 					}
