@@ -33,12 +33,6 @@ namespace ElreVia.Tests
         private static readonly Guid LaunchCommand = new Guid("{8810909D-6233-4F52-A08C-3409B9B6AFE0}");
         private static readonly Guid DeviceEditorFactory = new Guid("{4B457CDE-2D38-4F41-BDF8-CEF963E6E6A9}");
 
-        /// <summary>A network object of the project (the engine's own is part 052's).</summary>
-        private class Network : PlainObject, ILinkNetwork
-        {
-            public string Description => "test network";
-        }
-
         [Fact]
         public void TheOptionsPageShowsTheStoredOptionsAndSavesTheOnesTheUserTicks()
         {
@@ -65,7 +59,7 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void TheLaunchCommandOpensTheProjectsNetworkFoundByTypeAndAsksTheEngineForOneOnlyWhenThereIsNone()
+        public void TheLaunchCommandOpensTheProjectsOneNetworkMadeByTheEngine()
         {
             Program.Run("new-project", "Links");
             var output = new StringWriter();
@@ -74,14 +68,12 @@ namespace ElreVia.Tests
             Console.SetOut(output);
             try
             {
-                // No network yet: the engine's network factory is asked for one (not in the build here).
+                // The engine (052) makes the project's network: the command finds it, or has the engine's factory make
+                // one, then opens its editor (whose WPF resources do not load under Mono); run again, it finds that one.
                 HostVerbs.RunCommand(LaunchCommand, new string[0]);
-                Assert.Contains("05eece60", output.ToString());
-
-                output.GetStringBuilder().Clear();
-                SystemInstances.ObjectMgr.AddObject(Program.Project, Guid.Empty, Guid.NewGuid(), new Network(), "Renamed network", -1);
                 HostVerbs.RunCommand(LaunchCommand, new string[0]);
                 Assert.DoesNotContain("05eece60", output.ToString());
+                Assert.Contains("LinkNetworkEditorFactory", output.ToString());
             }
             finally
             {
@@ -121,6 +113,61 @@ namespace ElreVia.Tests
             var error = Assert.Throws<InvalidOperationException>(() => factory.Create(device("Rt"), device("Rt").Connectors.Cast<IConnector>().Single(), null));
             Assert.Contains("Cannot find RtEthernet node", error.Message);
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>A drive with a fitted Ethernet link node and an RT module holding its own (the engine's link devices).</summary>
+        private static Guid DriveWithLinkNodes(string project)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rt-drive-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string description(string file, int type, string id, string role)
+            {
+                string path = Path.Combine(folder, file);
+                File.WriteAllText(path, $"<DeviceDescription><Device><DeviceIdentification Type=\"{type}\" Id=\"{id}\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"{file}\" Vendor=\"V\" />"
+                    + $"<Connector ModuleType=\"110\" Role=\"{role}\" ConnectorId=\"1\" Interface=\"RtEthernet\" /><Connector ModuleType=\"42001\" Role=\"Parent\" ConnectorId=\"2\" Interface=\"RtLink\" /></Device></DeviceDescription>");
+                return path;
+            }
+            Program.Run("new-project", project);
+            Program.Run("import-device-description", "-", description("drive.xml", 200, "2000 0001", "Parent"));
+            Program.Run("import-device-description", "-", description("rt.xml", 110, "1060 0099", "Child"));
+            Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "200", "2000 0001", "1.0.0.0");
+            Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "Drive", "Rt", "110", "1060 0099", "1.0.0.0");
+            Program.Run("add-object", "CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54", "Drive", "Ethernet");
+            Program.Run("add-object", "CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54", "Drive/Rt", "Module link");
+            Directory.Delete(folder, true);
+            return Program.Find("Drive").ObjectGuid;
+        }
+
+        private class PageOfNode : FenveZa.OfflineCyclicData.EditorPages.EditorFactoryBase
+        {
+            public Guid Node;
+            public override IConnectorEditor CreatePage(Guid objectGuid, int index)
+            {
+                Node = objectGuid;
+                return null;
+            }
+        }
+
+        [Fact]
+        public void TheDevicePageOfAnRtModuleOpensOnTheLinkNodeTheEngineMadeBelowItsDrive()
+        {
+            DriveWithLinkNodes("RtPage");
+            var rt = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find("Drive/Rt").ObjectGuid).Object;
+            var factory = new PageOfNode();
+            factory.Create(rt, rt.Connectors.Cast<IConnector>().First(), null);
+            Assert.Equal(Program.Find("Drive/Rt/Module link").ObjectGuid, factory.Node);
+        }
+
+        [Fact]
+        public void TheLinkCanvasDrawsADriveWithItsFittedEthernetAndItsModulesLinkDevices()
+        {
+            Guid drive = DriveWithLinkNodes("RtCanvas");
+            var logical = new FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalDrive(null,
+                new FenveZa.OfflineCyclicData.ViewModel.TopLevelDeviceViewModel(new FenveZa.OfflineCyclicData.Objects.DeviceObjectWrapper(Program.Project, drive), null));
+            Assert.Equal("Ethernet", logical.FittedEthernet.LinkableDevice.MetaObject.Name);
+            Assert.Same(logical.FittedEthernet.LinkableDevice, logical.LinkableDevice);
+            Assert.Equal("Module link", Assert.Single(logical.Options).LinkableDevice.MetaObject.Name);
+            Assert.Same(logical, logical.Options[0].Parent);
         }
 
         [Fact]
