@@ -14,6 +14,9 @@ namespace ElreVia.Tests
         public HostFixture()
         {
             HostRunner.Program.Start();
+            // 052's message service posts through an operation it starts on the context current when it is first made
+            // (the program's UI thread) and never ends: made in a test, xUnit's context would wait for it after the test.
+            FenveZa.OfflineCyclicData.CyclicSysInstances.MessageService.GetType();
         }
 
         /// <summary>Runs the program's host runner (bin/HostRunner.exe, beside the parts, not the tests' copy) under Mono
