@@ -17,6 +17,9 @@ namespace ElreVia.Tests
             // 052's message service posts through an operation it starts on the context current when it is first made
             // (the program's UI thread) and never ends: made in a test, xUnit's context would wait for it after the test.
             FenveZa.OfflineCyclicData.CyclicSysInstances.MessageService.GetType();
+            // The tests' profile: 052 adds no link network to each new project (its option, on when never set); the
+            // offline cyclic data tests that want one turn it on and back off.
+            FenveZa.OfflineCyclicData.Options.OptionManager.SetCreateNetworkOnNewProject(false);
         }
 
         /// <summary>Runs the program's host runner (bin/HostRunner.exe, beside the parts, not the tests' copy) under Mono

@@ -61,7 +61,9 @@ namespace ElreVia.Tests
         [Fact]
         public void TheLaunchCommandOpensTheProjectsOneNetworkMadeByTheEngine()
         {
+            OptionManager.SetCreateNetworkOnNewProject(true);
             Program.Run("new-project", "Links");
+            OptionManager.SetCreateNetworkOnNewProject(false);
             var output = new StringWriter();
             TextWriter console = Console.Out;
             var frame = SystemInstances.Engine.Frame; // the command runs in the main window; it is left as it was

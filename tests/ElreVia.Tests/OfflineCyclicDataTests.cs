@@ -13,10 +13,10 @@ namespace ElreVia.Tests
         [Fact]
         public void RtEthernetOptionsAreKeptInTheHostsOptionStorageAndASectionNeverSetGivesTheDefault()
         {
-            OptionManager.SetCreateNetworkOnNewProject(false);
-            Assert.False(OptionManager.GetCreateNetworkOnNewProject());
             OptionManager.SetCreateNetworkOnNewProject(true);
             Assert.True(OptionManager.GetCreateNetworkOnNewProject());
+            OptionManager.SetCreateNetworkOnNewProject(false);
+            Assert.False(OptionManager.GetCreateNetworkOnNewProject());
 
             Guid section = Guid.NewGuid();
             OptionManager.SetSelectedTab(section, "Mappings");

@@ -12,7 +12,6 @@ using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Files;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Networks;
-using FenveZa.OfflineCyclicData.Options;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -39,9 +38,7 @@ namespace ElreVia.Tests
         private static void Project(bool links)
         {
             SystemInstances.Engine.Projects.PrimaryProject?.Close();
-            OptionManager.SetCreateNetworkOnNewProject(false);
             Run("new-project", "Links");
-            OptionManager.SetCreateNetworkOnNewProject(true);
             Run("import-device-description", "-", Data("drive.devdesc.xml"));
             Run("add-object", NetworkFactory, "-", "Network");
             Run("add-object", Device, "-", "PLC", "4096", "1000 0001");
