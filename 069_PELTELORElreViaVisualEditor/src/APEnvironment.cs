@@ -11,6 +11,16 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
+		public static _3S.ElreVia.Core.IEngine Engine => s_bag.Value.EngineProvider.Value;
+
+		public static _3S.ElreVia.Core.LanguageModel.ICompilerVersionManager CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
+
+		public static _3S.ElreVia.DeviceObject.IDeviceRepository3 DeviceRepository => s_bag.Value.DeviceRepositoryProvider.Value;
+
+		public static _3S.ElreVia.VisualObject.IAvailableSymbolLibrariesControl CreateAvailableSymbolLibrariesControl() => s_bag.Value.AvailableSymbolLibrariesControlProvider.Create();
+
+		public static _3S.ElreVia.VisualObject.IVisualProjectSettingsProvider CreateVisualProjectSettings() => s_bag.Value.VisualProjectSettingsProvider.Create();
+
 		/// <summary>The second property view's node factory, or null when that view is not installed.</summary>
 		public static _3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory TryCreatePropertyView2NodeItemFactory() => s_bag.Value.PropertyView2NodeItemFactoryProvider.Create();
 	}
@@ -28,6 +38,21 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine> EngineProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager> CompilerVersionMgrProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.DeviceObject.IDeviceRepository3> DeviceRepositoryProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IAvailableSymbolLibrariesControl> AvailableSymbolLibrariesControlProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualProjectSettingsProvider> VisualProjectSettingsProvider { get; private set; }
 
 		[InjectSingleInstance(Optional = true)]
 		public ISingleInstanceProvider<_3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory> PropertyView2NodeItemFactoryProvider { get; private set; }

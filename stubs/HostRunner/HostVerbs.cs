@@ -129,6 +129,7 @@ namespace HostRunner
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "window": return Window(args[0]);
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -458,6 +459,19 @@ namespace HostRunner
             Application.DoEvents();
             Save(form, file);
             Console.WriteLine($"saved {form.Text} to {file}");
+            return 0;
+        }
+
+        /// <summary>Shows the control the last call gave back (a page the host puts into one of its windows) in a window of its own.</summary>
+        private static int Window(string title)
+        {
+            var page = Program.LastResult as Control ?? throw new InvalidOperationException("The last result is no control.");
+            var form = new Form { Text = title, Width = page.Width + 40, Height = page.Height + 60, ShowInTaskbar = false };
+            page.Dock = DockStyle.Fill;
+            form.Controls.Add(page);
+            form.Show();
+            Application.DoEvents();
+            s_lastWindow = form;
             return 0;
         }
 

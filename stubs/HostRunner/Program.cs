@@ -729,6 +729,9 @@ namespace HostRunner
 
         private static object s_lastObject;
         private static object s_lastResult;
+
+        /// <summary>What the last call gave back.</summary>
+        internal static object LastResult => s_lastResult;
         private static readonly Dictionary<string, object> s_kept = new Dictionary<string, object>();
 
         private static object Kept(string stName) => s_kept.TryGetValue(stName, out object kept) ? kept : throw new ArgumentException("Nothing is kept as " + stName);
