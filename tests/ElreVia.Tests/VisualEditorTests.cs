@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using _3S.ElreVia.VisualEditor;
 using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor;
@@ -62,6 +63,37 @@ namespace ElreVia.Tests
                 // A font the target does not list keeps its name.
                 SetFont(0x10, "Tahoma").Execute(g, renderer);
                 Assert.Equal("Tahoma", renderer.VisuState.FontState.OriginalFontName);
+            }
+        }
+    
+        private static T Find<T>(Control page, string name) where T : Control => (T)page.Controls.Find(name, true).Single();
+
+        [Fact]
+        public void OptionPagesStoreWhatTheUserSetAndTheProjectSettingsFollow()
+        {
+            string message = null;
+            Control failed = null;
+            // The user options: what one page saves, the next page opened shows.
+            bool gridVisible;
+            using (var user = new OptionControlUser())
+            {
+                gridVisible = !Find<CheckBox>(user, "_cbGridVisible").Checked;
+                Find<CheckBox>(user, "_cbGridVisible").Checked = gridVisible;
+                Find<TextBox>(user, "_tbGridSize").Text = "25";
+                Assert.True(user.Save(ref message, ref failed));
+            }
+            using (var user = new OptionControlUser())
+            {
+                Assert.Equal(gridVisible, Find<CheckBox>(user, "_cbGridVisible").Checked);
+                Assert.Equal("25", Find<TextBox>(user, "_tbGridSize").Text);
+            }
+            // The project settings: a changed property support is handed to the project's visualization settings.
+            using (var project = new OptionControl())
+            {
+                CheckBox support = Find<CheckBox>(project, "_cbGeneralPropertySupport");
+                support.Checked = !support.Checked;
+                Assert.True(project.Save(ref message, ref failed));
+                Assert.Equal(support.Checked, new _3S.ElreVia.Host.VisualProjectSettings().UsePropertyHandling);
             }
         }
     }
