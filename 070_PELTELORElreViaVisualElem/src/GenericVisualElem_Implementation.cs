@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.VisualElem
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core.LanguageModel;
     using _3S.ElreVia.Core.Objects;
+    using _3S.ElreVia.Core.Storage;
     using _3S.ElreVia.Core.Objects.Event;
     using _3S.ElreVia.VisualElemInputAssistant;
     using PELTELOR.ElreVia.VisualElemRepository;

@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Storage;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Refactoring;
 using System.Globalization;
@@ -2879,7 +2880,7 @@ using System.Diagnostics;
 
 		#region IInputActionSupportsRefactoring Members
 
-		public bool Rename(IRefactoringRenameOperation renameOperation, LanguageModelUtilities.ICrossReferenceNode node)
+		public bool Rename(IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node)
 		{
 			bool bRet = false;
 			// Same six-bit mask as Replace; an unknown entry leaves the text unchanged and returns

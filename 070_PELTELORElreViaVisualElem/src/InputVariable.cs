@@ -11,8 +11,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
   private string                          _stName         = null;         // full name of variable incl. path 
   private IInputVariableType              _type           = null;         // type of variable 
-  private Core.Online.IOnlineVarRef       _onlVarRef      = null;         // variable reference 
-  private OnlineExpressionInterpreter.IOnlineExpression   _onlExpression    = null;     // an object, containing an expression that can be 
+  private _3S.ElreVia.Core.Online.IOnlineVarRef       _onlVarRef      = null;         // variable reference 
+  private _3S.ElreVia.OnlineExpressionInterpreter.IOnlineExpression   _onlExpression    = null;     // an object, containing an expression that can be 
                                                                                         // evaluated on the fly. 
 
   private object                          _tag            = null;
@@ -57,14 +57,14 @@ namespace PELTELOR.ElreVia.VisualElem
    get{ return _type;}
   }
 
-  public Core.Online.IOnlineVarRef OnlineVarRef
+  public _3S.ElreVia.Core.Online.IOnlineVarRef OnlineVarRef
   {
    get{ return _onlVarRef; }
    set{ _onlVarRef = value; }
 
   }
 
-  public OnlineExpressionInterpreter.IOnlineExpression OnlineExpression
+  public _3S.ElreVia.OnlineExpressionInterpreter.IOnlineExpression OnlineExpression
   {
    get{ return _onlExpression; }
    set{ _onlExpression = value; }

@@ -10,6 +10,7 @@ using System.Xml;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Storage;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ProjectCompare;
 using _3S.ElreVia.Controls.Controls;

@@ -241,7 +241,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			/// Created once in the constructor with the owner and this element; all mouse,
 			/// keyboard, cursor and extra painting work of the table goes through it.
 			/// </summary>
-			private VisualEditActions.IVisualElemEditHandler _tableEditHandlerDispatcher;
+			private _3S.ElreVia.VisualElem.VisualEditActions.IVisualElemEditHandler _tableEditHandlerDispatcher;
 			private string _stPathRowHeaderWidth;
 			private string _stPathShowRowHeader ;
 			private string _stPathRowHeight;
@@ -573,7 +573,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			IVisualElemTargetConstraint[] _targetConstraints;
 			int _nProjectHandle;
 			Guid _gdObject;
-			VisualStyles.IVisualizationStyle _style;
+			_3S.ElreVia.VisualStyles.IVisualizationStyle _style;
 			IAvailableHotkeysProvider _availableHotkeys;
 			IHotkeysConfiguration _hotkeysConfig;
 
@@ -602,8 +602,8 @@ namespace PELTELOR.ElreVia.VisualElem
 				_style = editorCtx.CurrentlyActiveStyle;
 				// The hotkey objects arrive as object and are cast to their typed interfaces; an
 				// object of another type makes the cast throw.
-				_availableHotkeys = (ElreVia.VisualObject.IAvailableHotkeysProvider)editorCtx.AvailableHotkeysProvider;
-				_hotkeysConfig = (ElreVia.VisualObject.IHotkeysConfiguration)editorCtx.HotkeysConfiguration;
+				_availableHotkeys = (_3S.ElreVia.VisualObject.IAvailableHotkeysProvider)editorCtx.AvailableHotkeysProvider;
+				_hotkeysConfig = (_3S.ElreVia.VisualObject.IHotkeysConfiguration)editorCtx.HotkeysConfiguration;
 
 				SetTargetConstrains(
 					editorCtx.TargetConstraints,
@@ -639,7 +639,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			/// <summary>
 			/// The currently active visualization profile
 			/// </summary>
-			public VisualStyles.IVisualizationStyle CurrentlyActiveStyle
+			public _3S.ElreVia.VisualStyles.IVisualizationStyle CurrentlyActiveStyle
 			{
 				get { return _style; }
 			}
@@ -647,7 +647,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			/// <summary>
 			/// An object providing the hotkeys that are currently available for an operation
 			/// </summary>
-			public VisualObject.IAvailableHotkeysProvider AvailableHotkeysProvider
+			public _3S.ElreVia.VisualObject.IAvailableHotkeysProvider AvailableHotkeysProvider
 			{
 				get { return _availableHotkeys; }
 			}
@@ -655,7 +655,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			/// <summary>
 			/// An object providing configurable hotkeys for a single action
 			/// </summary>
-			public VisualObject.IHotkeysConfiguration HotkeysConfiguration
+			public _3S.ElreVia.VisualObject.IHotkeysConfiguration HotkeysConfiguration
 			{
 				get { return _hotkeysConfig; }
 			}
@@ -670,8 +670,8 @@ namespace PELTELOR.ElreVia.VisualElem
 				get { return _hotkeysConfig; }
 			}
 
-			internal void SetHoteysInfo(ElreVia.VisualObject.IAvailableHotkeysProvider availableHotkeysProvider,
-										ElreVia.VisualObject.IHotkeysConfiguration hotkeysConfiguration)
+			internal void SetHoteysInfo(_3S.ElreVia.VisualObject.IAvailableHotkeysProvider availableHotkeysProvider,
+										_3S.ElreVia.VisualObject.IHotkeysConfiguration hotkeysConfiguration)
 			{
 				_availableHotkeys = availableHotkeysProvider;
 				_hotkeysConfig = hotkeysConfiguration;
@@ -752,7 +752,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using Core.TargetSettings;
+	using _3S.ElreVia.Core.TargetSettings;
 
 	[TypeGuid("{7646CA5C-E744-4E11-A9F1-F5A1FCC66897}")]
 	internal class LocalTargetSettings : ITargetSettingsUser
@@ -798,7 +798,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 namespace PELTELOR.ElreVia.VisualElem
 {
-	using VisualElem.VisualEditActions;
+	using _3S.ElreVia.VisualElem.VisualEditActions;
 
     /// <summary>
     /// CR#24512: Hilfsklasse zur Bestimmung der nächsten freien ID für einen angegebenen Kindknoten 

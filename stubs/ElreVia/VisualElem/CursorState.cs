@@ -1,0 +1,10 @@
+// Stand-in for the host platform: a type of the visualization that the visual elements use.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public enum CursorState
+    {
+        Normal,
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the host platform: a type of the visualization that the visual elements use.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public enum EStepLocalFrameSelectionAction
+    {
+        First,
+        Last,
+        Next,
+        Prev,
+        SwitchToFirstVisu,
+        SwitchToLastVisu,
+        SwitchToNextVisu,
+        SwitchToPreviousVisu,
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the host platform: a type of the visualization that the visual elements use.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public enum SpecialPaintMode
+    {
+        IsEditMode,
+        None,
+        PostDraw,
+        PreDraw,
+        ReplaceDraw,
+    }
+}
