@@ -1,5 +1,5 @@
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Variables;
+// using _3S.ElreVia.Core.Variables; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository;

@@ -3,7 +3,7 @@ namespace PELTELOR.ElreVia.VisualElem
 {
     using System;
     using System.Windows.Forms;
-    using _3S.ElreVia.ObjectManagement;
+    // using _3S.ElreVia.ObjectManagement; (host namespace that nothing here uses; the stand-in has no type in it)
 
     using _3S.ElreVia.InputAssistant;
     using _3S.ElreVia.IECTextEditor;

@@ -11,7 +11,7 @@ using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.ConvertedIECCode;
+// using _3S.ElreVia.ConvertedIECCode; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.VisuGenerated;

@@ -7,12 +7,12 @@ namespace PELTELOR.ElreVia.VisualElem
     using _3S.ElreVia.Core.LanguageModel;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.Storage;
-    using _3S.ElreVia.Core.Objects.Event;
-    using _3S.ElreVia.VisualElemInputAssistant;
+    // using _3S.ElreVia.Core.Objects.Event; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.VisualElemInputAssistant; (host namespace that nothing here uses; the stand-in has no type in it)
     using PELTELOR.ElreVia.VisualElemRepository;
     using _3S.ElreVia.VisualObject;
-    using _3S.ElreVia.ObjectCommands;
-    using _3S.ElreVia.ObjectManager;
+    // using _3S.ElreVia.ObjectCommands; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.ObjectManager; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.Utilities;
     using System;
     using System.Collections;
@@ -22,11 +22,11 @@ namespace PELTELOR.ElreVia.VisualElem
     using _3S.ElreVia.PropertyView;
     using System.Xml;
     using _3S.ElreVia.MessageService;
-    using _3S.ElreVia.MessageStorage.GlobalMessage;
-    using _3S.ElreVia.DeviceObject.Conversion;
-    using _3S.ElreVia.ConvertedIECCode;
+    // using _3S.ElreVia.MessageStorage.GlobalMessage; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.DeviceObject.Conversion; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.ConvertedIECCode; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.ProjectCompare;
-    using _3S.ElreVia.ST;
+    // using _3S.ElreVia.ST; (host namespace that nothing here uses; the stand-in has no type in it)
     using PELTELOR.ElreVia.VisualPaintCommands;
 
     public partial class GenericVisualElem : GenericObject2, IVisualElem24, IVisualElem23, IVisualElem22, IVisualElem21, IVisualElem20, IVisualElem19, IVisualElem18, IVisualElem17, IVisualElem16, IVisualElem15, IVisualElem14, IVisualElem13, IVisualElem12, IVisualElem11, IVisualElem10, IVisualElem9, IVisualElem8, IVisualElem7, IVisualElem6, IVisualElem5, IVisualElem4, IVisualElem3, IVisualElem2, IVisualElem, IGenericObject, IArchivable, ICloneable, IComparable, IVisualElemMemberProvider, IVisualElemSpecialPainting, IVisualElemUndoRedo, IVisualClientObject2, IVisualClientObject

@@ -8,12 +8,12 @@ using Microsoft.Win32;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Navigation;
+// using _3S.ElreVia.Core.Navigation; (host namespace that nothing here uses; the stand-in has no type in it)
 
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.ComponentModelWin;
+// using _3S.ElreVia.ComponentModelWin; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualElem

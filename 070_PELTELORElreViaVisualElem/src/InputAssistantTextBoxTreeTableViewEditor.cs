@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualElem
     using _3S.ElreVia.InputAssistant;
     using _3S.ElreVia.IECTextEditor;
     using _3S.ElreVia.PropertyView;
-    using _3S.ElreVia.VisualElem.RendererEditor;
+    // using _3S.ElreVia.VisualElem.RendererEditor; (host namespace that nothing here uses; the stand-in has no type in it)
 
     /// <summary>
     /// Property-grid text-box editor with code completion and a "..." button that opens the input

@@ -2,17 +2,17 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.PropertyView;
+// using _3S.ElreVia.Controls.PropertyView; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ImagePool;
+// using _3S.ElreVia.Core.ImagePool; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DataSourcesObject;
-using _3S.ElreVia.Engine;
+// using _3S.ElreVia.Engine; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.GVLObject;
 using _3S.ElreVia.IECTextEditor;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.RecipeManObject;
+// using _3S.ElreVia.RecipeManObject; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.TextList;
 using PELTELOR.ElreVia.VisualElemRepository;

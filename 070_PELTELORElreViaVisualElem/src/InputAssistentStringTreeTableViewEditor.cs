@@ -5,7 +5,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.ImagePool;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.RefactoringEngine;
+// using _3S.ElreVia.RefactoringEngine; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.VisualObject;
 using System;
 using System.Collections;

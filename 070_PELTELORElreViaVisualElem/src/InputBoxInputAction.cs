@@ -8,9 +8,9 @@ using System.Text;
 using System.Xml;
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.OptionStorage;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Objects;
+// using _3S.ElreVia.OptionStorage; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Engine; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Objects; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
@@ -25,10 +25,10 @@ using _3S.ElreVia.Core.Storage;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Refactoring;
 using System.Globalization;
-using _3S.ElreVia.Engine.Commands;
+// using _3S.ElreVia.Engine.Commands; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.TextList;
 using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.ConvertedIECCode;
+// using _3S.ElreVia.ConvertedIECCode; (host namespace that nothing here uses; the stand-in has no type in it)
 using System.Diagnostics;
 
 	[TypeGuid("{E8E7E747-F76F-4DEE-AB1C-B9637E41AC26}")]

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Permissions;
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.PropertyView;
+// using _3S.ElreVia.Controls.PropertyView; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Variables;
-using _3S.ElreVia.Core.VisualElementModel;
+// using _3S.ElreVia.Core.Variables; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Core.VisualElementModel; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImagePool;
 using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.ObjectManager;
+// using _3S.ElreVia.ObjectManager; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.PropertyView;
 using PELTELOR.ElreVia.VisualElemRepository;

@@ -4,19 +4,19 @@ using System.Drawing;
 using System.Linq;
 using System.Security.Permissions;
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.PropertyView;
+// using _3S.ElreVia.Controls.PropertyView; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.RuntimeStorage;
-using _3S.ElreVia.Core.Variables;
-using _3S.ElreVia.Core.VisualElementModel;
+// using _3S.ElreVia.Core.RuntimeStorage; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Core.Variables; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Core.VisualElementModel; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImagePool;
-using _3S.ElreVia.Import;
+// using _3S.ElreVia.Import; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.ObjectManager;
+// using _3S.ElreVia.ObjectManager; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.PropertyView;
-using _3S.ElreVia.TextListObject;
+// using _3S.ElreVia.TextListObject; (host namespace that nothing here uses; the stand-in has no type in it)
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using _3S.ElreVia.VisualElem;

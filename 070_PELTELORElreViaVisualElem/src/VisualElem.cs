@@ -7,13 +7,13 @@ using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.StatusBarItems;
+// using _3S.ElreVia.Core.StatusBarItems; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.VisuGenerated;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Navigation;
+// using _3S.ElreVia.Core.Navigation; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ComponentModel;
 using System.Diagnostics;
@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	using _3S.ElreVia.Core.TargetSettings;
 	using PELTELOR.ElreVia.VisualElemRepository;
 	using _3S.ElreVia.ObjectManagerUtilities;
-	using _3S.ElreVia.VisualObject.Operators;
+	// using _3S.ElreVia.VisualObject.Operators; (host namespace that nothing here uses; the stand-in has no type in it)
     using VisualElem;
 
     /// <summary>

@@ -3,24 +3,24 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia;
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Ast37;
+// using _3S.ElreVia.Core.Ast37; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.FbQualifier;
+// using _3S.ElreVia.Core.FbQualifier; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Target;
+// using _3S.ElreVia.Core.Target; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.CoreClasses.ImplementationObject._Internal;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Engine._Internal;
-using _3S.ElreVia.Engine.Parsing;
-using _3S.ElreVia.Engine.Variables;
+// using _3S.ElreVia.CoreClasses.ImplementationObject._Internal; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Engine; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Engine._Internal; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Engine.Parsing; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Engine.Variables; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.ObjectManagement;
-using _3S.ElreVia.Projects;
+// using _3S.ElreVia.ObjectManagement; (host namespace that nothing here uses; the stand-in has no type in it)
+// using _3S.ElreVia.Projects; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.PropertyView
 {
     public interface IPropertyViewNode2 : IPropertyViewNode
     {
+        int ChildCount { get; }
+        IPropertyViewNode GetChild(int nIndex);
     }
 }

@@ -5,5 +5,9 @@ namespace _3S.ElreVia.PropertyView
 {
     public interface IPropertyViewNodeDescription
     {
+        object Value { get; }
+        System.Drawing.Rectangle Bounds { get; }
+        System.Drawing.Font Font { get; }
+        System.Drawing.Color ForeColor { get; }
     }
 }

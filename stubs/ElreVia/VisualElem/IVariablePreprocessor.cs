@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVariablePreprocessor
     {
+        string PreprocessVariableExpression(string stExpression);
     }
 }

@@ -7,14 +7,14 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
     using System.Windows.Forms;
 
     using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Control.Controls;
+    // using _3S.ElreVia.Core.Control.Controls; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.Core.TargetSettings;
-    using _3S.ElreVia.Core.UndoManager;
-    using _3S.ElreVia.Core.VariableReferences;
+    // using _3S.ElreVia.Core.UndoManager; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.Core.VariableReferences; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.DataSourcesObject;
     using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.FPTrace;
-    using _3S.ElreVia.FPTrace.Dialogs;
+    // using _3S.ElreVia.FPTrace; (host namespace that nothing here uses; the stand-in has no type in it)
+    // using _3S.ElreVia.FPTrace.Dialogs; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.RuntimeStorage;
     using _3S.ElreVia.TraceObject;
     using _3S.ElreVia.TrendRecordingObjects;

@@ -13,6 +13,7 @@ namespace _3S.ElreVia.Core.Objects
         DeepCopy,
         None,
         Recreate,
+        CopyValue,
         ShallowDuplicate,
         Normal,
         Child,

@@ -31,6 +31,19 @@ namespace _3S.ElreVia.Core.Objects
             return clone;
         }
 
+        /// <summary>The host's hooks before it stores an object's fields and after it has read them back.</summary>
+        public virtual void BeforeSerialize()
+        {
+        }
+
+        public virtual void BeforeSerialize(IArchiveVersionInfo info)
+        {
+        }
+
+        public virtual void AfterDeserialize()
+        {
+        }
+
         /// <summary>Stored objects have no order of their own: only an object is the same as itself.</summary>
         public virtual int CompareTo(object obj) => ReferenceEquals(this, obj) ? 0 : -1;
 

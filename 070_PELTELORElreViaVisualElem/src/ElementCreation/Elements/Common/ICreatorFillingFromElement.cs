@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.SymFile;
+// using _3S.ElreVia.Core.SymFile; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Operations;
+// using _3S.ElreVia.Core.Operations; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualElem;
 

@@ -10,7 +10,7 @@ using _3S.ElreVia.IECTextEditor;
 using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.VisualElem.Trace.Common;
-using _3S.ElreVia.VisualElem.Trace.Objects;
+// using _3S.ElreVia.VisualElem.Trace.Objects; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.VisualStyles;
 using _3S.ElreVia.DataSourcesObject;
 using _3S.ElreVia.TraceObject;

@@ -5,11 +5,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
     using System.Windows.Forms;
 
     using _3S.ElreVia.Controls;
-    using _3S.ElreVia.Controls.Collections;
+    // using _3S.ElreVia.Controls.Collections; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.Controls.Controls;
     using _3S.ElreVia.Core;
     using _3S.ElreVia.DataSourcesObject;
-    using _3S.ElreVia.FPTrace;
+    // using _3S.ElreVia.FPTrace; (host namespace that nothing here uses; the stand-in has no type in it)
 	using _3S.ElreVia.VisualElem.Trace.Common;
 
     /// <summary>
