@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.Core.LanguageModel;
@@ -34,6 +36,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static ITargetSettingsProvider TargetSettingsProvider => s_bag.Value.TargetSettingsProviderProvider.Value;
 
 		public static IApplicationConfigurationEvaluator ApplicationConfigurationEvaluator => s_bag.Value.ApplicationConfigurationEvaluatorProvider.Value;
+
+		public static IDpiAdapter DpiAdapter => s_bag.Value.DpiAdapterProvider.Value;
+
+		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -76,5 +82,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IApplicationConfigurationEvaluator> ApplicationConfigurationEvaluatorProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IDpiAdapter> DpiAdapterProvider { get; private set; }
+
+		[InjectMultipleInstances(Optional = true)]
+		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
 	}
 }

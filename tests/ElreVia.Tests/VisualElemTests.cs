@@ -197,6 +197,8 @@ namespace ElreVia.Tests
             public string InstanceName => "Element";
 
             public Guid Identification => Guid.Empty;
+
+            public Guid OwningObjectGuid { get; set; }
             public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
             public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
         }

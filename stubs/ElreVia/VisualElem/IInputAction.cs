@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputAction
     {
+        void Load(System.Windows.Forms.Control control, IVisualElem elem);
+        void Save(System.Windows.Forms.Control control);
     }
 }

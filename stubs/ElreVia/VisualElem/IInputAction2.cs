@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputAction2 : IInputAction
     {
+        void Load(System.Windows.Forms.Control control, int nProjectHandle, Guid gdOwningObject, IVisualElem elem);
     }
 }

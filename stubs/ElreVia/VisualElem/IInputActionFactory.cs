@@ -5,5 +5,11 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputActionFactory
     {
+        string Name { get; }
+        string Description { get; }
+        System.Drawing.Icon SmallIcon { get; }
+        System.Drawing.Icon LargeIcon { get; }
+        System.Windows.Forms.Control CreateControl();
+        IInputAction CreateInputAction();
     }
 }

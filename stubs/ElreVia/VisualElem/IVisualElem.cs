@@ -12,5 +12,7 @@ namespace _3S.ElreVia.VisualElem
         Guid Identification { get; }
         /// <summary>The element's value at the path; null where it has none.</summary>
         IVisualElemMember GetVisualElemMember(string stPath);
+        /// <summary>The object (the visualization) the element belongs to.</summary>
+        Guid OwningObjectGuid { get; set; }
     }
 }
