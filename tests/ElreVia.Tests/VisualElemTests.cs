@@ -42,6 +42,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnExecuteCommandItemGeneratesItsCommandByTagAndDeclaresItsVariables()
+        {
+            var item = (ExecuteCommandItem)ComponentManager.Singleton.CreateInstance(new Guid("B4BECA4D-99BA-4988-8C0E-EFC5C73CC20A"));
+            item.Command = "NavigateURL";
+            item.Parameter1 = "'https://example.org'";
+            string code = item.GenerateSTCode(0, 4096, null);
+            Assert.Contains("stProg := {p 4096}'https://example.org';", code);
+            Assert.Contains("VISU_ITC_TAG_NAVIGATEURL, parameters);", code);
+            IVariableToDeclare[] decls = item.GenerateDeclarationSnippet2(0);
+            Assert.Equal(new[] { 2, 1 }, decls.Select(d => d.Count));
+            Assert.Equal("STRING(255)", decls[0].Type);
+            // A command the item does not know generates nothing.
+            item.Command = "Launch";
+            Assert.Equal(string.Empty, item.GenerateSTCode(0, 4096, null));
+            Assert.Empty(item.GenerateDeclarationSnippet2(0));
+        }
+
+        [Fact]
         public void TheHashtableFindsKeysWhateverTheirCase()
         {
             var table = (Hashtable)ComponentManager.Singleton.CreateInstance(new Guid("02A85E84-EF2D-46FC-93F2-ACB0BBFF3EDA"));
