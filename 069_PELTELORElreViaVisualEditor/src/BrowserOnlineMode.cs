@@ -1,4 +1,4 @@
-using PELTELOR.ELREVIA.WebBrowserIntegration;
+using _3S.ElreVia.WebBrowserIntegration;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Compiler;
 using _3S.ElreVia.Core;
