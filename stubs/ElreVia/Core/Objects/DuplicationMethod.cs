@@ -13,7 +13,6 @@ namespace _3S.ElreVia.Core.Objects
         DeepCopy,
         None,
         Recreate,
-        CopyValue,
         ShallowDuplicate,
         Normal,
         Child,
@@ -28,6 +27,8 @@ namespace _3S.ElreVia.Core.Objects
         /// <summary>A new value, as New.</summary>
         CreateNew = New,
         /// <summary>The value is copied as it is, as Copy.</summary>
-        MemberwiseClone = Copy
+        MemberwiseClone = Copy,
+        /// <summary>The value is copied as it is, as Copy.</summary>
+        CopyValue = Copy
     }
 }
