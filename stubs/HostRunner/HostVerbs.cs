@@ -129,6 +129,7 @@ namespace HostRunner
                     case "menu-command": return MenuCommand(new Guid(args[0]));
                     case "print-view": return PrintView(args[0]);
                     case "snapshot": return Snapshot(args[0]);
+                    case "window": return Window(args[0]);
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
@@ -136,7 +137,7 @@ namespace HostRunner
                     case "automation-server": return StartAutomationServer(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
-                    case "set-value": return WithDialogs(() => SetValue(ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "set-value": return WithDialogs(() => SetValue(SystemInstances.Engine.Frame == null && s_lastWindow?.Visible == true ? s_lastWindow : ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
@@ -458,6 +459,19 @@ namespace HostRunner
             Application.DoEvents();
             Save(form, file);
             Console.WriteLine($"saved {form.Text} to {file}");
+            return 0;
+        }
+
+        /// <summary>Shows the control the last call gave back (a page the host puts into one of its windows) in a window of its own.</summary>
+        private static int Window(string title)
+        {
+            var page = Program.LastResult as Control ?? throw new InvalidOperationException("The last result is no control.");
+            var form = new Form { Text = title, Width = page.Width + 40, Height = page.Height + 60, ShowInTaskbar = false };
+            page.Dock = DockStyle.Fill;
+            form.Controls.Add(page);
+            form.Show();
+            Application.DoEvents();
+            s_lastWindow = form;
             return 0;
         }
 
