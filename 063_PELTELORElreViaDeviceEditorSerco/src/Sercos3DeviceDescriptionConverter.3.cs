@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using _3S.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 

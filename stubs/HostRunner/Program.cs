@@ -36,7 +36,7 @@
 //                                          addresses; for an application the POU joins its compile information;
 //                                          a RISC back end through the RISC front end, a code generator through the code
 //                                          adapter (its listing, code, relocations, breakpoints only)
-//   import-device-description <converter-factory-guid|-> <file>
+//   import-device-description <converter-factory-guid|converter-guid|-> <file>
 //                                          installs a device description into the device repository: converted by
 //                                          the converter of the factory, or ("-") as it is, in the stand-in's form
 //   modular-profile <device>               the profile of a modular EtherCAT device from every profile factory that serves it
@@ -657,9 +657,12 @@ namespace HostRunner
                 descriptions.Add(File.ReadAllBytes(file));
             else
             {
-                var factory = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverterFactory>(new Guid(stFactory));
-                Console.WriteLine($"{factory.Name} [{factory.FileFilter}]");
-                IDeviceDescriptionConverter converter = factory.Create();
+                // A converter the host creates through its factory, or one that is itself the component.
+                object component = ComponentManager.Singleton.CreateInstance<object>(new Guid(stFactory));
+                var factory = component as IDeviceDescriptionConverterFactory;
+                if (factory != null)
+                    Console.WriteLine($"{factory.Name} [{factory.FileFilter}]");
+                IDeviceDescriptionConverter converter = factory?.Create() ?? (IDeviceDescriptionConverter)component;
                 bool imported;
                 using (Stream stream = File.OpenRead(file))
                     imported = converter.Import(stream, file);
@@ -675,6 +678,7 @@ namespace HostRunner
                         descriptions.Add(stream.ToArray());
                     }
                 }
+                (converter as IDeviceDescriptionConverter2)?.CleanUp();
             }
             foreach (byte[] description in descriptions)
             {

@@ -28,5 +28,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML
         [XmlEnumAttribute("xs:unsignedInt")]
         xsunsignedInt,
         IDNListType,
+        sint,
+        sint16int,
+        sint32int,
+        sint64int,
     }
 }

@@ -8,10 +8,16 @@
 //       <DeviceInfo Name= Description= Vendor= OrderNumber=><File Key= Ref= /></DeviceInfo>
 //       <Connector ModuleType= Interface= Role= ConnectorId= Slots=>
 //         <Parameter Id= Type= Name= Description=><Default>IEC literal</Default></Parameter>
+//           (a section's parameters stand in the connector too, with Section=; their attributes Download=,
+//           OfflineAccess=, … and custom types <CustomType> as set)
+//         <Var Max=/>, <Fixed><Modules><ModuleRef>id</ModuleRef></Modules></Fixed>: a connector's adapter
+// Bit field types are <BitfieldType Name= BaseType=> with their components. Where a types namespace is
+// set, the description's types and the parameters and components of those types are named "ns:Name".
 // Texts are written in the language they were given in.
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
@@ -20,7 +26,7 @@ using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{40DC4A4B-A01A-4EBA-A7BD-E903A3530693}")]
-    public class DeviceDescriptionBuilder : IBuilder4
+    public class DeviceDescriptionBuilder : IBuilder6
     {
         private readonly XElement _types = new XElement("Types");
         private readonly XElement _files = new XElement("Files");
@@ -64,6 +70,44 @@ namespace _3S.ElreVia.Host
             return new Node(_device);
         }
 
+        public IBuilderDevice2 CreateDevice2(bool bHidden, IBuilderDeviceIdentification identification, IBuilderDeviceInfo info)
+        {
+            IBuilderDevice2 device = CreateDevice2(identification, info);
+            if (bHidden)
+                _device.SetAttributeValue("Hidden", true);
+            return device;
+        }
+
+        public IBuilderBitfieldType AddBitfieldType(string stName, string stBaseType)
+        {
+            var type = new XElement("BitfieldType", new XAttribute("Name", stName), new XAttribute("BaseType", stBaseType));
+            _types.Add(type);
+            return new Node(type);
+        }
+
+        public string GetNewUniqueTypeName(string stName)
+        {
+            string stUnique = stName;
+            for (int i = 1; _typeNames.Contains(stUnique) || _types.Elements().Any(t => (string)t.Attribute("Name") == stUnique); i++)
+                stUnique = stName + i;
+            _typeNames.Add(stUnique);
+            return stUnique;
+        }
+
+        private readonly System.Collections.Generic.HashSet<string> _typeNames = new System.Collections.Generic.HashSet<string>();
+
+        public void SetStringsNamespace(string stNamespace) => _root.SetAttributeValue("StringsNamespace", stNamespace);
+
+        public void SetTypesNamespace(string stNamespace) => _root.SetAttributeValue("TypesNamespace", stNamespace);
+
+        public void SetFilesNamespace(string stNamespace) => _root.SetAttributeValue("FilesNamespace", stNamespace);
+
+        public void SetImportPluginVersion(Version version) => _root.SetAttributeValue("ImportPluginVersion", version);
+
+        public void SetExternalConverterPluginVersion(Version version) => _root.SetAttributeValue("ExternalConverterPluginVersion", version);
+
+        public void SetExternalConverterMissing() => _root.SetAttributeValue("ExternalConverterMissing", true);
+
         public IBuilderModuleDevice AddModuleDevice(string stModuleId, IBuilderDeviceInfo info)
         {
             var module = new XElement("Module", new XAttribute("ModuleId", stModuleId), ((Node)info).Element);
@@ -75,6 +119,13 @@ namespace _3S.ElreVia.Host
         {
             if (_device == null)
                 throw new InvalidOperationException("The description has no device (CreateDevice2).");
+            string stTypes = (string)_root.Attribute("TypesNamespace");
+            if (!string.IsNullOrEmpty(stTypes))
+            {
+                var local = _types.Elements().Select(t => (string)t.Attribute("Name")).ToList();
+                foreach (XAttribute type in _root.Descendants().Attributes("Type").Concat(_types.Elements().Attributes("Name")).Where(a => local.Contains(a.Value)).ToList())
+                    type.Value = stTypes + ":" + type.Value;
+            }
             _root.Save(stream);
         }
 
@@ -92,15 +143,34 @@ namespace _3S.ElreVia.Host
 
         private sealed class Value : IBuilderValueType
         {
-            public string Default { get; private set; }
+            private string _stDefault;
+            private readonly System.Collections.Generic.List<string> _elements = new System.Collections.Generic.List<string>();
 
-            public void SetDefaultValue(string stValue) => Default = stValue;
+            /// <summary>The default; with element values, the structure's literal "(a:=1, b:=2)".</summary>
+            public string Default => _elements.Count > 0 ? "(" + string.Join(", ", _elements) + ")" : _stDefault;
+
+            public void SetDefaultValue(string stValue) => _stDefault = stValue;
+
+            public void AddElementValue(string stElement, string stValue) => _elements.Add(stElement + ":=" + stValue);
+
+            public void AddElementValue(string stElement, IBuilderValueType value) => AddElementValue(stElement, ((Value)value).Default);
         }
 
         /// <summary>One element of the description being built.</summary>
         private sealed class Node : IBuilderDeviceIdentification, IBuilderDeviceInfo, IBuilderDevice2, IBuilderModuleDevice, IBuilderSlotAdapter,
-            IBuilderConnector, IBuilderParameter, IBuilderStructType
+            IBuilderConnector4, IBuilderParameter4, IBuilderStructType, IBuilderBitfieldType, IBuilderParameterSection, IBuilderVarAdapter,
+            IBuilderFixedAdapter, IBuilderModule, IBuilderModuleList, IBuilderDependentDevice2, IBuilderAddLogicalDevice, IBuilderLogicalDevice,
+            IBuilderExtendedDriverInfo3, IBuilderLib3, IBuilderFBInstance
         {
+            private XElement _modules;
+            private readonly XElement _connector;
+
+            /// <summary>A section's node: its parameters go to the connector.</summary>
+            private Node(XElement element, XElement connector) : this(element)
+            {
+                _connector = connector;
+            }
+
             public Node(XElement element)
             {
                 Element = element;
@@ -116,9 +186,118 @@ namespace _3S.ElreVia.Host
             {
                 var connector = new XElement("Connector", new XAttribute("ModuleType", nModuleType), new XAttribute("Interface", stInterface),
                     new XAttribute("Role", "Parent"), new XAttribute("ConnectorId", 0), new XAttribute("Slots", (int)((Node)adapter).Element));
+                if (((Node)adapter)._modules != null)
+                    connector.Add(((Node)adapter)._modules);
                 Element.Add(connector);
                 return new Node(connector);
             }
+
+            public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderAdapter adapter)
+            {
+                if (adapter is IBuilderSlotAdapter slots)
+                    return AddConnector(nModuleType, stInterface, slots);
+                var connector = new XElement("Connector", new XAttribute("ModuleType", nModuleType), new XAttribute("Interface", stInterface),
+                    new XAttribute("Role", "Parent"), new XAttribute("ConnectorId", 0), ((Node)adapter).Element);
+                Element.Add(connector);
+                return new Node(connector);
+            }
+
+            public void SetModuleList(IBuilderModuleList list) => _modules = ((Node)list).Element;
+
+            public IBuilderVarAdapter CreateVarAdapter() => new Node(new XElement("Var"));
+
+            public void SetMax(int nMax) => Element.SetAttributeValue("Max", nMax);
+
+            public IBuilderModule CreateModuleDevice(string stModuleId) => new Node(new XElement("ModuleRef", stModuleId));
+
+            public IBuilderModuleList CreateModuleList(IBuilderModule module) => new Node(new XElement("Modules", ((Node)module).Element));
+
+            public IBuilderFixedAdapter CreateFixedAdapter(IBuilderModuleList list) => new Node(new XElement("Fixed", ((Node)list).Element));
+
+            public void AddDependentDevice(IBuilderDeviceIdentification identification) => AddDependentDevice(identification, true);
+
+            public void AddDependentDevice(IBuilderDeviceIdentification identification, bool bVisible)
+                => Element.Add(new XElement("DependentDevice", ((Node)identification).Element.Attributes(), new XAttribute("Visible", bVisible)));
+
+            public IBuilderLogicalDevice AddLogicalDevice()
+            {
+                var logical = new XElement("LogicalDevice");
+                Element.Add(logical);
+                return new Node(logical);
+            }
+
+            public void AddMatchingLogicalDevice(int nType, string stId, string stVersion)
+                => Element.Add(new XElement("Matching", new XAttribute("Type", nType), new XAttribute("Id", stId), new XAttribute("Version", stVersion ?? "")));
+
+            public void SetInsertAutoIndex(int nIndex) => Element.SetAttributeValue("InsertAutoIndex", nIndex);
+
+            public void AddCategory(int nCategory) => Element.Add(new XElement("Category", nCategory));
+
+            public void AddCustomType(ObjectNode node) => Element.Add(new XElement("Custom", XElement.Parse(node.Element.OuterXml)));
+
+            public IBuilderParameterSection AddParameterSection(IBuilderStringRef name) => new Node(new XElement("Section", Text.Of(name)), Element);
+
+            public void SetHostPath(int nHostPath) => Element.SetAttributeValue("HostPath", nHostPath);
+
+            public void SetInterfaceName(IBuilderStringRef name) => Element.SetAttributeValue("InterfaceName", Text.Of(name));
+
+            public void SetExplicit(bool bExplicit) => Element.SetAttributeValue("Explicit", bExplicit);
+
+            public IBuilderExtendedDriverInfo3 SetExtendedDriverInfo(bool bNeedsBusCycle)
+            {
+                var driver = new XElement("DriverInfo", new XAttribute("NeedsBusCycle", bNeedsBusCycle));
+                Element.Add(driver);
+                return new Node(driver);
+            }
+
+            public IBuilderLib AddRequiredLib(string stName, string stVendor, string stVersion, string stIdentifier, string stPlaceholder)
+            {
+                var lib = new XElement("RequiredLib", new XAttribute("Name", stName), new XAttribute("Vendor", stVendor), new XAttribute("Version", stVersion),
+                    new XAttribute("Identifier", stIdentifier), new XAttribute("Placeholder", stPlaceholder));
+                Element.Add(lib);
+                return new Node(lib);
+            }
+
+            public IBuilderFBInstance AddFBInstance(string stType, string stName)
+            {
+                var instance = new XElement("FBInstance", new XAttribute("Type", stType), new XAttribute("Name", stName));
+                Element.Add(instance);
+                return new Node(instance);
+            }
+
+            public void SetInitialize(string stMethod) => Element.SetAttributeValue("Initialize", stMethod);
+
+            public void LoadAsSystemLibrary(bool bSystem) => Element.SetAttributeValue("System", bSystem);
+
+            public void AddAdditionalInterface(string stInterface)
+                => Element.SetAttributeValue("Additional", string.Join(";", new[] { (string)Element.Attribute("Additional"), stInterface }.Where(i => !string.IsNullOrEmpty(i))));
+
+            public void AddShowEditor(string stName)
+                => Element.SetAttributeValue("AllowedPages", string.Join(",", new[] { (string)Element.Attribute("AllowedPages"), stName }.Where(i => !string.IsNullOrEmpty(i))));
+
+            public void SetHideInStatusPage(bool bHide) => Element.SetAttributeValue("HideInStatusPage", bHide);
+
+            public void SetAttributeChannel(ChannelType channel) => Element.SetAttributeValue("Channel", channel);
+
+            public void SetAttributeDownload(bool bDownload) => Element.SetAttributeValue("Download", bDownload);
+
+            public void SetAttributeOfflineAccess(AccessRight access) => Element.SetAttributeValue("OfflineAccess", access);
+
+            public void SetAttributeOnlineAccess(AccessRight access) => Element.SetAttributeValue("OnlineAccess", access);
+
+            public void SetAttributeFunctional(bool bFunctional) => Element.SetAttributeValue("Functional", bFunctional);
+
+            public void SetAttributeDiag(DiagType diag) => Element.SetAttributeValue("Diag", diag);
+
+            public void AddCustomType(string stCustomType) => Element.Add(new XElement("CustomType", stCustomType));
+
+            public void AddCustomType(XmlElement customType) => Element.Add(new XElement("CustomType", XElement.Parse(customType.OuterXml)));
+
+            public void SetLogicalParameter(bool bLogical) => Element.SetAttributeValue("Logical", bLogical);
+
+            public void SetMapOffset(ulong ulOffset) => Element.SetAttributeValue("MapOffset", ulOffset);
+
+            public void SetMapSize(ulong ulSize) => Element.SetAttributeValue("MapSize", ulSize);
 
             public void SetConnectorRole(ConnectorRole role) => Element.SetAttributeValue("Role", role == ConnectorRole.Child ? "Child" : "Parent");
 
@@ -129,7 +308,9 @@ namespace _3S.ElreVia.Host
                 var parameter = new XElement("Parameter", new XAttribute("Id", lParameterId), new XAttribute("Type", stType), new XAttribute("Name", Text.Of(name)));
                 if (((Value)value)?.Default != null)
                     parameter.Add(new XElement("Default", ((Value)value).Default));
-                Element.Add(parameter);
+                if (_connector != null)
+                    parameter.SetAttributeValue("Section", Element.Value);
+                (_connector ?? Element).Add(parameter);
                 return new Node(parameter);
             }
 

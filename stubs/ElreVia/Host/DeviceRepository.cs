@@ -97,6 +97,8 @@ namespace _3S.ElreVia.Host
             private readonly string _description;
 
             public System.Drawing.Image Image => null;
+
+            public IRepositoryFileReferenceCollection AdditionalFiles => new FileReferences(stKey => Instance?.GetFile(DeviceIdentification, stKey));
         }
 
         private sealed class Connector : IConnector7
@@ -251,6 +253,14 @@ namespace _3S.ElreVia.Host
 
             public System.Drawing.Image Image => null;
 
+            /// <summary>The files of the installed description the information belongs to.</summary>
+            public IRepositoryFileReferenceCollection AdditionalFiles => new FileReferences(stKey =>
+            {
+                string stRef = (string)_info.Elements("File").FirstOrDefault(f => (string)f.Attribute("Key") == stKey)?.Attribute("Ref");
+                XElement file = _info.Parent?.Parent?.Element("Files")?.Elements("File").FirstOrDefault(f => (string)f.Attribute("Id") == stRef);
+                return file == null ? null : new MemoryStream(Convert.FromBase64String(file.Value));
+            });
+
             private readonly XElement _info;
 
             public string Custom { get; }
@@ -260,6 +270,31 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public string Vendor { get; }
+        }
+
+        /// <summary>A description's files by key, each opened when asked for.</summary>
+        private sealed class FileReferences : IRepositoryFileReferenceCollection
+        {
+            private readonly Func<string, Stream> _open;
+
+            public FileReferences(Func<string, Stream> open)
+            {
+                _open = open;
+            }
+
+            public IRepositoryFileReference this[string stKey] => _open(stKey) is Stream stream ? new FileReference(stream) : null;
+
+            private sealed class FileReference : IRepositoryFileReference
+            {
+                private readonly Stream _stream;
+
+                public FileReference(Stream stream)
+                {
+                    _stream = stream;
+                }
+
+                public Stream OpenFileStream() => _stream;
+            }
         }
 
         private static string Key(IDeviceIdentification id) => $"{id.Type}|{id.Id}|{id.Version}|{(id as IModuleIdentification)?.ModuleId}";

@@ -12,6 +12,8 @@ namespace _3S.ElreVia.Utilities
 
         public static AuthFileStream Open(string stPath, FileMode mode) => new AuthFileStream(stPath, mode);
 
+        public static AuthFileStream Open(string stPath, FileMode mode, FileAccess access, FileShare share) => new AuthFileStream(stPath, mode, access, share);
+
         public static AuthFileStream Create(string stPath) => new AuthFileStream(stPath, FileMode.Create);
         public static AuthFileStream OpenRead(string stPath) => new AuthFileStream(stPath, FileMode.Open, FileAccess.Read);
 

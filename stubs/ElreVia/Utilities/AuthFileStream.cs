@@ -14,5 +14,10 @@ namespace _3S.ElreVia.Utilities
             : base(stPath, mode, access)
         {
         }
+
+        public AuthFileStream(string stPath, FileMode mode, FileAccess access, FileShare share)
+            : base(stPath, mode, access, share)
+        {
+        }
     }
 }

@@ -12,5 +12,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Hexadecimal,
         /// <summary>The shortest form of a literal.</summary>
         Min,
+        /// <summary>As an object's (structure's or array's) value is written.</summary>
+        ObjectRepresentation,
     }
 }

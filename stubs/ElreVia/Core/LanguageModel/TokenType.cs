@@ -12,5 +12,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Comment,
         /// <summary>The end of the text.</summary>
         EOS = Eof,
+        /// <summary>An identifier, as other callers name it.</summary>
+        Id = Identifier,
     }
 }

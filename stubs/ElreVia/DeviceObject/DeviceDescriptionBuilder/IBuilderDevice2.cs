@@ -3,5 +3,9 @@ namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
     public interface IBuilderDevice2 : IBuilderDeviceModuleElements
     {
+        IBuilderVarAdapter CreateVarAdapter();
+        IBuilderModule CreateModuleDevice(string stModuleId);
+        IBuilderModuleList CreateModuleList(IBuilderModule module);
+        IBuilderFixedAdapter CreateFixedAdapter(IBuilderModuleList list);
     }
 }

@@ -6,5 +6,7 @@ namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
         IBuilderSlotAdapter CreateSlotAdapter(int nSlots, bool bAllowEmpty);
 
         IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderSlotAdapter adapter);
+        /// <summary>A connector with a variable or fixed adapter.</summary>
+        IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderAdapter adapter);
     }
 }

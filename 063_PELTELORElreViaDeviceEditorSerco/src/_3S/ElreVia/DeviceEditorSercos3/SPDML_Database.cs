@@ -14,6 +14,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 		/// therefore sees the order of the Add calls below, not numeric order.
 		/// </summary>
 		private LList<IDNITEM> _liSPDML = new LList<IDNITEM>();
+
+		/// <summary>The parameter table.</summary>
+		public LList<IDNITEM> SPDML_Items => _liSPDML;
 		
 		/// <summary>
 		/// Fills the table once per instance, and every entry is built from literals. Each new

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
-    [TypeGuid("{4847EC7B-9354-4187-A77C-C5E839BC8F38}")]
     public partial class Sercos3DeviceDescriptionConverter : IDeviceDescriptionConverter2,
                                                      IDeviceDescriptionConverter3,
                                                      IDeviceDescriptionConverter4,

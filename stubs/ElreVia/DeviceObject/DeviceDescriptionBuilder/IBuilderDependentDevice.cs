@@ -1,0 +1,10 @@
+// Stand-in for the host platform: one part of the device description builder.
+
+namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+    public interface IBuilderDependentDevice
+    {
+        /// <summary>A device that goes with this one.</summary>
+        void AddDependentDevice(IBuilderDeviceIdentification identification);
+    }
+}

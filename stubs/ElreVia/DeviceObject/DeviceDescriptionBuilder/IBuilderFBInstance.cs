@@ -1,0 +1,10 @@
+// Stand-in for the host platform: one part of the device description builder.
+
+namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+    public interface IBuilderFBInstance
+    {
+        /// <summary>The method called to initialize the instance.</summary>
+        void SetInitialize(string stMethod);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: one part of the device description builder.
+
+namespace _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+    public interface IBuilderVarAdapter : IBuilderAdapter
+    {
+        /// <summary>The most children below the connector.</summary>
+        void SetMax(int nMax);
+    }
+}
