@@ -13,6 +13,7 @@ namespace ElreVia.Tests
     public class DeviceEditorSercos3Tests
     {
         private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", UpdateDevice = "361C88A2-559E-4893-9FC5-C2FC635DCBC4";
+        private const string Converter = "4847EC7B-9354-4187-A77C-C5E839BC8F38";
 
         private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorSercos3Tests).Assembly.Location), "Sercos3Data", file);
 
@@ -56,6 +57,26 @@ namespace ElreVia.Tests
             Run("run-command", UpdateDevice, HostRunner.Program.Project.ToString(), "5000", "0815 0001", "2.0.0.0", meta.ObjectGuid.ToString());
 
             Assert.Equal(new[] { "12", "3", "200", "2" }, new long[] { 0x10107, 0x10109, 0x10110, 0x10000000 }.Select(id => Slave().GetParameter(id).Value));
+        }
+
+        [Fact]
+        public void SddmlImportInstallsTheSlaveWithItsModulesAndReportsADeviceThatIsNoSlave()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", Converter, Data("drive.sddml.xml"));
+            Run("import-device-description", Converter, Data("io.sddml.xml"));
+            var repository = _3S.ElreVia.Host.DeviceRepository.Instance;
+            var drive = repository.GetDescription(repository.CreateDeviceIdentification(71, "2a AX100", "Revision=16#3"));
+            Assert.Equal("'AX 100'", (string)drive.Element("Connector").Elements("Parameter").Single(p => (long)p.Attribute("Id") == 0x10105).Element("Default"));
+            Assert.Equal(new[] { "Drive" }, drive.Parent.Elements("Module").Select(m => (string)m.Element("DeviceInfo").Attribute("Name")));
+            var io = repository.GetDescription(repository.CreateDeviceIdentification(71, "2a IO200", "Revision=16#1"));
+            Assert.Equal(new[] { "DI8", "DO4" }, io.Parent.Elements("Module").Select(m => (string)m.Element("DeviceInfo").Attribute("Name")));
+
+            var converter = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverter>(new Guid(Converter));
+            string master = File.ReadAllText(Data("drive.sddml.xml")).Replace("<Slave />", "<Master />");
+            Assert.True(converter.Import(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(master)), "master.xml"));
+            Assert.Equal(0, converter.DeviceDescriptionCount);
+            Assert.Contains("not a Sercos III slave", string.Join("\n", ((IDeviceDescriptionConverterMessages)converter).Messages));
         }
 
         [Fact]

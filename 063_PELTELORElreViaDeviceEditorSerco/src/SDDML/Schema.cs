@@ -238,8 +238,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML
 
     public partial class FSPTypeConnector
     {
-        [XmlAttribute]
-        public string Interface { get; set; }
+        [XmlElement("Interface")]
+        public object[] Interface { get; set; }
 
         [XmlAttribute]
         public string Direction { get; set; }

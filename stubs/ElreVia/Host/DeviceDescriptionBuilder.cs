@@ -194,8 +194,8 @@ namespace _3S.ElreVia.Host
 
             public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderAdapter adapter)
             {
-                if (adapter is IBuilderSlotAdapter slots)
-                    return AddConnector(nModuleType, stInterface, slots);
+                if (((Node)adapter).Element.Name == "Slots")
+                    return AddConnector(nModuleType, stInterface, (IBuilderSlotAdapter)adapter);
                 var connector = new XElement("Connector", new XAttribute("ModuleType", nModuleType), new XAttribute("Interface", stInterface),
                     new XAttribute("Role", "Parent"), new XAttribute("ConnectorId", 0), ((Node)adapter).Element);
                 Element.Add(connector);
