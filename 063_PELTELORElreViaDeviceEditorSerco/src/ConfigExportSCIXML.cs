@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 		private ArrayList _arSlaveData = new ArrayList();
 
 		public static IDeviceObject GetMasterDevice() {
-			Core.IProject project = APEnvironment.Engine.Projects.PrimaryProject;
+			_3S.ElreVia.Core.IProject project = APEnvironment.Engine.Projects.PrimaryProject;
 			if (project == null) {
 				return null;
 			}
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 		}
 
 		public IDeviceObject GetMasterDevice(Guid slaveGuid) {
-			Core.IProject project = APEnvironment.Engine.Projects.PrimaryProject;
+			_3S.ElreVia.Core.IProject project = APEnvironment.Engine.Projects.PrimaryProject;
 			if (project == null) {
 				return null;
 			}
@@ -622,10 +622,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 						if (!string.IsNullOrEmpty(param.Value)) {
 							string stScpTypes = param.Value;
 							uint uiScpType;
-							Core.LanguageModel.IConverterFromIEC converter = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+							_3S.ElreVia.Core.LanguageModel.IConverterFromIEC converter = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 							stScpTypes = stScpTypes.Replace("[", "");
 							stScpTypes = stScpTypes.Replace("]", "");
-							Core.LanguageModel.TypeClass typeClass;
+							_3S.ElreVia.Core.LanguageModel.TypeClass typeClass;
 							object value;
 							char[] separators = new char[] { ',' };
 							foreach (string stItem in stScpTypes.Split(separators)) {
@@ -1377,7 +1377,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 											stValue = CreateIDNList(liLengths, out uiLength);
 											configEidn.uiSE = 8u;
 											slavedata.liOvsParams.Add(Sercos3Notification.AddIDNItem(Sercos3Constants.IDN1150, uiInstance, 8u, uiLength, configEidn.ToString() + " Configuration List OVS - Length", stValue));
-											stValue = SercosPropritaryParameterSet.ConvertArrayToString(BitConverter.GetBytes(domain.NumberOfSamples), Core.LanguageModel.DisplayMode.Hexadecimal);
+											stValue = SercosPropritaryParameterSet.ConvertArrayToString(BitConverter.GetBytes(domain.NumberOfSamples), _3S.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
 											configEidn.uiSE = 10u;
 											slavedata.liOvsParams.Add(Sercos3Notification.AddIDNItem(Sercos3Constants.IDN1150, uiInstance, 10u, 2u, configEidn.ToString() + " Number of Samples", stValue));
 											EIDN dataEidn = new EIDN();
@@ -1428,7 +1428,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 				BitConverter.GetBytes(usValue).CopyTo(data, iOffset);
 				iOffset += 2;
 			}
-			return SercosPropritaryParameterSet.ConvertArrayToString(data, Core.LanguageModel.DisplayMode.Hexadecimal);
+			return SercosPropritaryParameterSet.ConvertArrayToString(data, _3S.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
 		}
 
 		internal static string CreateIDNList(LList<uint> liValues, out uint uiArrayLength) {
@@ -1443,7 +1443,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 				BitConverter.GetBytes(uiValue).CopyTo(data, iOffset);
 				iOffset += 4;
 			}
-			return SercosPropritaryParameterSet.ConvertArrayToString(data, Core.LanguageModel.DisplayMode.Hexadecimal);
+			return SercosPropritaryParameterSet.ConvertArrayToString(data, _3S.ElreVia.Core.LanguageModel.DisplayMode.Hexadecimal);
 		}
 
 		private void AddVariable(IDataElement2 dataelement, IDataElement2 rootdataelement, ArrayList variablelist, Sercos3SlaveData slavedata, Sercos3ModuleData moduledata, uint uiEIDN, uint uiStartBit, uint uiConnectionNumber, uint uiChannel, bool bAlwaysMapping, bool bIsInput, int iWidth, int iChannelNbr) {
@@ -1680,33 +1680,33 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 
 		private uint GetIecBitAdress(string stIecAddress) {
 			uint uiBitAddress = 0u;
-			Core.LanguageModel.IToken token;
-			Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stIecAddress, false, false, false, false);
-			if (scanner.Match(Core.LanguageModel.TokenType.DirectVariable, true, out token) > 0) {
-				Core.LanguageModel.DirectVariableLocation location;
-				Core.LanguageModel.DirectVariableSize size;
+			_3S.ElreVia.Core.LanguageModel.IToken token;
+			_3S.ElreVia.Core.LanguageModel.IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stIecAddress, false, false, false, false);
+			if (scanner.Match(_3S.ElreVia.Core.LanguageModel.TokenType.DirectVariable, true, out token) > 0) {
+				_3S.ElreVia.Core.LanguageModel.DirectVariableLocation location;
+				_3S.ElreVia.Core.LanguageModel.DirectVariableSize size;
 				int[] components;
 				bool bIncomplete;
 				scanner.GetDirectVariable(token, out location, out size, out components, out bIncomplete);
 				if (!bIncomplete) {
 					switch (size) {
-					case Core.LanguageModel.DirectVariableSize.Byte:
+					case _3S.ElreVia.Core.LanguageModel.DirectVariableSize.Byte:
 						// Byte, word, double and long addresses turn the last component into bits
 						// by its size, e.g. %IW3 gives 48. Bit addresses use byte*8+bit, e.g.
 						// %IX2.5 gives 21. An address that is incomplete or cannot be parsed gives
 						// 0.
 						uiBitAddress = (uint)(components[components.Length - 1] * 8);
 						break;
-					case Core.LanguageModel.DirectVariableSize.Word:
+					case _3S.ElreVia.Core.LanguageModel.DirectVariableSize.Word:
 						uiBitAddress = (uint)(components[components.Length - 1] * 16);
 						break;
-					case Core.LanguageModel.DirectVariableSize.DWord:
+					case _3S.ElreVia.Core.LanguageModel.DirectVariableSize.DWord:
 						uiBitAddress = (uint)(components[components.Length - 1] * 32);
 						break;
-					case Core.LanguageModel.DirectVariableSize.LWord:
+					case _3S.ElreVia.Core.LanguageModel.DirectVariableSize.LWord:
 						uiBitAddress = (uint)(components[components.Length - 1] * 64);
 						break;
-					case Core.LanguageModel.DirectVariableSize.Bit:
+					case _3S.ElreVia.Core.LanguageModel.DirectVariableSize.Bit:
 						uiBitAddress = (uint)(components[components.Length - 2] * 8 + components[components.Length - 1]);
 						break;
 					}

@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
         #region Members
 
-        private _3S.ElreVia.DeviceEditor.IUsrPrmContainer _usrPrm;
+        private IUsrPrmContainer _usrPrm;
         private Sercos3ConfigHelper _confighelper;
         private _3S.ElreVia.DeviceEditor.IConnectorEditorFrame _frame;
         private int _nConnectorId;
@@ -587,7 +587,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         #region Properties
 
-        public _3S.ElreVia.DeviceEditor.IUsrPrmContainer UsrPrm
+        public IUsrPrmContainer UsrPrm
         {
             get { return _usrPrm; }
 

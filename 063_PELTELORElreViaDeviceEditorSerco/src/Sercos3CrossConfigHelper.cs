@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                     || slavemodobject.DeviceIdentification.Type == Sercos3Constants.SERCOSMODUL_TYPE)
                                 {
                                     Sercos3ConfigHelper helper = new Sercos3ConfigHelper(slavemodobject);
-                                    List<FunctionGroupItem> functiongroups = helper.GetFunctionGroups();
+                                    var functiongroups = helper.GetFunctionGroups();
                                     foreach (FunctionGroupItem fg in functiongroups)
                                     {
                                         // An input channel is offered as a producer only if it has

@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             // Only the first token is checked: if the scanner does not read the whole result as an
             // identifier, such as a keyword, a trailing underscore makes it usable.
             APEnvironment.LanguageModelMgr.CreateScanner(result, false, false, false, false).GetNext(out token);
-            if(token.Type != TokenType.Id)
+            if(token.Type != TokenType.Identifier)
             {
                 return result + "_";        	    
             }

@@ -1141,7 +1141,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             if (connector != null)
             {
                 IBuilderParameter2 add = (IBuilderParameter2)connector.AddParameter(Sercos3Constants.SERCOS_DUMMY, PREFIX_STD_DWORD, bsrDummy, btvDummy);
-                add.SetAttributeOfflineAccess(AccessRight.none);
+                add.SetAttributeOfflineAccess(AccessRight.None);
                 add.SetAttributeDownload(true);
                 add.SetAttributeFunctional(false);
                 add.SetDescription(bsrDummy);
@@ -1158,7 +1158,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 if (connector != null)
                 {
                     IBuilderParameter2 add = (IBuilderParameter2)connector.AddParameter(Sercos3Constants.SERCOS_DIALOGSWITCH, PREFIX_STD_DWORD, bsrDialog, btvDummy);
-                    add.SetAttributeOfflineAccess(AccessRight.none);
+                    add.SetAttributeOfflineAccess(AccessRight.None);
                     add.SetAttributeDownload(false);
                     add.SetAttributeFunctional(false);
                     add.SetDescription(bsrDialog);
@@ -1189,7 +1189,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvSlaveOptional = builder.CreateValueType(PREFIX_STD_BOOL);
                 btvSlaveOptional.SetDefaultValue("FALSE");
                 IBuilderParameter2 addSlaveOptional= (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEOPTIONAL, PREFIX_STD_BOOL, bsrSlaveOptional, btvSlaveOptional);
-                addSlaveOptional.SetAttributeOfflineAccess(AccessRight.read);
+                addSlaveOptional.SetAttributeOfflineAccess(AccessRight.Read);
                 addSlaveOptional.SetAttributeDownload(true);
                 addSlaveOptional.SetAttributeFunctional(false);
                 addSlaveOptional.SetDescription(bsrSlaveOptional);
@@ -1200,7 +1200,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvSlaveActive = builder.CreateValueType(PREFIX_STD_DWORD);
                 btvSlaveActive.SetDefaultValue("1");
                 IBuilderParameter2 addSlaveActive = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEACTIVE, PREFIX_STD_DWORD, bsrSlaveActive, btvSlaveActive);
-                addSlaveActive.SetAttributeOfflineAccess(AccessRight.read);
+                addSlaveActive.SetAttributeOfflineAccess(AccessRight.Read);
                 addSlaveActive.SetAttributeDownload(true);
                 addSlaveActive.SetAttributeFunctional(false);
                 addSlaveActive.SetDescription(bsrSlaveActive);
@@ -1212,7 +1212,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // The label check default comes from the device and is editable offline.
                 btvLabelCheck.SetDefaultValue(dev.ulLabelCheck.ToString());
                 IBuilderParameter2 addLabelCheck = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVELABELCHECK, PREFIX_STD_DWORD, bsrLabelCheck, btvLabelCheck);
-                addLabelCheck.SetAttributeOfflineAccess(AccessRight.readwrite);
+                addLabelCheck.SetAttributeOfflineAccess(AccessRight.ReadWrite);
                 addLabelCheck.SetAttributeDownload(true);
                 addLabelCheck.SetAttributeFunctional(false);
                 addLabelCheck.SetDescription(bsrLabelCheck);
@@ -1224,7 +1224,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // Foo becomes 'Foo'.
                 btvVendorName.SetDefaultValue("'" + dev.strVendorName + "'");
                 IBuilderParameter2 addVendorName = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEVENDORNAME, PREFIX_STD_STRING, bsrVendorName, btvVendorName);
-                addVendorName.SetAttributeOfflineAccess(AccessRight.read);
+                addVendorName.SetAttributeOfflineAccess(AccessRight.Read);
                 addVendorName.SetAttributeDownload(false);
                 addVendorName.SetAttributeFunctional(false);
                 addVendorName.SetDescription(bsrVendorName);
@@ -1233,7 +1233,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvVendorCode = builder.CreateValueType(PREFIX_STD_DWORD);
                 btvVendorCode.SetDefaultValue(dev.ulVendorCodeSoll.ToString());
                 IBuilderParameter2 addVendorCode = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEVENDORCODE, PREFIX_STD_DWORD, bsrVendorCode, btvVendorCode);
-                addVendorCode.SetAttributeOfflineAccess(AccessRight.read);
+                addVendorCode.SetAttributeOfflineAccess(AccessRight.Read);
                 addVendorCode.SetAttributeDownload(true);
                 addVendorCode.SetAttributeFunctional(false);
                 addVendorCode.SetDescription(bsrVendorCode);
@@ -1242,7 +1242,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvDeviceName = builder.CreateValueType(PREFIX_STD_STRING);
                 btvDeviceName.SetDefaultValue("'" + dev.strDeviceName + "'");
                 IBuilderParameter2 addDeviceName = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEDEVICENAME, PREFIX_STD_STRING, bsrDeviceName, btvDeviceName);
-                addDeviceName.SetAttributeOfflineAccess(AccessRight.read);
+                addDeviceName.SetAttributeOfflineAccess(AccessRight.Read);
                 addDeviceName.SetAttributeDownload(false);
                 addDeviceName.SetAttributeFunctional(false);
                 addDeviceName.SetDescription(bsrDeviceName);
@@ -1251,7 +1251,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvVendorDevID = builder.CreateValueType(PREFIX_STD_STRING);
                 btvVendorDevID.SetDefaultValue("'" + dev.strVendorDeviceIDSoll + "'");
                 IBuilderParameter2 addVendorDevID = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEDEVICEID, PREFIX_STD_STRING, bsrVendorDevID, btvVendorDevID);
-                addVendorDevID.SetAttributeOfflineAccess(AccessRight.read);
+                addVendorDevID.SetAttributeOfflineAccess(AccessRight.Read);
                 addVendorDevID.SetAttributeDownload(true);
                 addVendorDevID.SetAttributeFunctional(false);
                 addVendorDevID.SetDescription(bsrVendorDevID);
@@ -1260,7 +1260,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvSercAddr = builder.CreateValueType(PREFIX_STD_WORD);
                 btvSercAddr.SetDefaultValue(dev.usSercAddrSoll.ToString());
                 IBuilderParameter2 addSercAddr = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVESERCOSADDRESS, PREFIX_STD_WORD, bsrSercAddr, btvSercAddr);
-                addSercAddr.SetAttributeOfflineAccess(AccessRight.read);
+                addSercAddr.SetAttributeOfflineAccess(AccessRight.Read);
                 addSercAddr.SetAttributeDownload(true);
                 addSercAddr.SetAttributeFunctional(false);
                 addSercAddr.SetDescription(bsrSercAddr);
@@ -1274,7 +1274,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 //sercos 3.1
                 //SercAddrLog-->SlaveDeviceNumber
                 IBuilderParameter2 addSercAddrLog = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEDEVICENUMBER, PREFIX_STD_WORD, bsrSercAddrLog, btvSercAddrLog);
-                addSercAddrLog.SetAttributeOfflineAccess(AccessRight.read);
+                addSercAddrLog.SetAttributeOfflineAccess(AccessRight.Read);
                 addSercAddrLog.SetAttributeDownload(true);
                 addSercAddrLog.SetAttributeFunctional(false);
                 addSercAddrLog.SetDescription(bsrSercAddrLog);
@@ -1290,7 +1290,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     //sercos 3.1
                     //SercAddrTop-->SlaveTopologicalAddress
                     IBuilderParameter2 addSercAddrTop = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVETOPOLOGICALADDRESS, PREFIX_STD_WORD, bsrSercAddrTop, btvSercAddrTop);
-                    addSercAddrTop.SetAttributeOfflineAccess(AccessRight.read);
+                    addSercAddrTop.SetAttributeOfflineAccess(AccessRight.Read);
                     addSercAddrTop.SetAttributeDownload(true);
                     addSercAddrTop.SetAttributeFunctional(false);
                     addSercAddrTop.SetDescription(bsrSercAddrTop);
@@ -1300,7 +1300,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvFSPTypeSoll = builder.CreateValueType(PREFIX_STD_DWORD);
                 btvFSPTypeSoll.SetDefaultValue(dev.usFspTypeSoll.ToString());
                 IBuilderParameter2 addFSPTypeSoll = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEFSPTYPE, PREFIX_STD_DWORD, bsrFSPTypeSoll, btvFSPTypeSoll);
-                addFSPTypeSoll.SetAttributeOfflineAccess(AccessRight.read);
+                addFSPTypeSoll.SetAttributeOfflineAccess(AccessRight.Read);
                 addFSPTypeSoll.SetAttributeDownload(true);
                 addFSPTypeSoll.SetAttributeFunctional(false);
                 addFSPTypeSoll.SetDescription(bsrFSPTypeSoll);
@@ -1309,7 +1309,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvPossAddr = builder.CreateValueType(PREFIX_STD_STRING);
                 btvPossAddr.SetDefaultValue("");
                 IBuilderParameter2 addPossAddr = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEPOSSIBLESERCADDRLIST, PREFIX_STD_STRING, bsrPossAddr, btvPossAddr);
-                addPossAddr.SetAttributeOfflineAccess(AccessRight.read);
+                addPossAddr.SetAttributeOfflineAccess(AccessRight.Read);
                 addPossAddr.SetAttributeDownload(false);
                 addPossAddr.SetAttributeFunctional(false);
                 addPossAddr.SetDescription(bsrPossAddr);
@@ -1323,7 +1323,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     IBuilderValueType btvRevision = builder.CreateValueType(PREFIX_STD_UINT);
                     btvRevision.SetDefaultValue(dev.usRevision.ToString());
                     IBuilderParameter2 addRevsion = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEREVISION, PREFIX_STD_UINT, bsrRevsion, btvRevision);
-                    addRevsion.SetAttributeOfflineAccess(AccessRight.read);
+                    addRevsion.SetAttributeOfflineAccess(AccessRight.Read);
                     addRevsion.SetAttributeDownload(false);
                     addRevsion.SetAttributeFunctional(false);
                     addRevsion.SetDescription(bsrRevsion);
@@ -1352,7 +1352,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
                     btvScpTypes.SetDefaultValue(scpList.ToString());
                     IBuilderParameter2 addScpTypes = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SCPTYPELIST, strArraySCPTypes, bsrScpTypes, btvScpTypes);
-                    addScpTypes.SetAttributeOfflineAccess(AccessRight.read);
+                    addScpTypes.SetAttributeOfflineAccess(AccessRight.Read);
                     addScpTypes.SetAttributeDownload(false);
                     addScpTypes.SetAttributeFunctional(false);
                     addScpTypes.SetDescription(bsrScpTypes);
@@ -1366,7 +1366,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvDiagString = builder.CreateValueType(PREFIX_STD_STRING255);
                 btvDiagString.SetDefaultValue("");
                 IBuilderParameter2 addDiagString = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEDIAGSTRING, PREFIX_STD_STRING255, bsrDiagString, btvDiagString);
-                addDiagString.SetAttributeOfflineAccess(AccessRight.none);
+                addDiagString.SetAttributeOfflineAccess(AccessRight.None);
                 addDiagString.SetAttributeDownload(true);
                 addDiagString.SetAttributeFunctional(false);
                 addDiagString.SetAttributeDiag(DiagType.Diag);
@@ -1376,7 +1376,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvDiagAck = builder.CreateValueType(PREFIX_STD_BOOL);
                 btvDiagAck.SetDefaultValue("FALSE");
                 IBuilderParameter2 addDiagAck = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_SLAVEDIAGSTRINGACK, PREFIX_STD_BOOL, bsrDiagAck, btvDiagAck);
-                addDiagAck.SetAttributeOfflineAccess(AccessRight.none);
+                addDiagAck.SetAttributeOfflineAccess(AccessRight.None);
                 addDiagAck.SetAttributeDownload(true);
                 addDiagAck.SetAttributeFunctional(false);
                 addDiagAck.SetAttributeDiag(DiagType.DiagAck);
@@ -1388,14 +1388,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     IBuilderValueType btvConfigAuto = builder.CreateValueType(PREFIX_STD_BOOL);
                     btvConfigAuto.SetDefaultValue("TRUE");
                     IBuilderParameter2 addConfigAuto = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_CONNECTIONCONFIGDEFAULT, PREFIX_STD_BOOL, bsrConfigAuto, btvConfigAuto);
-                    addConfigAuto.SetAttributeOfflineAccess(AccessRight.read);
+                    addConfigAuto.SetAttributeOfflineAccess(AccessRight.Read);
                     addConfigAuto.SetAttributeDownload(true);
 
                     IBuilderStringRef bsrConfigValue = builder.AddStringRef(Sercos3Constants.LANG_EN, "ConnectionConfigValue", "Connection config value");
                     IBuilderValueType btvConfigValue = builder.CreateValueType(PREFIX_STD_INT);
                     btvConfigValue.SetDefaultValue("0");
                     IBuilderParameter2 addConfigValue = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_CONNECTIONCONFIG, PREFIX_STD_INT, bsrConfigValue, btvConfigValue);
-                    addConfigValue.SetAttributeOfflineAccess(AccessRight.read);
+                    addConfigValue.SetAttributeOfflineAccess(AccessRight.Read);
                     addConfigValue.SetAttributeDownload(true);
                 }
 
@@ -1405,7 +1405,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     IBuilderValueType btvConfigAuto = builder.CreateValueType(PREFIX_STD_BOOL);
                     btvConfigAuto.SetDefaultValue("FALSE");
                     IBuilderParameter2 addConfigAuto = (IBuilderParameter2)generalsection.AddParameter(Sercos3Constants.SERCOS_MODULEDIAGNOSIS, PREFIX_STD_BOOL, bsrConfigAuto, btvConfigAuto);
-                    addConfigAuto.SetAttributeOfflineAccess(AccessRight.read);
+                    addConfigAuto.SetAttributeOfflineAccess(AccessRight.Read);
                     addConfigAuto.SetAttributeDownload(true);
                 }
 
@@ -1491,8 +1491,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             IBuilderParameter addParam = parametersectionIo.AddParameter(Sercos3Constants.SERCOS_CSOS_CONFIGPARAM, arrayElements, nameParamCSOS, valueType);
                             addParam.SetAttributeDownload(true);
                             addParam.SetAttributeChannel(ChannelType.None);
-                            addParam.SetAttributeOnlineAccess(AccessRight.none);
-                            addParam.SetAttributeOfflineAccess(AccessRight.none);
+                            addParam.SetAttributeOnlineAccess(AccessRight.None);
+                            addParam.SetAttributeOfflineAccess(AccessRight.None);
                         }
                     }
                 }
@@ -1611,7 +1611,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     if (connectorFG != null)
                     {
                         IBuilderParameter2 add = (IBuilderParameter2)connectorFG.AddParameter(Sercos3Constants.SERCOS_DUMMY, PREFIX_STD_DWORD, bsrDummy, btvDummy);
-                        add.SetAttributeOfflineAccess(AccessRight.none);
+                        add.SetAttributeOfflineAccess(AccessRight.None);
                         add.SetAttributeDownload(true);
                         add.SetAttributeFunctional(false);
                         add.SetDescription(bsrDummy);
@@ -1623,7 +1623,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         if (connectorFG != null)
                         {
                             IBuilderParameter2 add = (IBuilderParameter2)connectorFG.AddParameter(Sercos3Constants.SERCOS_DIALOGSWITCH, PREFIX_STD_DWORD, bsrDialog, btvDummy);
-                            add.SetAttributeOfflineAccess(AccessRight.none);
+                            add.SetAttributeOfflineAccess(AccessRight.None);
                             add.SetAttributeDownload(false);
                             add.SetAttributeFunctional(false);
                             add.SetDescription(bsrDialog);
@@ -1643,7 +1643,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 btvModulTypeCode = builder.CreateValueType(PREFIX_STD_LWORD);
                 btvModulTypeCode.SetDefaultValue(module.uiModulTypeCodeSoll.ToString());
                 IBuilderParameter2 addModulTypeCode = (IBuilderParameter2)parametersectionFG.AddParameter(Sercos3Constants.MODULTYPECODESOLL, PREFIX_STD_LWORD, bsrModulTypeCode, btvModulTypeCode);
-                addModulTypeCode.SetAttributeOfflineAccess(AccessRight.read);
+                addModulTypeCode.SetAttributeOfflineAccess(AccessRight.Read);
                 // The type code is downloaded only for modules that are not passive.
                 addModulTypeCode.SetAttributeDownload(!module.Passive);
                 addModulTypeCode.SetAttributeFunctional(false);
@@ -1653,14 +1653,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IBuilderValueType btvMajor = builder.CreateValueType(PREFIX_STD_WORD);
                 btvMajor.SetDefaultValue(dev.uiMajorRevision.ToString());
                 IBuilderParameter2 addbsrMajor = (IBuilderParameter2)parametersectionFG.AddParameter(Sercos3Constants.SDDMAJORREVISION, PREFIX_STD_WORD, bsrMajor, btvMajor);
-                addbsrMajor.SetAttributeOfflineAccess(AccessRight.read);
+                addbsrMajor.SetAttributeOfflineAccess(AccessRight.Read);
                 addbsrMajor.SetAttributeDownload(false);
 
                 IBuilderStringRef bsrMinor = builder.AddStringRef(Sercos3Constants.LANG_EN, "MinorRevision", "MinorRevision");
                 IBuilderValueType btvMinor = builder.CreateValueType(PREFIX_STD_WORD);
                 btvMinor.SetDefaultValue(dev.uiMinorRevision.ToString());
                 IBuilderParameter2 addbsrMinor = (IBuilderParameter2)parametersectionFG.AddParameter(Sercos3Constants.SDDMINORREVISION, PREFIX_STD_WORD, bsrMinor, btvMinor);
-                addbsrMinor.SetAttributeOfflineAccess(AccessRight.read);
+                addbsrMinor.SetAttributeOfflineAccess(AccessRight.Read);
                 addbsrMinor.SetAttributeDownload(false);
 
 
@@ -1671,7 +1671,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // The base ID holds the number of function groups, and group m is stored at base +
                 // m + 1. For example, with two groups the IDs are base, base+1 and base+2.
                 IBuilderParameter2 addNumberOfFunctionGroups = (IBuilderParameter2)parametersection.AddParameter(Sercos3Constants.FUNCTIONGROUPSTARTID, PREFIX_STD_WORD, nameNumberOfFGs, btvNumberOfFunctionGroups);
-                addNumberOfFunctionGroups.SetAttributeOfflineAccess(AccessRight.read);
+                addNumberOfFunctionGroups.SetAttributeOfflineAccess(AccessRight.Read);
                 addNumberOfFunctionGroups.SetAttributeDownload(true);
                 addNumberOfFunctionGroups.SetAttributeFunctional(false);
                 addNumberOfFunctionGroups.SetDescription(nameNumberOfFGs);
@@ -1716,7 +1716,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     fg.AddElementValue(SERCOS_PARAMETER_INSERCOSATTRIBUTE, "16#" + functionGroup.PDIn.ulSercosAttribute.ToString("x"));
 
                     IBuilderParameter2 addFG = (IBuilderParameter2)parametersection.AddParameter(Sercos3Constants.FUNCTIONGROUPSTARTID + m + 1, STRUCTINOUTCHANNEL, FGname, fg);
-                    addFG.SetAttributeOfflineAccess(AccessRight.read);
+                    addFG.SetAttributeOfflineAccess(AccessRight.Read);
                     addFG.SetAttributeDownload(true);
 
                     fg = builder.CreateValueType(STRUCT_EXTENDED_FUNCTIONGROUP);
@@ -1771,7 +1771,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     IBuilderParameter2 addFGext = (IBuilderParameter2)parametersection.AddParameter(Sercos3Constants.FUNCTIONGROUPSTARTIDEXTENDED  + m + 1, STRUCT_EXTENDED_FUNCTIONGROUP , FGname, fg);
 
                     
-                    addFGext.SetAttributeOfflineAccess(AccessRight.read);
+                    addFGext.SetAttributeOfflineAccess(AccessRight.Read);
                     if (SercosIIIAdaption.DownloadExtendedFunctionsGroup)
                         addFGext.SetAttributeDownload(true);
                     else
@@ -1794,7 +1794,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     IBuilderValueType btvNrFGs = builder.CreateValueType(PREFIX_STD_DWORD);
                     btvNrFGs.SetDefaultValue(fgReplaceData.Count.ToString());
                     IBuilderParameter2 addNrFGs = (IBuilderParameter2)parametersectionReplace.AddParameter(Sercos3Constants.NUMBEROFREPLACEDFG, PREFIX_STD_DWORD, nameNrFGs, btvNrFGs);
-                    addNrFGs.SetAttributeOfflineAccess(AccessRight.read);
+                    addNrFGs.SetAttributeOfflineAccess(AccessRight.Read);
                     addNrFGs.SetAttributeDownload(true);
 
                     IBuilderStringRef nameReplaceFGs = builder.AddStringRef(Sercos3Constants.LANG_EN, "ReplacedFgEIDN", "Replaced function groups");
@@ -1818,14 +1818,14 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     replaceFGs += "]";
                     btvReplaceFGs.SetDefaultValue(replaceFGs);
                     IBuilderParameter2 addReplaceFGs = (IBuilderParameter2)parametersectionReplace.AddParameter(Sercos3Constants.REPLACEDFGEIDN, strArrayReplaceFGs, nameReplaceFGs, btvReplaceFGs);
-                    addReplaceFGs.SetAttributeOfflineAccess(AccessRight.read);
+                    addReplaceFGs.SetAttributeOfflineAccess(AccessRight.Read);
                     addReplaceFGs.SetAttributeDownload(true);
 
                     IBuilderStringRef nameNroFGParams = builder.AddStringRef(Sercos3Constants.LANG_EN, "NumberReplacedFGParam", "Number of replaced function group params");
                     IBuilderValueType btvNroFGParams = builder.CreateValueType(PREFIX_STD_DWORD);
                     btvNroFGParams.SetDefaultValue(fgReplaceParams.Count.ToString());
                     IBuilderParameter2 addNroFGParams = (IBuilderParameter2)parametersectionReplace.AddParameter(Sercos3Constants.NUMBEROFREPLACEDPARAM, PREFIX_STD_DWORD, nameNroFGParams, btvNroFGParams);
-                    addNroFGParams.SetAttributeOfflineAccess(AccessRight.read);
+                    addNroFGParams.SetAttributeOfflineAccess(AccessRight.Read);
                     addNroFGParams.SetAttributeDownload(true);
 
 
@@ -1849,7 +1849,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     btvReplaceFGs = builder.CreateValueType(strArrayReplaceParam);
                     btvReplaceFGs.SetDefaultValue(replaceFGsPara);
                     IBuilderParameter2 addReplaceParams = (IBuilderParameter2)parametersectionReplace.AddParameter(Sercos3Constants.REPLACEDFGPARAMEIDN, strArrayReplaceParam, nameReplaceParam, btvReplaceFGs);
-                    addReplaceParams.SetAttributeOfflineAccess(AccessRight.read);
+                    addReplaceParams.SetAttributeOfflineAccess(AccessRight.Read);
                     addReplaceParams.SetAttributeDownload(true);
 
                     //number array
@@ -1870,7 +1870,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     btvReplaceFGs = builder.CreateValueType(strArrayReplaceNumbers);
                     btvReplaceFGs.SetDefaultValue(replaceFGNumbers);
                     IBuilderParameter2 addReplaceNumbers = (IBuilderParameter2)parametersectionReplace.AddParameter(Sercos3Constants.REPLACEDFGPARAM, strArrayReplaceNumbers, nameReplaceNumbers, btvReplaceFGs);
-                    addReplaceNumbers.SetAttributeOfflineAccess(AccessRight.read);
+                    addReplaceNumbers.SetAttributeOfflineAccess(AccessRight.Read);
                     addReplaceNumbers.SetAttributeDownload(true);
                 }
 
@@ -2009,7 +2009,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // monitoring channels.
                 btvNumbersOfOutput.SetDefaultValue(inChannelAddressStart.ToString());
                 IBuilderParameter2 addNumbersInput = (IBuilderParameter2)parametersectionIo.AddParameter(Sercos3Constants.INPUTSTARTADDRESS, PREFIX_STD_DWORD, nameNumberInputs, btvNumbersOfOutput);
-                addNumbersInput.SetAttributeOfflineAccess(AccessRight.read);
+                addNumbersInput.SetAttributeOfflineAccess(AccessRight.Read);
                 addNumbersInput.SetAttributeDownload(true);
                 addNumbersInput.SetAttributeFunctional(false);
                 addNumbersInput.SetDescription(nameNumberInputs);
@@ -2018,7 +2018,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 btvNumbersOfOutput = builder.CreateValueType(PREFIX_STD_DWORD);
                 btvNumbersOfOutput.SetDefaultValue(outChannelAddressStart.ToString());
                 IBuilderParameter2 addNumbersOutput = (IBuilderParameter2)parametersectionIo.AddParameter(Sercos3Constants.OUTPUTSTARTADDRESS, PREFIX_STD_DWORD, nameNumberOutputs, btvNumbersOfOutput);
-                addNumbersOutput.SetAttributeOfflineAccess(AccessRight.read);
+                addNumbersOutput.SetAttributeOfflineAccess(AccessRight.Read);
                 addNumbersOutput.SetAttributeDownload(true);
                 addNumbersOutput.SetAttributeFunctional(false);
                 addNumbersOutput.SetDescription(nameNumberOutputs);

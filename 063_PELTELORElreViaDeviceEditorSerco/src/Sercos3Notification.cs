@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
 		private void CheckData(int iProjectHandle, Guid ObjectGuid)
 		{
-			IUndoManager objectMgrUndoManager = _3S.ElreVia.Core.APEnvironment.ObjectMgr.GetUndoManager(iProjectHandle);
+			IUndoManager objectMgrUndoManager = APEnvironment.ObjectMgr.GetUndoManager(iProjectHandle);
 			if (objectMgrUndoManager != null)
 			{ 
 				// No checks run during undo or redo. The restored state must not be changed again

@@ -71,6 +71,13 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "Drive" }, drive.Parent.Elements("Module").Select(m => (string)m.Element("DeviceInfo").Attribute("Name")));
             var io = repository.GetDescription(repository.CreateDeviceIdentification(71, "2a IO200", "Revision=16#1"));
             Assert.Equal(new[] { "DI8", "DO4" }, io.Parent.Elements("Module").Select(m => (string)m.Element("DeviceInfo").Attribute("Name")));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0001");
+            Run("add-object", Device, "PLC/Master", "IO", "71", "2a IO200", "Revision=16#1");
+            Run("add-object", Device, "PLC/Master/IO", "DI8", "71", "2a IO200", "Revision=16#1", "2a_IO200_17_0");
+            Assert.Equal("'IO S3'", ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO").ObjectGuid).Object)
+                .Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(0x10105).Value);
+            Assert.NotNull(HostRunner.Program.Find("PLC/Master/IO/DI8"));
 
             var converter = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverter>(new Guid(Converter));
             string master = File.ReadAllText(Data("drive.sddml.xml")).Replace("<Slave />", "<Master />");

@@ -8,10 +8,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SCI
     /// </summary>
     [Serializable()]
     [XmlType(TypeName = "idnList")]
-    public class idnList
+    public class idnList : idnListType
     {
-        [XmlElement(Type = typeof(string), ElementName = "idn", IsNullable = false)]
-        public idnCollection idnCollection = new idnCollection();
     }
 
     /// <summary>
@@ -19,10 +17,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SCI
     /// </summary>
     [Serializable()]
     [XmlType(TypeName = "consumeridnList")]
-    public class consumeridnList
+    public class consumeridnList : idnListType
     {
-        [XmlElement(Type = typeof(string), ElementName = "idn", IsNullable = false)]
-        public idnCollection idnCollection = new idnCollection();
     }
 
     /// <summary>
@@ -41,5 +37,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SCI
 
         [XmlIgnore()]
         public int Count => idnCollection.Count;
+
+        public System.Collections.IEnumerator GetEnumerator() => idnCollection.GetEnumerator();
     }
 }

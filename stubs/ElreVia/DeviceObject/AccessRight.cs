@@ -10,9 +10,5 @@ namespace _3S.ElreVia.DeviceObject
         Read = 1,
         Write = 2,
         ReadWrite = Read | Write,
-        // The names the device description builder's callers use.
-        none = None,
-        read = Read,
-        readwrite = ReadWrite,
     }
 }

@@ -12,7 +12,5 @@ namespace _3S.ElreVia.Core.LanguageModel
         Comment,
         /// <summary>The end of the text.</summary>
         EOS = Eof,
-        /// <summary>An identifier, as other callers name it.</summary>
-        Id = Identifier,
     }
 }

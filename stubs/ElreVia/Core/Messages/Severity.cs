@@ -9,7 +9,6 @@ namespace _3S.ElreVia.Core.Messages
         Information,
         Text,
         Hint,
-        Success,
-        Info = Information
+        Success
     }
 }

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         the_severity = Severity.Error;
                         break;
                     case DeviceDescriptionMessageSeverity.Info:
-                        the_severity = Severity.Info;
+                        the_severity = Severity.Information;
                         break;
                 }
                 Sercos3Message message = new Sercos3Message(stMessage, the_severity, Guid.Empty, 0);
