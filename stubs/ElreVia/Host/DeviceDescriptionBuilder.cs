@@ -233,7 +233,7 @@ namespace _3S.ElreVia.Host
 
             public void AddCategory(int nCategory) => Element.Add(new XElement("Category", nCategory));
 
-            public void AddCustomType(ObjectNode node) => Element.Add(new XElement("Custom", XElement.Parse(node.Element.OuterXml)));
+            public void AddCustomType(ObjectNode node) => Element.Add(new XElement("CustomType", XElement.Parse(node.Element.OuterXml)));
 
             public IBuilderParameterSection AddParameterSection(IBuilderStringRef name) => new Node(new XElement("Section", Text.Of(name)), Element);
 
