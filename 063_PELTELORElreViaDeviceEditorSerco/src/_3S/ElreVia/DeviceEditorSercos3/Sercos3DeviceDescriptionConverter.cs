@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.DeviceEditorSercos3.SDDML;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
-    [TypeGuid("{4847EC7B-9354-4187-A77C-C5E839BC8F38}")]
     public partial class Sercos3DeviceDescriptionConverter : IDeviceDescriptionConverter2,
                                                      IDeviceDescriptionConverter3,
                                                      IDeviceDescriptionConverter4,
@@ -50,7 +49,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         the_severity = Severity.Error;
                         break;
                     case DeviceDescriptionMessageSeverity.Info:
-                        the_severity = Severity.Info;
+                        the_severity = Severity.Information;
                         break;
                 }
                 Sercos3Message message = new Sercos3Message(stMessage, the_severity, Guid.Empty, 0);
