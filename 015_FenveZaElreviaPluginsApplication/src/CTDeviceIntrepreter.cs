@@ -75,6 +75,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         // application image of an applications module (PLCopen axes).
         HighSpeed = 19,
         CTApplicationImage = NextGenApplicationsModule,
+        // The name 024's gateway uses: the applications (of an applications module) below a drive,
+        // each reached at its own address.
+        ApplicationObject = NextGenApplicationsModule,
     }
 
     /// <summary>

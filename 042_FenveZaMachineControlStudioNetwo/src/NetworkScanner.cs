@@ -32,6 +32,8 @@ namespace FenveZa.MachineControlStudio.NetworkScanner
 		ActiveProject = ShowProjectDeviceName | DeselectProjectDevices,
 		// The name 047's network scan wizard gives a scan for a new project: no project to look up
 		Native = None,
+		// The name 024's gateway gives a scan for its device list: no project to look up
+		Suppress = None,
 	}
 
 	#region INetworkScanner interface

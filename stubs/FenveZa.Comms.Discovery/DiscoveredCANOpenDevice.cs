@@ -8,5 +8,11 @@ namespace FenveZa.Comms.Discovery
         public DiscoveredCANOpenDevice(Protocol protocol, CommsAddress address) : base(protocol, address)
         {
         }
+
+        /// <summary>The device's identifier (its vendor and product; 0: none set).</summary>
+        public uint DeviceIdentifier { get; set; }
+
+        /// <summary>The device's type identifier.</summary>
+        public uint DeviceTypeIdentifier { get; set; }
     }
 }

@@ -13,6 +13,9 @@ namespace FenveZa.Comms.Discovery
 
         string DeviceName { get; set; }
 
+        /// <summary>The versions of the device's parts, "key=value;…" (as the identify request's version summary).</summary>
+        string VersionSummaryString { get; }
+
         string StatusText { get; set; }
 
         bool IsSelected { get; set; }

@@ -19,6 +19,8 @@ namespace FenveZa.Comms.Discovery
 
         public string StatusText { get; set; }
 
+        public string VersionSummaryString { get; private set; }
+
         public bool IsSelected { get; set; }
 
         internal static NetworkScanDevice Create(StandInNetwork.Device device, DiscoveredNode node, string typeName)
@@ -27,6 +29,7 @@ namespace FenveZa.Comms.Discovery
             found.CommsDiscoveredNode = node;
             found.DeviceName = device.Name;
             found.TypeName = typeName;
+            found.VersionSummaryString = (string)device.Entry.Attribute("Version") ?? "fw=V" + device.Firmware;
             return found;
         }
 

@@ -63,6 +63,25 @@ namespace FenveZa.CommsServer
             return T_STATUS.Started;
         }
 
+        /// <summary>
+        /// Tunnels the frame to the device at the address; Response gives its answer. The device keeps
+        /// the frames it got (StandInDrive.TunnelFrames) and, as a loopback runtime, answers each with
+        /// the frame it got; a timeout where no device answers.
+        /// </summary>
+        public T_STATUS TunnelFrame(CommsAddress address, TunnelFrameRequest request)
+        {
+            StandInDrive drive = _protocol == null ? null : StandInDrive.Find(_protocol, address);
+            if (drive == null)
+            {
+                Response?.Invoke(this, null, T_RESPONSE_STATUS.CS_TIMED_OUT);
+                return T_STATUS.OK;
+            }
+            lock (drive)
+                drive.TunnelFrames.Add(request.Bytes);
+            Response?.Invoke(this, new TunnelFrameResponse { Bytes = (byte[])request.Bytes.Clone() }, T_RESPONSE_STATUS.OK);
+            return T_STATUS.OK;
+        }
+
         /// <summary>Writes the parameters to the device at the address; Response gives the end (a timeout where no device answers).</summary>
         public T_STATUS Write(CommsAddress address, ECMPWriteRequest request)
         {

@@ -43,6 +43,9 @@ namespace FenveZa.CommsServer
         public string WholeAddressAsString => ToString();
 
         /// <summary>The address of the node on a serial link, with the option slot (-1: none, as 0).</summary>
+        public static CommsAddress CreateRTUAddress(int node) => new CommsAddress { PrimaryAddressAsInteger = node };
+
+        /// <summary>The address of the node on a serial link, with the option slot (-1: none, as 0).</summary>
         public static CommsAddress CreateRTUAddressWithOption(int node, int option) => new CommsAddress { PrimaryAddressAsInteger = node, OptionAddressAsInteger = option < 0 ? 0 : option };
 
         public override bool Equals(object obj) => obj is CommsAddress other && Equals(other.IpAddress, IpAddress) && other.PrimaryAddressAsInteger == PrimaryAddressAsInteger && other.OptionAddressAsInteger == OptionAddressAsInteger;

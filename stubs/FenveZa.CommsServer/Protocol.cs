@@ -11,6 +11,8 @@ namespace FenveZa.CommsServer
             PROTOCOL_AUTODETECT,
             UDP_PROTOCOL = T_ETHERNET,
             RTU_PROTOCOL = T_RTU,
+            /// <summary>The drives' Ethernet protocol.</summary>
+            RMP = T_ETHERNET,
         }
 
         public T_PROTOCOL Value { get; set; }

@@ -46,6 +46,12 @@ namespace FenveZa.CommsServer
         /// <summary>The parameters the drive keeps: (slot, menu, parameter) → value.</summary>
         public Dictionary<Tuple<int, int, int>, ParameterValue> Parameters { get; }
 
+        /// <summary>The frames tunnelled to the drive, in the order they came.</summary>
+        public List<byte[]> TunnelFrames { get; } = new List<byte[]>();
+
+        /// <summary>How often the drive was asked to identify itself (it flashes its display).</summary>
+        public int Winks { get; set; }
+
         /// <summary>The files written to the drive: path on the drive → content.</summary>
         public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
 

@@ -11,5 +11,7 @@ namespace FenveZa.CommsServer
         DEVICE_OPTION_VERSION,
         IDENTIFY_ATTRIBUTE_DATE_VERSION_SERIAL,
         IDENTIFY_ATTRIBUTE_RESTRICTED_DATA,
+        /// <summary>The device's id (its product).</summary>
+        DEVICE_ID,
     }
 }

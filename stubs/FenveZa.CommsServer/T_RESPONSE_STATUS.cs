@@ -37,5 +37,7 @@ namespace FenveZa.CommsServer
         RESPONSE_STATUS_CANT_DO_NOW,
         RESPONSE_STATUS_WAKE_UP,
         RESPONSE_STATUS_IDENTIFIER_NOT_RECOGNISED,
+        /// <summary>The request could not be sent.</summary>
+        OPERATION_FAILED,
     }
 }

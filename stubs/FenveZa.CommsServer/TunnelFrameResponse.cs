@@ -3,5 +3,7 @@ namespace FenveZa.CommsServer
 {
     public class TunnelFrameResponse
     {
+        /// <summary>The frame's bytes, as the device answered them.</summary>
+        public byte[] Bytes { get; set; }
     }
 }

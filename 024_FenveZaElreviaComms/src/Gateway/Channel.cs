@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using FenveZa.MachineControlStudio.Common.Helpers;
+using Guids = FenveZa.MachineControlStudio.Common.Guids;
 
 namespace FenveZa.ElreVia.Comms.Gateway
 {
@@ -722,7 +723,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
 
 			if (identification != null)
 			{
-				devId = DeviceHelper.GetCTDeviceIdentification(identification, ref targetVendor, ref descInfo, true);
+				devId = DeviceHelper.GetCTDeviceIdentification(identification, out targetVendor, out descInfo, true);
 				// Unknown byte order is ignored, so the current value (default big-endian) is
 				// kept.
 				if (devId != null && devId.ByteOrder != TargetByteOrder.Unknown)

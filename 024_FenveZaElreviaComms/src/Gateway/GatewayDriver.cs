@@ -2,7 +2,6 @@ using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.Communications;
 using FenveZa.ElreVia.Comms.Properties;
 using FenveZa.MachineControlStudio.Common.Guids;
 using IGatewayParamDescription = _3S.ElreVia.Core.Online.IGatewayParamDescription;

@@ -4,7 +4,6 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceCommunicationEditor;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.Communications;
 
 namespace FenveZa.ElreVia.Comms.Gateway
 {

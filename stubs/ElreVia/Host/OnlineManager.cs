@@ -180,7 +180,7 @@ namespace _3S.ElreVia.Host
             throw new NotSupportedException("The stand-in reaches devices only through their device objects.");
 
         public ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName) =>
-            throw new NotSupportedException("No gateway runs behind the stand-in's gateways.");
+            new TargetDescription(address, parentAddress, (int)uiType, (int)uiId, (int)uiVersion, stName, stTypeName);
 
         public event EventHandler<OnlineEventArgs> AfterDeviceLogin;
 

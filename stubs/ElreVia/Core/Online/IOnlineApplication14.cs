@@ -12,5 +12,8 @@ namespace _3S.ElreVia.Core.Online
         void Reset(ResetOption option);
 
         void Logout();
+
+        /// <summary>Logs the application in (bTest: only tries whether it can); false: not logged in.</summary>
+        bool Login(bool bTest);
     }
 }

@@ -31,6 +31,9 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>Raised before an application logs out; a handler may cancel the logout.</summary>
         event BeforeApplicationLogoutEventHandler BeforeApplicationLogout;
 
+        /// <summary>An empty set of gateway parameters.</summary>
+        IGatewayParams CreateGatewayParams();
+
         /// <summary>The gateways the user has configured.</summary>
         IGateway[] GetGateways();
 

@@ -13,6 +13,9 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// </summary>
         public const string DriveConnectorInterface = "FenveZa.Drive";
 
+        /// <summary>The vendor's part of a device id (the upper 16 bits, vendor 1060); the product number is ORed into the lower half.</summary>
+        public const uint FenveZaVendorID = 0x10600000;
+
         /// <summary>The interface of a drive's option slot connector (the connector names' MCi).</summary>
         public static string OptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi;
 
