@@ -78,6 +78,19 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         // The name 024's gateway uses: the applications (of an applications module) below a drive,
         // each reached at its own address.
         ApplicationObject = NextGenApplicationsModule,
+        // The names 024's commands and auto addressing use: no CT image; an applications module's
+        // application (it can be reinitialised); a drive's memory program and an online program;
+        // the motion task image of the second generation; the device categories of auto addressing (a
+        // top-level controller, a non-programmable module, an axis node in a drive's slot), which no
+        // description here gives.
+        CTPIT_UNKNOWN = NotCTProgramImage,
+        CTPIT_APPLICATION = NextGenApplicationsModule,
+        CTMemoryProg = DriveUserProgram,
+        CTOnlineProg = NextGenApplicationsModule,
+        MotionTaskV2 = 20,
+        T_TOP_DEVICE = 21,
+        T_NON_PROGRAMMABLE = 22,
+        T_AXIS_NODE = 23,
     }
 
     /// <summary>

@@ -21,5 +21,7 @@ namespace FenveZa.ElreVia.Comms
 		/// Re-initialization or bootup project
 		/// </summary>
         Reinit = 1,
+        // The name 024's Reset and Start commands use for a memory program: initialise, then run.
+        InitialiseAndStart = Reinit,
     }
 }

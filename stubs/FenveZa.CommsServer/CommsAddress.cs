@@ -39,6 +39,8 @@ namespace FenveZa.CommsServer
         /// <summary>The address of the Ethernet device at the IP address ("a.b.c.d"), with the option slot.</summary>
         public static CommsAddress CreateIPAddressWithOption(string ipAddress, int option) => new CommsAddress(CreateIPAddress(ipAddress), option);
 
+        public static CommsAddress CreateIPAddressWithOption(IPAddress ipAddress, int option) => CreateIPAddressWithOption(ipAddress.ToString(), option);
+
         /// <summary>The address with its option slot, as text.</summary>
         public string WholeAddressAsString => ToString();
 

@@ -13,6 +13,9 @@ namespace FenveZa.CommsServer
             RTU_PROTOCOL = T_RTU,
             /// <summary>The drives' Ethernet protocol.</summary>
             RMP = T_ETHERNET,
+            /// <summary>Modbus TCP over Ethernet, and Modbus RTU over a serial link.</summary>
+            ModbusTcp = T_ETHERNET,
+            ModbusRtu = T_RTU,
         }
 
         public T_PROTOCOL Value { get; set; }

@@ -286,7 +286,7 @@ namespace FenveZa.ElreVia.Comms.AutoAddress
             Guid[] objIds = ObjMrg.GetAllObjects(projectHandle);
             IPAddress nextAddr = null;
             int modbusSlave = 1;
-            bool ethernet = device.IsEthernetDevice();
+            bool ethernet = DeviceHelper.IsEthernetDevice(device);
             Protocol protocol = null;
             foreach (Guid objId in objIds)
             {
@@ -465,7 +465,7 @@ namespace FenveZa.ElreVia.Comms.AutoAddress
 
             // Only Ethernet parents are updated. Serial parents and a missing parent are left
             // alone.
-            if (parentObj?.IsEthernetDevice() == true)
+            if (parentObj != null && DeviceHelper.IsEthernetDevice(parentObj))
             {
                 IMetaObject parentMetaObject = null;
                 try

@@ -5,7 +5,7 @@ namespace FenveZa.ElreVia.Comms.CTCommands
   using _3S.ElreVia.Core.Commands;
   using _3S.ElreVia.Core.Components;
   using _3S.ElreVia.Core.Online;
-  using _3S.ElreVia.Core.SystemInstances;
+  using static _3S.ElreVia.Core.SystemInstances;
   using FenveZa.Elrevia.Comms;
   using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
   using FenveZa.MachineControlStudio.Common;

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.Core
         bool HasValue(string stSection, string stKey);
 
         object GetValue(string stSection, string stKey);
+
+        /// <summary>The product's folder name in the paths it makes (temporary files, settings).</summary>
+        string ProductPathComponent { get; }
     }
 }

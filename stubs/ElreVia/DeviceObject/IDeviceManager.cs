@@ -8,7 +8,7 @@ namespace _3S.ElreVia.DeviceObject
         /// <summary>Raised before a device is plugged into a slot.</summary>
         event EventHandler<DeviceCancelEventArgs> DevicePlugging;
 
-        event EventHandler<DeviceEventArgs> DevicePlugged;
+        event DeviceEventHandler DevicePlugged;
 
         /// <summary>Raised before a device is updated to another description.</summary>
         event EventHandler<DeviceCancelEventArgs> DeviceUpdating;

@@ -32,7 +32,7 @@ namespace _3S.ElreVia.Host
         /// <summary>Raised by PlugDevice; the updates are those of the host's Update Device (ReplaceDeviceCommand).</summary>
         public event EventHandler<DeviceCancelEventArgs> DevicePlugging;
 
-        public event EventHandler<DeviceEventArgs> DevicePlugged;
+        public event DeviceEventHandler DevicePlugged;
 
         public event EventHandler<DeviceCancelEventArgs> DeviceUpdating;
 

@@ -15,6 +15,8 @@ namespace _3S.ElreVia.Host
 
         public object GetValue(string stSection, string stKey) => _values.TryGetValue((stSection, stKey), out object v) ? v : Provider(stSection, stKey)?.GetValue(stSection, stKey);
 
+        public string ProductPathComponent => "ElreVia";
+
         /// <summary>The first of the plug-ins' customization providers that has the value.</summary>
         private static IOEMCustomizationProvider Provider(string stSection, string stKey)
         {

@@ -44,6 +44,14 @@ namespace _3S.ElreVia.Host
 
         public IOnlineDevice OnlineDevice { get; }
 
+        /// <summary>The controller resets the application: every variable written holds its initial value (0) again, and it stops.</summary>
+        public void Reset(ResetOption option)
+        {
+            lock (_values)
+                _values.Clear();
+            ((_3S.ElreVia.Host.OnlineManager)_3S.ElreVia.Core.SystemInstances.OnlineMgr).SetState(ApplicationGuid, ApplicationState.Stop);
+        }
+
         /// <summary>Writes what a download of the application sends: for an application with compile
         /// information (logged in, or offline for a boot application) the code of each POU of it, in their order; else the code
         /// generated last (none: it throws). The CRC of what was written goes to a ".crc" file beside a file

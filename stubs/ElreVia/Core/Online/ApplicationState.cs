@@ -10,5 +10,7 @@ namespace _3S.ElreVia.Core.Online
         Step,
         SingleCycle,
         System,
+        /// <summary>Stopped at a breakpoint.</summary>
+        halt_on_bp = Breakpoint,
     }
 }

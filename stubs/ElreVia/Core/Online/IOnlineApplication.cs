@@ -12,6 +12,9 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>Writes the prepared value of each watch to the application's variable.</summary>
         void WriteVariables(IOnlineVarRef[] varRefs);
 
+        /// <summary>Resets the application (cold: its variables to their initial values; it stops).</summary>
+        void Reset(ResetOption option);
+
         /// <summary>The connection to the application's device.</summary>
         IOnlineDevice OnlineDevice { get; }
 

@@ -9,7 +9,6 @@ namespace _3S.ElreVia.Core.Online
 
         void Stop();
 
-        void Reset(ResetOption option);
 
         void Logout();
 

@@ -6,5 +6,6 @@ namespace _3S.ElreVia.Core.Online
         Warm,
         Cold,
         Origin,
+        ResetCold = Cold,
     }
 }
