@@ -39,8 +39,13 @@ namespace FenveZa.CommsServer
         /// <summary>The address of the Ethernet device at the IP address ("a.b.c.d"), with the option slot.</summary>
         public static CommsAddress CreateIPAddressWithOption(string ipAddress, int option) => new CommsAddress(CreateIPAddress(ipAddress), option);
 
+        public static CommsAddress CreateIPAddressWithOption(IPAddress ipAddress, int option) => CreateIPAddressWithOption(ipAddress.ToString(), option);
+
         /// <summary>The address with its option slot, as text.</summary>
         public string WholeAddressAsString => ToString();
+
+        /// <summary>The address of the node on a serial link, with the option slot (-1: none, as 0).</summary>
+        public static CommsAddress CreateRTUAddress(int node) => new CommsAddress { PrimaryAddressAsInteger = node };
 
         /// <summary>The address of the node on a serial link, with the option slot (-1: none, as 0).</summary>
         public static CommsAddress CreateRTUAddressWithOption(int node, int option) => new CommsAddress { PrimaryAddressAsInteger = node, OptionAddressAsInteger = option < 0 ? 0 : option };

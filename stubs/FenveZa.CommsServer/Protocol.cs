@@ -11,6 +11,11 @@ namespace FenveZa.CommsServer
             PROTOCOL_AUTODETECT,
             UDP_PROTOCOL = T_ETHERNET,
             RTU_PROTOCOL = T_RTU,
+            /// <summary>The drives' Ethernet protocol.</summary>
+            RMP = T_ETHERNET,
+            /// <summary>Modbus TCP over Ethernet, and Modbus RTU over a serial link.</summary>
+            ModbusTcp = T_ETHERNET,
+            ModbusRtu = T_RTU,
         }
 
         public T_PROTOCOL Value { get; set; }

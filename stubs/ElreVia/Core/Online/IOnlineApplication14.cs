@@ -9,8 +9,10 @@ namespace _3S.ElreVia.Core.Online
 
         void Stop();
 
-        void Reset(ResetOption option);
 
         void Logout();
+
+        /// <summary>Logs the application in (bTest: only tries whether it can); false: not logged in.</summary>
+        bool Login(bool bTest);
     }
 }
