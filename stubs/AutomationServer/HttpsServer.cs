@@ -2,7 +2,8 @@
 // (keep-alive, Content-Length or chunked bodies, "Expect: 100-continue"); it is also the proxy that
 // connects a client to the server's own names (a tenant's host name, through the machine's proxy setting). This machine trusts the
 // server's certificate as a user who installed it would: the certificate of this server, and no
-// other, passes the certificate check of the process.
+// other, passes the certificate check of the process; its CA (a root, AutomationServerCA.cer, its key not
+// kept) is a root the process trusts, so the chain passes with no error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,16 +59,24 @@ namespace AutomationServer
 
         protected HttpsServer()
         {
-            using (Stream pfx = typeof(HttpsServer).Assembly.GetManifestResourceStream("AutomationServer.pfx"))
-            using (var buffer = new MemoryStream())
-            {
-                pfx.CopyTo(buffer);
-                _certificate = new X509Certificate2(buffer.ToArray(), "");
-            }
-            Trust(_certificate);
+            _certificate = new X509Certificate2(Resource("AutomationServer.pfx"), "");
+            Trust(_certificate, new X509Certificate2(Resource("AutomationServerCA.cer")));
             _listener.Start();
             Url = new Uri("https://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/");
+            // Under Mono a client's connection stays taken while an answer with no body is not disposed (the
+            // rights checks), where .NET Framework frees it at once: the clients here get more than two.
+            ServicePointManager.FindServicePoint(Url).ConnectionLimit = 16;
             Task.Run(AcceptLoop);
+        }
+
+        private static byte[] Resource(string name)
+        {
+            using (Stream stream = typeof(HttpsServer).Assembly.GetManifestResourceStream(name))
+            using (var buffer = new MemoryStream())
+            {
+                stream.CopyTo(buffer);
+                return buffer.ToArray();
+            }
         }
 
         /// <summary>The server's address, e.g. https://127.0.0.1:41234/.</summary>
@@ -75,9 +84,21 @@ namespace AutomationServer
 
         protected abstract HttpResponse Handle(HttpRequest request);
 
-        public void Dispose() => _listener.Stop();
+        private readonly List<TcpClient> _clients = new List<TcpClient>();
 
-        private static void Trust(X509Certificate2 certificate)
+        /// <summary>Stops listening and ends the connections it serves.</summary>
+        public void Dispose()
+        {
+            _listener.Stop();
+            lock (_clients)
+                _clients.ForEach(c => c.Close());
+        }
+
+        /// <summary>
+        /// The process trusts the server's certificate, and its CA as a root (under Mono its TLS settings'
+        /// trust anchors), so the server's chain (its certificate, issued by the CA) passes with no error.
+        /// </summary>
+        private static void Trust(X509Certificate2 certificate, X509Certificate2 ca)
         {
             lock (TrustLock)
             {
@@ -85,6 +106,14 @@ namespace AutomationServer
                 if (s_trustInstalled)
                     return;
                 s_trustInstalled = true;
+                Type monoTls = Type.GetType("Mono.Security.Interface.MonoTlsSettings, Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+                object settings = monoTls?.GetProperty("DefaultSettings")?.GetValue(null);
+                if (settings != null)
+                {
+                    var anchors = (X509CertificateCollection)monoTls.GetProperty("TrustAnchors").GetValue(settings) ?? new X509CertificateCollection();
+                    anchors.Add(ca);
+                    monoTls.GetProperty("TrustAnchors").SetValue(settings, anchors);
+                }
                 RemoteCertificateValidationCallback before = ServicePointManager.ServerCertificateValidationCallback;
                 ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
                 {
@@ -111,6 +140,8 @@ namespace AutomationServer
                 {
                     return; // stopped
                 }
+                lock (_clients)
+                    _clients.Add(client);
                 var _ = Task.Run(() => Serve(client));
             }
         }

@@ -76,6 +76,9 @@ namespace AutomationServer
             Match m;
             if (route == "POST api/db/token")
                 return SignIn(r);
+            // The tenant check (no sign-in): a client reads the server's certificate chain from its answer.
+            if (route == "GET api/db/tenant-check")
+                return Json(200, new { });
             string session = r.Cookie(AuthCookie);
             if (session == null || !_sessions.TryGetValue(session, out string user))
                 return Text(401, "Not signed in.");
@@ -84,9 +87,10 @@ namespace AutomationServer
                 _sessions.Remove(session);
                 return Json(200, new { });
             }
-            // Its one user may do everything: each right the connector asks about is granted.
+            // Its one user may do everything: each right the connector asks about is granted (an answer
+            // with no body: the client reads only its status).
             if (Match(route, @"^GET api/db/User/authorized/[^/]+$").Success)
-                return Json(200, new { });
+                return new HttpResponse();
             if (route == "GET api/fs/project")
                 return Json(200, Projects.Values.Select(p => View(p, r.Query.TryGetValue("withCommits", out string w) && bool.Parse(w))).ToList());
             if ((m = Match(route, @"^GET api/fs/project/(\d+)$")).Success)

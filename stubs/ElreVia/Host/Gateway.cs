@@ -93,11 +93,26 @@ namespace _3S.ElreVia.Host
             public bool IsCompleted => true;
         }
 
+        /// <summary>
+        /// An IP address and port (two bytes of port, four of address) resolve directly to the address of
+        /// the runtime there as this gateway reaches it ("gateway host:port/ip:port"), reached through the
+        /// Ethernet block driver; other addresses are not resolved (no gateway runs behind the stand-in's).
+        /// </summary>
         public IAsyncResult BeginResolveBlockDriverAddress(_3S.ElreVia.Core.Online.GwClient.BlockDriverType blockDriver, byte byBlockDriverFlags, byte byAddressBitLength, byte[] byAddress,
-            EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state) =>
-            throw new NotSupportedException("No gateway runs behind the stand-in's gateway " + Name + ".");
+            EnumDevicesCallback deviceCallback, AsyncCallback asyncCallback, object state)
+        {
+            if (byAddress == null || byAddress.Length != 6)
+                throw new NotSupportedException("No gateway runs behind the stand-in's gateway " + Name + ".");
+            var address = new DeviceAddress(string.Format("{0}:{1}/{2}.{3}.{4}.{5}:{6}", DriverParameters?[0] ?? Name, DriverParameters?[1] ?? 1217,
+                byAddress[2], byAddress[3], byAddress[4], byAddress[5], byAddress[0] << 8 | byAddress[1]));
+            var result = new CompletedResult(state);
+            deviceCallback?.Invoke(new TargetDescription(address, null, 4096, 1, 0, Name, "Edge gateway") { BlockDriver = _3S.ElreVia.Core.Online.GwClient.BlockDriverType.BD_Ethernet4Router }, result);
+            asyncCallback?.Invoke(result);
+            return result;
+        }
 
-        public void EndResolveBlockDriverAddress(IAsyncResult asyncResult) =>
-            throw new NotSupportedException("No gateway runs behind the stand-in's gateway " + Name + ".");
+        public void EndResolveBlockDriverAddress(IAsyncResult asyncResult)
+        {
+        }
     }
 }

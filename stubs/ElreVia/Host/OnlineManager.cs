@@ -176,8 +176,20 @@ namespace _3S.ElreVia.Host
         public ITargetDescription CreateTargetDescription(IDeviceAddress parentAddress, IDeviceAddress address, string stName, string stVendorName, string stTypeName) =>
             new TargetDescription(address, parentAddress, 0, 0, 0, stName, stTypeName);
 
-        public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address) =>
-            throw new NotSupportedException("The stand-in reaches devices only through their device objects.");
+        private readonly Dictionary<string, EdgeGatewayDevice> _edgeDevices = new Dictionary<string, EdgeGatewayDevice>();
+
+        /// <summary>The device at an address a gateway resolved: the runtime of an edge gateway there (the same one each time).</summary>
+        public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress address)
+        {
+            if (!(address is DeviceAddress))
+                throw new NotSupportedException("The stand-in reaches devices only through their device objects or a gateway's address.");
+            if (!_edgeDevices.TryGetValue(address.ToString(), out EdgeGatewayDevice device))
+                _edgeDevices[address.ToString()] = device = new EdgeGatewayDevice(stGatewayName, address);
+            return device;
+        }
+
+        /// <summary>The edge gateways reached so far, by address.</summary>
+        public IReadOnlyDictionary<string, EdgeGatewayDevice> EdgeDevices => _edgeDevices;
 
         public ITargetDescription2 CreateTargetDescription2(IDeviceAddress address, IDeviceAddress parentAddress, uint uiType, uint uiId, uint uiVersion, string stName, string stTypeName, string stVendorName) =>
             throw new NotSupportedException("No gateway runs behind the stand-in's gateways.");
