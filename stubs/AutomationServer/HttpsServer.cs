@@ -1,5 +1,5 @@
 // Stand-in for the automation server: HTTP/1.1 over TLS on 127.0.0.1 at a port free when it starts
-// (keep-alive, Content-Length or chunked bodies, "Expect: 100-continue"); it is also the proxy that
+// (keep-alive, Content-Length or chunked bodies, "Expect: 100-continue", a WebSocket upgrade); it is also the proxy that
 // connects a client to the server's own names (a tenant's host name, through the machine's proxy setting). This machine trusts the
 // server's certificate as a user who installed it would: the certificate of this server, and no
 // other, passes the certificate check of the process; its CA (a root, AutomationServerCA.cer, its key not
@@ -45,6 +45,9 @@ namespace AutomationServer
         public string ContentType;
         public byte[] Body = new byte[0];
         public List<KeyValuePair<string, string>> Headers = new List<KeyValuePair<string, string>>();
+
+        /// <summary>With status 101 the connection becomes a WebSocket (of the sub-protocol asked for) that this serves.</summary>
+        public Func<System.Net.WebSockets.WebSocket, Task> WebSocket;
     }
 
     public abstract class HttpsServer : IDisposable
@@ -176,6 +179,11 @@ namespace AutomationServer
                         {
                             response = new HttpResponse { Status = 500, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) };
                         }
+                        if (response.Status == 101 && response.WebSocket != null)
+                        {
+                            await ServeWebSocket(ssl, request, response).ConfigureAwait(false);
+                            return;
+                        }
                         Write(ssl, response);
                     }
                 }
@@ -184,6 +192,21 @@ namespace AutomationServer
             {
                 // The client went away.
             }
+        }
+
+        /// <summary>Switches the connection to the WebSocket protocol (RFC 6455) and serves the socket until it closes.</summary>
+        private static async Task ServeWebSocket(Stream stream, HttpRequest request, HttpResponse response)
+        {
+            string accept;
+            using (var sha1 = System.Security.Cryptography.SHA1.Create())
+                accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(request.Headers["Sec-WebSocket-Key"] + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+            string subProtocol = request.Headers.TryGetValue("Sec-WebSocket-Protocol", out string asked) ? asked.Split(',')[0].Trim() : null;
+            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept
+                + (subProtocol == null ? "" : "\r\nSec-WebSocket-Protocol: " + subProtocol) + "\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Flush();
+            using (System.Net.WebSockets.WebSocket socket = System.Net.WebSockets.WebSocketProtocol.CreateFromStream(stream, true, subProtocol, TimeSpan.FromSeconds(30)))
+                await response.WebSocket(socket).ConfigureAwait(false);
         }
 
         private static string ReadLine(Stream stream)
@@ -260,7 +283,7 @@ namespace AutomationServer
 
         private static readonly Dictionary<int, string> Reasons = new Dictionary<int, string>
         {
-            { 200, "OK" }, { 201, "Created" }, { 204, "No Content" }, { 400, "Bad Request" }, { 401, "Unauthorized" },
+            { 101, "Switching Protocols" }, { 200, "OK" }, { 201, "Created" }, { 204, "No Content" }, { 400, "Bad Request" }, { 401, "Unauthorized" },
             { 403, "Forbidden" }, { 404, "Not Found" }, { 405, "Method Not Allowed" }, { 500, "Internal Server Error" }
         };
 

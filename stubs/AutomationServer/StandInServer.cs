@@ -1,7 +1,7 @@
 // Stand-in for the automation server: the REST calls of the connector plug-in, answered from what
 // was written to it (kept in memory): projects, their commits and blobs, the applications of the
 // commits, boot applications and communication nodes. Every call but the sign-in needs the session
-// cookie of a signed-in user (401 otherwise); the sign-in takes the user name and password given
+// cookie of a signed-in user (401 otherwise), the gateway tunnel (a WebSocket) too; the sign-in takes the user name and password given
 // at the start, nothing else.
 using System;
 using System.Collections.Generic;
@@ -11,10 +11,13 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Project;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.UserAuthentication;
+using ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Source;
 using Newtonsoft.Json;
 
@@ -116,6 +119,9 @@ namespace AutomationServer
                 return BootApplications.TryGetValue(long.Parse(m.Groups[1].Value), out var boot) ? Json(200, boot.Item1) : NotFound("boot application");
             if ((m = Match(route, @"^GET api/db/projectapplication/by-id/(\d+)$")).Success)
                 return Applications.TryGetValue(long.Parse(m.Groups[1].Value), out Application app) ? Json(200, app) : NotFound("application");
+            // The gateway tunnel of a signed-in user: a WebSocket of the tunnel's protocol.
+            if (route == "GET " + RemoteGateway.ApiGatewaySocketPath.TrimStart('/') && r.Headers.TryGetValue("Upgrade", out string upgrade) && upgrade.Equals("websocket", StringComparison.OrdinalIgnoreCase))
+                return new HttpResponse { Status = 101, WebSocket = ServeGateway };
             if (route == "GET api/db/source/communication/nodes")
                 return Json(200, Nodes);
             if (route == "POST api/db/source/communication/nodes")
@@ -256,6 +262,52 @@ namespace AutomationServer
             app.BootApplicationId = info.ID;
             BootApplications[appId] = Tuple.Create(info, r.Body);
             return Json(201, info);
+        }
+
+        /// <summary>The controllers (by PLC id) with a debug session open.</summary>
+        public HashSet<long> DebugSessions { get; } = new HashSet<long>();
+
+        /// <summary>
+        /// The gateway tunnel: each request is answered with its request id. A debug session is opened
+        /// (TriggerDebugSessionRequest) and closed (CloseDebugSessionRequest; one not open is refused); a ping
+        /// and the handshake are answered; no controller is reached through the tunnel: the name service finds
+        /// none, the other requests (channels) are refused.
+        /// </summary>
+        private async Task ServeGateway(System.Net.WebSockets.WebSocket socket)
+        {
+            var frames = new GatewayFrameSocket(socket);
+            while (socket.State == System.Net.WebSockets.WebSocketState.Open)
+            {
+                AbstractGatewayMessage message = await frames.ReadFrameAsync(CancellationToken.None).ConfigureAwait(false);
+                if (message is CloseMessage)
+                {
+                    await socket.CloseOutputAsync(System.Net.WebSockets.WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ConfigureAwait(false);
+                    return;
+                }
+                if (!(message is AbstractMessageWithId request) || message is AbstractAnyResponse)
+                    continue;
+                AbstractFinalResponse answer = request is NameServiceResolveRequest ? new NameServiceResolveResponse() : (AbstractFinalResponse)new SimpleResponse();
+                answer.RequestId = request.RequestId;
+                lock (_lock)
+                {
+                    // The name service finds no controller: none is reached through the tunnel.
+                    if (request is NameServiceResolveRequest)
+                    {
+                    }
+                    else if (request is TriggerDebugSessionRequest trigger)
+                        DebugSessions.Add(trigger.PlcId);
+                    else if (request is CloseDebugSessionRequest close)
+                    {
+                        if (!DebugSessions.Remove(close.PlcId))
+                            answer.SetError("No debug session is open for the controller " + close.PlcId + ".", RtsResult.ERR_DEBUG_SESSION_INACTIVE);
+                    }
+                    else if (!(request is GatewayPingRequest) && !(request is HandshakeRequest))
+                        answer.SetError("No controller is reached through the stand-in's gateway tunnel.", RtsResult.ERR_NOTIMPLEMENTED);
+                }
+                lock (Log)
+                    Log.Add("WS " + request.GetType().Name + " " + answer.RtsResult);
+                await frames.SendFrameAsync(answer, CancellationToken.None).ConfigureAwait(false);
+            }
         }
 
         /// <summary>Communication nodes that registered with the server before (gateways, edges), with their ids.</summary>

@@ -766,7 +766,7 @@ namespace HostRunner
             // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
             MethodInfo method = null;
             object[] values = null;
-            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods()).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length))
+            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods()).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length).Select(m => Closed(m, args)).Where(m => m != null))
             {
                 values = TryArguments(candidate, args);
                 if (values != null)
@@ -816,6 +816,50 @@ namespace HostRunner
         }
 
         /// <summary>The arguments converted to the method's parameters; null when one does not convert.</summary>
+        /// <summary>A generic method closed with the type arguments its arguments (the objects "-" and "$name" pass) give; null if they give none.</summary>
+        private static MethodInfo Closed(MethodInfo method, string[] args)
+        {
+            if (!method.IsGenericMethodDefinition)
+                return method;
+            var bound = new Dictionary<Type, Type>();
+            ParameterInfo[] parameters = method.GetParameters();
+            for (int i = 0; i < args.Length; i++)
+                if (args[i] == "-" || (args[i].StartsWith("$") && s_kept.ContainsKey(args[i])))
+                    Bind(parameters[i].ParameterType, (args[i] == "-" ? s_lastResult : s_kept[args[i]])?.GetType(), bound);
+            Type[] generic = method.GetGenericArguments();
+            try
+            {
+                return generic.All(bound.ContainsKey) ? method.MakeGenericMethod(generic.Select(t => bound[t]).ToArray()) : null;
+            }
+            catch (ArgumentException)
+            {
+                return null; // the types do not meet the method's constraints
+            }
+        }
+
+        private static void Bind(Type parameter, Type argument, Dictionary<Type, Type> bound)
+        {
+            if (argument == null || !parameter.ContainsGenericParameters)
+                return;
+            if (parameter.IsGenericParameter)
+            {
+                bound[parameter] = argument;
+                return;
+            }
+            if (!parameter.IsGenericType)
+                return;
+            Type definition = parameter.GetGenericTypeDefinition();
+            for (Type t = argument; t != null; t = t.BaseType)
+                foreach (Type candidate in new[] { t }.Concat(definition.IsInterface ? t.GetInterfaces() : new Type[0]))
+                    if (candidate.IsGenericType && candidate.GetGenericTypeDefinition() == definition)
+                    {
+                        Type[] parameterArguments = parameter.GetGenericArguments(), arguments = candidate.GetGenericArguments();
+                        for (int i = 0; i < arguments.Length; i++)
+                            Bind(parameterArguments[i], arguments[i], bound);
+                        return;
+                    }
+        }
+
         private static object[] TryArguments(MethodBase method, string[] args)
         {
             try
@@ -858,6 +902,10 @@ namespace HostRunner
                 return type.IsInstanceOfType(meta) ? meta : type.IsInstanceOfType(meta.Object) ? meta.Object
                     : throw new InvalidCastException($"{stValue} is no {type.Name}");
             }
+            // A type read from text by its converter (an address, a time span …).
+            if (!type.IsPrimitive && type != typeof(string) && !type.IsEnum && System.ComponentModel.TypeDescriptor.GetConverter(type) is System.ComponentModel.TypeConverter converter
+                && converter.GetType() != typeof(System.ComponentModel.TypeConverter) && converter.CanConvertFrom(typeof(string)))
+                return converter.ConvertFromInvariantString(stValue);
             return type.IsEnum ? Enum.Parse(type, stValue) : Convert.ChangeType(stValue, type, CultureInfo.InvariantCulture);
         }
 

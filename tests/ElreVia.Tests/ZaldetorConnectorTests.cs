@@ -23,8 +23,12 @@ namespace ElreVia.Tests
     {
         private readonly _3S.ElreVia.Core.Views.IFrame _frame = SystemInstances.Engine.Frame;
 
-        /// <summary>The commands run in a main window; the other tests find the host as it was.</summary>
-        public void Dispose() => SystemInstances.Engine.Frame = _frame;
+        /// <summary>The commands run in a main window; the other tests find the host as it was, with no server running.</summary>
+        public void Dispose()
+        {
+            SystemInstances.Engine.Frame = _frame;
+            HostRunner.HostVerbs.Server?.Dispose();
+        }
 
         private static readonly Guid DisconnectCommand = new Guid("{40D8A9C3-04FA-4997-8F77-8175C78AD3CB}");
         private static readonly Guid AssignBootAppsCommand = new Guid("{81818E3B-0E99-4840-BFA4-6DD3CC4C91AB}");

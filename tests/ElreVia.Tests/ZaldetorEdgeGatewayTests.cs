@@ -18,6 +18,7 @@ namespace ElreVia.Tests
         public void EdgeCommandChecksTheRightTwiceEnablesTheEdgeAndRemovesItsTemporaryGateway()
         {
             Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "zaldetor-tests-credentials.txt"));
+            _3S.ElreVia.Core.Views.IFrame frame = SystemInstances.Engine.Frame;
             Run("new-project", "Edge");
             Run("automation-server", "anna", "secret");
             AutomationServer.StandInServer server = HostRunner.HostVerbs.Server;
@@ -34,6 +35,7 @@ namespace ElreVia.Tests
             finally
             {
                 server.Dispose();
+                SystemInstances.Engine.Frame = frame; // the command ran in a main window; the other tests find the host as it was
             }
         }
     }

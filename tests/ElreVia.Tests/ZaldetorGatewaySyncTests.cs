@@ -38,6 +38,7 @@ namespace ElreVia.Tests
             {
                 WebRequest.DefaultWebProxy = before;
                 SystemInstances.Engine.Frame = null;
+                HostRunner.HostVerbs.Server.Dispose();
             }
             IGateway[] synced = SystemInstances.OnlineMgr.GetGateways().Where(g => g.Name.StartsWith("Line gateway") || g.Name.StartsWith("Hall edge")).ToArray();
             IGateway gateway = Assert.Single(synced);

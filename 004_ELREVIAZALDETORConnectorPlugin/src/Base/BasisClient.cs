@@ -329,16 +329,16 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
       ClientWebSocket ws = null;
       while (true)
       {
-        if (!await authSession.NewRequestAsync(null, connectToken).ConfigureAwait(false))
+        ws = new ClientWebSocket();
+        if (!await authSession.NewRequestAsync(ws, internalAuthCall, connectToken).ConfigureAwait(false))
           throw new ZALDETORUserCanceledException(Resources.ErrorLoginCanceled);
 
-        if (!await proxySession.NewRequestAsync(null, connectToken).ConfigureAwait(false))
+        if (!await proxySession.NewRequestAsync(ws, internalAuthCall, connectToken).ConfigureAwait(false))
           throw new ZALDETORUserCanceledException(Resources.ErrorLoginCanceled);
 
         HttpWebResponse response = null;
         try
         {
-          ws = new ClientWebSocket();
           // The client identification header is set before configureOptions runs, so the caller
           // can still overwrite it.
           ws.Options.SetRequestHeader(ZaldetorClientHeader, ClientIdentifier);
