@@ -28,6 +28,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void VisualizationsAreAddedThroughTheirFactoryBelowAnApplicationOnly()
+        {
+            if (SystemInstances.Engine.Projects.PrimaryProject == null)
+                HostRunner.Program.Run("new-project", "Visu");
+            string device = "PLC" + Guid.NewGuid().ToString("N");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", device, "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", device, "App");
+            const string factory = "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4";
+            HostRunner.Program.Run("add-object", factory, device + "/App", "MainVisu");
+            HostRunner.Program.Run("add-object", factory, device + "/App", "Visu2");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var visu = (IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find(device + "/App/Visu2").ObjectGuid).Object;
+            Assert.Equal("Visu2", visu.MetaObject.Name);
+            Assert.Empty(visu.VisualElemList);
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("add-object", factory, device, "BadVisu"));
+        }
+
+        [Fact]
         public void IdRangeHandsOutIdsStepwiseUntilItsEndAndRefusesAnUnsetRange()
         {
             // Mask 0xFF0000 from 0x20000: ids from 0x30000 in steps of 0x10000, up to 0x101FFFF.

@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+    /// <summary>
+    /// A visualization of an application: the object that holds its elements. Its code is the
+    /// visualization function block that the code generation writes from the elements.
+    /// </summary>
+    [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
+    [StorageVersion("3.3.0.0")]
+    public class VisualObject : GenericObject2, IVisualObject
+    {
+        private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
+
+        [DefaultSerialization("VisualElemList")]
+        [StorageVersion("3.3.0.0")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private ArrayList _visualElemList = new ArrayList();
+
+        public IMetaObject MetaObject { get; set; }
+
+        /// <summary>The elements in their drawing order.</summary>
+        public IEnumerable<IVisualElem> VisualElemList
+        {
+            get { return _visualElemList.Cast<IVisualElem>(); }
+            set { _visualElemList = new ArrayList(value.ToList()); }
+        }
+
+        public Guid Namespace => Guid.Empty;
+
+        /// <summary>The name is the name of the visualization's function block, so an IEC identifier.</summary>
+        public bool CheckName(string stName) => stName != null && s_identifier.IsMatch(stName);
+
+        public bool CanRename => true;
+
+        public string GetPositionText(long nPosition) => MetaObject?.Name ?? string.Empty;
+
+        public IEmbeddedObject[] EmbeddedObjects => null;
+
+        public IUniqueIdGenerator UniqueIdGenerator => null;
+
+        public bool AcceptsParentObject(IObject parentObject) => parentObject is IApplicationObject;
+
+        public bool AcceptsChildObject(Type childObjectType) => false;
+
+        public void HandleRenamed()
+        {
+        }
+
+        public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => null;
+
+        public int CheckRelationships(IObject parentObject, IObject[] childObjects) =>
+            AcceptsParentObject(parentObject) ? 0 : -1;
+    }
+}
