@@ -168,9 +168,9 @@ namespace _3S.ElreVia.Host
 
             public ISignature GetSubSignature(string stName) => null;
 
-            public bool HasAttribute(string stAttribute) => false;
+            public bool HasAttribute(string stAttribute) => _pou.Attributes.ContainsKey(stAttribute);
 
-            public string GetAttributeValue(string stAttribute) => null;
+            public string GetAttributeValue(string stAttribute) => _pou.Attributes.TryGetValue(stAttribute, out string value) ? value : null;
 
             public bool GetFlag(SignatureFlag flag) => false;
 

@@ -48,6 +48,8 @@ namespace _3S.ElreVia.Host
 
             /// <summary>The project information of the library installed under the title; null when none is.</summary>
             public ProjectInfoObject.IProjectInfoObject ProjectInfo => new ManagedLibraryManager().FindLibrary(Title)?.ProjectInfo;
+
+            public string[] Dependencies => new ManagedLibraryManager().FindLibrary(Title)?.Dependencies ?? new string[0];
         }
     }
 }

@@ -35,6 +35,13 @@ namespace _3S.ElreVia.Host
             return library;
         }
 
+        /// <summary>The stand-in keeps one version of a title.</summary>
+        public IManagedLibrary[] GetAllLibraries(bool bAllVersions)
+        {
+            lock (s_installed)
+                return s_installed.ToArray();
+        }
+
         /// <summary>Installs the library "Title, Version (Company)" (replacing the one of that title) with its project information.</summary>
         public void Install(string stDisplayName, IDictionary<string, string> projectInfo)
         {
@@ -70,6 +77,9 @@ namespace _3S.ElreVia.Host
             public string DisplayName => $"{Title}, {Version} ({Company})";
 
             public IProjectInfoObject ProjectInfo => this;
+
+            /// <summary>The libraries the stand-in installs reference none.</summary>
+            public string[] Dependencies => new string[0];
 
             public object GetValue(string stKey) => _values.TryGetValue(stKey, out string value) ? value : null;
 

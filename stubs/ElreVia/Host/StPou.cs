@@ -23,7 +23,7 @@ namespace _3S.ElreVia.Host
         public const ushort DataArea = 0;
         public const ushort MemoryArea = 1;
 
-        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|(?<t>16#[0-9A-Fa-f_]+|\d+|'[^']*'|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
+        private static readonly Regex s_token = new Regex(@"\s+|\(\*[\s\S]*?\*\)|\{\s*attribute\s+'(?<an>[^']*)'(?:\s*:=\s*'(?<av>[^']*)')?\s*\}|(?<t>16#[0-9A-Fa-f_]+|\d+|'[^']*'|[A-Za-z_]\w*|%MB\d+|:=|<=|>=|<>|[-+*/=<>();:])|(?<bad>.)");
         private static readonly TypeClass[] s_types = { TypeClass.Bool, TypeClass.Byte, TypeClass.Word, TypeClass.DWord, TypeClass.SInt,
             TypeClass.Int, TypeClass.DInt, TypeClass.USInt, TypeClass.UInt, TypeClass.UDInt, TypeClass.Real, TypeClass.String };
         private static readonly RiscCodeAdapter s_adapter = new RiscCodeAdapter();
@@ -34,6 +34,9 @@ namespace _3S.ElreVia.Host
         private int _nextData;
 
         public string Name { get; }
+
+        /// <summary>The attributes its pragmas give ({attribute 'name' := 'value'}), the value empty where none is given.</summary>
+        public Dictionary<string, string> Attributes { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         private IStatement _parseTree;
 
@@ -92,6 +95,8 @@ namespace _3S.ElreVia.Host
                 {
                     if (m.Groups["bad"].Success)
                         throw Error($"unexpected '{m.Value}'", line);
+                    if (m.Groups["an"].Success)
+                        Attributes[m.Groups["an"].Value] = m.Groups["av"].Value;
                     if (m.Groups["t"].Success)
                         _tokens.Add(new KeyValuePair<string, int>(m.Groups["t"].Value, line));
                 }

@@ -17,5 +17,8 @@ namespace _3S.ElreVia.LibManObject
 
         /// <summary>The library's project information (its named values).</summary>
         IProjectInfoObject ProjectInfo { get; }
+
+        /// <summary>The libraries it references: display names, or placeholders "#Name".</summary>
+        string[] Dependencies { get; }
     }
 }

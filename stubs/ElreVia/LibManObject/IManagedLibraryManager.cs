@@ -11,5 +11,8 @@ namespace _3S.ElreVia.LibManObject
 
         /// <summary>The installed library of the name; else null, and why.</summary>
         IManagedLibrary FindLibrary(string stName, out string stReason);
+
+        /// <summary>Every installed library (with each version, where bAllVersions).</summary>
+        IManagedLibrary[] GetAllLibraries(bool bAllVersions);
     }
 }

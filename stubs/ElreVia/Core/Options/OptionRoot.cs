@@ -32,5 +32,6 @@ namespace _3S.ElreVia.Core.Options
         Programming,
         UserSettings = User,
         UserConfiguration = User,
+        CurrentMachine = Machine,
     }
 }

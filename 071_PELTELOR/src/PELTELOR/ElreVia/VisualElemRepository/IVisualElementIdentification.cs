@@ -1,0 +1,21 @@
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+	/// <summary>A visual element as the repository has it installed.</summary>
+	public interface IVisualElementIdentification
+	{
+		/// <summary>The element's type: the name of its function block.</summary>
+		string TypeName { get; }
+
+		/// <summary>The name it is shown by.</summary>
+		string Name { get; }
+
+		/// <summary>The library ("Title, Version (Company)") it was installed from.</summary>
+		string InstallationLibrary { get; }
+
+		/// <summary>The libraries needed beside it.</summary>
+		string[] AdditionalLibraries { get; }
+
+		/// <summary>The source it is installed in.</summary>
+		IRepositorySource Source { get; }
+	}
+}

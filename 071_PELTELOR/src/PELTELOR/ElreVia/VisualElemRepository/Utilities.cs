@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LibManObject;
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+	/// <summary>Helpers of the repository over the installed libraries and the open library projects.</summary>
+	internal static class Utilities
+	{
+		/// <summary>The installed library of the display name "Title, Version (Company)"; null when none is.</summary>
+		internal static IManagedLibrary FindLibraryByDisplayName(string stDisplayName)
+		{
+			return APEnvironment.ManagedLibraryMgr.GetAllLibraries(true)
+				.FirstOrDefault(l => string.Equals(l.DisplayName, stDisplayName, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>The handle of the open project of the library (its id is the library's title), if one is open.</summary>
+		internal static bool ProjectHandleIfOpened(string stLibDisplayName, out int nProjectHandle)
+		{
+			IManagedLibrary lib = FindLibraryByDisplayName(stLibDisplayName);
+			IProject project = lib == null ? null : APEnvironment.Engine.Projects.Projects
+				.FirstOrDefault(p => string.Equals(p.Id, lib.Title, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Name, lib.Title, StringComparison.OrdinalIgnoreCase));
+			nProjectHandle = project?.Handle ?? -1;
+			return project != null;
+		}
+
+		/// <summary>
+		/// The function blocks of the library that are visual elements (attribute 'VisualElement'),
+		/// as the language model has them for the library's open project; none when it is not open.
+		/// </summary>
+		internal static ISignature[] FindVisualElements(string stLibDisplayName)
+		{
+			int nProjectHandle;
+			if (!ProjectHandleIfOpened(stLibDisplayName, out nProjectHandle))
+				return new ISignature[0];
+			var elements = new List<ISignature>();
+			foreach (Guid objectGuid in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				if (!typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).ObjectType))
+					continue;
+				foreach (ISignature sign in APEnvironment.LanguageModelMgr.GetPrecompileContext(objectGuid).AllSignatures)
+				{
+					if (sign.HasAttribute(Attributes.VisualElement) && !elements.Exists(e => string.Equals(e.Name, sign.Name, StringComparison.OrdinalIgnoreCase)))
+						elements.Add(sign);
+				}
+			}
+			return elements.ToArray();
+		}
+	}
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.LibManObject;
+
+namespace PELTELOR.ElreVia.VisualElemRepository
+{
+	/// <summary>
+	/// The visual element repository the host and the visualization parts ask for their elements
+	/// (APEnvironment.VisualElementRepository). Its sources are kept in the options; each source
+	/// folder holds one file a profile ("&lt;profile&gt;.elements"), a line an installed element:
+	/// type, name, installation library and additional libraries.
+	/// </summary>
+	[TypeGuid("{0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31}")]
+	[SystemInterface("PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository")]
+	public class VisualElementRepository : IVisualElementRepository
+	{
+		private const string ElementsFileExtension = ".elements";
+
+		public RepositorySourceCollection Sources => OptionsHelper.LoadRepositorySources() ?? new RepositorySourceCollection();
+
+		public void UpdateEx(IRepositorySource source, string stProfileName, bool bAll, PercentageLongRunningCallback callback, bool bExtension, string stBaseProfileName, IManagedLibrary[] libsToRead)
+		{
+			if (source == null)
+				throw new ArgumentNullException("source");
+			if (string.IsNullOrEmpty(stProfileName))
+				throw new ArgumentNullException("stProfileName");
+
+			IManagedLibrary[] libs = LibraryCollector.CollectVisualElementLibraries(libsToRead ?? APEnvironment.ManagedLibraryMgr.GetAllLibraries(true), !bAll);
+			var errors = new LibraryErrors();
+			LibraryCollector.CollectDependantLibraries(libs, errors);
+			errors.ThrowIfError();
+
+			var lines = new List<string>();
+			for (int i = 0; i < libs.Length; i++)
+			{
+				string[] stsAddLibs = LibraryCollector.CollectDependantLibraries(new[] { libs[i] })
+					.Select(l => l.DisplayName).Where(n => n != libs[i].DisplayName).OrderBy(n => n).ToArray();
+				foreach (var sign in Utilities.FindVisualElements(libs[i].DisplayName))
+					lines.Add(new VisualElementIdentification(sign, libs[i].DisplayName, stsAddLibs).ToLine());
+				callback?.Invoke((i + 1) * 100 / libs.Length);
+			}
+			Directory.CreateDirectory(source.RootFolder);
+			File.WriteAllLines(Path.Combine(source.RootFolder, stProfileName + ElementsFileExtension), lines);
+		}
+
+		public IVisualElementIdentification FindInstalledElement(string stTypeName)
+		{
+			foreach (IRepositorySource source in Sources)
+			{
+				VisualElementIdentification found = Elements(source).SelectMany(f => f.Value)
+					.FirstOrDefault(e => string.Equals(e.TypeName, stTypeName, StringComparison.OrdinalIgnoreCase));
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		public bool CheckConsistency(string stRootFolder, string stName, out string[] stsMessages)
+		{
+			IRepositorySource source = new RepositorySource(stName, stRootFolder, false);
+			foreach (IRepositorySource known in Sources)
+			{
+				if (known.Name == stName && known.RootFolder == stRootFolder)
+					source = known;
+			}
+			var messages = new List<string>();
+			foreach (var file in Elements(source))
+			{
+				var missing = file.Value.Where(e => Utilities.FindLibraryByDisplayName(e.InstallationLibrary) == null).ToList();
+				if (missing.Count == 0)
+					continue;
+				messages.AddRange(missing.Select(e => string.Format(Strings.ElementLibraryMissing_Pattern, e.Name, e.InstallationLibrary)));
+				File.WriteAllLines(file.Key, file.Value.Except(missing).Select(e => e.ToLine()));
+			}
+			stsMessages = messages.Count == 0 ? null : messages.ToArray();
+			return messages.Count == 0;
+		}
+
+		/// <summary>The elements of each profile file of the source, by file.</summary>
+		private static Dictionary<string, List<VisualElementIdentification>> Elements(IRepositorySource source)
+		{
+			var elements = new Dictionary<string, List<VisualElementIdentification>>();
+			if (!Directory.Exists(source.RootFolder))
+				return elements;
+			foreach (string stFile in Directory.GetFiles(source.RootFolder, "*" + ElementsFileExtension).OrderBy(f => f))
+				elements[stFile] = File.ReadAllLines(stFile).Where(l => l.Length > 0).Select(l => VisualElementIdentification.FromLine(l, source)).ToList();
+			return elements;
+		}
+	}
+}
