@@ -48,7 +48,7 @@
 //                                          object the last call returned or called) and prints what the member gives;
 //                                          "$name=" before a type guid keeps the component it creates under the name,
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
-//                                          or argument; argument "-" passes the last result, "@file" a file's bytes,
+//                                          or argument; argument "-" passes the last result, "@file" a file's bytes (or a stream of them),
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
 //                                          its meta object's; open for modification during the call), "out" an out parameter
 //                                          (printed after the call); of overloads, the first the arguments convert to
@@ -737,7 +737,7 @@ namespace HostRunner
         /// returned that is no value or list, or called with no result) and calls its method or reads its property
         /// of that name. A Guid argument may name an object by its path; "null" passes null. "$name=" before a type guid
         /// keeps the component it creates under the name, before "-" or "$other" what the call leaves as "-"; "$name"
-        /// then names it as target or argument; argument "-" passes the last result, "@file" the bytes of the file,
+        /// then names it as target or argument; argument "-" passes the last result, "@file" the bytes of the file (or a stream of them),
         /// "a,b,c" a list (array or enumerable).</summary>
         private static void Call(string stTarget, string stMember, string[] args)
         {
@@ -840,6 +840,8 @@ namespace HostRunner
                 return Kept(stValue);
             if (stValue.StartsWith("@") && type == typeof(byte[]))
                 return File.ReadAllBytes(stValue.Substring(1));
+            if (stValue.StartsWith("@") && type == typeof(Stream))
+                return new MemoryStream(File.ReadAllBytes(stValue.Substring(1)));
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? type.GetGenericArguments()[0] : null;
             if (element != null)
             {

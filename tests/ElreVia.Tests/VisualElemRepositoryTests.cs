@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Text;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ProjectArchive;
+using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElemRepository;
 using Xunit;
 using Run = HostRunner.Program;
@@ -54,6 +58,65 @@ namespace ElreVia.Tests
                 repository.Sources.RemoveRepositorySource(source, true);
                 Directory.Delete(dir, true);
             }
+        }
+    
+        private sealed class Answer : IExtractProjectArchiveNotifyHandler
+        {
+            public PromptOverwriteResult Result;
+            public string Asked;
+
+            public PromptOverwriteResult PromptOverwrite(string stItemOrFile, string stAdditionalText)
+            {
+                Asked = stItemOrFile;
+                return Result;
+            }
+        }
+
+        [Fact]
+        public void AnOldArchiveRestoresItsRepositoryFolderAsASourceAskingBeforeItReplacesOne()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuarchive-" + Guid.NewGuid().ToString("N"));
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("Standard.elements").Open(), Encoding.UTF8))
+                writer.Write("Dial\tDial\tVisuDials, 1.0.0.0 (Example)\t\n");
+            string id = EscapeHelper.EscapePathChars("Restored|" + Path.Combine(dir, "Restored") + "|False|0");
+            var category = (IProjectArchiveCategory)ComponentManager.Singleton.CreateInstance(new Guid("676094E5-7793-40e2-B152-23D7405508BB"));
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            var answer = new Answer { Result = PromptOverwriteResult.No };
+            try
+            {
+                Assert.Empty(category.GetArchiveItemIds(1));
+                Assert.Equal("Restored", category.GetArchiveItemDisplayName(id));
+                Assert.Throws<ArgumentException>(() => category.GetArchiveItemDisplayName("Restored"));
+                Assert.True(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                category.FinishArchiveItems("P.project", new[] { id });
+                Assert.Null(answer.Asked);
+                Assert.Equal("VisuDials, 1.0.0.0 (Example)", repository.FindInstalledElement("dial").InstallationLibrary);
+                // A source of the name exists now: the user is asked, and "No" keeps it.
+                File.Delete(Path.Combine(dir, "Restored", "Standard.elements"));
+                Assert.False(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                Assert.Equal("Restored", answer.Asked);
+                Assert.Null(repository.FindInstalledElement("Dial"));
+                answer.Result = PromptOverwriteResult.Yes;
+                Assert.True(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                Assert.Equal("Dial", repository.FindInstalledElement("Dial").Name);
+            }
+            finally
+            {
+                if (ArchiveSource("Restored", repository) is IRepositorySource restored)
+                    repository.Sources.RemoveRepositorySource(restored, true);
+            }
+        }
+
+        private static IRepositorySource ArchiveSource(string stName, IVisualElementRepository repository)
+        {
+            foreach (IRepositorySource source in repository.Sources)
+            {
+                if (source.Name == stName)
+                    return source;
+            }
+            return null;
         }
     }
 }

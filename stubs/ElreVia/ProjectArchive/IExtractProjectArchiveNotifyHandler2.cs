@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.ProjectArchive
 {
-    public interface IExtractProjectArchiveNotifyHandler2
+    public interface IExtractProjectArchiveNotifyHandler2 : IExtractProjectArchiveNotifyHandler
     {
         PromptOverwriteResult PromptOverwrite(string stItemOrFile, string stAdditionalText);
 

@@ -17,7 +17,7 @@ namespace _3S.ElreVia.ProjectArchive
 
         void SaveArchiveItem(int nProjectHandle, string stItemId, Stream stream);
 
-        void ExtractArchiveItem(string stProjectPath, string stItemId, Stream stream, IExtractProjectArchiveNotifyHandler2 notifyHandler);
+        bool ExtractArchiveItem(string stProjectPath, string stItemId, Stream stream, IExtractProjectArchiveNotifyHandler notifyHandler);
 
         /// <summary>Called once after all items of the category were extracted.</summary>
         void FinishArchiveItems(string stProjectPath, string[] itemIds);

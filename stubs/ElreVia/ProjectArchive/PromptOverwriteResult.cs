@@ -9,5 +9,7 @@ namespace _3S.ElreVia.ProjectArchive
         Ignore,
         Yes,
         YesToAll,
+        No,
+        NoToAll,
     }
 }

@@ -13,6 +13,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		internal static CultureInfo Culture { get; set; }
 
+		internal static string ArchiveRepos_Description => ResourceManager.GetString("ArchiveRepos_Description", Culture);
+
+		internal static string ArchiveRepos_Name => ResourceManager.GetString("ArchiveRepos_Name", Culture);
+
+		internal static string ArchiveRepos_OverwritingExistingRepository => ResourceManager.GetString("ArchiveRepos_OverwritingExistingRepository", Culture);
+
 		internal static string LibrariesNotInstalled_Pattern => ResourceManager.GetString("LibrariesNotInstalled_Pattern", Culture);
 
 		internal static string LibraryNotInstalled_Pattern => ResourceManager.GetString("LibraryNotInstalled_Pattern", Culture);
