@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ProjectArchive;
+using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.VisualElemRepository;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The visual element repository (071) as the host joins it: its system instance.</summary>
+    [Collection("Host")]
+    public class VisualElemRepositoryTests
+    {
+        [Fact]
+        public void ElementsOfTheElementLibrariesAreInstalledFoundByTypeAndDroppedWithTheirLibrary()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visurepo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "lamp.st"), "{attribute 'VisualElement'}\n{attribute 'Name' := 'Signal lamp'}\nPROGRAM Lamp\nVAR bOn : BOOL; END_VAR\nbOn := TRUE;\nEND_PROGRAM\n");
+            File.WriteAllText(Path.Combine(dir, "gauge.st"), "{attribute 'VisualElement'}\nPROGRAM Gauge\nVAR n : INT; END_VAR\nn := n + 1;\nEND_PROGRAM\n");
+            File.WriteAllText(Path.Combine(dir, "helper.st"), "PROGRAM Helper\nVAR n : INT; END_VAR\nn := 1;\nEND_PROGRAM\n");
+            // The library's project is open: its POUs with the attribute 'VisualElement' are its elements.
+            Run.Run("new-project", "VisuGauges");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            foreach (string pou in new[] { "lamp", "gauge", "helper" })
+                Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, pou + ".st"), "PLC/App");
+            Run.Run("install-library", "VisuGauges, 1.0.0.0 (Example)", "VisuElements=true");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("Gauges", Path.Combine(dir, "Gauges"), false);
+            try
+            {
+                Assert.Throws<ArgumentException>(() => repository.Sources.AddRepositorySource("gauges", dir, false));
+                int percent = 0;
+                repository.UpdateEx(source, "Standard", false, p => percent = p, false, null, null);
+                Assert.Equal(100, percent);
+                IVisualElementIdentification lamp = repository.FindInstalledElement("LAMP");
+                Assert.Equal("Signal lamp", lamp.Name);
+                Assert.Equal("VisuGauges, 1.0.0.0 (Example)", lamp.InstallationLibrary);
+                Assert.Equal("Gauges", lamp.Source.Name);
+                Assert.Equal("Gauge", repository.FindInstalledElement("Gauge").Name);
+                Assert.Null(repository.FindInstalledElement("Helper"));
+
+                // Another version of the library replaces the one the elements came from.
+                Run.Run("install-library", "VisuGauges, 2.0.0.0 (Example)", "VisuElements=true");
+                Assert.False(repository.CheckConsistency(source.RootFolder, source.Name, out string[] messages));
+                Assert.Equal(2, messages.Length);
+                Assert.Null(repository.FindInstalledElement("Gauge"));
+                Assert.True(repository.CheckConsistency(source.RootFolder, source.Name, out messages));
+                Assert.Null(messages);
+            }
+            finally
+            {
+                repository.Sources.RemoveRepositorySource(source, true);
+                Directory.Delete(dir, true);
+            }
+        }
+    
+        private sealed class Answer : IExtractProjectArchiveNotifyHandler
+        {
+            public PromptOverwriteResult Result;
+            public string Asked;
+
+            public PromptOverwriteResult PromptOverwrite(string stItemOrFile, string stAdditionalText)
+            {
+                Asked = stItemOrFile;
+                return Result;
+            }
+        }
+
+        [Fact]
+        public void AnOldArchiveRestoresItsRepositoryFolderAsASourceAskingBeforeItReplacesOne()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuarchive-" + Guid.NewGuid().ToString("N"));
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("Standard.elements").Open(), Encoding.UTF8))
+                writer.Write("Dial\tDial\tVisuDials, 1.0.0.0 (Example)\t\n");
+            string id = EscapeHelper.EscapePathChars("Restored|" + Path.Combine(dir, "Restored") + "|False|0");
+            var category = (IProjectArchiveCategory)ComponentManager.Singleton.CreateInstance(new Guid("676094E5-7793-40e2-B152-23D7405508BB"));
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            var answer = new Answer { Result = PromptOverwriteResult.No };
+            try
+            {
+                Assert.Empty(category.GetArchiveItemIds(1));
+                Assert.Equal("Restored", category.GetArchiveItemDisplayName(id));
+                Assert.Throws<ArgumentException>(() => category.GetArchiveItemDisplayName("Restored"));
+                Assert.True(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                category.FinishArchiveItems("P.project", new[] { id });
+                Assert.Null(answer.Asked);
+                Assert.Equal("VisuDials, 1.0.0.0 (Example)", repository.FindInstalledElement("dial").InstallationLibrary);
+                // A source of the name exists now: the user is asked, and "No" keeps it.
+                File.Delete(Path.Combine(dir, "Restored", "Standard.elements"));
+                Assert.False(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                Assert.Equal("Restored", answer.Asked);
+                Assert.Null(repository.FindInstalledElement("Dial"));
+                answer.Result = PromptOverwriteResult.Yes;
+                Assert.True(category.ExtractArchiveItem("P.project", id, new MemoryStream(zip.ToArray()), answer));
+                Assert.Equal("Dial", repository.FindInstalledElement("Dial").Name);
+            }
+            finally
+            {
+                if (ArchiveSource("Restored", repository) is IRepositorySource restored)
+                    repository.Sources.RemoveRepositorySource(restored, true);
+            }
+        }
+
+        private static IRepositorySource ArchiveSource(string stName, IVisualElementRepository repository)
+        {
+            foreach (IRepositorySource source in repository.Sources)
+            {
+                if (source.Name == stName)
+                    return source;
+            }
+            return null;
+        }
+    }
+}
