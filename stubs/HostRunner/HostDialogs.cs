@@ -56,7 +56,8 @@ namespace HostRunner
                 Application.DoEvents();
                 Thread.Sleep(50);
             }
-            while (All(dialog).OfType<Button>().Any(b => !b.Enabled) && watch.Elapsed < TimeSpan.FromMinutes(2));
+            // A button that closes the dialog (its result set) ends the wait: a button left disabled then is no busy sign.
+            while (dialog.DialogResult == DialogResult.None && All(dialog).OfType<Button>().Any(b => !b.Enabled) && watch.Elapsed < TimeSpan.FromMinutes(2));
             Application.DoEvents();
         }
 
