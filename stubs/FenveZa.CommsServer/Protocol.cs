@@ -7,8 +7,10 @@ namespace FenveZa.CommsServer
         public enum T_PROTOCOL
         {
             T_ETHERNET,
-            T_RTU,
+            /// <summary>The serial link; its name is the one stored addresses hold (the aliases share its value).</summary>
+            RTU,
             PROTOCOL_AUTODETECT,
+            T_RTU = RTU,
             UDP_PROTOCOL = T_ETHERNET,
             RTU_PROTOCOL = T_RTU,
             /// <summary>The drives' Ethernet protocol.</summary>
