@@ -52,6 +52,32 @@ namespace _3S.ElreVia.Host
             DevicePlugged?.Invoke(this, new DeviceEventArgs(nProjectHandle, objectGuid));
         }
 
+        /// <summary>Plugs a module of the identification into the slot (PlugDeviceCommand): DevicePlugging (a handler
+        /// may cancel: its reason is thrown), the slot takes the identification, the connectors of its description
+        /// and the name, and what a new device of it gets below it (DeviceObjectFactory), DevicePlugged.</summary>
+        public void PlugIntoSlot(int nProjectHandle, Guid slotGuid, Core.Device.IDeviceIdentification identification, string stName)
+        {
+            var plugging = new DeviceCancelEventArgs(nProjectHandle, slotGuid) { DeviceIdentification = identification };
+            DevicePlugging?.Invoke(this, plugging);
+            if (plugging.CancelReason != null)
+                throw plugging.CancelReason;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(nProjectHandle, slotGuid);
+            try
+            {
+                ((SlotDeviceObject)meta.Object).SetIdentification(identification);
+                ((SlotDeviceObject)meta.Object).UpdateConnectors();
+                meta.RemoveProperty(TypeGuidAttribute.FromObject(new DeviceProperty(identification)).Guid);
+                meta.AddProperty(new DeviceProperty(identification));
+            }
+            finally
+            {
+                SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            }
+            SystemInstances.ObjectMgr.RenameObject(nProjectHandle, slotGuid, stName);
+            new DeviceObjectFactory().ObjectCreated(nProjectHandle, slotGuid);
+            DevicePlugged?.Invoke(this, new DeviceEventArgs(nProjectHandle, slotGuid) { DeviceIdentification = identification });
+        }
+
         /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
         /// its reason is thrown), the device takes the identification (and the connectors of its description,
         /// merged by the update factories: DeviceObject.UpdateConnectors), DeviceUpdated.</summary>

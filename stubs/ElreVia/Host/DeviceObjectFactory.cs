@@ -56,6 +56,11 @@ namespace _3S.ElreVia.Host
             foreach (ExplicitConnector connector in device.Connectors.OfType<ExplicitConnector>().ToList())
                 SystemInstances.ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), (IObject)ObjectArchive.Read(ObjectArchive.Write("Object", connector)),
                     connector.Interface.Substring(connector.Interface.LastIndexOf('.') + 1), -1);
+            // Each slot that a connector of its description declares (Slot, with its count) stands below it as an empty slot.
+            int nSlot = 0;
+            foreach (var slot in DeviceRepository.Instance?.GetDescription(device.DeviceIdentification)?.Elements("Connector").SelectMany(c => c.Elements("Slot")) ?? Enumerable.Empty<System.Xml.Linq.XElement>())
+                for (int i = 0; i < ((int?)slot.Attribute("count") ?? 1); i++)
+                    SystemInstances.ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), new SlotDeviceObject(), "Empty_" + ++nSlot, -1);
         }
 
         public Type ObjectType => typeof(DeviceObject);

@@ -106,6 +106,8 @@ namespace _3S.ElreVia.Host
                 Interface = (string)e.Attribute("Interface");
                 AdditionalInterfaces = new ArrayList(((string)e.Attribute("Additional") ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                 ModuleType = (int?)e.Attribute("ModuleType") ?? 0;
+                // One adapter for each slot the connector declares (Slot, with its count).
+                Adapters = e.Elements("Slot").SelectMany(slot => Enumerable.Range(0, (int?)slot.Attribute("count") ?? 1)).Select(i => (IAdapter)new Adapter(new[] { Guid.Empty })).ToList();
                 if (e.Elements("Parameter").Any())
                     HostParameterSet = new DeviceConnector(ModuleType, ConnectorRole, 0, Interface, 0) { _parameters = Parameters(e, null) }.HostParameterSet;
             }
@@ -122,7 +124,7 @@ namespace _3S.ElreVia.Host
 
             public int ConnectorId => 0;
 
-            public IList<IAdapter> Adapters => new IAdapter[0];
+            public IList<IAdapter> Adapters { get; }
 
             public IParameterSet HostParameterSet { get; }
 
@@ -149,7 +151,8 @@ namespace _3S.ElreVia.Host
             // The device is offered with the catalogue's descriptions (GetAllDevices, GetDevice), in their form.
             XElement info = device.Element("DeviceInfo") ?? new XElement("DeviceInfo");
             var entry = new Description(new XElement("Device", id.Attribute("Type"), id.Attribute("Id"), id.Attribute("Version"), info.Attribute("Name"), info.Attribute("Vendor"),
-                info.Attribute("Description"), info.Elements("Category"), info.Element("Custom"), device.Elements("FunctionalChild")));
+                info.Attribute("Description"), info.Elements("Category"), info.Element("Custom"), device.Elements("FunctionalChild"),
+                device.Elements("Connector").Select(c => new XElement("Connector", c.Attributes(), c.Elements("Slot")))));
             _devices = _devices.Where(d => Key(d.DeviceIdentification) != Key(entry.DeviceIdentification)).Concat(new[] { entry }).ToArray();
             return installed;
         }
