@@ -39,7 +39,8 @@ namespace ElreVia.Tests
             var messages = (MessageService)SystemInstances.Engine.MessageService;
             try
             {
-                Assert.Equal(3, tree.GetNodeCount(true));
+                // The gateways, the drive found by the first and the drive's two option slots.
+                Assert.Equal(5, tree.GetNodeCount(true));
                 tree.Nodes[0].Selected = true;
                 messages.Shown.Clear();
                 Run("run-command", CommandGuids.Elrevia.ScanNetworkCommand.ToString());
