@@ -1,7 +1,0 @@
-// Stand-in for the host platform: one version of the PropertyViewModelProvider interface.
-namespace _3S.ElreVia.PropertyView
-{
-    public interface IPropertyViewModelProvider3 : IPropertyViewModelProvider2
-    {
-    }
-}

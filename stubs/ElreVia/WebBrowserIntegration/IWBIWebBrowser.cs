@@ -1,7 +1,0 @@
-// Stand-in for the host platform: the web-browser integration (an embedded browser; not rebuilt here): a browser control.
-namespace _3S.ElreVia.WebBrowserIntegration
-{
-    public interface IWBIWebBrowser
-    {
-    }
-}
