@@ -286,7 +286,8 @@ namespace AutomationServer
                 }
                 if (!(message is AbstractMessageWithId request) || message is AbstractAnyResponse)
                     continue;
-                AbstractFinalResponse answer = request is NameServiceResolveRequest ? new NameServiceResolveResponse() : (AbstractFinalResponse)new SimpleResponse();
+                // Its list as the connector's reader makes one (a list of the declared type's own kind is written with no type name).
+                AbstractFinalResponse answer = request is NameServiceResolveRequest ? new NameServiceResolveResponse { NodeInfo = new List<ServerGatewayNodeInfo>() } : (AbstractFinalResponse)new SimpleResponse();
                 answer.RequestId = request.RequestId;
                 lock (_lock)
                 {
