@@ -139,6 +139,41 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void UpdatingADriveToOneWithoutPLCopenDeletesItsAxesUnlessTheUserSaysNo()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            foreach (string id in new[] { "1060 0040", "1060 0050" })
+            {
+                string file = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".devdesc.xml");
+                File.WriteAllText(file, $@"<DeviceDescription><Device><DeviceIdentification Type=""43000"" Id=""{id}"" Version=""1.0.0.0"" /><DeviceInfo Name=""Drive"" Vendor=""Example"" />
+<Connector ModuleType=""45000"" Interface=""FenveZa.PLCopen.AxisPool"" Role=""Parent"" ConnectorId=""1"" Explicit=""true"" /></Device></DeviceDescription>");
+                Assert.True(Run("import-device-description", "-", file));
+                File.Delete(file);
+            }
+            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "43000", "1060 0040", "1.0.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive/AxisPool", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive/AxisPool", "Axis2", "45000", "1060 0001", "1.8.0.0"));
+            string[] update = { "run-command", "361C88A2-559E-4893-9FC5-C2FC635DCBC4", HostRunner.Program.Project.ToString(), "43000", "1060 0050", "1.0.0.0", "{Drive}" };
+            var hidden = Type.GetType("FenveZa.Elrevia.Customisation.MessageDialogs.MessageDialogOptionHelper, FenveZa.Elrevia.Customisation").GetMethod("SaveDialog");
+            var dialog = new Guid("{44A4D0A6-CEA7-4469-A902-6BB265A06DF2}");
+            hidden.Invoke(null, new object[] { dialog, true, FenveZa.Elrevia.Customisation.MessageDialogs.MessageDialogResult.No });
+            try
+            {
+                Assert.Throws<InvalidOperationException>(() => Run(update));
+            }
+            finally
+            {
+                hidden.Invoke(null, new object[] { dialog, false, FenveZa.Elrevia.Customisation.MessageDialogs.MessageDialogResult.None });
+            }
+            Assert.Equal("1060 0040", Device("Drive").DeviceIdentification.Id);
+            Assert.NotNull(HostRunner.Program.Find("Drive/AxisPool/Axis2"));
+
+            Assert.True(Run(update));
+            Assert.Equal("1060 0050", Device("Drive").DeviceIdentification.Id);
+            Assert.Empty(SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/AxisPool").ObjectGuid).SubObjectGuids);
+        }
+
+        [Fact]
         public void AxisMonitorSelectionTakesTheAxisScalingFromItsHostParameters()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
