@@ -15,17 +15,13 @@ namespace FenveZa.ElreVia.Comms
 	using _3S.ElreVia.DeviceObject;
 
 	using FenveZa.Elrevia.Comms;
-	using FenveZa.ElreVia.Comms.Common;
 	using FenveZa.ElreVia.Comms.Firmware;
-	using FenveZa.ElreVia.Common.Services;
-	using FenveZa.ElreVia.Common.Services.CommsSupport;
 
 	using FenveZa.MachineControlStudio.Common;
 	using FenveZa.MachineControlStudio.Common.Guids;
 	using FenveZa.MachineControlStudio.Common.Helpers;
 
 	using FenveZa.ElreVia.Comms.Online_Services;
-	using FenveZa.Common.Utils;
 
 	using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 

@@ -64,7 +64,7 @@ namespace _3S.ElreVia.Host
 
         public new IDeviceAddress GetDeviceAddressInUse() => Address;
 
-        public new IServiceReader ExecuteService(ITaggedServiceWriter writer)
+        public new IServiceReader ExecuteService(IServiceWriter writer)
         {
             var request = (TaggedService)writer;
             if (!IsConnected)

@@ -11,7 +11,7 @@ using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineDevice : IOnlineDevice15, IOnlineDevice4
+    public partial class OnlineDevice : IOnlineDevice15, IOnlineDevice4
     {
         private readonly HashSet<object> _users = new HashSet<object>();
 
@@ -58,6 +58,8 @@ namespace _3S.ElreVia.Host
         public void SharedConnect(object user)
         {
             bool connected = IsConnected;
+            if (!connected)
+                LoggingIn();
             _users.Add(user);
             if (!connected)
                 AfterDeviceLogin?.Invoke(this, new OnlineEventArgs(DeviceGuid));
@@ -66,21 +68,23 @@ namespace _3S.ElreVia.Host
         /// <summary>The Sercos III master of the device's runtime (service group 0x21).</summary>
         public SercosMaster Sercos { get; } = new SercosMaster();
 
-        public ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand) => new TaggedService(usCommandGroup, usCommand);
+        public ITaggedServiceWriter CreateService(long lCommandGroup, int nCommand) => new TaggedService((ushort)lCommandGroup, (ushort)nCommand);
 
         /// <summary>The device answers the services of its Sercos III master; no others, only file transfers.</summary>
-        public IServiceReader ExecuteService(ITaggedServiceWriter writer) => (writer as TaggedService)?.CommandGroup == SercosMaster.ServiceGroup
+        public IServiceReader ExecuteService(IServiceWriter writer) => (writer as TaggedService)?.CommandGroup == SercosMaster.ServiceGroup
             ? Sercos.Answer((TaggedService)writer)
             : throw new NotSupportedException("The device stand-in answers no services but its Sercos III master's, only file transfers.");
 
         /// <summary>Answered at once (CompletedSynchronously; the callback is not called).</summary>
-        public IAsyncResult BeginExecuteService(ITaggedServiceWriter writer, AsyncCallback callback, object state) => new Completed(state) { Answer = ExecuteService(writer) };
+        public IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object state) => new Completed(state) { Answer = ExecuteService(writer) };
 
         public IServiceReader EndExecuteService(IAsyncResult asyncResult) => ((Completed)asyncResult).Answer;
 
         /// <summary>Ends the user's connection; the last one logs the device out.</summary>
         public void SharedDisconnect(object user)
         {
+            if (_users.Count == 1 && _users.Contains(user))
+                Raise(BeforeDeviceLogout);
             if (_users.Remove(user) && !IsConnected)
                 AfterDeviceLogout?.Invoke(this, new OnlineEventArgs(DeviceGuid));
         }

@@ -122,7 +122,9 @@ namespace _3S.ElreVia.Host
             private List<string> Names => _values.Keys.Where(k => k.StartsWith(_prefix, StringComparison.OrdinalIgnoreCase) && k.IndexOf('\\', _prefix.Length) > 0)
                 .Select(k => k.Substring(_prefix.Length, k.IndexOf('\\', _prefix.Length) - _prefix.Length)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
 
-            public ITargetSettingList Settings => this;
+            public ITargetSettingList Settings => new SettingList(_values, _prefix);
+
+            public string Name => _prefix.TrimEnd('\\').Substring(_prefix.TrimEnd('\\').LastIndexOf('\\') + 1);
 
             public ITargetSectionList SubSections => this;
 
@@ -143,12 +145,33 @@ namespace _3S.ElreVia.Host
             public bool IsSynchronized => false;
         }
 
+        /// <summary>The settings right below a path, in the order the file sets them.</summary>
+        private sealed class SettingList : ITargetSettingList
+        {
+            private readonly Dictionary<string, string> _values;
+            private readonly string _prefix;
+
+            public SettingList(Dictionary<string, string> values, string stPrefix)
+            {
+                _values = values;
+                _prefix = stPrefix;
+            }
+
+            public ITargetSetting this[string stName] => _values.TryGetValue(_prefix + stName, out string value) ? new Setting(Parse(value), stName) : null;
+
+            public System.Collections.IEnumerator GetEnumerator() => _values.Where(v => v.Key.StartsWith(_prefix, StringComparison.OrdinalIgnoreCase) && v.Key.IndexOf('\\', _prefix.Length) < 0)
+                .Select(v => new Setting(Parse(v.Value), v.Key.Substring(_prefix.Length))).GetEnumerator();
+        }
+
         private sealed class Setting : ITargetSetting
         {
-            public Setting(object value)
+            public Setting(object value, string stName = null)
             {
                 DefaultValue = value;
+                Name = stName;
             }
+
+            public string Name { get; }
 
             public object DefaultValue { get; }
         }

@@ -15,12 +15,12 @@ namespace _3S.ElreVia.Core.Online
         event AfterDeviceLogoutEventHandler AfterDeviceLogout;
 
         /// <summary>A request of the device's service group and service, to be filled with tags.</summary>
-        ITaggedServiceWriter CreateService(ushort usCommandGroup, ushort usCommand);
+        ITaggedServiceWriter CreateService(long lCommandGroup, int nCommand);
 
         /// <summary>Sends the request to the device and reads its answer.</summary>
-        IServiceReader ExecuteService(ITaggedServiceWriter writer);
+        IServiceReader ExecuteService(IServiceWriter writer);
 
-        System.IAsyncResult BeginExecuteService(ITaggedServiceWriter writer, System.AsyncCallback callback, object state);
+        System.IAsyncResult BeginExecuteService(IServiceWriter writer, System.AsyncCallback callback, object state);
 
         IServiceReader EndExecuteService(System.IAsyncResult asyncResult);
     }

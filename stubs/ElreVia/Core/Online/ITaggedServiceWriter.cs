@@ -2,7 +2,7 @@
 
 namespace _3S.ElreVia.Core.Online
 {
-    public interface ITaggedServiceWriter : IComplexNodeWriter
+    public interface ITaggedServiceWriter : IComplexNodeWriter, IServiceWriter
     {
     }
 }

@@ -19,6 +19,9 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>The reason a handler cancelled the operation (null: not cancelled).</summary>
         public Exception CancelReason { get; private set; }
 
+        /// <summary>The reason a handler cancelled the operation (null: not cancelled).</summary>
+        public Exception Exception => CancelReason;
+
         public void Cancel(Exception reason) => CancelReason = reason ?? throw new ArgumentNullException(nameof(reason));
     }
 }

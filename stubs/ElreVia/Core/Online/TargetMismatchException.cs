@@ -7,5 +7,11 @@ namespace _3S.ElreVia.Core.Online
         public TargetMismatchException(string stMessage) : base(stMessage)
         {
         }
+
+        /// <summary>Why the devices do not match.</summary>
+        public enum MismatchReason
+        {
+            Other1,
+        }
     }
 }

@@ -3,6 +3,8 @@ namespace _3S.ElreVia.Core.TargetSettings
 {
     public interface ITargetSection
     {
+        string Name { get; }
+
         ITargetSettingList Settings { get; }
 
         ITargetSectionList SubSections { get; }

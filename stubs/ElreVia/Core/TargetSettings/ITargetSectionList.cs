@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the sub sections of a target-settings section, by name or position.
 namespace _3S.ElreVia.Core.TargetSettings
 {
-    public interface ITargetSectionList
+    public interface ITargetSectionList : System.Collections.IEnumerable
     {
         int Count { get; }
 
