@@ -52,15 +52,19 @@ namespace _3S.ElreVia.Host
         /// <summary>Before the first connection: handlers may cancel the login (their reason is thrown).</summary>
         private void LoggingIn()
         {
-            Raise(BeforeDeviceLogin);
+            var e = new OnlineCancelEventArgs(DeviceGuid);
+            BeforeDeviceLogin?.Invoke(this, e);
+            if (e.CancelReason != null)
+                throw e.CancelReason;
             SessionId = ++_lastSessionId;
             DuringDeviceLogin?.Invoke(this, new DuringDeviceLoginEventArgs());
         }
 
-        private void Raise(Delegate handlers)
+        /// <summary>Before the last disconnection: handlers may cancel the logout (their reason is thrown).</summary>
+        private void LoggingOut()
         {
             var e = new OnlineCancelEventArgs(DeviceGuid);
-            handlers?.DynamicInvoke(this, e);
+            BeforeDeviceLogout?.Invoke(this, e);
             if (e.CancelReason != null)
                 throw e.CancelReason;
         }

@@ -84,7 +84,7 @@ namespace _3S.ElreVia.Host
         public void SharedDisconnect(object user)
         {
             if (_users.Count == 1 && _users.Contains(user))
-                Raise(BeforeDeviceLogout);
+                LoggingOut();
             if (_users.Remove(user) && !IsConnected)
                 AfterDeviceLogout?.Invoke(this, new OnlineEventArgs(DeviceGuid));
         }

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.DeviceObject;
+using FenveZa.CommsServer;
+using FenveZa.MachineControlStudio.Common.Guids;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Part 024's online device classes, wrapping the host's online device of a drive of the CommsServer network stand-in.</summary>
+    [Collection("Host")]
+    public class DriveOnlineDeviceTests
+    {
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        /// <summary>NgaOnlineDevice: a connection finds or creates the drives gateway and keeps it on the device; a handler of
+        /// BeforeDeviceLogin vetoes the login; the project archive's download first deletes the old archive on the drive.</summary>
+        [Fact]
+        public void TheNgaOnlineDeviceConnectsThroughTheDrivesGatewayAndReplacesTheArchive()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-online-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.3\" Capacity=\"1048576\" /></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            foreach (IGateway old in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                manager.RemoveGateway(old.GatewayGuid);
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineDeviceTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0205", "1.0.0.0");
+                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.3");
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$address");
+                Guid deviceGuid = HostRunner.Program.Find("Drive").ObjectGuid;
+                var device = ComponentManager.Singleton.CreateInstance<IOnlineDevice23>(new Guid("FA8C3627-CF8A-4E96-B0EF-0C4801443CF2"));
+                ((IOnlineDeviceWrapper)device).Initialize(deviceGuid, manager.GetOnlineDevice(deviceGuid));
+
+                device.BeforeDeviceLogin += Veto;
+                Assert.Equal("no drives today", Assert.Throws<OperationCanceledException>(() => device.SharedConnect(this)).Message);
+                Assert.False(device.IsConnected);
+                device.BeforeDeviceLogin -= Veto;
+                device.SharedConnect(this);
+                Assert.True(device.IsConnected);
+                IGateway gateway = manager.GetGateways().Single(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver);
+                Assert.Equal(gateway.GatewayGuid, ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, deviceGuid).Object).CommunicationSettings.Gateway);
+
+                StandInDrive drive = StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.3"));
+                drive.Files["/fs/uf/Archive.prj"] = Encoding.ASCII.GetBytes("old");
+                var download = (IFileDownload)device.CreateFileDownload(new MemoryStream(Encoding.ASCII.GetBytes("new")), "Archive.prj");
+                download.EndDownload(download.BeginDownload(true, null, null));
+                Assert.False(drive.Files.ContainsKey("/fs/uf/Archive.prj"));
+                Assert.Equal("new", Encoding.ASCII.GetString(((_3S.ElreVia.Host.OnlineDevice)manager.GetOnlineDevice(deviceGuid)).Files["Archive.prj"]));
+                device.SharedDisconnect(this);
+                Assert.False(device.IsConnected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
+
+        private static void Veto(object sender, OnlineCancelEventArgs e) => e.Cancel(new OperationCanceledException("no drives today"));
+    }
+}
