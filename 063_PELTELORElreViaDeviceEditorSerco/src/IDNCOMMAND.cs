@@ -13,6 +13,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         Write = 0,
         Read = 1,
         Execute = 2,
+        /// <summary>An item that is neither written nor executed.</summary>
+        Ignore = 3,
         /// <summary>An item of a startup list that is written (not a command).</summary>
         Normal = Write
     }

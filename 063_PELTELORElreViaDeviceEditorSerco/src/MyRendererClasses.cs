@@ -8,6 +8,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.UtilitiesContrib;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3

@@ -27,6 +27,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML
         unsignedInt,
         [XmlEnumAttribute("xs:unsignedInt")]
         xsunsignedInt,
+        base64Binary,
+        [XmlEnumAttribute("xs:base64Binary")]
+        xsbase64Binary,
         IDNListType,
         sint,
         sint16int,

@@ -110,6 +110,57 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML
 
     public partial class SCP_OvSCap_StructureType
     {
+        [XmlElement("OversamplingDomain")]
+        public SCP_OvSCap_StructureTypeOversamplingDomain OversamplingDomain { get; set; }
+    }
+
+    public partial class SCP_OvSCap_StructureTypeOversamplingDomain
+    {
+        [XmlAttribute]
+        public string Name { get; set; }
+
+        [XmlAttribute]
+        public uint MinSampleTime { get; set; }
+
+        [XmlAttribute]
+        public ushort MaxNbOfSamples { get; set; }
+
+        /// <summary>The numbers of samples the domain allows, separated by commas.</summary>
+        [XmlAttribute]
+        public string ListOfPossibleNbOfSamples { get; set; }
+
+        [XmlAttribute]
+        public double MinPhaseShift { get; set; }
+
+        [XmlAttribute]
+        public double MaxPhaseShift { get; set; }
+
+        [XmlAttribute]
+        public ushort MaxQuantityOfOVSCapability { get; set; }
+
+        [XmlAttribute]
+        public uint MaxNbOfInstances { get; set; }
+
+        [XmlElement("ConfigurableIDNObject")]
+        public SCP_OvSCap_StructureTypeOversamplingDomainConfigurableIDNObject[] ConfigurableIDNObject { get; set; }
+    }
+
+    public partial class SCP_OvSCap_StructureTypeOversamplingDomainConfigurableIDNObject
+    {
+        [XmlAttribute]
+        public string IDNOfOVS { get; set; }
+
+        [XmlAttribute]
+        public uint Length { get; set; }
+
+        [XmlIgnore]
+        public bool LengthSpecified { get; set; }
+
+        [XmlAttribute]
+        public uint Offset { get; set; }
+
+        [XmlIgnore]
+        public bool OffsetSpecified { get; set; }
     }
 
     public partial class ConnectionType
@@ -153,6 +204,24 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3.SDDML
 
         [XmlElement("Oversampling_Basic")]
         public SCP_OvSCap_StructureType[] Oversampling_Basic { get; set; }
+
+        [XmlElement("SercosMessagingProtocol")]
+        public SCP_SMP_StructureType SercosMessagingProtocol { get; set; }
+    }
+
+    public partial class SCP_SMP_StructureType
+    {
+        [XmlElement("Container")]
+        public SCP_SMP_StructureTypeContainer[] Container { get; set; }
+    }
+
+    public partial class SCP_SMP_StructureTypeContainer
+    {
+        [XmlAttribute]
+        public uint MinLengthOfContainer { get; set; }
+
+        [XmlAttribute]
+        public uint MaxLengthOfContainer { get; set; }
     }
 
     public partial class SCPClassType

@@ -9,5 +9,11 @@ namespace _3S.ElreVia.DeviceObject
         Unspecified,
         /// <summary>A configuration value, no I/O channel.</summary>
         Configuration,
+        /// <summary>A value the device keeps locally, no I/O channel.</summary>
+        Local,
+        /// <summary>Names some callers use.</summary>
+        NoChannel = None,
+        InputParameter = Input,
+        OutputParameter = Output,
     }
 }

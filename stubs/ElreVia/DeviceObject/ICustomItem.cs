@@ -5,5 +5,8 @@ namespace _3S.ElreVia.DeviceObject
     {
         /// <summary>The item's XML.</summary>
         string Data { get; }
+
+        /// <summary>The name of the item's element.</summary>
+        string Name { get; }
     }
 }

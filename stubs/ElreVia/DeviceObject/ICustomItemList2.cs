@@ -10,5 +10,7 @@ namespace _3S.ElreVia.DeviceObject
         void Add(string stXml, int nIndex);
 
         void RemoveAt(int nIndex);
+
+        void Clear();
     }
 }

@@ -46,6 +46,6 @@ namespace _3S.ElreVia.DeviceObject
         string Description { get; }
 
         /// <summary>The comment the user gave the element.</summary>
-        string UserComment { get; }
+        string UserComment { get; set; }
     }
 }

@@ -5,6 +5,9 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IDeviceManager
     {
+        /// <summary>True while a PLCopen XML import adds its objects.</summary>
+        bool IsPLCOpenXMLImport { get; }
+
         /// <summary>Raised before a device is plugged into a slot.</summary>
         event EventHandler<DeviceCancelEventArgs> DevicePlugging;
 

@@ -17,6 +17,9 @@ namespace _3S.ElreVia.DeviceObject
         /// <summary>A disabled device stays in the project but takes no part in the bus.</summary>
         bool Disable { get; set; }
 
+        /// <summary>Whether the device is excluded (left out of the configuration).</summary>
+        bool Exclude { get; }
+
         ICommunicationSettings CommunicationSettings { get; }
 
         /// <summary>Whether the host may connect to the device itself (it has its own communication settings).</summary>

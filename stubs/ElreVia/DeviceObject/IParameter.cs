@@ -15,5 +15,11 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>Whether (and how) the parameter is an IO channel.</summary>
         ChannelType ChannelType { get; }
+
+        /// <summary>Null for a parameter outside every section.</summary>
+        IParameterSection Section { get; }
+
+        /// <summary>Whether the parameter goes to the device with a download.</summary>
+        bool Download { get; }
     }
 }

@@ -5,10 +5,5 @@ namespace _3S.ElreVia.DeviceObject
     {
         /// <summary>The parameter's type as the description names it, e.g. "localTypes:PG_Online_Params".</summary>
         string ParamType { get; }
-
-        bool Download { get; }
-
-
-        IParameterSection Section { get; }
     }
 }

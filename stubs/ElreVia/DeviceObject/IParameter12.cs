@@ -3,7 +3,6 @@ namespace _3S.ElreVia.DeviceObject
 {
     public interface IParameter12 : IParameter10
     {
-        void MoveToSection(IParameterSection section);
 
         string Unit { get; }
 

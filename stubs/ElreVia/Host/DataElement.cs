@@ -14,7 +14,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{1FC2AA59-6A64-4F2A-AB74-B27B2E8FB932}")]
-    public class DataElement : GenericObject2, IDataElement
+    public class DataElement : GenericObject2, IDataElement4
     {
         private static readonly Regex s_array = new Regex(@"^(?:std:)?ARRAY\s*\[\s*(-?\d+)\s*\.\.\s*(-?\d+)\s*\]\s*OF\s+(.+)$", RegexOptions.IgnoreCase);
         private static readonly Regex s_string = new Regex(@"^(?:std:)?STRING\s*\(\s*(\d+)\s*\)$", RegexOptions.IgnoreCase);
@@ -47,6 +47,8 @@ namespace _3S.ElreVia.Host
         public string VisibleName => string.IsNullOrEmpty(_stVisibleName) ? _stIdentifier : _stVisibleName;
 
         public string BaseType => _stType;
+
+        public bool HasBaseType => !string.IsNullOrEmpty(_stType);
 
         /// <summary>The descriptions here have no range or enumeration types.</summary>
         public bool IsRangeType => false;
@@ -97,9 +99,19 @@ namespace _3S.ElreVia.Host
         public string GetTypeString() => _stType == null ? null : _stType.Substring(_stType.IndexOf(':') + 1);
 
         /// <summary>A component of a structure has no description of its own here.</summary>
-        public virtual string Description => null;
+        [DefaultSerialization("ElementDescription")]
+        private string _stElementDescription;
 
-        public string UserComment { get; set; }
+        public virtual string Description => _stElementDescription;
+
+        public void SetName(IStringRef name) => _stVisibleName = name?.Default;
+
+        public virtual void SetDescription(IStringRef description) => _stElementDescription = description?.Default;
+
+        [DefaultSerialization("UserComment")]
+        private string _stUserComment;
+
+        public string UserComment { get => _stUserComment; set => _stUserComment = value; }
 
         private sealed class DataElementCollection : IDataElementCollection
         {

@@ -16,6 +16,8 @@ namespace _3S.ElreVia.Host
     {
         public IDeviceManagerInfo CreateInfo(IObject obj) => new DeviceManagerInfo(obj);
 
+        public bool IsPLCOpenXMLImport => PLCopenXMLImportService.InImport;
+
         public IDeviceManagerInfo CreateInfo(int nProjectHandle, Guid objectGuid) => CreateInfo(SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, objectGuid).Object);
 
         /// <summary>The devices in the slots of a parent connector; none for a child connector.</summary>

@@ -20,7 +20,7 @@ using _3S.ElreVia.DeviceObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{2B5C6D3E-7A14-4F0B-8C9D-1E2F3A4B5C6D}")]
-    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider, IIoProvider
+    public class DeviceObject : PlainObject, IDeviceObject15, IGenericInterfaceExtensionProvider, IIoProvider, ILogicalDevice
     {
         [DefaultSerialization("DeviceType")]
         private int _nDeviceType;
@@ -36,6 +36,14 @@ namespace _3S.ElreVia.Host
 
         [DefaultSerialization("Disable")]
         private bool _bDisable;
+
+        [DefaultSerialization("Exclude")]
+        private bool _bExclude;
+
+        public bool Exclude => _bExclude;
+
+        /// <summary>The stand-in's devices are no logical devices: no mappings.</summary>
+        public IMappedDevice[] MappedDevices => null;
 
         [DefaultSerialization("Connectors")]
         [DefaultDuplication(DuplicationMethod.Deep)]

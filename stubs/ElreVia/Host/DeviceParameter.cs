@@ -58,6 +58,13 @@ namespace _3S.ElreVia.Host
 
         public override string Description => _stDescription;
 
+        public override void SetDescription(IStringRef description) => _stDescription = description?.Default;
+
+        [DefaultSerialization("AlwaysMapping")]
+        internal bool _bAlwaysMapping;
+
+        public bool AlwaysMapping => _bAlwaysMapping;
+
         public bool Download => _bDownload;
 
         public void SetDownload(bool bDownload) => _bDownload = bDownload;
@@ -95,7 +102,7 @@ namespace _3S.ElreVia.Host
 
             public System.Collections.IEnumerator GetEnumerator() => _parameter._customItems.Select(x => (ICustomItem)new CustomItem(x)).GetEnumerator();
 
-            public string this[int nIndex] => _parameter._customItems[nIndex];
+            public ICustomItem this[int nIndex] => new CustomItem(_parameter._customItems[nIndex]);
 
             public int[] FindCustomItems(string stName) => Enumerable.Range(0, Count)
                 .Where(i => System.Xml.Linq.XElement.Parse(_parameter._customItems[i]).Name.LocalName == stName).ToArray();
@@ -107,6 +114,8 @@ namespace _3S.ElreVia.Host
                 items.Insert(nIndex < 0 ? items.Count : nIndex, stXml);
                 _parameter._customItems = items.ToArray();
             }
+
+            public void Clear() => _parameter._customItems = new string[0];
 
             public void RemoveAt(int nIndex)
             {
@@ -124,6 +133,8 @@ namespace _3S.ElreVia.Host
             }
 
             public string Data { get; }
+
+            public string Name => System.Xml.Linq.XElement.Parse(Data).Name.LocalName;
         }
     }
 }

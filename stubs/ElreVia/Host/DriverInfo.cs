@@ -6,7 +6,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class DriverInfo : IDriverInfo2
+    public class DriverInfo : IDriverInfo5
     {
         public DriverInfo(Guid ioApplication, IEnumerable<IRequiredLib4> requiredLibs = null)
         {

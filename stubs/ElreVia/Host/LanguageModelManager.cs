@@ -349,5 +349,9 @@ namespace _3S.ElreVia.Host
         public void ClearDownloadContext(Guid applicationGuid)
         {
         }
+
+        public bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid)
+            => SystemInstances.ObjectMgr.ExistsObject(nProjectHandle, objectGuid)
+               && SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Properties.OfType<IBuildProperty4>().Any(p => p.ExcludeFromBuildLocal);
     }
 }

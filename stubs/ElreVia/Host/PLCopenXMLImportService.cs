@@ -28,10 +28,21 @@ namespace _3S.ElreVia.Host
 
         public void Import(int nProjectHandle, Guid parentObjectGuid, IPLCopenXMLFile file, IPLCopenXMLImportObject[] objects, bool bReplace, IPLCopenXMLImportReporter reporter)
         {
-            foreach (ImportObject obj in objects.Cast<ImportObject>())
-                if (!Import(nProjectHandle, parentObjectGuid, parentObjectGuid, obj, reporter))
-                    return;
+            InImport = true;
+            try
+            {
+                foreach (ImportObject obj in objects.Cast<ImportObject>())
+                    if (!Import(nProjectHandle, parentObjectGuid, parentObjectGuid, obj, reporter))
+                        return;
+            }
+            finally
+            {
+                InImport = false;
+            }
         }
+
+        /// <summary>True while an import adds its objects.</summary>
+        internal static bool InImport { get; private set; }
 
         /// <summary>Imports the object below the parent, and the objects below it; false when the import ends.</summary>
         private static bool Import(int nProjectHandle, Guid target, Guid parent, ImportObject obj, IPLCopenXMLImportReporter reporter)

@@ -1,6 +1,7 @@
 // Stand-in for the host platform: a plain IEC scanner: identifiers, numbers (also based literals,
 // "16#FF"), typed literals ("LREAL#-2.5", "T#1s") and signs; the signs other than '.' are
 // Operator.Other.
+using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -38,6 +39,50 @@ namespace _3S.ElreVia.Host
             return type;
         }
 
+        private static readonly Regex s_directVariable = new Regex(@"\G\s*%(?<loc>[IQM])(?<size>[XBWDL]?)(?<num>\d+(?:\.\d+)*)(?<rest>\.?)", RegexOptions.IgnoreCase);
+
+        public int Match(TokenType type, bool bConsume, out IToken token)
+        {
+            token = null;
+            if (type == TokenType.DirectVariable)
+            {
+                Match match = s_directVariable.Match(Text, Position);
+                if (!match.Success)
+                    return 0;
+                string text = match.Value.TrimStart();
+                token = new Token(TokenType.DirectVariable, text, match.Index + match.Length - text.Length);
+                if (bConsume)
+                    Position = match.Index + match.Length;
+                return text.Length;
+            }
+            int nStart = Position;
+            TokenType next = GetNext(out IToken found);
+            if (next != type || !bConsume)
+                Position = nStart;
+            if (next != type)
+                return 0;
+            token = found;
+            return ((Token)found).Text.Length;
+        }
+
+        /// <summary>A missing size is a bit; an address that ends with a dot, or a bit address with one number, is incomplete.</summary>
+        public void GetDirectVariable(IToken token, out DirectVariableLocation location, out DirectVariableSize size, out int[] components, out bool bIncomplete)
+        {
+            Match match = s_directVariable.Match(((Token)token).Text);
+            string stLocation = match.Groups["loc"].Value.ToUpperInvariant();
+            location = stLocation == "I" ? DirectVariableLocation.Input : stLocation == "Q" ? DirectVariableLocation.Output : DirectVariableLocation.Memory;
+            switch (match.Groups["size"].Value.ToUpperInvariant())
+            {
+                case "B": size = DirectVariableSize.Byte; break;
+                case "W": size = DirectVariableSize.Word; break;
+                case "D": size = DirectVariableSize.DWord; break;
+                case "L": size = DirectVariableSize.LWord; break;
+                default: size = DirectVariableSize.Bit; break;
+            }
+            components = match.Groups["num"].Value.Split('.').Select(int.Parse).ToArray();
+            bIncomplete = !match.Success || match.Groups["rest"].Length > 0 || (size == DirectVariableSize.Bit && components.Length < 2);
+        }
+
         public string GetIdentifier(IToken token) => ((Token)token).Text;
 
         public Operator GetOperator(IToken token) => ((Token)token).Text == "." ? Operator.Dot : Operator.Other;
@@ -53,6 +98,18 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The value of a real (or integer) literal token; a sign is part of the value, so no
         /// unary operator is left over. Throws FormatException for a token of no number.</summary>
+        /// <summary>Based literals ("16#FF", "2#1010") and decimal ones; a sign is part of the token here, so no unary operator is left over.</summary>
+        public void GetInteger(IToken token, out ulong ulValue, out bool bHasSign, out Operator op, out bool bUndefinedBasis)
+        {
+            string stText = ((Token)token).Text.Replace("_", string.Empty);
+            bHasSign = stText.StartsWith("-");
+            stText = stText.TrimStart('+', '-');
+            int nHash = stText.IndexOf('#');
+            bUndefinedBasis = nHash < 0;
+            ulValue = nHash < 0 ? ulong.Parse(stText, System.Globalization.CultureInfo.InvariantCulture) : System.Convert.ToUInt64(stText.Substring(nHash + 1), int.Parse(stText.Substring(0, nHash)));
+            op = Operator.Other;
+        }
+
         public void GetReal(IToken token, ref double dValue, ref Operator op, ref bool bUnary)
         {
             object value;

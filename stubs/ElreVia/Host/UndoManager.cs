@@ -16,7 +16,12 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler<UndoEventArgs> BeforeActionUndo;
 
-        public event EventHandler<UndoEventArgs> ActionUndone;
+        public event UndoEventHandler ActionUndone;
+
+        /// <summary>The stand-in keeps no redo history: never raised.</summary>
+        public event UndoEventHandler ActionRedone;
+
+        public event EventHandler AfterEndCompoundAction;
 
         public event EventHandler<UndoEventArgs> ActionUndoFailed;
 
@@ -42,6 +47,7 @@ namespace _3S.ElreVia.Host
             _compound = null;
             if (compound.Steps.Count > 0)
                 _history.Push(compound);
+            AfterEndCompoundAction?.Invoke(this, EventArgs.Empty);
         }
 
         public void Undo()

@@ -6,6 +6,9 @@ namespace _3S.ElreVia.Controls.Controls
         Entire,
         Text,
         /// <summary>The cell without its tree indent and expander.</summary>
-        ContentArea
+        ContentArea,
+        /// <summary>Names some callers use.</summary>
+        ContentOnly = ContentArea,
+        EntireCellContents = Entire,
     }
 }

@@ -5,6 +5,8 @@ namespace _3S.ElreVia.Controls.Controls
 {
     public class CheckBoxTreeTableViewEditor : ITreeTableViewEditor
     {
+        public static ITreeTableViewEditor CheckBox { get; } = new CheckBoxTreeTableViewEditor();
+
         public virtual Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
         {
             bEditComplete = true;

@@ -66,6 +66,8 @@ namespace _3S.ElreVia.Controls.Controls
             _columns.Add(new Column { Name = stName, Alignment = alignment, Renderer = renderer, Editor = editor });
         }
 
+        public void RemoveColumn(int nColumnIndex) => _columns.RemoveAt(nColumnIndex);
+
         public string GetColumnName(int nColumnIndex) => _columns[nColumnIndex].Name;
 
         public HorizontalAlignment GetColumnAlignment(int nColumnIndex) => _columns[nColumnIndex].Alignment;

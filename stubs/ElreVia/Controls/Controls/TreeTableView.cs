@@ -57,13 +57,27 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The root rows.</summary>
-        public IList<TreeTableViewNode> Nodes => _rows.Where(r => r.Parent == null).ToList();
+        public TreeTableViewNodeCollection Nodes => new TreeTableViewNodeCollection(_rows.Where(r => r.Parent == null));
 
         public IList<TreeTableViewNode> SelectedNodes => _rows.Where(r => r.Selected).ToList();
 
         public TreeTableViewNode FocusedNode => _list.FocusedItem?.Tag as TreeTableViewNode;
 
         public bool ReadOnly { get; set; }
+
+        /// <summary>Whether the model's column has an editor.</summary>
+        public bool IsColumnEditable(int nColumnIndex) => Model?.GetEditor(nColumnIndex) != null;
+
+        /// <summary>The first row shown at the top of the view.</summary>
+        public TreeTableViewNode TopNode
+        {
+            get => _list.TopItem?.Tag as TreeTableViewNode;
+            set
+            {
+                if (value?.Item != null)
+                    _list.TopItem = value.Item;
+            }
+        }
 
         public bool AllowColumnReorder { get; set; }
         public bool AutoRestoreSelection { get; set; }

@@ -37,9 +37,17 @@ namespace _3S.ElreVia.Controls.Controls
         public object[] CellValues => Enumerable.Range(0, View.Model?.ColumnCount ?? 0).Select(c => ModelNode.GetValue(c)).ToArray();
 
         /// <summary>The rows are always expanded.</summary>
+        public bool Expanded => true;
+
+        /// <summary>The shown rows below this one.</summary>
+        public TreeTableViewNodeCollection Nodes => new TreeTableViewNodeCollection(Enumerable.Range(0, ModelNode.ChildCount).Select(i => View.GetViewNode(ModelNode.GetChild(i))).Where(n => n != null));
+
         public void Expand()
         {
         }
+
+        /// <summary>The row shown below this one; null for the last.</summary>
+        public TreeTableViewNode NextVisibleNode => Item == null || Item.Index + 1 >= Item.ListView.Items.Count ? null : Item.ListView.Items[Item.Index + 1].Tag as TreeTableViewNode;
 
         public void ExpandAll()
         {

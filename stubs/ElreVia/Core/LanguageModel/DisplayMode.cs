@@ -14,5 +14,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Min,
         /// <summary>As an object's (structure's or array's) value is written.</summary>
         ObjectRepresentation,
+        /// <summary>Any form (the caller does not mind).</summary>
+        NonRelevant,
     }
 }

@@ -66,5 +66,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// first two parts name the device and the application, else every compiled application is searched.</summary>
         IVariable GetVariable(string stExpression, bool bWithApplicationPrefix);
 
+
+        /// <summary>Whether the object is excluded from the build (its build property says so).</summary>
+        bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid);
     }
 }

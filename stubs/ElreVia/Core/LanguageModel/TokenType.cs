@@ -10,6 +10,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>A typed literal ("LREAL#2.5").</summary>
         Literal,
         Comment,
+        /// <summary>A direct variable ("%IX1.2").</summary>
+        DirectVariable,
         /// <summary>The end of the text.</summary>
         EOS = Eof,
     }

@@ -3,11 +3,9 @@ using System;
 
 namespace _3S.ElreVia.Core.Objects
 {
-    public interface IUndoManager6 : IUndoManager
+    public interface IUndoManager6 : IUndoManager2
     {
         event EventHandler<UndoEventArgs> BeforeActionUndo;
-
-        event EventHandler<UndoEventArgs> ActionUndone;
 
         event EventHandler<UndoEventArgs> ActionUndoFailed;
     }
