@@ -533,8 +533,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", string.Format("{0} {1}", strings.ParameterNumber, stSection));
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(iStartID, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
+     param = hostset.AddParameter(iStartID, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:DWORD", psection);
     }
     catch
     {
@@ -608,23 +608,23 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, 
+     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, 
        "localTypes:StructSercosParameter", psection);
     }
     if(!bValueAvailable && idn.command != IDNCOMMAND.Execute)
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     paramInstAttr = hostset.AddParameter(id+1, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-      _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
+     paramInstAttr = hostset.AddParameter(id+1, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+      _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:" +idn.stDataType, psection);
     } 
     if(!bValueMaskAvailable && idn.command != IDNCOMMAND.Execute && !string.IsNullOrEmpty(idn.stDataMask))
     {
      refName = hoststringtable.CreateStringRef("", "", idn.stName);
      refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-     paramDataMask = hostset.AddParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-      _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +idn.stDataType, psection);
+     paramDataMask = hostset.AddParameter(id + 1 + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+      _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:" +idn.stDataType, psection);
     }
     if(!bCommandAvailable)
     {
@@ -632,8 +632,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      {
       refName = hoststringtable.CreateStringRef("", "", idn.stName + "_Command");
       refDesc = hoststringtable.CreateStringRef("", "", idn.stComment);
-      paramCmd = hostset.AddParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:" +"USINT", psection);
+      paramCmd = hostset.AddParameter(id + Sercos3Constants.NUMBERPARAMSDATAMASKOFFSET, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:" +"USINT", psection);
      }
     }
     param = con.HostParameterSet.GetParameter(id);
@@ -794,7 +794,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    }
    int iSize = 0;
    int first = 0;
-   if(chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
+   if(chtype == _3S.ElreVia.DeviceObject.ChannelType.Input)
     first = Sercos3Constants.INPUTSTARTADDRESS;
    else
     first = Sercos3Constants.OUTPUTSTARTADDRESS;
@@ -802,7 +802,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    for(int i = 0; i < arrayFG.Count; i++)
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter && data.PDIn.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
+    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.Input && data.PDIn.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
     {
      int channelWidth = data.PDIn.uiChannelWidth;
      // Odd-width channels count as single bits rounded up to whole bytes. For example, 3 channels
@@ -821,7 +821,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       iSize += data.PDIn.uiChannelNbr;
      }
     }
-    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter && data.PDOut.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 )
+    if(chtype == _3S.ElreVia.DeviceObject.ChannelType.Output && data.PDOut.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 )
     {
      int channelWidth = data.PDOut.uiChannelWidth;
      if(channelWidth%8 != 0)
@@ -864,8 +864,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -881,13 +881,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
     psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
-    if(data.PDOut.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 ||
-     data.PDIn.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
+    if(data.PDOut.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.Output && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0 ||
+     data.PDIn.uiChannelWidth > 0 && chtype == _3S.ElreVia.DeviceObject.ChannelType.Input && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
     {
-     int iNumberOfChannels = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelNbr: data.PDOut.uiChannelNbr;
-     string chType = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? GetFunctionDataType(data.PDIn.uiChannelWidth) 
+     int iNumberOfChannels = chtype == _3S.ElreVia.DeviceObject.ChannelType.Input? data.PDIn.uiChannelNbr: data.PDOut.uiChannelNbr;
+     string chType = chtype == _3S.ElreVia.DeviceObject.ChannelType.Input? GetFunctionDataType(data.PDIn.uiChannelWidth) 
       : GetFunctionDataType(data.PDOut.uiChannelWidth);
-     int iWidth = chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter? data.PDIn.uiChannelWidth: data.PDOut.uiChannelWidth;
+     int iWidth = chtype == _3S.ElreVia.DeviceObject.ChannelType.Input? data.PDIn.uiChannelWidth: data.PDOut.uiChannelWidth;
      // Non-byte widths are expanded to one BIT parameter per bit. For example, 5 channels of 2
      // bits become 10 BIT entries.
      if(iWidth % 8 != 0)
@@ -1022,7 +1022,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    for (int i = 0; i < arrayFG.Count; i++)
    {
     FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
-    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.Input)
     {
      if (data.DiagIn.uiChannelWidth > 0)
      {
@@ -1044,7 +1044,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       }
      }
     }
-    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.Output)
     {
      if (data.DiagOut.uiChannelWidth > 0)
      {
@@ -1057,7 +1057,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     }
    }
    int first = 0;
-   if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
+   if (chtype == _3S.ElreVia.DeviceObject.ChannelType.Input)
     first = Sercos3Constants.INPUTSTARTADDRESS;
    else
     first = Sercos3Constants.OUTPUTSTARTADDRESS;
@@ -1087,8 +1087,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly,
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     param = hostset.AddParameter(first, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read,
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -1107,7 +1107,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      psection = SectionHelper.GetOrCreateSection(hostset, null, data.stName);
     }
-    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.InputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.Input)
     {
      CreateIoMappingFunctionData(psection, hostset, chtype, data.DiagIn, "DiagIn", first, ref iSize);
      if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
@@ -1137,7 +1137,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       }
      }
     }
-    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.OutputParameter)
+    if (chtype == _3S.ElreVia.DeviceObject.ChannelType.Output)
     {
      CreateIoMappingFunctionData(psection, hostset, chtype, data.DiagOut, "DiagOut", first, ref iSize);
      if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0)
@@ -1366,8 +1366,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
    if (majorRevision == 0)
    {
-    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter);
-    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.InputParameter);
+    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.Output);
+    CreateIOMappingOld(con, arrayFG, _3S.ElreVia.DeviceObject.ChannelType.Input);
     return;
    }
 
@@ -1384,7 +1384,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      LDictionary<string, string> dictMappings = new LDictionary<string, string>();
      foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
      {
-      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
+      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.None)
       {
        string stPath = param.VisibleName;
        if (param.Section != null)
@@ -1405,10 +1405,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        stDiagInName = data.DiagIn.liMultipleChannels[0].liChannelNames[0];
       }
-      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, data.DiagIn, stDiagInName, lStartIdInput, ref iInputCount);
+      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Input, data.DiagIn, stDiagInName, lStartIdInput, ref iInputCount);
       if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
       {
-       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, data.PDIn, data.stName, lStartIdInput, ref iInputCount);
+       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Input, data.PDIn, data.stName, lStartIdInput, ref iInputCount);
        if (data.IoMonitoring.bEnabled)
        {
         for (int y = data.PDIn.uiChannelNbr; y > 0; y -= 8)
@@ -1416,7 +1416,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          FunctionGroupData monitorDataIn = new FunctionGroupData();
          monitorDataIn.uiChannelWidth = y > 8 ? (ushort)8 : (ushort)y;
          monitorDataIn.uiChannelNbr = 1;
-         CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataIn, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
+         CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Input, monitorDataIn, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
         }
        }
       }
@@ -1427,7 +1427,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         FunctionGroupData monitorDataOut = new FunctionGroupData();
         monitorDataOut.uiChannelWidth = y > 8 ? (ushort)8 : (ushort)y;
         monitorDataOut.uiChannelNbr = 1;
-        CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, monitorDataOut, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
+        CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Input, monitorDataOut, strings.RealtimeIoMonitoring, lStartIdInput, ref iInputCount);
        }
       }
       stDiagInName = "DiagOut";
@@ -1435,10 +1435,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
       {
        stDiagInName = data.DiagOut.liMultipleChannels[0].liChannelNames[0];
       }
-      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, data.DiagOut, stDiagInName, lStartIdOutput, ref iOutputCount);
+      CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Output, data.DiagOut, stDiagInName, lStartIdOutput, ref iOutputCount);
       if ((data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0)
       {
-       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, data.PDOut, data.stName, lStartIdOutput, ref iOutputCount);
+       CreateIoMappingFunctionData(psection, hostset, _3S.ElreVia.DeviceObject.ChannelType.Output, data.PDOut, data.stName, lStartIdOutput, ref iOutputCount);
       }
      }
      if (ovsData != null)
@@ -1472,21 +1472,21 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
           if (bIsAvailable)
           {
            collectedSignals.Add(signal.SymbolicName);
-           _3S.ElreVia.DeviceObject.ChannelType chType = _3S.ElreVia.DeviceObject.ChannelType.NoChannel;
+           _3S.ElreVia.DeviceObject.ChannelType chType = _3S.ElreVia.DeviceObject.ChannelType.None;
            long lStartId = 0;
            if (signal.IsInput)
            {
-            chType = _3S.ElreVia.DeviceObject.ChannelType.InputParameter;
+            chType = _3S.ElreVia.DeviceObject.ChannelType.Input;
             ++iInputCount;
             lStartId = lStartIdInput + iInputCount;
            }
            if (signal.IsOutput)
            {
-            chType = _3S.ElreVia.DeviceObject.ChannelType.OutputParameter;
+            chType = _3S.ElreVia.DeviceObject.ChannelType.Output;
             ++iOutputCount;
             lStartId = lStartIdOutput + iOutputCount;
            }
-           if (chType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
+           if (chType != _3S.ElreVia.DeviceObject.ChannelType.None)
            {
             string stSignalType = string.Empty;
             switch (signal.Length)
@@ -1542,7 +1542,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 var typeComp = type.AddComponent(sampleName, "std:BIT", refSampleName, "");
                 if (i >= domain.NumberOfSamples)
                 {
-                 typeComp.OfflineAccess = _3S.ElreVia.DeviceObject.AccessRight.NoAccess;
+                 typeComp.OfflineAccess = _3S.ElreVia.DeviceObject.AccessRight.None;
                 }
                }
               }
@@ -1615,7 +1615,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
           _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSControl);
           _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
           parameter = hostset.AddParameter(lStartIdOutput + iOutputCount, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
-           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.OutputParameter, stStrudralaTiatatus, psection);
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.Output, stStrudralaTiatatus, psection);
           if (parameter != null && parameter.HasSubElements && parameter.SubElements.Count >= 15)
           {
            _3S.ElreVia.DeviceObject.IStringRef refNameFlow = hoststringtable.CreateStringRef("", "", strings.VisibleNameFlowControl);
@@ -1639,7 +1639,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
           _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStatus);
           _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
           parameter = hostset.AddParameter(lStartIdInput + iInputCount, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadWrite,
-           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.InputParameter, stStrudralaTiatatus, psection);
+           _3S.ElreVia.DeviceObject.AccessRight.ReadWrite, _3S.ElreVia.DeviceObject.ChannelType.Input, stStrudralaTiatatus, psection);
           if (parameter != null && parameter.HasSubElements && parameter.SubElements.Count >= 8)
           {
            _3S.ElreVia.DeviceObject.IStringRef refNameOvs = hoststringtable.CreateStringRef("", "", strings.VisibleNameOVSStop);
@@ -1665,7 +1665,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          break;
         }
        }
-       if (!bIsInSection && param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
+       if (!bIsInSection && param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.None)
        {
         CollectDataElement(liDataElements, param);
        }
@@ -1694,7 +1694,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      }
      foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
      {
-      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.NoChannel)
+      if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.None)
       {
        RestoreMappings(dictMappings, param);
       }
@@ -1734,8 +1734,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      _3S.ElreVia.DeviceObject.IParameterSection2 ionameSec = SectionHelper.GetOrCreateSection(paramset, null, strings.SectionInputOutput);
      _3S.ElreVia.DeviceObject.IStringRef refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionInputOutput);
      _3S.ElreVia.DeviceObject.IStringRef refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = paramset.AddParameter(lParameterId, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly,
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", ionameSec);
+     param = paramset.AddParameter(lParameterId, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read,
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:DWORD", ionameSec);
     }
     catch
     {
@@ -1818,8 +1818,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", strings.ParameterNumber + " " + strings.SectionFunctionGroups);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "std:DWORD", psection);
+     param = hostset.AddParameter(id, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "std:DWORD", psection);
     }
     catch
     {
@@ -1858,8 +1858,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      refName = hoststringtable.CreateStringRef("", "", data.stName);
      refDesc = hoststringtable.CreateStringRef("", "", "");
-     param = hostset.AddParameter(iIndex, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructInOutChannel", psection);
+     param = hostset.AddParameter(iIndex, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "localTypes:StructInOutChannel", psection);
     }
     else
     {
@@ -1901,8 +1901,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      {
       refName = hoststringtable.CreateStringRef("", "", data.stName);
       refDesc = hoststringtable.CreateStringRef("", "", "");
-      paramExt = hostset.AddParameter(iIndexExtended, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, 
-       _3S.ElreVia.DeviceObject.AccessRight.ReadOnly, _3S.ElreVia.DeviceObject.ChannelType.NoChannel, "localTypes:StructExtendedChannel", psection);
+      paramExt = hostset.AddParameter(iIndexExtended, refName, refDesc, _3S.ElreVia.DeviceObject.AccessRight.Read, 
+       _3S.ElreVia.DeviceObject.AccessRight.Read, _3S.ElreVia.DeviceObject.ChannelType.None, "localTypes:StructExtendedChannel", psection);
      }
      if(paramExt != null)
      {
@@ -2480,11 +2480,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
          // An upstream connector that is not itself of slave module type ends the check with
          // _bInstanceNeeded still false.
-         if (con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Upstream && con.ModuleType != Sercos3Constants.SERCOSSLAVE_TYPE) // modular slave connector can be downstream or upstream
+         if (con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Child && con.ModuleType != Sercos3Constants.SERCOSSLAVE_TYPE) // modular slave connector can be downstream or upstream
          {
           return;
          }
-         if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Downstream)
+         if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Parent)
          {
           foreach(_3S.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
           {
@@ -2574,7 +2574,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
       foreach(_3S.ElreVia.DeviceObject.IConnector con in parentdevice.Connectors)
       {
-       if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Downstream)
+       if(con.ConnectorRole == _3S.ElreVia.DeviceObject.ConnectorRole.Parent)
        {
         foreach(_3S.ElreVia.DeviceObject.IAdapter adapter in con.Adapters)
         {

@@ -664,9 +664,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			}
 			catch { }
 
-			// A free address is searched only while the scanned slaves contain a duplicate. It is
-			// the lowest unused address from 1 to 65535, and 1 otherwise.
-			if (_htDoubleSercosAddress.Count > 0)
+			// The lowest address from 1 to 65535 that no scanned slave (the new one included) uses;
+			// 1 when no slave was scanned.
+			if (_htSercosAddress.Count > 0)
 			{	// try to get a free address
 				for (uint addr = 1; addr <= 65535; ++addr)
 				{
@@ -697,7 +697,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			catch { }
 
 			// Same rule as for Sercos addresses, applied to topological addresses.
-			if (_htDoubleTopologicalAddress.Count > 0)
+			if (_htTopologicalAddress.Count > 0)
 			{	// try to get a free address
 				for (uint addr = 1; addr <= 65535; ++addr)
 				{

@@ -524,7 +524,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 					IStringRef descRef = stringtable.CreateStringRef("", "", "");
 					// Created read-only and excluded from download. Any exception leaves param
 					// null, so no value is set.
-					param = paramset.AddParameter(lParameterId, nameRef, descRef, AccessRight.Rd, AccessRight.Rd, ChannelType.Local, stDatatype, section);
+					param = paramset.AddParameter(lParameterId, nameRef, descRef, AccessRight.Read, AccessRight.Read, ChannelType.Local, stDatatype, section);
 					if (param is IParameter4)
 					{
 						(param as IParameter4).SetDownload(false);
@@ -701,7 +701,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			foreach (IConnector con in masterdevice.Connectors)
 			{
 				// only devices -> for modules check will be done by device
-				if (con.ConnectorRole == ConnectorRole.Device)
+				if (con.ConnectorRole == ConnectorRole.Parent)
 				{
 					RecursiveCheckSampleTime(masterdevice.MetaObject.ObjectGuid, con as IIoProvider, lMasterCycletime, bShowMessage);
 				}

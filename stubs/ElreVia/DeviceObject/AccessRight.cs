@@ -10,9 +10,5 @@ namespace _3S.ElreVia.DeviceObject
         Read = 1,
         Write = 2,
         ReadWrite = Read | Write,
-        /// <summary>Names some callers use.</summary>
-        ReadOnly = Read,
-        Rd = Read,
-        NoAccess = None,
     }
 }

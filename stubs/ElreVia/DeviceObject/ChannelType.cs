@@ -11,9 +11,5 @@ namespace _3S.ElreVia.DeviceObject
         Configuration,
         /// <summary>A value the device keeps locally, no I/O channel.</summary>
         Local,
-        /// <summary>Names some callers use.</summary>
-        NoChannel = None,
-        InputParameter = Input,
-        OutputParameter = Output,
     }
 }

@@ -12,9 +12,5 @@ namespace _3S.ElreVia.DeviceObject
         Provider = Child,
         /// <summary>The name some callers use for the child side (a module plugged into a coupler).</summary>
         Slave = Child,
-        /// <summary>Names some callers use: the parent side hosts the devices below (downstream), the child side leads up.</summary>
-        Downstream = Parent,
-        Device = Parent,
-        Upstream = Child,
     }
 }

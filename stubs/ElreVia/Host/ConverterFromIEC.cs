@@ -1,6 +1,6 @@
 // Stand-in for the host platform: reads IEC literals, typed ("ULINT#5") or not, integers also in
 // base 2, 8 or 16 ("16#6040"). An integer
-// is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit); a
+// is returned as the .NET type of its IEC type (untyped: DINT, or LINT when it does not fit; a based one ULINT); a
 // real as double (REAL: float). Surrounding blanks and NUL characters are ignored, and so is a
 // closing quote after a literal (left over from a quoted address, "'%IW3'"). A TIME literal
 // ("T#1m30s") gives its duration.
@@ -46,7 +46,8 @@ namespace _3S.ElreVia.Host
             int nBase = s.IndexOf('#');
             if (nBase > 0)
                 s = Convert.ToUInt64(s.Substring(nBase + 1), int.Parse(s.Substring(0, nBase), inv)).ToString(inv);
-            typeClass = typed ?? (long.TryParse(s, ns, inv, out long l) && l >= int.MinValue && l <= int.MaxValue ? TypeClass.DInt : TypeClass.LInt);
+            // An untyped based literal ("16#1F") is a bit string: unsigned, 64 bits.
+            typeClass = typed ?? (nBase > 0 ? TypeClass.ULInt : long.TryParse(s, ns, inv, out long l) && l >= int.MinValue && l <= int.MaxValue ? TypeClass.DInt : TypeClass.LInt);
             switch (typeClass)
             {
                 case TypeClass.SInt: value = sbyte.Parse(s, ns, inv); break;
