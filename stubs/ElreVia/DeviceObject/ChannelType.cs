@@ -9,5 +9,7 @@ namespace _3S.ElreVia.DeviceObject
         Unspecified,
         /// <summary>A configuration value, no I/O channel.</summary>
         Configuration,
+        /// <summary>A value the device keeps locally, no I/O channel.</summary>
+        Local,
     }
 }
