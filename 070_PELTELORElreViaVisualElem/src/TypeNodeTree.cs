@@ -175,13 +175,39 @@ namespace PELTELOR.ElreVia.VisualElem
 			_children.Add(child);
 		}
 
+		/// <summary>Takes all children away.</summary>
+		internal void RemoveAllChilds() => _children.Clear();
+
+		/// <summary>The element whose description tree holds the node, and the nodes below it.</summary>
+		internal GenericVisualElem Owner { get; private set; }
+
+		internal void SetOwner(GenericVisualElem owner)
+		{
+			Owner = owner;
+			foreach (TypeNode child in _children)
+				child.SetOwner(owner);
+		}
+
 		public override string ToString() => Name + " : " + Type?.Name;
 	}
 
 	public sealed class BasicTypeNode : TypeNode, IBasicTypeNode
 	{
+		private object _value;
+
 		public BasicTypeNode(string stName, ITypeNodeType type) : base(stName, type)
 		{
+		}
+
+		/// <summary>The node's value; a change drops the owner's cached description tree.</summary>
+		public object Value
+		{
+			get { return _value; }
+			set
+			{
+				_value = value;
+				Owner?.InvalidateDescriptionTree();
+			}
 		}
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
@@ -201,6 +227,18 @@ namespace PELTELOR.ElreVia.VisualElem
 		public ArrayTypeNode(string stName, ITypeNodeType type) : base(stName, type)
 		{
 		}
+
+		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+	}
+
+	/// <summary>A node whose elements the user adds (a table's columns): each made from the child template.</summary>
+	public sealed class DynamicArrayNode : TypeNode, IDynamicArrayNode
+	{
+		public DynamicArrayNode(string stName, ITypeNodeType type) : base(stName, type)
+		{
+		}
+
+		internal TypeNode ChildTemplate { get; set; }
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
 	}

@@ -68,5 +68,17 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			return found.ToArray();
 		}
+
+		/// <summary>
+		/// True when the archive being written stores objects of the object's type in a version older
+		/// than the given one; false without archive information (the current format is written).
+		/// </summary>
+		internal static bool CheckObjectVersionLessThan(IArchiveVersionInfo info, object obj, Version version)
+		{
+			if (info == null || obj == null)
+				return false;
+			Version archived = info.GetObjectVersion(obj.GetType());
+			return archived != null && archived < version;
+		}
 	}
 }

@@ -759,10 +759,10 @@ namespace HostRunner
                 // "/<path>": the object at the path in the primary project.
                 : stTarget.StartsWith("/") ? SystemInstances.ObjectMgr.GetObjectToRead(Project, Find(stTarget.Substring(1)).ObjectGuid).Object : ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid(stTarget));
             Type[] types = staticType != null ? new[] { staticType } : new[] { target.GetType() }.Concat(target.GetType().GetInterfaces()).ToArray();
-            // "new": a new instance of the class made from the arguments (its first constructor they convert to), as the host makes one from its data.
+            // "new": a new instance of the class made from the arguments (its first constructor they convert to, a public one first), as the host makes one from its data.
             if (stMember == "new")
             {
-                ConstructorInfo ctor = types[0].GetConstructors().FirstOrDefault(c => c.GetParameters().Length == args.Length && TryArguments(c, args) != null)
+                ConstructorInfo ctor = types[0].GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).OrderBy(c => c.IsPublic ? 0 : 1).FirstOrDefault(c => c.GetParameters().Length == args.Length && TryArguments(c, args) != null)
                     ?? throw new ArgumentException($"{types[0].Name} has no constructor that takes these arguments");
                 s_lastObject = s_lastResult = ctor.Invoke(TryArguments(ctor, args));
                 if (stKeepAs != null)

@@ -8,5 +8,10 @@ namespace _3S.ElreVia.VisualElem
         void Initialize(IVisualizationStyleEntry fontEntry, object color = null);
 
         void SetIdentifier(string stIdentifier);
+
+        /// <summary>The font's colour: a colour, or a style colour.</summary>
+        object FontColor { get; }
+
+        void SetFontColor(object objColor);
     }
 }

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an element's constant that an expression may replace.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IConstantWithOptionalExpression
+    {
+        object Constant { get; }
+    }
+}

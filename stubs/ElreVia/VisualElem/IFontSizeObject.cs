@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an element's font size given by an expression.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IFontSizeObject
+    {
+        string Expression { get; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an element's variable with the unit conversion applied to it.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IVariableWithConversion
+    {
+        string Variable { get; }
+    }
+}

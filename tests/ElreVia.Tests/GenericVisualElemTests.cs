@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The element itself (070's GenericVisualElem) as the host makes it from an element's signature.</summary>
+    [Collection("Host")]
+    public class GenericVisualElemTests
+    {
+        /// <summary>What the host hands an element it makes: the element's signature, its name and its visualization.</summary>
+        private class InitData : IVisualElemInitData
+        {
+            public ISignature Signature { get; set; }
+            public string Identifier { get; set; }
+            public Guid OwningObjectGuid { get; set; }
+            public bool InitByDefault => true;
+            public ISubElementType SubElementType => null;
+        }
+
+        [Fact]
+        public void AnElementHoldsAValueForEachMemberOfItsSignatureUnderTheCrcOfItsPath()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-lamp.st");
+            File.WriteAllText(file, "PROGRAM VisuElemLamp\nVAR m_sApplication : STRING; m_bIsotropic : BOOL; m_iX : INT; END_VAR\nm_iX := m_iX + 1;\nEND_PROGRAM\n");
+            Run.Run("new-project", "Visu");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            ISignature sign = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("VisuElemLamp");
+            Guid visu = Guid.NewGuid();
+
+            var element = new GenericVisualElem();
+            element.Init(new InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = visu });
+            Assert.Equal(new object[] { "VisuElemLamp", "Lamp1", visu }, new object[] { element.TypeName, element.InstanceName, element.OwningObjectGuid });
+            Assert.NotEqual(Guid.Empty, element.Identification);
+            // The old isotropy member's id, as the frame conversion looks for it.
+            Assert.Equal(2600327796L, element.GetVisualElemMember("m_bIsotropic").Id);
+            Assert.Equal(new object[] { false, 0, "" }, new[] { "m_bIsotropic", "m_iX", "m_sApplication" }.Select(p => element.GetVisualElemMember(p).Value));
+            Assert.Null(element.GetVisualElemMember("m_sMissing"));
+            Assert.Equal("Main", element.GetVisualElemMember("m_sMissing", true, "Main").Value);
+            Assert.Equal(3549563837L, element.GetVisualElemMember("m_nIsotropicType", true, "ANISOTROPIC").Id);
+
+            // A copy's values are its own.
+            var copy = (GenericVisualElem)element.Clone();
+            copy.GetVisualElemMember("m_iX").Value = 120;
+            Assert.Equal(0, element.GetVisualElemMember("m_iX").Value);
+            Assert.Equal(120, copy.GetVisualElemMember("m_iX").Value);
+        }
+    }
+}
