@@ -5,7 +5,10 @@ using System.Text;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.ProjectArchive;
 using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using Xunit;
 using Run = HostRunner.Program;
 
@@ -106,6 +109,85 @@ namespace ElreVia.Tests
             {
                 if (ArchiveSource("Restored", repository) is IRepositorySource restored)
                     repository.Sources.RemoveRepositorySource(restored, true);
+            }
+        }
+
+        private static IVisualElementRepository Repository =>
+            (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+
+        /// <summary>A source holding two profiles (interface 2.1 and 2.0) and two extensions (made for 2.0 and 3.0).</summary>
+        private static IRepositorySource ProfilesSource(string dir)
+        {
+            string folder = Path.Combine(dir, "Profiles");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Standard.profile"), "Version\t3.5.16.0\nInterfaceVersion\t2.1\nLibrary\tVisuElems, 4.1.0.0 (System)\tPlaceholder\n" +
+                "Library\tVisuLamps, 1.0.0.0 (Example)\tPlaceholder\nLibrary\tVisuElemBase, 4.1.0.0 (System)\tFix\n");
+            File.WriteAllText(Path.Combine(folder, "Old.profile"), "Version\t3.5.10.0\nInterfaceVersion\t2.0\nLibrary\tVisuElems, 4.0.0.0 (System)\tPlaceholder\n");
+            File.WriteAllText(Path.Combine(folder, "Trends.extension"), "InterfaceVersion\t2.0\n");
+            File.WriteAllText(Path.Combine(folder, "Future.extension"), "InterfaceVersion\t3.0\n");
+            File.WriteAllText(Path.Combine(folder, "Trends.elements"), "Meter\tMeter\tVisuTrends, 1.0.0.0 (Example)\t\nDial\tDial\tVisuDials, 9.0.0.0 (Example)\t\n");
+            return Repository.Sources.AddRepositorySource("Profiles", folder, false);
+        }
+
+        [Fact]
+        public void TheRepositoryCommandDropsElementsOfMissingLibrariesThenShowsTheExtensionsThatFitTheProfile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuprofiles-" + Guid.NewGuid().ToString("N"));
+            Run.Run("install-library", "VisuTrends, 1.0.0.0 (Example)");
+            IRepositorySource source = ProfilesSource(dir);
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            try
+            {
+                Run.Run("dialog", Path.Combine(dir, "repository.png"), "_cbProfile=Standard", "_btnClose");
+                Console.SetOut(output);
+                Assert.True(Run.Run("run-command", "3841219E-E84B-4C48-BC1D-1384B84A4DC6"));
+                // The check dropped the element whose library is not installed before the dialog opened.
+                Assert.Equal(new[] { "Meter\tMeter\tVisuTrends, 1.0.0.0 (Example)\t" }, File.ReadAllLines(Path.Combine(source.RootFolder, "Trends.elements")));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Repository.Sources.RemoveRepositorySource(source, true);
+                Directory.Delete(dir, true);
+            }
+            string shown = output.ToString();
+            Assert.Contains("Trends (active)", shown);
+            Assert.Contains("Meter | VisuTrends, 1.0.0.0 (Example)", shown);
+            Assert.DoesNotContain("Future", shown);
+            Assert.DoesNotContain("Dial |", shown);
+        }
+
+        [Fact]
+        public void ThePlaceholderCommandAddsTheProfilesLibrariesThatAreNotFixedAndRefusesOnesThatDoNotResolve()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuplaceholders-" + Guid.NewGuid().ToString("N"));
+            IRepositorySource source = ProfilesSource(dir);
+            var command = (IStandardCommand)ComponentManager.Singleton.CreateInstance(new Guid("8DE1B44E-6065-4fd8-8E10-490EA0168F7C"));
+            try
+            {
+                Run.Run("new-project", Path.Combine(dir, "VisuLamps"));
+                Run.Run("install-library", "VisuElems, 4.1.0.0 (System)");
+                Run.Run("install-library", "VisuLamps, 1.0.0.0 (Example)");
+                // Only an element library's project (its project information says so) takes the profile's libraries.
+                Assert.False(command.Enabled);
+                Run.Run("create", "3B1C6E2A-8D4F-4A7B-9E05-6C2D8F1A4B73", "-", "Project Information");
+                Run.Run("call", "/Project Information", "PutValue", "VisuElements", "true");
+                Assert.True(command.Enabled);
+                command.ExecuteBatch(new[] { "standard" });
+                var libraries = ((ILibManObject)_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle,
+                    HostRunner.Program.Find("Library Manager").ObjectGuid).Object).GetAllLibraries(false);
+                Assert.Equal(new[] { "#VisuElems", "#VisuLamps" }, Array.ConvertAll(libraries, l => l.Name));
+                Assert.Equal("VisuLamps, 1.0.0.0 (Example)", ((IPlaceholderLibManItem)libraries[1]).EffectiveResolution.DisplayName);
+                Assert.Throws<ProfileNotFoundException>(() => command.ExecuteBatch(new[] { "Nope" }));
+                Assert.Throws<BatchTooFewArgumentsException>(() => command.ExecuteBatch(new string[0]));
+                // The old profile names a version of VisuElems that is not installed.
+                Assert.Throws<LibraryPlaceholdersNotResolvedException>(() => command.ExecuteBatch(new[] { "Old" }));
+            }
+            finally
+            {
+                Repository.Sources.RemoveRepositorySource(source, true);
+                Directory.Delete(dir, true);
             }
         }
 

@@ -32,6 +32,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public static IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
 
+		public static IMessageService MessageService => s_bag.Value.EngineProvider.Value.MessageService;
+
+		/// <summary>The main window, owner of the part's dialogs.</summary>
+		public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
+
 		/// <summary>The host's placeholder resolution.</summary>
 		public static ILibraryPlaceholderResolution CreatePlaceholderResolution() =>
 			ComponentManager.Singleton.TryCreateInstance<ILibraryPlaceholderResolution>(PlaceholderResolutionType);
@@ -77,5 +82,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+
+		[InjectFrameForm]
+		public IWinFormWrapperProxy FrameFormProxy { get; private set; }
 	}
 }

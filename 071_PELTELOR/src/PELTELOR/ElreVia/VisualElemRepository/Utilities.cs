@@ -4,6 +4,7 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -48,6 +49,51 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 				}
 			}
 			return elements.ToArray();
+		}
+	
+
+		/// <summary>Shows what the consistency checks removed, if they removed anything.</summary>
+		internal static void ShowConsistencyMessageBox(List<string> messages)
+		{
+			if (messages.Count > 0)
+				APEnvironment.MessageService.Warning(string.Join(Environment.NewLine, messages));
+		}
+
+		/// <summary>
+		/// Refuses a profile name (the batch argument at the position) that is empty, or that no
+		/// profile (with <paramref name="bExtension"/>: no extension) of the repository has.
+		/// </summary>
+		internal static void CheckProfileNameAndThrow(string stProfileName, bool bExtension, int nArgument)
+		{
+			if (string.IsNullOrEmpty(stProfileName))
+				throw new ArgumentException(string.Format(Strings.ProfileNameMissing_Pattern, nArgument));
+			IEnumerable<IVisualizationProfile> profiles = bExtension ? VisualProfileManager.Singleton.AvailableExtensions : VisualProfileManager.Singleton._AvailableProfiles.ToArray();
+			if (!profiles.Any(p => string.Equals(p.Name, stProfileName, StringComparison.OrdinalIgnoreCase)))
+				throw new ProfileNotFoundException(stProfileName);
+		}
+
+		/// <summary>
+		/// Resolves the placeholders just added (by their ids) to each library manager (project handle and
+		/// object guid), and the libraries their resolutions depend on; those that resolve to no installed
+		/// library are refused together.
+		/// </summary>
+		internal static void ResolveUnboundPlaceholdersRecursively(Dictionary<Tuple<int, Guid>, List<long>> libUnboundPlaceholderMap)
+		{
+			var errors = new LibraryErrors();
+			foreach (KeyValuePair<Tuple<int, Guid>, List<long>> entry in libUnboundPlaceholderMap)
+			{
+				var libManager = (ILibManObject)APEnvironment.ObjectMgr.GetObjectToRead(entry.Key.Item1, entry.Key.Item2).Object;
+				foreach (long nId in entry.Value)
+				{
+					if (!(libManager.GetAllLibraries(false)[nId] is IPlaceholderLibManItem placeholder))
+						continue;
+					if (placeholder.EffectiveResolution == null)
+						errors.AddUnresolvedLibrary(placeholder.Name);
+					else
+						LibraryCollector.CollectDependantLibraries(new[] { placeholder.EffectiveResolution }, errors);
+				}
+			}
+			errors.ThrowIfError();
 		}
 	}
 }

@@ -79,6 +79,15 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			return messages.Count == 0;
 		}
 
+		/// <summary>The elements installed in the source for the profile (or extension) of the name.</summary>
+		internal static IVisualElementIdentification[] InstalledElements(IRepositorySource source, string stProfileName)
+		{
+			string stFile = Path.Combine(source.RootFolder, stProfileName + ElementsFileExtension);
+			if (!File.Exists(stFile))
+				return new IVisualElementIdentification[0];
+			return File.ReadAllLines(stFile).Where(l => l.Length > 0).Select(l => (IVisualElementIdentification)VisualElementIdentification.FromLine(l, source)).ToArray();
+		}
+
 		/// <summary>The elements of each profile file of the source, by file.</summary>
 		private static Dictionary<string, List<VisualElementIdentification>> Elements(IRepositorySource source)
 		{

@@ -1,0 +1,8 @@
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
+{
+	/// <summary>A profile that tells which extensions fit its interface version.</summary>
+	public interface IVisualizationProfile3 : IVisualizationProfile
+	{
+		bool IsInterfaceVersionCompatible(IVisualizationExtension extension);
+	}
+}

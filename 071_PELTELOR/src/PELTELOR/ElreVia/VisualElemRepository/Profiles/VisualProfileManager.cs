@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
+{
+	/// <summary>
+	/// The profiles and extensions of the repository's sources, read from their folders each time
+	/// they are asked for; a name that several sources hold is taken from the first of them.
+	/// </summary>
+	public class VisualProfileManager
+	{
+		public static VisualProfileManager Singleton { get; } = new VisualProfileManager();
+
+		internal List<VisualizationProfile> _AvailableProfiles => Read(VisualizationProfile.ProfileExtension, (f, s) => new VisualizationProfile(f, s));
+
+		public IVisualizationProfile[] AvailableExtensions => Read(VisualizationExtension.ExtensionExtension, (f, s) => new VisualizationExtension(f, s)).ToArray();
+
+		/// <summary>The profile of the highest version; null when there is none.</summary>
+		public IVisualizationProfile FindNewestProfile() => _AvailableProfiles.OrderByDescending(p => p.Version).FirstOrDefault();
+
+		/// <summary>The profiles the source's folder holds.</summary>
+		internal List<VisualizationProfile> ProfilesOf(IRepositorySource source) =>
+			Directory.Exists(source.RootFolder)
+				? Directory.GetFiles(source.RootFolder, "*" + VisualizationProfile.ProfileExtension).OrderBy(f => f).Select(f => new VisualizationProfile(f, source)).ToList()
+				: new List<VisualizationProfile>();
+
+		private static List<VisualizationProfile> Read(string stExtension, Func<string, IRepositorySource, VisualizationProfile> create)
+		{
+			var profiles = new List<VisualizationProfile>();
+			foreach (IRepositorySource source in APEnvironment.VisualElementRepository.Sources)
+			{
+				if (!Directory.Exists(source.RootFolder))
+					continue;
+				foreach (string stFile in Directory.GetFiles(source.RootFolder, "*" + stExtension).OrderBy(f => f))
+				{
+					if (!profiles.Exists(p => string.Equals(p.Name, Path.GetFileNameWithoutExtension(stFile), StringComparison.OrdinalIgnoreCase)))
+						profiles.Add(create(stFile, source));
+				}
+			}
+			return profiles;
+		}
+	}
+}
