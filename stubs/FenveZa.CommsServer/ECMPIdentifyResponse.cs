@@ -5,6 +5,9 @@ namespace FenveZa.CommsServer
     {
         public string AttributeData { get; set; }
 
+        /// <summary>The kind of device (the entry's Kind).</summary>
+        public T_IDENTIFY_CATEGORY Category { get; set; }
+
         /// <summary>The attributes answered, and beside them (same index) their data.</summary>
         public System.Collections.Generic.List<T_IDENTIFY_ATTRIBUTE> Attributes { get; } = new System.Collections.Generic.List<T_IDENTIFY_ATTRIBUTE>();
 

@@ -6,5 +6,8 @@ namespace FenveZa.CommsServer
         public T_FILE_ATTRIBUTE_TYPE AttribType { get; set; }
 
         public long FileLength { get; set; }
+
+        /// <summary>The CRC-32 of the file's content.</summary>
+        public int CRC32 { get; set; }
     }
 }

@@ -58,7 +58,7 @@ namespace FenveZa.CommsServer
                 lock (drive)
                     drive.Files.TryGetValue(request.FileName, out content);
                 return content == null ? new FileInfoResponse { Status = T_FILE_STATUS.FILE_NOT_FOUND, FileAttributes = new FileAttribute[0] }
-                    : new FileInfoResponse { Status = T_FILE_STATUS.FILE_SUCCESSFUL, FileAttributes = new[] { new FileAttribute { AttribType = request.AttributeType, FileLength = content.Length } } };
+                    : new FileInfoResponse { Status = T_FILE_STATUS.FILE_SUCCESSFUL, FileAttributes = new[] { new FileAttribute { AttribType = request.AttributeType, FileLength = content.Length, CRC32 = Crc32(content) } } };
             });
 
         public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) =>
@@ -69,7 +69,21 @@ namespace FenveZa.CommsServer
                 CANopenProfileId = device.CANopenProfileId,
                 ProductType = device.ProductId,
                 DriveDerivative = device.DerivativeId,
+                Category = Enum.TryParse(device.Kind, true, out T_IDENTIFY_CATEGORY category) ? category : T_IDENTIFY_CATEGORY.Unknown,
             }));
+
+        /// <summary>The CRC-32 (IEEE 802.3) of the bytes.</summary>
+        private static int Crc32(byte[] bytes)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in bytes)
+            {
+                crc ^= b;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return (int)~crc;
+        }
 
         private static ECMPIdentifyResponse Identified(ECMPIdentifyRequest request, ECMPIdentifyResponse response)
         {

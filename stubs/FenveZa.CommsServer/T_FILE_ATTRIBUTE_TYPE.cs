@@ -4,5 +4,7 @@ namespace FenveZa.CommsServer
     public enum T_FILE_ATTRIBUTE_TYPE
     {
         FILE_ATTRIB,
+        /// <summary>All of a file's information, its checksum too.</summary>
+        COMPLETE_FILE,
     }
 }

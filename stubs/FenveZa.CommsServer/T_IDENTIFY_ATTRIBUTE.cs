@@ -13,5 +13,7 @@ namespace FenveZa.CommsServer
         IDENTIFY_ATTRIBUTE_RESTRICTED_DATA,
         /// <summary>The device's id (its product).</summary>
         DEVICE_ID,
+        /// <summary>The kind of device (T_IDENTIFY_CATEGORY).</summary>
+        Category,
     }
 }

@@ -69,6 +69,46 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>IoOnlineDevice: a coupler (an EMU) at the device's address is logged in with its one application;
+        /// another kind of device there, or none, is refused.</summary>
+        [Fact]
+        public void TheIoOnlineDeviceLogsInOnlyToACouplerAtTheDevicesAddress()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "io-online-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.5\" Kind=\"EMU\" /><Device Address=\"127.0.0.6\" Kind=\"Drive\" /></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineDeviceTests).Assembly.Location), "IoCouplerData", "coupler.devdesc.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Coupler", "42002", "0300 0001", "1.0.0.0");
+                Guid deviceGuid = HostRunner.Program.Find("Coupler").ObjectGuid;
+                var device = ComponentManager.Singleton.CreateInstance<IOnlineDevice17>(new Guid("193A6F40-36DF-4630-BBF4-1226CA1566B7"));
+                ((IOnlineDeviceWrapper)device).Initialize(deviceGuid, SystemInstances.OnlineMgr.GetOnlineDevice(deviceGuid));
+                foreach (string address in new[] { "127.0.0.5", "127.0.0.6", "127.0.0.9" })
+                {
+                    Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", address);
+                    Run("call", "/Coupler", "get_CommunicationSettings");
+                    Run("call", "-", "set_Address", "$address");
+                    if (address == "127.0.0.5")
+                    {
+                        device.SharedConnect(this);
+                        Assert.Equal((true, 17, "Configuration"), (device.IsConnected, device.SessionId, string.Join(",", device.ReadApplicationList())));
+                        device.SharedDisconnect(this);
+                        Assert.False(device.IsConnected);
+                    }
+                    else
+                        Assert.Contains(address == "127.0.0.6" ? "Unexpected device type" : "Timeout attempting to connect to 127.0.0.9", Assert.ThrowsAny<Exception>(() => device.SharedConnect(this)).Message);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
         private static void Veto(object sender, OnlineCancelEventArgs e) => e.Cancel(new OperationCanceledException("no drives today"));
     }
 }

@@ -9,6 +9,7 @@ namespace FenveZa.ElreVia.Comms.Online_Services
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.Online;
     using _3S.ElreVia.DeviceObject;
+    using FenveZa.ElreVia.Comms.Exceptions;
     using FenveZa.ElreVia.Comms.Properties;
     using FenveZa.CommsServer;
 

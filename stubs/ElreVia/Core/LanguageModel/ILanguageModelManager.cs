@@ -66,5 +66,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// first two parts name the device and the application, else every compiled application is searched.</summary>
         IVariable GetVariable(string stExpression, bool bWithApplicationPrefix);
 
+        /// <summary>Takes the application's compiled code as the code now on the controller.</summary>
+        void UpdateDownloadContext(System.Guid applicationGuid);
+
     }
 }

@@ -12,5 +12,8 @@ namespace _3S.ElreVia.Core.Online
         System,
         /// <summary>Stopped at a breakpoint.</summary>
         halt_on_bp = Breakpoint,
+        run = Run,
+        stop = Stop,
+        single_cycle = SingleCycle,
     }
 }

@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core.Online
     public interface IOnlineDevice17 : IOnlineDevice16, IOnlineDevice11
     {
         Version RuntimeSystemVersion { get; }
+
+        /// <summary>The gateway of the connection (Guid.Empty: none).</summary>
+        Guid GetGatewayInUse();
     }
 }

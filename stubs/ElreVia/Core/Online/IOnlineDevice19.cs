@@ -2,10 +2,7 @@
 
 namespace _3S.ElreVia.Core.Online
 {
-    public interface IOnlineDevice19 : IOnlineDevice12
+    public interface IOnlineDevice19 : IOnlineDevice17, IOnlineDevice12
     {
-        /// <summary>The gateway of the connection (Guid.Empty: none).</summary>
-        System.Guid GetGatewayInUse();
-
     }
 }

@@ -9,6 +9,7 @@ namespace _3S.ElreVia.Core.Online
         /// <summary>Only the changes are downloaded while the application runs.</summary>
         OnlineChange,
         UpdateOnlineChange,
-        Transfer
+        Transfer,
+        Other,
     }
 }

@@ -5,7 +5,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public class OnlineCancelEventArgs2 : OnlineCancelEventArgs
     {
-        public OnlineCancelEventArgs2(Guid objectGuid) : base(objectGuid)
+        public OnlineCancelEventArgs2(Guid objectGuid, object source) : base(objectGuid)
         {
         }
     }
