@@ -10,11 +10,12 @@ using _3S.ElreVia.Host;
 using FenveZa.Devices.Editors;
 using FenveZa.Devices.Editors.Models;
 using FenveZa.MachineControlStudio.Common.Guids;
+using FenveZa.MachineControlStudio.NetworkScanner;
 using Xunit;
 
 namespace ElreVia.Tests
 {
-    /// <summary>Part 031: the communication page's network scan, as the host runs it through the page's command.</summary>
+    /// <summary>Part 031: the communication page's network scan and gateway editing, as the host runs them through the page's commands.</summary>
     [Collection("Host")]
     public class CommunicationPageTests
     {
@@ -58,6 +59,90 @@ namespace ElreVia.Tests
                 SystemInstances.Engine.Frame.ActiveView = null;
                 form.Close();
                 SystemInstances.Engine.Frame = null;
+            }
+        }
+
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(CommunicationPageTests).Assembly.Location), "DevicesEditorsData", file);
+
+        /// <summary>The page of the device (of that description and id) open, with the gateway of the driver selected.</summary>
+        private static IGateway OpenPageOnGateway(string description, string id, Guid driver, out Form form)
+        {
+            Run("new-project", "Gateways");
+            Run("import-device-description", "-", Data(description));
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", id, "1.0.0.0");
+            foreach (IGateway old in SystemInstances.OnlineMgr.GetGateways())
+                SystemInstances.OnlineMgr.RemoveGateway(old.GatewayGuid);
+            IGateway gateway = SystemInstances.OnlineMgr.AddGateway("Local", driver, new GatewayParams());
+            SystemInstances.OnlineMgr.AddGateway("Remote", driver, new GatewayParams());
+            HostRunner.HostVerbs.OpenDeviceEditor("Drive", out ConnectorEditorFrame _, out form);
+            Run("set-value", "_networkPathTreeTableView", "Local");
+            return gateway;
+        }
+
+        private static void CloseEditor(Form form)
+        {
+            SystemInstances.Engine.Frame.ActiveView = null;
+            form.Close();
+            SystemInstances.Engine.Frame = null;
+        }
+
+        /// <summary>Edit Gateway on a gateway of the host's standard driver opens the page's gateway dialog on a
+        /// copy of its parameters: OK renames it; a name another gateway has keeps OK disabled and the gateway as it was.</summary>
+        [Fact]
+        public void EditGatewayRenamesAStandardGatewayAndRefusesANameTaken()
+        {
+            IGateway gateway = OpenPageOnGateway("std.devdesc.xml", "1000 0205", ObjectGuids.Elrevia.GatewayDriver, out Form form);
+            string image = Path.GetTempFileName();
+            try
+            {
+                Run("dialog", image, "_nameTextBox=Remote", "_okButton");
+                Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
+                Assert.Equal("Local", gateway.Name);
+                Run("dialog", image, "_nameTextBox=Bench", "_okButton");
+                Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
+                Assert.Equal("Bench", gateway.Name);
+            }
+            finally
+            {
+                File.Delete(image);
+                CloseEditor(form);
+            }
+        }
+
+        /// <summary>Edit Gateway on a gateway of the drives' driver opens the host's options on the network scanner's
+        /// page; settings changed there make the page scan the gateway again (which empties its devices).</summary>
+        [Fact]
+        public void EditGatewayOfTheDrivesDriverOpensTheScannerOptionsAndRescansWhenTheyChange()
+        {
+            IGateway gateway = OpenPageOnGateway("drive.devdesc.xml", "1060 0205", ObjectGuids.Mcs.GatewayDriver, out Form form);
+            gateway.AddDeviceToCache(new TargetDescription(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3"), new FenveZa.ElreVia.Comms.Gateway.DeviceAddress(), 4096, 0x10600205, 1, "Drive A", "Drive"));
+            var defaults = NetworkScannerOptionsHelper.NetworkScannerSettings;
+            var shown = new System.Collections.Generic.List<string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form options = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Text == "Options");
+                if (options == null)
+                    return;
+                shown.Add(options.Controls.Find("_pageName", true).Single().Text);
+                if (shown.Count == 2)
+                    NetworkScannerOptionsHelper.NetworkScannerSettings = new FenveZa.Comms.Discovery.DiscoverySettings { EndAddress = "127.0.0.9" };
+                options.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            try
+            {
+                Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
+                Assert.Single(gateway.GetCachedDevices());
+                Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
+                Assert.Empty(gateway.GetCachedDevices());
+                Assert.Equal(new[] { "Network Scanner", "Network Scanner" }, shown);
+            }
+            finally
+            {
+                timer.Dispose();
+                NetworkScannerOptionsHelper.NetworkScannerSettings = defaults;
+                CloseEditor(form);
             }
         }
     }

@@ -1,10 +1,11 @@
 // Stand-in for the host platform: the parameter values of a gateway, by parameter id.
+using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class GatewayParams : IGatewayParams
+    public class GatewayParams : IGatewayParams, ICloneable
     {
         private readonly Dictionary<long, object> _values = new Dictionary<long, object>();
 
@@ -15,5 +16,13 @@ namespace _3S.ElreVia.Host
         }
 
         public IEnumerable<long> Ids => _values.Keys;
+
+        public object Clone()
+        {
+            var copy = new GatewayParams();
+            foreach (KeyValuePair<long, object> value in _values)
+                copy[value.Key] = value.Value;
+            return copy;
+        }
     }
 }
