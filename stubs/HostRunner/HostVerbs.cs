@@ -554,6 +554,10 @@ namespace HostRunner
             // By its name; else a tool-strip button or a button of that text; else the field of that label.
             Control control = form.Controls.Find(name, true).FirstOrDefault();
             ToolStripItem item = control == null ? Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == name || i.Text == name) : null;
+            // Else an item of a context menu that a control of the window keeps (shown by a click before).
+            item = item ?? (control == null ? Descendants(form).SelectMany(c => c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Where(f => typeof(ContextMenuStrip).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(c) as ContextMenuStrip)).Where(m => m != null)
+                .SelectMany(t => t.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == name || i.Text == name) : null);
             control = control ?? item?.Owner ?? Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == name) ?? FindControl(form, name);
             // The tab that holds it comes to the front first.
             for (Control c = control; c.Parent != null; c = c.Parent)

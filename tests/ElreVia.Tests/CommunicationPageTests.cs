@@ -92,19 +92,32 @@ namespace ElreVia.Tests
         public void EditGatewayRenamesAStandardGatewayAndRefusesANameTaken()
         {
             IGateway gateway = OpenPageOnGateway("std.devdesc.xml", "1000 0205", ObjectGuids.Elrevia.GatewayDriver, out Form form);
-            string image = Path.GetTempFileName();
+            var okEnabled = new System.Collections.Generic.List<bool>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                GatewayForm dialog = Application.OpenForms.OfType<GatewayForm>().FirstOrDefault(f => f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                var ok = (Button)dialog.Controls.Find("_okButton", true).Single();
+                foreach (string name in new[] { "Remote", "Bench" })
+                {
+                    dialog.Controls.Find("_nameTextBox", true).Single().Text = name;
+                    okEnabled.Add(ok.Enabled);
+                }
+                ok.PerformClick();
+            };
+            timer.Start();
             try
             {
-                Run("dialog", image, "_nameTextBox=Remote", "_okButton");
                 Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
-                Assert.Equal("Local", gateway.Name);
-                Run("dialog", image, "_nameTextBox=Bench", "_okButton");
-                Run("run-command", CommandGuids.Elrevia.EditGatewayCommand.ToString());
+                Assert.Equal(new[] { false, true }, okEnabled);
                 Assert.Equal("Bench", gateway.Name);
             }
             finally
             {
-                File.Delete(image);
+                timer.Dispose();
                 CloseEditor(form);
             }
         }
@@ -142,6 +155,93 @@ namespace ElreVia.Tests
             {
                 timer.Dispose();
                 NetworkScannerOptionsHelper.NetworkScannerSettings = defaults;
+                CloseEditor(form);
+            }
+        }
+
+        /// <summary>The drives' page with two drives the gateway holds (the first of the project's id, the second of the id given), opened.</summary>
+        private static IGateway OpenPageWithDrives(string first, string second, int secondId, out Form form)
+        {
+            IGateway gateway = OpenPageOnGateway("drive.devdesc.xml", "1060 0205", ObjectGuids.Mcs.GatewayDriver, out form);
+            foreach (var (address, id, name) in new[] { (first, 0x10600205, "Drive A"), (second, secondId, "Drive B") })
+                gateway.AddDeviceToCache(new TargetDescription(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress(address), new FenveZa.ElreVia.Comms.Gateway.DeviceAddress(), 4096, id, 1, name, "Drive"));
+            CloseEditor(form);
+            HostRunner.HostVerbs.OpenDeviceEditor("Drive", out ConnectorEditorFrame _, out form);
+            return gateway;
+        }
+
+        /// <summary>Set Active Path refuses a device whose id differs from the project's (a prompt, the address kept) and
+        /// makes a device of that id the drive's address.</summary>
+        [Fact]
+        public void SetActivePathTakesTheAddressOfADeviceOfTheProjectsIdOnly()
+        {
+            OpenPageWithDrives("127.0.0.3", "127.0.0.4", 0x10600206, out Form form);
+            var messages = (MessageService)SystemInstances.Engine.MessageService;
+            string Address() => ((_3S.ElreVia.DeviceObject.IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive").ObjectGuid).Object).CommunicationSettings.Address?.ToString();
+            try
+            {
+                string before = Address();
+                Run("set-value", "_networkPathTreeTableView", "    Drive B (Drive) - 127.0.0.4");
+                messages.Shown.Clear();
+                Run("run-command", CommandGuids.Elrevia.SetActivePathCommand.ToString());
+                Assert.Single(messages.Shown);
+                Assert.Equal(before, Address());
+                Run("set-value", "_networkPathTreeTableView", "    Drive A (Drive) - 127.0.0.3");
+                Run("run-command", CommandGuids.Elrevia.SetActivePathCommand.ToString());
+                Assert.Equal("127.0.0.3", Address());
+            }
+            finally
+            {
+                CloseEditor(form);
+            }
+        }
+
+        /// <summary>Wink device makes the drive at the selected device's address identify itself; at an address where no
+        /// drive answers nothing happens.</summary>
+        [Fact]
+        public void WinkDeviceMakesTheSelectedDriveIdentifyItself()
+        {
+            string network = Path.Combine(Path.GetTempPath(), "communication-page-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(network, "<Network><Device Address=\"127.0.0.23\" Name=\"Drive A\" Kind=\"Drive\" ProductId=\"205\" /></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            OpenPageWithDrives("127.0.0.23", "127.0.0.24", 0x10600205, out Form form);
+            try
+            {
+                Run("set-value", "_networkPathTreeTableView", "    Drive A (Drive) - 127.0.0.23");
+                Run("click", "Wink device");
+                Run("click", "Wink device");
+                Run("set-value", "_networkPathTreeTableView", "    Drive B (Drive) - 127.0.0.24");
+                Run("click", "Wink device");
+                var protocol = FenveZa.CommsServer.Protocol.EthernetProtocol();
+                Assert.Equal(2, FenveZa.CommsServer.StandInDrive.Find(protocol, FenveZa.CommsServer.CommsAddress.CreateIPAddress("127.0.0.23")).Winks);
+                Assert.Null(FenveZa.CommsServer.StandInDrive.Find(protocol, FenveZa.CommsServer.CommsAddress.CreateIPAddress("127.0.0.24")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                File.Delete(network);
+                CloseEditor(form);
+            }
+        }
+
+        /// <summary>Settings / Communications opens the host's options on the comms timeouts page: OK stores what it holds,
+        /// Cancel nothing.</summary>
+        [Fact]
+        public void TheSettingsMenuEditsTheCommsTimeoutsInTheOptions()
+        {
+            OpenPageOnGateway("drive.devdesc.xml", "1060 0205", ObjectGuids.Mcs.GatewayDriver, out Form form);
+            try
+            {
+                Run("click", "Settings");
+                Run("click", "Communications", "OK", "driveConnectionTimeoutSpinner=30");
+                Assert.Equal(30000, FenveZa.CommsServer.ExternalTimeoutValues.DriveConnectionTimeout);
+                Run("click", "Settings");
+                Run("click", "Communications", "Cancel", "driveConnectionTimeoutSpinner=10");
+                Assert.Equal(30000, FenveZa.CommsServer.ExternalTimeoutValues.DriveConnectionTimeout);
+            }
+            finally
+            {
+                FenveZa.CommsServer.ExternalTimeoutValues.SetDefaultValues();
                 CloseEditor(form);
             }
         }
