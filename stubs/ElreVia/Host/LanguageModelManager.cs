@@ -345,6 +345,13 @@ namespace _3S.ElreVia.Host
             _contexts.Clear();
         }
 
+        /// <summary>As the host's "Clean" does for one application: its compile information and generated code are gone.</summary>
+        public void Clean(Guid applicationGuid)
+        {
+            _contexts.Remove(applicationGuid);
+            _generated.Remove(applicationGuid);
+        }
+
         /// <summary>The stand-in keeps no download context (every download is a full one), so there is nothing to forget.</summary>
         public void ClearDownloadContext(Guid applicationGuid)
         {

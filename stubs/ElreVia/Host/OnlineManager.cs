@@ -22,7 +22,8 @@ namespace _3S.ElreVia.Host
     [SystemInterface("_3S.ElreVia.Core.Online.IOnlineManager")]
     public class OnlineManager : IOnlineManager13
     {
-        private readonly Dictionary<Guid, OnlineDevice> _devices = new Dictionary<Guid, OnlineDevice>();
+        // Named and typed as the host keeps it: a plug-in (035) reads it by name to drop a stale connection.
+        private readonly Dictionary<Guid, IOnlineDevice> _onlineDevices = new Dictionary<Guid, IOnlineDevice>();
         private readonly Dictionary<Guid, OnlineApplication> _applications = new Dictionary<Guid, OnlineApplication>();
 
         public event DuringApplicationDownloadEventHandler DuringApplicationDownload;
@@ -33,9 +34,9 @@ namespace _3S.ElreVia.Host
 
         public IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid)
         {
-            if (!_devices.TryGetValue(deviceObjectGuid, out OnlineDevice device))
+            if (!_onlineDevices.TryGetValue(deviceObjectGuid, out IOnlineDevice device))
             {
-                _devices[deviceObjectGuid] = device = new OnlineDevice { DeviceGuid = deviceObjectGuid };
+                _onlineDevices[deviceObjectGuid] = device = new OnlineDevice { DeviceGuid = deviceObjectGuid };
                 device.AfterDeviceLogin += (s, e) => AfterDeviceLogin?.Invoke(this, e);
                 device.AfterDeviceLogout += (s, e) => AfterDeviceLogout?.Invoke(this, e);
             }

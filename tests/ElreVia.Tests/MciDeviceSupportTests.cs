@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.DeviceObject;
+using _3S.ElreVia.Host;
+using FenveZa.MachineControlStudio.Common.Helpers;
+using HostRunner;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>
+    /// 035 on an MCi as the host drives it: the update catalogue's axis-controller branch, the housekeeping of
+    /// MciUpdateHelper on update and plug, and ParentPlaceholderResolver on a device update.
+    /// </summary>
+    [Collection("Host")]
+    public class MciDeviceSupportTests : IDisposable
+    {
+        private const string DeviceFactory = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
+        private const string App = "Drive/MCi/Plc Logic/Application";
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "MciDeviceSupport" + Guid.NewGuid().ToString("N"));
+
+        public MciDeviceSupportTests() => Directory.CreateDirectory(_folder);
+
+        /// <summary>The project's compiler version is the host's (shared by the tests) again.</summary>
+        public void Dispose()
+        {
+            SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out Exception _);
+            Directory.Delete(_folder, true);
+        }
+
+        private static void Run(params string[] verb) => Assert.True(Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static string Data(string folder, string file) => Path.Combine(Path.GetDirectoryName(typeof(MciDeviceSupportTests).Assembly.Location), folder, file);
+
+        private static void DriveWithMci()
+        {
+            Run("new-project", "MciDeviceSupport" + Guid.NewGuid().ToString("N"));
+            Run("import-device-description", "-", Data("HostViewsData", "mci.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0040", "1.0.0.0");
+            Run("add-object", DeviceFactory, "Drive", "MCi", "4096", "1060 0310", "1.0.0.0");
+        }
+
+        private static void UpdateMci(string id) =>
+            Run("run-command", "361C88A2-559E-4893-9FC5-C2FC635DCBC4", Program.Project.ToString(), "4096", id, "1.0.0.0", Program.Find("Drive/MCi").ObjectGuid.ToString());
+
+        private void Install(int type, string name)
+        {
+            string file = Path.Combine(_folder, type + ".xml");
+            File.WriteAllText(file, $"<DeviceDescription><Device><DeviceIdentification Type=\"{type}\" Id=\"1060 {type}\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"{name}\" Vendor=\"FenveZa\" />"
+                + "<Connector ModuleType=\"45000\" Interface=\"FenveZa.PLCopen.AxisPool\" Role=\"Child\" ConnectorId=\"0\" /></Device></DeviceDescription>");
+            Run("import-device-description", "-", file);
+        }
+
+        [Fact]
+        public void UpdateCatalogueOffersAnAxisControllerOnlyForAnAxisPoolWithALocalAxisAndNoController()
+        {
+            DriveWithMci();
+            Install(45000, "Drive Axis");
+            Install(45004, "Remote Axis Controller");
+            var check = ComponentManager.Singleton.CreateInstance<IDeviceCatalogueFactory>(new Guid("{A2B749BA-501F-443F-B06F-670177C22ACA}"));
+            IDeviceDescription controller = DeviceRepository.Instance.GetAllDevices().Single(d => d.DeviceIdentification.Id == "1060 45004");
+            bool Hidden(string path)
+            {
+                check.Match(SystemInstances.ObjectMgr.GetMetaObjectStub(Program.Project, Program.Find(path).ObjectGuid), controller, null, out bool hidden);
+                return hidden;
+            }
+
+            Assert.True(Hidden("Drive/MCi/AxisPool"));
+            Run("add-object", DeviceFactory, "Drive/MCi/AxisPool", "Axis", "45000", "1060 45000", "1.0.0.0");
+            Assert.False(Hidden("Drive/MCi/AxisPool"));
+            Assert.True(Hidden("Drive/MCi"));
+            Run("add-object", DeviceFactory, "Drive/MCi/AxisPool", "Controller", "45004", "1060 45004", "1.0.0.0");
+            Assert.True(Hidden("Drive/MCi/AxisPool"));
+        }
+
+        [Fact]
+        public void MciUpgradeCleansItsApplicationAndClearsItsGatewaysDeviceCache()
+        {
+            DriveWithMci();
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            IGateway gateway = online.AddGateway("MciGateway", new Guid("1C34ABB7-1B87-4798-A8E4-CE7E92C3374D"), online.CreateGatewayParams());
+            try
+            {
+                gateway.AddDeviceToCache(new TargetDescription(null, null, 4096, 274727429, 1, "Drive A", "Drive"));
+                ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find("Drive/MCi").ObjectGuid).Object).CommunicationSettings.Gateway = gateway.GatewayGuid;
+                Guid application = Program.Find(App).ObjectGuid;
+                SystemInstances.LanguageModelMgr.GenerateCode(application, false, false);
+                Assert.True(SystemInstances.LanguageModelMgr.IsUpToDate(application, out bool _));
+
+                UpdateMci("1060 0312");
+                Assert.False(SystemInstances.LanguageModelMgr.IsUpToDate(application, out bool _));
+                Assert.Empty(gateway.GetCachedDevices());
+            }
+            finally
+            {
+                online.RemoveGateway(gateway.GatewayGuid);
+            }
+        }
+
+        [Fact]
+        public void PluggingAnMciDropsTheSlotsStaleConnectionAndMovesAVersion16ModuleToTheLatestCompiler()
+        {
+            foreach (string file in new[] { "drive", "mci210" })
+                Run("import-device-description", "-", Data("ProjectWizardsData", file + ".devdesc.xml"));
+            Run("import-device-description", "-", Data("HostViewsData", "mci.devdesc.xml"));
+            Run("new-project", "MciDeviceSupport" + Guid.NewGuid().ToString("N"));
+            Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0010", "1.0.0.0");
+            Run("set-compiler-version", "3.5.9.0");
+            var devices = (DeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>();
+            void Plug(string slot, string id, string name)
+            {
+                Guid guid = Program.Find("Drive/" + slot).ObjectGuid;
+                IOnlineDevice stale = SystemInstances.OnlineMgr.GetOnlineDevice(guid);
+                devices.PlugIntoSlot(Program.Project, guid, new DeviceIdentification(4096, id, "1.0.0.0"), name);
+                Assert.NotSame(stale, SystemInstances.OnlineMgr.GetOnlineDevice(guid));
+            }
+
+            Plug("Empty_2", "1060 0310", "MCi15");
+            Assert.Equal(new Version(3, 5, 9, 0), SystemInstances.CompilerVersionMgr.CompilerVersion);
+            Plug("Empty_1", "1060 0313", "MCi16");
+            Assert.Equal(new Version(3, 5, 17, 0), SystemInstances.CompilerVersionMgr.CompilerVersion);
+        }
+
+        [Fact]
+        public void ModuleUpdateRedirectsHostDriveParametersOnceTheHostDrivesLibraryIsInstalled()
+        {
+            DriveWithMci();
+            Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", App, "Libraries");
+            Run("target-setting", "Drive", @"library-management\placeholder-libraries\Host Drive Parameters", "MciHostDriveParameters, 1.4.0.0 (FenveZa)");
+            string Redirection() => ((LibManObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find(App + "/Libraries").ObjectGuid).Object)
+                .GetField<System.Collections.Generic.Dictionary<string, string>>("_redirections").TryGetValue("Host Drive Parameters", out string to) ? to : null;
+
+            UpdateMci("1060 0310");
+            Assert.Null(Redirection());
+            Run("install-library", "MciHostDriveParameters, 1.4.0.0 (FenveZa)");
+            UpdateMci("1060 0310");
+            Assert.Equal("MciHostDriveParameters, 1.4.0.0 (FenveZa)", Redirection());
+        }
+    }
+}
