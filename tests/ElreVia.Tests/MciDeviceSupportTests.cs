@@ -25,9 +25,12 @@ namespace ElreVia.Tests
 
         public MciDeviceSupportTests() => Directory.CreateDirectory(_folder);
 
-        /// <summary>The project's compiler version is the host's (shared by the tests) again.</summary>
+        /// <summary>The project's compiler version is the host's (shared by the tests) again; the views opened close.</summary>
         public void Dispose()
         {
+            if (SystemInstances.Engine.Frame is Frame frame)
+                foreach (_3S.ElreVia.Core.Views.IView view in frame.GetViews())
+                    frame.CloseView(view);
             SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out Exception _);
             Directory.Delete(_folder, true);
         }
@@ -139,6 +142,20 @@ namespace ElreVia.Tests
             Run("install-library", "MciHostDriveParameters, 1.4.0.0 (FenveZa)");
             UpdateMci("1060 0310");
             Assert.Equal("MciHostDriveParameters, 1.4.0.0 (FenveZa)", Redirection());
+        }
+
+        [Fact]
+        public void DeletingAnMciWithPLCopenRemovesItAndKeepsTheDragGuard()
+        {
+            DriveWithMci();
+            Run("add-object", DeviceFactory, "-", "Drive2", "4096", "1060 0040", "1.0.0.0");
+            Run("add-object", DeviceFactory, "Drive2", "MCi2", "4096", "1060 0310", "1.0.0.0");
+            HostVerbs.OpenView(new Guid("{2C6F1A84-7D3B-4E59-A0C2-91B8E5D47F36}"), out System.Windows.Forms.Form _);
+            Run("select", "Drive/MCi");
+
+            Run("run-command", "C5AAECF0-F55A-4864-871E-4584D1CCC9AF");
+            Assert.Throws<ArgumentException>(() => Program.Find("Drive/MCi"));
+            Assert.Throws<NotSupportedException>(() => Program.Run("move", "Drive2/MCi2", "Drive"));
         }
     }
 }
