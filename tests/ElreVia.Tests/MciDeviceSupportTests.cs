@@ -23,6 +23,9 @@ namespace ElreVia.Tests
         private const string App = "Drive/MCi/Plc Logic/Application";
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "MciDeviceSupport" + Guid.NewGuid().ToString("N"));
 
+        // The commands run in the main window (which they create); the other tests start without one.
+        private readonly _3S.ElreVia.Core.Views.IFrame _frame = SystemInstances.Engine.Frame;
+
         public MciDeviceSupportTests() => Directory.CreateDirectory(_folder);
 
         /// <summary>The project's compiler version is the host's (shared by the tests) again; the views opened close.</summary>
@@ -31,6 +34,7 @@ namespace ElreVia.Tests
             if (SystemInstances.Engine.Frame is Frame frame)
                 foreach (_3S.ElreVia.Core.Views.IView view in frame.GetViews())
                     frame.CloseView(view);
+            SystemInstances.Engine.Frame = _frame;
             SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out Exception _);
             Directory.Delete(_folder, true);
         }

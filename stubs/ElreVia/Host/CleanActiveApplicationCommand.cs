@@ -1,5 +1,5 @@
-// Stand-in for the host platform: "Clean": the application's compile information and generated code are
-// gone, so its next build generates it anew ("--force" cleans without asking, as batch mode always does here).
+// Stand-in for the host platform: "Clean": the application's generated code is gone and its next build builds
+// it anew ("--force" cleans without asking, as batch mode always does here).
 using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;

@@ -345,10 +345,11 @@ namespace _3S.ElreVia.Host
             _contexts.Clear();
         }
 
-        /// <summary>As the host's "Clean" does for one application: its compile information and generated code are gone.</summary>
+        /// <summary>As the host's "Clean" does for one application: its generated code is gone and its next build builds
+        /// it anew (the POUs that the compile verb gave stay, as the host's next build compiles them again).</summary>
         public void Clean(Guid applicationGuid)
         {
-            _contexts.Remove(applicationGuid);
+            ForceRebuildAll(applicationGuid);
             _generated.Remove(applicationGuid);
         }
 
