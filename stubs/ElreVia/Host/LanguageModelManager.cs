@@ -345,6 +345,14 @@ namespace _3S.ElreVia.Host
             _contexts.Clear();
         }
 
+        /// <summary>As the host's "Clean" does for one application: its generated code is gone and its next build builds
+        /// it anew (the POUs that the compile verb gave stay, as the host's next build compiles them again).</summary>
+        public void Clean(Guid applicationGuid)
+        {
+            ForceRebuildAll(applicationGuid);
+            _generated.Remove(applicationGuid);
+        }
+
         /// <summary>The stand-in keeps no download context (every download is a full one), so there is nothing to forget.</summary>
         public void ClearDownloadContext(Guid applicationGuid)
         {
