@@ -1,0 +1,73 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>063's live address checks and its SCI XML export, on a master (Sercos3Data/master.devdesc.xml) with
+    /// slaves imported from io.sddml.xml.</summary>
+    [Collection("Host")]
+    public class Sercos3ChecksAndExportTests
+    {
+        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", ExportXml = "29C6DA36-26AD-4802-A4DA-A5EF6BC059A2";
+
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(Sercos3ChecksAndExportTests).Assembly.Location), "Sercos3Data", file);
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static string SercosAddress(string path) => ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid).Object)
+            .Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(0x10107).Value;
+
+        /// <summary>A master with the slaves IO1 and IO2 (IO1 with a DI8 module).</summary>
+        private static void MasterWithTwoSlaves()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("master.devdesc.xml"));
+            Run("import-device-description", "4847EC7B-9354-4187-A77C-C5E839BC8F38", Data("io.sddml.xml"));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "IO1", "71", "2a IO200", "Revision=16#1");
+            Run("add-object", Device, "PLC/Master/IO1", "DI8", "71", "2a IO200", "Revision=16#1", "2a_IO200_17_0");
+            Run("add-object", Device, "PLC/Master", "IO2", "71", "2a IO200", "Revision=16#1");
+        }
+
+        [Fact]
+        public void EachAddedSlaveGetsTheLowestFreeSercosAddress()
+        {
+            MasterWithTwoSlaves();
+            Assert.Equal(new[] { "1", "2" }, new[] { "PLC/Master/IO1", "PLC/Master/IO2" }.Select(SercosAddress));
+        }
+
+        [Fact]
+        public void APastedSlaveKeepsItsAddressAndIsReportedAsADuplicate()
+        {
+            MasterWithTwoSlaves();
+            Run("paste", "PLC/Master/IO1", "PLC/Master", "IO1Copy");
+            Assert.Equal("1", SercosAddress("PLC/Master/IO1Copy"));
+            Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text == "The Sercos address 1 is used more than once : IO1, IO1Copy");
+        }
+
+        [Fact]
+        public void ExportXmlWritesTheSelectedMastersSlavesAndTheirProcessData()
+        {
+            MasterWithTwoSlaves();
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            try
+            {
+                Run("select", "PLC/Master");
+                Run("run-command", ExportXml, file, "false");
+                XElement master = XDocument.Load(file).Root.Element("master");
+                Assert.Equal("192.168.10.1", (string)master.Element("config").Element("ipConfig").Element("ipAddress"));
+                Assert.Equal(new[] { "1", "2" }, master.Elements("slave").Select(s => (string)s.Element("SERCOSaddress")));
+                Assert.Equal(new[] { "Status_1", "Status_2" }, master.Element("processMapping").Element("inputs").Elements("variable").Select(v => (string)v.Element("name")));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
