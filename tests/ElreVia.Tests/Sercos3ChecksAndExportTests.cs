@@ -51,6 +51,28 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheStatusControlShowsTheSlavesStatusCodeAndAFailedRead()
+        {
+            MasterWithTwoSlaves();
+            var services = _3S.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceEditorSercos3.ISercosServices>();
+            Assert.True(services.IdnWrite(null, HostRunner.Program.Find("PLC/Master").ObjectGuid, 1, true, 0x186, 7, 1000, new byte[] { 0x23, 0x01, 0xC1, 0x00 }, out uint _));
+            var factory = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<_3S.ElreVia.DeviceEditor.IStatusPageAdditionalControlFactory>(new System.Guid("{E59979B3-0849-4B0B-9472-83664B8851AA}"));
+            string[] texts = new[] { "PLC/Master/IO1", "PLC/Master/IO2" }.Select(path =>
+            {
+                var frame = new _3S.ElreVia.Host.ConnectorEditorFrame(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid);
+                Assert.True(factory.GetMatch(frame.GetAssociatedDeviceObject(false), frame.GetConnector(0, false)));
+                var additional = factory.GetAddtionalControl(null, null);
+                additional.ConnectorEditorFrame = frame;
+                using (var control = additional.GetControl())
+                {
+                    ((System.Windows.Forms.Button)control.Controls.Find("_btnRead", false).Single()).PerformClick();
+                    return control.Controls.Find("_tbStatuscode", false).Single().Text;
+                }
+            }).ToArray();
+            Assert.Equal(new[] { "16#00C10123", "The status could not be read (error 16#1001)." }, texts);
+        }
+
+        [Fact]
         public void ExportXmlWritesTheSelectedMastersSlavesAndTheirProcessData()
         {
             MasterWithTwoSlaves();
