@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 					if (metaObject != null) {
 						IDeviceObject device = (IDeviceObject)metaObject.Object;
 						foreach (IConnector connector in device.Connectors) {
-							if (connector.Interface == Sercos3DeviceDescriptionConverter.INTERFACE_COMMON_SERCOS3_MASTER) {
+							if (connector.ConnectorRole == ConnectorRole.Parent && connector.Interface == Sercos3DeviceDescriptionConverter.INTERFACE_COMMON_SERCOS3_MASTER) {
 								return device;
 							}
 						}

@@ -73,6 +73,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void GetParameterDataLooksForAModulesParameterBelowItsMasterNotItsSlave()
+        {
+            MasterWithTwoSlaves();
+            var export = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IGenericInterfaceExtensionProvider>(new System.Guid("{" + ExportXml + "}"));
+            var data = new System.Xml.XmlDocument();
+            data.LoadXml($"<data><objectGuid>{HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid}</objectGuid><parameterId>99</parameterId></data>");
+            Assert.True(export.IsFunctionAvailable("GetParameterData"));
+            // The module is found among the master's slaves' modules (a slave's own connector to its master is no master); it has no parameter 99.
+            Assert.Equal("ParameterID not found", Assert.Throws<System.ArgumentException>(() => export.CallFunction("GetParameterData", data)).Message);
+        }
+
+        [Fact]
         public void ExportXmlWritesTheSelectedMastersSlavesAndTheirProcessData()
         {
             MasterWithTwoSlaves();
