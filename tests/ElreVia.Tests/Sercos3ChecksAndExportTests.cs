@@ -85,6 +85,21 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheCatalogueOffersTheSelectedModularSlaveOnlyModulesThatFitItsBusConnector()
+        {
+            Run("new-project", "Sercos");
+            foreach (string file in new[] { "master", "modular-head", "modular-moduleA", "modular-moduleB", "modular-moduleC" })
+                Run("import-device-description", "-", Data(file + ".devdesc.xml"));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "Head", "71", "0900 0001", "1.0.0.0");
+            Run("select", "PLC/Master/Head");
+            var filter = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<IDeviceCatalogueFilter>(new System.Guid("{23DC158C-CE17-4209-8F54-97D702C2FBC4}"));
+            var repository = _3S.ElreVia.Host.DeviceRepository.Instance;
+            Assert.Equal(new[] { true, false, false }, new[] { "0900 0010", "0900 0011", "0900 0012" }.Select(id => filter.Match(repository.GetDevice(repository.CreateDeviceIdentification(72, id, "1.0.0.0")))));
+        }
+
+        [Fact]
         public void ExportXmlWritesTheSelectedMastersSlavesAndTheirProcessData()
         {
             MasterWithTwoSlaves();

@@ -181,7 +181,11 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList();
+        /// <summary>The further interfaces the description gives the connector.</summary>
+        [DefaultSerialization("AdditionalInterfaces")]
+        internal string[] _additionalInterfaces = new string[0];
+
+        public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList(_additionalInterfaces ?? new string[0]);
 
         public bool AlwaysMapping
         {
