@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
 
@@ -59,6 +60,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			_guidOwningObject = initData.OwningObjectGuid;
 			_guidIdentification = Guid.NewGuid();
 			_memberList = new VisualElemMemberList();
+			_signature = initData.Signature;
+			_descriptionTree = null;
 
 			if (initData.Signature != null && initData.InitByDefault)
 			{
@@ -149,8 +152,41 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#endregion
 
+		/// <summary>The signature the element was made from (not stored).</summary>
+		private ISignature _signature;
+
 		/// <summary>The element's description tree with its values, built when it is asked for.</summary>
-		private ITypeNodeTree _descriptionTree;
+		private TypeNodeTree _descriptionTree;
+
+		/// <summary>
+		/// The element's signature as a type-node tree, each elementary node holding the element's
+		/// value at its path; without a signature, a tree without nodes.
+		/// </summary>
+		public ITypeNodeTree DescriptionTree
+		{
+			get
+			{
+				if (_descriptionTree == null)
+				{
+					TypeNodeTree tree = _signature != null ? new TypeNodeTree(_signature) : new TypeNodeTree();
+					foreach (TypeNode node in tree.TypeNodes)
+					{
+						FillValues(node);
+						node.SetOwner(this);
+					}
+					_descriptionTree = tree;
+				}
+				return _descriptionTree;
+			}
+		}
+
+		private void FillValues(TypeNode node)
+		{
+			if (node is BasicTypeNode basic)
+				basic.Value = GetVisualElemMember(node.CompletePath)?.Value;
+			foreach (TypeNode child in node)
+				FillValues(child);
+		}
 
 		/// <summary>A value changed: the description tree is built again when it is next asked for.</summary>
 		internal void InvalidateDescriptionTree()
@@ -166,6 +202,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return _memberList.ToList(); }
 			set
 			{
+				_descriptionTree = null;
 				_memberList = new VisualElemMemberList();
 				foreach (VisualElemMember member in value ?? new List<VisualElemMember>())
 				{

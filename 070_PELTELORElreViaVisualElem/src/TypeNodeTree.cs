@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 		}
 
+		/// <summary>A tree without nodes (an element whose signature is not known).</summary>
+		internal TypeNodeTree()
+		{
+		}
+
 		public TypeNodeTree(ISignature sign, ISignatureProvider signProvider, IElementIdProvider elementIdProvider)
 		{
 			_signProvider = signProvider;
@@ -181,6 +186,20 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The element whose description tree holds the node, and the nodes below it.</summary>
 		internal GenericVisualElem Owner { get; private set; }
 
+		/// <summary>A copy of the node and the nodes below it, under the name given.</summary>
+		internal TypeNode CopyAs(string stName)
+		{
+			TypeNode copy = this is BasicTypeNode ? new BasicTypeNode(stName, Type)
+				: this is ArrayTypeNode ? new ArrayTypeNode(stName, Type)
+				: this is PointerTypeNode ? new PointerTypeNode(stName, Type)
+				: this is DynamicArrayNode ? new DynamicArrayNode(stName, Type)
+				: (TypeNode)new StructuredTypeNode(stName, Type);
+			copy.Attributes.CopyFrom(Attributes);
+			foreach (TypeNode child in _children)
+				copy.AppendChild(child.CopyAs(child.Name));
+			return copy;
+		}
+
 		internal void SetOwner(GenericVisualElem owner)
 		{
 			Owner = owner;
@@ -239,6 +258,18 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		internal TypeNode ChildTemplate { get; set; }
+
+		/// <summary>Appends the elements "[n]", "[n+1]", … after the n there are, each a copy of the template.</summary>
+		public void AddChildren(int nCount)
+		{
+			for (int i = 0; i < nCount; i++)
+			{
+				string stName = "[" + ChildCount + "]";
+				TypeNode child = ChildTemplate != null ? ChildTemplate.CopyAs(stName) : new StructuredTypeNode(stName, Type);
+				AppendChild(child);
+				child.SetOwner(Owner);
+			}
+		}
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
 	}

@@ -70,6 +70,24 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		/// <summary>
+		/// The nodes at and below the node whose path ends with the suffix (e.g. "].Width"), in tree order.
+		/// </summary>
+		internal static ITypeNode[] FindTypeNodesByPathSuffix(ITypeNode node, string stSuffix)
+		{
+			var found = new List<ITypeNode>();
+			var stack = new Stack<ITypeNode>(new[] { node });
+			while (stack.Count > 0)
+			{
+				ITypeNode current = stack.Pop();
+				if (current.CompletePath.EndsWith(stSuffix, StringComparison.Ordinal))
+					found.Add(current);
+				for (int i = current.ChildCount - 1; i >= 0; i--)
+					stack.Push(current.GetChild(i));
+			}
+			return found.ToArray();
+		}
+
+		/// <summary>
 		/// True when the archive being written stores objects of the object's type in a version older
 		/// than the given one; false without archive information (the current format is written).
 		/// </summary>

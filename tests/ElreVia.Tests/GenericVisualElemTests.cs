@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
@@ -24,16 +25,22 @@ namespace ElreVia.Tests
             public ISubElementType SubElementType => null;
         }
 
-        [Fact]
-        public void AnElementHoldsAValueForEachMemberOfItsSignatureUnderTheCrcOfItsPath()
+        /// <summary>The signature of the element type compiled from the declaration, in a new project's application.</summary>
+        private static ISignature Compile(string stName, string stDeclaration)
         {
-            string file = Path.Combine(Path.GetTempPath(), "visuelem-lamp.st");
-            File.WriteAllText(file, "PROGRAM VisuElemLamp\nVAR m_sApplication : STRING; m_bIsotropic : BOOL; m_iX : INT; END_VAR\nm_iX := m_iX + 1;\nEND_PROGRAM\n");
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-" + stName + ".st");
+            File.WriteAllText(file, $"PROGRAM {stName}\nVAR {stDeclaration} END_VAR\nEND_PROGRAM\n");
             Run.Run("new-project", "Visu");
             Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
             Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
-            ISignature sign = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("VisuElemLamp");
+            return SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature(stName);
+        }
+
+        [Fact]
+        public void AnElementHoldsAValueForEachMemberOfItsSignatureUnderTheCrcOfItsPath()
+        {
+            ISignature sign = Compile("VisuElemLamp", "m_sApplication : STRING; m_bIsotropic : BOOL; m_iX : INT;");
             Guid visu = Guid.NewGuid();
 
             var element = new GenericVisualElem();
@@ -52,6 +59,24 @@ namespace ElreVia.Tests
             copy.GetVisualElemMember("m_iX").Value = 120;
             Assert.Equal(0, element.GetVisualElemMember("m_iX").Value);
             Assert.Equal(120, copy.GetVisualElemMember("m_iX").Value);
+            // The description tree shows the values, and again after a change.
+            Assert.Equal(0, ((IBasicTypeNode)element.DescriptionTree.TypeNodes[2]).Value);
+            element.GetVisualElemMember("m_iX").Value = 7;
+            Assert.Equal(7, ((IBasicTypeNode)element.DescriptionTree.TypeNodes[2]).Value);
+        }
+
+        [Fact]
+        public void TheAlarmTableAndBannerDelegatesGiveANewElementTheirSizeAndCallMember()
+        {
+            var element = new GenericVisualElem();
+            element.Init(new InitData { Signature = Compile("VisuElemAlarmTable", "m_sApplication : STRING;"), Identifier = "Alarms" });
+            var table = (IVisualElemDelegate)ComponentManager.Singleton.CreateInstance(new Guid("0B9363A7-9A1A-4838-B320-C4948A5839D2"));
+            table.AfterCreate(element);
+            Assert.Equal(new object[] { 130, 450, " " }, new[] { "m_StaticPosition.iHeight", "m_StaticPosition.iWidth", "ComplexElementCall" }.Select(p => element.GetVisualElemMember(p).Value));
+            // The banner is one row high; the values already there are overwritten.
+            var banner = (IVisualElemDelegate)ComponentManager.Singleton.CreateInstance(new Guid("07F4BD45-60EC-4376-8CD1-D24D8BCD655E"));
+            banner.AfterCreate(element);
+            Assert.Equal(25, element.GetVisualElemMember("m_StaticPosition.iHeight").Value);
         }
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IBasicTypeNode : ITypeNode
     {
+        object Value { get; set; }
     }
 }

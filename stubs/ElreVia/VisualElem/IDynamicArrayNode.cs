@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IDynamicArrayNode : ITypeNode
     {
+        /// <summary>Appends as many elements, each made from the array's element template.</summary>
+        void AddChildren(int nCount);
     }
 }
