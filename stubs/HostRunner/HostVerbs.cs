@@ -354,8 +354,11 @@ namespace HostRunner
             var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
             Control page = editor.CreateControl();
             var form = new Form { Text = "Options: " + editor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
-            page.Dock = DockStyle.Fill;
-            form.Controls.Add(page);
+            if (form != page)
+            {
+                page.Dock = DockStyle.Fill;
+                form.Controls.Add(page);
+            }
             form.Show();
             Application.DoEvents();
             s_lastWindow = form;
@@ -466,9 +469,13 @@ namespace HostRunner
         private static int Window(string title)
         {
             var page = Program.LastResult as Control ?? throw new InvalidOperationException("The last result is no control.");
-            var form = new Form { Text = title, Width = page.Width + 40, Height = page.Height + 60, ShowInTaskbar = false };
-            page.Dock = DockStyle.Fill;
-            form.Controls.Add(page);
+            // A form (a dialog the host shows modal) is a window itself: shown as it is, modeless.
+            var form = page as Form ?? new Form { Text = title, Width = page.Width + 40, Height = page.Height + 60, ShowInTaskbar = false };
+            if (form != page)
+            {
+                page.Dock = DockStyle.Fill;
+                form.Controls.Add(page);
+            }
             form.Show();
             Application.DoEvents();
             s_lastWindow = form;

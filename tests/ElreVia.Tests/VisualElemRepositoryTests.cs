@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
+using System.Windows.Forms;
+using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.ProjectArchive;
 using _3S.ElreVia.Utilities;
@@ -47,11 +50,17 @@ namespace ElreVia.Tests
                 Assert.Equal("Gauges", lamp.Source.Name);
                 Assert.Equal("Gauge", repository.FindInstalledElement("Gauge").Name);
                 Assert.Null(repository.FindInstalledElement("Helper"));
+                // An element uninstalled from the profile is found no more; uninstalled again, it is refused.
+                File.WriteAllText(Path.Combine(source.RootFolder, "Standard.profile"), "Version\t1.0\n");
+                IVisualizationProfile standard = VisualProfileManager.Singleton.FindNewestProfile();
+                repository.UninstallElement(source, standard, lamp);
+                Assert.Null(repository.FindInstalledElement("Lamp"));
+                Assert.Throws<ArgumentException>(() => repository.UninstallElement(source, standard, lamp));
 
                 // Another version of the library replaces the one the elements came from.
                 Run.Run("install-library", "VisuGauges, 2.0.0.0 (Example)", "VisuElements=true");
                 Assert.False(repository.CheckConsistency(source.RootFolder, source.Name, out string[] messages));
-                Assert.Equal(2, messages.Length);
+                Assert.Single(messages);
                 Assert.Null(repository.FindInstalledElement("Gauge"));
                 Assert.True(repository.CheckConsistency(source.RootFolder, source.Name, out messages));
                 Assert.Null(messages);
@@ -186,6 +195,44 @@ namespace ElreVia.Tests
             }
             finally
             {
+                Repository.Sources.RemoveRepositorySource(source, true);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void TheInstalledElementsPageListsTheProfilesElementsAndInstallsAndUninstallsHtml5Controls()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuhtml5-" + Guid.NewGuid().ToString("N"));
+            IRepositorySource source = ProfilesSource(dir);
+            File.WriteAllText(Path.Combine(source.RootFolder, "Standard.elements"), "Lamp\tSignal lamp\tVisuLamps, 1.0.0.0 (Example)\t\n");
+            Directory.CreateDirectory(Path.Combine(dir, "Gauge5"));
+            string description = Path.Combine(dir, "Gauge5", "Gauge5.html5control.xml");
+            File.WriteAllText(description, "<Html5Control><General><Name>Gauge5</Name><Company>Example</Company><Version>1.2.0</Version></General></Html5Control>");
+            File.WriteAllText(Path.Combine(dir, "Gauge5", "gauge.js"), "function draw() {}");
+            try
+            {
+                Assert.True(Run.Run("call", "$dlg=PELTELOR.ElreVia.VisualElemRepository.RepositoryDialog", "new"));
+                Assert.True(Run.Run("window", "Repository"));
+                Form window = System.Windows.Forms.Application.OpenForms.OfType<RepositoryDialog>().Last();
+                var profiles = (ComboBox)window.Controls.Find("_cbProfile", true)[0];
+                profiles.SelectedItem = profiles.Items.Cast<object>().Single(p => p.ToString() == "Standard");
+                var list = (TreeTableView)window.Controls.Find("_treeTableView", true)[0];
+                void Select(string name) => list.Nodes.First(n => n.CellValues[0].ToString() == name).Selected = true;
+                Select("Signal lamp");
+                // Without the visual element toolkit's licence a profile's elements are not uninstalled.
+                Assert.Throws<InvalidOperationException>(() => Run.Run("click", "_uninstallButton"));
+                ((CheckBox)window.Controls.Find("_chkHtml5", true)[0]).Checked = true;
+                Assert.True(Run.Run("click", "_installButton", "Open", "File name=" + description));
+                string installed = Path.Combine(source.RootFolder, "Html5Controls", "Gauge5");
+                Assert.True(File.Exists(Path.Combine(installed, "gauge.js")));
+                Select("Gauge5");
+                Assert.True(Run.Run("click", "_uninstallButton"));
+                Assert.False(Directory.Exists(installed));
+            }
+            finally
+            {
+                Run.Run("call", "$dlg", "Close");
                 Repository.Sources.RemoveRepositorySource(source, true);
                 Directory.Delete(dir, true);
             }

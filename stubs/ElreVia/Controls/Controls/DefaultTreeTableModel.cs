@@ -95,9 +95,10 @@ namespace _3S.ElreVia.Controls.Controls
             RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
         }
 
-        /// <summary>Orders the children of the node (and, recursively, theirs) by the comparer, swapping them through the node.</summary>
+        /// <summary>Orders the children of the node (null: the top rows) (and, recursively, theirs) by the comparer, swapping them through the node.</summary>
         public void Sort(ITreeTableNode node, bool bRecursive, IComparer comparer)
         {
+            node = node ?? _sentinel; // null: the rows at the top
             for (int i = 1; i < node.ChildCount; i++)
                 for (int j = i; j > 0 && comparer.Compare(node.GetChild(j - 1), node.GetChild(j)) > 0; j--)
                     node.SwapChildren(j - 1, j);

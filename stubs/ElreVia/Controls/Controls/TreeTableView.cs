@@ -105,6 +105,12 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The rows are always expanded.</summary>
+        public void DeselectAll()
+        {
+            foreach (TreeTableViewNode row in _rows)
+                row.Selected = false;
+        }
+
         public void ExpandAll()
         {
         }
@@ -176,6 +182,9 @@ namespace _3S.ElreVia.Controls.Controls
             finally
             {
                 _list.EndUpdate();
+                // Rows that are gone took their selection with them: the view says so.
+                if (selected.Count > _rows.Count(r => r.Selected))
+                    SelectionChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

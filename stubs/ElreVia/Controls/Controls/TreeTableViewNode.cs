@@ -47,6 +47,13 @@ namespace _3S.ElreVia.Controls.Controls
 
         public void EnsureVisible(int nColumnIndex) => Item?.EnsureVisible();
 
+        /// <summary>The row (its cell of the column) gets the focus.</summary>
+        public void Focus(int nColumnIndex)
+        {
+            if (Item != null)
+                Item.Focused = true;
+        }
+
         public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
         {
             if (Item == null || nColumnIndex >= Item.SubItems.Count)

@@ -3,6 +3,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Options;
 using _3S.ElreVia.Core.TargetSettings;
@@ -32,7 +33,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public static IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
 
-		public static IMessageService MessageService => s_bag.Value.EngineProvider.Value.MessageService;
+		public static IMessageService3 MessageService => (IMessageService3)s_bag.Value.EngineProvider.Value.MessageService;
+
+		public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
 		/// <summary>The main window, owner of the part's dialogs.</summary>
 		public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
@@ -82,6 +85,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }
 
 		[InjectFrameForm]
 		public IWinFormWrapperProxy FrameFormProxy { get; private set; }

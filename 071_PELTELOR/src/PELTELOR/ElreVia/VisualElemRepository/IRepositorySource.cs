@@ -9,5 +9,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		/// <summary>A source the installation brings (not one the user added).</summary>
 		bool Internal { get; }
+
+		/// <summary>Raised when what is installed in the source has changed.</summary>
+		event RepositorySourceUpdatedEventHandler Updated;
 	}
 }

@@ -17,5 +17,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		/// <summary>The source it is installed in.</summary>
 		IRepositorySource Source { get; }
+
+		/// <summary>The types of the sub-elements it brings (shown as rows of their own).</summary>
+		string[] SubElementTypes { get; }
+
+		/// <summary>Its small icons: its own, then one a sub-element type.</summary>
+		System.Drawing.Icon[] SmallIcons { get; }
 	}
 }

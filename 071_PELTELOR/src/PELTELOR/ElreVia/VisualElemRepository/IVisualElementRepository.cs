@@ -27,5 +27,17 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// installed; false, and what was removed, when there were any.
 		/// </summary>
 		bool CheckConsistency(string stRootFolder, string stName, out string[] stsMessages);
+
+		/// <summary>Removes the element from what is installed in the source for the profile.</summary>
+		void UninstallElement(IRepositorySource source, Profiles.IVisualizationProfile profile, IVisualElementIdentification element);
+
+		/// <summary>Removes the HTML5 control from the source.</summary>
+		void UninstallHtml5Element(IRepositorySource source, IVisualElementIdentification element);
+
+		/// <summary>Starts changes that are announced together at EndUpdate.</summary>
+		void BeginUpdate();
+
+		/// <summary>Ends the changes begun with BeginUpdate and announces them.</summary>
+		void EndUpdate(PercentageLongRunningCallback callback);
 	}
 }

@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Collections;
+// using _3S.ElreVia.Controls.Collections; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Controls.Common;
 using _3S.ElreVia.Core;

@@ -19,6 +19,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public bool Internal { get; }
 
+		[field: NonSerialized]
+		public event RepositorySourceUpdatedEventHandler Updated;
+
+		internal void RaiseUpdated() => Updated?.Invoke(this, new RepositorySourceUpdatedEventArgs(this));
+
 		public override string ToString() => Name + " (" + RootFolder + ")";
 	}
 }

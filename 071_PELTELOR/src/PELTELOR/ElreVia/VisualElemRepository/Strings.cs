@@ -54,5 +54,61 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		internal static string Column_Name => ResourceManager.GetString("Column_Name", Culture);
 
 		internal static string Column_Library => ResourceManager.GetString("Column_Library", Culture);
+
+		internal static string AllRepositoryLocations_Name => ResourceManager.GetString("AllRepositoryLocations_Name", Culture);
+
+		internal static string Html5Controls_Label => ResourceManager.GetString("Html5Controls_Label", Culture);
+
+		internal static string InstalledPage_Title => ResourceManager.GetString("InstalledPage_Title", Culture);
+
+		internal static string PromptOverwriteProfile_Pattern => ResourceManager.GetString("PromptOverwriteProfile_Pattern", Culture);
+
+		internal static string Html5SelectLocation => ResourceManager.GetString("Html5SelectLocation", Culture);
+
+		internal static string Html5FileDlgFilter => ResourceManager.GetString("Html5FileDlgFilter", Culture);
+
+		internal static string Html5FileOpen_Title => ResourceManager.GetString("Html5FileOpen_Title", Culture);
+
+		internal static string Html5EditorMissing_Pattern => ResourceManager.GetString("Html5EditorMissing_Pattern", Culture);
+
+		internal static string VisuElementToolkitDongleMissing => ResourceManager.GetString("VisuElementToolkitDongleMissing", Culture);
+
+		internal static string ElementNotInstalled_Pattern => ResourceManager.GetString("ElementNotInstalled_Pattern", Culture);
+
+		internal static string UninstallingElements_Title => ResourceManager.GetString("UninstallingElements_Title", Culture);
+
+		internal static string Elements_Unit => ResourceManager.GetString("Elements_Unit", Culture);
+
+		internal static string FinishingOperation_Title => ResourceManager.GetString("FinishingOperation_Title", Culture);
+
+		internal static string Upating_Repository => ResourceManager.GetString("Upating_Repository", Culture);
+
+		internal static string Column_Vendor => ResourceManager.GetString("Column_Vendor", Culture);
+
+		internal static string Column_Version => ResourceManager.GetString("Column_Version", Culture);
+
+		internal static string Column_Repository => ResourceManager.GetString("Column_Repository", Culture);
+
+		internal static string ExportMessageCategory_Text => ResourceManager.GetString("ExportMessageCategory_Text", Culture);
+
+		internal static string ImportMessageCategory_Text => ResourceManager.GetString("ImportMessageCategory_Text", Culture);
+
+		internal static string TextsExported_Pattern => ResourceManager.GetString("TextsExported_Pattern", Culture);
+
+		internal static string TextsImported_Pattern => ResourceManager.GetString("TextsImported_Pattern", Culture);
+
+		internal static string TextNotImported_Pattern => ResourceManager.GetString("TextNotImported_Pattern", Culture);
+
+		internal static string ExportDialog_Title => ResourceManager.GetString("ExportDialog_Title", Culture);
+
+		internal static string ImportDialog_Title => ResourceManager.GetString("ImportDialog_Title", Culture);
+
+		internal static string ExportPath_Label => ResourceManager.GetString("ExportPath_Label", Culture);
+
+		internal static string ImportPath_Label => ResourceManager.GetString("ImportPath_Label", Culture);
+
+		internal static string DefaultLanguage_Label => ResourceManager.GetString("DefaultLanguage_Label", Culture);
+
+		internal static string ExportLocalization_Label => ResourceManager.GetString("ExportLocalization_Label", Culture);
 	}
 }

@@ -95,5 +95,25 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			}
 			errors.ThrowIfError();
 		}
+
+		/// <summary>Tells the user why an update of the repository failed.</summary>
+		internal static void HandleUpdateException(Exception ex)
+		{
+			APEnvironment.MessageService.Error(ex.Message);
+		}
+
+		/// <summary>Starts the HTML5 control editor (a program of its own beside the host's) with the arguments.</summary>
+		internal static void StartHtml5Editor(string stArguments)
+		{
+			string stEditor = System.IO.Path.Combine(_3S.ElreVia.Core.Components.ComponentManager.Singleton.RootFolder, Html5EditorFileName);
+			if (!System.IO.File.Exists(stEditor))
+			{
+				APEnvironment.MessageService.Error(string.Format(Strings.Html5EditorMissing_Pattern, stEditor));
+				return;
+			}
+			System.Diagnostics.Process.Start(stEditor, stArguments);
+		}
+
+		private const string Html5EditorFileName = "Html5ControlEditor.exe";
 	}
 }

@@ -35,6 +35,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public IRepositorySource Source { get; }
 
+		/// <summary>The repository installs an element's function block alone: no sub-elements.</summary>
+		public string[] SubElementTypes => new string[0];
+
+		/// <summary>An element brings no icon of its own here: the list shows the default image.</summary>
+		public System.Drawing.Icon[] SmallIcons => new System.Drawing.Icon[0];
+
 		/// <summary>The element as a line of the source's element file.</summary>
 		internal string ToLine() => string.Join("\t", TypeName, Name, InstallationLibrary, string.Join(";", AdditionalLibraries));
 

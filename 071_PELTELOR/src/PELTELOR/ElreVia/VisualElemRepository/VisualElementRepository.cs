@@ -44,6 +44,59 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			}
 			Directory.CreateDirectory(source.RootFolder);
 			File.WriteAllLines(Path.Combine(source.RootFolder, stProfileName + ElementsFileExtension), lines);
+			Changed(source);
+		}
+
+		/// <summary>Removes the element from what is installed in the source for the profile; one that is not installed there is refused.</summary>
+		public void UninstallElement(IRepositorySource source, Profiles.IVisualizationProfile profile, IVisualElementIdentification element)
+		{
+			string stFile = Path.Combine(source.RootFolder, profile.Name + ElementsFileExtension);
+			List<string> lines = File.Exists(stFile) ? File.ReadAllLines(stFile).Where(l => l.Length > 0).ToList() : new List<string>();
+			if (lines.RemoveAll(l => string.Equals(l.Split('\t')[0], element.TypeName, StringComparison.OrdinalIgnoreCase)) == 0)
+				throw new ArgumentException(string.Format(Strings.ElementNotInstalled_Pattern, element.Name, profile.Name, source.Name));
+			File.WriteAllLines(stFile, lines);
+			Changed(source);
+		}
+
+		/// <summary>Removes the HTML5 control (its folder) from the source.</summary>
+		public void UninstallHtml5Element(IRepositorySource source, IVisualElementIdentification element)
+		{
+			string stFolder = Path.Combine(source.RootFolder, Html5ControlsFolder, element.TypeName);
+			if (!Directory.Exists(stFolder))
+				throw new ArgumentException(string.Format(Strings.ElementNotInstalled_Pattern, element.Name, Html5ControlsFolder, source.Name));
+			Directory.Delete(stFolder, true);
+			Changed(source);
+		}
+
+		/// <summary>Changes until EndUpdate are announced together at its end.</summary>
+		public void BeginUpdate() => _nUpdates++;
+
+		public void EndUpdate(PercentageLongRunningCallback callback)
+		{
+			if (_nUpdates > 0 && --_nUpdates > 0)
+				return;
+			RepositorySource[] changed = _changedSources.ToArray();
+			_changedSources.Clear();
+			foreach (RepositorySource source in changed)
+				source.RaiseUpdated();
+			callback?.Invoke(100);
+		}
+
+		/// <summary>The folder of a source that holds its HTML5 controls, one folder each.</summary>
+		internal const string Html5ControlsFolder = "Html5Controls";
+
+		private int _nUpdates;
+
+		private readonly List<RepositorySource> _changedSources = new List<RepositorySource>();
+
+		private void Changed(IRepositorySource source)
+		{
+			if (!(source is RepositorySource changed))
+				return;
+			if (_nUpdates == 0)
+				changed.RaiseUpdated();
+			else if (!_changedSources.Contains(changed))
+				_changedSources.Add(changed);
 		}
 
 		public IVisualElementIdentification FindInstalledElement(string stTypeName)
@@ -82,6 +135,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>The elements installed in the source for the profile (or extension) of the name.</summary>
 		internal static IVisualElementIdentification[] InstalledElements(IRepositorySource source, string stProfileName)
 		{
+			if (source == AllRepositoryLocations.Singleton)
+			{
+				var all = new List<IVisualElementIdentification>();
+				foreach (IRepositorySource each in APEnvironment.VisualElementRepository.Sources)
+					all.AddRange(InstalledElements(each, stProfileName));
+				return all.ToArray();
+			}
 			string stFile = Path.Combine(source.RootFolder, stProfileName + ElementsFileExtension);
 			if (!File.Exists(stFile))
 				return new IVisualElementIdentification[0];

@@ -17,12 +17,36 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 
 		public IVisualizationProfile[] AvailableExtensions => Read(VisualizationExtension.ExtensionExtension, (f, s) => new VisualizationExtension(f, s)).ToArray();
 
+		/// <summary>The HTML5 controls installed in the sources, a content a source.</summary>
+		public IEnumerable<IRepositoryContent2> AvailableHtml5Controls
+		{
+			get
+			{
+				var contents = new List<IRepositoryContent2>();
+				foreach (IRepositorySource source in APEnvironment.VisualElementRepository.Sources)
+					contents.Add(new Html5Content(Html5VisualElementIdentification.InstalledIn(source)));
+				return contents;
+			}
+		}
+
+		private sealed class Html5Content : IRepositoryContent2
+		{
+			public Html5Content(IVisualElementIdentification[] elements)
+			{
+				Elements = elements;
+			}
+
+			public IVisualElementIdentification[] Elements { get; }
+		}
+
 		/// <summary>The profile of the highest version; null when there is none.</summary>
 		public IVisualizationProfile FindNewestProfile() => _AvailableProfiles.OrderByDescending(p => p.Version).FirstOrDefault();
 
 		/// <summary>The profiles the source's folder holds.</summary>
 		internal List<VisualizationProfile> ProfilesOf(IRepositorySource source) =>
-			Directory.Exists(source.RootFolder)
+			source == AllRepositoryLocations.Singleton
+				? Read(VisualizationProfile.ProfileExtension, (f, s) => new VisualizationProfile(f, source))
+				: Directory.Exists(source.RootFolder)
 				? Directory.GetFiles(source.RootFolder, "*" + VisualizationProfile.ProfileExtension).OrderBy(f => f).Select(f => new VisualizationProfile(f, source)).ToList()
 				: new List<VisualizationProfile>();
 

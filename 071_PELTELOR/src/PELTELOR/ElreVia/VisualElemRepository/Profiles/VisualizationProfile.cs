@@ -50,6 +50,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 
 		public ProfileInformation ProfileInfo { get; } = new ProfileInformation();
 
+		/// <summary>The profile as its source has it installed.</summary>
+		internal RepositoryProfile RepositoryProfileInternal => new RepositoryProfile(this);
+
 		/// <summary>An extension fits the profile when it was made for the profile's interface (same major version, not newer).</summary>
 		public bool IsInterfaceVersionCompatible(IVisualizationExtension extension)
 		{
