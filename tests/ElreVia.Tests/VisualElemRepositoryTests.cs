@@ -157,6 +157,7 @@ namespace ElreVia.Tests
             finally
             {
                 Console.SetOut(console);
+                _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
                 Repository.Sources.RemoveRepositorySource(source, true);
                 Directory.Delete(dir, true);
             }
