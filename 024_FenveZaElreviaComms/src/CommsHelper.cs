@@ -63,6 +63,35 @@ namespace FenveZa.ElreVia.Comms
             }
         }
 
+        /// <summary>
+        /// Sends the request (a parameter write or a typed parameter read) through a new polling
+        /// comms user and waits for the answer; the response is null unless the answer is of the
+        /// type asked for.
+        /// </summary>
+        internal static CommsServer.T_RESPONSE_STATUS BlockSendRequest<T>(
+            CommsServer.Protocol protocol,
+            CommsServer.CommsAddress address,
+            object request,
+            out T response)
+            where T : class
+        {
+            using (CommsServer.PollingCommsUser commsUser = NewPollingCommsUser(protocol))
+            {
+                if (request is CommsServer.ECMPWriteRequest write)
+                {
+                    commsUser.Write(address, write);
+                }
+                else
+                {
+                    commsUser.ReadWithType(address, (CommsServer.ECMPReadWithTypeRequest)request);
+                }
+                object answer;
+                CommsServer.T_RESPONSE_STATUS status = WaitForResponse(commsUser, out answer);
+                response = answer as T;
+                return status;
+            }
+        }
+
         internal static CommsServer.PollingCommsUser NewPollingCommsUser(
            CommsServer.Protocol protocol,
            int timeout = 0,

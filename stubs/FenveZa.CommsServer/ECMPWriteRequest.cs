@@ -20,6 +20,11 @@ namespace FenveZa.CommsServer
             Parameters.Add(new ParameterIDAndValueAndDPs(new ParameterID(slot, menu, parameter), value, decimalPlaces));
         }
 
+        public ECMPWriteRequest(ParameterID parameter, ParameterValue value, int decimalPlaces)
+        {
+            Parameters.Add(new ParameterIDAndValueAndDPs(parameter, value, decimalPlaces));
+        }
+
         public List<ParameterIDAndValueAndDPs> Parameters { get; } = new List<ParameterIDAndValueAndDPs>();
     }
 }

@@ -40,6 +40,9 @@ namespace FenveZa.CommsServer
             INTData = value ? 1 : 0;
         }
 
+        /// <summary>A 32-bit integer value.</summary>
+        public static ParameterValue CreateINT32Value(int value) => new ParameterValue(value);
+
         public ParameterValue(int value)
         {
             DataType = T_PARAMETER_ACCESS_DATA.T_INT;

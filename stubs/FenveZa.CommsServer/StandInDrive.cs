@@ -102,7 +102,9 @@ namespace FenveZa.CommsServer
             }
         }
 
-        private static Tuple<int, int, int> Key(ParameterID id) => Tuple.Create(id.Slot, id.Menu, id.Parameter);
+        /// <summary>A CANopen dictionary object (index.sub-index) is kept under slot -1 (an entry's Parameter with Slot="-1", Menu the index, Number the sub-index).</summary>
+        private static Tuple<int, int, int> Key(ParameterID id) => id.AddressingScheme == T_PARAMETER_ADDRESSING_SCHEME.CanOpen
+            ? Tuple.Create(-1, id.Index, id.SubIndex) : Tuple.Create(id.Slot, id.Menu, id.Parameter);
 
         private static ParameterValue ParseValue(string type, string text)
         {

@@ -11,6 +11,7 @@ namespace FenveZa.CommsServer
         RSP_OK = OK,
         STATUS_OK = OK,
         Complete = OK,
+        RESP_OK = OK,
         CS_TIMED_OUT,
         RSP_TIMEOUT = CS_TIMED_OUT,
         RESPONSE_STATUS_TIMEOUT = CS_TIMED_OUT,

@@ -8,6 +8,7 @@ namespace FenveZa.CommsServer
         Started = OK,
         STATUS_OK = OK,
         SUCCESS = OK,
+        STAT_OK = OK,
         COMMS_STATUS_NO_ERROR = OK,
         NOT_STARTED,
         T_STATUS_NOERROR = OK,

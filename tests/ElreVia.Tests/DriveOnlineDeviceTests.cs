@@ -12,7 +12,8 @@ using Xunit;
 
 namespace ElreVia.Tests
 {
-    /// <summary>Part 024's online device classes, wrapping the host's online device of a drive of the CommsServer network stand-in.</summary>
+    /// <summary>Part 024's online device classes (wrapping the host's online device) and the I/O coupler's trip manager,
+    /// against devices of the CommsServer network stand-in.</summary>
     [Collection("Host")]
     public class DriveOnlineDeviceTests
     {
@@ -107,6 +108,46 @@ namespace ElreVia.Tests
             {
                 Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
             }
+        }
+
+        /// <summary>IoTripManager: polls the coupler's error register (0x1001), names the newest error (0x1003.1: slot 3,
+        /// trip 0x105) from the description's trip data, resets the coupler (0x2002); stopped, no trip is active.</summary>
+        [Fact]
+        public void TheIoTripManagerReportsTheCouplersNewestErrorAndResetsIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "io-trips-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string data = Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineDeviceTests).Assembly.Location), "IoCouplerData", "coupler.devdesc.xml");
+            File.WriteAllText(Path.Combine(folder, "coupler.xml"), File.ReadAllText(data).Replace("<DeviceInfo Name=\"RTMoE IO coupler\" Vendor=\"Example\" />",
+                "<DeviceInfo Name=\"RTMoE IO coupler\" Vendor=\"Example\"><Custom><CTData><TripData><Mnemonic><Trip Value=\"0x105\" Caption=\"T105\" /></Mnemonic>" +
+                "<Languages><Language><Text Id=\"T105\">Module in slot {0} lost</Text></Language></Languages></TripData></CTData></Custom></DeviceInfo>"));
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.5\" Kind=\"EMU\"><Parameter Slot=\"-1\" Menu=\"4097\" Number=\"0\" Value=\"1\" Type=\"uint\" />" +
+                "<Parameter Slot=\"-1\" Menu=\"4099\" Number=\"1\" Value=\"50331909\" Type=\"uint\" /><Parameter Slot=\"-1\" Menu=\"8194\" Number=\"0\" Value=\"0\" /></Device></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            var trips = ComponentManager.Singleton.CreateInstance<FenveZa.ElreVia.Comms.Trips.ITripManager>(ObjectGuids.Mcs.IoTripManagerGuid);
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(folder, "coupler.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Coupler", "42002", "0300 0001", "1.0.0.0");
+                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.5");
+                Run("call", "/Coupler", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$address");
+                trips.Initialise(SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Coupler").ObjectGuid));
+                trips.StartMonitoring();
+                for (int i = 0; i < 50 && !trips.IsTripped; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal("Module in slot 3 lost", trips.ActiveTrip?.Caption);
+                Assert.True(trips.ResetDrive());
+                Assert.Equal(1, StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.5")).Read(ParameterID.CANDictionaryObject(0x2002, 0)).INTData);
+            }
+            finally
+            {
+                trips.StopMonitoring();
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+            Assert.False(trips.IsTripped);
         }
 
         private static void Veto(object sender, OnlineCancelEventArgs e) => e.Cancel(new OperationCanceledException("no drives today"));

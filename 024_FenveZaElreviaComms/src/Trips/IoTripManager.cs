@@ -6,6 +6,8 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.CommsServer;
+using FenveZa.CommsServer.Protocols;
+using FenveZa.Common;
 using FenveZa.JetBrains.Annotations;
 
 namespace FenveZa.ElreVia.Comms.Trips

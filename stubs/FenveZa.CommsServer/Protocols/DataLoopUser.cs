@@ -46,6 +46,9 @@ namespace FenveZa.CommsServer.Protocols
             }
         }
 
+        /// <summary>Stops polling; Go starts it again.</summary>
+        public void Stop() => _timer?.Change(Timeout.Infinite, Timeout.Infinite);
+
         public void Dispose() => _timer?.Dispose();
     }
 }
