@@ -187,6 +187,11 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
             {
                 throw new NullReferenceException("Unable to create a Device Object Factory instance.");
             }
+
+            APEnvironment.ObjectMgr.ObjectAdded += this.ObjectMgr_ObjectAdded;
+            APEnvironment.ObjectMgr.ObjectModified += this.ObjectMgr_ObjectModified;
+            APEnvironment.ObjectMgr.ObjectRemoving += this.ObjectMgr_ObjectRemoving;
+            APEnvironment.ObjectMgr.ObjectRemoved += this.ObjectMgr_ObjectRemoved;
         }
         #endregion
 

@@ -27,9 +27,10 @@ namespace ElreVia.Tests
                 + "</Connector></Device></DeviceDescription>");
             Assert.True(Run("import-device-description", "-", file));
             File.Delete(file);
-            Assert.True(Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "Drive", "Axis1", "45000", "1060 0001", "1.8.0.0"));
 
-            var editor = (IBaseDeviceEditor)HostRunner.HostVerbs.OpenDeviceEditor("Axis1", out ConnectorEditorFrame frame, out Form form)
+            var editor = (IBaseDeviceEditor)HostRunner.HostVerbs.OpenDeviceEditor("Drive/Axis1", out ConnectorEditorFrame frame, out Form form)
                 .Single(e => ((IBaseDeviceEditor)e).Pages.Any(p => p.PageName == "Position Control Loop"));
             Control page = editor.Pages.Single().Control;
             var kp = (NumericUpDown)page.Controls.Find("numericUpDownPositionControlGain", true).Single();
@@ -37,7 +38,7 @@ namespace ElreVia.Tests
             Assert.Equal(1.25m, ((NumericUpDown)page.Controls.Find("numericUpDownVelocityFeedForwardGain", true).Single()).Value);
             kp.Value = 20m;
             editor.Save(true);
-            var axis = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Axis1").ObjectGuid).Object;
+            var axis = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/Axis1").ObjectGuid).Object;
             Assert.Equal(20m, decimal.Parse(axis.Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(450000032L).Value));
             form.Close();
         }

@@ -90,14 +90,14 @@ namespace ElreVia.Tests
         public void MotionManagerObjectGoesBelowDrivesAndRemoteAxesWithTheDefaults()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Remote", "45003", "1060 0001", "1.8.0.0"));
             Assert.True(Run("add-object", DeviceFactory, "-", "PLC", "4096", "1000 0001"));
-            Assert.True(Run("add-object", MotionManagerFactory, "Axis1", "MM"));
-            Assert.True(Run("add-object", MotionManagerFactory, "Remote", "MM"));
+            Assert.True(Run("add-object", DeviceFactory, "PLC", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "PLC", "Remote", "45003", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", MotionManagerFactory, "PLC/Axis1", "MM"));
+            Assert.True(Run("add-object", MotionManagerFactory, "PLC/Remote", "MM"));
             Assert.Contains("cannot be added below PLC", Assert.Throws<InvalidOperationException>(() => Run("add-object", MotionManagerFactory, "PLC", "MM")).Message);
 
-            var mm = (IMotionManagerObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Axis1/MM").ObjectGuid).Object;
+            var mm = (IMotionManagerObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Axis1/MM").ObjectGuid).Object;
             Assert.Equal((int?)MotionManagerHelper.GetDefaultValue("Jog_Speed"), mm.GetMotionManagerValue("Jog_Speed"));
             Assert.Equal(MotionManagerHelper.DefaultValues.Count, MotionManagerHelper.DefaultValues.Keys.Count(k => mm.GetMotionManagerValue(k) == MotionManagerHelper.GetDefaultValue(k)));
         }
@@ -107,13 +107,14 @@ namespace ElreVia.Tests
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
             Describe(45004, (450040001L, "CyclicLinkTimeout", "100"), (450040004L, "Hidden", "7"), (450040006L, "AutoEnable", "TRUE"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Axis1", "45000", "1060 0001", "1.8.0.0"));
             var manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<FenveZa.MachineControlStudio.AutoCode.IRemoteAxisControllerManager>();
 
-            Assert.True(manager.IsAxisController(Device("Ctrl")));
-            Assert.False(manager.IsAxisController(Device("Axis1")));
-            string block = manager.GenerateInitImplementationBlock(Device("Ctrl"));
+            Assert.True(manager.IsAxisController(Device("MCi/Ctrl")));
+            Assert.False(manager.IsAxisController(Device("MCi/Axis1")));
+            string block = manager.GenerateInitImplementationBlock(Device("MCi/Ctrl"));
             Assert.Contains("Ctrl.Initialise(", block);
             Assert.Contains("CyclicLinkTimeout := 100", block);
             Assert.Contains("AutoEnable := TRUE", block);
@@ -122,27 +123,70 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ARemoteAxisBringsTheAxisControllerWhichGoesWithTheLastAxisDeleted()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".devdesc.xml");
+            File.WriteAllText(file, @"<DeviceDescription><Device><DeviceIdentification Type=""4096"" Id=""1060 0399"" Version=""1.0.0.0"" /><DeviceInfo Name=""MCi"" Vendor=""Example"" />
+<Connector ModuleType=""45000"" Interface=""FenveZa.PLCopen.AxisPool"" Additional=""FenveZa.PLCopen.AxisControllerMCi"" Role=""Parent"" ConnectorId=""1"" Explicit=""true"" /></Device></DeviceDescription>");
+            Assert.True(Run("import-device-description", "-", file));
+            File.Delete(file);
+            Describe(45004, (450040000L, "ControllerId", "0"), (450040004L, "MaxControllerId", "4"));
+            Describe(45003);
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0399", "1.0.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi/AxisPool", "Local", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi/AxisPool", "Remote", "45003", "1060 0001", "1.8.0.0"));
+
+            var pool = SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("MCi/AxisPool").ObjectGuid);
+            Assert.Equal(new[] { "Axis_Controller", "Local", "Remote" }, pool.SubObjectGuids.Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(pool.ProjectHandle, g).Name));
+            Assert.NotEqual("0", Device("MCi/AxisPool/Axis_Controller").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450040000L).Value);
+            HostRunner.HostVerbs.OpenView(new Guid("{2C6F1A84-7D3B-4E59-A0C2-91B8E5D47F36}"), out Form form);
+            try
+            {
+                Assert.True(Run("select", "MCi/AxisPool/Axis_Controller"));
+                Assert.Throws<InvalidOperationException>(() => Run("run-command", "C5AAECF0-F55A-4864-871E-4584D1CCC9AF"));
+                foreach (string axis in new[] { "Remote", "Local" })
+                {
+                    Assert.NotNull(HostRunner.Program.Find("MCi/AxisPool/Axis_Controller"));
+                    Assert.True(Run("select", "MCi/AxisPool/" + axis));
+                    Assert.True(Run("run-command", "C5AAECF0-F55A-4864-871E-4584D1CCC9AF"));
+                }
+                Assert.Empty(SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, pool.ObjectGuid).SubObjectGuids);
+            }
+            finally
+            {
+                var frame = (_3S.ElreVia.Host.Frame)SystemInstances.Engine.Frame;
+                foreach (var view in frame.GetViews())
+                    frame.CloseView(view);
+                form.Close();
+                SystemInstances.Engine.Frame = null;
+                Uninstall((4096, "1060 0399", "1.0.0.0"));
+            }
+        }
+
+        [Fact]
         public void CloneAxisCopiesTheSourceParametersOnlyWithTheSameDecimalPlacesForASubset()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
             Describe(45000, (450000000L, "Units", "mm"), (450000002L, "DecimalPlaces", "3"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Axis1", "45000", "1060 0001", "1.8.0.0"));
-            Assert.True(Run("add-object", DeviceFactory, "-", "Axis2", "45000", "1060 0001", "1.8.0.0"));
-            var source = Device("Axis1").Connectors.Cast<IConnector>().First();
+            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive", "Axis2", "45000", "1060 0001", "1.8.0.0"));
+            var source = Device("Drive/Axis1").Connectors.Cast<IConnector>().First();
             source.HostParameterSet.GetParameter(450000000L).Value = "'deg'";
 
-            Assert.Equal(2, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Axis2"), new FenveZa.MachineControlStudio.AutoCode.IHostParameterSection[0], 2, out string error));
+            Assert.Equal(2, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Drive/Axis2"), new FenveZa.MachineControlStudio.AutoCode.IHostParameterSection[0], 2, out string error));
             Assert.Contains("decimal places", error);
-            Assert.Equal("mm", Device("Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
-            Assert.Equal(0, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Axis2"), null, null, out error));
-            Assert.Equal("'deg'", Device("Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
+            Assert.Equal("mm", Device("Drive/Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
+            Assert.Equal(0, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Drive/Axis2"), null, null, out error));
+            Assert.Equal("'deg'", Device("Drive/Axis2").Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(450000000L).Value);
         }
 
         [Fact]
         public void UpdatingADriveToOneWithoutPLCopenDeletesItsAxesUnlessTheUserSaysNo()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
-            foreach (string id in new[] { "1060 0040", "1060 0050" })
+            foreach (string id in new[] { "1060 0041", "1060 0050" })
             {
                 string file = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".devdesc.xml");
                 File.WriteAllText(file, $@"<DeviceDescription><Device><DeviceIdentification Type=""43000"" Id=""{id}"" Version=""1.0.0.0"" /><DeviceInfo Name=""Drive"" Vendor=""Example"" />
@@ -150,7 +194,7 @@ namespace ElreVia.Tests
                 Assert.True(Run("import-device-description", "-", file));
                 File.Delete(file);
             }
-            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "43000", "1060 0040", "1.0.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "43000", "1060 0041", "1.0.0.0"));
             Assert.True(Run("add-object", DeviceFactory, "Drive/AxisPool", "Axis1", "45000", "1060 0001", "1.8.0.0"));
             Assert.True(Run("add-object", DeviceFactory, "Drive/AxisPool", "Axis2", "45000", "1060 0001", "1.8.0.0"));
             string[] update = { "run-command", "361C88A2-559E-4893-9FC5-C2FC635DCBC4", HostRunner.Program.Project.ToString(), "43000", "1060 0050", "1.0.0.0", "{Drive}" };
@@ -164,13 +208,64 @@ namespace ElreVia.Tests
             finally
             {
                 hidden.Invoke(null, new object[] { dialog, false, FenveZa.Elrevia.Customisation.MessageDialogs.MessageDialogResult.None });
+                SystemInstances.Engine.Frame = null;
             }
-            Assert.Equal("1060 0040", Device("Drive").DeviceIdentification.Id);
+            Assert.Equal("1060 0041", Device("Drive").DeviceIdentification.Id);
             Assert.NotNull(HostRunner.Program.Find("Drive/AxisPool/Axis2"));
 
             Assert.True(Run(update));
+            // The host's command run made the main frame: the tests run without one.
+            SystemInstances.Engine.Frame = null;
             Assert.Equal("1060 0050", Device("Drive").DeviceIdentification.Id);
             Assert.Empty(SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/AxisPool").ObjectGuid).SubObjectGuids);
+            Uninstall((43000, "1060 0041", "1.0.0.0"), (43000, "1060 0050", "1.0.0.0"));
+        }
+
+        /// <summary>Other tests look descriptions up by id and version: those installed here leave the repository again.</summary>
+        private static void Uninstall(params (int Type, string Id, string Version)[] identifications)
+        {
+            var repository = _3S.ElreVia.Host.DeviceRepository.Instance;
+            foreach (var i in identifications)
+                repository.RemoveDevice(repository.CreateDeviceIdentification(i.Type, i.Id, i.Version), repository.Sources[0]);
+        }
+
+        [Fact]
+        public void DetailedMonitorSavesTheEditedMotionManagerValuesIntoTheAxisObjectWhereTheDriveHasAnAddress()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45000, (450000002L, "DecimalPlaces", "2"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Local", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", MotionManagerFactory, "MCi/Local", "MM"));
+            MotionManagerControl Editor(FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.DetailedDeviceMonitor m) =>
+                m.Controls.Find("MotionManagerControl", true).OfType<MotionManagerControl>().SingleOrDefault();
+
+            // Without a communication address the monitor has no motion manager.
+            using (var monitor = new FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.DetailedDeviceMonitor(
+                new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Local").ObjectGuid).SelectedAxisDevice, false))
+                Assert.Null(Editor(monitor));
+
+            Assert.True(Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.9"));
+            Assert.True(Run("call", "/MCi", "get_CommunicationSettings"));
+            Assert.True(Run("call", "-", "set_Address", "$address"));
+            using (var monitor = new FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.DetailedDeviceMonitor(
+                new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Local").ObjectGuid).SelectedAxisDevice, false))
+            {
+                MotionManagerControl editor = Editor(monitor);
+                try
+                {
+                    Assert.Equal(166.67m, ((NumericUpDown)editor.Controls.Find("Jog_Speed_Ctrl", true).Single()).Value);
+                    ((NumericUpDown)editor.Controls.Find("Jog_Speed_Ctrl", true).Single()).Value = 2m;
+                    monitor.Save();
+                }
+                finally
+                {
+                    editor.EnableControl(false);
+                }
+            }
+            var mm = (IMotionManagerObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("MCi/Local/MM").ObjectGuid).Object;
+            Assert.Equal(200, mm.GetMotionManagerValue("Jog_Speed"));
+            Assert.Equal(MotionManagerHelper.GetDefaultValue("Jog_Accel"), mm.GetMotionManagerValue("Jog_Accel"));
         }
 
         [Fact]

@@ -47,13 +47,14 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 		}
 
 		/// <summary>
-		/// The guids of the objects of the type whose nodes are selected in the navigator (those of the primary project).
+		/// The guids of the objects of the type whose nodes are selected in the navigator (those of the primary project;
+		/// while the selection is being deleted, those not removed yet).
 		/// </summary>
 		public static IEnumerable<Guid> GetSelectedNodeObjects<T>() where T : class
 		{
 			var project = APEnvironment.EngineOrNull?.Projects?.PrimaryProject;
 			return (project?.SelectedSVNodes ?? new _3S.ElreVia.Core.Objects.ISVNode[0])
-				.Where(n => APEnvironment.ObjectMgr.GetObjectToRead(n.ProjectHandle, n.ObjectGuid)?.Object is T)
+				.Where(n => APEnvironment.ObjectMgr.ExistsObject(n.ProjectHandle, n.ObjectGuid) && APEnvironment.ObjectMgr.GetObjectToRead(n.ProjectHandle, n.ObjectGuid)?.Object is T)
 				.Select(n => n.ObjectGuid).ToList();
 		}
 	}

@@ -42,6 +42,9 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("AllowedPages")]
         internal string[] _allowedPages = new string[0];
 
+        [DefaultSerialization("AdditionalInterfaces")]
+        internal string[] _additionalInterfaces = new string[0];
+
         [DefaultSerialization("AlwaysMapping")]
         private bool _bAlwaysMapping;
 
@@ -181,7 +184,7 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList();
+        public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList(_additionalInterfaces ?? new string[0]);
 
         public bool AlwaysMapping
         {

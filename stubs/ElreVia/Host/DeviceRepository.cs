@@ -198,6 +198,7 @@ namespace _3S.ElreVia.Host
                     (int?)c.Attribute("ConnectorId") ?? 0, (string)c.Attribute("Interface"), (int?)c.Attribute("Slots") ?? 0));
                 connector._parameters = Parameters(c, types);
                 connector._allowedPages = ((string)c.Attribute("AllowedPages"))?.Split(',') ?? connector._allowedPages;
+                connector._additionalInterfaces = ((string)c.Attribute("Additional"))?.Split(';') ?? connector._additionalInterfaces;
                 return connector;
             }).ToArray();
         }
