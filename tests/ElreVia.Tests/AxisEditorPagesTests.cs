@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Host;
@@ -40,7 +41,11 @@ namespace ElreVia.Tests
             editor.Save(true);
             var axis = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/Axis1").ObjectGuid).Object;
             Assert.Equal(20m, decimal.Parse(axis.Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(450000032L).Value));
+            // The device editor view closes with the main frame, so no later build saves it again.
+            foreach (IView view in ((Frame)SystemInstances.Engine.Frame).GetViews())
+                ((Frame)SystemInstances.Engine.Frame).CloseView(view);
             form.Close();
+            SystemInstances.Engine.Frame = null;
         }
     }
 }

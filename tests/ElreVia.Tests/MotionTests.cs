@@ -269,6 +269,42 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AxisMonitorReadsTheAxisParametersOfAnMciNewerThan1Point6Only()
+        {
+            string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(network, @"<Network><Device Address=""127.0.0.7"" Name=""MCi"" Kind=""Drive""><Parameter Menu=""61"" Number=""12"" Value=""1500""/></Device></Network>");
+            string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            try
+            {
+                Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+                Assert.True(Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.7"));
+                foreach (string id in new[] { "1060 0313", "1060 0310" })
+                {
+                    Assert.True(Run("add-object", DeviceFactory, "-", "MCi" + id.Substring(5), "4096", id, "1.8.0.0"));
+                    Assert.True(Run("add-object", DeviceFactory, "MCi" + id.Substring(5), "Local", "45000", "1060 0001", "1.8.0.0"));
+                    Assert.True(Run("call", "/MCi" + id.Substring(5), "get_CommunicationSettings"));
+                    Assert.True(Run("call", "-", "set_Address", "$address"));
+                }
+
+                using (var manager = new PLCopenParameterManager(new MonitoringSelection(Device("MCi0313"), HostRunner.Program.Find("MCi0313/Local").ObjectGuid)))
+                {
+                    Assert.Contains(manager.Parameters, p => p.MenuNumber == 61);
+                    Assert.Equal(1500, manager.ParameterManager.ReadValue(61, 12).ValueAndStatus.Value.INTData);
+                    Assert.Equal(T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST, manager.ParameterManager.ReadValue(61, 99).ValueAndStatus.Status);
+                }
+                // An MCi200 (firmware up to 1.6) is not monitored.
+                using (var manager = new PLCopenParameterManager(new MonitoringSelection(Device("MCi0310"), HostRunner.Program.Find("MCi0310/Local").ObjectGuid)))
+                    Assert.Null(manager.ParameterManager);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", old);
+                File.Delete(network);
+            }
+        }
+
+        [Fact]
         public void AxisMonitorSelectionTakesTheAxisScalingFromItsHostParameters()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
