@@ -42,6 +42,9 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("AllowedPages")]
         internal string[] _allowedPages = new string[0];
 
+        [DefaultSerialization("AdditionalInterfaces")]
+        internal string[] _additionalInterfaces = new string[0];
+
         [DefaultSerialization("AlwaysMapping")]
         private bool _bAlwaysMapping;
 
@@ -180,10 +183,6 @@ namespace _3S.ElreVia.Host
                 }
             }
         }
-
-        /// <summary>The further interfaces the description gives the connector.</summary>
-        [DefaultSerialization("AdditionalInterfaces")]
-        internal string[] _additionalInterfaces = new string[0];
 
         public System.Collections.ArrayList AdditionalInterfaces => new System.Collections.ArrayList(_additionalInterfaces ?? new string[0]);
 
