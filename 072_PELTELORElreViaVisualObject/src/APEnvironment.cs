@@ -27,6 +27,9 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The placeholder resolution of the type; null where no plug-in has it.</summary>
         public static ILibraryPlaceholderResolution TryCreateLibraryPlaceholderResolution(Guid resolverType) =>
             ComponentManager.Singleton.TryCreateInstance<ILibraryPlaceholderResolution>(resolverType);
+
+        /// <summary>A new position in a visualization, addressing no element yet.</summary>
+        public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
     }
 
     internal class DependencyBag : IDependencyInjectable

@@ -1,19 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using _3S.ElreVia.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Fileformat.Txl;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Transfer;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.Core.UpdateService;
-using _3S.ElreVia.Core.Manager;
-using _3S.ElreVia.Core.Reporting;
-using _3S.ElreVia.RevisionControlSystemHooks;
 using PELTELOR.ElreVia.VisualObject;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

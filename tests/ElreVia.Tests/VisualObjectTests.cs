@@ -2,9 +2,13 @@ using System;
 using System.IO;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using Xunit;
 
@@ -89,6 +93,42 @@ namespace ElreVia.Tests
             {
                 library.Close();
             }
+        }
+
+        private class InitData : IVisualElemInitData
+        {
+            public ISignature Signature { get; set; }
+            public string Identifier { get; set; }
+            public Guid OwningObjectGuid { get; set; }
+            public bool InitByDefault => true;
+            public ISubElementType SubElementType => null;
+        }
+
+        [Fact]
+        public void TheLabelFormatCheckWarnsOfAnIntegerFormatForAWidthBelowOneAndOfAMissingValue()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visuobject-label.st");
+            File.WriteAllText(file, "PROGRAM VisuFbLabel\nVAR m_rWidth : REAL; m_sFormat : STRING; END_VAR\nEND_PROGRAM\n");
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var visu = (IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid).Object;
+            var label = new GenericVisualElem();
+            label.Init(new InitData { Signature = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid).GetSignature("VisuFbLabel"), Identifier = "Label1", OwningObjectGuid = visu.MetaObject.ObjectGuid });
+
+            var check = (IVisualElemAdditionalCheck)ComponentManager.Singleton.CreateInstance(new Guid("A7CCE5CD-EEC4-4B62-A86D-052812932673"));
+            check.Initialize("LabelFormatCheck;m_rWidth;m_sFormat", label, visu);
+            label.GetVisualElemMember("m_sFormat").Value = "%s";
+            Assert.Null(check.Check());
+            label.GetVisualElemMember("m_sFormat").Value = "%d";
+            IMessage mismatch = check.Check();
+            Assert.Equal(new object[] { Severity.Warning, "The value format of the element does not fit its width.", visu.MetaObject.ObjectGuid },
+                new object[] { mismatch.Severity, mismatch.Text, mismatch.ObjectGuid });
+            check.Initialize("LabelFormatCheck;m_rWidth;m_sMissing", label, visu);
+            Assert.Equal(Severity.Information, check.Check().Severity);
         }
     }
 }

@@ -1,0 +1,20 @@
+using System.Globalization;
+using System.Resources;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+    /// <summary>The texts of the visualization object, from Strings.resx.</summary>
+    internal static class Strings
+    {
+        private static ResourceManager s_resourceManager;
+
+        internal static ResourceManager ResourceManager =>
+            s_resourceManager ?? (s_resourceManager = new ResourceManager("PELTELOR.ElreVia.VisualObject.Strings", typeof(Strings).Assembly));
+
+        internal static CultureInfo Culture { get; set; }
+
+        internal static string Warning_VisuElems_ValueFormat_Wrongdata => ResourceManager.GetString("Warning_VisuElems_ValueFormat_Wrongdata", Culture);
+
+        internal static string Warning_VisuElems_ValueFormatMismatch => ResourceManager.GetString("Warning_VisuElems_ValueFormatMismatch", Culture);
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the host platform: a position in a visualization (an element and what inside it), packed into the
+// position of a message.
+namespace _3S.ElreVia.VisualObject
+{
+    public interface IVisualSourcePosition2
+    {
+        long Position { get; set; }
+
+        short ElementNumber { get; }
+
+        void SetElementNumber(short nElementNumber);
+    }
+}
