@@ -60,8 +60,9 @@
 //   select <object>                        selects the object in the device tree (the node commands act on; an open
 //                                          navigator shows it and becomes the view in front)
 //   add-library <library manager> <library|#placeholder>   the library manager references the library
-//   install-library <"Title, Version (Company)"> [<key>=<value> ...]   installs a library into the library repository,
-//                                          with the values of its project information (a key may name a device: "4096-1000 0001")
+//   install-library <"Title, Version (Company)"> [<key>=<value> ...] [<library|#placeholder> ...]   installs a library into the library
+//                                          repository, with the values of its project information (a key may name a device: "4096-1000 0001")
+//                                          and the libraries it references
 //   open-editor, run-command, subcommands, export-plcopen, import-plcopen, print-view, snapshot, compare, run-script: see HostVerbs
 // Options of the host's command line (--runscript=file.py …) may stand before the first verb: the start handles them.
 // A parent or object is named by its path in the project, e.g. "PLC/App/Alarm Configuration"; "Name:Type"
@@ -326,7 +327,8 @@ namespace HostRunner
                     SystemInstances.ObjectMgr.SetObject(manager, true, null);
                     break;
                 case "install-library":
-                    new ManagedLibraryManager().Install(a[0], a.Skip(1).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]));
+                    new ManagedLibraryManager().Install(a[0], a.Skip(1).Where(kv => kv.Contains("=")).Select(kv => kv.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv[1]),
+                        a.Skip(1).Where(dependency => !dependency.Contains("=")).ToArray());
                     break;
                 case "messages":
                     foreach (var message in SystemInstances.MessageStorage.GetMessages(null))

@@ -14,7 +14,7 @@ namespace ElreVia.Tests
 {
     /// <summary>
     /// 035 on an MCi as the host drives it: the update catalogue's axis-controller branch, the housekeeping of
-    /// MciUpdateHelper on update and plug, and ParentPlaceholderResolver on a device update.
+    /// MciUpdateHelper on update and plug, and ParentPlaceholderResolver on a device update and a library change.
     /// </summary>
     [Collection("Host")]
     public class MciDeviceSupportTests : IDisposable
@@ -146,6 +146,31 @@ namespace ElreVia.Tests
             Run("install-library", "MciHostDriveParameters, 1.4.0.0 (FenveZa)");
             UpdateMci("1060 0310");
             Assert.Equal("MciHostDriveParameters, 1.4.0.0 (FenveZa)", Redirection());
+        }
+
+        [Fact]
+        public void AddingALibraryThatDependsOnHostDriveParametersRedirectsThePlaceholder()
+        {
+            DriveWithMci();
+            Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", App, "Libraries");
+            Run("target-setting", "Drive", @"library-management\placeholder-libraries\Host Drive Parameters", "MciDependencyDriveParameters, 1.7.0.0 (FenveZa)");
+            Run("install-library", "MciDependencyDriveParameters, 1.7.0.0 (FenveZa)");
+            Run("install-library", "MciDependentMotion, 1.0.0.0 (FenveZa)", "#Host Drive Parameters");
+            string Redirection() => ((LibManObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find(App + "/Libraries").ObjectGuid).Object)
+                .GetField<System.Collections.Generic.Dictionary<string, string>>("_redirections").TryGetValue("Host Drive Parameters", out string to) ? to : null;
+
+            try
+            {
+                Run("add-library", App + "/Libraries", "CTAdvanced, 1.0.2.0 (FenveZa)");
+                Assert.Null(Redirection());
+                Run("add-library", App + "/Libraries", "MciDependentMotion, 1.0.0.0 (FenveZa)");
+                Assert.Equal("MciDependencyDriveParameters, 1.7.0.0 (FenveZa)", Redirection());
+            }
+            finally
+            {
+                // The drive type's setting is the host's, shared by the tests: it names no library again.
+                Run("target-setting", "Drive", @"library-management\placeholder-libraries\Host Drive Parameters", "");
+            }
         }
 
         [Fact]

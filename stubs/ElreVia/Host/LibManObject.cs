@@ -1,8 +1,9 @@
 // Stand-in for the host platform: a library manager: the names of the libraries it references
 // ("#Name": a placeholder, resolved to the installed library of that name, or to the library it is
-// redirected to), stored with the project.
+// redirected to), stored with the project. A library depends on the libraries it was installed with.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.LibManObject;
@@ -25,7 +26,7 @@ namespace _3S.ElreVia.Host
         /// <summary>The placeholder resolves to the library ("Title, Version (Company)") from now on.</summary>
         public void SetRedirectedPlaceholderResolution(string stPlaceholder, string stLibrary) => _redirections[stPlaceholder] = stLibrary;
 
-        public ILibManItem this[int nIndex] => new LibItem(_libraries[nIndex]);
+        public ILibManItem this[int nIndex] => new LibItem(_libraries[nIndex], this);
 
         public void AddLibrary(string stName)
         {
@@ -38,9 +39,12 @@ namespace _3S.ElreVia.Host
         {
             var items = new List<ILibManItem>();
             foreach (string stName in _libraries)
-                items.Add(stName.StartsWith("#") ? new PlaceholderItem(stName, _redirections.TryGetValue(stName.Substring(1), out string stTo) ? stTo : stName.Substring(1)) : new LibItem(stName));
+                items.Add(LibraryItem(stName));
             return items.ToArray();
         }
+
+        private ILibManItem LibraryItem(string stName) =>
+            stName.StartsWith("#") ? new PlaceholderItem(stName, _redirections.TryGetValue(stName.Substring(1), out string stTo) ? stTo : stName.Substring(1), this) : (ILibManItem)new LibItem(stName, this);
 
         public void Remove(ILibManItem item) => _libraries.Remove(item.Name);
 
@@ -54,34 +58,47 @@ namespace _3S.ElreVia.Host
             return clone;
         }
 
-        private sealed class PlaceholderItem : IPlaceholderLibManItem
+        private sealed class PlaceholderItem : IPlaceholderLibManItem, IPlaceholderLibManItem4
         {
             private readonly string _stResolution;
 
-            public PlaceholderItem(string stName, string stResolution)
+            private readonly LibManObject _manager;
+
+            public PlaceholderItem(string stName, string stResolution, LibManObject manager)
             {
                 Name = stName;
                 _stResolution = stResolution;
+                _manager = manager;
             }
 
             public string Name { get; }
 
+            public string PlaceholderName => Name.Substring(1);
+
             public IManagedLibrary EffectiveResolution => new ManagedLibraryManager().FindLibrary(_stResolution);
+
+            /// <summary>The installed library the placeholder resolves to; null when it resolves to nothing.</summary>
+            ILibManItem IPlaceholderLibManItem4.EffectiveResolution => EffectiveResolution is IManagedLibrary library ? new LibItem(library.DisplayName, _manager) : null;
         }
 
         private sealed class LibItem : ILibManItem5
         {
-            public LibItem(string stName)
+            private readonly LibManObject _manager;
+
+            public LibItem(string stName, LibManObject manager)
             {
                 Name = stName;
+                _manager = manager;
             }
 
             public string Name { get; }
 
-            // A library the user added; the stand-in's libraries depend on none.
+            // A library the user added.
             public bool SystemLibrary => false;
 
-            public ILibManItem[] GetDependencies() => new ILibManItem[0];
+            /// <summary>The libraries the installed library references, its placeholders resolved in this library manager.</summary>
+            public ILibManItem[] GetDependencies() =>
+                (new ManagedLibraryManager().FindLibrary(Name)?.Dependencies ?? new string[0]).Select(_manager.LibraryItem).ToArray();
         }
     }
 }

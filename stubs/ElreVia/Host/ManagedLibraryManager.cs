@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the library repository: the libraries installed on this machine
 // (kept in memory, shared by every instance as the host's repository on disk is), each with its
-// project information. Install puts a library in, as the host's "Install library" does. A library
-// is found by its title or its display name "Title, Version (Company)".
+// project information and the libraries it references. Install puts a library in, as the host's
+// "Install library" does. A library is found by its title or its display name "Title, Version (Company)".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,13 +42,14 @@ namespace _3S.ElreVia.Host
                 return s_installed.ToArray();
         }
 
-        /// <summary>Installs the library "Title, Version (Company)" (replacing the one of that title) with its project information.</summary>
-        public void Install(string stDisplayName, IDictionary<string, string> projectInfo)
+        /// <summary>Installs the library "Title, Version (Company)" (replacing the one of that title) with its project
+        /// information and the libraries it references (display names, or placeholders "#Name").</summary>
+        public void Install(string stDisplayName, IDictionary<string, string> projectInfo, params string[] dependencies)
         {
             Match match = s_displayName.Match(stDisplayName);
             if (!match.Success)
                 throw new ArgumentException("A library is named \"Title, Version (Company)\": " + stDisplayName);
-            var library = new Library(match.Groups[1].Value, new Version(match.Groups[2].Value), match.Groups[3].Value, new Dictionary<string, string>(projectInfo));
+            var library = new Library(match.Groups[1].Value, new Version(match.Groups[2].Value), match.Groups[3].Value, new Dictionary<string, string>(projectInfo), dependencies);
             lock (s_installed)
             {
                 s_installed.RemoveAll(l => string.Equals(l.Title, library.Title, StringComparison.OrdinalIgnoreCase));
@@ -60,8 +61,9 @@ namespace _3S.ElreVia.Host
         {
             private readonly Dictionary<string, string> _values;
 
-            public Library(string stTitle, Version version, string stCompany, Dictionary<string, string> values)
+            public Library(string stTitle, Version version, string stCompany, Dictionary<string, string> values, string[] dependencies)
             {
+                Dependencies = dependencies;
                 Title = stTitle;
                 Version = version;
                 Company = stCompany;
@@ -78,8 +80,7 @@ namespace _3S.ElreVia.Host
 
             public IProjectInfoObject ProjectInfo => this;
 
-            /// <summary>The libraries the stand-in installs reference none.</summary>
-            public string[] Dependencies => new string[0];
+            public string[] Dependencies { get; }
 
             public object GetValue(string stKey) => _values.TryGetValue(stKey, out string value) ? value : null;
 
