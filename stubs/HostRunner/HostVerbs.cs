@@ -713,12 +713,13 @@ namespace HostRunner
                 }
                 editors.Add(editor);
             }
-            // The device's communication editor (of the factory with the highest match) works through
-            // the device editor's view, which becomes the editor view in front.
-            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs, editors.OfType<IBaseDeviceEditor>().ToArray());
+            // The device's communication editor (of the factory with the highest match), one of the device
+            // editor's base editors, works through the device editor's view, which becomes the editor view in front.
             CommunicationEditor = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(IDeviceCommunicationEditorFactory).FullName)
                 .Select(g => ComponentManager.Singleton.CreateInstance<IDeviceCommunicationEditorFactory>(g))
                 .Where(f => f.GetMatch(device) >= 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault()?.Create(device);
+            var view = new DeviceEditorView(Project, stub.ObjectGuid, frame, tabs, editors.OfType<IBaseDeviceEditor>()
+                .Concat(CommunicationEditor == null ? new IBaseDeviceEditor[0] : new IBaseDeviceEditor[] { new CommunicationDeviceEditor(CommunicationEditor) }).ToArray());
             if (CommunicationEditor != null)
             {
                 CommunicationEditor.DeviceEditorFrame = view;

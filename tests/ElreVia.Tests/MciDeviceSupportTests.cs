@@ -14,7 +14,7 @@ namespace ElreVia.Tests
 {
     /// <summary>
     /// 035 on an MCi as the host drives it: the update catalogue's axis-controller branch, the housekeeping of
-    /// MciUpdateHelper on update and plug, and ParentPlaceholderResolver on a device update and a library change.
+    /// MciUpdateHelper on update (an open communication page reloaded) and plug, and ParentPlaceholderResolver on a device update and a library change.
     /// </summary>
     [Collection("Host")]
     public class MciDeviceSupportTests : IDisposable
@@ -105,6 +105,36 @@ namespace ElreVia.Tests
             finally
             {
                 online.RemoveGateway(gateway.GatewayGuid);
+            }
+        }
+
+        [Fact]
+        public void MciUpgradeReloadsTheOpenCommunicationPageWithoutTheClearedDevices()
+        {
+            DriveWithMci();
+            Run("import-device-description", "-", Data("DevicesEditorsData", "drive.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Drive205", "4096", "1060 0205", "1.0.0.0");
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            foreach (IGateway old in online.GetGateways())
+                online.RemoveGateway(old.GatewayGuid);
+            IGateway gateway = online.AddGateway("MciGateway", new Guid("1C34ABB7-1B87-4798-A8E4-CE7E92C3374D"), online.CreateGatewayParams());
+            gateway.AddDeviceToCache(new TargetDescription(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3"), new FenveZa.ElreVia.Comms.Gateway.DeviceAddress(), 4096, 0x10600205, 1, "Drive A", "Drive"));
+            ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find("Drive/MCi").ObjectGuid).Object).CommunicationSettings.Gateway = gateway.GatewayGuid;
+            HostVerbs.OpenDeviceEditor("Drive205", out ConnectorEditorFrame _, out System.Windows.Forms.Form form);
+            var tree = ((System.Windows.Forms.Control)HostVerbs.CommunicationEditor).Controls.Find("_networkPathTreeTableView", true).OfType<_3S.ElreVia.Controls.Controls.TreeTableView>().Single();
+            try
+            {
+                // The gateway, the drive it found and the drive's two slots; after the upgrade the gateway alone.
+                Assert.Equal(4, tree.GetNodeCount(true));
+                UpdateMci("1060 0312");
+                Assert.Equal(1, tree.GetNodeCount(true));
+            }
+            finally
+            {
+                online.RemoveGateway(gateway.GatewayGuid);
+                SystemInstances.Engine.Frame.ActiveView = null;
+                form.Close();
+                SystemInstances.Engine.Frame = null;
             }
         }
 
