@@ -14,7 +14,7 @@ namespace ElreVia.Tests
 {
     /// <summary>
     /// 035 on an MCi as the host drives it: the update catalogue's axis-controller branch, the housekeeping of
-    /// MciUpdateHelper on update and plug, and ParentPlaceholderResolver on a device update.
+    /// MciUpdateHelper on update (an open communication page reloaded) and plug, and ParentPlaceholderResolver on a device update and a library change.
     /// </summary>
     [Collection("Host")]
     public class MciDeviceSupportTests : IDisposable
@@ -109,6 +109,36 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void MciUpgradeReloadsTheOpenCommunicationPageWithoutTheClearedDevices()
+        {
+            DriveWithMci();
+            Run("import-device-description", "-", Data("DevicesEditorsData", "drive.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Drive205", "4096", "1060 0205", "1.0.0.0");
+            var online = (OnlineManager)SystemInstances.OnlineMgr;
+            foreach (IGateway old in online.GetGateways())
+                online.RemoveGateway(old.GatewayGuid);
+            IGateway gateway = online.AddGateway("MciGateway", new Guid("1C34ABB7-1B87-4798-A8E4-CE7E92C3374D"), online.CreateGatewayParams());
+            gateway.AddDeviceToCache(new TargetDescription(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3"), new FenveZa.ElreVia.Comms.Gateway.DeviceAddress(), 4096, 0x10600205, 1, "Drive A", "Drive"));
+            ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find("Drive/MCi").ObjectGuid).Object).CommunicationSettings.Gateway = gateway.GatewayGuid;
+            HostVerbs.OpenDeviceEditor("Drive205", out ConnectorEditorFrame _, out System.Windows.Forms.Form form);
+            var tree = ((System.Windows.Forms.Control)HostVerbs.CommunicationEditor).Controls.Find("_networkPathTreeTableView", true).OfType<_3S.ElreVia.Controls.Controls.TreeTableView>().Single();
+            try
+            {
+                // The gateway, the drive it found and the drive's two slots; after the upgrade the gateway alone.
+                Assert.Equal(4, tree.GetNodeCount(true));
+                UpdateMci("1060 0312");
+                Assert.Equal(1, tree.GetNodeCount(true));
+            }
+            finally
+            {
+                online.RemoveGateway(gateway.GatewayGuid);
+                SystemInstances.Engine.Frame.ActiveView = null;
+                form.Close();
+                SystemInstances.Engine.Frame = null;
+            }
+        }
+
+        [Fact]
         public void PluggingAnMciDropsTheSlotsStaleConnectionAndMovesAVersion16ModuleToTheLatestCompiler()
         {
             foreach (string file in new[] { "drive", "mci210" })
@@ -146,6 +176,31 @@ namespace ElreVia.Tests
             Run("install-library", "MciHostDriveParameters, 1.4.0.0 (FenveZa)");
             UpdateMci("1060 0310");
             Assert.Equal("MciHostDriveParameters, 1.4.0.0 (FenveZa)", Redirection());
+        }
+
+        [Fact]
+        public void AddingALibraryThatDependsOnHostDriveParametersRedirectsThePlaceholder()
+        {
+            DriveWithMci();
+            Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", App, "Libraries");
+            Run("target-setting", "Drive", @"library-management\placeholder-libraries\Host Drive Parameters", "MciDependencyDriveParameters, 1.7.0.0 (FenveZa)");
+            Run("install-library", "MciDependencyDriveParameters, 1.7.0.0 (FenveZa)");
+            Run("install-library", "MciDependentMotion, 1.0.0.0 (FenveZa)", "#Host Drive Parameters");
+            string Redirection() => ((LibManObject)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find(App + "/Libraries").ObjectGuid).Object)
+                .GetField<System.Collections.Generic.Dictionary<string, string>>("_redirections").TryGetValue("Host Drive Parameters", out string to) ? to : null;
+
+            try
+            {
+                Run("add-library", App + "/Libraries", "CTAdvanced, 1.0.2.0 (FenveZa)");
+                Assert.Null(Redirection());
+                Run("add-library", App + "/Libraries", "MciDependentMotion, 1.0.0.0 (FenveZa)");
+                Assert.Equal("MciDependencyDriveParameters, 1.7.0.0 (FenveZa)", Redirection());
+            }
+            finally
+            {
+                // The drive type's setting is the host's, shared by the tests: it names no library again.
+                Run("target-setting", "Drive", @"library-management\placeholder-libraries\Host Drive Parameters", "");
+            }
         }
 
         [Fact]
