@@ -1,5 +1,5 @@
 using FenveZa.OfflineCyclicData.Utils;
-using FenveZa.WPFCustomControls;
+using FenveZa.UICommon.WPFCustomControls;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -5,7 +5,7 @@ namespace FenveZa.OfflineCyclicData.Tabs
 {
     /// <summary>
     /// The network editor's tab of one section, titled with the section's name: its devices, gateways
-    /// and error handling.
+    /// error handling, and the mappings of its links.
     /// </summary>
     public class SectionTabView : TopLevelTab
     {
@@ -16,6 +16,7 @@ namespace FenveZa.OfflineCyclicData.Tabs
             AddTab(new DevicesSubTab(TabContext.TopLevel));
             AddTab(new GatewaysSubTab(TabContext.TopLevel));
             AddTab(new ErrorsSubTab(TabContext.TopLevel));
+            AddTab(new MappingsSubTab(TabContext.TopLevel));
         }
     }
 }

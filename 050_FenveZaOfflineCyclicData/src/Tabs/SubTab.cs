@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Controls;
 using FenveZa.OfflineCyclicData.ViewModel;
@@ -41,6 +42,18 @@ namespace FenveZa.OfflineCyclicData.Tabs
         public NetworkViewModel Network => Owner?.Network;
 
         public SectionViewModel Section => Owner?.Section;
+
+        /// <summary>The drives the tab lists (those with a fitted Ethernet or option modules), built on activation.</summary>
+        public ObservableCollection<TopLevelDeviceViewModel> FilteredDevices { get; } = new ObservableCollection<TopLevelDeviceViewModel>();
+
+        protected void ClearFilteredDevices()
+        {
+            foreach (var device in FilteredDevices)
+            {
+                device.Dispose();
+            }
+            FilteredDevices.Clear();
+        }
 
         public LinkDeviceViewModel SelectedDevice
         {

@@ -21,12 +21,12 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         }
 
         /// <summary>
-        /// selectOptions: ticking the drive ticks its option modules too (otherwise only its fitted
-        /// Ethernet).
+        /// createOnlyValid (the mappings tab's name for it): ticking the drive ticks its option
+        /// modules too (otherwise only its fitted Ethernet).
         /// </summary>
-        public TopLevelDeviceViewModel(DeviceObjectWrapper device, SectionViewModel section, bool selectOptions)
+        public TopLevelDeviceViewModel(DeviceObjectWrapper device, SectionViewModel section, bool createOnlyValid)
         {
-            _selectOptions = selectOptions;
+            _selectOptions = createOnlyValid;
             if (device == null)
             {
                 throw new ArgumentNullException("device");

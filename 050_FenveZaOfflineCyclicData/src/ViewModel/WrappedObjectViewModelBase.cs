@@ -15,7 +15,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         public virtual string DisplayName => MetaObject?.Name;
 
         /// <summary>The tooltip shown for the object; its name unless a view model shows more.</summary>
-        public virtual object Tooltip => DisplayName;
+        public virtual object Tooltip { get { return DisplayName; } protected set { } }
 
         /// <summary>Raised for a property of this view model from outside, e.g. by a view model that
         /// changed a value this one shows.</summary>

@@ -161,7 +161,7 @@ namespace FenveZa.OfflineCyclicData.Windows
 			List<ICyclicLink> allLinks = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices()
 				.ToList()
 				.SelectMany(device => device.GetLinks(), (device, link) => new { device, link })
-				.Where(a => a.link.LinkDirection == LinkDirection.Publishing && a.link.MetaObject.ObjectGuid != Publisher.MetaObject.ObjectGuid)
+				.Where(a => a.link.LinkDirection == LinkDirection.Publish && a.link.MetaObject.ObjectGuid != Publisher.MetaObject.ObjectGuid)
 				.Select(a => a.link)
 				.ToList();
 			// check that the link id is valid. this is seperate to MoveToSectionCommand

@@ -1,6 +1,6 @@
 using FenveZa.ElreVia.Comms.Trips;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.OfflineCyclicData.Constants;
+using FenveZa.ElreVia.Common.ViewModel;
 using FenveZa.OfflineCyclicData.Converters;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links;
@@ -68,11 +68,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				if (this._monitoringPanel != null)
 				{
 					MonitoredLinkViewModel transmitter = this.Transmitter;
-					bool transmitterCommsOk = transmitter != null && transmitter.Monitor?.CommsState == CommsState.OK;
+					bool transmitterCommsOk = transmitter != null && transmitter.Monitor?.CommsState == CommsState.Ok;
 					// Comms OK with state UNKNOWN means the transmitter is reachable but holds no
 					// downloaded link. That is fine in simple mode and a configuration error
 					// otherwise.
-					if (transmitterCommsOk && this.Transmitter.Monitor.State.Value == CyclicLinkState.UNKNOWN)
+					if (transmitterCommsOk && this.Transmitter.Monitor.State.Value == CyclicLinkState.Unknown)
 					{
 						if (this._monitoringPanel.SubscribingDevice?.PublishingLink?.IsEasyMode ?? false)
 						{
@@ -86,7 +86,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 					IEnumerable<MonitoredLinkViewModel> notDownloadedRxLinks;
 					// Where never yields null, so this block always runs. With no such receivers
 					// both counts are 0 and neither flag is raised here.
-					if ((notDownloadedRxLinks = this.ReceivingLinks.Where((MonitoredLinkViewModel l) => l != null && l.Monitor?.CommsState == CommsState.OK && l.Monitor?.State.Value == CyclicLinkState.UNKNOWN)) != null)
+					if ((notDownloadedRxLinks = this.ReceivingLinks.Where((MonitoredLinkViewModel l) => l != null && l.Monitor?.CommsState == CommsState.Ok && l.Monitor?.State.Value == CyclicLinkState.Unknown)) != null)
 					{
 						int easyModeMonitoringRxLinks = notDownloadedRxLinks.Count((MonitoredLinkViewModel l) => l.DeviceMonitor?.EasyModeMonitoringValues?.IsEasyModeMonitoring ?? false);
 						if (easyModeMonitoringRxLinks > 0)
@@ -372,7 +372,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				// The header takes true when a device, not a link, was selected.
 				this.SubPanelHeaders.Add(new OnlineLinkSubPanelHeader(selectedItem is LinkDeviceViewModel));
 				this.ReceivingLinks = new List<MonitoredLinkViewModel>();
-				using (List<ILinkDevice>.Enumerator enumerator = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices().GetEnumerator())
+				using (IEnumerator<ILinkDevice> enumerator = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices().GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -421,7 +421,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 									if (current.LinkId == linkId)
 									{
 										IDeviceMonitor deviceMonitor = network.GetMonitor<IDeviceMonitor>(udt.MetaObject);
-										if (current.LinkDirection == LinkDirection.Transmit)
+										if (current.LinkDirection == LinkDirection.Publish)
 										{
 											if (object.Equals(udt.RtInterfaceAddress, IPAddress.Any))
 											{
@@ -431,11 +431,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 												break;
 											}
 											this.NoAddress = false;
-											this.Transmitter = new MonitoredLinkViewModel(deviceMonitor?.GetLinkMonitor(linkId, LinkDirection.Transmit), deviceMonitor);
+											this.Transmitter = new MonitoredLinkViewModel(deviceMonitor?.GetLinkMonitor(linkId, LinkDirection.Publish), deviceMonitor);
 											((INotifyPropertyChanged)this.Transmitter.Monitor.State).PropertyChanged += new PropertyChangedEventHandler(this.OnLinkPropertyChanged);
 											// USED_LOGICAL links are the ones reported as
 											// synchronised.
-											this.IsSync = (current.LinkType == FenveZa.OfflineCyclicData.Links.LinkType.USED_LOGICAL);
+											this.IsSync = (current.LinkType == FenveZa.OfflineCyclicData.Links.LinkType.Synchronous);
 											// Inserted at index 0 so the transmitter panel stays
 											// first even if receiver panels were added earlier.
 											this.SubPanels.Insert(0, new OnlineLinkSubPanel(this.Transmitter, true, false, this.LinkStates));
@@ -503,9 +503,9 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				{
 					foreach (ICyclicLink current in CyclicLinkHelper.GetLinks(linkDevice))
 					{
-						if (current.LinkDirection == LinkDirection.Transmit)
+						if (current.LinkDirection == LinkDirection.Publish)
 						{
-							ILinkMonitor linkMonitor = this.Device?.GetLinkMonitor(current.LinkId, LinkDirection.Transmit);
+							ILinkMonitor linkMonitor = this.Device?.GetLinkMonitor(current.LinkId, LinkDirection.Publish);
 							if (linkMonitor != null)
 							{
 								MonitoredLinkViewModel txLinkVm = new MonitoredLinkViewModel(linkMonitor, this.Device);
@@ -520,7 +520,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 						}
 						else
 						{
-							ILinkMonitor lm = this.Device?.GetLinkMonitor(current.LinkId, LinkDirection.Receive);
+							ILinkMonitor lm = this.Device?.GetLinkMonitor(current.LinkId, LinkDirection.Subscribe);
 							if (lm != null)
 							{
 								MonitoredLinkViewModel rxLinkVm = new MonitoredLinkViewModel(lm, this.Device);
@@ -549,7 +549,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 								foreach (ILinkDevice receiverDevice in enumerable)
 								{
 									IDeviceMonitor deviceMonitor = networkVm.GetMonitor<IDeviceMonitor>(receiverDevice.MetaObject);
-									ILinkMonitor sMonitor = deviceMonitor?.GetLinkMonitor(linkId, LinkDirection.Receive);
+									ILinkMonitor sMonitor = deviceMonitor?.GetLinkMonitor(linkId, LinkDirection.Subscribe);
 									if (sMonitor != null)
 									{
 										MonitoredLinkViewModel receiver = new MonitoredLinkViewModel(sMonitor, deviceMonitor);
@@ -698,8 +698,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				return;
 			}
 			// Reset Link Downloaded state if set.
-			if (this.ReceivingLinks.All((MonitoredLinkViewModel l) => l.Monitor.CommsState == CommsState.OK && l.Monitor.State.Value == CyclicLinkState.UNKNOWN) || 
-				(this.Transmitter != null && this.Transmitter.Monitor.CommsState == CommsState.OK && this.Transmitter.Monitor.State.Value == CyclicLinkState.UNKNOWN))
+			if (this.ReceivingLinks.All((MonitoredLinkViewModel l) => l.Monitor.CommsState == CommsState.Ok && l.Monitor.State.Value == CyclicLinkState.Unknown) || 
+				(this.Transmitter != null && this.Transmitter.Monitor.CommsState == CommsState.Ok && this.Transmitter.Monitor.State.Value == CyclicLinkState.Unknown))
 			{
 				this.LinkDownloaded = new Nullable<bool>(false);
 				return;

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using static _3S.ElreVia.Core.SystemInstances;
-using _3S.ElreVia.Core.SystemModules;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.MessageService;
 using FenveZa.MachineControlStudio.Common;
@@ -426,8 +425,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 
             // Bit mappings are not counted against the per-link mapping limit.
             var noofmappings = this.IsSync
-                                   ? this.Section.MasterMappings.Count(m => m.Type != MappingType.Bit)
-                                   : this.Section.SlaveMappings.Count(m => m.Type != MappingType.Bit);
+                                   ? this.Section.MasterMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Single)
+                                   : this.Section.SlaveMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Single);
 
             if(noofmappings != 0 && noofmappings <= this.MaxMappings)
             {
@@ -443,7 +442,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             // Check first if we can do a sync link
             var syncLinkPossible = true;
 
-            if(CyclicSysInstances.LinkManager.CanCreate(this.Publisher.ReadModel, LinkDirection.Output, LinkType.Sync))
+            if(CyclicSysInstances.LinkManager.CanCreate(this.Publisher.ReadModel, LinkDirection.Publish, LinkType.Synchronous))
             {
                 var topLvlDevice = this.Publisher.Parent.MetaObject.ObjectGuid;
                 var applicableDevice =
@@ -462,7 +461,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             {
                 foreach (var sd in this.Subscribers)
                 {
-                    if(CyclicSysInstances.LinkManager.CanCreate(sd.ReadModel, LinkDirection.Input, LinkType.Sync))
+                    if(CyclicSysInstances.LinkManager.CanCreate(sd.ReadModel, LinkDirection.Subscribe, LinkType.Synchronous))
                     {
                         var topLvlDevice = sd.Parent.MetaObject.ObjectGuid;
                         // Every selected subscriber is excluded from the search, so the
@@ -486,7 +485,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             // This also sets IsSync, which CanCyclic then overrides.
             this.CanSync = syncLinkPossible;
 
-            var cyclicLinkPossible = CyclicSysInstances.LinkManager.CanCreate(this.Publisher.ReadModel, LinkDirection.Output, LinkType.NonSync);
+            var cyclicLinkPossible = CyclicSysInstances.LinkManager.CanCreate(this.Publisher.ReadModel, LinkDirection.Publish, LinkType.NonSynchronous);
 
             if(cyclicLinkPossible)
             {
@@ -494,7 +493,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                 {
                     // Every device must be able to take a non-sync link for cyclic mode to be
                     // offered.
-                    if(CyclicSysInstances.LinkManager.CanCreate(sd.ReadModel, LinkDirection.Input, LinkType.NonSync) == false)
+                    if(CyclicSysInstances.LinkManager.CanCreate(sd.ReadModel, LinkDirection.Subscribe, LinkType.NonSynchronous) == false)
                     {
                         cyclicLinkPossible = false;
                     }
@@ -515,7 +514,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                 if (tli != null && ((typeof(ISlotDeviceObject).IsAssignableFrom(tli.MetaObject.Object.GetType())) ? tli.MetaObject.ParentObjectGuid : tli.MetaObject.ObjectGuid) == topLvlDevice)
                 {
                     var l = CyclicLinkHelper.GetLinks(device);
-                    if (l.Any(link => link.LinkType == LinkType.Sync))
+                    if (l.Any(link => link.LinkType == LinkType.Synchronous))
                     {
                     result=true;
                         break;
@@ -725,7 +724,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                 this.Section.IsSyncSection = true;
             }
 
-            var pLink = CyclicSysInstances.LinkManager.CreatePublisher(Publisher.ReadModel, linkId, this.IsSync ? LinkType.Sync : LinkType.NonSync, TransmitRate,
+            var pLink = CyclicSysInstances.LinkManager.CreatePublisher(Publisher.ReadModel, linkId, this.IsSync ? LinkType.Synchronous : LinkType.NonSynchronous, TransmitRate,
                                                                           NoOfMappings,
                                                                           Section.MetaObject.ObjectGuid);
 
@@ -768,7 +767,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                                 }
                                 else if (DeviceTypeHelper.IsCoupler(device.Parent.MetaObject))
                                 {
-                                    vm.TimeoutHandler.Action = TimeoutAction.DoNothing;
+                                    vm.TimeoutHandler.Action = TimeoutAction.HoldLastValue;
                                     vm.TimeoutHandler.EventTask.EventType = HandlersHelper.EventType.NoEvent;
                                 }
                                 else

@@ -17,7 +17,7 @@ using FenveZa.OfflineCyclicData.Windows;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.DeviceObject;
-using FenveZa.Common.WPFCustomControls;
+using FenveZa.UICommon.WPFCustomControls;
 
 namespace FenveZa.OfflineCyclicData.Tabs.Panels
 {
@@ -430,7 +430,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                     // In easy mode the multicast address is remembered as the preferred one before
                     // it is released. This lets unchecking broadcast later pick the same address
                     // up again, provided it is still in the pool.
-                    if (offlineLink.IsEasyMode && currentAddrType == MulticastAddressType.AVAILABLE_MULTICAST_ADDRESS)
+                    if (offlineLink.IsEasyMode && currentAddrType == MulticastAddressType.EasyMode)
                     {
                         // Remember the address and release it back to pool for Multicast-Broadcast-Toggle
                         offlineLink.PreferredMulticastIpAddress = offlineLink.TransportAddress;
@@ -442,7 +442,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                             CheckBoxMulticast.IsChecked = false;
                         }
                     }
-                    else if (currentAddrType == MulticastAddressType.PRECONFIG_MAPPING)
+                    else if (currentAddrType == MulticastAddressType.Dynamic)
                     {
                         // Release Multicast Address back to pool for Multicast-Broadcast-Toggle
                         Pool.ReleaseAddress(offlineLink.TransportAddress, true);
@@ -694,9 +694,9 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				// broadcast clears both checkboxes.
 				if (offlineLink.TransportAddress.Equals(IPAddress.Broadcast) && !(CheckBoxBroadcast.IsChecked ?? false)) {
 					CheckBoxBroadcast.IsChecked = true;
-				} else if (addrType == MulticastAddressType.AVAILABLE_MULTICAST_ADDRESS && !(CheckBoxMulticast.IsChecked ?? false)) {
+				} else if (addrType == MulticastAddressType.EasyMode && !(CheckBoxMulticast.IsChecked ?? false)) {
 					CheckBoxMulticast.IsChecked = true;
-				} else if (addrType == MulticastAddressType.IN_USE_MAPPING && !offlineLink.TransportAddress.Equals(IPAddress.Broadcast)) {
+				} else if (addrType == MulticastAddressType.None && !offlineLink.TransportAddress.Equals(IPAddress.Broadcast)) {
 					CheckBoxMulticast.IsChecked = CheckBoxBroadcast.IsChecked = false;
 				}
 
@@ -903,7 +903,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             {
                 // Set before disabling the control. Unless a rebuild is running, the setter pushes
                 // Cleardata to every active subscriber.
-                TimeoutAction = TimeoutAction.Cleardata;
+                TimeoutAction = TimeoutAction.ClearOutputs;
                 TimeoutActionChangeEnabled= false;
                 return;
             }

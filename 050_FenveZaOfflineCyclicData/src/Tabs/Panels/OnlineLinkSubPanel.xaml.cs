@@ -96,7 +96,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             // The first entry carries state NONE and downloaded true. Tuples are immutable, so
             // later updates build a new tuple and put it at this entry's index in the parent
             // collection.
-            this._statusItem = new Tuple<int, LinkStateHelper.E_STATE, MonitoredLinkType, bool>(this.MonitoredLinkVm.Monitor.LinkId, LinkStateHelper.E_STATE.NONE, this.IsTransmitter ? MonitoredLinkType.IS_TX : MonitoredLinkType.IS_RX, true);
+            this._statusItem = new Tuple<int, LinkStateHelper.E_STATE, MonitoredLinkType, bool>(this.MonitoredLinkVm.Monitor.LinkId, LinkStateHelper.E_STATE.NONE, this.IsTransmitter ? MonitoredLinkType.TX : MonitoredLinkType.RX, true);
             // Added only once. UpdateParentLinkStatusCollection finds this entry again with
             // IndexOf and writes nothing if the parent has removed it.
             this._parentStatusCollection.Add(this._statusItem);

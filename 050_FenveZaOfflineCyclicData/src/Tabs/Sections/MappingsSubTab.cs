@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using FenveZa.OfflineCyclicData.Controls.Links;
+using FenveZa.OfflineCyclicData.Controls.Links.ViewModel;
 using FenveZa.OfflineCyclicData.Links;
 using FenveZa.OfflineCyclicData.Objects;
 using FenveZa.OfflineCyclicData.Options;
@@ -375,14 +376,14 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
             }
             else
             {
-                var canPublisherCreatePubLink = CanCreateLink(e.Publisher.LinkableDevice.ReadModel, LinkDirection.Publisher);
+                var canPublisherCreatePubLink = CanCreateLink(e.Publisher.LinkableDevice.ReadModel, LinkDirection.Publish);
                 if (canPublisherCreatePubLink)
                 {
                     if (e.Subscribers.Any(s => s.LinkableDevice == null))
                     {
                         overlayToolTipMessage = "The selected device can not subscribe to the link.";
                     }
-                    else if (e.Subscribers.All(subscriber => CanCreateLink(subscriber.LinkableDevice.ReadModel, LinkDirection.Subscriber)))
+                    else if (e.Subscribers.All(subscriber => CanCreateLink(subscriber.LinkableDevice.ReadModel, LinkDirection.Subscribe)))
                     {
                         //Only 1 coupler is allowed in the link.
                         if (e.Publisher.LinkableDevice.Capabilities.SupportCanOpenIndexMappings)
@@ -494,12 +495,12 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
         /// <param name="device">The device to create the link with</param>
         /// <param name="direction">The direction of the link</param>
         /// <returns>True if we can create a link, false otherwise</returns>
-        private static bool CanCreateLink(Devices.ILinkDevice device, LinkDirection direction)
+        private static bool CanCreateLink(OfflineCyclicData.Devices.ILinkDevice device, LinkDirection direction)
         {
             // Creation is allowed if either a Cyclic or an Mldp link could be made in this
             // direction.
-            return CyclicSysInstances.LinkManager.CanCreate(device, direction, LinkType.Cyclic) ||
-                CyclicSysInstances.LinkManager.CanCreate(device, direction, LinkType.Mldp);
+            return CyclicSysInstances.LinkManager.CanCreate(device, direction, LinkType.NonSynchronous) ||
+                CyclicSysInstances.LinkManager.CanCreate(device, direction, LinkType.Synchronous);
         }
 
         /// <summary>

@@ -283,7 +283,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections {
                         }
                     }
                     else {
-                        mapping.Type = MappingType.None;
+                        mapping.Type = MappingType.Empty;
                     }
                 }
                 OnPropertyChanged("CanSubscribeToActiveLink");
@@ -399,8 +399,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections {
                 // Release unused multicast addresses and address the first subscriber
                 else {
                     MulticastAddressType oldAddress = Pool.GetMulticastAddressType(currentAddress);
-                    if (oldAddress != MulticastAddressType.NotMulticast) {
-                        Pool.ReleaseAddress(currentAddress, oldAddress == MulticastAddressType.Easy);
+                    if (oldAddress != MulticastAddressType.None) {
+                        Pool.ReleaseAddress(currentAddress, oldAddress == MulticastAddressType.EasyMode);
                     }
 
                     var newSubscriber = this.Devices.FirstOrDefault(d => d.IsSubscribingToActiveLink);

@@ -1,5 +1,6 @@
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.ViewModel;
+using FenveZa.ElreVia.Common.ViewModel;
 
 namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels
 {
