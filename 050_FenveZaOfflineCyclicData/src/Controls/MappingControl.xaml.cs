@@ -10,8 +10,9 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Links.Mappings;
 using FenveZa.OfflineCyclicData.Utils;
 using FenveZa.OfflineCyclicData.ViewModel;
-using FenveZa.UICommon.WPFCustomControls.Extensions;
+using FenveZa.ElreVia.Common.ViewModel;
 using FenveZa.MachineControlStudio.Common.WPF;
+using FenveZa.UICommon.WPFCustomControls.Extensions;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
@@ -361,7 +362,7 @@ namespace FenveZa.OfflineCyclicData.Controls
                     return CurrentLink.MappingMode;
                 }
 
-                return MappingMode.Default;
+                return MappingMode.Parameter;
             }
             set
             {
@@ -733,7 +734,7 @@ namespace FenveZa.OfflineCyclicData.Controls
 
                 if (link != null)
                 {
-                    grid = GetCANOrParamMappingGrid(link.MappingMode == MappingMode.CAN);
+                    grid = GetCANOrParamMappingGrid(link.MappingMode == MappingMode.CanOpen);
                 }
             }
 
@@ -756,7 +757,7 @@ namespace FenveZa.OfflineCyclicData.Controls
                 for (int i = currentIndex + 1; i < grid.Items.Count; i++)
                 {
                     if (grid.Items[i] is MappingItemViewModel itemView &&
-                        itemView.Type != MappingType.Null)
+                        itemView.Type != MappingType.Empty)
                     {
                         return i;
                     }
@@ -765,7 +766,7 @@ namespace FenveZa.OfflineCyclicData.Controls
                 for (int i = 0; i < currentIndex; i++)
                 {
                     if (grid.Items[i] is MappingItemViewModel itemView &&
-                        itemView.Type != MappingType.Null)
+                        itemView.Type != MappingType.Empty)
                     {
                         return i;
                     }

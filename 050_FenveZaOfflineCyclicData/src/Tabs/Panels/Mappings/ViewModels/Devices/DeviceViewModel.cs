@@ -5,14 +5,13 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using System.Linq;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using FenveZa.OfflineCyclicData.Common.Enum;
-using FenveZa.OfflineCyclicData.Interfaces;
 using FenveZa.OfflineCyclicData.Links.Mappings;
 using FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Mappings;
 using FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Tooltips;
 using FenveZa.OfflineCyclicData.Tabs.Sections;
 using FenveZa.OfflineCyclicData.Utils;
 using FenveZa.OfflineCyclicData.ViewModel;
+using FenveZa.ElreVia.Common.ViewModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 

@@ -376,7 +376,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Mappings
         {
             // Client-type records hold their address in the CAN index fields; others in menu and
             // parameter.
-            if (mapping.Type == MappingType.CanClient)
+            if (mapping.Type == MappingType.Can401)
             {
                 return new MappingAddress(mapping.CanIndex, mapping.CanSubIndex);
             }

@@ -16,12 +16,12 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Mappings
             var descriptionPrefix = "Custom mapping object created in the RAW mapping view.";
             // Only CANopen index mappings add an "(index.subindex)" suffix; with both source and
             // destination the suffixes are appended one after the other, source first.
-            if (sourceMapping is MappingItemViewModel source1 && source1.Type == MappingType.CanOpenIndex)
+            if (sourceMapping is MappingItemViewModel source1 && source1.Type == MappingType.Can401)
             {                
                 descriptionPrefix += $"({source1.CanIndexStr}.{source1.CanSubIndexStr})";
             }
 
-            if (destinationMapping is MappingItemViewModel destination && destination.Type == MappingType.CanOpenIndex)
+            if (destinationMapping is MappingItemViewModel destination && destination.Type == MappingType.Can401)
             {
                 descriptionPrefix += $"({destination.CanIndexStr}.{destination.CanSubIndexStr})";
             }
