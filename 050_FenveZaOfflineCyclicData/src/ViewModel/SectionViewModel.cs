@@ -40,6 +40,24 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 
         public IEnumerable<Guid> SectionDevices => ReadModel.SectionDevices;
 
+        public string SectionName => MetaObject.Name;
+
+        /// <summary>The section's documentation (a saved flow document).</summary>
+        public string Description
+        {
+            get { return ReadModel.Description; }
+            set
+            {
+                if (value == Description)
+                {
+                    return;
+                }
+
+                _section.WriteObject.Description = value;
+                OnPropertyChanged("Description");
+            }
+        }
+
         /// <summary>The link device that masters the section's synchronisation (empty: none).</summary>
         public Guid SectionMaster
         {

@@ -14,5 +14,10 @@ namespace FenveZa.ElreVia.Plugins.Common.Data
         /// The status parameters of a drive that its status page monitors (036).
         /// </summary>
         public const string StatusParameterData = "StatusParameters";
+
+        /// <summary>
+        /// The help page on the cyclic data feature (050's section information tab).
+        /// </summary>
+        public const string CyclicDataFeatureHelp = "CyclicDataFeatureHelp";
     }
 }
