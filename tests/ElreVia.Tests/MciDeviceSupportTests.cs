@@ -58,7 +58,11 @@ namespace ElreVia.Tests
         {
             string file = Path.Combine(_folder, type + ".xml");
             File.WriteAllText(file, $"<DeviceDescription><Device><DeviceIdentification Type=\"{type}\" Id=\"1060 {type}\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"{name}\" Vendor=\"FenveZa\" />"
-                + "<Connector ModuleType=\"45000\" Interface=\"FenveZa.PLCopen.AxisPool\" Role=\"Child\" ConnectorId=\"0\" /></Device></DeviceDescription>");
+                + "<Connector ModuleType=\"45000\" Interface=\"FenveZa.PLCopen.AxisPool\" Role=\"Child\" ConnectorId=\"0\">"
+                // A controller's description gives its id and the highest id it may take.
+                + (type == 45004 ? "<Parameter Id=\"450040000\" Type=\"std:STRING\" Name=\"ControllerId\"><Default>0</Default></Parameter>"
+                    + "<Parameter Id=\"450040004\" Type=\"std:STRING\" Name=\"MaxControllerId\"><Default>4</Default></Parameter>" : "")
+                + "</Connector></Device></DeviceDescription>");
             Run("import-device-description", "-", file);
         }
 
