@@ -1,6 +1,6 @@
 // Stand-in for the automation server: the REST calls of the connector plug-in, answered from what
 // was written to it (kept in memory): projects, their commits and blobs, the applications of the
-// commits, boot applications and communication nodes. Every call but the sign-in needs the session
+// commits, boot applications, communication nodes and installed controllers. Every call but the sign-in needs the session
 // cookie of a signed-in user (401 otherwise), the gateway tunnel (a WebSocket) too; the sign-in takes the user name and password given
 // at the start, nothing else.
 using System;
@@ -15,6 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ELREVIA.ZALDETOR.AutomationServerCommon.Common;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication;
+using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Installation;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Project;
 using ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.UserAuthentication;
 using ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway;
@@ -59,6 +60,9 @@ namespace AutomationServer
         public Dictionary<long, Tuple<BootApplicationInfo, byte[]>> BootApplications { get; } = new Dictionary<long, Tuple<BootApplicationInfo, byte[]>>();
 
         public List<CommunicationNodeModelBinding> Nodes { get; } = new List<CommunicationNodeModelBinding>();
+
+        /// <summary>The installed controllers by id.</summary>
+        public Dictionary<long, InstalledPLCModelBinding> InstalledPlcs { get; } = new Dictionary<long, InstalledPLCModelBinding>();
 
         /// <summary>The requests answered, as "METHOD path status".</summary>
         public List<string> Log { get; } = new List<string>();
@@ -126,6 +130,8 @@ namespace AutomationServer
                 return Json(200, Nodes);
             if (route == "POST api/db/source/communication/nodes")
                 return AddNode(Read<CommunicationNodeModelBindingPost>(r));
+            if ((m = Match(route, @"^(GET|PATCH) api/db/source/installation/plc/(\d+)$")).Success)
+                return InstalledPlc(r, long.Parse(m.Groups[2].Value));
             return Text(404, "No such call: " + route);
         }
 
@@ -320,6 +326,27 @@ namespace AutomationServer
                     Nodes.Add(node);
                     _lastId = Math.Max(_lastId, node.ID);
                 }
+        }
+
+        /// <summary>Controllers installed before (registered with the server by their runtimes), with their ids.</summary>
+        public void AddInstalledPlcs(IEnumerable<InstalledPLCModelBinding> plcs)
+        {
+            lock (_lock)
+                foreach (InstalledPLCModelBinding plc in plcs)
+                {
+                    InstalledPlcs[plc.Id] = plc;
+                    _lastId = Math.Max(_lastId, plc.Id);
+                }
+        }
+
+        /// <summary>An installed controller; a patch changes the members it gives (not null), no other.</summary>
+        private HttpResponse InstalledPlc(HttpRequest r, long id)
+        {
+            if (!InstalledPlcs.TryGetValue(id, out InstalledPLCModelBinding plc))
+                return NotFound("installed PLC");
+            if (r.Method == "PATCH")
+                JsonConvert.PopulateObject(Encoding.UTF8.GetString(r.Body), plc, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, ObjectCreationHandling = ObjectCreationHandling.Replace });
+            return Json(200, plc);
         }
 
         private HttpResponse AddNode(CommunicationNodeModelBindingPost posted)

@@ -79,6 +79,9 @@ namespace HostRunner
 
         private static void Save(Form dialog, string file)
         {
+            // A dialog centred on a window that reaches past the screen's top left is moved onto the screen.
+            if (dialog.Left < 0 || dialog.Top < 0)
+                dialog.Location = new Point(Math.Max(0, dialog.Left), Math.Max(0, dialog.Top));
             dialog.Activate();
             dialog.Refresh();
             Application.DoEvents();

@@ -26,9 +26,10 @@
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
 //                                             the type; "accept" accepts all of them into the left object
-//   automation-server <user> <password> [<nodes.json>]  starts the automation-server stand-in on 127.0.0.1 (a free port)
-//                                             for this user (with the communication nodes of the file, a JSON list as
-//                                             the server hands them out); "{server}" in the later verbs' arguments is its address
+//   automation-server <user> <password> [<nodes.json>|- [<plcs.json>]]  starts the automation-server stand-in on 127.0.0.1 (a free port)
+//                                             for this user (with the communication nodes of the file, and the installed
+//                                             controllers of the second, JSON lists as the server hands them out);
+//                                             "{server}" in the later verbs' arguments is its address
 //   store-credential <target> <user> <password>  stores a credential in the machine's (Windows) credential
 //                                             store, as its user does
 //   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
@@ -134,7 +135,7 @@ namespace HostRunner
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
-                    case "automation-server": return StartAutomationServer(args[0], args[1], args.Length > 2 ? args[2] : null);
+                    case "automation-server": return StartAutomationServer(args[0], args[1], args.Length > 2 && args[2] != "-" ? args[2] : null, args.Length > 3 ? args[3] : null);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
                     case "set-value": return WithDialogs(() => SetValue(SystemInstances.Engine.Frame == null && s_lastWindow?.Visible == true ? s_lastWindow : ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
@@ -165,12 +166,14 @@ namespace HostRunner
         /// <summary>The arguments with "{server}" replaced by the address of the automation-server stand-in.</summary>
         public static string[] WithServer(string[] args) => Server == null ? args : Array.ConvertAll(args, a => a.Replace("{server}", Server.Url.AbsoluteUri));
 
-        private static int StartAutomationServer(string user, string password, string nodesFile)
+        private static int StartAutomationServer(string user, string password, string nodesFile, string plcsFile)
         {
             Server?.Dispose();
             Server = new AutomationServer.StandInServer(user, password);
             if (nodesFile != null)
                 Server.AddNodes(Newtonsoft.Json.JsonConvert.DeserializeObject<List<ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Communication.CommunicationNodeModelBinding>>(File.ReadAllText(nodesFile)));
+            if (plcsFile != null)
+                Server.AddInstalledPlcs(Newtonsoft.Json.JsonConvert.DeserializeObject<List<ELREVIA.ZALDETOR.AutomationServerCommon.ModelBindings.Installation.InstalledPLCModelBinding>>(File.ReadAllText(plcsFile)));
             Console.WriteLine("automation server at " + Server.Url);
             return 0;
         }
@@ -440,13 +443,15 @@ namespace HostRunner
         }
 
         /// <summary>The user waits: the windows' messages and timers run for the milliseconds given.</summary>
+        /// <summary>The host's message loop runs meanwhile: the windows' messages, timers and the application's idle time.</summary>
         private static int Wait(int milliseconds)
         {
-            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < end)
+            var context = new ApplicationContext();
+            using (var timer = new Timer { Interval = Math.Max(1, milliseconds) })
             {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
+                timer.Tick += (s, e) => { timer.Stop(); context.ExitThread(); };
+                timer.Start();
+                Application.Run(context);
             }
             return 0;
         }

@@ -2,7 +2,7 @@
 // plug-in's online device wraps. Its first connection is a login that handlers may cancel
 // (BeforeDeviceLogin, then DuringDeviceLogin), its last disconnection a logout (BeforeDeviceLogout);
 // connecting in the background completes at once. The device stand-in runs no applications, traces
-// or shell, has no users and reaches no gateway: those services are not supported.
+// or shell and has no users: those services are not supported.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Device;
@@ -44,8 +44,14 @@ namespace _3S.ElreVia.Host
 
         public string LoggedOnPassword => string.Empty;
 
-        /// <summary>The device is reached directly, through no gateway.</summary>
-        public Guid GetGatewayInUse() => Guid.Empty;
+        /// <summary>The gateway of the device object's communication settings (Guid.Empty: none).</summary>
+        public Guid GetGatewayInUse()
+        {
+            var project = _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject;
+            return project != null && _3S.ElreVia.Core.SystemInstances.ObjectMgr.ExistsObject(project.Handle, DeviceGuid)
+                ? (_3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, DeviceGuid).Object as _3S.ElreVia.DeviceObject.IDeviceObject)?.CommunicationSettings?.Gateway ?? Guid.Empty
+                : Guid.Empty;
+        }
 
         public void ForceDisconnect() => Disconnect();
 

@@ -51,7 +51,8 @@ namespace _3S.ElreVia.Host
                 throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
             AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
-            AfterApplicationDownload?.Invoke(this, new OnlineEventArgs(applicationGuid));
+            // The whole application is downloaded and left on the device as its boot application.
+            AfterApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs3(applicationGuid, null, KindOfDownloadCommand.Download, BootProjectTransferMode.Boot));
         }
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>

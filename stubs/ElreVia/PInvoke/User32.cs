@@ -1,11 +1,24 @@
-// Stand-in for the host platform: the Windows message-loop call the program makes (Windows only).
+// Stand-in for the host platform: the Windows message-loop call the program makes. Where Windows'
+// call is missing (Mono, whose queue can only be waited on by handling it), the thread handles the
+// messages that came meanwhile (work posted to it among them) and waits a moment.
+using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace _3S.ElreVia.PInvoke
 {
     public static class User32
     {
-        [DllImport("user32.dll")]
-        public static extern bool WaitMessage();
+        [DllImport("user32.dll", EntryPoint = "WaitMessage")]
+        private static extern bool WaitMessageOnWindows();
+
+        public static bool WaitMessage()
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return WaitMessageOnWindows();
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(10);
+            return true;
+        }
     }
 }
