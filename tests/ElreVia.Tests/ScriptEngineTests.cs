@@ -51,7 +51,8 @@ namespace ElreVia.Tests
         [Fact]
         public void ScriptConnectsTheProjectCommitsAndReadsTheLinkBackButNotWithAWrongPassword()
         {
-            Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "zaldetor-tests-credentials.txt"));
+            // A store of its own: another test's proxy entry may name a server at the port this one gets.
+            Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "script-credentials-" + Guid.NewGuid().ToString("N") + ".txt"));
             string file = Path.Combine(Path.GetDirectoryName(typeof(ScriptEngineTests).Assembly.Location), "ScriptData", "connect.py");
             var service = ComponentManager.Singleton.GetSystemInstance<IAutomationServerProjectService>();
             NewProjectAndServer();
