@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
         Sync = 0,
         Async_WD = 1,
-        Async = 2
+        Async = 2,
+        Default = Async_WD
     }
 }

@@ -353,7 +353,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         /// <summary>
         /// IDN of the parameter
         /// </summary>
-        public EIDN eidn = 0;
+        public EIDN eidn = new EIDN();
 
         /// <summary>
         /// selected channel number

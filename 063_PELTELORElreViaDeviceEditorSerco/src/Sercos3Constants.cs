@@ -233,7 +233,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         public static readonly int CONSTANT_CONFIGFG_DISABLEINPUTS = 0x02;
         public static readonly int CONSTANT_CONFIGFG_DISABLEOUTPUTS = 0x01;
 
-        public static readonly int CONSTANT_CONFIGWRITEABLE_ENABLE = 0x01;
+        public static readonly ushort CONSTANT_CONFIGWRITEABLE_ENABLE = 0x01;
 
         public static readonly int SAFETYEPI = 0x64;
         //obsolete

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using DeviceObject = _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.OnlineHelp;
 using _3S.ElreVia.DeviceEditor;
 using _3S.ElreVia.Controls.Controls;

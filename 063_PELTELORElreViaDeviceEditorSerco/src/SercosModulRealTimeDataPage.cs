@@ -12,6 +12,7 @@ using _3S.ElreVia.Controls;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core.Application;
 using _3S.ElreVia.Core.OnlineHelp;
+using _3S.ElreVia.UtilitiesContrib;
 
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {

@@ -1031,7 +1031,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         {
                             // This restores the 2 CRC bytes removed in Reload. For example, an
                             // edited 36 is stored as 38.
-                            uint uiValue = myNode.Connection.uiLengthOfConnection + 2;
+                            uint uiValue = (uint)(myNode.Connection.uiLengthOfConnection + 2);
                             par.SubElements[Sercos3DeviceDescriptionConverter.SERCOS_PARAMETER_CONLENGTH].Value = uiValue.ToString();
                         }
                     }

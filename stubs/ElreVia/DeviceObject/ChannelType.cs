@@ -11,5 +11,6 @@ namespace _3S.ElreVia.DeviceObject
         Configuration,
         /// <summary>A value the device keeps locally, no I/O channel.</summary>
         Local,
+        Standard = None,
     }
 }

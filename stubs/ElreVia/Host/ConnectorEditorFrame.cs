@@ -10,7 +10,7 @@ using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
-    public class ConnectorEditorFrame : IConnectorEditorFrame2
+    public class ConnectorEditorFrame : IConnectorEditorFrame2, IParameterSetEditorFrame
     {
         private readonly int _nProjectHandle;
         private readonly Guid _objectGuid;

@@ -10,5 +10,6 @@ namespace _3S.ElreVia.Controls.Controls
         /// <summary>Names some callers use.</summary>
         ContentOnly = ContentArea,
         EntireCellContents = Entire,
+        Rendering = Entire,
     }
 }

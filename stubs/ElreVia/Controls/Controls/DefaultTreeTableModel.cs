@@ -91,6 +91,8 @@ namespace _3S.ElreVia.Controls.Controls
             RaiseRemoved(new TreeTableModelEventArgs(null, nIndex, node));
         }
 
+        public void RemoveRootNode(int nIndex) => RemoveRootNode(Sentinel.GetChild(nIndex));
+
         public void ClearRootNodes()
         {
             _sentinel.Children.Clear();

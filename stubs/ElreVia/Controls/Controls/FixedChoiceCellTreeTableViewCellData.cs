@@ -11,6 +11,11 @@ namespace _3S.ElreVia.Controls.Controls
             Items = items;
         }
 
+        public FixedChoiceCellTreeTableViewCellData(int nSelection, ICollection items)
+            : this(nSelection, new ArrayList(items))
+        {
+        }
+
         /// <summary>The index of the chosen item; negative for none.</summary>
         public int Selection { get; }
 

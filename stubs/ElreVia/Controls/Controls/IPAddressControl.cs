@@ -7,5 +7,28 @@ namespace _3S.ElreVia.Controls.Controls
     public class IPAddressControl : UserControl, INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public event System.EventHandler<FieldChangedEventArgs> FieldChangedEvent;
+
+        private readonly TextBox _text = new TextBox { Dock = DockStyle.Fill };
+
+        public IPAddressControl()
+        {
+            Controls.Add(_text);
+            _text.TextChanged += (s, e) => FieldChangedEvent?.Invoke(this, new FieldChangedEventArgs());
+        }
+
+        /// <summary>The address's four bytes (a text that is no address gives zeros).</summary>
+        public byte[] AddressBytes
+        {
+            get => System.Net.IPAddress.TryParse(_text.Text, out System.Net.IPAddress address) ? address.GetAddressBytes() : new byte[4];
+            set => _text.Text = new System.Net.IPAddress(value ?? new byte[4]).ToString();
+        }
+
+        public byte[] GetAddressBytes() => AddressBytes;
+
+        public void SetAddressBytes(byte[] address) => AddressBytes = address;
+
+        public bool ReadOnly { get => _text.ReadOnly; set => _text.ReadOnly = value; }
     }
 }

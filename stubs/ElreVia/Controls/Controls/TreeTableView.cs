@@ -31,6 +31,13 @@ namespace _3S.ElreVia.Controls.Controls
 
         public event ColumnClickEventHandler ColumnClick;
 
+        /// <summary>Before a cell is edited (Cancel keeps it unedited), after the edit, and after its value was set.</summary>
+        public event TreeTableViewEditEventHandler BeforeEdit;
+
+        public event TreeTableViewEditEventHandler AfterEdit;
+
+        public event TreeTableViewEditEventHandler AfterEditAccepted;
+
         public ITreeTableModel Model
         {
             get => _model;
@@ -64,6 +71,16 @@ namespace _3S.ElreVia.Controls.Controls
         public TreeTableViewNode FocusedNode => _list.FocusedItem?.Tag as TreeTableViewNode;
 
         public bool ReadOnly { get; set; }
+
+        /// <summary>The view's columns (their widths).</summary>
+        public ListView.ColumnHeaderCollection Columns => _list.Columns;
+
+        /// <summary>Widens the column to its cells' texts (and its header's, if asked).</summary>
+        public void AdjustColumnWidth(int nColumnIndex, bool bIncludeHeader)
+        {
+            if (nColumnIndex >= 0 && nColumnIndex < _list.Columns.Count)
+                _list.AutoResizeColumn(nColumnIndex, bIncludeHeader ? ColumnHeaderAutoResizeStyle.HeaderSize : ColumnHeaderAutoResizeStyle.ColumnContent);
+        }
 
         /// <summary>Whether the model's column has an editor.</summary>
         public bool IsColumnEditable(int nColumnIndex) => Model?.GetEditor(nColumnIndex) != null;
@@ -231,13 +248,28 @@ namespace _3S.ElreVia.Controls.Controls
             ITreeTableViewEditor editor = _model.GetEditor(nColumn);
             if (editor == null || !row.ModelNode.IsEditable(nColumn) || !editor.OneClickEdit(row, nColumn))
                 return;
+            var before = new TreeTableViewEditEventArgs(row, nColumn, row.ModelNode.GetValue(nColumn));
+            BeforeEdit?.Invoke(this, before);
+            if (before.Cancel)
+                return;
             bool bComplete = false;
             using (Control control = editor.BeginEdit(row, nColumn, '\0', ref bComplete))
             {
                 object value = control != null && bComplete ? editor.AcceptEdit(row, control) : null;
                 if (value != null)
-                    row.ModelNode.SetValue(nColumn, value);
+                    EditCell(row, nColumn, value);
             }
+        }
+
+        /// <summary>Gives the cell the value as an accepted edit does (AfterEdit may cancel it).</summary>
+        public void EditCell(TreeTableViewNode row, int nColumn, object value)
+        {
+            var after = new TreeTableViewEditEventArgs(row, nColumn, value);
+            AfterEdit?.Invoke(this, after);
+            if (after.Cancel)
+                return;
+            row.ModelNode.SetValue(nColumn, value);
+            AfterEditAccepted?.Invoke(this, after);
         }
     }
 }

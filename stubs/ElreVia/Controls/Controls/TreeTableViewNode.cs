@@ -55,6 +55,23 @@ namespace _3S.ElreVia.Controls.Controls
 
         public void EnsureVisible(int nColumnIndex) => Item?.EnsureVisible();
 
+        public void EnsureVisible() => Item?.EnsureVisible();
+
+        /// <summary>The rows are always expanded.</summary>
+        public void Collapse()
+        {
+        }
+
+        /// <summary>The row's index among its parent's (or the root) rows.</summary>
+        public int Index => Parent != null ? Parent.ModelNode.GetIndex(ModelNode) : View.Nodes.IndexOf(this);
+
+        /// <summary>The row gets the focus (and is scrolled into view).</summary>
+        public void Focus(VisibilityMode mode)
+        {
+            Focus(0);
+            Item?.EnsureVisible();
+        }
+
         /// <summary>The row (its cell of the column) gets the focus.</summary>
         public void Focus(int nColumnIndex)
         {

@@ -16,5 +16,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         ObjectRepresentation,
         /// <summary>Any form (the caller does not mind).</summary>
         NonRelevant,
+        Mnemonic,
+        Long,
     }
 }

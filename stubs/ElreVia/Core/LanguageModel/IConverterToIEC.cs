@@ -1,7 +1,7 @@
 // Stand-in for the host platform: writes values as IEC literals.
 namespace _3S.ElreVia.Core.LanguageModel
 {
-    public interface IConverterToIEC
+    public interface IConverterToIEC : ILanguageModelConverter
     {
         /// <summary>A REAL or LREAL literal of the number (any numeric value).</summary>
         string GetReal(object value, TypeClass typeClass);

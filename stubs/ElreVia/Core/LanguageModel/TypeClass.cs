@@ -147,5 +147,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         UNKNOWN = Unknown,
         None_Invalid = 1000,
         Alias = 1001,
+        FundamentalUnsignedDecimal = 1002,
     }
 }
