@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     /// Shared base for slave and module editors; it holds the conditions, file helper, master cycle
     /// time and oversampling data that LoadData fills.
     /// </summary>
-    public class Sercos3BaseEditor : IConnectorEditor
+    public class Sercos3BaseEditor : IConnectorEditor, IBaseDeviceEditor
     {
         private IConnectorEditorFrame _ParentFrame;
         private int _ConnectorId;

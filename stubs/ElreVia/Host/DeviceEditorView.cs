@@ -71,7 +71,13 @@ namespace _3S.ElreVia.Host
         }
 
         /// <summary>Hands the device, if opened for modification, back to the object manager.</summary>
-        public void Save(bool bCommit) => _frame.Save();
+        /// <summary>Saves the editors' pages into the device, then the device (as the host's device editor saves).</summary>
+        public void Save(bool bCommit)
+        {
+            foreach (IBaseDeviceEditor editor in BaseDeviceEditors)
+                editor.Save(bCommit);
+            _frame.Save();
+        }
 
         public IMetaObject GetObjectToRead() => SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, ObjectGuid);
 

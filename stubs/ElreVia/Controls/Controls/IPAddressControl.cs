@@ -30,5 +30,8 @@ namespace _3S.ElreVia.Controls.Controls
         public void SetAddressBytes(byte[] address) => AddressBytes = address;
 
         public bool ReadOnly { get => _text.ReadOnly; set => _text.ReadOnly = value; }
+
+        /// <summary>The address as the user types it ("192.168.0.1").</summary>
+        public override string Text { get => _text.Text; set => _text.Text = value; }
     }
 }
