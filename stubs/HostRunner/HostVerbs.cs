@@ -507,6 +507,10 @@ namespace HostRunner
         internal static int SetValue(Form form, string name, string value)
         {
             Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            // The tab that holds it comes to the front first.
+            for (Control c = control; c.Parent != null; c = c.Parent)
+                if (c is TabPage page && c.Parent is TabControl tabs)
+                    tabs.SelectedTab = page;
             // The rows of a tree-table view are the items of its list.
             if (control is _3S.ElreVia.Controls.Controls.TreeTableView)
                 control = control.Controls.OfType<ListView>().Single();

@@ -147,11 +147,26 @@ namespace _3S.ElreVia.Host
                     .Select(c => Create(new DataElement(), (string)c.Attribute("Identifier"), (string)c.Attribute("Name"), (string)c.Attribute("Type"), (string)c.Element("Default"), types))
                     .ToArray();
                 if (stDefault != null)
+                {
                     element.Value = stDefault;
+                    element.TakeValuesAsDefaults();
+                }
             }
             else
                 element._stValue = stDefault ?? Zero(stType);
             return element;
+        }
+
+        /// <summary>The components' values given by the element's default become their defaults.</summary>
+        private void TakeValuesAsDefaults()
+        {
+            foreach (DataElement component in _components)
+            {
+                if (component._components == null)
+                    component._stDefault = component._stValue;
+                else
+                    component.TakeValuesAsDefaults();
+            }
         }
 
         private static string Zero(string stType)

@@ -203,9 +203,9 @@ namespace _3S.ElreVia.Host
             }).ToArray();
         }
 
-        /// <summary>The parameters of the connector element, with their defaults; a parameter's identifier is its id.</summary>
+        /// <summary>The parameters of the connector element, with their defaults and I/O channel kinds; a parameter's identifier is its id.</summary>
         private static DeviceParameter[] Parameters(XElement connector, XElement types) => connector.Elements("Parameter")
-            .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")) { _filterFlags = ((string)p.Attribute("FilterFlags"))?.Split(' ') },
+            .Select(p => DataElement.Create(new DeviceParameter((long)p.Attribute("Id"), (string)p.Attribute("Description")) { _filterFlags = ((string)p.Attribute("FilterFlags"))?.Split(' '), _channelType = (string)p.Attribute("Channel") is string ch ? (ChannelType)Enum.Parse(typeof(ChannelType), ch) : ChannelType.None },
                 (string)p.Attribute("Id"), (string)p.Attribute("Name"), (string)p.Attribute("Type"), (string)p.Element("Default"), types))
             .ToArray();
 
