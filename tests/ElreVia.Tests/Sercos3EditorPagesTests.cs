@@ -1,0 +1,84 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>063's connector editors as the host's device editor opens them: the master's, a slave's and a module's
+    /// pages, on a master (Sercos3Data/master.devdesc.xml) with a slave and its DI8 module imported from io.sddml.xml.</summary>
+    [Collection("Host")]
+    public class Sercos3EditorPagesTests
+    {
+        private const string Device = "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6";
+
+        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(Sercos3EditorPagesTests).Assembly.Location), "Sercos3Data", file);
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static string Parameter(string path, long lId) => ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(path).ObjectGuid).Object)
+            .Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(lId).Value;
+
+        private static void MasterWithASlave()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("master.devdesc.xml"));
+            Run("import-device-description", "4847EC7B-9354-4187-A77C-C5E839BC8F38", Data("io.sddml.xml"));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "IO1", "71", "2a IO200", "Revision=16#1");
+            Run("add-object", Device, "PLC/Master/IO1", "DI8", "71", "2a IO200", "Revision=16#1", "2a_IO200_17_0");
+        }
+
+        /// <summary>Opens the device's editor, does the steps on it and saves it as the host does; the main window is given back.</summary>
+        private static void Edit(string path, System.Action<_3S.ElreVia.Host.DeviceEditorView> steps)
+        {
+            Run("device-editor", path);
+            var view = (_3S.ElreVia.Host.DeviceEditorView)SystemInstances.Engine.Frame.ActiveView;
+            try
+            {
+                steps(view);
+                view.Save(true);
+            }
+            finally
+            {
+                view.Control.FindForm()?.Close();
+                SystemInstances.Engine.Frame = null;
+            }
+        }
+
+        [Fact]
+        public void TheMasterPageStoresItsIpAddressAndSnapsACycleTimeToAnAllowedOne()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master", view =>
+            {
+                Run("set-value", "_numCycleTime", "1234567");
+                Run("set-value", "_ipAddressControl", "192.168.10.7");
+            });
+            Assert.Equal("1250000", Parameter("PLC/Master", 256));
+            Assert.Equal("[192,168,10,7]", Parameter("PLC/Master", 352));
+        }
+
+        [Fact]
+        public void TheSlavePageStoresTheSercosAddress()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1", view => Run("set-value", "_numSercosAddress", "5"));
+            Assert.Equal("5", Parameter("PLC/Master/IO1", 0x10107));
+        }
+
+        [Fact]
+        public void TheModulesRealTimeDataPageListsItsFunctionGroups()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1/DI8", view =>
+            {
+                var tree = (_3S.ElreVia.Controls.Controls.TreeTableView)view.Control.Controls.Find("_parameterTree", true).Single();
+                Assert.Equal(new[] { "Digital Input", "    Input" }, tree.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text));
+            });
+        }
+    }
+}
