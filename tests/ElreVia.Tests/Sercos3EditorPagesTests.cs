@@ -44,7 +44,7 @@ namespace ElreVia.Tests
             }
             finally
             {
-                view.Control.FindForm()?.Close();
+                SystemInstances.Engine.Frame.CloseView(view);
                 SystemInstances.Engine.Frame = null;
             }
         }
