@@ -71,6 +71,19 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnIdnAddedOnTheModulesInitPageIsStoredInPhase2()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1/DI8", view =>
+            {
+                Run("set-value", "_parametersTree", "Phase 2");
+                Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=7000");
+            });
+            Assert.Equal("1", Parameter("PLC/Master/IO1/DI8", 268435456));
+            Assert.Equal("7000", Parameter("PLC/Master/IO1/DI8", 268435458));
+        }
+
+        [Fact]
         public void TheModulesRealTimeDataPageListsItsFunctionGroups()
         {
             MasterWithASlave();
