@@ -138,7 +138,7 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         MCi,
         // The names the axis monitor (058) uses: an MCi device, and the types it tells apart besides.
         GenericMCiDevice = MCi,
-        Controller,
+        Controller = AxisController,
         Axis,
         VirtualAxis,
         AxisGroup,

@@ -327,5 +327,47 @@ namespace ElreVia.Tests
             Assert.Equal(0, remote.UserValues.DecimalPlaces);
             Assert.Equal("deg", remote.UserValues.UserUnits);
         }
+
+        [Fact]
+        public void BasicMonitorsShowTheDriveValuesWhileTheMciAnswersPingsAndANoCommsStatusWhereItDoesNot()
+        {
+            const string values = @"<Parameter Menu=""1"" Number=""3"" Value=""2"" Type=""uint""/><Parameter Menu=""60"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""4"" Value=""8""/><Parameter Menu=""61"" Number=""21"" Value=""500""/>";
+            string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
+            // The same drive at a loopback address (answers pings) and at a documentation address (does not).
+            File.WriteAllText(network, $@"<Network><Device Address=""127.0.0.7"" Kind=""Drive"">{values}</Device><Device Address=""192.0.2.10"" Kind=""Drive"">{values}</Device></Network>");
+            string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            try
+            {
+                foreach (var (address, expected) in new[] { ("127.0.0.7", PLCopenMonitorStatus.Info), ("192.0.2.10", PLCopenMonitorStatus.CommsError) })
+                {
+                    Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+                    Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0313", "1.8.0.0"));
+                    Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+                    Assert.True(Run("add-object", DeviceFactory, "MCi", "Local", "45000", "1060 0001", "1.8.0.0"));
+                    Assert.True(Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", address));
+                    Assert.True(Run("call", "/MCi", "get_CommunicationSettings"));
+                    Assert.True(Run("call", "-", "set_Address", "$address"));
+                    var container = new FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.MonitorItemsContainer();
+                    using (var form = new Form { Controls = { container } })
+                    {
+                        form.Show();
+                        container.UpdateMonitorsFull(true, new MonitoringSelection(Device("MCi")));
+                        var monitors = container.Controls[0].Controls.Cast<FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.BaseMonitorControl>().ToArray();
+                        var watch = Stopwatch.StartNew();
+                        while (monitors.Any(m => m.DeviceStatus != expected) && watch.ElapsedMilliseconds < 5000)
+                            Application.DoEvents();
+                        var shown = monitors.Select(m => m.DeviceStatus).ToArray();
+                        container.StopMonitoring();
+                        Assert.Equal(new[] { expected, expected }, shown);
+                    }
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", old);
+                File.Delete(network);
+            }
+        }
     }
 }

@@ -186,8 +186,8 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
                             break;
                     }
                 }
-                else if ((this.DeviceType == MonitoredPLCopenDeviceType.Axis
-                    || this.DeviceType == MonitoredPLCopenDeviceType.VirtualAxis)
+                else if ((this.DeviceType == MonitoredPLCopenDeviceType.LocalAxis
+                    || this.DeviceType == MonitoredPLCopenDeviceType.RemoteAxis)
                     && ParamIDs.BasicAxis.ContainsKey(param))
                 {
                     MonitoredParamType monitoredParamType = ParamIDs.BasicAxis[param];
