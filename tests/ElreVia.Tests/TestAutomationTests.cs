@@ -59,6 +59,38 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ConfigurationDeviceIsAddedFromTheConfigurationsVariablesAndOneWithoutADeviceIsRefused()
+        {
+            string plans = Script("<TestPlans><Project server='s' name='MCS'><Configuration id='1' name='Module'><Variable name='DeviceId' value='1060 0320' />" +
+                "<Variable name='DeviceType' value='4096' /><Variable name='Address_1' value='127.0.0.5' /></Configuration>" +
+                "<Configuration id='3' name='None'><Variable name='Address_1' value='127.0.0.7' /></Configuration></Project></TestPlans>");
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationService.exe")}\" \"{plans}\"")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
+            };
+            using (Process service = Process.Start(start))
+            {
+                Assert.StartsWith("TestAutomationService: serving", service.StandardOutput.ReadLine());
+                Run("new-project", "Tests");
+                Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "ApplicationsProgrammingData", "module.devdesc.xml"));
+                try
+                {
+                    Run("run-script", Script("import System\nassert project_helper.add_configuration_device('s', 'MCS', 1) != System.Guid.Empty\n" +
+                        "try:\n    project_helper.add_configuration_device('s', 'MCS', 3)\n    assert False\nexcept System.Exception as e:\n    assert e.Message == 'No device Id specified'"));
+                }
+                finally
+                {
+                    System.Transactions.Transaction.Current = null;
+                    service.StandardInput.Close();
+                    service.WaitForExit();
+                }
+                int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                var module = SystemInstances.ObjectMgr.GetAllObjects(h).Select(g => SystemInstances.ObjectMgr.GetObjectToRead(h, g).Object).OfType<IDeviceObject>().Single(d => d.DeviceIdentification.Id == "1060 0320");
+                Assert.Equal("127.0.0.5", module.CommunicationSettings.Address.ToString());
+            }
+        }
+
+        [Fact]
         public void WithoutTheServiceNoRunIsActiveAndTheCallsReportSuccess()
         {
             Run("new-project", "Tests");

@@ -14,7 +14,7 @@ using _3S.ElreVia.Core.Online;
 
 namespace _3S.ElreVia.Host
 {
-    public class OnlineApplication : IOnlineApplication2
+    public class OnlineApplication : IOnlineApplication2, IOnlineApplication14
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Watch> _watches = new List<Watch>();
@@ -43,6 +43,25 @@ namespace _3S.ElreVia.Host
         }
 
         public IOnlineDevice OnlineDevice { get; }
+
+        private static OnlineManager Manager => (OnlineManager)_3S.ElreVia.Core.SystemInstances.OnlineMgr;
+
+        /// <summary>A program is loaded on the controller while the application is logged in.</summary>
+        public OperatingState OperatingState => IsLoggedIn ? OperatingState.program_loaded : OperatingState.none;
+
+        public void Start() => Manager.SetState(ApplicationGuid, ApplicationState.Run);
+
+        public void Stop() => Manager.SetState(ApplicationGuid, ApplicationState.Stop);
+
+        public void Logout() => Manager.Logout(ApplicationGuid);
+
+        /// <summary>Logs the application in, running (bTest: only answers that it can).</summary>
+        public bool Login(bool bTest)
+        {
+            if (!bTest)
+                Manager.Login(ApplicationGuid, ApplicationState.Run);
+            return true;
+        }
 
         /// <summary>The controller resets the application: every variable written holds its initial value (0) again, and it stops.</summary>
         public void Reset(ResetOption option)
