@@ -44,9 +44,9 @@ namespace FenveZa.MachineControlStudio.AutoCode
         // The names the PLCopen axis clone (034) uses: the whole section, a part of it.
         Full = All,
         Part = Subset,
-        // The names the PLCopen axis general page (034) uses: the axis' own and its settings' sections.
-        Axis,
-        Settings,
+        // The names the PLCopen axis general page (034) uses for the sections the user ticked (all of one, a part of one).
+        Axis = All,
+        Settings = Subset,
     }
 
     public interface IHostParameterSection

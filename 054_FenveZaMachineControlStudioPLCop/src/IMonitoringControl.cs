@@ -56,13 +56,14 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         Unknown = UNKNOWN,
         AppNotRunning,
         Comms,
-        DeviceError,
-        Info,
         MonitoringInactive,
         Undefined,
         Undetermined,
-        Uninitialized,
-        Unset
+        Unset,
+        // The states the monitors read under the names above: a device or controller in error, operating, initialising.
+        DeviceError = ERROR,
+        Info = OK,
+        Uninitialized = INPROGRESS
     };
 
     /// <summary>
@@ -136,9 +137,7 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// its MCiParent device object.
         /// </summary>
         MCi,
-        // The names the axis monitor (058) uses: an MCi device, and the types it tells apart besides.
-        GenericMCiDevice = MCi,
-        Controller = AxisController,
+        // The names the axis monitor (058) uses: the types it tells apart besides (values of their own), an MCi device, a controller.
         Axis,
         VirtualAxis,
         AxisGroup,
@@ -147,7 +146,9 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// device types should be added above it.
         /// </summary>
         Unspecified,
-        Unknown = Unspecified
+        Unknown = Unspecified,
+        GenericMCiDevice = MCi,
+        Controller = AxisController
     };
 
     /// <summary>
@@ -178,14 +179,14 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitoring
         /// None means there is nothing to apply, so newValue carries nothing of use for this kind.
         /// </summary>
         None,
-        // The names the axis monitor (058) uses: the decimal places, and the updates it tells apart besides.
-        DecimalPlaces = DPs,
-        DeviceName,
-        UserDefinedUnits,
+        // The names the axis monitor (058) uses: the updates it tells apart besides, and those above under its names.
         Colour,
         Fingerprint,
         Scope,
-        Refresh
+        Refresh,
+        DecimalPlaces = DPs,
+        DeviceName = Name,
+        UserDefinedUnits = UserUnits
     };
 
     /// <summary>

@@ -541,6 +541,12 @@ namespace HostRunner
                             checkedList.SetItemChecked(i, !checkedList.GetItemChecked(i));
                         }
                     break;
+                case TreeView tree:
+                    // A tree with check boxes: as the user ticks or clears each node in turn (a node's check may change others).
+                    foreach (TreeNode node in Nodes(tree.Nodes).ToList())
+                        if (node.Checked != value.Split(',').Contains(node.Text))
+                            node.Checked = !node.Checked;
+                    break;
                 case ListView list:
                     string[] texts = value.Split(',');
                     foreach (ListViewItem item in list.Items)
@@ -561,6 +567,9 @@ namespace HostRunner
             Console.WriteLine($"{name} = {value}");
             return 0;
         }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) =>
+            nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)

@@ -889,7 +889,7 @@ namespace HostRunner
                 return null;
             if (stValue == "-")
                 return s_lastResult;
-            if (stValue.StartsWith("$"))
+            if (stValue.StartsWith("$") && !stValue.Contains(","))
                 return Kept(stValue);
             if (stValue.StartsWith("@") && type == typeof(byte[]))
                 return File.ReadAllBytes(stValue.Substring(1));

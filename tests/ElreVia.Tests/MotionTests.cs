@@ -369,5 +369,101 @@ namespace ElreVia.Tests
                 File.Delete(network);
             }
         }
+
+        /// <summary>Monitors the MCi's selection (collection or one axis) against the network stand-in's drives, one address after another, and reads the labels named.</summary>
+        private static string[][] Monitor(string parameters, bool collection, string[] addresses, string change, params string[] labels)
+        {
+            string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(network, "<Network>" + string.Concat(addresses.Select(a => $@"<Device Address=""{a}"" Kind=""Drive"">{parameters}</Device>")) + "</Network>");
+            string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            try
+            {
+                return addresses.Select(address =>
+                {
+                    Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+                    Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0313", "1.8.0.0"));
+                    Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+                    Assert.True(Run("add-object", DeviceFactory, "MCi", "Local", "45000", "1060 0001", "1.8.0.0"));
+                    Assert.True(Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", address));
+                    Assert.True(Run("call", "/MCi", "get_CommunicationSettings"));
+                    Assert.True(Run("call", "-", "set_Address", "$address"));
+                    Guid axis = HostRunner.Program.Find("MCi/Local").ObjectGuid;
+                    var container = new FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.MonitorItemsContainer();
+                    using (var form = new Form { Controls = { container } })
+                    {
+                        form.Show();
+                        container.UpdateMonitorsFull(true, collection ? new MonitoringSelection(Device("MCi")) : new MonitoringSelection(Device("MCi"), axis));
+                        string[] Read() => labels.Select(l => string.Join("|", container.Controls.Find(l, true).Select(c => c.Text))).ToArray();
+                        var watch = Stopwatch.StartNew();
+                        string[] shown = Read();
+                        for (; watch.ElapsedMilliseconds < 5000; shown = Read())
+                            Application.DoEvents();
+                        if (change != null)
+                            container.UpdateMonitorsProperty(MonitoringUpdate.Name, axis, change);
+                        shown = Read();
+                        container.StopMonitoring();
+                        foreach (var editor in container.Controls.Find("MotionManagerControl", true).OfType<MotionManagerControl>())
+                            editor.EnableControl(false);
+                        return shown;
+                    }
+                }).ToArray();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", old);
+                File.Delete(network);
+            }
+        }
+
+        [Fact]
+        public void ControllerMonitorShowsTheControllerStateOrItsErrorAndTheAxisRenamed()
+        {
+            const string values = @"<Parameter Menu=""1"" Number=""3"" Value=""2"" Type=""uint""/><Parameter Menu=""60"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""4"" Value=""8""/>";
+            var shown = Monitor(values + @"<Parameter Menu=""60"" Number=""1"" Value=""0""/>", true, new[] { "127.0.0.31" }, "Spindle", "labelControllerStatValue", "labelDeviceName")
+                .Concat(Monitor(values + @"<Parameter Menu=""60"" Number=""1"" Value=""4""/>", true, new[] { "127.0.0.32" }, null, "labelControllerStatValue")).ToArray();
+            Assert.Equal(new[] { "Controller operational and actively managing links", "Controller Status|Spindle" }, shown[0]);
+            Assert.Equal(new[] { "Error Controller network delay too low (less than 500us)" }, shown[1]);
+        }
+
+        [Fact]
+        public void DetailedMonitorShowsTheAxisStatesFromTheDriveAndACommsErrorWhereItDoesNotAnswer()
+        {
+            const string values = @"<Parameter Menu=""1"" Number=""3"" Value=""2"" Type=""uint""/><Parameter Menu=""60"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""1"" Value=""1""/><Parameter Menu=""61"" Number=""4"" Value=""8""/><Parameter Menu=""61"" Number=""21"" Value=""500""/>";
+            // Its motion manager writes to the drive: an address no other test reads.
+            var shown = Monitor(values, false, new[] { "127.0.0.33", "192.0.2.10" }, null, "labelDeviceStatusValue", "labelPLCopenStatusValue", "plcOpenMotionValue");
+            Assert.Equal(new[] { "OK", "OK", "Standstill" }, shown[0]);
+            Assert.Equal(new[] { "Comms Error", "Comms Error", "" }, shown[1]);
+        }
+
+        [Fact]
+        public void CloneDialogGivesTheTickedSectionsUnderTheNamesTheGeneralPageCopies()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45000, (450000000L, "Units", "mm"), (450000002L, "DecimalPlaces", "3"), (450000032L, "Kp", "12.5"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive", "Axis2", "45000", "1060 0001", "1.8.0.0"));
+            var source = Device("Drive/Axis1").Connectors.Cast<IConnector>().First();
+            source.HostParameterSet.GetParameter(450000000L).Value = "'deg'";
+            source.HostParameterSet.GetParameter(450000032L).Value = "20";
+            string image = Path.Combine(Path.GetTempPath(), "clone" + Guid.NewGuid().ToString("N") + ".png");
+            Assert.True(Run("dialog", image, "selectAxisCB=Axis1", "commonParamsTreeview=General", "okButton"));
+            using (var dialog = new FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisDialog(
+                new[] { new FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneableAxis(45000, "Axis1", HostRunner.Program.Find("Drive/Axis1").ObjectGuid) }, 2))
+            {
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                Assert.False(dialog.CloneAll);
+                // The General page copies the sections selected as Axis or Settings.
+                var ticked = dialog.CloneParameters.Where(cp => cp.Selection == FenveZa.MachineControlStudio.AutoCode.HostParameterSelection.Axis
+                    || cp.Selection == FenveZa.MachineControlStudio.AutoCode.HostParameterSelection.Settings).ToList();
+                Assert.Equal(new[] { "General" }, ticked.Select(t => t.Name));
+                Assert.Equal(0, FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport.CloneAxisHelper.CopyParameters(source, Device("Drive/Axis2"), ticked, 3, out _));
+            }
+            File.Delete(image);
+            var copy = Device("Drive/Axis2").Connectors.Cast<IConnector>().First().HostParameterSet;
+            Assert.Equal("'deg'", copy.GetParameter(450000000L).Value);
+            Assert.Equal("12.5", copy.GetParameter(450000032L).Value);
+        }
     }
 }
