@@ -201,6 +201,9 @@ namespace HostRunner
 
         public static IMetaObjectStub FindObject(string name)
         {
+            // A path (Drive/App/Clock:TaskObject): the object there.
+            if (name.Contains("/"))
+                return Program.Find(name);
             return ObjectMgr.GetAllObjects(Project).Select(g => ObjectMgr.GetMetaObjectStub(Project, g)).FirstOrDefault(m => m.Name == name)
                 ?? throw new ArgumentException("No object named " + name);
         }
@@ -214,8 +217,9 @@ namespace HostRunner
         public static IEditorView OpenEditor(string name, out IEditorViewFactory factory)
         {
             IMetaObjectStub stub = FindObject(name);
-            factory = Accepting<IEditorViewFactory>(f => f.AcceptsObjectType(stub.ObjectType, new Type[0]))
-                ?? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName);
+            Guid factoryGuid = Frame.GetDefaultEditorViewFactory(stub.ObjectType, new Type[0]);
+            factory = factoryGuid == Guid.Empty ? throw new ArgumentException("No editor accepts " + stub.ObjectType.FullName)
+                : (IEditorViewFactory)ComponentManager.Singleton.CreateInstance(factoryGuid);
             IEditorView view = factory.Create();
             view.SetObject(Project, stub.ObjectGuid);
             s_lastWindow = Frame.Show(view, ((TypeGuidAttribute)Attribute.GetCustomAttribute(factory.GetType(), typeof(TypeGuidAttribute))).Guid, true);

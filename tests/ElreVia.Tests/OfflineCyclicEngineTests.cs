@@ -25,17 +25,17 @@ namespace ElreVia.Tests
         private const string NetworkFactory = "05EECE60-E7A6-478B-B238-9D5F6F8C080C";
         private const string LinkDeviceFactory = "CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54";
 
-        private static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(OfflineCyclicEngineTests).Assembly.Location), "OfflineCyclicEngineData", file);
+        internal static string Data(string file) => Path.Combine(Path.GetDirectoryName(typeof(OfflineCyclicEngineTests).Assembly.Location), "OfflineCyclicEngineData", file);
 
         private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
 
-        private static ILinkDevice LinkDevice(string drive) => (ILinkDevice)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(drive + "/RT").ObjectGuid).Object;
+        internal static ILinkDevice LinkDevice(string drive) => (ILinkDevice)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(drive + "/RT").ObjectGuid).Object;
 
         private static ICyclicLink[] Links(string drive) => CyclicSysInstances.LinkManager.GetReadOnlyLinks().Where(l => l.MetaObject.ParentObjectGuid == LinkDevice(drive).MetaObject.ObjectGuid).ToArray();
 
         /// <summary>A new project without the network the engine adds by itself, a PLC with an application, the drives with their addresses
         /// and link devices; links: the script's (links.py) when asked.</summary>
-        private static void Project(bool links)
+        internal static void Project(bool links)
         {
             SystemInstances.Engine.Projects.PrimaryProject?.Close();
             Run("new-project", "Links");
@@ -91,7 +91,7 @@ namespace ElreVia.Tests
 
         /// <summary>The runner's words that make Project(true)'s project in a program of its own (the build hook
         /// and the download are run there, as the host runs them on its message loop).</summary>
-        private static string ProgramProject()
+        internal static string ProgramProject()
         {
             string words = "call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false + new-project Links"
                 + " + import-device-description - \"" + Data("drive.devdesc.xml") + "\" + add-object " + NetworkFactory + " - Network"

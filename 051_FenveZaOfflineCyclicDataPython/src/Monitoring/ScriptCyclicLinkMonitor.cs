@@ -67,7 +67,9 @@ namespace FenveZa.OfflineCyclicData.Python.Monitoring
 
             foreach (var linkMon in _linkMonitors)
             {
-                MonitorManager.ReleaseMonitor(linkMon.BaseLink.MetaObject, linkMon);
+                // The monitor manager hands out no monitor for a link (its device monitor holds the link's).
+                if (linkMon != null)
+                    MonitorManager.ReleaseMonitor(linkMon.BaseLink.MetaObject, linkMon);
             }
 
             _deviceMonitors.Clear();

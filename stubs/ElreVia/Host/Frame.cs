@@ -84,12 +84,15 @@ namespace _3S.ElreVia.Host
 
         public IViewFactoryManager ViewFactoryManager => this;
 
-        /// <summary>The first editor factory of the plug-ins that accepts the object type.</summary>
+        /// <summary>The first editor factory of the plug-ins that accepts the object type, of the list as the plug-ins' selectors leave it.</summary>
         public Guid GetDefaultEditorViewFactory(Type objectType, Type[] embeddedObjectTypes)
         {
             var cache = ComponentManager.Singleton.PlugInCache;
-            return cache.GetTypesFast(typeof(IEditorViewFactory).FullName)
-                .FirstOrDefault(g => CreateLoadable(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes));
+            List<Guid> factories = cache.GetTypesFast(typeof(IEditorViewFactory).FullName)
+                .Where(g => CreateLoadable(g) is IEditorViewFactory f && f.AcceptsObjectType(objectType, embeddedObjectTypes ?? Type.EmptyTypes)).ToList();
+            foreach (Guid selector in cache.GetTypesFast(typeof(ICustomizedEditorViewFactorySelector).FullName))
+                (CreateLoadable(selector) as ICustomizedEditorViewFactorySelector)?.EditEditorViewFactoryList(factories, objectType, embeddedObjectTypes ?? Type.EmptyTypes);
+            return factories.FirstOrDefault();
         }
 
         /// <summary>A new component of the type; null (reported) for one whose code does not load here

@@ -6,5 +6,6 @@ namespace _3S.ElreVia.Core.Views
 {
     public interface ICustomizedEditorViewFactorySelector
     {
+        void EditEditorViewFactoryList(IList<Guid> editorViewFactoryGuids, Type objectType, Type[] embeddedObjectTypes);
     }
 }

@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Online;
+using _3S.ElreVia.Host;
+using FenveZa.OfflineCyclicData;
+using FenveZa.OfflineCyclicData.Devices;
+using FenveZa.OfflineCyclicData.Links;
+using FenveZa.OfflineCyclicData.Links.Mappings;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>More jobs of the offline cyclic data engine (052), its script driver (051) and 016's task editor, on
+    /// OfflineCyclicEngineTests' project of three RT Ethernet drives D1..D3 with links 5 (D1 to D2) and 7 (D2 to D1, D3).</summary>
+    [Collection("Host")]
+    public class OfflineCyclicJobsTests
+    {
+        private static readonly Guid MultipleDownload = new Guid("fe09b175-5f71-413a-b5ed-253520184b64");
+
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        private static Guid Guid(string path) => HostRunner.Program.Find(path).ObjectGuid;
+
+        /// <summary>The link id pool hands out the lowest free id of its range and takes back only ids of it; the
+        /// mapping helper gives a link's mapping type; a drive's link device is not hidden (only below an Ethernet device).</summary>
+        [Fact]
+        public void ThePoolsTheMappingHelperAndTheHiddenObjectAdornerServeTheLinks()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            long id = CyclicSysInstances.LinkIdPool.GetNextId();
+            Assert.InRange(id, 256, 1023);
+            Assert.False(CyclicSysInstances.LinkIdPool.IsAvailable(id));
+            Assert.True(CyclicSysInstances.LinkIdPool.ReleaseId(id));
+            Assert.False(CyclicSysInstances.LinkIdPool.ReleaseId(100));
+            ICyclicLink subscriber = CyclicSysInstances.LinkManager.GetReadOnlyLinks(5).Single(l => l.LinkDirection == LinkDirection.Subscribe);
+            Assert.Equal(MappingType.Block, CyclicSysInstances.MappingHelper.GetMappingType(subscriber));
+            var adorner = (LinkDeviceHiddenObjectAdorner)ComponentManager.Singleton.CreateInstance(new Guid("81ADC26B-00F2-4183-AB02-72FABEF631FE"));
+            Assert.False(adorner.ShouldBeHidden(HostRunner.Program.Project, Guid("D1/RT")));
+        }
+
+        /// <summary>A link keeps the prefix of its direction: a rename without it is refused.</summary>
+        [Fact]
+        public void ALinksNewNameMustStartWithItsDirectionsPrefix()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            Guid link = Guid("D1/RT/Publish_Sync_ID5");
+            Exception refused = Assert.ThrowsAny<Exception>(() => SystemInstances.ObjectMgr.RenameObject(HostRunner.Program.Project, link, "Sync5"));
+            Assert.Equal("Sync5 is an invalid name. The prefix Publish_ is required.", refused.Message);
+            SystemInstances.ObjectMgr.RenameObject(HostRunner.Program.Project, link, "Publish_Speed");
+            Assert.Equal("Publish_Speed", SystemInstances.ObjectMgr.GetMetaObjectStub(HostRunner.Program.Project, link).Name);
+        }
+
+        /// <summary>The peer-data download tag (0x4000) of a drive's application holds its link device's SML image;
+        /// an application with no link device above gets none.</summary>
+        [Fact]
+        public void ThePeerDataTagOfADrivesApplicationHoldsItsSmlImage()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var provider = ComponentManager.Singleton.CreateInstance<ICustomDownloadTagProvider>(new Guid("EF73E74C-0D89-4509-9B85-E86ADE0D89DC"));
+            var tags = new ServiceTag(1, false);
+            provider.GetCustomDownloadTag(tags, 0, Guid("D1/Plc Logic/Application"), false, out bool finished);
+            Assert.True(finished);
+            Assert.NotEmpty(tags[0x4000].ReadBytes());
+            provider.GetCustomDownloadTag(tags, 0, Guid("PLC/App"), false, out finished);
+            Assert.Single(tags.Children);
+        }
+
+        /// <summary>The script driver subscribes a device to a link (once), removes a device's links, and downloads
+        /// the link configuration: the applications of the devices with links, then the download options.</summary>
+        [Fact]
+        public void ScriptsSubscribeRemoveAndDownloadTheLinks()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            string[] arguments = null;
+            EventHandler<CommandExecutingEventArgs> executing = (sender, e) =>
+            {
+                if (e.CommandGuid == MultipleDownload)
+                {
+                    arguments = e.BatchArguments;
+                    e.Cancel(new CancelledByUserException());
+                }
+            };
+            string file = System.IO.Path.GetTempFileName();
+            SystemInstances.Engine.CommandManager.CommandExecuting += executing;
+            try
+            {
+                Run("run-script", OfflineCyclicEngineTests.Data("subscribers.py"), file);
+            }
+            finally
+            {
+                SystemInstances.Engine.CommandManager.CommandExecuting -= executing;
+            }
+            string[] lines = System.IO.File.ReadAllLines(file);
+            Assert.Contains("D3 links: ['Subscribe_Cyclic_ID7', 'Subscribe_Sync_ID5']", lines);
+            Assert.Contains("refused: The name 'Subscribe_Sync_ID5' is already used.", lines);
+            Assert.Contains("D3 links after removing: 0", lines);
+            Assert.Equal("_3S.ElreVia.Core.CancelledByUserException: Cancelled by the user.", lines.Last());
+            Assert.Equal(new[] { "D1.Application", "D2.Application", "online-change=never", "init-persistent-vars", "delete-old-apps", "start-all-apps" }, arguments);
+        }
+
+        /// <summary>The script driver's link monitor creates the monitors, which the monitor manager polls, and
+        /// releases them (the manager hands out no monitor of its own for a link).</summary>
+        [Fact]
+        public void ScriptsCreateAndReleaseTheLinkMonitors()
+        {
+            string output = HostFixture.RunProgram(OfflineCyclicEngineTests.ProgramProject() + " + run-script \"" + OfflineCyclicEngineTests.Data("monitors.py") + "\"", out int exitCode);
+            Assert.Equal(0, exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Contains("monitoring True", lines);
+            Assert.Contains("monitors released", lines);
+        }
+
+        /// <summary>A task of a drive's application opens in 016's task editor, the one its selector leaves; a task
+        /// pasted into the task configuration that has it is refused.</summary>
+        [Fact]
+        public void ATaskOpensInTheTaskEditorAndIsNotPastedTwice()
+        {
+            const string Tasks = "Drive/Plc Logic/Application/TaskConfiguration";
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            _3S.ElreVia.Core.Views.IEditorView view = null;
+            try
+            {
+                Run("new-project", "Tasks");
+                Run("import-device-description", "-", System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(OfflineCyclicJobsTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0205", "1.0.0.0");
+                Run("add-object", "22D01865-843E-472E-9021-00B99C576FA4", Tasks, "Clock");
+                view = HostRunner.HostVerbs.OpenEditor(Tasks + "/Clock:DupTaskObject", out _3S.ElreVia.Core.Views.IEditorViewFactory factory);
+                Assert.IsType<FenveZa.Elrevia.Plugins.ApplicationsProgramming.Tasks.CTTaskObjectEditor>(view);
+                Assert.Equal("Clock", view.Caption);
+                Exception refused = Assert.ThrowsAny<Exception>(() => HostRunner.Program.Run("paste", Tasks + "/Clock:DupTaskObject", Tasks, "Clock2"));
+                Assert.Equal("Task objects can not be copied and pasted.", refused.Message);
+            }
+            finally
+            {
+                if (view != null)
+                    SystemInstances.Engine.Frame.CloseView(view);
+                SystemInstances.Engine.Frame = null;
+            }
+        }
+    }
+}
