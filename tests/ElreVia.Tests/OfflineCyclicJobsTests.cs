@@ -113,6 +113,57 @@ namespace ElreVia.Tests
             Assert.Contains("monitors released", lines);
         }
 
+        /// <summary>Disable Device on a drive's RT Ethernet node disables the drive (the host's command) and its link
+        /// device (052's customization of it); Enable Device undoes both.</summary>
+        [Fact]
+        public void DisableDeviceAlsoDisablesTheLinkDevice()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            try
+            {
+                Run("select", "D1/RT");
+                Run("menu-command", "53BB412D-8007-4439-9AF9-5708DA68AA48");
+                Assert.False(OfflineCyclicEngineTests.LinkDevice("D1").Enabled);
+                Assert.True(((_3S.ElreVia.DeviceObject.IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, Guid("D1")).Object).Disable);
+                Run("menu-command", "53BB412D-8007-4439-9AF9-5708DA68AA48");
+                Assert.True(OfflineCyclicEngineTests.LinkDevice("D1").Enabled);
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+            }
+        }
+
+        /// <summary>A link device's language model holds the CRC of its settings (a changed setting, a new CRC: the
+        /// application is compiled again).</summary>
+        [Fact]
+        public void TheLinkDevicesLanguageModelHoldsTheCrcOfItsSettings()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var device = (_3S.ElreVia.Core.LanguageModel.ILanguageModelProvider)OfflineCyclicEngineTests.LinkDevice("D3");
+            string before = device.GetLanguageModel();
+            Assert.Contains("__ItemCrc : DWORD := " + OfflineCyclicEngineTests.LinkDevice("D3").GenerateDeviceCrc32() + ";", before);
+            Run("call", "/D3/RT", "set_VlanEnabled", "true");
+            Assert.DoesNotContain(System.Text.RegularExpressions.Regex.Match(before, "__ItemCrc : DWORD := [0-9]+;").Value, device.GetLanguageModel());
+        }
+
+        /// <summary>The consistency handlers: removing one of two subscribers of a multicast link gives its publisher
+        /// the other one's address; a link added to a disabled link device enables it; a link is not pasted.</summary>
+        [Fact]
+        public void TheConsistencyHandlersKeepTheLinksInStep()
+        {
+            const string Address = " + call /D2/RT/Publish_Cyclic_ID7 get_TransportAddress + call - ToString";
+            string output = HostFixture.RunProgram(OfflineCyclicEngineTests.ProgramProject() + " + generate-code PLC/App" + Address
+                + " + run-script \"" + OfflineCyclicEngineTests.Data("subscribers.py") + "\"" + Address
+                + " + call /D3/RT set_Enabled false + run-script \"" + OfflineCyclicEngineTests.Data("second-publisher.py") + "\" + call /D3/RT get_Enabled"
+                + " + paste D1/RT/Publish_Sync_ID5 D2/RT", out int exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Equal(new[] { "239.255.1.1", "127.0.0.11" }, lines.Where(l => l == "239.255.1.1" || l == "127.0.0.11").ToArray());
+            Assert.Equal("True", lines[Array.IndexOf(lines, "Publish_Sync_ID5") + 1]);
+            Assert.Contains("paste failed: Cyclic Links can not be copied and pasted.", lines);
+            Assert.Equal(1, exitCode);
+        }
+
         /// <summary>A task of a drive's application opens in 016's task editor, the one its selector leaves; a task
         /// pasted into the task configuration that has it is refused.</summary>
         [Fact]

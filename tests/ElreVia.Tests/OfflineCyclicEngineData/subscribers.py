@@ -14,4 +14,5 @@ except Exception as e:
 m.RemoveDeviceLinks(devs["D3"])
 out.write("D3 links after removing: %d\n" % devs["D3"].LinksCount)
 out.write(m.DownloadLinkConfiguration(True).splitlines()[0] + "\n")
-out.close()
+if out is not sys.stdout:
+    out.close()
