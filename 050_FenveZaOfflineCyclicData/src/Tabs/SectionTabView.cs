@@ -13,6 +13,7 @@ namespace FenveZa.OfflineCyclicData.Tabs
         {
             Section = section;
             Info = new TabInfo("TAB_Section_" + section.MetaObject.ObjectGuid, section.MetaObject.Name, "Section");
+            AddTab(new WizardSubTab(TabContext.TopLevel));
             AddTab(new DevicesSubTab(TabContext.TopLevel));
             AddTab(new GatewaysSubTab(TabContext.TopLevel));
             AddTab(new ErrorsSubTab(TabContext.TopLevel));

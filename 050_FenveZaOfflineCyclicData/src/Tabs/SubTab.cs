@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Controls;
+using FenveZa.OfflineCyclicData.Messages;
 using FenveZa.OfflineCyclicData.ViewModel;
 
 namespace FenveZa.OfflineCyclicData.Tabs
@@ -40,6 +41,9 @@ namespace FenveZa.OfflineCyclicData.Tabs
         internal TopLevelTab Owner { get; set; }
 
         public NetworkViewModel Network => Owner?.Network;
+
+        /// <summary>The cyclic links' message service.</summary>
+        protected static ICyclicMessageService MsgSvr => CyclicSysInstances.MessageService;
 
         public SectionViewModel Section => Owner?.Section;
 

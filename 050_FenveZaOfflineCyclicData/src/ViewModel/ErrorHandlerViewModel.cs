@@ -1,9 +1,6 @@
 using _3S.ElreVia.Core.Objects;
 using FenveZa.ElreVia.Common.ViewModel;
-using FenveZa.OfflineCyclicData.Events;
 using FenveZa.OfflineCyclicData.Utils;
-using FenveZa.OfflineCyclicData.Utils.WinIECTask;
-using FenveZa.OfflineCyclicData.Utils.WinIECTask.ViewModel;
 
 namespace FenveZa.OfflineCyclicData.ViewModel
 {

@@ -20,6 +20,12 @@ namespace FenveZa.OfflineCyclicData.ViewModel
         {
         }
 
+        /// <summary>A device of no section (the download tab's list).</summary>
+        public TopLevelDeviceViewModel(DeviceObjectWrapper device, bool createOnlyValid)
+            : this(device, null, createOnlyValid)
+        {
+        }
+
         /// <summary>
         /// createOnlyValid (the mappings tab's name for it): ticking the drive ticks its option
         /// modules too (otherwise only its fitted Ethernet).

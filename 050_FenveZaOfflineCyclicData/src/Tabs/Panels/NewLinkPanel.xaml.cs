@@ -423,10 +423,10 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                 this.TransmitRate = sampleperiod;
             }
 
-            // Bit mappings are not counted against the per-link mapping limit.
+            // The section's active mappings (those not empty) are counted against the per-link limit.
             var noofmappings = this.IsSync
-                                   ? this.Section.MasterMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Single)
-                                   : this.Section.SlaveMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Single);
+                                   ? this.Section.MasterMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Empty)
+                                   : this.Section.SlaveMappings.Count(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Empty);
 
             if(noofmappings != 0 && noofmappings <= this.MaxMappings)
             {

@@ -9,6 +9,7 @@ using FenveZa.ElreVia.Plugins.Common.Data;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common.WPF;
 using FenveZa.OfflineCyclicData.Devices;
+using FenveZa.OfflineCyclicData.Objects;
 using FenveZa.OfflineCyclicData.Options;
 using FenveZa.OfflineCyclicData.Properties;
 using FenveZa.OfflineCyclicData.ViewModel;
@@ -69,7 +70,7 @@ public partial class DownloadSubTab
     public DownloadSubTab(TabContext context) : base(context)
     {
         InitializeComponent();
-        Info = new TabInfo("TAB_Download", Resources.DownloadSubTab_Title, Resources.DownloadSubTab_Description);
+        Info = new TabInfo("TAB_Download", Properties.Resources.DownloadSubTab_Title, Properties.Resources.DownloadSubTab_Description);
         DataContext = this;
     }
 
@@ -153,7 +154,7 @@ public partial class DownloadSubTab
                         continue;
 
                     // root gateway??
-                    if (item.GatewayMode == GatewayMode.RootGateway)
+                    if (item.GatewayMode == GatewayMode.StrictGateway)
                     {
                         rootGatewayGuids.Add(item.ApplicationGuid);
                     }

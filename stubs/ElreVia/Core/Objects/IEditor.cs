@@ -20,6 +20,9 @@ namespace _3S.ElreVia.Core.Objects
 
         void ExecuteStandardCommand(Guid commandGuid);
 
+        /// <summary>The object of the project that the editor edits.</summary>
+        void SetObject(int nProjectHandle, Guid objectGuid);
+
         /// <summary>Reads the object again.</summary>
         void Reload();
 

@@ -6,7 +6,6 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Devices
     using _3S.ElreVia.DeviceObject;
     using FenveZa.MachineControlStudio.Common;
     using FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Mappings;
-    using FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Prepare;
     using FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Tooltips;
     using FenveZa.OfflineCyclicData.Tabs.Sections;
     using System;
@@ -128,7 +127,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Devices
                 {
                     foreach (var mapping in this.SourceMappings)
                     {
-                        if (mapping.Type != Links.Mappings.MappingType.NotMapped)
+                        if (mapping.Type != OfflineCyclicData.Links.Mappings.MappingType.Empty)
                         {
                             // A snapshot of the list is taken before the loop. This lets the inner
                             // loop run without depending on the live collection while mappings are
@@ -152,7 +151,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Devices
                     // Saved mappings with an empty owner belong to no coupler module. They are
                     // shown as unknown custom entries and are marked selected so the saved state
                     // stays the same.
-                    var sMaps = this.SourceMappings.Where(m => m.Type != Links.Mappings.MappingType.NotMapped && m.Owner == Guid.Empty);
+                    var sMaps = this.SourceMappings.Where(m => m.Type != OfflineCyclicData.Links.Mappings.MappingType.Empty && m.Owner == Guid.Empty);
                     foreach (var mapping in sMaps)
                     {
                         var analogMapping = new UnknownCustomMappingViewModel(this, mapping, this.DestinationMappings.FirstOrDefault(m => m.Index == mapping.Index), isPublisher) { IsSelected = true };
@@ -417,11 +416,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Devices
                 // The first free publisher entry is taken. The subscriber entry with the same
                 // Index is paired with it. If no publisher entry is free, the selection gets no
                 // entry.
-                var pMapping = this.SubscribingDevice.PublishingLink.Mappings.FirstOrDefault(m => m.Type == Links.Mappings.MappingType.NotMapped);
+                var pMapping = this.SubscribingDevice.PublishingLink.Mappings.FirstOrDefault(m => m.Type == OfflineCyclicData.Links.Mappings.MappingType.Empty);
                 if (pMapping != null)
                 {
                     vm.SetNewPublisherMapping(pMapping);
-                    pMapping.Type = (this.SubscribingDevice.PublishingLink.MappingMode == Links.Mappings.MappingMode.Advanced) ? Links.Mappings.MappingType.AdvanceControl : Links.Mappings.MappingType.UintSetPoint;
+                    pMapping.Type = OfflineCyclicData.Links.Mappings.MappingType.Can401;
                     var sMapping = this.SubscribingDevice.SubscribingLink.Mappings.FirstOrDefault(m => m.Index == pMapping.Index);
                     if (sMapping != null)
                     {
