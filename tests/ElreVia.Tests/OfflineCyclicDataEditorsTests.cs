@@ -161,6 +161,35 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheRtEthernetEditorsIconShowsWhetherTheLinkDeviceIsEnabled()
+        {
+            DriveWithLinkNodes("RtIcons");
+            var factory = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Views.IHasDynamicIcons>(new Guid("{D260B70B-8F55-40C9-88F8-A3B3899311CA}"));
+            string pixels(Icon icon)
+            {
+                using (Bitmap bitmap = icon.ToBitmap())
+                    return string.Join(",", Enumerable.Range(0, bitmap.Width * bitmap.Height).Select(i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb()));
+            }
+            string enabled = pixels(FenveZa.OfflineCyclicData.Properties.Resources.RTEthernet), disabled = pixels(FenveZa.OfflineCyclicData.Properties.Resources.RTEthernet_disable);
+            Assert.NotEqual(enabled, disabled);
+
+            void enable(bool value)
+            {
+                IMetaObject link = SystemInstances.ObjectMgr.GetObjectToModify(Program.Project, Program.Find("Drive/Ethernet").ObjectGuid);
+                ((FenveZa.OfflineCyclicData.Devices.ILinkDevice)link.Object).Enabled = value;
+                SystemInstances.ObjectMgr.SetObject(link, true, null);
+            }
+
+            // A new link device starts disabled (but for a standalone-SML device).
+            Assert.Equal(disabled, pixels(factory.GetSmallIcon(Program.Find("Drive/Ethernet"))));
+            enable(true);
+            Assert.Equal(enabled, pixels(factory.GetSmallIcon(Program.Find("Drive/Ethernet"))));
+            Assert.Equal(disabled, pixels(factory.GetSmallIcon(Program.Find("Drive"))));
+            enable(false);
+            Assert.Equal(disabled, pixels(factory.GetLargeIcon(Program.Find("Drive/Ethernet"))));
+        }
+
+        [Fact]
         public void TheLinkCanvasDrawsADriveWithItsFittedEthernetAndItsModulesLinkDevices()
         {
             Guid drive = DriveWithLinkNodes("RtCanvas");
