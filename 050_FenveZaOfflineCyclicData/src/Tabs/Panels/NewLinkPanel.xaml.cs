@@ -756,7 +756,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                             {
                                 // Sync subscribers copy both the timeout and the late-data handler
                                 // from the section. Cyclic links get only a timeout handler:
-                                // couplers always do nothing and raise no event, while other
+                                // couplers always clear their outputs (the action the link settings
+                                // panel locks a coupler's links to) and raise no event, while other
                                 // devices copy the section's cyclic timeout handler.
                                 if (IsSync)
                                 {
@@ -767,7 +768,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                                 }
                                 else if (DeviceTypeHelper.IsCoupler(device.Parent.MetaObject))
                                 {
-                                    vm.TimeoutHandler.Action = TimeoutAction.HoldLastValue;
+                                    vm.TimeoutHandler.Action = TimeoutAction.ClearOutputs;
                                     vm.TimeoutHandler.EventTask.EventType = HandlersHelper.EventType.NoEvent;
                                 }
                                 else
