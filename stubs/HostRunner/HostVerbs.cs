@@ -638,6 +638,17 @@ namespace HostRunner
                 button.PerformClick();
             else
                 dialog.Close();
+            // A modal dialog whose button refused (it stays open, e.g. a value marked as wrong) says so and is cancelled.
+            if (dialog.Modal && dialog.Visible && dialog.DialogResult == DialogResult.None)
+            {
+                List<Control> fields = Descendants(dialog).ToList();
+                foreach (ErrorProvider errors in dialog.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(dialog)).OfType<ErrorProvider>())
+                    foreach (Control field in fields.Where(c => !string.IsNullOrEmpty(errors.GetError(c))))
+                        Console.WriteLine($"  {field.Name}: {errors.GetError(field)}");
+                Console.WriteLine($"dialog \"{dialog.Text}\" stayed open; cancelled");
+                dialog.DialogResult = DialogResult.Cancel;
+            }
         }
 
         private static IEnumerable<Control> Descendants(Control parent) =>

@@ -84,6 +84,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnIdnWhoseValueDoesNotFitItsDataTypeIsRefused()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1/DI8", view =>
+            {
+                Run("set-value", "_parametersTree", "Phase 2");
+                Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=70000");
+            });
+            Assert.Equal("0", Parameter("PLC/Master/IO1/DI8", 268435456));
+        }
+
+        [Fact]
         public void TheModulesRealTimeDataPageListsItsFunctionGroups()
         {
             MasterWithASlave();
