@@ -500,6 +500,10 @@ namespace HostRunner
         /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
         private static Control FindControl(Control parent, string name)
         {
+            // <tab>/<control>: the control of that name on the tab of that text (pages of one editor may share names).
+            if (name.Contains("/"))
+                return FindControl(Descendants(parent).OfType<TabPage>().FirstOrDefault(t => t.Text == name.Substring(0, name.IndexOf('/')))
+                    ?? throw new ArgumentException($"{parent.Text} has no tab {name.Substring(0, name.IndexOf('/'))}"), name.Substring(name.IndexOf('/') + 1));
             Control control = parent.Controls.Find(name, true).FirstOrDefault();
             Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
             if (label != null)

@@ -96,6 +96,33 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnIdnAddedOnTheSlavesInitPageIsStoredInPhase3()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1", view =>
+            {
+                Run("set-value", "Init/_parametersTree", "Phase 3");
+                Run("click", "Init/_btAdd", "OK", "_numOffset=1", "_tbName=Tcyc", "_comboDataType=UDINT", "_tbValue=500000");
+            });
+            Assert.Equal("1", Parameter("PLC/Master/IO1", 268439552));
+        }
+
+        [Fact]
+        public void AnInputAddedOnADrivesRealTimePageBecomesAFunctionGroupWithItsChannel()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("master.devdesc.xml"));
+            Run("import-device-description", "4847EC7B-9354-4187-A77C-C5E839BC8F38", Data("drive.sddml.xml"));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "AX", "71", "2a AX100", "Revision=16#3");
+            Run("add-object", Device, "PLC/Master/AX", "Drive", "71", "2a AX100", "Revision=16#3", "2a_AX100_0_0");
+            Edit("PLC/Master/AX/Drive", view => Run("click", "_btAddInput", "OK", "_numOffset=51", "_tbName=Position", "_comboDataType=DINT"));
+            Assert.Equal("5", Parameter("PLC/Master/AX/Drive", 65616));
+            Assert.Equal("0", Parameter("PLC/Master/AX/Drive", 33554435));
+        }
+
+        [Fact]
         public void TheModulesRealTimeDataPageListsItsFunctionGroups()
         {
             MasterWithASlave();
