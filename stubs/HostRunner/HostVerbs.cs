@@ -504,6 +504,10 @@ namespace HostRunner
         /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
         private static Control FindControl(Control parent, string name)
         {
+            // <tab>/<control>: the control of that name on the tab of that text (pages of one editor may share names).
+            if (name.Contains("/"))
+                return FindControl(Descendants(parent).OfType<TabPage>().FirstOrDefault(t => t.Text == name.Substring(0, name.IndexOf('/')))
+                    ?? throw new ArgumentException($"{parent.Text} has no tab {name.Substring(0, name.IndexOf('/'))}"), name.Substring(name.IndexOf('/') + 1));
             Control control = parent.Controls.Find(name, true).FirstOrDefault();
             Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
             if (label != null)
@@ -651,6 +655,17 @@ namespace HostRunner
                 button.PerformClick();
             else
                 dialog.Close();
+            // A modal dialog whose button refused (it stays open, e.g. a value marked as wrong) says so and is cancelled.
+            if (dialog.Modal && dialog.Visible && dialog.DialogResult == DialogResult.None)
+            {
+                List<Control> fields = Descendants(dialog).ToList();
+                foreach (ErrorProvider errors in dialog.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(dialog)).OfType<ErrorProvider>())
+                    foreach (Control field in fields.Where(c => !string.IsNullOrEmpty(errors.GetError(c))))
+                        Console.WriteLine($"  {field.Name}: {errors.GetError(field)}");
+                Console.WriteLine($"dialog \"{dialog.Text}\" stayed open; cancelled");
+                dialog.DialogResult = DialogResult.Cancel;
+            }
         }
 
         private static IEnumerable<Control> Descendants(Control parent) =>
