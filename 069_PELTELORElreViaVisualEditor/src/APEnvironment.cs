@@ -13,6 +13,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static _3S.ElreVia.Core.IEngine Engine => s_bag.Value.EngineProvider.Value;
 
+		public static _3S.ElreVia.Core.Objects.IObjectManager ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
+
+		public static _3S.ElreVia.Core.LanguageModel.ILanguageModelManager LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
+
 		public static _3S.ElreVia.Core.LanguageModel.ICompilerVersionManager CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
 
 		public static _3S.ElreVia.DeviceObject.IDeviceRepository3 DeviceRepository => s_bag.Value.DeviceRepositoryProvider.Value;
@@ -23,6 +27,14 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>The second property view's node factory, or null when that view is not installed.</summary>
 		public static _3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory TryCreatePropertyView2NodeItemFactory() => s_bag.Value.PropertyView2NodeItemFactoryProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IVariablesInputAssistantCategory CreateVariablesInputAssistantCategory() => s_bag.Value.VariablesInputAssistantCategoryProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IStructuredTypesInputAssistantCategory CreateStructuredTypesInputAssistantCategory() => s_bag.Value.StructuredTypesInputAssistantCategoryProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory CreateStandardTypesInputAssistantCategory() => s_bag.Value.StandardTypesInputAssistantCategoryProvider.Create();
+
+		public static _3S.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -46,6 +58,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager> CompilerVersionMgrProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager> ObjectMgrProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<_3S.ElreVia.DeviceObject.IDeviceRepository3> DeviceRepositoryProvider { get; private set; }
 
 		[InjectSingleInstance]
@@ -56,5 +74,17 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance(Optional = true)]
 		public ISingleInstanceProvider<_3S.ElreVia.PropertyView2.IPropertyViewNodeItemFactory> PropertyView2NodeItemFactoryProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IVariablesInputAssistantCategory> VariablesInputAssistantCategoryProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IStructuredTypesInputAssistantCategory> StructuredTypesInputAssistantCategoryProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory> StandardTypesInputAssistantCategoryProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
 	}
 }

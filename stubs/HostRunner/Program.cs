@@ -938,7 +938,7 @@ namespace HostRunner
             }
             if (nDepth > 2)
                 return type.Name;
-            return "{" + string.Join(", ", type.GetProperties().Where(p => p.GetIndexParameters().Length == 0)
+            return "{" + string.Join(", ", type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
                 .Select(p => p.Name + "=" + FormatProperty(p, value, nDepth + 1))) + "}";
         }
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.VisualEditor;
 using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor;
@@ -95,6 +96,21 @@ namespace ElreVia.Tests
                 Assert.True(project.Save(ref message, ref failed));
                 Assert.Equal(support.Checked, new _3S.ElreVia.Host.VisualProjectSettings().UsePropertyHandling);
             }
+        }
+
+        [Fact]
+        public void InterfaceEditorOffersTheDeclarationKeywordsOfItsFilterOnly()
+        {
+            const string stNamespace = "PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor.";
+            var categories = (IDeclarationKeywordsInputAssistantCategory[])typeof(VisuState).Assembly.GetType(stNamespace + "CommonInputAssistantCategories")
+                .GetMethod("GetDeclarationKeywordsCategories").Invoke(null, null);
+            IInputAssistantItem[] items = categories.Single().GetItems(false, 0, Guid.Empty);
+            // The scanner's keywords, of which the editor's filter keeps those of a declaration.
+            Assert.Equal(new[] { "VAR", "VAR_INPUT", "VAR_OUTPUT", "VAR_IN_OUT", "CONSTANT", "END_VAR" }, items.Select(i => i.Name));
+            Assert.All(items, i => Assert.Equal(16, i.Icon.Width));
+            // A category that no filter was given lists nothing.
+            var unfiltered = (IInputAssistantCategory)Activator.CreateInstance(typeof(VisuState).Assembly.GetType(stNamespace + "DeclarationKeywordsInputAssistantCategory"), true);
+            Assert.Empty(unfiltered.GetItems(false, 0, Guid.Empty));
         }
     }
 }

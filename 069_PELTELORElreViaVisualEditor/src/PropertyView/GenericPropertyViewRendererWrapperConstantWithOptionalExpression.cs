@@ -1,5 +1,6 @@
 using _3S.ElreVia.Controls.Controls;
 using Drawing = System.Drawing;
+using VisualElem = _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView
 {

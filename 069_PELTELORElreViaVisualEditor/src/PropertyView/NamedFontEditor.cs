@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.VisualElem;
+using VisualElem = _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;

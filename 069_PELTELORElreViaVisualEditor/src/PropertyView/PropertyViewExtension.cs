@@ -8,6 +8,7 @@ using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.VisualElem;
+using VisualElem = _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
 using _3S.ElreVia.VisualObject;
 

@@ -8,6 +8,7 @@ using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.PropertyView2;
 using PELTELOR.ElreVia.VisualEditor.PropertyViewCommon;
 using _3S.ElreVia.VisualElem;
+using VisualElem = _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor.PropertyView2

@@ -246,6 +246,8 @@ namespace _3S.ElreVia.Host
 
             public string[] Attributes => new string[0];
 
+            public bool HasAttribute(string stAttribute) => false;
+
             public IType OriginalType => Type;
 
             public bool GetFlag(VarFlag flag) => flag == VarFlag.IsRefd ? _bUsed : flag == VarFlag.StaticFlag && !_variable.Location.IsRelativ;

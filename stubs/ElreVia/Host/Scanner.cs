@@ -119,6 +119,21 @@ namespace _3S.ElreVia.Host
             bUnary = false;
         }
 
+        /// <summary>The keywords the stand-in knows, with their texts.</summary>
+        private static readonly (Operator Op, string Text)[] s_keywords =
+        {
+            (Operator.Program, "PROGRAM"), (Operator.FunctionBlock, "FUNCTION_BLOCK"), (Operator.Function, "FUNCTION"), (Operator.Method, "METHOD"),
+            (Operator.Var, "VAR"), (Operator.Var_Input, "VAR_INPUT"), (Operator.Var_Output, "VAR_OUTPUT"), (Operator.Var_InOut, "VAR_IN_OUT"),
+            (Operator.GLOBAL_VAR, "VAR_GLOBAL"), (Operator.VAR_EXTERNAL, "VAR_EXTERNAL"), (Operator.Const, "CONSTANT"), (Operator.End_Var, "END_VAR"),
+            (Operator.WHILE, "WHILE"), (Operator.EndWHILE, "END_WHILE"), (Operator.FOR, "FOR"), (Operator.EndFOR, "END_FOR"),
+            (Operator.CASE, "CASE"), (Operator.CASEOF, "OF"), (Operator.ELSE, "ELSE"), (Operator.ENDCASE, "END_CASE"), (Operator.RET, "RETURN"),
+            (Operator.And, "AND"), (Operator.Or, "OR"), (Operator.Xor, "XOR"), (Operator.Not, "NOT"), (Operator.Mod, "MOD"),
+        };
+
+        public Operator[] GetKeywords(IECLanguage language) => s_keywords.Select(k => k.Op).ToArray();
+
+        public string GetOperatorText(Operator op) => s_keywords.FirstOrDefault(k => k.Op == op).Text ?? StPou.OperatorText(op);
+
         internal sealed class Token : IToken
         {
             public Token(TokenType type, string stText, int nStart)

@@ -4,5 +4,6 @@ namespace _3S.ElreVia.InputAssistant
     public enum CategoryFlags
     {
         ProvideUndeclaredGoto,
+        EnableStructuredView,
     }
 }

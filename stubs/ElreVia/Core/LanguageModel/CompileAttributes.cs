@@ -14,5 +14,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string ATTRIBUTE_CPPEXTERNAL = "cppexternal";
 
         public const string ATTRIBUTE_HIDE_FROM_TASK_CONFIGURATION = "hide_from_taskconfiguration";
+
+        public const string ATTRIBUTE_PROPERTY = "property";
     }
 }

@@ -28,5 +28,10 @@ namespace _3S.ElreVia.Core.LanguageModel
         void GetInteger(IToken token, out ulong ulValue, out bool bHasSign, out Operator op, out bool bUndefinedBasis);
 
         void GetReal(IToken token, ref double dValue, ref Operator op, ref bool bUnary);
+
+        /// <summary>The keywords of the language.</summary>
+        Operator[] GetKeywords(IECLanguage language);
+
+        string GetOperatorText(Operator op);
     }
 }

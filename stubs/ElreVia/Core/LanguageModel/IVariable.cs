@@ -20,6 +20,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The names of the attributes declared for the variable.</summary>
         string[] Attributes { get; }
 
+        bool HasAttribute(string stAttribute);
+
         /// <summary>The type as declared (before aliases are resolved).</summary>
         IType OriginalType { get; }
     }

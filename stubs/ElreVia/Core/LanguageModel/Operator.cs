@@ -264,5 +264,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         FB = FunctionBlock, Prog = Program,
         // The names of the immediate window (056's evaluator): the comparisons, and the conversion TO_INT.
         GtEq = Ge, LtEq = Le, ToInt = Object + 1,
+        // The declaration keywords; In and Out: the direction of a visualization's interface variable.
+        Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In, Out,
     }
 }

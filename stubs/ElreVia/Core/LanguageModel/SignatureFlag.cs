@@ -10,5 +10,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The signature is a union that holds an interface.</summary>
         INTERFACEUNION,
         Struct,
+        /// <summary>An operator that takes no arguments on its left.</summary>
+        LeftOperator,
     }
 }

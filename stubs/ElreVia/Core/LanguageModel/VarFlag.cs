@@ -13,5 +13,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Alias,
         dynamicMemoryUsage,
         Constant,
+        VarOutput = OutputFlag,
+        VarInOut = InOutFlag,
     }
 }

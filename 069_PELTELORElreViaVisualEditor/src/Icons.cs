@@ -1,0 +1,14 @@
+using System.Drawing;
+
+namespace PELTELOR.ElreVia.VisualEditor
+{
+	/// <summary>The editor's icons (16*16), from its resources.</summary>
+	internal abstract class Icons
+	{
+		/// <summary>A variable.</summary>
+		public static readonly Icon VarIconSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.VarSmall.ico");
+
+		/// <summary>A placeholder (the declaration keywords of the interface editor's input assistance).</summary>
+		public static readonly Icon DateTimePlaceholderSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.DateTimePlaceholderSmall.ico");
+	}
+}
