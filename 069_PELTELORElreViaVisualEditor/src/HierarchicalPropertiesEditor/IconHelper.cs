@@ -16,11 +16,11 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 
             // The variable flag is tested first. An identifier without the variable or signature
             // flag gets no icon.
-            if ((iii.Flags & IdentifierFlags.Variable) != 0)
+            if ((iii.Flags & UniversalIdentifierInfoFlags.Variable) != 0)
             {
                 return GetIcon(iii.Variable);
             }
-            else if ((iii.Flags & IdentifierFlags.Signature) != 0)
+            else if ((iii.Flags & UniversalIdentifierInfoFlags.Signature) != 0)
             {
                 return GetIcon(iii.Signature);
             }

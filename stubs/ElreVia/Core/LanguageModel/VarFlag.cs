@@ -13,6 +13,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Alias,
         dynamicMemoryUsage,
         Constant,
+        VarInput = InputFlag,
         VarOutput = OutputFlag,
         VarInOut = InOutFlag,
     }
