@@ -13,5 +13,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         Alias,
         dynamicMemoryUsage,
         Constant,
+        VarInput = InputFlag,
+        VarOutput = OutputFlag,
+        VarInOut = InOutFlag,
     }
 }
