@@ -465,5 +465,28 @@ namespace ElreVia.Tests
             Assert.Equal("'deg'", copy.GetParameter(450000000L).Value);
             Assert.Equal("12.5", copy.GetParameter(450000032L).Value);
         }
+
+        [Fact]
+        public void PagesThatDoNotOpenUnderMonoReadAndWriteTheAxisParametersThroughTheirModels()
+        {
+            // Profiles and Stopping (a WPF view), General and Feedback and Scaling (Windows calls) load and save these models.
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45000, (450000000L, "Units", "mm"), (450000002L, "DecimalPlaces", "2"), (450000021L, "MaxVelocityAppl", "1000"), (450000031L, "EnablePositiveLimit", "FALSE"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "Drive", "Axis1", "45000", "1060 0001", "1.8.0.0"));
+            var connector = Device("Drive/Axis1").Connectors.Cast<IConnector>().First();
+            var limits = new FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models.LimitsErrorStopParameterModel();
+            limits.LoadData(connector);
+            Assert.Equal(1000m, limits.MaxVelocityAppl);
+            limits.MaxVelocityAppl = 12.5m;
+            limits.EnablePositiveSoftwareLimit = true;
+            limits.SaveData(connector);
+            var scaling = new FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models.FeedbackScalingParameterModel();
+            scaling.LoadData(connector);
+            Assert.Equal(("mm", 2m), (scaling.UserUnitsName, scaling.DecimalPlaces));
+            scaling.UserUnitsName = "deg";
+            scaling.SaveData(connector);
+            Assert.Equal(new[] { "deg", "12.5", "TRUE" }, new[] { 450000000L, 450000021L, 450000031L }.Select(id => connector.HostParameterSet.GetParameter(id).Value));
+        }
     }
 }
