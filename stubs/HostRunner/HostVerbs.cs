@@ -140,6 +140,7 @@ namespace HostRunner
                     case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
                     case "set-value": return WithDialogs(() => SetValue(SystemInstances.Engine.Frame == null && s_lastWindow?.Visible == true ? s_lastWindow : ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
+                    case "press": return Press(args[0], int.Parse(args[1]));
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
@@ -570,6 +571,22 @@ namespace HostRunner
 
         private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        /// <summary>The user presses the control with the mouse, holds it for the milliseconds given (the main loop runs meanwhile) and lets go.</summary>
+        private static int Press(string name, int milliseconds)
+        {
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
+            Control control = FindControl(form, name);
+            var mouse = new MouseEventArgs(MouseButtons.Left, 1, control.Width / 2, control.Height / 2, 0);
+            foreach (string stEvent in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(Control).GetMethod(stEvent, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { mouse });
+                if (stEvent == "OnMouseDown")
+                    Wait(milliseconds);
+            }
+            Console.WriteLine($"pressed {name} in {form.Text} for {milliseconds} ms");
+            return 0;
+        }
 
         /// <summary>The user clicks the control; a dialog that opens meanwhile is printed and answered.</summary>
         private static int Click(string name, string stButton, string[] values)
