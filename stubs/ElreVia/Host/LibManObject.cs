@@ -11,7 +11,7 @@ using _3S.ElreVia.LibManObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A}")]
-    public class LibManObject : PlainObject, ILibManObject7, IPlaceholderRedirection
+    public class LibManObject : PlainObject, ILibManObject7, ILibManObject2, IPlaceholderRedirection
     {
         [DefaultSerialization("Libraries")]
         private List<string> _libraries = new List<string>();
@@ -33,6 +33,10 @@ namespace _3S.ElreVia.Host
             if (!_libraries.Contains(stName))
                 _libraries.Add(stName);
         }
+
+        public ILibManItem CreateManagedLibManItem(string stDisplayName, int nIndex) => new LibItem(stDisplayName, this);
+
+        public void Add(ILibManItem item) => AddLibrary(item.Name);
 
         /// <summary>Each library referenced; a placeholder ("#Name") resolves to the installed library of its name.</summary>
         public ILibManItem[] GetAllLibraries(bool bRecursive)

@@ -19,8 +19,23 @@ namespace _3S.ElreVia.Host
             Unload("#" + stPlaceholder, nProjectHandle, applicationGuid);
 
         /// <summary>Removes the library of the name from each library manager below the application.</summary>
+        /// <summary>The names of the libraries that the library managers below the application (the empty guid: at the project's top) reference.</summary>
+        public string[] GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, Core.TargetSettings.ITargetSettings targetSettings, string stRequiringLibrary, bool bRecursive, bool bWithPlaceholders) =>
+            SystemInstances.ObjectMgr.GetAllObjects(nProjectHandle)
+                .Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, g))
+                .Where(stub => stub.ParentObjectGuid == applicationGuid && typeof(ILibManObject).IsAssignableFrom(stub.ObjectType))
+                .SelectMany(stub => ((ILibManObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object).GetAllLibraries(bRecursive))
+                .Select(l => l.Name).Where(n => bWithPlaceholders || !n.StartsWith("#")).Distinct().ToArray();
+
         private static void Unload(string stName, int nProjectHandle, Guid objectGuid)
         {
+            // The empty guid: the library managers at the project's top.
+            if (objectGuid == Guid.Empty)
+            {
+                foreach (Guid top in SystemInstances.ObjectMgr.GetAllObjects(nProjectHandle).Where(g => SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, g).ParentObjectGuid == Guid.Empty).ToArray())
+                    Unload(stName, nProjectHandle, top);
+                return;
+            }
             IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, objectGuid);
             if (meta.Object is ILibManObject libraries && libraries.GetAllLibraries(false).FirstOrDefault(l => l.Name == stName) is ILibManItem item)
             {

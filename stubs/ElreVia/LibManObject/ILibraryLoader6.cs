@@ -4,7 +4,7 @@ using System;
 
 namespace _3S.ElreVia.LibManObject
 {
-    public interface ILibraryLoader6
+    public interface ILibraryLoader6 : ILibraryLoader
     {
         void UnloadSystemLibrary(string stLibrary, int nProjectHandle, Guid applicationGuid);
 

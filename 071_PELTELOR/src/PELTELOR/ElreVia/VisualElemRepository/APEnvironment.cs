@@ -37,6 +37,30 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
+		public static ILibraryLoader6 LibraryLoader => s_bag.Value.LibraryLoaderProvider.Value;
+
+		public static _3S.ElreVia.LanguageModelUtilities.ILanguageModelUtilities LanguageModelUtilities => s_bag.Value.LanguageModelUtilitiesProvider.Value;
+
+		/// <summary>The host's factory of library manager objects.</summary>
+		public static ILibManObjectFactory CreateLibManObjectFactory() =>
+			ComponentManager.Singleton.CreateInstance<ILibManObjectFactory>(LibManObjectFactoryType);
+
+		private static readonly Guid LibManObjectFactoryType = new Guid("{4C1E8A37-6B92-4D05-9F3A-2E7D1C8B5A64}");
+
+		/// <summary>The host's archive writer and reader (a newer reader for what the first cannot read).</summary>
+		public static _3S.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter() =>
+			ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IArchiveWriter>(ArchiveWriterType);
+
+		public static _3S.ElreVia.Core.Objects.IArchiveReader CreateBinaryArchiveReader() =>
+			ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IArchiveReader>(ArchiveReaderType);
+
+		public static _3S.ElreVia.Core.Objects.IArchiveReader CreateNewBinaryArchiveReader() =>
+			ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IArchiveReader>(ArchiveReaderType);
+
+		private static readonly Guid ArchiveWriterType = new Guid("{E25B7A09-3C4D-4F61-8B2E-9D0A6C1F7E35}");
+
+		private static readonly Guid ArchiveReaderType = new Guid("{1B8F4E26-7D03-4A9C-A5E1-2C6D9B3F0A78}");
+
 		/// <summary>The main window, owner of the part's dialogs.</summary>
 		public static IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
 
@@ -88,6 +112,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
 
 		[InjectFrameForm]
 		public IWinFormWrapperProxy FrameFormProxy { get; private set; }

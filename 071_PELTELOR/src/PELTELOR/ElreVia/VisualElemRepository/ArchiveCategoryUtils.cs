@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
 namespace PELTELOR.ElreVia.VisualElemRepository
 {
@@ -16,6 +18,23 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 					return source;
 			}
 			return null;
+		}
+
+		/// <summary>The folder a profile's files are restored into: a source's folder holds them, named after the profile.</summary>
+		internal static string ProfileFolder(string stRootFolder, string stName) => stRootFolder;
+
+		/// <summary>The folder an extension's files are restored into: a source's folder holds them, named after the extension.</summary>
+		internal static string ExtensionFolder(string stRootFolder, string stName) => stRootFolder;
+
+		/// <summary>The profile of the name as the source has it installed; null when the source has none.</summary>
+		internal static IRepositoryProfile FindProfileByName(RepositorySource src, string stName) =>
+			VisualProfileManager.Singleton.ProfilesOf(src).FirstOrDefault(p => string.Equals(p.Name, stName, StringComparison.OrdinalIgnoreCase))?.RepositoryProfileInternal;
+
+		/// <summary>The extension of the name as the source has it installed; null when the source has none.</summary>
+		internal static IRepositoryProfile FindExtensionByName(RepositorySource src, string stName)
+		{
+			string stFile = Path.Combine(src.RootFolder, stName + VisualizationExtension.ExtensionExtension);
+			return File.Exists(stFile) ? new VisualizationExtension(stFile, src).RepositoryProfileInternal : null;
 		}
 
 		/// <summary>The folder with its files and subfolders as a zip archive.</summary>

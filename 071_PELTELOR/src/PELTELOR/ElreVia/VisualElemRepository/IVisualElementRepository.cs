@@ -31,6 +31,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>Removes the element from what is installed in the source for the profile.</summary>
 		void UninstallElement(IRepositorySource source, Profiles.IVisualizationProfile profile, IVisualElementIdentification element);
 
+		/// <summary>Removes the profile, and what is installed for it, from the source.</summary>
+		void DeleteProfile(IRepositorySource source, string stProfileName);
+
+		/// <summary>Removes the extension, and what is installed for it, from the source.</summary>
+		void DeleteExtension(IRepositorySource source, string stExtensionName);
+
 		/// <summary>Removes the HTML5 control from the source.</summary>
 		void UninstallHtml5Element(IRepositorySource source, IVisualElementIdentification element);
 

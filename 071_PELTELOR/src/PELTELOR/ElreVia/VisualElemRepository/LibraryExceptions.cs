@@ -28,4 +28,31 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		{
 		}
 	}
+
+	/// <summary>The main library of an installation (whose elements its placeholder definitions refer to) is not installed.</summary>
+	public class MainLibraryNotInstalledException : Exception
+	{
+		public MainLibraryNotInstalledException(string stLibrary)
+			: base(string.Format(Strings.MainLibraryNotInstalled_Pattern, stLibrary))
+		{
+		}
+	}
+
+	/// <summary>The main library of an installation defines no placeholders.</summary>
+	public class MainLibraryNoPlaceholderReplacementsException : Exception
+	{
+		public MainLibraryNoPlaceholderReplacementsException(string stLibrary)
+			: base(string.Format(Strings.MainLibraryNoPlaceholderReplacements_Pattern, stLibrary))
+		{
+		}
+	}
+
+	/// <summary>Placeholders that an installation defines resolve to no installed library.</summary>
+	public class MainLibraryNotSetException : Exception
+	{
+		public MainLibraryNotSetException(string stPlaceholders)
+			: base(string.Format(Strings.MainLibraryNotSet_Pattern, stPlaceholders))
+		{
+		}
+	}
 }

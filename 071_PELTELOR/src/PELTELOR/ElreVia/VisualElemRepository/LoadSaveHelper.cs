@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Storage;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.Utilities;
 

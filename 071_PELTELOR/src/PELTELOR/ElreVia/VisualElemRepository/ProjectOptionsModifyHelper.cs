@@ -1,5 +1,5 @@
 using System;
-using PELTELOR.ElreVia.VisualElemRepository.Options;
+// using PELTELOR.ElreVia.VisualElemRepository.Options;   (a namespace that no file declares; this file takes nothing from it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Options;
 using _3S.ElreVia.Core.Objects;

@@ -110,5 +110,25 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		internal static string DefaultLanguage_Label => ResourceManager.GetString("DefaultLanguage_Label", Culture);
 
 		internal static string ExportLocalization_Label => ResourceManager.GetString("ExportLocalization_Label", Culture);
+
+		internal static string MainLibraryNotInstalled_Pattern => ResourceManager.GetString("MainLibraryNotInstalled_Pattern", Culture);
+
+		internal static string MainLibraryNoPlaceholderReplacements_Pattern => ResourceManager.GetString("MainLibraryNoPlaceholderReplacements_Pattern", Culture);
+
+		internal static string MainLibraryNotSet_Pattern => ResourceManager.GetString("MainLibraryNotSet_Pattern", Culture);
+
+		internal static string LibraryNotAvailable_Pattern => ResourceManager.GetString("LibraryNotAvailable_Pattern", Culture);
+
+		internal static string LoadingLibs_Title => ResourceManager.GetString("LoadingLibs_Title", Culture);
+
+		internal static string ReadingLibs_Title => ResourceManager.GetString("ReadingLibs_Title", Culture);
+
+		internal static string LoadingLibs_Unit => ResourceManager.GetString("LoadingLibs_Unit", Culture);
+
+		internal static string ArchiveRepos_OverwritingExistingRepositoryProfile => ResourceManager.GetString("ArchiveRepos_OverwritingExistingRepositoryProfile", Culture);
+
+		internal static string Package_OverwritingExistingRepositoryExtension => ResourceManager.GetString("Package_OverwritingExistingRepositoryExtension", Culture);
+
+		internal static string ElementLibraryNotInstalled_Pattern => ResourceManager.GetString("ElementLibraryNotInstalled_Pattern", Culture);
 	}
 }

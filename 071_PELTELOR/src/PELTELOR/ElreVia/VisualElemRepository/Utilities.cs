@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 
@@ -51,6 +52,18 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			return elements.ToArray();
 		}
 	
+
+		/// <summary>The handle of the open project of the id; -1 when none is open.</summary>
+		internal static int GetProjectById(string stId) =>
+			APEnvironment.Engine.Projects.Projects.FirstOrDefault(p => string.Equals(p.Id, stId, StringComparison.OrdinalIgnoreCase))?.Handle ?? -1;
+
+		/// <summary>The library manager at the top of the project; the empty guid when it has none.</summary>
+		internal static Guid GetLibManObjectGuid(int nProjectHandle) =>
+			APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle).FirstOrDefault(g =>
+			{
+				IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, g);
+				return stub.ParentObjectGuid == Guid.Empty && typeof(ILibManObject).IsAssignableFrom(stub.ObjectType);
+			});
 
 		/// <summary>Shows what the consistency checks removed, if they removed anything.</summary>
 		internal static void ShowConsistencyMessageBox(List<string> messages)

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	[SystemInterface("PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository")]
 	public class VisualElementRepository : IVisualElementRepository
 	{
-		private const string ElementsFileExtension = ".elements";
+		internal const string ElementsFileExtension = ".elements";
 
 		public RepositorySourceCollection Sources => OptionsHelper.LoadRepositorySources() ?? new RepositorySourceCollection();
 
@@ -65,6 +65,19 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 			if (!Directory.Exists(stFolder))
 				throw new ArgumentException(string.Format(Strings.ElementNotInstalled_Pattern, element.Name, Html5ControlsFolder, source.Name));
 			Directory.Delete(stFolder, true);
+			Changed(source);
+		}
+
+		/// <summary>Removes the profile from the source: its file and the elements installed for it.</summary>
+		public void DeleteProfile(IRepositorySource source, string stProfileName) => Delete(source, stProfileName, Profiles.VisualizationProfile.ProfileExtension);
+
+		/// <summary>Removes the extension from the source: its file and the elements installed for it.</summary>
+		public void DeleteExtension(IRepositorySource source, string stExtensionName) => Delete(source, stExtensionName, Profiles.VisualizationExtension.ExtensionExtension);
+
+		private void Delete(IRepositorySource source, string stName, string stFileExtension)
+		{
+			File.Delete(Path.Combine(source.RootFolder, stName + stFileExtension));
+			File.Delete(Path.Combine(source.RootFolder, stName + ElementsFileExtension));
 			Changed(source);
 		}
 

@@ -1,16 +1,29 @@
 using System.Collections.Generic;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Storage;
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
-	/// <summary>What a profile holds: its libraries.</summary>
-	public class ProfileInformation
+	/// <summary>What a profile holds: its libraries. A profile's archive keeps it in the host's archive form (the file "profileinfo").</summary>
+	[TypeGuid("{A41D6C2E-5B83-4F17-9E0A-7C3B2D8F1E56}")]
+	public class ProfileInformation : IArchivable
 	{
-		public VisualizationLibraries Libraries { get; } = new VisualizationLibraries();
+		[DefaultSerialization("Libraries")]
+		private VisualizationLibraries _libraries = new VisualizationLibraries();
+
+		public VisualizationLibraries Libraries => _libraries;
 	}
 
 	/// <summary>The libraries of a profile, in the order the profile names them.</summary>
+	[TypeGuid("{6F2B9D14-0C7A-4E35-B8D1-3A5E7C9F2B40}")]
 	public class VisualizationLibraries
 	{
-		internal List<VisualizationLibrary> _Libraries { get; } = new List<VisualizationLibrary>();
+		[DefaultSerialization("Items")]
+		private List<VisualizationLibrary> _items = new List<VisualizationLibrary>();
+
+		internal List<VisualizationLibrary> _Libraries => _items;
+
+		public IEnumerable<IVisualizationLibrary> Libraries => _items;
 	}
 }

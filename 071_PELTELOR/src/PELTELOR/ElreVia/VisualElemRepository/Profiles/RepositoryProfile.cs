@@ -1,7 +1,7 @@
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {
 	/// <summary>A profile as its source has it installed: the elements installed for it there.</summary>
-	public class RepositoryProfile
+	public class RepositoryProfile : IRepositoryProfile
 	{
 		internal RepositoryProfile(VisualizationProfile profile)
 		{
@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 		}
 
 		internal VisualizationProfile _Profile { get; }
+
+		public IVisualizationProfile VisualizationProfile => _Profile;
 
 		public IRepositoryContent2 Content => new InstalledContent(VisualElementRepository.InstalledElements(_Profile.ContainingSource, _Profile.Name));
 

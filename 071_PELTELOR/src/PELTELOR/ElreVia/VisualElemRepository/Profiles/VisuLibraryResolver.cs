@@ -15,6 +15,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 	{
 		public static readonly Guid Guid = new Guid("{5E0B7C3A-2F41-4D8E-9A6B-1C3D5E7F9A20}");
 
+		private static bool s_bCheckOnly;
+
+		/// <summary>While libraries are read for the repository, a placeholder that resolves to nothing is no warning.</summary>
+		internal static void ActivateCheckOnlyResolution() => s_bCheckOnly = true;
+
+		internal static void DeactivateCheckOnlyResolution() => s_bCheckOnly = false;
+
 		/// <summary>The display name of the newest installed library titled as the placeholder; null when none is.</summary>
 		public string ResolvePlaceholder(ITargetSettings targetSettings, string stPlaceholder, string stRequiredLibrary, out string stWarning)
 		{
@@ -22,6 +29,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 			IManagedLibrary newest = APEnvironment.ManagedLibraryMgr.GetAllLibraries(true)
 				.Where(l => string.Equals(l.Title, stPlaceholder, StringComparison.OrdinalIgnoreCase))
 				.OrderByDescending(l => l.Version).FirstOrDefault();
+			if (newest == null && !s_bCheckOnly)
+				stWarning = string.Format(Strings.LibraryNotInstalled_Pattern, stPlaceholder);
 			return newest?.DisplayName;
 		}
 	}

@@ -2,14 +2,14 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler;   (a host namespace that no part in the build has; this file takes nothing from it)
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.PlcLogicObject;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using _3S.ElreVia.ProjectInfoObject;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.TargetSettings;   (as above)
 
 namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 {

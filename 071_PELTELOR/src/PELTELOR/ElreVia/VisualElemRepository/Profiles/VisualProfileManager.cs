@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 	{
 		public static VisualProfileManager Singleton { get; } = new VisualProfileManager();
 
+		/// <summary>While set (libraries loaded for the repository), a project that loads them is given no profile.</summary>
+		public bool PreventAutomaticProfileAssignment { get; set; }
+
 		internal List<VisualizationProfile> _AvailableProfiles => Read(VisualizationProfile.ProfileExtension, (f, s) => new VisualizationProfile(f, s));
 
 		public IVisualizationProfile[] AvailableExtensions => Read(VisualizationExtension.ExtensionExtension, (f, s) => new VisualizationExtension(f, s)).ToArray();
