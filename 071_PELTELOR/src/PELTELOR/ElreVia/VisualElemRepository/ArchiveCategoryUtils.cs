@@ -33,9 +33,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>The extension of the name as the source has it installed; null when the source has none.</summary>
 		internal static IRepositoryProfile FindExtensionByName(RepositorySource src, string stName)
 		{
-			string stFile = Path.Combine(src.RootFolder, stName + VisualizationExtension.ExtensionExtension);
+			string stFile = Path.Combine(src.RootFolder, Title(stName) + VisualizationExtension.ExtensionExtension);
 			return File.Exists(stFile) ? new VisualizationExtension(stFile, src).RepositoryProfileInternal : null;
 		}
+
+		/// <summary>A source's folder holds an extension under its title; an archive item names it "Title(Company, Version)".</summary>
+		internal static string Title(string stName) => stName.Split('(')[0].Trim();
 
 		/// <summary>The folder with its files and subfolders as a zip archive.</summary>
 		internal static byte[] CreateZippedFolderStructure(string stFolder)

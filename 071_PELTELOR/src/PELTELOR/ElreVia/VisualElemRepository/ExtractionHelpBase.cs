@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// (false when not); the base library the profile names must be installed; what the consistency check
 		/// removes is shown. Gives whether the profile is in the source afterwards.
 		/// </summary>
-		internal bool Extract(RepositorySource src)
+		public bool Extract(RepositorySource src)
 		{
 			IRepositoryProfile existing = FindExistingByName(src, _stArchiveItemId);
 			if (existing != null)

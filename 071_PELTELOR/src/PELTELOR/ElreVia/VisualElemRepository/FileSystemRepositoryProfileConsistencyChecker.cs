@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		public FileSystemRepositoryProfileConsistencyChecker(string stRootFolder, string stName, bool bProfile, bool bExtension)
 		{
 			_stRootFolder = stRootFolder;
-			_stName = stName;
+			_stName = ArchiveCategoryUtils.Title(stName);
 			_stFileExtension = bExtension ? Profiles.VisualizationExtension.ExtensionExtension : Profiles.VisualizationProfile.ProfileExtension;
 		}
 
