@@ -103,6 +103,17 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The files (name, then text or bytes) zipped.</summary>
+        [Fact]
+        public void TheProjectOptionsAreSavedIntoTheWorkspaceObjectWhenTheModificationEnds()
+        {
+            Run.Run("new-project", "VisuOptions");
+            SystemInstances.OptionStorage.GetRootKey(_3S.ElreVia.Core.Options.OptionRoot.Project).CreateSubKey("VisualElementRepository")["Profile"] = "Standard";
+            ((IDisposable)New("ProjectOptionsModifyHelper")).Dispose();
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var workspace = (_3S.ElreVia.WorkspaceObject.IWorkspaceObject)SystemInstances.ObjectMgr.GetObjectToRead(project, new Guid("{6470A90F-B7CB-43ac-9AE5-94B2338B4573}")).Object;
+            Assert.Contains("<Value Name=\"Profile\" Type=\"System.String\">Standard</Value>", Encoding.UTF8.GetString(workspace.OptionData));
+        }
+
         private static MemoryStream Zip(params object[] nameAndContent)
         {
             var zip = new MemoryStream();
