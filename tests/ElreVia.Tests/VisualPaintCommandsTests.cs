@@ -15,7 +15,7 @@ namespace ElreVia.Tests
     public class VisualPaintCommandsTests
     {
         /// <summary>The online renderer that replays the commands (the visual editor's, 069, is not in the build).</summary>
-        private class Renderer : IOnlineEditorRenderer
+        private class Renderer : IOnlineEditorRenderer2
         {
             private class State : IVisuState
             {
@@ -28,9 +28,15 @@ namespace ElreVia.Tests
             public object Data { get; set; }
             public Size Size => new Size(600, 400);
             public Control InputControl { get; set; }
+            public Control Control => null;
             public List<uint> Events { get; } = new List<uint>();
+            public byte[] LastData;
             public void AddInvalidRect(Rectangle rect) { }
-            public void PostEvent(uint eventId, uint param1, uint param2, Rectangle rect, byte[] data) => Events.Add(eventId);
+            public void PostEvent(uint eventId, uint param1, uint param2, Rectangle rect, byte[] data)
+            {
+                Events.Add(eventId);
+                LastData = data;
+            }
         }
 
         private static object Command(string stTypeGuid, byte[] data, params object[] more)
@@ -69,6 +75,35 @@ namespace ElreVia.Tests
                 Assert.Equal(Color.FromArgb(255, 255, 225), bitmap.GetPixel(121, 61));
             }
             Assert.ThrowsAny<Exception>(() => Command("42941FA5-6858-419F-AEC6-FABCFF1AFEB6", new byte[] { 7, 0, 0, 0 }, false));
+        }
+
+        [Fact]
+        public void AnEditBoxTakesTheOnlineInputPostsItOnReturnAndClosesWhenTheControllerAccepts()
+        {
+            var stream = new List<byte>();
+            foreach (short field in new short[] { 0, 0, 10, 10, 110, 30 })
+                stream.AddRange(BitConverter.GetBytes(field));
+            stream.AddRange(new byte[] { 0, 0, 0, 0, 12, 0, 5, 0 });
+            stream.AddRange(System.Text.Encoding.ASCII.GetBytes("Arial"));
+            stream.AddRange(new byte[] { 0, 0, 2, 0, (byte)'4', (byte)'2' });
+            var renderer = new Renderer();
+            using (var bitmap = new Bitmap(200, 100))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                ((CommandBase)Command("A9996BFB-1A6F-4C3D-AC03-2F332E5BA995", stream.ToArray())).Execute(g, renderer);
+                var box = (TextBox)renderer.InputControl;
+                Assert.Equal("42", box.Text);
+                Assert.Equal(new Point(13, 13), box.Location);
+                box.Text = "57";
+                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+                Assert.Equal(new uint[] { 512 }, renderer.Events);
+                Assert.Equal(new byte[] { (byte)'5', (byte)'7', 0 }, renderer.LastData);
+                // The controller refuses the value: the box stays open; it accepts it: the box is closed.
+                ((CommandBase)Command("9EAAE381-44B8-475E-B589-686FC595F968", new byte[] { 1, 0 })).Execute(g, renderer);
+                Assert.Same(box, renderer.InputControl);
+                ((CommandBase)Command("9EAAE381-44B8-475E-B589-686FC595F968", new byte[] { 0, 0 })).Execute(g, renderer);
+                Assert.Null(renderer.InputControl);
+            }
         }
     }
 }
