@@ -48,6 +48,12 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         // module, a runtime (controller) device.
         Undefined = NotCTProgramImage,
         Dup = DriveUserProgram,
+        // The names 024's DUP online services use: a drive's compact user program image; the user program
+        // image ids of an executable and of a relocatable image (a relocatable one needs a drive that runs
+        // executable images).
+        Compact = DriveUserProgram,
+        EXEC = 17,
+        RELATIVE = 18,
         Nga = NextGenApplicationsModule,
         Runtime = OtherCTDevice,
         // 047's controller wizard: the controllers (product codes 1000 to 1999).

@@ -7,7 +7,7 @@ namespace FenveZa.ElreVia.Comms
     /// A device id as device descriptions write it: vendor and target id, each four hex digits,
     /// apart by a space ("1060 0001" is 0x10600001).
     /// </summary>
-    public class DeviceId
+    public class DeviceId : IDeviceId
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="DeviceId"/> class.

@@ -23,5 +23,9 @@ namespace FenveZa.ElreVia.Comms
         Reinit = 1,
         // The name 024's Reset and Start commands use for a memory program: initialise, then run.
         InitialiseAndStart = Reinit,
+        // The names 024's DUP online application and services use: start as it is (the default), start warm (re-initialised).
+        None = Run,
+        Start = Run,
+        WarmStart = Reinit,
     }
 }

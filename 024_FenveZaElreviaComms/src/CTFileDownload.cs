@@ -1,4 +1,5 @@
 using System;
+using FenveZa.ElreVia.Comms;
 using System.IO;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Online;

@@ -11,12 +11,10 @@ using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online.ExecServices;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.ElreVia.Comms;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.Comms;
 
 namespace FenveZa.Elrevia.Comms
 {

@@ -4,12 +4,12 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.SystemInstances;
+using static _3S.ElreVia.Core.SystemInstances;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.Elrevia.Customisation;
 using FenveZa.Elrevia.Customisation.MessageDialogs;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
-using FenveZa.Elrevia.Plugins.ApplicationsProgramming.DeviceHelper;
+using static FenveZa.Elrevia.Plugins.ApplicationsProgramming.DeviceHelper;
 using FenveZa.ElreVia.Comms;
 using FenveZa.ElreVia.Comms.Gateway;
 using FenveZa.ElreVia.Comms.Online_Services;
@@ -17,10 +17,13 @@ using FenveZa.ElreVia.Comms.Trips;
 using FenveZa.ElreVia.Comms.UI;
 using FenveZa.ElreVia.Plugins.Common;
 using FenveZa.Comms.DupMessages;
+using FenveZa.Comms.Discovery;
+using FenveZa.ElreVia.Device;
 using FenveZa.CommsServer;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using System;
+using Properties = FenveZa.ElreVia.Comms.Properties;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -30,7 +33,7 @@ using System.Windows.Forms;
 namespace FenveZa.Elrevia.Comms
 {
     [_3S.ElreVia.Core.Components.TypeGuid("{248BFFC3-0A6B-4229-B9CE-B1BBE52AA426}")]
-    public class DupOnlineServices : IDupOnlineServices, IDisposable
+    public partial class DupOnlineServices : IDupOnlineServices, IDisposable
     {
 
         public enum DupApplicationState
@@ -1049,7 +1052,7 @@ namespace FenveZa.Elrevia.Comms
                 }
 
                 ReadProgramInfoStringResponse programInfoString = ReadProgramInfoStringResponse.Parse(((TunnelFrameResponse)response).Bytes);
-                if (programInfoString.Result != ReadProgramInfoStringResponse.EResult.Success)
+                if (programInfoString.Result != ReadProgramInfoStringResponse.ReadResult.Success)
                 {
                     return false;
                 }
@@ -1323,7 +1326,7 @@ namespace FenveZa.Elrevia.Comms
                         {
                             progressCallback2?.TaskProgressAbsolute("Downloading", commsUser.FileTransferProgress.ProgressPercentage);
                         }
-                    } while (!commsUser.ResponseWaiting(ref commsUserResponse, ref commsUserStatus));
+                    } while (!commsUser.ResponseWaiting(out commsUserResponse, out commsUserStatus));
 
                     if (commsUserStatus != T_RESPONSE_STATUS.OK)
                     {

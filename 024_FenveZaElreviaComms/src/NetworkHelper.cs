@@ -251,7 +251,7 @@ namespace FenveZa.ElreVia.Comms
         /// Writes to the gateway category and swallows every exception, so logging can never stop a
         /// scan. The date and time use the current culture.
         /// </summary>
-        internal static void LogMessage(string strMessage, Severity severity, bool includeDateTime = true)
+        internal static void LogMessage(string strMessage, Severity severity = Severity.Information, bool includeDateTime = true)
         {
             try
             {

@@ -8,7 +8,11 @@ namespace FenveZa.CommsServer
             ResetType = resetType;
         }
 
-        public ResetType ResetType { get; }
+        public ECMPResetRequest()
+        {
+        }
+
+        public ResetType ResetType { get; set; }
 
         /// <summary>The kind of the reset (as ResetType).</summary>
         public ResetType Type => ResetType;

@@ -27,6 +27,8 @@ namespace FenveZa.CommsServer
             T_PARAMETER_ACCESS_DATA_INTEGER_8 = T_INT8,
             T_PARAMETER_ACCESS_DATA_INTEGER_32 = T_INT,
             T_PARAMETER_ACCESS_DATA_UNSIGNED_32 = T_DWORD,
+            // The name 024's DUP online services use.
+            INT32 = T_INT,
         }
 
         public ParameterValue()

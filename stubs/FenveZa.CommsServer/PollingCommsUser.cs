@@ -270,6 +270,20 @@ namespace FenveZa.CommsServer
                 return response;
             });
 
+        /// <summary>Whether the file on the device can only be written, not read back (a protected program): the stand-in's drives protect no file.</summary>
+        public T_STATUS FileIsWriteOnly(CommsAddress address, FileIsWriteOnlyCheckMessageRequest request) =>
+            Answer(address, (device, drive) =>
+            {
+                bool exists;
+                lock (drive)
+                    exists = drive.Files.ContainsKey(request.TargetFileName);
+                return new FileIsWriteOnlyCheckMessageResponse { Status = exists ? T_FILE_STATUS.FILE_SUCCESSFUL : T_FILE_STATUS.FILE_NOT_FOUND, FileIsWriteOnly = false };
+            });
+
+        /// <summary>How far the last file transfer is: all of it once its answer is there, none before.</summary>
+        public FileTransferProgressChangedEventArgs FileTransferProgress =>
+            _response is FileWriteBytesMessageResponse || _response is FileReadBytesMessageResponse ? new FileTransferProgressChangedEventArgs(100) : null;
+
         /// <summary>True when the answer to the last request is there (here at once).</summary>
         public bool ResponseWaiting(out object responseData, out T_RESPONSE_STATUS status)
         {

@@ -7,5 +7,7 @@ namespace FenveZa.CommsServer
         Hardware = 1,
         /// <summary>The plain reset (as Normal).</summary>
         Simple = Normal,
+        /// <summary>Only the user program restarts (a warm reset).</summary>
+        CodeOnly = 2,
     }
 }

@@ -8,5 +8,6 @@ namespace FenveZa.CommsServer
         FILE_STATUS_DELETE_FILE_SUCCESSFUL,
         FILE_NOT_FOUND,
         FILE_COPY_OK = FILE_SUCCESSFUL,
+        OK = FILE_SUCCESSFUL,
     }
 }

@@ -15,5 +15,8 @@ namespace FenveZa.CommsServer
         DEVICE_ID,
         /// <summary>The kind of device (T_IDENTIFY_CATEGORY).</summary>
         Category,
+        // The names 024's DUP online services use: the node's name (its product string) and its version summary.
+        IdentifyByte = PRODUCT_STRING,
+        IdentifyVersion = IA_PROD_VERSION_SUMMARY,
     }
 }

@@ -14,6 +14,12 @@ namespace FenveZa.ElreVia.Device
             return DeviceHelper.DeviceInterpreter.GetCTDeviceIdentifcationInfo(info);
         }
 
+        /// <summary>The kind of CT program image the device runs (NotCTProgramImage for any other device).</summary>
+        public static CTProgramImageType GetCTProgramImageType(this IDeviceObject device)
+        {
+            return DeviceHelper.DeviceInterpreter.GetCTProgramImageType(device);
+        }
+
         /// <summary>True when the hardware online is compatible with the project's device.</summary>
         public static bool IsCompatibleHardwareVersion(this IDeviceObject device, out bool identified, out bool onlineChecked, out HardwareIdentifier hwIdent)
         {

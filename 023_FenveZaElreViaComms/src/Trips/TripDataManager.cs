@@ -91,7 +91,7 @@ namespace FenveZa.ElreVia.Comms.Trips
         /// <param name="subtripId">The sub-trip code.</param>
         /// <param name="optioncode">The option code this trip exists within.</param>
         /// <returns>The caption describing the trip code.</returns>
-        public static string GetTripCaption(string deviceId, int tripId, int subtripId, int optioncode)
+        public static string GetTripCaption(string deviceId, int tripId, int subtripId, int optioncode = 0)
         {
             if (TripDataCollections != null)
             {

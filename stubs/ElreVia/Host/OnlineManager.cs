@@ -36,11 +36,28 @@ namespace _3S.ElreVia.Host
         {
             if (!_onlineDevices.TryGetValue(deviceObjectGuid, out IOnlineDevice device))
             {
-                _onlineDevices[deviceObjectGuid] = device = new OnlineDevice { DeviceGuid = deviceObjectGuid };
+                _onlineDevices[deviceObjectGuid] = device = WrapByTargetSetting(deviceObjectGuid, new OnlineDevice { DeviceGuid = deviceObjectGuid });
                 device.AfterDeviceLogin += (s, e) => AfterDeviceLogin?.Invoke(this, e);
                 device.AfterDeviceLogout += (s, e) => AfterDeviceLogout?.Invoke(this, e);
             }
             return device;
+        }
+
+        /// <summary>The target setting of a device's type that names the plug-in's online device (a type guid) which wraps the host's connection.</summary>
+        public const string CustomOnlineDeviceSetting = "online\\custom-online-device";
+
+        /// <summary>The plug-in's online device that the device's type names (created, then initialised with the host's connection), else the host's own.</summary>
+        private static IOnlineDevice WrapByTargetSetting(Guid deviceObjectGuid, IOnlineDevice device)
+        {
+            IProject project = Array.Find(SystemInstances.Engine.Projects.Projects ?? new IProject[0], p => SystemInstances.ObjectMgr.ExistsObject(p.Handle, deviceObjectGuid));
+            if (project == null || !(SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, deviceObjectGuid).Object is IDeviceObject deviceObject))
+                return device;
+            string typeGuid = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetValue(deviceObject.DeviceIdentification, CustomOnlineDeviceSetting);
+            if (string.IsNullOrEmpty(typeGuid))
+                return device;
+            var wrapper = (IOnlineDeviceWrapper)ComponentManager.Singleton.CreateInstance(new Guid(typeGuid));
+            wrapper.Initialize(deviceObjectGuid, device);
+            return (IOnlineDevice)wrapper;
         }
 
         public void Download(Guid applicationGuid)
@@ -84,6 +101,10 @@ namespace _3S.ElreVia.Host
                 throw new InvalidOperationException("The application is not logged in.");
             return application.CreateWatch(reference);
         }
+
+        /// <summary>The stand-in's watches are read and written through their application, not as a device's monitoring expressions.</summary>
+        public IMonitoringExpression[] GetMonitoringExpressions(IOnlineVarRef[] varRefs) =>
+            throw new NotSupportedException("The stand-in's watches are written through their application (WriteVariables).");
 
         public event AfterApplicationLoginEventHandler AfterApplicationLogin;
 

@@ -3,6 +3,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public enum DownloadProgress
     {
+        Idle,
         GetFileInfo,
         Initialize,
         Download,

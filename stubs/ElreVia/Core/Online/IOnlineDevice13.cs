@@ -8,10 +8,10 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice13 : IOnlineDevice12, IOnlineDevice9
     {
+        byte[] CreateReadMonitoringService(IVarRef varRef, int id);
         void ReadApplicationList2(out string[] appNames, out IOnlineApplicationInfo[] appInfos);
 
         void ReadApplicationList2(int nStartIndex, int nMaxCount, out string[] appNames, out IOnlineApplicationInfo[] appInfos);
 
-        IAsyncResult BeginExecuteThreadedService(IServiceWriter service, AsyncCallback callback, object state, int nThreadID);
     }
 }

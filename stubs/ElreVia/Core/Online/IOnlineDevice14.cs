@@ -8,14 +8,10 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice14 : IOnlineDevice13
     {
-        bool AreStatusAndMonitoringUpdatesSuspended { get; set; }
 
-        byte[] CreateReadMonitoringService(IVarRef varRef, int id);
 
-        byte[] CreateReadMonitoringService2(IAddressInfo ai, int id, out string stErrorMsg);
 
         IList<byte> CreateMonitoring2ReadByteCode(IVarRef varRef, out uint uiByteSize);
 
-        IList<byte> CreateMonitoring2ReadByteCode2(IAddressInfo ai, out uint uiByteSize, out string stErrorMsg);
     }
 }

@@ -10,7 +10,5 @@ namespace _3S.ElreVia.Core.Online
     {
         Version RuntimeSystemVersion { get; }
 
-        /// <summary>The gateway of the connection (Guid.Empty: none).</summary>
-        Guid GetGatewayInUse();
     }
 }

@@ -4,6 +4,8 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice5 : IOnlineDevice4
     {
+        void AddMonitoringExpression(IMonitoringExpression monexp);
+        void RemoveMonitoringExpression(IMonitoringExpression monexp);
         /// <summary>Whether the device reported the property when it was connected.</summary>
         bool HasProperty(TargetProperties property);
 

@@ -20,8 +20,6 @@ namespace _3S.ElreVia.Core.Online
 
         ILoggerServiceHandler CreateLoggerServiceHandler();
 
-        void AddMonitoringExpression(IMonitoringExpression monexp);
 
-        void RemoveMonitoringExpression(IMonitoringExpression monexp);
     }
 }

@@ -19,6 +19,9 @@ namespace _3S.ElreVia.Core.Online
 
         IOnlineVarRef CreateWatch(IVarRef varRef);
 
+        /// <summary>The monitoring expressions of the watches (their variables, prepared values, forcing).</summary>
+        IMonitoringExpression[] GetMonitoringExpressions(IOnlineVarRef[] varRefs);
+
         event AfterApplicationLoginEventHandler AfterApplicationLogin;
 
         event AfterApplicationLogoutEventHandler AfterApplicationLogout;

@@ -2,8 +2,11 @@
 
 namespace _3S.ElreVia.Core.Online
 {
-    public interface IServiceReader : System.Collections.Generic.IEnumerable<IServiceTagReader>
+    public interface IServiceReader
     {
+        /// <summary>The tags of the answer, one after the other (foreach).</summary>
+        IServiceTagEnumerator GetEnumerator();
+
         IServiceHeader Header { get; }
     }
 }

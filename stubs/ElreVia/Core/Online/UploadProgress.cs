@@ -3,6 +3,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public enum UploadProgress
     {
+        Idle,
         GetFileInfo,
         Initialize,
         Upload,

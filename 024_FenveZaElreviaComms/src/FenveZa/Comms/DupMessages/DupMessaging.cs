@@ -16,5 +16,24 @@ namespace FenveZa.Comms.DupMessages
             command = (Commands)(commandByte & ~ErrorFlag);
             isError = (commandByte & ErrorFlag) != 0;
         }
+
+        /// <summary>The request for the executable program header (its code and data ids): the command byte alone.</summary>
+        public static byte[] CreateExecutableProgramHeaderRequest() => new[] { (byte)Commands.ReadExecutableImageHeader };
+
+        /// <summary>The request for one of the program's information strings: the command byte, then the string's number.</summary>
+        public static byte[] CreateReadProgramInfoStringRequest(ProgramInfoStrings infoString) =>
+            new[] { (byte)Commands.ReadProgramInformationString, (byte)infoString };
+
+        /// <summary>The request that writes the value at the heap offset: the command byte, the offset (low byte first), the length, the value.</summary>
+        public static byte[] CreateWriteProgramHeapRequest(ushort offset, byte[] value)
+        {
+            var request = new byte[4 + value.Length];
+            request[0] = (byte)Commands.WriteProgramHeap;
+            request[1] = (byte)offset;
+            request[2] = (byte)(offset >> 8);
+            request[3] = (byte)value.Length;
+            value.CopyTo(request, 4);
+            return request;
+        }
     }
 }

@@ -16,6 +16,9 @@ namespace FenveZa.ElreVia.Plugins.Common
         /// <summary>The vendor's part of a device id (the upper 16 bits, vendor 1060); the product number is ORed into the lower half.</summary>
         public const uint FenveZaVendorID = 0x10600000;
 
+        /// <summary>The device type of the drives and their option modules (024's online services report it for a drive).</summary>
+        public const uint DeviceTypeID = 4096;
+
         /// <summary>The interface of a drive's option slot connector (the connector names' MCi).</summary>
         public static string OptionModuleConnectorInterface => MachineControlStudio.Common.Identifiers.ConnectorIdentifiers.MCi;
 

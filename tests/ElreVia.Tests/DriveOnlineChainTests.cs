@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Online;
+using FenveZa.CommsServer;
+using FenveZa.MachineControlStudio.Common.Guids;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>Part 024's own online chain for a drive (CTOnlineDevice over DupOnlineServices), created by the host's online
+    /// manager for a drive whose type names it, against drives of the CommsServer network stand-in.</summary>
+    [Collection("Host")]
+    public class DriveOnlineChainTests
+    {
+        private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
+
+        /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back;
+        /// a drive of another type at the address is refused.</summary>
+        [Fact]
+        public void TheDrivesOnlineDeviceLogsInTransfersTheProgramAndRefusesADriveOfAnotherType()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-chain-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.7\" Name=\"Drive A\" Kind=\"Drive\" ProductId=\"1303\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\" />"
+                + "<Device Address=\"127.0.0.8\" Name=\"Drive B\" Kind=\"Drive\" ProductId=\"1304\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\" /></Network>");
+            File.WriteAllText(Path.Combine(folder, "drive.xml"), "<DeviceDescription><Device><DeviceIdentification Type=\"4096\" Id=\"1060 0517\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"Drive 517\" Vendor=\"FenveZa\"><Custom><CTData>"
+                + "<CTDeviceIdentification><Product>1303</Product><Derivative>0</Derivative><Type>Drive</Type></CTDeviceIdentification>"
+                + "<ProgramImageInfo><UserProgramImageID>12</UserProgramImageID></ProgramImageInfo></CTData></Custom></DeviceInfo></Device></DeviceDescription>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(folder, "drive.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0517", "1.0.0.0");
+                Run("target-setting", "Drive", _3S.ElreVia.Host.OnlineManager.CustomOnlineDeviceSetting, "{6F3007CA-6CD2-4e8d-BB37-3A2B67C2386C}");
+                IGateway gateway = manager.AddGateway("Drives", ObjectGuids.Mcs.GatewayDriver, manager.CreateGatewayParams());
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Gateway", gateway.GatewayGuid.ToString());
+                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.7");
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$address");
+                var device = (IOnlineDevice5)manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid);
+                Assert.Equal("CTOnlineDevice", device.GetType().Name);
+
+                device.Connect();
+                Assert.True(device.IsConnected);
+                device.GetTargetIdent(out _, out _, out string node);
+                Assert.Equal("Drive A", node);
+                var download = (IFileDownload)device.CreateFileDownload(new MemoryStream(Encoding.ASCII.GetBytes("program 1")), "/sys/prog/user");
+                download.EndDownload(download.BeginDownload(false, null, null));
+                StandInDrive drive = StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.7"));
+                Assert.Equal("program 1", Encoding.ASCII.GetString(drive.Files["/sys/prog/user"]));
+                device.Disconnect();
+                device.Connect();
+                var read = new MemoryStream();
+                var upload = (IFileUpload)device.CreateFileUpload(read, "/sys/prog/user");
+                upload.EndUpload(upload.BeginUpload(false, null, null));
+                Assert.Equal("program 1", Encoding.ASCII.GetString(read.ToArray()));
+                device.Disconnect();
+
+                Run("call", "$other=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.8");
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$other");
+                Assert.Throws<TargetMismatchException2>(() => device.Connect());
+                Assert.False(device.IsConnected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
+    }
+}
