@@ -5,6 +5,8 @@
 // the login) before it starts makes it throw the handler's reason. Each application of an open project has its online
 // side (OnlineApplication), with the connection to the device it is below; Login and Logout log it in and out as the user's commands do
 // (the application's connection to its device with it: the device's first connection logs it in, its last one out).
+// A device whose type's target setting online\custom-online-device names a plug-in's online device (a type guid) gets
+// that device, initialised with the stand-in's connection, which it wraps.
 using System;
 using System.Collections.Generic;
 using System.Linq;

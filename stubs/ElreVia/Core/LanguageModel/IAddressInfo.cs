@@ -4,6 +4,6 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IAddressInfo
     {
         /// <summary>The size of the variable, in bytes.</summary>
-        long Size { get; }
+        int Size { get; }
     }
 }
