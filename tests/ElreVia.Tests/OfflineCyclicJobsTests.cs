@@ -164,6 +164,44 @@ namespace ElreVia.Tests
             Assert.Equal(1, exitCode);
         }
 
+        /// <summary>The script driver scans each I/O coupler's modules (the repository describes them by their module
+        /// id) and populates the coupler with them; a device of another profile gives none.</summary>
+        [Fact]
+        public void ScriptsScanTheCouplersModulesAndPopulateTheCoupler()
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("couplers.xml"));
+            string output = HostFixture.RunProgram("call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false + new-project P"
+                + " + import-device-description - \"" + OfflineCyclicEngineTests.Data("coupler.devdesc.xml") + "\" + import-device-description - \"" + OfflineCyclicEngineTests.Data("slice.devdesc.xml") + "\""
+                + string.Concat(new[] { 1, 2 }.Select(i => $" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - C{i} 42002 \"1060 2002\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 C{i} RT"
+                    + $" + call $a{i}=08E5A365-A897-4653-BB01-31E3CBFF41D1 SetAddress 127.0.0.2{i} + call /C{i} get_CommunicationSettings + call - set_Address $a{i}"))
+                + " + run-script \"" + OfflineCyclicEngineTests.Data("scan.py") + "\"", out int exitCode);
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            Assert.Equal(0, exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Contains("C1 scanned: [[1, 'Analog slice'], [2, 'Analog slice']]", lines);
+            Assert.Contains("C2 scanned: []", lines);
+            Assert.Contains("C1 modules: [('Analog slice', ['Analog', 'Input'], 4), ('Analog slice_1', ['Analog', 'Input'], 4)]", lines);
+        }
+
+        /// <summary>With the option on, a new project gets the real-time network; with it off, none.</summary>
+        [Fact]
+        public void ANewProjectGetsItsNetworkWhenTheOptionIsOn()
+        {
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            FenveZa.OfflineCyclicData.Options.OptionManager.SetCreateNetworkOnNewProject(true);
+            try
+            {
+                Run("new-project", "Networked");
+                Assert.Equal("Realtime Link", HostRunner.Program.Find("Realtime Link").Name);
+            }
+            finally
+            {
+                FenveZa.OfflineCyclicData.Options.OptionManager.SetCreateNetworkOnNewProject(false);
+            }
+            Run("new-project", "Plain");
+            Assert.Throws<ArgumentException>(() => HostRunner.Program.Find("Realtime Link"));
+        }
+
         /// <summary>A task of a drive's application opens in 016's task editor, the one its selector leaves; a task
         /// pasted into the task configuration that has it is refused.</summary>
         [Fact]

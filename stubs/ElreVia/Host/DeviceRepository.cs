@@ -150,11 +150,11 @@ namespace _3S.ElreVia.Host
             installed.AddRange(root.Elements("Module").Select(m => new ModuleIdentification(nType, stId, stVersion, (string)m.Attribute("ModuleId"))));
             foreach (IDeviceIdentification identification in installed)
                 _installed[Key(identification)] = root;
-            // The device is offered with the catalogue's descriptions (GetAllDevices, GetDevice), in their form.
+            // The device is offered with the catalogue's descriptions (GetAllDevices, GetDevice), in their form (its connectors' parameters: their host parameters).
             XElement info = device.Element("DeviceInfo") ?? new XElement("DeviceInfo");
             var entry = new Description(new XElement("Device", id.Attribute("Type"), id.Attribute("Id"), id.Attribute("Version"), info.Attribute("Name"), info.Attribute("Vendor"),
                 info.Attribute("Description"), info.Elements("Category"), info.Element("Custom"), device.Elements("FunctionalChild"),
-                device.Elements("Connector").Select(c => new XElement("Connector", c.Attributes(), c.Elements("Slot")))));
+                device.Elements("Connector").Select(c => new XElement("Connector", c.Attributes(), c.Elements("Slot"), c.Elements("Parameter")))));
             _devices = _devices.Where(d => Key(d.DeviceIdentification) != Key(entry.DeviceIdentification)).Concat(new[] { entry }).ToArray();
             return installed;
         }
@@ -242,7 +242,7 @@ namespace _3S.ElreVia.Host
                 ?? GetDescription(identification)?.Elements("FunctionalChild").Select(f => new Guid(f.Value)).ToArray() ?? new Guid[0];
         }
 
-        private sealed class InstalledInfo : IDeviceInfo
+        private sealed class InstalledInfo : IDeviceInfo4
         {
             public InstalledInfo(XElement info)
             {
@@ -274,6 +274,8 @@ namespace _3S.ElreVia.Host
             public string Name { get; }
 
             public string Vendor { get; }
+
+            public string DefaultInstanceName => (string)_info.Attribute("DefaultInstanceName") ?? Name;
         }
 
         /// <summary>A description's files by key, each opened when asked for.</summary>
