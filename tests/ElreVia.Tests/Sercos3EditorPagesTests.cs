@@ -123,6 +123,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AModuleWithAnOversamplingDomainInItsDescriptionGetsTheOversamplingPage()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("master.devdesc.xml"));
+            Run("import-device-description", "4847EC7B-9354-4187-A77C-C5E839BC8F38", Data("ovs.sddml.xml"));
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "IO1", "71", "2a IO300", "Revision=16#2");
+            Run("add-object", Device, "PLC/Master/IO1", "DI8", "71", "2a IO300", "Revision=16#2", "2a_IO300_17_0");
+            Edit("PLC/Master/IO1/DI8", view =>
+            {
+                var domains = (_3S.ElreVia.Controls.Controls.TreeTableView)view.Control.Controls.Find("_ovsDomains", true).Single();
+                Assert.Equal(new[] { "Fast inputs" }, domains.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text));
+            });
+        }
+
+        [Fact]
         public void TheModulesRealTimeDataPageListsItsFunctionGroups()
         {
             MasterWithASlave();

@@ -168,7 +168,7 @@ namespace _3S.ElreVia.Host
             if (!_installed.TryGetValue(Key(identification), out XElement root))
                 return null;
             string stModuleId = (identification as IModuleIdentification)?.ModuleId;
-            return stModuleId == null ? root.Element("Device") : root.Elements("Module").First(m => (string)m.Attribute("ModuleId") == stModuleId);
+            return stModuleId == null ? root.Element("Device") : root.Elements("Module").FirstOrDefault(m => (string)m.Attribute("ModuleId") == stModuleId);
         }
 
         public Stream GetFile(IDeviceIdentification identification, string stKey)
@@ -228,6 +228,10 @@ namespace _3S.ElreVia.Host
         /// (no name, no vendor block) when none is installed.</summary>
         public IDeviceInfo GetDeviceInfo(IDeviceIdentification identification)
         {
+            // A module's own information (its Module element), not its device's.
+            XElement module = (identification as IModuleIdentification)?.ModuleId != null ? GetDescription(identification)?.Element("DeviceInfo") : null;
+            if (module != null)
+                return new InstalledInfo(module);
             IDeviceInfo info = identification == null ? null : GetDevice(identification)?.DeviceInfo;
             XElement installed = info == null && identification != null ? GetDescription(identification)?.Element("DeviceInfo") : null;
             return info ?? new InstalledInfo(installed ?? new XElement("DeviceInfo"));
