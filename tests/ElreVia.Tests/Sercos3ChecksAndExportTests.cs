@@ -85,6 +85,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void GetParameterDataGivesAnAlwaysMappedChannelsConnectionAndTheBitSizeOfItsBitFieldType()
+        {
+            MasterWithTwoSlaves();
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            foreach (IConnector11 connector in ((IDeviceObject)meta.Object).Connectors)
+                connector.AlwaysMapping = true;
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            var export = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IGenericInterfaceExtensionProvider>(new System.Guid("{" + ExportXml + "}"));
+            var data = new System.Xml.XmlDocument();
+            data.LoadXml($"<data><objectGuid>{meta.ObjectGuid}</objectGuid><parameterId>33554433</parameterId></data>");
+            // The DI8's input channel: a byte bit field (8 bits) after the slave's 16-bit status word, in the slave's AT (connection 1).
+            Assert.Equal("<connectionMapping><connectionNumber>1</connectionNumber><bitSize>8</bitSize><bitOffset>16</bitOffset></connectionMapping>",
+                export.CallFunction("GetParameterData", data).OuterXml);
+        }
+
+        [Fact]
         public void TheCatalogueOffersTheSelectedModularSlaveOnlyModulesThatFitItsBusConnector()
         {
             Run("new-project", "Sercos");

@@ -38,6 +38,10 @@ namespace _3S.ElreVia.Host
         [DefaultDuplication(DuplicationMethod.Deep)]
         private IoMapping _ioMapping = new IoMapping();
 
+        /// <summary>The size of a bit field type: its base type's (a description's BitfieldType).</summary>
+        [DefaultSerialization("BitfieldSize")]
+        private long _lBitfieldSize;
+
         [DefaultSerialization("Components")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private DataElement[] _components;
@@ -85,7 +89,7 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        public long GetBitSize() => _components != null ? _components.Sum(c => c.GetBitSize()) : BitSize(_stType);
+        public long GetBitSize() => _components != null ? _components.Sum(c => c.GetBitSize()) : _lBitfieldSize > 0 ? _lBitfieldSize : BitSize(_stType);
 
         public string DefaultValue => _stDefault ?? (_components == null ? Zero(_stType) : null);
 
@@ -154,6 +158,9 @@ namespace _3S.ElreVia.Host
             }
             else
                 element._stValue = stDefault ?? Zero(stType);
+            XElement bitfield = types?.Elements("BitfieldType").FirstOrDefault(s => (string)s.Attribute("Name") == stType);
+            if (bitfield != null)
+                element._lBitfieldSize = BitSize((string)bitfield.Attribute("BaseType"));
             return element;
         }
 
