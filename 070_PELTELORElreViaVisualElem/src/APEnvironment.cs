@@ -39,6 +39,21 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public static IDpiAdapter DpiAdapter => s_bag.Value.DpiAdapterProvider.Value;
 
+		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
+
+		/// <summary>The reduced target visualization's checker; null where no plug-in gives one.</summary>
+		public static ITargetVisuLight TryCreateTargetVisuLight() => s_bag.Value.TargetVisuLightProvider?.Create();
+
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable() => s_bag.Value.DiffModificationsTableProvider.Create();
+
+		public static IFlatVisualElementList CreateFlatVisualElementWrapper() => s_bag.Value.FlatVisualElementListProvider.Create();
+
+		public static _3S.ElreVia.PropertyView.IPropertyViewNodeItemFactory CreatePropertyViewNodeItemFactory() => s_bag.Value.PropertyViewNodeItemFactoryProvider.Create();
+
+		public static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor CreateSingleLineIECTextEditor() => s_bag.Value.SingleLineIECTextEditorProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
+
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 	}
 
@@ -88,5 +103,26 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectMultipleInstances(Optional = true)]
 		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<ITargetVisuLight> TargetVisuLightProvider { get; private set; }
+
+		[InjectSpecificInstance("{4f50d56b-3093-4c7b-840b-5a0f4c5ac66e}")]
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable> DiffModificationsTableProvider { get; private set; }
+
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<IFlatVisualElementList> FlatVisualElementListProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor> SingleLineIECTextEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantService> InputAssistantServiceProvider { get; private set; }
+
+		[InjectSpecificInstance("{2464f36c-faa7-4680-ab6d-44da67ca9035}")]
+		public ISingleInstanceProvider<_3S.ElreVia.PropertyView.IPropertyViewNodeItemFactory> PropertyViewNodeItemFactoryProvider { get; private set; }
 	}
 }

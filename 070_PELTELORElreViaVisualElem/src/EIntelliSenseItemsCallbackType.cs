@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// The default callback type is zero, so an unset value means the default kind.
 		/// </summary>
 		CallbackTypeDefault = 0,
+		/// <summary>The editors name the default kind (every item of the access path) so.</summary>
+		CallbackTypeAll = CallbackTypeDefault,
 		CallbackTypeDateTime
 	}
 

@@ -152,19 +152,32 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#endregion
 
+		/// <summary>The element it hands its editing to (hit test, move, resize, selection painting).</summary>
+		private RotatableVisualElem _veVisualElem;
+
+		/// <summary>How the element paints by itself: as the element it hands its editing to does (a table while it is resized).</summary>
+		public SpecialPaintMode PaintMode => (_veVisualElem as IVisualElemSpecialPainting)?.PaintMode ?? SpecialPaintMode.None;
+
+		public void Paint(SpecialPaintMode paintInfo, System.Drawing.Graphics g)
+		{
+			(_veVisualElem as IVisualElemSpecialPainting)?.Paint(paintInfo, g);
+		}
+
 		/// <summary>The signature the element was made from (not stored).</summary>
 		private ISignature _signature;
+
+		internal ISignature Signature => _signature;
 
 		/// <summary>The element's description tree with its values, built when it is asked for.</summary>
 		private TypeNodeTree _descriptionTree;
 
 		/// <summary>
 		/// The element's signature as a type-node tree, each elementary node holding the element's
-		/// value at its path; without a signature, a tree without nodes.
+		/// value at its path; without a signature, a tree without nodes (one tree for every target type;
+		/// no prefix is put before the paths).
 		/// </summary>
-		public ITypeNodeTree DescriptionTree
+		private ITypeNodeTree GetDescriptionTreeWithPrefixHelp(VisualTargetType targetType, string stPrefix)
 		{
-			get
 			{
 				if (_descriptionTree == null)
 				{

@@ -13,6 +13,14 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		internal static CultureInfo Culture { get; set; }
 
+		internal static string PropertyTree_ElementName_Name => ResourceManager.GetString("PropertyTree_ElementName_Name", Culture);
+
+		internal static string PropertyTree_ElementName_Desc => ResourceManager.GetString("PropertyTree_ElementName_Desc", Culture);
+
+		internal static string PropertyTree_InputConfiguration_Name => ResourceManager.GetString("PropertyTree_InputConfiguration_Name", Culture);
+
+		internal static string PropertyTree_InputConfiguration_Desc => ResourceManager.GetString("PropertyTree_InputConfiguration_Desc", Culture);
+
 		internal static string ChangeOfMaxNumberOfVariables_Message => ResourceManager.GetString("ChangeOfMaxNumberOfVariables_Message", Culture);
 
 		internal static string ChangePassword => ResourceManager.GetString("ChangePassword", Culture);

@@ -51,6 +51,15 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public ITypeNode[] TypeNodes => _nodes.ToArray();
 
+		/// <summary>The tree takes the nodes of the signature compiled anew (the element's values stay with the element).</summary>
+		public void MergeWithLanguageModel(ISignature newRootSign)
+		{
+			if (newRootSign == null)
+				throw new ArgumentNullException(nameof(newRootSign));
+			_nodes.Clear();
+			AddVariables(newRootSign, null, new HashSet<int>());
+		}
+
 		public void Accept(ITypeNodeVisitor visitor)
 		{
 			foreach (TypeNode node in _nodes.ToArray())
@@ -165,6 +174,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		public string CompletePath => Parent == null ? Name : Parent.CompletePath + "." + Name;
 
 		public int ChildCount => _children.Count;
+
+		/// <summary>The CRC-32 of the node's path: the id the element's value of it is stored under.</summary>
+		public long CRCIdNumber => GenericVisualElem.MemberId(CompletePath);
+
+		/// <summary>A copy of the node and the nodes below it.</summary>
+		public TypeNode Clone() => CopyAs(Name);
 
 		public ITypeNode GetChild(int nIndex) => _children[nIndex];
 
@@ -308,6 +323,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		public void AddAttribute(string stName, string stValue) => _attributes[stName] = stValue;
 
 		public void RemoveAttribute(string stName) => _attributes.Remove(stName);
+
+		public TypeNodeAttributes Clone()
+		{
+			var clone = new TypeNodeAttributes();
+			clone.CopyFrom(this);
+			return clone;
+		}
 
 		internal void CopyFrom(TypeNodeAttributes other)
 		{

@@ -52,6 +52,51 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		/// <summary>
+		/// The overlay visualization (elements animated by the client, brought to the foreground) is
+		/// active: a feature of the visualization profiles of the host's newer versions, which the
+		/// repository's profiles do not carry.
+		/// </summary>
+		internal static bool IsOverlayVisuActive => false;
+
+		/// <summary>A property node with its item, as the property tree shows it.</summary>
+		internal static _3S.ElreVia.PropertyView.IPropertyViewNode CreatePropertyViewNode(string stName, string stDescription, string stCategory,
+			_3S.ElreVia.PropertyView.PropertyViewAccess access, _3S.ElreVia.PropertyView.PropertyViewType type, object dataObject, string stId)
+		{
+			PropertyViewFactoryHelp.CreateNodeAndItem(out var node, out var item);
+			item.Name = stName;
+			item.Description = stDescription;
+			item.Category = stCategory;
+			item.Access = access;
+			item.Type = type;
+			item.DataObject = dataObject;
+			if (stId != null && node is _3S.ElreVia.PropertyView.IPropertyViewNode3 node3)
+				node3.SetId(stId);
+			return node;
+		}
+
+		/// <summary>The first node of the tree (in tree order) that carries the attribute; null where none does.</summary>
+		internal static ITypeNode FindFirstTypeNodeByAttribute(ITypeNodeTree tree, string stAttribute)
+		{
+			foreach (ITypeNode node in tree.TypeNodes)
+			{
+				ITypeNode[] found = FindTypeNodesByAttribute(node, stAttribute);
+				if (found.Length > 0)
+					return found[0];
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Whether the visualization a frame references has an interface configuration (its
+		/// hierarchical properties): the stand-in's visualizations have none.
+		/// </summary>
+		internal static bool CheckFrameInterfaceConfigurationExists(VisualizationNode node, int nProjectHandle, Guid guidOwningObject, out object hierarchicalProperties)
+		{
+			hierarchicalProperties = null;
+			return false;
+		}
+
+		/// <summary>
 		/// The nodes at and below the node that carry the attribute, in tree order.
 		/// </summary>
 		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNode node, string stAttribute)

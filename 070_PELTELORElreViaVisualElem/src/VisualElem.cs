@@ -903,20 +903,20 @@ namespace PELTELOR.ElreVia.VisualElem
 				moApp = APEnvironment.ObjectMgrUtilities.FindOwningObject(
 					moVisu.ProjectHandle,
 					moVisu.ObjectGuid,
-					typeof(ApplicationObject.IApplicationObject)
+					typeof(_3S.ElreVia.ApplicationObject.IApplicationObject)
 				);
 			}
             else // Eine Anwendung ist konfiguriert,  die konfigurierte Anwendung muss nur da sein.
             {
                 List<Type> exceptTypes = new List<Type>();
-                exceptTypes.Add(typeof(DeviceObject.IDeviceObject));  // In Anwendungen auch nach Gerätepool suchen
-                exceptTypes.Add(typeof(ApplicationObject.IApplicationObject)); // auch ausserhalb der besitzenden Anwendung
+                exceptTypes.Add(typeof(_3S.ElreVia.DeviceObject.IDeviceObject));  // In Anwendungen auch nach Gerätepool suchen
+                exceptTypes.Add(typeof(_3S.ElreVia.ApplicationObject.IApplicationObject)); // auch ausserhalb der besitzenden Anwendung
 
 				// With a configured application, it is searched by name in the whole project, also
 				// inside devices and other applications.
 				moApp = APEnvironment.ObjectMgrUtilities.FindObject(
 					moVisu.ProjectHandle,
-					typeof(ApplicationObject.IApplicationObject),
+					typeof(_3S.ElreVia.ApplicationObject.IApplicationObject),
 					strApp,
 					exceptTypes
 				);

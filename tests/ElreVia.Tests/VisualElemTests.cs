@@ -217,6 +217,7 @@ namespace ElreVia.Tests
             public Guid Identification => Guid.Empty;
 
             public Guid OwningObjectGuid { get; set; }
+            public IInputConfiguration InputConfiguration => null;
             public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
             public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
         }

@@ -11,6 +11,9 @@ namespace _3S.ElreVia.Core
 
         Cursor GetCursor(Type type, string stResourceName);
 
+        /// <summary>The image embedded under the name (an icon as its bitmap); null where there is none.</summary>
+        Bitmap GetBitmap(Type type, string stResourceName);
+
         /// <summary>The string of the resources named after the type (its full name) in the type's assembly.</summary>
         string GetString(Type type, string stResourceName);
     }

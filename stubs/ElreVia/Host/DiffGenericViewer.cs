@@ -45,6 +45,8 @@ namespace _3S.ElreVia.Host
 
         public IDiffGenericNodePair GetParentNode(IDiffGenericNodePair node) => ((DiffGenericNodePair)node).Parent;
 
+        public IDiffGenericNodePair GetParentNode(IDiffGenericNode node) => Pairs.FirstOrDefault(p => p.Left == node || p.Right == node)?.Parent;
+
         /// <summary>Every pair of the tree, parents before their children.</summary>
         public IEnumerable<DiffGenericNodePair> Pairs => Flatten(Root);
 

@@ -46,6 +46,16 @@ namespace _3S.ElreVia.Host
                 return stream == null ? null : new Icon(stream);
         }
 
+        public Bitmap GetBitmap(Type type, string stResourceName)
+        {
+            using (Stream stream = type.Assembly.GetManifestResourceStream(stResourceName))
+            {
+                if (stream == null)
+                    return null;
+                return stResourceName.EndsWith(".ico", StringComparison.OrdinalIgnoreCase) ? new Icon(stream).ToBitmap() : new Bitmap(stream);
+            }
+        }
+
         public Cursor GetCursor(Type type, string stResourceName)
         {
             using (Stream stream = type.Assembly.GetManifestResourceStream(stResourceName))

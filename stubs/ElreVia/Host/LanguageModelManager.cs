@@ -247,6 +247,18 @@ namespace _3S.ElreVia.Host
 
         public IPreCompileContext GetPrecompileContext(Guid applicationGuid) => new PreCompileContext(applicationGuid);
 
+        /// <summary>The stand-in compiles no libraries: a library's application has no compile context here.</summary>
+        public Guid GetCompileContextGuidByName(string stLibraryName, string stApplicationName) => Guid.Empty;
+
+        /// <summary>The signature named by the base expression, in the open projects' applications.</summary>
+        public ISignature2 GetBaseSignature(ISignature2 sign)
+        {
+            string stBase = sign?.BaseExpression?.ToString();
+            if (string.IsNullOrEmpty(stBase))
+                return null;
+            return AllPreCompileContexts(false, false).Select(c => c.GetSignature(stBase)).OfType<ISignature2>().FirstOrDefault();
+        }
+
         public Guid GetApplicationGuidByName(string stName)
         {
             string[] parts = stName.Split('.');

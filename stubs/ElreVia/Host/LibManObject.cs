@@ -75,6 +75,9 @@ namespace _3S.ElreVia.Host
 
             public string PlaceholderName => Name.Substring(1);
 
+            /// <summary>A placeholder is referenced under its own name.</summary>
+            public string Namespace => PlaceholderName;
+
             public IManagedLibrary EffectiveResolution => new ManagedLibraryManager().FindLibrary(_stResolution);
 
             /// <summary>The installed library the placeholder resolves to; null when it resolves to nothing.</summary>
@@ -95,6 +98,9 @@ namespace _3S.ElreVia.Host
 
             // A library the user added.
             public bool SystemLibrary => false;
+
+            /// <summary>A library is referenced under its title ("Title, Version (Company)").</summary>
+            public string Namespace => Name.Split(',')[0].Trim();
 
             /// <summary>The libraries the installed library references, its placeholders resolved in this library manager.</summary>
             public ILibManItem[] GetDependencies() =>

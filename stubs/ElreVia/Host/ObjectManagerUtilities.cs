@@ -57,6 +57,9 @@ namespace _3S.ElreVia.Host
             return stub == null ? null : ObjectMgr.GetObjectToRead(nProjectHandle, stub.ObjectGuid);
         }
 
+        /// <summary>The search above goes through the whole project, below objects of every type.</summary>
+        public IMetaObject FindObject(int nProjectHandle, Type type, string stName, List<Type> exceptTypes) => FindObject(nProjectHandle, type, stName);
+
         public int GetChildObjectCount(IObject parent, Type type) =>
             parent.MetaObject.SubObjectGuids.Count(g => type.IsAssignableFrom(ObjectMgr.GetMetaObjectStub(parent.MetaObject.ProjectHandle, g).ObjectType));
 

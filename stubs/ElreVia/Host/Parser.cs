@@ -34,6 +34,8 @@ namespace _3S.ElreVia.Host
                 ? elementary : TypeClass.Userdef);
         }
 
+        public IExpression ParseOperand() => ParseExpression();
+
         public IExpression ParseExpression()
         {
             int start = _scanner.Position;

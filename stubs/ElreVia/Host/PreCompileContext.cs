@@ -44,6 +44,14 @@ namespace _3S.ElreVia.Host
         /// <summary>The signatures compiled for the application (its compile information).</summary>
         public ISignature[] AllSignatures => (SystemInstances.LanguageModelMgr.GetCompileContext(_applicationGuid) as ICompileContext13)?.AllSignatures ?? new ISignature[0];
 
+        public ISignature[] GetSubSignatures(Guid objectGuid)
+        {
+            ISignature sign = AllSignatures.FirstOrDefault(s => s.ObjectGuid == objectGuid);
+            return sign == null ? new ISignature[0] : AllSignatures.Where(s => s != sign && s.ParentSignatureId == sign.Id).ToArray();
+        }
+
+        public string Namespace => LibraryPath;
+
         public ISignature GetSignature(string stName) => AllSignatures.FirstOrDefault(s => string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase));
 
         public ISignature FindSignatureGlobal(string stName) => GetSignature(stName);

@@ -18,5 +18,11 @@ namespace _3S.ElreVia.Host
         public string Category { get; set; }
 
         public IPropertyViewObjectWrapper ObjectWrapper { get; set; }
+
+        public IPropertyViewEditorFactory EditorFactory { get; set; }
+
+        public IPropertyViewRendererFactory RendererFactory { get; set; }
+
+        public object Tag { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using _3S.ElreVia.PropertyView;
 
 namespace _3S.ElreVia.Host
 {
-    public class PropertyViewNode : IPropertyViewNode
+    public class PropertyViewNode : IPropertyViewNode4
     {
         private readonly List<IPropertyViewNode> _children = new List<IPropertyViewNode>();
 
@@ -20,5 +20,22 @@ namespace _3S.ElreVia.Host
                 n.Index = _children.Count;
             _children.Add(node);
         }
+
+        public int ChildCount => _children.Count;
+
+        public IPropertyViewNode GetChild(int nIndex) => _children[nIndex];
+
+        public IPropertyViewNode ParentNode { get; set; }
+
+        public void RemoveAllChilds() => _children.Clear();
+
+        /// <summary>The node's position among its siblings when sorted; 100000: none given.</summary>
+        public int SortFlag { get; set; } = 100000;
+
+        public string Id { get; private set; }
+
+        public void SetId(string stId) => Id = stId;
+
+        public int AdditionalFlag { get; set; }
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.LibManObject
     public interface ILibManItem
     {
         string Name { get; }
+
+        /// <summary>The namespace the library is referenced under.</summary>
+        string Namespace { get; }
     }
 }

@@ -21,6 +21,9 @@ namespace _3S.ElreVia.ObjectManagerUtilities
         /// <summary>The first object of the type and name in the project, or null.</summary>
         IMetaObject FindObject(int nProjectHandle, Type type, string stName);
 
+        /// <summary>The first object of the type and name in the project, searched also below objects of the types excepted.</summary>
+        IMetaObject FindObject(int nProjectHandle, Type type, string stName, List<Type> exceptTypes);
+
         /// <summary>The number of direct children of the type.</summary>
         int GetChildObjectCount(IObject parent, Type type);
 

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.ProjectCompare
         void Initialize(IDiffGenericContentProvider content, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel);
 
         IDiffGenericNodePair GetParentNode(IDiffGenericNodePair node);
+
+        /// <summary>The pair above the pair that holds the node (on either side).</summary>
+        IDiffGenericNodePair GetParentNode(IDiffGenericNode node);
     }
 }

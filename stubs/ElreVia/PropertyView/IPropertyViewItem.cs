@@ -17,5 +17,12 @@ namespace _3S.ElreVia.PropertyView
         string Category { get; set; }
 
         IPropertyViewObjectWrapper ObjectWrapper { get; set; }
+
+        IPropertyViewEditorFactory EditorFactory { get; set; }
+
+        IPropertyViewRendererFactory RendererFactory { get; set; }
+
+        /// <summary>What the owner of the property keeps with it.</summary>
+        object Tag { get; set; }
     }
 }

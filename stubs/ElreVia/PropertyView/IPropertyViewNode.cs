@@ -11,5 +11,11 @@ namespace _3S.ElreVia.PropertyView
         IPropertyViewNode[] Children { get; }
 
         void AppendChild(IPropertyViewNode node);
+
+        int ChildCount { get; }
+
+        IPropertyViewNode GetChild(int nIndex);
+
+        IPropertyViewNode ParentNode { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace _3S.ElreVia.PropertyView
     {
         int ChildCount { get; }
         IPropertyViewNode GetChild(int nIndex);
+
+        void RemoveAllChilds();
     }
 }

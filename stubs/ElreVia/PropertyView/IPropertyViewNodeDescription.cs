@@ -9,5 +9,6 @@ namespace _3S.ElreVia.PropertyView
         System.Drawing.Rectangle Bounds { get; }
         System.Drawing.Font Font { get; }
         System.Drawing.Color ForeColor { get; }
+        System.Drawing.Color BackColor { get; }
     }
 }

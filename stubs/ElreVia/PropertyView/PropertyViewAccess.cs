@@ -6,5 +6,6 @@ namespace _3S.ElreVia.PropertyView
         ReadOnly,
         WriteOnly,
         ReadWrite,
+        Read,
     }
 }

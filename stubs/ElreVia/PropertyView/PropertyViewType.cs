@@ -7,5 +7,16 @@ namespace _3S.ElreVia.PropertyView
         ENUM,
         String,
         Info,
+        Text,
+        Time,
+        Category,
+        Int,
+        Bool,
+        Byte,
+        Word,
+        DWord,
+        Single,
+        Double,
+        Combo,
     }
 }

@@ -10,6 +10,9 @@ namespace _3S.ElreVia.Utilities
         /// <summary>The first item that matches, or the default.</summary>
         public static T Find<T>(Fun1<T, bool> match, IEnumerable<T> items) => items.FirstOrDefault(i => match(i));
 
+        /// <summary>Folds the items from the left, starting with the seed.</summary>
+        public static TAcc Foldl<TAcc, T>(IEnumerable<T> items, Func<TAcc, T, TAcc> fold, TAcc seed) => items.Aggregate(seed, fold);
+
         /// <summary>Folds the items from the left, starting with the first; an empty sequence gives the default.</summary>
         /// <summary>Calls the action on each item.</summary>
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)

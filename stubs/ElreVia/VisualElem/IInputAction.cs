@@ -7,5 +7,7 @@ namespace _3S.ElreVia.VisualElem
     {
         void Load(System.Windows.Forms.Control control, IVisualElem elem);
         void Save(System.Windows.Forms.Control control);
+
+        object Clone();
     }
 }

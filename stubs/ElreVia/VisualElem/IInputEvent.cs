@@ -3,5 +3,9 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputEvent
     {
+        /// <summary>The event's name as it is configured (e.g. OnMouseDown).</summary>
+        string EventName { get; }
+
+        IInputAction[] Actions { get; }
     }
 }

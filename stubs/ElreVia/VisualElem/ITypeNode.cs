@@ -21,6 +21,9 @@ namespace _3S.ElreVia.VisualElem
 
         int ChildCount { get; }
 
+        /// <summary>The CRC-32 of the node's path: the id its value is stored under.</summary>
+        long CRCIdNumber { get; }
+
         ITypeNode GetChild(int nIndex);
 
         void Accept(ITypeNodeVisitor visitor);

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>Lets the visitor visit each top node.</summary>
         void Accept(ITypeNodeVisitor visitor);
+
+        /// <summary>The tree takes the nodes of the signature compiled anew.</summary>
+        void MergeWithLanguageModel(_3S.ElreVia.Core.LanguageModel.ISignature newRootSign);
     }
 }

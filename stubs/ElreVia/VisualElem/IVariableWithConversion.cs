@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualElem
     public interface IVariableWithConversion
     {
         string Variable { get; }
+
+        /// <summary>The unit conversion applied to the variable; empty where there is none.</summary>
+        string Conversion { get; }
     }
 }

@@ -14,5 +14,7 @@ namespace _3S.ElreVia.VisualElem
         IVisualElemMember GetVisualElemMember(string stPath);
         /// <summary>The object (the visualization) the element belongs to.</summary>
         Guid OwningObjectGuid { get; set; }
+
+        IInputConfiguration InputConfiguration { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.VisualElem
     {
         /// <summary>The element was made: the delegate sets its type's defaults.</summary>
         void AfterCreate(IVisualElemMemberProvider visualElemMemberProvider);
+
+        /// <summary>The element's property tree was made: the delegate may change the element's sub-elements.</summary>
+        System.Collections.Hashtable AfterCreatePropertyTree(System.Collections.Hashtable subelements, System.Guid guidOwningObject, System.Collections.Hashtable htObject2PropertyViewNode, IVisualElem caller);
     }
 }

@@ -5,5 +5,15 @@ namespace _3S.ElreVia.VisualElem
 {
     public class VisualElementDescriptionChangedEventArgs : EventArgs
     {
+        public VisualElementDescriptionChangedEventArgs()
+        {
+        }
+
+        public VisualElementDescriptionChangedEventArgs(bool bOnlyValuesChanged)
+        {
+            OnlyValuesChanged = bOnlyValuesChanged;
+        }
+
+        public bool OnlyValuesChanged { get; }
     }
 }

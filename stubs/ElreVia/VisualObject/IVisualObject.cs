@@ -7,6 +7,6 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualObject : IObject
     {
-        IEnumerable<IVisualElem> VisualElemList { get; }
+        IVisualElemList VisualElemList { get; }
     }
 }

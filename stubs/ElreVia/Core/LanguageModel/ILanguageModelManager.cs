@@ -45,6 +45,12 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The application named "device.application" in the primary project (Guid.Empty: none).</summary>
         Guid GetApplicationGuidByName(string stName);
+
+        /// <summary>The compile context of the application in the library ("Library", "Application").</summary>
+        Guid GetCompileContextGuidByName(string stLibraryName, string stApplicationName);
+
+        /// <summary>The signature the signature extends; null where it extends none that is known.</summary>
+        ISignature2 GetBaseSignature(ISignature2 sign);
         /// <summary>The precompile contexts of every application of the open projects (bOrderByProject: project after project).</summary>
         IPreCompileContext[] AllPreCompileContexts(bool bWithAccessRight, bool bOrderByProject);
 

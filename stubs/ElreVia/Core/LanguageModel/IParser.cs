@@ -3,5 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IParser
     {
+        /// <summary>One operand (a variable, an access, a literal); null where the text is none.</summary>
+        IExpression ParseOperand();
     }
 }

@@ -17,6 +17,12 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         ISignature[] AllSignatures { get; }
 
+        /// <summary>The signatures declared inside the signature of the object (its methods, actions, properties).</summary>
+        ISignature[] GetSubSignatures(Guid objectGuid);
+
+        /// <summary>The namespace of the context's library; empty for an application's own POUs.</summary>
+        string Namespace { get; }
+
         /// <summary>What the identifier stands for in the object's scope; empty when it is declared nowhere.</summary>
         IIdentifierInfo[] GetIdentifierInfo(Guid objectGuid, string stIdentifier);
 

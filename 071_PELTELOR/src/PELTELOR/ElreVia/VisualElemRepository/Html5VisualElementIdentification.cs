@@ -44,6 +44,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public Icon[] SmallIcons => new Icon[0];
 
+		public IVisualElementInputInformation[] AvailableInputs => new IVisualElementInputInformation[0];
+
 		/// <summary>The controls installed in the source.</summary>
 		internal static IVisualElementIdentification[] InstalledIn(IRepositorySource source)
 		{

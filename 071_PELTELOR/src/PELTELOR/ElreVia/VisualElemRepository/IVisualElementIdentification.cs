@@ -23,5 +23,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		/// <summary>Its small icons: its own, then one a sub-element type.</summary>
 		System.Drawing.Icon[] SmallIcons { get; }
+
+		/// <summary>The complex inputs it offers.</summary>
+		IVisualElementInputInformation[] AvailableInputs { get; }
 	}
 }

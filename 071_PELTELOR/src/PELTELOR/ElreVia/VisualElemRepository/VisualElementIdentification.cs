@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	/// An element as the repository installs it: the function block of a library that carries the
 	/// attribute 'VisualElement' (its attribute 'Name' gives the name shown, else the block's name).
 	/// </summary>
-	internal class VisualElementIdentification : IVisualElementIdentification
+	internal class VisualElementIdentification : IVisualElementIdentification6
 	{
 		public VisualElementIdentification(ISignature signElement, string stInstallationLibrary, string[] stsAdditionalLibraries)
 			: this(signElement.OrgName ?? signElement.Name,
@@ -40,6 +40,16 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		/// <summary>An element brings no icon of its own here: the list shows the default image.</summary>
 		public System.Drawing.Icon[] SmallIcons => new System.Drawing.Icon[0];
+
+		/// <summary>Nor complex inputs of its own.</summary>
+		public IVisualElementInputInformation[] AvailableInputs => new IVisualElementInputInformation[0];
+
+		public string SubElementMember => null;
+
+		/// <summary>The repository keeps one name of an element.</summary>
+		public string LocalizedName => Name;
+
+		public string Description => null;
 
 		/// <summary>The element as a line of the source's element file.</summary>
 		internal string ToLine() => string.Join("\t", TypeName, Name, InstallationLibrary, string.Join(";", AdditionalLibraries));

@@ -1,0 +1,282 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.PropertyView;
+using _3S.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>
+	/// The element's editing state (selection, editor context, sub-elements), its input
+	/// configuration and the builders of its property tree, written from their callers in
+	/// GenericVisualElem_Implementation.cs and VisualElem.cs.
+	/// </summary>
+	public partial class GenericVisualElem
+	{
+		/// <summary>The input actions configured for each event (event name → IInputAction[]).</summary>
+		private Hashtable _htConfiguredInputs = new Hashtable();
+
+		/// <summary>The complex inputs of the element type (input type name → ComplexInput).</summary>
+		private Hashtable _htConfiguredComplexInputs = new Hashtable();
+
+		/// <summary>The element's sub-elements by name.</summary>
+		private Hashtable _subElements = new Hashtable();
+
+		/// <summary>The root of the element's property tree; null: built again when it is asked for.</summary>
+		private IPropertyViewNode _sentinel;
+
+		private EditorContext _editorContext = new EditorContext();
+
+		/// <summary>What the element type adds to the element (its signature's attribute 'VisualElemDelegate' names it).</summary>
+		private IVisualElemDelegate _visualElemDelegate;
+
+		/// <summary>A property's item → the id (CRC-32 of the path) of the type node it shows.</summary>
+		private Hashtable m_htPropertyViewItem2TypeNodeId = new Hashtable();
+
+		/// <summary>An object (the element's name) → its property node.</summary>
+		private Hashtable m_htObject2PropertyViewNode = new Hashtable();
+
+		private bool _bDelayedAfterSerialize;
+
+		/// <summary>While a modification ends: the Ctrl key is not looked at.</summary>
+		private bool _bIgnoreCtrl;
+
+		/// <summary>The editor's zoom when the selection was last painted (at most 2).</summary>
+		private float _fZoomFactor = 1f;
+
+		private string _animationDuration = string.Empty;
+
+		private string _bringToForeground = string.Empty;
+
+		private OptimizedTypeNodeTree _originalDescriptionTree;
+
+		private TypeNodeTree _DescriptionTreeDeprecated;
+
+		/// <summary>Writes the description tree to a file when it is made (for debugging only).</summary>
+		private static readonly bool bDebug = false;
+
+		/// <summary>The tag of the root of a property tree made for a project compare.</summary>
+		private static readonly object s_DiffPropertyMarker = new object();
+
+		/// <summary>The element is to be painted again.</summary>
+		internal bool Repaint { get; set; }
+
+		/// <summary>The element is the first of the selected ones.</summary>
+		public bool FirstSelected { get; set; }
+
+		/// <summary>A frame: its description shows the visualizations it references.</summary>
+		public bool IsFrame => Utilities.FindFirstTypeNodeByAttribute(DescriptionTree, "DisplayFrameReferencesConfiguration") != null;
+
+		/// <summary>The element's tooltip text; empty where it has none.</summary>
+		public string Tooltip => GetVisualElemMember(VisualElemMember.TOOLTIP)?.Value as string ?? string.Empty;
+
+		public event VisualElementDescriptionChangedHandler ElementDescriptionChanged;
+
+		private void OnElementDescriptionChanged(object sender, VisualElementDescriptionChangedEventArgs e)
+		{
+			ElementDescriptionChanged?.Invoke(sender, e);
+		}
+
+		/// <summary>A frame's references changed: its property tree is built again when it is next asked for.</summary>
+		private void AttachToFrameInfo()
+		{
+			_sentinel = null;
+		}
+
+		/// <summary>The project the element is edited in: the editor's, else the primary project (-1: none).</summary>
+		private int ProjectHandleFromEditorContext
+		{
+			get
+			{
+				if (_editorContext != null && _editorContext.ProjectHandle != -1)
+					return _editorContext.ProjectHandle;
+				return APEnvironment.Engine.Projects.PrimaryProject?.Handle ?? -1;
+			}
+		}
+
+		/// <summary>The editor tells the element where it is edited (project, object, style, target profile).</summary>
+		public void SetEditorContext(IVisualElemEditiorContext editorContext)
+		{
+			_editorContext = editorContext == null ? new EditorContext() : new EditorContext(editorContext, this);
+		}
+
+		/// <summary>The element's property tree (made when it is first asked for).</summary>
+		public IPropertyViewNode PropertyTree
+		{
+			get
+			{
+				if (_sentinel == null)
+					CreatePropertyTree();
+				return _sentinel;
+			}
+		}
+
+		/// <summary>Sets the value that a property of the element's property tree shows (the value of its type node).</summary>
+		public void SetPropertyValue(IPropertyViewNode node, object value)
+		{
+			if (node == null)
+				throw new ArgumentNullException(nameof(node));
+			if (node.Item.DataObject is InputEditorData)
+			{
+				OnInputDataChanged(value, node);
+				return;
+			}
+			ITypeNode tn = GetTypeNode(node as IPropertyViewNode2);
+			if (tn == null)
+				throw new ArgumentException("The property shows no value of the element", nameof(node));
+			GetVisualElemMember(tn.CompletePath, true, value).Value = value;
+			node.Item.DataObject = value;
+			InvalidateDescriptionTree();
+			OnElementChanged(false);
+		}
+
+		public IVisualElemList GetSubElements()
+		{
+			return GetSubElementsIntern(false);
+		}
+
+		/// <summary>The sub-elements (in the order of their names); the element type's delegate may change them first.</summary>
+		internal IVisualElemList GetSubElementsIntern(bool bWithoutDelegate)
+		{
+			return new ElementList(_subElements.Cast<DictionaryEntry>().OrderBy(de => (string)de.Key, StringComparer.Ordinal).Select(de => (IVisualElem)de.Value).ToList());
+		}
+
+		/// <summary>The type node that a property of the tree shows; null for a property of no type node.</summary>
+		private ITypeNode GetTypeNode(IPropertyViewNode2 node)
+		{
+			if (node?.Item == null || !(m_htPropertyViewItem2TypeNodeId[node.Item] is long))
+				return null;
+			long id = (long)m_htPropertyViewItem2TypeNodeId[node.Item];
+			return FindTypeNode(DescriptionTree.TypeNodes, n => n.CRCIdNumber == id);
+		}
+
+		private static ITypeNode FindTypeNode(IEnumerable<ITypeNode> nodes, Func<ITypeNode, bool> match)
+		{
+			foreach (ITypeNode node in nodes)
+			{
+				if (match(node))
+					return node;
+				ITypeNode found = FindTypeNode(Enumerable.Range(0, node.ChildCount).Select(node.GetChild), match);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		private static void InsertNodeToParent(IPropertyViewNode parent, IPropertyViewNode node)
+		{
+			parent.AppendChild(node);
+			node.ParentNode = parent;
+		}
+
+		#region property tree builders
+
+		/// <summary>The element's name, first in the tree.</summary>
+		private void AddNamePropertyViewNode()
+		{
+			IPropertyViewNode node = Utilities.CreatePropertyViewNode(Strings.PropertyTree_ElementName_Name, Strings.PropertyTree_ElementName_Desc,
+				string.Empty, PropertyViewAccess.ReadWrite, PropertyViewType.Text, _stName, "InstanceName");
+			CreatePropertyViewItem(node, node.Item, 10);
+		}
+
+		/// <summary>The element's place in the tab order: the stand-in's visual editor keeps no tab order, so none is shown.</summary>
+		private void AddTabOrderViewNode(bool forDiff)
+		{
+		}
+
+		/// <summary>Whether the element is drawn statically: the stand-in has no static optimization, so nothing is shown.</summary>
+		private void AddStaticOptimizedInfoPropertyNode(bool forDiff)
+		{
+		}
+
+		/// <summary>The ids of the text and tooltip in the text lists: the stand-in has no global text list, so none are shown.</summary>
+		private void AddTextIDTooltipIDPropertyViewNodeIfNecessary(bool forDiff)
+		{
+		}
+
+		/// <summary>The user management's access rights: the stand-in has no visualization user management, so nothing is shown.</summary>
+		private void AddUserManagementNode()
+		{
+		}
+
+		/// <summary>Antialiasing per element: the stand-in's targets have no such setting, so nothing is shown.</summary>
+		private void AddAntiAliasingNode(bool forDiff)
+		{
+		}
+
+		/// <summary>
+		/// One property a member of the element's description: a structured member is a category
+		/// holding its members, an elementary one shows the element's value at its path.
+		/// </summary>
+		private void AddGenericPropertyViewNodes(bool forDiff, int nProjectHandle, Guid guidOwningObject)
+		{
+			int nSortFlag = 100;
+			foreach (ITypeNode tn in DescriptionTree.TypeNodes)
+				AddTypeNodeProperty(_sentinel, tn, ref nSortFlag);
+		}
+
+		private void AddTypeNodeProperty(IPropertyViewNode parent, ITypeNode tn, ref int nSortFlag)
+		{
+			string stName = LocalizedProperties.Singleton.GetName(tn);
+			bool bCategory = tn.ChildCount > 0;
+			object value = bCategory ? null : GetVisualElemMember(tn.CompletePath)?.Value;
+			IPropertyViewNode node = Utilities.CreatePropertyViewNode(string.IsNullOrEmpty(stName) ? tn.Name : stName,
+				LocalizedProperties.Singleton.GetDescription(tn), LocalizedStandardCategory.GetStandardCategory(DescriptionTree),
+				bCategory ? PropertyViewAccess.Read : PropertyViewAccess.ReadWrite, bCategory ? PropertyViewType.Category : PropertyViewType.Text,
+				value, tn.CompletePath);
+			if (node is IPropertyViewNode3 node3)
+				node3.SortFlag = nSortFlag++;
+			m_htPropertyViewItem2TypeNodeId[node.Item] = tn.CRCIdNumber;
+			InsertNodeToParent(parent, node);
+			for (int i = 0; i < tn.ChildCount; i++)
+				AddTypeNodeProperty(node, tn.GetChild(i), ref nSortFlag);
+		}
+
+		/// <summary>
+		/// The input configuration: a category holding one property an event with actions
+		/// configured (its value the event's actions, edited as <see cref="InputEditorData"/>).
+		/// </summary>
+		private void AddInputPropertyViewNodes(IPropertyViewNode parent, bool bOnlyConfigured, bool forDiff)
+		{
+			IInputEvent[] events = InputEvents;
+			if (events.Length == 0)
+				return;
+			IPropertyViewNode category = Utilities.CreatePropertyViewNode(Strings.PropertyTree_InputConfiguration_Name, Strings.PropertyTree_InputConfiguration_Desc,
+				string.Empty, PropertyViewAccess.Read, PropertyViewType.Category, null, "InputConfiguration");
+			if (category is IPropertyViewNode3 category3)
+				category3.SortFlag = 80000;
+			InsertNodeToParent(parent, category);
+			foreach (IInputEvent ev in events)
+			{
+				IPropertyViewNode node = Utilities.CreatePropertyViewNode(ev.EventName, null, string.Empty, PropertyViewAccess.ReadWrite,
+					PropertyViewType.Text, new InputEditorData(ev.EventName, ev.Actions), ev.EventName);
+				SetFactories(node.Item, new GenericInputActionEditorFactory(), new GenericInputActionRendererFactory());
+				InsertNodeToParent(category, node);
+			}
+		}
+
+		#endregion
+
+		/// <summary>Elements as the host's element list.</summary>
+		private sealed class ElementList : IVisualElemList
+		{
+			private readonly List<IVisualElem> _elements;
+
+			internal ElementList(List<IVisualElem> elements)
+			{
+				_elements = elements;
+			}
+
+			public int Count => _elements.Count;
+
+			public IVisualElem this[int nIndex] => _elements[nIndex];
+
+			public IEnumerator<IVisualElem> GetEnumerator() => _elements.GetEnumerator();
+
+			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+		}
+	}
+}

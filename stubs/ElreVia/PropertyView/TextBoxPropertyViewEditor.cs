@@ -1,0 +1,61 @@
+// Stand-in for the host platform: the property view's text editor: a one-line IEC text editor in the cell, with the controls a derived editor adds beside it.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.IECTextEditor;
+
+namespace _3S.ElreVia.PropertyView
+{
+    public class TextBoxPropertyViewEditor : IPropertyViewEditor3
+    {
+        protected int _nProjectHandle = -1;
+
+        protected Guid _gdObject;
+
+        /// <summary>The editor of the cell being edited; null while none is open.</summary>
+        protected ISingleLineIECTextEditor _editor;
+
+        protected virtual ISingleLineIECTextEditor CreateSingleLineIECTextEditor(IPropertyViewNodeDescription nodeDescription, char cImmediate, Rectangle editorBounds)
+        {
+            var editor = (ISingleLineIECTextEditor)Activator.CreateInstance(ComponentManager.Singleton.GetPlugInType(new Guid("{6E2C1B8A-4F3D-4A57-9C21-7D5E8B3F0A14}"), true));
+            editor.Bounds = editorBounds;
+            editor.Font = nodeDescription.Font;
+            editor.ForeColor = nodeDescription.ForeColor;
+            editor.BackColor = nodeDescription.BackColor;
+            return editor;
+        }
+
+        protected virtual IEnumerable<Control> CreateAdditionalControls(IPropertyViewNodeDescription nodeDescription, char cImmediate, ref Point location, ref Size size)
+        {
+            return new Control[0];
+        }
+
+        /// <summary>A panel in the cell: the editor (the value's text, or the key typed), then the additional controls.</summary>
+        public virtual Control BeginEdit(IPropertyViewNodeDescription nodeDescription, int nColumnIndex, char cImmediate, ref bool bEditComplete)
+        {
+            if (nodeDescription == null)
+                throw new ArgumentNullException(nameof(nodeDescription));
+            var panel = new Panel { Bounds = nodeDescription.Bounds };
+            Point location = Point.Empty;
+            Size size = nodeDescription.Bounds.Size;
+            var additional = new List<Control>(CreateAdditionalControls(nodeDescription, cImmediate, ref location, ref size));
+            _editor = CreateSingleLineIECTextEditor(nodeDescription, cImmediate, new Rectangle(location, size));
+            _editor.Text = cImmediate == 0 ? Convert.ToString(nodeDescription.Value) ?? string.Empty : cImmediate.ToString();
+            panel.Tag = _editor;
+            panel.Controls.Add(_editor.Control);
+            foreach (Control control in additional)
+                panel.Controls.Add(control);
+            return panel;
+        }
+
+        /// <summary>The text the editor holds.</summary>
+        public virtual object AcceptEdit(IPropertyViewNodeDescription nodeDescription, Control control)
+        {
+            ISingleLineIECTextEditor editor = control?.Tag as ISingleLineIECTextEditor;
+            _editor = null;
+            return editor?.Text;
+        }
+    }
+}

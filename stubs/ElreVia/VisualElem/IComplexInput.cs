@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a complex input of an element (an input function block configured for it).
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IComplexInput
+    {
+        string Name { get; }
+    }
+}
