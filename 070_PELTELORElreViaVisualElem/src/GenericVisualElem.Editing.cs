@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 		}
 
-		/// <summary>Sets the value that a property of the element's property tree shows (the value of its type node).</summary>
+		/// <summary>Sets the value that a property of the element's property tree shows: the element's name, or the value of its type node.</summary>
 		public void SetPropertyValue(IPropertyViewNode node, object value)
 		{
 			if (node == null)
@@ -122,6 +122,15 @@ namespace PELTELOR.ElreVia.VisualElem
 			if (node.Item.DataObject is InputEditorData)
 			{
 				OnInputDataChanged(value, node);
+				return;
+			}
+			if (m_htObject2PropertyViewNode[InstanceName] == node)
+			{
+				m_htObject2PropertyViewNode.Remove(InstanceName);
+				_stName = Convert.ToString(value) ?? string.Empty;
+				node.Item.DataObject = _stName;
+				m_htObject2PropertyViewNode[InstanceName] = node;
+				OnElementChanged(false);
 				return;
 			}
 			ITypeNode tn = GetTypeNode(node as IPropertyViewNode2);

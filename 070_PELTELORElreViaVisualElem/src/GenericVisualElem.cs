@@ -42,6 +42,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public GenericVisualElem()
 		{
+			_veVisualElem = new VisualRectElem(this, _memberList, false);
 		}
 
 		/// <summary>
@@ -62,6 +63,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			_memberList = new VisualElemMemberList();
 			_signature = initData.Signature;
 			_descriptionTree = null;
+			_originalDescriptionTree = null;
+			_sentinel = null;
 
 			if (initData.Signature != null && initData.InitByDefault)
 			{
@@ -70,6 +73,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			if (initData.SubElementType != null)
 				GetVisualElemMember(initData.SubElementType.EnumMemberName, true, null).Value = initData.SubElementType.EnumValue;
+			_veVisualElem = new VisualRectElem(this, _memberList, initData.InitByDefault);
 		}
 
 		private void AddDefaultMembers(ITypeNode node)
@@ -231,16 +235,23 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			var clone = (GenericVisualElem)base.Clone();
 			clone.StoredMembers = _memberList.Select(m => (VisualElemMember)m.Clone()).ToList();
+			clone._veVisualElem = new VisualRectElem(clone, clone._memberList, false);
+			clone._htConfiguredInputs = (System.Collections.Hashtable)_htConfiguredInputs.Clone();
+			clone._htConfiguredComplexInputs = new System.Collections.Hashtable();
+			clone._subElements = (System.Collections.Hashtable)_subElements.Clone();
+			clone._sentinel = null;
+			clone.m_htPropertyViewItem2TypeNodeId = new System.Collections.Hashtable();
+			clone.m_htObject2PropertyViewNode = new System.Collections.Hashtable();
 			return clone;
 		}
 	}
 
 	/// <summary>An element's values, found by the id of their type node.</summary>
-	internal sealed class VisualElemMemberList : IEnumerable<VisualElemMember>
+	internal sealed class VisualElemMemberList : IEnumerable<VisualElemMember>, IVisualElemMemberList
 	{
 		private readonly List<VisualElemMember> _members = new List<VisualElemMember>();
 
-		internal IVisualElemMember GetVisualElemMemberByTypeNodeId(long id)
+		public IVisualElemMember GetVisualElemMemberByTypeNodeId(long id)
 		{
 			return _members.FirstOrDefault(m => m.Id == id);
 		}
