@@ -42,6 +42,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public GenericVisualElem()
 		{
+			_veVisualElem = new VisualRectElem(this, _memberList, false);
 		}
 
 		/// <summary>
@@ -62,6 +63,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			_memberList = new VisualElemMemberList();
 			_signature = initData.Signature;
 			_descriptionTree = null;
+			_originalDescriptionTree = null;
+			_sentinel = null;
 
 			if (initData.Signature != null && initData.InitByDefault)
 			{
@@ -70,6 +73,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			if (initData.SubElementType != null)
 				GetVisualElemMember(initData.SubElementType.EnumMemberName, true, null).Value = initData.SubElementType.EnumValue;
+			_veVisualElem = new VisualRectElem(this, _memberList, initData.InitByDefault);
 		}
 
 		private void AddDefaultMembers(ITypeNode node)
@@ -152,19 +156,32 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#endregion
 
+		/// <summary>The element it hands its editing to (hit test, move, resize, selection painting).</summary>
+		private RotatableVisualElem _veVisualElem;
+
+		/// <summary>How the element paints by itself: as the element it hands its editing to does (a table while it is resized).</summary>
+		public SpecialPaintMode PaintMode => (_veVisualElem as IVisualElemSpecialPainting)?.PaintMode ?? SpecialPaintMode.None;
+
+		public void Paint(SpecialPaintMode paintInfo, System.Drawing.Graphics g)
+		{
+			(_veVisualElem as IVisualElemSpecialPainting)?.Paint(paintInfo, g);
+		}
+
 		/// <summary>The signature the element was made from (not stored).</summary>
 		private ISignature _signature;
+
+		internal ISignature Signature => _signature;
 
 		/// <summary>The element's description tree with its values, built when it is asked for.</summary>
 		private TypeNodeTree _descriptionTree;
 
 		/// <summary>
 		/// The element's signature as a type-node tree, each elementary node holding the element's
-		/// value at its path; without a signature, a tree without nodes.
+		/// value at its path; without a signature, a tree without nodes (one tree for every target type;
+		/// no prefix is put before the paths).
 		/// </summary>
-		public ITypeNodeTree DescriptionTree
+		private ITypeNodeTree GetDescriptionTreeWithPrefixHelp(VisualTargetType targetType, string stPrefix)
 		{
-			get
 			{
 				if (_descriptionTree == null)
 				{
@@ -218,16 +235,23 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			var clone = (GenericVisualElem)base.Clone();
 			clone.StoredMembers = _memberList.Select(m => (VisualElemMember)m.Clone()).ToList();
+			clone._veVisualElem = new VisualRectElem(clone, clone._memberList, false);
+			clone._htConfiguredInputs = (System.Collections.Hashtable)_htConfiguredInputs.Clone();
+			clone._htConfiguredComplexInputs = new System.Collections.Hashtable();
+			clone._subElements = (System.Collections.Hashtable)_subElements.Clone();
+			clone._sentinel = null;
+			clone.m_htPropertyViewItem2TypeNodeId = new System.Collections.Hashtable();
+			clone.m_htObject2PropertyViewNode = new System.Collections.Hashtable();
 			return clone;
 		}
 	}
 
 	/// <summary>An element's values, found by the id of their type node.</summary>
-	internal sealed class VisualElemMemberList : IEnumerable<VisualElemMember>
+	internal sealed class VisualElemMemberList : IEnumerable<VisualElemMember>, IVisualElemMemberList
 	{
 		private readonly List<VisualElemMember> _members = new List<VisualElemMember>();
 
-		internal IVisualElemMember GetVisualElemMemberByTypeNodeId(long id)
+		public IVisualElemMember GetVisualElemMemberByTypeNodeId(long id)
 		{
 			return _members.FirstOrDefault(m => m.Id == id);
 		}
