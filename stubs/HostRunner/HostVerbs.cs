@@ -501,9 +501,9 @@ namespace HostRunner
         private static Control FindControl(Control parent, string name)
         {
             // <tab>/<control>: the control of that name on the tab of that text (pages of one editor may share names).
-            if (name.Contains("/"))
-                return FindControl(Descendants(parent).OfType<TabPage>().FirstOrDefault(t => t.Text == name.Substring(0, name.IndexOf('/')))
-                    ?? throw new ArgumentException($"{parent.Text} has no tab {name.Substring(0, name.IndexOf('/'))}"), name.Substring(name.IndexOf('/') + 1));
+            TabPage tab = name.Contains("/") ? Descendants(parent).OfType<TabPage>().FirstOrDefault(t => t.Text == name.Substring(0, name.IndexOf('/'))) : null;
+            if (tab != null)
+                return FindControl(tab, name.Substring(name.IndexOf('/') + 1));
             Control control = parent.Controls.Find(name, true).FirstOrDefault();
             Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
             if (label != null)
