@@ -169,13 +169,7 @@ namespace ElreVia.Tests
         [Fact]
         public void ScriptsScanTheCouplersModulesAndPopulateTheCoupler()
         {
-            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("couplers.xml"));
-            string output = HostFixture.RunProgram("call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false + new-project P"
-                + " + import-device-description - \"" + OfflineCyclicEngineTests.Data("coupler.devdesc.xml") + "\" + import-device-description - \"" + OfflineCyclicEngineTests.Data("slice.devdesc.xml") + "\""
-                + string.Concat(new[] { 1, 2 }.Select(i => $" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - C{i} 42002 \"1060 2002\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 C{i} RT"
-                    + $" + call $a{i}=08E5A365-A897-4653-BB01-31E3CBFF41D1 SetAddress 127.0.0.2{i} + call /C{i} get_CommunicationSettings + call - set_Address $a{i}"))
-                + " + run-script \"" + OfflineCyclicEngineTests.Data("scan.py") + "\"", out int exitCode);
-            Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            string output = RunCouplers(string.Empty, out int exitCode);
             Assert.Equal(0, exitCode);
             string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
             Assert.Contains("C1 scanned: [[1, 'Analog slice'], [2, 'Analog slice']]", lines);
@@ -200,6 +194,40 @@ namespace ElreVia.Tests
             }
             Run("new-project", "Plain");
             Assert.Throws<ArgumentException>(() => HostRunner.Program.Find("Realtime Link"));
+        }
+
+        /// <summary>The couplers C1 and C2 (couplers.xml) with link devices, C1 populated by a scan (scan.py), then the words given.</summary>
+        private static string RunCouplers(string words, out int exitCode)
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("couplers.xml"));
+            try
+            {
+                return HostFixture.RunProgram("call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false + new-project P"
+                    + string.Concat(new[] { "coupler", "slice", "drive" }.Select(f => " + import-device-description - \"" + OfflineCyclicEngineTests.Data(f + ".devdesc.xml") + "\""))
+                    + string.Concat(new[] { 1, 2 }.Select(i => $" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - C{i} 42002 \"1060 2002\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 C{i} RT"
+                        + $" + call $a{i}=08E5A365-A897-4653-BB01-31E3CBFF41D1 SetAddress 127.0.0.2{i} + call /C{i} get_CommunicationSettings + call - set_Address $a{i}"))
+                    + " + run-script \"" + OfflineCyclicEngineTests.Data("scan.py") + "\"" + words, out exitCode);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
+        /// <summary>Renaming a coupler module renames the link mappings that belong to it.</summary>
+        [Fact]
+        public void RenamingACouplerModuleRenamesItsMappings()
+        {
+            string script = " + run-script \"" + OfflineCyclicEngineTests.Data("module-mapping.py") + "\"";
+            string output = RunCouplers($" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - D1 4096 \"1060 0313\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 D1 RT{script} own"
+                + $" + refactor rename-object \"C1/Analog slice\" AI1{script}", out int exitCode);
+            Assert.Equal(0, exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            string[] mappings = lines.Where(l => l.StartsWith("Publish_Cyclic_ID9")).ToArray();
+            Assert.Equal(2, mappings.Length);
+            Assert.Contains("'Analog slice.Input1'", mappings[0]);
+            Assert.Contains("'AI1.Input1'", mappings[1]);
+            Assert.DoesNotContain("Analog slice", mappings[1]);
         }
 
         /// <summary>A task of a drive's application opens in 016's task editor, the one its selector leaves; a task
