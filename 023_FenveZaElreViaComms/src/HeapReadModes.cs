@@ -13,5 +13,8 @@ namespace FenveZa.ElreVia.Comms
         /// Dereferenced Value
         /// </summary>
         Dereferenced,
+        // The names 024's DUP online application uses.
+        NoDereferencing = Absolute,
+        Dereferencing = Dereferenced,
     }
 }

@@ -11,6 +11,7 @@ namespace FenveZa.ElreVia.Comms
         /// OK, no error
         /// </summary>
         OK = 0,
+        NoError = OK,
         /// <summary>
         /// Area is not readable
         /// </summary>

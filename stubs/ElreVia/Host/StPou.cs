@@ -373,6 +373,9 @@ namespace _3S.ElreVia.Host
 
             public Variable Variable { get; }
 
+            /// <summary>The variable's name (else the text of the node).</summary>
+            public string Name => Variable?.Name ?? Text;
+
             public TypeClass Class { get; }
 
             public Operator Code { get; }
@@ -471,6 +474,8 @@ namespace _3S.ElreVia.Host
                 Area = area;
                 Offset = nOffset;
             }
+
+            public bool IsEqual(IDataLocation other) => other != null && other.IsRelativ == IsRelativ && other.Area == Area && other.Offset == Offset;
 
             public Location(int nFrameOffset)
             {

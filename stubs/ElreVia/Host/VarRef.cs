@@ -24,6 +24,9 @@ namespace _3S.ElreVia.Host
 
         public bool GetFlag(VarRefFlag flag) => false;
 
+        /// <summary>The stand-in watches variables only.</summary>
+        public object ConstantValue => null;
+
         private sealed class Watched : IExpression
         {
             private readonly string _text;

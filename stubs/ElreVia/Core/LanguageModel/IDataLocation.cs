@@ -10,5 +10,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         int Offset { get; }
 
         ushort Area { get; }
+
+        /// <summary>The same area and offset.</summary>
+        bool IsEqual(IDataLocation other);
     }
 }

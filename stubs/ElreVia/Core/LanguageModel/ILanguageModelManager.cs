@@ -5,6 +5,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ILanguageModelManager
     {
+        /// <summary>The ids of the code and data of the application's last download.</summary>
+        void GetDownloadIds(System.Guid applicationGuid, ref System.Guid codeId, ref System.Guid dataId);
+
         /// <summary>Takes the provider's current language model into the build.</summary>
         void PutLanguageModel(ILanguageModelProvider provider, bool bLog);
 

@@ -4,9 +4,6 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface ILanguageModelManager17 : ILanguageModelManager15
     {
 
-        /// <summary>The ids of the code and data of the application's last download.</summary>
-        void GetDownloadIds(System.Guid applicationGuid, ref System.Guid codeId, ref System.Guid dataId);
-
         /// <summary>Generates the application's code (as a build does); false if it failed.</summary>
         bool GenerateCode(System.Guid applicationGuid, bool forceGeneration, bool ignoreChecksumForDownload);
 

@@ -10,5 +10,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         bool GetFlag(VarRefFlag flag);
 
         System.Guid ApplicationGuid { get; }
+
+        /// <summary>The value of a constant expression; null for a variable.</summary>
+        object ConstantValue { get; }
     }
 }

@@ -10,6 +10,8 @@ namespace _3S.ElreVia.Core.Online
         Step,
         SingleCycle,
         System,
+        /// <summary>Not known (the connection is gone).</summary>
+        Unknown,
         /// <summary>Stopped at a breakpoint.</summary>
         halt_on_bp = Breakpoint,
         run = Run,

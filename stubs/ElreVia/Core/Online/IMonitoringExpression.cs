@@ -12,5 +12,15 @@ namespace _3S.ElreVia.Core.Online
         byte[] PreparedRawValue { get; }
 
         bool Forced { get; }
+
+        VarRefState State { get; set; }
+
+        bool MonitoringSuspended { get; }
+
+        /// <summary>The value read, as the device holds it.</summary>
+        byte[] RawValue { get; set; }
+
+        /// <summary>When the value was read last.</summary>
+        System.DateTime Timestamp { get; }
     }
 }

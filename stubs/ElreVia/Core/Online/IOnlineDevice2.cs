@@ -30,7 +30,6 @@ namespace _3S.ElreVia.Core.Online
 
         void DeleteApplication(string stApplication);
 
-        void WriteVariables(IOnlineVarRef[] variables);
 
         void GetServiceStatus(IAsyncResult asyncres, out int nStatus, out byte byScalingFactor, out int nItemsComplete, out int nTotalItems);
     }

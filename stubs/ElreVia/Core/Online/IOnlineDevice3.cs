@@ -5,6 +5,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice3 : IOnlineDevice
     {
+        void WriteVariables(IOnlineVarRef[] variables);
         IDirectoryFunctionService CreateDirFunctionService();
 
         /// <summary>Connects for the user (a service), unless already connected for another.</summary>

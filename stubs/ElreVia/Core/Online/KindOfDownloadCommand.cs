@@ -11,5 +11,9 @@ namespace _3S.ElreVia.Core.Online
         UpdateOnlineChange,
         Transfer,
         Other,
+        // The kinds of a drive's download: none, its code, its boot application.
+        None,
+        Code,
+        Boot,
     }
 }

@@ -10,5 +10,10 @@ namespace _3S.ElreVia.Core.Online
         RefNotFound,
         NotLoggedIn,
         NoApplication,
+        // The states of a monitored value: being read, read and current, not readable, of a kind the device cannot read.
+        Pending,
+        UpToDate,
+        Invalid,
+        Unsupported,
     }
 }

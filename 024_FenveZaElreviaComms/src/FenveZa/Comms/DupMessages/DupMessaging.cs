@@ -24,6 +24,22 @@ namespace FenveZa.Comms.DupMessages
         public static byte[] CreateReadProgramInfoStringRequest(ProgramInfoStrings infoString) =>
             new[] { (byte)Commands.ReadProgramInformationString, (byte)infoString };
 
+        /// <summary>
+        /// The request that reads the heap: the command byte, the length, the offset and the offset behind the pointer
+        /// there (each in the target's byte order), and whether to follow the pointer.
+        /// </summary>
+        public static byte[] CreateReadProgramHeapRequest(byte length, ushort offset, ushort dereferenceOffset, FenveZa.ElreVia.Comms.HeapReadModes readMode, _3S.ElreVia.Core.Online.TargetByteOrder byteOrder)
+        {
+            bool bigEndian = byteOrder == _3S.ElreVia.Core.Online.TargetByteOrder.BigEndian;
+            return new[]
+            {
+                (byte)Commands.ReadProgramHeap, length,
+                bigEndian ? (byte)(offset >> 8) : (byte)offset, bigEndian ? (byte)offset : (byte)(offset >> 8),
+                bigEndian ? (byte)(dereferenceOffset >> 8) : (byte)dereferenceOffset, bigEndian ? (byte)dereferenceOffset : (byte)(dereferenceOffset >> 8),
+                (byte)readMode,
+            };
+        }
+
         /// <summary>The request that writes the value at the heap offset: the command byte, the offset (low byte first), the length, the value.</summary>
         public static byte[] CreateWriteProgramHeapRequest(ushort offset, byte[] value)
         {
