@@ -77,5 +77,55 @@ namespace ElreVia.Tests
                     manager.RemoveGateway(added.GatewayGuid);
             }
         }
+
+        /// <summary>The DUP online application logs in through the drive's online device, starts and stops the drive's user
+        /// program (11.47) and logs out.</summary>
+        [Fact]
+        public void TheDupOnlineApplicationStartsAndStopsTheDrivesProgram()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-app-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.9\" Name=\"Drive C\" Kind=\"Drive\" ProductId=\"1304\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\">"
+                + "<Parameter Menu=\"11\" Number=\"47\" Value=\"0\" Type=\"bool\" /></Device></Network>");
+            string description = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineChainTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
+            File.WriteAllText(Path.Combine(folder, "drive.xml"), description.Replace("Id=\"1060 0205\"", "Id=\"1060 0518\"").Replace("<Product>205</Product>", "<Product>1304</Product><Derivative>0</Derivative>"));
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            ICustomOnlineApplication application = null;
+            try
+            {
+                SystemInstances.Engine.Projects.PrimaryProject?.Close();
+                Run("new-project", Path.Combine(folder, "P"));
+                Run("import-device-description", "-", Path.Combine(folder, "drive.xml"));
+                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0518", "1.0.0.0");
+                Run("target-setting", "Drive", _3S.ElreVia.Host.OnlineManager.CustomOnlineDeviceSetting, "{6F3007CA-6CD2-4e8d-BB37-3A2B67C2386C}");
+                IGateway gateway = manager.AddGateway("Drives", ObjectGuids.Mcs.GatewayDriver, manager.CreateGatewayParams());
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Gateway", gateway.GatewayGuid.ToString());
+                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.9");
+                Run("call", "/Drive", "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$address");
+                application = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<ICustomOnlineApplication>(new Guid("9AF44281-8DCD-46ab-91C2-9A82BC8B2313"));
+                application.Initialize((IOnlineApplicationObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/Plc Logic/Application").ObjectGuid).Object);
+                var online = (IOnlineApplication14)application;
+
+                Assert.True(online.Login(false));
+                Assert.True(online.IsLoggedIn);
+                StandInDrive drive = StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.9"));
+                online.Start();
+                Assert.True(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
+                online.Stop();
+                Assert.False(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
+                online.Logout();
+                Assert.False(online.IsLoggedIn);
+            }
+            finally
+            {
+                (application as IDisposable)?.Dispose();
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
     }
 }
