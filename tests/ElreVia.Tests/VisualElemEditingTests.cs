@@ -119,5 +119,24 @@ namespace ElreVia.Tests
             setInputActions.Invoke(lamp, new object[] { ev, new IInputAction[0] });
             Assert.Empty(lamp.InputEvents);
         }
+
+        [Fact]
+        public void TheApplicationHoldingAnElementsDataIsTheConfiguredOneElseTheVisualizationsOwn()
+        {
+            GenericVisualElem lamp = Lamp();
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC2", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC2", "Other");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+            var visu = SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC/App/Visu").ProjectHandle, Run.Find("PLC/App/Visu").ObjectGuid);
+            var evaluator = (IApplicationConfigurationEvaluator)_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(new Guid("A5C89243-982C-48A0-A732-871B6E664B87"));
+
+            Assert.Equal(Run.Find("PLC/App").ObjectGuid, evaluator.GetDataContainingApplication(visu, lamp).ObjectGuid);
+            var app = new NameGuidObject("Other", Guid.NewGuid());
+            lamp.GetVisualElemMember("m_sApplication").Value = app;
+            Assert.Equal("Other", evaluator.GetDataContainingApplication(lamp));
+            Assert.Equal(Run.Find("PLC2/Other").ObjectGuid, evaluator.GetDataContainingApplication(visu, lamp).ObjectGuid);
+            app.Name = "Missing";
+            Assert.Null(evaluator.GetDataContainingApplication(visu, lamp));
+        }
     }
 }
