@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualObject

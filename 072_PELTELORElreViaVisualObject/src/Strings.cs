@@ -16,5 +16,15 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string Warning_VisuElems_ValueFormat_Wrongdata => ResourceManager.GetString("Warning_VisuElems_ValueFormat_Wrongdata", Culture);
 
         internal static string Warning_VisuElems_ValueFormatMismatch => ResourceManager.GetString("Warning_VisuElems_ValueFormatMismatch", Culture);
+
+        internal static string LoginVisuElement => ResourceManager.GetString("LoginVisuElement", Culture);
+
+        internal static string LoginVisuURLTextMissing => ResourceManager.GetString("LoginVisuURLTextMissing", Culture);
+
+        internal static string LoginVisuVariables => ResourceManager.GetString("LoginVisuVariables", Culture);
+
+        internal static string LoginVisuPlaceHDuplicate => ResourceManager.GetString("LoginVisuPlaceHDuplicate", Culture);
+
+        internal static string LoginVisuPlaceHNotAllowed => ResourceManager.GetString("LoginVisuPlaceHNotAllowed", Culture);
     }
 }

@@ -1,13 +1,27 @@
+using System;
 using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// A position in a visualization: the element it addresses (-1: none), packed into the position of a message
-    /// (its low 16 bits).
+    /// (its low 16 bits); for the checks also the type node inside the element and the configured input (event and
+    /// action number) it points at.
     /// </summary>
-    public class VisualSourcePosition : IVisualSourcePosition2
+    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable
     {
+        public bool CompilePosition { get; set; }
+
+        public long TypeNodeId { get; set; }
+
+        public bool ConfiguredInput { get; set; }
+
+        public int ConfiguredInputEventNr { get; set; } = -1;
+
+        public int ConfiguredInputActionNr { get; set; } = -1;
+
+        public object Clone() => MemberwiseClone();
+
         public short ElementNumber { get; set; } = -1;
 
         public long Position

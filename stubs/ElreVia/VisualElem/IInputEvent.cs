@@ -3,5 +3,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputEvent
     {
+        IInputAction[] Actions { get; }
     }
 }

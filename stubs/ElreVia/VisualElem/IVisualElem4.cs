@@ -1,0 +1,8 @@
+// Stand-in for the host platform: an element whose input configuration follows a given description tree.
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IVisualElem4 : IVisualElem
+    {
+        IInputConfiguration GetInputConfiguration(ITypeNodeTree tntAccording);
+    }
+}
