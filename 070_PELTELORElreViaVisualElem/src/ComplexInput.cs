@@ -26,6 +26,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		internal TypeNodeTree DescriptionTree { get; }
 
+		ITypeNodeTree IComplexInput.DescriptionTree => DescriptionTree;
+
 		/// <summary>Configured: its function block is known, so the element's code calls it.</summary>
 		internal bool IsConfigured => DescriptionTree.TypeNodes.Length > 0;
 

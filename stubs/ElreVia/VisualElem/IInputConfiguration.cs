@@ -1,8 +1,10 @@
-// Stand-in for the host platform: an element's input configuration (its complex inputs and input events).
+// Stand-in for the host platform: an element's input configuration (its complex inputs and input events with their actions).
 namespace _3S.ElreVia.VisualElem
 {
     public interface IInputConfiguration
     {
+        IComplexInput[] ComplexInputs { get; }
+
         IInputEvent[] InputEvents { get; }
     }
 }

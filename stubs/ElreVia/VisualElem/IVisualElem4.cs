@@ -1,7 +1,8 @@
-// Stand-in for the host platform: one version of an element's interface (the visual editor reaches the element through these; no member of them is called here).
+// Stand-in for the host platform: one version of an element's interface: an element whose input configuration follows a given description tree.
 namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem4 : IVisualElem
     {
+        IInputConfiguration GetInputConfiguration(ITypeNodeTree tntAccording);
     }
 }
