@@ -62,7 +62,9 @@ namespace FenveZa.CommsServer
             });
 
         public T_STATUS Identify(CommsAddress address, ECMPIdentifyRequest request) =>
-            Answer(address, (device, drive) => Identified(request, new ECMPIdentifyResponse
+            Answer(address, (device, drive) => device.Option(address.OptionAddressAsInteger) is System.Xml.Linq.XElement option
+                ? Identified(request, new ECMPIdentifyResponse { AttributeData = (string)option.Attribute("Version"), OptionID = (int?)option.Attribute("Id") ?? 0 })
+                : Identified(request, new ECMPIdentifyResponse
             {
                 // The product string, or for a version the version summary (the entry's Version, e.g. "fw=V01020304;DDF=1060 2004").
                 AttributeData = request.Attribute == T_IDENTIFY_ATTRIBUTE.PRODUCT_STRING ? device.ProductString : (string)device.Entry.Attribute("Version"),
@@ -71,6 +73,11 @@ namespace FenveZa.CommsServer
                 DriveDerivative = device.DerivativeId,
                 Category = Enum.TryParse(device.Kind, true, out T_IDENTIFY_CATEGORY category) ? category : T_IDENTIFY_CATEGORY.Unknown,
             }));
+
+        /// <summary>A parameter asked of an option module (the network file's Option at the address's option): one of its slot.</summary>
+        private static ParameterID At(StandInNetwork.Device device, CommsAddress address, ParameterID id) =>
+            id.Slot == 0 && id.AddressingScheme != T_PARAMETER_ADDRESSING_SCHEME.CanOpen && device.Option(address.OptionAddressAsInteger) != null
+                ? new ParameterID(address.OptionAddressAsInteger, id.Menu, id.Parameter) : id;
 
         /// <summary>The CRC-32 (IEEE 802.3) of the bytes.</summary>
         private static int Crc32(byte[] bytes)
@@ -100,7 +107,7 @@ namespace FenveZa.CommsServer
                 var response = new ECMPReadResponse();
                 foreach (ParameterID id in request.Parameters)
                 {
-                    ParameterValue value = drive.Read(id);
+                    ParameterValue value = drive.Read(At(device, address, id));
                     ParameterValue answered = value ?? new ParameterValue();
                     response.ParameterValues.Add(new ParameterValueAndStatus { Value = answered, Status = value == null ? T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST : T_PARAMETER_ACCESS_STATUS.OK });
                 }
@@ -113,7 +120,7 @@ namespace FenveZa.CommsServer
                 var response = new ECMPReadWithTypeResponse { Request = request };
                 foreach (ParameterID id in request.Parameters)
                 {
-                    ParameterValue value = drive.Read(id);
+                    ParameterValue value = drive.Read(At(device, address, id));
                     ParameterValue answered = value ?? new ParameterValue();
                     response.ParameterValues.Add(new ParameterWithType
                     {
@@ -130,7 +137,7 @@ namespace FenveZa.CommsServer
             {
                 var response = new ECMPWriteResponse();
                 foreach (ParameterIDAndValueAndDPs p in request.Parameters)
-                    response.ParameterAccessStatuses.Add(drive.Write(p.ParameterID, p.Value) ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST);
+                    response.ParameterAccessStatuses.Add(drive.Write(At(device, address, p.ParameterID), p.Value) ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST);
                 return response;
             });
 

@@ -5,6 +5,8 @@
 //     <Device Address="127.0.0.2" Name="Coupler" Kind="CANopen" Product="IO coupler" Profile="401" Modules="1A 2B" />
 //     <Device Address="127.0.0.3" Name="Drive" Kind="Drive" ProductId="1" DerivativeId="3" Firmware="01.02.03.04">
 //       <Parameter Menu="10" Number="2" Value="1" Type="bool" />   (Slot="0", Type="int" unless given; see StandInDrive)
+//       <Option Slot="1" Id="433" Version="FW=V01.05.00" />   (an option module: its address is the drive's with option Slot;
+//                                                            it identifies itself so, and its parameters are those of its Slot)
 //     </Device>
 //   </Network>
 // Every device is reached over Ethernet at a loopback address; one at any other address is not there.
@@ -74,6 +76,9 @@ namespace FenveZa.CommsServer
             public int ProductId { get; }
 
             public int DerivativeId { get; }
+
+            /// <summary>The entry's option module at the slot (the option address); null: none.</summary>
+            public XElement Option(int slot) => slot > 0 ? Entry.Elements("Option").FirstOrDefault(o => (int)o.Attribute("Slot") == slot) : null;
 
             /// <summary>The firmware version the device reports, "aa.bb.cc.dd".</summary>
             public string Firmware { get; }

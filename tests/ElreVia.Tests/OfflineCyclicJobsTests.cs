@@ -102,15 +102,26 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The script driver's link monitor creates the monitors, which the monitor manager polls, and
-        /// releases them (the manager hands out no monitor of its own for a link).</summary>
+        /// releases them (the manager hands out no monitor of its own for a link). A device monitor asks the drive's
+        /// RT Ethernet module (option 1): D1's answers with its values, D3 (not on the network) with none.</summary>
         [Fact]
         public void ScriptsCreateAndReleaseTheLinkMonitors()
         {
-            string output = HostFixture.RunProgram(OfflineCyclicEngineTests.ProgramProject() + " + run-script \"" + OfflineCyclicEngineTests.Data("monitors.py") + "\"", out int exitCode);
-            Assert.Equal(0, exitCode);
-            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
-            Assert.Contains("monitoring True", lines);
-            Assert.Contains("monitors released", lines);
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("network.xml"));
+            try
+            {
+                string output = HostFixture.RunProgram(OfflineCyclicEngineTests.ProgramProject() + " + run-script \"" + OfflineCyclicEngineTests.Data("monitors.py") + "\"", out int exitCode);
+                Assert.Equal(0, exitCode);
+                string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+                Assert.Contains("monitoring True", lines);
+                Assert.Contains("D1: Ok, network Active, 250 messages/s, operational True (Good)", lines);
+                Assert.Contains("D3: Timeout, network Initialising, 0 messages/s, operational False (Unknown)", lines);
+                Assert.Contains("monitors released", lines);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
         }
 
         /// <summary>Disable Device on a drive's RT Ethernet node disables the drive (the host's command) and its link
