@@ -169,11 +169,10 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
                     // drive or generic device.
                     IDeviceObject parentDevice = ProjectHelper.FindObjectAbove<IDeviceObject>(device.MetaObject);
                     CTProgramImageType typeOfDevice;
-                    // The type is queried before the null check, so the interpreter receives null
-                    // when there is no parent.
-                    typeOfDevice = interpreter.GetCTProgramImageType(parentDevice);
+                    // A module with no device above it is judged by its own state.
                     if(parentDevice != null)
                     {
+                        typeOfDevice = interpreter.GetCTProgramImageType(parentDevice);
                         if (typeOfDevice == CTProgramImageType.Drive || typeOfDevice == CTProgramImageType.Generic) 
                         device = parentDevice;
                     }

@@ -101,6 +101,33 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "D1.Application", "D2.Application", "online-change=never", "init-persistent-vars", "delete-old-apps", "start-all-apps" }, arguments);
         }
 
+        /// <summary>The script driver's download of the link configuration passes 045's pre-download checks: the Safe
+        /// Torque Off check of a drive with no device above it (an applications module's type) reads its own 10.02
+        /// (both drives disabled) instead of failing on the missing parent.</summary>
+        [Fact]
+        public void TheLinkConfigurationDownloadPassesTheSafeTorqueOffCheck()
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("network.xml"));
+            try
+            {
+                // The drives' memory (one area, as 016's memory check asks before a download) and their compiled applications.
+                string words = OfflineCyclicEngineTests.ProgramProject() + " + target-setting D1 'memory-layout\\areas\\area_0\\flags' \"Data, Code\""
+                    + " + target-setting D1 'memory-layout\\areas\\area_0\\size' 65536";
+                foreach (string app in new[] { "D1/Plc Logic/Application", "D2/Plc Logic/Application" })
+                    words += " + compile CC6D601F-AB32-4991-AC54-1EE1B3E1C871 \"" + System.IO.Path.Combine(System.IO.Path.GetDirectoryName(OfflineCyclicEngineTests.Data("")), "ApplicationsProgrammingData", "clock.st") + "\" \"" + app + "\"";
+                string output = HostFixture.RunProgram(words
+                    + " + run-script \"" + OfflineCyclicEngineTests.Data("subscribers.py") + "\" + messages", out int exitCode);
+                Assert.Equal(0, exitCode);
+                string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+                Assert.Contains("Link configuration download successful", lines);
+                Assert.Equal(2, lines.Count(l => l == "Success: The drive is disabled."));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
         /// <summary>The script driver's link monitor creates the monitors, which the monitor manager polls, and
         /// releases them (the manager hands out no monitor of its own for a link). A device monitor asks the drive's
         /// RT Ethernet module (option 1): D1's answers with its values, D3 (not on the network) with none.</summary>
