@@ -73,6 +73,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The element's tooltip text; empty where it has none.</summary>
 		public string Tooltip => GetVisualElemMember(VisualElemMember.TOOLTIP)?.Value as string ?? string.Empty;
 
+		/// <summary>The element's static text; empty where it has none.</summary>
+		public string Text => GetVisualElemMember(VisualElemMember.TEXT)?.Value as string ?? string.Empty;
+
 		public event VisualElementDescriptionChangedHandler ElementDescriptionChanged;
 
 		private void OnElementDescriptionChanged(object sender, VisualElementDescriptionChangedEventArgs e)

@@ -122,6 +122,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public string InstanceName => _stName;
 
+		/// <summary>The name the element repository gives the element's type; the type name where no source installs it.</summary>
+		public string ElementName => APEnvironment.VisualElementRepository.FindInstalledElement(_stTypeName)?.Name ?? _stTypeName;
+
 		public Guid Identification => _guidIdentification;
 
 		public int Id => _nId;

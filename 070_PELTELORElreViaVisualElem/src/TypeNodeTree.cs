@@ -171,6 +171,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public long Id { get; internal set; }
 
+		public long IdNumber => Id;
+
 		public string CompletePath => Parent == null ? Name : Parent.CompletePath + "." + Name;
 
 		public int ChildCount => _children.Count;
@@ -243,6 +245,8 @@ namespace PELTELOR.ElreVia.VisualElem
 				Owner?.InvalidateDescriptionTree();
 			}
 		}
+
+		public bool AcceptsExpression => Attributes.HasAttribute(VisuUtilities.Attributes.ExpressionAllowed);
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
 	}

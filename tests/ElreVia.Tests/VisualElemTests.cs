@@ -218,6 +218,9 @@ namespace ElreVia.Tests
 
             public Guid OwningObjectGuid { get; set; }
             public IInputConfiguration InputConfiguration => null;
+            public string ElementName => null;
+            public string Text => null;
+            public ITypeNodeTree DescriptionTree => null;
             public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
             public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
         }

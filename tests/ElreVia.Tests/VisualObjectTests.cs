@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
@@ -129,6 +130,41 @@ namespace ElreVia.Tests
                 new object[] { mismatch.Severity, mismatch.Text, mismatch.ObjectGuid });
             check.Initialize("LabelFormatCheck;m_rWidth;m_sMissing", label, visu);
             Assert.Equal(Severity.Information, check.Check().Severity);
+        }
+
+        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
+        {
+        }
+
+        [Fact]
+        public void TheLoginVisuCheckReportsAPlaceholderFamilyUsedTwiceAndAnUnsupportedElement()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "label.st"), "PROGRAM VisuFbLabel\nVAR m_sText : STRING; END_VAR\nEND_PROGRAM\n");
+            File.WriteAllText(Path.Combine(dir, "meter.st"), "PROGRAM VisuFbElemMeter\nVAR m_rValue : REAL; END_VAR\nEND_PROGRAM\n");
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Login");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "label.st"), "PLC/App");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "meter.st"), "PLC/App");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var visu = (VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/Login").ObjectGuid).Object;
+            ICompileContext context = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid);
+            var elements = new ElementList();
+            foreach (string text in new[] { "$USERNAME$", "$USERNAME_STAR$", null })
+            {
+                var elem = new GenericVisualElem();
+                elem.Init(new InitData { Signature = context.GetSignature(text == null ? "VisuFbElemMeter" : "VisuFbLabel"), Identifier = "E" + elements.Count, OwningObjectGuid = visu.MetaObject.ObjectGuid });
+                if (text != null)
+                    elem.GetVisualElemMember("m_sText").Value = text;
+                elements.Add(elem);
+            }
+            visu.VisualElemList = elements;
+
+            var check = (CheckElementsForLoginVisu)ComponentManager.Singleton.CreateInstance(new Guid("AA08A675-E887-4B7F-9B65-575EBBBDCF8C"));
+            Assert.Equal(new[] { "The placeholder $USERNAME$ is used more than once.", "The element 'VisuFbElemMeter' is not supported in a login visualization." },
+                check.CheckElements(visu).Select(e => e.Text));
         }
     }
 }

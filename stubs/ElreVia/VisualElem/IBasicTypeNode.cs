@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualElem
     public interface IBasicTypeNode : ITypeNode
     {
         object Value { get; set; }
+
+        /// <summary>Whether the node's value may be an expression (a variable) instead of a constant.</summary>
+        bool AcceptsExpression { get; }
     }
 }

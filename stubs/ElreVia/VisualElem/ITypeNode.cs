@@ -16,6 +16,9 @@ namespace _3S.ElreVia.VisualElem
         /// <summary>The node's id below its parent.</summary>
         long Id { get; }
 
+        /// <summary>The number a position in the element names the node by.</summary>
+        long IdNumber { get; }
+
         /// <summary>The names from the root down to the node, joined by dots.</summary>
         string CompletePath { get; }
 

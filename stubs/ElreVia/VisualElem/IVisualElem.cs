@@ -16,5 +16,14 @@ namespace _3S.ElreVia.VisualElem
         Guid OwningObjectGuid { get; set; }
 
         IInputConfiguration InputConfiguration { get; }
+
+        /// <summary>The name of the element's kind (e.g. Rectangle, Table), as the element repository shows it.</summary>
+        string ElementName { get; }
+
+        /// <summary>The element's static text.</summary>
+        string Text { get; }
+
+        /// <summary>The element's description with its values.</summary>
+        ITypeNodeTree DescriptionTree { get; }
     }
 }
