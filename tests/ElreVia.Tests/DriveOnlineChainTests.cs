@@ -18,6 +18,29 @@ namespace ElreVia.Tests
     {
         private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
 
+        private static void SetAddress(string address)
+        {
+            Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", address);
+            Run("call", "/Drive", "get_CommunicationSettings");
+            Run("call", "-", "set_Address", "$address");
+        }
+
+        /// <summary>A new project with the drive of the description in the folder, whose type names 024's online device, on a
+        /// gateway of the drives' gateway driver, at the address.</summary>
+        private static void DriveOnTheDrivesGateway(string folder, string id, string address)
+        {
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("new-project", Path.Combine(folder, "P"));
+            Run("import-device-description", "-", Path.Combine(folder, "drive.xml"));
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", id, "1.0.0.0");
+            Run("target-setting", "Drive", _3S.ElreVia.Host.OnlineManager.CustomOnlineDeviceSetting, "{6F3007CA-6CD2-4e8d-BB37-3A2B67C2386C}");
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            IGateway gateway = manager.AddGateway("Drives", ObjectGuids.Mcs.GatewayDriver, manager.CreateGatewayParams());
+            Run("call", "/Drive", "get_CommunicationSettings");
+            Run("call", "-", "set_Gateway", gateway.GatewayGuid.ToString());
+            SetAddress(address);
+        }
+
         /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back;
         /// a drive of another type at the address is refused.</summary>
         [Fact]
@@ -34,17 +57,7 @@ namespace ElreVia.Tests
             IOnlineManager manager = SystemInstances.OnlineMgr;
             try
             {
-                SystemInstances.Engine.Projects.PrimaryProject?.Close();
-                Run("new-project", Path.Combine(folder, "P"));
-                Run("import-device-description", "-", Path.Combine(folder, "drive.xml"));
-                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0517", "1.0.0.0");
-                Run("target-setting", "Drive", _3S.ElreVia.Host.OnlineManager.CustomOnlineDeviceSetting, "{6F3007CA-6CD2-4e8d-BB37-3A2B67C2386C}");
-                IGateway gateway = manager.AddGateway("Drives", ObjectGuids.Mcs.GatewayDriver, manager.CreateGatewayParams());
-                Run("call", "/Drive", "get_CommunicationSettings");
-                Run("call", "-", "set_Gateway", gateway.GatewayGuid.ToString());
-                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.7");
-                Run("call", "/Drive", "get_CommunicationSettings");
-                Run("call", "-", "set_Address", "$address");
+                DriveOnTheDrivesGateway(folder, "1060 0517", "127.0.0.7");
                 var device = (IOnlineDevice5)manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid);
                 Assert.Equal("CTOnlineDevice", device.GetType().Name);
 
@@ -64,9 +77,7 @@ namespace ElreVia.Tests
                 Assert.Equal("program 1", Encoding.ASCII.GetString(read.ToArray()));
                 device.Disconnect();
 
-                Run("call", "$other=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.8");
-                Run("call", "/Drive", "get_CommunicationSettings");
-                Run("call", "-", "set_Address", "$other");
+                SetAddress("127.0.0.8");
                 Assert.Throws<TargetMismatchException2>(() => device.Connect());
                 Assert.False(device.IsConnected);
             }
@@ -94,17 +105,7 @@ namespace ElreVia.Tests
             ICustomOnlineApplication application = null;
             try
             {
-                SystemInstances.Engine.Projects.PrimaryProject?.Close();
-                Run("new-project", Path.Combine(folder, "P"));
-                Run("import-device-description", "-", Path.Combine(folder, "drive.xml"));
-                Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Drive", "4096", "1060 0518", "1.0.0.0");
-                Run("target-setting", "Drive", _3S.ElreVia.Host.OnlineManager.CustomOnlineDeviceSetting, "{6F3007CA-6CD2-4e8d-BB37-3A2B67C2386C}");
-                IGateway gateway = manager.AddGateway("Drives", ObjectGuids.Mcs.GatewayDriver, manager.CreateGatewayParams());
-                Run("call", "/Drive", "get_CommunicationSettings");
-                Run("call", "-", "set_Gateway", gateway.GatewayGuid.ToString());
-                Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.9");
-                Run("call", "/Drive", "get_CommunicationSettings");
-                Run("call", "-", "set_Address", "$address");
+                DriveOnTheDrivesGateway(folder, "1060 0518", "127.0.0.9");
                 application = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<ICustomOnlineApplication>(new Guid("9AF44281-8DCD-46ab-91C2-9A82BC8B2313"));
                 application.Initialize((IOnlineApplicationObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/Plc Logic/Application").ObjectGuid).Object);
                 var online = (IOnlineApplication14)application;

@@ -16,7 +16,7 @@ namespace ElreVia.Tests
     public class GenericVisualElemTests
     {
         /// <summary>What the host hands an element it makes: the element's signature, its name and its visualization.</summary>
-        private class InitData : IVisualElemInitData
+        internal class InitData : IVisualElemInitData
         {
             public ISignature Signature { get; set; }
             public string Identifier { get; set; }
@@ -26,7 +26,7 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The signature of the element type compiled from the declaration, in a new project's application.</summary>
-        private static ISignature Compile(string stName, string stDeclaration)
+        internal static ISignature Compile(string stName, string stDeclaration)
         {
             string file = Path.Combine(Path.GetTempPath(), "visuelem-" + stName + ".st");
             File.WriteAllText(file, $"PROGRAM {stName}\nVAR {stDeclaration} END_VAR\nEND_PROGRAM\n");

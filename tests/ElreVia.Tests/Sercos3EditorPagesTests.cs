@@ -77,22 +77,12 @@ namespace ElreVia.Tests
             Edit("PLC/Master/IO1/DI8", view =>
             {
                 Run("set-value", "_parametersTree", "Phase 2");
+                // A value that does not fit its data type is refused: the dialog stays open and is cancelled.
+                Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=70000");
                 Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=7000");
             });
             Assert.Equal("1", Parameter("PLC/Master/IO1/DI8", 268435456));
             Assert.Equal("7000", Parameter("PLC/Master/IO1/DI8", 268435458));
-        }
-
-        [Fact]
-        public void AnIdnWhoseValueDoesNotFitItsDataTypeIsRefused()
-        {
-            MasterWithASlave();
-            Edit("PLC/Master/IO1/DI8", view =>
-            {
-                Run("set-value", "_parametersTree", "Phase 2");
-                Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=70000");
-            });
-            Assert.Equal("0", Parameter("PLC/Master/IO1/DI8", 268435456));
         }
 
         [Fact]

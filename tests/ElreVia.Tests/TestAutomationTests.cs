@@ -26,17 +26,23 @@ namespace ElreVia.Tests
         private static string Data(string name) =>
             Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationData", name);
 
+        /// <summary>The test-management service stand-in, serving the plans of the file until its input ends.</summary>
+        private static Process StartService(string plans)
+        {
+            var service = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationService.exe")}\" \"{plans}\"")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
+            });
+            Assert.StartsWith("TestAutomationService: serving", service.StandardOutput.ReadLine());
+            return service;
+        }
+
         [Fact]
         public void ScriptRunsTheTestCasesOfAPlanAndTheServiceKeepsTheirLogsAttachmentsAndOutcomes()
         {
             string attachment = Script("trace of the run");
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationService.exe")}\" \"{Data("plans.xml")}\"")
+            using (Process service = StartService(Data("plans.xml")))
             {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
-            };
-            using (Process service = Process.Start(start))
-            {
-                Assert.StartsWith("TestAutomationService: serving", service.StandardOutput.ReadLine());
                 Run("new-project", "Tests");
                 try
                 {
@@ -64,13 +70,8 @@ namespace ElreVia.Tests
             string plans = Script("<TestPlans><Project server='s' name='MCS'><Configuration id='1' name='Module'><Variable name='DeviceId' value='1060 0320' />" +
                 "<Variable name='DeviceType' value='4096' /><Variable name='Address_1' value='127.0.0.5' /></Configuration>" +
                 "<Configuration id='3' name='None'><Variable name='Address_1' value='127.0.0.7' /></Configuration></Project></TestPlans>");
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "TestAutomationService.exe")}\" \"{plans}\"")
+            using (Process service = StartService(plans))
             {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
-            };
-            using (Process service = Process.Start(start))
-            {
-                Assert.StartsWith("TestAutomationService: serving", service.StandardOutput.ReadLine());
                 Run("new-project", "Tests");
                 Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(TestAutomationTests).Assembly.Location), "ApplicationsProgrammingData", "module.devdesc.xml"));
                 try

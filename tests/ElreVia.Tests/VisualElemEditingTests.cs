@@ -17,26 +17,11 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class VisualElemEditingTests
     {
-        private class InitData : IVisualElemInitData
-        {
-            public ISignature Signature { get; set; }
-            public string Identifier { get; set; }
-            public Guid OwningObjectGuid { get; set; }
-            public bool InitByDefault => true;
-            public ISubElementType SubElementType => null;
-        }
-
         private static GenericVisualElem Lamp()
         {
-            string file = Path.Combine(Path.GetTempPath(), "visuelem-edit.st");
-            File.WriteAllText(file, "PROGRAM VisuElemLamp\nVAR m_sApplication : STRING; m_bIsotropic : BOOL; m_iX : INT; END_VAR\nEND_PROGRAM\n");
-            Run.Run("new-project", "Visu");
-            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
-            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
-            Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
-            ISignature sign = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("VisuElemLamp");
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_bIsotropic : BOOL; m_iX : INT;");
             var element = new GenericVisualElem();
-            element.Init(new InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = Guid.NewGuid() });
+            element.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = Guid.NewGuid() });
             return element;
         }
 

@@ -15,7 +15,7 @@ namespace ElreVia.Tests
     public class VisualElementsTests
     {
         /// <summary>The renderer that replays the commands (the visual editor's, 069, is not in the build).</summary>
-        private class Renderer : IVisualEditorRenderer
+        internal class Renderer : IVisualEditorRenderer
         {
             private class State : IVisuState
             {

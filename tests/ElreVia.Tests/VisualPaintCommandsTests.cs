@@ -15,23 +15,13 @@ namespace ElreVia.Tests
     public class VisualPaintCommandsTests
     {
         /// <summary>The online renderer that replays the commands (the visual editor's, 069, is not in the build).</summary>
-        private class Renderer : IOnlineEditorRenderer2
+        private class Renderer : VisualElementsTests.Renderer, IOnlineEditorRenderer2
         {
-            private class State : IVisuState
-            {
-                public Pen LineState { get; set; }
-                public Font FontState { get; set; }
-                public Brush FontBrush { get; set; }
-            }
-
-            public IVisuState VisuState { get; } = new State();
-            public object Data { get; set; }
             public Size Size => new Size(600, 400);
             public Control InputControl { get; set; }
             public Control Control => null;
             public List<uint> Events { get; } = new List<uint>();
             public byte[] LastData;
-            public void AddInvalidRect(Rectangle rect) { }
             public void PostEvent(uint eventId, uint param1, uint param2, Rectangle rect, byte[] data)
             {
                 Events.Add(eventId);
