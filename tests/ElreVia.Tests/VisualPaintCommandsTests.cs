@@ -22,9 +22,11 @@ namespace ElreVia.Tests
             public Control Control => null;
             public List<uint> Events { get; } = new List<uint>();
             public byte[] LastData;
+            public uint LastParam1;
             public void PostEvent(uint eventId, uint param1, uint param2, Rectangle rect, byte[] data)
             {
                 Events.Add(eventId);
+                LastParam1 = param1;
                 LastData = data;
             }
         }
@@ -67,15 +69,66 @@ namespace ElreVia.Tests
             Assert.ThrowsAny<Exception>(() => Command("42941FA5-6858-419F-AEC6-FABCFF1AFEB6", new byte[] { 7, 0, 0, 0 }, false));
         }
 
-        [Fact]
-        public void AnEditBoxTakesTheOnlineInputPostsItOnReturnAndClosesWhenTheControllerAccepts()
+        /// <summary>An edit box's stream: its rectangle (10,10)-(110,30), Arial 12, centred, then the initial value's bytes.</summary>
+        private static List<byte> EditBoxStream(byte[] value)
         {
             var stream = new List<byte>();
             foreach (short field in new short[] { 0, 0, 10, 10, 110, 30 })
                 stream.AddRange(BitConverter.GetBytes(field));
             stream.AddRange(new byte[] { 0, 0, 0, 0, 12, 0, 5, 0 });
             stream.AddRange(System.Text.Encoding.ASCII.GetBytes("Arial"));
-            stream.AddRange(new byte[] { 0, 0, 2, 0, (byte)'4', (byte)'2' });
+            stream.AddRange(new byte[] { 0, 0 });
+            stream.AddRange(BitConverter.GetBytes((ushort)value.Length));
+            stream.AddRange(value);
+            return stream;
+        }
+
+        private static void PressReturn(TextBox box)
+        {
+            typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+        }
+
+        [Fact]
+        public void AnEditBoxWithFlagsMasksAWideValueAndPostsItWideWithTwoZeros()
+        {
+            List<byte> stream = EditBoxStream(System.Text.Encoding.Unicode.GetBytes("42"));
+            stream.AddRange(new byte[] { 3, 0 });
+            var renderer = new Renderer();
+            using (var bitmap = new Bitmap(200, 100))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                ((CommandBase)Command("3B864E4B-8E62-409d-B6A1-FA415D8D7521", stream.ToArray())).Execute(g, renderer);
+            var box = (TextBox)renderer.InputControl;
+            Assert.Equal("42", box.Text);
+            Assert.Equal('*', box.PasswordChar);
+            box.Text = "57";
+            PressReturn(box);
+            Assert.Equal(new uint[] { 512 }, renderer.Events);
+            Assert.Equal(3u, renderer.LastParam1);
+            Assert.Equal(new byte[] { (byte)'5', 0, (byte)'7', 0, 0, 0 }, renderer.LastData);
+            // Without its flags word the stream is too short.
+            stream.RemoveRange(stream.Count - 2, 2);
+            Assert.ThrowsAny<Exception>(() => Command("3B864E4B-8E62-409d-B6A1-FA415D8D7521", stream.ToArray()));
+        }
+
+        [Fact]
+        public void CloseTooltipReadsNothingOfTheStreamAndLeavesTheRendererAsItIs()
+        {
+            var rh = new ReadHelper(new byte[] { 1, 2 }, 2, true);
+            var close = (CloseTooltipCommand)Activator.CreateInstance(ComponentManager.Singleton.CreateInstance(new Guid("0A2BCCA8-1916-43DB-9326-C789E69A2CC6")).GetType(), rh);
+            Assert.Equal(0, rh.ReadIndex);
+            var renderer = new Renderer();
+            using (var bitmap = new Bitmap(10, 10))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                close.Execute(g, renderer);
+            ((IVisualInvalidateCommand)close).ExecuteInvalidate(renderer);
+            Assert.Empty(renderer.Events);
+            Assert.Null(renderer.InputControl);
+        }
+
+        [Fact]
+        public void AnEditBoxTakesTheOnlineInputPostsItOnReturnAndClosesWhenTheControllerAccepts()
+        {
+            List<byte> stream = EditBoxStream(new[] { (byte)'4', (byte)'2' });
             var renderer = new Renderer();
             using (var bitmap = new Bitmap(200, 100))
             using (Graphics g = Graphics.FromImage(bitmap))
@@ -85,7 +138,7 @@ namespace ElreVia.Tests
                 Assert.Equal("42", box.Text);
                 Assert.Equal(new Point(13, 13), box.Location);
                 box.Text = "57";
-                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+                PressReturn(box);
                 Assert.Equal(new uint[] { 512 }, renderer.Events);
                 Assert.Equal(new byte[] { (byte)'5', (byte)'7', 0 }, renderer.LastData);
                 // The controller refuses the value: the box stays open; it accepts it: the box is closed.
