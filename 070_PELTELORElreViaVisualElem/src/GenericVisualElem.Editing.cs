@@ -286,6 +286,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			public IVisualElem this[int nIndex] => _elements[nIndex];
 
+			public IVisualElem GetVisualElem(int nIndex) => _elements[nIndex];
+
 			public IEnumerator<IVisualElem> GetEnumerator() => _elements.GetEnumerator();
 
 			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -50,6 +50,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
             public IVisualElem this[int nIndex] => (IVisualElem)_elements[nIndex];
 
+            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
+
             public IEnumerator<IVisualElem> GetEnumerator() => _elements.Cast<IVisualElem>().GetEnumerator();
 
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -1,4 +1,5 @@
 using System;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
@@ -8,6 +9,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// (its low 16 bits); for the checks also the type node inside the element and the configured input (event and
     /// action number) it points at.
     /// </summary>
+    [TypeGuid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}")]
     public class VisualSourcePosition : IVisualSourcePosition2, ICloneable
     {
         public bool CompilePosition { get; set; }
@@ -34,5 +36,9 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             ElementNumber = nElementNumber;
         }
+
+        public void SetCompilePosition(bool bCompilePosition) => CompilePosition = bCompilePosition;
+
+        public void SetConfiguredInput(bool bConfiguredInput) => ConfiguredInput = bConfiguredInput;
     }
 }

@@ -10,6 +10,9 @@ using _3S.ElreVia.OnlineExpressionInterpreter;
 using _3S.ElreVia.LanguageModel.OnlineValues;
 using _3S.ElreVia.ExpressionEvaluation;
 using _3S.ElreVia.TextList;
+using _3S.ElreVia.VisuGenerated;
+using PELTELOR.ElreVia.VisuGenerated.Visualisation;
+using VisualElem = _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement
 {

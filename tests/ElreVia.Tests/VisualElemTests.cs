@@ -221,6 +221,7 @@ namespace ElreVia.Tests
             public string ElementName => null;
             public string Text => null;
             public ITypeNodeTree DescriptionTree => null;
+            public void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize) { }
             public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
             public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
         }

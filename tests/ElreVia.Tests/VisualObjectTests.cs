@@ -134,6 +134,7 @@ namespace ElreVia.Tests
 
         private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
         {
+            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
         }
 
         [Fact]

@@ -9,6 +9,8 @@ using PELTELOR.ElreVia.VisuGenerated.Assignments;
 using PELTELOR.ElreVia.VisuGenerated.Visualisation;
 using _3S.ElreVia.LanguageModel.OnlineValues;
 using _3S.ElreVia.ExpressionEvaluation;
+using _3S.ElreVia.VisuGenerated;
+using VisualElem = _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 {

@@ -14,12 +14,17 @@ namespace _3S.ElreVia.Host
         [DefaultSerialization("Condition")]
         private string _stCondition = string.Empty;
 
+        [DefaultSerialization("TriggerVariable")]
+        private string _stTriggerVariable = string.Empty;
+
         [DefaultSerialization("Variables")]
         private ITraceMgrVariable[] _variables = new ITraceMgrVariable[0];
 
         public string PacketName { get => _stPacketName; set => _stPacketName = value; }
 
         public string Condition { get => _stCondition; set => _stCondition = value; }
+
+        public string TriggerVariable { get => _stTriggerVariable; set => _stTriggerVariable = value; }
 
         public ITraceMgrVariable[] Variables { get => _variables; set => _variables = value; }
     }

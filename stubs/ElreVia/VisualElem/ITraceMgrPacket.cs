@@ -8,6 +8,9 @@ namespace _3S.ElreVia.VisualElem
 
         string Condition { get; set; }
 
+        /// <summary>The variable whose edge starts the recording.</summary>
+        string TriggerVariable { get; set; }
+
         ITraceMgrVariable[] Variables { get; set; }
     }
 }

@@ -25,5 +25,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>The element's description with its values.</summary>
         ITypeNodeTree DescriptionTree { get; }
+
+        /// <summary>The element's rectangle (as first drawn, or as it is now; normalized: a positive width and height).</summary>
+        void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize);
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem5 : IVisualElem
     {
+        /// <summary>The elements inside the element (a group's).</summary>
+        IVisualElem[] NestedElements { get; }
     }
 }

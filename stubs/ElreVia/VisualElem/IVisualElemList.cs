@@ -8,5 +8,7 @@ namespace _3S.ElreVia.VisualElem
         int Count { get; }
 
         IVisualElem this[int nIndex] { get; }
+
+        IVisualElem GetVisualElem(int nIndex);
     }
 }

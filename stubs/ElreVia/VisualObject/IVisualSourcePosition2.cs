@@ -9,5 +9,11 @@ namespace _3S.ElreVia.VisualObject
         short ElementNumber { get; }
 
         void SetElementNumber(short nElementNumber);
+
+        /// <summary>Whether the position is one of the compiled code (a message of the build).</summary>
+        void SetCompilePosition(bool bCompilePosition);
+
+        /// <summary>Whether the position is in the element's configured inputs.</summary>
+        void SetConfiguredInput(bool bConfiguredInput);
     }
 }
