@@ -164,5 +164,41 @@ namespace ElreVia.Tests
                 Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
             }
         }
+
+        /// <summary>The download hook serves the link devices below a drive's modules that take no block mappings:
+        /// downloading each drive's application writes its module's SML file to the drive, which sets up its side
+        /// of the link (A publishes link 5 to B's module address, B subscribes to it).</summary>
+        [Fact]
+        public void DownloadingAnApplicationWritesTheSmlFileOfItsDrivesModule()
+        {
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Data("module-network.xml"));
+            try
+            {
+                const string Address = "08E5A365-A897-4653-BB01-31E3CBFF41D1";
+                string words = "call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false + new-project Modules"
+                    + $" + import-device-description - \"{Data("module-drive.devdesc.xml")}\" + import-device-description - \"{Data("module-rt.devdesc.xml")}\" + add-object {NetworkFactory} - Network";
+                foreach (var (drive, n) in new[] { ("A", 1), ("B", 2) })
+                    words += $" + add-object {Device} - {drive} 4096 \"1060 0314\" 1.0.0.0 + add-object {Device} {drive} Eth 42001 \"1060 0003\" 1.0.0.0 + add-object {LinkDeviceFactory} {drive}/Eth RT"
+                        + $" + call $d{n}={Address} SetAddress 127.0.0.3{n} + call /{drive} get_CommunicationSettings + call - set_Address $d{n}"
+                        + $" + call $m{n}={Address} SetAddress 127.0.0.4{n} + call /{drive}/Eth get_CommunicationSettings + call - set_Address $m{n}";
+                // The drives' memory (of their type), as 016's memory check asks before a download.
+                words += " + target-setting A 'memory-layout\\areas\\area_0\\flags' \"Data, Code\" + target-setting A 'memory-layout\\areas\\area_0\\size' 65536";
+                words += $" + run-script \"{Data("module-links.py")}\" + generate-code \"A/Plc Logic/Application\" + call $p=FenveZa.CommsServer.Protocol EthernetProtocol";
+                foreach (var (drive, n) in new[] { ("A", 1), ("B", 2) })
+                    words += $" + compile CC6D601F-AB32-4991-AC54-1EE1B3E1C871 \"{Path.Combine(Path.GetDirectoryName(Data("")), "ApplicationsProgrammingData", "clock.st")}\" \"{drive}/Plc Logic/Application\""
+                        + $" + download \"{drive}/Plc Logic/Application\" + call $a{n}=FenveZa.CommsServer.CommsAddress CreateIPAddress 127.0.0.3{n}"
+                        + $" + call $s{n}=FenveZa.CommsServer.StandInDrive Find $p $a{n} + call $s{n} get_CyclicLinks";
+                string output = HostFixture.RunProgram(words + " + messages", out int exitCode);
+                Assert.Equal(0, exitCode);
+                string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+                Assert.Contains("5 1: CREATE 5 1 127.0.0.42 10000", lines);
+                Assert.Contains("5 0: CREATE 5 0 127.0.0.42 10000", lines);
+                Assert.Equal(2, lines.Count(l => l == "Information: Device configuration: all parameters written."));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
     }
 }
