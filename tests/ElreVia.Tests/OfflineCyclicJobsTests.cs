@@ -202,6 +202,21 @@ namespace ElreVia.Tests
             Assert.Equal(1, exitCode);
         }
 
+        /// <summary>A section is an object of its own below the network (as the network editor adds one); the links
+        /// made in it name it as their section, and removing it removes them, not the other sections' links.</summary>
+        [Fact]
+        public void RemovingASectionRemovesItsLinks()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            Run("create", "1724BED7-B347-4A13-9402-4C0C3CB2BEA3", "Network", "Fast");
+            ICyclicLink publisher = CyclicSysInstances.LinkManager.CreatePublisher(OfflineCyclicEngineTests.LinkDevice("D1"), 9, LinkType.NonSynchronous, 10000, 2, Guid("Network/Fast"));
+            CyclicSysInstances.LinkManager.CreateSubscriber(OfflineCyclicEngineTests.LinkDevice("D3"), publisher);
+            Assert.Equal("Fast", FenveZa.OfflineCyclicData.Utils.CyclicLinkHelper.GetSection(publisher).MetaObject.Name);
+            SystemInstances.ObjectMgr.RemoveObject(HostRunner.Program.Project, Guid("Network/Fast"));
+            Assert.Empty(CyclicSysInstances.LinkManager.GetReadOnlyLinks(9));
+            Assert.Equal(5, CyclicSysInstances.LinkManager.GetReadOnlyLinks().Count());
+        }
+
         /// <summary>The script driver scans each I/O coupler's modules (the repository describes them by their module
         /// id) and populates the coupler with them; a device of another profile gives none.</summary>
         [Fact]
