@@ -267,9 +267,11 @@ namespace ElreVia.Tests
             }
         }
 
-        /// <summary>Renaming a coupler module renames the link mappings that belong to it.</summary>
+        /// <summary>A coupler's new link takes the coupler's status word and its first input module's channels as IEC
+        /// object mappings (the script link's AddDefaultIecObjectMappings; the second module finds no free mappings left);
+        /// renaming a coupler module renames the link mappings that belong to it.</summary>
         [Fact]
-        public void RenamingACouplerModuleRenamesItsMappings()
+        public void ACouplersLinkMapsItsModulesAndRenamingAModuleRenamesItsMappings()
         {
             string script = " + run-script \"" + OfflineCyclicEngineTests.Data("module-mapping.py") + "\"";
             string output = RunCouplers($" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - D1 4096 \"1060 0313\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 D1 RT{script} own"
@@ -278,7 +280,7 @@ namespace ElreVia.Tests
             string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
             string[] mappings = lines.Where(l => l.StartsWith("Publish_Cyclic_ID9")).ToArray();
             Assert.Equal(2, mappings.Length);
-            Assert.Contains("'Analog slice.Input1'", mappings[0]);
+            Assert.EndsWith("['Analog slice.Input1', 'StatusWord', 'Analog slice_Channel0', 'Analog slice_Channel1', 'Analog slice_Channel2', 'Analog slice_Channel3']", mappings[0]);
             Assert.Contains("'AI1.Input1'", mappings[1]);
             Assert.DoesNotContain("Analog slice", mappings[1]);
         }
