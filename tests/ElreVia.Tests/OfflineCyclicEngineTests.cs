@@ -165,6 +165,23 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>The SML file of a link device whose coupler takes startup parameter lists holds a section of each
+        /// list its description names, with the parameters the providers (026) give for the coupler's connector.</summary>
+        [Fact]
+        public void TheSmlFileOfACouplerHoldsItsStartupParameters()
+        {
+            string output = HostFixture.RunProgram("call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false"
+                + " + call FenveZa.OfflineCyclicData.Options.OptionManager SetEnhancedLogging true + new-project Startup"
+                + $" + import-device-description - \"{Data("startup-coupler.devdesc.xml")}\" + add-object {Device} - C 42002 \"1060 2003\" 1.0.0.0"
+                + $" + add-object {LinkDeviceFactory} C RT + call 4F818AD7-35F2-4895-A166-FDD36EFFE943 CreateHandler C/RT + call - CreateSmlByteArray null false + messages", out int exitCode);
+            Assert.Equal(0, exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Contains("Information: Adding section : User Startup Parameters", lines);
+            Assert.Contains("Information:      Watchdog (0x2100.0x01) : 0x01F4", lines);
+            // The file (the comms stand-in's text form): "SECTION", then "WRITE <address>=500", the watchdog's value.
+            Assert.Contains(lines, l => l.StartsWith("24 bytes: 53 45 43 54 49 4F 4E 0A 57 52 49 54 45 20") && l.EndsWith(" 3D 35 30 30 0A"));
+        }
+
         /// <summary>The download hook serves the link devices below a drive's modules that take no block mappings:
         /// downloading each drive's application writes its module's SML file to the drive, which sets up its side
         /// of the link (A publishes link 5 to B's module address, B subscribes to it).</summary>
