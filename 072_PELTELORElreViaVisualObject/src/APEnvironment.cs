@@ -5,6 +5,7 @@ using _3S.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.TargetSettings;
+using _3S.ElreVia.ImagePool;
 using _3S.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.VisualObject
@@ -27,6 +28,9 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The placeholder resolution of the type; null where no plug-in has it.</summary>
         public static ILibraryPlaceholderResolution TryCreateLibraryPlaceholderResolution(Guid resolverType) =>
             ComponentManager.Singleton.TryCreateInstance<ILibraryPlaceholderResolution>(resolverType);
+
+        /// <summary>A new image pool search of the host.</summary>
+        public static IImagePoolSearcher2 CreateImagePoolSearcher() => s_bag.Value.ImagePoolSearcherProvider.Create();
 
         /// <summary>A new position in a visualization, addressing no element yet.</summary>
         public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
@@ -57,5 +61,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
     }
 }

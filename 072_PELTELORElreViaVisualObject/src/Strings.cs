@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         internal static string Warning_VisuElems_ValueFormatMismatch => ResourceManager.GetString("Warning_VisuElems_ValueFormatMismatch", Culture);
 
+        internal static string Warning_ConstraintChecker_UnresolvedStaticImageId => ResourceManager.GetString("Warning_ConstraintChecker_UnresolvedStaticImageId", Culture);
+
         internal static string LoginVisuElement => ResourceManager.GetString("LoginVisuElement", Culture);
 
         internal static string LoginVisuURLTextMissing => ResourceManager.GetString("LoginVisuURLTextMissing", Culture);

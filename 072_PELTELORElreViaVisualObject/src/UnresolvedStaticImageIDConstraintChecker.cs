@@ -1,7 +1,8 @@
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualStyles;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Messages;
 

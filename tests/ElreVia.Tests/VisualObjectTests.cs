@@ -166,5 +166,37 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "The placeholder $USERNAME$ is used more than once.", "The element 'VisuFbElemMeter' is not supported in a login visualization." },
                 check.CheckElements(visu).Select(e => e.Text));
         }
+
+        [Fact]
+        public void TheStaticImageCheckWarnsOfAnImageIdThatNoImagePoolHolds()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visuobject-image.st");
+            File.WriteAllText(file, "PROGRAM VisuFbImage\nVAR m_sImage : STRING; END_VAR\nEND_PROGRAM\n");
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            HostRunner.Program.Run("create", "3A9C0E51-7B24-4F86-9D13-58E2C6B7A041", "PLC/App", "Images");
+            HostRunner.Program.Run("call", "/PLC/App/Images", "AddImage", "Logo", "logo.png");
+            HostRunner.Program.Run("set-compiler-version", "3.5.16.0");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            IMetaObject visu = SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid);
+            var image = new GenericVisualElem();
+            image.Init(new InitData { Signature = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid).GetSignature("VisuFbImage"), Identifier = "Image1", OwningObjectGuid = visu.ObjectGuid });
+            var node = (IBasicTypeNode)image.DescriptionTree.TypeNodes[0];
+            ((TypeNodeAttributes)node.Attributes).AddAttribute("EditorType", "Image");
+
+            var errors = new VisualErrorList();
+            var check = (IVisualConstraintChecker2)Activator.CreateInstance(typeof(VisualObject).Assembly.GetType("PELTELOR.ElreVia.VisualObject.UnresolvedStaticImageIDConstraintChecker"), true);
+            check.Init(null, errors, null, visu, null);
+            foreach (var id in new[] { "Logo", "Images.Logo", "", "Missing", "Other.Logo" })
+            {
+                node.Value = id;
+                check.Check(node, image, 7);
+            }
+            Assert.Equal(new[] { "Warning: The image ID of the element names no image in the image pools. (element 7)" }, errors.Errors.Distinct());
+            Assert.Equal(2, errors.Errors.Count);
+        }
     }
 }

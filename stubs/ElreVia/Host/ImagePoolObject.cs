@@ -1,0 +1,42 @@
+// Stand-in for the host platform: an image pool: the images of a project by their IDs (file names only, no image
+// data). Below an application it serves that application's objects; at the top of a project it is a global pool.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.ImagePool;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{3A9C0E51-7B24-4F86-9D13-58E2C6B7A041}")]
+    public class ImagePoolObject : PlainObject, IGlobalImagePoolObject
+    {
+        public List<ImagePoolItem> Items { get; private set; } = new List<ImagePoolItem>();
+
+        public void AddImage(string stID, string stFileName) => Items.Add(new ImagePoolItem(stID, stFileName));
+
+        public IImagePoolItem GetImagePoolItemFromID(string stID) =>
+            Items.FirstOrDefault(i => string.Equals(i.ID, stID, StringComparison.OrdinalIgnoreCase));
+
+        public override object Clone()
+        {
+            var clone = (ImagePoolObject)base.Clone();
+            clone.Items = new List<ImagePoolItem>(Items);
+            clone.MetaObject = null;
+            return clone;
+        }
+
+        public class ImagePoolItem : IImagePoolItem
+        {
+            public ImagePoolItem(string stID, string stFileName)
+            {
+                ID = stID;
+                FileName = stFileName;
+            }
+
+            public string ID { get; }
+
+            public string FileName { get; }
+        }
+    }
+}
