@@ -6,6 +6,8 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.ImagePool;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.LibManObject;
 
 namespace PELTELOR.ElreVia.VisualObject
@@ -31,6 +33,21 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>A new image pool search of the host.</summary>
         public static IImagePoolSearcher2 CreateImagePoolSearcher() => s_bag.Value.ImagePoolSearcherProvider.Create();
+
+        /// <summary>The host's packing of trace editor positions.</summary>
+        public static ITraceEditorPositionCalculator EditorPositionCalculator => s_bag.Value.EditorPositionCalculatorProvider.Value;
+
+        /// <summary>A new reader of an alarm table's settings; null where no plug-in has one.</summary>
+        public static IAlarmTableComplexElementDelegate2 TryCreateAlarmTableComplexElementDelegate() => s_bag.Value.AlarmTableComplexElementDelegateProvider.Create();
+
+        /// <summary>A new reader of a table's columns; null where no plug-in has one.</summary>
+        public static ITableComplexElementDelegate5 TryCreateTableComplexElementDelegate() => s_bag.Value.TableComplexElementDelegateProvider.Create();
+
+        /// <summary>A new reader of a visualization's interface; null where no plug-in has one.</summary>
+        public static IVisualInterfaceService TryCreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider.Create();
+
+        /// <summary>The visual element repository (071).</summary>
+        public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
 
         /// <summary>A new position in a visualization, addressing no element yet.</summary>
         public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
@@ -64,5 +81,20 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ITraceEditorPositionCalculator> EditorPositionCalculatorProvider { get; private set; }
+
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<IAlarmTableComplexElementDelegate2> AlarmTableComplexElementDelegateProvider { get; private set; }
+
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<ITableComplexElementDelegate5> TableComplexElementDelegateProvider { get; private set; }
+
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true, Optional = true)]
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -8,9 +8,11 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
-using PELTELOR.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualObject.VisualizationChecking;
+using _3S.ElreVia.VisualStyles;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -198,5 +198,53 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "Warning: The image ID of the element names no image in the image pools. (element 7)" }, errors.Errors.Distinct());
             Assert.Equal(2, errors.Errors.Count);
         }
+
+        [Fact]
+        public void TheUsedVariablesCheckCountsEachExpressionWithItsElementsFactorAndAFailedCountAsAnError()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            foreach (string pou in new[] { "Lamp", "Histogram", "Table" })
+            {
+                File.WriteAllText(Path.Combine(dir, pou + ".st"), "PROGRAM " + pou + "\nVAR m_sA : STRING; m_sB : STRING; END_VAR\nEND_PROGRAM\n");
+                HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, pou + ".st"), "PLC/App");
+            }
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            ICompileContext context = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid);
+            Func<string, string[], int[]> count = (visuName, elements) =>
+            {
+                HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", visuName);
+                IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(h, HostRunner.Program.Find("PLC/App/" + visuName).ObjectGuid);
+                var list = new ElementList();
+                foreach (string pou in elements)
+                {
+                    var elem = new GenericVisualElem();
+                    elem.Init(new InitData { Signature = context.GetSignature(pou), Identifier = pou, OwningObjectGuid = mo.ObjectGuid });
+                    elem.GetVisualElemMember("m_sA").Value = pou == "Table" ? "PLC_PRG.arr[INDEX]" : "PLC_PRG.a" + pou;
+                    elem.GetVisualElemMember("m_sB").Value = "PLC_PRG.b" + pou;
+                    list.Add(elem);
+                }
+                ((VisualObject)mo.Object).VisualElemList = list;
+                SystemInstances.ObjectMgr.SetObject(mo, true, null);
+                mo = SystemInstances.ObjectMgr.GetObjectToRead(h, mo.ObjectGuid);
+                // The values are expressions: their type nodes accept one (the compiler here gives variables no attributes).
+                foreach (IVisualElem elem in ((IVisualObject)mo.Object).VisualElemList)
+                    foreach (TypeNode node in elem.DescriptionTree.TypeNodes)
+                        node.Attributes.AddAttribute("ExpressionAllowed", "");
+
+                Type part = typeof(VisualObject).Assembly.GetType("PELTELOR.ElreVia.VisualObject.VisualConstraintCheckerCache");
+                var cache = (IVisualConstraintCheckerCache)Activator.CreateInstance(part, true);
+                var check = (IVisualConstraintChecker3)Activator.CreateInstance(typeof(VisualObject).Assembly.GetType("PELTELOR.ElreVia.VisualObject.VisualizationUsedVariablesConstraintChecker"), true);
+                check.Init(null, null, cache, mo, null, h, HostRunner.Program.Find("PLC/App").ObjectGuid, Guid.Empty);
+                ((IVisualConstraintCheckerUpdateObject2)check).CheckOfSingleVisualObjectCompleted();
+                return ((IVisualVariableInfo[])part.GetMethod("GetVariableList").Invoke(cache, new object[] { mo })).Select(v => v.Factor).ToArray();
+            };
+            // A histogram's first expression stands for its 100 values.
+            Assert.Equal(new[] { 1, 1, 100, 1 }, count("Panel", new[] { "Lamp", "Histogram" }));
+            // A table whose columns cannot be read (no table element here) fails to count: one entry stands out.
+            Assert.Equal(new[] { 99999 }, count("Grid", new[] { "Table" }));
+        }
     }
 }

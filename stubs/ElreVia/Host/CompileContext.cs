@@ -164,6 +164,8 @@ namespace _3S.ElreVia.Host
 
             public IVariable[] All { get; }
 
+            public IVariable this[int nVariableId] => nVariableId >= 0 && nVariableId < All.Length ? All[nVariableId] : null;
+
             public IVariable[] Statics => _pou.IsProgram ? All : new IVariable[0];
 
             public ISignature GetSubSignature(string stName) => null;

@@ -58,6 +58,8 @@ namespace _3S.ElreVia.Host
 
             public IVariable[] All => new IVariable[0];
 
+            public IVariable this[int nVariableId] => null;
+
             public IVariable[] Statics => new IVariable[0];
             /// <summary>The stand-in does not know the runtime functions' parameters or flags.</summary>
             public IVariable[] AllInputs => new IVariable[0];

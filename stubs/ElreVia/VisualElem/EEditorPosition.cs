@@ -6,6 +6,8 @@ namespace _3S.ElreVia.VisualElem
     {
         Meta,
         Locals,
-        LocalsVersions
+        LocalsVersions,
+        /// <summary>The variables of a chart's Y axis.</summary>
+        YField
     }
 }

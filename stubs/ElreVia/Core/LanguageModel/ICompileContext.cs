@@ -11,6 +11,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The signature of the object of the project (null: it has none here).</summary>
         ISignature GetSignature(System.Guid objectGuid);
 
+        /// <summary>The signature of the id; null for an id it has not.</summary>
+        ISignature GetSignatureById(int nSignatureId);
+
         /// <summary>The compiled POU of the object of the project (null: none was compiled).</summary>
         ICompiledPOU GetCompiledPOU(System.Guid objectGuid);
 

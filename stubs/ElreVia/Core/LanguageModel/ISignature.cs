@@ -27,6 +27,9 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>All variables of the signature.</summary>
         IVariable[] All { get; }
 
+        /// <summary>The variable of the id (its index among All); null for an id it has not.</summary>
+        IVariable this[int nVariableId] { get; }
+
         /// <summary>The variables that keep their values between calls.</summary>
         IVariable[] Statics { get; }
         IVariable[] AllInputs { get; }

@@ -13,6 +13,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         Alias,
         dynamicMemoryUsage,
         Constant,
+        /// <summary>A local variable (VAR) of a visualization's interface.</summary>
+        Local,
         VarInput = InputFlag,
         VarOutput = OutputFlag,
         VarInOut = InOutFlag,

@@ -1,0 +1,20 @@
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElemRepository;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+	internal static class Utilities
+	{
+		/// <summary>Whether the element is an HTML5 control: its type is installed in the repository as one.</summary>
+		internal static bool IsHtml5Control(IVisualElem elem) =>
+			elem != null && !string.IsNullOrEmpty(elem.TypeName)
+			&& APEnvironment.VisualElementRepository?.FindInstalledElement(elem.TypeName) is IHtml5VisualElementIdentification;
+
+		/// <summary>
+		/// Whether the visualization is used as a dialog. The visualization's usage is not kept by <see cref="VisualObject"/>
+		/// yet, so none is.
+		/// </summary>
+		internal static bool IsDialogVisualization(IMetaObject mo) => false;
+	}
+}
