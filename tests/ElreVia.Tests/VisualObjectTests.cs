@@ -178,7 +178,6 @@ namespace ElreVia.Tests
             HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
             HostRunner.Program.Run("create", "3A9C0E51-7B24-4F86-9D13-58E2C6B7A041", "PLC/App", "Images");
             HostRunner.Program.Run("call", "/PLC/App/Images", "AddImage", "Logo", "logo.png");
-            HostRunner.Program.Run("set-compiler-version", "3.5.16.0");
             HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             IMetaObject visu = SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid);
