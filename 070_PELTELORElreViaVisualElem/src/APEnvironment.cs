@@ -54,6 +54,14 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
 
+		public static _3S.ElreVia.LibManObject.ILibraryLoader6 LibraryLoader => s_bag.Value.LibraryLoaderProvider.Value;
+
+		/// <summary>A new element, of no type until it is initialized.</summary>
+		public static IVisualElem CreateGenericVisualElem() => new GenericVisualElem();
+
+		/// <summary>The interface service of a visualization; null where no plug-in gives one.</summary>
+		public static _3S.ElreVia.VisualObject.IVisualInterfaceService2 CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider?.Create();
+
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 	}
 
@@ -103,6 +111,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectMultipleInstances(Optional = true)]
 		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.LibManObject.ILibraryLoader6> LibraryLoaderProvider { get; private set; }
+
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInterfaceService2> VisualInterfaceServiceProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }

@@ -17,5 +17,35 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0); }
 		}
+
+		internal static bool GE_V35_4
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 4, 0); }
+		}
+
+		internal static bool GE_V35_6
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 0); }
+		}
+
+		internal static bool GE_V35_6_20
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 20); }
+		}
+
+		internal static bool GE_V35_7
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 0); }
+		}
+
+		internal static bool GE_V35_9
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 0); }
+		}
+
+		internal static bool GE_V35_17
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0); }
+		}
 	}
 }

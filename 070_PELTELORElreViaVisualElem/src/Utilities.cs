@@ -30,6 +30,62 @@ namespace PELTELOR.ElreVia.VisualElem
 			return Guid.Empty;
 		}
 
+		/// <summary>The guid of the property (IVisualProperty) a visualization's meta object carries.</summary>
+		internal static readonly Guid VisualPropertyGuid = new Guid("{477D844B-9B2A-407E-90A4-D36FD6DDE2FC}");
+
+		/// <summary>The visualizations of the primary project.</summary>
+		internal static IMetaObjectStub[] GetAllVisualizationStubs()
+		{
+			int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+			var found = new List<IMetaObjectStub>();
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (typeof(_3S.ElreVia.VisualObject.IVisualObject).IsAssignableFrom(mos.ObjectType))
+					found.Add(mos);
+			}
+			return found.ToArray();
+		}
+
+		/// <summary>
+		/// The name the application refers to the visualization by: its name where it lies in the application's project,
+		/// else its project's name, a dot and its name.
+		/// </summary>
+		internal static string GetFullVisuname(IMetaObjectStub visu, int nProjectHandleApplication, Guid gdApplication)
+		{
+			if (visu.ProjectHandle == nProjectHandleApplication)
+				return visu.Name;
+			return APEnvironment.Engine.Projects.GetProjectByHandle(visu.ProjectHandle).Name + "." + visu.Name;
+		}
+
+		/// <summary>
+		/// A visualization user management exists: the application holding the owning object has a visualization
+		/// manager (which carries the user management). Where the owner lies in no application and bSearchAll is set,
+		/// every application of the primary project is searched.
+		/// </summary>
+		internal static bool VisuUsermanagementExists(string stAppSpec, Guid gdOwningObject, bool bSearchAll)
+		{
+			int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+			Guid gdApplication = GetApplicationGuid(nProjectHandle, gdOwningObject);
+			if (gdApplication != Guid.Empty)
+				return FindApplicationObjectsByType(nProjectHandle, typeof(_3S.ElreVia.VisualObject.IVisualManagerObject6), gdApplication).Length > 0;
+			if (!bSearchAll)
+				return false;
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (typeof(_3S.ElreVia.VisualObject.IVisualManagerObject6).IsAssignableFrom(mos.ObjectType))
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>A visualization user management exists in the visualization manager given.</summary>
+		internal static bool VisuUsermanagementExists(IMetaObject visualManager)
+		{
+			return visualManager != null && visualManager.Object is _3S.ElreVia.VisualObject.IVisualManagerObject6;
+		}
+
 		/// <summary>
 		/// The objects of the type below the application (in tree order), not those below another
 		/// application inside it.

@@ -214,6 +214,10 @@ namespace ElreVia.Tests
 
             public string InstanceName => "Element";
 
+            public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
+
+            public bool IsFrame => false;
+
             public Guid Identification => Guid.Empty;
 
             public Guid OwningObjectGuid { get; set; }

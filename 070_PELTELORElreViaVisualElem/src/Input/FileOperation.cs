@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.VisualElem.Input
 	/// </summary>
 	internal enum TransferType
 	{
-		File = 0,
+		FileTransfer = 0,
 		Streaming = 1
 	}
 

@@ -18,6 +18,25 @@ namespace _3S.ElreVia.Host
         public void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid applicationGuid, Guid placeholderResolutionGuid) =>
             Unload("#" + stPlaceholder, nProjectHandle, applicationGuid);
 
+        /// <summary>References the placeholder ("#Placeholder") in each library manager right below the application (the
+        /// empty guid: at the project's top); a manager that references it already keeps it once.</summary>
+        public void LoadPlaceholderLibrary(string stPlaceholder, string stLibParameters, int nProjectHandle, Guid targetGuid, Guid globalGuid, bool bLoad)
+        {
+            foreach (Guid g in SystemInstances.ObjectMgr.GetAllObjects(nProjectHandle).Where(g => SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, g).ParentObjectGuid == targetGuid
+                && typeof(ILibManObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, g).ObjectType)).ToArray())
+            {
+                IMetaObject modified = SystemInstances.ObjectMgr.GetObjectToModify(nProjectHandle, g);
+                try
+                {
+                    ((ILibManObject)modified.Object).AddLibrary("#" + stPlaceholder);
+                }
+                finally
+                {
+                    SystemInstances.ObjectMgr.SetObject(modified, true, null);
+                }
+            }
+        }
+
         /// <summary>Removes the library of the name from each library manager below the application.</summary>
         /// <summary>The names of the libraries that the library managers below the application (the empty guid: at the project's top) reference.</summary>
         public string[] GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, Core.TargetSettings.ITargetSettings targetSettings, string stRequiringLibrary, bool bRecursive, bool bWithPlaceholders) =>

@@ -85,6 +85,8 @@ namespace _3S.ElreVia.Host
 
         public string GetIdentifier(IToken token) => ((Token)token).Text;
 
+        public string GetTokenText(IToken token) => ((Token)token).Text;
+
         public Operator GetOperator(IToken token) => ((Token)token).Text == "." ? Operator.Dot : Operator.Other;
 
         public void SetPosition(IToken token) => Position = ((Token)token).Start;

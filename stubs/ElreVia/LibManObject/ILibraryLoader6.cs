@@ -9,5 +9,9 @@ namespace _3S.ElreVia.LibManObject
         void UnloadSystemLibrary(string stLibrary, int nProjectHandle, Guid applicationGuid);
 
         void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid applicationGuid, Guid placeholderResolutionGuid);
+
+        /// <summary>References the placeholder (its default resolution in stLibParameters) in the library managers of the
+        /// target application.</summary>
+        void LoadPlaceholderLibrary(string stPlaceholder, string stLibParameters, int nProjectHandle, Guid targetGuid, Guid globalGuid, bool bLoad);
     }
 }

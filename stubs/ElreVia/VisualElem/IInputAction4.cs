@@ -3,6 +3,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputAction4 : IInputAction
     {
-        IInputCodeSnippet[] STSnippets { get; }
+        System.Collections.Generic.IEnumerable<IInputCodeSnippet> STSnippets { get; }
     }
 }

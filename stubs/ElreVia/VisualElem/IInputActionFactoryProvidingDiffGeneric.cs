@@ -6,6 +6,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputActionFactoryProvidingDiffGeneric : IInputActionFactory
     {
-        IEnumerable<IDiffGenericNode> ProvideDiffNodes(object provider, IDiffGenericSnippetContext ctx, IInputAction action);
+        IEnumerable<IDiffGenericNode> ProvideDiffNodes(IDiffGenericContentProviderBase provider, IDiffGenericSnippetContext ctx, IInputAction action);
     }
 }

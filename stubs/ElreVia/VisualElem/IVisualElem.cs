@@ -25,5 +25,11 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>The element's description with its values.</summary>
         ITypeNodeTree DescriptionTree { get; }
+
+        /// <summary>Makes the element one of the type and name the init data give.</summary>
+        void Init(IVisualElemInitData initData);
+
+        /// <summary>The element shows other visualizations (a frame).</summary>
+        bool IsFrame { get; }
     }
 }

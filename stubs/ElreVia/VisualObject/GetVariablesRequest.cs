@@ -4,5 +4,6 @@ namespace _3S.ElreVia.VisualObject
     public enum GetVariablesRequest
     {
         All,
+        IncludeInVariables,
     }
 }

@@ -9,6 +9,9 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         string GetIdentifier(IToken token);
 
+        /// <summary>The token's text as it stands in the source.</summary>
+        string GetTokenText(IToken token);
+
         Operator GetOperator(IToken token);
 
         /// <summary>Goes back to the given token, so that GetNext returns it again.</summary>

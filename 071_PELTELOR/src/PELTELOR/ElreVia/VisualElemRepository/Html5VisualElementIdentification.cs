@@ -42,6 +42,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 		public string[] SubElementTypes => new string[0];
 
+		public string SubElementMember => null;
+
 		public Icon[] SmallIcons => new Icon[0];
 
 		public IVisualElementInputInformation[] AvailableInputs => new IVisualElementInputInformation[0];

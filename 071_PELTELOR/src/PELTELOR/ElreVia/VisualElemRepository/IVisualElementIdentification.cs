@@ -21,6 +21,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// <summary>The types of the sub-elements it brings (shown as rows of their own).</summary>
 		string[] SubElementTypes { get; }
 
+		/// <summary>The member that selects the element's sub-element type; null where it has none.</summary>
+		string SubElementMember { get; }
+
 		/// <summary>Its small icons: its own, then one a sub-element type.</summary>
 		System.Drawing.Icon[] SmallIcons { get; }
 

@@ -3,9 +3,6 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	/// <summary>An installed element with the texts the property view shows of it.</summary>
 	public interface IVisualElementIdentification6 : IVisualElementIdentification
 	{
-		/// <summary>The member that selects the element's sub-element type; null where it has none.</summary>
-		string SubElementMember { get; }
-
 		/// <summary>The name shown in the user's language.</summary>
 		string LocalizedName { get; }
 

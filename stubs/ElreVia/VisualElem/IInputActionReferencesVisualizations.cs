@@ -1,0 +1,9 @@
+// Stand-in for the host platform: an input action that names other visualizations (dialogs, frames).
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IInputActionReferencesVisualizations
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the code generation data of an element's inputs (fifth form).
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IInputCodeGenerationData5 : IInputCodeGenerationData2
+    {
+    }
+}

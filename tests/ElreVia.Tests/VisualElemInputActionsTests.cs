@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>070's input actions as an element's input configuration holds them: made by their factories, configured in
+    /// their controls, attached to an event, their code generated.</summary>
+    [Collection("Host")]
+    public class VisualElemInputActionsTests
+    {
+        /// <summary>A lamp element in a visualization (MainVisu) of a new project's application, which has a library manager.</summary>
+        private static GenericVisualElem LampInVisu(out IMetaObjectStub visu)
+        {
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iX : INT;");
+            Run.Run("set-compiler-version", "3.5.17.0");
+            Run.Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", "PLC/App", "Libraries");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            visu = Run.Find("PLC/App/MainVisu");
+            var element = new GenericVisualElem();
+            element.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = visu.ObjectGuid });
+            return element;
+        }
+
+        /// <summary>As the input configuration's editor hands the element an event's actions (its property's value).</summary>
+        private static void SetActions(GenericVisualElem element, string stEvent, params IInputAction[] actions)
+        {
+            object data = Activator.CreateInstance(typeof(GenericVisualElem).Assembly.GetType("PELTELOR.ElreVia.VisualElem.InputEditorData"),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { stEvent, actions }, null);
+            var node = new _3S.ElreVia.Host.PropertyViewNode { Item = new _3S.ElreVia.Host.PropertyViewItem { DataObject = data } };
+            element.SetPropertyValue(node, data);
+        }
+
+        private static string[] Libraries(IMetaObjectStub manager) =>
+            ((ILibManObject)SystemInstances.ObjectMgr.GetObjectToRead(manager.ProjectHandle, manager.ObjectGuid).Object).GetAllLibraries(false).Select(l => l.Name).ToArray();
+
+        [Fact]
+        public void AUserManagementActionAddsItsLibrariesOpensItsDialogAndIsOfferedOnlyWithAVisualizationManager()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var factory = new VisuUserMgmtInputActionFactory();
+            // No visualization manager in the application: no user management to offer the action for.
+            Assert.False(factory.IsAvailable(lamp, "OnMouseClick"));
+
+            var control = (VisuUserMgmtInputActionControl)factory.CreateControl();
+            var configure = (VisuUserMgmtInputAction)factory.CreateInputAction();
+            configure.Load(control, lamp);
+            control.TypeOf = VisuUserMgmtDialogType.OpenUserConfiguration;
+            configure.Save(control);
+            var logout = (VisuUserMgmtInputAction)factory.CreateInputAction();
+            control.TypeOf = VisuUserMgmtDialogType.Logout;
+            logout.Save(control);
+            Assert.Equal(new[] { "#VisuDialogs", "#VisuUserManagement" }, Libraries(Run.Find("PLC/App/Libraries")));
+
+            SetActions(lamp, "OnMouseClick", configure, logout);
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("OnMouseClick", onClick.EventName);
+            string[] code = onClick.Actions.Cast<VisuUserMgmtInputAction>().Select(a => a.GenerateSTCode(null)).ToArray();
+            Assert.Contains("__VisuShowChangeConfigDialog(pClientData, 0);", code[0]);
+            Assert.Contains("VisuElems.Visu_FctLogoutUser(pClientData);", code[1]);
+            Assert.Equal("POINTER TO MainVisu__vis", configure.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp).Single().Type);
+        }
+    }
+}
