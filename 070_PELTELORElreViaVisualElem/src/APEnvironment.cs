@@ -54,6 +54,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
 
+		/// <summary>The visualization profiles of the element repository (071).</summary>
+		public static PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualProfileManager VisualProfileMgr => PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualProfileManager.Singleton;
+
 		public static _3S.ElreVia.LibManObject.ILibraryLoader6 LibraryLoader => s_bag.Value.LibraryLoaderProvider.Value;
 
 		/// <summary>A new element, of no type until it is initialized.</summary>

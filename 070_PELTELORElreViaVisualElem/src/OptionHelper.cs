@@ -13,6 +13,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		private static IOptionKey UserKey => SystemInstances.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey(KeyName);
 
+		private static IOptionKey ProjectKey => SystemInstances.OptionStorage.GetRootKey(OptionRoot.Project).CreateSubKey(KeyName);
+
+		/// <summary>The project's visualizations support properties (the visual editor's project setting).</summary>
+		internal static bool GeneralPropertySupport => ProjectKey.HasValue("GeneralPropertySupport", typeof(bool)) && (bool)ProjectKey["GeneralPropertySupport"];
+
 		/// <summary>The property tree shows an element's debugging information.</summary>
 		internal static bool DebugMode => UserKey.HasValue("UserDebugMode", typeof(bool)) && (bool)UserKey["UserDebugMode"];
 	}

@@ -30,6 +30,49 @@ namespace PELTELOR.ElreVia.VisualElem
 			return Guid.Empty;
 		}
 
+		/// <summary>The version of the library VisuElemBase that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemBaseVersion()
+		{
+			var profile = APEnvironment.VisualProfileMgr.ActiveProfile as PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualizationProfile;
+			if (profile != null)
+			{
+				foreach (PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationLibrary lib in profile.ProfileInfo.Libraries.Libraries)
+				{
+					if (string.Equals(lib.Title, "VisuElemBase", StringComparison.OrdinalIgnoreCase))
+						return lib.Version;
+				}
+			}
+			return new Version(0, 0);
+		}
+
+		/// <summary>
+		/// Applies one rename of the refactoring at the node's offset of the text (a full match: the node's shadowed
+		/// texts; a partial one: the rename's old and new names), where the text there is the old one (case ignored).
+		/// </summary>
+		internal static string Replace(string stText, _3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bChanged)
+		{
+			bChanged = false;
+			if (stText == null)
+				return null;
+			string stOld = string.Empty;
+			string stNew = string.Empty;
+			if (node.MatchType == _3S.ElreVia.LanguageModelUtilities.CrossReferenceMatchType.Full && node is _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode2 node2)
+			{
+				stOld = node2.ShadowedOldText;
+				stNew = node2.ShadowedNewText;
+			}
+			else if (node.MatchType == _3S.ElreVia.LanguageModelUtilities.CrossReferenceMatchType.Partial)
+			{
+				stOld = renameOperation.OldName;
+				stNew = renameOperation.NewName;
+			}
+			if (stOld.Length == 0 || stText.Length < node.PositionOffset + stOld.Length
+				|| !string.Equals(stText.Substring(node.PositionOffset, stOld.Length), stOld, StringComparison.OrdinalIgnoreCase))
+				return stText;
+			bChanged = true;
+			return stText.Substring(0, node.PositionOffset) + stNew + stText.Substring(node.PositionOffset + stOld.Length);
+		}
+
 		/// <summary>The guid of the property (IVisualProperty) a visualization's meta object carries.</summary>
 		internal static readonly Guid VisualPropertyGuid = new Guid("{477D844B-9B2A-407E-90A4-D36FD6DDE2FC}");
 

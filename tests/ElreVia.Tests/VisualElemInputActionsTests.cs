@@ -1,12 +1,14 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.Input;
 using Xunit;
 using Run = HostRunner.Program;
 
@@ -67,6 +69,30 @@ namespace ElreVia.Tests
             Assert.Contains("__VisuShowChangeConfigDialog(pClientData, 0);", code[0]);
             Assert.Contains("VisuElems.Visu_FctLogoutUser(pClientData);", code[1]);
             Assert.Equal("POINTER TO MainVisu__vis", configure.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp).Single().Type);
+        }
+        [Fact]
+        public void AFileTransferActionGeneratesItsRequestAndRefusesASecondTransferOrNoFileName()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var transfer = new FileTransferInputAction();
+            var control = new FileTransferInputActionControl();
+            transfer.Load(control, lamp);
+            ((ComboBox)control.Controls["_cbDirection"]).SelectedIndex = 1;
+            control.Controls["_tbPlcObjectName"].Text = "'log.csv'";
+            control.Controls["_tbTransferActiveVar"].Text = "PLC_PRG.bActive";
+            transfer.Save(control);
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, null, transfer.GetFbVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp));
+            Assert.Contains("pClientData^.FileTransferManager.RequestTransfer2(VisuElems.VisuEnumFileTransferDirection.VISU_TO_PLC, ADR({p 4096}'log.csv'), 0, '', ADR({p 4097}PLC_PRG.bActive), VisuElems.NULL, VisuElems.NULL, __SYSTEM.TYPE_CLASS.TYPE_NONE, FALSE, {p 4100}0);",
+                transfer.GenerateSTCode(data));
+
+            // Two transfers on the element's event: the second is an error; one alone without a file name is one too.
+            SetActions(lamp, "OnMouseClick", transfer, new FileTransferInputAction());
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("More than one file transfer is configured.", transfer.CheckConsistency(onClick, 0, 4096, false).Message);
+            SetActions(lamp, "OnMouseClick", new FileTransferInputAction());
+            onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("No File name is configured.", ((FileTransferInputAction)onClick.Actions.Single()).CheckConsistency(onClick, 0, 4096, false).Message);
         }
     }
 }

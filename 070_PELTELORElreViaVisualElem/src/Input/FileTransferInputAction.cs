@@ -24,7 +24,7 @@ using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualElem;
-// using PELTELOR.ElreVia.VisualElemRepository.Profiles; (a namespace of 071 that is not in its build; nothing of it is used here)
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using _3S.ElreVia.VisuGenerated;
 using Task = System.Threading.Tasks.Task;
 using _3S.ElreVia.VisualElem;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using _3S.ElreVia.Core;
-// using PELTELOR.ElreVia.VisualElemRepository.Profiles; (a namespace of 071 that is not in its build; nothing of it is used here)
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 // using PELTELOR.ElreVia.VisualElemRepository.Profiles.UpdateMgr; (a namespace of 071 that is not in its build; nothing of it is used here)
 using _3S.ElreVia.VisuGenerated;
 using _3S.ElreVia.VisualElem;

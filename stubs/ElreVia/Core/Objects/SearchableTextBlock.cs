@@ -9,7 +9,16 @@ namespace _3S.ElreVia.Core.Objects
             Position = nPosition;
         }
 
-        public string Text { get; }
+        /// <summary>A block filled by its properties: the text, and the positions of its parts (ids and offsets).</summary>
+        public SearchableTextBlock()
+        {
+        }
+
+        public string Text { get; set; }
+
+        public long[] PositionIds { get; set; }
+
+        public int[] PositionOffsets { get; set; }
 
         public long Position { get; }
     }

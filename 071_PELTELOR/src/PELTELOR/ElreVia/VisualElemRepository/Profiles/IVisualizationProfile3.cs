@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 	public interface IVisualizationProfile3 : IVisualizationProfile
 	{
 		bool IsInterfaceVersionCompatible(IVisualizationExtension extension);
+
+		/// <summary>What the profile holds, with its language model version.</summary>
+		ProfileInformation ProfileInfo2 { get; }
 	}
 }

@@ -13,6 +13,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 		private VisualizationLibraries _libraries = new VisualizationLibraries();
 
 		public VisualizationLibraries Libraries => _libraries;
+
+		/// <summary>The language model version of the profile (its file's line "LanguageModelVersion"; 0.0 where it has none).</summary>
+		public LanguageModelVersionInfo LanguageModelVersionInfo { get; internal set; } = new LanguageModelVersionInfo(new System.Version(0, 0));
 	}
 
 	/// <summary>The libraries of a profile, in the order the profile names them.</summary>

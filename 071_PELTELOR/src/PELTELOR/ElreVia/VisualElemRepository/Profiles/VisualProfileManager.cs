@@ -42,6 +42,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 			public IVisualElementIdentification[] Elements { get; }
 		}
 
+		/// <summary>
+		/// The profile the primary project's visualizations are made with: the one a project is given when it loads the
+		/// visualization libraries, the newest (the stand-in's projects keep no profile of their own); null when there is none.
+		/// </summary>
+		public IVisualizationProfile ActiveProfile => FindNewestProfile();
+
 		/// <summary>The profile of the highest version; null when there is none.</summary>
 		public IVisualizationProfile FindNewestProfile() => _AvailableProfiles.OrderByDescending(p => p.Version).FirstOrDefault();
 

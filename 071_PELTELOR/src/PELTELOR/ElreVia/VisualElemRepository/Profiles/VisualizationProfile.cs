@@ -28,6 +28,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 				{
 					case "Version": Version = new Version(fields[1]); break;
 					case "InterfaceVersion": InterfaceVersion = new Version(fields[1]); break;
+					case "LanguageModelVersion": ProfileInfo.LanguageModelVersionInfo = new LanguageModelVersionInfo(new Version(fields[1])); break;
 					case "Library":
 						Match match = s_library.Match(fields[1]);
 						if (!match.Success)
@@ -49,6 +50,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
 		public IRepositorySource ContainingSource { get; }
 
 		public ProfileInformation ProfileInfo { get; } = new ProfileInformation();
+
+		public ProfileInformation ProfileInfo2 => ProfileInfo;
 
 		/// <summary>The profile as its source has it installed.</summary>
 		internal RepositoryProfile RepositoryProfileInternal => new RepositoryProfile(this);

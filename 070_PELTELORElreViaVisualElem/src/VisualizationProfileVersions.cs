@@ -1,0 +1,21 @@
+namespace PELTELOR.ElreVia.VisualElem
+{
+	/// <summary>The visualization profile's version, asked on every access (as the project's compiler version).</summary>
+	internal static class VisualizationProfileVersions
+	{
+		internal static bool GE_V35_10
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 0); }
+		}
+
+		internal static bool GE_V35_11
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 11, 0); }
+		}
+
+		internal static bool GE_V35_12
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 12, 0); }
+		}
+	}
+}
