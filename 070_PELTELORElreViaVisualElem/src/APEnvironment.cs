@@ -65,6 +65,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The interface service of a visualization; null where no plug-in gives one.</summary>
 		public static _3S.ElreVia.VisualObject.IVisualInterfaceService2 CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider?.Create();
 
+		public static _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2 CreateVisualizationAlgorithmHelper() => s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
+
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 	}
 
@@ -117,6 +119,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<_3S.ElreVia.LibManObject.ILibraryLoader6> LibraryLoaderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2> VisualizationAlgorithmHelperProvider { get; private set; }
 
 		[InjectSingleInstance(Optional = true)]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInterfaceService2> VisualInterfaceServiceProvider { get; private set; }

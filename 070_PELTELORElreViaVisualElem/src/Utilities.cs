@@ -73,6 +73,28 @@ namespace PELTELOR.ElreVia.VisualElem
 			return stText.Substring(0, node.PositionOffset) + stNew + stText.Substring(node.PositionOffset + stOld.Length);
 		}
 
+		/// <summary>
+		/// The names of the primary project's visualizations usable as dialogs: those used as numpad or keypad, or all the
+		/// others (by the usage their property gives; one without it counts as a plain visualization).
+		/// </summary>
+		internal static string[] GetAllDialogs(DialogSearchType type)
+		{
+			var names = new List<string>();
+			foreach (IMetaObjectStub visu in GetAllVisualizationStubs())
+			{
+				bool bPad = (visu.GetProperty(VisualPropertyGuid) as _3S.ElreVia.VisualObject.IVisualProperty)?.UsageType == _3S.ElreVia.VisualObject.VisualUsageType.Numpad;
+				if (bPad == (type == DialogSearchType.OnlyNumpadsKeypads))
+					names.Add(visu.Name);
+			}
+			return names.ToArray();
+		}
+
+		/// <summary>A referenced visualization's name renamed by the refactoring (where the node finds the old name).</summary>
+		internal static string RenameReferencedVisualization(string stName, _3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bChanged)
+		{
+			return Replace(stName, renameOperation, node, out bChanged);
+		}
+
 		/// <summary>The guid of the property (IVisualProperty) a visualization's meta object carries.</summary>
 		internal static readonly Guid VisualPropertyGuid = new Guid("{477D844B-9B2A-407E-90A4-D36FD6DDE2FC}");
 

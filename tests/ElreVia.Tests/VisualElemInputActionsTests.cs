@@ -94,5 +94,28 @@ namespace ElreVia.Tests
             onClick = lamp.InputConfiguration.InputEvents.Single();
             Assert.Equal("No File name is configured.", ((FileTransferInputAction)onClick.Actions.Single()).CheckConsistency(onClick, 0, 4096, false).Message);
         }
+
+        [Fact]
+        public void ACloseDialogActionClosesTheNamedDialogWithItsResultAndTakesOnlyItsOwnControl()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Confirm");
+            var factory = new InputCloseDialogActionFactory();
+            var control = (InputCloseDialogControl)factory.CreateControl();
+            var close = (InputCloseDialogAction)factory.CreateInputAction();
+            close.Load(control, lamp);
+            ((ComboBox)control.Controls["_cbDialog"]).Text = "Confirm";
+            ((ComboBox)control.Controls["_cbResult"]).SelectedItem = "Cancel";
+            close.Save(control);
+            Assert.Equal("Close Dialog : Confirm, Result : Cancel", close.ToString());
+            Assert.Throws<ArgumentException>(() => close.Save(new VisuUserMgmtInputActionControl()));
+
+            SetActions(lamp, "OnMouseClick", close);
+            var action = (InputCloseDialogAction)lamp.InputConfiguration.InputEvents.Single().Actions.Single();
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, action.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = action.GenerateSTCode(data);
+            Assert.Contains("IF VisuElems.StrICmp(ADR(__var4), ADR('Confirm')) = 0 THEN", code);
+            Assert.Contains("__var3.SetResult(VisuElems.Visu_DialogResult.CANCEL);", code);
+        }
     }
 }

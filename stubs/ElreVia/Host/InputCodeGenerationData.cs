@@ -39,5 +39,13 @@ namespace _3S.ElreVia.Host
         public IInputSpecialVariables SpecialVariables => this;
 
         public string ClientDataVariable => "pClientData";
+
+        /// <summary>The project of the element's visualization (the primary project).</summary>
+        public int ProjectHandle => _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
+
+        public System.Guid OwningObject => Element.OwningObjectGuid;
+
+        /// <summary>The major version of the language model the code is generated for (0 unless set).</summary>
+        public int MajorLanguageModelVersion { get; set; }
     }
 }

@@ -5,5 +5,12 @@ namespace _3S.ElreVia.VisuGenerated
 {
     public interface IIntegratedVisuInputActionExecuteArguments
     {
+        IGeneratedVisualizationInstance GeneratedVisualizationInstance { get; }
+
+        IVisualisation Visualisation { get; }
+
+        IEnumValueLookup EnumValueLookup { get; }
+
+        IVisuClientData ClientData { get; }
     }
 }

@@ -3,7 +3,10 @@ using System;
 
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IInputCodeGenerationData5 : IInputCodeGenerationData2
+    public interface IInputCodeGenerationData5 : IInputCodeGenerationData2, IInputCodeGenerationData4
     {
+        int ProjectHandle { get; }
+
+        Guid OwningObject { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputVariable
     {
+        /// <summary>The variable's value in the running application (the integrated visualization).</summary>
+        _3S.ElreVia.Core.Online.IOnlineVarRef OnlineVarRef { get; }
     }
 }

@@ -1,0 +1,33 @@
+// Stand-in for the host platform: finds a visualization by its name (case ignored), first below the application, then
+// in the whole project.
+using System;
+using System.Linq;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{5C2E8B17-94D3-4F6A-B0E1-7A3D9C2F4E58}")]
+    public class VisualObjectSearchAlgorithms : IVisualObjectSearchAlgorithms2
+    {
+        public bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, out int nVisuProjectHandle, out Guid gdVisuObject)
+        {
+            IMetaObjectStub[] visus = SystemInstances.ObjectMgr.GetAllObjects(nProjectHandle).Select(g => SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, g))
+                .Where(s => typeof(IVisualObject).IsAssignableFrom(s.ObjectType) && string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
+            IMetaObjectStub found = visus.FirstOrDefault(s => Below(s, gdApplication)) ?? visus.FirstOrDefault();
+            nVisuProjectHandle = found?.ProjectHandle ?? -1;
+            gdVisuObject = found?.ObjectGuid ?? Guid.Empty;
+            return found != null;
+        }
+
+        private static bool Below(IMetaObjectStub stub, Guid gdApplication)
+        {
+            for (Guid g = stub.ParentObjectGuid; g != Guid.Empty; g = SystemInstances.ObjectMgr.GetMetaObjectStub(stub.ProjectHandle, g).ParentObjectGuid)
+                if (g == gdApplication)
+                    return true;
+            return false;
+        }
+    }
+}

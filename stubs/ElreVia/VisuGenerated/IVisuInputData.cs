@@ -1,0 +1,8 @@
+// Stand-in for the host platform: a client's input data in the integrated visualization.
+namespace _3S.ElreVia.VisuGenerated
+{
+    public interface IVisuInputData
+    {
+        IVisuEditboxInput Get_editboxinput();
+    }
+}

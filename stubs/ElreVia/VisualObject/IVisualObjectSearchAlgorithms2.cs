@@ -1,0 +1,10 @@
+// Stand-in for the host platform: finds a visualization by the name an application refers to it by.
+using System;
+
+namespace _3S.ElreVia.VisualObject
+{
+    public interface IVisualObjectSearchAlgorithms2
+    {
+        bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, out int nVisuProjectHandle, out Guid gdVisuObject);
+    }
+}
