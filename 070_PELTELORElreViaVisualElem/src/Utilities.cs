@@ -30,6 +30,127 @@ namespace PELTELOR.ElreVia.VisualElem
 			return Guid.Empty;
 		}
 
+		/// <summary>The version of the library VisuElemBase that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemBaseVersion()
+		{
+			var profile = APEnvironment.VisualProfileMgr.ActiveProfile as PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualizationProfile;
+			if (profile != null)
+			{
+				foreach (PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationLibrary lib in profile.ProfileInfo.Libraries.Libraries)
+				{
+					if (string.Equals(lib.Title, "VisuElemBase", StringComparison.OrdinalIgnoreCase))
+						return lib.Version;
+				}
+			}
+			return new Version(0, 0);
+		}
+
+		/// <summary>
+		/// Applies one rename of the refactoring at the node's offset of the text (a full match: the node's shadowed
+		/// texts; a partial one: the rename's old and new names), where the text there is the old one (case ignored).
+		/// </summary>
+		internal static string Replace(string stText, _3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bChanged)
+		{
+			bChanged = false;
+			if (stText == null)
+				return null;
+			string stOld = string.Empty;
+			string stNew = string.Empty;
+			if (node.MatchType == _3S.ElreVia.LanguageModelUtilities.CrossReferenceMatchType.Full && node is _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode2 node2)
+			{
+				stOld = node2.ShadowedOldText;
+				stNew = node2.ShadowedNewText;
+			}
+			else if (node.MatchType == _3S.ElreVia.LanguageModelUtilities.CrossReferenceMatchType.Partial)
+			{
+				stOld = renameOperation.OldName;
+				stNew = renameOperation.NewName;
+			}
+			if (stOld.Length == 0 || stText.Length < node.PositionOffset + stOld.Length
+				|| !string.Equals(stText.Substring(node.PositionOffset, stOld.Length), stOld, StringComparison.OrdinalIgnoreCase))
+				return stText;
+			bChanged = true;
+			return stText.Substring(0, node.PositionOffset) + stNew + stText.Substring(node.PositionOffset + stOld.Length);
+		}
+
+		/// <summary>
+		/// The names of the primary project's visualizations usable as dialogs: those used as numpad or keypad, or all the
+		/// others (by the usage their property gives; one without it counts as a plain visualization).
+		/// </summary>
+		internal static string[] GetAllDialogs(DialogSearchType type)
+		{
+			var names = new List<string>();
+			foreach (IMetaObjectStub visu in GetAllVisualizationStubs())
+			{
+				bool bPad = (visu.GetProperty(VisualPropertyGuid) as _3S.ElreVia.VisualObject.IVisualProperty)?.UsageType == _3S.ElreVia.VisualObject.VisualUsageType.Numpad;
+				if (bPad == (type == DialogSearchType.OnlyNumpadsKeypads))
+					names.Add(visu.Name);
+			}
+			return names.ToArray();
+		}
+
+		/// <summary>A referenced visualization's name renamed by the refactoring (where the node finds the old name).</summary>
+		internal static string RenameReferencedVisualization(string stName, _3S.ElreVia.Refactoring.IRefactoringRenameOperation renameOperation, _3S.ElreVia.LanguageModelUtilities.ICrossReferenceNode node, out bool bChanged)
+		{
+			return Replace(stName, renameOperation, node, out bChanged);
+		}
+
+		/// <summary>The guid of the property (IVisualProperty) a visualization's meta object carries.</summary>
+		internal static readonly Guid VisualPropertyGuid = new Guid("{477D844B-9B2A-407E-90A4-D36FD6DDE2FC}");
+
+		/// <summary>The visualizations of the primary project.</summary>
+		internal static IMetaObjectStub[] GetAllVisualizationStubs()
+		{
+			int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+			var found = new List<IMetaObjectStub>();
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (typeof(_3S.ElreVia.VisualObject.IVisualObject).IsAssignableFrom(mos.ObjectType))
+					found.Add(mos);
+			}
+			return found.ToArray();
+		}
+
+		/// <summary>
+		/// The name the application refers to the visualization by: its name where it lies in the application's project,
+		/// else its project's name, a dot and its name.
+		/// </summary>
+		internal static string GetFullVisuname(IMetaObjectStub visu, int nProjectHandleApplication, Guid gdApplication)
+		{
+			if (visu.ProjectHandle == nProjectHandleApplication)
+				return visu.Name;
+			return APEnvironment.Engine.Projects.GetProjectByHandle(visu.ProjectHandle).Name + "." + visu.Name;
+		}
+
+		/// <summary>
+		/// A visualization user management exists: the application holding the owning object has a visualization
+		/// manager (which carries the user management). Where the owner lies in no application and bSearchAll is set,
+		/// every application of the primary project is searched.
+		/// </summary>
+		internal static bool VisuUsermanagementExists(string stAppSpec, Guid gdOwningObject, bool bSearchAll)
+		{
+			int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
+			Guid gdApplication = GetApplicationGuid(nProjectHandle, gdOwningObject);
+			if (gdApplication != Guid.Empty)
+				return FindApplicationObjectsByType(nProjectHandle, typeof(_3S.ElreVia.VisualObject.IVisualManagerObject6), gdApplication).Length > 0;
+			if (!bSearchAll)
+				return false;
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (typeof(_3S.ElreVia.VisualObject.IVisualManagerObject6).IsAssignableFrom(mos.ObjectType))
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>A visualization user management exists in the visualization manager given.</summary>
+		internal static bool VisuUsermanagementExists(IMetaObject visualManager)
+		{
+			return visualManager != null && visualManager.Object is _3S.ElreVia.VisualObject.IVisualManagerObject6;
+		}
+
 		/// <summary>
 		/// The objects of the type below the application (in tree order), not those below another
 		/// application inside it.

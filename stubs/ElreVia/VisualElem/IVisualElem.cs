@@ -28,5 +28,11 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>The element's rectangle (as first drawn, or as it is now; normalized: a positive width and height).</summary>
         void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize);
+
+        /// <summary>Makes the element one of the type and name the init data give.</summary>
+        void Init(IVisualElemInitData initData);
+
+        /// <summary>The element shows other visualizations (a frame).</summary>
+        bool IsFrame { get; }
     }
 }

@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.LibManObject;
+using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem.Input;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>070's input actions as an element's input configuration holds them: made by their factories, configured in
+    /// their controls, attached to an event, their code generated.</summary>
+    [Collection("Host")]
+    public class VisualElemInputActionsTests
+    {
+        /// <summary>A lamp element in a visualization (MainVisu) of a new project's application, which has a library manager.</summary>
+        private static GenericVisualElem LampInVisu(out IMetaObjectStub visu)
+        {
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iX : INT;");
+            Run.Run("set-compiler-version", "3.5.17.0");
+            Run.Run("create", "9F8E7D6C-5B4A-4093-C2B1-A09E8D7C6B5A", "PLC/App", "Libraries");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            visu = Run.Find("PLC/App/MainVisu");
+            var element = new GenericVisualElem();
+            element.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = visu.ObjectGuid });
+            return element;
+        }
+
+        /// <summary>As the input configuration's editor hands the element an event's actions (its property's value).</summary>
+        private static void SetActions(GenericVisualElem element, string stEvent, params IInputAction[] actions)
+        {
+            object data = Activator.CreateInstance(typeof(GenericVisualElem).Assembly.GetType("PELTELOR.ElreVia.VisualElem.InputEditorData"),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { stEvent, actions }, null);
+            var node = new _3S.ElreVia.Host.PropertyViewNode { Item = new _3S.ElreVia.Host.PropertyViewItem { DataObject = data } };
+            element.SetPropertyValue(node, data);
+        }
+
+        private static string[] Libraries(IMetaObjectStub manager) =>
+            ((ILibManObject)SystemInstances.ObjectMgr.GetObjectToRead(manager.ProjectHandle, manager.ObjectGuid).Object).GetAllLibraries(false).Select(l => l.Name).ToArray();
+
+        [Fact]
+        public void AUserManagementActionAddsItsLibrariesOpensItsDialogAndIsOfferedOnlyWithAVisualizationManager()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var factory = new VisuUserMgmtInputActionFactory();
+            // No visualization manager in the application: no user management to offer the action for.
+            Assert.False(factory.IsAvailable(lamp, "OnMouseClick"));
+
+            var control = (VisuUserMgmtInputActionControl)factory.CreateControl();
+            var configure = (VisuUserMgmtInputAction)factory.CreateInputAction();
+            configure.Load(control, lamp);
+            control.TypeOf = VisuUserMgmtDialogType.OpenUserConfiguration;
+            configure.Save(control);
+            var logout = (VisuUserMgmtInputAction)factory.CreateInputAction();
+            control.TypeOf = VisuUserMgmtDialogType.Logout;
+            logout.Save(control);
+            Assert.Equal(new[] { "#VisuDialogs", "#VisuUserManagement" }, Libraries(Run.Find("PLC/App/Libraries")));
+
+            SetActions(lamp, "OnMouseClick", configure, logout);
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("OnMouseClick", onClick.EventName);
+            string[] code = onClick.Actions.Cast<VisuUserMgmtInputAction>().Select(a => a.GenerateSTCode(null)).ToArray();
+            Assert.Contains("__VisuShowChangeConfigDialog(pClientData, 0);", code[0]);
+            Assert.Contains("VisuElems.Visu_FctLogoutUser(pClientData);", code[1]);
+            Assert.Equal("POINTER TO MainVisu__vis", configure.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp).Single().Type);
+        }
+        [Fact]
+        public void AFileTransferActionGeneratesItsRequestAndRefusesASecondTransferOrNoFileName()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var transfer = new FileTransferInputAction();
+            var control = new FileTransferInputActionControl();
+            transfer.Load(control, lamp);
+            ((ComboBox)control.Controls["_cbDirection"]).SelectedIndex = 1;
+            control.Controls["_tbPlcObjectName"].Text = "'log.csv'";
+            control.Controls["_tbTransferActiveVar"].Text = "PLC_PRG.bActive";
+            transfer.Save(control);
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, null, transfer.GetFbVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp));
+            Assert.Contains("pClientData^.FileTransferManager.RequestTransfer2(VisuElems.VisuEnumFileTransferDirection.VISU_TO_PLC, ADR({p 4096}'log.csv'), 0, '', ADR({p 4097}PLC_PRG.bActive), VisuElems.NULL, VisuElems.NULL, __SYSTEM.TYPE_CLASS.TYPE_NONE, FALSE, {p 4100}0);",
+                transfer.GenerateSTCode(data));
+
+            // Two transfers on the element's event: the second is an error; one alone without a file name is one too.
+            SetActions(lamp, "OnMouseClick", transfer, new FileTransferInputAction());
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("More than one file transfer is configured.", transfer.CheckConsistency(onClick, 0, 4096, false).Message);
+            SetActions(lamp, "OnMouseClick", new FileTransferInputAction());
+            onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("No File name is configured.", ((FileTransferInputAction)onClick.Actions.Single()).CheckConsistency(onClick, 0, 4096, false).Message);
+        }
+
+        [Fact]
+        public void ACloseDialogActionClosesTheNamedDialogWithItsResultAndTakesOnlyItsOwnControl()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Confirm");
+            var factory = new InputCloseDialogActionFactory();
+            var control = (InputCloseDialogControl)factory.CreateControl();
+            var close = (InputCloseDialogAction)factory.CreateInputAction();
+            close.Load(control, lamp);
+            ((ComboBox)control.Controls["_cbDialog"]).Text = "Confirm";
+            ((ComboBox)control.Controls["_cbResult"]).SelectedItem = "Cancel";
+            close.Save(control);
+            Assert.Equal("Close Dialog : Confirm, Result : Cancel", close.ToString());
+            Assert.Throws<ArgumentException>(() => close.Save(new VisuUserMgmtInputActionControl()));
+
+            SetActions(lamp, "OnMouseClick", close);
+            var action = (InputCloseDialogAction)lamp.InputConfiguration.InputEvents.Single().Actions.Single();
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, action.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = action.GenerateSTCode(data);
+            Assert.Contains("IF VisuElems.StrICmp(ADR(__var4), ADR('Confirm')) = 0 THEN", code);
+            Assert.Contains("__var3.SetResult(VisuElems.Visu_DialogResult.CANCEL);", code);
+        }
+    }
+}
