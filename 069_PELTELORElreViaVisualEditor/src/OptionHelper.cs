@@ -23,6 +23,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static bool ImplicitChecksForVisualizationPOUs { get => Get(ProjectKey, "ImplicitChecksForVisualizationPOUs", false); set => ProjectKey["ImplicitChecksForVisualizationPOUs"] = value; }
 		internal static bool ExtendedSettings { get => Get(ProjectKey, "ExtendedSettings", false); set => ProjectKey["ExtendedSettings"] = value; }
 
+		internal static bool UseGroupHierarchy { get => Get(UserKey, "UseGroupHierarchy", false); set => UserKey["UseGroupHierarchy"] = value; }
 		internal static bool UserDebugMode { get => Get(UserKey, "UserDebugMode", false); set => UserKey["UserDebugMode"] = value; }
 		internal static string UserGlobalTextListFilePath { get => Get(UserKey, "UserGlobalTextListFilePath", string.Empty); set => UserKey["UserGlobalTextListFilePath"] = value; }
 		internal static string UserGlobalVisuImageFilePath { get => Get(UserKey, "UserGlobalVisuImageFilePath", string.Empty); set => UserKey["UserGlobalVisuImageFilePath"] = value; }

@@ -18,5 +18,11 @@ namespace _3S.ElreVia.PropertyView
         Single,
         Double,
         Combo,
+        Font,
+        UserManagement,
+        DynamicText,
+        DynamicImage,
+        CheckBoxObject,
+        NumericUpDownObject,
     }
 }

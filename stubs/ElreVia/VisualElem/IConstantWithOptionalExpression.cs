@@ -3,6 +3,9 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IConstantWithOptionalExpression
     {
-        object Constant { get; }
+        object Constant { get; set; }
+
+        /// <summary>The expression that replaces the constant; empty where there is none.</summary>
+        string Expression { get; set; }
     }
 }

@@ -11,5 +11,8 @@ namespace _3S.ElreVia.Controls.Controls
         ContentOnly = ContentArea,
         EntireCellContents = Entire,
         Rendering = Entire,
+        TextBounds = Text,
+        Edit = ContentArea,
+        Cell = Entire,
     }
 }

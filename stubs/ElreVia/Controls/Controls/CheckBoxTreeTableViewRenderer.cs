@@ -14,5 +14,12 @@ namespace _3S.ElreVia.Controls.Controls
 
         public virtual string GetText(TreeTableViewNode node, int nColumnIndex)
             => node.CellValues[nColumnIndex] is bool b ? (b ? "[x]" : "[ ]") : string.Empty;
+
+        public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) => node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+
+        public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g) => 16;
+
+        public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
     }
 }
+

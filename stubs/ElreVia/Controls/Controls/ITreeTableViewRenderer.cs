@@ -7,7 +7,13 @@ namespace _3S.ElreVia.Controls.Controls
     {
         void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g);
 
+        /// <summary>Where an editor of the cell goes.</summary>
+        Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g);
+
+        /// <summary>The width the cell's value needs.</summary>
+        int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g);
+
         /// <summary>The cell as text (what the plain view shows).</summary>
-        string GetText(TreeTableViewNode node, int nColumnIndex);
+        string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex);
     }
 }

@@ -43,6 +43,10 @@ namespace _3S.ElreVia.Controls.Controls
         public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)
             => (int)Math.Ceiling(g.MeasureString(GetStringForPreferredWidth(node, nColumnIndex) ?? string.Empty, SystemFonts.DefaultFont).Width);
 
+        public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) => node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+
+        public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
+
         protected virtual string GetStringForPreferredWidth(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
 
         /// <summary>The brush of the cell's text; the caller disposes it.</summary>

@@ -17,5 +17,12 @@ namespace _3S.ElreVia.Controls.Controls
                 return state == SeveralCheckedStates.Enabled || state == SeveralCheckedStates.Enabled_ReadOnly ? "[x]" : "[ ]";
             return string.Empty;
         }
+
+        public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) => node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+
+        public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g) => 16;
+
+        public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
     }
 }
+

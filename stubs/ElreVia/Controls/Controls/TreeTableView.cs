@@ -229,7 +229,7 @@ namespace _3S.ElreVia.Controls.Controls
                 seen.Add(child);
                 if (!_nodes.TryGetValue(child, out TreeTableViewNode row))
                     _nodes[child] = row = new TreeTableViewNode(this, child, parentRow);
-                var texts = Enumerable.Range(0, _model.ColumnCount).Select(c => _model.GetRenderer(c)?.GetText(row, c) ?? Convert.ToString(child.GetValue(c))).ToArray();
+                var texts = Enumerable.Range(0, _model.ColumnCount).Select(c => _model.GetRenderer(c)?.GetStringRepresentation(row, c) ?? Convert.ToString(child.GetValue(c))).ToArray();
                 texts[0] = new string(' ', 4 * nDepth) + texts[0];
                 row.Item = new ListViewItem(texts) { Tag = row };
                 _list.Items.Add(row.Item);

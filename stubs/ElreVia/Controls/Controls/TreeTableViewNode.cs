@@ -34,7 +34,9 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The model's value of each column.</summary>
-        public object[] CellValues => Enumerable.Range(0, View.Model?.ColumnCount ?? 0).Select(c => ModelNode.GetValue(c)).ToArray();
+        public TreeTableViewCellValues CellValues => _cellValues ?? (_cellValues = new TreeTableViewCellValues(this));
+
+        private TreeTableViewCellValues _cellValues;
 
         /// <summary>The rows are always expanded.</summary>
         public bool Expanded => true;

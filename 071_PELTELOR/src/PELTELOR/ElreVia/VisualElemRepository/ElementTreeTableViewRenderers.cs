@@ -20,6 +20,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		}
 
 		public string GetText(TreeTableViewNode node, int nColumnIndex) => Convert.ToString(node.View.GetModelNode(node)?.GetValue(nColumnIndex));
+
+		public Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) => node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+
+		public int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g) => 18 + (int)g.MeasureString(GetText(node, nColumnIndex), SystemFonts.DefaultFont).Width;
+
+		public string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
 	}
 
 	/// <summary>The element list's other columns: their text.</summary>
