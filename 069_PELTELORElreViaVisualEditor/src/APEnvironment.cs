@@ -11,6 +11,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
 
+		public static _3S.ElreVia.Core.IMessageService3 MessageService => (_3S.ElreVia.Core.IMessageService3)Engine.MessageService;
+
+		public static _3S.ElreVia.Core.ComponentModel.IWinFormWrapper FrameForm => s_bag.Value.FrameFormProxy.FrameForm;
+
+		public static _3S.ElreVia.VisualElem.ILocalizedPropertiesHelper CreateLocalizedPropertiesHelper() => s_bag.Value.LocalizedPropertiesHelperProvider.Create();
+
 		public static _3S.ElreVia.Core.IEngine Engine => s_bag.Value.EngineProvider.Value;
 
 		public static _3S.ElreVia.Core.Objects.IObjectManager ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
@@ -86,5 +92,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInterfaceService> VisualInterfaceServiceProvider { get; private set; }
+
+		[InjectFrameForm]
+		public _3S.ElreVia.Core.ComponentModel.IWinFormWrapperProxy FrameFormProxy { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ILocalizedPropertiesHelper> LocalizedPropertiesHelperProvider { get; private set; }
 	}
 }

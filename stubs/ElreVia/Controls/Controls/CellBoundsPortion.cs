@@ -14,5 +14,6 @@ namespace _3S.ElreVia.Controls.Controls
         TextBounds = Text,
         Edit = ContentArea,
         Cell = Entire,
+        PaintBounds = Entire,
     }
 }

@@ -14,6 +14,9 @@ namespace _3S.ElreVia.Controls.Controls
             _bPathEllipses = bPathEllipses;
         }
 
+        /// <summary>Text laid out from the left, centred vertically.</summary>
+        protected static readonly StringFormat _leftFormat = new StringFormat(StringFormatFlags.NoWrap) { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center };
+
         public static ITreeTableViewRenderer NormalString { get; } = new LabelTreeTableViewRenderer(false);
 
         protected virtual FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex) => FontStyle.Regular;

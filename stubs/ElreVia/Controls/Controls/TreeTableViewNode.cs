@@ -81,6 +81,11 @@ namespace _3S.ElreVia.Controls.Controls
                 Item.Focused = true;
         }
 
+        /// <summary>Ends the cell's edit; the stand-in's edits end when the editor's BeginEdit returns, so nothing is left open.</summary>
+        public void EndEdit(int nColumnIndex, bool bAccept)
+        {
+        }
+
         public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
         {
             if (Item == null || nColumnIndex >= Item.SubItems.Count)
