@@ -27,7 +27,7 @@ namespace _3S.ElreVia.Controls.Controls
                 g.DrawString(GetText(node, nColumnIndex), font, Brushes.Black, PointF.Empty);
         }
 
-        public virtual string GetText(TreeTableViewNode node, int nColumnIndex) => ConvertToString(node.View.GetModelNode(node)?.GetValue(nColumnIndex));
+        public virtual string GetText(TreeTableViewNode node, int nColumnIndex) => ConvertToString(node.CellValues[nColumnIndex]);
 
         protected virtual string ConvertToString(object value) => Convert.ToString(value);
 
