@@ -43,12 +43,18 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// null (the cell's own value) for the others.
         /// </summary>
         internal static object[] GetReplacementValues(TreeTableViewNode node, ConstantWithOptionalExpressionType type)
+            => GetReplacementValues(node.View.Model?.ColumnCount ?? 0, i => node.View.GetModelNode(node).GetValue(i), type);
+
+        /// <summary>The same for a row of the second property view.</summary>
+        internal static object[] GetReplacementValues(_3S.ElreVia.PropertyView2.ITreeTableViewNode node, ConstantWithOptionalExpressionType type)
+            => GetReplacementValues(node.View.Columns2.Count, i => node.View.GetModelNode(node)?.GetValue(i), type);
+
+        private static object[] GetReplacementValues(int nColumns, Func<int, object> getValue, ConstantWithOptionalExpressionType type)
         {
-            int nColumns = node.View.Model?.ColumnCount ?? 0;
             object[] values = new object[nColumns];
             for (int i = 0; i < nColumns; i++)
             {
-                if (node.View.GetModelNode(node).GetValue(i) is IConstantWithOptionalExpression value)
+                if (getValue(i) is IConstantWithOptionalExpression value)
                     values[i] = type == ConstantWithOptionalExpressionType.Expression && !string.IsNullOrEmpty(value.Expression)
                         ? value.Expression : value.Constant;
             }

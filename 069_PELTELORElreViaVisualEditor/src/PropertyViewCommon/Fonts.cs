@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
         private object _color;
 
         /// <summary>A font of the font dialog (its size in its own unit, taken as pixels).</summary>
-        public ExplicitFontDescription(Font font, Color color, FontStyleFlags additionalFontStyle, int nScriptIdentification)
+        public ExplicitFontDescription(Font font, Color color, FontStyleFlags additionalFontStyle = FontStyleFlags.None, int nScriptIdentification = 0)
             : this(font.Name, font.Style, font.Size, color, additionalFontStyle, nScriptIdentification)
         {
         }

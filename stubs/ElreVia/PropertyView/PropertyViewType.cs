@@ -24,5 +24,9 @@ namespace _3S.ElreVia.PropertyView
         DynamicImage,
         CheckBoxObject,
         NumericUpDownObject,
+        Default,
+        AccessRights,
+        TextList,
+        ImagePoolEntry,
     }
 }

@@ -3,5 +3,6 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualInterfaceVariable
     {
+        string Name { get; }
     }
 }

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace _3S.ElreVia.Controls.Controls
 {
-    public class TreeTableView : UserControl
+    public class TreeTableView : UserControl, PropertyView2.ITreeTableView
     {
         private readonly ListView _list = new ListView { View = System.Windows.Forms.View.Details, FullRowSelect = true, Dock = DockStyle.Fill, HideSelection = false };
         private readonly Dictionary<ITreeTableNode, TreeTableViewNode> _nodes = new Dictionary<ITreeTableNode, TreeTableViewNode>();
@@ -117,6 +117,10 @@ namespace _3S.ElreVia.Controls.Controls
         public bool ToggleOnDblClk { get; set; }
 
         public ITreeTableNode GetModelNode(TreeTableViewNode node) => node?.ModelNode;
+
+        ListView.ColumnHeaderCollection PropertyView2.ITreeTableView.Columns2 => Columns;
+
+        PropertyView2.ITreeTableNode PropertyView2.ITreeTableView.GetModelNode(PropertyView2.ITreeTableViewNode node) => GetModelNode(node as TreeTableViewNode) as PropertyView2.ITreeTableNode;
 
         public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace _3S.ElreVia.Controls.Controls
 {
-    public class TreeTableViewNode
+    public class TreeTableViewNode : PropertyView2.ITreeTableViewNode
     {
         internal TreeTableViewNode(TreeTableView view, ITreeTableNode modelNode, TreeTableViewNode parent)
         {
@@ -85,6 +85,11 @@ namespace _3S.ElreVia.Controls.Controls
         public void EndEdit(int nColumnIndex, bool bAccept)
         {
         }
+
+        PropertyView2.ITreeTableView PropertyView2.ITreeTableViewNode.View => View;
+
+        Rectangle PropertyView2.ITreeTableViewNode.GetBounds(int nColumnIndex, PropertyView2.CellBoundsPortion portion)
+            => GetBounds(nColumnIndex, portion == PropertyView2.CellBoundsPortion.Text ? CellBoundsPortion.Text : CellBoundsPortion.Entire);
 
         public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
         {
