@@ -9,6 +9,9 @@ using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
 using Run = HostRunner.Program;
+using IPv2Node = _3S.ElreVia.PropertyView2.ITreeTableViewNode;
+using IPv2Renderer = _3S.ElreVia.PropertyView2.ITreeTableViewRenderer;
+using IPropertyView2Extension = _3S.ElreVia.PropertyView2.IPropertyView2Extension;
 
 namespace ElreVia.Tests
 {
@@ -17,9 +20,10 @@ namespace ElreVia.Tests
     public class PropertyViewExtensionTests
     {
         private const string Extension = "C2168A4E-61BD-4806-BB97-F38D1B7AAE99";
+        private const string Extension2 = "3AD3299A-3510-44F1-9345-D1502DFE2B81";
 
         /// <summary>A property's row: its name and its value.</summary>
-        private class Row : ITreeTableNode
+        private class Row : _3S.ElreVia.PropertyView2.ITreeTableNode
         {
             private readonly object[] _values;
             public Row(params object[] values) { _values = values; }
@@ -87,6 +91,36 @@ namespace ElreVia.Tests
                 // A font whose tag lists other than the target fonts (and colours) gets no editor.
                 item = new PropertyViewItem { Type = PropertyViewType.Font, Tag = new System.Collections.ArrayList { 1, 2, 3 } };
                 Assert.Null(extension.CreateTreeTableViewEditor(item));
+            }
+        }
+
+        [Fact]
+        public void TheSecondViewsExtensionChoosesATextListOrAVariableAndShowsAConstantsExpression()
+        {
+            Run.Run("new-project", "Visu");
+            Run.Run("create", "5B4A3928-1706-4F5E-8D7C-6B5A49382716", "-", "Errors");
+            var extension = ComponentManager.Singleton.CreateInstance<IPropertyView2Extension>(new Guid(Extension2));
+            using (var view = new TreeTableView())
+            {
+                // A text list: the project's lists quoted; what is typed is a list where one has the name, else kept as typed
+                // (a variable's name).
+                var editor = extension.CreateTreeTableViewEditor(new PropertyViewItem { Type = PropertyViewType.TextList });
+                var node = (IPv2Node)Show(view, LabelTreeTableViewRenderer.NormalString, null, "'Errors'");
+                bool complete = false;
+                var combo = (ComboBox)editor.BeginEdit(node, 1, '\0', ref complete);
+                Assert.Equal(new[] { "", "'Errors'" }, combo.Items.Cast<string>());
+                combo.SelectedIndex = -1;
+                combo.Text = "Errors";
+                Assert.Equal("'Errors'", editor.AcceptEdit(node, combo));
+                combo.Text = "nSpeed";
+                Assert.Equal("nSpeed", editor.AcceptEdit(node, combo));
+
+                // A constant with an expression, in the second view too.
+                var item = new PropertyViewItem { Type = PropertyViewType.Default, Tag = ConstantWithOptionalExpressionType.Expression };
+                IPv2Renderer renderer = new _3S.ElreVia.PropertyView2.LabelTreeTableViewRenderer(false);
+                extension.WrapTreeTableViewRenderer(item, ref renderer);
+                node = (IPv2Node)Show(view, LabelTreeTableViewRenderer.NormalString, null, new ConstantWithOptionalExpression { Constant = 5, Expression = "PLC_PRG.nSpeed" });
+                Assert.Equal("PLC_PRG.nSpeed", renderer.GetStringRepresentation(node, 1));
             }
         }
     }

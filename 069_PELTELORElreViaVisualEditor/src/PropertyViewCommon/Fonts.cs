@@ -160,9 +160,11 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 
         public bool HideFontColor
         {
-            get => !_cbColor.Visible;
-            set => _cbColor.Visible = !value;
+            get => _bHideFontColor;
+            set => _cbColor.Visible = !(_bHideFontColor = value);
         }
+
+        private bool _bHideFontColor;
 
         public FontStyleFlags AdditionalFontStyle { get; set; }
 
