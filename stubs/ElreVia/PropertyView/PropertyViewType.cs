@@ -18,5 +18,15 @@ namespace _3S.ElreVia.PropertyView
         Single,
         Double,
         Combo,
+        Font,
+        UserManagement,
+        DynamicText,
+        DynamicImage,
+        CheckBoxObject,
+        NumericUpDownObject,
+        Default,
+        AccessRights,
+        TextList,
+        ImagePoolEntry,
     }
 }

@@ -11,5 +11,9 @@ namespace _3S.ElreVia.Controls.Controls
         ContentOnly = ContentArea,
         EntireCellContents = Entire,
         Rendering = Entire,
+        TextBounds = Text,
+        Edit = ContentArea,
+        Cell = Entire,
+        PaintBounds = Entire,
     }
 }

@@ -14,6 +14,9 @@ namespace _3S.ElreVia.Controls.Controls
             _bPathEllipses = bPathEllipses;
         }
 
+        /// <summary>Text laid out from the left, centred vertically.</summary>
+        protected static readonly StringFormat _leftFormat = new StringFormat(StringFormatFlags.NoWrap) { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center };
+
         public static ITreeTableViewRenderer NormalString { get; } = new LabelTreeTableViewRenderer(false);
 
         protected virtual FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex) => FontStyle.Regular;
@@ -24,7 +27,7 @@ namespace _3S.ElreVia.Controls.Controls
                 g.DrawString(GetText(node, nColumnIndex), font, Brushes.Black, PointF.Empty);
         }
 
-        public virtual string GetText(TreeTableViewNode node, int nColumnIndex) => ConvertToString(node.View.GetModelNode(node)?.GetValue(nColumnIndex));
+        public virtual string GetText(TreeTableViewNode node, int nColumnIndex) => ConvertToString(node.CellValues[nColumnIndex]);
 
         protected virtual string ConvertToString(object value) => Convert.ToString(value);
 
@@ -42,6 +45,10 @@ namespace _3S.ElreVia.Controls.Controls
         /// <summary>The width the cell's text needs.</summary>
         public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)
             => (int)Math.Ceiling(g.MeasureString(GetStringForPreferredWidth(node, nColumnIndex) ?? string.Empty, SystemFonts.DefaultFont).Width);
+
+        public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g) => node.GetBounds(nColumnIndex, CellBoundsPortion.Edit);
+
+        public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
 
         protected virtual string GetStringForPreferredWidth(TreeTableViewNode node, int nColumnIndex) => GetText(node, nColumnIndex);
 

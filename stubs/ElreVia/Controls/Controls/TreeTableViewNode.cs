@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace _3S.ElreVia.Controls.Controls
 {
-    public class TreeTableViewNode
+    public class TreeTableViewNode : PropertyView2.ITreeTableViewNode
     {
         internal TreeTableViewNode(TreeTableView view, ITreeTableNode modelNode, TreeTableViewNode parent)
         {
@@ -34,7 +34,9 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The model's value of each column.</summary>
-        public object[] CellValues => Enumerable.Range(0, View.Model?.ColumnCount ?? 0).Select(c => ModelNode.GetValue(c)).ToArray();
+        public TreeTableViewCellValues CellValues => _cellValues ?? (_cellValues = new TreeTableViewCellValues(this));
+
+        private TreeTableViewCellValues _cellValues;
 
         /// <summary>The rows are always expanded.</summary>
         public bool Expanded => true;
@@ -78,6 +80,16 @@ namespace _3S.ElreVia.Controls.Controls
             if (Item != null)
                 Item.Focused = true;
         }
+
+        /// <summary>Ends the cell's edit; the stand-in's edits end when the editor's BeginEdit returns, so nothing is left open.</summary>
+        public void EndEdit(int nColumnIndex, bool bAccept)
+        {
+        }
+
+        PropertyView2.ITreeTableView PropertyView2.ITreeTableViewNode.View => View;
+
+        Rectangle PropertyView2.ITreeTableViewNode.GetBounds(int nColumnIndex, PropertyView2.CellBoundsPortion portion)
+            => GetBounds(nColumnIndex, portion == PropertyView2.CellBoundsPortion.Text ? CellBoundsPortion.Text : CellBoundsPortion.Entire);
 
         public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
         {
