@@ -3,7 +3,7 @@
 // reads the status file in which the drive answers them. The file here is plain text, a line a
 // request, in sections:
 //   SECTION
-//   WRITE <slot>.<menu>.<parameter>=<value>;…
+//   WRITE <slot>.<menu>.<parameter>=<value>;… (a CANopen object: 0x<index>.<sub-index>=<value>)
 //   CREATE <link> <direction> <transport address> <sample period µs>
 //   SET <link> <direction> <name>@<parameter address>:<process image offset>;…
 //   FINALISE <link> <direction>
@@ -46,7 +46,8 @@ namespace FenveZa.CommsServer
 
         public T_STATUS Write(ECMPWriteRequest request) =>
             Add(request, "WRITE " + string.Join(";", request.Parameters.Select(p =>
-                $"{p.ParameterID.Slot}.{p.ParameterID.Menu}.{p.ParameterID.Parameter}={Text(p.Value)}")));
+                (p.ParameterID.AddressingScheme == T_PARAMETER_ADDRESSING_SCHEME.CanOpen ? $"0x{p.ParameterID.Index:x4}.{p.ParameterID.SubIndex}"
+                    : $"{p.ParameterID.Slot}.{p.ParameterID.Menu}.{p.ParameterID.Parameter}") + $"={Text(p.Value)}")));
 
         /// <summary>The number a value writes, by its data type.</summary>
         private static string Text(ParameterValue value) =>
@@ -149,8 +150,10 @@ namespace FenveZa.CommsServer
                     var results = (words.Length > 1 ? words[1] : string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(p =>
                     {
                         string[] idValue = p.Split('=');
-                        int[] id = idValue[0].Split('.').Select(int.Parse).ToArray();
-                        return drive.Write(new ParameterID(id[0], id[1], id[2]), new ParameterValue(long.Parse(idValue[1], CultureInfo.InvariantCulture)))
+                        ParameterAddress id = ParameterAddress.Parse(idValue[0]);
+                        return drive.Write(id.AddressingScheme == T_PARAMETER_ADDRESSING_SCHEME.PARAMETER_ADDRESSING_SCHEME_CANOPEN_DICTIONARY_INDEX_SUB_INDEX
+                            ? ParameterID.CANDictionaryObject(id.Index, id.SubIndex) : new ParameterID(id.Slot, id.Menu, id.Parameter),
+                            new ParameterValue(long.Parse(idValue[1], CultureInfo.InvariantCulture)))
                             ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST;
                     }).ToList();
                     fully &= results.All(r => r == T_PARAMETER_ACCESS_STATUS.OK);

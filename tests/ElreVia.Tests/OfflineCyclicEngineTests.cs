@@ -173,13 +173,13 @@ namespace ElreVia.Tests
             string output = HostFixture.RunProgram("call FenveZa.OfflineCyclicData.Options.OptionManager SetCreateNetworkOnNewProject false"
                 + " + call FenveZa.OfflineCyclicData.Options.OptionManager SetEnhancedLogging true + new-project Startup"
                 + $" + import-device-description - \"{Data("startup-coupler.devdesc.xml")}\" + add-object {Device} - C 42002 \"1060 2003\" 1.0.0.0"
-                + $" + add-object {LinkDeviceFactory} C RT + call 4F818AD7-35F2-4895-A166-FDD36EFFE943 CreateHandler C/RT + call - CreateSmlByteArray null false + messages", out int exitCode);
+                + $" + add-object {LinkDeviceFactory} C RT + call 4F818AD7-35F2-4895-A166-FDD36EFFE943 CreateHandler C/RT + call - CreateSmlByteArray null false + wait 500 + messages", out int exitCode);
             Assert.Equal(0, exitCode);
             string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
             Assert.Contains("Information: Adding section : User Startup Parameters", lines);
             Assert.Contains("Information:      Watchdog (0x2100.0x01) : 0x01F4", lines);
-            // The file (the comms stand-in's text form): "SECTION", then "WRITE <address>=500", the watchdog's value.
-            Assert.Contains(lines, l => l.StartsWith("24 bytes: 53 45 43 54 49 4F 4E 0A 57 52 49 54 45 20") && l.EndsWith(" 3D 35 30 30 0A"));
+            // The file (the comms stand-in's text form): "SECTION", then "WRITE 0x2100.1=500", the watchdog's object and value.
+            Assert.Contains("27 bytes: 53 45 43 54 49 4F 4E 0A 57 52 49 54 45 20 30 78 32 31 30 30 2E 31 3D 35 30 30 0A", lines);
         }
 
         /// <summary>The download hook serves the link devices below a drive's modules that take no block mappings:

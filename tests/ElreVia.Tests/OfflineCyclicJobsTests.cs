@@ -202,6 +202,31 @@ namespace ElreVia.Tests
             Assert.Equal(1, exitCode);
         }
 
+        /// <summary>A device's new address, as the host's device manager announces it (DeviceAddressChanging), reaches its
+        /// link device (AutoLinkPropHandler): a drive's link device without an address takes the interface address the new
+        /// one names and keeps it at the next change, one whose address names no interface stays without (D2); a coupler's
+        /// link device (CANopen index mappings) follows its device's address.</summary>
+        [Fact]
+        public void ALinkDeviceTakesTheAddressItsDeviceIsGiven()
+        {
+            OfflineCyclicEngineTests.Project(false);
+            Run("import-device-description", "-", OfflineCyclicEngineTests.Data("coupler.devdesc.xml"));
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "C1", "42002", "1060 2002", "1.0.0.0");
+            Run("add-object", "CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54", "C1", "RT");
+            foreach (string[] change in new[] { new[] { "D1", "127.0.0.11", "127.0.0.1" }, new[] { "D1", "127.0.0.21", "127.0.0.2" }, new[] { "C1", "127.0.0.31" }, new[] { "C1", "127.0.0.32" } })
+            {
+                Run("call", "$a=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", change[1]);
+                if (change.Length > 2)
+                {
+                    Run("call", "$i=System.Net.IPAddress", "Parse", change[2]);
+                    Run("call", "$a", "SetInterfaceAddress", "$i");
+                }
+                Run("call", "/" + change[0], "get_CommunicationSettings");
+                Run("call", "-", "set_Address", "$a");
+            }
+            Assert.Equal(new[] { "127.0.0.1", "0.0.0.0", "127.0.0.32" }, new[] { "D1", "D2", "C1" }.Select(d => OfflineCyclicEngineTests.LinkDevice(d).RtInterfaceAddress.ToString()));
+        }
+
         /// <summary>A section is an object of its own below the network (as the network editor adds one); the links
         /// made in it name it as their section, and removing it removes them, not the other sections' links.</summary>
         [Fact]

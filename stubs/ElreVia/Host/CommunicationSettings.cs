@@ -1,5 +1,7 @@
 // Stand-in for the host platform: the gateway, address and name through which a device is reached.
 using System;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
 
@@ -9,7 +11,22 @@ namespace _3S.ElreVia.Host
     {
         public Guid Gateway { get; set; }
 
-        public IDeviceAddress Address { get; set; }
+        private IDeviceAddress _address;
+
+        /// <summary>The device whose settings these are (it sets itself here).</summary>
+        internal IObject Device { get; set; }
+
+        /// <summary>For a device in a project, the device manager raises DeviceAddressChanging before the address changes.</summary>
+        public IDeviceAddress Address
+        {
+            get => _address;
+            set
+            {
+                if (Device?.MetaObject != null)
+                    (ComponentManager.Singleton.TryGetSystemInstance<IDeviceManager>() as DeviceManager)?.RaiseDeviceAddressChanging(Device.MetaObject.ProjectHandle, Device.MetaObject.ObjectGuid, value);
+                _address = value;
+            }
+        }
 
         public string Name { get; set; } = string.Empty;
 

@@ -6,6 +6,7 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
@@ -40,8 +41,12 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler<DeviceEventArgs> DeviceUpdated;
 
-        /// <summary>The stand-in changes no device's communication address, so this is never raised.</summary>
+        /// <summary>Raised before a device of a project takes a new communication address (CommunicationSettings.Address).</summary>
         public event EventHandler<DeviceAddressChangingEventArgs> DeviceAddressChanging;
+
+        internal void RaiseDeviceAddressChanging(int nProjectHandle, Guid objectGuid, IDeviceAddress address) =>
+            DeviceAddressChanging?.Invoke(this, new DeviceAddressChangingEventArgs(nProjectHandle, objectGuid, address));
+
         /// <summary>Plugs the device below the new parent (as a drag in the device tree does): DevicePlugging
         /// (a handler may cancel: its reason is thrown), the device moves there, DevicePlugged.</summary>
         public void PlugDevice(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex)

@@ -136,7 +136,16 @@ namespace _3S.ElreVia.Host
         }
         /// <summary>Where the device is reached; kept in memory with the object.</summary>
 
-        public ICommunicationSettings CommunicationSettings { get; } = new CommunicationSettings();
+        public ICommunicationSettings CommunicationSettings
+        {
+            get
+            {
+                _communicationSettings.Device = this;
+                return _communicationSettings;
+            }
+        }
+
+        private readonly CommunicationSettings _communicationSettings = new CommunicationSettings();
 
         /// <summary>As the device's description says (its attribute AllowsDirectCommunication).</summary>
         public bool AllowsDirectCommunication => (bool?)DeviceRepository.Instance?.GetDescription(DeviceIdentification)?.Attribute("AllowsDirectCommunication") ?? false;
