@@ -94,6 +94,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         CTMemoryProg = DriveUserProgram,
         CTOnlineProg = NextGenApplicationsModule,
         MotionTaskV2 = 20,
+        // The name 024's custom-menu downloads use: the application of an MCi option module.
+        MCIImage = NextGenApplicationsModule,
         T_TOP_DEVICE = 21,
         T_NON_PROGRAMMABLE = 22,
         T_AXIS_NODE = 23,

@@ -25,6 +25,9 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         // (adaptation menus 18 to 20, addressed in their own slot) are option application menus.
         Standard = Normal, Customisable = Normal, Drive = Normal, ExtendedDrive = Extended,
         ApplicationMenu = OptionApplicationMenus, TechModApplication = OptionApplicationMenus,
-        Adaptation = OptionApplicationMenus, Slot = OptionApplicationMenus
+        Adaptation = OptionApplicationMenus, Slot = OptionApplicationMenus,
+        // Other names that 024's custom-menu downloads use: the user's own (numbered) menu, downloaded as an image;
+        // a menu switched off, which 029 makes none of.
+        CustomUserMenu = Normal, Image = Normal, Off = 3
     }
 }

@@ -25,5 +25,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         BOOL_Bit = BOOL, USINT_BitString8 = USINT, UINT_BitString16 = UINT, UDINT_BitString32 = UDINT,
         // The bounds of 029's walk through the types that are not BOOL: no REAL here, UDINT is the last.
         Unsigned8 = USINT, Real32 = UDINT,
+        // Types that 024's custom-menu downloads also name, which 029 makes none of: a 16-bit value shown in hex, a real.
+        Hex16 = 7, Float = 8, Real = 9,
     }
 }

@@ -16,6 +16,8 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         RAM = Volatile,
         FLASH = User_Save,
         // Other names that 029 uses; its editor treats the first storage type as pseudo read-only.
-        UserSave = User_Save, PowerDownSave = Power_Down_Save, PowerDown = Power_Down_Save, PsuedoRo = Volatile
+        UserSave = User_Save, PowerDownSave = Power_Down_Save, PowerDown = Power_Down_Save, PsuedoRo = Volatile,
+        // Other names that 024's custom-menu downloads use.
+        NonVolatile_RAM = Power_Down_Save, NonVolatile_FLASH = User_Save
     }
 }

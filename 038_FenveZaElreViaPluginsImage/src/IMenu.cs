@@ -15,6 +15,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         AdvancedUser,
         // The name 016's boot-image generator uses for a custom menu.
         CustomRecord = Custom,
+        // The name 024's custom-menu downloads use for it.
+        RAMUserMenu = Custom,
     }
     /// <summary>
     /// Finer grouping of a menu within its type.
@@ -31,7 +33,10 @@ namespace FenveZa.Elrevia.Plugins.Image
         // The name 016's boot-image generator uses for a menu of the user program.
         Custom = UserProgram,
         // 029's custom menus: the sub type follows from the menu number.
-        ByMenuNumber = 7
+        ByMenuNumber = 7,
+        // 024's custom-menu downloads: the menu objects a drive loads (all; those of drives that take
+        // menus without a parameter file; those that a parameter file installs).
+        MT_ALL, MT_MAX, MT_SD
     }
 
     /// <summary>

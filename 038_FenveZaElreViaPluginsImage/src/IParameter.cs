@@ -24,7 +24,9 @@ namespace FenveZa.Elrevia.Plugins.Image
         // and a parameter with no storage of its own.
         RAM = Volatile,
         Flash = UserSave,
-        None = 100
+        None = 100,
+        // The names 024's custom-menu downloads use: volatile RAM, non-volatile RAM (saved at power down), flash.
+        NV_RAM = PowerDownSave, NV_FLASH = UserSave
     }
 
     /// <summary>
@@ -57,7 +59,9 @@ namespace FenveZa.Elrevia.Plugins.Image
         Group1bit = _1Bit, Group8bit = _8Bit, Group16bit = _16Bit, Group32bit = _32Bit, Group64bit = _64Bit,
         bit1 = _1Bit, bit8 = _8Bit, bit16 = _16Bit, bit32 = _32Bit, bit64 = _64Bit,
         RAM1 = _1Bit, RAM8 = _8Bit, RAM16 = _16Bit, RAM32 = _32Bit, RAM64 = _64Bit,
-        Bit = _1Bit, Byte = _8Bit, Word = _16Bit, DWord = _32Bit
+        Bit = _1Bit, Byte = _8Bit, Word = _16Bit, DWord = _32Bit,
+        // The names 024's custom-menu downloads use.
+        NONE = None, INT_16 = _16Bit, UINT_16 = _16Bit, INT_32 = _32Bit, REAL_32 = _32Bit
     }
 
     /// <summary>

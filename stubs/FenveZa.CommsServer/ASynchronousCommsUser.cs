@@ -65,8 +65,8 @@ namespace FenveZa.CommsServer
 
         /// <summary>
         /// Tunnels the frame to the device at the address; Response gives its answer. The device keeps
-        /// the frames it got (StandInDrive.TunnelFrames) and, as a loopback runtime, answers each with
-        /// the frame it got; a timeout where no device answers.
+        /// the frames it got (StandInDrive.TunnelFrames); its user program answers each (StandInDupProgram);
+        /// a timeout where no device answers.
         /// </summary>
         public T_STATUS TunnelFrame(CommsAddress address, TunnelFrameRequest request)
         {
@@ -78,7 +78,7 @@ namespace FenveZa.CommsServer
             }
             lock (drive)
                 drive.TunnelFrames.Add(request.Bytes);
-            Response?.Invoke(this, new TunnelFrameResponse { Bytes = (byte[])request.Bytes.Clone() }, T_RESPONSE_STATUS.OK);
+            Response?.Invoke(this, new TunnelFrameResponse { Bytes = StandInDupProgram.Answer(drive, StandInNetwork.Find(_protocol, new CommsAddress(address, 0)).Entry, request.Bytes) }, T_RESPONSE_STATUS.OK);
             return T_STATUS.OK;
         }
 

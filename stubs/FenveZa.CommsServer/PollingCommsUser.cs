@@ -150,9 +150,9 @@ namespace FenveZa.CommsServer
 
         // A parameter the drive does not have is answered with an empty value and the status PAS_DOES_NOT_EXIST.
 
-        /// <summary>A tunnelled service frame: the drive stand-in answers it with an empty frame.</summary>
+        /// <summary>A tunnelled DUP frame: the drive's user program answers it (StandInDupProgram).</summary>
         public T_STATUS TunnelFrame(CommsAddress address, TunnelFrameRequest request) =>
-            Answer(address, (device, drive) => new TunnelFrameResponse());
+            Answer(address, (device, drive) => new TunnelFrameResponse { Bytes = StandInDupProgram.Answer(drive, device.Entry, request.Bytes) });
 
         public T_STATUS GetProgramStatus(CommsAddress address, ECMPProgramStatusRequest request) =>
             Answer(address, (device, drive) => new ECMPProgramStatusResponse());

@@ -8,7 +8,6 @@ namespace FenveZa.ElreVia.Comms.Online_Services
     using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.Core;
     using FenveZa.ElreVia.Comms.Online_Services.UI;
-    using FenveZa.Elrevia.Plugins.CustomMenusExtended;
     using FenveZa.MachineControlStudio.Common.Helpers;
 
     [TypeGuid("{E3D6C3D0-0BCD-422C-915A-1958744D0125}")]

@@ -54,6 +54,8 @@ namespace _3S.ElreVia.Host
 
         public void Write(byte[] data) => _data.Write(data, 0, data.Length);
 
+        public int Size => (int)_data.Length;
+
         public void Write(byte value) => _data.WriteByte(value);
 
         public void Write(ushort value) => Write(BitConverter.GetBytes(value));

@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Core.Online
 
         /// <summary>Pads the tag's data to its alignment with the byte.</summary>
         void AlignWithFillByte(byte byFill);
+
+        /// <summary>The bytes written to the tag so far.</summary>
+        int Size { get; }
     }
 }

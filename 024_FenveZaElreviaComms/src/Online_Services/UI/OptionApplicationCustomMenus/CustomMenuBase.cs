@@ -10,23 +10,15 @@ using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.Online;
 
 
-using FenveZa.ElreVia.Plugins.Image;
 using FenveZa.Elrevia.Plugins.Image;
 using FenveZa.Elrevia.Plugins.CustomMenus;
-using FenveZa.ElreVia.Plugins.ApplicationManager;
 using _3S.ElreVia.Core.Application;
 using FenveZa.MachineControlStudio.Common.Helpers;
-using _3S.ElreVia.Core.Token;
-using _3S.ElreVia.Core.Text;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Components;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Guids;
 using FenveZa.MachineControlStudio.Common.ElreviaTypes;
-using FenveZa.MachineControlStudio.Common.Services;
-using FenveZa.Elrevia.Plugins.Device;
-using FenveZa.MachineControlStudio.Common.Devices;
-using FenveZa.Elrevia.Plugins.DeviceCommunicationProfileName;
 using FenveZa.Elrevia.Plugins.ApplicationsProgramming;
 
 namespace FenveZa.ElreVia.Comms.Online_Services.UI.OptionApplicationCustomMenus
@@ -137,16 +129,16 @@ namespace FenveZa.ElreVia.Comms.Online_Services.UI.OptionApplicationCustomMenus
                 List<ushort> tuneModes = new List<ushort>();
 
                 if (customMenu.OpenLoop)
-                    tuneModes.Add((ushort)FenveZa.ElreVia.Plugins.Image.TuningMode.OpenLoop);
+                    tuneModes.Add((ushort)FenveZa.Elrevia.Plugins.Image.TuningMode.OpenLoop);
 
                 if (customMenu.RFC_A)
-                    tuneModes.Add((ushort)FenveZa.ElreVia.Plugins.Image.TuningMode.RFC_A);
+                    tuneModes.Add((ushort)FenveZa.Elrevia.Plugins.Image.TuningMode.RFC_A);
 
                 if (customMenu.RFC_S)
-                    tuneModes.Add((ushort)FenveZa.ElreVia.Plugins.Image.TuningMode.RFC_S);
+                    tuneModes.Add((ushort)FenveZa.Elrevia.Plugins.Image.TuningMode.RFC_S);
 
                 if (customMenu.Regen)
-                    tuneModes.Add((ushort)FenveZa.ElreVia.Plugins.Image.TuningMode.Regen);
+                    tuneModes.Add((ushort)FenveZa.Elrevia.Plugins.Image.TuningMode.Regen);
 
                 // A menu with no parameters produces no image. _data stays null, nothing is
                 // written and 0 is returned.
