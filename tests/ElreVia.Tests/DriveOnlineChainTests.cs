@@ -41,8 +41,9 @@ namespace ElreVia.Tests
             SetAddress(address);
         }
 
-        /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back;
-        /// a drive of another type at the address is refused.</summary>
+        /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back,
+        /// a variable written goes into the program's heap and the program is deleted (once: then there is none); a drive
+        /// of another type at the address is refused.</summary>
         [Fact]
         public void TheDrivesOnlineDeviceLogsInTransfersTheProgramAndRefusesADriveOfAnotherType()
         {
@@ -76,6 +77,14 @@ namespace ElreVia.Tests
                 upload.EndUpload(upload.BeginUpload(false, null, null));
                 Assert.Equal("program 1", Encoding.ASCII.GetString(read.ToArray()));
                 device.Disconnect();
+                device.Connect();
+                var services = FenveZa.Elrevia.Comms.DupOnlineServices.GetOnlineService(device);
+                Assert.True(services.WriteVariables(new[] { new Variable(16, new byte[] { 42, 1 }) }));
+                Assert.Equal(new byte[] { 42, 1 }, StandInDupProgram.Heap(drive).Skip(16).Take(2));
+                Assert.True(services.DeleteUserProgram());
+                Assert.False(drive.Files.ContainsKey("/sys/prog/user"));
+                Assert.False(services.DeleteUserProgram());
+                device.Disconnect();
 
                 SetAddress("127.0.0.8");
                 Assert.Throws<TargetMismatchException2>(() => device.Connect());
@@ -89,15 +98,16 @@ namespace ElreVia.Tests
             }
         }
 
-        /// <summary>The DUP online application logs in through the drive's online device, starts and stops the drive's user
-        /// program (11.47) and logs out.</summary>
+        /// <summary>The DUP online application logs in through the drive's online device, reads its program's information
+        /// (a string the program does not hold is reported as not stored), starts and stops the drive's user program (11.47)
+        /// and logs out.</summary>
         [Fact]
-        public void TheDupOnlineApplicationStartsAndStopsTheDrivesProgram()
+        public void TheDupOnlineApplicationReadsItsInformationStartsAndStopsTheDrivesProgram()
         {
             string folder = Path.Combine(Path.GetTempPath(), "drive-app-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.9\" Name=\"Drive C\" Kind=\"Drive\" ProductId=\"1304\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\">"
-                + "<Parameter Menu=\"11\" Number=\"47\" Value=\"0\" Type=\"bool\" /></Device></Network>");
+                + "<Parameter Menu=\"11\" Number=\"47\" Value=\"0\" Type=\"bool\" /><ProgramInfo Number=\"3\">Anna Berg</ProgramInfo></Device></Network>");
             string description = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineChainTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
             File.WriteAllText(Path.Combine(folder, "drive.xml"), description.Replace("Id=\"1060 0205\"", "Id=\"1060 0518\"").Replace("<Product>205</Product>", "<Product>1304</Product><Derivative>0</Derivative>"));
             Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
@@ -112,6 +122,9 @@ namespace ElreVia.Tests
 
                 Assert.True(online.Login(false));
                 Assert.True(online.IsLoggedIn);
+                var info = (FenveZa.Comms.DupMessages.DupApplicationInfo)((FenveZa.Elrevia.Comms.DupOnlineApplication)online).ReadApplicationInfo();
+                Assert.Equal("Anna Berg", info.Author);
+                Assert.Equal("Not stored in drive", info.Version);
                 StandInDrive drive = StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.9"));
                 online.Start();
                 Assert.True(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
