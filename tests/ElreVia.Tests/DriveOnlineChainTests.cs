@@ -98,6 +98,53 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>Source Upload for the project's device reads the archive that a download left on the selected drive into
+        /// the project's folder and opens it as the primary project; an archive that is no project is refused.</summary>
+        [Fact]
+        public void SourceUploadOpensTheArchiveOfTheSelectedDrive()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-source-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.10\" Name=\"Drive D\" Kind=\"Drive\" ProductId=\"1305\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\" /></Network>");
+            File.WriteAllText(Path.Combine(folder, "drive.xml"), "<DeviceDescription><Device><DeviceIdentification Type=\"4096\" Id=\"1060 0519\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"Drive 519\" Vendor=\"FenveZa\"><Custom><CTData>"
+                + "<CTDeviceIdentification><Product>1305</Product><Derivative>0</Derivative><Type>Drive</Type></CTDeviceIdentification>"
+                + "<ProgramImageInfo><UserProgramImageID>12</UserProgramImageID></ProgramImageInfo></CTData></Custom></DeviceInfo></Device></DeviceDescription>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            try
+            {
+                DriveOnTheDrivesGateway(folder, "1060 0519", "127.0.0.10");
+                var device = (IOnlineDevice5)manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid);
+                void LeaveArchive(string content)
+                {
+                    device.Connect();
+                    var download = (IFileDownload)device.CreateFileDownload(new MemoryStream(Encoding.ASCII.GetBytes(content)), "Archive.prj");
+                    download.EndDownload(download.BeginDownload(false, null, null));
+                    device.Disconnect();
+                }
+                Run("select", "Drive");
+                string projectDevice = typeof(FenveZa.ElreVia.Comms.SourceControllerType).FullName + ".ProjectDevice";
+
+                IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+                LeaveArchive("no project");
+                Run("run-command", "5637CD44-CB3D-4F7C-BA9A-80E81482CD7B", projectDevice);
+                Assert.Same(project, SystemInstances.Engine.Projects.PrimaryProject);
+                File.Delete(Path.Combine(folder, "Drive.prj"));
+
+                LeaveArchive("<Project />");
+                Run("run-command", "5637CD44-CB3D-4F7C-BA9A-80E81482CD7B", projectDevice);
+                Assert.Equal("Drive", SystemInstances.Engine.Projects.PrimaryProject.Name);
+                Assert.Equal("<Project />", File.ReadAllText(Path.Combine(folder, "Drive.prj")));
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
+
         /// <summary>The DUP online application logs in through the drive's online device, reads its program's information
         /// (a string the program does not hold is reported as not stored), starts and stops the drive's user program (11.47)
         /// and logs out.</summary>

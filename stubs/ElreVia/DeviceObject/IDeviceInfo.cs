@@ -17,6 +17,9 @@ namespace _3S.ElreVia.DeviceObject
 
         /// <summary>The picture of the device; null when the description has none.</summary>
         System.Drawing.Image Image { get; }
+
+        /// <summary>The icon of the device; null when the description has none.</summary>
+        System.Drawing.Icon Icon { get; }
         /// <summary>The files the description names by key (e.g. the source file it was converted from).</summary>
         IRepositoryFileReferenceCollection AdditionalFiles { get; }
     }

@@ -98,6 +98,8 @@ namespace _3S.ElreVia.Host
 
             public System.Drawing.Image Image => null;
 
+            public System.Drawing.Icon Icon => null;
+
             public IRepositoryFileReferenceCollection AdditionalFiles => new FileReferences(stKey => Instance?.GetFile(DeviceIdentification, stKey));
         }
 
@@ -260,6 +262,8 @@ namespace _3S.ElreVia.Host
             public string Description => (string)_info.Attribute("Description") ?? string.Empty;
 
             public System.Drawing.Image Image => null;
+
+            public System.Drawing.Icon Icon => null;
 
             /// <summary>The files of the installed description the information belongs to.</summary>
             public IRepositoryFileReferenceCollection AdditionalFiles => new FileReferences(stKey =>
