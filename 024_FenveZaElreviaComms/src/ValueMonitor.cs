@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FenveZa.Comms.DupMessages;
 using FenveZa.CommsServer;
 using FenveZa.ElreVia.Comms;
@@ -18,8 +19,8 @@ namespace FenveZa.Elrevia.Comms
 
     /// <summary>
     /// Reads the monitoring expressions of a drive's user program from its program heap, one tunnelled DUP
-    /// request an expression (command byte, heap offset low byte first, length). An expression the drive does
-    /// not answer with its heap bytes gets an error code. MonitoringComplete reports the list once it is read.
+    /// request an expression (command byte, heap offset low byte first, length). An expression gets the heap bytes
+    /// the drive answers as its value, or an error code when the drive does not answer with them. MonitoringComplete reports the list once it is read.
     /// </summary>
     public class ValueMonitor
     {
@@ -64,6 +65,10 @@ namespace FenveZa.Elrevia.Comms
                         if (isError || command != Commands.ReadProgramHeap || reply.Length != 1 + expression.Length)
                         {
                             expression.ErrorCode = MonitoringErrorCode.Unknown;
+                        }
+                        else if (expression is DupMonitoringExpression read)
+                        {
+                            read.Value = reply.Skip(1).ToArray();
                         }
                     }
                 }

@@ -4,9 +4,10 @@
 //     <ProgramInfo Number="3">Anna</ProgramInfo>   (3: author, 2: version, 6: project name, …)
 //   </Device>
 // Values written to the program's heap are kept. A frame is the command byte (0 read executable header, 2 write
-// heap: offset low byte first, length, value; 3 read information string: its number), then its data; the answer
-// repeats the command byte, with the top bit set for an error (1: string not found, 0: command not supported); a drive
-// whose entry names no ids answers the header request with an empty frame.
+// heap: offset low byte first, length, value; 1 read heap: offset low byte first, length; 3 read information string:
+// its number), then its data; the answer repeats the command byte, with the top bit set for an error (1: not found or
+// beyond the heap, 0: command not supported); a drive whose entry names no ids answers the header request with an
+// empty frame.
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -35,6 +36,11 @@ namespace FenveZa.CommsServer
                         return new byte[0];
                     return new[] { command }.Concat(Guid.Parse((string)entry.Attribute("CodeId")).ToByteArray())
                         .Concat(Guid.Parse((string)entry.Attribute("DataId")).ToByteArray()).ToArray();
+                case 1:
+                    if (frame.Length < 4 || (frame[1] | frame[2] << 8) + frame[3] > 0x10000)
+                        return Error(command, 1);
+                    lock (drive)
+                        return new[] { command }.Concat(Heap(drive).Skip(frame[1] | frame[2] << 8).Take(frame[3])).ToArray();
                 case 2:
                     int offset = frame[1] | frame[2] << 8, length = frame[3];
                     if (offset + length > 0x10000 || frame.Length < 4 + length)

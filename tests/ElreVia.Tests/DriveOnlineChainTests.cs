@@ -6,6 +6,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Online;
 using FenveZa.CommsServer;
+using FenveZa.ElreVia.Comms;
 using FenveZa.MachineControlStudio.Common.Guids;
 using Xunit;
 
@@ -42,7 +43,8 @@ namespace ElreVia.Tests
         }
 
         /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back,
-        /// a variable written goes into the program's heap and the program is deleted (once: then there is none); a drive
+        /// a variable written goes into the program's heap and is monitored from there (one beyond the heap is not) and
+        /// the program is deleted (once: then there is none); a drive
         /// of another type at the address is refused.</summary>
         [Fact]
         public void TheDrivesOnlineDeviceLogsInTransfersTheProgramAndRefusesADriveOfAnotherType()
@@ -80,7 +82,11 @@ namespace ElreVia.Tests
                 device.Connect();
                 var services = FenveZa.Elrevia.Comms.DupOnlineServices.GetOnlineService(device);
                 Assert.True(services.WriteVariables(new[] { new Variable(16, new byte[] { 42, 1 }) }));
-                Assert.Equal(new byte[] { 42, 1 }, StandInDupProgram.Heap(drive).Skip(16).Take(2));
+                var watched = new FenveZa.Comms.DupMessages.DupMonitoringExpression(1, 16, 0, HeapReadModes.Absolute, 2);
+                var beyond = new FenveZa.Comms.DupMessages.DupMonitoringExpression(2, 0xFFFF, 0, HeapReadModes.Absolute, 4);
+                Assert.True(services.ReadMonitoringValues(new DupMonitoringExpressionsList { watched, beyond }));
+                Assert.Equal(new byte[] { 42, 1 }, watched.Value);
+                Assert.Equal(MonitoringErrorCode.Unknown, beyond.ErrorCode);
                 Assert.True(services.DeleteUserProgram());
                 Assert.False(drive.Files.ContainsKey("/sys/prog/user"));
                 Assert.False(services.DeleteUserProgram());
