@@ -6,6 +6,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Device;
 using _3S.ElreVia.Core.Online;
 using FenveZa.CommsServer;
+using FenveZa.ElreVia.Comms;
 using FenveZa.MachineControlStudio.Common.Guids;
 using Xunit;
 
@@ -41,8 +42,10 @@ namespace ElreVia.Tests
             SetAddress(address);
         }
 
-        /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back;
-        /// a drive of another type at the address is refused.</summary>
+        /// <summary>Login identifies the drive, a file download writes the drive's user program, an upload reads it back,
+        /// a variable written goes into the program's heap and is monitored from there (one beyond the heap is not) and
+        /// the program is deleted (once: then there is none); a drive
+        /// of another type at the address is refused.</summary>
         [Fact]
         public void TheDrivesOnlineDeviceLogsInTransfersTheProgramAndRefusesADriveOfAnotherType()
         {
@@ -76,6 +79,18 @@ namespace ElreVia.Tests
                 upload.EndUpload(upload.BeginUpload(false, null, null));
                 Assert.Equal("program 1", Encoding.ASCII.GetString(read.ToArray()));
                 device.Disconnect();
+                device.Connect();
+                var services = FenveZa.Elrevia.Comms.DupOnlineServices.GetOnlineService(device);
+                Assert.True(services.WriteVariables(new[] { new Variable(16, new byte[] { 42, 1 }) }));
+                var watched = new FenveZa.Comms.DupMessages.DupMonitoringExpression(1, 16, 0, HeapReadModes.Absolute, 2);
+                var beyond = new FenveZa.Comms.DupMessages.DupMonitoringExpression(2, 0xFFFF, 0, HeapReadModes.Absolute, 4);
+                Assert.True(services.ReadMonitoringValues(new DupMonitoringExpressionsList { watched, beyond }));
+                Assert.Equal(new byte[] { 42, 1 }, watched.Value);
+                Assert.Equal(MonitoringErrorCode.Unknown, beyond.ErrorCode);
+                Assert.True(services.DeleteUserProgram());
+                Assert.False(drive.Files.ContainsKey("/sys/prog/user"));
+                Assert.False(services.DeleteUserProgram());
+                device.Disconnect();
 
                 SetAddress("127.0.0.8");
                 Assert.Throws<TargetMismatchException2>(() => device.Connect());
@@ -89,15 +104,63 @@ namespace ElreVia.Tests
             }
         }
 
-        /// <summary>The DUP online application logs in through the drive's online device, starts and stops the drive's user
-        /// program (11.47) and logs out.</summary>
+        /// <summary>Source Upload for the project's device reads the archive that a download left on the selected drive into
+        /// the project's folder and opens it as the primary project; an archive that is no project is refused.</summary>
         [Fact]
-        public void TheDupOnlineApplicationStartsAndStopsTheDrivesProgram()
+        public void SourceUploadOpensTheArchiveOfTheSelectedDrive()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-source-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.10\" Name=\"Drive D\" Kind=\"Drive\" ProductId=\"1305\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\" /></Network>");
+            File.WriteAllText(Path.Combine(folder, "drive.xml"), "<DeviceDescription><Device><DeviceIdentification Type=\"4096\" Id=\"1060 0519\" Version=\"1.0.0.0\" /><DeviceInfo Name=\"Drive 519\" Vendor=\"FenveZa\"><Custom><CTData>"
+                + "<CTDeviceIdentification><Product>1305</Product><Derivative>0</Derivative><Type>Drive</Type></CTDeviceIdentification>"
+                + "<ProgramImageInfo><UserProgramImageID>12</UserProgramImageID></ProgramImageInfo></CTData></Custom></DeviceInfo></Device></DeviceDescription>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            try
+            {
+                DriveOnTheDrivesGateway(folder, "1060 0519", "127.0.0.10");
+                var device = (IOnlineDevice5)manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid);
+                void LeaveArchive(string content)
+                {
+                    device.Connect();
+                    var download = (IFileDownload)device.CreateFileDownload(new MemoryStream(Encoding.ASCII.GetBytes(content)), "Archive.prj");
+                    download.EndDownload(download.BeginDownload(false, null, null));
+                    device.Disconnect();
+                }
+                Run("select", "Drive");
+                string projectDevice = typeof(FenveZa.ElreVia.Comms.SourceControllerType).FullName + ".ProjectDevice";
+
+                IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+                LeaveArchive("no project");
+                Run("run-command", "5637CD44-CB3D-4F7C-BA9A-80E81482CD7B", projectDevice);
+                Assert.Same(project, SystemInstances.Engine.Projects.PrimaryProject);
+                File.Delete(Path.Combine(folder, "Drive.prj"));
+
+                LeaveArchive("<Project />");
+                Run("run-command", "5637CD44-CB3D-4F7C-BA9A-80E81482CD7B", projectDevice);
+                Assert.Equal("Drive", SystemInstances.Engine.Projects.PrimaryProject.Name);
+                Assert.Equal("<Project />", File.ReadAllText(Path.Combine(folder, "Drive.prj")));
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
+
+        /// <summary>The DUP online application logs in through the drive's online device, reads its program's information
+        /// (a string the program does not hold is reported as not stored), starts and stops the drive's user program (11.47)
+        /// and logs out.</summary>
+        [Fact]
+        public void TheDupOnlineApplicationReadsItsInformationStartsAndStopsTheDrivesProgram()
         {
             string folder = Path.Combine(Path.GetTempPath(), "drive-app-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.9\" Name=\"Drive C\" Kind=\"Drive\" ProductId=\"1304\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\">"
-                + "<Parameter Menu=\"11\" Number=\"47\" Value=\"0\" Type=\"bool\" /></Device></Network>");
+                + "<Parameter Menu=\"11\" Number=\"47\" Value=\"0\" Type=\"bool\" /><ProgramInfo Number=\"3\">Anna Berg</ProgramInfo></Device></Network>");
             string description = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineChainTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
             File.WriteAllText(Path.Combine(folder, "drive.xml"), description.Replace("Id=\"1060 0205\"", "Id=\"1060 0518\"").Replace("<Product>205</Product>", "<Product>1304</Product><Derivative>0</Derivative>"));
             Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
@@ -112,6 +175,9 @@ namespace ElreVia.Tests
 
                 Assert.True(online.Login(false));
                 Assert.True(online.IsLoggedIn);
+                var info = (FenveZa.Comms.DupMessages.DupApplicationInfo)((FenveZa.Elrevia.Comms.DupOnlineApplication)online).ReadApplicationInfo();
+                Assert.Equal("Anna Berg", info.Author);
+                Assert.Equal("Not stored in drive", info.Version);
                 StandInDrive drive = StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.9"));
                 online.Start();
                 Assert.True(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
