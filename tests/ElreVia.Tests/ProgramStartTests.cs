@@ -81,24 +81,26 @@ namespace ElreVia.Tests
         [Fact]
         public void NoUiStartSendsEngineMessagesToTheConsole()
         {
-            Type elreVia = Program.GetType("FenveZa.MachineControlStudio.ElreVia", true);
-            object start = Activator.CreateInstance(elreVia, true);
-            var cmdLine = new CommandLine(new[] { "--noUI", "--profile=" + HostRunner.Program.DefaultProfile });
-            // The start makes a second host in this process; the parts' caches of the host's services
-            // (filled when the first host started) belong to the first, so it is the host again afterwards.
-            ComponentManager host = ComponentManager.Singleton;
+            // The start makes a second host, so it runs in a domain of its own, unloaded afterwards: in this one its
+            // system instances (018's AutoCode manager, say) stayed subscribed to the first host's services (the parts'
+            // caches of them) and handled every later change a second time.
+            string folder = Path.GetDirectoryName(typeof(ProgramStartTests).Assembly.Location);
+            AppDomain domain = AppDomain.CreateDomain("NoUiStart", null, new AppDomainSetup { ApplicationBase = folder, ConfigurationFile = typeof(ProgramStartTests).Assembly.Location + ".config" });
             try
             {
-                NoUiStart(elreVia, start, cmdLine);
+                domain.DoCallBack(NoUiStart);
             }
             finally
             {
-                typeof(ComponentManager).GetProperty(nameof(ComponentManager.Singleton)).SetValue(null, host);
+                AppDomain.Unload(domain);
             }
         }
 
-        private static void NoUiStart(Type elreVia, object start, CommandLine cmdLine)
+        private static void NoUiStart()
         {
+            Type elreVia = Program.GetType("FenveZa.MachineControlStudio.ElreVia", true);
+            object start = Activator.CreateInstance(elreVia, true);
+            var cmdLine = new CommandLine(new[] { "--noUI", "--profile=" + HostRunner.Program.DefaultProfile });
             Run(string.Empty, () => elreVia.GetMethod("RunNoUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(start, new object[] { cmdLine, false, false }), out _, out _);
 
             Assert.Equal("FenveZa.MachineControlStudio.Messages.ConsoleMessageService", SystemInstances.Engine.MessageService.GetType().FullName);
