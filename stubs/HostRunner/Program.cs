@@ -13,8 +13,9 @@
 //                                          model of each language-model provider below the application
 //   set-compiler-version <version>         changes the project's compiler version
 //   pin-plugin <plugin-guid> <version>     the project's profile asks for this version of the plug-in
-//   download <application>                 downloads the application to its device (a download or login that a
-//                                          handler cancels is reported with its reason; the next verb runs)
+//   download <application> [online-change] downloads the application to its device, or only its changes (a download or
+//                                          login that a handler cancels is reported with its reason; the next verb runs)
+//   download-tags <application>            the custom tags the application's last download carried, by vendor id
 //   boot-application <application> <folder> writes the boot application to the folder (offline)
 //   device-files <device>                  the files on the device
 //   input-assistant <item> [<parent item>] the documentation of generated items from every provider
@@ -251,7 +252,12 @@ namespace HostRunner
                     profile.SetVersionConstraint(new Guid(a[0]), new ExactVersionConstraint(new Version(a[1])));
                     break;
                 case "download":
-                    Cancellable(online => online.Download(Find(a[0]).ObjectGuid));
+                    Cancellable(online => online.Download(Find(a[0]).ObjectGuid, a.Length > 1 && a[1] == "online-change"));
+                    break;
+                case "download-tags":
+                    foreach (ServiceTag vendor in ((OnlineManager)SystemInstances.OnlineMgr).GetDownloadTags(Find(a[0]).ObjectGuid)?.Children ?? new ServiceTag[0])
+                        foreach (ServiceTag tag in vendor.Children)
+                            Console.WriteLine($"vendor {vendor.TagId}\ttag 0x{tag.TagId:X}\t{tag.Size} bytes");
                     break;
                 case "boot-application":
                     IMetaObjectStub application = Find(a[0]);

@@ -1,7 +1,8 @@
 // Stand-in for the host platform: the online manager. Each device object has one connection, a
 // plain stand-in device that keeps the files written to it (OnlineDevice). Download and
 // WriteBootApplication raise the events the host raises before, while and after it downloads an
-// application or writes its boot application to a folder; a handler that cancels the download (or
+// application or writes its boot application to a folder (a download, or an online change, asks every download-tag
+// provider found for its tags, and keeps what they wrote); a handler that cancels the download (or
 // the login) before it starts makes it throw the handler's reason. Each application of an open project has its online
 // side (OnlineApplication), with the connection to the device it is below; Login and Logout log it in and out as the user's commands do
 // (the application's connection to its device with it: the device's first connection logs it in, its last one out).
@@ -9,6 +10,7 @@
 // that device, initialised with the stand-in's connection, which it wraps.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core;
@@ -62,16 +64,65 @@ namespace _3S.ElreVia.Host
             return (IOnlineDevice)wrapper;
         }
 
-        public void Download(Guid applicationGuid)
+        public void Download(Guid applicationGuid) => Download(applicationGuid, false);
+
+        /// <summary>Downloads the application, or (bOnlineChange) only its changes while it runs; the download
+        /// carries the tags of the plug-ins' download-tag providers.</summary>
+        public void Download(Guid applicationGuid, bool bOnlineChange)
         {
-            var before = new OnlineCancelDownloadEventArgs(applicationGuid, KindOfDownloadCommand.Download);
+            KindOfDownloadCommand kind = bOnlineChange ? KindOfDownloadCommand.OnlineChange : KindOfDownloadCommand.Download;
+            var before = new OnlineCancelDownloadEventArgs(applicationGuid, kind);
             BeforeApplicationDownload?.Invoke(this, before);
             if (before.CancelReason != null)
                 throw before.CancelReason;
             DuringApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs2(applicationGuid, null));
-            AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, OnlineEventCause.Download, null));
+            List<ICustomDownloadTagProvider> providers = ComponentManager.Singleton.PlugInCache.GetTypesFast(typeof(ICustomDownloadTagProvider).FullName)
+                .Select(type => ComponentManager.Singleton.CreateInstance(type) as ICustomDownloadTagProvider).Where(p => p != null).ToList();
+            _downloadTags[applicationGuid] = AddCustomDownloadTags(providers, applicationGuid, bOnlineChange);
+            AfterApplicationDownload2?.Invoke(this, new OnlineEventArgs2(applicationGuid, bOnlineChange ? OnlineEventCause.OnlineChange : OnlineEventCause.Download, null));
             // The whole application is downloaded and left on the device as its boot application.
-            AfterApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs3(applicationGuid, null, KindOfDownloadCommand.Download, BootProjectTransferMode.Boot));
+            AfterApplicationDownload?.Invoke(this, new OnlineDownloadEventArgs3(applicationGuid, null, kind, BootProjectTransferMode.Boot));
+            foreach (ICustomDownloadTagProvider provider in providers)
+            {
+                provider.SetDownloadResult(0);
+                if (provider.ExistingDownloadTagsRequested)
+                    using (var existing = new BinaryWriter(new MemoryStream()))
+                    {
+                        // Each data tag written under the provider's vendor tag: its id, its size and its bytes.
+                        foreach (ServiceTag tag in _downloadTags[applicationGuid][provider.VendorSpecificTagID]?.Children ?? new ServiceTag[0])
+                        {
+                            existing.Write(tag.TagId);
+                            existing.Write(tag.Size);
+                            existing.Write(tag.Data);
+                        }
+                        provider.SetExistingDownloadTags(existing);
+                    }
+            }
+        }
+
+        private readonly Dictionary<Guid, ServiceTag> _downloadTags = new Dictionary<Guid, ServiceTag>();
+
+        /// <summary>The custom tags the application's last download carried (one complex tag a vendor id, holding
+        /// its providers' tags), or null.</summary>
+        public ServiceTag GetDownloadTags(Guid applicationGuid) => _downloadTags.TryGetValue(applicationGuid, out ServiceTag tags) ? tags : null;
+
+        /// <summary>As the host builds a download: each provider adds its tags under the complex tag of its vendor id,
+        /// asked again (with the index of its last tag written, -1 for none) until it has finished.</summary>
+        private static ServiceTag AddCustomDownloadTags(IEnumerable<ICustomDownloadTagProvider> providers, Guid applicationGuid, bool bOnlineChange)
+        {
+            var download = new ServiceTag(0, false);
+            foreach (ICustomDownloadTagProvider provider in providers)
+            {
+                ServiceTag vendor = download[provider.VendorSpecificTagID] ?? (ServiceTag)download.AddComplexTag(provider.VendorSpecificTagID);
+                int nFirst = vendor.Children.Count;
+                bool bFinished;
+                do
+                    provider.GetCustomDownloadTag(vendor, vendor.Children.Count - nFirst - 1, applicationGuid, bOnlineChange, out bFinished);
+                while (!bFinished);
+                if (vendor.Children.Count == 0)
+                    download.Children.Remove(vendor);
+            }
+            return download;
         }
 
         public void WriteBootApplication(Guid applicationGuid, string stBootApplicationFile) =>

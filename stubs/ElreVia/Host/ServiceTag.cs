@@ -56,6 +56,9 @@ namespace _3S.ElreVia.Host
 
         public int Size => (int)_data.Length;
 
+        /// <summary>The bytes of a data tag.</summary>
+        public byte[] Data => _data.ToArray();
+
         public void Write(byte value) => _data.WriteByte(value);
 
         public void Write(ushort value) => Write(BitConverter.GetBytes(value));
