@@ -2,12 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Host;
-using HostRunner;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -16,46 +10,39 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class DriveCustomMenuDownloadTests
     {
-        private static void Run(params string[] verb) => Assert.True(Program.Run(verb[0], verb.Skip(1).ToArray()));
-
-        /// <summary>Menu 18 of an MCi application, once edited, goes into tag 0x322 as its composed image; an online change
-        /// adds no tag.</summary>
+        /// <summary>Menu 18 of an MCi application, once edited, goes into the host's download as tag 0x322 (vendor 1060)
+        /// with its composed image; an online change carries no menu image.</summary>
         [Fact]
         public void MenuEighteenOfAnMciApplicationIsAddedToTheDownloadButNotToAnOnlineChange()
         {
-            const string App = "Module/Plc Logic/Application";
+            const string App = "\"Module/Plc Logic/Application\"";
             string data = Path.GetDirectoryName(typeof(DriveCustomMenuDownloadTests).Assembly.Location);
             string menus = Regex.Match(File.ReadAllText(Path.Combine(data, "CustomMenusData", "module.devdesc.xml")), "<CustomMenus>.*</CustomMenus>", RegexOptions.Singleline).Value;
-            string description = Path.Combine(Path.GetTempPath(), "mci-menus-" + Guid.NewGuid().ToString("N") + ".xml");
-            File.WriteAllText(description, File.ReadAllText(Path.Combine(data, "ApplicationsProgrammingData", "module.devdesc.xml"))
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mci-menus-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(folder, "mci.xml"), File.ReadAllText(Path.Combine(data, "ApplicationsProgrammingData", "module.devdesc.xml"))
                 .Replace("1060 0320", "1060 0331").Replace("<Product>320</Product>", "<Product>331</Product>").Replace("</CTDeviceIdentification>", "</CTDeviceIdentification>" + menus));
-            SystemInstances.Engine.Projects.PrimaryProject?.Close();
-            Run("new-project", "Module");
-            Run("import-device-description", "-", description);
-            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Module", "4096", "1060 0331", "1.0.0.0");
-            Run("add-object", "6BAD73AF-DCFC-478E-9708-16E82602A081", App, "Custom Menus");
-            var editor = HostVerbs.OpenEditor("Custom Menus", out IEditorViewFactory _);
+            // The module's safe torque off is disabled (10.02), which the rules read before a download.
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.3\"><Parameter Menu=\"10\" Number=\"2\" Value=\"0\" Type=\"bool\"/></Device></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            string output;
             try
             {
-                Run("click", "btnAdd");
-                var provider = ComponentManager.Singleton.CreateInstance<ICustomDownloadTagProvider>(new Guid("{79DA8509-19A2-46D7-B225-869478ABA23C}"));
-                var download = new ServiceTag(0, false);
-                provider.GetCustomDownloadTag(download, 0, Program.Find(App).ObjectGuid, false, out bool finished);
-                Assert.True(finished);
-                ServiceTag menu18 = Assert.Single(download.Children);
-                Assert.Equal(0x322, menu18.TagId);
-                Assert.True(menu18.Size > 0);
-
-                var onlineChange = new ServiceTag(0, false);
-                provider.GetCustomDownloadTag(onlineChange, 0, Program.Find(App).ObjectGuid, true, out finished);
-                Assert.Empty(onlineChange.Children);
+                output = HostFixture.RunProgram($"new-project Module + import-device-description - \"{folder}/mci.xml\" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - Module 4096 \"1060 0331\" 1.0.0.0"
+                    + " + call $a=08E5A365-A897-4653-BB01-31E3CBFF41D1 SetAddress 127.0.0.3 + call /Module get_CommunicationSettings + call - set_Address $a"
+                    + $" + add-object 6BAD73AF-DCFC-478E-9708-16E82602A081 {App} \"Custom Menus\" + open-editor \"Custom Menus\" + click btnAdd"
+                    + " + call _3S.ElreVia.Core.SystemInstances get_Engine + call - set_Frame null"
+                    + " + target-setting Module \"memory-layout\\areas\\area_0\\flags\" \"Data, Code\" + target-setting Module \"memory-layout\\areas\\area_0\\size\" 65536"
+                    + $" + compile CC6D601F-AB32-4991-AC54-1EE1B3E1C871 \"{Path.Combine(data, "ApplicationsProgrammingData", "clock.st")}\" {App}"
+                    + $" + download {App} + download-tags {App} + download {App} online-change + download-tags {App} + messages", out int exitCode);
+                Assert.Equal(0, exitCode);
             }
             finally
             {
-                ((Frame)SystemInstances.Engine.Frame).Close(editor);
-                SystemInstances.Engine.Frame = null;
-                SystemInstances.ObjectMgr.RemoveObject(Program.Project, Program.Find(App + "/Custom Menus").ObjectGuid);
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
             }
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Equal(new[] { "vendor 1060\ttag 0x322\t128 bytes" }, lines.Where(l => l.Contains("tag 0x322")).ToArray());
+            Assert.Single(lines, l => l.EndsWith(": Added 128 bytes of Custom Menu M18 to the image."));
         }
     }
 }

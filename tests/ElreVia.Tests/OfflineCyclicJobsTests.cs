@@ -53,19 +53,25 @@ namespace ElreVia.Tests
             Assert.Equal("Publish_Speed", SystemInstances.ObjectMgr.GetMetaObjectStub(HostRunner.Program.Project, link).Name);
         }
 
-        /// <summary>The peer-data download tag (0x4000) of a drive's application holds its link device's SML image;
-        /// an application with no link device above gets none.</summary>
+        /// <summary>The host's download of a drive's application carries the peer-data tag (0x4000, vendor 1060) with its
+        /// link device's SML image; an application with no link device above gets none.</summary>
         [Fact]
         public void ThePeerDataTagOfADrivesApplicationHoldsItsSmlImage()
         {
-            OfflineCyclicEngineTests.Project(true);
-            var provider = ComponentManager.Singleton.CreateInstance<ICustomDownloadTagProvider>(new Guid("EF73E74C-0D89-4509-9B85-E86ADE0D89DC"));
-            var tags = new ServiceTag(1, false);
-            provider.GetCustomDownloadTag(tags, 0, Guid("D1/Plc Logic/Application"), false, out bool finished);
-            Assert.True(finished);
-            Assert.NotEmpty(tags[0x4000].ReadBytes());
-            provider.GetCustomDownloadTag(tags, 0, Guid("PLC/App"), false, out finished);
-            Assert.Single(tags.Children);
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("network.xml"));
+            try
+            {
+                string output = HostFixture.RunProgram(OfflineCyclicEngineTests.ProgramProject() + " + target-setting D1 'memory-layout\\areas\\area_0\\flags' \"Data, Code\""
+                    + " + target-setting D1 'memory-layout\\areas\\area_0\\size' 65536 + compile CC6D601F-AB32-4991-AC54-1EE1B3E1C871 \""
+                    + System.IO.Path.Combine(System.IO.Path.GetDirectoryName(OfflineCyclicEngineTests.Data("")), "ApplicationsProgrammingData", "clock.st")
+                    + "\" \"D1/Plc Logic/Application\" + download \"D1/Plc Logic/Application\" + download-tags \"D1/Plc Logic/Application\" + download PLC/App + download-tags PLC/App", out int exitCode);
+                Assert.Equal(0, exitCode);
+                Assert.Matches("^vendor 1060\ttag 0x4000\t[1-9][0-9]* bytes$", Assert.Single(output.Split('\n').Select(l => l.Trim()), l => l.Contains("tag 0x4000")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
         }
 
         /// <summary>The script driver subscribes a device to a link (once), removes a device's links, and downloads
