@@ -47,5 +47,35 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0); }
 		}
+
+		internal static bool GE_34
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 0, 0); }
+		}
+
+		internal static bool GE_34_3
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 3, 0); }
+		}
+
+		internal static bool GE_V34_4
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0); }
+		}
+
+		internal static bool GE_V35_5
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 5, 0); }
+		}
+
+		internal static bool GE_V35_9_30
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 30); }
+		}
+
+		internal static bool GE_V35_13
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 13, 0); }
+		}
 	}
 }

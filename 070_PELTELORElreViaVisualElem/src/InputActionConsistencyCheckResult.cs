@@ -14,6 +14,15 @@ namespace PELTELOR.ElreVia.VisualElem
 			ActionNumber = iActionNr;
 		}
 
+		/// <summary>A fault whose position is the one the action's label was clicked at (the input box's).</summary>
+		internal InputActionConsistencyCheckResult(string stMessage, Severity severity, long lPosition, int iActionNr, bool bPositionInActionLabel)
+			: this(stMessage, severity, lPosition, iActionNr)
+		{
+			PositionInActionLabel = bPositionInActionLabel;
+		}
+
+		internal bool PositionInActionLabel { get; }
+
 		public string Message { get; }
 
 		public Severity Severity { get; }

@@ -13,7 +13,7 @@ using _3S.ElreVia.VisuGenerated;
 // using _3S.ElreVia.Objects; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Utilities;
-using PELTELOR.ElreVia.AlarmConfigurationObjects;
+// using PELTELOR.ElreVia.AlarmConfigurationObjects; (002's namespace, which nothing here uses)
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.PropertyView;
@@ -28,7 +28,7 @@ using System.Globalization;
 // using _3S.ElreVia.Engine.Commands; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.TextList;
 using _3S.ElreVia.Core.Logging;
-// using _3S.ElreVia.ConvertedIECCode; (host namespace that nothing here uses; the stand-in has no type in it)
+using _3S.ElreVia.ConvertedIECCode;
 using System.Diagnostics;
 
 	[TypeGuid("{E8E7E747-F76F-4DEE-AB1C-B9637E41AC26}")]

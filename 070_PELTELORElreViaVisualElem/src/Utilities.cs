@@ -33,12 +33,23 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The version of the library VisuElemBase that the active visualization profile names; 0.0 where it names none.</summary>
 		internal static Version GetCurrentVisuElemBaseVersion()
 		{
+			return GetActiveProfileLibraryVersion("VisuElemBase");
+		}
+
+		/// <summary>The version of the library VisuElems that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemsVersion()
+		{
+			return GetActiveProfileLibraryVersion("VisuElems");
+		}
+
+		private static Version GetActiveProfileLibraryVersion(string stTitle)
+		{
 			var profile = APEnvironment.VisualProfileMgr.ActiveProfile as PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualizationProfile;
 			if (profile != null)
 			{
 				foreach (PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationLibrary lib in profile.ProfileInfo.Libraries.Libraries)
 				{
-					if (string.Equals(lib.Title, "VisuElemBase", StringComparison.OrdinalIgnoreCase))
+					if (string.Equals(lib.Title, stTitle, StringComparison.OrdinalIgnoreCase))
 						return lib.Version;
 				}
 			}
@@ -220,6 +231,26 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>
 		/// The nodes at and below the node that carry the attribute, in tree order.
 		/// </summary>
+		/// <summary>The nodes of the whole tree that carry the attribute, top node by top node.</summary>
+		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNodeTree tree, string stAttribute)
+		{
+			var found = new List<ITypeNode>();
+			foreach (ITypeNode node in tree.TypeNodes)
+				found.AddRange(FindTypeNodesByAttribute(node, stAttribute));
+			return found.ToArray();
+		}
+
+		/// <summary>The object's stub in the first open project that holds it; null where none does.</summary>
+		internal static IMetaObjectStub FindMetaObjectStubInAllProjects(Guid gdObject)
+		{
+			foreach (_3S.ElreVia.Core.IProject project in APEnvironment.Engine.Projects.Projects)
+			{
+				if (APEnvironment.ObjectMgr.ExistsObject(project.Handle, gdObject))
+					return APEnvironment.ObjectMgr.GetMetaObjectStub(project.Handle, gdObject);
+			}
+			return null;
+		}
+
 		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNode node, string stAttribute)
 		{
 			var found = new List<ITypeNode>();

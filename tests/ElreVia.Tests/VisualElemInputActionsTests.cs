@@ -117,5 +117,32 @@ namespace ElreVia.Tests
             Assert.Contains("IF VisuElems.StrICmp(ADR(__var4), ADR('Confirm')) = 0 THEN", code);
             Assert.Contains("__var3.SetResult(VisuElems.Visu_DialogResult.CANCEL);", code);
         }
+
+        [Fact]
+        public void AnInputBoxActionWritesItsVariableThroughTheNamedDialogAndWarnsOfASecondInputBox()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var input = new InputBoxInputAction();
+            var control = new InputBoxInputControl();
+            input.Load(control, lamp);
+            control.Controls["_tbVariable"].Text = "PLC_PRG.nSpeed";
+            control.Controls["_cbInputType"].Text = "VisuDialogs.Numpad";
+            control.Controls["_tbMin"].Text = "0";
+            control.Controls["_tbMax"].Text = "100";
+            input.Save(control);
+            Assert.Equal(new[] { "VisuDialogs.Numpad" }, input.ReferencedVisuNames);
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, input.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = input.GenerateSTCode(data);
+            Assert.Contains("__var5 := ADR({p 4096}PLC_PRG.nSpeed) + INT_TO_UINT(__var6);", code);
+            Assert.Contains("'VisuDialogs.Numpad', 1, tempFlag, __var0^.Lamp1,", code);
+
+            // Beside another kind of action the input box is consistent; a second input box on the event is warned of.
+            SetActions(lamp, "OnMouseClick", input, new InputCloseDialogAction());
+            Assert.Null(input.CheckConsistency(lamp.InputConfiguration.InputEvents.Single(), 0, 4096, false));
+            SetActions(lamp, "OnMouseClick", input, new InputBoxInputAction());
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("The input configuration is inconsistent.", ((InputBoxInputAction)onClick.Actions[1]).CheckConsistency(onClick, 1, 4096, false).Message);
+        }
     }
 }

@@ -40,6 +40,8 @@ namespace _3S.ElreVia.Host
 
         public string ClientDataVariable => "pClientData";
 
+        public string ParentVisuVariable => "pParentVisu";
+
         /// <summary>The project of the element's visualization (the primary project).</summary>
         public int ProjectHandle => _3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle;
 

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.OnlineExpressionInterpreter
 {
     public interface IOnlineExpression
     {
+        /// <summary>The expression's value in the running application.</summary>
+        object Value { get; }
     }
 }

@@ -3,7 +3,11 @@ namespace _3S.ElreVia.VisuGenerated
 {
     public interface IDialogManagerBase
     {
-        IVisualisationDialog GetDialog(string stName, object globalContext);
+        IVisualisationDialogIEC GetDialog(string stName, object globalContext);
+
+        IDialogInterface GetClientInterface(IVisualisationDialogIEC dialog, IVisuClientData clientData, object globalContext);
+
+        void OpenDialog(IVisualisationDialogIEC dialog, IVisuClientData clientData, bool bModal, _3S.ElreVia.ConvertedIECCode.IVisuStructSimpleRectangle position, object globalContext);
 
         void CloseDialog(IVisualisationDialog dialog, IVisuClientData clientData, object globalContext);
     }

@@ -3,7 +3,7 @@ namespace _3S.ElreVia.VisuGenerated
 {
     public interface IGeneratedVisualizationInstance
     {
-        object GlobalContext { get; }
+        _3S.ElreVia.ConvertedIECCode.IGlobalContext GlobalContext { get; }
 
         IVisuManager VisuManager { get; }
     }

@@ -12,5 +12,14 @@ namespace _3S.ElreVia.VisuGenerated
         IEnumValueLookup EnumValueLookup { get; }
 
         IVisuClientData ClientData { get; }
+
+        _3S.ElreVia.ConvertedIECCode.IVisualElementIEC VisualElementIEC { get; }
+
+        _3S.ElreVia.VisualElem.IVisualElem VisualElem { get; }
+
+        /// <summary>The application the visualization runs in.</summary>
+        Guid OnlineApplication { get; }
+
+        _3S.ElreVia.ConvertedIECCode.IVisuGeneratedAssemblyObjectFactory ObjectFactory { get; }
     }
 }

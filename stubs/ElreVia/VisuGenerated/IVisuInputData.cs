@@ -3,6 +3,6 @@ namespace _3S.ElreVia.VisuGenerated
 {
     public interface IVisuInputData
     {
-        IVisuEditboxInput Get_editboxinput();
+        IVisu_EditboxInput Get_editboxinput();
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.VisualElem
     {
         /// <summary>The name of the client data variable (a pointer to the client's data).</summary>
         string ClientDataVariable { get; }
+
+        /// <summary>The name of the pointer to the element's parent visualization.</summary>
+        string ParentVisuVariable { get; }
     }
 }

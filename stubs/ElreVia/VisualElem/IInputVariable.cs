@@ -7,5 +7,13 @@ namespace _3S.ElreVia.VisualElem
     {
         /// <summary>The variable's value in the running application (the integrated visualization).</summary>
         _3S.ElreVia.Core.Online.IOnlineVarRef OnlineVarRef { get; }
+
+        string Name { get; }
+
+        IInputVariableType RequiredType { get; }
+
+        _3S.ElreVia.OnlineExpressionInterpreter.IOnlineExpression OnlineExpression { get; }
+
+        object Tag { get; }
     }
 }

@@ -5,8 +5,5 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Null when the text is no expression.</summary>
         IExpression ParseExpression();
-
-        /// <summary>The type that the text declares (e.g. "std:ARRAY[0..1] OF BYTE"); null when it is none.</summary>
-        ICompiledType ParseTypeDeclaration();
     }
 }
