@@ -11,7 +11,7 @@ using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Security;
-// using _3S.ElreVia.ConvertedIECCode; (host namespace that nothing here uses; the stand-in has no type in it)
+using _3S.ElreVia.ConvertedIECCode;
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.VisuGenerated;
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Constructor
         /// </summary>
-        public FrameSelectionChangeInputAction(FrameSelectionType type, ILocalFrameSelectionChange localConfiguration, IGlobalFrameSelectionChange globalConfiguration, IStepLocalFrameSelectionChange stepLocalConfiguration)
+        public FrameSelectionChangeInputAction(FrameSelectionConfigurationType type, ILocalFrameSelectionChange localConfiguration, IGlobalFrameSelectionChange globalConfiguration, IStepLocalFrameSelectionChange stepLocalConfiguration)
         {
             // The global selection is always present, so later code reads it without null checks.
             _globalSelection = new GlobalFrameSelection();

@@ -122,22 +122,22 @@ namespace PELTELOR.ElreVia.VisualElem
 			if(sender == _rbPrev)
 			{
 				if(_rbPrev.Checked)
-					ac = EStepLocalFrameSelectionAction.Prev;
+					ac = EStepLocalFrameSelectionAction.SwitchToPreviousVisu;
 			}
 			else if(sender == _rbNext)
 			{
 				if(_rbNext.Checked)
-					ac = EStepLocalFrameSelectionAction.Next;
+					ac = EStepLocalFrameSelectionAction.SwitchToNextVisu;
 			}
 			else if(sender == _rbFirst)
 			{
 				if(_rbFirst.Checked)
-					ac = EStepLocalFrameSelectionAction.First;
+					ac = EStepLocalFrameSelectionAction.SwitchToFirstVisu;
 			}
 			else if(sender == _rbLast)
 			{
 				if(_rbLast.Checked)
-					ac = EStepLocalFrameSelectionAction.Last;
+					ac = EStepLocalFrameSelectionAction.SwitchToLastVisu;
 			}
 
 			_selection.SelectedAction = ac;
@@ -158,16 +158,16 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			switch(action)
 			{
-				case EStepLocalFrameSelectionAction.Next:
+				case EStepLocalFrameSelectionAction.SwitchToNextVisu:
 					_rbNext.Checked = true;
 					break;
-				case EStepLocalFrameSelectionAction.Prev:
+				case EStepLocalFrameSelectionAction.SwitchToPreviousVisu:
 					_rbPrev.Checked = true;
 					break;
-				case EStepLocalFrameSelectionAction.Last:
+				case EStepLocalFrameSelectionAction.SwitchToLastVisu:
 					_rbLast.Checked = true;
 					break;
-				case EStepLocalFrameSelectionAction.First:
+				case EStepLocalFrameSelectionAction.SwitchToFirstVisu:
 					_rbFirst.Checked = true;
 					break;
 				default:

@@ -144,5 +144,19 @@ namespace ElreVia.Tests
             IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
             Assert.Equal("The input configuration is inconsistent.", ((InputBoxInputAction)onClick.Actions[1]).CheckConsistency(onClick, 1, 4096, false).Message);
         }
+
+        [Fact]
+        public void TheStepFrameSelectionShowsTheStoredStepAndStoresTheStepChosenUnderTheActionsNames()
+        {
+            var control = new FrameSelectionStepLocally();
+            PropertyInfo selection = typeof(FrameSelectionStepLocally).GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic);
+            var info = new SelectedStepFrameInfo { SelectedAction = EStepLocalFrameSelectionAction.SwitchToLastVisu };
+            selection.SetValue(control, info);
+            Assert.True(((RadioButton)control.Controls.Find("_rbLast", true).Single()).Checked);
+
+            ((RadioButton)control.Controls.Find("_rbFirst", true).Single()).Checked = true;
+            Assert.Equal(EStepLocalFrameSelectionAction.SwitchToFirstVisu, info.SelectedAction);
+            Assert.Same(info, selection.GetValue(control));
+        }
     }
 }

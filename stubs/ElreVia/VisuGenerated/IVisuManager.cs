@@ -4,5 +4,7 @@ namespace _3S.ElreVia.VisuGenerated
     public interface IVisuManager
     {
         IDialogManagerBase GetDialogManagerBase(object globalContext);
+
+        IFrameManagerBase GetFrameManagerBase(object globalContext);
     }
 }

@@ -19,6 +19,9 @@ namespace _3S.ElreVia.VisualElem
         /// <summary>Any type.</summary>
         public static readonly IInputVariableType AnyType = new InputVariableType("ANY");
 
+        /// <summary>Any integer type.</summary>
+        public static readonly IInputVariableType AnyIntType = new InputVariableType("ANY_INT");
+
         /// <summary>Any numeric type.</summary>
         public static readonly IInputVariableType AnyNumType = new InputVariableType("ANY_NUM");
 
