@@ -62,6 +62,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>A new element, of no type until it is initialized.</summary>
 		public static IVisualElem CreateGenericVisualElem() => new GenericVisualElem();
 
+		/// <summary>The input assistant's category of the project's frame elements by their names.</summary>
+		public static _3S.ElreVia.InputAssistant.IInputAssistantCategory CreateAvailableFrameElementsByElementInputAssistantCategory() => new AvailableFrameElementsInputAssistantCategory(false);
+
+		/// <summary>The input assistant's category of the project's frame elements by their access paths.</summary>
+		public static _3S.ElreVia.InputAssistant.IInputAssistantCategory CreateAvailableFrameElementsByAccessPathInputAssistantCategory() => new AvailableFrameElementsInputAssistantCategory(true);
+
 		/// <summary>A position in a visualization (the visualization object's, 072).</summary>
 		public static _3S.ElreVia.VisualObject.IVisualSourcePosition6 CreateVisualSourcePosition() =>
 			_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<_3S.ElreVia.VisualObject.IVisualSourcePosition6>(new Guid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}"));

@@ -83,6 +83,38 @@ namespace PELTELOR.ElreVia.VisualElem
 			ElementDescriptionChanged?.Invoke(sender, e);
 		}
 
+		/// <summary>
+		/// A frame's visualizations: the references below the first child of its frame configuration node (null for an
+		/// element that is no frame).
+		/// </summary>
+		public IVisualFrameInfo FrameInformation
+		{
+			get
+			{
+				ITypeNode frameNode = Utilities.FindFirstTypeNodeByAttribute(DescriptionTree, "DisplayFrameReferencesConfiguration");
+				if (frameNode == null)
+					return null;
+				var names = new List<string>();
+				ITypeNode references = frameNode.ChildCount > 0 ? frameNode.GetChild(0) : null;
+				for (int i = 0; references != null && i < references.ChildCount; i++)
+				{
+					if (references.GetChild(i) is VisualizationNode visu)
+						names.Add(visu.ReferencedVisualization);
+				}
+				return new FrameInfo(names.ToArray());
+			}
+		}
+
+		private sealed class FrameInfo : IVisualFrameInfo
+		{
+			internal FrameInfo(string[] visualizations)
+			{
+				ContainedVisualizations = visualizations;
+			}
+
+			public string[] ContainedVisualizations { get; }
+		}
+
 		/// <summary>A frame's references changed: its property tree is built again when it is next asked for.</summary>
 		private void AttachToFrameInfo()
 		{

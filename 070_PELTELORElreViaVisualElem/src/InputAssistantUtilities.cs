@@ -52,5 +52,36 @@ namespace PELTELOR.ElreVia.VisualElem
 			icons = items.Select(i => i.Icon).ToArray();
 			bIncludeKeywordsIfAppropriate = false;
 		}
+
+		/// <summary>
+		/// Puts a single-line IEC editor in place of the text box and its input assistant button: it takes the text box's
+		/// name, text, place and the input assistant's categories (the button's job).
+		/// </summary>
+		internal static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor ReplaceControlsWithSingleLineIecTextEditor(System.Windows.Forms.TextBox textBox, System.Windows.Forms.Button button,
+			IInputAssistantCategory[] categories, _3S.ElreVia.IECTextEditor.IntelliSenseItemsCallback callback, int nProjectHandle, Guid guidObject)
+		{
+			_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor editor = APEnvironment.CreateSingleLineIECTextEditor();
+			editor.Text = textBox.Text;
+			editor.Bounds = Rectangle.Union(textBox.Bounds, button.Bounds);
+			editor.InputAssistantCategories = categories;
+			editor.Control.Name = textBox.Name;
+			System.Windows.Forms.Control parent = textBox.Parent;
+			parent.Controls.Add(editor.Control);
+			parent.Controls.SetChildIndex(editor.Control, parent.Controls.GetChildIndex(textBox));
+			parent.Controls.Remove(textBox);
+			parent.Controls.Remove(button);
+			return editor;
+		}
+
+		/// <summary>As <see cref="ReplaceControlsWithSingleLineIecTextEditor"/>, for an object outside an application (the
+		/// categories name their own context).</summary>
+		internal static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor ReplaceControlsWithSingleLineIecTextEditorOfNonAppObject(System.Windows.Forms.TextBox textBox, System.Windows.Forms.Button button,
+			IInputAssistantCategory[] categories, _3S.ElreVia.IECTextEditor.IntelliSenseItemsCallback callback, int nProjectHandle, Guid guidObject) =>
+			ReplaceControlsWithSingleLineIecTextEditor(textBox, button, categories, callback, nProjectHandle, guidObject);
+
+		internal static void EnableIecTextEditor(bool bEnable, _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor editor)
+		{
+			editor.Control.Enabled = bEnable;
+		}
 	}
 }

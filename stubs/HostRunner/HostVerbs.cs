@@ -540,6 +540,9 @@ namespace HostRunner
                 case CheckBox check:
                     check.Checked = bool.Parse(value);
                     break;
+                case RadioButton radio:
+                    radio.Checked = bool.Parse(value);
+                    break;
                 case CheckedListBox checkedList:
                     string[] checkedTexts = value.Split(',');
                     // As the user clicks each item to change: it is selected, then checked or cleared.

@@ -158,5 +158,27 @@ namespace ElreVia.Tests
             Assert.Equal(EStepLocalFrameSelectionAction.SwitchToFirstVisu, info.SelectedAction);
             Assert.Same(info, selection.GetValue(control));
         }
+
+        [Fact]
+        public void AGlobalFrameSelectionSwitchesEveryFrameToTheNamedVisualizationAndWarnsWithoutAnIndex()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var frames = new FrameSelectionChangeInputAction();
+            var control = new FrameSelectionControl();
+            frames.Load(control, lamp);
+            ((RadioButton)control.Controls.Find("_rbGlobally", true).Single()).Checked = true;
+            control.Controls.Find("_tbAssign", true).Single().Text = "Detail";
+            control.Controls.Find("_tbIndex", true).Single().Text = "1";
+            frames.Save(control);
+            Assert.Equal("'Detail', 1", frames.ToString());
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, frames.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = frames.GenerateSTCode(data);
+            Assert.Contains("__var0.SwitchToVisu('Detail', pClientData, {p 4098}1);", code);
+
+            control.Controls.Find("_tbIndex", true).Single().Text = string.Empty;
+            frames.Save(control);
+            Assert.EndsWith("{warning 'The frame selection is configured invalidly.'}", frames.GenerateSTCode(data));
+        }
     }
 }

@@ -217,6 +217,7 @@ namespace ElreVia.Tests
             public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
 
             public bool IsFrame => false;
+            public IVisualFrameInfo FrameInformation => null;
 
             public Guid Identification => Guid.Empty;
 
