@@ -117,5 +117,68 @@ namespace ElreVia.Tests
             Assert.Contains("IF VisuElems.StrICmp(ADR(__var4), ADR('Confirm')) = 0 THEN", code);
             Assert.Contains("__var3.SetResult(VisuElems.Visu_DialogResult.CANCEL);", code);
         }
+
+        [Fact]
+        public void AnInputBoxActionWritesItsVariableThroughTheNamedDialogAndWarnsOfASecondInputBox()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var input = new InputBoxInputAction();
+            var control = new InputBoxInputControl();
+            input.Load(control, lamp);
+            control.Controls["_tbVariable"].Text = "PLC_PRG.nSpeed";
+            control.Controls["_cbInputType"].Text = "VisuDialogs.Numpad";
+            control.Controls["_tbMin"].Text = "0";
+            control.Controls["_tbMax"].Text = "100";
+            input.Save(control);
+            Assert.Equal(new[] { "VisuDialogs.Numpad" }, input.ReferencedVisuNames);
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, input.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = input.GenerateSTCode(data);
+            Assert.Contains("__var5 := ADR({p 4096}PLC_PRG.nSpeed) + INT_TO_UINT(__var6);", code);
+            Assert.Contains("'VisuDialogs.Numpad', 1, tempFlag, __var0^.Lamp1,", code);
+
+            // Beside another kind of action the input box is consistent; a second input box on the event is warned of.
+            SetActions(lamp, "OnMouseClick", input, new InputCloseDialogAction());
+            Assert.Null(input.CheckConsistency(lamp.InputConfiguration.InputEvents.Single(), 0, 4096, false));
+            SetActions(lamp, "OnMouseClick", input, new InputBoxInputAction());
+            IInputEvent onClick = lamp.InputConfiguration.InputEvents.Single();
+            Assert.Equal("The input configuration is inconsistent.", ((InputBoxInputAction)onClick.Actions[1]).CheckConsistency(onClick, 1, 4096, false).Message);
+        }
+
+        [Fact]
+        public void TheStepFrameSelectionShowsTheStoredStepAndStoresTheStepChosenUnderTheActionsNames()
+        {
+            var control = new FrameSelectionStepLocally();
+            PropertyInfo selection = typeof(FrameSelectionStepLocally).GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic);
+            var info = new SelectedStepFrameInfo { SelectedAction = EStepLocalFrameSelectionAction.SwitchToLastVisu };
+            selection.SetValue(control, info);
+            Assert.True(((RadioButton)control.Controls.Find("_rbLast", true).Single()).Checked);
+
+            ((RadioButton)control.Controls.Find("_rbFirst", true).Single()).Checked = true;
+            Assert.Equal(EStepLocalFrameSelectionAction.SwitchToFirstVisu, info.SelectedAction);
+            Assert.Same(info, selection.GetValue(control));
+        }
+
+        [Fact]
+        public void AGlobalFrameSelectionSwitchesEveryFrameToTheNamedVisualizationAndWarnsWithoutAnIndex()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            var frames = new FrameSelectionChangeInputAction();
+            var control = new FrameSelectionControl();
+            frames.Load(control, lamp);
+            ((RadioButton)control.Controls.Find("_rbGlobally", true).Single()).Checked = true;
+            control.Controls.Find("_tbAssign", true).Single().Text = "Detail";
+            control.Controls.Find("_tbIndex", true).Single().Text = "1";
+            frames.Save(control);
+            Assert.Equal("'Detail', 1", frames.ToString());
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, frames.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = frames.GenerateSTCode(data);
+            Assert.Contains("__var0.SwitchToVisu('Detail', pClientData, {p 4098}1);", code);
+
+            control.Controls.Find("_tbIndex", true).Single().Text = string.Empty;
+            frames.Save(control);
+            Assert.EndsWith("{warning 'The frame selection is configured invalidly.'}", frames.GenerateSTCode(data));
+        }
     }
 }
