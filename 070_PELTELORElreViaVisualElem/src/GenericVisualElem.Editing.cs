@@ -70,6 +70,29 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>A frame: its description shows the visualizations it references.</summary>
 		public bool IsFrame => Utilities.FindFirstTypeNodeByAttribute(DescriptionTree, "DisplayFrameReferencesConfiguration") != null;
 
+		/// <summary>What a frame shows: the visualizations that the visualization nodes below the first child of its
+		/// references node name (as the simplified view reads a frame); null for an element that is no frame.</summary>
+		public IVisualFrameInfo FrameInformation => IsFrame ? new FrameInfo(Utilities.FindFirstTypeNodeByAttribute(DescriptionTree, "DisplayFrameReferencesConfiguration")) : null;
+
+		private sealed class FrameInfo : IVisualFrameInfo3
+		{
+			private readonly VisualizationNode[] _nodes;
+
+			internal FrameInfo(ITypeNode references)
+			{
+				_nodes = references.ChildCount == 0 ? new VisualizationNode[0] : references.GetChild(0).Cast<object>().OfType<VisualizationNode>().ToArray();
+			}
+
+			public string[] ContainedVisualizations => _nodes.Select(n => n.ReferencedVisualization).ToArray();
+
+			/// <summary>The frame's visualization nodes name these visualizations, in order.</summary>
+			public void UpdateReferenceNames(string[] names)
+			{
+				for (int i = 0; i < _nodes.Length && i < names.Length; i++)
+					_nodes[i].ReferencedVisualization = names[i];
+			}
+		}
+
 		/// <summary>The element's tooltip text; empty where it has none.</summary>
 		public string Tooltip => GetVisualElemMember(VisualElemMember.TOOLTIP)?.Value as string ?? string.Empty;
 

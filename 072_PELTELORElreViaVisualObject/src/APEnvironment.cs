@@ -23,6 +23,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public static ILanguageModelManager LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 
+        public static ILibraryLoader6 LibraryLoader => s_bag.Value.LibraryLoaderProvider.Value;
+
         public static ICompilerVersionManager CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
 
         public static ITargetSettingsManager TargetSettingsMgr => s_bag.Value.TargetSettingsMgrProvider.Value;
@@ -72,6 +74,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ICompilerVersionManager> CompilerVersionMgrProvider { get; private set; }

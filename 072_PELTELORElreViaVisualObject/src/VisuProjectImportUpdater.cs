@@ -7,7 +7,8 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.LibManObject;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.TextListSupport;
 using _3S.ElreVia.ApplicationObject;
 

@@ -218,6 +218,8 @@ namespace ElreVia.Tests
 
             public bool IsFrame => false;
 
+            public IVisualFrameInfo FrameInformation => null;
+
             public Guid Identification => Guid.Empty;
 
             public Guid OwningObjectGuid { get; set; }

@@ -40,5 +40,13 @@ namespace _3S.ElreVia.Core
         /// <summary>The folder of the program's settings (beside its other installed folders).</summary>
         string SettingsFolder { get; }
 
+
+        /// <summary>The object's language model is taken into the build again (not while updates are suppressed).</summary>
+        void UpdateLanguageModel(int nProjectHandle, Guid objectGuid);
+
+        /// <summary>Updates of the language model are suppressed until the matching End call.</summary>
+        void BeginSuppressUpdateLanguageModel();
+
+        void EndSuppressUpdateLanguageModel();
     }
 }

@@ -221,5 +221,18 @@ namespace _3S.ElreVia.Host
 
         /// <summary>Raises UIReady: the main frame is shown.</summary>
         public void ReportUIReady() => UIReady?.Invoke();
+
+        private int _nSuppressUpdateLanguageModel;
+
+        /// <summary>An object that provides a language model puts it into the language-model manager again; nothing while updates are suppressed.</summary>
+        public void UpdateLanguageModel(int nProjectHandle, Guid objectGuid)
+        {
+            if (_nSuppressUpdateLanguageModel == 0 && SystemInstances.ObjectMgr.GetObjectToRead(nProjectHandle, objectGuid).Object is Core.LanguageModel.ILanguageModelProvider provider)
+                SystemInstances.LanguageModelMgr.PutLanguageModel(provider, false);
+        }
+
+        public void BeginSuppressUpdateLanguageModel() => _nSuppressUpdateLanguageModel++;
+
+        public void EndSuppressUpdateLanguageModel() => _nSuppressUpdateLanguageModel--;
     }
 }

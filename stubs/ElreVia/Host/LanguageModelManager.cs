@@ -334,6 +334,11 @@ namespace _3S.ElreVia.Host
 
         public event EventHandler BeforeClearAll;
 
+        public event EventHandler AfterLazyLibraryLoad;
+
+        /// <summary>The libraries of a project just opened are loaded (the stand-in loads them with the project): AfterLazyLibraryLoad.</summary>
+        internal void RaiseAfterLazyLibraryLoad() => AfterLazyLibraryLoad?.Invoke(this, EventArgs.Empty);
+
         public event CompileEventHandler AfterGenerateCode;
 
         /// <summary>As the build does: the POU compiled for the application joins its compile information

@@ -87,6 +87,7 @@ namespace _3S.ElreVia.Host
             ((Project)project).Saved();
             if (attributes != null && attributes.Contains(ProjectAttributes.Primary))
                 MakePrimary(project);
+            (SystemInstances.LanguageModelMgr as LanguageModelManager)?.RaiseAfterLazyLibraryLoad();
             return project;
         }
 

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputActionReferencesVisualizations
     {
+        /// <summary>The names of the visualizations the action opens or switches to; null where it names none.</summary>
+        string[] ReferencedVisuNames { get; }
     }
 }

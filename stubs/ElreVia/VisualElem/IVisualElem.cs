@@ -34,5 +34,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>The element shows other visualizations (a frame).</summary>
         bool IsFrame { get; }
+
+        /// <summary>What a frame shows; null for an element that is no frame.</summary>
+        IVisualFrameInfo FrameInformation { get; }
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualElem
     public interface IVisualElem8 : IVisualElem
     {
         IVisualElemList GetSubElements();
+
+        /// <summary>The events of the element's input configuration.</summary>
+        IInputEvent[] InputEvents { get; }
     }
 }

@@ -80,5 +80,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Takes the application's compiled code as the code now on the controller.</summary>
         void UpdateDownloadContext(System.Guid applicationGuid);
+
+        /// <summary>Raised when the libraries that were loaded in the background after a project was opened are loaded.</summary>
+        event EventHandler AfterLazyLibraryLoad;
     }
 }
