@@ -23,6 +23,11 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public static ILanguageModelManager LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 
+        public static _3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectManagerUtilities => s_bag.Value.ObjectManagerUtilitiesProvider.Value;
+
+        /// <summary>A new usage check of the host, for one check run; null where no plug-in has one.</summary>
+        public static IVisuUsageCheckerCached CreateVisuUsageCheckerCached() => s_bag.Value.VisuUsageCheckerCachedProvider.Create();
+
         public static ILibraryLoader6 LibraryLoader => s_bag.Value.LibraryLoaderProvider.Value;
 
         public static ICompilerVersionManager CompilerVersionMgr => s_bag.Value.CompilerVersionMgrProvider.Value;
@@ -74,6 +79,12 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<_3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities> ObjectManagerUtilitiesProvider { get; private set; }
+
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<IVisuUsageCheckerCached> VisuUsageCheckerCachedProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }

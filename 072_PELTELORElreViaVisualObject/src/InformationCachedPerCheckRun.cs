@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
