@@ -148,15 +148,21 @@ namespace ElreVia.Tests
         [Fact]
         public void TheStepFrameSelectionShowsTheStoredStepAndStoresTheStepChosenUnderTheActionsNames()
         {
-            var control = new FrameSelectionStepLocally();
-            PropertyInfo selection = typeof(FrameSelectionStepLocally).GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic);
-            var info = new SelectedStepFrameInfo { SelectedAction = EStepLocalFrameSelectionAction.SwitchToLastVisu };
-            selection.SetValue(control, info);
-            Assert.True(((RadioButton)control.Controls.Find("_rbLast", true).Single()).Checked);
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub _);
+            var frames = new FrameSelectionChangeInputAction();
+            var control = new FrameSelectionControl();
+            frames.Load(control, lamp);
+            ((RadioButton)control.Controls.Find("_rbStepLocally", true).Single()).Checked = true;
+            ((RadioButton)control.Controls.Find("_rbLast", true).Single()).Checked = true;
+            frames.Save(control);
+            Assert.Equal("Last", frames.ToString());
 
+            control = new FrameSelectionControl();
+            frames.Load(control, lamp);
+            Assert.True(((RadioButton)control.Controls.Find("_rbLast", true).Single()).Checked);
             ((RadioButton)control.Controls.Find("_rbFirst", true).Single()).Checked = true;
-            Assert.Equal(EStepLocalFrameSelectionAction.SwitchToFirstVisu, info.SelectedAction);
-            Assert.Same(info, selection.GetValue(control));
+            frames.Save(control);
+            Assert.Equal("First", frames.ToString());
         }
 
         [Fact]
