@@ -12,8 +12,8 @@ namespace PELTELOR.ElreVia.VisualObject
 			&& APEnvironment.VisualElementRepository?.FindInstalledElement(elem.TypeName) is IHtml5VisualElementIdentification;
 
 		/// <summary>
-		/// Whether the visualization is used as a dialog. The visualization's usage is not kept by <see cref="VisualObject"/>
-		/// yet, so none is.
+		/// Whether the visualization is used as a dialog. Which of the usages a visualization's property keeps make it a
+		/// dialog is decided by code not in the repository, so none counts as one.
 		/// </summary>
 		internal static bool IsDialogVisualization(IMetaObject mo) => false;
 	}
