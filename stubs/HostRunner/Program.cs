@@ -875,7 +875,7 @@ namespace HostRunner
             {
                 // An out parameter ("out", or any argument, in its place) starts with its type's default; the call prints what it gives.
                 return method.GetParameters().Select((p, i) => p.IsOut ? (p.ParameterType.GetElementType().IsValueType ? Activator.CreateInstance(p.ParameterType.GetElementType()) : null)
-                    : Argument(args[i], p.ParameterType)).ToArray();
+                    : Argument(args[i], p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType)).ToArray();
             }
             catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
             {
@@ -889,6 +889,9 @@ namespace HostRunner
                 return null;
             if (stValue == "-")
                 return s_lastResult;
+            // An empty text is the character 0 (e.g. a key not pressed).
+            if (type == typeof(char) && stValue.Length == 0)
+                return '\0';
             if (stValue.StartsWith("$") && !stValue.Contains(","))
                 return Kept(stValue);
             if (stValue.StartsWith("@") && type == typeof(byte[]))
