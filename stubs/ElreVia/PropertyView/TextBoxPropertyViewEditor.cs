@@ -42,12 +42,30 @@ namespace _3S.ElreVia.PropertyView
             Size size = nodeDescription.Bounds.Size;
             var additional = new List<Control>(CreateAdditionalControls(nodeDescription, cImmediate, ref location, ref size));
             _editor = CreateSingleLineIECTextEditor(nodeDescription, cImmediate, new Rectangle(location, size));
-            _editor.Text = cImmediate == 0 ? Convert.ToString(nodeDescription.Value) ?? string.Empty : cImmediate.ToString();
-            panel.Tag = _editor;
-            panel.Controls.Add(_editor.Control);
-            foreach (Control control in additional)
-                panel.Controls.Add(control);
+            SetEditorTextAndControlTag(nodeDescription, cImmediate, panel, _editor, GetValue(nodeDescription));
+            AddControlsToPanel(panel, _editor, additional);
             return panel;
+        }
+
+        /// <summary>The value whose text the editor shows.</summary>
+        protected virtual object GetValue(IPropertyViewNodeDescription nodeDescription)
+        {
+            return nodeDescription.Value;
+        }
+
+        /// <summary>The editor's text (the value's, or the key typed); the panel's tag is the editor.</summary>
+        protected virtual void SetEditorTextAndControlTag(IPropertyViewNodeDescription nodeDescription, char cImmediate, Control control, ISingleLineIECTextEditor editor, object tag)
+        {
+            editor.Text = cImmediate == 0 ? Convert.ToString(tag) ?? string.Empty : cImmediate.ToString();
+            control.Tag = editor;
+        }
+
+        /// <summary>The editor, then the additional controls.</summary>
+        protected virtual void AddControlsToPanel(Panel panel, ISingleLineIECTextEditor editor, IEnumerable<Control> controls)
+        {
+            panel.Controls.Add(editor.Control);
+            foreach (Control control in controls)
+                panel.Controls.Add(control);
         }
 
         /// <summary>The text the editor holds.</summary>
