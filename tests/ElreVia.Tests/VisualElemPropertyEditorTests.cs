@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.IECTextEditor;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
 using Run = HostRunner.Program;
@@ -36,6 +37,36 @@ namespace ElreVia.Tests
             cell.Value = "PLC_PRG.rTemp";
             using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
                 Assert.Null(editor.AcceptEdit(cell, panel));
+        }
+            [Fact]
+        public void TheExpressionEditorOfAConstantIsChosenByTheVisualEditorAndEditsACopy()
+        {
+            Run.Run("new-project", "Visu");
+            var factory = new ConstantWithOptionalExpressionInputAssistantTextBoxEditorFactory(0, Guid.Empty, null, ConstantWithOptionalExpressionType.Expression);
+            var extension = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.VisualEditor.PropertyView.PropertyViewExtension>(new Guid("C2168A4E-61BD-4806-BB97-F38D1B7AAE99"));
+            Assert.True(extension.UseConstantTreeTableViewEditor(new PropertyViewItem { EditorFactory = factory, Tag = ConstantWithOptionalExpressionType.Constant }));
+            var editor = (ConstantWithOptionalExpressionInputAssistantTextBoxTreeTableViewEditor)factory.CreatePropertyViewEditor(Guid.Empty);
+            var value = (ConstantWithOptionalExpression)factory.CreateConstantWithOptionalExpression();
+            value.Constant = "5";
+            value.Expression = "PLC_PRG.nSpeed";
+            var cell = new PropertyViewNodeDescription { Value = value };
+            bool complete = false;
+            using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+            {
+                var text = (ISingleLineIECTextEditor)panel.Controls[0];
+                Assert.Equal("PLC_PRG.nSpeed", text.Text);
+                text.Text = "PLC_PRG.nMax";
+                var edited = (ConstantWithOptionalExpression)editor.AcceptEdit(cell, panel);
+                Assert.Equal("PLC_PRG.nMax", edited.Expression);
+                Assert.Equal("PLC_PRG.nSpeed", value.Expression);
+            }
+            // A value that is no constant with an expression starts empty and comes back as it was.
+            cell.Value = "PLC_PRG.nSpeed";
+            using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+            {
+                Assert.Equal(string.Empty, ((ISingleLineIECTextEditor)panel.Controls[0]).Text);
+                Assert.Equal("PLC_PRG.nSpeed", editor.AcceptEdit(cell, panel));
+            }
         }
     }
 }
