@@ -68,6 +68,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2 CreateVisualizationAlgorithmHelper() => s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
 
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
+
+		public static _3S.ElreVia.VisualStyles.IStyleUtilities StyleUtilities => s_bag.Value.StyleUtilitiesProvider.Value;
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -146,5 +148,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSpecificInstance("{2464f36c-faa7-4680-ab6d-44da67ca9035}")]
 		public ISingleInstanceProvider<_3S.ElreVia.PropertyView.IPropertyViewNodeItemFactory> PropertyViewNodeItemFactoryProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualStyles.IStyleUtilities> StyleUtilitiesProvider { get; private set; }
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
@@ -263,6 +264,18 @@ namespace PELTELOR.ElreVia.VisualElem
 				return false;
 			Version archived = info.GetObjectVersion(obj.GetType());
 			return archived != null && archived < version;
+		}
+
+		/// <summary>
+		/// The application's visualization runs integrated in the development environment (online, in the host's own
+		/// window): the host stand-in runs no integrated visualization (its online manager of it has no members).
+		/// </summary>
+		internal static bool IsIntegratedVisuActive(int nProjectHandle, Guid gdApplication) => false;
+
+		/// <summary>The nodes of the tree that carry the attribute, in tree order.</summary>
+		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNodeTree tree, string stAttribute)
+		{
+			return tree.TypeNodes.SelectMany(node => FindTypeNodesByAttribute(node, stAttribute)).ToArray();
 		}
 	}
 }

@@ -7,6 +7,8 @@ namespace _3S.ElreVia.Core
     {
         void Error(string stMessage);
 
+        void Error(string stMessage, string stMessageKey, params object[] messageArguments);
+
         void Information(string stMessage);
 
         void Warning(string stMessage);

@@ -266,5 +266,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         GtEq = Ge, LtEq = Le, ToInt = Object + 1,
         // The declaration keywords; In and Out: the direction of a visualization's interface variable.
         Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In, Out,
+        // The comparisons of a version (a visualization style's) with a constraint.
+        elementaryEqual = 5000, elementaryGreater, elementaryGreaterEqual, elementaryLesser, elementaryLesserEqual,
     }
 }
