@@ -772,10 +772,11 @@ namespace HostRunner
                 Console.WriteLine(Format(s_lastObject, 1));
                 return;
             }
-            // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
+            // Of the overloads with as many parameters, the first whose parameters the arguments convert to (a public one first;
+            // a part's own internal member as its own code calls it).
             MethodInfo method = null;
             object[] values = null;
-            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods()).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length).Select(m => Closed(m, args)).Where(m => m != null))
+            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods().Concat(t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).Where(m => m.IsAssembly || m.IsFamilyOrAssembly))).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length).Select(m => Closed(m, args)).Where(m => m != null))
             {
                 values = TryArguments(candidate, args);
                 if (values != null)

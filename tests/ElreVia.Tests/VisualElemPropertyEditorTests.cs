@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.IECTextEditor;
 using _3S.ElreVia.VisualElem;
@@ -67,6 +68,26 @@ namespace ElreVia.Tests
                 Assert.Equal(string.Empty, ((ISingleLineIECTextEditor)panel.Controls[0]).Text);
                 Assert.Equal("PLC_PRG.nSpeed", editor.AcceptEdit(cell, panel));
             }
+        }
+            [Fact]
+        public void TheVisibilityOfAPropertyFollowsTheValueOfTheNodeWithTheAttribute()
+        {
+            Run.Run("new-project", "Visu");
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iMode : INT;");
+            var element = new GenericVisualElem();
+            element.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = Guid.NewGuid() });
+            ITypeNodeTree tree = element.DescriptionTree;
+            var mode = (BasicTypeNode)tree.TypeNodes[1];
+            mode.Attributes.AddAttribute("Mode", string.Empty);
+            mode.Value = "2";
+            Func<string, bool> visible = condition => new VisibilityConditionEvaluator(condition, mode, tree, false, 0, Guid.Empty).IsVisible(out bool _);
+            Assert.False(visible("VALUEOFNODEWITHATTR,Mode,INT,2,NOT"));
+            Assert.True(visible("VALUEOFNODEWITHATTR,Mode,INT,3,NOT"));
+            Assert.True(visible("AGGREGATE,OR,VALUEOFNODEWITHATTR|Mode|INT|1,VALUEOFNODEWITHATTR|Mode|INT|2"));
+            Assert.False(new VisibilityConditionEvaluator("VALUEOFNODEWITHATTR,Mode,INT,3,,TRUE", mode, tree, false, 0, Guid.Empty).IsVisible(out bool bHideAll));
+            Assert.True(bHideAll);
+            // A style rule with a version that is none is reported, and the property stays visible.
+            Assert.True(visible("NOTWITHSTYLE,Flat>=x.5"));
         }
     }
 }
