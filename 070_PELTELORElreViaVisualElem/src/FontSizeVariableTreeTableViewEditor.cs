@@ -31,6 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem
         protected override IEnumerable<Control> CreateAdditionalControls(IPropertyViewNodeDescription nodeDescription, char cImmediate, ref Point location, ref Size size)
         {
             IFontSizeObject fontSizeObject = nodeDescription.Value as IFontSizeObject;
+            _comboBox = null;
             if (fontSizeObject == null)
                 return base.CreateAdditionalControls(nodeDescription, cImmediate, ref location, ref size);
 

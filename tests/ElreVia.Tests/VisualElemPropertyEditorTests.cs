@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Host;
@@ -88,6 +89,34 @@ namespace ElreVia.Tests
             Assert.True(bHideAll);
             // A style rule with a version that is none is reported, and the property stays visible.
             Assert.True(visible("NOTWITHSTYLE,Flat>=x.5"));
+        }
+            [Fact]
+        public void TheFontSizeEditorGivesASizeWithItsUnitAndAPlainSizeStaysText()
+        {
+            Run.Run("new-project", "Visu");
+            var factory = new FontSizeVariableTreeTableViewEditorFactory(_3S.ElreVia.Core.SystemInstances.Engine.Projects.PrimaryProject.Handle, Guid.Empty, null, new[] { "pt", "px" });
+            var editor = (FontSizeVariableTreeTableViewEditor)factory.CreatePropertyViewEditor(Guid.Empty);
+            var cell = new PropertyViewNodeDescription { Value = new FontSizeObject("12", "px") };
+            bool complete = false;
+            using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+            {
+                var text = (ISingleLineIECTextEditor)panel.Controls[0];
+                var unit = panel.Controls.OfType<ComboBox>().Single();
+                Assert.Equal("12", text.Text);
+                Assert.Equal("px", unit.SelectedItem);
+                text.Text = "14";
+                unit.SelectedItem = "pt";
+                var size = (IFontSizeObject)editor.AcceptEdit(cell, panel);
+                Assert.Equal("14", size.Expression);
+                Assert.Equal("pt", size.Unit);
+            }
+            // The same editor on a size given as plain text (no unit): the text comes back, without the last cell's unit.
+            cell.Value = "10";
+            using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+            {
+                Assert.Empty(panel.Controls.OfType<ComboBox>());
+                Assert.Equal("10", editor.AcceptEdit(cell, panel));
+            }
         }
     }
 }

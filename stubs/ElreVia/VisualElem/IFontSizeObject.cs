@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualElem
     public interface IFontSizeObject
     {
         string Expression { get; }
+
+        /// <summary>The unit of the size ("pt", "px"); empty for the default.</summary>
+        string Unit { get; }
     }
 }
