@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
@@ -228,9 +229,6 @@ namespace PELTELOR.ElreVia.VisualElem
 			return false;
 		}
 
-		/// <summary>
-		/// The nodes at and below the node that carry the attribute, in tree order.
-		/// </summary>
 		/// <summary>The nodes of the whole tree that carry the attribute, top node by top node.</summary>
 		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNodeTree tree, string stAttribute)
 		{
@@ -251,6 +249,9 @@ namespace PELTELOR.ElreVia.VisualElem
 			return null;
 		}
 
+		/// <summary>
+		/// The nodes at and below the node that carry the attribute, in tree order.
+		/// </summary>
 		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNode node, string stAttribute)
 		{
 			var found = new List<ITypeNode>();
@@ -295,5 +296,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			Version archived = info.GetObjectVersion(obj.GetType());
 			return archived != null && archived < version;
 		}
+
+		/// <summary>
+		/// The application's visualization runs integrated in the development environment (online, in the host's own
+		/// window): the host stand-in runs no integrated visualization (its online manager of it has no members).
+		/// </summary>
+		internal static bool IsIntegratedVisuActive(int nProjectHandle, Guid gdApplication) => false;
 	}
 }

@@ -778,10 +778,11 @@ namespace HostRunner
                 Console.WriteLine(Format(s_lastObject, 1));
                 return;
             }
-            // Of the overloads with as many parameters, the first whose parameters the arguments convert to.
+            // Of the overloads with as many parameters, the first whose parameters the arguments convert to (a public one first;
+            // a part's own internal member as its own code calls it).
             MethodInfo method = null;
             object[] values = null;
-            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods()).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length).Select(m => Closed(m, args)).Where(m => m != null))
+            foreach (MethodInfo candidate in types.SelectMany(t => t.GetMethods().Concat(t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).Where(m => m.IsAssembly || m.IsFamilyOrAssembly))).Where(m => m.Name == stMember && m.GetParameters().Length == args.Length).Select(m => Closed(m, args)).Where(m => m != null))
             {
                 values = TryArguments(candidate, args);
                 if (values != null)
@@ -881,7 +882,7 @@ namespace HostRunner
             {
                 // An out parameter ("out", or any argument, in its place) starts with its type's default; the call prints what it gives.
                 return method.GetParameters().Select((p, i) => p.IsOut ? (p.ParameterType.GetElementType().IsValueType ? Activator.CreateInstance(p.ParameterType.GetElementType()) : null)
-                    : Argument(args[i], p.ParameterType)).ToArray();
+                    : Argument(args[i], p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType)).ToArray();
             }
             catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
             {
@@ -895,6 +896,9 @@ namespace HostRunner
                 return null;
             if (stValue == "-")
                 return s_lastResult;
+            // An empty text is the character 0 (e.g. a key not pressed).
+            if (type == typeof(char) && stValue.Length == 0)
+                return '\0';
             if (stValue.StartsWith("$") && !stValue.Contains(","))
                 return Kept(stValue);
             if (stValue.StartsWith("@") && type == typeof(byte[]))
