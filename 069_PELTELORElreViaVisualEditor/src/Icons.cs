@@ -10,5 +10,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>A placeholder (the declaration keywords of the interface editor's input assistance).</summary>
 		public static readonly Icon DateTimePlaceholderSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.DateTimePlaceholderSmall.ico");
+
+		/// <summary>A visualization (the editor factory's icon).</summary>
+		public static readonly Icon VisuIconSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.VisuSmall.ico");
 	}
 }

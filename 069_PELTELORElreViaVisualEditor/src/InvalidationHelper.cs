@@ -1,5 +1,6 @@
 using System.Drawing;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	// note: the .net gdi invalidation core does not want to deal with huge number of rectangles

@@ -21,6 +21,7 @@ using PELTELOR.ElreVia.VisualEditor.OfflinePainting;
 using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisualStyles;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
     public partial class VisualEditor : System.Windows.Forms.UserControl

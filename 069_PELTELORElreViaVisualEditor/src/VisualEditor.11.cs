@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
     using System;

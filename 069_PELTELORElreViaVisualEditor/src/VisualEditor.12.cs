@@ -12,6 +12,7 @@ using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.ToolBox;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	#region VisualEditor
@@ -410,7 +411,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					: new[] { onlineHelp.GetOnlineHelpUrl() });
 		}
 
-		private IEnumerable<Core.OnlineHelp.IHasAssociatedOnlineHelpTopic> GetCurrentlySelectedElementIdentsWithOnlineHelp()
+		private IEnumerable<_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic> GetCurrentlySelectedElementIdentsWithOnlineHelp()
 		{
 			foreach (VisualElemRepository.IVisualElementIdentification elementIdent in this.GetCurrentlySelectedElementIdents())
 			{

@@ -17,6 +17,7 @@ using _3S.ElreVia.ToolBox;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor {
 	public partial class VisualEditor : UserControl, IVisualEditor3, IHasOnlineMode2, IHasTagToolBoxItems, IHasToolBoxItems2, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support {
 

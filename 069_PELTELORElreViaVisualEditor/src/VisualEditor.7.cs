@@ -39,6 +39,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor {
 	/// <summary>
 	/// Represents the visual editor (i.e. the WYSIWYG editor for the

@@ -31,7 +31,7 @@ using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualEditorOldCode;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
-using VisualPaintCommands;
+using PELTELOR.ElreVia.VisualPaintCommands;
 using NotifyCollectionChangedEventArgs = System.Collections.Specialized.NotifyCollectionChangedEventArgs;
 using NotifyCollectionChangedEventHandler = System.Collections.Specialized.NotifyCollectionChangedEventHandler;
 using _3S.ElreVia.TaskConfigUtilities;
@@ -45,6 +45,7 @@ using _3S.ElreVia.MessageService;
 using _3S.ElreVia.ObjectManager;
 using _3S.ElreVia.ProjectCompare;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3

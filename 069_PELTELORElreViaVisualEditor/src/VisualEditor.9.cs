@@ -32,15 +32,12 @@ using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
 using System.Diagnostics;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>
 	/// Visual Editor
 	/// </summary>
-	[TypeGuid("{C37424E6-427E-4ac9-B51F-3F2E74B54CA3}")]
-	[AssociatedOnlineHelpTopic("core_visualization.chm::/_visu_editor.htm")]
-	[AssociatedOnlineHelpTopic("core_Visualization.chm::/f_visualization_editor.htm")]
-    [AssociatedOnlineHelpTopic("ELREVIA.chm::/core_visualeditor_editor_home.htm")]
     public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3, IPropertyViewModelProvider4, IHasOnlineMode2, IHasTagToolBoxItems, IHasToolBoxItems2, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support
 	{
         [ApiConsumable]

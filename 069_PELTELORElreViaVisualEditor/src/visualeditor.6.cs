@@ -1,5 +1,6 @@
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor {
-    public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, _3S.ElreVia.Core.Views.IEditorView, _3S.ElreVia.Core.Views.IView, _3S.ElreVia.Core.Objects.IEditor, _3S.ElreVia.PropertyView.IPropertyViewModelProvider4, _3S.ElreVia.PropertyView.IPropertyViewModelProvider3, _3S.ElreVia.PropertyView.IPropertyViewModelProvider2, _3S.ElreVia.PropertyView.IPropertyViewModelProvider, _3S.ElreVia.OnlineUI.IHasOnlineMode2, _3S.ElreVia.OnlineUI.IHasOnlineMode, _3S.ElreVia.ToolBox.IHasTagToolBoxItems, _3S.ElreVia.ToolBox.IHasToolBoxItems2, _3S.ElreVia.ToolBox.IHasToolBoxItems, _3S.ElreVia.Core.IGenericInterfaceExtensionProvider, _3S.ElreVia.Core.Views.IKeyHandlingView, IVisualElemListProvider, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, _3S.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, _3S.ElreVia.PropertyView2.IPropertyView2Support {
+    public partial class VisualEditor : System.Windows.Forms.UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, _3S.ElreVia.Core.Views.IEditorView, _3S.ElreVia.Core.Views.IView, _3S.ElreVia.Core.Objects.IEditor, _3S.ElreVia.PropertyView.IPropertyViewModelProvider4, _3S.ElreVia.PropertyView.IPropertyViewModelProvider3, _3S.ElreVia.PropertyView.IPropertyViewModelProvider2, _3S.ElreVia.PropertyView.IPropertyViewModelProvider, _3S.ElreVia.OnlineUI.IHasOnlineMode2, _3S.ElreVia.OnlineUI.IHasOnlineMode, _3S.ElreVia.ToolBox.IHasTagToolBoxItems, _3S.ElreVia.ToolBox.IHasToolBoxItems2, _3S.ElreVia.ToolBox.IHasToolBoxItems, _3S.ElreVia.Core.Objects.IGenericInterfaceExtensionProvider, _3S.ElreVia.Core.Views.IKeyHandlingView, IVisualElemListProvider, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2, _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, _3S.ElreVia.PropertyView.IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, _3S.ElreVia.PropertyView2.IPropertyView2Support {
         /// <summary>
         /// Any exception while reading the clipboard or pasting is swallowed, so a failed paste
         /// leaves the editor unchanged apart from whatever was already applied inside the compound
@@ -133,7 +134,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                 bool bTargetVisuLightRestriction = false;
                 // When there is no meta object the light checker is set to null, which turns off
                 // all target restrictions.
-                _3S.ElreVia.VisualObject.ITargetVisuLight itvl = APEnvironment.CreateTargetVisuLight();
+                _3S.ElreVia.VisualElem.ITargetVisuLight itvl = APEnvironment.CreateTargetVisuLight();
                 if (_metaObject != null) {
                     itvl.Initialize(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
                 } else {
@@ -154,7 +155,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Reads archived objects until Load returns null and pastes each one in turn. Only the
         /// first object can raise the paste offset, so a multi-element paste moves as one block.
         /// </summary>
-        private void TryPasteFromStream(_3S.ElreVia.Core.Objects.IArchiveReader reader, ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl) {
+        private void TryPasteFromStream(_3S.ElreVia.Core.Objects.IArchiveReader reader, ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualElem.ITargetVisuLight itvl) {
                 System.Collections.Generic.Dictionary<string, object> htTracePacketNames = null;
                 CompoundVisualEditor editor = ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine).Frame.ActiveView as CompoundVisualEditor;
                 bool bFirstTime = true;
@@ -172,7 +173,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Accepts either a bare element or clipboard data that wraps an element with its hotkeys.
         /// Any other object leaves elem null and nothing is added.
         /// </summary>
-        private void PasteObjectLoad(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl, System.Collections.Generic.IDictionary<string, object> htTracePacketNames, CompoundVisualEditor compoundVisualEditor, bool bFirstTime, object objLoad) {
+        private void PasteObjectLoad(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualElem.ITargetVisuLight itvl, System.Collections.Generic.IDictionary<string, object> htTracePacketNames, CompoundVisualEditor compoundVisualEditor, bool bFirstTime, object objLoad) {
                 bool bIgnoreElement = false, bRemoveElementProperties = false;
                 _3S.ElreVia.VisualElem.IVisualElem elem = null;
                 _3S.ElreVia.VisualObject.IHotkeyInput[] hotkeys = null;
@@ -219,7 +220,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// Iterates backwards so that removing a member does not shift the indices that are still
         /// to be visited.
         /// </summary>
-        private static void RemoveElementProperties(_3S.ElreVia.VisualObject.ITargetVisuLight itvl, bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
+        private static void RemoveElementProperties(_3S.ElreVia.VisualElem.ITargetVisuLight itvl, bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
                 if (bRemoveElementProperties) {
                     _3S.ElreVia.VisualElem.IVisualElemMemberList vml = ((_3S.ElreVia.VisualElem.IVisualElem5)elem).MemberList;
                     for (int i = vml.Count - 1; i >= 0; --i) {
@@ -292,7 +293,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
         /// supported element with unsupported members is kept and marked so that those members are
         /// removed. Both cases set the restriction flag, which triggers the information message.
         /// </summary>
-        private static void HandleTargetVisuLight(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualObject.ITargetVisuLight itvl, ref bool bIgnoreElement, ref bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
+        private static void HandleTargetVisuLight(ref bool bTargetVisuLightRestriction, _3S.ElreVia.VisualElem.ITargetVisuLight itvl, ref bool bIgnoreElement, ref bool bRemoveElementProperties, _3S.ElreVia.VisualElem.IVisualElem elem) {
                 if (itvl != null && itvl.IsTargetVisuLight() && elem != null) {
                     string stName = VisualEditor.GetElementName(elem);
 

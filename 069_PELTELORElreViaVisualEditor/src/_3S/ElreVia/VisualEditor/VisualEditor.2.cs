@@ -28,6 +28,7 @@ using MouseButtons = System.Windows.Forms.MouseButtons;
 
 
 #pragma warning disable 649
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>
@@ -186,7 +187,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				    }
 	                
                     // notify element if there was a size or position change
-                    if (editor._dragInfo.ObjectDrag != DragInfo.ObjectDragMode.doNotDrag)
+                    if (editor._dragInfo.ObjectDrag != DragType.NONE)
 				    {
 				        // Runs whenever a drag mode is active, so position and size in the
 				        // property view follow the drag.

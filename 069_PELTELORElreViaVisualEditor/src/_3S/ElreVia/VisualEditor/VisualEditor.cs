@@ -40,6 +40,7 @@ using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
 using UserControl = System.Windows.Forms.UserControl;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
     #region - Class VisualEditor -

@@ -5,6 +5,7 @@ using System.Resources;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
 
+using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>

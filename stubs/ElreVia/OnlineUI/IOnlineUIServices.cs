@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the online UI's services handed to a view.
+using System;
+
+namespace _3S.ElreVia.OnlineUI
+{
+    public interface IOnlineUIServices
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: a provider of the property view's model.
+using System;
+
+namespace _3S.ElreVia.PropertyView
+{
+    public interface IPropertyViewModelProvider2
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the hotkeys of an element changed.
+using System;
+
+namespace _3S.ElreVia.VisualObject
+{
+    public class VisualElementHotkeyConfigurationChangedEventArgs : EventArgs
+    {
+    }
+}
