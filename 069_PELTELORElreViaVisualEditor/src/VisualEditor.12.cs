@@ -327,7 +327,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// Does nothing when the name equals the current one, ignoring case.
 			if (_metaObject != null && !string.Equals(_metaObject.Name, name, StringComparison.OrdinalIgnoreCase))
 			{
-				VisualObject.IVisualObjectSearchAlgorithms4 helper = APEnvironment.CreateVisualizationAlgorithmHelper();
+				_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms4 helper = APEnvironment.CreateVisualizationAlgorithmHelper();
 				Guid objectGuid = System.Guid.Empty;
 				// Starts as the primary project and is replaced by the project in which the
 				// visualization is found.
@@ -386,7 +386,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public string GetOnlineHelpKeyword()
 		{
 			// The first selected element type that has a non-empty keyword decides the help topic.
-			foreach (Core.OnlineHelp.IHasAssociatedOnlineHelpTopic helpProvider in GetCurrentlySelectedElementIdentsWithOnlineHelp())
+			foreach (_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic helpProvider in GetCurrentlySelectedElementIdentsWithOnlineHelp())
 			{
 				string keyword = helpProvider.GetOnlineHelpKeyword();
 				if (!string.IsNullOrEmpty(keyword))
@@ -406,8 +406,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public IEnumerable<string> GetOnlineHelpUrls()
 		{
 			return this.GetCurrentlySelectedElementIdentsWithOnlineHelp()
-				.SelectMany(onlineHelp => (onlineHelp is Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)
-					? ((Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)onlineHelp).GetOnlineHelpUrls()
+				.SelectMany(onlineHelp => (onlineHelp is _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)
+					? ((_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)onlineHelp).GetOnlineHelpUrls()
 					: new[] { onlineHelp.GetOnlineHelpUrl() });
 		}
 
@@ -415,9 +415,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			foreach (VisualElemRepository.IVisualElementIdentification elementIdent in this.GetCurrentlySelectedElementIdents())
 			{
-				if (elementIdent is Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)
+				if (elementIdent is _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2)
 				{
-					Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2 helpProvider = elementIdent as Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2;
+					_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2 helpProvider = elementIdent as _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic2;
 					// Only providers that return a keyword or URLs are yielded, so help lookups
 					// never see providers with nothing to offer.
 					if (helpProvider != null && (helpProvider.GetOnlineHelpKeyword() != null || helpProvider.GetOnlineHelpUrls() != null))
@@ -427,7 +427,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				}
 				else
 				{
-					Core.OnlineHelp.IHasAssociatedOnlineHelpTopic helpProvider = elementIdent as Core.OnlineHelp.IHasAssociatedOnlineHelpTopic;
+					_3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic helpProvider = elementIdent as _3S.ElreVia.Core.OnlineHelp.IHasAssociatedOnlineHelpTopic;
 					if (helpProvider != null && (helpProvider.GetOnlineHelpKeyword() != null || helpProvider.GetOnlineHelpUrl() != null))
 					{
 						yield return helpProvider;
@@ -441,7 +441,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// Deduplicates by type name, ignoring case, so several selected elements of one type
 			// yield their identification once.
 			HashSet<string> alreadyReturnedIdents = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			foreach (VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
+			foreach (_3S.ElreVia.VisualElem.IVisualElem elem in this.CurrentVisualElemList.SelectedElements)
 			{
 				if (!alreadyReturnedIdents.Contains(elem.TypeName))
 				{

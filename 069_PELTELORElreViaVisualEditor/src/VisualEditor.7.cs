@@ -750,7 +750,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
 		private bool HaveToCreateTrendRecordingObjects(IVisualElem visElem, out Guid guidApplication) {
 			guidApplication = Guid.Empty;
 			if (visElem.ElementName == "Trend" && visElem.TypeName.Equals("VisuFbElemTrend", StringComparison.OrdinalIgnoreCase)) {
-				IMetaObjectStub moAppStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(ElreVia.ApplicationObject.IApplicationObject));
+				IMetaObjectStub moAppStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));
 				if (moAppStub != null) {
 					guidApplication = moAppStub.ObjectGuid;
 					return true;
@@ -821,7 +821,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
 				return;
 			}
 
-			IMetaObjectStub moOwningApplication = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(ApplicationObject.IApplicationObject));
+			IMetaObjectStub moOwningApplication = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));
 			Guid guidApplication = moOwningApplication != null ? moOwningApplication.ObjectGuid : Guid.Empty;
 
 			bool bOkButtonClicked = false;

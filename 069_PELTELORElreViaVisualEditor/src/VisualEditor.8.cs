@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // With no owning application the library is still requested, with Guid.Empty as
                 // the application.
-                IMetaObjectStub appStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(ApplicationObject.IApplicationObject));             
+                IMetaObjectStub appStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));             
                 Guid appGuid = Guid.Empty;               
 
                 if(appStub != null)

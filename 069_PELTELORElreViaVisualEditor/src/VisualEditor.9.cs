@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             // The text is lowercased before the token search.
             if (replacer != null && replacer.ContainsTokenInString(sVal.ToLowerInvariant(), "currentclientid"))
             {
-                IMetaObjectStub omo = ((IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(ApplicationObject.IApplicationObject));
+                IMetaObjectStub omo = ((IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));
                 // Stays Guid.Empty when no owning application object exists.
                 Guid oPOU = Guid.Empty;
                 if (omo != null)

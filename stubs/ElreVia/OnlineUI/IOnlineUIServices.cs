@@ -5,5 +5,6 @@ namespace _3S.ElreVia.OnlineUI
 {
     public interface IOnlineUIServices
     {
+        bool SelectOnlineState(int nProjectHandle, Guid objectGuid, out _3S.ElreVia.OnlineUI.OnlineState onlineState);
     }
 }

@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IVisualEditorCopyPasteCounter
     {
+        void ResetPasteOffset();
     }
 }

@@ -5,5 +5,9 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IVisualElemListNode
     {
+        IVisualElemListItem2 Item { get; set; }
+        IVisualElemListNode ParentNode { get; set; }
+        bool Selected { get; set; }
+        void AppendChild(IVisualElemListNode node);
     }
 }

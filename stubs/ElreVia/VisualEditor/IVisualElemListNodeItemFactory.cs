@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IVisualElemListNodeItemFactory
     {
+        IVisualElemListItem2 CreateVisualElemListItem();
+        IVisualElemListNode CreateVisualElemListNode();
     }
 }

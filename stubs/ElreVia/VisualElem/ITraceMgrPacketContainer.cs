@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface ITraceMgrPacketContainer
     {
+        ITraceMgrPacket Packet { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElemTransformation
     {
+        bool IsRotation { get; }
+        void RotatePoint(ref System.Drawing.Point pt);
     }
 }

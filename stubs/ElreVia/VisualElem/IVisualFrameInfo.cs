@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualFrameInfo
     {
+        string[] ContainedVisualizations { get; }
     }
 }

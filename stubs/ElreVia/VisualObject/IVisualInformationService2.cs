@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualInformationService2
     {
+        EDisplayVariant GetCurrentDisplayVariants(int nProjectHandle, Guid applicationGuid);
     }
 }

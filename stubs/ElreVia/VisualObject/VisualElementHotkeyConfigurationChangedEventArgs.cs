@@ -5,5 +5,11 @@ namespace _3S.ElreVia.VisualObject
 {
     public class VisualElementHotkeyConfigurationChangedEventArgs : EventArgs
     {
+        public VisualElementHotkeyConfigurationChangedEventArgs(int nElementId)
+        {
+            ElementId = nElementId;
+        }
+        
+        public int ElementId { get; }
     }
 }

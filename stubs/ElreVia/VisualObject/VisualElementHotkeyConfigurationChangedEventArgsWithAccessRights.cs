@@ -5,5 +5,8 @@ namespace _3S.ElreVia.VisualObject
 {
     public class VisualElementHotkeyConfigurationChangedEventArgsWithAccessRights : VisualElementHotkeyConfigurationChangedEventArgs
     {
+        public VisualElementHotkeyConfigurationChangedEventArgsWithAccessRights(int nElementId) : base(nElementId)
+        {
+        }
     }
 }

@@ -1,0 +1,9 @@
+using System;
+
+namespace _3S.ElreVia.TrendRecordingObjects
+{
+	/// <summary>Written from its callers (the visual editor's trend element).</summary>
+	public interface ITrendRecordingObject3 : ITrendRecordingObject2
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: an item of a command bar (menu).
+using System;
+
+namespace _3S.ElreVia.ControlsContrib.CommandBar
+{
+    public class CommandBarControl : CommandBarItem
+    {
+        public event EventHandler Click;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: a cancellable event about one object.
+using System;
+
+namespace _3S.ElreVia.Core.Objects
+{
+    public class MetaObjectCancelEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public Exception Exception { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: a device interface.
+using System;
+
+namespace _3S.ElreVia.DeviceObject
+{
+    public interface ICommunicationSettings4
+    {
+        int MonitoringIntervalMsec { get; }
+    }
+}

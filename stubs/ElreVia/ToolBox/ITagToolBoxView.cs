@@ -1,0 +1,9 @@
+// Stand-in for the host platform: a tool-box view.
+using System;
+
+namespace _3S.ElreVia.ToolBox
+{
+    public interface ITagToolBoxView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host platform: an item of the element list.
+using System;
+
+namespace _3S.ElreVia.VisualEditor
+{
+    public interface IVisualElemListItem3
+    {
+    }
+}

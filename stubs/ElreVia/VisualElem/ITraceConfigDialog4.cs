@@ -1,0 +1,9 @@
+// Stand-in for the host platform: the trace configuration.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface ITraceConfigDialog4
+    {
+    }
+}

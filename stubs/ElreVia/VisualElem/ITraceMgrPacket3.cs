@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the trace configuration.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface ITraceMgrPacket3
+    {
+        ITraceMgrPacket CreateDefaultInstance();
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: a visual element interface.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IVisualElemList4
+    {
+        void DoAdditionalPainting(System.Drawing.Graphics grfx);
+    }
+}

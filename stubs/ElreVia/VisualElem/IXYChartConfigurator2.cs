@@ -1,0 +1,11 @@
+// Stand-in for the host platform: a visual element interface.
+using System;
+
+namespace _3S.ElreVia.VisualElem
+{
+    public interface IXYChartConfigurator2
+    {
+        bool IsInConfigPage(long nPosition);
+        void SetPositionError(long nPosition);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the host platform: the display variants (target, web, ...) a visualization is shown in.
+using System;
+
+namespace _3S.ElreVia.VisualObject
+{
+    [Flags]
+    public enum EDisplayVariant
+    {
+    }
+}
