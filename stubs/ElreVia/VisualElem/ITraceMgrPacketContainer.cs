@@ -3,6 +3,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface ITraceMgrPacketContainer
     {
-        ITraceMgrPacket Packet { get; }
+        ITraceMgrPacket Packet { get; set; }
     }
 }

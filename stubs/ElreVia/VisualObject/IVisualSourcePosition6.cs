@@ -4,5 +4,6 @@ namespace _3S.ElreVia.VisualObject
     public interface IVisualSourcePosition6 : IVisualSourcePosition2
     {
         void SetTypeNodeId(long lTypeNodeId);
+        bool IsSubValueConversion { get; set; }
     }
 }
