@@ -1,5 +1,7 @@
+using System;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElemRepository;
 
 namespace PELTELOR.ElreVia.VisualObject
@@ -16,5 +18,30 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// dialog is decided by code not in the repository, so none counts as one.
 		/// </summary>
 		internal static bool IsDialogVisualization(IMetaObject mo) => false;
+
+		/// <summary>The visual manager below the application (its stub), or null where it has none.</summary>
+		internal static IMetaObjectStub FindAccordingVisualManagerStub(int nProjectHandle, Guid gdApplication)
+		{
+			if (!APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, gdApplication))
+				return null;
+			foreach (Guid gdSub in APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdApplication).SubObjectGuids)
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdSub);
+				if (typeof(IVisualManagerObject).IsAssignableFrom(mos.ObjectType))
+					return mos;
+			}
+			return null;
+		}
+
+		/// <summary>The visual manager below the application, or null where it has none.</summary>
+		internal static IVisualManagerObject FindAccordingVisualManager(int nProjectHandle, Guid gdApplication)
+		{
+			IMetaObjectStub mos = FindAccordingVisualManagerStub(nProjectHandle, gdApplication);
+			return mos == null ? null : APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, mos.ObjectGuid).Object as IVisualManagerObject;
+		}
+
+		/// <summary>Whether the object is excluded from the build.</summary>
+		internal static bool IsExcludedFromBuild(IMetaObjectStub mos) =>
+			APEnvironment.LanguageModelMgr.IsExcludedFromBuild(mos.ProjectHandle, mos.ObjectGuid);
 	}
 }

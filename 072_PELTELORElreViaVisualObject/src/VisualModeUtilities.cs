@@ -3,6 +3,8 @@ using System.Diagnostics;
 
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.ApplicationObject;
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -12,5 +12,15 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0); }
 		}
+
+		internal static bool GE_V33_2_0
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 2, 0); }
+		}
+
+		internal static bool GE_V35_3_60
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 60); }
+		}
 	}
 }

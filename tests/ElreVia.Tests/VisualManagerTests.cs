@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using _3S.ElreVia.Core;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The visual manager of 072 as the host joins it: added below an application by its type guid, with its clients,
+    /// and the visualization mode the part reads from them.</summary>
+    [Collection("Host")]
+    public class VisualManagerTests
+    {
+        private const string Modes = "PELTELOR.ElreVia.VisualObject.VisualModeUtilities";
+
+        /// <summary>What the call prints as its result.</summary>
+        private static string Call(params string[] args)
+        {
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Assert.True(HostRunner.Program.Run("call", args));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Trim();
+        }
+
+        [Fact]
+        public void TheModeFollowsTheManagersClientsAndOlderCompilersItsStoredSetting()
+        {
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            Assert.Equal("NoDisplay", Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu"));
+
+            HostRunner.Program.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
+            Assert.Equal("True", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App/MainVisu"));
+            Assert.Equal("InternalDisplay", Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu"));
+
+            HostRunner.Program.Run("create", "4FBFCCFA-AEA0-4636-B456-BF24F9F55E45", "PLC/App/Manager", "Remote");
+            Assert.Equal("False", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App/MainVisu"));
+            Assert.Equal("TargetDisplay", Call(Modes, "GetDisplayVariants", "PLC/App"));
+            Assert.IsType<ArgumentNullException>(Assert.ThrowsAny<Exception>(() => Call(Modes, "IsVisualizationUsedInInternalMode", "null")).GetBaseException());
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("create", "4FBFCCFA-AEA0-4636-B456-BF24F9F55E45", "PLC/App", "Remote2"));
+
+            Version version = SystemInstances.CompilerVersionMgr.CompilerVersion;
+            try
+            {
+                Assert.True(SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 3, 1, 0), out _));
+                Assert.Equal("False", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App"));
+                Call("/PLC/App/Manager", "get_ViewSettings");
+                Call("-", "set_InternalVisualization", "true");
+                Assert.Equal("True", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App"));
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
+            }
+        }
+    }
+}
