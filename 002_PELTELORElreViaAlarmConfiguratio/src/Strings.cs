@@ -55,6 +55,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         internal static string AlarmClassNotFound_Error => ResourceManager.GetString("AlarmClassNotFound_Error", Culture);
 
+        internal static string AlarmGroupNotFound_Error => ResourceManager.GetString("AlarmGroupNotFound_Error", Culture);
+
         internal static string AlarmStorageObjectNotFound_Error => ResourceManager.GetString("AlarmStorageObjectNotFound_Error", Culture);
 
         internal static string TextListNotFound_Error => ResourceManager.GetString("TextListNotFound_Error", Culture);

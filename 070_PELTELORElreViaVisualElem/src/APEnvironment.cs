@@ -52,6 +52,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor CreateSingleLineIECTextEditor() => s_bag.Value.SingleLineIECTextEditorProvider.Create();
 
+		public static PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit CreateAlarmManagerToolkit() => s_bag.Value.AlarmManagerToolkitProvider.Create();
+
 		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
 
 		/// <summary>The visualization profiles of the element repository (071).</summary>
@@ -152,6 +154,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor> SingleLineIECTextEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit> AlarmManagerToolkitProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantService> InputAssistantServiceProvider { get; private set; }

@@ -43,6 +43,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 0); }
 		}
 
+		internal static bool GE_V35_16
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 0); }
+		}
+
 		internal static bool GE_V35_17
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0); }

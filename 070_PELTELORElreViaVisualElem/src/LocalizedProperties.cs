@@ -25,6 +25,34 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			return tn.Attributes != null && tn.Attributes.HasAttribute("Description") ? tn.Attributes.GetAttributeValue("Description") ?? string.Empty : string.Empty;
 		}
+
+		/// <summary>
+		/// The text of the id in the library's text lists: those of the open library project that the
+		/// library id ("Title, Version (Company)", or the title alone) names; null where none has the id.
+		/// </summary>
+		internal string GetLocalizedName(string stLibraryId, string stTextId)
+		{
+			if (string.IsNullOrEmpty(stLibraryId))
+				return null;
+			string stTitle = stLibraryId.Split(',')[0].Trim();
+			foreach (_3S.ElreVia.Core.IProject project in APEnvironment.Engine.Projects.Projects)
+			{
+				if (!project.Library || !string.Equals(project.Name, stTitle, System.StringComparison.OrdinalIgnoreCase))
+					continue;
+				foreach (System.Guid gd in APEnvironment.ObjectMgr.GetAllObjects(project.Handle))
+				{
+					if (APEnvironment.ObjectMgr.GetObjectToRead(project.Handle, gd).Object is _3S.ElreVia.TextList.ITextListObject textList)
+					{
+						for (int i = 0; i < textList.Count; i++)
+						{
+							if (textList.GetTextListRowAt(i).ID == stTextId)
+								return textList.GetTextListRowAt(i).Default;
+						}
+					}
+				}
+			}
+			return null;
+		}
 	}
 
 	/// <summary>The category the property tree shows an element's members under: the element's type.</summary>

@@ -239,6 +239,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		/// <summary>The object's stub in the first open project that holds it; null where none does.</summary>
+		/// <summary>The objects of the type at any depth below the object.</summary>
+		internal static IEnumerable<T> GetAllObjectsOfTypeBelow<T>(int nProjectHandle, Guid gdParent) where T : class
+		{
+			return APEnvironment.ObjectMgrUtilities.GetAllObjects(nProjectHandle, typeof(T), gdParent).OfType<T>();
+		}
+
 		internal static IMetaObjectStub FindMetaObjectStubInAllProjects(Guid gdObject)
 		{
 			foreach (_3S.ElreVia.Core.IProject project in APEnvironment.Engine.Projects.Projects)

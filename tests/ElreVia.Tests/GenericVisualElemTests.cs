@@ -78,5 +78,35 @@ namespace ElreVia.Tests
             banner.AfterCreate(element);
             Assert.Equal(25, element.GetVisualElemMember("m_StaticPosition.iHeight").Value);
         }
+
+        [Fact]
+        public void TheAlarmTableOffersTheMessageAndLatchColumnsItsSelectedGroupsUse()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visuelem-alarmcolumns.st");
+            File.WriteAllText(file, "PROGRAM VisuElemAlarmTable\nVAR m_sApplication : STRING; END_VAR\nEND_PROGRAM\n");
+            Run.Run("new-project", "Visu");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("add-object", "9648A4D4-B4EA-4911-BF8B-CB330FFEE21B", "PLC/App", "Alarm Configuration");
+            Run.Run("create", "21F4ED1D-EC95-4666-820E-4ABF64D93D6B", "PLC/App/Alarm Configuration", "Motors");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+            Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            // An alarm of three messages and three latch variables.
+            Assert.Equal(0, Run.RunAll(new[] { "call", "$alarm=24DB3D30-991E-4330-9002-3D2815BBA445", "set_ID", "Overheat", "+", "call", "$alarm", "AddMessage", "+", "call", "$alarm", "AddMessage",
+                "+", "call", "$alarm", "AddLatchVariable", "+", "call", "/PLC/App/Alarm Configuration/Motors:AlarmGroupObject", "AddAlarm", "$alarm" }));
+            int project = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            Guid visu = Run.Find("PLC/App/Visu").ObjectGuid;
+            var element = new GenericVisualElem();
+            element.Init(new InitData { Signature = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("VisuElemAlarmTable"), Identifier = "Alarms", OwningObjectGuid = visu });
+            element.GetVisualElemMember("AlarmConfiguration.AlarmGroups", true, "Motors");
+            var checker = (IDynamicEnumMemberVisibilityChecker)ComponentManager.Singleton.CreateInstance(new Guid("616204A5-439C-4A80-8D64-A215B53435F4"));
+            checker.Initialize(project, visu, element, null);
+            Assert.True(checker.IsVisible("CountMessageColumns,>=,3"));
+            Assert.False(checker.IsVisible("CountMessageColumns,>=,4"));
+            Assert.True(checker.IsVisible("CountLatchVars,>=,3"));
+            Assert.False(checker.IsVisible("CountLatchVars,>=,4"));
+            // A form the checker does not read leaves the column visible.
+            Assert.True(checker.IsVisible("CountLatchVars, >=, 9"));
+        }
     }
 }

@@ -91,6 +91,25 @@ namespace ElreVia.Tests
             Assert.True(visible("NOTWITHSTYLE,Flat>=x.5"));
         }
             [Fact]
+        public void AMemberThatHidesNamesByItsAttributeHidesThemUntilTheWalkLeavesIt()
+        {
+            Run.Run("new-project", "Visu");
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iMode : INT; m_iX : INT;");
+            var element = new GenericVisualElem();
+            element.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = Guid.NewGuid() });
+            ITypeNode node = element.DescriptionTree.TypeNodes[0];
+            ((TypeNodeAttributes)node.Attributes).AddAttribute(RecursivelyHideByNameAttribute.Name, "m_iX|m_iMode");
+            var walk = new RecursivePropertyTreeGenerationInfo(null, null);
+            walk.PushIfNeeded(node);
+            walk.PushIfNeeded(node);
+            walk.PopIfNeeded(node);
+            Assert.True(walk.IsHidden("M_IX", out bool bSubTree));
+            Assert.False(bSubTree);
+            Assert.False(walk.IsHidden("m_sApplication", out bSubTree));
+            walk.PopIfNeeded(node);
+            Assert.True(walk.Empty);
+        }
+            [Fact]
         public void TheFontSizeEditorGivesASizeWithItsUnitAndAPlainSizeStaysText()
         {
             Run.Run("new-project", "Visu");

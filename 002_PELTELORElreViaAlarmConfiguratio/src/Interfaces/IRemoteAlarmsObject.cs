@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         int CountLatchVariables { get; }
 
         IRemoteAlarmClass[] AlarmClasses { get; }
+
+        int CountAlarmMessages { get; }
     }
 
     /// <summary>An alarm class of a remote device and the local class it is shown as.</summary>

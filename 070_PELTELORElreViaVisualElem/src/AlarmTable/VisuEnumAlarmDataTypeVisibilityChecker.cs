@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.VisualElem.AlarmTable
 			IAlarmGroupObject[] alarmGroups = null;
 			bool bFlag = false;
 			// An error is reported, but the groups found so far are still evaluated.
-			string stError = toolkit.DetermineAlarmGroups(stAlarmGroups, mosApplication, ref alarmGroups, ref bFlag);
+			string stError = toolkit.DetermineAlarmGroups(stAlarmGroups, mosApplication, out alarmGroups, out bFlag);
 			if (!string.IsNullOrEmpty(stError))
 				APEnvironment.MessageService.Error(stError, string.Empty);
 

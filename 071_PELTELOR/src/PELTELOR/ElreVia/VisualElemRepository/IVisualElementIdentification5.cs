@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 	public interface IVisualElementIdentification5 : IVisualElementIdentification
 	{
 		bool HasAttribute(string stAttribute);
+
+		string GetAttributeValue(string stAttribute);
 	}
 }
