@@ -96,6 +96,26 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheInputConfigurationCellEditsAnActionInItsFactorysControlAndShowsIt()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Confirm");
+            var close = new InputCloseDialogActionFactory().CreateInputAction();
+            var cell = new _3S.ElreVia.Host.PropertyViewNodeDescription { Value = new InputActionData(close, lamp, visu.ProjectHandle, 0, 0) };
+            var editor = (GenericInputActionTreeTableViewEditor)new GenericInputActionEditorFactory().CreatePropertyViewEditor(Guid.Empty);
+            bool bComplete = false;
+            Control control = editor.BeginEdit(cell, 1, '\0', ref bComplete);
+            ((ComboBox)control.Controls["_cbDialog"]).Text = "Confirm";
+            ((ComboBox)control.Controls["_cbResult"]).SelectedItem = "Cancel";
+            Assert.Same(cell.Value, editor.AcceptEdit(cell, control));
+            var renderer = (GenericInputActionTreeTableViewRenderer)new GenericInputActionRendererFactory().CreatePropertyViewRenderer(Guid.Empty);
+            Assert.Equal("Close Dialog : Confirm, Result : Cancel", renderer.GetStringRepresentation(cell, 1));
+            // An action that no factory makes has no editor.
+            cell.Value = new InputActionData(new ExecuteCommandInputAction(), lamp, visu.ProjectHandle, 0, 1);
+            Assert.Null(editor.BeginEdit(cell, 1, '\0', ref bComplete));
+        }
+
+        [Fact]
         public void ACloseDialogActionClosesTheNamedDialogWithItsResultAndTakesOnlyItsOwnControl()
         {
             GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);

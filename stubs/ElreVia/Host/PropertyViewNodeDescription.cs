@@ -5,11 +5,14 @@ using _3S.ElreVia.PropertyView;
 
 namespace _3S.ElreVia.Host
 {
-    public class PropertyViewNodeDescription : IPropertyViewNodeDescription
+    public class PropertyViewNodeDescription : IPropertyViewNodeDescription2
     {
         public object Value { get; set; }
 
         public Rectangle Bounds { get; set; } = new Rectangle(0, 0, 300, 22);
+
+        /// <summary>The bounds of the whole view the cell lies in.</summary>
+        public Rectangle ViewBounds { get; set; } = new Rectangle(0, 0, 600, 400);
 
         public Font Font { get; set; } = SystemFonts.DefaultFont;
 
