@@ -28,5 +28,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string LoginVisuPlaceHDuplicate => ResourceManager.GetString("LoginVisuPlaceHDuplicate", Culture);
 
         internal static string LoginVisuPlaceHNotAllowed => ResourceManager.GetString("LoginVisuPlaceHNotAllowed", Culture);
+
+        internal static string DuplicateElementIds_Error => ResourceManager.GetString("DuplicateElementIds_Error", Culture);
     }
 }

@@ -61,5 +61,14 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 					return VarFlag.Local;
 			}
 		}
+
+		/// <summary>The declared type (as IEC text); null where only the kind of declaration is known.</summary>
+		public string type;
+
+		/// <summary>A local variable of the type.</summary>
+		public static VarInfo Create(string stName, string stType)
+		{
+			return new VarInfo(stName, Operator.Var) { type = stType };
+		}
 	}
 }

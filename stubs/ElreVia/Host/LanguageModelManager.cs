@@ -378,5 +378,7 @@ namespace _3S.ElreVia.Host
         public bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid)
             => SystemInstances.ObjectMgr.ExistsObject(nProjectHandle, objectGuid)
                && SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Properties.OfType<IBuildProperty4>().Any(p => p.ExcludeFromBuildLocal);
+
+        public ILanguageModelBuilder CreateLanguageModelBuilder() => new LanguageModelBuilder();
     }
 }

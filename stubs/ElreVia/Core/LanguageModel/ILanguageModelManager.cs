@@ -83,5 +83,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Raised when the libraries that were loaded in the background after a project was opened are loaded.</summary>
         event EventHandler AfterLazyLibraryLoad;
+
+        /// <summary>A new builder of language models.</summary>
+        ILanguageModelBuilder CreateLanguageModelBuilder();
     }
 }

@@ -1,0 +1,14 @@
+using PELTELOR.ElreVia.VisualElem;
+
+namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
+{
+    /// <summary>The names of the generated blocks of a visualization.</summary>
+    internal static class Common
+    {
+        /// <summary>The type name of a login visualization's block: Login gives Login__loginvis.</summary>
+        internal static string GetVisuLoginTypename(string stVisuName)
+        {
+            return stVisuName + Constants.VISU_LOGIN_FB_EXTENSION;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the language-model builder.
+namespace _3S.ElreVia.Core.LanguageModel
+{
+    public interface ILanguageModelBuilder3 : ILanguageModelBuilder
+    {
+    }
+}
