@@ -51,6 +51,18 @@ namespace PELTELOR.ElreVia.VisualElem
 		ILibraryInputTagIdentifiers InputTagIdentifiers { get; }
 
 		ILibraryVersionVariables VersionIdentifiers { get; }
+
+		string Visu_FbComplexElementCallBase { get; }
+
+		ILibraryInterfaceIdentifiers Interfaces { get; }
+
+		string Visu_FctGetVisuType { get; }
+
+		string StandardConcat { get; }
+
+		string Visu_FctActivateDataSourcesVar { get; }
+
+		string Visu_FctActivateDataServerVar { get; }
 	}
 
 	public interface ILibraryInputTagIdentifiers
@@ -106,4 +118,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		string VisuElemBase_3_5_8_0 { get; }
 	}
 
+	/// <summary>
+	/// The names of the library's interfaces that generated code implements or refers to.
+	/// </summary>
+	public interface ILibraryInterfaceIdentifiers
+	{
+		string IComplexElementCall { get; }
+
+		string IVisualization { get; }
+	}
 }

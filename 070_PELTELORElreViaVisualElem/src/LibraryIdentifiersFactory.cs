@@ -94,6 +94,15 @@ namespace PELTELOR.ElreVia.VisualElem
                 _ehLibraryIdentifiersChanged.Invoke(new object[] { null, EventArgs.Empty });
             }
         }
+
+        /// <summary>
+        /// The identifiers for code generated for the object (a visualization): those of the compiler version that
+        /// the object's project is compiled with.
+        /// </summary>
+        public static ILibraryIdentifiers CreateLibraryIdentifiers(_3S.ElreVia.Core.Objects.IMetaObject mo)
+        {
+            return CreateLibraryIdentifiers();
+        }
     }
 
     /// <summary>
@@ -519,6 +528,57 @@ namespace PELTELOR.ElreVia.VisualElem
             }
         }
         #endregion
+
+        public string Visu_FbComplexElementCallBase
+        {
+            get { return "Visu_FbComplexElementCallBase"; }
+        }
+
+        private ILibraryInterfaceIdentifiers _interfaceIdents = new InterfaceIdentifiersImpl();
+
+        /// <summary>
+        /// Return the names of the library's interfaces, like IVisualization
+        /// </summary>
+        public ILibraryInterfaceIdentifiers Interfaces
+        {
+            get { return _interfaceIdents; }
+        }
+
+        public string Visu_FctGetVisuType
+        {
+            get { return "Visu_FctGetVisuType"; }
+        }
+
+        /// <summary>
+        /// The standard function that concatenates two strings (an IEC standard function, the same in every version)
+        /// </summary>
+        public string StandardConcat
+        {
+            get { return "CONCAT"; }
+        }
+
+        public string Visu_FctActivateDataSourcesVar
+        {
+            get { return "Visu_FctActivateDataSourcesVar"; }
+        }
+
+        public string Visu_FctActivateDataServerVar
+        {
+            get { return "Visu_FctActivateDataServerVar"; }
+        }
+
+        class InterfaceIdentifiersImpl : ILibraryInterfaceIdentifiers
+        {
+            public string IComplexElementCall
+            {
+                get { return "IComplexElementCall"; }
+            }
+
+            public string IVisualization
+            {
+                get { return "IVisualization"; }
+            }
+        }
     }
 
     /// <summary>
@@ -999,5 +1059,65 @@ namespace PELTELOR.ElreVia.VisualElem
             }
         }
         #endregion
+
+        public string Visu_FbComplexElementCallBase
+        {
+            get { return _stPrefix + _base.Visu_FbComplexElementCallBase; }
+        }
+
+        private ILibraryInterfaceIdentifiers _interfaceIdents;
+
+        /// <summary>
+        /// Return the names of the library's interfaces, prefixed
+        /// </summary>
+        public ILibraryInterfaceIdentifiers Interfaces
+        {
+            get { return _interfaceIdents ?? (_interfaceIdents = new InterfaceIdentifiersImpl(_stPrefix, _base.Interfaces)); }
+        }
+
+        public string Visu_FctGetVisuType
+        {
+            get { return _stPrefix + _base.Visu_FctGetVisuType; }
+        }
+
+        /// <summary>
+        /// The standard function lives in no visualization library: no prefix
+        /// </summary>
+        public string StandardConcat
+        {
+            get { return _base.StandardConcat; }
+        }
+
+        public string Visu_FctActivateDataSourcesVar
+        {
+            get { return _stPrefix + _base.Visu_FctActivateDataSourcesVar; }
+        }
+
+        public string Visu_FctActivateDataServerVar
+        {
+            get { return _stPrefix + _base.Visu_FctActivateDataServerVar; }
+        }
+
+        class InterfaceIdentifiersImpl : ILibraryInterfaceIdentifiers
+        {
+            private string _stPrefix;
+            private ILibraryInterfaceIdentifiers _base;
+
+            public InterfaceIdentifiersImpl(string stPrefix, ILibraryInterfaceIdentifiers baseImpl)
+            {
+                _stPrefix = stPrefix;
+                _base = baseImpl;
+            }
+
+            public string IComplexElementCall
+            {
+                get { return _stPrefix + _base.IComplexElementCall; }
+            }
+
+            public string IVisualization
+            {
+                get { return _stPrefix + _base.IVisualization; }
+            }
+        }
     }
 }

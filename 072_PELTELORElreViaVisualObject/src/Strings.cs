@@ -28,5 +28,11 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string LoginVisuPlaceHDuplicate => ResourceManager.GetString("LoginVisuPlaceHDuplicate", Culture);
 
         internal static string LoginVisuPlaceHNotAllowed => ResourceManager.GetString("LoginVisuPlaceHNotAllowed", Culture);
+
+        internal static string TableArrayTypeMismatch_Error => ResourceManager.GetString("TableArrayTypeMismatch_Error", Culture);
+
+        internal static string HistogramOnlyOneDimArrays_Error => ResourceManager.GetString("HistogramOnlyOneDimArrays_Error", Culture);
+
+        internal static string HistogramWrongBaseType_Error => ResourceManager.GetString("HistogramWrongBaseType_Error", Culture);
     }
 }

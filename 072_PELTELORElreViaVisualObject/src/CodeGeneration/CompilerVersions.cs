@@ -12,5 +12,20 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0); }
 		}
+
+		internal static bool GE_V35_2
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0); }
+		}
+
+		internal static bool GE_V35_5
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 5, 0); }
+		}
+
+		internal static bool GE_V35_9_30
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 30); }
+		}
 	}
 }

@@ -8,6 +8,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Components;
 
 using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 {

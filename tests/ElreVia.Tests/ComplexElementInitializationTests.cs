@@ -1,0 +1,62 @@
+using System;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElem;
+using Xunit;
+
+namespace ElreVia.Tests
+{
+    /// <summary>The complex-element init providers of the visualization object (072), created by their type guids as the host's code generation creates them, asked for an element's init code.</summary>
+    [Collection("Host")]
+    public class ComplexElementInitializationTests
+    {
+        private static IMetaObject NewVisualization()
+        {
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            return SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid);
+        }
+
+        private class InitData : IVisualElemInitData2
+        {
+            public string TypeName { get; set; }
+            public ISignature Signature => null;
+            public string Identifier { get; set; }
+            public Guid OwningObjectGuid { get; set; }
+            public bool InitByDefault => false;
+            public ISubElementType SubElementType => null;
+        }
+
+        [Fact]
+        public void TheHistogramRegistersEachArrayElementAndRefusesAnArrayWithoutItsBounds()
+        {
+            IMetaObject visu = NewVisualization();
+            var histogram = new GenericVisualElem();
+            histogram.Init(new InitData { TypeName = "VisuFbHistogram", Identifier = "Histogram1", OwningObjectGuid = visu.ObjectGuid });
+            histogram.GetVisualElemMember("m_DataArrayType.iStartIndex", true, 1);
+            histogram.GetVisualElemMember("m_DataArrayType.iEndIndex", true, 10);
+            histogram.GetVisualElemMember("m_DataArrayType.dwVarType", true, 9);
+            var provider = (IComplexElementInitializationProvider2)ComponentManager.Singleton.CreateInstance(new Guid("96DB6EF0-7924-4c65-912F-5CFFCECFA56E"));
+            provider.Initialize(visu, histogram, "PLC_PRG.arValues", "Histogram1_Init", false);
+            provider.SetSourcePosition(3);
+
+            Assert.StartsWith("{implicit}FUNCTION_BLOCK Histogram1_Init EXTENDS", provider.GenerateInitFbDeclaration());
+            string code = provider.GenerateInitFbInitializeImplementation("ElementCall", false);
+            Assert.Contains("pHistogram^.m_DataArrayType.iEndIndex := 10;", code);
+            Assert.Contains("pHistogram^.m_DataArrayType.pVar := ADR({p 3}PLC_PRG.arValues);", code);
+            Assert.Contains("FOR i := 1 TO 10 DO", code);
+
+            var flat = new GenericVisualElem();
+            flat.Init(new InitData { TypeName = "VisuFbHistogram", Identifier = "Histogram2", OwningObjectGuid = visu.ObjectGuid });
+            flat.GetVisualElemMember("m_DataArrayType.iStartIndex", true, 1);
+            var second = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("96DB6EF0-7924-4c65-912F-5CFFCECFA56E"));
+            second.Initialize(visu, flat, "PLC_PRG.arValues", "Histogram2_Init", false);
+            Assert.Equal("{error 'VisuFbHistogram: only one-dimensional arrays can be shown.' show_compile}", second.GenerateInitFbInitializeImplementation("ElementCall", false));
+        }
+    }
+}
