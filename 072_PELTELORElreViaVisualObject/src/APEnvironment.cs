@@ -56,6 +56,9 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The visual element repository (071).</summary>
         public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
 
+        /// <summary>The host's XY chart configurator (positions in a chart's configuration, the types of its variables).</summary>
+        public static _3S.ElreVia.VisualElem.XYChart.IXYChartConfigurator XYChartConfigurator => s_bag.Value.XYChartConfiguratorProvider.Value;
+
         /// <summary>A new position in a visualization, addressing no element yet.</summary>
         public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
     }
@@ -112,5 +115,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true, Optional = true)]
         public ISharedSingleInstanceProvider<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository> VisualElementRepositoryProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElem.XYChart.IXYChartConfigurator> XYChartConfiguratorProvider { get; private set; }
     }
 }

@@ -34,5 +34,63 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string HistogramOnlyOneDimArrays_Error => ResourceManager.GetString("HistogramOnlyOneDimArrays_Error", Culture);
 
         internal static string HistogramWrongBaseType_Error => ResourceManager.GetString("HistogramWrongBaseType_Error", Culture);
+
+        internal static string RequiredRuntimeVersionForFeatureCompareAX_TLRepNum => ResourceManager.GetString("RequiredRuntimeVersionForFeatureCompareAX_TLRepNum", Culture);
+
+        internal static string XY_ERR_NoPacketContainer => ResourceManager.GetString("XY_ERR_NoPacketContainer", Culture);
+
+        internal static string XY_ERR_NoData => ResourceManager.GetString("XY_ERR_NoData", Culture);
+
+        internal static string XY_ERR_InvalidUpdateVariable => ResourceManager.GetString("XY_ERR_InvalidUpdateVariable", Culture);
+
+        internal static string XY_ERR_InvalidUpdateVariableType => ResourceManager.GetString("XY_ERR_InvalidUpdateVariableType", Culture);
+
+        internal static string XY_ERR_InvalidAutoUpdEnaVar => ResourceManager.GetString("XY_ERR_InvalidAutoUpdEnaVar", Culture);
+
+        internal static string XY_ERR_InvalidAutoUpdEnaVarType => ResourceManager.GetString("XY_ERR_InvalidAutoUpdEnaVarType", Culture);
+
+        internal static string XY_ERR_InvalidCursorPosVariable => ResourceManager.GetString("XY_ERR_InvalidCursorPosVariable", Culture);
+
+        internal static string XY_ERR_InvalidCursorPosVariableType => ResourceManager.GetString("XY_ERR_InvalidCursorPosVariableType", Culture);
+
+        internal static string XY_ERR_InvalidVariableType => ResourceManager.GetString("XY_ERR_InvalidVariableType", Culture);
+
+        internal static string XY_ERR_InvalidBgVariable => ResourceManager.GetString("XY_ERR_InvalidBgVariable", Culture);
+
+        internal static string XY_ERR_InvalidAxVariable => ResourceManager.GetString("XY_ERR_InvalidAxVariable", Culture);
+
+        internal static string XY_ERR_InvalidAxMinVariable => ResourceManager.GetString("XY_ERR_InvalidAxMinVariable", Culture);
+
+        internal static string XY_ERR_InvalidAxMinVariableType => ResourceManager.GetString("XY_ERR_InvalidAxMinVariableType", Culture);
+
+        internal static string XY_ERR_InvalidAxMaxVariable => ResourceManager.GetString("XY_ERR_InvalidAxMaxVariable", Culture);
+
+        internal static string XY_ERR_InvalidAxMaxVariableType => ResourceManager.GetString("XY_ERR_InvalidAxMaxVariableType", Culture);
+
+        internal static string XY_ERR_InvalidCvVariable => ResourceManager.GetString("XY_ERR_InvalidCvVariable", Culture);
+
+        internal static string XY_ERR_InvalidCurveValueVariable => ResourceManager.GetString("XY_ERR_InvalidCurveValueVariable", Culture);
+
+        internal static string XY_ERR_InvalidCurveValueVariableType => ResourceManager.GetString("XY_ERR_InvalidCurveValueVariableType", Culture);
+
+        internal static string XY_ERR_InvalidCvIXVariable => ResourceManager.GetString("XY_ERR_InvalidCvIXVariable", Culture);
+
+        internal static string XY_ERR_InvalidCvIXVariableType => ResourceManager.GetString("XY_ERR_InvalidCvIXVariableType", Culture);
+
+        internal static string XY_ERR_InvalidCvDataXVariable => ResourceManager.GetString("XY_ERR_InvalidCvDataXVariable", Culture);
+
+        internal static string XY_ERR_InvalidCvDataXVariableType => ResourceManager.GetString("XY_ERR_InvalidCvDataXVariableType", Culture);
+
+        internal static string XY_ERR_InvalidCvDataYVariable => ResourceManager.GetString("XY_ERR_InvalidCvDataYVariable", Culture);
+
+        internal static string XY_ERR_InvalidCvDataYVariableType => ResourceManager.GetString("XY_ERR_InvalidCvDataYVariableType", Culture);
+
+        internal static string XY_ERR_NoAxes => ResourceManager.GetString("XY_ERR_NoAxes", Culture);
+
+        internal static string XY_ERR_NoAxesX => ResourceManager.GetString("XY_ERR_NoAxesX", Culture);
+
+        internal static string XY_ERR_NoAxesY => ResourceManager.GetString("XY_ERR_NoAxesY", Culture);
+
+        internal static string XY_ERR_NoCurves => ResourceManager.GetString("XY_ERR_NoCurves", Culture);
     }
 }

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// A position in a visualization: the element it addresses (-1: none), packed into the position of a message
-    /// (its low 16 bits); for the checks also the type node inside the element and the configured input (event and
+    /// (its low 16 bits; a position inside the element in the next 16); for the checks also the type node inside the element and the configured input (event and
     /// action number) it points at.
     /// </summary>
     [TypeGuid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}")]
@@ -28,8 +28,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public long Position
         {
-            get { return (ushort)ElementNumber; }
-            set { ElementNumber = (short)(value & 0xFFFF); }
+            get { return (ushort)ElementNumber | (long)ElementSpecificPosition << 16; }
+            set { ElementNumber = (short)(value & 0xFFFF); ElementSpecificPosition = (ushort)(value >> 16 & 0xFFFF); }
         }
 
         public void SetElementNumber(short nElementNumber)
@@ -40,5 +40,20 @@ namespace PELTELOR.ElreVia.VisualObject
         public void SetCompilePosition(bool bCompilePosition) => CompilePosition = bCompilePosition;
 
         public void SetConfiguredInput(bool bConfiguredInput) => ConfiguredInput = bConfiguredInput;
+
+        public VisualSourcePosition()
+        {
+        }
+
+        /// <summary>The position a message or a generated pragma carries.</summary>
+        public VisualSourcePosition(long lPosition)
+        {
+            Position = lPosition;
+        }
+
+        /// <summary>A position inside the element (a part of it, such as a chart's curve), in bits 16 to 31 of the position.</summary>
+        public ushort ElementSpecificPosition { get; private set; }
+
+        public void SetElementSpecificPosition(ushort usPosition) => ElementSpecificPosition = usPosition;
     }
 }

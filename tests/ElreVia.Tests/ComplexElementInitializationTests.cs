@@ -3,7 +3,9 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem.XYChart;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
 
@@ -57,6 +59,30 @@ namespace ElreVia.Tests
             var second = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("96DB6EF0-7924-4c65-912F-5CFFCECFA56E"));
             second.Initialize(visu, flat, "PLC_PRG.arValues", "Histogram2_Init", false);
             Assert.Equal("{error 'VisuFbHistogram: only one-dimensional arrays can be shown.' show_compile}", second.GenerateInitFbInitializeImplementation("ElementCall", false));
+        }
+
+        [Fact]
+        public void TheXYChartFeedsItsAxesAndCurvesAndReportsAChartWithoutCurves()
+        {
+            IMetaObject visu = NewVisualization();
+            var chart = new GenericVisualElem();
+            chart.Init(new InitData { TypeName = "VisuFbXYChart", Identifier = "Chart1", OwningObjectGuid = visu.ObjectGuid });
+            var time = new XYChartPropertiesAxis { AxisName = "Time", AxisPosition = EXYAxisPosition.XAxis, MaxValue = 10 };
+            var speed = new XYChartPropertiesAxis { AxisName = "Speed", AxisPosition = EXYAxisPosition.LeftSide, MaxValue = 1500.5 };
+            var motor = new XYChartPropertiesCurve { CurveName = "Motor", AxisToUse = "Speed", DataXVariable = "PLC_PRG.arTime", DataYVariable = "PLC_PRG.arSpeed", ArrayDimX = 1, ArrayDimY = 1, UpperBorderX1 = 99, UpperBorderY1 = 99 };
+            var packet = new XYChartPropertiesPacket { UpdateType = EXYUpdateType.Variable, VariableUpdate = "PLC_PRG.xUpdate", Axes = new IXYChartPropertiesAxis[] { time, speed }, Curves = new IXYChartPropertiesCurve[] { motor } };
+            var provider = (IComplexElementInitializationProvider2)ComponentManager.Singleton.CreateInstance(new Guid("C387B6E6-5FD2-4468-875D-03B5F0D6947A"));
+            provider.Initialize(visu, chart, new XYChartPropertiesPacketContainer(packet), "Chart1_Init", false);
+            provider.SetSourcePosition(5);
+
+            Assert.Contains("_axisLocVar : ARRAY [0..1] OF", provider.GenerateInitFbDeclaration());
+            string code = provider.GenerateInitFbInitializeImplementation("ElementCall", false);
+            Assert.Contains("1500.5", code);
+            Assert.Contains("PLC_PRG.xUpdate", code);
+
+            var empty = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("C387B6E6-5FD2-4468-875D-03B5F0D6947A"));
+            empty.Initialize(visu, chart, new XYChartPropertiesPacketContainer(new XYChartPropertiesPacket { Axes = packet.Axes }), "Chart2_Init", false);
+            Assert.Contains("{error 'Chart1: the XY chart has no curves.' show_compile}", empty.GenerateInitFbInitializeImplementation("ElementCall", false));
         }
     }
 }

@@ -8,7 +8,8 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualElem.XYChart;
+using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem.XYChart;
 using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.XYChart

@@ -1,0 +1,43 @@
+// Stand-in for the host platform: the XY chart's configurator as the code generation asks it. A position in a chart's
+// configuration is the part of the configuration in the high byte and the curve's index (or the axis's, its top bit set)
+// in the low byte; the types a variable may have are the elementary ones its use needs (a flag, a number).
+using System.Collections;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.VisualElem.XYChart;
+
+namespace _3S.ElreVia.Host
+{
+    [TypeGuid("{5C0E8B7A-2F4D-4A61-9E3B-7D18C6A5F204}")]
+    public class XYChartConfigurator : IXYChartConfigurator
+    {
+        public ushort CalculatePosition(EXYCodeGenPosition position, int nIndex) => (ushort)((int)position << 8 | nIndex & 0x7F);
+
+        public ushort CalculatePositionForCurve(EXYCodeGenPosition position, int nCurve) => CalculatePosition(position, nCurve);
+
+        public ushort CalculatePositionForAxis(EXYCodeGenPosition position, int nAxis) => (ushort)(CalculatePosition(position, nAxis) | 0x80);
+
+        public bool GetVariableTypes(EXYCodeGenPosition position, ArrayList types)
+        {
+            switch (position)
+            {
+                case EXYCodeGenPosition.VariableUpdate:
+                case EXYCodeGenPosition.VariableUpdateAutoEna:
+                    types.Add(TypeClass.Bool.ToString());
+                    return true;
+                case EXYCodeGenPosition.VariableCursorPos:
+                case EXYCodeGenPosition.VisuAxisMin:
+                case EXYCodeGenPosition.VisuAxisMax:
+                case EXYCodeGenPosition.VisuCurveValueVariable:
+                case EXYCodeGenPosition.VisuCurveIndexMin:
+                case EXYCodeGenPosition.VisuCurveIndexMax:
+                    foreach (TypeClass type in new[] { TypeClass.SInt, TypeClass.Int, TypeClass.DInt, TypeClass.LInt, TypeClass.USInt, TypeClass.UInt,
+                        TypeClass.UDInt, TypeClass.ULInt, TypeClass.Real, TypeClass.LReal })
+                        types.Add(type.ToString());
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}
