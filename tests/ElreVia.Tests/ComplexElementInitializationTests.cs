@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
@@ -7,6 +8,7 @@ using _3S.ElreVia.Host;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualElem.XYChart;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElemRepository;
 using Xunit;
 
 namespace ElreVia.Tests
@@ -83,6 +85,26 @@ namespace ElreVia.Tests
             var empty = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("C387B6E6-5FD2-4468-875D-03B5F0D6947A"));
             empty.Initialize(visu, chart, new XYChartPropertiesPacketContainer(new XYChartPropertiesPacket { Axes = packet.Axes }), "Chart2_Init", false);
             Assert.Contains("{error 'Chart1: the XY chart has no curves.' show_compile}", empty.GenerateInitFbInitializeImplementation("ElementCall", false));
+        }
+
+        [Fact]
+        public void AnHtml5ControlInstalledInASourceIsFoundByItsTypeName()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visuhtml5find-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "Html5Controls", "Gauge5"));
+            File.WriteAllText(Path.Combine(dir, "Html5Controls", "Gauge5", "Gauge5.html5control.xml"),
+                "<Html5Control><General><Name>Gauge5</Name><Company>Example</Company><Version>1.2.0</Version></General></Html5Control>");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("Html5Find", dir, false);
+            try
+            {
+                Assert.Equal("Example", (repository.FindInstalledElement("gauge5") as IHtml5VisualElementIdentification)?.Company);
+                Assert.Null(repository.FindInstalledElement("Meter5"));
+            }
+            finally
+            {
+                repository.Sources.RemoveRepositorySource(source, true);
+            }
         }
     }
 }

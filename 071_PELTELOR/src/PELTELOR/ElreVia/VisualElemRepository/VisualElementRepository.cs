@@ -120,6 +120,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 					.FirstOrDefault(e => string.Equals(e.TypeName, stTypeName, StringComparison.OrdinalIgnoreCase));
 				if (found != null)
 					return found;
+				IVisualElementIdentification control = Html5VisualElementIdentification.InstalledIn(source)
+					.FirstOrDefault(e => string.Equals(e.TypeName, stTypeName, StringComparison.OrdinalIgnoreCase));
+				if (control != null)
+					return control;
 			}
 			return null;
 		}
