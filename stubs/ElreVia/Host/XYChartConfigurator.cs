@@ -23,7 +23,7 @@ namespace _3S.ElreVia.Host
             {
                 case EXYCodeGenPosition.VariableUpdate:
                 case EXYCodeGenPosition.VariableUpdateAutoEna:
-                    types.Add(TypeClass.Bool.ToString());
+                    types.Add(nameof(TypeClass.Bool));
                     return true;
                 case EXYCodeGenPosition.VariableCursorPos:
                 case EXYCodeGenPosition.VisuAxisMin:
@@ -31,9 +31,9 @@ namespace _3S.ElreVia.Host
                 case EXYCodeGenPosition.VisuCurveValueVariable:
                 case EXYCodeGenPosition.VisuCurveIndexMin:
                 case EXYCodeGenPosition.VisuCurveIndexMax:
-                    foreach (TypeClass type in new[] { TypeClass.SInt, TypeClass.Int, TypeClass.DInt, TypeClass.LInt, TypeClass.USInt, TypeClass.UInt,
-                        TypeClass.UDInt, TypeClass.ULInt, TypeClass.Real, TypeClass.LReal })
-                        types.Add(type.ToString());
+                    types.AddRange(new[] { nameof(TypeClass.SInt), nameof(TypeClass.Int), nameof(TypeClass.DInt), nameof(TypeClass.LInt),
+                        nameof(TypeClass.USInt), nameof(TypeClass.UInt), nameof(TypeClass.UDInt), nameof(TypeClass.ULInt), nameof(TypeClass.Real),
+                        nameof(TypeClass.LReal) });
                     return true;
                 default:
                     return false;
