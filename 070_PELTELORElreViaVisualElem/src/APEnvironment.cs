@@ -80,6 +80,16 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 
 		public static _3S.ElreVia.VisualStyles.IStyleUtilities StyleUtilities => s_bag.Value.StyleUtilitiesProvider.Value;
+
+		public static _3S.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher() => s_bag.Value.ImagePoolSearcherProvider.Create();
+
+		public static _3S.ElreVia.VisualObject.IReferencedLibrariesSearcher CreateReferencedLibrariesHelper() => s_bag.Value.ReferencedLibrariesHelperProvider.Create();
+
+		/// <summary>The input assistant's category of the ActiveX controls that can be used.</summary>
+		public static _3S.ElreVia.InputAssistant.IInputAssistantCategory CreateAvailableActiveXInputAssistantCategory() => s_bag.Value.AvailableActiveXCategoryProvider.Create();
+
+		/// <summary>The input assistant's category of the project's traces (an item: "name|guid").</summary>
+		public static _3S.ElreVia.InputAssistant.IInputAssistantCategory CreateAvailableTracesInProjectInputAssistantCategory() => s_bag.Value.AvailableTracesCategoryProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -161,5 +171,17 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualStyles.IStyleUtilities> StyleUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.ImagePool.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IReferencedLibrariesSearcher> ReferencedLibrariesHelperProvider { get; private set; }
+
+		[InjectSpecificInstance("{B7D35C16-8E2A-4F49-9C01-6A4E2F8D7B35}")]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantCategory> AvailableActiveXCategoryProvider { get; private set; }
+
+		[InjectSpecificInstance("{4E1F7A92-3C5B-4D08-A6E2-9B7C1D3F5E24}")]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantCategory> AvailableTracesCategoryProvider { get; private set; }
 	}
 }

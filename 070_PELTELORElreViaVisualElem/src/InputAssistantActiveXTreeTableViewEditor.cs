@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 			int nLength;
 			// The single long packs a start index and a length; GetPositionOffset builds it with
 			// the matching CombinePosition.
-			Controls.Controls.ControlPositionHelper.SplitPosition(lPositionOffset, out nStartIndex, out nLength);
+			_3S.ElreVia.Controls.Controls.ControlPositionHelper.SplitPosition(lPositionOffset, out nStartIndex, out nLength);
 			if (editor != null) {
 				editor.Select(nStartIndex, nLength);
 			}
@@ -168,7 +168,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 				nStartIndex = editor.SelectionStart;
 				nLength = editor.SelectionLength;
 			}
-			return Controls.Controls.ControlPositionHelper.CombinePosition(nStartIndex, nLength);
+			return _3S.ElreVia.Controls.Controls.ControlPositionHelper.CombinePosition(nStartIndex, nLength);
 		}
 
 		#endregion IPropertyViewEditor3 Members

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core;
 // using _3S.ElreVia.Core.ImagePool; (host namespace that nothing here uses; the stand-in has no type in it)
-using _3S.ElreVia.DataSourcesObject;
+// using _3S.ElreVia.DataSourcesObject; (host namespace that nothing here uses; the stand-in has no type in it)
 // using _3S.ElreVia.Engine; (host namespace that nothing here uses; the stand-in has no type in it)
 using _3S.ElreVia.GVLObject;
 using _3S.ElreVia.IECTextEditor;

@@ -83,5 +83,12 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			editor.Control.Enabled = bEnable;
 		}
+
+		/// <summary>The date and time category: the codes a date and time format is written in.</summary>
+		internal static IInputAssistantCategory[] FillDateTimeCategory()
+		{
+			string[] codes = { "yyyy", "yy", "MMMM", "MMM", "MM", "dddd", "ddd", "dd", "HH", "hh", "mm", "ss", "fff", "tt" };
+			return new IInputAssistantCategory[] { new TypesInputAssistentCategory("Date and time", codes.Select(c => (IInputAssistantItem)new SingleNameInputAssistentItem(c, null)).ToArray()) };
+		}
 	}
 }

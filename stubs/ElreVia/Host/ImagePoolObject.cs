@@ -26,6 +26,10 @@ namespace _3S.ElreVia.Host
             return clone;
         }
 
+        public int Count => Items.Count;
+
+        public IImagePoolItem this[int nIndex] => Items[nIndex];
+
         public class ImagePoolItem : IImagePoolItem
         {
             public ImagePoolItem(string stID, string stFileName)

@@ -41,6 +41,8 @@ namespace _3S.ElreVia.Host
             return null;
         }
 
+        public IMetaObjectStub[] GetImagePoolStubsInSearchOrder() => PoolsInSearchOrder().Cast<IMetaObjectStub>().ToArray();
+
         private IEnumerable<IMetaObject> PoolsInSearchOrder()
         {
             IObjectManager om = SystemInstances.ObjectMgr;

@@ -16,5 +16,7 @@ namespace _3S.ElreVia.Host
         public Color ForeColor { get; set; } = SystemColors.WindowText;
 
         public Color BackColor { get; set; } = SystemColors.Window;
+
+        public System.Windows.Forms.HorizontalAlignment Alignment { get; set; }
     }
 }

@@ -7,5 +7,10 @@ namespace _3S.ElreVia.ImagePool
     {
         /// <summary>The image of the ID, or null.</summary>
         IImagePoolItem GetImagePoolItemFromID(string stID);
+
+        /// <summary>The number of images.</summary>
+        int Count { get; }
+
+        IImagePoolItem this[int nIndex] { get; }
     }
 }

@@ -13,5 +13,8 @@ namespace _3S.ElreVia.ImagePool
 
         /// <summary>The pool that holds the image of the ID ("Image", or "Pool.Image"), or null.</summary>
         IImagePoolObject SearchForImagePool(string stID);
+
+        /// <summary>The image pools the object sees, nearest first.</summary>
+        Core.Objects.IMetaObjectStub[] GetImagePoolStubsInSearchOrder();
     }
 }

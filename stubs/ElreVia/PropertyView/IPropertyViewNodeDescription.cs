@@ -10,5 +10,6 @@ namespace _3S.ElreVia.PropertyView
         System.Drawing.Font Font { get; }
         System.Drawing.Color ForeColor { get; }
         System.Drawing.Color BackColor { get; }
+        System.Windows.Forms.HorizontalAlignment Alignment { get; }
     }
 }
