@@ -149,7 +149,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	}
 
 	/// <summary>A node of a type-node tree.</summary>
-	public abstract class TypeNode : ITypeNode
+	public abstract class TypeNode : ITypeNode, INodeWithDescription
 	{
 		private readonly List<TypeNode> _children = new List<TypeNode>();
 
@@ -188,6 +188,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
 		public abstract void Accept(ITypeNodeVisitor visitor);
+
+		/// <summary>The text list entry of the node's description: its attribute 'DescriptionTextId' (null: none).</summary>
+		public string DescriptionTextId => Attributes.HasAttribute(VisualElemRepository.Attributes.DescriptionTextId)
+			? Attributes.GetAttributeValue(VisualElemRepository.Attributes.DescriptionTextId) : null;
 
 		/// <summary>Adds the child; its id is its index below this node.</summary>
 		internal void AppendChild(TypeNode child)

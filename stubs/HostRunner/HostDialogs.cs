@@ -1,6 +1,6 @@
 // Part of the host program stand-in (see Program.cs): the verb "dialog", for the modal dialogs a
 // later verb opens (a command's window): the next one that opens gets the values given to its
-// controls (by control name, as set-value sets them), has its buttons clicked in order (each time it waits until the
+// controls (by control name, as set-value sets them), has its buttons (by name, else by text) clicked in order (each time it waits until the
 // dialog's buttons are enabled again: a busy dialog disables them), prints what it shows, is saved
 // as an image and closed, as a user would.
 using System;
@@ -46,7 +46,8 @@ namespace HostRunner
         }
 
         private static Control Find(Control parent, string name) =>
-            parent.Controls.Find(name, true).FirstOrDefault() ?? throw new ArgumentException($"The dialog has no control {name}.");
+            parent.Controls.Find(name, true).FirstOrDefault() ?? All(parent).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == name)
+            ?? throw new ArgumentException($"The dialog has no control {name}.");
 
         private static void WaitWhileBusy(Form dialog)
         {

@@ -60,12 +60,15 @@ namespace _3S.ElreVia.PropertyView
             control.Tag = editor;
         }
 
-        /// <summary>The editor, then the additional controls.</summary>
+        /// <summary>The editor, then the additional controls (one that keeps no tag of its own, such as a button, is tagged with the editor it acts on).</summary>
         protected virtual void AddControlsToPanel(Panel panel, ISingleLineIECTextEditor editor, IEnumerable<Control> controls)
         {
             panel.Controls.Add(editor.Control);
             foreach (Control control in controls)
+            {
+                control.Tag = control.Tag ?? editor;
                 panel.Controls.Add(control);
+            }
         }
 
         /// <summary>The text the editor holds.</summary>
