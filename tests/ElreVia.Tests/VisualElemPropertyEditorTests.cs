@@ -163,6 +163,26 @@ namespace ElreVia.Tests
             cell.Value = 5;
             using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
                 Assert.Null(editor.AcceptEdit(cell, panel));
+            // Typing lists the entries of the lists that are not hidden; Enter takes the one selected.
+            try
+            {
+                Assert.True(Run.Run("open-view", "458169A4-3ABD-4340-AB70-8B75496D76AA"));
+                var frame = (Frame)_3S.ElreVia.Core.SystemInstances.Engine.Frame;
+                frame.ActiveView = frame.OpenViews.First();
+                cell.Value = "Texts.Start";
+                using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+                {
+                    Action<string> type = keys => { foreach (char c in keys) editor.TextBoxCharacterHandler(c, new TextListSearchFilter(false, true, false, true)); };
+                    type("Hid\n");
+                    Assert.Equal("Texts.Start", panel.Controls[0].Text);
+                    type("Al\n");
+                    Assert.Equal("Alarms.Err1", editor.AcceptEdit(cell, panel));
+                }
+            }
+            finally
+            {
+                _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
+            }
         }
 
         [Fact]
