@@ -1,4 +1,4 @@
-// Stand-in for the host platform: the input assistant's category of the traces in the primary project; an item's
+// Stand-in for the host platform: the input assistant's category of the traces in the project asked for; an item's
 // qualified name is "name|guid" (the guid without braces), as the trace editors read the choice.
 using System;
 using System.Linq;
@@ -20,8 +20,7 @@ namespace _3S.ElreVia.Host
         public IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid)
         {
             IObjectManager om = SystemInstances.ObjectMgr;
-            int nProject = SystemInstances.Engine.Projects.PrimaryProject.Handle;
-            return om.GetAllObjects(nProject).Select(g => om.GetMetaObjectStub(nProject, g))
+            return om.GetAllObjects(nProjectHandle).Select(g => om.GetMetaObjectStub(nProjectHandle, g))
                 .Where(s => typeof(ITraceObject).IsAssignableFrom(s.ObjectType))
                 .Select(s => (IInputAssistantItem)new TraceItem(s.Name, s.Name + "|" + s.ObjectGuid.ToString("D")))
                 .ToArray();
