@@ -41,6 +41,19 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public static _3S.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory CreateStandardTypesInputAssistantCategory() => s_bag.Value.StandardTypesInputAssistantCategoryProvider.Create();
 
 		public static _3S.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider.Create();
+
+		/// <summary>The host's archive writer and reader (the clipboard's form).</summary>
+		public static _3S.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter() => s_bag.Value.ArchiveWriterProvider.Create();
+
+		public static _3S.ElreVia.Core.Objects.IArchiveReader CreateBinaryArchiveReader() => s_bag.Value.ArchiveReaderProvider.Create();
+
+		/// <summary>A position in a visualization (the host's, created by its type).</summary>
+		public static _3S.ElreVia.VisualObject.IVisualSourcePosition11 CreateVisualSourcePosition() =>
+			(_3S.ElreVia.VisualObject.IVisualSourcePosition11)_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(VisualSourcePositionType);
+
+		private static readonly Guid VisualSourcePositionType = new Guid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}");
+
+		public static _3S.ElreVia.VisualElem.ITextListHelper CreateTextListHelper() => new _3S.ElreVia.VisualElem.TextListHelper();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -98,5 +111,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ILocalizedPropertiesHelper> LocalizedPropertiesHelperProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveWriter> ArchiveWriterProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveReader> ArchiveReaderProvider { get; private set; }
 	}
 }

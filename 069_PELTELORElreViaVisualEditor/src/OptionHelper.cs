@@ -42,5 +42,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static bool UseDeviceSetting { get => Get(UserKey, "UseDeviceSetting", false); set => UserKey["UseDeviceSetting"] = value; }
 		internal static string DeviceInfo { get => Get(UserKey, "DeviceInfo", string.Empty); set => UserKey["DeviceInfo"] = value; }
 		internal static bool DeriveDeviceAutomatically { get => Get(UserKey, "DeriveDeviceAutomatically", false); set => UserKey["DeriveDeviceAutomatically"] = value; }
+
+		/// <summary>The interface editor's column widths the user chose (none: the editor's defaults).</summary>
+		internal static int[] HierarchicalEditorColumnWidths { get => Get(UserKey, "HierarchicalEditorColumnWidths", new int[0]); set => UserKey["HierarchicalEditorColumnWidths"] = value; }
 	}
 }

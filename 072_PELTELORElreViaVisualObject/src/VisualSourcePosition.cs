@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// action number) it points at.
     /// </summary>
     [TypeGuid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}")]
-    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable
+    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable, IVisualSourcePosition11
     {
         public bool CompilePosition { get; set; }
 
@@ -40,5 +40,32 @@ namespace PELTELOR.ElreVia.VisualObject
         public void SetCompilePosition(bool bCompilePosition) => CompilePosition = bCompilePosition;
 
         public void SetConfiguredInput(bool bConfiguredInput) => ConfiguredInput = bConfiguredInput;
+
+        /// <summary>A position in the visualization's interface editor: the entry's id and the column.</summary>
+        public bool HierarchicalPropertyEditorPosition { get; set; }
+
+        public int HierarchicalPropertyColumnIdx { get; set; } = -1;
+
+        public long HierarchicalPropertyNodeId { get; set; } = -1;
+
+        /// <summary>An interface editor's position packs the flag (bit 47), the column (bits 32 to 39) and the entry's id
+        /// (its low 32 bits); else the element's position.</summary>
+        long IVisualSourcePosition11.Position
+        {
+            get => HierarchicalPropertyEditorPosition
+                ? (1L << 47) | ((long)(byte)HierarchicalPropertyColumnIdx << 32) | (uint)HierarchicalPropertyNodeId
+                : Position;
+            set
+            {
+                HierarchicalPropertyEditorPosition = (value & (1L << 47)) != 0;
+                if (HierarchicalPropertyEditorPosition)
+                {
+                    HierarchicalPropertyColumnIdx = (int)((value >> 32) & 0xFF);
+                    HierarchicalPropertyNodeId = (uint)value;
+                }
+                else
+                    Position = value;
+            }
+        }
     }
 }

@@ -98,26 +98,6 @@ namespace ElreVia.Tests
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(before, out _);
             }
         }
-        private class Entry : IHierarchicalPropertiesNodeBase, IHierarchicalPropertiesDataEntry
-        {
-            public Entry(string stName, string stType, params Entry[] children)
-            {
-                Name = stName;
-                VariableType = stType;
-                Children = children;
-            }
-
-            public string Name { get; }
-            public string VariableType { get; }
-            public IHierarchicalPropertiesDataEntry DataEntry => this;
-            public IEnumerable<IHierarchicalPropertiesNodeBase> Children { get; }
-        }
-
-        private class Properties : IHierarchicalProperties
-        {
-            public IEnumerable<IHierarchicalPropertiesNodeBase> StandardEntries { get; set; }
-        }
-
         private class Kinds : ITypeNodeVisitor
         {
             public readonly List<string> Visited = new List<string>();
@@ -144,7 +124,17 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "nSpeed : INT", "dwCount : DWORD" }, tree.TypeNodes.Select(n => n.ToString()));
 
             // A control's properties below its type, after the standard nodes; children get their index as id.
-            var properties = new Properties { StandardEntries = new[] { new Entry("Value", "INT"), new Entry("Range", "Range", new Entry("Min", "REAL"), new Entry("Max", "REAL")) } };
+            var properties = new _3S.ElreVia.Host.HierarchicalProperties();
+            Func<NodeType, string, string, IHierarchicalPropertiesNodeBase> entry = (kind, stName, stType) =>
+            {
+                IHierarchicalPropertiesNodeBase e = properties.CreateEntry(kind, stName);
+                e.DataEntry.VariableType = stType;
+                return e;
+            };
+            properties.AddEntry(entry(NodeType.PropertyNode, "Value", "INT"), -1);
+            long lRange = properties.AddEntry(entry(NodeType.CategoryNode, "Range", "Range"), -1);
+            properties.AddEntryBelow(entry(NodeType.PropertyNode, "Min", "REAL"), lRange);
+            properties.AddEntryBelow(entry(NodeType.PropertyNode, "Max", "REAL"), lRange);
             ITypeNode root = generator.GenerateFromHierarchicalProperties(properties, "Gauge", tree, null).TypeNodes.Single();
             var kinds = new Kinds();
             root.Accept(kinds);
@@ -235,7 +225,13 @@ namespace ElreVia.Tests
         public void TheBarsOrientationShowsTheScaleOfItsDirectionOnly()
         {
             var generator = (ITypeNodeTreeGenerator3)ComponentManager.Singleton.CreateInstance(new Guid("6CD846E5-C780-4553-8A9C-760BA8A2787E"));
-            var properties = new Properties { StandardEntries = new[] { new Entry("Horizontal", "BOOL"), new Entry("Vertical", "BOOL") } };
+            var properties = new _3S.ElreVia.Host.HierarchicalProperties();
+            foreach (string stName in new[] { "Horizontal", "Vertical" })
+            {
+                IHierarchicalPropertiesNodeBase e = properties.CreateEntry(NodeType.PropertyNode, stName);
+                e.DataEntry.VariableType = "BOOL";
+                properties.AddEntry(e, -1);
+            }
             ITypeNode bar = generator.GenerateFromHierarchicalProperties(properties, "Bar", null, null).TypeNodes.Single();
             ((TypeNodeAttributes)bar.GetChild(0).Attributes).AddAttribute("RunningDirectionHorizontal", "");
             ((TypeNodeAttributes)bar.GetChild(1).Attributes).AddAttribute("RunningDirectionVertical", "");

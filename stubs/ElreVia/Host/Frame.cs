@@ -230,5 +230,12 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
         public bool LengthyOperationIsActive => false;
+
+        public void DisplayContextMenu(Guid contextMenuGuid, object context, ContextMenuFilterCallback filter, Control control, Point position)
+        {
+            var cache = ComponentManager.Singleton.PlugInCache;
+            Guid[] removed = cache.GetTypesFast(typeof(_3S.ElreVia.Core.Commands.ICommand).FullName).Where(g => filter != null && !filter(g)).ToArray();
+            DisplayContextMenu(contextMenuGuid, null, removed, control, position);
+        }
     }
 }

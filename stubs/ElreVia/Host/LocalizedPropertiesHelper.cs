@@ -8,5 +8,10 @@ namespace _3S.ElreVia.Host
     public class LocalizedPropertiesHelper : ILocalizedPropertiesHelper
     {
         public string Configure => "Configure...";
+
+        /// <summary>The node's name: the stand-in has English names only.</summary>
+        public string GetNameFromVisibleNode(ITypeNode typeNode) => typeNode?.Name;
+
+        public string InputConfiguration => "Input configuration";
     }
 }

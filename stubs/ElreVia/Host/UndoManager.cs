@@ -1,8 +1,9 @@
 // Stand-in for the host platform: the undo history of a project. The object manager records how to
 // reverse each change it makes (add, remove, modify, rename, move); the changes made between
 // BeginCompoundAction and EndCompoundAction are one step under that description, every other change
-// is a step of its own. Undo reverses the last step (changes made while undoing are not recorded;
-// there is no redo).
+// is a step of its own. Undo reverses the last step (changes made while undoing are not recorded).
+// An editor's own actions (AddAction) are steps too; a step made of them alone can be redone, until a
+// new change is recorded.
 using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
@@ -13,12 +14,12 @@ namespace _3S.ElreVia.Host
     {
         private readonly Stack<UndoAction> _history = new Stack<UndoAction>();
         private UndoAction _compound;
+        private readonly Stack<UndoAction> _redo = new Stack<UndoAction>();
 
         public event EventHandler<UndoEventArgs> BeforeActionUndo;
 
         public event UndoEventHandler ActionUndone;
 
-        /// <summary>The stand-in keeps no redo history: never raised.</summary>
         public event UndoEventHandler ActionRedone;
 
         public event EventHandler AfterEndCompoundAction;
@@ -29,7 +30,7 @@ namespace _3S.ElreVia.Host
 
         public bool InUndo { get; private set; }
 
-        public bool InRedo => false;
+        public bool InRedo { get; private set; }
 
         public string NextUndoAction => _history.Count > 0 ? _history.Peek().Description : null;
 
@@ -70,25 +71,61 @@ namespace _3S.ElreVia.Host
                 throw;
             }
             InUndo = false;
+            _redo.Push(action);
             ActionUndone?.Invoke(this, args);
         }
 
-        public void Clear() => _history.Clear();
+        public void Clear()
+        {
+            _history.Clear();
+            _redo.Clear();
+        }
 
         /// <summary>Records how to reverse a change (not while undoing).</summary>
-        internal void Record(string stDescription, Action undo)
+        internal void Record(string stDescription, Action undo) => Record(stDescription, undo, null);
+
+        private void Record(string stDescription, Action undo, Action redo)
         {
-            if (InUndo)
+            if (InUndo || InRedo)
                 return;
+            _redo.Clear();
             if (_compound != null)
+            {
                 _compound.Steps.Add(undo);
+                _compound.Redos.Add(redo);
+            }
             else
             {
                 var action = new UndoAction(stDescription);
                 action.Steps.Add(undo);
+                action.Redos.Add(redo);
                 _history.Push(action);
             }
         }
+
+        public bool CanUndo => _history.Count > 0;
+
+        public bool CanRedo => _redo.Count > 0 && _redo.Peek().Redos.TrueForAll(r => r != null);
+
+        public void Redo()
+        {
+            if (!CanRedo)
+                throw new InvalidOperationException("There is nothing to redo.");
+            UndoAction action = _redo.Pop();
+            InRedo = true;
+            try
+            {
+                action.Redos.ForEach(r => r());
+            }
+            finally
+            {
+                InRedo = false;
+            }
+            _history.Push(action);
+            ActionRedone?.Invoke(this, new UndoEventArgs(action));
+        }
+
+        public void AddAction(IUndoableAction action) => Record(action.GetType().Name, action.Undo, () => action.Redo());
 
         private sealed class UndoAction : IUndoAction
         {
@@ -100,6 +137,9 @@ namespace _3S.ElreVia.Host
             public string Description { get; }
 
             public List<Action> Steps { get; } = new List<Action>();
+
+            /// <summary>How to do each step again (null: it cannot be redone).</summary>
+            public List<Action> Redos { get; } = new List<Action>();
         }
     }
 }

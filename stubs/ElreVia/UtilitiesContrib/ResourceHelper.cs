@@ -19,5 +19,7 @@ namespace _3S.ElreVia.UtilitiesContrib
                 return bitmap;
             }
         }
+
+        public static Bitmap LoadBitmap(Type type, string stResourceName) => LoadBitmap(type, stResourceName, Point.Empty);
     }
 }

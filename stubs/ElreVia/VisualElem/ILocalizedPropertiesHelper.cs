@@ -5,5 +5,11 @@ namespace _3S.ElreVia.VisualElem
     {
         /// <summary>The caption of a property's Configure button.</summary>
         string Configure { get; }
+
+        /// <summary>The shown name of a property's type node.</summary>
+        string GetNameFromVisibleNode(ITypeNode typeNode);
+
+        /// <summary>The shown name of an element's input configuration.</summary>
+        string InputConfiguration { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualObject9
     {
+        /// <summary>The interface the visualization offers as a frame (its hierarchical properties).</summary>
+        IHierarchicalProperties FrameInterfaceConfiguration { get; }
     }
 }

@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Controls.Controls
         public int Index { get; }
 
         public ITreeTableNode Node { get; }
+
+        /// <summary>The row itself (Node).</summary>
+        public ITreeTableNode Child => Node;
     }
 }

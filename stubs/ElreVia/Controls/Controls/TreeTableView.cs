@@ -124,8 +124,18 @@ namespace _3S.ElreVia.Controls.Controls
 
         public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
 
-        /// <summary>The row of the model node (null: not shown).</summary>
-        public TreeTableViewNode GetViewNode(ITreeTableNode node) => _rows.FirstOrDefault(r => r.ModelNode == node);
+        /// <summary>The row of the model node (null: not shown); during an update, a row the model has added since is
+        /// shown first.</summary>
+        public TreeTableViewNode GetViewNode(ITreeTableNode node)
+        {
+            TreeTableViewNode row = _rows.FirstOrDefault(r => r.ModelNode == node);
+            if (row == null && node != null && _nUpdate > 0)
+            {
+                Rebuild();
+                row = _rows.FirstOrDefault(r => r.ModelNode == node);
+            }
+            return row;
+        }
 
         /// <summary>The number of rows (every row is shown: the rows are always expanded).</summary>
         public int GetNodeCount(bool bVisibleOnly) => _rows.Count;
@@ -275,5 +285,54 @@ namespace _3S.ElreVia.Controls.Controls
             row.ModelNode.SetValue(nColumn, value);
             AfterEditAccepted?.Invoke(this, after);
         }
+
+        /// <summary>The view's columns (their widths), as the newer view names them.</summary>
+        public ListView.ColumnHeaderCollection Columns2 => Columns;
+
+        /// <summary>A column's width changed.</summary>
+        public event ColumnWidthChangedEventHandler ColumnWidthChanged
+        {
+            add => _list.ColumnWidthChanged += value;
+            remove => _list.ColumnWidthChanged -= value;
+        }
+
+        /// <summary>An update (BeginUpdate) that ends when the handle is disposed.</summary>
+        public UpdateHandleImpl UpdateHandle
+        {
+            get
+            {
+                BeginUpdate();
+                return new UpdateHandleImpl(this);
+            }
+        }
+
+        public sealed class UpdateHandleImpl : IDisposable
+        {
+            private TreeTableView _view;
+
+            internal UpdateHandleImpl(TreeTableView view)
+            {
+                _view = view;
+            }
+
+            public void Dispose()
+            {
+                _view?.EndUpdate();
+                _view = null;
+            }
+        }
+
+        private readonly Dictionary<TreeTableViewNode, long> _editOffsets = new Dictionary<TreeTableViewNode, long>();
+
+        /// <summary>Where (the selection's start and length, combined) an edit of the cell begins; the stand-in's edits
+        /// end when they begin, so it only keeps the offset for the row.</summary>
+        public void SetEditPositionOffset(TreeTableViewNode node, int nColumnIndex, long lOffset, bool bSelectAll)
+        {
+            if (node != null)
+                _editOffsets[node] = lOffset;
+        }
+
+        public long GetEditPositionOffset(TreeTableViewNode node, int nColumnIndex)
+            => node != null && _editOffsets.TryGetValue(node, out long lOffset) ? lOffset : 0;
     }
 }

@@ -18,5 +18,8 @@ namespace _3S.ElreVia.Controls.Controls
             => ReplacementValues != null && nColumnIndex < ReplacementValues.Length && ReplacementValues[nColumnIndex] != null
                 ? ReplacementValues[nColumnIndex]
                 : _node.ModelNode.GetValue(nColumnIndex);
+
+        /// <summary>The number of columns.</summary>
+        public int Count => _node.View.Model?.ColumnCount ?? 0;
     }
 }

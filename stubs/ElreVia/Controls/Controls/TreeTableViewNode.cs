@@ -97,5 +97,8 @@ namespace _3S.ElreVia.Controls.Controls
                 return Rectangle.Empty;
             return nColumnIndex == 0 ? Item.GetBounds(ItemBoundsPortion.Label) : Item.SubItems[nColumnIndex].Bounds;
         }
+
+        /// <summary>The stand-in's edits end when they begin: no cell is ever being edited.</summary>
+        public bool IsEditing(int nColumnIndex) => false;
     }
 }

@@ -23,5 +23,15 @@ namespace _3S.ElreVia.Core.Objects
 
         /// <summary>Forgets every step: nothing can be undone.</summary>
         void Clear();
+
+        bool CanUndo { get; }
+
+        bool CanRedo { get; }
+
+        /// <summary>Does the last undone step again.</summary>
+        void Redo();
+
+        /// <summary>Records an editor's action (already done) as a step, or as a part of the open compound action.</summary>
+        void AddAction(IUndoableAction action);
     }
 }

@@ -42,5 +42,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>Shows the context menu (its commands that are visible in a context menu) at the position in the control.</summary>
         void DisplayContextMenu(Guid contextMenuGuid, Guid[] additionalCommands, Guid[] removedCommands, Control control, Point position);
+
+        /// <summary>The context menu of the commands that the filter lets through (the context is not used by the stand-in).</summary>
+        void DisplayContextMenu(Guid contextMenuGuid, object context, ContextMenuFilterCallback filter, Control control, Point position);
     }
 }

@@ -1,0 +1,15 @@
+namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
+{
+    using _3S.ElreVia.Core.Components;
+
+    /// <summary>
+    /// The interface editor's command: Add property.
+    /// </summary>
+    [TypeGuid("{A9B1C2D3-1E2F-4A50-8B61-7C8D9E0F1A21}")]
+    public class AddNodeHierarchicalPropertiesEditorCommand : HierarchicalPropertiesEditorCommandBase
+    {
+        public override string Name => "Add property";
+
+        protected override void Execute(HierarchicalPropertiesEditor editor) => editor.AddNode();
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.VisualObject;
+using Xunit;
+using Run = HostRunner.Program;
+
+namespace ElreVia.Tests
+{
+    /// <summary>069's interface editor on a visualization's interface, as the host's page creates and drives it.</summary>
+    [Collection("Host")]
+    public class HierarchicalPropertiesEditorTests
+    {
+        private static readonly Guid EditDelete = new Guid("{C5AAECF0-F55A-4864-871E-4584D1CCC9AF}");
+        private static readonly Guid EditUndo = new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}");
+
+        private static string Names(IHierarchicalProperties config)
+            => string.Join(" ", config.EntriesFlat.Select(e => e.DataEntry.Name));
+
+        [Fact]
+        public void TheEditorAddsMovesRemovesAndUndoesEntriesOfTheInterface()
+        {
+            Run.Run("new-project", "P");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "Visu");
+            IMetaObjectStub visu = Run.Find("PLC/App/Visu");
+            var host = new HierarchicalPropertiesEditorHost(visu.ProjectHandle, visu.ObjectGuid);
+            var config = (IHierarchicalProperties)host.GetHierarchicalProperties(false);
+            var editor = (IHierarchicalPropertiesEditor)ComponentManager.Singleton.CreateInstance(new Guid("{A15A6199-3510-4354-82E1-B76AAE587FFD}"));
+            using (var form = new Form())
+            {
+                editor.Initialize(host, host, HierarchicalPropertiesEditorMode.Visualization);
+                form.Controls.Add(editor.Control);
+                form.Show();
+                Application.DoEvents();
+
+                editor.AddCategoryNode();
+                editor.AddNode();
+                editor.AddNode();
+                Assert.Equal("Category1 Property1 Property2", Names(config));
+                editor.MoveSelectedNodesUp();
+                Assert.Equal("Category1 Property2 Property1", Names(config));
+                // A second description is not added: an interface has one at most.
+                editor.AddDescriptionNode();
+                editor.AddDescriptionNode();
+                Assert.Single(config.Entries.OfType<IHierarchicalDescriptionNode>());
+
+                // The new description is selected: deleted, then back in its place (with the same id).
+                long lDescription = config.Entries.OfType<IHierarchicalDescriptionNode>().Single().Id;
+                editor.ExecuteStandardCommand(EditDelete);
+                Assert.Equal("Category1 Property2 Property1", Names(config));
+                editor.ExecuteStandardCommand(EditUndo);
+                Assert.Equal("Category1 Property2 Property1 Description1", Names(config));
+                Assert.NotNull(config.GetEntry(lDescription));
+                // Undone further: the description's adding, then the move.
+                editor.ExecuteStandardCommand(EditUndo);
+                editor.ExecuteStandardCommand(EditUndo);
+                Assert.Equal("Category1 Property1 Property2", Names(config));
+            }
+        }
+    }
+}
