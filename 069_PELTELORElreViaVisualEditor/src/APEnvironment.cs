@@ -54,6 +54,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 		private static readonly Guid VisualSourcePositionType = new Guid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}");
 
 		public static _3S.ElreVia.VisualElem.ITextListHelper CreateTextListHelper() => new _3S.ElreVia.VisualElem.TextListHelper();
+
+		/// <summary>The host's one-line IEC editor, input assistant and completion list items (the interface editor's cells).</summary>
+		public static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor CreateSingleLineIECTextEditor() => s_bag.Value.SingleLineIECTextEditorProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IIntelliSenseBuilder CreateIntelliSenseBuilder() => s_bag.Value.IntelliSenseBuilderProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -117,5 +124,14 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveReader> ArchiveReaderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor> SingleLineIECTextEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantService> InputAssistantServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IIntelliSenseBuilder> IntelliSenseBuilderProvider { get; private set; }
 	}
 }

@@ -5,6 +5,7 @@ using _3S.ElreVia.InputAssistant;
 using _3S.ElreVia.IECTextEditor;
 using System.Windows.Forms;
 using System.Drawing;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using System.Diagnostics;
 using System.Collections.Generic;

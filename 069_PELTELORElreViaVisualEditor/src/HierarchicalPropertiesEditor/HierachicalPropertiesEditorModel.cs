@@ -18,6 +18,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         private readonly SentinelNode _sentinel;
         private readonly IHierarchicalPropertiesEditorHost _host;
         private readonly ErrorProvider _errorProvider;
+        private InputAssistantTextBoxTreeTableViewEditor _variableEditor;
 
         internal HierachicalPropertiesEditorModel(IHierarchicalProperties config, ObjectEntry baseEditorObject,
             IHierarchicalPropertiesEditorHost host, HierarchicalPropertiesEditorMode editorMode, ErrorProvider errorProvider)
@@ -83,7 +84,19 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         /// <summary>The view writes each cell's value as it is.</summary>
         public ITreeTableViewRenderer GetRenderer(int nColumnIndex) => null;
 
-        public ITreeTableViewEditor GetEditor(int nColumnIndex) => ReadOnly ? null : TextBoxTreeTableViewEditor.TextBox;
+        /// <summary>A variable is typed with input assistance (the object's variables, no constants); every other cell
+        /// as a text.</summary>
+        public ITreeTableViewEditor GetEditor(int nColumnIndex)
+        {
+            if (ReadOnly)
+                return null;
+            if (GetLogicalColumn(nColumnIndex) == EditorColumns.Variable)
+            {
+                return _variableEditor ?? (_variableEditor = new InputAssistantTextBoxTreeTableViewEditor(ProjectHandle, _host.ObjectGuid, false,
+                    new ErrorProviderPositionConfiguration(_errorProvider, ErrorIconAlignment.MiddleRight, 0)));
+            }
+            return TextBoxTreeTableViewEditor.TextBox;
+        }
 
         internal EditorColumns GetLogicalColumn(int nColumnIndex) => ColumnCalculator.GetLogicalColumn(nColumnIndex);
 

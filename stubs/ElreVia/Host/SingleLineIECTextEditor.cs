@@ -6,7 +6,7 @@ using _3S.ElreVia.InputAssistant;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{6E2C1B8A-4F3D-4A57-9C21-7D5E8B3F0A14}")]
-    public class SingleLineIECTextEditor : System.Windows.Forms.TextBox, ISingleLineIECTextEditor
+    public class SingleLineIECTextEditor : System.Windows.Forms.TextBox, ISingleLineIECTextEditor3
     {
         public SingleLineIECTextEditor()
         {

@@ -15,5 +15,6 @@ namespace _3S.ElreVia.Controls.Controls
         Edit = ContentArea,
         Cell = Entire,
         PaintBounds = Entire,
+        DataAreaKeepIndentation = ContentArea,
     }
 }

@@ -6,5 +6,9 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         None = 0,
         IncludeLocalSubelements = 1,
+        /// <summary>Each subelement with the signature it belongs to.</summary>
+        IncludeSignatureInfo = 2,
+        /// <summary>Parameters (inputs, outputs) too.</summary>
+        FindParameters = 4,
     }
 }
