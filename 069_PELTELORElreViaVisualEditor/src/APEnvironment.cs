@@ -61,6 +61,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
 
 		public static _3S.ElreVia.InputAssistant.IIntelliSenseBuilder CreateIntelliSenseBuilder() => s_bag.Value.IntelliSenseBuilderProvider.Create();
+
+		/// <summary>The project compare's table of accepted differences and its list modification.</summary>
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable() => s_bag.Value.DiffModificationsTableProvider.Create();
+
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModification() => s_bag.Value.DiffGenericListModificationProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -133,5 +138,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IIntelliSenseBuilder> IntelliSenseBuilderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable> DiffModificationsTableProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm> DiffGenericListModificationProvider { get; private set; }
 	}
 }

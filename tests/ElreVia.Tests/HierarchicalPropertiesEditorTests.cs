@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Host;
+using _3S.ElreVia.ProjectCompare;
 using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor;
 using Xunit;
 using Run = HostRunner.Program;
 
@@ -61,6 +64,42 @@ namespace ElreVia.Tests
                 editor.ExecuteStandardCommand(EditUndo);
                 Assert.Equal("Category1 Property1 Property2", Names(config));
             }
+        }
+
+        [Fact]
+        public void TheCompareOfTwoInterfacesTakesARightValueAndEntryIntoTheLeft()
+        {
+            Run.Run("new-project", "P");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "A");
+            Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "B");
+            IObject a = SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC/App/A").ProjectHandle, Run.Find("PLC/App/A").ObjectGuid).Object;
+            IObject b = SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC/App/B").ProjectHandle, Run.Find("PLC/App/B").ObjectGuid).Object;
+            IHierarchicalProperties left = ((IVisualObject9)a).FrameInterfaceConfiguration, right = ((IVisualObject9)b).FrameInterfaceConfiguration;
+            left.AddEntry(left.CreateEntry(NodeType.PropertyNode, "Speed"), -1);
+            right.AddEntry(right.CreateEntry(NodeType.PropertyNode, "Velocity"), -1);
+            long lLimits = right.AddEntry(right.CreateEntry(NodeType.CategoryNode, "Limits"), -1);
+            right.AddEntryBelow(right.CreateEntry(NodeType.PropertyNode, "Max"), lLimits);
+
+            var provider = new HierarchicalPropertiesDiffContentProvider();
+            provider.Initialize(new HierarchicalPropertiesProviderFromObject());
+            IDiffGenericNode leftTree = provider.GetTree(a, null), rightTree = provider.GetTree(b, null);
+            Assert.Equal(new[] { "Speed" }, leftTree.ChildNodes.Select(n => n.GetString()));
+            Assert.Equal(new[] { "Velocity", "Limits" }, rightTree.ChildNodes.Select(n => n.GetString()));
+            // A property's first setting is its name.
+            IDiffGenericNode leftName = leftTree.ChildNodes[0].ChildNodes[0].ChildNodes[0], rightName = rightTree.ChildNodes[0].ChildNodes[0].ChildNodes[0];
+            Assert.False(leftName.EqualsFlat(rightName));
+            var pair = new DiffGenericNodePair(leftName, rightName, null);
+            Assert.True(provider.CanAcceptSingle(pair));
+            Assert.True(provider.AcceptSingle(pair));
+            Assert.True(provider.IsDirty());
+            provider.Finish(a, true);
+            Assert.Equal("Velocity", left.Entries.Single().DataEntry.Name);
+
+            // The right category, inserted into the left list, comes with its property.
+            ((IDiffGenericListNode)leftTree).InsertAndDeleteFromList(a, new[] { (IDiffGenericListMemberNode)rightTree.ChildNodes[1] }, new IDiffGenericListMemberNode[0]);
+            Assert.Equal("Velocity Limits Max", Names(left));
         }
     }
 }

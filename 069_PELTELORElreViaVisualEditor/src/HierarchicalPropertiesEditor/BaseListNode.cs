@@ -1,5 +1,6 @@
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
+    using _3S.ElreVia.Core.Components;
     using _3S.ElreVia.ProjectCompare;
     using _3S.ElreVia.VisualObject;
     using System.Collections.Generic;

@@ -85,18 +85,21 @@ namespace _3S.ElreVia.Host
             siblings.Insert(Math.Max(0, Math.Min(iNewIndex, siblings.Count)), node);
         }
 
-        public void ReplaceEntry(IHierarchicalPropertiesNodeBase entry)
-        {
-            List<HierarchicalPropertiesNode> siblings = SiblingsOf(entry.Id, out int iIndex) ?? throw new ArgumentException("No entry has the id " + entry.Id);
-            siblings[iIndex] = (HierarchicalPropertiesNode)((HierarchicalPropertiesNode)entry).Clone();
-        }
-
-        /// <summary>A copy of the entry, with new ids for it and its children (ids already in the tree are never given again).</summary>
+        /// <summary>The entry, which the tree takes as it is; it and its children keep their ids where the tree has
+        /// none of them yet, else they get new ones (ids are unique in the tree).</summary>
         private HierarchicalPropertiesNode Own(IHierarchicalPropertiesNodeBase entry)
         {
-            var node = (HierarchicalPropertiesNode)((HierarchicalPropertiesNode)entry).Clone();
+            var node = (HierarchicalPropertiesNode)entry;
+            var used = new HashSet<long>(Flat(_entries).Select(e => e.Id));
             foreach (HierarchicalPropertiesNode n in Flat(new[] { node }).Cast<HierarchicalPropertiesNode>())
-                n.Id = _lNextId++;
+            {
+                if (n.Id < 0 || !used.Add(n.Id))
+                {
+                    n.Id = _lNextId++;
+                    used.Add(n.Id);
+                }
+                _lNextId = Math.Max(_lNextId, n.Id + 1);
+            }
             return node;
         }
 

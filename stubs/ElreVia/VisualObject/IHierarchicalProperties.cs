@@ -20,12 +20,12 @@ namespace _3S.ElreVia.VisualObject
         /// <summary>The entry with the id anywhere in the tree; null for none.</summary>
         IHierarchicalPropertiesNodeBase GetEntry(long lId);
 
-        /// <summary>Adds the entry (it gets a new id, which is returned) after the entry with the id, on that
-        /// entry's level; -1 or an id not found: at the end of the top level.</summary>
+        /// <summary>Adds the entry after the entry with the id, on that entry's level (-1 or an id not found: at the
+        /// end of the top level); returns its id, a new one where the tree holds its id already.</summary>
         long AddEntry(IHierarchicalPropertiesNodeBase entry, long lInsertAfterId);
 
-        /// <summary>Adds the entry (it gets a new id, which is returned) as the last child of the category with
-        /// the id (-1: the top level).</summary>
+        /// <summary>Adds the entry as the last child of the category with the id (-1: the top level); returns its id,
+        /// as AddEntry does.</summary>
         long AddEntryBelow(IHierarchicalPropertiesNodeBase entry, long lParentId);
 
         /// <summary>Removes the entry with the id, with its children; false when there is none.</summary>
@@ -39,8 +39,5 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>Moves the entry with the id to the index among its siblings.</summary>
         void MoveEntry(long lId, int iNewIndex);
-
-        /// <summary>Puts the entry in place of the tree's entry of the same id (its data and children).</summary>
-        void ReplaceEntry(IHierarchicalPropertiesNodeBase entry);
     }
 }
