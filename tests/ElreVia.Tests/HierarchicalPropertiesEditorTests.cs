@@ -47,6 +47,12 @@ namespace ElreVia.Tests
                 Assert.Equal("Category1 Property1 Property2", Names(config));
                 editor.MoveSelectedNodesUp();
                 Assert.Equal("Category1 Property2 Property1", Names(config));
+                // The user renames the property in its row; undone, it has its name again.
+                var view = editor.Control.Controls.OfType<_3S.ElreVia.Controls.Controls.TreeTableView>().Single();
+                view.EditCell(view.GetViewNode(view.Model.Sentinel.GetChild(1)), 0, "Speed");
+                Assert.Equal("Category1 Speed Property1", Names(config));
+                editor.ExecuteStandardCommand(EditUndo);
+                Assert.Equal("Category1 Property2 Property1", Names(config));
                 // A second description is not added: an interface has one at most.
                 editor.AddDescriptionNode();
                 editor.AddDescriptionNode();
