@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
             return string.Empty;
         }
 
-        /// <summary>The editor type and mapping type are set by their names.</summary>
+        /// <summary>The editor type and mapping type are set by their names (a text that names none leaves them).</summary>
         public override void SetValue(int nColumnIndex, object value)
         {
             IHierarchicalPropertiesDataEntry oldValue = DataEntryClone;
@@ -66,13 +66,15 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                     DataEntry.DescriptionId = stValue;
                     break;
                 case EditorColumns.EditorType:
-                    DataEntry.GenericValue.EditorType = (EditorType)Enum.Parse(typeof(EditorType), stValue, true);
+                    if (Enum.TryParse(stValue, true, out EditorType editorType))
+                        DataEntry.GenericValue.EditorType = editorType;
                     break;
                 case EditorColumns.Variable:
                     DataEntry.Variable = stValue;
                     break;
                 case EditorColumns.MappingType:
-                    DataEntry.MappingType = (MappingType)Enum.Parse(typeof(MappingType), stValue, true);
+                    if (Enum.TryParse(stValue, true, out MappingType mappingType))
+                        DataEntry.MappingType = mappingType;
                     break;
             }
             _model.RaiseValueChanged(this, oldValue);

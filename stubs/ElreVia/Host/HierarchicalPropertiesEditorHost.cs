@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the page of a visualization's editor that holds its interface editor: it
 // hands the editor the visualization's interface (FrameInterfaceConfiguration, read, or opened for a change;
-// the stand-in's object manager gives the object itself either way) and the project's undo history.
+// the stand-in's object manager gives the object itself either way) and the page's own undo history (which the
+// editor clears when it reloads).
 using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
@@ -25,7 +26,7 @@ namespace _3S.ElreVia.Host
 
         public Guid ObjectGuid { get; }
 
-        public IUndoManager UndoManager => SystemInstances.ObjectMgr.GetUndoManager(ProjectHandle);
+        public IUndoManager UndoManager { get; } = new UndoManager();
 
         /// <summary>Null when the object is gone or has no interface.</summary>
         public object GetHierarchicalProperties(bool bToModify)
