@@ -23,8 +23,8 @@ namespace ElreVia.Tests
         private static string Names(IHierarchicalProperties config)
             => string.Join(" ", config.EntriesFlat.Select(e => e.DataEntry.Name));
 
-        [Fact]
-        public void TheEditorAddsMovesRemovesAndUndoesEntriesOfTheInterface()
+        /// <summary>A new visualization's interface editor, shown in a form, as the host's page opens it.</summary>
+        private static IHierarchicalPropertiesEditor OpenEditor(Form form, out IHierarchicalProperties config)
         {
             Run.Run("new-project", "P");
             Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
@@ -32,14 +32,21 @@ namespace ElreVia.Tests
             Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "Visu");
             IMetaObjectStub visu = Run.Find("PLC/App/Visu");
             var host = new HierarchicalPropertiesEditorHost(visu.ProjectHandle, visu.ObjectGuid);
-            var config = (IHierarchicalProperties)host.GetHierarchicalProperties(false);
+            config = (IHierarchicalProperties)host.GetHierarchicalProperties(false);
             var editor = (IHierarchicalPropertiesEditor)ComponentManager.Singleton.CreateInstance(new Guid("{A15A6199-3510-4354-82E1-B76AAE587FFD}"));
+            editor.Initialize(host, host, HierarchicalPropertiesEditorMode.Visualization);
+            form.Controls.Add(editor.Control);
+            form.Show();
+            Application.DoEvents();
+            return editor;
+        }
+
+        [Fact]
+        public void TheEditorAddsMovesRemovesAndUndoesEntriesOfTheInterface()
+        {
             using (var form = new Form())
             {
-                editor.Initialize(host, host, HierarchicalPropertiesEditorMode.Visualization);
-                form.Controls.Add(editor.Control);
-                form.Show();
-                Application.DoEvents();
+                IHierarchicalPropertiesEditor editor = OpenEditor(form, out IHierarchicalProperties config);
 
                 editor.AddCategoryNode();
                 editor.AddNode();
@@ -69,6 +76,34 @@ namespace ElreVia.Tests
                 editor.ExecuteStandardCommand(EditUndo);
                 editor.ExecuteStandardCommand(EditUndo);
                 Assert.Equal("Category1 Property1 Property2", Names(config));
+            }
+        }
+
+        [Fact]
+        public void TheDefaultFramePropertiesComeWithTheFirstEntryAndGoWithTheLast()
+        {
+            HierarchicalStandardPropertiesUtils.SetStandardFrameProperties(new[] { "Visible", "Enabled" }, new[] { "Position" });
+            try
+            {
+                using (var form = new Form())
+                {
+                    IHierarchicalPropertiesEditor editor = OpenEditor(form, out IHierarchicalProperties config);
+                    editor.AddNode();
+                    Assert.Equal("Visible Enabled Property1", Names(config));
+                    editor.AddAllStandardPropertyNodes();
+                    Assert.Equal("Visible Enabled Property1 Position", Names(config));
+                    // Select all leaves the defaults out; once the others are deleted, the defaults go too.
+                    editor.ExecuteStandardCommand(new Guid("{1C36CA5E-E26D-4edc-9AB7-C7D87690C328}"));
+                    editor.ExecuteStandardCommand(EditDelete);
+                    Assert.Empty(config.Entries);
+                    // One step back: all in their places again.
+                    editor.ExecuteStandardCommand(EditUndo);
+                    Assert.Equal("Visible Enabled Property1 Position", Names(config));
+                }
+            }
+            finally
+            {
+                HierarchicalStandardPropertiesUtils.SetStandardFrameProperties(null, null);
             }
         }
 

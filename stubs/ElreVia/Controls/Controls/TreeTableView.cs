@@ -64,9 +64,23 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The root rows.</summary>
-        public TreeTableViewNodeCollection Nodes => new TreeTableViewNodeCollection(_rows.Where(r => r.Parent == null));
+        public TreeTableViewNodeCollection Nodes
+        {
+            get
+            {
+                EnsureCurrent();
+                return new TreeTableViewNodeCollection(_rows.Where(r => r.Parent == null));
+            }
+        }
 
-        public IList<TreeTableViewNode> SelectedNodes => _rows.Where(r => r.Selected).ToList();
+        public IList<TreeTableViewNode> SelectedNodes
+        {
+            get
+            {
+                EnsureCurrent();
+                return _rows.Where(r => r.Selected).ToList();
+            }
+        }
 
         public TreeTableViewNode FocusedNode => _list.FocusedItem?.Tag as TreeTableViewNode;
 
@@ -124,17 +138,11 @@ namespace _3S.ElreVia.Controls.Controls
 
         public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
 
-        /// <summary>The row of the model node (null: not shown); during an update, a row the model has added since is
-        /// shown first.</summary>
+        /// <summary>The row of the model node (null: not shown).</summary>
         public TreeTableViewNode GetViewNode(ITreeTableNode node)
         {
-            TreeTableViewNode row = _rows.FirstOrDefault(r => r.ModelNode == node);
-            if (row == null && node != null && _nUpdate > 0)
-            {
-                Rebuild();
-                row = _rows.FirstOrDefault(r => r.ModelNode == node);
-            }
-            return row;
+            EnsureCurrent();
+            return _rows.FirstOrDefault(r => r.ModelNode == node);
         }
 
         /// <summary>The number of rows (every row is shown: the rows are always expanded).</summary>
@@ -201,12 +209,24 @@ namespace _3S.ElreVia.Controls.Controls
         {
             if (_nUpdate == 0)
                 Rebuild();
+            else
+                _bStale = true;
+        }
+
+        private bool _bStale;
+
+        /// <summary>During an update the rows are shown again only when they are asked for (the model changed meanwhile).</summary>
+        private void EnsureCurrent()
+        {
+            if (_bStale)
+                Rebuild();
         }
 
         /// <summary>Shows the model's rows again; rows of the same model nodes keep their selection.</summary>
         private void Rebuild()
         {
             var selected = new HashSet<ITreeTableNode>(_rows.Where(r => r.Selected).Select(r => r.ModelNode));
+            _bStale = false;
             _rows.Clear();
             _list.BeginUpdate();
             try
