@@ -41,6 +41,31 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public static _3S.ElreVia.InputAssistant.IStandardTypesInputAssistantCategory CreateStandardTypesInputAssistantCategory() => s_bag.Value.StandardTypesInputAssistantCategoryProvider.Create();
 
 		public static _3S.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider.Create();
+
+		/// <summary>The host's archive writer and reader (the clipboard's form).</summary>
+		public static _3S.ElreVia.Core.Objects.IArchiveWriter CreateBinaryArchiveWriter() => s_bag.Value.ArchiveWriterProvider.Create();
+
+		public static _3S.ElreVia.Core.Objects.IArchiveReader CreateBinaryArchiveReader() => s_bag.Value.ArchiveReaderProvider.Create();
+
+		/// <summary>A position in a visualization (the host's, created by its type).</summary>
+		public static _3S.ElreVia.VisualObject.IVisualSourcePosition11 CreateVisualSourcePosition() =>
+			(_3S.ElreVia.VisualObject.IVisualSourcePosition11)_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(VisualSourcePositionType);
+
+		private static readonly Guid VisualSourcePositionType = new Guid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}");
+
+		public static _3S.ElreVia.VisualElem.ITextListHelper CreateTextListHelper() => new _3S.ElreVia.VisualElem.TextListHelper();
+
+		/// <summary>The host's one-line IEC editor, input assistant and completion list items (the interface editor's cells).</summary>
+		public static _3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor CreateSingleLineIECTextEditor() => s_bag.Value.SingleLineIECTextEditorProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IInputAssistantService CreateInputAssistantService() => s_bag.Value.InputAssistantServiceProvider.Create();
+
+		public static _3S.ElreVia.InputAssistant.IIntelliSenseBuilder CreateIntelliSenseBuilder() => s_bag.Value.IntelliSenseBuilderProvider.Create();
+
+		/// <summary>The project compare's table of accepted differences and its list modification.</summary>
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable CreateDiffModificationsTable() => s_bag.Value.DiffModificationsTableProvider.Create();
+
+		public static _3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm CreateDiffGenericListModification() => s_bag.Value.DiffGenericListModificationProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -98,5 +123,26 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ILocalizedPropertiesHelper> LocalizedPropertiesHelperProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveWriter> ArchiveWriterProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.Core.Objects.IArchiveReader> ArchiveReaderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.IECTextEditor.ISingleLineIECTextEditor> SingleLineIECTextEditorProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IInputAssistantService> InputAssistantServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.InputAssistant.IIntelliSenseBuilder> IntelliSenseBuilderProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable> DiffModificationsTableProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.ProjectCompare.IDiffGenericListModificationAlgorithm> DiffGenericListModificationProvider { get; private set; }
 	}
 }

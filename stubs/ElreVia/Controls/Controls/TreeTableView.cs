@@ -64,9 +64,23 @@ namespace _3S.ElreVia.Controls.Controls
         }
 
         /// <summary>The root rows.</summary>
-        public TreeTableViewNodeCollection Nodes => new TreeTableViewNodeCollection(_rows.Where(r => r.Parent == null));
+        public TreeTableViewNodeCollection Nodes
+        {
+            get
+            {
+                EnsureCurrent();
+                return new TreeTableViewNodeCollection(_rows.Where(r => r.Parent == null));
+            }
+        }
 
-        public IList<TreeTableViewNode> SelectedNodes => _rows.Where(r => r.Selected).ToList();
+        public IList<TreeTableViewNode> SelectedNodes
+        {
+            get
+            {
+                EnsureCurrent();
+                return _rows.Where(r => r.Selected).ToList();
+            }
+        }
 
         public TreeTableViewNode FocusedNode => _list.FocusedItem?.Tag as TreeTableViewNode;
 
@@ -125,7 +139,11 @@ namespace _3S.ElreVia.Controls.Controls
         public TreeTableViewNode GetNodeAt(int x, int y) => _list.GetItemAt(x, y)?.Tag as TreeTableViewNode;
 
         /// <summary>The row of the model node (null: not shown).</summary>
-        public TreeTableViewNode GetViewNode(ITreeTableNode node) => _rows.FirstOrDefault(r => r.ModelNode == node);
+        public TreeTableViewNode GetViewNode(ITreeTableNode node)
+        {
+            EnsureCurrent();
+            return _rows.FirstOrDefault(r => r.ModelNode == node);
+        }
 
         /// <summary>The number of rows (every row is shown: the rows are always expanded).</summary>
         public int GetNodeCount(bool bVisibleOnly) => _rows.Count;
@@ -191,12 +209,24 @@ namespace _3S.ElreVia.Controls.Controls
         {
             if (_nUpdate == 0)
                 Rebuild();
+            else
+                _bStale = true;
+        }
+
+        private bool _bStale;
+
+        /// <summary>During an update the rows are shown again only when they are asked for (the model changed meanwhile).</summary>
+        private void EnsureCurrent()
+        {
+            if (_bStale)
+                Rebuild();
         }
 
         /// <summary>Shows the model's rows again; rows of the same model nodes keep their selection.</summary>
         private void Rebuild()
         {
             var selected = new HashSet<ITreeTableNode>(_rows.Where(r => r.Selected).Select(r => r.ModelNode));
+            _bStale = false;
             _rows.Clear();
             _list.BeginUpdate();
             try
@@ -275,5 +305,54 @@ namespace _3S.ElreVia.Controls.Controls
             row.ModelNode.SetValue(nColumn, value);
             AfterEditAccepted?.Invoke(this, after);
         }
+
+        /// <summary>The view's columns (their widths), as the newer view names them.</summary>
+        public ListView.ColumnHeaderCollection Columns2 => Columns;
+
+        /// <summary>A column's width changed.</summary>
+        public event ColumnWidthChangedEventHandler ColumnWidthChanged
+        {
+            add => _list.ColumnWidthChanged += value;
+            remove => _list.ColumnWidthChanged -= value;
+        }
+
+        /// <summary>An update (BeginUpdate) that ends when the handle is disposed.</summary>
+        public UpdateHandleImpl UpdateHandle
+        {
+            get
+            {
+                BeginUpdate();
+                return new UpdateHandleImpl(this);
+            }
+        }
+
+        public sealed class UpdateHandleImpl : IDisposable
+        {
+            private TreeTableView _view;
+
+            internal UpdateHandleImpl(TreeTableView view)
+            {
+                _view = view;
+            }
+
+            public void Dispose()
+            {
+                _view?.EndUpdate();
+                _view = null;
+            }
+        }
+
+        private readonly Dictionary<TreeTableViewNode, long> _editOffsets = new Dictionary<TreeTableViewNode, long>();
+
+        /// <summary>Where (the selection's start and length, combined) an edit of the cell begins; the stand-in's edits
+        /// end when they begin, so it only keeps the offset for the row.</summary>
+        public void SetEditPositionOffset(TreeTableViewNode node, int nColumnIndex, long lOffset, bool bSelectAll)
+        {
+            if (node != null)
+                _editOffsets[node] = lOffset;
+        }
+
+        public long GetEditPositionOffset(TreeTableViewNode node, int nColumnIndex)
+            => node != null && _editOffsets.TryGetValue(node, out long lOffset) ? lOffset : 0;
     }
 }
