@@ -308,5 +308,31 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// window): the host stand-in runs no integrated visualization (its online manager of it has no members).
 		/// </summary>
 		internal static bool IsIntegratedVisuActive(int nProjectHandle, Guid gdApplication) => false;
+
+		/// <summary>
+		/// The names of the visualizations usable as dialogs (as GetAllDialogs(type) finds them), as the application
+		/// holding the object refers to them.
+		/// </summary>
+		internal static string[] GetAllDialogs(int nProjectHandle, Guid gdObject, DialogSearchType type)
+		{
+			Guid gdApplication = GetApplicationGuid(nProjectHandle, gdObject);
+			var dialogs = new HashSet<string>(GetAllDialogs(type));
+			return GetAllVisualizationStubs().Where(v => dialogs.Contains(v.Name)).Select(v => GetFullVisuname(v, nProjectHandle, gdApplication)).ToArray();
+		}
+
+		/// <summary>
+		/// The variables of the interface of the dialog of that name (as GetAllDialogs names it for the object); none where
+		/// no visualization has the name or the host has no interface service.
+		/// </summary>
+		internal static _3S.ElreVia.VisualObject.IVisualInterfaceVariable[] DetermineDialogParameters(string stDialog, int nProjectHandle, Guid gdObject)
+		{
+			Guid gdApplication = GetApplicationGuid(nProjectHandle, gdObject);
+			IMetaObjectStub visu = GetAllVisualizationStubs().FirstOrDefault(v => GetFullVisuname(v, nProjectHandle, gdApplication) == stDialog);
+			_3S.ElreVia.VisualObject.IVisualInterfaceService2 service = visu == null ? null : APEnvironment.CreateVisualInterfaceService();
+			if (service == null)
+				return new _3S.ElreVia.VisualObject.IVisualInterfaceVariable[0];
+			service.Initialize((_3S.ElreVia.VisualObject.IVisualObject)APEnvironment.ObjectMgr.GetObjectToRead(visu.ProjectHandle, visu.ObjectGuid).Object);
+			return service.GetVariables(_3S.ElreVia.VisualObject.GetVariablesRequest.All);
+		}
 	}
 }

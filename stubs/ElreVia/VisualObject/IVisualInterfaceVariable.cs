@@ -4,5 +4,11 @@ namespace _3S.ElreVia.VisualObject
     public interface IVisualInterfaceVariable
     {
         string Name { get; }
+
+        /// <summary>Its kind (VAR_INPUT, VAR_OUTPUT, …).</summary>
+        _3S.ElreVia.Core.LanguageModel.Operator VariableType { get; }
+
+        /// <summary>Its type as declared.</summary>
+        string Type { get; }
     }
 }

@@ -268,5 +268,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In, Out,
         // The comparisons of a version (a visualization style's) with a constraint.
         elementaryEqual = 5000, elementaryGreater, elementaryGreaterEqual, elementaryLesser, elementaryLesserEqual,
+        // The kinds of a visualization's interface variable: its declaration keywords; lcVarInputOutput: an in-out
+        // variable that a dialog copies in and writes back when it closes.
+        lcVar = Var, lcVarInput = Var_Input, lcVarOutput = Var_Output, lcVarInOut = Var_InOut, lcVarInputOutput = 4100,
     }
 }

@@ -1,0 +1,20 @@
+// Stand-in for the host platform: edits a tree-table cell as one line of IEC text (with code completion in the host:
+// here a text box); Initialize names the object whose scope the text is read in.
+using System;
+using _3S.ElreVia.Controls.Controls;
+
+namespace _3S.ElreVia.IECTextEditor
+{
+    public class SingleLineIECCellEditor : TextBoxTreeTableViewEditor
+    {
+        public Guid ObjectGuid { get; private set; }
+
+        public int ProjectHandle { get; private set; } = -1;
+
+        public void Initialize(Guid objectGuid, int nProjectHandle)
+        {
+            ObjectGuid = objectGuid;
+            ProjectHandle = nProjectHandle;
+        }
+    }
+}
