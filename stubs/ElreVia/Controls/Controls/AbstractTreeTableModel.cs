@@ -59,7 +59,5 @@ namespace _3S.ElreVia.Controls.Controls
         public void RaiseRemoved(TreeTableModelEventArgs e) => UnderlyingModel.RaiseRemoved(e);
 
         public void RaiseStructureChanged(TreeTableModelEventArgs e) => UnderlyingModel.RaiseStructureChanged(e);
-
-        public ITreeTableViewEditor GetColumnEditor(int nColumnIndex) => GetEditor(nColumnIndex);
     }
 }

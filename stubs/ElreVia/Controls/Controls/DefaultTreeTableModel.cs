@@ -119,7 +119,5 @@ namespace _3S.ElreVia.Controls.Controls
         public void RaiseRemoved(TreeTableModelEventArgs e) => Removed?.Invoke(this, e);
 
         public void RaiseStructureChanged(TreeTableModelEventArgs e) => StructureChanged?.Invoke(this, e);
-
-        public ITreeTableViewEditor GetColumnEditor(int nColumnIndex) => GetEditor(nColumnIndex);
     }
 }

@@ -27,8 +27,5 @@ namespace _3S.ElreVia.Controls.Controls
         event TreeTableModelEventHandler Removed;
 
         event TreeTableModelEventHandler StructureChanged;
-
-        /// <summary>The editor of the column (the same as GetEditor).</summary>
-        ITreeTableViewEditor GetColumnEditor(int nColumnIndex);
     }
 }
