@@ -7,6 +7,10 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	public enum ETrendRecordingMode
 	{
 		Automatic,
-		SignalDriven
+		SignalDriven,
+		/// <summary>Recorded in every cycle of the packet's task.</summary>
+		Cyclic,
+		/// <summary>Recorded once every interval (IntervalTimeValue in IntervalTimeUnit) in a task of its own.</summary>
+		Intervalwise
 	}
 }

@@ -2,7 +2,9 @@ using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.RuntimeStorage;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem.Trace.Common;
 
 namespace _3S.ElreVia.TrendRecordingObjects
 {
@@ -12,7 +14,7 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	/// </summary>
 	[TypeGuid("{D47FF8BF-22C5-4DDC-8B3B-30ED33B4D468}")]
 	[StorageVersion("3.5.5.0")]
-	public class TrendRecordingObject : GenericObject2, ITrendRecordingObject2
+	public class TrendRecordingObject : GenericObject2, ITrendRecordingObject2, ITrendRecordingObject3
 	{
 		public static readonly Guid TREND_RECORDING_CLASS_NAMESPACE = new Guid("{D6FAB53F-0ED9-4472-931F-3ED5BA7916DF}");
 
@@ -69,6 +71,67 @@ namespace _3S.ElreVia.TrendRecordingObjects
 		public ITraceMgrPacket Packet
 		{
 			get { return _packet; }
+		}
+
+		[DefaultSerialization("Limit")]
+		[StorageVersion("3.5.5.0")]
+		private IFileLimit _limit = new Limits.NoLimit();
+
+		[DefaultSerialization("IntervalTimeValue")]
+		[StorageVersion("3.5.5.0")]
+		private uint _uiIntervalTimeValue;
+
+		[DefaultSerialization("IntervalTimeUnit")]
+		[StorageVersion("3.5.5.0")]
+		private ETimeUnits _intervalTimeUnit = ETimeUnits.Second;
+
+		[DefaultSerialization("IntervalTaskPriority")]
+		[StorageVersion("3.5.5.0")]
+		private short _iIntervalTaskPriority;
+
+		[DefaultSerialization("MaxNumberOfVariables")]
+		[StorageVersion("3.5.5.0")]
+		private byte _byMaxNumberOfVariables;
+
+		[DefaultSerialization("StoreEveryNMilliseconds")]
+		[StorageVersion("3.5.5.0")]
+		private uint _uiStoreEveryNMilliseconds;
+
+		/// <summary>How the storage file is limited (a new recording: not at all).</summary>
+		public IFileLimit Limit
+		{
+			get { return _limit; }
+			set { _limit = value; }
+		}
+
+		public uint IntervalTimeValue
+		{
+			get { return _uiIntervalTimeValue; }
+			set { _uiIntervalTimeValue = value; }
+		}
+
+		public ETimeUnits IntervalTimeUnit
+		{
+			get { return _intervalTimeUnit; }
+			set { _intervalTimeUnit = value; }
+		}
+
+		public short IntervalTaskPriority
+		{
+			get { return _iIntervalTaskPriority; }
+			set { _iIntervalTaskPriority = value; }
+		}
+
+		public byte MaxNumberOfVariables
+		{
+			get { return _byMaxNumberOfVariables; }
+			set { _byMaxNumberOfVariables = value; }
+		}
+
+		public uint StoreEveryNMilliseconds
+		{
+			get { return _uiStoreEveryNMilliseconds; }
+			set { _uiStoreEveryNMilliseconds = value; }
 		}
 	}
 }

@@ -82,6 +82,17 @@ namespace PELTELOR.ElreVia.VisualElem
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 
 		public static _3S.ElreVia.VisualStyles.IStyleUtilities StyleUtilities => s_bag.Value.StyleUtilitiesProvider.Value;
+
+		public static _3S.ElreVia.VisualElem.Trace.Common.ITraceConfigurationUtilities TraceConfigurationUtilities => s_bag.Value.TraceConfigurationUtilitiesProvider.Value;
+
+		/// <summary>The trend storage limits (068's classes, by their type guids).</summary>
+		public static _3S.ElreVia.RuntimeStorage.IFileLimit CreateNoLimit() => s_bag.Value.NoLimitProvider.Create();
+
+		public static _3S.ElreVia.RuntimeStorage.ICountRecordsLimit CreateCountRecordsLimit() => s_bag.Value.CountRecordsLimitProvider.Create();
+
+		public static _3S.ElreVia.RuntimeStorage.IStorageSizeLimit CreateStorageSizeLimit() => s_bag.Value.StorageSizeLimitProvider.Create();
+
+		public static ITraceMgrVariable CreateTraceMgrVariable() => s_bag.Value.TraceMgrVariableProvider.Create();
 	}
 
 	internal class DependencyBag : IDependencyInjectable
@@ -166,5 +177,20 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualStyles.IStyleUtilities> StyleUtilitiesProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElem.Trace.Common.ITraceConfigurationUtilities> TraceConfigurationUtilitiesProvider { get; private set; }
+
+		[InjectSpecificInstance("{AE2496D7-9F83-4F98-820E-9A5FA48827B8}")]
+		public ISingleInstanceProvider<_3S.ElreVia.RuntimeStorage.IFileLimit> NoLimitProvider { get; private set; }
+
+		[InjectSpecificInstance("{C8240798-5E24-4ECB-BB4F-B7C7A766C414}")]
+		public ISingleInstanceProvider<_3S.ElreVia.RuntimeStorage.ICountRecordsLimit> CountRecordsLimitProvider { get; private set; }
+
+		[InjectSpecificInstance("{852D9F11-9705-4F18-A8B2-2505AFBD9BF1}")]
+		public ISingleInstanceProvider<_3S.ElreVia.RuntimeStorage.IStorageSizeLimit> StorageSizeLimitProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<ITraceMgrVariable> TraceMgrVariableProvider { get; private set; }
 	}
 }

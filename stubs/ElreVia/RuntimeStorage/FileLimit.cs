@@ -8,6 +8,7 @@ namespace _3S.ElreVia.RuntimeStorage
         CountRecords = 1,
         RecordCount = CountRecords,
         StorageSize = 2,
-        FileSize = StorageSize
+        FileSize = StorageSize,
+        CountOfRecords = CountRecords
     }
 }

@@ -9,6 +9,9 @@ namespace _3S.ElreVia.RuntimeStorage
         KiloByte = Kilobytes,
         Megabytes = 1024 * 1024,
         MegaByte = Megabytes,
-        Gigabytes = 1024 * 1024 * 1024
+        Gigabytes = 1024 * 1024 * 1024,
+        KByte = Kilobytes,
+        MByte = Megabytes,
+        GByte = Gigabytes
     }
 }

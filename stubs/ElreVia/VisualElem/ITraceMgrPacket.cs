@@ -12,5 +12,11 @@ namespace _3S.ElreVia.VisualElem
         string TriggerVariable { get; set; }
 
         ITraceMgrVariable[] Variables { get; set; }
+
+        /// <summary>The task in whose cycle the variables are sampled.</summary>
+        string TaskName { get; set; }
+
+        /// <summary>Samples are taken every n-th cycle of the task.</summary>
+        uint EveryNCycles { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
     // using _3S.ElreVia.Core.VariableReferences; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.DataSourcesObject;
     using _3S.ElreVia.DeviceObject;
+    using _3S.ElreVia.IECTextEditor;
     // using _3S.ElreVia.FPTrace; (host namespace that nothing here uses; the stand-in has no type in it)
     // using _3S.ElreVia.FPTrace.Dialogs; (host namespace that nothing here uses; the stand-in has no type in it)
     using _3S.ElreVia.RuntimeStorage;
