@@ -51,6 +51,9 @@
 //   move <object> <parent|->                  the user drags the object onto the parent in the device tree: a device is
 //                                             plugged there (the device manager's DevicePlugging, which a handler may
 //                                             cancel, then DevicePlugged), another object moves there
+//   key <control> <key>                       the user presses the key (a Keys name: Delete) on the control of the window
+//   edit-cell <tree-table view> <row> <column> <text>   the user edits the cell of a tree-table view of the window and
+//                                             accepts the text (row and column from 0)
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -141,6 +144,8 @@ namespace HostRunner
                     case "set-value": return WithDialogs(() => SetValue(SystemInstances.Engine.Frame == null && s_lastWindow?.Visible == true ? s_lastWindow : ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "press": return Press(args[0], int.Parse(args[1]));
+                    case "key": return Key(args[0], (Keys)Enum.Parse(typeof(Keys), args[1]));
+                    case "edit-cell": return EditCell(args[0], int.Parse(args[1]), int.Parse(args[2]), args[3]);
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
                     case "drop": return Drop(args.Length > 0 ? args : throw new IndexOutOfRangeException());
@@ -582,6 +587,29 @@ namespace HostRunner
 
         private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        /// <summary>The user presses the key on the control of the window (key down, key up).</summary>
+        private static int Key(string name, Keys key)
+        {
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
+            Control control = FindControl(form, name);
+            foreach (string stEvent in new[] { "OnKeyDown", "OnKeyUp" })
+                typeof(Control).GetMethod(stEvent, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
+            Application.DoEvents();
+            Console.WriteLine($"pressed {key} on {name} in {form.Text}");
+            return 0;
+        }
+
+        /// <summary>The user edits a cell of a tree-table view of the window (row and column from 0) and accepts the text.</summary>
+        private static int EditCell(string name, int nRow, int nColumn, string value)
+        {
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
+            var view = (_3S.ElreVia.Controls.Controls.TreeTableView)FindControl(form, name);
+            view.EditCell(view.GetNodeAtRow(nRow), nColumn, value);
+            Application.DoEvents();
+            Console.WriteLine($"{name}[{nRow}, {nColumn}] = {value}");
+            return 0;
+        }
 
         /// <summary>The user presses the control with the mouse, holds it for the milliseconds given (the main loop runs meanwhile) and lets go.</summary>
         private static int Press(string name, int milliseconds)
