@@ -262,5 +262,76 @@ namespace ElreVia.Tests
             // Without a class of its own the table shows all classes.
             Assert.Equal(tableDelegate.GetAllValue(), tableDelegate.GetAlarmClasses());
         }
+
+        [Fact]
+        public void TheTrendRecordingPageWritesItsSettingsIntoTheRecordingAndAsksBeforeChangingTheNumberOfVariables()
+        {
+            Run.Run("new-project", "Trend");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("add-object", "977AAA11-CA74-4883-9815-218B43EEE295", "PLC/App", "Tasks");
+            Run.Run("add-object", "EBBE0F73-C9FF-42E3-9DF9-113EF094F267", "PLC/App/Tasks", "MainTask");
+            Run.Run("call", "/PLC/App/Tasks/MainTask", "set_Interval", "t#2ms");
+            Run.Run("create", "577030EC-AAEE-4406-9D12-AE8D333DD561", "PLC/App", "Manager");
+            Run.Run("add-object", "C0276A0A-2E1D-4017-8519-63C88BE435FB", "PLC/App/Manager", "Temps");
+            IMetaObjectStub recording = Run.Find("PLC/App/Manager/Temps");
+            var view = new TraceConfigPageView();
+            var page = new PELTELOR.ElreVia.VisualElem.Trend.Record.TrendRecordSettingsControlController(view, recording.ProjectHandle, Run.Find("PLC/App").ObjectGuid,
+                Guid.Empty, ETraceMgrPacketConsumer.Recorder, new _3S.ElreVia.VisualElem.Trace.Record.TrendStorageConfigurator(recording.ProjectHandle, recording.ObjectGuid), null);
+            page.TaskChangedUpdateValues(new _3S.ElreVia.VisualElem.Trace.Common.Task.TaskWrapper("MainTask"));
+            page.CycleStepChanged(5);
+            page.TrendRecordsettingTypeChanged(true);
+            page.IntervalValueChanged("15");
+            page.LimitChanged(_3S.ElreVia.RuntimeStorage.FileLimit.StorageSize);
+            page.StorageSizeChanged(16);
+            // The first change of the maximum number of variables is asked about; the prompt's default answer is No.
+            page.MaxNumberOfVariablesChanged("20");
+            var trend = (_3S.ElreVia.TrendRecordingObjects.ITrendRecordingObject3)SystemInstances.ObjectMgr.GetObjectToRead(recording.ProjectHandle, recording.ObjectGuid).Object;
+            Assert.Equal((_3S.ElreVia.TrendRecordingObjects.ETrendRecordingMode.Intervalwise, 15u, 16ul, (byte)0, 5u, "MainTask"), (trend.RecordingMode, trend.IntervalTimeValue,
+                ((_3S.ElreVia.RuntimeStorage.IStorageSizeLimit)trend.Limit).Size, trend.MaxNumberOfVariables, trend.Packet.EveryNCycles, trend.Packet.TaskName));
+            Assert.Equal(("T#10ms", Strings.Trendrecord_warning), (view.GetShown("Time between samples"), view.GetShown("MaxNumberOfVariables warning")));
+        }
+
+        [Fact]
+        public void TheTimeAxisPageSizesTheTraceBufferByItsLengthAndKeepsTheLastValidLength()
+        {
+            Run.Run("new-project", "Trace");
+            var view = new TraceConfigPageView();
+            var packet = new TraceMgrPacket();
+            var axis = new AxisSettings();
+            var page = new PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis.AxisSettingsControlController(view, packet, 2000, 0, Guid.Empty,
+                ETraceMgrPacketConsumer.Visualization, Guid.Empty, null);
+            page.Initialize(axis, EAxis.TimeAxis, packet, ETraceMgrPacketConsumer.Visualization);
+            Assert.Equal("T#10s", view.GetShown("Length"));
+            page.DisplayModeChanged(EAxisScaleMode.SlidingWindow);
+            page.LengthChanged("T#20s");
+            Assert.Equal((20000.0, 10000ul), (axis.Range, packet.BufferEntries));
+            page.LengthChanged("20 seconds");
+            Assert.False(page.HasValidConfiguration(out string _));
+            Assert.Equal((20000.0, Strings.ErrInvalidFormat), (axis.Range, view.GetShown("Length error")));
+        }
+
+        [Fact]
+        public void TheTrendVariablesPageAddsATypedVariableAndDeletesTheSelectedOnes()
+        {
+            var packet = new TraceMgrPacket { Variables = new ITraceMgrVariable[] { new TraceMgrVariable { VariableName = "PLC_PRG.rTemp1" }, new TraceMgrVariable { VariableName = "PLC_PRG.rTemp2" } } };
+            using (var form = new System.Windows.Forms.Form())
+            {
+                var page = new PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings.TrendVariableSettingsControl();
+                form.Controls.Add(page);
+                page.Initialize(packet, 0, Guid.Empty, ETraceMgrPacketConsumer.Visualization, null, "App");
+                form.Show();
+                var table = page.Controls.OfType<_3S.ElreVia.Controls.Controls.TreeTableView>().Single();
+                table.EditCell(table.GetNodeAtRow(2), 0, "GVL.rAmbient");
+                table.EditCell(table.GetNodeAtRow(3), 0, " ");
+                var rows = table.Controls.OfType<System.Windows.Forms.ListView>().Single();
+                rows.Items[0].Selected = true;
+                rows.Items[3].Selected = true;
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(table, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Delete) });
+                Assert.Equal(new[] { "PLC_PRG.rTemp2", "GVL.rAmbient" }, packet.Variables.Select(v => v.VariableName));
+                Assert.Equal(3, table.GetNodeCount(false));
+            }
+        }
     }
 }
