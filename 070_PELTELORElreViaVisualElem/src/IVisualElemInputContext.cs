@@ -63,6 +63,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		string Visu_FctActivateDataSourcesVar { get; }
 
 		string Visu_FctActivateDataServerVar { get; }
+
+		ILibraryAlarmTableIdentifiers AlarmTableIdentifiers { get; }
 	}
 
 	public interface ILibraryInputTagIdentifiers
@@ -126,5 +128,37 @@ namespace PELTELOR.ElreVia.VisualElem
 		string IComplexElementCall { get; }
 
 		string IVisualization { get; }
+	}
+
+	/// <summary>
+	/// The names of the alarm library's types, functions and version variables that an alarm table's generated code refers to.
+	/// </summary>
+	public interface ILibraryAlarmTableIdentifiers
+	{
+		string Alarm { get; }
+
+		string IAlarmClass { get; }
+
+		string IAlarmMetaObjectStub3 { get; }
+
+		string IAlarmMetaObjectStub5 { get; }
+
+		string IGeneratedCodeCallback { get; }
+
+		string ValueTypeBundle { get; }
+
+		string VisuFbAlarmMetaObjectStub { get; }
+
+		string VisuFbElemAlarmTabularElement { get; }
+
+		string VisuFctGetAlarmStorageErrorCode { get; }
+
+		string VisuFctGetStringApproxMeasurer { get; }
+
+		string VisuFctSetFontInformation { get; }
+
+		string VisuStructAlarmTableElementCallParam3 { get; }
+
+		string _ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_ { get; }
 	}
 }

@@ -579,6 +579,84 @@ namespace PELTELOR.ElreVia.VisualElem
                 get { return "IVisualization"; }
             }
         }
+
+        private ILibraryAlarmTableIdentifiers _alarmTableIdents = new AlarmTableIdentifiersImpl();
+
+        /// <summary>
+        /// Return the names of the alarm library's identifiers, like VisuFbElemAlarmTabularElement
+        /// </summary>
+        public ILibraryAlarmTableIdentifiers AlarmTableIdentifiers
+        {
+            get { return _alarmTableIdents; }
+        }
+
+        class AlarmTableIdentifiersImpl : ILibraryAlarmTableIdentifiers
+        {
+            public string Alarm
+            {
+                get { return "Alarm"; }
+            }
+
+            public string IAlarmClass
+            {
+                get { return "IAlarmClass"; }
+            }
+
+            public string IAlarmMetaObjectStub3
+            {
+                get { return "IAlarmMetaObjectStub3"; }
+            }
+
+            public string IAlarmMetaObjectStub5
+            {
+                get { return "IAlarmMetaObjectStub5"; }
+            }
+
+            public string IGeneratedCodeCallback
+            {
+                get { return "IGeneratedCodeCallback"; }
+            }
+
+            public string ValueTypeBundle
+            {
+                get { return "ValueTypeBundle"; }
+            }
+
+            public string VisuFbAlarmMetaObjectStub
+            {
+                get { return "VisuFbAlarmMetaObjectStub"; }
+            }
+
+            public string VisuFbElemAlarmTabularElement
+            {
+                get { return "VisuFbElemAlarmTabularElement"; }
+            }
+
+            public string VisuFctGetAlarmStorageErrorCode
+            {
+                get { return "VisuFctGetAlarmStorageErrorCode"; }
+            }
+
+            public string VisuFctGetStringApproxMeasurer
+            {
+                get { return "VisuFctGetStringApproxMeasurer"; }
+            }
+
+            public string VisuFctSetFontInformation
+            {
+                get { return "VisuFctSetFontInformation"; }
+            }
+
+            public string VisuStructAlarmTableElementCallParam3
+            {
+                get { return "VisuStructAlarmTableElementCallParam3"; }
+            }
+
+            public string _ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_
+            {
+                get { return "_ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_"; }
+            }
+        }
     }
 
     /// <summary>
@@ -1117,6 +1195,95 @@ namespace PELTELOR.ElreVia.VisualElem
             public string IVisualization
             {
                 get { return _stPrefix + _base.IVisualization; }
+            }
+        }
+
+        private ILibraryAlarmTableIdentifiers _alarmTableIdents;
+
+        /// <summary>
+        /// Return the names of the alarm library's identifiers, prefixed with the alarm library's namespace
+        /// (the one the alarm table's generated code names its other alarm types with)
+        /// </summary>
+        public ILibraryAlarmTableIdentifiers AlarmTableIdentifiers
+        {
+            get { return _alarmTableIdents ?? (_alarmTableIdents = new AlarmTableIdentifiersImpl("VisuElemsAlarm.", _base.AlarmTableIdentifiers)); }
+        }
+
+        class AlarmTableIdentifiersImpl : ILibraryAlarmTableIdentifiers
+        {
+            private string _stPrefix;
+            private ILibraryAlarmTableIdentifiers _base;
+
+            public AlarmTableIdentifiersImpl(string stPrefix, ILibraryAlarmTableIdentifiers baseImpl)
+            {
+                _stPrefix = stPrefix;
+                _base = baseImpl;
+            }
+            /// <summary>Not prefixed: the generated code names it with the alarm library's namespace itself</summary>
+            public string Alarm
+            {
+                get { return _base.Alarm; }
+            }
+
+            public string IAlarmClass
+            {
+                get { return _stPrefix + _base.IAlarmClass; }
+            }
+
+            /// <summary>Not prefixed: the generated code names it with the alarm library's namespace itself</summary>
+            public string IAlarmMetaObjectStub3
+            {
+                get { return _base.IAlarmMetaObjectStub3; }
+            }
+
+            public string IAlarmMetaObjectStub5
+            {
+                get { return _stPrefix + _base.IAlarmMetaObjectStub5; }
+            }
+
+            public string IGeneratedCodeCallback
+            {
+                get { return _stPrefix + _base.IGeneratedCodeCallback; }
+            }
+
+            public string ValueTypeBundle
+            {
+                get { return _stPrefix + _base.ValueTypeBundle; }
+            }
+
+            public string VisuFbAlarmMetaObjectStub
+            {
+                get { return _stPrefix + _base.VisuFbAlarmMetaObjectStub; }
+            }
+
+            public string VisuFbElemAlarmTabularElement
+            {
+                get { return _stPrefix + _base.VisuFbElemAlarmTabularElement; }
+            }
+
+            public string VisuFctGetAlarmStorageErrorCode
+            {
+                get { return _stPrefix + _base.VisuFctGetAlarmStorageErrorCode; }
+            }
+
+            public string VisuFctGetStringApproxMeasurer
+            {
+                get { return _stPrefix + _base.VisuFctGetStringApproxMeasurer; }
+            }
+
+            public string VisuFctSetFontInformation
+            {
+                get { return _stPrefix + _base.VisuFctSetFontInformation; }
+            }
+
+            public string VisuStructAlarmTableElementCallParam3
+            {
+                get { return _stPrefix + _base.VisuStructAlarmTableElementCallParam3; }
+            }
+
+            public string _ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_
+            {
+                get { return _stPrefix + _base._ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_; }
             }
         }
     }

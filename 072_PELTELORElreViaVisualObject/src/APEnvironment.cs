@@ -61,6 +61,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>A new position in a visualization, addressing no element yet.</summary>
         public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
+
+        /// <summary>A new toolkit of the alarm configuration (002); null where no plug-in has one.</summary>
+        public static PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit TryCreateAlarmManagerToolkit() => s_bag.Value.AlarmManagerToolkitProvider.Create();
     }
 
     internal class DependencyBag : IDependencyInjectable
@@ -118,5 +121,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElem.XYChart.IXYChartConfigurator> XYChartConfiguratorProvider { get; private set; }
+
+        [InjectSingleInstance(Optional = true)]
+        public ISingleInstanceProvider<PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit> AlarmManagerToolkitProvider { get; private set; }
     }
 }

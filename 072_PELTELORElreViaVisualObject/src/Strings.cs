@@ -94,5 +94,19 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string XY_ERR_NoAxesY => ResourceManager.GetString("XY_ERR_NoAxesY", Culture);
 
         internal static string XY_ERR_NoCurves => ResourceManager.GetString("XY_ERR_NoCurves", Culture);
+
+        internal static string AlarmGroupNotFound_Error => ResourceManager.GetString("AlarmGroupNotFound_Error", Culture);
+
+        internal static string AlarmClassNotFound_Error => ResourceManager.GetString("AlarmClassNotFound_Error", Culture);
+
+        internal static string AlarmbannerInPouNotSupported_Error => ResourceManager.GetString("AlarmbannerInPouNotSupported_Error", Culture);
+
+        internal static string AlarmtableInPouNotSupported_Error => ResourceManager.GetString("AlarmtableInPouNotSupported_Error", Culture);
+
+        internal static string AlarmConfigurationMissing_Error => ResourceManager.GetString("AlarmConfigurationMissing_Error", Culture);
+
+        internal static string NoAlarmManagerToolkit_Error => ResourceManager.GetString("NoAlarmManagerToolkit_Error", Culture);
+
+        internal static string NoAlarmManagerToolkit2_Error => ResourceManager.GetString("NoAlarmManagerToolkit2_Error", Culture);
     }
 }

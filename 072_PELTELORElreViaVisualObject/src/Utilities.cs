@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
@@ -43,5 +44,34 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <summary>Whether the object is excluded from the build.</summary>
 		internal static bool IsExcludedFromBuild(IMetaObjectStub mos) =>
 			APEnvironment.LanguageModelMgr.IsExcludedFromBuild(mos.ProjectHandle, mos.ObjectGuid);
+
+		/// <summary>The objects of the type at any depth below the object.</summary>
+		internal static System.Collections.Generic.IEnumerable<T> GetAllObjectsOfTypeBelow<T>(int nProjectHandle, Guid gdParent) where T : class =>
+			APEnvironment.ObjectManagerUtilities.GetAllObjects(nProjectHandle, typeof(T), gdParent).OfType<T>();
+
+		/// <summary>The identification (without simulation) of the device the object is below; null where none is.</summary>
+		internal static _3S.ElreVia.Core.Device.IDeviceIdentification GetParentDeviceIdentification(int nProjectHandle, Guid gdObject)
+		{
+			IMetaObjectStub mosDevice = APEnvironment.ObjectManagerUtilities.FindOwningObject(nProjectHandle, gdObject, typeof(_3S.ElreVia.DeviceObject.IDeviceObject));
+			if (mosDevice == null)
+				return null;
+			var device = (_3S.ElreVia.DeviceObject.IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, mosDevice.ObjectGuid).Object;
+			return device is _3S.ElreVia.DeviceObject.IDeviceObject5 device5 ? device5.DeviceIdentificationNoSimulation : device.DeviceIdentification;
+		}
+
+		/// <summary>A font's style as the visualization's font flags: bold 1, italic 2, underline 4, strikeout 8.</summary>
+		internal static ushort ConvertFontStyle(IFontDescription font)
+		{
+			ushort usFlags = 0;
+			if ((font.Style & System.Drawing.FontStyle.Bold) != 0)
+				usFlags |= 1;
+			if ((font.Style & System.Drawing.FontStyle.Italic) != 0)
+				usFlags |= 2;
+			if ((font.Style & System.Drawing.FontStyle.Underline) != 0)
+				usFlags |= 4;
+			if ((font.Style & System.Drawing.FontStyle.Strikeout) != 0)
+				usFlags |= 8;
+			return usFlags;
+		}
 	}
 }

@@ -106,5 +106,34 @@ namespace ElreVia.Tests
                 repository.Sources.RemoveRepositorySource(source, true);
             }
         }
+
+        [Fact]
+        public void TheAlarmTableFiltersTheAlarmsOfItsTwoGroupsAndReportsAGroupThatIsMissing()
+        {
+            HostRunner.Program.Run("new-project", "Alarms");
+            HostRunner.Program.Run("set-compiler-version", "3.5.17.0");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "9648A4D4-B4EA-4911-BF8B-CB330FFEE21B", "PLC/App", "Alarm Configuration");
+            HostRunner.Program.Run("create", "21F4ED1D-EC95-4666-820E-4ABF64D93D6B", "PLC/App/Alarm Configuration", "Motors");
+            HostRunner.Program.Run("create", "21F4ED1D-EC95-4666-820E-4ABF64D93D6B", "PLC/App/Alarm Configuration", "Pumps");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+            IMetaObject visu = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, HostRunner.Program.Find("PLC/App/Visu").ObjectGuid);
+            var table = new GenericVisualElem();
+            table.Init(new InitData { TypeName = "VisuElemAlarmTable", Identifier = "Alarms", OwningObjectGuid = visu.ObjectGuid });
+            IVisualElemMember groups = table.GetVisualElemMember("AlarmConfiguration.AlarmGroups", true, "Motors,Pumps");
+            var provider = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("A07B08D1-A8F1-41b0-B1DB-B01B8A7472E3"));
+            provider.Initialize(visu, table, null, "Alarms_Init", false);
+
+            Assert.Contains("iCountAlarmGroups : INT := 2;", provider.GenerateInitFbDeclaration());
+            string code = provider.GenerateInitFbInitializeImplementation("ElementCall", false);
+            Assert.Contains("gen_sarrName[1] := 'Pumps';", code);
+            Assert.Contains("__Alm__GVL.g_inst.gen_Inst_Motors_AlarmGroup.GetAlarms();", code);
+
+            groups.Value = "Motors,Missing";
+            var second = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("A07B08D1-A8F1-41b0-B1DB-B01B8A7472E3"));
+            second.Initialize(visu, table, null, "Alarms2_Init", false);
+            Assert.Equal("{error 'The alarm group Missing was not found.' show_compile}", second.GenerateInitFbInitializeImplementation("ElementCall", false));
+        }
     }
 }

@@ -11,5 +11,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// groups) are left to the caller. Gives the error for names no group has (null if none).
         /// </summary>
         string DetermineAlarmGroups(string stAlarmGroups, IMetaObjectStub mosApplication, out IAlarmGroupObject[] alarmGroups, out bool bAllAlarmGroups);
+
+        /// <summary>The alarm classes of the application that a selection names, as <see cref="DetermineAlarmGroups"/> does for groups.</summary>
+        string DetermineAlarmClasses(string stAlarmClasses, IMetaObjectStub mosApplication, out IAlarmClassObject[] alarmClasses, out bool bAllAlarmClasses);
+
+        /// <summary>The generated array (of pointers) that holds the alarms of a group in the alarm configuration's GVL.</summary>
+        string GetGeneratedArrayName(IAlarmGroupObject alarmGroup);
     }
 }

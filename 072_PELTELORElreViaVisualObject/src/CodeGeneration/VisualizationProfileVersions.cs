@@ -7,5 +7,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 0); }
 		}
+
+		internal static bool GE_V35_16
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 0); }
+		}
 	}
 }

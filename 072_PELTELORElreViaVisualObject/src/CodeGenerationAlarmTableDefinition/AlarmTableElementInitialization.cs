@@ -9,13 +9,9 @@ using PELTELOR.ElreVia;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Language;
 using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.UndoManager;
-using _3S.ElreVia.UtilityControls;
-using _3S.ElreVia.VisuElemsAlarm;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObjedralaTia;
+using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.LanguageModelUtilities;
@@ -23,14 +19,11 @@ using _3S.ElreVia.OnlineExpressionInterpreter;
 using _3S.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
-using _3S.ElreVia.TargetSettings;
 using _3S.ElreVia.Online;
 using _3S.ElreVia.Compression;
 using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.RefactoringIntf;
 using _3S.ElreVia.STObject;
 using _3S.ElreVia.DataSourcesObject;
-using _3S.ElreVia.UserManagement;
 using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
@@ -429,7 +422,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
 				{
 					// This walks every state from Appearance through Confirmed, which relies on
 					// those AlarmState values being contiguous and ordered.
-					for (AlarmState alarmState = AlarmState.Appearance; alarmState <= AlarmState.Confirmed; alarmState++)
+					for (AlarmState alarmState = AlarmState.Appeared; alarmState <= AlarmState.Confirmed; alarmState++)
 					{
 						IDisplayOptions displayOptions = _alarmClasses[i].GetDisplayOptions(alarmState);
 						// A class state without a font name keeps the static text font and
@@ -1392,7 +1385,7 @@ _iArrayUpperBoundIndexAlarmStorage.ToString());
 				{
 					// Events are counted separately from alarms because they live in a separate
 					// generated array with the event stub suffix.
-					if (alarms[i].ObservationType is IEventObservation)
+					if (alarms[i].ObservationType?.Type == ObservationType.Event)
 					{
 						++iCountEvents;
 					}
