@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     selected.Add(alarmClass);
             }
             alarmClasses = selected.ToArray();
-            return missing.Count == 0 ? null : string.Format(Strings.AlarmClassNotFound_Error, string.Join(", ", missing));
+            return missing.Count == 0 ? null : string.Format(Strings.AlarmClassOfSelectionNotFound_Error, string.Join(", ", missing));
         }
 
         internal const string GENERATED_ALARM_GVL = "__Alm__GVL";

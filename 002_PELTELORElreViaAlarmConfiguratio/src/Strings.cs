@@ -132,5 +132,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         internal static string PositionTextID_Text => ResourceManager.GetString("PositionTextID_Text", Culture);
 
         internal static string outdatedCompilerversion => ResourceManager.GetString("outdatedCompilerversion", Culture);
+
+        internal static string AlarmClassOfSelectionNotFound_Error => ResourceManager.GetString("AlarmClassOfSelectionNotFound_Error", Culture);
     }
 }
