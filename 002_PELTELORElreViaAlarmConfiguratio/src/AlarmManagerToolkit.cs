@@ -70,8 +70,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public string GetGeneratedArrayName(IAlarmGroupObject alarmGroup, string stGeneratedAlarmGVL)
         {
-            GetGeneratedArraySubstrings(out string stPrefix, out string stAlarmSuffix, out string _);
-            return stGeneratedAlarmGVL + stPrefix.Substring(GENERATED_ALARM_GVL.Length) + alarmGroup.MetaObject.Name + "_AlarmGroup.gen_arrpAlarms";
+            return stGeneratedAlarmGVL + ".g_inst.gen_Inst_" + alarmGroup.MetaObject.Name + "_AlarmGroup.gen_arrpAlarms";
         }
 
         /// <summary>A group's instance is <c>__Alm__GVL.g_inst.gen_Inst_&lt;group&gt;_AlarmGroup</c>; its alarms and its events are arrays of that instance.</summary>
