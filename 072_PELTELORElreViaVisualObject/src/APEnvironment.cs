@@ -61,6 +61,15 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>A new position in a visualization, addressing no element yet.</summary>
         public static VisualSourcePosition CreateVisualSourcePosition() => new VisualSourcePosition();
+
+        /// <summary>New builders of the host: a GVL, a function block, a program, and the builder's short forms.</summary>
+        public static _3S.ElreVia.LanguageModelUtilities.IGVLBuilder CreateGVLBuilder() => s_bag.Value.GVLBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.IFunctionBlockBuilder CreateFunctionBlockBuilder() => s_bag.Value.FunctionBlockBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.IProgramBuilder CreateProgramBuilder() => s_bag.Value.ProgramBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper CreateLanguageModelBuilderHelper() => s_bag.Value.LanguageModelBuilderHelperProvider.Create();
     }
 
     internal class DependencyBag : IDependencyInjectable
@@ -118,5 +127,17 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<_3S.ElreVia.VisualElem.XYChart.IXYChartConfigurator> XYChartConfiguratorProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IGVLBuilder> GVLBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IFunctionBlockBuilder> FunctionBlockBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IProgramBuilder> ProgramBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper> LanguageModelBuilderHelperProvider { get; private set; }
     }
 }

@@ -43,5 +43,21 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <summary>Whether the object is excluded from the build.</summary>
 		internal static bool IsExcludedFromBuild(IMetaObjectStub mos) =>
 			APEnvironment.LanguageModelMgr.IsExcludedFromBuild(mos.ProjectHandle, mos.ObjectGuid);
+
+		/// <summary>The plug-in's guid (the generated POUs' name-based ids are made from it).</summary>
+		internal static Guid PluginGuid => Guids.PluginGuid;
+
+		/// <summary>The application the object is below (itself, if it is one); Guid.Empty where there is none.</summary>
+		internal static Guid GetApplicationGuid(int nProjectHandle, Guid objectGuid)
+		{
+			while (objectGuid != Guid.Empty && APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, objectGuid))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid);
+				if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(mos.ObjectType))
+					return objectGuid;
+				objectGuid = mos.ParentObjectGuid;
+			}
+			return Guid.Empty;
+		}
 	}
 }

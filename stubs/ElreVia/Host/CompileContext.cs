@@ -224,7 +224,7 @@ namespace _3S.ElreVia.Host
             }
         }
 
-        private sealed class Variable : IVariable
+        private sealed class Variable : IVariable3
         {
             private readonly StPou.Variable _variable;
             private readonly bool _bUsed;
@@ -253,6 +253,8 @@ namespace _3S.ElreVia.Host
             public IType OriginalType => Type;
 
             public bool GetFlag(VarFlag flag) => flag == VarFlag.IsRefd ? _bUsed : flag == VarFlag.StaticFlag && !_variable.Location.IsRelativ;
+
+            public string OrgName => _variable.Name;
         }
     }
 }

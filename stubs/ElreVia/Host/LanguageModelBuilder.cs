@@ -11,7 +11,7 @@ using _3S.ElreVia.Core.Messages;
 
 namespace _3S.ElreVia.Host
 {
-    public class LanguageModelBuilder : ILanguageModelBuilder3
+    public class LanguageModelBuilder : ILanguageModelBuilder6
     {
         public ILanguageModel CreateLanguageModel(Guid objectGuid) => new LanguageModel(objectGuid);
 
@@ -138,6 +138,115 @@ namespace _3S.ElreVia.Host
             public string ToXml() => new XElement("language-model", new XAttribute("object-id", _objectGuid), _entries).ToString();
 
             public override string ToString() => ToXml();
+        }
+
+        /// <summary>The POUs and GVLs that the host's POU builders build into this builder (each gives its text).</summary>
+        public List<object> Built { get; } = new List<object>();
+
+        public ICompiledType ParseType(string stType) => new ParsedType(stType.Trim());
+
+        public ICompoAccessExpression CreateCompoAccessExpression(IExprementPosition position, IExpression left, IExpression right) => new CompoAccess(left, right);
+
+        public IExpression CreateSystemScopeExpression(IExprementPosition position, IExpression expression) => new Expression("__SYSTEM." + expression);
+
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, long lValue) =>
+            new LiteralExpression(lValue.ToString(), new StPou.Literal(lValue, TypeClass.LInt));
+
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong ulValue) =>
+            new LiteralExpression(ulValue.ToString(), new StPou.Literal((long)ulValue, TypeClass.ULInt));
+
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, string stValue) =>
+            new LiteralExpression("'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'", null);
+
+        public IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, params IExpression[] operands) => new OperatorExpression(op, operands);
+
+        public IExpression CreateTypeExpression(IExprementPosition position, ICompiledType type) => new Expression(type.ToString());
+
+        public IStatement CreateCallStatement(IExprementPosition position, IExpression callee, IExpression result, IExpression instance,
+            List<IAssignmentExpression> inputs, List<IAssignmentExpression> outputs) =>
+            new Statement(position, string.Format("{0}{1}{2}({3});", result == null ? string.Empty : result + " := ", instance == null ? string.Empty : instance + ".",
+                callee, string.Join(", ", inputs.Select(i => i.LValue + " := " + i.RValue).Concat(outputs.Select(o => o.LValue + " => " + o.RValue)))));
+
+        public IStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right) => new Statement(position, left + " := " + right + ";");
+
+        public IDefinedExpression CreateDefinedExpression(IExprementPosition position, IExpression expression) => new DefinedExpression(expression);
+
+        public IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement) =>
+            new Statement(position, "{IF " + condition + "}" + Environment.NewLine + thenStatement
+                + (elseStatement == null ? string.Empty : Environment.NewLine + "{ELSE}" + Environment.NewLine + elseStatement) + Environment.NewLine + "{END_IF}");
+
+        public IExpression CreateVariableReference(IExprementPosition position, IExpression variable) => new Expression("variable: " + variable);
+
+        /// <summary>A type read from its declaration text: its class (an elementary type's, else a user-defined one).</summary>
+        public class ParsedType : IType
+        {
+            private readonly string _text;
+
+            public ParsedType(string stText)
+            {
+                _text = stText;
+                string name = stText.Split('(')[0].Trim();
+                Class = stText.StartsWith("ARRAY", StringComparison.OrdinalIgnoreCase) ? TypeClass.Array
+                    : Enum.TryParse(name, true, out TypeClass tc) && !name.Any(char.IsDigit) ? tc : TypeClass.Userdef;
+            }
+
+            public TypeClass Class { get; }
+
+            public ICompiledType DeRefType => this;
+
+            public ICompiledType BaseType => null;
+
+            public int Size(IScope scope) => new RiscCodeAdapter().GetTypeSize(Class);
+
+            public override string ToString() => _text;
+        }
+
+        public class CompoAccess : Expression, ICompoAccessExpression
+        {
+            public CompoAccess(IExpression left, IExpression right) : base(left + "." + right)
+            {
+                Left = left;
+                Right = right;
+            }
+
+            public IExpression Left { get; }
+
+            public IExpression Right { get; }
+        }
+
+        public class LiteralExpression : Expression, ILiteralExpression
+        {
+            public LiteralExpression(string stText, ILiteralValue value) : base(stText)
+            {
+                LiteralValue = value;
+            }
+
+            public ILiteralValue LiteralValue { get; }
+
+            public override bool IsLiteral => true;
+
+            public override ILiteralValue Literal(IScope scope) => LiteralValue;
+        }
+
+        public class OperatorExpression : Expression, IOperatorExpression
+        {
+            public OperatorExpression(Operator op, IExpression[] operands)
+                : base(string.Format("{0}({1})", op == Operator.SizeOf ? "SIZEOF" : op == Operator.ADR ? "ADR" : op.ToString().ToUpperInvariant(), string.Join(", ", operands.Select(o => o.ToString()))))
+            {
+                Code = op;
+                Operands = operands;
+            }
+
+            public Operator Code { get; }
+
+            public IExpression[] Operands { get; }
+        }
+
+        public class DefinedExpression : Expression, IDefinedExpression
+        {
+            public DefinedExpression(IExpression expression) : base("defined (" + expression + ")")
+            {
+            }
         }
     }
 }

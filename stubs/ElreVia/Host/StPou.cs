@@ -434,6 +434,18 @@ namespace _3S.ElreVia.Host
             public double Float => _lValue;
 
             public string String => null;
+
+            public bool GetSignedLong(out long lValue)
+            {
+                lValue = _lValue;
+                return KindOf != KindOfLiteral.Unsigned || _lValue >= 0;
+            }
+
+            public bool GetUnsignedLong(out ulong ulValue)
+            {
+                ulValue = (ulong)_lValue;
+                return KindOf == KindOfLiteral.Unsigned || _lValue >= 0;
+            }
         }
 
         public sealed class CompiledType : IType

@@ -11,7 +11,8 @@ namespace _3S.ElreVia.Utilities
         public enum UUIDVersion
         {
             SHA1 = 5,
-            UUIDVersion5 = 5
+            UUIDVersion5 = 5,
+            FifthVersion = 5
         }
 
         /// <summary>The guid of the name in the name space of the two guids.</summary>

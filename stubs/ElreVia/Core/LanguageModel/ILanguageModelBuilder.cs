@@ -22,5 +22,35 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>Attaches a compiler message to the statement: the build reports it at the position.</summary>
         void CreateCompilerMessage(IExprementPosition position, IStatement statement, string stMessage, Severity severity, ShowAttribute show);
+
+        /// <summary>The type of the declaration text (e.g. "STRING(20)").</summary>
+        ICompiledType ParseType(string stType);
+
+        ICompoAccessExpression CreateCompoAccessExpression(IExprementPosition position, IExpression left, IExpression right);
+
+        /// <summary>The expression in the system's scope ("__SYSTEM.x").</summary>
+        IExpression CreateSystemScopeExpression(IExprementPosition position, IExpression expression);
+
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, long lValue);
+
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong ulValue);
+
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, string stValue);
+
+        IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, params IExpression[] operands);
+
+        /// <summary>The type as an operand (of SIZEOF).</summary>
+        IExpression CreateTypeExpression(IExprementPosition position, ICompiledType type);
+
+        /// <summary>The call of the POU or instance with its inputs (and outputs read back).</summary>
+        IStatement CreateCallStatement(IExprementPosition position, IExpression callee, IExpression result, IExpression instance,
+            System.Collections.Generic.List<IAssignmentExpression> inputs, System.Collections.Generic.List<IAssignmentExpression> outputs);
+
+        IStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right);
+
+        IDefinedExpression CreateDefinedExpression(IExprementPosition position, IExpression expression);
+
+        /// <summary>"{IF condition} then {ELSE} else {END_IF}" (else may be null).</summary>
+        IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement);
     }
 }

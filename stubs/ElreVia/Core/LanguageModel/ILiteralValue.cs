@@ -14,5 +14,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         double Float { get; }
 
         string String { get; }
+
+        /// <summary>The value as a signed number; false where it does not fit one.</summary>
+        bool GetSignedLong(out long lValue);
+
+        /// <summary>The value as an unsigned number; false where it does not fit one.</summary>
+        bool GetUnsignedLong(out ulong ulValue);
     }
 }

@@ -24,5 +24,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The type as declared (before aliases are resolved).</summary>
         IType OriginalType { get; }
+
+        /// <summary>The name as written in its declaration.</summary>
+        string OrgName { get; }
     }
 }

@@ -18,5 +18,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         VarInput = InputFlag,
         VarOutput = OutputFlag,
         VarInOut = InOutFlag,
+        /// <summary>No kind: a plain variable (VAR).</summary>
+        NONE = 100,
     }
 }
