@@ -315,5 +315,11 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 		}
+
+		/// <summary>The element takes the change: its description tree (with its values) is built again when it is next asked for.</summary>
+		public void Update(VisualUpdateFlags flags)
+		{
+			InvalidateDescriptionTree();
+		}
 	}
 }

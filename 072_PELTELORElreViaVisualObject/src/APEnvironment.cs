@@ -70,6 +70,9 @@ namespace PELTELOR.ElreVia.VisualObject
         public static _3S.ElreVia.LanguageModelUtilities.IProgramBuilder CreateProgramBuilder() => s_bag.Value.ProgramBuilderProvider.Create();
 
         public static _3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper CreateLanguageModelBuilderHelper() => s_bag.Value.LanguageModelBuilderHelperProvider.Create();
+
+        /// <summary>The host's search of visualizations by name.</summary>
+        public static IVisualObjectSearchAlgorithms2 CreateVisualObjectSearchAlgorithms() => s_bag.Value.VisualObjectSearchAlgorithmsProvider.Create();
     }
 
     internal class DependencyBag : IDependencyInjectable
@@ -139,5 +142,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper> LanguageModelBuilderHelperProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IVisualObjectSearchAlgorithms4> VisualObjectSearchAlgorithmsProvider { get; private set; }
     }
 }

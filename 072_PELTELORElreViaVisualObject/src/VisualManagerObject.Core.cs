@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{99E55895-1E71-4555-96F6-717B2DD661AA}")]
     [StorageVersion("3.3.0.0")]
-    public partial class VisualManagerObject : GenericObject2, IVisualManagerObject
+    public partial class VisualManagerObject : GenericObject2, IVisualManagerObject, IVisualManagerObject2
     {
         [DefaultSerialization("ViewSettings")]
         [StorageVersion("3.3.0.0")]

@@ -43,6 +43,7 @@ namespace ElreVia.Tests
             public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
             public void Load(System.Windows.Forms.Control control, IVisualElem elem) => throw new NotSupportedException();
             public void Save(System.Windows.Forms.Control control) => throw new NotSupportedException();
+            public void Update(VisualUpdateFlags flags) => throw new NotSupportedException();
         }
 
         private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList

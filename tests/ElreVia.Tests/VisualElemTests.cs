@@ -229,6 +229,7 @@ namespace ElreVia.Tests
             public void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize) { }
             public IVisualElemMember GetVisualElemMember(string stPath) => _members.TryGetValue(stPath, out IVisualElemMember m) ? m : null;
             public IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue) => GetVisualElemMember(stPath);
+            public void Update(VisualUpdateFlags flags) { }
         }
 
         [Fact]

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 using System.Diagnostics;
-using PELTELOR.ElreVia.VisualObject.IOGraphic;
+using _3S.ElreVia.VisualObject;
 using System.Linq;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport

@@ -37,5 +37,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>What a frame element shows (null for an element that is no frame).</summary>
         IVisualFrameInfo FrameInformation { get; }
+
+        /// <summary>The element takes what changed (its region, style, content) into what it derives from its values.</summary>
+        void Update(VisualUpdateFlags flags);
     }
 }

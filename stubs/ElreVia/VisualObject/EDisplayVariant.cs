@@ -11,5 +11,8 @@ namespace _3S.ElreVia.VisualObject
         TargetDisplay = 2,
         WebDisplay = 4,
         HMIDisplay = 8,
+        /// <summary>A web client shown in the HTML5 shell.</summary>
+        EDV_ShellHTML5 = 16,
+        EDV_Undefined = NoDisplay,
     }
 }

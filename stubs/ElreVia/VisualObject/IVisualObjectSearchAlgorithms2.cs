@@ -3,8 +3,11 @@ using System;
 
 namespace _3S.ElreVia.VisualObject
 {
-    public interface IVisualObjectSearchAlgorithms2
+    public interface IVisualObjectSearchAlgorithms2 : IVisualObjectSearchAlgorithms
     {
         bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, out int nVisuProjectHandle, out Guid gdVisuObject);
+
+        /// <summary>The name the application finds the visualization by (a library's dotted with the library's name).</summary>
+        string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication);
     }
 }
