@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 						// Any HTML5 shell display variant on a visualization manager ends the
 						// search at once and returns the roots built so far, which at this point
 						// is none.
-						if ((displayVariant & EDisplayVariant.EDV_ShellHTML5) != EDisplayVariant.EDV_Undefined)
+						if ((displayVariant & EDisplayVariant.EDV_ShellHTML5) != EDisplayVariant.NoDisplay)
 							return ways.ToArray();
 					}
 				}

@@ -13,6 +13,5 @@ namespace _3S.ElreVia.VisualObject
         HMIDisplay = 8,
         /// <summary>A web client shown in the HTML5 shell.</summary>
         EDV_ShellHTML5 = 16,
-        EDV_Undefined = NoDisplay,
     }
 }
