@@ -64,6 +64,18 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>A new toolkit of the alarm configuration (002); null where no plug-in has one.</summary>
         public static PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit TryCreateAlarmManagerToolkit() => s_bag.Value.AlarmManagerToolkitProvider.Create();
+
+        /// <summary>New builders of the host: a GVL, a function block, a program, and the builder's short forms.</summary>
+        public static _3S.ElreVia.LanguageModelUtilities.IGVLBuilder CreateGVLBuilder() => s_bag.Value.GVLBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.IFunctionBlockBuilder CreateFunctionBlockBuilder() => s_bag.Value.FunctionBlockBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.IProgramBuilder CreateProgramBuilder() => s_bag.Value.ProgramBuilderProvider.Create();
+
+        public static _3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper CreateLanguageModelBuilderHelper() => s_bag.Value.LanguageModelBuilderHelperProvider.Create();
+
+        /// <summary>The host's search of visualizations by name.</summary>
+        public static IVisualObjectSearchAlgorithms2 CreateVisualObjectSearchAlgorithms() => s_bag.Value.VisualObjectSearchAlgorithmsProvider.Create();
     }
 
     internal class DependencyBag : IDependencyInjectable
@@ -124,5 +136,20 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Optional = true)]
         public ISingleInstanceProvider<PELTELOR.ElreVia.AlarmConfigurationObjects.IAlarmManagerToolkit> AlarmManagerToolkitProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IGVLBuilder> GVLBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IFunctionBlockBuilder> FunctionBlockBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.IProgramBuilder> ProgramBuilderProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelBuilderHelper> LanguageModelBuilderHelperProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<IVisualObjectSearchAlgorithms4> VisualObjectSearchAlgorithmsProvider { get; private set; }
     }
 }

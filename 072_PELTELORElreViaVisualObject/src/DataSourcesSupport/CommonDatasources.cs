@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Utilities;
-using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 using System.Diagnostics;
-using PELTELOR.ElreVia.VisualObject.IOGraphic;
+using _3S.ElreVia.VisualObject;
 using System.Linq;
 
 namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
 						// Any HTML5 shell display variant on a visualization manager ends the
 						// search at once and returns the roots built so far, which at this point
 						// is none.
-						if ((displayVariant & EDisplayVariant.EDV_ShellHTML5) != EDisplayVariant.EDV_Undefined)
+						if ((displayVariant & EDisplayVariant.EDV_ShellHTML5) != EDisplayVariant.NoDisplay)
 							return ways.ToArray();
 					}
 				}

@@ -271,5 +271,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         // The kinds of a visualization's interface variable: its declaration keywords; lcVarInputOutput: an in-out
         // variable that a dialog copies in and writes back when it closes.
         lcVar = Var, lcVarInput = Var_Input, lcVarOutput = Var_Output, lcVarInOut = Var_InOut, lcVarInputOutput = 4100,
+        // The language-model builder's ADR and SIZEOF of an operand.
+        AddressOf = ADR, SizeOf = 6000,
     }
 }
