@@ -116,6 +116,49 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheProjectCompareGivesAnElementsActionAsATreeWhoseChangedResultDoesNotMatch()
+        {
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iX : INT;");
+            var factory = new InputCloseDialogActionFactory();
+            // Two visualizations, each with one lamp whose click closes Confirm: OK on the left, CANCEL on the right.
+            IObject Visu(string stName, string stResult)
+            {
+                Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", stName);
+                IMetaObjectStub stub = Run.Find("PLC/App/" + stName);
+                var lamp = new GenericVisualElem();
+                lamp.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Lamp1", OwningObjectGuid = stub.ObjectGuid });
+                var close = (InputCloseDialogAction)factory.CreateInputAction();
+                close.Dialog = "Confirm";
+                close.Result = stResult;
+                SetActions(lamp, "OnMouseClick", close);
+                IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(stub.ProjectHandle, stub.ObjectGuid);
+                ((PELTELOR.ElreVia.VisualObject.VisualObject)mo.Object).VisualElemList = new ElementList(lamp);
+                SystemInstances.ObjectMgr.SetObject(mo, true, null);
+                return SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
+            }
+            IObject left = Visu("Left", "OK"), right = Visu("Right", "CANCEL");
+            var provider = (_3S.ElreVia.ProjectCompare.IDiffGenericSnippetProvider)_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(new Guid("E3C699C5-8DA2-41D9-9E75-37D3EFB9B755"));
+            var ctx = new _3S.ElreVia.Host.InputActionFromVisualElemDiffSnippetContext(0, 0, 0, -1, "");
+            var l = provider.GetTree(left, ctx).ChildNodes.Single();
+            var r = provider.GetTree(right, ctx).ChildNodes.Single();
+            // The action, then its categories Dialog and Result, each with its value.
+            Assert.Equal(("Close dialog", "Dialog", "Confirm", "Result", "OK"), (l.GetString(), l.ChildNodes[0].GetString(), l.ChildNodes[0].ChildNodes[0].GetString(),
+                l.ChildNodes[1].GetString(), l.ChildNodes[1].ChildNodes[0].GetString()));
+            Assert.Equal((true, true, false), (l.EqualsFlat(r), l.ChildNodes[0].ChildNodes[0].EqualsFlat(r.ChildNodes[0].ChildNodes[0]),
+                l.ChildNodes[1].ChildNodes[0].EqualsFlat(r.ChildNodes[1].ChildNodes[0])));
+            Assert.Throws<ArgumentNullException>(() => provider.GetTree(left, null));
+        }
+
+        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
+        {
+            public ElementList(params IVisualElem[] elements) : base(elements)
+            {
+            }
+
+            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
+        }
+
+        [Fact]
         public void ACloseDialogActionClosesTheNamedDialogWithItsResultAndTakesOnlyItsOwnControl()
         {
             GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);

@@ -289,6 +289,25 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheTrendRecordingLimitsAreTheDeviceTypesTargetSettingsOrTheRegisteredDefaults()
+        {
+            Run.Run("new-project", "Limits");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0719");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Other", "4096", "1000 0720");
+            var id = ((_3S.ElreVia.DeviceObject.IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC").ProjectHandle, Run.Find("PLC").ObjectGuid).Object).DeviceIdentification;
+            var manager = (TargetSettingsManager)SystemInstances.TargetSettingsMgr;
+            manager.SetValue(id, LocalTargetSettings.MAXVALUE_NUMBEROFRECORDS, "1000");
+            manager.SetValue(id, LocalTargetSettings.MAXUNIT_STORAGESIZE, "MB");
+            manager.SetValue(id, LocalTargetSettings.HIDENOLIMIT, "true");
+            var settings = manager.Settings.GetTargetSettingsById(id);
+            Assert.Equal((1000, "MB", true), (LocalTargetSettings.MaxValueNumberOfRecords.GetIntValue(settings),
+                LocalTargetSettings.MaxUnitStorageSize.GetStringValue(settings), LocalTargetSettings.HideNoLimit.GetBoolValue(settings)));
+            var other = ((_3S.ElreVia.DeviceObject.IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("Other").ProjectHandle, Run.Find("Other").ObjectGuid).Object).DeviceIdentification;
+            Assert.Equal((0, false), (LocalTargetSettings.MaxValueNumberOfRecords.GetIntValue(manager.Settings.GetTargetSettingsById(other)),
+                LocalTargetSettings.HideNoLimit.GetBoolValue(manager.Settings.GetTargetSettingsById(other))));
+        }
+
+        [Fact]
         public void TheTimeAxisPageSizesTheTraceBufferByItsLengthAndKeepsTheLastValidLength()
         {
             Run.Run("new-project", "Trace");
