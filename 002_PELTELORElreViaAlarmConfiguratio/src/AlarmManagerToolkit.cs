@@ -15,53 +15,39 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         public string DetermineAlarmGroups(string stAlarmGroups, IMetaObjectStub mosApplication, out IAlarmGroupObject[] alarmGroups, out bool bAllAlarmGroups)
         {
             IAlarmGroupObject[] groups = mosApplication == null ? new IAlarmGroupObject[0] : APEnvironment.ObjectMgrUtilities.GetAllObjects(mosApplication.ProjectHandle, typeof(IAlarmGroupObject), mosApplication.ObjectGuid).OfType<IAlarmGroupObject>().ToArray();
-            bAllAlarmGroups = ALL_VALUE.Equals(stAlarmGroups);
-            if (bAllAlarmGroups || string.IsNullOrEmpty(stAlarmGroups))
-            {
-                alarmGroups = bAllAlarmGroups ? groups : new IAlarmGroupObject[0];
-                return null;
-            }
-            List<IAlarmGroupObject> selected = new List<IAlarmGroupObject>();
-            List<string> missing = new List<string>();
-            foreach (string stEntry in stAlarmGroups.Split(','))
-            {
-                string stName = stEntry.Trim();
-                if (stName.Length == 0 || (stName.IndexOf('.') != -1 && stName.IndexOf('.') == stName.LastIndexOf('.')))
-                    continue;
-                IAlarmGroupObject group = groups.FirstOrDefault(g => string.Equals(g.MetaObject.Name, stName, StringComparison.OrdinalIgnoreCase));
-                if (group == null)
-                    missing.Add(stName);
-                else if (!selected.Contains(group))
-                    selected.Add(group);
-            }
-            alarmGroups = selected.ToArray();
-            return missing.Count == 0 ? null : string.Format(Strings.AlarmGroupNotFound_Error, string.Join(", ", missing));
+            return Determine(stAlarmGroups, groups, g => g.MetaObject.Name, Strings.AlarmGroupNotFound_Error, out alarmGroups, out bAllAlarmGroups);
         }
 
         public string DetermineAlarmClasses(string stAlarmClasses, IMetaObjectStub mosApplication, out IAlarmClassObject[] alarmClasses, out bool bAllAlarmClasses)
         {
             IAlarmClassObject[] classes = mosApplication == null ? new IAlarmClassObject[0] : APEnvironment.ObjectMgrUtilities.GetAllObjects(mosApplication.ProjectHandle, typeof(IAlarmClassObject), mosApplication.ObjectGuid).OfType<IAlarmClassObject>().Where(c => !(c is IAlarmClassTemplateObject)).ToArray();
-            bAllAlarmClasses = ALL_VALUE.Equals(stAlarmClasses);
-            if (bAllAlarmClasses || string.IsNullOrEmpty(stAlarmClasses))
+            return Determine(stAlarmClasses, classes, c => c.MetaObject.Name, Strings.AlarmClassOfSelectionNotFound_Error, out alarmClasses, out bAllAlarmClasses);
+        }
+
+        /// <summary>The objects a comma-separated selection names (all of them for ALL_VALUE); the error names those missing.</summary>
+        private static string Determine<T>(string stSelection, T[] all, Func<T, string> name, string stNotFoundError, out T[] selection, out bool bAll) where T : class
+        {
+            bAll = ALL_VALUE.Equals(stSelection);
+            if (bAll || string.IsNullOrEmpty(stSelection))
             {
-                alarmClasses = bAllAlarmClasses ? classes : new IAlarmClassObject[0];
+                selection = bAll ? all : new T[0];
                 return null;
             }
-            List<IAlarmClassObject> selected = new List<IAlarmClassObject>();
+            List<T> selected = new List<T>();
             List<string> missing = new List<string>();
-            foreach (string stEntry in stAlarmClasses.Split(','))
+            foreach (string stEntry in stSelection.Split(','))
             {
                 string stName = stEntry.Trim();
                 if (stName.Length == 0 || (stName.IndexOf('.') != -1 && stName.IndexOf('.') == stName.LastIndexOf('.')))
                     continue;
-                IAlarmClassObject alarmClass = classes.FirstOrDefault(c => string.Equals(c.MetaObject.Name, stName, StringComparison.OrdinalIgnoreCase));
-                if (alarmClass == null)
+                T found = all.FirstOrDefault(o => string.Equals(name(o), stName, StringComparison.OrdinalIgnoreCase));
+                if (found == null)
                     missing.Add(stName);
-                else if (!selected.Contains(alarmClass))
-                    selected.Add(alarmClass);
+                else if (!selected.Contains(found))
+                    selected.Add(found);
             }
-            alarmClasses = selected.ToArray();
-            return missing.Count == 0 ? null : string.Format(Strings.AlarmClassOfSelectionNotFound_Error, string.Join(", ", missing));
+            selection = selected.ToArray();
+            return missing.Count == 0 ? null : string.Format(stNotFoundError, string.Join(", ", missing));
         }
 
         internal const string GENERATED_ALARM_GVL = "__Alm__GVL";
@@ -70,15 +56,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         public string GetGeneratedArrayName(IAlarmGroupObject alarmGroup, string stGeneratedAlarmGVL)
         {
-            return stGeneratedAlarmGVL + ".g_inst.gen_Inst_" + alarmGroup.MetaObject.Name + "_AlarmGroup.gen_arrpAlarms";
+            return stGeneratedAlarmGVL + ".g_inst.gen_Inst_" + alarmGroup.MetaObject.Name + "_AlarmGroup.gen_ArrAllAlarmsAndEvents";
         }
 
         /// <summary>A group's instance is <c>__Alm__GVL.g_inst.gen_Inst_&lt;group&gt;_AlarmGroup</c>; its alarms and its events are arrays of that instance.</summary>
         public void GetGeneratedArraySubstrings(out string stAlarmVariablePrefix, out string stAlarmStubSuffix, out string stEventStubSuffix)
         {
             stAlarmVariablePrefix = GENERATED_ALARM_GVL + ".g_inst.gen_Inst_";
-            stAlarmStubSuffix = "_AlarmGroup.gen_arrAlarms";
-            stEventStubSuffix = "_AlarmGroup.gen_arrEvents";
+            stAlarmStubSuffix = "_AlarmGroup.gen_ArrAllAlarms";
+            stEventStubSuffix = "_AlarmGroup.gen_ArrAllEvents";
         }
 
         public int GetDefaultNumberLatchVars() => AlarmCommon.GetDefaultNumberLatchVars();
