@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
@@ -14,26 +13,11 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class VisuCodeGenerationTests
     {
-        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
-        {
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
-        }
-
         [Fact]
         public void TheLoginVisuBlockHoldsTheElementChecksAndElementsOfOneIdOnlyTheirErrors()
         {
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-            File.WriteAllText(Path.Combine(dir, "label.st"), "PROGRAM VisuFbLabel\nVAR m_sText : STRING; END_VAR\nEND_PROGRAM\n");
-            File.WriteAllText(Path.Combine(dir, "meter.st"), "PROGRAM VisuFbElemMeter\nVAR m_rValue : REAL; END_VAR\nEND_PROGRAM\n");
-            HostRunner.Program.Run("new-project", "Visu");
-            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
-            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
-            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Login");
-            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "label.st"), "PLC/App");
-            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "meter.st"), "PLC/App");
+            VisualObject visu = VisualObjectTests.LoginVisu(out ICompileContext context);
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
-            var visu = (VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/Login").ObjectGuid).Object;
-            ICompileContext context = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid);
             GenericVisualElem Element(string stType, string stName)
             {
                 var elem = new GenericVisualElem();
@@ -44,7 +28,7 @@ namespace ElreVia.Tests
                 BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
             string Generate(params IVisualElem[] elements)
             {
-                var list = new ElementList();
+                var list = new VisualObjectTests.ElementList();
                 list.AddRange(elements);
                 visu.VisualElemList = list;
                 object lmHelp = New("LanguageModelHelper", SystemInstances.LanguageModelMgr.CreateLanguageModelBuilder(), Guid.Empty, visu.MetaObject.ObjectGuid, h);

@@ -132,13 +132,13 @@ namespace ElreVia.Tests
             Assert.Equal(Severity.Information, check.Check().Severity);
         }
 
-        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
+        internal class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
         {
             public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
         }
 
-        [Fact]
-        public void TheLoginVisuCheckReportsAPlaceholderFamilyUsedTwiceAndAnUnsupportedElement()
+        /// <summary>A login visualization in an application that knows a label and a meter.</summary>
+        internal static VisualObject LoginVisu(out ICompileContext context)
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
             File.WriteAllText(Path.Combine(dir, "label.st"), "PROGRAM VisuFbLabel\nVAR m_sText : STRING; END_VAR\nEND_PROGRAM\n");
@@ -151,7 +151,14 @@ namespace ElreVia.Tests
             HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "meter.st"), "PLC/App");
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             var visu = (VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/Login").ObjectGuid).Object;
-            ICompileContext context = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid);
+            context = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid);
+            return visu;
+        }
+
+        [Fact]
+        public void TheLoginVisuCheckReportsAPlaceholderFamilyUsedTwiceAndAnUnsupportedElement()
+        {
+            VisualObject visu = LoginVisu(out ICompileContext context);
             var elements = new ElementList();
             foreach (string text in new[] { "$USERNAME$", "$USERNAME_STAR$", null })
             {
