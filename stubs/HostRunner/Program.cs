@@ -948,7 +948,8 @@ namespace HostRunner
             }
             if (nDepth > 2)
                 return type.Name;
-            return "{" + string.Join(", ", type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+            // A handle (a nested disposable type) that a property hands out begins something when read: it is not read.
+            return "{" + string.Join(", ", type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !(p.PropertyType.IsNested && typeof(IDisposable).IsAssignableFrom(p.PropertyType)))
                 .Select(p => p.Name + "=" + FormatProperty(p, value, nDepth + 1))) + "}";
         }
 
