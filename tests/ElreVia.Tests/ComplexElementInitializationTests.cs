@@ -136,11 +136,19 @@ namespace ElreVia.Tests
             Assert.Equal("{error 'The alarm group Missing was not found.' show_compile}", second.GenerateInitFbInitializeImplementation("ElementCall", false));
 
             // Before 3.5.1 the table reads a group's pointer array of all its alarms, as 002's group code declares it.
-            HostRunner.Program.Run("set-compiler-version", "3.5.0.0");
-            groups.Value = "Motors";
-            var old = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("A07B08D1-A8F1-41b0-B1DB-B01B8A7472E3"));
-            old.Initialize(visu, table, null, "Alarms3_Init", false);
-            Assert.Contains("__Alm__GVL.g_inst.gen_Inst_Motors_AlarmGroup.gen_ArrAllAlarmsAndEvents[i]^", old.GenerateInitFbInitializeImplementation("ElementCall", false));
+            Version version = SystemInstances.CompilerVersionMgr.CompilerVersion;
+            try
+            {
+                HostRunner.Program.Run("set-compiler-version", "3.5.0.0");
+                groups.Value = "Motors";
+                var old = (IComplexElementInitializationProvider)ComponentManager.Singleton.CreateInstance(new Guid("A07B08D1-A8F1-41b0-B1DB-B01B8A7472E3"));
+                old.Initialize(visu, table, null, "Alarms3_Init", false);
+                Assert.Contains("__Alm__GVL.g_inst.gen_Inst_Motors_AlarmGroup.gen_ArrAllAlarmsAndEvents[i]^", old.GenerateInitFbInitializeImplementation("ElementCall", false));
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
+            }
         }
     }
 }
