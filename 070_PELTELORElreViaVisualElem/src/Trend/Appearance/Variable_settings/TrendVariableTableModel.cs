@@ -11,8 +11,6 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
 	/// </summary>
 	internal class TrendVariableTableModel : DefaultTreeTableModel
 	{
-		internal const int COLUMN_VARIABLE = 0;
-
 		private readonly ITraceMgrPacket _traceMgrPacket;
 
 		internal TrendVariableTableModel(ITraceMgrPacket traceMgrPacket)
