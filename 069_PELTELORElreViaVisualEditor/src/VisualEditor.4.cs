@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
     using _3S.ElreVia.Utilities;
     using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Backup;
+    // using _3S.ElreVia.Core.Backup; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.Core.Messages;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.Core.OnlineHelp;
@@ -24,10 +24,10 @@ namespace PELTELOR.ElreVia.VisualEditor
     using _3S.ElreVia.Online;
     using _3S.ElreVia.OnlineUI;
     using _3S.ElreVia.PropertyView;
-    using _3S.ElreVia.TextEditor;
+    // using _3S.ElreVia.TextEditor; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.MessageService;
-    using _3S.ElreVia.OutputView;
-    using _3S.ElreVia.OptionCategories;
+    // using _3S.ElreVia.OutputView; // host namespace that nothing here uses (the stand-in has no type in it)
+    // using _3S.ElreVia.OptionCategories; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.UndoManager;
     using _3S.ElreVia.VisualElem;
     using _3S.ElreVia.VisualObject;

@@ -15,10 +15,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 	using _3S.ElreVia.Core.Commands;
 	using _3S.ElreVia.Core.Objects;
 	using _3S.ElreVia.Core.Views;
-	using _3S.ElreVia.Core.Messaging;
+	// using _3S.ElreVia.Core.Messaging; // host namespace that nothing here uses (the stand-in has no type in it)
 	using _3S.ElreVia.Core.OnlineHelp;
 
-	using _3S.ElreVia.Engine;
+	// using _3S.ElreVia.Engine; // host namespace that nothing here uses (the stand-in has no type in it)
 	using PELTELOR.ElreVia.VisualElemRepository;
 	using _3S.ElreVia.VisualElem;
 	using _3S.ElreVia.VisualObject;
@@ -32,11 +32,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 	using _3S.ElreVia.OnlineExpressionInterpreter;
 
-	using _3S.ElreVia.TargetSettings;
+	// using _3S.ElreVia.TargetSettings; // host namespace that nothing here uses (the stand-in has no type in it)
 
 	using _3S.ElreVia.DeviceObject;
 
-	using _3S.ElreVia.OptionStorage;
+	// using _3S.ElreVia.OptionStorage; // host namespace that nothing here uses (the stand-in has no type in it)
 
 	using _3S.ElreVia.ToolBox;
 

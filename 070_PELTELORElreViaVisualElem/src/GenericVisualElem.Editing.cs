@@ -315,5 +315,49 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 		}
+	
+
+		/// <summary>A snapshot of the element's editing state (selection, modify point, property tables, sub-elements);
+		/// set: another element's snapshot taken over.</summary>
+		public IVisualElemEditState EditState
+		{
+			get { return new ElementEditState(this); }
+			set { ((ElementEditState)value).AssignToElem(this); }
+		}
+
+		/// <summary>The element has a static text, which the editor edits in place.</summary>
+		public bool SupportsText() => GetVisualElemMember(VisualElemMember.TEXT) != null;
+
+		public IVisualElemMemberList MemberList => _memberList;
+
+		void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => GetModifyPoint(out nModifyPoint, out pElemPoint);
+
+		public object GetPropertyRootNode() => PropertyTree;
+
+		/// <summary>The property node of an object of the element (the element's name, an input action…), or of the
+		/// type node with the id (its CRC) given; null where the tree has none.</summary>
+		public object GetPropertyNodeAsObject(object obj)
+		{
+			IPropertyViewNode root = PropertyTree;
+			if (obj == null)
+				return null;
+			if (m_htObject2PropertyViewNode[obj] is IPropertyViewNode node)
+				return node;
+			if (!(obj is long || obj is int))
+				return null;
+			long id = Convert.ToInt64(obj);
+			var stack = new Stack<IPropertyViewNode>();
+			if (root != null)
+				stack.Push(root);
+			while (stack.Count > 0)
+			{
+				IPropertyViewNode current = stack.Pop();
+				if (current.Item != null && m_htPropertyViewItem2TypeNodeId[current.Item] is long nodeId && nodeId == id)
+					return current;
+				for (int i = current.ChildCount - 1; i >= 0; i--)
+					stack.Push(current.GetChild(i));
+			}
+			return null;
+		}
 	}
 }

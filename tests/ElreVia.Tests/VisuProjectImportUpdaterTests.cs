@@ -43,6 +43,25 @@ namespace ElreVia.Tests
             public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
             public void Load(System.Windows.Forms.Control control, IVisualElem elem) => throw new NotSupportedException();
             public void Save(System.Windows.Forms.Control control) => throw new NotSupportedException();
+            bool IVisualElem.Selected { get => false; set => throw new NotSupportedException(); }
+            event VisualElementChangedHandler IVisualElem.ElementChanged { add { } remove { } }
+            void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyNodeAsObject(object obj) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyRootNode() => throw new NotSupportedException();
+            bool IVisualElem.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            bool IVisualElem.HandleMouseOnCreate(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            void IVisualElem.Offset(int xOffset, int yOffset) => throw new NotSupportedException();
+            void IVisualElem.SetRect(int x, int y, int width, int height) => throw new NotSupportedException();
+            void IVisualElem.UpdateChanges() => throw new NotSupportedException();
+            IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
+            IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();
+            IVisualElem[] IVisualElem5.NestedElements => null;
+            int IVisualElem6.Id => 0;
+            IVisualElemEditState IVisualElem6.EditState { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            void IVisualElem8.HandleKeyboardEvent(bool bDown, System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifiers, int iMouseX, int iMouseY) => throw new NotSupportedException();
+            _3S.ElreVia.Core.Objects.IUndoableAction[] IVisualElem8.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y, ref bool bProcessed) => throw new NotSupportedException();
+            void IVisualElem8.SetTargetConstraints(IVisualElemTargetConstraint[] targetConstraints) => throw new NotSupportedException();
+            bool IVisualElem8.SupportsText() => throw new NotSupportedException();
         }
 
         private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList

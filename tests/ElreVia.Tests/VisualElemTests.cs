@@ -223,6 +223,16 @@ namespace ElreVia.Tests
 
             public Guid OwningObjectGuid { get; set; }
             public IInputConfiguration InputConfiguration => null;
+            bool IVisualElem.Selected { get => false; set => throw new NotSupportedException(); }
+            event VisualElementChangedHandler IVisualElem.ElementChanged { add { } remove { } }
+            void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyNodeAsObject(object obj) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyRootNode() => throw new NotSupportedException();
+            bool IVisualElem.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            bool IVisualElem.HandleMouseOnCreate(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            void IVisualElem.Offset(int xOffset, int yOffset) => throw new NotSupportedException();
+            void IVisualElem.SetRect(int x, int y, int width, int height) => throw new NotSupportedException();
+            void IVisualElem.UpdateChanges() => throw new NotSupportedException();
             public string ElementName => null;
             public string Text => null;
             public ITypeNodeTree DescriptionTree => null;

@@ -37,5 +37,22 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>What a frame element shows (null for an element that is no frame).</summary>
         IVisualFrameInfo FrameInformation { get; }
+
+        /// <summary>The element is selected in the editor.</summary>
+        bool Selected { get; set; }
+        /// <summary>The element changed (painted again, moved).</summary>
+        event VisualElementChangedHandler ElementChanged;
+        /// <summary>The point being modified (a handle) and where it was when the modification began.</summary>
+        void GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint);
+        /// <summary>The property node of an object of the element (its name, an input action…); null where none.</summary>
+        object GetPropertyNodeAsObject(object obj);
+        /// <summary>The root of the element's property tree.</summary>
+        object GetPropertyRootNode();
+        bool HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y);
+        bool HandleMouseOnCreate(System.Windows.Forms.Control control, MessageType mtType, int x, int y);
+        void Offset(int xOffset, int yOffset);
+        void SetRect(int x, int y, int width, int height);
+        /// <summary>Takes over the changes of the element's values (after an edit).</summary>
+        void UpdateChanges();
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the host platform: one version of an element's interface (the visual editor reaches the element through these; no member of them is called here).
+// Stand-in for the host platform: one version of an element's interface.
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisualElem12 : IVisualElem
+    public interface IVisualElem12 : IVisualElem11
     {
+        void SetEditorContext(IVisualElemEditiorContext editorContext);
     }
 }

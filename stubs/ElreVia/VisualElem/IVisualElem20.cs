@@ -1,7 +1,7 @@
 // Stand-in for the host platform: one version of an element's interface (the visual editor reaches the element through these; no member of them is called here).
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisualElem20 : IVisualElem
+    public interface IVisualElem20 : IVisualElem19
     {
     }
 }

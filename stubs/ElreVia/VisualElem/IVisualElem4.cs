@@ -1,7 +1,7 @@
 // Stand-in for the host platform: one version of an element's interface: an element whose input configuration follows a given description tree.
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisualElem4 : IVisualElem
+    public interface IVisualElem4 : IVisualElem3
     {
         IInputConfiguration GetInputConfiguration(ITypeNodeTree tntAccording);
     }

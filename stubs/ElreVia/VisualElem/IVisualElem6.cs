@@ -1,8 +1,10 @@
 // Stand-in for the host platform: an element with its numeric id in the visualization.
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisualElem6 : IVisualElem
+    public interface IVisualElem6 : IVisualElem5
     {
         int Id { get; }
+
+        IVisualElemEditState EditState { get; set; }
     }
 }

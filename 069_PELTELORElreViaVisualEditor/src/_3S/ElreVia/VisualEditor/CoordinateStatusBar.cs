@@ -4,7 +4,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.VisualStyles;
+// using _3S.ElreVia.Core.VisualStyles; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.VisualEditor

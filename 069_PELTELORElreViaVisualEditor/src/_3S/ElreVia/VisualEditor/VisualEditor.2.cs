@@ -4,11 +4,11 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Commands;
+// using _3S.ElreVia.Commands; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Framework;
+// using _3S.ElreVia.Core.Framework; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.OnlineHelp;

@@ -10,26 +10,26 @@ using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.MessageStorage;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.OptionStorage;
+// using _3S.ElreVia.Core.OptionStorage; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Printing;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.ImagePool;
-using _3S.ElreVia.Objects;
+// using _3S.ElreVia.Objects; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.OptionStorage;
+// using _3S.ElreVia.OptionStorage; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.PInvoke;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.PropertyView2;
-using _3S.ElreVia.PropertyView.Objects.PropertyViewNodes;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.PropertyView.Objects.PropertyViewNodes; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.TargetSettings; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.ToolBox;
 using _3S.ElreVia.VisualElem;
-using _3S.ElreVia.VisualElem.Commands.CommandManager;
-using _3S.ElreVia.VisualElem.Objects.InternalElements;
-using _3S.ElreVia.VisualElem.Objects.MemberAccess;
-using _3S.ElreVia.VisualElem.ToolBoxItemHandling;
+// using _3S.ElreVia.VisualElem.Commands.CommandManager; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.VisualElem.Objects.InternalElements; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.VisualElem.Objects.MemberAccess; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.VisualElem.ToolBoxItemHandling; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.VisualObject.Objects;
+// using _3S.ElreVia.VisualObject.Objects; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisualStyles;
 using Cursors = System.Windows.Forms.Cursors;
 using DataFormats = System.Windows.Forms.DataFormats;
