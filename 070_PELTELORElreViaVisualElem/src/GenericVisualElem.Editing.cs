@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The sub-elements (in the order of their names); the element type's delegate may change them first.</summary>
 		internal IVisualElemList GetSubElementsIntern(bool bWithoutDelegate)
 		{
-			return new ElementList(_subElements.Cast<DictionaryEntry>().OrderBy(de => (string)de.Key, StringComparer.Ordinal).Select(de => (IVisualElem)de.Value).ToList());
+			return new VisualElemList(_subElements.Cast<DictionaryEntry>().OrderBy(de => (string)de.Key, StringComparer.Ordinal).Select(de => (IVisualElem)de.Value).ToList());
 		}
 
 		/// <summary>The type node that a property of the tree shows; null for a property of no type node.</summary>
@@ -295,26 +295,6 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#endregion
 
-		/// <summary>Elements as the host's element list.</summary>
-		private sealed class ElementList : IVisualElemList
-		{
-			private readonly List<IVisualElem> _elements;
-
-			internal ElementList(List<IVisualElem> elements)
-			{
-				_elements = elements;
-			}
-
-			public int Count => _elements.Count;
-
-			public IVisualElem this[int nIndex] => _elements[nIndex];
-
-			public IVisualElem GetVisualElem(int nIndex) => _elements[nIndex];
-
-			public IEnumerator<IVisualElem> GetEnumerator() => _elements.GetEnumerator();
-
-			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-		}
 	
 
 		/// <summary>A snapshot of the element's editing state (selection, modify point, property tables, sub-elements);

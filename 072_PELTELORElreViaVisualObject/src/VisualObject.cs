@@ -32,29 +32,8 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The elements in their drawing order.</summary>
         public IVisualElemList VisualElemList
         {
-            get { return new ElementList(_visualElemList); }
+            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList); }
             set { _visualElemList = new ArrayList(value.ToList()); }
-        }
-
-        /// <summary>The elements as the host's element list.</summary>
-        private sealed class ElementList : IVisualElemList
-        {
-            private readonly ArrayList _elements;
-
-            internal ElementList(ArrayList elements)
-            {
-                _elements = elements;
-            }
-
-            public int Count => _elements.Count;
-
-            public IVisualElem this[int nIndex] => (IVisualElem)_elements[nIndex];
-
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
-
-            public IEnumerator<IVisualElem> GetEnumerator() => _elements.Cast<IVisualElem>().GetEnumerator();
-
-            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
 
         public Guid Namespace => Guid.Empty;

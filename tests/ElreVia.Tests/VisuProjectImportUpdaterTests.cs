@@ -64,9 +64,15 @@ namespace ElreVia.Tests
             bool IVisualElem8.SupportsText() => throw new NotSupportedException();
         }
 
-        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
+        private class ElementList : PELTELOR.ElreVia.VisualElem.VisualElemList
         {
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
+            private readonly System.Collections.Generic.List<IVisualElem> _elements;
+
+            public ElementList() : this(new System.Collections.Generic.List<IVisualElem>()) { }
+
+            private ElementList(System.Collections.Generic.List<IVisualElem> elements) : base(elements) => _elements = elements;
+
+            public void Add(IVisualElem elem) => _elements.Add(elem);
         }
 
         [Fact]

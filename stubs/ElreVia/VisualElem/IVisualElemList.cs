@@ -10,5 +10,39 @@ namespace _3S.ElreVia.VisualElem
         IVisualElem this[int nIndex] { get; }
 
         IVisualElem GetVisualElem(int nIndex);
+
+        /// <summary>The selected elements, the first selected one first.</summary>
+        IVisualElem[] SelectedElements { get; }
+
+        int SelectionCount { get; }
+
+        void SelectAll(bool bSelect);
+
+        /// <summary>The index of the topmost element at the point; -1: none.</summary>
+        int FindElement(int x, int y);
+
+        int FindElement(IVisualElem elem);
+
+        /// <summary>The topmost element whose text is edited at the point, and the rectangle of the edit; -1: none.</summary>
+        int FindToEdit(int x, int y, ref System.Drawing.Rectangle rect);
+
+        /// <summary>The topmost selected element with a modify point at the point; -1: none.</summary>
+        int FindToModify(int x, int y);
+
+        IVisualElem GetVisualElemToModify(int nIndex);
+
+        System.Windows.Forms.Cursor GetCursor(int x, int y, ref CursorState cs);
+
+        void GetSelectionRect(ref System.Drawing.Rectangle rcSelection);
+
+        void OffsetSelection(int xOffset, int yOffset);
+
+        void PaintSelection(System.Drawing.Graphics grfx);
+
+        /// <summary>A click at the point selects (or, additive, toggles) the topmost element there; true: one is selected.</summary>
+        bool Select(System.Windows.Forms.Control control, int x, int y, bool bGlobalSelect, bool bAdditiveSelect);
+
+        /// <summary>Selects the elements inside the rectangle.</summary>
+        void SelectRect(ref System.Drawing.Rectangle rc, bool bGlobalSelect);
     }
 }
