@@ -1,3 +1,4 @@
+using _3S.ElreVia.VisualEditor;
 using System;
 using System.Collections;
 using System.Collections.Generic;
