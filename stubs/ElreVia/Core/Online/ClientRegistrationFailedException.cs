@@ -5,5 +5,13 @@ namespace _3S.ElreVia.Core.Online
 {
     public class ClientRegistrationFailedException : Exception
     {
+        public ClientRegistrationFailedException()
+        {
+        }
+
+        public ClientRegistrationFailedException(string message)
+            : base(message)
+        {
+        }
     }
 }
