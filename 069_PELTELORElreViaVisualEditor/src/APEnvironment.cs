@@ -5,7 +5,7 @@ using _3S.ElreVia.Core.Messages;
 namespace PELTELOR.ElreVia.VisualEditor
 {
 	/// <summary>The host's services the visualization editor uses, injected on first use.</summary>
-	internal static class APEnvironment
+	internal static partial class APEnvironment
 	{
 		private static readonly Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
 
@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public static _3S.ElreVia.VisualObject.IVisualInterfaceService CreateVisualInterfaceService() => s_bag.Value.VisualInterfaceServiceProvider.Create();
 	}
 
-	internal class DependencyBag : IDependencyInjectable
+	internal partial class DependencyBag : IDependencyInjectable
 	{
 		public DependencyBag()
 		{

@@ -10,6 +10,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// </summary>
 	public abstract class BaseRenderer : IVisualEditorRenderer, IRendererExtension2, IRendererExtension4
 	{
+		/// <summary>The display size assumed where the target gives none.</summary>
+		public static readonly Size DEFAULT_TARGET_SIZE = new Size(640, 480);
+
+		/// <summary>Shades what lies outside the target's display.</summary>
+		protected SolidBrush _brushTargetFrame;
+
 		protected int _projectHandle = -1;
 
 		protected Guid _objectGuid = Guid.Empty;

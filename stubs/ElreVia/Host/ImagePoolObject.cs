@@ -38,5 +38,14 @@ namespace _3S.ElreVia.Host
 
             public string FileName { get; }
         }
+
+        public System.Drawing.Image GetImageFromID(string stID)
+        {
+            IImagePoolItem item = GetImagePoolItemFromID(stID);
+            if (item == null || string.IsNullOrEmpty(item.FileName) || !System.IO.File.Exists(item.FileName))
+                return null;
+            using (var stream = System.IO.File.OpenRead(item.FileName))
+                return new System.Drawing.Bitmap(System.Drawing.Image.FromStream(stream));
+        }
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.ImagePool
     {
         /// <summary>The image of the ID, or null.</summary>
         IImagePoolItem GetImagePoolItemFromID(string stID);
+
+        /// <summary>The image of the ID, read from its file; null where the pool has no such image or its file is missing.</summary>
+        System.Drawing.Image GetImageFromID(string stID);
     }
 }

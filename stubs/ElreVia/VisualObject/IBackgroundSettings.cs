@@ -6,7 +6,7 @@ namespace _3S.ElreVia.VisualObject
     public interface IBackgroundSettings
     {
         string BackgroundBitmapId { get; set; }
-        System.Drawing.Color BackgroundColor { get; set; }
+        int BackgroundColor { get; set; }
         bool UseBackgroundBitmap { get; set; }
         bool UseBackgroundColor { get; set; }
     }

@@ -6,7 +6,7 @@ namespace _3S.ElreVia.VisualObject
     public interface IBackgroundSettings2 : IBackgroundSettings
     {
         _3S.ElreVia.VisualEditor.IGradientInfo BackgroundGradient { get; set; }
-        string NamedBackgroundColor { get; set; }
+        object[] NamedBackgroundColor { get; set; }
         bool UseBackgroundGradient { get; set; }
     }
 }
