@@ -5,24 +5,6 @@ using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
-	/// <summary>A visualization as a frame finds it: its project and object; the invalid entry where there is none.</summary>
-	public class ObjectEntry
-	{
-		public static readonly ObjectEntry InvalidEntry = new ObjectEntry(-1, Guid.Empty);
-
-		public ObjectEntry(int projectHandle, Guid objectGuid)
-		{
-			ProjectHandle = projectHandle;
-			ObjectGuid = objectGuid;
-		}
-
-		public int ProjectHandle { get; }
-
-		public Guid ObjectGuid { get; }
-
-		public bool Invalid => ProjectHandle < 0 || ObjectGuid == Guid.Empty;
-	}
-
 	/// <summary>
 	/// The visualizations that frames show, found by name in the frame's project (a name may be qualified with its
 	/// namespace, of which the last part is the visualization's name), kept until cleared.

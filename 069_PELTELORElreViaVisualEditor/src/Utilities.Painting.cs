@@ -1,5 +1,6 @@
 using System;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using _3S.ElreVia.VisualStyles;
 
 namespace PELTELOR.ElreVia.VisualEditor
@@ -22,6 +23,105 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static bool IsElementInstalled(string stTypeName)
 		{
 			return !string.IsNullOrEmpty(stTypeName) && APEnvironment.VisualElementRepository.FindInstalledElement(stTypeName) != null;
+		}
+
+		/// <summary>The references of a frame to the visualizations it shows.</summary>
+		internal static IVisualFrameReference[] GetFrameReferenceObjects(IVisualFrameInfo frameInfo)
+		{
+			if (frameInfo?.ContainedVisualizations == null)
+				return new IVisualFrameReference[0];
+			return Array.ConvertAll(frameInfo.ContainedVisualizations, name => (IVisualFrameReference)new Frameselection.FrameReference(name));
+		}
+
+		/// <summary>The guid under which a project keeps its system text list.</summary>
+		internal static readonly Guid SystemTextListObject = new Guid("{8E3C52D1-0A6B-4F2C-9E1D-47B3A5C6D801}");
+
+		/// <summary>The command that adds the system text list to the primary project.</summary>
+		internal static readonly Guid CreateSystemTextListCommand = new Guid("{8E3C52D1-0A6B-4F2C-9E1D-47B3A5C6D802}");
+
+		/// <summary>
+		/// The overlay visualization (elements animated by the client in front of the running screen): a feature of
+		/// the visualization profiles of the host's newer versions, which the repository's profiles do not carry.
+		/// </summary>
+		internal static bool GenerateOverlayVisu => false;
+
+		/// <summary>Milliseconds since the start, for intervals.</summary>
+		internal static long TickCount => System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency;
+
+		/// <summary>The application the object lies in (the object itself where it is one); Guid.Empty outside any.</summary>
+		internal static Guid GetApplicationGuid(int nProjectHandle, Guid gdObject)
+		{
+			Guid gd = gdObject;
+			while (gd != Guid.Empty)
+			{
+				_3S.ElreVia.Core.Objects.IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (mos == null)
+					break;
+				if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(mos.ObjectType))
+					return gd;
+				gd = mos.ParentObjectGuid;
+			}
+			return Guid.Empty;
+		}
+
+		/// <summary>The project's application where it has exactly one; Guid.Empty otherwise.</summary>
+		internal static Guid GetSingleApplicationGuid(int nProjectHandle)
+		{
+			Guid found = Guid.Empty;
+			foreach (Guid guid in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				if (typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, guid).ObjectType))
+				{
+					if (found != Guid.Empty)
+						return Guid.Empty;
+					found = guid;
+				}
+			}
+			return found;
+		}
+
+		/// <summary>The visualization manager directly below the application; Guid.Empty where it has none.</summary>
+		internal static Guid FindVisualManager(int nProjectHandle, Guid gdApplication)
+		{
+			_3S.ElreVia.Core.Objects.IMetaObjectStub mos = gdApplication == Guid.Empty ? null : APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdApplication);
+			if (mos == null)
+				return Guid.Empty;
+			foreach (Guid child in mos.SubObjectGuids)
+			{
+				if (typeof(IVisualManagerObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, child).ObjectType))
+					return child;
+			}
+			return Guid.Empty;
+		}
+
+		/// <summary>The first visualization manager at any depth below the object (a device); Guid.Empty where there is none.</summary>
+		internal static Guid FindVisualManagerUnderDevice(int nProjectHandle, Guid gdDevice)
+		{
+			_3S.ElreVia.Core.Objects.IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdDevice);
+			if (mos == null)
+				return Guid.Empty;
+			foreach (Guid child in mos.SubObjectGuids)
+			{
+				if (typeof(IVisualManagerObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, child).ObjectType))
+					return child;
+				Guid below = FindVisualManagerUnderDevice(nProjectHandle, child);
+				if (below != Guid.Empty)
+					return below;
+			}
+			return Guid.Empty;
+		}
+
+		/// <summary>The element's type as the repository names it; its type name where it is not installed.</summary>
+		internal static string FindTranslatedElementType(IVisualElem elem)
+		{
+			return APEnvironment.VisualElementRepository.FindInstalledElement(elem.TypeName)?.Name ?? elem.TypeName;
+		}
+
+		/// <summary>Whether the element is an HTML5 control: its type is installed in the repository as one.</summary>
+		internal static bool IsHtml5Control(IVisualElem elem)
+		{
+			return elem != null && !string.IsNullOrEmpty(elem.TypeName)
+				&& APEnvironment.VisualElementRepository.FindInstalledElement(elem.TypeName) is PELTELOR.ElreVia.VisualElemRepository.IHtml5VisualElementIdentification;
 		}
 
 		/// <summary>The style of the visualization (the project's, or the one its visualization manager names).</summary>

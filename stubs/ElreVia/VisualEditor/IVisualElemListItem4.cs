@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IVisualElemListItem4
     {
+        /// <summary>The element's place in its container's tab order (1 the first); null: not in the tab order.</summary>
+        int? TabOrder { get; set; }
     }
 }
