@@ -10,13 +10,19 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <summary>The type of the objects' build property.</summary>
 		public static readonly Guid BuildPropertyTypeGuid = new Guid("{24568A24-C491-472C-A21F-EE5D33859FAB}");
 
-		public static _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr => s_bag.Value.OnlineMgrProvider.Value;
+		public static _3S.ElreVia.Core.Online.IOnlineManager2 OnlineMgr => (_3S.ElreVia.Core.Online.IOnlineManager2)s_bag.Value.OnlineMgrProvider.Value;
 
 		public static _3S.ElreVia.Core.Options.IOptionStorage OptionStorage => s_bag.Value.OptionStorageProvider.Value;
 
 		public static _3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectMgrUtilities => s_bag.Value.ObjectMgrUtilitiesProvider.Value;
 
 		public static PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository VisualElementRepository => s_bag.Value.VisualElementRepositoryProvider.Value;
+
+		public static PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualProfileManager VisualProfileMgr => PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualProfileManager.Singleton;
+
+		public static _3S.ElreVia.VisualObject.IVisualInformationService2 CreateVisualizationInformationService() => s_bag.Value.VisualizationInformationServiceProvider.Create();
+
+		public static _3S.ElreVia.VisualElem.ITargetVisuLight CreateTargetVisuLight() => s_bag.Value.TargetVisuLightProvider.Create();
 
 		public static _3S.ElreVia.VisualStyles.IVisualizationStylesRepository VisualizationStylesRepository => s_bag.Value.VisualizationStylesRepositoryProvider.Value;
 
@@ -102,5 +108,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IFlatVisualElementList> FlatVisualElementListProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ITargetVisuLight> TargetVisuLightProvider { get; private set; }
 	}
 }

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static _3S.ElreVia.VisualElem.ILocalizedPropertiesHelper CreateLocalizedPropertiesHelper() => s_bag.Value.LocalizedPropertiesHelperProvider.Create();
 
-		public static _3S.ElreVia.Core.IEngine Engine => s_bag.Value.EngineProvider.Value;
+		public static _3S.ElreVia.Core.IEngine10 Engine => (_3S.ElreVia.Core.IEngine10)s_bag.Value.EngineProvider.Value;
 
 		public static _3S.ElreVia.Core.Objects.IObjectManager ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
 

@@ -42,5 +42,14 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static bool UseDeviceSetting { get => Get(UserKey, "UseDeviceSetting", false); set => UserKey["UseDeviceSetting"] = value; }
 		internal static string DeviceInfo { get => Get(UserKey, "DeviceInfo", string.Empty); set => UserKey["DeviceInfo"] = value; }
 		internal static bool DeriveDeviceAutomatically { get => Get(UserKey, "DeriveDeviceAutomatically", false); set => UserKey["DeriveDeviceAutomatically"] = value; }
+
+		internal static string TagToolBoxTagConfiguration { get => Get(UserKey, "TagToolBoxTagConfiguration", string.Empty); set => UserKey["TagToolBoxTagConfiguration"] = value; }
+
+		internal static int TagToolBoxZoomValue { get => Get(UserKey, "TagToolBoxZoomValue", 0); set => UserKey["TagToolBoxZoomValue"] = value; }
+
+		internal static string PropertyViewCategoryFilter { get => Get(UserKey, "PropertyViewCategoryFilter", string.Empty); set => UserKey["PropertyViewCategoryFilter"] = value; }
+
+		/// <summary>The user's options kept under the guid (e.g. a view's expanded nodes).</summary>
+		internal static IOptionKey GetOptionKey(System.Guid persistenceGuid) => UserKey.CreateSubKey(persistenceGuid.ToString("B"));
 	}
 }

@@ -124,6 +124,36 @@ namespace PELTELOR.ElreVia.VisualEditor
 				&& APEnvironment.VisualElementRepository.FindInstalledElement(elem.TypeName) is PELTELOR.ElreVia.VisualElemRepository.IHtml5VisualElementIdentification;
 		}
 
+		/// <summary>Whether the application's visualizations run inside its program only (its visual manager says so).</summary>
+		internal static bool UsesIntegratedVisualization(int nProjectHandle, Guid gdApplication)
+		{
+			Guid gdManager = FindVisualManager(nProjectHandle, gdApplication);
+			if (gdManager == Guid.Empty)
+				return false;
+			var manager = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, gdManager).Object as IVisualManagerObject;
+			return (manager?.ViewSettings as IVisualManagerViewSettings2)?.InternalVisualization ?? false;
+		}
+
+		/// <summary>The version of the library VisuElemBase that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemBaseVersion() => GetActiveProfileLibraryVersion("VisuElemBase");
+
+		/// <summary>The version of the library VisuElems that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemsVersion() => GetActiveProfileLibraryVersion("VisuElems");
+
+		private static Version GetActiveProfileLibraryVersion(string stTitle)
+		{
+			var profile = APEnvironment.VisualProfileMgr.ActiveProfile as PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualizationProfile;
+			if (profile != null)
+			{
+				foreach (PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationLibrary lib in profile.ProfileInfo.Libraries.Libraries)
+				{
+					if (string.Equals(lib.Title, stTitle, StringComparison.OrdinalIgnoreCase))
+						return lib.Version;
+				}
+			}
+			return new Version(0, 0);
+		}
+
 		/// <summary>The style of the visualization (the project's, or the one its visualization manager names).</summary>
 		internal static IVisualizationStyle DeriveStyleCached(int nProjectHandle, Guid objectGuid)
 		{

@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // visualization being instantiable.
                 bool bOnline = appGuid != Guid.Empty
                     && (_onlineState.OnlineApplication == Guid.Empty || _onlineState.OnlineApplication == appGuid)
-                    && Common.IsApplicationOnline(appGuid, out appState) && IsInstantiatableVisualization();
+                    && Common.IsApplicationOnline(appGuid, ref appState) && IsInstantiatableVisualization();
 
                 if (bOnline)
                 {
@@ -505,7 +505,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 ApplicationState appState = ApplicationState.NotLoaded;
                 Guid appGuid = GetOnlineAppGuid();
                 if (appGuid != Guid.Empty && _nProjectHandle == nPrimaryHandle
-                    && Common.IsApplicationOnline(appGuid, out appState) && IsInstantiatableVisualization() && !IsExcludedFromBuild())
+                    && Common.IsApplicationOnline(appGuid, ref appState) && IsInstantiatableVisualization() && !IsExcludedFromBuild())
                 {
                     onlineState = new OnlineState();
                     onlineState.OnlineApplication = appGuid;

@@ -230,5 +230,14 @@ namespace _3S.ElreVia.Host
 
         /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
         public bool LengthyOperationIsActive => false;
+
+        public void RaiseActiveViewChanged() => ActiveViewChanged?.Invoke(this, EventArgs.Empty);
+
+        public void UpdateCaption(IView view)
+        {
+            Form form = GetForm(view);
+            if (form != null)
+                form.Text = view.Caption;
+        }
     }
 }

@@ -5,5 +5,6 @@ namespace _3S.ElreVia.PropertyView
 {
     public enum PropertyViewNodeExpansionType
     {
+        GlobalPersistent,
     }
 }

@@ -6,5 +6,11 @@ namespace _3S.ElreVia.VisualElem
     [Flags]
     public enum VisualUpdateFlags
     {
+        None = 0,
+        Region = 1,
+        Style = 2,
+        Content = 4,
+        ResetElementBounds = 8,
+        IdleUpdate = 16,
     }
 }

@@ -6,5 +6,12 @@ namespace _3S.ElreVia.VisualObject
     [Flags]
     public enum EDisplayVariant
     {
+        NoDisplay = 0,
+        InternalDisplay = 1,
+        TargetDisplay = 2,
+        WebDisplay = 4,
+        HMIDisplay = 8,
+        TargetVisu = TargetDisplay,
+        WebVisu = WebDisplay,
     }
 }

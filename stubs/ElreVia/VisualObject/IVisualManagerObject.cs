@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualManagerObject : IObject
     {
+        /// <summary>The manager's settings of the visualizations below the application.</summary>
+        IVisualManagerViewSettings ViewSettings { get; }
     }
 }

@@ -268,5 +268,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In, Out,
         // The comparisons of a version (a visualization style's) with a constraint.
         elementaryEqual = 5000, elementaryGreater, elementaryGreaterEqual, elementaryLesser, elementaryLesserEqual,
+        Write,
+        ReadWrite,
     }
 }

@@ -9,6 +9,7 @@ namespace _3S.ElreVia.Core.Messages
         Information,
         Text,
         Hint,
-        Success
+        Success,
+        Exception,
     }
 }

@@ -17,5 +17,6 @@ namespace _3S.ElreVia.Core.Online
         run = Run,
         stop = Stop,
         single_cycle = SingleCycle,
+        NotLoaded = Unknown + 1,
     }
 }

@@ -42,5 +42,11 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>Shows the context menu (its commands that are visible in a context menu) at the position in the control.</summary>
         void DisplayContextMenu(Guid contextMenuGuid, Guid[] additionalCommands, Guid[] removedCommands, Control control, Point position);
+
+        /// <summary>The open editor views.</summary>
+        IEditorView[] GetEditorViews();
+
+        /// <summary>Shows the view's caption anew (its object was renamed or replaced).</summary>
+        void UpdateCaption(IView view);
     }
 }
