@@ -339,5 +339,24 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			return null;
 		}
+	
+
+		public ITypeNode GetTypeNodeByObject(object obj) => GetTypeNode(obj as IPropertyViewNode2);
+
+		int IVisualElem6.Id
+		{
+			get { return _nId; }
+			set { _nId = value; }
+		}
+
+		/// <summary>The group the element is nested in (the group sets it when it is given its elements); null: none.</summary>
+		public IVisualElem NestedElementParent { get; internal set; }
+
+		/// <summary>Nested elements keep their rectangles in the visualization's coordinates, so the absolute rectangle is the
+		/// element's own.</summary>
+		public void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize, bool bAbsolute)
+		{
+			GetRect(ref rect, bOriginal, bNormalize);
+		}
 	}
 }

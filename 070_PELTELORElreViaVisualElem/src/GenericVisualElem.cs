@@ -264,10 +264,14 @@ namespace PELTELOR.ElreVia.VisualElem
 			_members.Add((VisualElemMember)member);
 		}
 
-		internal void Remove(IVisualElemMember member)
+		public void Remove(IVisualElemMember member)
 		{
 			_members.Remove((VisualElemMember)member);
 		}
+
+		public int Count => _members.Count;
+
+		public IVisualElemMember this[int nIndex] => _members[nIndex];
 
 		public IEnumerator<VisualElemMember> GetEnumerator() => _members.GetEnumerator();
 

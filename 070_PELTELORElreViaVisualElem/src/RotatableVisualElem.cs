@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.Objects;
@@ -44,7 +45,19 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			internal int TheModifyPoint { get; set; } = -1;
 
-			internal IVisualElem[] NestedElements { get; set; }
+			private IVisualElem[] _nestedElements;
+
+			/// <summary>A group's elements; each knows the group as its parent.</summary>
+			internal IVisualElem[] NestedElements
+			{
+				get { return _nestedElements; }
+				set
+				{
+					_nestedElements = value;
+					foreach (GenericVisualElem nested in (value ?? new IVisualElem[0]).OfType<GenericVisualElem>())
+						nested.NestedElementParent = _owner;
+				}
+			}
 
 			internal virtual Guid OwningObjectGuid
 			{

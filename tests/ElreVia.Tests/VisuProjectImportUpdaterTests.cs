@@ -56,12 +56,14 @@ namespace ElreVia.Tests
             IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
             IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();
             IVisualElem[] IVisualElem5.NestedElements => null;
-            int IVisualElem6.Id => 0;
+            int IVisualElem6.Id { get => 0; set => throw new NotSupportedException(); }
             IVisualElemEditState IVisualElem6.EditState { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
             void IVisualElem8.HandleKeyboardEvent(bool bDown, System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifiers, int iMouseX, int iMouseY) => throw new NotSupportedException();
             _3S.ElreVia.Core.Objects.IUndoableAction[] IVisualElem8.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y, ref bool bProcessed) => throw new NotSupportedException();
             void IVisualElem8.SetTargetConstraints(IVisualElemTargetConstraint[] targetConstraints) => throw new NotSupportedException();
             bool IVisualElem8.SupportsText() => throw new NotSupportedException();
+            IVisualElemMember IVisualElem8.GetVisualElemMember(string stPath, bool bCreate, object initValue) => throw new NotSupportedException();
+            ITypeNode IVisualElem2.GetTypeNodeByObject(object obj) => throw new NotSupportedException();
         }
 
         private class ElementList : PELTELOR.ElreVia.VisualElem.VisualElemList

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem2 : IVisualElem
     {
+        /// <summary>The type node that an object of the element's property tree (a property node) shows; null: none.</summary>
+        ITypeNode GetTypeNodeByObject(object obj);
     }
 }

@@ -3,7 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem6 : IVisualElem5
     {
-        int Id { get; }
+        int Id { get; set; }
 
         IVisualElemEditState EditState { get; set; }
     }

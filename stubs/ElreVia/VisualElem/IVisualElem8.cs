@@ -14,5 +14,8 @@ namespace _3S.ElreVia.VisualElem
         void SetTargetConstraints(IVisualElemTargetConstraint[] targetConstraints);
         /// <summary>The element has a static text (edited in place).</summary>
         bool SupportsText();
+
+        /// <summary>The element's value at the path; created with the value given where it has none and bCreate is set.</summary>
+        IVisualElemMember GetVisualElemMember(string stPath, bool bCreate, object initValue);
     }
 }
