@@ -8,6 +8,6 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	/// </summary>
 	public interface ITrendRecordingObject2 : IObject
 	{
-		ITraceMgrPacket Packet { get; }
+		ITraceMgrPacket Packet { get; set; }
 	}
 }

@@ -69,6 +69,7 @@ namespace _3S.ElreVia.TrendRecordingObjects
 		public ITraceMgrPacket Packet
 		{
 			get { return _packet; }
+			set { _packet = value; }
 		}
 	}
 }

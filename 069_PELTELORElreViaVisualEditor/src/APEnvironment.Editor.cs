@@ -24,6 +24,15 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static _3S.ElreVia.VisualElem.ITargetVisuLight CreateTargetVisuLight() => s_bag.Value.TargetVisuLightProvider.Create();
 
+		/// <summary>The embedded web browser; null where the host has none installed.</summary>
+		public static _3S.ElreVia.WebBrowserIntegration.IWebBrowserIntegration WebBrowserIntegration => s_bag.Value.WebBrowserIntegrationProvider?.Create();
+
+		public static _3S.ElreVia.VisualObject.IWebvisuFileProvider WebvisuFileProvider => s_bag.Value.WebvisuFileProviderProvider.Value;
+
+		public static _3S.ElreVia.Core.TargetSettings.ITargetSettingsManager TargetSettingsMgr => s_bag.Value.TargetSettingsMgrProvider.Value;
+
+		public static _3S.ElreVia.Core.TargetSettings.ITargetSettingsProvider TargetSettingsProvider => s_bag.Value.TargetSettingsProviderProvider.Value;
+
 		public static _3S.ElreVia.VisualStyles.IVisualizationStylesRepository VisualizationStylesRepository => s_bag.Value.VisualizationStylesRepositoryProvider.Value;
 
 		/// <summary>The first paint command factory installed; null where none is.</summary>
@@ -108,6 +117,18 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IFlatVisualElementList> FlatVisualElementListProvider { get; private set; }
+
+		[InjectSingleInstance(Optional = true)]
+		public ISingleInstanceProvider<_3S.ElreVia.WebBrowserIntegration.IWebBrowserIntegration> WebBrowserIntegrationProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.VisualObject.IWebvisuFileProvider> WebvisuFileProviderProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
+
+		[InjectSingleInstance(Shared = true)]
+		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.TargetSettings.ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualInformationService2> VisualizationInformationServiceProvider { get; private set; }

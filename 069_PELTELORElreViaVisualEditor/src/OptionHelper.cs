@@ -49,6 +49,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		internal static string PropertyViewCategoryFilter { get => Get(UserKey, "PropertyViewCategoryFilter", string.Empty); set => UserKey["PropertyViewCategoryFilter"] = value; }
 
+		/// <summary>Whether keys go to the running visualization (online): kept in its own user key, which the browser online mode watches.</summary>
+		internal static bool KeyboardUsageActive { get => Get(KeyboardKey, "KeyboardUsageActive", false); set => KeyboardKey["KeyboardUsageActive"] = value; }
+
+		private static IOptionKey KeyboardKey => SystemInstances.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey("{246001F4-279D-43AC-B241-948EB31120E1}");
+
 		/// <summary>The user's options kept under the guid (e.g. a view's expanded nodes).</summary>
 		internal static IOptionKey GetOptionKey(System.Guid persistenceGuid) => UserKey.CreateSubKey(persistenceGuid.ToString("B"));
 	}

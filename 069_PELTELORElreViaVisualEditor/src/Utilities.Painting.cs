@@ -154,6 +154,42 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return new Version(0, 0);
 		}
 
+		/// <summary>The device the object lies below (the object itself where it is one); null outside any device.</summary>
+		internal static _3S.ElreVia.DeviceObject.IDeviceObject GetParentDevice(_3S.ElreVia.Core.Objects.IMetaObjectStub mos)
+		{
+			for (var current = mos; current != null;)
+			{
+				if (typeof(_3S.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(current.ObjectType))
+					return (_3S.ElreVia.DeviceObject.IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(current.ProjectHandle, current.ObjectGuid).Object;
+				if (current.ParentObjectGuid == Guid.Empty)
+					break;
+				current = APEnvironment.ObjectMgr.GetMetaObjectStub(current.ProjectHandle, current.ParentObjectGuid);
+			}
+			return null;
+		}
+
+		/// <summary>Whether the application's compiler defines (of its build property, comma-separated) hold the define.</summary>
+		internal static bool IsCompilerDefineSet(string stDefine, int nProjectHandle, Guid gdApplication)
+		{
+			if (gdApplication == Guid.Empty || !APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, gdApplication))
+				return false;
+			var prop = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdApplication).GetProperty(APEnvironment.BuildPropertyTypeGuid) as _3S.ElreVia.Core.Objects.IBuildProperty;
+			if (string.IsNullOrEmpty(prop?.CompilerDefines))
+				return false;
+			foreach (string define in prop.CompilerDefines.Split(','))
+			{
+				if (string.Equals(define.Trim(), stDefine, StringComparison.OrdinalIgnoreCase))
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>Runs the action on the program's primary (user interface) thread, without waiting for it.</summary>
+		internal static void InvokeInPrimaryAsync(Action action)
+		{
+			APEnvironment.Engine.InvokeInPrimaryThread(action, null, true);
+		}
+
 		/// <summary>The style of the visualization (the project's, or the one its visualization manager names).</summary>
 		internal static IVisualizationStyle DeriveStyleCached(int nProjectHandle, Guid objectGuid)
 		{

@@ -569,8 +569,8 @@ namespace PELTELOR.ElreVia.VisualEditor
                             // a single step.
                             IUndoableAction[] actions = new IUndoableAction[] { action };
 
-                            PerformUndoActions(actions);
-                            OnVisualElementChanged(selectedElements[0]);
+                            PerformUndoActions(actions, true);
+                            OnVisualElementChanged(selectedElements[0], null);
                             UpdatePropertyView();
                             this.Invalidate();
                         }

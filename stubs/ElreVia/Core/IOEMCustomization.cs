@@ -9,5 +9,8 @@ namespace _3S.ElreVia.Core
 
         /// <summary>The product's folder name in the paths it makes (temporary files, settings).</summary>
         string ProductPathComponent { get; }
+
+        /// <summary>The value of the key as a boolean.</summary>
+        bool GetBoolValue(string stSection, string stKey);
     }
 }

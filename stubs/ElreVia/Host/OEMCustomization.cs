@@ -25,5 +25,7 @@ namespace _3S.ElreVia.Host
                 .Select(g => manager.TryCreateInstance<IOEMCustomizationProvider>(g))
                 .FirstOrDefault(p => p != null && p.HasValue(stSection, stKey));
         }
+
+        public bool GetBoolValue(string stSection, string stKey) => System.Convert.ToBoolean(GetValue(stSection, stKey) ?? false);
     }
 }

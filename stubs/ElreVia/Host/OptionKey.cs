@@ -30,7 +30,10 @@ namespace _3S.ElreVia.Host
         public IOptionKey CreateSubKey(string stName)
         {
             if (!_subKeys.TryGetValue(stName, out OptionKey key))
+            {
                 _subKeys[stName] = key = new OptionKey(stName, _storage);
+                _storage?.OnOptionCreated(key);
+            }
             return key;
         }
 

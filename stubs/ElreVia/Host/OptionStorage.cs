@@ -23,9 +23,13 @@ namespace _3S.ElreVia.Host
             return key;
         }
 
-        public event EventHandler<OptionEventArgs> OptionChanged;
+        public event OptionEventHandler OptionChanged;
 
-        public event EventHandler<OptionEventArgs> OptionDeleted;
+        public event OptionEventHandler OptionDeleted;
+
+        public event OptionEventHandler OptionCreated;
+
+        internal void OnOptionCreated(OptionKey key) => OptionCreated?.Invoke(this, new OptionEventArgs(key));
 
         internal void OnOptionChanged(OptionKey key) => OptionChanged?.Invoke(this, new OptionEventArgs(key));
 

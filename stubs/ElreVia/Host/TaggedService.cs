@@ -19,6 +19,37 @@ namespace _3S.ElreVia.Host
 
         public IServiceHeader Header => this;
 
+        /// <summary>A header of the command group, command, session and content lengths: 16 bytes.</summary>
+        public ushort HeaderTag => 0;
+
+        public ushort Length => 16;
+
+        public uint DeviceSessionId => 0;
+
+        public uint ContentLength => (uint)GetContent().Length;
+
+        /// <summary>The tags one after the other: id, size and data (a complex tag's data: its tags).</summary>
+        public byte[] GetContent()
+        {
+            var stream = new System.IO.MemoryStream();
+            foreach (ServiceTag tag in Children)
+                WriteTag(stream, tag);
+            return stream.ToArray();
+        }
+
+        private static void WriteTag(System.IO.Stream stream, ServiceTag tag)
+        {
+            var content = new System.IO.MemoryStream();
+            if (tag.IsDataTag)
+                content.Write(tag.Data, 0, tag.Data.Length);
+            else
+                foreach (ServiceTag child in tag.Children)
+                    WriteTag(content, child);
+            stream.Write(System.BitConverter.GetBytes((uint)tag.TagId), 0, 4);
+            stream.Write(System.BitConverter.GetBytes((uint)content.Length), 0, 4);
+            content.WriteTo(stream);
+        }
+
         IServiceTagEnumerator IServiceReader.GetEnumerator() => new TagEnumerator(GetEnumerator());
 
         /// <summary>The tags of the answer, one after the other.</summary>

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.PropertyView
 
         /// <summary>Shows the properties of the provider (an editor page that provides them).</summary>
         void SetPropertyModelProvider(object provider);
+
+        /// <summary>Moves the open cell editor by the offset, or ends the edit (bCancel: without taking its value).</summary>
+        void SetEditPositionOffset(object editedNode, int nOffsetX, int nOffsetY, bool bCancel);
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.ToolBox
 {
-    public interface IToolBoxView
+    public interface IToolBoxView : _3S.ElreVia.Core.Views.IView
     {
         IToolBoxItem SelectedItem { get; set; }
 

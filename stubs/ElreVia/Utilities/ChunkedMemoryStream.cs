@@ -5,5 +5,14 @@ namespace _3S.ElreVia.Utilities
 {
     public class ChunkedMemoryStream : MemoryStream
     {
+        public ChunkedMemoryStream()
+        {
+        }
+
+        /// <summary>A stream to read the bytes.</summary>
+        public ChunkedMemoryStream(byte[] rgData)
+            : base(rgData)
+        {
+        }
     }
 }

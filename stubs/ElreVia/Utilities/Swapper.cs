@@ -10,5 +10,11 @@ namespace _3S.ElreVia.Utilities
         {
             _bSwap = bSwap;
         }
+
+        public ushort Swap(ushort value) => _bSwap ? (ushort)((value >> 8) | (value << 8)) : value;
+
+        public uint Swap(uint value) => _bSwap ? ((value >> 24) | ((value >> 8) & 0xFF00u) | ((value << 8) & 0xFF0000u) | (value << 24)) : value;
+
+        public int Swap(int value) => unchecked((int)Swap((uint)value));
     }
 }

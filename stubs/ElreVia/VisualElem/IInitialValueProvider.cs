@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInitialValueProvider
     {
+        /// <summary>The value a member of the type node starts with.</summary>
+        object GetInitialValue(object typeNode);
     }
 }

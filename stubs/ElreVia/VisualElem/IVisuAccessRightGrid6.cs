@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisuAccessRightGrid6
+    public interface IVisuAccessRightGrid6 : System.Collections.IEnumerable
     {
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisuAccessRightInfo
     {
+        /// <summary>What the user group may do with the element.</summary>
+        VisuAccessRightType AccessRight { get; }
     }
 }

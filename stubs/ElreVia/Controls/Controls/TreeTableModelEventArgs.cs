@@ -18,5 +18,11 @@ namespace _3S.ElreVia.Controls.Controls
         public int Index { get; }
 
         public ITreeTableNode Node { get; }
+
+        /// <summary>The row itself (Node).</summary>
+        public ITreeTableNode Child => Node;
+
+        /// <summary>The index given with the event; for a changed value of a row, the index of its column.</summary>
+        public int ChildIndex => Index;
     }
 }

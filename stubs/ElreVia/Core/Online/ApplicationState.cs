@@ -18,5 +18,7 @@ namespace _3S.ElreVia.Core.Online
         stop = Stop,
         single_cycle = SingleCycle,
         NotLoaded = Unknown + 1,
+        NotActive,
+        Online,
     }
 }

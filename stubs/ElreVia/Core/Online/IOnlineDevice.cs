@@ -23,6 +23,9 @@ namespace _3S.ElreVia.Core.Online
         System.IAsyncResult BeginExecuteService(IServiceWriter writer, System.AsyncCallback callback, object state);
 
         IServiceReader EndExecuteService(System.IAsyncResult asyncResult);
+
+        /// <summary>The session the device gave this connection.</summary>
+        int SessionId { get; }
     }
 
     public delegate void AfterDeviceLoginEventHandler(object sender, OnlineEventArgs e);

@@ -8,8 +8,6 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IOnlineDevice2 : IOnlineDevice
     {
-        int SessionId { get; }
-
         IOnlineVarRef[] PreparedVarRefs { get; }
 
         event BeforeDeviceLoginEventHandler BeforeDeviceLogin;

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.Core.Online
         IServiceTagEnumerator GetEnumerator();
 
         IServiceHeader Header { get; }
+
+        /// <summary>The content after the header, as its bytes.</summary>
+        byte[] GetContent();
     }
 }

@@ -9,8 +9,10 @@ namespace _3S.ElreVia.Core.Options
         /// <summary>Writes the options under the root to the stream.</summary>
         void Save(OptionRoot root, Stream stream);
 
-        event System.EventHandler<OptionEventArgs> OptionChanged;
+        event OptionEventHandler OptionChanged;
 
-        event System.EventHandler<OptionEventArgs> OptionDeleted;
+        event OptionEventHandler OptionDeleted;
+
+        event OptionEventHandler OptionCreated;
     }
 }
