@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static _3S.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher() => s_bag.Value.ImagePoolSearcherProvider.Create();
 
-		public static _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2 CreateVisualizationAlgorithmHelper() => s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
+		public static _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms4 CreateVisualizationAlgorithmHelper() => s_bag.Value.VisualizationAlgorithmHelperProvider.Create();
 
 		public static _3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms3 CreateCachingVisualizationAlgorithmHelper() => s_bag.Value.CachingVisualizationAlgorithmHelperProvider.Create();
 
@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public ISingleInstanceProvider<_3S.ElreVia.ImagePool.IImagePoolSearcher2> ImagePoolSearcherProvider { get; private set; }
 
 		[InjectSingleInstance]
-		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms2> VisualizationAlgorithmHelperProvider { get; private set; }
+		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms4> VisualizationAlgorithmHelperProvider { get; private set; }
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualObject.IVisualObjectSearchAlgorithms3> CachingVisualizationAlgorithmHelperProvider { get; private set; }

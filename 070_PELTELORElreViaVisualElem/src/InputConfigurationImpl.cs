@@ -46,6 +46,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		internal bool StandardHandling { get; private set; }
 
 		internal ITypeNodeTree DescriptionTree { get; private set; }
+
+		public bool StandardInputhandling => StandardHandling;
 	}
 
 	/// <summary>An event of an element with the input actions configured for it, and the element's method that runs them.</summary>

@@ -10,7 +10,7 @@ using _3S.ElreVia.VisualObject;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{5C2E8B17-94D3-4F6A-B0E1-7A3D9C2F4E58}")]
-    public class VisualObjectSearchAlgorithms : IVisualObjectSearchAlgorithms2
+    public class VisualObjectSearchAlgorithms : IVisualObjectSearchAlgorithms4
     {
         public bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, out int nVisuProjectHandle, out Guid gdVisuObject)
         {
@@ -28,6 +28,28 @@ namespace _3S.ElreVia.Host
                 if (g == gdApplication)
                     return true;
             return false;
+        }
+
+        bool IVisualObjectSearchAlgorithms4.FindVisualization(string stName, int nProjectHandle, Guid gdApplication, ref int nVisuProjectHandle, ref Guid gdVisuObject)
+        {
+            if (!FindVisualization(stName, nProjectHandle, gdApplication, out int nFoundHandle, out Guid gdFound))
+                return false;
+            nVisuProjectHandle = nFoundHandle;
+            gdVisuObject = gdFound;
+            return true;
+        }
+
+        /// <summary>
+        /// A visualization of the primary project by its name; one of another project (a library's) by the project's
+        /// name and its own, dotted.
+        /// </summary>
+        public string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication)
+        {
+            string stName = SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdVisuObject).Name;
+            if (nProjectHandle == nPrimaryProjectHandle)
+                return stName;
+            IProject project = SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle);
+            return project == null ? stName : System.IO.Path.GetFileNameWithoutExtension(project.Path) + "." + stName;
         }
     }
 }

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.VisualElem
         IComplexInput[] ComplexInputs { get; }
 
         IInputEvent[] InputEvents { get; }
+
+        /// <summary>Whether the element has the standard input handling (its tooltip shown) instead of configured inputs.</summary>
+        bool StandardInputhandling { get; }
     }
 }

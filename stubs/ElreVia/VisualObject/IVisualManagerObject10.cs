@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualManagerObject10
     {
+        /// <summary>The manager's font settings of the visualizations below the application.</summary>
+        IVisualManagerFontSettings FontSettings { get; }
     }
 }

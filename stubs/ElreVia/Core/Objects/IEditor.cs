@@ -29,6 +29,8 @@ namespace _3S.ElreVia.Core.Objects
         /// <summary>The object edited.</summary>
         Guid ObjectGuid { get; }
 
+        int ProjectHandle { get; }
+
         IMetaObject GetObjectToRead();
 
         IMetaObject GetObjectToModify();
