@@ -358,5 +358,19 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			GetRect(ref rect, bOriginal, bNormalize);
 		}
+	
+
+		/// <summary>Where the element is now: its rectangle (as stored, a mirrored one with its sign) and angle.</summary>
+		public object CreatePositionInfoObject() =>
+			new PositionInfoRotatable { Bounds = _veVisualElem.GetRect(true, false), Angle = _veVisualElem.Angle };
+
+		public void SetPositionInfoObject(object positionInfo)
+		{
+			if (!(positionInfo is PositionInfoRotatable position))
+				return;
+			_veVisualElem.SetRect(position.Bounds.X, position.Bounds.Y, position.Bounds.Width, position.Bounds.Height);
+			_veVisualElem.Angle = position.Angle;
+			_veVisualElem.UpdateRectCenter();
+		}
 	}
 }

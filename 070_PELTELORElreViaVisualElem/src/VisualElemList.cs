@@ -68,6 +68,10 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public IVisualElem GetVisualElemToModify(int nIndex) => this[nIndex];
 
+		public void Insert(int nIndex, IVisualElem elem) => _elements.Insert(nIndex, elem);
+
+		public void Remove(IVisualElem elem) => _elements.Remove(elem);
+
 		/// <summary>The cursor of the topmost element that has one at the point; the default cursor elsewhere.</summary>
 		public Cursor GetCursor(int x, int y, ref CursorState cs)
 		{

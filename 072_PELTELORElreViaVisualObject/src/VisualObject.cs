@@ -61,5 +61,38 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public int CheckRelationships(IObject parentObject, IObject[] childObjects) =>
             AcceptsParentObject(parentObject) ? 0 : -1;
+    
+
+        /// <summary>The size the elements take: to the right and bottom edge of the farthest one (nested ones included).</summary>
+        public System.Drawing.Size Size
+        {
+            get
+            {
+                var size = new System.Drawing.Size();
+                foreach (IVisualElem elem in AllElements(VisualElemList))
+                {
+                    var rect = System.Drawing.Rectangle.Empty;
+                    elem.GetRect(ref rect, false, true);
+                    size = new System.Drawing.Size(Math.Max(size.Width, rect.Right), Math.Max(size.Height, rect.Bottom));
+                }
+                return size;
+            }
+        }
+
+        /// <summary>The first name "VisuElem" + a number that no element of the visualization (nested ones included) has.</summary>
+        public string UniqueIdentifier
+        {
+            get
+            {
+                var names = new HashSet<string>(AllElements(VisualElemList).Select(e => e.InstanceName), StringComparer.OrdinalIgnoreCase);
+                int n = 1;
+                while (names.Contains("VisuElem" + n))
+                    n++;
+                return "VisuElem" + n;
+            }
+        }
+
+        private static IEnumerable<IVisualElem> AllElements(IEnumerable<IVisualElem> elements) =>
+            elements.SelectMany(e => new[] { e }.Concat(AllElements((e as IVisualElem5)?.NestedElements ?? new IVisualElem[0])));
     }
 }

@@ -36,6 +36,8 @@ namespace _3S.ElreVia.Host
 
         public void SetId(string stId) => Id = stId;
 
+        public string GetId() => Id;
+
         public int AdditionalFlag { get; set; }
     }
 }

@@ -9,7 +9,15 @@ namespace _3S.ElreVia.PropertyView
         /// <summary>Shows the properties of the provider (an editor page that provides them).</summary>
         void SetPropertyModelProvider(object provider);
 
-        /// <summary>Moves the open cell editor by the offset, or ends the edit (bCancel: without taking its value).</summary>
-        void SetEditPositionOffset(object editedNode, int nOffsetX, int nOffsetY, bool bCancel);
+        /// <summary>Opens the cell of the node's column for editing at the position (a text offset and length combined), or
+        /// ends the edit (bCancel: without taking its value).</summary>
+        void SetEditPositionOffset(object editedNode, int nColumn, long nPosition, bool bCancel);
+
+        /// <summary>Where the cell of the node's column is being edited (a text offset and length combined).</summary>
+        long GetEditPositionOffset(object editedNode, int nColumn);
+
+        IPropertyViewNode[] GetSelectedNodes();
+
+        void ChangeSelection(IPropertyViewNode[] selectedNodes);
     }
 }

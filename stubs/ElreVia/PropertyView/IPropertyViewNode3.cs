@@ -6,5 +6,7 @@ namespace _3S.ElreVia.PropertyView
         int SortFlag { get; set; }
 
         void SetId(string stId);
+
+        string GetId();
     }
 }

@@ -28,5 +28,7 @@ namespace _3S.ElreVia.PropertyView
         AccessRights,
         TextList,
         ImagePoolEntry,
+        /// <summary>A part of a value (a member of a structured one).</summary>
+        SubValue,
     }
 }

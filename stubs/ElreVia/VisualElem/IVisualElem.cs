@@ -54,5 +54,8 @@ namespace _3S.ElreVia.VisualElem
         void SetRect(int x, int y, int width, int height);
         /// <summary>Takes over the changes of the element's values (after an edit).</summary>
         void UpdateChanges();
+
+        /// <summary>Moves one of the element's modify points (a handle) by the offset, as the action says.</summary>
+        void ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction);
     }
 }

@@ -44,5 +44,10 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>Selects the elements inside the rectangle.</summary>
         void SelectRect(ref System.Drawing.Rectangle rc, bool bGlobalSelect);
+
+        /// <summary>Puts the element into the list at the index (the drawing order).</summary>
+        void Insert(int nIndex, IVisualElem elem);
+
+        void Remove(IVisualElem elem);
     }
 }

@@ -11,5 +11,8 @@ namespace _3S.ElreVia.VisualElem
         string ElementList { get; }
 
         bool Active { get; set; }
+
+        /// <summary>The constraint's name (what a property hidden by it names).</summary>
+        string Name { get; }
     }
 }

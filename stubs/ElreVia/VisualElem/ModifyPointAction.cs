@@ -10,5 +10,7 @@ namespace _3S.ElreVia.VisualElem
         RotateAbsolute,
         UpdateEnd,
         EndAndIgnoreKeys,
+        /// <summary>The point is moved by the offset from where the element is now (the editor's resize to a size).</summary>
+        ModifyPointPoint1,
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
     {
         None,
         List,
+        /// <summary>The constraint's value is its text (e.g. the elements whose interior turns).</summary>
+        ValueIsString,
     }
 }

@@ -8,5 +8,11 @@ namespace _3S.ElreVia.VisualObject
     public interface IVisualObject : IObject
     {
         IVisualElemList VisualElemList { get; }
+
+        /// <summary>The size the elements take (to the right and bottom edge of the farthest).</summary>
+        System.Drawing.Size Size { get; }
+
+        /// <summary>An instance name that no element of the visualization has yet (for a new element).</summary>
+        string UniqueIdentifier { get; }
     }
 }

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.ControlsContrib.CommandBar
     public class CommandBarControl : CommandBarItem
     {
         public event EventHandler Click;
+
+        /// <summary>The item was chosen: its Click handlers run.</summary>
+        internal void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
     }
 }
