@@ -59,9 +59,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 							// as 0xFFFFFFFF.
 							ret[node.Variable] = (uint)color.ToArgb();
 						}
-						else if (Controls.Controls.NamedColorHelper.IsNamedColor(value))
+						else if (_3S.ElreVia.Controls.Controls.NamedColorHelper.IsNamedColor(value))
 						{
-							ret[node.Variable] = (uint)Controls.Controls.NamedColorHelper.GetColor((object[])value).ToArgb();
+							ret[node.Variable] = (uint)_3S.ElreVia.Controls.Controls.NamedColorHelper.GetColor((object[])value).ToArgb();
 						}
 						else if (value is string conststring)
 						{
