@@ -56,5 +56,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>The user's options kept under the guid (e.g. a view's expanded nodes).</summary>
 		internal static IOptionKey GetOptionKey(System.Guid persistenceGuid) => UserKey.CreateSubKey(persistenceGuid.ToString("B"));
+
+		/// <summary>The interface editor's column widths the user chose (none: the editor's defaults).</summary>
+		internal static int[] HierarchicalEditorColumnWidths { get => Get(UserKey, "HierarchicalEditorColumnWidths", new int[0]); set => UserKey["HierarchicalEditorColumnWidths"] = value; }
 	}
 }

@@ -239,5 +239,12 @@ namespace _3S.ElreVia.Host
             if (form != null)
                 form.Text = view.Caption;
         }
+
+        public void DisplayContextMenu(Guid contextMenuGuid, object context, ContextMenuFilterCallback filter, Control control, Point position)
+        {
+            var cache = ComponentManager.Singleton.PlugInCache;
+            Guid[] removed = cache.GetTypesFast(typeof(_3S.ElreVia.Core.Commands.ICommand).FullName).Where(g => filter != null && !filter(g)).ToArray();
+            DisplayContextMenu(contextMenuGuid, null, removed, control, position);
+        }
     }
 }

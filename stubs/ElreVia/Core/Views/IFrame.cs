@@ -48,5 +48,8 @@ namespace _3S.ElreVia.Core.Views
 
         /// <summary>Shows the view's caption anew (its object was renamed or replaced).</summary>
         void UpdateCaption(IView view);
+
+        /// <summary>The context menu of the commands that the filter lets through (the context is not used by the stand-in).</summary>
+        void DisplayContextMenu(Guid contextMenuGuid, object context, ContextMenuFilterCallback filter, Control control, Point position);
     }
 }
