@@ -372,5 +372,19 @@ namespace PELTELOR.ElreVia.VisualElem
 			_veVisualElem.Angle = position.Angle;
 			_veVisualElem.UpdateRectCenter();
 		}
+	
+
+		/// <summary>The editor names a pasted or created element and gives it a new identification.</summary>
+		string IVisualElem.InstanceName
+		{
+			get { return _stName; }
+			set { _stName = value; }
+		}
+
+		Guid IVisualElem.Identification
+		{
+			get { return _guidIdentification; }
+			set { _guidIdentification = value; }
+		}
 	}
 }

@@ -53,6 +53,8 @@ namespace ElreVia.Tests
             void IVisualElem.Offset(int xOffset, int yOffset) => throw new NotSupportedException();
             void IVisualElem.SetRect(int x, int y, int width, int height) => throw new NotSupportedException();
             void IVisualElem.UpdateChanges() => throw new NotSupportedException();
+            string IVisualElem.InstanceName { get => InstanceName; set => throw new NotSupportedException(); }
+            Guid IVisualElem.Identification { get => Identification; set => throw new NotSupportedException(); }
             void IVisualElem.ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction) => throw new NotSupportedException();
             IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
             IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();

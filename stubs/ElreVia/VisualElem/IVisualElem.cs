@@ -7,9 +7,9 @@ namespace _3S.ElreVia.VisualElem
     {
         string TypeName { get; }
 
-        string InstanceName { get; }
+        string InstanceName { get; set; }
 
-        Guid Identification { get; }
+        Guid Identification { get; set; }
         /// <summary>The element's value at the path; null where it has none.</summary>
         IVisualElemMember GetVisualElemMember(string stPath);
         /// <summary>The object (the visualization) the element belongs to.</summary>

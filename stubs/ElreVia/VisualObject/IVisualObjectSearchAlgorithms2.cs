@@ -6,5 +6,8 @@ namespace _3S.ElreVia.VisualObject
     public interface IVisualObjectSearchAlgorithms2
     {
         bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, out int nVisuProjectHandle, out Guid gdVisuObject);
+
+        /// <summary>The name under which the application of the primary project refers to the visualization.</summary>
+        string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication);
     }
 }

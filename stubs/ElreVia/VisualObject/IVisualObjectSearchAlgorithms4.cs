@@ -7,8 +7,5 @@ namespace _3S.ElreVia.VisualObject
     {
         /// <summary>As the other FindVisualization; the handle and guid keep their values where nothing is found.</summary>
         bool FindVisualization(string stName, int nProjectHandle, Guid gdApplication, ref int nVisuProjectHandle, ref Guid gdVisuObject);
-
-        /// <summary>The name under which the application of the primary project refers to the visualization.</summary>
-        string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication);
     }
 }

@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // Only the first contained visualization of the frame is resolved. The dialog is
                 // skipped when it cannot be found in the project context of this object's parent.
-                if (((IVisualObjectSearchAlgorithms2)APEnvironment.CreateVisualizationAlgorithmHelper()).FindVisualization(frameinfo.ContainedVisualizations[0], _metaObject.ProjectHandle, _metaObject.ParentObjectGuid, ref iProject, ref g))
+                if (((IVisualObjectSearchAlgorithms2)APEnvironment.CreateVisualizationAlgorithmHelper()).FindVisualization(frameinfo.ContainedVisualizations[0], _metaObject.ProjectHandle, _metaObject.ParentObjectGuid, out iProject, out g))
                 {
                     IMetaObjectStub metaObjectStub = APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
                     IVisualInterfaceService interfaceService = APEnvironment.CreateVisualInterfaceService();
