@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// </summary>
 	[StorageVersion("4.2.0.0")]
 	[TypeGuid("{1D0C40C7-4CDE-4C7D-BAE9-5C388C4EE142}")]
-	public class VisuEditorClipboardData : GenericObject2
+	public class VisuEditorClipboardData : GenericObject2, _3S.ElreVia.Core.Storage.IArchivable
 	{
 		[StorageVersion("4.2.0.0")]
 		[DefaultSerialization("VisualElement")]

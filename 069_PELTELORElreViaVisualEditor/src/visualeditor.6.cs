@@ -558,7 +558,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                         }
                         ModifyPointVisualElemAction do_action0 = new ModifyPointVisualElemAction(this,
                             this.FindElementId(elem), p0, p1, IDAction, p0,
-                                                               ModifyPointAction.ModifyPointPoint1);
+                                                               _3S.ElreVia.VisualElem.ModifyPointAction.ModifyPointPoint1);
                         do_action0.Redo();
                         actions[undoCount++] = do_action0;
                     } else if (vcType == VisualCommandType.SizeToGrid) // resize relative to grid
@@ -623,7 +623,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
                         // Do Action ----> Grid resize
                         ModifyPointVisualElemAction do_action0 = new ModifyPointVisualElemAction(this,
                             this.FindElementId(elem), p0, p1, IDAction, p0,
-                                                               ModifyPointAction.ModifyPointPoint1);
+                                                               _3S.ElreVia.VisualElem.ModifyPointAction.ModifyPointPoint1);
                         do_action0.Redo();
                         actions[undoCount++] = do_action0;
                     }

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -101,5 +101,10 @@ namespace PELTELOR.ElreVia.VisualObject
 
         private static IEnumerable<IVisualElem> AllElements(IEnumerable<IVisualElem> elements) =>
             elements.SelectMany(e => new[] { e }.Concat(AllElements((e as IVisualElem5)?.NestedElements ?? new IVisualElem[0])));
+    
+
+        /// <summary>The elements, nested ones included; the stand-in's elements are of no kind the mask tells apart, so
+        /// every one is of the kinds asked for.</summary>
+        public IVisualElem[] GetVisualElems(EVisualElemType types) => AllElements(VisualElemList).ToArray();
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IComplexInput4
     {
+        /// <summary>The property node that shows the type node with the id; null: none.</summary>
+        _3S.ElreVia.PropertyView.IPropertyViewNode GetPropertyViewNode(long lTypeNodeId);
     }
 }
