@@ -20,6 +20,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 		public static _3S.ElreVia.VisualElem.ITableElementDataArrayUpdater CreateDataArrayComplexPropertyChangeListener() =>
 			s_bag.Value.TableElementDataArrayUpdaterProvider.Create();
 
+		/// <summary>What may forbid changing a generated object (none installed: nothing forbids it).</summary>
+		public static System.Collections.Generic.IEnumerable<_3S.ElreVia.Core.Objects.IGeneratedObjectProtector> GeneratedObjectProtectors =>
+			s_bag.Value.GeneratedObjectProtectorsProvider.Create();
+
 		/// <summary>The type of the installed painter of generated elements; null: none installed.</summary>
 		public static Type GeneratedAssemblyBasedOfflinePainterTypeOrNull =>
 			s_bag.Value.OptionalGeneratedAssemblyBasedOfflinePainterProvider.Create()?.GetType();
@@ -35,6 +39,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance(Optional = true)]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ITableElementDataArrayUpdater> TableElementDataArrayUpdaterProvider { get; private set; }
+
+		[InjectMultipleInstances(Optional = true)]
+		public IMultipleInstancesProvider<_3S.ElreVia.Core.Objects.IGeneratedObjectProtector> GeneratedObjectProtectorsProvider { get; private set; }
 
 		[InjectSingleInstance(Optional = true)]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IGeneratedAssemblyBasedOfflinePainter> OptionalGeneratedAssemblyBasedOfflinePainterProvider { get; private set; }

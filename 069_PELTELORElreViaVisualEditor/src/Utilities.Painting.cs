@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static bool GenerateOverlayVisu => false;
 
 		/// <summary>Milliseconds since the start, for intervals.</summary>
-		internal static long TickCount => System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency;
+		internal static uint TickCount => (uint)(System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency);
 
 		/// <summary>The application the object lies in (the object itself where it is one); Guid.Empty outside any.</summary>
 		internal static Guid GetApplicationGuid(int nProjectHandle, Guid gdObject)

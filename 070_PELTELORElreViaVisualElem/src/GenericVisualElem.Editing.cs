@@ -386,5 +386,16 @@ namespace PELTELOR.ElreVia.VisualElem
 			get { return _guidIdentification; }
 			set { _guidIdentification = value; }
 		}
+	
+
+		/// <summary>A moved or resized element's region (its centre of rotation) is taken from its rectangle again; a changed
+		/// content takes over the element's values. The element keeps nothing derived from its style.</summary>
+		public void Update(VisualUpdateFlags flags)
+		{
+			if ((flags & (VisualUpdateFlags.Region | VisualUpdateFlags.ResetElementBounds)) != 0)
+				UpdateCenter();
+			if ((flags & VisualUpdateFlags.Content) != 0)
+				UpdateChanges();
+		}
 	}
 }

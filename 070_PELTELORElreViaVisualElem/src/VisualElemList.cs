@@ -72,6 +72,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public void Remove(IVisualElem elem) => _elements.Remove(elem);
 
+		public void Update(VisualUpdateFlags flags)
+		{
+			foreach (IVisualElem elem in this)
+				elem.Update(flags);
+		}
+
 		/// <summary>The cursor of the topmost element that has one at the point; the default cursor elsewhere.</summary>
 		public Cursor GetCursor(int x, int y, ref CursorState cs)
 		{

@@ -53,6 +53,7 @@ namespace ElreVia.Tests
             void IVisualElem.Offset(int xOffset, int yOffset) => throw new NotSupportedException();
             void IVisualElem.SetRect(int x, int y, int width, int height) => throw new NotSupportedException();
             void IVisualElem.UpdateChanges() => throw new NotSupportedException();
+            void IVisualElem.Update(VisualUpdateFlags flags) => throw new NotSupportedException();
             string IVisualElem.InstanceName { get => InstanceName; set => throw new NotSupportedException(); }
             Guid IVisualElem.Identification { get => Identification; set => throw new NotSupportedException(); }
             void IVisualElem.ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction) => throw new NotSupportedException();

@@ -6,5 +6,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IAvailableTargetConstraintsProvider : IAvailableTargetProvider
     {
+        /// <summary>The elements whose interior the target turns with them (names, '|' between them; "all").</summary>
+        string InteriorRotationElements { get; }
     }
 }

@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IAvailableTargetConstraintsProvider10
     {
+        bool ConfigurableRoundRectRadius { get; }
     }
 }

@@ -5,5 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IAvailableTargetConstraintsProvider5
     {
+        bool SupportButtonImagePosition { get; }
     }
 }

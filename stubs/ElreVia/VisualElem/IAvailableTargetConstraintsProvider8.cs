@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IAvailableTargetConstraintsProvider8
     {
+        /// <summary>The target draws with real (not integer) paint commands.</summary>
+        bool SupportRealPaintCommands { get; }
     }
 }

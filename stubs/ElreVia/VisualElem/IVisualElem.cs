@@ -57,5 +57,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>Moves one of the element's modify points (a handle) by the offset, as the action says.</summary>
         void ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction);
+
+        /// <summary>Brings what the element derives from its values up to date (its region, its content…), as the flags say.</summary>
+        void Update(VisualUpdateFlags flags);
     }
 }

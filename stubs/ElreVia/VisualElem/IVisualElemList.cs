@@ -49,5 +49,8 @@ namespace _3S.ElreVia.VisualElem
         void Insert(int nIndex, IVisualElem elem);
 
         void Remove(IVisualElem elem);
+
+        /// <summary>Updates each element as the flags say.</summary>
+        void Update(VisualUpdateFlags flags);
     }
 }

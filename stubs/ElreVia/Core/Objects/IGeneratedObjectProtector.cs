@@ -5,5 +5,7 @@ namespace _3S.ElreVia.Core.Objects
 {
     public interface IGeneratedObjectProtector
     {
+        /// <summary>Sets the argument's Exception where the editor may not change the (generated) object.</summary>
+        void CheckPermissionToModify(IEditor editor, MetaObjectCancelEventArgs e);
     }
 }
