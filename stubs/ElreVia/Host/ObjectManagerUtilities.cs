@@ -69,5 +69,14 @@ namespace _3S.ElreVia.Host
             IMetaObjectStub b = FindOwningObject(second.ProjectHandle, second.ObjectGuid, type);
             return a != null && b != null && a.ProjectHandle == b.ProjectHandle && a.ObjectGuid == b.ObjectGuid;
         }
+
+        public string GetFullApplicationName(IMetaObjectStub application)
+        {
+            var names = new List<string>();
+            for (IMetaObjectStub stub = application; stub != null;
+                stub = stub.ParentObjectGuid == Guid.Empty ? null : ObjectMgr.GetMetaObjectStub(stub.ProjectHandle, stub.ParentObjectGuid))
+                names.Insert(0, stub.Name);
+            return string.Join(".", names);
+        }
     }
 }

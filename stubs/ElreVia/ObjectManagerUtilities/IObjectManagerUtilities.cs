@@ -29,5 +29,8 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 
         /// <summary>True when both are owned by the same object of the type.</summary>
         bool HaveSameParent(IMetaObjectStub first, IMetaObjectStub second, Type type);
+
+        /// <summary>The application's name with the names of the objects above it (the device first), '.' between them.</summary>
+        string GetFullApplicationName(IMetaObjectStub application);
     }
 }

@@ -9,6 +9,7 @@ namespace _3S.ElreVia.RuntimeStorage
         KiloByte = Kilobytes,
         Megabytes = 1024 * 1024,
         MegaByte = Megabytes,
+        MB = Megabytes,
         Gigabytes = 1024 * 1024 * 1024
     }
 }

@@ -10,5 +10,8 @@ namespace _3S.ElreVia.VisualElem
         bool IsTargetVisuLight();
 
         bool IsSupportedElementMember(IVisualElem elem, long lTypeNodeId, bool bRecursive);
+
+        /// <summary>The target shows elements of the name.</summary>
+        bool IsSupportedElement(string stElementName);
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualObject5
     {
+        /// <summary>The guids of the visualization's language model (an IVisualizationLanguageModelGuidInfo2).</summary>
+        object LanguageModelGuidInfo { get; }
     }
 }
