@@ -1,13 +1,13 @@
 using _3S.ElreVia.WebBrowserIntegration;
 using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.TargetSettings;
+// using _3S.ElreVia.TargetSettings; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualObject;
 using System;

@@ -540,7 +540,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					}
 					else
 					{
-						_labelGS_DevName.Text = VisualEditor.Strings.Options_DeviceNotAvailable;
+						_labelGS_DevName.Text = Strings.Options_DeviceNotAvailable;
 					}
 				}
 			}

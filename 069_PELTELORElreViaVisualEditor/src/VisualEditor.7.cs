@@ -1,4 +1,4 @@
-using _3S.ElreVia.Compiler;
+// using _3S.ElreVia.Compiler; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Commands;
@@ -20,11 +20,11 @@ using _3S.ElreVia.ToolBox;
 using _3S.ElreVia.TrendRecordingObjects;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualEditor.Commands;
-using PELTELOR.ElreVia.VisualEditor.Printing;
+// using PELTELOR.ElreVia.VisualEditor.Commands; // namespace of the part that holds no class (nothing here uses it)
+// using PELTELOR.ElreVia.VisualEditor.Printing; // namespace of the part that holds no class (nothing here uses it)
 using PELTELOR.ElreVia.VisualElemRepository;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.VisuGenerated.ResObject;
+// using _3S.ElreVia.VisuGenerated.ResObject; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.WebBrowserIntegration;
 using Newtonsoft.Json;
 using System;

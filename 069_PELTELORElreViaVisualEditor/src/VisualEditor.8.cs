@@ -15,20 +15,20 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Accelerators;
+// using _3S.ElreVia.Core.Accelerators; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.ImagePool;
+// using _3S.ElreVia.Core.ImagePool; // host namespace that nothing here uses (the stand-in has no type in it)
 
 using _3S.ElreVia.ApplicationObject;
 using _3S.ElreVia.Controls;
 using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Engine;
+// using _3S.ElreVia.Engine; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
 using _3S.ElreVia.OnlineUI;
 using _3S.ElreVia.PropertyView;
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.VisualEditorOldCode;
+// using _3S.ElreVia.VisualEditorOldCode; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualPaintCommands;
@@ -38,11 +38,11 @@ using _3S.ElreVia.TaskConfigUtilities;
 using _3S.ElreVia.RuntimeStorage;
 using _3S.ElreVia.Refactoring;
 using _3S.ElreVia.VisuGenerated;
-using _3S.ElreVia.Core.Controls;
+// using _3S.ElreVia.Core.Controls; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.ToolBox;
 using _3S.ElreVia.PropertyView2;
 using _3S.ElreVia.MessageService;
-using _3S.ElreVia.ObjectManager;
+// using _3S.ElreVia.ObjectManager; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.ProjectCompare;
 
 using _3S.ElreVia.VisualEditor;

@@ -22,11 +22,11 @@ using _3S.ElreVia.OnlineExpressionInterpreter;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
-using _3S.ElreVia.TargetSettingsFramework;
+// using _3S.ElreVia.TargetSettingsFramework; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.VisuGenerated;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.ClipboardCustomProject;
+// using _3S.ElreVia.ClipboardCustomProject; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.PropertyView2;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
