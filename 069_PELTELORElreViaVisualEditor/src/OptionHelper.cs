@@ -43,6 +43,20 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static string DeviceInfo { get => Get(UserKey, "DeviceInfo", string.Empty); set => UserKey["DeviceInfo"] = value; }
 		internal static bool DeriveDeviceAutomatically { get => Get(UserKey, "DeriveDeviceAutomatically", false); set => UserKey["DeriveDeviceAutomatically"] = value; }
 
+		internal static string TagToolBoxTagConfiguration { get => Get(UserKey, "TagToolBoxTagConfiguration", string.Empty); set => UserKey["TagToolBoxTagConfiguration"] = value; }
+
+		internal static int TagToolBoxZoomValue { get => Get(UserKey, "TagToolBoxZoomValue", 0); set => UserKey["TagToolBoxZoomValue"] = value; }
+
+		internal static string PropertyViewCategoryFilter { get => Get(UserKey, "PropertyViewCategoryFilter", string.Empty); set => UserKey["PropertyViewCategoryFilter"] = value; }
+
+		/// <summary>Whether keys go to the running visualization (online): kept in its own user key, which the browser online mode watches.</summary>
+		internal static bool KeyboardUsageActive { get => Get(KeyboardKey, "KeyboardUsageActive", false); set => KeyboardKey["KeyboardUsageActive"] = value; }
+
+		private static IOptionKey KeyboardKey => SystemInstances.OptionStorage.GetRootKey(OptionRoot.User).CreateSubKey("{246001F4-279D-43AC-B241-948EB31120E1}");
+
+		/// <summary>The user's options kept under the guid (e.g. a view's expanded nodes).</summary>
+		internal static IOptionKey GetOptionKey(System.Guid persistenceGuid) => UserKey.CreateSubKey(persistenceGuid.ToString("B"));
+
 		/// <summary>The interface editor's column widths the user chose (none: the editor's defaults).</summary>
 		internal static int[] HierarchicalEditorColumnWidths { get => Get(UserKey, "HierarchicalEditorColumnWidths", new int[0]); set => UserKey["HierarchicalEditorColumnWidths"] = value; }
 	}

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Online;
@@ -568,8 +569,8 @@ namespace PELTELOR.ElreVia.VisualEditor
                             // a single step.
                             IUndoableAction[] actions = new IUndoableAction[] { action };
 
-                            PerformUndoActions(actions);
-                            OnVisualElementChanged(selectedElements[0]);
+                            PerformUndoActions(actions, true);
+                            OnVisualElementChanged(selectedElements[0], null);
                             UpdatePropertyView();
                             this.Invalidate();
                         }

@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The sub-elements (in the order of their names); the element type's delegate may change them first.</summary>
 		internal IVisualElemList GetSubElementsIntern(bool bWithoutDelegate)
 		{
-			return new ElementList(_subElements.Cast<DictionaryEntry>().OrderBy(de => (string)de.Key, StringComparer.Ordinal).Select(de => (IVisualElem)de.Value).ToList());
+			return new VisualElemList(_subElements.Cast<DictionaryEntry>().OrderBy(de => (string)de.Key, StringComparer.Ordinal).Select(de => (IVisualElem)de.Value).ToList());
 		}
 
 		/// <summary>The type node that a property of the tree shows; null for a property of no type node.</summary>
@@ -295,25 +295,107 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		#endregion
 
-		/// <summary>Elements as the host's element list.</summary>
-		private sealed class ElementList : IVisualElemList
+	
+
+		/// <summary>A snapshot of the element's editing state (selection, modify point, property tables, sub-elements);
+		/// set: another element's snapshot taken over.</summary>
+		public IVisualElemEditState EditState
 		{
-			private readonly List<IVisualElem> _elements;
+			get { return new ElementEditState(this); }
+			set { ((ElementEditState)value).AssignToElem(this); }
+		}
 
-			internal ElementList(List<IVisualElem> elements)
+		/// <summary>The element has a static text, which the editor edits in place.</summary>
+		public bool SupportsText() => GetVisualElemMember(VisualElemMember.TEXT) != null;
+
+		public IVisualElemMemberList MemberList => _memberList;
+
+		void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => GetModifyPoint(out nModifyPoint, out pElemPoint);
+
+		public object GetPropertyRootNode() => PropertyTree;
+
+		/// <summary>The property node of an object of the element (the element's name, an input action…), or of the
+		/// type node with the id (its CRC) given; null where the tree has none.</summary>
+		public object GetPropertyNodeAsObject(object obj)
+		{
+			IPropertyViewNode root = PropertyTree;
+			if (obj == null)
+				return null;
+			if (m_htObject2PropertyViewNode[obj] is IPropertyViewNode node)
+				return node;
+			if (!(obj is long || obj is int))
+				return null;
+			long id = Convert.ToInt64(obj);
+			var stack = new Stack<IPropertyViewNode>();
+			if (root != null)
+				stack.Push(root);
+			while (stack.Count > 0)
 			{
-				_elements = elements;
+				IPropertyViewNode current = stack.Pop();
+				if (current.Item != null && m_htPropertyViewItem2TypeNodeId[current.Item] is long nodeId && nodeId == id)
+					return current;
+				for (int i = current.ChildCount - 1; i >= 0; i--)
+					stack.Push(current.GetChild(i));
 			}
+			return null;
+		}
+	
 
-			public int Count => _elements.Count;
+		public ITypeNode GetTypeNodeByObject(object obj) => GetTypeNode(obj as IPropertyViewNode2);
 
-			public IVisualElem this[int nIndex] => _elements[nIndex];
+		int IVisualElem6.Id
+		{
+			get { return _nId; }
+			set { _nId = value; }
+		}
 
-			public IVisualElem GetVisualElem(int nIndex) => _elements[nIndex];
+		/// <summary>The group the element is nested in (the group sets it when it is given its elements); null: none.</summary>
+		public IVisualElem NestedElementParent { get; internal set; }
 
-			public IEnumerator<IVisualElem> GetEnumerator() => _elements.GetEnumerator();
+		/// <summary>Nested elements keep their rectangles in the visualization's coordinates, so the absolute rectangle is the
+		/// element's own.</summary>
+		public void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize, bool bAbsolute)
+		{
+			GetRect(ref rect, bOriginal, bNormalize);
+		}
+	
 
-			IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+		/// <summary>Where the element is now: its rectangle (as stored, a mirrored one with its sign) and angle.</summary>
+		public object CreatePositionInfoObject() =>
+			new PositionInfoRotatable { Bounds = _veVisualElem.GetRect(true, false), Angle = _veVisualElem.Angle };
+
+		public void SetPositionInfoObject(object positionInfo)
+		{
+			if (!(positionInfo is PositionInfoRotatable position))
+				return;
+			_veVisualElem.SetRect(position.Bounds.X, position.Bounds.Y, position.Bounds.Width, position.Bounds.Height);
+			_veVisualElem.Angle = position.Angle;
+			_veVisualElem.UpdateRectCenter();
+		}
+	
+
+		/// <summary>The editor names a pasted or created element and gives it a new identification.</summary>
+		string IVisualElem.InstanceName
+		{
+			get { return _stName; }
+			set { _stName = value; }
+		}
+
+		Guid IVisualElem.Identification
+		{
+			get { return _guidIdentification; }
+			set { _guidIdentification = value; }
+		}
+	
+
+		/// <summary>A moved or resized element's region (its centre of rotation) is taken from its rectangle again; a changed
+		/// content takes over the element's values. The element keeps nothing derived from its style.</summary>
+		public void Update(VisualUpdateFlags flags)
+		{
+			if ((flags & (VisualUpdateFlags.Region | VisualUpdateFlags.ResetElementBounds)) != 0)
+				UpdateCenter();
+			if ((flags & VisualUpdateFlags.Content) != 0)
+				UpdateChanges();
 		}
 
 		/// <summary>The element takes the change: its description tree (with its values) is built again when it is next asked for.</summary>

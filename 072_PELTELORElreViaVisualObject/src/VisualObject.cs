@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -32,29 +32,8 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The elements in their drawing order.</summary>
         public IVisualElemList VisualElemList
         {
-            get { return new ElementList(_visualElemList); }
+            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList); }
             set { _visualElemList = new ArrayList(value.ToList()); }
-        }
-
-        /// <summary>The elements as the host's element list.</summary>
-        private sealed class ElementList : IVisualElemList
-        {
-            private readonly ArrayList _elements;
-
-            internal ElementList(ArrayList elements)
-            {
-                _elements = elements;
-            }
-
-            public int Count => _elements.Count;
-
-            public IVisualElem this[int nIndex] => (IVisualElem)_elements[nIndex];
-
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
-
-            public IEnumerator<IVisualElem> GetEnumerator() => _elements.Cast<IVisualElem>().GetEnumerator();
-
-            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
 
         public Guid Namespace => Guid.Empty;
@@ -90,5 +69,42 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The interface the visualization offers as a frame (empty at first).</summary>
         public IHierarchicalProperties FrameInterfaceConfiguration => _frameInterfaceConfiguration;
+
+        /// <summary>The size the elements take: to the right and bottom edge of the farthest one (nested ones included).</summary>
+        public System.Drawing.Size Size
+        {
+            get
+            {
+                var size = new System.Drawing.Size();
+                foreach (IVisualElem elem in AllElements(VisualElemList))
+                {
+                    var rect = System.Drawing.Rectangle.Empty;
+                    elem.GetRect(ref rect, false, true);
+                    size = new System.Drawing.Size(Math.Max(size.Width, rect.Right), Math.Max(size.Height, rect.Bottom));
+                }
+                return size;
+            }
+        }
+
+        /// <summary>The first name "VisuElem" + a number that no element of the visualization (nested ones included) has.</summary>
+        public string UniqueIdentifier
+        {
+            get
+            {
+                var names = new HashSet<string>(AllElements(VisualElemList).Select(e => e.InstanceName), StringComparer.OrdinalIgnoreCase);
+                int n = 1;
+                while (names.Contains("VisuElem" + n))
+                    n++;
+                return "VisuElem" + n;
+            }
+        }
+
+        private static IEnumerable<IVisualElem> AllElements(IEnumerable<IVisualElem> elements) =>
+            elements.SelectMany(e => new[] { e }.Concat(AllElements((e as IVisualElem5)?.NestedElements ?? new IVisualElem[0])));
+    
+
+        /// <summary>The elements, nested ones included; the stand-in's elements are of no kind the mask tells apart, so
+        /// every one is of the kinds asked for.</summary>
+        public IVisualElem[] GetVisualElems(EVisualElemType types) => AllElements(VisualElemList).ToArray();
     }
 }

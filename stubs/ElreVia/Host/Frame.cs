@@ -231,6 +231,15 @@ namespace _3S.ElreVia.Host
         /// <summary>The frame shows no progress of its own: lengthy operations run through the engine.</summary>
         public bool LengthyOperationIsActive => false;
 
+        public void RaiseActiveViewChanged() => ActiveViewChanged?.Invoke(this, EventArgs.Empty);
+
+        public void UpdateCaption(IView view)
+        {
+            Form form = GetForm(view);
+            if (form != null)
+                form.Text = view.Caption;
+        }
+
         public void DisplayContextMenu(Guid contextMenuGuid, object context, ContextMenuFilterCallback filter, Control control, Point position)
         {
             var cache = ComponentManager.Singleton.PlugInCache;

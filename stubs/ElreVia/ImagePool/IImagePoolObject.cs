@@ -12,5 +12,8 @@ namespace _3S.ElreVia.ImagePool
         int Count { get; }
 
         IImagePoolItem this[int nIndex] { get; }
+
+        /// <summary>The image of the ID, read from its file; null where the pool has no such image or its file is missing.</summary>
+        System.Drawing.Image GetImageFromID(string stID);
     }
 }

@@ -12,6 +12,7 @@ namespace _3S.ElreVia.RuntimeStorage
         Gigabytes = 1024 * 1024 * 1024,
         KByte = Kilobytes,
         MByte = Megabytes,
-        GByte = Gigabytes
+        GByte = Gigabytes,
+        MB = Megabytes
     }
 }

@@ -7,9 +7,9 @@ namespace _3S.ElreVia.VisualElem
     {
         string TypeName { get; }
 
-        string InstanceName { get; }
+        string InstanceName { get; set; }
 
-        Guid Identification { get; }
+        Guid Identification { get; set; }
         /// <summary>The element's value at the path; null where it has none.</summary>
         IVisualElemMember GetVisualElemMember(string stPath);
         /// <summary>The object (the visualization) the element belongs to.</summary>
@@ -38,7 +38,27 @@ namespace _3S.ElreVia.VisualElem
         /// <summary>What a frame element shows (null for an element that is no frame).</summary>
         IVisualFrameInfo FrameInformation { get; }
 
-        /// <summary>The element takes what changed (its region, style, content) into what it derives from its values.</summary>
+        /// <summary>The element is selected in the editor.</summary>
+        bool Selected { get; set; }
+        /// <summary>The element changed (painted again, moved).</summary>
+        event VisualElementChangedHandler ElementChanged;
+        /// <summary>The point being modified (a handle) and where it was when the modification began.</summary>
+        void GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint);
+        /// <summary>The property node of an object of the element (its name, an input action…); null where none.</summary>
+        object GetPropertyNodeAsObject(object obj);
+        /// <summary>The root of the element's property tree.</summary>
+        object GetPropertyRootNode();
+        bool HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y);
+        bool HandleMouseOnCreate(System.Windows.Forms.Control control, MessageType mtType, int x, int y);
+        void Offset(int xOffset, int yOffset);
+        void SetRect(int x, int y, int width, int height);
+        /// <summary>Takes over the changes of the element's values (after an edit).</summary>
+        void UpdateChanges();
+
+        /// <summary>Moves one of the element's modify points (a handle) by the offset, as the action says.</summary>
+        void ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction);
+
+        /// <summary>Brings what the element derives from its values up to date (its region, its content…), as the flags say.</summary>
         void Update(VisualUpdateFlags flags);
     }
 }

@@ -13,5 +13,7 @@ namespace _3S.ElreVia.VisualObject
         HMIDisplay = 8,
         /// <summary>A web client shown in the HTML5 shell.</summary>
         EDV_ShellHTML5 = 16,
+        TargetVisu = TargetDisplay,
+        WebVisu = WebDisplay,
     }
 }

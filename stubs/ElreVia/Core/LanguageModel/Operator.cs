@@ -273,5 +273,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         lcVar = Var, lcVarInput = Var_Input, lcVarOutput = Var_Output, lcVarInOut = Var_InOut, lcVarInputOutput = 4100,
         // The language-model builder's ADR and SIZEOF of an operand.
         AddressOf = ADR, SizeOf = 6000,
+        Write,
+        ReadWrite,
     }
 }

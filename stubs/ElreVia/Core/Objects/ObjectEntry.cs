@@ -22,5 +22,8 @@ namespace _3S.ElreVia.Core.Objects
         public int ProjectHandle { get; }
 
         public Guid ObjectGuid { get; }
+
+        /// <summary>The entry addresses no object.</summary>
+        public bool Invalid => ProjectHandle < 0 || ObjectGuid == Guid.Empty;
     }
 }
