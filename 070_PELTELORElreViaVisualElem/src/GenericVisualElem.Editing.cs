@@ -389,18 +389,14 @@ namespace PELTELOR.ElreVia.VisualElem
 	
 
 		/// <summary>A moved or resized element's region (its centre of rotation) is taken from its rectangle again; a changed
-		/// content takes over the element's values. The element keeps nothing derived from its style.</summary>
+		/// content takes over the element's values; its description tree (with its values) is built again when it is next
+		/// asked for. The element keeps nothing derived from its style.</summary>
 		public void Update(VisualUpdateFlags flags)
 		{
 			if ((flags & (VisualUpdateFlags.Region | VisualUpdateFlags.ResetElementBounds)) != 0)
 				UpdateCenter();
 			if ((flags & VisualUpdateFlags.Content) != 0)
 				UpdateChanges();
-		}
-
-		/// <summary>The element takes the change: its description tree (with its values) is built again when it is next asked for.</summary>
-		public void Update(VisualUpdateFlags flags)
-		{
 			InvalidateDescriptionTree();
 		}
 	}

@@ -29,7 +29,8 @@ namespace ElreVia.Tests
             string Generate(params IVisualElem[] elements)
             {
                 var list = new VisualObjectTests.ElementList();
-                list.AddRange(elements);
+                foreach (IVisualElem elem in elements)
+                    list.Add(elem);
                 visu.VisualElemList = list;
                 object lmHelp = New("LanguageModelHelper", SystemInstances.LanguageModelMgr.CreateLanguageModelBuilder(), Guid.Empty, visu.MetaObject.ObjectGuid, h);
                 object codeGenContext = New("CodeGenContext", visu, New("UniqueIdentifierGenerator"), lmHelp);

@@ -16,7 +16,7 @@ namespace ElreVia.Tests
         private class Elem : IVisualElem8, IVisualFrameInfo, ITypeNodeTree
         {
             public string[] ContainedVisualizations { get; set; }
-            public ElementList Sub { get; set; }
+            public VisualObjectTests.ElementList Sub { get; set; }
             public int Updates { get; private set; }
             public string InstanceName { get; set; }
             public bool IsFrame => ContainedVisualizations != null;
@@ -37,11 +37,29 @@ namespace ElreVia.Tests
             public string Text => string.Empty;
             public void GetRect(ref System.Drawing.Rectangle rect, bool bOriginal, bool bNormalize) => throw new NotSupportedException();
             public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
-        }
-
-        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
-        {
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
+            bool IVisualElem.Selected { get => false; set => throw new NotSupportedException(); }
+            event VisualElementChangedHandler IVisualElem.ElementChanged { add { } remove { } }
+            void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyNodeAsObject(object obj) => throw new NotSupportedException();
+            object IVisualElem.GetPropertyRootNode() => throw new NotSupportedException();
+            bool IVisualElem.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            bool IVisualElem.HandleMouseOnCreate(System.Windows.Forms.Control control, MessageType mtType, int x, int y) => throw new NotSupportedException();
+            void IVisualElem.Offset(int xOffset, int yOffset) => throw new NotSupportedException();
+            void IVisualElem.SetRect(int x, int y, int width, int height) => throw new NotSupportedException();
+            void IVisualElem.UpdateChanges() => throw new NotSupportedException();
+            Guid IVisualElem.Identification { get => Identification; set => throw new NotSupportedException(); }
+            void IVisualElem.ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction) => throw new NotSupportedException();
+            IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
+            IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();
+            IVisualElem[] IVisualElem5.NestedElements => null;
+            int IVisualElem6.Id { get => 0; set => throw new NotSupportedException(); }
+            IVisualElemEditState IVisualElem6.EditState { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            void IVisualElem8.HandleKeyboardEvent(bool bDown, System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifiers, int iMouseX, int iMouseY) => throw new NotSupportedException();
+            _3S.ElreVia.Core.Objects.IUndoableAction[] IVisualElem8.HandleMouse(System.Windows.Forms.Control control, MessageType mtType, int x, int y, ref bool bProcessed) => throw new NotSupportedException();
+            void IVisualElem8.SetTargetConstraints(IVisualElemTargetConstraint[] targetConstraints) => throw new NotSupportedException();
+            bool IVisualElem8.SupportsText() => throw new NotSupportedException();
+            IVisualElemMember IVisualElem8.GetVisualElemMember(string stPath, bool bCreate, object initValue) => throw new NotSupportedException();
+            ITypeNode IVisualElem2.GetTypeNodeByObject(object obj) => throw new NotSupportedException();
         }
 
         [Fact]
@@ -56,8 +74,8 @@ namespace ElreVia.Tests
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             VisualObject Visu(string stPath) => (VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find(stPath).ObjectGuid).Object;
             var frame = new Elem { InstanceName = "Frame1", ContainedVisualizations = new[] { "Detail", "detail", "Missing" } };
-            Visu("PLC/App/MainVisu").VisualElemList = new ElementList { new Elem { InstanceName = "Group1", Sub = new ElementList { frame } } };
-            Visu("PLC/App/Detail").VisualElemList = new ElementList();
+            Visu("PLC/App/MainVisu").VisualElemList = new VisualObjectTests.ElementList { new Elem { InstanceName = "Group1", Sub = new VisualObjectTests.ElementList { frame } } };
+            Visu("PLC/App/Detail").VisualElemList = new VisualObjectTests.ElementList();
 
             Assembly part = typeof(VisualObject).Assembly;
             object algorithms = Activator.CreateInstance(part.GetType("PELTELOR.ElreVia.VisualObject.CachingVisualizationAlgorithmHelper"), true);

@@ -70,16 +70,6 @@ namespace ElreVia.Tests
             ITypeNode IVisualElem2.GetTypeNodeByObject(object obj) => throw new NotSupportedException();
         }
 
-        private class ElementList : PELTELOR.ElreVia.VisualElem.VisualElemList
-        {
-            private readonly System.Collections.Generic.List<IVisualElem> _elements;
-
-            public ElementList() : this(new System.Collections.Generic.List<IVisualElem>()) { }
-
-            private ElementList(System.Collections.Generic.List<IVisualElem> elements) : base(elements) => _elements = elements;
-
-            public void Add(IVisualElem elem) => _elements.Add(elem);
-        }
 
         [Fact]
         public void FramesGetTheirLibrarysNameAndADialogReferenceAddsTheDialogsLibrary()
@@ -95,7 +85,7 @@ namespace ElreVia.Tests
             HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
             int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             var frame = new ImportedFrame();
-            ((PELTELOR.ElreVia.VisualObject.VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid).Object).VisualElemList = new ElementList { frame };
+            ((PELTELOR.ElreVia.VisualObject.VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid).Object).VisualElemList = new VisualObjectTests.ElementList { frame };
 
             // The import makes the updater; the project's libraries are then loaded (the handler it attached runs once).
             HostRunner.Program.Run("call", "$u=PELTELOR.ElreVia.VisualObject.VisuProjectImportUpdater", "new", h.ToString());

@@ -132,7 +132,7 @@ namespace ElreVia.Tests
                 close.Result = stResult;
                 SetActions(lamp, "OnMouseClick", close);
                 IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(stub.ProjectHandle, stub.ObjectGuid);
-                ((PELTELOR.ElreVia.VisualObject.VisualObject)mo.Object).VisualElemList = new ElementList(lamp);
+                ((PELTELOR.ElreVia.VisualObject.VisualObject)mo.Object).VisualElemList = new VisualObjectTests.ElementList { lamp };
                 SystemInstances.ObjectMgr.SetObject(mo, true, null);
                 return SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
             }
@@ -149,14 +149,6 @@ namespace ElreVia.Tests
             Assert.Throws<ArgumentNullException>(() => provider.GetTree(left, null));
         }
 
-        private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
-        {
-            public ElementList(params IVisualElem[] elements) : base(elements)
-            {
-            }
-
-            public IVisualElem GetVisualElem(int nIndex) => this[nIndex];
-        }
 
         [Fact]
         public void ACloseDialogActionClosesTheNamedDialogWithItsResultAndTakesOnlyItsOwnControl()
