@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject4
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -90,5 +90,13 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The interface the visualization offers as a frame (empty at first).</summary>
         public IHierarchicalProperties FrameInterfaceConfiguration => _frameInterfaceConfiguration;
+
+        [DefaultSerialization("Hotkeys")]
+        [StorageVersion("3.3.0.0")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private _3S.ElreVia.Host.HotkeysConfiguration _hotkeys = new _3S.ElreVia.Host.HotkeysConfiguration();
+
+        /// <summary>The hotkeys of the visualization (none at first).</summary>
+        public IHotkeysConfiguration Hotkeys => _hotkeys;
     }
 }

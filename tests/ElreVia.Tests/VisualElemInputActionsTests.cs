@@ -149,6 +149,39 @@ namespace ElreVia.Tests
             Assert.Throws<ArgumentNullException>(() => provider.GetTree(left, null));
         }
 
+        [Fact]
+        public void TheProjectCompareGivesAHotkeysStandardActionAsATreeAndNoneForAnotherHotkey()
+        {
+            GenericVisualElemTests.Compile("VisuElemLamp", "m_sApplication : STRING; m_iX : INT;");
+            var factory = new InputCloseDialogActionFactory();
+            // Two visualizations whose hotkey 0 closes Confirm (OK on the left, CANCEL on the right); hotkey 1 runs no standard action.
+            IObject Visu(string stName, string stResult)
+            {
+                Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", stName);
+                IMetaObjectStub stub = Run.Find("PLC/App/" + stName);
+                var close = (InputCloseDialogAction)factory.CreateInputAction();
+                close.Dialog = "Confirm";
+                close.Result = stResult;
+                IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(stub.ProjectHandle, stub.ObjectGuid);
+                var hotkeys = (_3S.ElreVia.Host.HotkeysConfiguration)((_3S.ElreVia.VisualObject.IVisualObject4)mo.Object).Hotkeys;
+                hotkeys.AddHotkey(new _3S.ElreVia.Host.HotkeyInput(new _3S.ElreVia.Host.ExecuteStandardAction(close)));
+                hotkeys.AddHotkey(new _3S.ElreVia.Host.HotkeyInput("Print"));
+                SystemInstances.ObjectMgr.SetObject(mo, true, null);
+                return SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
+            }
+            IObject left = Visu("Left", "OK"), right = Visu("Right", "CANCEL");
+            var provider = (IInputActionFromHotkeysDiffSnippetProvider)_3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance(new Guid("3DFD2224-8690-4496-B5F4-764241F03952"));
+            Assert.Throws<ArgumentException>(() => provider.Initialize(left));
+            provider.Initialize(new _3S.ElreVia.Host.HotkeysConfigurationProvider());
+            var ctx = new _3S.ElreVia.Host.InputActionFromHotkeysDiffSnippetContext(0);
+            var l = provider.GetTree(left, ctx).ChildNodes.Single();
+            var r = provider.GetTree(right, ctx).ChildNodes.Single();
+            Assert.Equal(("Close dialog", "Result", "OK", "CANCEL"), (l.GetString(), l.ChildNodes[1].GetString(),
+                l.ChildNodes[1].ChildNodes[0].GetString(), r.ChildNodes[1].ChildNodes[0].GetString()));
+            Assert.Equal((true, false), (l.EqualsFlat(r), l.ChildNodes[1].ChildNodes[0].EqualsFlat(r.ChildNodes[1].ChildNodes[0])));
+            Assert.Empty(provider.GetTree(left, new _3S.ElreVia.Host.InputActionFromHotkeysDiffSnippetContext(1)).ChildNodes);
+        }
+
         private class ElementList : System.Collections.Generic.List<IVisualElem>, IVisualElemList
         {
             public ElementList(params IVisualElem[] elements) : base(elements)
