@@ -59,6 +59,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		public static _3S.ElreVia.VisualEditor.IVisualElemListNodeItemFactory CreateVisualElemListNodeItemFactory() => s_bag.Value.VisualElemListNodeItemFactoryProvider.Create();
 
+		/// <summary>A new element, of no type until it is initialized (the element plug-in's).</summary>
+		public static _3S.ElreVia.VisualElem.IVisualElem CreateGenericVisualElem() => s_bag.Value.GenericVisualElemProvider.Create();
+
 		public static _3S.ElreVia.VisualElem.IFlatVisualElementList CreateFlatVisualElementWrapper() => s_bag.Value.FlatVisualElementListProvider.Create();
 
 		/// <summary>The initial value provider of the type; null where no such type is installed.</summary>
@@ -135,5 +138,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		[InjectSingleInstance]
 		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.ITargetVisuLight> TargetVisuLightProvider { get; private set; }
+
+		[InjectSingleInstance]
+		public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IVisualElem24> GenericVisualElemProvider { get; private set; }
 	}
 }

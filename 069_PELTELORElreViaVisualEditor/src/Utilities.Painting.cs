@@ -124,6 +124,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 				&& APEnvironment.VisualElementRepository.FindInstalledElement(elem.TypeName) is PELTELOR.ElreVia.VisualElemRepository.IHtml5VisualElementIdentification;
 		}
 
+		/// <summary>Whether the tool box item makes an HTML5 control: its installed element is one.</summary>
+		internal static bool IsHtml5ToolboxItem(VisualElemToolBoxItem item) =>
+			item?.ElementIdentification is PELTELOR.ElreVia.VisualElemRepository.IHtml5VisualElementIdentification;
+
 		/// <summary>Whether the application's visualizations run inside its program only (its visual manager says so).</summary>
 		internal static bool UsesIntegratedVisualization(int nProjectHandle, Guid gdApplication)
 		{
