@@ -36,15 +36,15 @@ namespace ElreVia.Tests
             HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
             HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
-            Assert.Equal("NoDisplay", Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu"));
+            Assert.Equal(_3S.ElreVia.VisualObject.EDisplayVariant.NoDisplay, (_3S.ElreVia.VisualObject.EDisplayVariant)Enum.Parse(typeof(_3S.ElreVia.VisualObject.EDisplayVariant), Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu")));
 
             HostRunner.Program.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
             Assert.Equal("True", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App/MainVisu"));
-            Assert.Equal("InternalDisplay", Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu"));
+            Assert.Equal(_3S.ElreVia.VisualObject.EDisplayVariant.InternalDisplay, (_3S.ElreVia.VisualObject.EDisplayVariant)Enum.Parse(typeof(_3S.ElreVia.VisualObject.EDisplayVariant), Call(Modes, "GetDisplayVariants", "PLC/App/MainVisu")));
 
             HostRunner.Program.Run("create", "4FBFCCFA-AEA0-4636-B456-BF24F9F55E45", "PLC/App/Manager", "Remote");
             Assert.Equal("False", Call(Modes, "IsVisualizationUsedInInternalMode", "PLC/App/MainVisu"));
-            Assert.Equal("TargetDisplay", Call(Modes, "GetDisplayVariants", "PLC/App"));
+            Assert.Equal(_3S.ElreVia.VisualObject.EDisplayVariant.TargetDisplay, (_3S.ElreVia.VisualObject.EDisplayVariant)Enum.Parse(typeof(_3S.ElreVia.VisualObject.EDisplayVariant), Call(Modes, "GetDisplayVariants", "PLC/App")));
             Assert.IsType<ArgumentNullException>(Assert.ThrowsAny<Exception>(() => Call(Modes, "IsVisualizationUsedInInternalMode", "null")).GetBaseException());
             Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("create", "4FBFCCFA-AEA0-4636-B456-BF24F9F55E45", "PLC/App", "Remote2"));
 
