@@ -1,4 +1,5 @@
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.RuntimeStorage;
 using _3S.ElreVia.VisualElem;
 
 namespace _3S.ElreVia.TrendRecordingObjects
@@ -9,5 +10,12 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	public interface ITrendRecordingObject2 : IObject
 	{
 		ITraceMgrPacket Packet { get; set; }
+
+		/// <summary>How the recording's storage file is limited.</summary>
+		IFileLimit Limit { get; set; }
+
+		byte MaxNumberOfVariables { get; set; }
+
+		uint StoreEveryNMilliseconds { get; set; }
 	}
 }

@@ -9,17 +9,10 @@ namespace _3S.ElreVia.TrendRecordingObjects
 	{
 		ETrendRecordingMode RecordingMode { get; set; }
 
-		/// <summary>How the recording's storage file is limited.</summary>
-		IFileLimit Limit { get; set; }
-
 		uint IntervalTimeValue { get; set; }
 
 		ETimeUnits IntervalTimeUnit { get; set; }
 
 		short IntervalTaskPriority { get; set; }
-
-		byte MaxNumberOfVariables { get; set; }
-
-		uint StoreEveryNMilliseconds { get; set; }
 	}
 }

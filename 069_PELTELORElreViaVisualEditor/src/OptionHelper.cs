@@ -59,5 +59,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>The interface editor's column widths the user chose (none: the editor's defaults).</summary>
 		internal static int[] HierarchicalEditorColumnWidths { get => Get(UserKey, "HierarchicalEditorColumnWidths", new int[0]); set => UserKey["HierarchicalEditorColumnWidths"] = value; }
+
+		/// <summary>The zoom factor the user last chose in the editor of the object, kept under the object's guid.</summary>
+		internal static void SetZoomFactor(System.Guid objectGuid, float fZoomFactor) => UserKey.CreateSubKey("ZoomFactors")[objectGuid.ToString("B")] = fZoomFactor;
 	}
 }

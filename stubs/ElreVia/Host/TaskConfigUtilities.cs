@@ -12,7 +12,7 @@ using _3S.ElreVia.TaskConfigUtilities;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{8E7D6C5B-4A39-4F82-B1A0-9E8D7C6B5A49}")]
-    public class TaskConfigUtilities : ITaskConfigUtilities3
+    public class TaskConfigUtilities : ITaskConfigUtilities3, ITaskConfigUtilities, ITaskConfigUtilities2
     {
         private int _nProjectHandle;
         private Guid _application;

@@ -6,7 +6,7 @@ using _3S.ElreVia.VisualElem;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{6872DD04-C62A-45D3-B1C6-86039AE1A4A9}")]
-    public class TraceMgrPacket : GenericObject2, ITraceMgrPacket, ITraceMgrPacket2
+    public class TraceMgrPacket : GenericObject2, ITraceMgrPacket, ITraceMgrPacket2, ITraceMgrPacket3
     {
         [DefaultSerialization("PacketName")]
         private string _stPacketName = string.Empty;
@@ -54,5 +54,8 @@ namespace _3S.ElreVia.Host
 
         /// <summary>How many samples the runtime keeps for the packet.</summary>
         public ulong BufferEntries { get => _ulBufferEntries; set => _ulBufferEntries = value; }
+
+        /// <summary>A new packet with the default settings (no variables, every cycle).</summary>
+        public ITraceMgrPacket CreateDefaultInstance() => new TraceMgrPacket();
     }
 }

@@ -273,7 +273,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         lcVar = Var, lcVarInput = Var_Input, lcVarOutput = Var_Output, lcVarInOut = Var_InOut, lcVarInputOutput = 4100,
         // The language-model builder's ADR and SIZEOF of an operand.
         AddressOf = ADR, SizeOf = 6000,
-        Write,
-        ReadWrite,
+        // How a frame passes a visualization's interface variable: written (an input), read and written (an in-out).
+        Write = Var_Input,
+        ReadWrite = Var_InOut,
     }
 }
