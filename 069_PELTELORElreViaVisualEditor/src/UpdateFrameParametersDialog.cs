@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// every parameter has a value already, it throws UpdateFrameParametersNothingToDoException, unless asked to show
 	/// always.
 	/// </summary>
-	internal class UpdateFrameParametersDialog : Form
+	public class UpdateFrameParametersDialog : Form
 	{
 		private readonly IMetaObjectStub _mosEdited;
 		private readonly IVisualElem6 _frame;

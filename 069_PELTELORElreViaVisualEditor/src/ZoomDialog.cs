@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 	/// <summary>
 	/// The editor's "zoom to any factor" dialog: the factor in percent, 10 to 400 (the range the mouse wheel zooms in).
 	/// </summary>
-	internal class ZoomDialog : Form
+	public class ZoomDialog : Form
 	{
 		private readonly NumericUpDown _percent = new NumericUpDown { Minimum = 10, Maximum = 400, Increment = 5, Width = 80, Name = "_percent" };
 
