@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 	using System.Text;
 	using System.Text.RegularExpressions;
 	using _3S.ElreVia.VisualElem;
+	using PELTELOR.ElreVia.VisualElem;
   using _3S.ElreVia.Core.Components;
 	using _3S.ElreVia.TextList;
 	using _3S.ElreVia.Core.Objects;
