@@ -19,6 +19,16 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return (elem as IVisualElem5)?.NestedElements != null;
 		}
 
+		/// <summary>The type of the element that the editor's group command makes.</summary>
+		internal const string GroupTypeName = "VisuFbGroup";
+
+		/// <summary>A group; bGroupCommandOnly: only one that the group command made, not an element (a group box…) that holds
+		/// nested elements of its own.</summary>
+		internal static bool IsGroupElement(IVisualElem elem, bool bGroupCommandOnly)
+		{
+			return IsGroupElement(elem) && (!bGroupCommandOnly || elem.TypeName == GroupTypeName);
+		}
+
 		/// <summary>Whether the element type is installed in the visual element repository.</summary>
 		internal static bool IsElementInstalled(string stTypeName)
 		{

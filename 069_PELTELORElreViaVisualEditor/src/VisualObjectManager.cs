@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		}
 
 		/// <summary>An element named by its installed type (the element reads its signature from the repository).</summary>
-		private sealed class InitData : IVisualElemInitData2
+		internal sealed class InitData : IVisualElemInitData2
 		{
 			internal InitData(string stTypeName, string stIdentifier, Guid owningObjectGuid, bool bInitByDefault)
 			{

@@ -399,5 +399,32 @@ namespace PELTELOR.ElreVia.VisualElem
 				UpdateChanges();
 			InvalidateDescriptionTree();
 		}
+
+		/// <summary>The editor's group commands give a group its elements (and take them back).</summary>
+		public void SetNestedElements(IVisualElem[] nestedElements)
+		{
+			NestedElements = nestedElements;
+		}
+
+		/// <summary>The frame's references (the first child of its references node) hold a visualization node for each
+		/// visualization given, after what else they hold; an element without references is left as it is.</summary>
+		public void SetFrameReferences(string[] visualizations)
+		{
+			ITypeNode references = Utilities.FindFirstTypeNodeByAttribute(DescriptionTree, "DisplayFrameReferencesConfiguration");
+			if (references == null || references.ChildCount == 0 || !(references.GetChild(0) is TypeNode holder))
+				return;
+			List<TypeNode> others = holder.Cast<TypeNode>().Where(n => !(n is VisualizationNode)).ToList();
+			holder.RemoveAllChilds();
+			foreach (TypeNode node in others)
+				holder.AppendChild(node);
+			foreach (string stName in visualizations ?? new string[0])
+			{
+				var node = new VisualizationNode(stName, new TypeNodeType(stName)) { ReferencedVisualization = stName };
+				holder.AppendChild(node);
+				node.SetOwner(this);
+			}
+			AttachToFrameInfo();
+			OnElementChanged(false);
+		}
 	}
 }

@@ -53,6 +53,8 @@ namespace PELTELOR.ElreVia.VisualElem
 				get { return _nestedElements; }
 				set
 				{
+					foreach (GenericVisualElem nested in (_nestedElements ?? new IVisualElem[0]).OfType<GenericVisualElem>())
+						nested.NestedElementParent = null;
 					_nestedElements = value;
 					foreach (GenericVisualElem nested in (value ?? new IVisualElem[0]).OfType<GenericVisualElem>())
 						nested.NestedElementParent = _owner;

@@ -10,6 +10,6 @@ namespace _3S.ElreVia.Host
             Packet = packet;
         }
 
-        public IXYChartPropertiesPacket Packet { get; }
+        public IXYChartPropertiesPacket Packet { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem9 : IVisualElem8
     {
+        /// <summary>A frame shows these visualizations, in this order (its references hold one visualization node for each).</summary>
+        void SetFrameReferences(string[] visualizations);
     }
 }

@@ -5,6 +5,6 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IXYChartPropertiesPacketContainer
     {
-        IXYChartPropertiesPacket Packet { get; }
+        IXYChartPropertiesPacket Packet { get; set; }
     }
 }

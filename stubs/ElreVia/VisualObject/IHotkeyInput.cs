@@ -4,5 +4,8 @@ namespace _3S.ElreVia.VisualObject
     public interface IHotkeyInput
     {
         object InputAction { get; }
+
+        /// <summary>The id of the element whose hotkey it is; -1: the visualization's own.</summary>
+        int ElementId { get; }
     }
 }
