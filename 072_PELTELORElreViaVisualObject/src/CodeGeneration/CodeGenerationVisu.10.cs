@@ -1,27 +1,21 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Automation;
 using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.CommandServices;
-using _3S.ElreVia.Core.Identification;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Logging;
-using _3S.ElreVia.Core.LogicalView;
-using _3S.ElreVia.Core.LogicalView.ObjectContainer;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.MessageService;
-using _3S.ElreVia.RepositoryElementsResolver;
-using _3S.ElreVia.TargetSettingsObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Exports;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.FBBuilder;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Structure;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Structure.StructureChecks;
 using PELTELOR.ElreVia.VisualObject.Objects;
 using PELTELOR.ElreVia.VisualObject.Visu_Generated;
-using _3S.ElreVia.VisuVisualElements;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration;
 internal partial class CodeGenerationVisu

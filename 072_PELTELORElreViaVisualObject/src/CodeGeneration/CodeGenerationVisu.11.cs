@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -5,7 +7,6 @@ using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Reporting;
 using PELTELOR.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

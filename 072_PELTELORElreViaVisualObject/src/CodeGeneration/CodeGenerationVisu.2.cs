@@ -1,7 +1,8 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System.Collections;
 using System.Collections.Generic;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Object;
 using _3S.ElreVia.Core.Application;
 using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualElem;

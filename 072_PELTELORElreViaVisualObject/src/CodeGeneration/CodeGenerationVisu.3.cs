@@ -2,6 +2,8 @@
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
+  using _3S.ElreVia.VisualObject;
+  using _3S.ElreVia.VisualElem;
   using System.Collections.Generic;
   using _3S.ElreVia.Core.LanguageModel;
   using _3S.ElreVia.Core.Objects;
@@ -13,7 +15,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using _3S.ElreVia.Core.Messages;
   using VisualElem;
   using System.Reflection;
-  using Utilities.RefactoringUtilities;
 
   internal partial class CodeGenerationVisu
   {

@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

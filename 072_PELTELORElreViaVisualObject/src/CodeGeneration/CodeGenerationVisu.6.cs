@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,7 +11,6 @@ using VS = _3S.ElreVia.Core.LanguageModel;               // Visual Studio denkt,
 using VE = _3S.ElreVia.Core.LanguageModel;              // Visual Studio denkt, dass das unbenutzt ist, aber dem ist nicht so!
 using VC = PELTELOR.ElreVia.VisualElem;               // Visu-Element-Interfacenamespace
 
-using _3S.ElreVia.Commands;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.Core.LanguageModel;
 

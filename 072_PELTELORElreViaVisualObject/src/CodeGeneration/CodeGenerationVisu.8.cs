@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System.Collections.Generic;
 using System.Diagnostics;
 using _3S.ElreVia.Core.LanguageModel;

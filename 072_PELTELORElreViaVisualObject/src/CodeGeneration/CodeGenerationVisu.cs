@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,9 +8,6 @@ using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.ImplementationObject;
-using _3S.ElreVia.MessageStorage.XmlBlobSerializer;
-using _3S.ElreVia.UnitConversionObject;
-using _3S.ElreVia.UserManagement;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.VisualElem;

@@ -1,3 +1,5 @@
+using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.VisualElem;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,11 +12,8 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.OnlineCommands;
 using _3S.ElreVia.POUObject;
-using _3S.ElreVia.VisuElems;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualManagerObject;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

@@ -1,7 +1,4 @@
-using _3S.ElreVia.Core.CompilerIntegration;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectManager;
-using _3S.ElreVia.CoreEntities;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 
