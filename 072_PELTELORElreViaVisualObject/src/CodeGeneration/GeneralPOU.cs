@@ -58,7 +58,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     sb.AppendLine("VAR");
                     foreach (VarInfo variable in _variables)
                     {
-                        sb.AppendLine(string.Format("\t{0} : {1};", variable.name, variable.type));
+                        sb.AppendLine(variable.init == null
+                            ? string.Format("\t{0} : {1};", variable.name, variable.type)
+                            : string.Format("\t{0} : {1} := {2};", variable.name, variable.type, variable.init));
                     }
                     sb.AppendLine("END_VAR");
                 }

@@ -70,5 +70,14 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			return new VarInfo(stName, Operator.Var) { type = stType };
 		}
+
+		/// <summary>The initial value (as IEC text); null where the variable starts with its type's default.</summary>
+		public string init;
+
+		/// <summary>A local variable of the type with an initial value.</summary>
+		public static VarInfo Create(string stName, string stType, string stInit)
+		{
+			return new VarInfo(stName, Operator.Var) { type = stType, init = stInit };
+		}
 	}
 }
