@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using _3S.ElreVia.Controls.Controls;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -59,6 +62,52 @@ namespace PELTELOR.ElreVia.VisualEditor
                         ? value.Expression : value.Constant;
             }
             return values;
+        }
+
+        /// <summary>
+        /// Whether the element holds nested elements (a group): then the element as such and its nested ones.
+        /// </summary>
+        internal static bool IsNestedElement(IVisualElem elem, out IVisualElem5 nestedElementsElem, out IVisualElem[] nestedElements)
+        {
+            nestedElementsElem = elem as IVisualElem5;
+            nestedElements = nestedElementsElem?.NestedElements;
+            return nestedElements != null;
+        }
+
+        /// <summary>
+        /// Gives each element of the visualization (nested ones included) whose id is negative or already taken
+        /// by an element before it a new one above all ids; true: an id was changed.
+        /// </summary>
+        internal static bool MakeUniqueIds(IVisualObject visualObject)
+        {
+            if (visualObject?.VisualElemList == null)
+                return false;
+            List<IVisualElem6> elements = new List<IVisualElem6>();
+            CollectElementsWithId(visualObject.VisualElemList, elements);
+            int nNextId = elements.Count == 0 ? 0 : Math.Max(0, elements.Max(e => e.Id) + 1);
+            HashSet<int> ids = new HashSet<int>();
+            bool bChanged = false;
+            foreach (IVisualElem6 elem in elements)
+            {
+                if (elem.Id < 0 || !ids.Add(elem.Id))
+                {
+                    elem.Id = nNextId++;
+                    ids.Add(elem.Id);
+                    bChanged = true;
+                }
+            }
+            return bChanged;
+        }
+
+        private static void CollectElementsWithId(IEnumerable<IVisualElem> elements, List<IVisualElem6> result)
+        {
+            foreach (IVisualElem elem in elements)
+            {
+                if (elem is IVisualElem6 elem6)
+                    result.Add(elem6);
+                if (IsNestedElement(elem, out IVisualElem5 _, out IVisualElem[] nested))
+                    CollectElementsWithId(nested, result);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+extern alias VisualElemPart;
 using _3S.ElreVia.VisualEditor;
 namespace PELTELOR.ElreVia.VisualEditor
 {
@@ -20,6 +21,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
+    using IConversionForVariableEditorFactory = VisualElemPart::PELTELOR.ElreVia.VisualElem.IConversionForVariableEditorFactory;
 
     public partial class VisualEditor : UserControl, IVisualEditor3, IVisualEditor2, IVisualEditor, IEditorView, IView, IEditor, IPropertyViewModelProvider4, IPropertyViewModelProvider3, IPropertyViewModelProvider2, IPropertyViewModelProvider, IHasOnlineMode2, IHasOnlineMode, IHasTagToolBoxItems, IHasToolBoxItems2, IHasToolBoxItems, IGenericInterfaceExtensionProvider, IKeyHandlingView, IVisualElemListProvider, IHasAssociatedOnlineHelpTopic2, IHasAssociatedOnlineHelpTopic, _3S.ElreVia.Core.Views.INotifyOnVisibilityChanged, IPropertyViewModelProviderSaveWhenFocusedConditionally, IVisualEditorCopyPasteCounter, IPropertyView2Support
     {

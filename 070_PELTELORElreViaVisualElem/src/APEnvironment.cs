@@ -81,6 +81,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public static IEnumerable<IInputActionFactory> CreateInputActionFactories() => s_bag.Value.InputActionFactoriesProvider?.Create() ?? Enumerable.Empty<IInputActionFactory>();
 
+		/// <summary>The installed updaters of elements stored by an older version.</summary>
+		public static IEnumerable<ElementVersion.IElementVersionUpdater> CreateElementVersionUpdaters() => s_bag.Value.ElementVersionUpdatersProvider?.Create() ?? Enumerable.Empty<ElementVersion.IElementVersionUpdater>();
+
 		public static _3S.ElreVia.VisualStyles.IStyleUtilities StyleUtilities => s_bag.Value.StyleUtilitiesProvider.Value;
 
 		public static _3S.ElreVia.ImagePool.IImagePoolSearcher2 CreateImagePoolSearcher() => s_bag.Value.ImagePoolSearcherProvider.Create();
@@ -151,6 +154,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		[InjectMultipleInstances(Optional = true)]
 		public IMultipleInstancesProvider<IInputActionFactory> InputActionFactoriesProvider { get; private set; }
+
+		[InjectMultipleInstances(Optional = true)]
+		public IMultipleInstancesProvider<ElementVersion.IElementVersionUpdater> ElementVersionUpdatersProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<_3S.ElreVia.LibManObject.ILibraryLoader6> LibraryLoaderProvider { get; private set; }

@@ -74,9 +74,21 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		public void Update(VisualUpdateFlags flags)
 		{
+			List<ElementVersion.IElementVersionUpdater> updaters = APEnvironment.CreateElementVersionUpdaters().ToList();
 			foreach (IVisualElem elem in this)
+			{
+				foreach (ElementVersion.IElementVersionUpdater updater in updaters)
+				{
+					if (elem is GenericVisualElem genericElem && updater.IsElementToUpdate(genericElem))
+						updater.PerformUpdate(genericElem, true);
+				}
 				elem.Update(flags);
+			}
 		}
+
+		/// <summary>Whether an element of the list is older than an installed element version updater makes it (Update updates it).</summary>
+		public bool IsToUpdate(VisualUpdateFlags flags) =>
+			APEnvironment.CreateElementVersionUpdaters().Any(updater => this.OfType<GenericVisualElem>().Any(updater.IsElementToUpdate));
 
 		/// <summary>The cursor of the topmost element that has one at the point; the default cursor elsewhere.</summary>
 		public Cursor GetCursor(int x, int y, ref CursorState cs)

@@ -7,14 +7,16 @@ namespace PELTELOR.ElreVia.VisualObject
     /// <summary>
     /// A position in a visualization: the element it addresses (-1: none), packed into the position of a message
     /// (its low 16 bits; a position inside the element in the next 16); for the checks also the type node inside the element and the configured input (event and
-    /// action number) it points at.
+    /// action number) it points at. What the position points at inside the element is its kind (bits 32 to 34), whose
+    /// value (the type node's id, the event and action number, the additional position) takes bits 16 to 31; flags
+    /// from bit 35 (see Position).
     /// </summary>
     [TypeGuid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}")]
-    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable, IVisualSourcePosition11
+    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable, IVisualSourcePosition11, IVisualSourcePosition6, IVisualSourcePosition9, IVisualSourcePosition10
     {
         public bool CompilePosition { get; set; }
 
-        public long TypeNodeId { get; set; }
+        public long TypeNodeId { get; set; } = -1;
 
         public bool ConfiguredInput { get; set; }
 
@@ -28,8 +30,39 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public long Position
         {
-            get { return (ushort)ElementNumber | (long)ElementSpecificPosition << 16; }
-            set { ElementNumber = (short)(value & 0xFFFF); ElementSpecificPosition = (ushort)(value >> 16 & 0xFFFF); }
+            get
+            {
+                PositionKind kind = Kind;
+                ushort usValue = kind == PositionKind.TypeNode ? (ushort)TypeNodeId
+                    : kind == PositionKind.ConfiguredInput ? (ushort)((byte)ConfiguredInputEventNr << 8 | (byte)ConfiguredInputActionNr)
+                    : kind == PositionKind.AdditionalElementPosition ? _usAdditionalElementPosition
+                    : ElementSpecificPosition;
+                return (ushort)ElementNumber | (long)usValue << 16 | (long)kind << 32 | Flag(CompilePosition, 35) | Flag(IsSubValue, 36)
+                    | Flag(IsSubValueConversion, 37) | Flag(IsVisuBackgroundColor, 38) | Flag(IsVisuBackgroundImage, 39)
+                    | (long)(ConfiguredInputActionData & 63) << 40;
+            }
+            set
+            {
+                ElementNumber = (short)(value & 0xFFFF);
+                ushort usValue = (ushort)(value >> 16 & 0xFFFF);
+                PositionKind kind = (PositionKind)(value >> 32 & 7);
+                TypeNodeId = kind == PositionKind.TypeNode ? (short)usValue : -1;
+                ConfiguredInput = kind == PositionKind.ConfiguredInput;
+                ConfiguredInputEventNr = ConfiguredInput ? usValue >> 8 : -1;
+                ConfiguredInputActionNr = ConfiguredInput ? usValue & 0xFF : -1;
+                ElementName = kind == PositionKind.ElementName;
+                _bElementSpecificPosition = kind == PositionKind.ElementSpecific;
+                ElementSpecificPosition = kind == PositionKind.ElementSpecific || kind == PositionKind.None ? usValue : (ushort)0;
+                _bAdditionalElementPosition = kind == PositionKind.AdditionalElementPosition;
+                _usAdditionalElementPosition = _bAdditionalElementPosition ? usValue : (ushort)0;
+                VisuBackground = kind == PositionKind.VisuBackground;
+                CompilePosition = (value & 1L << 35) != 0;
+                IsSubValue = (value & 1L << 36) != 0;
+                IsSubValueConversion = (value & 1L << 37) != 0;
+                IsVisuBackgroundColor = (value & 1L << 38) != 0;
+                IsVisuBackgroundImage = (value & 1L << 39) != 0;
+                ConfiguredInputActionData = (int)(value >> 40 & 63);
+            }
         }
 
         public void SetElementNumber(short nElementNumber)
@@ -54,7 +87,11 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>A position inside the element (a part of it, such as a chart's curve), in bits 16 to 31 of the position.</summary>
         public ushort ElementSpecificPosition { get; private set; }
 
-        public void SetElementSpecificPosition(ushort usPosition) => ElementSpecificPosition = usPosition;
+        public void SetElementSpecificPosition(ushort usPosition)
+        {
+            ElementSpecificPosition = usPosition;
+            _bElementSpecificPosition = true;
+        }
 
         /// <summary>A position in the visualization's interface editor: the entry's id and the column.</summary>
         public bool HierarchicalPropertyEditorPosition { get; set; }
@@ -82,5 +119,79 @@ namespace PELTELOR.ElreVia.VisualObject
                     Position = value;
             }
         }
+
+        /// <summary>What the position points at inside the element (bits 32 to 34 of Position).</summary>
+        private enum PositionKind
+        {
+            None,
+            TypeNode,
+            ConfiguredInput,
+            ElementName,
+            ElementSpecific,
+            AdditionalElementPosition,
+            VisuBackground
+        }
+
+        private PositionKind Kind =>
+            IsTypeNodePosition ? PositionKind.TypeNode
+            : ConfiguredInput ? PositionKind.ConfiguredInput
+            : ElementName ? PositionKind.ElementName
+            : _bElementSpecificPosition ? PositionKind.ElementSpecific
+            : _bAdditionalElementPosition ? PositionKind.AdditionalElementPosition
+            : VisuBackground ? PositionKind.VisuBackground
+            : PositionKind.None;
+
+        private static long Flag(bool bFlag, int nBit) => bFlag ? 1L << nBit : 0L;
+
+        private bool _bElementSpecificPosition;
+
+        private bool _bAdditionalElementPosition;
+
+        private ushort _usAdditionalElementPosition;
+
+        public bool IsTypeNodePosition => TypeNodeId != -1;
+
+        short IVisualSourcePosition8.TypeNodeId => (short)TypeNodeId;
+
+        public void SetTypeNodeId(long lTypeNodeId) => TypeNodeId = lTypeNodeId;
+
+        /// <summary>The data of the configured input's action (0 to 63).</summary>
+        public int ConfiguredInputActionData { get; set; }
+
+        public bool ElementName { get; set; }
+
+        public void SetElementName(bool bElementName) => ElementName = bElementName;
+
+        public bool IsElementSpecificPosition(ref ushort usPosition)
+        {
+            if (_bElementSpecificPosition)
+                usPosition = ElementSpecificPosition;
+            return _bElementSpecificPosition;
+        }
+
+        /// <summary>The visualization's background (the element number is -1): its colour or its image.</summary>
+        public bool VisuBackground { get; set; }
+
+        public bool IsVisuBackgroundColor { get; set; }
+
+        public bool IsVisuBackgroundImage { get; set; }
+
+        /// <summary>A type node's sub-value (a constant's expression, a variable's conversion).</summary>
+        public bool IsSubValue { get; set; }
+
+        public bool IsSubValueConversion { get; set; }
+
+        /// <summary>A property of the element that no type node holds: 0 the animation's duration, 1 bring to the foreground.</summary>
+        public bool IsAdditionalElementPosition() => _bAdditionalElementPosition;
+
+        public void SetAdditionalElementPosition(ushort usPosition)
+        {
+            _usAdditionalElementPosition = usPosition;
+            _bAdditionalElementPosition = true;
+        }
+
+        /// <summary>The property view's node of the additional position (the editor's GetSelection gives these ids).</summary>
+        public string PropertyViewNodeId =>
+            !_bAdditionalElementPosition ? null : _usAdditionalElementPosition == 1 ? "BringToForeground" : _usAdditionalElementPosition == 0 ? "AnimationDuration" : null;
     }
 }

@@ -47,9 +47,11 @@ namespace ElreVia.Tests
 
             model = Generate(label, Element("VisuFbLabel", "Password"), label);
             Assert.DoesNotContain("s_dummyVar_", model);
-            Assert.Contains("{p 0}{error 'The element has the same element id as another element of the visualization.' show_compile}", model);
-            Assert.Contains("{p 2}{error", model);
-            Assert.DoesNotContain("{p 1}", model);
+            // The checks' positions are compile positions of the elements (by their ids).
+            string Position(short nId) => "{p " + new VisualSourcePosition { ElementNumber = nId, CompilePosition = true }.Position + "}";
+            Assert.Contains(Position(0) + "{error 'The element has the same element id as another element of the visualization.' show_compile}", model);
+            Assert.Contains(Position(2) + "{error", model);
+            Assert.DoesNotContain(Position(1), model);
         }
     }
 }

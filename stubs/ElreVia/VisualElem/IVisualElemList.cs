@@ -52,5 +52,8 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>Updates each element as the flags say.</summary>
         void Update(VisualUpdateFlags flags);
+
+        /// <summary>Whether Update with the flags has an element to bring up to date.</summary>
+        bool IsToUpdate(VisualUpdateFlags flags);
     }
 }

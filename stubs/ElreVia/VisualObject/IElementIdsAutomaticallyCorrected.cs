@@ -5,6 +5,6 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IElementIdsAutomaticallyCorrected
     {
-        bool ElementIdsAutomaticallyCorrected { get; }
+        bool ElementIdsAutomaticallyCorrected { get; set; }
     }
 }

@@ -2,7 +2,7 @@
 // entry's id and the column).
 namespace _3S.ElreVia.VisualObject
 {
-    public interface IVisualSourcePosition11
+    public interface IVisualSourcePosition11 : IVisualSourcePosition8
     {
         long Position { get; set; }
 

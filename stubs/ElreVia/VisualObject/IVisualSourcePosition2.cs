@@ -15,5 +15,18 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>Whether the position is in the element's configured inputs.</summary>
         void SetConfiguredInput(bool bConfiguredInput);
+
+        /// <summary>Points the position at a type node of the element (its id, below 4096).</summary>
+        void SetTypeNodeId(long lTypeNodeId);
+
+        /// <summary>The event and action of the element's configured inputs, and the action's data (0 to 63).</summary>
+        int ConfiguredInputEventNr { get; set; }
+
+        int ConfiguredInputActionNr { get; set; }
+
+        int ConfiguredInputActionData { get; set; }
+
+        /// <summary>Whether the position is the element's instance name.</summary>
+        void SetElementName(bool bElementName);
     }
 }
