@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		public string Tooltip => GetVisualElemMember(VisualElemMember.TOOLTIP)?.Value as string ?? string.Empty;
 
 		/// <summary>The element's static text; empty where it has none.</summary>
-		public string Text => GetVisualElemMember(VisualElemMember.TEXT)?.Value as string ?? string.Empty;
+		public string Text => _stTemporaryText ?? GetVisualElemMember(VisualElemMember.TEXT)?.Value as string ?? string.Empty;
 
 		public event VisualElementDescriptionChangedHandler ElementDescriptionChanged;
 
@@ -398,6 +398,117 @@ namespace PELTELOR.ElreVia.VisualElem
 			if ((flags & VisualUpdateFlags.Content) != 0)
 				UpdateChanges();
 			InvalidateDescriptionTree();
+		}
+
+		/// <summary>The element's rectangle as it is now, normalized (the element keeps one rectangle: the one first
+		/// drawn is the same).</summary>
+		void IVisualElem.GetRect(ref System.Drawing.Rectangle rect, bool pattern)
+		{
+			GetRect(ref rect, pattern, true);
+		}
+
+		/// <summary>Each property node takes its value, as <see cref="SetPropertyValue"/> sets it; the values the nodes
+		/// showed before, in their order (for the editor's undo).</summary>
+		public ArrayList PropertiesChanged(IPropertyViewNode[] nodes, ArrayList values)
+		{
+			var oldValues = new ArrayList();
+			for (int i = 0; i < nodes.Length && i < values.Count; i++)
+			{
+				oldValues.Add(nodes[i].Item.DataObject);
+				SetPropertyValue(nodes[i], values[i]);
+			}
+			return oldValues;
+		}
+
+		/// <summary>The element's generated code has no language model guids of its own here (no element type of the
+		/// stand-in allocates any), so a pasted element has none to take anew.</summary>
+		public void UpdateElementSpecificLanguageModelGuids()
+		{
+		}
+
+		public event EventHandler<_3S.ElreVia.VisualObject.VisualElementHotkeyConfigurationChangedEventArgs> HotkeysChanged;
+
+		public event EventHandler<_3S.ElreVia.VisualObject.VisualElementHotkeyConfigurationChangedEventArgsWithAccessRights> HotkeysWithAccessRightsChanged;
+
+		/// <summary>The editor hands the element the hotkeys available and the visualization's configuration: kept in
+		/// the element's editor context.</summary>
+		public void SetHotkeysInformation(_3S.ElreVia.VisualObject.IAvailableHotkeysProvider availableHotkeysProvider, _3S.ElreVia.VisualObject.IHotkeysConfiguration hotkeysConfiguration)
+		{
+			_editorContext.SetHoteysInfo(availableHotkeysProvider, hotkeysConfiguration);
+		}
+
+		/// <summary>The access rights of the user groups: none are given here (the stand-in has no visualization user
+		/// management, see <see cref="AddUserManagementNode"/>), so the element is not limited.</summary>
+		private VisuAccessRightGrid _userMgmtAccessRights = new VisuAccessRightGrid();
+
+		public VisuAccessRightGrid UserMgmtAccesRights => _userMgmtAccessRights;
+
+		/// <summary>The element's type (its signature) carries the attribute 'RectangleType'.</summary>
+		public bool RectangleType =>
+			(Signature ?? LanguageModelUtilities.FindSignatureGlobally(_stTypeName))?.HasAttribute(VisualElemRepository.Attributes.RectangleType) == true;
+
+		/// <summary>The element turned by its angle about its centre.</summary>
+		public IVisualElemTransformation Transformation => _veVisualElem is VisualRectElem rect ? new VisualRectElem.Rotation(rect) : null;
+
+		internal partial class VisualRectElem
+		{
+			internal sealed class Rotation : IVisualElemTransformation
+			{
+				private readonly VisualRectElem _elem;
+
+				internal Rotation(VisualRectElem elem)
+				{
+					_elem = elem;
+				}
+
+				public bool IsRotation => _elem.Angle % 360 != 0;
+
+				public void RotatePoint(ref System.Drawing.Point pt)
+				{
+					pt = _elem.Rotate(pt, 1);
+				}
+			}
+		}
+
+		/// <summary>The version of the element library the element was made with or last brought up to.</summary>
+		[DefaultSerialization("ElementVersion")]
+		[_3S.ElreVia.Core.StorageVersion("3.3.0.0")]
+		[DefaultDuplication(DuplicationMethod.Shallow)]
+		private string _stElementVersion = string.Empty;
+
+		public void UpdateElementVersion(Version version)
+		{
+			_stElementVersion = version?.ToString() ?? string.Empty;
+		}
+
+		/// <summary>The element's sub-elements (a table's cells, a group's elements) and theirs, depth first.</summary>
+		public IVisualElemList GetAllSubElements()
+		{
+			var all = new List<IVisualElem>();
+			AddAllSubElements(this, all);
+			return new VisualElemList(all);
+		}
+
+		private static void AddAllSubElements(IVisualElem elem, List<IVisualElem> all)
+		{
+			IEnumerable<IVisualElem> subElements = (elem as IVisualElem8)?.GetSubElements() ?? Enumerable.Empty<IVisualElem>();
+			foreach (IVisualElem sub in subElements.Concat((elem as IVisualElem5)?.NestedElements ?? new IVisualElem[0]))
+			{
+				all.Add(sub);
+				AddAllSubElements(sub, all);
+			}
+		}
+
+		/// <summary>Shown instead of the element's text (<see cref="Text"/>) while it is set; null: none.</summary>
+		private string _stTemporaryText;
+
+		/// <summary>A text to show instead of the element's own; an empty one resets it only when forced.</summary>
+		public void SetTemporaryText(string text, bool force)
+		{
+			if (!string.IsNullOrEmpty(text))
+				_stTemporaryText = text;
+			else if (force)
+				_stTemporaryText = null;
 		}
 	}
 }

@@ -49,6 +49,11 @@ namespace ElreVia.Tests
             void IVisualElem.UpdateChanges() => throw new NotSupportedException();
             Guid IVisualElem.Identification { get => Identification; set => throw new NotSupportedException(); }
             void IVisualElem.ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction) => throw new NotSupportedException();
+            void IVisualElem.GetRect(ref System.Drawing.Rectangle rect, bool pattern) => throw new NotSupportedException();
+            System.Collections.ArrayList IVisualElem.PropertiesChanged(_3S.ElreVia.PropertyView.IPropertyViewNode[] nodes, System.Collections.ArrayList values) => throw new NotSupportedException();
+            void IVisualElem4.UpdateElementSpecificLanguageModelGuids() => throw new NotSupportedException();
+            event EventHandler<_3S.ElreVia.VisualObject.VisualElementHotkeyConfigurationChangedEventArgs> IVisualElem7.HotkeysChanged { add { } remove { } }
+            void IVisualElem7.SetHotkeysInformation(_3S.ElreVia.VisualObject.IAvailableHotkeysProvider availableHotkeysProvider, _3S.ElreVia.VisualObject.IHotkeysConfiguration hotkeysConfiguration) => throw new NotSupportedException();
             IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
             IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();
             IVisualElem[] IVisualElem5.NestedElements => null;

@@ -227,6 +227,8 @@ namespace ElreVia.Tests
             string IVisualElem.InstanceName { get => InstanceName; set => throw new NotSupportedException(); }
             Guid IVisualElem.Identification { get => Identification; set => throw new NotSupportedException(); }
             void IVisualElem.ModifyPoint(int nModifyPoint, int xOffset, int yOffset, System.Drawing.Point pElemPoint, ModifyPointAction modifyPointAction) => throw new NotSupportedException();
+            void IVisualElem.GetRect(ref System.Drawing.Rectangle rect, bool pattern) => throw new NotSupportedException();
+            System.Collections.ArrayList IVisualElem.PropertiesChanged(_3S.ElreVia.PropertyView.IPropertyViewNode[] nodes, System.Collections.ArrayList values) => throw new NotSupportedException();
             public string ElementName => null;
             public string Text => null;
             public ITypeNodeTree DescriptionTree => null;

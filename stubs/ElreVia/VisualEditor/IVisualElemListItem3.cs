@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IVisualElemListItem3
     {
+        /// <summary>The element is of the overall type rectangle.</summary>
+        bool RectangleType { get; set; }
     }
 }

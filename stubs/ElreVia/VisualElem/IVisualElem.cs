@@ -60,5 +60,11 @@ namespace _3S.ElreVia.VisualElem
 
         /// <summary>Brings what the element derives from its values up to date (its region, its content…), as the flags say.</summary>
         void Update(VisualUpdateFlags flags);
+
+        /// <summary>The element's rectangle as it is now, normalized; pattern: as first drawn.</summary>
+        void GetRect(ref System.Drawing.Rectangle rect, bool pattern = false);
+
+        /// <summary>Sets the values that the property nodes of the element's property tree show; the values they showed before.</summary>
+        System.Collections.ArrayList PropertiesChanged(_3S.ElreVia.PropertyView.IPropertyViewNode[] nodes, System.Collections.ArrayList values);
     }
 }

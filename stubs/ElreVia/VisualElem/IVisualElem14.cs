@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem14 : IVisualElem13
     {
+        /// <summary>What each user group may do with the element (empty: no limits).</summary>
+        VisuAccessRightGrid UserMgmtAccesRights { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem17 : IVisualElem16
     {
+        /// <summary>The element's type is of the overall type rectangle (resized by its bottom right corner).</summary>
+        bool RectangleType { get; }
     }
 }

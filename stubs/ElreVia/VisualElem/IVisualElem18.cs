@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem18 : IVisualElem17
     {
+        /// <summary>The element's hotkeys changed, with their access rights.</summary>
+        event System.EventHandler<_3S.ElreVia.VisualObject.VisualElementHotkeyConfigurationChangedEventArgsWithAccessRights> HotkeysWithAccessRightsChanged;
     }
 }

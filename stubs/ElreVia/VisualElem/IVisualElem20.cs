@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem20 : IVisualElem19
     {
+        /// <summary>How the element is turned; null: not at all.</summary>
+        IVisualElemTransformation Transformation { get; }
     }
 }

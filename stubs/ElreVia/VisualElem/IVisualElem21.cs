@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem21 : IVisualElem20
     {
+        /// <summary>The element takes the version of the element library given as its own.</summary>
+        void UpdateElementVersion(System.Version version);
     }
 }

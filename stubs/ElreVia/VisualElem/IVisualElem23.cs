@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem23 : IVisualElem22
     {
+        /// <summary>The element's sub-elements and theirs, at every depth (a group's elements included).</summary>
+        IVisualElemList GetAllSubElements();
     }
 }

@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualElem24 : IVisualElem23
     {
+        /// <summary>A text the element shows instead of its own until it is reset (an empty text, forced).</summary>
+        void SetTemporaryText(string text, bool force);
     }
 }

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.VisualElem
     public interface IVisualElem4 : IVisualElem3
     {
         IInputConfiguration GetInputConfiguration(ITypeNodeTree tntAccording);
+        /// <summary>A pasted or new element takes the language model guids of its own generated code anew.</summary>
+        void UpdateElementSpecificLanguageModelGuids();
     }
 }
