@@ -108,5 +108,16 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string NoAlarmManagerToolkit_Error => ResourceManager.GetString("NoAlarmManagerToolkit_Error", Culture);
 
         internal static string NoAlarmManagerToolkit2_Error => ResourceManager.GetString("NoAlarmManagerToolkit2_Error", Culture);
+    
+
+        internal static string StartVisuIsLogin => ResourceManager.GetString("StartVisuIsLogin", Culture);
+
+        internal static string StartVisuNotExistingPattern => ResourceManager.GetString("StartVisuNotExistingPattern", Culture);
+
+        internal static string StartVisuNotInstantiated => ResourceManager.GetString("StartVisuNotInstantiated", Culture);
+
+        internal static string Warning_FontSetting_AutoFontSize_NotSupportedByDevice => ResourceManager.GetString("Warning_FontSetting_AutoFontSize_NotSupportedByDevice", Culture);
+
+        internal static string Warning_SeveralMainStartHtm => ResourceManager.GetString("Warning_SeveralMainStartHtm", Culture);
     }
 }

@@ -89,5 +89,43 @@ namespace PELTELOR.ElreVia.VisualObject
 			}
 			return Guid.Empty;
 		}
+	
+
+		/// <summary>The version of the library VisuElemBase that the active visualization profile names; 0.0 where it names none.</summary>
+		internal static Version GetCurrentVisuElemBaseVersion()
+		{
+			var profile = PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualProfileManager.Singleton.ActiveProfile as PELTELOR.ElreVia.VisualElemRepository.Profiles.VisualizationProfile;
+			var lib = profile?.ProfileInfo.Libraries.Libraries.Cast<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationLibrary>()
+				.FirstOrDefault(l => string.Equals(l.Title, "VisuElemBase", StringComparison.OrdinalIgnoreCase));
+			return lib != null ? lib.Version : new Version(0, 0);
+		}
+
+		/// <summary>The pragma that makes the compiler report the messages of the code after it at the object.</summary>
+		internal static string GetMessageGuidPragma(Guid gdObject) => string.Format("{{messageguid '{0}'}}", gdObject);
+
+		/// <summary>
+		/// Whether dialogs are generated as overlays of the visualization: a setting of newer visualization profiles,
+		/// which no profile here names.
+		/// </summary>
+		internal static bool GenerateOverlayVisu => false;
+
+		/// <summary>The properties (usage type) of the visualization of that name in the project; null where there is none.</summary>
+		internal static IVisualProperty GetVisualizationProperties(int nProjectHandle, string stVisuName)
+		{
+			string stShortName = stVisuName.Split('.').Last();
+			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd);
+				if (typeof(IVisualObject).IsAssignableFrom(mos.ObjectType) && string.Equals(mos.Name, stShortName, StringComparison.OrdinalIgnoreCase))
+					return mos.GetProperty(VisualPropertyGuid) as IVisualProperty;
+			}
+			return null;
+		}
+
+		/// <summary>The property guid under which a visualization keeps its usage type.</summary>
+		internal static readonly Guid VisualPropertyGuid = new Guid("{477D844B-9B2A-407E-90A4-D36FD6DDE2FC}");
+
+		/// <summary>The warning where a client names no start visualization.</summary>
+		internal static string NoStartVisuDisplayArbitrary => "No start visualization is set: the client shows any visualization.";
 	}
 }

@@ -22,7 +22,9 @@ namespace PELTELOR.ElreVia.VisualObject
         Hex = 2,
         Binary = 3,
         String = 4,
-        Token = 5
+        Token = 5,
+        /// <summary>The pad opens at the position the settings give (PositionX, PositionY).</summary>
+        PositionedAtPosition = 6
     }
 
     /// <summary>

@@ -14,7 +14,9 @@ using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.Utilities;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualObject.NativeElement;
-using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
+// using PELTELOR.ElreVia.VisualObject.VisualizationChecking; // no such namespace: the checks are in PELTELOR.ElreVia.VisualObject
+using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElem;
 #endregion
 
 namespace PELTELOR.ElreVia.VisualObject

@@ -11,22 +11,25 @@ using System.Xml;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.LanguageModel.Enums;
-using _3S.ElreVia.Core.Reference;
-using _3S.ElreVia.Core.StorageTypes;
-using _3S.ElreVia.ObjectsWin;
-using _3S.ElreVia.Core.ObjectManager;
+// using _3S.ElreVia.Core.LanguageModel.Enums; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.Core.Reference; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.Core.StorageTypes; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.ObjectsWin; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.Core.ObjectManager; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.CompatibilityHooks;
+// using _3S.ElreVia.Core.CompatibilityHooks; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.OnlineWin;
+// using _3S.ElreVia.Engine; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.OnlineWin; // host namespace that nothing here uses (the stand-in has no type in it)
 using _3S.ElreVia.Utilities;
-using _3S.ElreVia.OptionStorage;
-using _3S.ElreVia.EngineWin;
+// using _3S.ElreVia.OptionStorage; // host namespace that nothing here uses (the stand-in has no type in it)
+// using _3S.ElreVia.EngineWin; // host namespace that nothing here uses (the stand-in has no type in it)
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using _3S.ElreVia.Compression.Checksums;
 using _3S.ElreVia.ProjectInfoObject;
+using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

@@ -28,7 +28,14 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public long Position
         {
-            get { return (ushort)ElementNumber | (long)ElementSpecificPosition << 16; }
+            get
+            {
+                if (IsVisuManagerGeneralPosition)
+                    return (1L << 46) | VisuManagerGeneralPosition;
+                if (IsVisuClientPosition)
+                    return (1L << 45) | VisuClientPosition;
+                return (ushort)ElementNumber | (long)ElementSpecificPosition << 16;
+            }
             set { ElementNumber = (short)(value & 0xFFFF); ElementSpecificPosition = (ushort)(value >> 16 & 0xFFFF); }
         }
 
@@ -82,5 +89,25 @@ namespace PELTELOR.ElreVia.VisualObject
                     Position = value;
             }
         }
+    
+
+        /// <summary>A position in the visual manager's general settings (bit 46; the setting's number in the low 32 bits).</summary>
+        public bool IsVisuManagerGeneralPosition { get; set; }
+
+        public uint VisuManagerGeneralPosition { get; set; }
+
+        /// <summary>A position in a visualization client's settings (bit 45; what it is in the low 32 bits).</summary>
+        public bool IsVisuClientPosition { get; set; }
+
+        public uint VisuClientPosition { get; set; }
+
+        /// <summary>The places in a client's settings that generated code reports its messages at.</summary>
+        public enum VisuClientPositionType : uint
+        {
+            SetStartVisuMethodCall = 1
+        }
+
+        /// <summary>The position as the pragma that generated code puts before the code it stands for.</summary>
+        public string PositionPragma => "{p " + Position + "}";
     }
 }

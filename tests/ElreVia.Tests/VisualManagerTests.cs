@@ -62,5 +62,39 @@ namespace ElreVia.Tests
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
             }
         }
+    
+
+        [Fact]
+        public void TheLanguageModelHoldsTheSettingsTheStartVisualizationAndTheDialogFunctions()
+        {
+            HostRunner.Program.Run("new-project", "VisuModel");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Overview");
+            HostRunner.Program.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
+            HostRunner.Program.Run("create", "5C1D7E2A-93B4-4F60-8A1E-6D2F0B7C4E91", "PLC/App/Manager", "TargetVisu");
+            Version version = SystemInstances.CompilerVersionMgr.CompilerVersion;
+            try
+            {
+                Assert.True(SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out _));
+                string model = Call("/PLC/App/Manager", "GetLanguageModel");
+                Assert.Contains("No start visualization is set", model);
+                Assert.DoesNotContain("SetStartVisu(", model);
+
+                Call("/PLC/App/Manager/TargetVisu", "get_ViewSettings");
+                Call("-", "set_StartVisu", "Overview");
+                model = Call("/PLC/App/Manager", "GetLanguageModel");
+                Assert.Contains("FUNCTION_BLOCK __VisuSettings_Manager", model);
+                Assert.Contains("g_VisuManager.SetBoolSetting('TargetVisu.Start', TRUE);", model);
+                Assert.Contains("SetStartVisu(__VisuInitInstance__vis.instOverview__vis);", model);
+                Assert.Contains("FUNCTION __VisuShowChangePasswordDialog : BOOL", model);
+                Assert.Contains("FUNCTION __VisuShowChangeConfigDialog : BOOL", model);
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
+            }
+        }
     }
 }

@@ -10,5 +10,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             return stVisuName + Constants.VISU_LOGIN_FB_EXTENSION;
         }
+
+        /// <summary>The type name of a visualization's block: Main gives Main__vis.</summary>
+        internal static string GetVisuTypename(string stVisuName)
+        {
+            return stVisuName + Constants.VISU_FB_EXTENSION;
+        }
     }
 }

@@ -101,5 +101,56 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return !GE_V35_1; }
 		}
+	
+
+		internal static bool GE_V31_3_2
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 1, 3, 2); }
+		}
+
+		internal static bool GE_V32
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 0, 0); }
+		}
+
+		internal static bool GE_V33
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 0, 0); }
+		}
+
+		internal static bool GE_V341
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 1, 0); }
+		}
+
+		internal static bool GE_V34_4
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 4, 0); }
+		}
+
+		internal static bool GE_V35
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 0, 0); }
+		}
+
+		internal static bool GE_V35_3
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 0); }
+		}
+
+		internal static bool GE_V35_3_40
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 40); }
+		}
+
+		internal static bool GE_V35_4
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 4, 0); }
+		}
+
+		internal static bool GE_V35_17
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0); }
+		}
 	}
 }

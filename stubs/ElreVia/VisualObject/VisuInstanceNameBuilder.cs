@@ -10,5 +10,9 @@ namespace _3S.ElreVia.VisualObject
             string stLibrary = iDot < 0 ? string.Empty : stVisualization.Substring(0, iDot).Replace(".", string.Empty);
             return "__VisuInitInstance" + stLibrary + "__vis.inst" + stVisualization.Substring(iDot + 1) + "__vis";
         }
+
+        /// <summary>As BuildInstanceName, for the visualization as the application sees it (the stand-in's libraries add no namespace prefix).</summary>
+        public static string BuildInstanceNameWithPrefix(int nProjectHandle, System.Guid gdApplication, string stVisualization) =>
+            BuildInstanceName(null, stVisualization);
     }
 }

@@ -7,12 +7,14 @@ using System.Text;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.LanguageModel;
+// using _3S.ElreVia.LanguageModel; // no such host namespace: the language-model generator is the part's own (CodeGeneration.Obsolete)
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
-using PELTELOR.ElreVia.VisualObject.Properties;
+// using PELTELOR.ElreVia.VisualObject.Properties; // the part's Strings are in PELTELOR.ElreVia.VisualObject
+using PELTELOR.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 #endregion
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
@@ -178,7 +180,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 					//check whether the start visu is existing
 					if (CompilerVersions.GE_V35_17)
 					{
-						VisualProperty instProperty = Utilities.GetVisualizationProperties(projectHandle, stStartVisu);
+						var instProperty = Utilities.GetVisualizationProperties(projectHandle, stStartVisu);
 						if (instProperty?.UsageType == VisualUsageType.Login)
 						{
 							string errorMsg = string.Format(Strings.StartVisuIsLogin, stStartVisu);
@@ -207,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 					sb.AppendFormat(@"{{ELSE}}
 {{implicit on}}{1}.SetStartVisu({0});
 {{implicit off}}",
-						stExpression, idents.VisuManagerInst);
+						stExpression, idents.VisuManagerItf);
 				}
 				sb.Append(@"{END_IF}
 ");

@@ -275,5 +275,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         AddressOf = ADR, SizeOf = 6000,
         Write,
         ReadWrite,
+        // The sections of a textual declaration (the visual manager's generated POUs): VAR (None), VAR_INPUT, VAR_GLOBAL.
+        None = 0, Input = Var_Input, VarGlobal = 6100,
     }
 }

@@ -1,0 +1,38 @@
+using System;
+using System.Drawing;
+using _3S.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.VisualObject
+{
+	/// <summary>
+	/// The visualization's target settings of the device an object (the visual manager) is below, written from its
+	/// callers: the display size that the device fixes.
+	/// </summary>
+	internal class VisualizationTargetsettings
+	{
+		internal const string TARGET_DISPLAY_WIDTH = "visualization\\targetvisu\\display_width";
+		internal const string TARGET_DISPLAY_HEIGHT = "visualization\\targetvisu\\display_height";
+
+		private readonly IMetaObject _metaObject;
+
+		internal VisualizationTargetsettings(IMetaObject metaObject)
+		{
+			_metaObject = metaObject;
+		}
+
+		/// <summary>The display size the device's target settings give; empty where they fix none.</summary>
+		internal Size TargetDisplaySize
+		{
+			get
+			{
+				var deviceIdentification = Utilities.GetParentDeviceIdentification(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
+				var targetSettings = deviceIdentification != null ? APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceIdentification) : null;
+				if (targetSettings == null)
+					return Size.Empty;
+				int nWidth = targetSettings.GetIntValue(TARGET_DISPLAY_WIDTH, 0);
+				int nHeight = targetSettings.GetIntValue(TARGET_DISPLAY_HEIGHT, 0);
+				return nWidth > 0 && nHeight > 0 ? new Size(nWidth, nHeight) : Size.Empty;
+			}
+		}
+	}
+}

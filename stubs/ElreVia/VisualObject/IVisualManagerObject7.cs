@@ -1,0 +1,7 @@
+// Stand-in for the host platform: one version of the visual manager.
+namespace _3S.ElreVia.VisualObject
+{
+    public interface IVisualManagerObject7 : IVisualManagerObject
+    {
+    }
+}
