@@ -33,14 +33,21 @@ namespace PELTELOR.ElreVia.VisualObject
 
 				GenerateTargetAndWebVisuPous(lmmixture, clients.GetTargetVisus(), clients.GetWebVisus().Count > 0, idents, false,
 					clients.GetRemoteTargetVisus().FirstOrDefault(), null, false, clients);
-				CreateShowChangePasswordDialogFunction(lmmixture, "VisuUserManagement.VisuDialogs.ChangePassword", _guidChangePasswordDialog);
-				CreateShowChangeConfigDialogFunction(lmmixture, "VisuUserManagement.VisuDialogs.UserManagement", _guidChangeConfigDialog);
+				// The functions that open the dialogs are generated for dialogs of the project's own (the library's
+				// dialogs have theirs), where the settings hold the function's guid.
+				if (IsOwnDialog(_viewSettings.ChangePasswordDialog, "VisuUserManagement.VUM_ChangePassword", _viewSettings.GuidShowChangePasswordDialogFunction))
+					CreateShowChangePasswordDialogFunction(lmmixture, _viewSettings.ChangePasswordDialog, _viewSettings.GuidShowChangePasswordDialogFunction);
+				if (IsOwnDialog(_viewSettings.ChangeConfigDialog, "VisuUserManagement.VUM_UserManagement", _viewSettings.GuidShowChangeConfigDialogFunction))
+					CreateShowChangeConfigDialogFunction(lmmixture, _viewSettings.ChangeConfigDialog, _viewSettings.GuidShowChangeConfigDialogFunction);
 				if (IsCurrentVisuVariableActivated)
 					Add_CURRENTVISU_SimulatingGVL(lmmixture);
 				xmlWriter.WriteEndElement();
 			}
 			return writer.ToString();
 		}
+
+		private static bool IsOwnDialog(string stDialog, string stLibraryDialog, Guid gdShowFunction) =>
+			!string.IsNullOrEmpty(stDialog) && stDialog != stLibraryDialog && gdShowFunction != Guid.Empty;
 
 		/// <summary>The manager holds no text that Find and Replace searches.</summary>
 		public SearchableTextBlock[] GetSearchableTextBlocks() => new SearchableTextBlock[0];

@@ -33,10 +33,6 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		private VisualManagerViewSettings _ViewSettings => _viewSettings;
 
-		private Guid _guidChangePasswordDialog => CreatePouGuid("__VisuShowChangePasswordDialog");
-
-		private Guid _guidChangeConfigDialog => CreatePouGuid("__VisuShowChangeConfigDialog");
-
 		private Guid _guidVisuGVL0_or_CURRENTVISU_SimulatingGVL => CreatePouGuid("__VisuGVL0");
 
 		/// <summary>The same guid for the same POU of this manager in every build.</summary>

@@ -1,3 +1,4 @@
+using System;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
@@ -236,5 +237,58 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The display size, where the size mode is user defined.</summary>
         public System.Drawing.Size ClientSize => new System.Drawing.Size(_ClientWidth, _ClientHeight);
+    
+
+        [DefaultSerialization("ChangePasswordDialog")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(null)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private string _ChangePasswordDialog = null;
+
+        /// <summary>The change-password dialog (the library's VisuUserManagement.VUM_ChangePassword where none).</summary>
+        public string ChangePasswordDialog
+        {
+            get { return _ChangePasswordDialog; }
+            set { _ChangePasswordDialog = value; }
+        }
+
+        [DefaultSerialization("ChangeConfigDialog")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(null)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private string _ChangeConfigDialog = null;
+
+        /// <summary>The user-management dialog (the library's VisuUserManagement.VUM_UserManagement where none).</summary>
+        public string ChangeConfigDialog
+        {
+            get { return _ChangeConfigDialog; }
+            set { _ChangeConfigDialog = value; }
+        }
+
+        [DefaultSerialization("GuidShowChangePasswordDialogFunction")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(null)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private Guid _GuidShowChangePasswordDialogFunction = Guid.Empty;
+
+        /// <summary>The guid of the function that opens a change-password dialog of the project's own.</summary>
+        public Guid GuidShowChangePasswordDialogFunction
+        {
+            get { return _GuidShowChangePasswordDialogFunction; }
+            set { _GuidShowChangePasswordDialogFunction = value; }
+        }
+
+        [DefaultSerialization("GuidShowChangeConfigDialogFunction")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(null)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private Guid _GuidShowChangeConfigDialogFunction = Guid.Empty;
+
+        /// <summary>The guid of the function that opens a user-management dialog of the project's own.</summary>
+        public Guid GuidShowChangeConfigDialogFunction
+        {
+            get { return _GuidShowChangeConfigDialogFunction; }
+            set { _GuidShowChangeConfigDialogFunction = value; }
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace ElreVia.Tests
     
 
         [Fact]
-        public void TheLanguageModelHoldsTheSettingsTheStartVisualizationAndTheDialogFunctions()
+        public void TheLanguageModelHoldsTheSettingsTheStartVisualizationAndTheOwnDialogsFunction()
         {
             HostRunner.Program.Run("new-project", "VisuModel");
             HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
@@ -88,8 +88,15 @@ namespace ElreVia.Tests
                 Assert.Contains("FUNCTION_BLOCK __VisuSettings_Manager", model);
                 Assert.Contains("g_VisuManager.SetBoolSetting('TargetVisu.Start', TRUE);", model);
                 Assert.Contains("SetStartVisu(__VisuInitInstance__vis.instOverview__vis);", model);
+                Assert.DoesNotContain("__VisuShowChangePasswordDialog", model);
+
+                Call("/PLC/App/Manager", "get_ViewSettings");
+                Call("-", "set_ChangePasswordDialog", "Overview");
+                Call("/PLC/App/Manager", "get_ViewSettings");
+                Call("-", "set_GuidShowChangePasswordDialogFunction", "3F2A1B0C-1111-4222-8333-944455566677");
+                model = Call("/PLC/App/Manager", "GetLanguageModel");
                 Assert.Contains("FUNCTION __VisuShowChangePasswordDialog : BOOL", model);
-                Assert.Contains("FUNCTION __VisuShowChangeConfigDialog : BOOL", model);
+                Assert.Contains("pChangePassword		: POINTER TO Overview__vis;", model);
             }
             finally
             {
