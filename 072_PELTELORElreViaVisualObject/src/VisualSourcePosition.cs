@@ -32,6 +32,10 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             get
             {
+                if (IsVisuManagerGeneralPosition)
+                    return (1L << 49) | VisuManagerGeneralPosition;
+                if (IsVisuClientPosition)
+                    return (1L << 48) | VisuClientPosition;
                 PositionKind kind = Kind;
                 ushort usValue = kind == PositionKind.TypeNode ? (ushort)TypeNodeId
                     : kind == PositionKind.ConfiguredInput ? (ushort)((byte)ConfiguredInputEventNr << 8 | (byte)ConfiguredInputActionNr)
@@ -193,5 +197,24 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The property view's node of the additional position (the editor's GetSelection gives these ids).</summary>
         public string PropertyViewNodeId =>
             !_bAdditionalElementPosition ? null : _usAdditionalElementPosition == 1 ? "BringToForeground" : _usAdditionalElementPosition == 0 ? "AnimationDuration" : null;
+
+        /// <summary>A position in the visual manager's general settings (bit 49; the setting's number in the low 32 bits).</summary>
+        public bool IsVisuManagerGeneralPosition { get; set; }
+
+        public uint VisuManagerGeneralPosition { get; set; }
+
+        /// <summary>A position in a visualization client's settings (bit 48; what it is in the low 32 bits).</summary>
+        public bool IsVisuClientPosition { get; set; }
+
+        public uint VisuClientPosition { get; set; }
+
+        /// <summary>The places in a client's settings that generated code reports its messages at.</summary>
+        public enum VisuClientPositionType : uint
+        {
+            SetStartVisuMethodCall = 1
+        }
+
+        /// <summary>The position as the pragma that generated code puts before the code it stands for.</summary>
+        public string PositionPragma => "{p " + Position + "}";
     }
 }

@@ -276,5 +276,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         // How a frame passes a visualization's interface variable: written (an input), read and written (an in-out).
         Write = Var_Input,
         ReadWrite = Var_InOut,
+        // The sections of a textual declaration (the visual manager's generated POUs): VAR (None), VAR_INPUT, VAR_GLOBAL.
+        None = 0, Input = Var_Input, VarGlobal = 6100,
     }
 }
