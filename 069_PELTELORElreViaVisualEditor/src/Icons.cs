@@ -13,5 +13,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>A visualization (the editor factory's icon).</summary>
 		public static readonly Icon VisuIconSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.VisuSmall.ico");
+
+		/// <summary>The visualization's background (the compare's node of it).</summary>
+		public static readonly Icon BackgroundIconSmall = APEnvironment.Engine.ResourceManager.GetIcon(typeof(Icons), "PELTELOR.ElreVia.VisualEditor.Resources.BackgroundSmall.ico");
 	}
 }

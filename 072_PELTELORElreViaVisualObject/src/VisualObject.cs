@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -114,5 +114,33 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The hotkeys of the visualization (none at first).</summary>
         public IHotkeysConfiguration Hotkeys => _hotkeys;
+
+        /// <summary>The visualization keeps nothing derived from its elements, so nothing is to be done before it is stored.</summary>
+        public void BeforeSetObject(bool bCommit)
+        {
+        }
+
+        /// <summary><see cref="Size"/> takes the elements' rectangles as they are, without their line widths or scroll
+        /// bars: the original algorithm, 0.</summary>
+        public int EffectiveVisuSizeAlgorithmVersion => 0;
+
+        [DefaultSerialization("Interface")]
+        [StorageVersion("3.3.0.0")]
+        private string _stInterface = string.Empty;
+
+        /// <summary>The declaration of the visualization's interface (its variables), as text.</summary>
+        public _3S.ElreVia.TextDocument.ITextDocument Interface => new _3S.ElreVia.Host.TextDeclaration(() => _stInterface, s => _stInterface = s);
+
+        [DefaultSerialization("VisuSizeAlgorithmVersion")]
+        [StorageVersion("3.3.0.0")]
+        private int _nVisuSizeAlgorithmVersion;
+
+        /// <summary>The algorithm chosen for the visualization's size (0: the original; 1: with line widths; 2: with the
+        /// scroll bars' place).</summary>
+        public int VisuSizeAlgorithmVersion
+        {
+            get => _nVisuSizeAlgorithmVersion;
+            set => _nVisuSizeAlgorithmVersion = value;
+        }
     }
 }

@@ -185,5 +185,15 @@ namespace _3S.ElreVia.Host
                 node.Nodes.Add(TreeNodeOf(child));
             return node;
         }
+
+        /// <summary>A node carries an attribute when its HasAttribute(name) says so (the stand-in asks the node's own
+        /// method, whatever its access).</summary>
+        public IEnumerable<IDiffGenericNodePair> FindNodes(string stAttribute) => Pairs.Where(p => HasAttribute(p.Left ?? p.Right, stAttribute));
+
+        private static bool HasAttribute(IDiffGenericNode node, string stAttribute)
+        {
+            var method = node?.GetType().GetMethod("HasAttribute", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
+            return method != null && (bool)method.Invoke(node, new object[] { stAttribute });
+        }
     }
 }

@@ -32,5 +32,14 @@ namespace _3S.ElreVia.Host
         }
 
         public object InputAction => _inputAction;
+
+        [DefaultSerialization("ElementId")]
+        private int _nElementId = -1;
+
+        public int ElementId
+        {
+            get => _nElementId;
+            internal set => _nElementId = value;
+        }
     }
 }

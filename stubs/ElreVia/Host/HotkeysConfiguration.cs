@@ -27,5 +27,11 @@ namespace _3S.ElreVia.Host
             _hotkeys.Add(hotkey);
             return hotkey.Id;
         }
+
+        public long AddHotkey(IHotkeyInput hotkey, int nElementId) => AddHotkey(new HotkeyInput(hotkey.InputAction) { ElementId = nElementId });
+
+        public bool RemoveHotkey(long id) => _hotkeys.RemoveAll(h => h.Id == id) > 0;
+
+        public IList<IHotkeyInput> ConfiguredHotkeys => _hotkeys.Cast<IHotkeyInput>().ToList();
     }
 }

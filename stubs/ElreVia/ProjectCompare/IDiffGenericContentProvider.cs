@@ -1,7 +1,7 @@
 // Stand-in for the host platform: gives the generic diff viewer its two trees and accepts differences.
 namespace _3S.ElreVia.ProjectCompare
 {
-    public interface IDiffGenericContentProvider
+    public interface IDiffGenericContentProvider : IDiffGenericContentProviderBase
     {
         IDiffGenericViewer ParentViewer { get; set; }
 

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.ProjectCompare
         bool CanAcceptSingle(IDiffGenericNodePair selection);
 
         bool AcceptSingle(IDiffGenericNodePair selection);
+
+        /// <summary>Whether it holds accepted differences not yet written.</summary>
+        bool IsDirty();
     }
 }

@@ -8,5 +8,8 @@ namespace _3S.ElreVia.ProjectCompare
         IDiffGenericContentProviderBase Parent { get; set; }
 
         IDiffGenericNode GetTree(IObject obj, IDiffGenericSnippetContext ctx);
+
+        /// <summary>Writes the accepted differences into the object (commit), or drops them.</summary>
+        void Finish(IObject obj, bool commit);
     }
 }

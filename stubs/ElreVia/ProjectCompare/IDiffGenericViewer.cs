@@ -9,5 +9,8 @@ namespace _3S.ElreVia.ProjectCompare
 
         /// <summary>The pair above the pair that holds the node (on either side).</summary>
         IDiffGenericNodePair GetParentNode(IDiffGenericNode node);
+
+        /// <summary>The pairs of the tree whose node (left, else right) carries the attribute.</summary>
+        System.Collections.Generic.IEnumerable<IDiffGenericNodePair> FindNodes(string stAttribute);
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.VisualElem
 {
-    public interface IVisualElemList3
+    public interface IVisualElemList3 : IVisualElemList
     {
         _3S.ElreVia.VisualObject.IBackgroundSettings Background { get; }
     }

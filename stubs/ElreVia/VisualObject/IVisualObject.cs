@@ -14,5 +14,8 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>An instance name that no element of the visualization has yet (for a new element).</summary>
         string UniqueIdentifier { get; }
+
+        /// <summary>The declaration of the visualization's interface (its variables).</summary>
+        _3S.ElreVia.TextDocument.ITextDocument Interface { get; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.VisualObject
 {
-    public interface IVisualObject4
+    public interface IVisualObject4 : IVisualObject
     {
         IHotkeysConfiguration Hotkeys { get; }
     }

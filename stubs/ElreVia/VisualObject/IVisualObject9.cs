@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.VisualObject
 {
-    public interface IVisualObject9
+    public interface IVisualObject9 : IVisualObject
     {
         /// <summary>The interface the visualization offers as a frame (its hierarchical properties).</summary>
         IHierarchicalProperties FrameInterfaceConfiguration { get; }
