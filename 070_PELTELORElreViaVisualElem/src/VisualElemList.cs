@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// the selection and hit tests the visual editor asks of it (written from the editor's calls): the last element is
 	/// drawn on top, so the hit tests look from the end.
 	/// </summary>
-	public class VisualElemList : IVisualElemList
+	public class VisualElemList : IVisualElemList, IVisualElemList3
 	{
 		private readonly IList _elements;
 
@@ -167,5 +167,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			return -1;
 		}
+
+		/// <summary>The background of the visualization whose elements these are (none for an element's).</summary>
+		public _3S.ElreVia.VisualObject.IBackgroundSettings Background { get; set; }
 	}
 }

@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The elements in their drawing order.</summary>
         public IVisualElemList VisualElemList
         {
-            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList); }
+            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList) { Background = _background }; }
             set { _visualElemList = new ArrayList(value.ToList()); }
         }
 
@@ -142,5 +142,10 @@ namespace PELTELOR.ElreVia.VisualObject
             get => _nVisuSizeAlgorithmVersion;
             set => _nVisuSizeAlgorithmVersion = value;
         }
+
+        [DefaultSerialization("Background")]
+        [StorageVersion("3.3.0.0")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private _3S.ElreVia.Host.BackgroundSettings _background = new _3S.ElreVia.Host.BackgroundSettings();
     }
 }

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
     /// its standard action from the element model's hotkey snippet provider. A hotkey on one side only is
     /// inserted into or deleted from the left side's list; the accepted differences are written by Finish.
     /// </summary>
-    internal class HotkeysDiffContentProvider : IHotkeysDiffSnippetProvider
+    public class HotkeysDiffContentProvider : IHotkeysDiffSnippetProvider
     {
         private readonly IDiffGenericModificationsTable _modifications = APEnvironment.CreateDiffModificationsTable();
         private IHotkeysConfigurationProvider _hotkeysProvider;

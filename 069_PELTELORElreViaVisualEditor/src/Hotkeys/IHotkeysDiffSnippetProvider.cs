@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
     /// <summary>
     /// The compare of two visualizations' hotkeys, as a part of the compare of the visualizations.
     /// </summary>
-    internal interface IHotkeysDiffSnippetProvider : IDiffGenericSnippetProvider
+    public interface IHotkeysDiffSnippetProvider : IDiffGenericSnippetProvider
     {
         void Initialize(VisualObjectHotkeyConfigurationProvider provider);
     }

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
     /// <summary>
     /// Gives the hotkeys a visualization holds (none for any other object).
     /// </summary>
-    internal class VisualObjectHotkeyConfigurationProvider : IHotkeysConfigurationProvider
+    public class VisualObjectHotkeyConfigurationProvider : IHotkeysConfigurationProvider
     {
         public IHotkeysConfiguration GetHotkeysConfiguration(IObject obj)
         {
