@@ -55,9 +55,11 @@ namespace _3S.ElreVia.Host
         /// <summary>What the user does with "accept": the provider takes the difference if it can.</summary>
         public bool Accept(DiffGenericNodePair pair)
         {
-            if (!_content.CanAcceptSingle(pair))
+            // A node of a part of the compare (a snippet provider's) is accepted by its own provider.
+            IDiffGenericContentProviderBase provider = ((pair.Left ?? pair.Right) as IDiffGenericNodeWithProvider)?.Provider ?? _content;
+            if (!provider.CanAcceptSingle(pair))
                 return false;
-            _content.AcceptSingle(pair);
+            provider.AcceptSingle(pair);
             return true;
         }
 
