@@ -48,7 +48,7 @@ namespace _3S.ElreVia.Host
         public IDiffGenericNodePair GetParentNode(IDiffGenericNode node) => Pairs.FirstOrDefault(p => p.Left == node || p.Right == node)?.Parent;
 
         /// <summary>Every pair of the tree, parents before their children.</summary>
-        public IEnumerable<DiffGenericNodePair> Pairs => Flatten(Root);
+        public IEnumerable<DiffGenericNodePair> Pairs => Root == null ? Enumerable.Empty<DiffGenericNodePair>() : Flatten(Root);
 
         public IEnumerable<DiffGenericNodePair> Differences => Pairs.Where(p => p.IsDifference);
 

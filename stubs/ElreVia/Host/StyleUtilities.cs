@@ -7,7 +7,7 @@ using _3S.ElreVia.VisualStyles;
 namespace _3S.ElreVia.Host
 {
     [TypeGuid("{5E0C7A41-2B9D-4F63-8A17-C4D2E9B0F356}")]
-    public class StyleUtilities : IStyleUtilities
+    public class StyleUtilities : IStyleUtilities, IStyleUtilities2
     {
         public IVisualizationStyle DeriveStyle(int nProjectHandle, Guid objectGuid, out string stStyleName)
         {

@@ -10,6 +10,7 @@ using _3S.ElreVia.Core.Objects;
 
 namespace _3S.ElreVia.Host
 {
+    [_3S.ElreVia.Core.Components.TypeGuid("{2E7B5A90-6C14-4D3F-8B21-9A0C3D5E7F41}")]
     public class UndoManager : IUndoManager6
     {
         private readonly Stack<UndoAction> _history = new Stack<UndoAction>();
