@@ -148,7 +148,8 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 
             public override bool EqualsFlat(IDiffGenericNode other) => other is HotkeyDiffNode h && h.Hotkey.Id == Hotkey.Id;
 
-            public override string GetString() => Hotkey.Id + ": " + Hotkey.InputAction;
+            /// <summary>Its id, and what it does (its standard action's text, the first node below it).</summary>
+            public override string GetString() => ChildNodes.Count > 0 ? Hotkey.Id + ": " + ChildNodes[0].GetString() : Hotkey.Id.ToString();
         }
     }
 }
