@@ -109,5 +109,12 @@ namespace PELTELOR.ElreVia.VisualEditor
                     CollectElementsWithId(nested, result);
             }
         }
+
+        /// <summary>The hotkeys of the element with the id (copies of them, where asked: the clipboard's).</summary>
+        internal static List<IHotkeyInput> GetHotkeysForElement(IHotkeysConfiguration configuration, int nElementId, bool bCopies)
+        {
+            return configuration.Hotkeys.Where(hotkey => hotkey.ElementId == nElementId)
+                .Select(hotkey => bCopies && hotkey is ICloneable cloneable ? (IHotkeyInput)cloneable.Clone() : hotkey).ToList();
+        }
     }
 }

@@ -31,5 +31,7 @@ namespace _3S.ElreVia.Host
         public long AddHotkey(IHotkeyInput hotkey, int nElementId) => AddHotkey(new HotkeyInput(hotkey.InputAction) { ElementId = nElementId });
 
         public bool RemoveHotkey(long id) => _hotkeys.RemoveAll(h => h.Id == id) > 0;
+
+        public IEnumerable<IHotkeyInput> Hotkeys => _hotkeys;
     }
 }

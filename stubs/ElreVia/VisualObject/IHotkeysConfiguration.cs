@@ -10,5 +10,8 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>Takes the hotkey with the id away; false: there is none.</summary>
         bool RemoveHotkey(long id);
+
+        /// <summary>All hotkeys of the visualization, its own and its elements'.</summary>
+        System.Collections.Generic.IEnumerable<IHotkeyInput> Hotkeys { get; }
     }
 }
