@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.ProjectCompare;
 using _3S.ElreVia.VisualObject;
+using PELTELOR.ElreVia.VisualEditor;
 using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -49,6 +51,35 @@ namespace ElreVia.Tests
             ((IDiffGenericListNode)leftTree).InsertAndDeleteFromList(left, new[] { (IDiffGenericListMemberNode)rightTree.ChildNodes[1] }, new IDiffGenericListMemberNode[0]);
             Assert.Equal(new[] { "OK", "CANCEL" }, ((IVisualObject4)left).Hotkeys.ConfiguredHotkeys
                 .Select(h => ((InputCloseDialogAction)((ExecuteStandardAction)h.InputAction).InputAction).Result));
+        }
+
+        [Fact]
+        public void TheCompareOfTwoVisualizationsTakesTheRightInterfaceLinesAndHotkeyIntoTheLeft()
+        {
+            Run.Run("new-project", "P");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            IObject left = Visu("Left", "OK"), right = Visu("Right", "OK", "CANCEL");
+            ((IVisualObject)left).Interface.Text = "VAR_INPUT\nbOn : BOOL;\nEND_VAR";
+            ((IVisualObject)right).Interface.Text = "VAR_INPUT\nbOn : BOOL;\nnColor : INT;\nEND_VAR";
+            IMetaObjectStub l = Run.Find("PLC/App/Left"), r = Run.Find("PLC/App/Right");
+            var edLeft = new CompoundVisualEditor();
+            edLeft.SetObject(l.ProjectHandle, l.ObjectGuid);
+            var edRight = new CompoundVisualEditor();
+            edRight.SetObject(r.ProjectHandle, r.ObjectGuid);
+            // As the host's diff viewer factory makes it (nothing in the repository does).
+            var provider = (IDiffGenericContentProvider)Activator.CreateInstance(typeof(CompoundVisualEditor).Assembly.GetType("PELTELOR.ElreVia.VisualEditor.VisualDiffContentProvider"),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { l.ProjectHandle, l.ObjectGuid, r.ProjectHandle, r.ObjectGuid, edLeft, edRight, null }, null);
+            Assert.Throws<ArgumentNullException>(() => provider.ParentViewer = null);
+            var viewer = new DiffGenericViewer();
+            viewer.Initialize(provider, false, false, false, "Left", "Right");
+            // The interface's new line and the right's second hotkey, each on the right only.
+            Assert.Equal(new[] { "nColor : INT;", "1: Close dialog" }, viewer.Differences.Where(p => p.Left == null && p.Parent.Left != null).Select(p => p.Right.GetString()));
+            Assert.Equal(2, viewer.AcceptAll());
+            viewer.Finish(true);
+            IObject after = SystemInstances.ObjectMgr.GetObjectToRead(l.ProjectHandle, l.ObjectGuid).Object;
+            Assert.Equal("VAR_INPUT\nbOn : BOOL;\nnColor : INT;\nEND_VAR", ((IVisualObject)after).Interface.Text);
+            Assert.Equal(2, ((IVisualObject4)after).Hotkeys.ConfiguredHotkeys.Count);
         }
     }
 }
