@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>The elements in their drawing order.</summary>
         public IVisualElemList VisualElemList
         {
-            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList); }
+            get { return new PELTELOR.ElreVia.VisualElem.VisualElemList(_visualElemList) { Background = _background }; }
             set { _visualElemList = new ArrayList(value.ToList()); }
         }
 
@@ -123,5 +123,29 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary><see cref="Size"/> takes the elements' rectangles as they are, without their line widths or scroll
         /// bars: the original algorithm, 0.</summary>
         public int EffectiveVisuSizeAlgorithmVersion => 0;
+
+        [DefaultSerialization("Interface")]
+        [StorageVersion("3.3.0.0")]
+        private string _stInterface = string.Empty;
+
+        /// <summary>The declaration of the visualization's interface (its variables), as text.</summary>
+        public _3S.ElreVia.TextDocument.ITextDocument Interface => new _3S.ElreVia.Host.TextDeclaration(() => _stInterface, s => _stInterface = s);
+
+        [DefaultSerialization("VisuSizeAlgorithmVersion")]
+        [StorageVersion("3.3.0.0")]
+        private int _nVisuSizeAlgorithmVersion;
+
+        /// <summary>The algorithm chosen for the visualization's size (0: the original; 1: with line widths; 2: with the
+        /// scroll bars' place).</summary>
+        public int VisuSizeAlgorithmVersion
+        {
+            get => _nVisuSizeAlgorithmVersion;
+            set => _nVisuSizeAlgorithmVersion = value;
+        }
+
+        [DefaultSerialization("Background")]
+        [StorageVersion("3.3.0.0")]
+        [DefaultDuplication(DuplicationMethod.Deep)]
+        private _3S.ElreVia.Host.BackgroundSettings _background = new _3S.ElreVia.Host.BackgroundSettings();
     }
 }

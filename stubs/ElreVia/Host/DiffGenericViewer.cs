@@ -48,16 +48,18 @@ namespace _3S.ElreVia.Host
         public IDiffGenericNodePair GetParentNode(IDiffGenericNode node) => Pairs.FirstOrDefault(p => p.Left == node || p.Right == node)?.Parent;
 
         /// <summary>Every pair of the tree, parents before their children.</summary>
-        public IEnumerable<DiffGenericNodePair> Pairs => Flatten(Root);
+        public IEnumerable<DiffGenericNodePair> Pairs => Root == null ? Enumerable.Empty<DiffGenericNodePair>() : Flatten(Root);
 
         public IEnumerable<DiffGenericNodePair> Differences => Pairs.Where(p => p.IsDifference);
 
         /// <summary>What the user does with "accept": the provider takes the difference if it can.</summary>
         public bool Accept(DiffGenericNodePair pair)
         {
-            if (!_content.CanAcceptSingle(pair))
+            // A node of a part of the compare (a snippet provider's) is accepted by its own provider.
+            IDiffGenericContentProviderBase provider = ((pair.Left ?? pair.Right) as IDiffGenericNodeWithProvider)?.Provider ?? _content;
+            if (!provider.CanAcceptSingle(pair))
                 return false;
-            _content.AcceptSingle(pair);
+            provider.AcceptSingle(pair);
             return true;
         }
 
@@ -184,6 +186,16 @@ namespace _3S.ElreVia.Host
             foreach (DiffGenericNodePair child in pair.Children)
                 node.Nodes.Add(TreeNodeOf(child));
             return node;
+        }
+
+        /// <summary>A node carries an attribute when its HasAttribute(name) says so (the stand-in asks the node's own
+        /// method, whatever its access).</summary>
+        public IEnumerable<IDiffGenericNodePair> FindNodes(string stAttribute) => Pairs.Where(p => HasAttribute(p.Left ?? p.Right, stAttribute));
+
+        private static bool HasAttribute(IDiffGenericNode node, string stAttribute)
+        {
+            var method = node?.GetType().GetMethod("HasAttribute", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
+            return method != null && (bool)method.Invoke(node, new object[] { stAttribute });
         }
     }
 }

@@ -7,5 +7,8 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>The id of the element whose hotkey it is; -1: the visualization's own.</summary>
         int ElementId { get; }
+
+        /// <summary>Its id, unique in the visualization's hotkey configuration.</summary>
+        long Id { get; }
     }
 }

@@ -10,5 +10,8 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>Takes the hotkey with the id away; false: there is none.</summary>
         bool RemoveHotkey(long id);
+
+        /// <summary>The hotkeys configured, in the order they were added.</summary>
+        System.Collections.Generic.IList<IHotkeyInput> ConfiguredHotkeys { get; }
     }
 }
