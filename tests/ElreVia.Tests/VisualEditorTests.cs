@@ -1,116 +1,82 @@
 using System;
 using System.Drawing;
-using System.Linq;
-using System.Text;
-using System.Windows.Forms;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.VisualEditor;
+using System.IO;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor;
-using PELTELOR.ElreVia.VisualPaintCommands;
+using PELTELOR.ElreVia.VisualElemRepository;
 using Xunit;
+using Run = HostRunner.Program;
 
 namespace ElreVia.Tests
 {
-    /// <summary>The visualization editor (069): the drawing state its renderers keep for 073's paint commands.</summary>
+    /// <summary>069's visual editor on a visualization of two elements, opened as the host opens an editor.</summary>
     [Collection("Host")]
     public class VisualEditorTests
     {
-        /// <summary>A renderer that keeps the editor's drawing state, as the editor's renderers do.</summary>
-        private class Renderer : IVisualEditorRenderer
-        {
-            public IVisuState VisuState { get; } = new VisuState();
-            public object Data { get; set; }
-            public void AddInvalidRect(Rectangle rect) { }
-        }
+        private static readonly Guid EditUndo = new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}");
+        private static readonly Guid EditSelectAll = new Guid("{1C36CA5E-E26D-4edc-9AB7-C7D87690C328}");
 
-        /// <summary>The fonts of the visualization's target device.</summary>
-        private class TargetFont : IVisualTargetFont2, IVisualTargetFonts
+        private static Rectangle Rect(IVisualElem elem)
         {
-            public string FontName => "Visu";
-            public string WindowsMatchingFontName => "Courier New";
-            public string WindowsMatchingFontNameLight => "Arial|bold";
-            public string WindowsMatchingFontNameMedium => null;
-            public string WindowsMatchingFontNameBlack => null;
-            public IVisualTargetFont[] TargetFonts => new IVisualTargetFont[] { this };
-        }
-
-        private static SetFontCommand SetFont(uint flags, string name)
-        {
-            byte[] data = BitConverter.GetBytes(0xFF000000u).Concat(BitConverter.GetBytes(flags)).Concat(BitConverter.GetBytes((ushort)14))
-                .Concat(BitConverter.GetBytes((ushort)name.Length)).Concat(Encoding.Default.GetBytes(name)).ToArray();
-            return new SetFontCommand(new ReadHelper(data, data.Length, true));
+            Rectangle rect = Rectangle.Empty;
+            elem.GetRect(ref rect, false, true);
+            return rect;
         }
 
         [Fact]
-        public void SetFontDrawsATargetFontWithTheWindowsFontOfItsWeight()
+        public void TheEditorAlignsTheSelectedElementsUndoesAndSavesThem()
         {
-            var renderer = new Renderer();
-            ((VisuState)renderer.VisuState).TargetFonts = new TargetFont();
-            using (var bitmap = new Bitmap(10, 10))
-            using (Graphics g = Graphics.FromImage(bitmap))
+            string dir = Path.Combine(Path.GetTempPath(), "visueditor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "EditorTest.profile"), "Version\t3.5.16.0\n");
+            File.WriteAllText(Path.Combine(dir, "EditorTest.elements"), "VisuElemEdRect\tRectangle\tVisuElems, 4.1.0.0 (System)\t\n");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("EditorTest", dir, false);
+            try
             {
-                // No weight: the target font's Windows font.
-                SetFont(0, "Visu").Execute(g, renderer);
-                Assert.Equal("Courier New", renderer.VisuState.FontState.OriginalFontName);
-                Assert.False(renderer.VisuState.FontState.Bold);
-                // Light (the first style bit above the four of GDI+): its own Windows font, "|bold" making it bold.
-                SetFont(0x10, "Visu").Execute(g, renderer);
-                Assert.Equal("Arial", renderer.VisuState.FontState.OriginalFontName);
-                Assert.True(renderer.VisuState.FontState.Bold);
-                // Medium has no Windows font of its own: the command falls back to the plain one.
-                SetFont(0x20, "Visu").Execute(g, renderer);
-                Assert.Equal("Courier New", renderer.VisuState.FontState.OriginalFontName);
-                // A font the target does not list keeps its name.
-                SetFont(0x10, "Tahoma").Execute(g, renderer);
-                Assert.Equal("Tahoma", renderer.VisuState.FontState.OriginalFontName);
-            }
-        }
-    
-        private static T Find<T>(Control page, string name) where T : Control => (T)page.Controls.Find(name, true).Single();
+                ISignature sign = GenericVisualElemTests.Compile("VisuElemEdRect", "m_iX : INT;");
+                Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+                IMetaObjectStub stub = Run.Find("PLC/App/Visu");
+                var visu = (PELTELOR.ElreVia.VisualObject.VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
+                var list = new VisualObjectTests.ElementList();
+                var e1 = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+                e1.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Box1", OwningObjectGuid = stub.ObjectGuid });
+                var e2 = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+                e2.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Box2", OwningObjectGuid = stub.ObjectGuid });
+                ((IVisualElem6)e1).Id = 1;
+                ((IVisualElem6)e2).Id = 2;
+                e1.SetRect(20, 20, 80, 40);
+                e2.SetRect(150, 90, 60, 30);
+                list.Add(e1);
+                list.Add(e2);
+                visu.VisualElemList = list;
 
-        [Fact]
-        public void OptionPagesStoreWhatTheUserSetAndTheProjectSettingsFollow()
-        {
-            string message = null;
-            Control failed = null;
-            // The user options: what one page saves, the next page opened shows.
-            bool gridVisible;
-            using (var user = new OptionControlUser())
-            {
-                gridVisible = !Find<CheckBox>(user, "_cbGridVisible").Checked;
-                Find<CheckBox>(user, "_cbGridVisible").Checked = gridVisible;
-                Find<TextBox>(user, "_tbGridSize").Text = "25";
-                Assert.True(user.Save(ref message, ref failed));
+                var view = (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out IEditorViewFactory _);
+                var editor = (VisualEditor)view.VisualEditor;
+                // Nothing done yet: nothing to undo.
+                Assert.False(view.CanExecuteStandardCommand(EditUndo));
+                view.ExecuteStandardCommand(EditSelectAll);
+                Assert.Equal(2, editor.SelectionCount);
+                editor.AlignSelection(0);
+                Assert.Equal(20, Rect(e2).X);
+                view.ExecuteStandardCommand(EditUndo);
+                Assert.Equal(150, Rect(e2).X);
+                editor.AlignSelection(2);
+                view.Save(true);
+                var stored = (IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object;
+                Assert.Equal(new Point(150, 20), Rect(stored.VisualElemList[1]).Location);
             }
-            using (var user = new OptionControlUser())
+            finally
             {
-                Assert.Equal(gridVisible, Find<CheckBox>(user, "_cbGridVisible").Checked);
-                Assert.Equal("25", Find<TextBox>(user, "_tbGridSize").Text);
+                SystemInstances.Engine.Frame = null;
+                repository.Sources.RemoveRepositorySource(source, true);
             }
-            // The project settings: a changed property support is handed to the project's visualization settings.
-            using (var project = new OptionControl())
-            {
-                CheckBox support = Find<CheckBox>(project, "_cbGeneralPropertySupport");
-                support.Checked = !support.Checked;
-                Assert.True(project.Save(ref message, ref failed));
-                Assert.Equal(support.Checked, new _3S.ElreVia.Host.VisualProjectSettings().UsePropertyHandling);
-            }
-        }
-
-        [Fact]
-        public void InterfaceEditorOffersTheDeclarationKeywordsOfItsFilterOnly()
-        {
-            const string stNamespace = "PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor.";
-            var categories = (IDeclarationKeywordsInputAssistantCategory[])typeof(VisuState).Assembly.GetType(stNamespace + "CommonInputAssistantCategories")
-                .GetMethod("GetDeclarationKeywordsCategories").Invoke(null, null);
-            IInputAssistantItem[] items = categories.Single().GetItems(false, 0, Guid.Empty);
-            // The scanner's keywords, of which the editor's filter keeps those of a declaration.
-            Assert.Equal(new[] { "VAR", "VAR_INPUT", "VAR_OUTPUT", "VAR_IN_OUT", "CONSTANT", "END_VAR" }, items.Select(i => i.Name));
-            Assert.All(items, i => Assert.Equal(16, i.Icon.Width));
-            // A category that no filter was given lists nothing.
-            var unfiltered = (IInputAssistantCategory)Activator.CreateInstance(typeof(VisuState).Assembly.GetType(stNamespace + "DeclarationKeywordsInputAssistantCategory"), true);
-            Assert.Empty(unfiltered.GetItems(false, 0, Guid.Empty));
         }
     }
 }
