@@ -13,7 +13,9 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// The element's own data: its name, type, identification, the object it belongs to and its
 	/// values (<see cref="VisualElemMember"/>), each stored under the CRC-32 of its path (the id of
 	/// its type node), e.g. "m_nIsotropicType" under 3549563837.
+	/// The type guid is invented: none is in the repository; the host finds the element component by it.
 	/// </summary>
+	[_3S.ElreVia.Core.Components.TypeGuid("{1E3FD95E-C12F-492B-8FF7-A69F3AB8D3DC}")]
 	public partial class GenericVisualElem : GenericObject2, IVisualElem6, IVisualElemMemberProvider
 	{
 		[DefaultSerialization("InstanceName")]
@@ -233,12 +235,13 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 		}
 
-		/// <summary>A copy has copies of the values, which belong to the copy.</summary>
+		/// <summary>A copy has copies of the values and of a group's elements, which belong to the copy.</summary>
 		public override object Clone()
 		{
 			var clone = (GenericVisualElem)base.Clone();
 			clone.StoredMembers = _memberList.Select(m => (VisualElemMember)m.Clone()).ToList();
 			clone._veVisualElem = new VisualRectElem(clone, clone._memberList, false);
+			clone.NestedElements = NestedElements?.Select(e => (IVisualElem)((ICloneable)e).Clone()).ToArray();
 			clone._htConfiguredInputs = (System.Collections.Hashtable)_htConfiguredInputs.Clone();
 			clone._htConfiguredComplexInputs = new System.Collections.Hashtable();
 			clone._subElements = (System.Collections.Hashtable)_subElements.Clone();
@@ -276,5 +279,17 @@ namespace PELTELOR.ElreVia.VisualElem
 		public IEnumerator<VisualElemMember> GetEnumerator() => _members.GetEnumerator();
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public partial class GenericVisualElem
+	{
+		/// <summary>A group's elements as they are stored; read back, each knows the group as its parent again.</summary>
+		[DefaultSerialization("NestedElements")]
+		[StorageVersion("3.3.0.0")]
+		private IVisualElem[] StoredNestedElements
+		{
+			get { return NestedElements; }
+			set { NestedElements = value; }
+		}
 	}
 }

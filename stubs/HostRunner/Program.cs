@@ -908,7 +908,8 @@ namespace HostRunner
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? type.GetGenericArguments()[0] : null;
             if (element != null)
             {
-                string[] items = stValue.Split(',');
+                // "$a,": a list of one.
+                string[] items = (stValue.EndsWith(",") ? stValue.Substring(0, stValue.Length - 1) : stValue).Split(',');
                 Array array = Array.CreateInstance(element, items.Length);
                 for (int i = 0; i < items.Length; i++)
                     array.SetValue(Argument(items[i], element), i);

@@ -30,6 +30,15 @@ namespace ElreVia.Tests
                 ToolboxItems items = VisualObjectManager.Singleton.GetAvailableToolBoxItems(null, false, new Hashtable(), new Hashtable(), notAvailable, new Hashtable(), null, 100, false);
                 Assert.Equal(new[] { "Signal lamp", "Meter" }, items.Items.Select(i => i.Name).Where(n => n == "Signal lamp" || n == "Meter" || n == "Gauge"));
                 Assert.Equal("TbLamp", ((VisualElemToolBoxItem)items.Items.First(i => i.Name == "Signal lamp")).ElementIdentification.TypeName);
+
+                // A dropped item makes its element through the host's element component, with the id given, twice.
+                var lamp = (VisualElemToolBoxItem)items.Items.First(i => i.Name == "Signal lamp");
+                var meter = (VisualElemToolBoxItem)items.Items.First(i => i.Name == "Meter");
+                var first = (_3S.ElreVia.VisualElem.IVisualElem6)VisualObjectManager.Singleton.CreateElementFromToolbox(lamp, null, 7, null, false, null, null);
+                var second = (_3S.ElreVia.VisualElem.IVisualElem6)VisualObjectManager.Singleton.CreateElementFromToolbox(meter, null, 8, null, false, null, null);
+                Assert.Equal(new object[] { "TbLamp", "Signal lamp", 7 }, new object[] { first.TypeName, first.InstanceName, first.Id });
+                Assert.Equal(new object[] { "TbMeter", "Meter", 8 }, new object[] { second.TypeName, second.InstanceName, second.Id });
+                Assert.NotEqual(first.Identification, second.Identification);
             }
             finally
             {
