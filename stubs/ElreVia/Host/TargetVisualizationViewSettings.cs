@@ -34,12 +34,6 @@ namespace _3S.ElreVia.Host
 
         public Size ClientSize => new Size(_clientWidth, _clientHeight);
 
-        public void SetClientSize(int nWidth, int nHeight)
-        {
-            _clientWidth = nWidth;
-            _clientHeight = nHeight;
-        }
-
         public int UpdateRate { get => _updateRate; set => _updateRate = value; }
 
         [DefaultSerialization("ClientOperationType")]
