@@ -446,7 +446,8 @@ namespace PELTELOR.ElreVia.VisualEditor {
                 }
                 stream.Close();
                 // The array is read after Close; ToArray still returns the buffered bytes.
-                System.Windows.Forms.Clipboard.SetDataObject(stream.ToArray());
+                // Named as the byte array's type, the form Paste asks for (Mono keeps no unnamed array).
+                System.Windows.Forms.Clipboard.SetDataObject(new System.Windows.Forms.DataObject(typeof(byte[]).FullName, stream.ToArray()), true);
             }
         /// <summary>
         /// Acts only when exactly one element is selected and its named member holds a packet

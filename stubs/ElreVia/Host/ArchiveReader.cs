@@ -14,6 +14,7 @@ namespace _3S.ElreVia.Host
 
         public void Initialize(Stream stream) => _stream = stream;
 
-        public IArchivable Load() => (IArchivable)ObjectArchive.Read(XElement.Load(_stream));
+        /// <summary>The next object; null at the end of the stream.</summary>
+        public IArchivable Load() => _stream.CanSeek && _stream.Position >= _stream.Length ? null : (IArchivable)ObjectArchive.Read(XElement.Load(_stream));
     }
 }

@@ -4,7 +4,7 @@
 // strings, numbers, enums and guids; <Item> elements for arrays and lists; a nested object
 // for the rest (with <Item> elements after its fields where it is a list); a dictionary as
 // <Item> elements, each with a <Key> and a <Value>. In a list or dictionary that names no item type
-// (ArrayList, Hashtable) an item that has no TypeGuid names its class.
+// (ArrayList, Hashtable) an item that has no TypeGuid names its class; so does any object that has none.
 // Reading creates the object through the component manager and fills the fields it finds.
 using System;
 using System.Collections.Generic;
@@ -28,8 +28,9 @@ namespace _3S.ElreVia.Host
 
         public static object Read(XElement element)
         {
-            Guid typeGuid = new Guid((string)element.Attribute("Type") ?? throw new FormatException(element.Name + " has no Type"));
-            object obj = ComponentManager.Singleton.CreateInstance(typeGuid);
+            object obj = element.Attribute("Type") == null && element.Attribute("Class") != null
+                ? Activator.CreateInstance(Type.GetType((string)element.Attribute("Class"), true), true)
+                : ComponentManager.Singleton.CreateInstance(new Guid((string)element.Attribute("Type") ?? throw new FormatException(element.Name + " has no Type")));
             ReadFields(element, obj);
             if (obj is System.Collections.IList items)
             {
@@ -94,12 +95,16 @@ namespace _3S.ElreVia.Host
                     target.Add(WriteItem("Item", item, value));
             else
             {
-                Guid typeGuid = TypeGuidAttribute.FromObject(value)?.Guid ?? throw new ArgumentException(value.GetType() + " has no TypeGuid and cannot be stored");
-                target.SetAttributeValue("Type", typeGuid.ToString("B"));
+                Guid? typeGuid = TypeGuidAttribute.FromObject(value)?.Guid;
+                if (typeGuid.HasValue)
+                    target.SetAttributeValue("Type", typeGuid.Value.ToString("B"));
+                else
+                    target.SetAttributeValue("Class", value.GetType().FullName + ", " + value.GetType().Assembly.GetName().Name);
                 foreach (var field in StoredFields(value.GetType()))
                 {
                     var fieldElement = new XElement("Field", new XAttribute("Key", field.Key));
                     WriteValue(fieldElement, field.Value.GetValue(value));
+                    NameClass(fieldElement, field.Value.FieldType, field.Value.GetValue(value));
                     target.Add(fieldElement);
                 }
                 foreach (var property in StoredProperties(value.GetType()))
@@ -112,6 +117,13 @@ namespace _3S.ElreVia.Host
                     foreach (object item in items)
                         target.Add(Write("Item", item));
             }
+        }
+
+        /// <summary>A field declared as object names the class of its value (a number, a text...), as an untyped list's item does.</summary>
+        private static void NameClass(XElement element, Type declaredType, object value)
+        {
+            if (declaredType == typeof(object) && value != null && element.Attribute("Type") == null)
+                element.SetAttributeValue("Class", value.GetType().Assembly == typeof(object).Assembly ? value.GetType().FullName : value.GetType().FullName + ", " + value.GetType().Assembly.GetName().Name);
         }
 
         /// <summary>An item of an untyped list or dictionary that has no TypeGuid names its class.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the host platform: the undo history of a project. The object manager records how to
 // reverse each change it makes (add, remove, modify, rename, move); the changes made between
 // BeginCompoundAction and EndCompoundAction are one step under that description, every other change
-// is a step of its own. Undo reverses the last step (changes made while undoing are not recorded).
+// is a step of its own (a compound action opened inside another is part of it). Undo reverses the last step (changes made while undoing are not recorded).
 // An editor's own actions (AddAction) are steps too; a step made of them alone can be redone, until a
 // new change is recorded.
 using System;
@@ -15,6 +15,7 @@ namespace _3S.ElreVia.Host
     {
         private readonly Stack<UndoAction> _history = new Stack<UndoAction>();
         private UndoAction _compound;
+        private int _nNestedCompounds;
         private readonly Stack<UndoAction> _redo = new Stack<UndoAction>();
 
         public event EventHandler<UndoEventArgs> BeforeActionUndo;
@@ -38,7 +39,10 @@ namespace _3S.ElreVia.Host
         public void BeginCompoundAction(string stDescription)
         {
             if (_compound != null)
-                throw new InvalidOperationException("A compound action is open already.");
+            {
+                _nNestedCompounds++;
+                return;
+            }
             _compound = new UndoAction(stDescription);
         }
 
@@ -46,6 +50,11 @@ namespace _3S.ElreVia.Host
         public void EndCompoundAction()
         {
             UndoAction compound = _compound ?? throw new InvalidOperationException("No compound action is open.");
+            if (_nNestedCompounds > 0)
+            {
+                _nNestedCompounds--;
+                return;
+            }
             _compound = null;
             if (compound.Steps.Count > 0)
                 _history.Push(compound);
