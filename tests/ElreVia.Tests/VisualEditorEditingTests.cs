@@ -15,7 +15,7 @@ using Run = HostRunner.Program;
 
 namespace ElreVia.Tests
 {
-    /// <summary>069's visual editor's copy, paste and delete, through its standard commands as the host calls them.</summary>
+    /// <summary>069's visual editor's copy, paste and delete, through its standard commands as the host calls them, and its background dialog.</summary>
     [Collection("Host")]
     public class VisualEditorEditingTests
     {
@@ -30,7 +30,7 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void APastedElementGetsANewIdAndNameAndDeleteRemovesTheSelected()
+        public void APastedElementGetsANewIdAndNameDeleteRemovesTheSelectedAndTheBackgroundDialogSetsTheBackground()
         {
             string dir = Path.Combine(Path.GetTempPath(), "visueditoredit-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -74,6 +74,14 @@ namespace ElreVia.Tests
                 IVisualElem[] left = Elements(stub);
                 Assert.DoesNotContain(e1, left);
                 Assert.Contains(pasted, left);
+
+                // The background dialog: colour and an image chosen, OK takes them into the visualization.
+                Run.Run("dialog", Path.Combine(dir, "background.png"), "_cbUseColor=true", "_cbUseImage=true", "_cbImage=Images.Logo", "_btnOK");
+                editor.OpenBackgroundEditor(null);
+                IBackgroundSettings background = ((IVisualElemList3)((IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object).VisualElemList).Background;
+                Assert.True(background.UseBackgroundColor);
+                Assert.True(background.UseBackgroundBitmap);
+                Assert.Equal("Images.Logo", background.BackgroundBitmapId);
             }
             finally
             {
