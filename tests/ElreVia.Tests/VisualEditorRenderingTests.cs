@@ -1,11 +1,14 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualElemRepository;
 using Xunit;
 using Run = HostRunner.Program;
 
@@ -75,6 +78,68 @@ namespace ElreVia.Tests
                 SystemInstances.Engine.Frame = null;
             }
             Assert.False(field.Visible);
+        }
+
+        [Fact]
+        public void TheOfflineRendererDrawsTheBackgroundImageAndAnElementNotInstalledAsItsPlaceholder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visupaint-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "PaintTest.profile"), "Version\t3.5.16.0\n");
+            File.WriteAllText(Path.Combine(dir, "PaintTest.elements"), "VisuElemPaintRect\tRectangle\tVisuElems, 4.1.0.0 (System)\t\n");
+            using (var logo = new Bitmap(10, 10))
+            {
+                using (Graphics g = Graphics.FromImage(logo))
+                    g.Clear(Color.Blue);
+                logo.Save(Path.Combine(dir, "logo.png"));
+            }
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("PaintTest", dir, false);
+            try
+            {
+                ISignature rect = GenericVisualElemTests.Compile("VisuElemPaintRect", "m_iX : INT;");
+                File.WriteAllText(Path.Combine(dir, "line.st"), "PROGRAM VisuElemPaintLine\nVAR m_iX : INT; END_VAR\nEND_PROGRAM\n");
+                Run.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", Path.Combine(dir, "line.st"), "PLC/App");
+                ISignature line = SystemInstances.LanguageModelMgr.GetCompileContext(Run.Find("PLC/App").ObjectGuid).GetSignature("VisuElemPaintLine");
+                Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+                Run.Run("create", "3A9C0E51-7B24-4F86-9D13-58E2C6B7A041", "PLC/App", "Images");
+                IMetaObjectStub pool = Run.Find("PLC/App/Images");
+                ((_3S.ElreVia.Host.ImagePoolObject)SystemInstances.ObjectMgr.GetObjectToRead(pool.ProjectHandle, pool.ObjectGuid).Object).AddImage("Logo", Path.Combine(dir, "logo.png"));
+                IMetaObjectStub stub = Run.Find("PLC/App/Visu");
+                IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid);
+                var visu = (PELTELOR.ElreVia.VisualObject.VisualObject)meta.Object;
+                var list = new VisualObjectTests.ElementList();
+                foreach (var (sign, name, id) in new[] { (rect, "Box1", 1), (line, "Line1", 2) })
+                {
+                    var elem = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+                    elem.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = name, OwningObjectGuid = stub.ObjectGuid });
+                    ((_3S.ElreVia.VisualElem.IVisualElem6)elem).Id = id;
+                    elem.SetRect(id * 60 - 20, 20, 40, 30);
+                    list.Add(elem);
+                }
+                visu.VisualElemList = list;
+                _3S.ElreVia.VisualObject.IBackgroundSettings background = ((_3S.ElreVia.VisualElem.IVisualElemList3)visu.VisualElemList).Background;
+                background.UseBackgroundBitmap = true;
+                background.BackgroundBitmapId = "Logo";
+
+                var renderer = (OfflineRenderer)ComponentManager.Singleton.CreateInstance(new Guid("B383568C-993A-4E2E-9E63-DE47EB704BE9"));
+                renderer.Initialize(meta);
+                using (var bitmap = new Bitmap(160, 80))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    Assert.True(renderer.Paint2(g, false));
+                    // The pool's image at the origin, the element not installed as its outline, reported once.
+                    Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(5, 5).ToArgb());
+                    Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(100, 35).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(120, 35).ToArgb());
+                }
+                Assert.Equal("Logo", renderer.BackgroundBitmapId);
+                Assert.Single(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.Contains("\"VisuElemPaintLine\" is not installed"));
+            }
+            finally
+            {
+                repository.Sources.RemoveRepositorySource(source, true);
+            }
         }
     }
 }

@@ -3,5 +3,9 @@ namespace _3S.ElreVia.VisualEditor
 {
     public interface IOfflineEditorRenderer
     {
+        /// <summary>The visualization drawn (where the paint commands look up its images).</summary>
+        int ProjectHandle { get; }
+
+        System.Guid ObjectGuid { get; }
     }
 }
