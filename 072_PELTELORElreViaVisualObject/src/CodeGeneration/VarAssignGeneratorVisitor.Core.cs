@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		private readonly CallerLocation _usagePlace;
 		private readonly bool _bNeedsCenter;
 		private readonly VisuBlobInitInitialization _optBlobInit;
-		internal readonly CodeGenContext _context;
+		private readonly CodeGenContext _context;
 		private readonly VisualSourcePosition _optBasePos;
 		private readonly GeneratedVisuFbVariables _variables;
 		private readonly ElementInstanceNameHelper _instanceNameHelp;
