@@ -65,6 +65,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		string Visu_FctActivateDataServerVar { get; }
 
 		ILibraryAlarmTableIdentifiers AlarmTableIdentifiers { get; }
+
+		ILibraryElementInfoIdentifiers ElementInfoIdentifiers { get; }
 	}
 
 	public interface ILibraryInputTagIdentifiers
@@ -160,5 +162,42 @@ namespace PELTELOR.ElreVia.VisualElem
 		string VisuStructAlarmTableElementCallParam3 { get; }
 
 		string _ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_ { get; }
+	}
+
+	/// <summary>
+	/// The names of the library's constants of the ElementInfo protocol of a visualization: the infos a caller requests
+	/// (the cases of the generated ElementInfo method) and the results it answers.
+	/// </summary>
+	public interface ILibraryElementInfoIdentifiers
+	{
+		string ResultOk { get; }
+
+		string ResultServiceUnknown { get; }
+
+		string ResultServiceParam { get; }
+
+		string MaxSubElemCount { get; }
+
+		string SetFramePath { get; }
+
+		string NestedEditElement { get; }
+
+		string SetDialogFlags { get; }
+
+		string SetDialogInterfaceValues { get; }
+
+		string IsDialogOpaque { get; }
+
+		string DialogStructDefaultInit { get; }
+
+		string GetDialogMemorySize { get; }
+
+		string MouseDownHandlingInfo { get; }
+
+		string DataSourcesConfiguration { get; }
+
+		string DataServerConfiguration { get; }
+
+		string VisuVisibility { get; }
 	}
 }

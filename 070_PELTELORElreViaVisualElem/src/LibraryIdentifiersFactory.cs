@@ -657,6 +657,94 @@ namespace PELTELOR.ElreVia.VisualElem
                 get { return "_ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_"; }
             }
         }
+
+        private ILibraryElementInfoIdentifiers _elementInfoIdents = new ElementInfoIdentifiersImpl();
+
+        /// <summary>
+        /// Return the names of the library's element info constants, like VISU_ELEMINFO_RESULT_OK
+        /// </summary>
+        public ILibraryElementInfoIdentifiers ElementInfoIdentifiers
+        {
+            get { return _elementInfoIdents; }
+        }
+
+        class ElementInfoIdentifiersImpl : ILibraryElementInfoIdentifiers
+        {
+            public string ResultOk
+            {
+                get { return "VISU_ELEMINFO_RESULT_OK"; }
+            }
+
+            public string ResultServiceUnknown
+            {
+                get { return "VISU_ELEMINFO_RESULT_SERVICE_UNKNOWN"; }
+            }
+
+            public string ResultServiceParam
+            {
+                get { return "VISU_ELEMINFO_RESULT_SERVICE_PARAM"; }
+            }
+
+            public string MaxSubElemCount
+            {
+                get { return "VISU_ELEMINFO_MAX_SUBELEM_COUNT"; }
+            }
+
+            public string SetFramePath
+            {
+                get { return "VISU_ELEMINFO_SET_FRAME_PATH"; }
+            }
+
+            public string NestedEditElement
+            {
+                get { return "VISU_ELEMINFO_NESTED_EDIT_ELEMENT"; }
+            }
+
+            public string SetDialogFlags
+            {
+                get { return "VISU_ELEMINFO_SET_DIALOG_FLAGS"; }
+            }
+
+            public string SetDialogInterfaceValues
+            {
+                get { return "VISU_ELEMINFO_SET_DIALOG_INTERFACE_VALUES"; }
+            }
+
+            public string IsDialogOpaque
+            {
+                get { return "VISU_ELEMINFO_IS_DIALOG_OPAQUE"; }
+            }
+
+            public string DialogStructDefaultInit
+            {
+                get { return "VISU_ELEMINFO_DIALOG_STRUCT_DEFAULT_INIT"; }
+            }
+
+            public string GetDialogMemorySize
+            {
+                get { return "VISU_ELEMINFO_GET_DIALOG_MEMORY_SIZE"; }
+            }
+
+            public string MouseDownHandlingInfo
+            {
+                get { return "VISU_ELEMINFO_MOUSEDOWN_HANDLING_INFO"; }
+            }
+
+            public string DataSourcesConfiguration
+            {
+                get { return "VISU_ELEMINFO_DATASOURCES_CONFIGURATION"; }
+            }
+
+            public string DataServerConfiguration
+            {
+                get { return "VISU_ELEMINFO_DATASERVER_CONFIGURATION"; }
+            }
+
+            public string VisuVisibility
+            {
+                get { return "VISU_ELEMINFO_VISU_VISIBILITY"; }
+            }
+        }
     }
 
     /// <summary>
@@ -1284,6 +1372,103 @@ namespace PELTELOR.ElreVia.VisualElem
             public string _ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_
             {
                 get { return _stPrefix + _base._ALARMMANAGER_VERSION_LARGEROREQUAL_3_5_7_0_; }
+            }
+        }
+
+        private ILibraryElementInfoIdentifiers _elementInfoIdents;
+
+        /// <summary>
+        /// Return the names of the library's element info constants, prefixed
+        /// </summary>
+        public ILibraryElementInfoIdentifiers ElementInfoIdentifiers
+        {
+            get { return _elementInfoIdents ?? (_elementInfoIdents = new ElementInfoIdentifiersImpl(_stPrefix, _base.ElementInfoIdentifiers)); }
+        }
+
+        class ElementInfoIdentifiersImpl : ILibraryElementInfoIdentifiers
+        {
+            private string _stPrefix;
+            private ILibraryElementInfoIdentifiers _base;
+
+            public ElementInfoIdentifiersImpl(string stPrefix, ILibraryElementInfoIdentifiers baseImpl)
+            {
+                _stPrefix = stPrefix;
+                _base = baseImpl;
+            }
+
+            public string ResultOk
+            {
+                get { return _stPrefix + _base.ResultOk; }
+            }
+
+            public string ResultServiceUnknown
+            {
+                get { return _stPrefix + _base.ResultServiceUnknown; }
+            }
+
+            public string ResultServiceParam
+            {
+                get { return _stPrefix + _base.ResultServiceParam; }
+            }
+
+            public string MaxSubElemCount
+            {
+                get { return _stPrefix + _base.MaxSubElemCount; }
+            }
+
+            public string SetFramePath
+            {
+                get { return _stPrefix + _base.SetFramePath; }
+            }
+
+            public string NestedEditElement
+            {
+                get { return _stPrefix + _base.NestedEditElement; }
+            }
+
+            public string SetDialogFlags
+            {
+                get { return _stPrefix + _base.SetDialogFlags; }
+            }
+
+            public string SetDialogInterfaceValues
+            {
+                get { return _stPrefix + _base.SetDialogInterfaceValues; }
+            }
+
+            public string IsDialogOpaque
+            {
+                get { return _stPrefix + _base.IsDialogOpaque; }
+            }
+
+            public string DialogStructDefaultInit
+            {
+                get { return _stPrefix + _base.DialogStructDefaultInit; }
+            }
+
+            public string GetDialogMemorySize
+            {
+                get { return _stPrefix + _base.GetDialogMemorySize; }
+            }
+
+            public string MouseDownHandlingInfo
+            {
+                get { return _stPrefix + _base.MouseDownHandlingInfo; }
+            }
+
+            public string DataSourcesConfiguration
+            {
+                get { return _stPrefix + _base.DataSourcesConfiguration; }
+            }
+
+            public string DataServerConfiguration
+            {
+                get { return _stPrefix + _base.DataServerConfiguration; }
+            }
+
+            public string VisuVisibility
+            {
+                get { return _stPrefix + _base.VisuVisibility; }
             }
         }
     }
