@@ -64,6 +64,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		string Visu_FctActivateDataServerVar { get; }
 
+		string Visu_FctGetMaximalElements { get; }
+
 		ILibraryAlarmTableIdentifiers AlarmTableIdentifiers { get; }
 	}
 

@@ -567,6 +567,11 @@ namespace PELTELOR.ElreVia.VisualElem
             get { return "Visu_FctActivateDataServerVar"; }
         }
 
+        public string Visu_FctGetMaximalElements
+        {
+            get { return "Visu_FctGetMaximalElements"; }
+        }
+
         class InterfaceIdentifiersImpl : ILibraryInterfaceIdentifiers
         {
             public string IComplexElementCall
@@ -1174,6 +1179,11 @@ namespace PELTELOR.ElreVia.VisualElem
         public string Visu_FctActivateDataServerVar
         {
             get { return _stPrefix + _base.Visu_FctActivateDataServerVar; }
+        }
+
+        public string Visu_FctGetMaximalElements
+        {
+            get { return _stPrefix + _base.Visu_FctGetMaximalElements; }
         }
 
         class InterfaceIdentifiersImpl : ILibraryInterfaceIdentifiers

@@ -119,5 +119,9 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string Warning_FontSetting_AutoFontSize_NotSupportedByDevice => ResourceManager.GetString("Warning_FontSetting_AutoFontSize_NotSupportedByDevice", Culture);
 
         internal static string Warning_SeveralMainStartHtm => ResourceManager.GetString("Warning_SeveralMainStartHtm", Culture);
+
+        internal static string DuplicateInstanceName_Error_Pattern => ResourceManager.GetString("DuplicateInstanceName_Error_Pattern", Culture);
+
+        internal static string ComplexElementInitProviderMissing_Error_Pattern => ResourceManager.GetString("ComplexElementInitProviderMissing_Error_Pattern", Culture);
     }
 }

@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
       // the interface.
       if (needsAccessChecks)
       {
-        AccessExpression accessInterfaceExpr = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("IVisualisationAccessRights"));
+        ICompoAccessExpression accessInterfaceExpr = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("IVisualisationAccessRights"));
 
         _visuFb.AddInterface(accessInterfaceExpr);
       }
