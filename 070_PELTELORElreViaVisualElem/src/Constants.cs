@@ -22,5 +22,11 @@ namespace PELTELOR.ElreVia.VisualElem
   /// </summary>
   public static string DIALOG_STRUCT_EXTENSION        = "_VISU_STRUCT";
   #endregion
+
+  /// <summary>
+  /// The value of the attribute explicit_init_exit_handling that generated visualization blocks carry: the key under
+  /// which the compiler calls their FB_Init and FB_Exit explicitly (from compiler version 3.5.6 on).
+  /// </summary>
+  public static string VisuGeneratedExplicitInitExitKeyCmpVerDependent = "VisuGenerated";
  }
 }

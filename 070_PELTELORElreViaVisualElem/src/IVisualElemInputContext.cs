@@ -52,6 +52,51 @@ namespace PELTELOR.ElreVia.VisualElem
 
 		ILibraryVersionVariables VersionIdentifiers { get; }
 
+		// The names the visualization's code generation (072) calls or declares.
+		string Visu_FctGetMaximalElementsInList { get; }
+
+		string Visu_FctCallFrameSetPathElementInfo { get; }
+
+		string Visu_FctForwardElementInfoCall { get; }
+
+		string AddtionalClientDataManagerInst { get; }
+
+		string Visu_Vf_SetFullRepaint { get; }
+
+		string Visu_StructElementInfo { get; }
+
+		string Visu_PRG_bFirstCall { get; }
+
+		string Visu_HandleOnlineChangeForClients { get; }
+
+		string Visu_FctResourcesExitHelp { get; }
+
+		string Visu_FctDrawBackgroundAndStaticElements { get; }
+
+		string Visu_FctDrawBackgroundAndStaticElements2 { get; }
+
+		string Visu_FctAssignElemNumbers { get; }
+
+		string Visu_Dbf_NoBgColor { get; }
+
+		string Visu_Dbf_Fixed { get; }
+
+		string VisuStructPoint { get; }
+
+		string VisuStructBackgroundAndStaticElementDrawing { get; }
+
+		string VisuFctCalculateSurroundingSimpleRectOfElemArray { get; }
+
+		string DynamicTextTranslatorInstRef { get; }
+
+		/// <summary>The standard function that gives a string's length (no library's: the same in every version).</summary>
+		string StandardLen { get; }
+
+		/// <summary>The value of a pointer or an interface that refers to nothing.</summary>
+		string Null { get; }
+
+		ILibraryVisuClientObjectIdentifiers VisuClientObjectIdentifiers { get; }
+
 		string Visu_FbComplexElementCallBase { get; }
 
 		ILibraryInterfaceIdentifiers Interfaces { get; }
@@ -121,6 +166,17 @@ namespace PELTELOR.ElreVia.VisualElem
 	}
 
 	/// <summary>
+	/// The names of the library's types of the client objects of a visualization (an element's state per client) and
+	/// their manager.
+	/// </summary>
+	public interface ILibraryVisuClientObjectIdentifiers
+	{
+		string VisuClientObject { get; }
+
+		string VisuClientObjectMgr { get; }
+	}
+
+	/// <summary>
 	/// The names of the library's interfaces that generated code implements or refers to.
 	/// </summary>
 	public interface ILibraryInterfaceIdentifiers
@@ -128,6 +184,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		string IComplexElementCall { get; }
 
 		string IVisualization { get; }
+
+		string IVisualElement { get; }
+
+		string IVisualizationDialog { get; }
 	}
 
 	/// <summary>

@@ -139,6 +139,138 @@ namespace PELTELOR.ElreVia.VisualElem
             get { return _versionIdents; }
         }
 
+        public string Visu_FctGetMaximalElementsInList
+        {
+            get { return "Visu_FctGetMaximalElementsInList"; }
+        }
+
+        public string Visu_FctCallFrameSetPathElementInfo
+        {
+            get { return "Visu_FctCallFrameSetPathElementInfo"; }
+        }
+
+        public string Visu_FctForwardElementInfoCall
+        {
+            get { return "Visu_FctForwardElementInfoCall"; }
+        }
+
+        public string AddtionalClientDataManagerInst
+        {
+            get { return "AddtionalClientDataManagerInst"; }
+        }
+
+        public string Visu_Vf_SetFullRepaint
+        {
+            get { return "Visu_Vf_SetFullRepaint"; }
+        }
+
+        public string Visu_StructElementInfo
+        {
+            get { return "Visu_StructElementInfo"; }
+        }
+
+        public string Visu_PRG_bFirstCall
+        {
+            get { return "Visu_PRG_bFirstCall"; }
+        }
+
+        public string Visu_HandleOnlineChangeForClients
+        {
+            get { return "Visu_HandleOnlineChangeForClients"; }
+        }
+
+        public string Visu_FctResourcesExitHelp
+        {
+            get { return "Visu_FctResourcesExitHelp"; }
+        }
+
+        public string Visu_FctDrawBackgroundAndStaticElements
+        {
+            get { return "Visu_FctDrawBackgroundAndStaticElements"; }
+        }
+
+        public string Visu_FctDrawBackgroundAndStaticElements2
+        {
+            get { return "Visu_FctDrawBackgroundAndStaticElements2"; }
+        }
+
+        public string Visu_FctAssignElemNumbers
+        {
+            get { return "Visu_FctAssignElemNumbers"; }
+        }
+
+        public string Visu_Dbf_NoBgColor
+        {
+            get { return "Visu_Dbf_NoBgColor"; }
+        }
+
+        public string Visu_Dbf_Fixed
+        {
+            get { return "Visu_Dbf_Fixed"; }
+        }
+
+        public string VisuStructPoint
+        {
+            get { return "VisuStructPoint"; }
+        }
+
+        public string VisuStructBackgroundAndStaticElementDrawing
+        {
+            get { return "VisuStructBackgroundAndStaticElementDrawing"; }
+        }
+
+        public string VisuFctCalculateSurroundingSimpleRectOfElemArray
+        {
+            get { return "VisuFctCalculateSurroundingSimpleRectOfElemArray"; }
+        }
+
+        public string DynamicTextTranslatorInstRef
+        {
+            get { return "DynamicTextTranslatorInstRef"; }
+        }
+
+        /// <summary>The standard function (an IEC standard function, the same in every version)</summary>
+        public string StandardLen
+        {
+            get { return "LEN"; }
+        }
+
+        /// <summary>The empty pointer or interface reference: the number 0</summary>
+        public string Null
+        {
+            get { return "0"; }
+        }
+
+        private readonly ILibraryVisuClientObjectIdentifiers _visuClientObjectIdents = new VisuClientObjectIdentifiersImpl(string.Empty);
+
+        public ILibraryVisuClientObjectIdentifiers VisuClientObjectIdentifiers
+        {
+            get { return _visuClientObjectIdents; }
+        }
+
+        /// <summary>
+        /// The client object types, with the prefix given (none here, the namespace's in NamespacePrefixedLibraryIdentifiers)
+        /// </summary>
+        internal class VisuClientObjectIdentifiersImpl : ILibraryVisuClientObjectIdentifiers
+        {
+            private readonly string _stPrefix;
+
+            public VisuClientObjectIdentifiersImpl(string stPrefix)
+            {
+                _stPrefix = stPrefix;
+            }
+
+            public string VisuClientObject
+            {
+                get { return _stPrefix + "VisuClientObject"; }
+            }
+
+            public string VisuClientObjectMgr
+            {
+                get { return _stPrefix + "VisuClientObjectMgr"; }
+            }
+        }
+
         /// <summary>
         /// Return constants like <see cref="ElreViaConstants.Identifiers.VisuVersionVarStruct"/>
         /// </summary>
@@ -578,6 +710,16 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 get { return "IVisualization"; }
             }
+
+            public string IVisualElement
+            {
+                get { return "IVisualElement"; }
+            }
+
+            public string IVisualizationDialog
+            {
+                get { return "IVisualisationDialog"; }
+            }
         }
 
         private ILibraryAlarmTableIdentifiers _alarmTableIdents = new AlarmTableIdentifiersImpl();
@@ -714,6 +856,115 @@ namespace PELTELOR.ElreVia.VisualElem
         public ILibraryVersionVariables VersionIdentifiers
         {
             get { return _versionIdents; }
+        }
+
+        public string Visu_FctGetMaximalElementsInList
+        {
+            get { return _stPrefix + _base.Visu_FctGetMaximalElementsInList; }
+        }
+
+        public string Visu_FctCallFrameSetPathElementInfo
+        {
+            get { return _stPrefix + _base.Visu_FctCallFrameSetPathElementInfo; }
+        }
+
+        public string Visu_FctForwardElementInfoCall
+        {
+            get { return _stPrefix + _base.Visu_FctForwardElementInfoCall; }
+        }
+
+        public string AddtionalClientDataManagerInst
+        {
+            get { return _stPrefix + _base.AddtionalClientDataManagerInst; }
+        }
+
+        public string Visu_Vf_SetFullRepaint
+        {
+            get { return _stPrefix + _base.Visu_Vf_SetFullRepaint; }
+        }
+
+        public string Visu_StructElementInfo
+        {
+            get { return _stPrefix + _base.Visu_StructElementInfo; }
+        }
+
+        public string Visu_PRG_bFirstCall
+        {
+            get { return _stPrefix + _base.Visu_PRG_bFirstCall; }
+        }
+
+        public string Visu_HandleOnlineChangeForClients
+        {
+            get { return _stPrefix + _base.Visu_HandleOnlineChangeForClients; }
+        }
+
+        public string Visu_FctResourcesExitHelp
+        {
+            get { return _stPrefix + _base.Visu_FctResourcesExitHelp; }
+        }
+
+        public string Visu_FctDrawBackgroundAndStaticElements
+        {
+            get { return _stPrefix + _base.Visu_FctDrawBackgroundAndStaticElements; }
+        }
+
+        public string Visu_FctDrawBackgroundAndStaticElements2
+        {
+            get { return _stPrefix + _base.Visu_FctDrawBackgroundAndStaticElements2; }
+        }
+
+        public string Visu_FctAssignElemNumbers
+        {
+            get { return _stPrefix + _base.Visu_FctAssignElemNumbers; }
+        }
+
+        public string Visu_Dbf_NoBgColor
+        {
+            get { return _stPrefix + _base.Visu_Dbf_NoBgColor; }
+        }
+
+        public string Visu_Dbf_Fixed
+        {
+            get { return _stPrefix + _base.Visu_Dbf_Fixed; }
+        }
+
+        public string VisuStructPoint
+        {
+            get { return _stPrefix + _base.VisuStructPoint; }
+        }
+
+        public string VisuStructBackgroundAndStaticElementDrawing
+        {
+            get { return _stPrefix + _base.VisuStructBackgroundAndStaticElementDrawing; }
+        }
+
+        public string VisuFctCalculateSurroundingSimpleRectOfElemArray
+        {
+            get { return _stPrefix + _base.VisuFctCalculateSurroundingSimpleRectOfElemArray; }
+        }
+
+        public string DynamicTextTranslatorInstRef
+        {
+            get { return _stPrefix + _base.DynamicTextTranslatorInstRef; }
+        }
+
+        /// <summary>The standard function lives in no visualization library: no prefix</summary>
+        public string StandardLen
+        {
+            get { return _base.StandardLen; }
+        }
+
+        /// <summary>A number: no prefix</summary>
+        public string Null
+        {
+            get { return _base.Null; }
+        }
+
+        private ILibraryVisuClientObjectIdentifiers _visuClientObjectIdents;
+
+        public ILibraryVisuClientObjectIdentifiers VisuClientObjectIdentifiers
+        {
+            get { return _visuClientObjectIdents ?? (_visuClientObjectIdents = new PublishSymbolsLibraryIdentifiers.VisuClientObjectIdentifiersImpl(_stPrefix)); }
         }
 
         ILibraryInputTagIdentifiers _inputTagIdents;
@@ -1195,6 +1446,16 @@ namespace PELTELOR.ElreVia.VisualElem
             public string IVisualization
             {
                 get { return _stPrefix + _base.IVisualization; }
+            }
+
+            public string IVisualElement
+            {
+                get { return _stPrefix + _base.IVisualElement; }
+            }
+
+            public string IVisualizationDialog
+            {
+                get { return _stPrefix + _base.IVisualizationDialog; }
             }
         }
 

@@ -13,7 +13,7 @@ using _3S.ElreVia.LibManObject;
 namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>The host's services this part uses, injected on first use.</summary>
-    internal static class APEnvironment
+    internal static partial class APEnvironment
     {
         private static readonly Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
 
@@ -76,9 +76,16 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The host's search of visualizations by name.</summary>
         public static IVisualObjectSearchAlgorithms2 CreateVisualObjectSearchAlgorithms() => s_bag.Value.VisualObjectSearchAlgorithmsProvider.Create();
+
+        /// <summary>The host's messages to the user (the message window, by key).</summary>
+        public static IMessageServiceWithKeys MessageService => s_bag.Value.MessageServiceProvider.Value;
+
+        /// <summary>A new additional check of elements: the class with that type guid (an element names it in an attribute).</summary>
+        public static IVisualElemAdditionalCheck CreateVisualElemAdditionalCheck(Guid typeGuid) =>
+            (IVisualElemAdditionalCheck)ComponentManager.Singleton.CreateInstance(typeGuid);
     }
 
-    internal class DependencyBag : IDependencyInjectable
+    internal partial class DependencyBag : IDependencyInjectable
     {
         public DependencyBag()
         {
@@ -151,5 +158,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<IVisualObjectSearchAlgorithms4> VisualObjectSearchAlgorithmsProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
     }
 }

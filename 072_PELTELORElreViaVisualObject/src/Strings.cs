@@ -119,5 +119,33 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string Warning_FontSetting_AutoFontSize_NotSupportedByDevice => ResourceManager.GetString("Warning_FontSetting_AutoFontSize_NotSupportedByDevice", Culture);
 
         internal static string Warning_SeveralMainStartHtm => ResourceManager.GetString("Warning_SeveralMainStartHtm", Culture);
+
+        internal static string InactiveAntialiasing_LT3_5_12_0_Warning => ResourceManager.GetString("InactiveAntialiasing_LT3_5_12_0_Warning", Culture);
+
+        internal static string InconsistentUnicodeSettings => ResourceManager.GetString("InconsistentUnicodeSettings", Culture);
+
+        internal static string InconsistentUnicodeSettings_BeforeSP14 => ResourceManager.GetString("InconsistentUnicodeSettings_BeforeSP14", Culture);
+
+        internal static string InconsistentUseOverlaySettings => ResourceManager.GetString("InconsistentUseOverlaySettings", Culture);
+
+        internal static string LoginVisuNotAllowed => ResourceManager.GetString("LoginVisuNotAllowed", Culture);
+
+        internal static string ParameterStringOfMissingSourceVar_Error_Pattern => ResourceManager.GetString("ParameterStringOfMissingSourceVar_Error_Pattern", Culture);
+
+        internal static string ParameterStringOfMissingSource_Error_Pattern => ResourceManager.GetString("ParameterStringOfMissingSource_Error_Pattern", Culture);
+
+        internal static string ParameterStringOfOnlyOnInputs_Error_Pattern => ResourceManager.GetString("ParameterStringOfOnlyOnInputs_Error_Pattern", Culture);
+
+        internal static string ParameterStringOfOnlyOnStrings_Error_Pattern => ResourceManager.GetString("ParameterStringOfOnlyOnStrings_Error_Pattern", Culture);
+
+        internal static string TooLongVisuPath_Warning => ResourceManager.GetString("TooLongVisuPath_Warning", Culture);
+
+        internal static string VisuElem_WrongGuidInAttribute => ResourceManager.GetString("VisuElem_WrongGuidInAttribute", Culture);
+
+        internal static string VisuUserMgmt_Error_Groupname => ResourceManager.GetString("VisuUserMgmt_Error_Groupname", Culture);
+
+        internal static string VisualManagerMissing => ResourceManager.GetString("VisualManagerMissing", Culture);
+
+        internal static string Warning_PointingArea => ResourceManager.GetString("Warning_PointingArea", Culture);
     }
 }

@@ -24,5 +24,14 @@ namespace PELTELOR.ElreVia.VisualObject
 				sb.Insert(0, '_');
 			return bQualified ? StyleGlobals + "." + sb : sb.ToString();
 		}
+
+		/// <summary>The identifier of the entry as an expression of the generated code.</summary>
+		internal static _3S.ElreVia.Core.LanguageModel.IExpression GetNamedObjectIdentifierExpr(string stCanonicalName, bool bQualified, CodeGeneration.LanguageModelHelper lmHelp)
+		{
+			string stIdentifier = GetNamedObjectIdentifier(stCanonicalName, false);
+			return bQualified
+				? (_3S.ElreVia.Core.LanguageModel.IExpression)lmHelp.Builder.CreateCompoAccessExpression(null, lmHelp.CreateVarExpr(StyleGlobals), lmHelp.CreateVarExpr(stIdentifier))
+				: lmHelp.CreateVarExpr(stIdentifier);
+		}
 	}
 }

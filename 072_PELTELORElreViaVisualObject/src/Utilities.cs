@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.VisualElemRepository;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
-	internal static class Utilities
+	internal static partial class Utilities
 	{
 		/// <summary>Whether the element is an HTML5 control: its type is installed in the repository as one.</summary>
 		internal static bool IsHtml5Control(IVisualElem elem) =>
@@ -127,5 +127,94 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		/// <summary>The warning where a client names no start visualization.</summary>
 		internal static string NoStartVisuDisplayArbitrary => "No start visualization is set: the client shows any visualization.";
+
+		/// <summary>The compiler define with which the visualizations use WSTRING for their texts.</summary>
+		internal const string VISU_USEWSTRING = "VISU_USEWSTRING";
+
+		/// <summary>The compiler define with which dialogs are generated as overlays of the visualization.</summary>
+		internal const string GENERATE_OVERLAY_VISU = "GENERATE_OVERLAY_VISU";
+
+		/// <summary>Whether the element's type is installed as a native element (one with the attribute NativeElement).</summary>
+		internal static bool IsNativeElement(IVisualElem elem) =>
+			elem != null && (APEnvironment.VisualElementRepository?.FindInstalledElement(elem.TypeName) as IVisualElementIdentification5)?.HasAttribute("NativeElement") == true;
+
+		/// <summary>Whether the element holds nested elements (a group): then its children.</summary>
+		internal static bool IsNestedElement(IVisualElem elem, out IVisualElem5 parent, out IVisualElem[] children)
+		{
+			parent = elem as IVisualElem5;
+			children = parent?.NestedElements;
+			if (children == null || children.Length == 0)
+			{
+				parent = null;
+				children = null;
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>Whether the element takes one entry of the element array: it is no frame and holds no nested elements.</summary>
+		internal static bool IsSingleEntryElement(IVisualElem elem)
+		{
+			IVisualElem5 parent;
+			IVisualElem[] children;
+			return !elem.IsFrame && !IsNestedElement(elem, out parent, out children);
+		}
+
+		/// <summary>The elements of the list, in order.</summary>
+		internal static IVisualElem[] VisualElemList2Array(IVisualElemList list)
+		{
+			var elements = new IVisualElem[list.Count];
+			for (int i = 0; i < list.Count; i++)
+				elements[i] = list[i];
+			return elements;
+		}
+
+		/// <summary>
+		/// What the visualization is used as (its property; a plain visualization, Behind, where it has none), and whether
+		/// it is drawn opaque as a dialog (the property keeps no such flag: never).
+		/// </summary>
+		internal static VisualUsageType DeriveUsageType(IMetaObject mo, out bool bDialogIsOpaque)
+		{
+			bDialogIsOpaque = false;
+			var property = mo?.Properties?.OfType<IVisualProperty>().FirstOrDefault();
+			return property != null ? property.UsageType : VisualUsageType.Behind;
+		}
+
+		/// <summary>The project id as part of an IEC identifier: every character that may not stand in one becomes '_'.</summary>
+		internal static string EscapeProjectId(string stProjectId) =>
+			System.Text.RegularExpressions.Regex.Replace(stProjectId ?? string.Empty, "[^A-Za-z0-9_]", "_");
+
+		/// <summary>The size of the image of the image pools that the object sees; null where no pool holds the id.</summary>
+		internal static System.Drawing.Size? GetImageSizeIfPossible(string stImageId, int nProjectHandle, Guid gdObject)
+		{
+			if (string.IsNullOrEmpty(stImageId))
+				return null;
+			_3S.ElreVia.ImagePool.IImagePoolSearcher2 searcher = APEnvironment.CreateImagePoolSearcher();
+			searcher.Initialize(nProjectHandle, gdObject, false);
+			System.Drawing.Image image = searcher.SearchForImagePool(stImageId)?.GetImageFromID(stImageId);
+			return image?.Size;
+		}
+
+		/// <summary>The image's own size (that of its pixels; the pools here hold no scalable images): as GetImageSizeIfPossible.</summary>
+		internal static System.Drawing.Size? GetIntrinsicImageSizeIfPossible(string stImageId, int nProjectHandle, Guid gdObject) =>
+			GetImageSizeIfPossible(stImageId, nProjectHandle, gdObject);
+
+		/// <summary>The identification of the device the object is below, the simulation's where the device is simulated; null where none is.</summary>
+		internal static _3S.ElreVia.Core.Device.IDeviceIdentification GetParentDeviceIdentificationIncludingSimulation(int nProjectHandle, Guid gdObject)
+		{
+			IMetaObjectStub mosDevice = APEnvironment.ObjectManagerUtilities.FindOwningObject(nProjectHandle, gdObject, typeof(_3S.ElreVia.DeviceObject.IDeviceObject));
+			if (mosDevice == null)
+				return null;
+			return ((_3S.ElreVia.DeviceObject.IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, mosDevice.ObjectGuid).Object).DeviceIdentification;
+		}
+
+		/// <summary>The project's application where it has exactly one; Guid.Empty otherwise.</summary>
+		internal static Guid GetSingleApplicationGuid(int nProjectHandle)
+		{
+			Guid[] applications = APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle)
+				.Where(gd => typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, gd).ObjectType))
+				.ToArray();
+			return applications.Length == 1 ? applications[0] : Guid.Empty;
+		}
 	}
 }

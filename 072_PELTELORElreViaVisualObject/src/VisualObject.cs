@@ -147,5 +147,45 @@ namespace PELTELOR.ElreVia.VisualObject
         [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private _3S.ElreVia.Host.BackgroundSettings _background = new _3S.ElreVia.Host.BackgroundSettings();
+
+        /// <summary>The id of the visualization profiles the visualization is compatible with; -1 where it names none.</summary>
+        public int ProfileCompatibilityId { get; set; } = -1;
+
+        /// <summary>What the code generation writes into the language model for the visualization besides the code.</summary>
+        internal VisualObjectLanguageModelEntries LanguageModelEntries => new VisualObjectLanguageModelEntries(MetaObject?.Name);
+
+        /// <summary>The size of the background image (as the image pools hold it); empty where the visualization shows none.</summary>
+        public System.Drawing.Size CalculateBackgroundImageSize()
+        {
+            if (!_background.UseBackgroundBitmap || MetaObject == null)
+                return System.Drawing.Size.Empty;
+            return Utilities.GetImageSizeIfPossible(_background.BackgroundBitmapId, MetaObject.ProjectHandle, MetaObject.ObjectGuid) ?? System.Drawing.Size.Empty;
+        }
+
+        /// <summary>
+        /// The cases of the visualization block's ElementInfo for the visualization's additional element infos: the
+        /// visualization keeps none besides its elements', so there are none.
+        /// </summary>
+        internal IEnumerable<_3S.ElreVia.Core.LanguageModel.ICase> GetAdditionalElementInfoStatements(CodeGeneration.CodeGenContext context, _3S.ElreVia.Core.LanguageModel.IExpression param) =>
+            Enumerable.Empty<_3S.ElreVia.Core.LanguageModel.ICase>();
+
+        /// <summary>
+        /// The cases of ElementInfo for the client objects of an overlay visualization: dialogs are no overlays here
+        /// (Utilities.GenerateOverlayVisu), so there are none.
+        /// </summary>
+        internal IEnumerable<_3S.ElreVia.Core.LanguageModel.ICase> GetClientObjectInfoStatements(CodeGeneration.CodeGenContext context, _3S.ElreVia.Core.LanguageModel.IExpression param) =>
+            Enumerable.Empty<_3S.ElreVia.Core.LanguageModel.ICase>();
+    }
+
+    /// <summary>What the code generation writes into the language model for a visualization besides the code.</summary>
+    internal class VisualObjectLanguageModelEntries
+    {
+        internal VisualObjectLanguageModelEntries(string stVisuName)
+        {
+            VisuFbDescription = "The function block of the visualization " + stVisuName + ".";
+        }
+
+        /// <summary>The text of the visualization's function block in the language model.</summary>
+        internal string VisuFbDescription { get; }
     }
 }

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// from bit 35 (see Position).
     /// </summary>
     [TypeGuid("{7A3E5C19-2B84-4D6F-9E01-C85B4A2D3F67}")]
-    public class VisualSourcePosition : IVisualSourcePosition2, ICloneable, IVisualSourcePosition11, IVisualSourcePosition6, IVisualSourcePosition9, IVisualSourcePosition10
+    public partial class VisualSourcePosition : IVisualSourcePosition2, ICloneable, IVisualSourcePosition11, IVisualSourcePosition6, IVisualSourcePosition9, IVisualSourcePosition10
     {
         public bool CompilePosition { get; set; }
 
@@ -216,5 +216,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The position as the pragma that generated code puts before the code it stands for.</summary>
         public string PositionPragma => "{p " + Position + "}";
+
+        /// <summary>Whether the position stands for the element's code in any of the generated methods (not in one alone).</summary>
+        public bool AnyGeneratedMethod { get; set; }
     }
 }

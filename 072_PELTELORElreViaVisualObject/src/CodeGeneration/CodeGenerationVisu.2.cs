@@ -37,7 +37,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 					foreach (var PItem in relevantInterfaceVariables)
 					{
 						// Pointer members receive the address of the variable, not its value.
-						if (PItem.vartype == EVariableType.Pointer)
+						if (PItem.vartype == Operator.Var_InOut)
 						{
 							statements.AddStatement(LMBuilder.CreateExpressionStatement(
 							LMBuilder.CreateAssignmentExpression(null, LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), PItem.name),

@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             TempVar.vartype = Operator.PublicAlternative;
           }
           _visuFb.DeclareVariable(TempVar);
-          IExpression GlobalGroupVar = LMHelp.CreateVarExpr(TempVar.Name);
+          IExpression GlobalGroupVar = LMHelp.CreateVarExpr(TempVar.name);
           IExpression GlobalIDsParam = GetNthInputArgument(InputAccessMethod, 0);
           IExpression GroupIDParam = GetNthInputArgument(InputAccessMethod, 1);
           IExpression GlobalIDsParam2 = GetNthInputArgument(VisibilityAccessMethod, 0);

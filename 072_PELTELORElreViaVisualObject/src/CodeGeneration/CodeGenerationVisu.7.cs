@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     ITypeNodeTree typeTree = _context.DescriptionTrees.GetTypeNodeTree(flatCurEntry.Element.Identification);
                     VisualSourcePosition visuPos = VisualSourcePosition.GetCompilePositionForElement(flatCurEntry.ElementIndexOrID);
                     visuPos.AnyGeneratedMethod = true;
-                    VarAssignGeneratorVisitor assigns = new VarAssignGeneratorVisitor(lhs, dynamicInstances.UsedDynamicInstances, true, callerLoc, VisualObject.IO.Utilities.NeedsCenter(typeTree), blobinit, _context, visuPos, typeTree, _variables, _instanceNameHelp, flatCurEntry.Element, false, optClientAnimations);
+                    VarAssignGeneratorVisitor assigns = new VarAssignGeneratorVisitor(lhs, dynamicInstances.UsedDynamicInstances, true, callerLoc, Utilities.NeedsCenter(typeTree), blobinit, _context, visuPos, typeTree, _variables, _instanceNameHelp, flatCurEntry.Element, false, optClientAnimations);
                     typeTree.Accept(assigns);
                     // Element check failures become a warning statement in the generated code
                     // rather than stopping generation.

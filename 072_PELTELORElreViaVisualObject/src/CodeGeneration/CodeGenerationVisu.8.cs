@@ -219,7 +219,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// <summary>Returns the name of the struct type holding the dialog interface.</summary>
         private string DialogStructType()
         {
-            return _context.VisualObject.MetaObject.Name + Common.DIALOG_DUT_EXTENSION;
+            return _context.VisualObject.MetaObject.Name + Constants.DIALOG_STRUCT_EXTENSION;
         }
 
         /// <summary>Declares the variables needed by dialog visualizations.</summary>

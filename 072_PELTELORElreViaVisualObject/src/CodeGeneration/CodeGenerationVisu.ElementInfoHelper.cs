@@ -264,7 +264,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 							// The literal is copied into the STRING(255) variable so its address
 							// can be passed, which limits such paths to 255 characters.
 							bodyStmt.AddStatement(LMBuilder.CreateAssignmentStatement(null, DUP(tempString), LMBuilder.CreateLiteralExpression(null, s)));
-							bodyStmt.AddStatement(LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataSourcesVar, _codeGen.LMHelper.CreateMethodCallExpression(DUP(ifaceExpr), "GetReplacedPath",
+							bodyStmt.AddStatement(LMHelp.CreateFunctionCallStatement(_codeGen._context.Identifiers.Visu_FctActivateDataSourcesVar, _codeGen.LMHelp.CreateMethodCallExpression(DUP(ifaceExpr), "GetReplacedPath",
 									LMBuilder.CreateOperatorExpression(null, Operator.Ref, DUP(tempString)),
 									LMHelp.CreateDerefCompo(Param, "dwParam2")),
 									DUP(boolVar)));

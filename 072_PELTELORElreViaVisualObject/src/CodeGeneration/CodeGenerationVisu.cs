@@ -561,7 +561,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // Pointer members are reference-assigned only when the interface member is bound (its
             // address is non-zero); an unbound member leaves the local reference as it was instead
             // of binding it to address 0.
-            if (varInfo.vartype == VARIABLE_TYPE.POINTER_TO)
+            if (varInfo.vartype == Operator.Var_InOut)
             {
               ISequenceStatement2 ifStmt = LMHelp.CreateSequenceStatement();
               ifStmt.AddStatement(LMBuilder.CreateExpressionStatement(

@@ -152,5 +152,20 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0); }
 		}
+
+		internal static bool GE_V35_3_120
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 120); }
+		}
+
+		internal static bool GE_V35_5_20
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 5, 20); }
+		}
+
+		internal static bool GE_V35_6_52
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 52); }
+		}
 	}
 }

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
     /// Builds the statements and expressions of the generated code through the host's language-model builder and
     /// holds the language model of the object (the visualization) that the generated POUs go into.
     /// </summary>
-    internal class LanguageModelHelper
+    internal partial class LanguageModelHelper
     {
         private readonly ILanguageModelBuilder3 _builder;
         private readonly ILanguageModel _languageModel;
@@ -56,6 +56,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IStatement statement = _builder.CreateEmptyStatement(null);
             _builder.CreateCompilerMessage(addSourceInfo ? position : null, statement, stMessage, severity, ShowAttribute.ShowAuto);
             return statement;
+        }
+
+        /// <summary>The message statement without a position of its own (addSourceInfo: the build reports it at the object).</summary>
+        internal IStatement CreateMessageStatement(string stMessage, Severity severity, bool addSourceInfo)
+        {
+            return CreateMessageStatement(stMessage, severity, null, addSourceInfo);
         }
     }
 }

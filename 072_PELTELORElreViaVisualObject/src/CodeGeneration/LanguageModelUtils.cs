@@ -1,5 +1,9 @@
+using System.Linq;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
@@ -20,6 +24,28 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 				return bDefault;
 			key = key.OpenSubKey(OPTION_KEY);
 			return key.HasValue(OPTION_NO_POOL_OBJECTS, typeof(bool)) ? (bool)key[OPTION_NO_POOL_OBJECTS] : bDefault;
+		}
+
+		/// <summary>Whether the input configuration has an input event with an action configured.</summary>
+		internal static bool HasConfiguredInputByInputConfiguration(IInputConfiguration inputConfiguration)
+		{
+			return inputConfiguration?.InputEvents != null && inputConfiguration.InputEvents.Any(e => e.Actions != null && e.Actions.Length > 0);
+		}
+
+		/// <summary>
+		/// Whether the pointer of a table's column is left unassigned: the column names no variable (its node carries
+		/// the attribute OmitColumnVarAssign).
+		/// </summary>
+		internal static bool MustOmitColumnVarAssign(ITypeNode node)
+		{
+			return node?.Attributes != null && node.Attributes.HasAttribute("OmitColumnVarAssign");
+		}
+
+		/// <summary>The warning (at the position, where one is given) that the visualization style has no entry of that name.</summary>
+		internal static IStatement CreateStyleEntryNotExistingWarning(LanguageModelHelper lmHelp, string stEntryName, IExprementPosition position)
+		{
+			return lmHelp.CreateMessageStatement(string.Format("The style entry {0} does not exist in the visualization style; the color set in the visualization is used.", stEntryName),
+				Severity.Warning, position, position != null);
 		}
 	}
 }

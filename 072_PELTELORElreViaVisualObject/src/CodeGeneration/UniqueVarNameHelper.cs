@@ -18,5 +18,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             _usedNames.Add(stName);
             return stName;
         }
+
+        /// <summary>Takes the name out of those handed out: it is declared elsewhere (the visualization's interface).</summary>
+        internal void InvalidateVarName(string stName)
+        {
+            _usedNames.Add(stName);
+        }
     }
 }

@@ -39,17 +39,18 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 	{
 		public string name;
 
-		private readonly Operator _declaration;
+		/// <summary>The kind of declaration (Var, Var_Input, ..., Const; INTERNALVAR and PublicAlternative: a variable of the generated code).</summary>
+		public Operator vartype;
 
 		public VarInfo(string stName, Operator declaration)
 		{
 			name = stName;
-			_declaration = declaration;
+			vartype = declaration;
 		}
 
 		public VarFlag GetVarFlags()
 		{
-			switch (_declaration)
+			switch (vartype)
 			{
 				case Operator.Var_Input:
 					return VarFlag.InputFlag;
@@ -78,6 +79,37 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		public static VarInfo Create(string stName, string stType, string stInit)
 		{
 			return new VarInfo(stName, Operator.Var) { type = stType, init = stInit };
+		}
+
+		/// <summary>Whether the variable is declared CONSTANT.</summary>
+		public bool constant;
+
+		/// <summary>The initial value as an expression (an array's initialisation); read where init is null.</summary>
+		public IExpression InitValueExpr;
+
+		/// <summary>Where in the source the variable is declared (the build's messages on it point there); null if unknown.</summary>
+		public IExprementPosition sourceposition;
+
+		private readonly List<KeyValuePair<string, string>> _attributes = new List<KeyValuePair<string, string>>();
+
+		/// <summary>The attributes ({attribute 'name' := 'value'}) the variable is declared with, in order.</summary>
+		public IEnumerable<KeyValuePair<string, string>> Attributes => _attributes;
+
+		/// <summary>Adds the attribute (a value of null: one without value).</summary>
+		public void AddAttribute(string stName, string stValue = null)
+		{
+			_attributes.Add(new KeyValuePair<string, string>(stName, stValue));
+		}
+
+		/// <summary>The value of the attribute (case-insensitive, as IEC names); "" for one without value, null if the variable does not have it.</summary>
+		public string GetAttributeValue(string stName)
+		{
+			foreach (KeyValuePair<string, string> attribute in _attributes)
+			{
+				if (string.Equals(attribute.Key, stName, System.StringComparison.OrdinalIgnoreCase))
+					return attribute.Value ?? string.Empty;
+			}
+			return null;
 		}
 	}
 }
