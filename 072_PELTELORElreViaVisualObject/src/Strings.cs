@@ -123,6 +123,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string DuplicateInstanceName_Error_Pattern => ResourceManager.GetString("DuplicateInstanceName_Error_Pattern", Culture);
 
         internal static string ComplexElementInitProviderMissing_Error_Pattern => ResourceManager.GetString("ComplexElementInitProviderMissing_Error_Pattern", Culture);
+
         internal static string InactiveAntialiasing_LT3_5_12_0_Warning => ResourceManager.GetString("InactiveAntialiasing_LT3_5_12_0_Warning", Culture);
 
         internal static string InconsistentUnicodeSettings => ResourceManager.GetString("InconsistentUnicodeSettings", Culture);
