@@ -13,6 +13,6 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		public string Parameter { get; }
 
-		public string Value { get; }
+		public string Value { get; set; }
 	}
 }

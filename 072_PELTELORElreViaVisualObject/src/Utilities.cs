@@ -127,5 +127,17 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		/// <summary>The warning where a client names no start visualization.</summary>
 		internal static string NoStartVisuDisplayArbitrary => "No start visualization is set: the client shows any visualization.";
-	}
+
+		/// <summary>
+		/// The name as an identifier: each character an identifier may not hold becomes '_'; the dots of a qualified
+		/// name too where bEscapeDots is set, else they stay.
+		/// </summary>
+		internal static string EscapeIdent(string stName, bool bEscapeDots)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (char c in stName ?? string.Empty)
+				sb.Append(char.IsLetterOrDigit(c) || c == '_' || (c == '.' && !bEscapeDots) ? c : '_');
+			return sb.ToString();
+		}
+}
 }

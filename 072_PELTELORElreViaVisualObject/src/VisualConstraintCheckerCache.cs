@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualObject;
+using _3S.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
@@ -39,5 +40,51 @@ namespace PELTELOR.ElreVia.VisualObject
 			List<IFrameVisualizationReferenceInfo> list;
 			return _info.FrameVisualizationReferenceInfoList.TryGetValue(new ObjectInfo(mos), out list) ? list.ToArray() : new IFrameVisualizationReferenceInfo[0];
 		}
-	}
+
+		/// <summary>The count of the variables the visualizations use, as the visual manager counted it.</summary>
+		internal ulong UsedVariablesCount
+		{
+			get { return _info.UsedVariablesCount; }
+			set { _info.UsedVariablesCount = value; }
+		}
+
+		/// <summary>The version of what the cache holds: 0 while the count is not done.</summary>
+		internal int Version { get; set; }
+
+		/// <summary>Whether the run of the checks that fills the cache has ended.</summary>
+		internal bool ChecksEnded { get; private set; }
+
+		internal void EndChecks() => ChecksEnded = true;
+
+		/// <summary>
+		/// The checks' errors as a GVL: a visualization whose variables could not be counted (its error entry) gives an
+		/// error at the manager.
+		/// </summary>
+		internal void GetVisualConstraintErrorsGVL(System.Xml.XmlWriter xmlWriter, string stMessageGuidPragma, bool bInternalMode)
+		{
+			var errors = new System.Text.StringBuilder();
+			foreach (var entry in _info.UsedVariableList)
+			{
+				if (entry.Value.Exists(v => v.Exprement?.ToString() == "__ERROR__VARIABLE__VISUALIZATION__COUNT"))
+					errors.AppendLine(string.Format("{{error 'The variables of the visualization {0} could not be counted'}}",
+						APEnvironment.ObjectMgr.GetMetaObjectStub(entry.Key.ProjectHandle, entry.Key.ObjectGuid).Name));
+			}
+			if (errors.Length == 0)
+				return;
+			xmlWriter.WriteStartElement("gvl");
+			xmlWriter.WriteAttributeString("id", GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid, System.Guid.Empty, "__VisuConstraintErrors").ToString());
+			xmlWriter.WriteAttributeString("name", "__VisuConstraintErrors");
+			xmlWriter.WriteElementString("interface", stMessageGuidPragma + System.Environment.NewLine + errors);
+			xmlWriter.WriteEndElement();
+		}
+
+		/// <summary>
+		/// The drawing commands of the used visualizations' static elements as a GVL: they come from the visualization's
+		/// code generation (its static element optimizer), which is not in the build, so none are collected and no GVL
+		/// is written.
+		/// </summary>
+		internal void GetStaticElementDrawingCommandsGVL(CodeGeneration.LanguageModelHelper lmh, string stMessageGuidPragma, bool bInternalMode, List<VisuRegistrationObject> usedVisus)
+		{
+		}
+}
 }

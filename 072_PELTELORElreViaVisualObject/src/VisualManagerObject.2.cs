@@ -12,6 +12,8 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.LibManObject;
 using _3S.ElreVia.Utilities;
+using _3S.ElreVia.Host;
+using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using PELTELOR.ElreVia.VisualObject.NativeElement;
 // using PELTELOR.ElreVia.VisualObject.VisualizationChecking; // no such namespace: the checks are in PELTELOR.ElreVia.VisualObject
@@ -175,7 +177,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     return;
             }
             ISignature signOut;
-            IType t = HandleAlias(context, declInfo.SignDeclarer, declInfo.Type, out signOut);
+            ICompiledType t = HandleAlias(context, declInfo.SignDeclarer, declInfo.Type, out signOut);
 
             string stTypeName = NativeElementTypeGeneratorUtilities.GetQualfiedTypeName(context.PCC, t, signOut);
             if (t.Class == TypeClass.UserDefined || t.Class == TypeClass.Struct || t.Class == TypeClass.Union
@@ -197,7 +199,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <param name="sig">The current signature in which cType is defined</param>
         /// <param name="cType">The type which we need that exists</param>
         /// <returns>a Type which exists in current system/libraries</returns>
-        private static IType HandleAlias(UsedVisualizationVariablesContext context, ISignature sig, ICompiledType cType, out ISignature signOut)
+        private static ICompiledType HandleAlias(UsedVisualizationVariablesContext context, ISignature sig, ICompiledType cType, out ISignature signOut)
         {
             signOut = sig;
             IPreCompileContext iPcc = context.PCC;
@@ -223,7 +225,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <param name="resolvedType">The final type. If no <see cref="TypeClass.UserDefined"/> type is found, the initial type is returned and the return value is <c>null</c>.</param>
         /// <param name="originalSignature">The <see cref="ISignature"/> of the datatype (the first in the list since resolving tries to get root). May be <c>null</c> if no <see cref="TypeClass.UserDefined"/> type is involved.</param>
         /// <returns>The root <see cref="ISignature"/> after repeatedly resolving alias. May be <c>null</c> if no <see cref="TypeClass.UserDefined"/> type is involved.</returns>
-        public static ISignature GetFullyResolvedSignature(IPrecompileScope2 scope, IType type, ILanguageModelBuilder lmBuilder, out ICompiledType resolvedType, out ISignature originalSignature)
+        public static ISignature GetFullyResolvedSignature(IPrecompileScope2 scope, ICompiledType type, ILanguageModelBuilder lmBuilder, out ICompiledType resolvedType, out ISignature originalSignature)
         {
             HashSet<ISignature> visitedSignatures = null;
 

@@ -10,8 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// <summary>
     /// The visual manager of an application: the object below the application that holds the settings of its
     /// visualizations and the clients (target, web, remote displays) that show them. Its type guid, stored fields and
-    /// object members are written from their callers; the code it generates (VisualManagerObject.cs, .2.cs) is not in
-    /// the build yet (see README).
+    /// object members are written from their callers; the code it generates is in VisualManagerObject.cs and .2.cs.
     /// </summary>
     [TypeGuid("{99E55895-1E71-4555-96F6-717B2DD661AA}")]
     [StorageVersion("3.3.0.0")]

@@ -67,5 +67,13 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <summary>Whether the target draws with real (not integer) paint commands.</summary>
 		private bool CheckSupportOfRealPaintCommands() =>
 			(_targetProperties?.AvailableTargetConstraints as IAvailableTargetConstraintsProvider8)?.SupportRealPaintCommands ?? false;
+
+		public IVisualManagerFontSettings FontSettings => _fontSettings;
+
+		/// <summary>
+		/// The visualization's files for a download to a folder: what the download collects (images, fonts, web files,
+		/// VisuDownloadBase) is not in the build, so none are written.
+		/// </summary>
+		public bool CreateVisualizationFiles(string stFolder, bool bForDownload) => false;
 	}
 }

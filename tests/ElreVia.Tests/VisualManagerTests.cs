@@ -103,5 +103,66 @@ namespace ElreVia.Tests
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
             }
         }
+
+        /// <summary>
+        /// An application with two visualizations of one lamp each (two variables each, one of them the same in both)
+        /// and a manager with a target client, its model asked for with the compiler of 3.5.17.
+        /// </summary>
+        private static string BeforeCompileModel()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visumanager-lamp.st");
+            File.WriteAllText(file, "PROGRAM VisuElemLamp\nVAR m_sA : STRING; m_sB : STRING; END_VAR\nEND_PROGRAM\n");
+            HostRunner.Program.Run("new-project", "VisuCount");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var lamp = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid).GetSignature("VisuElemLamp");
+            foreach (var visu in new[] { new[] { "MainVisu", "PLC_PRG.a", "PLC_PRG.b" }, new[] { "Overview", "PLC_PRG.a", "PLC_PRG.c" } })
+            {
+                HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", visu[0]);
+                Guid g = HostRunner.Program.Find("PLC/App/" + visu[0]).ObjectGuid;
+                var elem = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+                elem.Init(new GenericVisualElemTests.InitData { Signature = lamp, Identifier = "Lamp1", OwningObjectGuid = g });
+                elem.GetVisualElemMember("m_sA").Value = visu[1];
+                elem.GetVisualElemMember("m_sB").Value = visu[2];
+                var mo = SystemInstances.ObjectMgr.GetObjectToModify(h, g);
+                ((PELTELOR.ElreVia.VisualObject.VisualObject)mo.Object).VisualElemList = new PELTELOR.ElreVia.VisualElem.VisualElemList(new System.Collections.ArrayList { elem });
+                SystemInstances.ObjectMgr.SetObject(mo, true, null);
+                // The values are expressions: their type nodes accept one (the compiler here gives variables no attributes).
+                foreach (_3S.ElreVia.VisualElem.IVisualElem read in ((_3S.ElreVia.VisualObject.IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, g).Object).VisualElemList)
+                    foreach (PELTELOR.ElreVia.VisualElem.TypeNode node in read.DescriptionTree.TypeNodes)
+                        node.Attributes.AddAttribute("ExpressionAllowed", "");
+            }
+            HostRunner.Program.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
+            HostRunner.Program.Run("create", "5C1D7E2A-93B4-4F60-8A1E-6D2F0B7C4E91", "PLC/App/Manager", "TargetVisu");
+            Version version = SystemInstances.CompilerVersionMgr.CompilerVersion;
+            try
+            {
+                Assert.True(SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out _));
+                return Call("/PLC/App/Manager", "GetLanguageModel");
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
+            }
+        }
+
+        [Fact]
+        public void TheBeforeCompileModelInstantiatesAndRegistersEachVisualizationOfTheApplication()
+        {
+            string model = BeforeCompileModel();
+            Assert.Contains("name=\"__VisuInitInstance__vis\"", model);
+            Assert.Contains("instMainVisu__vis : MainVisu__vis;", model);
+            Assert.Contains("instOverview__vis : Overview__vis;", model);
+            Assert.Contains("asVisus : ARRAY[0..1] OF STRING := ['MainVisu', 'Overview'];", model);
+            Assert.Contains("PROGRAM Visu__VisualManager__AfterInitProgram", model);
+        }
+
+        [Fact]
+        public void TheCountOfUsedVariablesCountsAVariableThatTwoVisualizationsUseOnce()
+        {
+            Assert.Contains("g_udiUsedVariables : UDINT := 3;", BeforeCompileModel());
+        }
     }
 }

@@ -57,5 +57,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             _builder.CreateCompilerMessage(addSourceInfo ? position : null, statement, stMessage, severity, ShowAttribute.ShowAuto);
             return statement;
         }
-    }
+
+        /// <summary>The builder as the POU builders take it.</summary>
+        internal ILanguageModelBuilder6 Builder6 => (ILanguageModelBuilder6)_builder;
+}
 }

@@ -21,5 +21,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			key = key.OpenSubKey(OPTION_KEY);
 			return key.HasValue(OPTION_NO_POOL_OBJECTS, typeof(bool)) ? (bool)key[OPTION_NO_POOL_OBJECTS] : bDefault;
 		}
-	}
+
+		/// <summary>Removes the language model put for the POU of the description (its guid).</summary>
+		internal static void RemoveLanguageModelOfFbDesc(Obsolete.GenericFbDescription fbDesc, int nProjectHandle) =>
+			RemoveLanguageModelOfObject(nProjectHandle, fbDesc.PouGuid);
+
+		/// <summary>Removes the language model put for the object (a POU of a model).</summary>
+		internal static void RemoveLanguageModelOfObject(int nProjectHandle, System.Guid objectGuid) =>
+			APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(nProjectHandle, objectGuid);
+}
 }

@@ -12,5 +12,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 0); }
 		}
-	}
+
+		internal static bool GE_V35_8
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0); }
+		}
+}
 }

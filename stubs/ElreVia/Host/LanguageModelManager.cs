@@ -380,5 +380,11 @@ namespace _3S.ElreVia.Host
                && SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).Properties.OfType<IBuildProperty4>().Any(p => p.ExcludeFromBuildLocal);
 
         public ILanguageModelBuilder CreateLanguageModelBuilder() => new LanguageModelBuilder();
-    }
+
+        /// <summary>The precompile context of the open library project of the path (or id); null for none.</summary>
+        public IPreCompileContext GetLibraryPrecompileContext(string stLibrary) => SystemInstances.Engine.Projects.Projects
+            .Where(p => string.Equals(p.Id, stLibrary, StringComparison.OrdinalIgnoreCase))
+            .SelectMany(p => SystemInstances.ObjectMgr.GetAllObjects(p.Handle).Where(g => typeof(_3S.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(p.Handle, g).ObjectType)))
+            .Select(g => (IPreCompileContext)new PreCompileContext(g)).FirstOrDefault();
+}
 }

@@ -86,6 +86,9 @@ namespace _3S.ElreVia.Host
 
             /// <summary>The installed library the placeholder resolves to; null when it resolves to nothing.</summary>
             ILibManItem IPlaceholderLibManItem4.EffectiveResolution => EffectiveResolution is IManagedLibrary library ? new LibItem(library.DisplayName, _manager) : null;
+
+            /// <summary>The file of the library the placeholder resolves to (its display name, as the open library project's id).</summary>
+            public IFileReference FileReference => new LibraryFile(EffectiveResolution?.DisplayName ?? _stResolution);
         }
 
         private sealed class LibItem : ILibManItem5
@@ -109,6 +112,18 @@ namespace _3S.ElreVia.Host
             /// <summary>The libraries the installed library references, its placeholders resolved in this library manager.</summary>
             public ILibManItem[] GetDependencies() =>
                 (new ManagedLibraryManager().FindLibrary(Name)?.Dependencies ?? new string[0]).Select(_manager.LibraryItem).ToArray();
+
+            /// <summary>The library's file: the stand-in opens a library project under the library's name as its path.</summary>
+            public IFileReference FileReference => new LibraryFile(Name);
+        }
+
+        private sealed class LibraryFile : IFileReference
+        {
+            private readonly string _stPath;
+
+            public LibraryFile(string stPath) => _stPath = stPath;
+
+            public string GetAbsolutePath(bool bResolvePlaceholders) => _stPath;
         }
     }
 }

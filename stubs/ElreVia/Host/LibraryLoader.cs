@@ -71,5 +71,9 @@ namespace _3S.ElreVia.Host
             foreach (Guid child in meta.SubObjectGuids)
                 Unload(stName, nProjectHandle, child);
         }
-    }
+
+        /// <summary>The open project whose path the library file is; -1 for none.</summary>
+        public int GetProjectHandle(string stLibraryPath) =>
+            SystemInstances.Engine.Projects.Projects.FirstOrDefault(p => string.Equals(p.Path, stLibraryPath, StringComparison.OrdinalIgnoreCase))?.Handle ?? -1;
+}
 }

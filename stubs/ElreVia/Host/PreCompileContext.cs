@@ -21,6 +21,9 @@ namespace _3S.ElreVia.Host
 
             public ISignature Signature => null;
 
+            /// <summary>The stand-in's identifiers carry no declared type.</summary>
+            public IType Type => null;
+
             public string Name { get; set; }
 
             public string Comment => null;
@@ -97,5 +100,15 @@ namespace _3S.ElreVia.Host
                 foreach (IDataElement sub in element.SubElements)
                     CreatedVariables(sub, names);
         }
-    }
+
+        public ISignature GetSignature(Guid objectGuid) => AllSignatures.FirstOrDefault(s => s.ObjectGuid == objectGuid);
+
+        /// <summary>The stand-in's context types no expressions: the info's type is null.</summary>
+        public IExpressionInfo GetExpressionInfo(Guid objectGuid, string stExpression) => new ExpressionInfo();
+
+        private sealed class ExpressionInfo : IExpressionInfo
+        {
+            public IType Type => null;
+        }
+}
 }

@@ -40,6 +40,8 @@ namespace _3S.ElreVia.Host
 
             public string OrgName => Name;
 
+            public string LibraryPath => string.Empty;
+
             public Guid ObjectGuid => Guid.Empty;
 
             /// <summary>The runtime functions have no id in a compile context.</summary>

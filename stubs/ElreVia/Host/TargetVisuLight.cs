@@ -18,5 +18,12 @@ namespace _3S.ElreVia.Host
         public bool IsSupportedElementMember(IVisualElem elem, long lTypeNodeId, bool bRecursive) => true;
 
         public bool IsSupportedElement(string stElementName) => true;
-    }
+
+        public TargetVisuLight()
+        {
+        }
+
+        /// <summary>The check of the object (the visual manager) in the project.</summary>
+        public TargetVisuLight(int nProjectHandle, Guid gdObject) => Initialize(nProjectHandle, gdObject);
+}
 }

@@ -65,5 +65,8 @@ namespace _3S.ElreVia.Host
                 }
             }
         }
-    }
+
+        /// <summary>As Initialize(visualObject); bWithLibraryTypes changes nothing: the stand-in reads the interface's text alone.</summary>
+        public void Initialize(IVisualObject visualObject, bool bWithLibraryTypes) => Initialize(visualObject);
+}
 }

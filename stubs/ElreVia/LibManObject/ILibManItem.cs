@@ -7,5 +7,8 @@ namespace _3S.ElreVia.LibManObject
 
         /// <summary>The namespace the library is referenced under.</summary>
         string Namespace { get; }
-    }
+
+        /// <summary>The library's file.</summary>
+        IFileReference FileReference { get; }
+}
 }

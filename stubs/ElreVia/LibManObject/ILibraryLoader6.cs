@@ -13,5 +13,8 @@ namespace _3S.ElreVia.LibManObject
         /// <summary>References the placeholder (its default resolution in stLibParameters) in the library managers of the
         /// target application.</summary>
         void LoadPlaceholderLibrary(string stPlaceholder, string stLibParameters, int nProjectHandle, Guid targetGuid, Guid globalGuid, bool bLoad);
-    }
+
+        /// <summary>The handle of the open project that the library file is; -1 for none.</summary>
+        int GetProjectHandle(string stLibraryPath);
+}
 }

@@ -37,5 +37,8 @@ namespace _3S.ElreVia.Utilities
             Array.Reverse(b, 6, 2);
             return b;
         }
-    }
+
+        /// <summary>The name-based guid of the fifth version (SHA-1).</summary>
+        public static Guid CreateNameBasedGuid(Guid nameSpace, Guid guid, string stName) => CreateNameBasedGuid(nameSpace, guid, stName, UUIDVersion.FifthVersion);
+}
 }

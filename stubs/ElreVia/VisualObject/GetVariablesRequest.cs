@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
     {
         All,
         IncludeInVariables,
-    }
+        /// <summary>No more than the interface's own variables.</summary>
+        None,
+}
 }

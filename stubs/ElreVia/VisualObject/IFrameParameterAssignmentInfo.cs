@@ -5,6 +5,6 @@ namespace _3S.ElreVia.VisualObject
     {
         string Parameter { get; }
 
-        string Value { get; }
+        string Value { get; set; }
     }
 }

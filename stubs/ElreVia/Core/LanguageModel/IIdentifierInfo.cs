@@ -16,5 +16,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The icon that shows the kind of the identifier.</summary>
         System.Drawing.Icon GetIcon();
-    }
+
+        /// <summary>The declared type of the identifier (null: not known).</summary>
+        IType Type { get; }
+}
 }

@@ -86,5 +86,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>A new builder of language models.</summary>
         ILanguageModelBuilder CreateLanguageModelBuilder();
-    }
+
+        /// <summary>The precompile context of the library (by its path or id); null for a library not loaded.</summary>
+        IPreCompileContext GetLibraryPrecompileContext(string stLibrary);
+}
 }

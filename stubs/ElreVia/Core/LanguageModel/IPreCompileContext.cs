@@ -28,5 +28,11 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The identifiers below the access path ("" or ".": the global ones; a POU's name: its variables).</summary>
         IIdentifierInfo[] FindSubelements(Guid objectGuid, string stAccessPath, FindSubelementsFlags flags, out bool bSearchAborted);
-    }
+
+        /// <summary>The signature of the object (the POU it generates); null for none.</summary>
+        ISignature GetSignature(Guid objectGuid);
+
+        /// <summary>The expression in the object's scope (Guid.Empty: the global scope) and its type.</summary>
+        IExpressionInfo GetExpressionInfo(Guid objectGuid, string stExpression);
+}
 }

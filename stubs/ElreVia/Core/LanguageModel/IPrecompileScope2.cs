@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IPrecompileScope2 : IPreCompileScope
     {
         ISignature FindSignatureGlobal(IExpression expr);
-    }
+
+        /// <summary>The scope inside the signature (its own declarations first, then this scope).</summary>
+        IPreCompileScope NewLocalScope(ISignature signature);
+}
 }

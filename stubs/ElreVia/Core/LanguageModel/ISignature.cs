@@ -48,5 +48,8 @@ namespace _3S.ElreVia.Core.LanguageModel
 
         /// <summary>The signature's id in its compile context.</summary>
         int Id { get; }
-    }
+
+        /// <summary>Empty for the project's own POUs, else the library the signature comes from.</summary>
+        string LibraryPath { get; }
+}
 }

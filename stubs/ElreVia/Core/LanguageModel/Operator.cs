@@ -278,5 +278,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         ReadWrite = Var_InOut,
         // The sections of a textual declaration (the visual manager's generated POUs): VAR (None), VAR_INPUT, VAR_GLOBAL.
         None = 0, Input = Var_Input, VarGlobal = 6100,
-    }
+        // The kinds of a visualization's interface variable as the visual manager reads them: an input, a global one.
+        InVar = Var_Input, GlobalVar = VarGlobal,
+}
 }

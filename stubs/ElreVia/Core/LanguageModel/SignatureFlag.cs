@@ -12,5 +12,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Struct,
         /// <summary>An operator that takes no arguments on its left.</summary>
         LeftOperator,
-    }
+        /// <summary>The signature is an alias of another type.</summary>
+        Alias,
+}
 }

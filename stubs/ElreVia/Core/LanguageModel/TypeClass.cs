@@ -148,5 +148,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         None_Invalid = 1000,
         Alias = 1001,
         FundamentalUnsignedDecimal = 1002,
-    }
+        // The classes of a user's data type (the visual manager's count of used variables): a type by name, a structure, a union.
+        UserDefined = Userdef, Struct = 1010, Union = 1011,
+}
 }

@@ -20,5 +20,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         VarInOut = InOutFlag,
         /// <summary>No kind: a plain variable (VAR).</summary>
         NONE = 100,
-    }
+        /// <summary>A REFERENCE TO variable.</summary>
+        Ref_To = NONE + 1,
+}
 }
