@@ -63,5 +63,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             return CreateMessageStatement(stMessage, severity, null, addSourceInfo);
         }
+
+        /// <summary>The builder as the POU builders take it.</summary>
+        internal ILanguageModelBuilder6 Builder6 => (ILanguageModelBuilder6)_builder;
     }
 }

@@ -47,5 +47,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			return lmHelp.CreateMessageStatement(string.Format("The style entry {0} does not exist in the visualization style; the color set in the visualization is used.", stEntryName),
 				Severity.Warning, position, position != null);
 		}
+
+		/// <summary>Removes the language model put for the POU of the description (its guid).</summary>
+		internal static void RemoveLanguageModelOfFbDesc(Obsolete.GenericFbDescription fbDesc, int nProjectHandle) =>
+			RemoveLanguageModelOfObject(nProjectHandle, fbDesc.PouGuid);
+
+		/// <summary>Removes the language model put for the object (a POU of a model).</summary>
+		internal static void RemoveLanguageModelOfObject(int nProjectHandle, System.Guid objectGuid) =>
+			APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(nProjectHandle, objectGuid);
 	}
 }

@@ -52,5 +52,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 30); }
 		}
+
+}
 	}
 }
