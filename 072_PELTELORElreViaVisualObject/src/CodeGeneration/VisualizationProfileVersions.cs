@@ -52,7 +52,5 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 30); }
 		}
-
-}
 	}
 }
