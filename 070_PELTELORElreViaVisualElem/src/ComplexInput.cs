@@ -50,5 +50,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			if (!string.IsNullOrEmpty(inputInfo.LocalizedName))
 				Name = inputInfo.LocalizedName;
 		}
+
+		string IComplexInput.ImplementationName => ImplementationName;
 	}
 }

@@ -304,6 +304,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+
+		/// <summary>The pointer points to an animation: its base (its child) is a structure whose type names one.</summary>
+		public bool IsPointerToAnimation =>
+			ChildCount > 0 && GetChild(0) is IStructuredTypeNode && (GetChild(0).Type?.Name ?? string.Empty).IndexOf("Animation", StringComparison.OrdinalIgnoreCase) >= 0;
 	}
 
 	/// <summary>The IEC type of a type node, by its name.</summary>

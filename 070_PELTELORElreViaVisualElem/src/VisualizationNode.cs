@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		internal string ReferencedVisualization { get; set; }
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+
+		string IVisualizationNode.ReferencedVisualization => ReferencedVisualization;
 	}
 }

@@ -127,5 +127,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		/// <summary>The warning where a client names no start visualization.</summary>
 		internal static string NoStartVisuDisplayArbitrary => "No start visualization is set: the client shows any visualization.";
+
+		/// <summary>Whether the usage makes the visualization a dialog: a numpad or keypad, a dialog generated for an input, the login dialog.</summary>
+		internal static bool IsDialogVisualization(VisualUsageType usage) =>
+			usage == VisualUsageType.Numpad || usage == VisualUsageType.InputGenerated || usage == VisualUsageType.Login;
 	}
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.VisualObject
@@ -32,6 +34,25 @@ namespace PELTELOR.ElreVia.VisualObject
 				int nWidth = targetSettings.GetIntValue(TARGET_DISPLAY_WIDTH, 0);
 				int nHeight = targetSettings.GetIntValue(TARGET_DISPLAY_HEIGHT, 0);
 				return nWidth > 0 && nHeight > 0 ? new Size(nWidth, nHeight) : Size.Empty;
+			}
+		}
+
+		private readonly IDeviceIdentification _deviceIdentification;
+
+		/// <summary>The target settings of the device itself.</summary>
+		internal VisualizationTargetsettings(IDeviceIdentification deviceIdentification)
+		{
+			_deviceIdentification = deviceIdentification;
+		}
+
+		/// <summary>The byte order of the device's data: swapped where its target settings name the Motorola byte order.</summary>
+		internal ByteOrder ByteOrderDevice
+		{
+			get
+			{
+				var deviceIdentification = _deviceIdentification ?? Utilities.GetParentDeviceIdentification(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
+				var targetSettings = deviceIdentification != null ? APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceIdentification) : null;
+				return targetSettings != null && targetSettings.GetBoolValue(CGConstants.TRG_MOTOROLABYTEORDER, false) ? ByteOrder.SwappedBytes : default(ByteOrder);
 			}
 		}
 	}

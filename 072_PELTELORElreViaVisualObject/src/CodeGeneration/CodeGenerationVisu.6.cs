@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             paintMethod.DeclareVariable(VarInfo.Create(TEMP_BACKGROUND_FLAGS_VAR, "DWORD"));
             paintMethod.DeclareVariable(VarInfo.Create(TEMP_BACKGROUND_VAR, this._context.Identifiers.VisuStructBackgroundAndStaticElementDrawing));
             var paintBackgroundStatements = this.LMHelp.CreateSequenceStatement();
-            var vermis = this._context.VisualElemList as VC.IVisualElemList3;
+            var vermis = this._context.VisualElemList as _3S.ElreVia.VisualElem.IVisualElemList3;
             var background = vermis?.Background;
             // Without IVisualElemList3 or background settings, an empty sequence is returned and
             // no background is drawn. The temporary variables are still declared on the method.
@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
             // A named style color is only used from GE_V35_5 on, and only when it is recognized as
             // a named color. Otherwise the fixed BackgroundColor value is emitted as a literal.
-            if (CompilerVersions.GE_V35_5 && background is VC.IBackgroundSettings2 background2
+            if (CompilerVersions.GE_V35_5 && background is _3S.ElreVia.VisualObject.IBackgroundSettings2 background2
                 && background2.NamedBackgroundColor != null && NamedColorHelper.IsNamedColor(background2.NamedBackgroundColor))
             {
                 var namedColor = (object[])background2.NamedBackgroundColor;
@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // IVisualElemList3 holds fewer elements than the visual object's own list. Otherwise
             // the buffer pointer, size and count are all set to 0, so the drawing routine receives
             // an empty buffer.
-            var passStaticElements = ((VC.IVisualElemList)vermis).Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
+            var passStaticElements = ((_3S.ElreVia.VisualElem.IVisualElemList)vermis).Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
             var bgDependentAssignments = new List<VS.IStatement>();
 
             bgDependentAssignments.Add(this.LMBuilder.CreateAssignmentStatement(null,

@@ -37,8 +37,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             statementPosition: null,
             oper: Operator.And,
             operand1: this.LMBuilder.CreateDefinedExpression(
-                statementPosition: null,
-                argument: this.LMBuilder.CreateVariableReference(
+                null,
+                this.LMBuilder.CreateVariableReference(
                     statementPosition: null,
                     variableExpr: dataServerExpr)),
             operand2: this.LMBuilder.CreateHasAttributeExpression(
@@ -97,21 +97,21 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         // iRequestedInfo = ElementInfo.DataServerConfiguration
         var ifIRequestedInfoEqualsSetElementsInvisible = 
             this.LMBuilder.CreateIfStatement(
-                statementPosition: null,
-                condition: this.LMBuilder.CreateOperatorExpression(
-                               statementPosition: null,
-                               oper: Operator.Equal,
-                               operand1: this.LMHelp.CreateDerefCompo(this.Param, "iRequestedInfo"),
-                               operand2: this.LMHelp.CreateObjectExpression(
+                null,
+                this.LMBuilder.CreateOperatorExpression(
+                               null,
+                               Operator.Equal,
+                               this.LMHelp.CreateDerefCompo(this.Param, "iRequestedInfo"),
+                               this.LMHelp.CreateObjectExpression(
                                               this._elemInfoIdents.DataServerConfiguration)),
-                thenSeq: this.LMHelp.CreateSequenceStatement(presetInfoCasesStmt)); 
+                this.LMHelp.CreateSequenceStatement(presetInfoCasesStmt)); 
 
         var ifIRequestedInfoEqualsSetElementsInvisibleHandle = 
             this.LMBuilder.CreatePragmaIfStatement(
-                statementPosition : null,
-                pragmaCondition: dataServerHasAttributeExpression,
-                thenSeq: this.LMHelp.CreateSequenceStatement(ifIRequestedInfoEqualsSetElementsInvisible),
-                elseSeq: null);
+                null,
+                dataServerHasAttributeExpression,
+                this.LMHelp.CreateSequenceStatement(ifIRequestedInfoEqualsSetElementsInvisible),
+                null);
 
         // Starts empty and collects the bVar assignment followed by one call per collected update
         // expression. With no update expressions, only the assignment remains.
@@ -123,23 +123,23 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           // For example, dwParam1 = 1 or 3 gives bVar = TRUE, and 0, 2 or any other value gives
           // FALSE. Every registration call below receives this one flag.
           var conditionExpr1 = this.LMBuilder.CreateOperatorExpression(
-                                   statementPosition: null,
-                                   oper: Operator.Equal,
-                                   operand1: this.DUP(dwParam1),
-                                   operand2: this.LMHelp.Value_1_Literal);
+                                   null,
+                                   Operator.Equal,
+                                   this.DUP(dwParam1),
+                                   this.LMHelp.Value_1_Literal);
 
           var conditionExpr2 = this.LMBuilder.CreateOperatorExpression(
-                                   statementPosition: null,
-                                   oper: Operator.Equal,
-                                   operand1: this.DUP(dwParam1),
-                                   operand2: this.LMBuilder.CreateLiteralExpression(
-                                                 statementPosition: null,
-                                                 constantValue: 3L));
+                                   null,
+                                   Operator.Equal,
+                                   this.DUP(dwParam1),
+                                   this.LMBuilder.CreateLiteralExpression(
+                                                 null,
+                                                 3L));
           var condition = this.LMBuilder.CreateOperatorExpression(
-                              statementPosition: null,
-                              oper: Operator.Or,
-                              operand1: conditionExpr1,
-                              operand2: conditionExpr2);
+                              null,
+                              Operator.Or,
+                              conditionExpr1,
+                              conditionExpr2);
 
           var expressions = new List<IExpression>
                             {
@@ -149,12 +149,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                             };
 
           var stmt2 = this.LMBuilder.CreateAssignmentStatement(
-                          statementPosition: null,
-                          left: boolVar,
-                          right: this.LMBuilder.CreateOperatorExpression(
-                                     statementPosition: null,
-                                     oper: Operator.Select,
-                                     operands: expressions));
+                          null,
+                          boolVar,
+                          this.LMBuilder.CreateOperatorExpression(
+                                     null,
+                                     Operator.Select,
+                                     expressions));
 
           body1.AddStatement(stmt2);
         }
@@ -190,9 +190,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
               // Perpare Expression for expression value of DataServer
               body1.AddStatement(
                   this.LMBuilder.CreateAssignmentStatement(
-                      statementPosition: null,
-                      left: this.DUP(tempStringExpr),
-                      right: this.LMBuilder.CreateLiteralExpression(statementPosition: null, constantValue: exprString)));
+                      null,
+                      this.DUP(tempStringExpr),
+                      this.LMBuilder.CreateLiteralExpression(null, exprString)));
 
               // The expression string is first assigned to the temporary string variable. Its
               // replaced path, resolved with dwParam2, is what gets registered.
@@ -203,9 +203,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                              object_Expr: this.DUP(dataServerFrameManagerAccessExpr),
                              methodName: "GetReplacedPath",
                              args: new IExpression[]{ this.LMBuilder.CreateOperatorExpression(// Get replacement if possible
-                                          statementPosition: null,
-                                          oper: Operator.Not,
-                                          operand: this.DUP(tempStringExpr)),
+                                          null,
+                                          Operator.Ref,
+                                          this.DUP(tempStringExpr)),
                                           this.LMHelp.CreateDerefCompo(this.Param, "dwParam2") }),
                              this.DUP(boolVar) }));
             }
@@ -217,43 +217,43 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             body1.AddStatement(this.LMHelp.CreateFunctionCallStatement(
                                    functionIdentifier: this._codeGen._context.Identifiers.Visu_FctActivateDataServerVar,
                                    parameters: new IExpression[]{ this.LMBuilder.CreateOperatorExpression(
-                                                                      statementPosition: null,
-                                                                      oper: Operator.Not,
-                                                                      operand: this.LMBuilder.CreateLiteralExpression(statementPosition: null, constantValue: exprString)),
+                                                                      null,
+                                                                      Operator.Ref,
+                                                                      this.LMBuilder.CreateLiteralExpression(null, exprString)),
                                                                   this.DUP(boolVar) }));
           }
         }
 
         var ifStmt1 = this.LMBuilder.CreatePragmaIfStatement(
-                          statementPosition: null,
-                          pragmaCondition: this.DUP(dataServerHasAttributeExpression),
-                          thenSeq: body1,
-                          elseSeq: null);
+                          null,
+                          this.DUP(dataServerHasAttributeExpression),
+                          body1,
+                          null);
 
         IStatement body2 = 
             this.LMHelp.CreateFunctionCallStatement(
                 functionIdentifier: this._codeGen._context.Identifiers.Visu_FctForwardElementInfoCall,
                 parameters: new IExpression[]{ this.Param,
                                    this.LMBuilder.CreateOperatorExpression(
-                                          statementPosition: null,
-                                          oper: Operator.Not,
-                                          operand: this.LMHelp.CreateVarExpr("IElemArray")),
+                                          null,
+                                          Operator.Ref,
+                                          this.LMHelp.CreateVarExpr("IElemArray")),
                                    this.LMBuilder.CreateLiteralExpression(
-                                          statementPosition: null,
-                                          constantValue: (long)this._codeGen._context.VisualElemList.Count) });
+                                          null,
+                                          (long)this._codeGen._context.VisualElemList.Count) });
 
         var visuVisibilityExpr = this.LMBuilder.CreateOperatorExpression(
-                                     statementPosition: null,
-                                     oper: Operator.Equal,
-                                     operand1: this.LMHelp.CreateDerefCompo(this.Param, "iRequestedInfo"),
-                                     operand2: this.LMHelp.CreateObjectExpression(this._elemInfoIdents.VisuVisibility));
+                                     null,
+                                     Operator.Equal,
+                                     this.LMHelp.CreateDerefCompo(this.Param, "iRequestedInfo"),
+                                     this.LMHelp.CreateObjectExpression(this._elemInfoIdents.VisuVisibility));
 
         // Registration comes before forwarding, so variables are activated before the elements
         // handle the same request.
         var ifVisibilityStmt = this.LMBuilder.CreateIfStatement(
-                                   statementPosition: null,
-                                   condition: visuVisibilityExpr,
-                                   thenSeq: this.LMHelp.CreateSequenceStatement(
+                                   null,
+                                   visuVisibilityExpr,
+                                   this.LMHelp.CreateSequenceStatement(
                                                 ifStmt1,
                                                 body2));
 
@@ -287,9 +287,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         #region Path handling DataServer (indirect)
         // (405) pst := ElementInfo._param.dwParam1;
         var stmt1 = this.LMBuilder.CreateAssignmentStatement( // (405) pst := ElementInfo._param.dwParam1;
-                                statementPosition: null,
-                                left: this.PointerToString,
-                                right: this.LMHelp.CreateDerefCompo(this.Param, "dwParam1")); // (407) ElementInfo._param.dwParam1
+                                null,
+                                this.PointerToString,
+                                this.LMHelp.CreateDerefCompo(this.Param, "dwParam1")); // (407) ElementInfo._param.dwParam1
 
         var seqStmts1 = this.LMHelp.CreateSequenceStatement(stmt1);
         #endregion
@@ -311,8 +311,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                                   frameElement,
                                   this.LMHelp.ThisDeref,
                                   this.LMBuilder.CreateLiteralExpression(
-                                      statementPosition: null,
-                                      constantValue: this._codeGen._context.AllElementsFlat[i].Element.InstanceName),
+                                      null,
+                                      this._codeGen._context.AllElementsFlat[i].Element.InstanceName),
                                   this.LMBuilder.CreateDeRefAccessExpression(statementPosition: null, pointerExpression: this.PointerToString),
                                   this.LMHelp.CreateDerefCompo(this.Param, "dwParam2")
                                 }));
@@ -321,9 +321,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         // When bRecursive is FALSE, the case does nothing and pst is not assigned either.
         var ifStmt = this.LMBuilder.CreateIfStatement(
-                         statementPosition: null,
-                         condition: this.LMHelp.CreateDerefCompo(this.Param, "bRecursive"),
-                         thenSeq: seqStmts1);
+                         null,
+                         this.LMHelp.CreateDerefCompo(this.Param, "bRecursive"),
+                         seqStmts1);
 
         var result = CreateCase(constantValue: this._elemInfoIdents.SetFramePath,
                                 statements: this.LMHelp.CreateSequenceStatement(ifStmt));
@@ -349,17 +349,17 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
               // dwParam1 receives the element's index in VisualElemList. For example, a match at
               // position 2 generates dwParam1 := 2.
               var stmt1 = this.LMBuilder.CreateAssignmentStatement(
-                              statementPosition: null,
-                              left: this.LMHelp.CreateDerefCompo(this.Param, "dwParam1"),
-                              right: this.LMBuilder.CreateLiteralExpression(
-                                         statementPosition: null,
-                                         constantValue: ((long)i)));
+                              null,
+                              this.LMHelp.CreateDerefCompo(this.Param, "dwParam1"),
+                              this.LMBuilder.CreateLiteralExpression(
+                                         null,
+                                         ((long)i)));
               // The result is set to ResultOk only in this branch. The generated case sets no
               // other result value.
               var stmt2 = this.LMBuilder.CreateAssignmentStatement(
-                              statementPosition: null,
-                              left: this.ReturnValue,
-                              right: this.LMHelp.CreateObjectExpression(_elemInfoIdents.ResultOk));
+                              null,
+                              this.ReturnValue,
+                              this.LMHelp.CreateObjectExpression(_elemInfoIdents.ResultOk));
               return CreateCase(constantValue: _elemInfoIdents.NestedEditElement,
                                 statements: this.LMHelp.CreateSequenceStatement(stmt1, stmt2));
             }

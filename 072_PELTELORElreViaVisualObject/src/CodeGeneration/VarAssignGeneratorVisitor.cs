@@ -142,11 +142,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 case TypeClass.DWord:
                 case TypeClass.Int:
                 case TypeClass.LInt:
-                case TypeClass.LReal:
                 case TypeClass.LWord:
                 case TypeClass.MemAddress:
                 case TypeClass.Pointer:
-                case TypeClass.Real:
                 case TypeClass.SInt:
                 case TypeClass.Time:
                 case TypeClass.UDInt:

@@ -44,5 +44,7 @@ namespace _3S.ElreVia.Host
         public MappingType MappingType { get => _mappingType; set => _mappingType = value; }
 
         public IHierarchicalPropertiesGenericValue GenericValue => _value;
+
+        public string CanonicalVariableType => _stVariableType?.Replace(" ", string.Empty).ToUpperInvariant();
     }
 }

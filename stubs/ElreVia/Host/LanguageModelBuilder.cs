@@ -72,6 +72,10 @@ namespace _3S.ElreVia.Host
 
             public void AddStatement(IStatement statement) => _statements.Add(statement);
 
+            public void InsertStatement(int index, IStatement statement) => _statements.Insert(index, statement);
+
+            public void AddSequenceStatement(ISequenceStatement sequence) => _statements.AddRange(sequence.Statements);
+
             protected override string Text => string.Join(Environment.NewLine, _statements.Select(s => s.ToString()));
         }
 
@@ -149,14 +153,17 @@ namespace _3S.ElreVia.Host
 
         public IExpression CreateSystemScopeExpression(IExprementPosition position, IExpression expression) => new Expression("__SYSTEM." + expression);
 
-        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, long lValue) =>
-            new LiteralExpression(lValue.ToString(), new StPou.Literal(lValue, TypeClass.LInt));
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, long value) =>
+            new LiteralExpression(value.ToString(), new StPou.Literal(value, TypeClass.LInt));
 
-        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong ulValue) =>
-            new LiteralExpression(ulValue.ToString(), new StPou.Literal((long)ulValue, TypeClass.ULInt));
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong value) =>
+            new LiteralExpression(value.ToString(), new StPou.Literal((long)value, TypeClass.ULInt));
 
-        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, string stValue) =>
-            new LiteralExpression("'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'", null);
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, string value) =>
+            new LiteralExpression("'" + value.Replace("$", "$$").Replace("'", "$'") + "'", null);
+
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, bool value) =>
+            new LiteralExpression(value ? "TRUE" : "FALSE", new StPou.Literal(value ? 1 : 0, TypeClass.Bool));
 
         public IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, params IExpression[] operands) => new OperatorExpression(op, operands);
 
@@ -167,15 +174,265 @@ namespace _3S.ElreVia.Host
             new Statement(position, string.Format("{0}{1}{2}({3});", result == null ? string.Empty : result + " := ", instance == null ? string.Empty : instance + ".",
                 callee, string.Join(", ", inputs.Select(i => i.LValue + " := " + i.RValue).Concat(outputs.Select(o => o.LValue + " => " + o.RValue)))));
 
-        public IStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right) => new Statement(position, left + " := " + right + ";");
+        public IExpressionStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right) =>
+            new ExpressionStatement(position, new Assignment(left, right, Operator.Assignment));
 
         public IDefinedExpression CreateDefinedExpression(IExprementPosition position, IExpression expression) => new DefinedExpression(expression);
 
-        public IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement) =>
+        public IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement = null) =>
             new Statement(position, "{IF " + condition + "}" + Environment.NewLine + thenStatement
                 + (elseStatement == null ? string.Empty : Environment.NewLine + "{ELSE}" + Environment.NewLine + elseStatement) + Environment.NewLine + "{END_IF}");
 
-        public IExpression CreateVariableReference(IExprementPosition position, IExpression variable) => new Expression("variable: " + variable);
+        public IExpression CreateVariableReference(IExprementPosition statementPosition, IExpression variableExpr) => new Expression("variable: " + variableExpr);
+
+        public IExpression CreatePouReference(IExprementPosition position, IExpression pou) => new Expression("pou: " + pou);
+
+        public IExpression CreatePragmaOperatorExpression(IExprementPosition statementPosition, Operator oper, IExpression operand1, IExpression operand2 = null) =>
+            new Expression(operand2 == null ? PragmaOperator(oper) + " (" + operand1 + ")" : "(" + operand1 + ") " + PragmaOperator(oper) + " (" + operand2 + ")");
+
+        /// <summary>The word of the operator in a pragma condition.</summary>
+        private static string PragmaOperator(Operator oper) =>
+            oper == Operator.Not ? "NOT" : oper == Operator.And ? "AND" : oper == Operator.Or ? "OR" : oper.ToString().ToUpperInvariant();
+
+        public ISequenceStatement2 CreateSequenceStatement(IExprementPosition position, List<IStatement> statements)
+        {
+            var sequence = new Sequence(position);
+            foreach (IStatement statement in statements)
+                sequence.AddStatement(statement);
+            return sequence;
+        }
+
+        public IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, List<IExpression> operands) => new OperatorExpression(op, operands.ToArray());
+
+        public IOperatorExpression CreateOperatorExpression(IExprementPosition position, IExpression left, Operator op, IExpression right = null) =>
+            new OperatorExpression(op, right == null ? new[] { left } : new[] { left, right });
+
+        public ILiteralExpression CreateLiteralExpression(IExprementPosition position, long value, TypeClass type) =>
+            new LiteralExpression(IecName(type) + "#" + value, new StPou.Literal(value, type));
+
+        /// <summary>The IEC name of the type class (its upper-case name).</summary>
+        public static string IecName(TypeClass type) =>
+            Enum.GetNames(typeof(TypeClass)).FirstOrDefault(n => (TypeClass)Enum.Parse(typeof(TypeClass), n) == type && n.All(char.IsUpper))
+            ?? type.ToString().ToUpperInvariant();
+
+        public IIfStatement CreateIfStatement(IExprementPosition position, IExpression expression, IStatement thenBlock, IStatement elseBlock = null) =>
+            new IfStatement(position, expression, thenBlock, elseBlock);
+
+        public ICaseLabelStatement CreateCaseLabelStatement(IExprementPosition position, List<IExpression> labels) => new CaseLabel(position, labels.ToArray());
+
+        public ICase CreateCase(ICaseLabelStatement label, IStatement statements) => new Case(label, statements);
+
+        public ICaseStatement CreateCaseStatement(IExprementPosition statementPosition, IExpression expr, List<ICase> items, IStatement elseSeq) =>
+            new CaseStatement(statementPosition, expr, items.ToArray(), elseSeq);
+
+        public IAssignmentExpression CreateAssignmentExpression(IExprementPosition position, IExpression left, IExpression right, Operator op = Operator.Assignment) =>
+            new Assignment(left, right, op);
+
+        public IExpressionStatement CreateExpressionStatement(IExpression expression) => new ExpressionStatement(null, expression);
+
+        public IForStatement CreateForStatement(IExprementPosition position, IAssignmentExpression expression, IExpression toExpression, IExpression byExpression, IStatement bodyStatements) =>
+            new ForStatement(position, expression, toExpression, byExpression, bodyStatements);
+
+        public IExitStatement CreateExitStatement(IExprementPosition position) => new Exit(position);
+
+        public IStatement CreateReturnStatement(IExprementPosition position, IExpression expression) =>
+            new Statement(position, expression == null ? "RETURN;" : "RETURN " + expression + ";");
+
+        public IConversionExpression CreateConversionExpression(IExprementPosition position, TypeClass from, TypeClass to, IExpression expression) =>
+            new Conversion(from, to, expression);
+
+        public IDeRefAccessExpression CreateDeRefAccessExpression(IExprementPosition statementPosition, IExpression pointerExpression) => new DeRefAccess(pointerExpression);
+
+        public IIndexAccessExpression CreateIndexAccessExpression(IExprementPosition position, IExpression array, IExpression index) => new IndexAccess(array, index);
+
+        public IThisExpression CreateThisExpression(IExprementPosition position) => new This();
+
+        public IArrayInitialization CreateArrayInitialisation(IExprementPosition position, IList<IExpression> values) => new ArrayInitialization(values.ToArray());
+
+        public IExpression CreateHasAttributeExpression(IExprementPosition statementPosition, IExpression accessExpr, string attributeName) =>
+            new Expression("hasattribute(" + accessExpr + ", '" + attributeName + "')");
+
+        public IPragmaStatement CreatePragmaStatement2(IExprementPosition position, string pragma) => new Pragma(position, "{" + pragma + "}");
+
+        public IExpression ParseExpression(string expression, bool compilerGenerated) => new Expression(expression.Trim());
+
+        public class ExpressionStatement : Statement, IExpressionStatement
+        {
+            public ExpressionStatement(IExprementPosition position, IExpression expr) : base(position, expr + ";")
+            {
+                Expr = expr;
+            }
+
+            public IExpression Expr { get; }
+        }
+
+        public class Assignment : Expression, IAssignmentExpression
+        {
+            public Assignment(IExpression left, IExpression right, Operator op)
+                : base(left + (op == Operator.AssignAddr ? " REF= " : " := ") + right)
+            {
+                LValue = left;
+                RValue = right;
+            }
+
+            public IExpression LValue { get; }
+
+            public IExpression RValue { get; }
+        }
+
+        public class IfStatement : Statement, IIfStatement
+        {
+            public IfStatement(IExprementPosition position, IExpression condition, IStatement ifThen, IStatement ifElse)
+                : base(position, "IF " + condition + " THEN" + Environment.NewLine + ifThen
+                    + (ifElse == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + ifElse) + Environment.NewLine + "END_IF")
+            {
+                Condition = condition;
+                IfThen = ifThen;
+                IfElse = ifElse;
+            }
+
+            public IExpression Condition { get; }
+
+            public IStatement IfThen { get; }
+
+            public IStatement IfElse { get; }
+        }
+
+        public class CaseLabel : Statement, ICaseLabelStatement
+        {
+            public CaseLabel(IExprementPosition position, IExpression[] labels) : base(position, string.Join(", ", labels.Select(l => l.ToString())) + ":")
+            {
+                cases = labels;
+            }
+
+            public IExpression[] cases { get; }
+        }
+
+        public class Case : ICase
+        {
+            public Case(ICaseLabelStatement label, IStatement controlled)
+            {
+                Label = label;
+                Controlled = controlled;
+            }
+
+            public ICaseLabelStatement Label { get; }
+
+            public IStatement Controlled { get; }
+
+            public override string ToString() => Label + Environment.NewLine + Controlled;
+        }
+
+        public class CaseStatement : Statement, ICaseStatement
+        {
+            public CaseStatement(IExprementPosition position, IExpression @switch, ICase[] cases, IStatement @else)
+                : base(position, "CASE " + @switch + " OF" + string.Concat(cases.Select(c => Environment.NewLine + c))
+                    + (@else == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + @else) + Environment.NewLine + "END_CASE")
+            {
+                Switch = @switch;
+                Cases = cases;
+                Else = @else;
+            }
+
+            public IExpression Switch { get; }
+
+            public ICase[] Cases { get; }
+
+            public IStatement Else { get; }
+        }
+
+        public class ForStatement : Statement, IForStatement
+        {
+            public ForStatement(IExprementPosition position, IAssignmentExpression start, IExpression upperBound, IExpression by, IStatement controlled)
+                : base(position, "FOR " + start + " TO " + upperBound + (by == null ? string.Empty : " BY " + by) + " DO" + Environment.NewLine + controlled + Environment.NewLine + "END_FOR")
+            {
+                CounterStart = new ExpressionStatement(position, start);
+                UpperBound = upperBound;
+                By = by;
+                Condition = new OperatorExpression(Operator.LessEqual, new[] { start.LValue, upperBound });
+                Counter = new ExpressionStatement(position, new Assignment(start.LValue, new OperatorExpression(Operator.Add, new[] { start.LValue, by ?? new Expression("1") }), Operator.Assignment));
+                Controlled = controlled;
+            }
+
+            public IStatement CounterStart { get; }
+
+            public IExpression UpperBound { get; }
+
+            public IExpression By { get; }
+
+            public IExpression Condition { get; }
+
+            public IStatement Counter { get; }
+
+            public IStatement Controlled { get; }
+        }
+
+        public class Exit : Statement, IExitStatement
+        {
+            public Exit(IExprementPosition position) : base(position, "EXIT;")
+            {
+            }
+        }
+
+        public class Pragma : Statement, IPragmaStatement
+        {
+            public Pragma(IExprementPosition position, string stText) : base(position, stText)
+            {
+            }
+        }
+
+        public class Conversion : Expression, IConversionExpression
+        {
+            public Conversion(TypeClass from, TypeClass to, IExpression exp)
+                : base((from == TypeClass.Any ? string.Empty : IecName(from) + "_") + "TO_" + IecName(to) + "(" + exp + ")")
+            {
+                From = from;
+                To = to;
+                Exp = exp;
+            }
+
+            public TypeClass From { get; }
+
+            public TypeClass To { get; }
+
+            public IExpression Exp { get; }
+
+            public bool Implicit => false;
+        }
+
+        public class DeRefAccess : Expression, IDeRefAccessExpression
+        {
+            public DeRefAccess(IExpression pointer) : base(pointer + "^")
+            {
+                Base = pointer;
+            }
+
+            public IExpression Base { get; }
+        }
+
+        public class IndexAccess : Expression, IIndexAccessExpression
+        {
+            public IndexAccess(IExpression array, IExpression index) : base(array + "[" + index + "]")
+            {
+            }
+        }
+
+        public class This : Expression, IThisExpression
+        {
+            public This() : base("THIS")
+            {
+            }
+        }
+
+        public class ArrayInitialization : Expression, IArrayInitialization
+        {
+            public ArrayInitialization(IExpression[] values) : base("[" + string.Join(", ", values.Select(v => v.ToString())) + "]")
+            {
+                Values = values;
+            }
+
+            public IExpression[] Values { get; }
+        }
 
         /// <summary>A type read from its declaration text: its class (an elementary type's, else a user-defined one).</summary>
         public class ParsedType : IType

@@ -87,12 +87,18 @@ namespace _3S.ElreVia.Host
 
         public sealed class Sequence : Node, ISequenceStatement
         {
+            private readonly System.Collections.Generic.List<IStatement> _statements;
+
             public Sequence(IStatement[] statements) : base(null)
             {
-                Statements = statements;
+                _statements = new System.Collections.Generic.List<IStatement>(statements);
             }
 
-            public IStatement[] Statements { get; }
+            public IStatement[] Statements => _statements.ToArray();
+
+            public void AddStatement(IStatement statement) => _statements.Add(statement);
+
+            public void InsertStatement(int index, IStatement statement) => _statements.Insert(index, statement);
         }
 
         public sealed class ExpressionStatement : Node, IExpressionStatement

@@ -41,5 +41,8 @@ namespace _3S.ElreVia.Utilities
         public static bool Exists<T>(this IEnumerable<T> items, Fun1<T, bool> match) => items.Any(i => match(i));
 
         public static Pair<A, B> Pair<A, B>(A first, B second) => new Pair<A, B>(first, second);
+
+        /// <summary>True when there are no items.</summary>
+        public static bool IsEmpty<T>(IEnumerable<T> items) => !items.Any();
     }
 }

@@ -9,6 +9,10 @@ namespace _3S.ElreVia.VisualElem
         None = 0,
         PaintableColor = 1,
         TextList = 2,
-        ImagePool = 4
+        ImagePool = 4,
+        /// <summary>The member's assignment is generated (a frame's visualization node).</summary>
+        AssigmentGenerated = 8,
+        /// <summary>The member is not assigned in the overlay visualization.</summary>
+        AssignmentSuppressedVisuOverlay = 16
     }
 }

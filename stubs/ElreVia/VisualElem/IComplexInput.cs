@@ -6,5 +6,8 @@ namespace _3S.ElreVia.VisualElem
         string Name { get; }
 
         ITypeNodeTree DescriptionTree { get; }
+
+        /// <summary>The function block that implements it.</summary>
+        string ImplementationName { get; }
     }
 }

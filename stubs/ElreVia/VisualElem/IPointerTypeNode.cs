@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IPointerTypeNode : ITypeNode
     {
+        /// <summary>The pointer points to an animation (a structure whose type names one).</summary>
+        bool IsPointerToAnimation { get; }
     }
 }

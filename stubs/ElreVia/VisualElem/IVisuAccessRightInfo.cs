@@ -7,5 +7,10 @@ namespace _3S.ElreVia.VisualElem
     {
         /// <summary>What the user group may do with the element.</summary>
         VisuAccessRightType AccessRight { get; }
+
+        /// <summary>The id of the user group; -1 where the group has none yet.</summary>
+        int GroupId { get; set; }
+
+        string GroupName { get; }
     }
 }

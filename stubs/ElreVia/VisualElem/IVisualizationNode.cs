@@ -3,5 +3,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IVisualizationNode : ITypeNode
     {
+        /// <summary>The name of the visualization referenced.</summary>
+        string ReferencedVisualization { get; }
     }
 }

@@ -19,5 +19,8 @@ namespace _3S.ElreVia.VisualObject
 
         /// <summary>The entry's value and how it is edited.</summary>
         IHierarchicalPropertiesGenericValue GenericValue { get; }
+
+        /// <summary>The variable type in one spelling (upper case, no blanks), as types are compared.</summary>
+        string CanonicalVariableType { get; }
     }
 }

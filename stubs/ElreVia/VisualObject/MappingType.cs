@@ -6,6 +6,10 @@ namespace _3S.ElreVia.VisualObject
     {
         CreateNew,
         MapToExisting,
-        CreateNewVarInOut
+        CreateNewVarInOut,
+        /// <summary>The property gets a fixed value (no variable).</summary>
+        Static,
+        /// <summary>The property gets a value that the element's generic value holds.</summary>
+        Generic
     }
 }

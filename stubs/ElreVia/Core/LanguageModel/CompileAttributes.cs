@@ -16,5 +16,15 @@ namespace _3S.ElreVia.Core.LanguageModel
         public const string ATTRIBUTE_HIDE_FROM_TASK_CONFIGURATION = "hide_from_taskconfiguration";
 
         public const string ATTRIBUTE_PROPERTY = "property";
+
+        public const string ATTRIBUTE_HIDE = "hide";
+
+        public const string ATTRIBUTE_SKIP_IMPLEMENTED_ITF_CHECK = "skip_implemented_itf_check";
+
+        public const string ATTRIBUTE_EXPLICIT_INIT_EXIT_HANDLING = "explicit_init_exit_handling";
+
+        public const string ATTRIBUTE_ALLOW_EXTERNAL_VAR_IN_OUT_ACCESS = "allow_external_var_in_out_access";
+
+        public const string ATTRIBUTE_USESINSTANCELAZIES = "usesinstancelazies";
     }
 }

@@ -3,6 +3,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IExprementPosition
     {
-        long Position { get; }
+        long Position { get; set; }
     }
 }

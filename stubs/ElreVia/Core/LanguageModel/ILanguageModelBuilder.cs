@@ -31,11 +31,11 @@ namespace _3S.ElreVia.Core.LanguageModel
         /// <summary>The expression in the system's scope ("__SYSTEM.x").</summary>
         IExpression CreateSystemScopeExpression(IExprementPosition position, IExpression expression);
 
-        ILiteralExpression CreateLiteralExpression(IExprementPosition position, long lValue);
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, long value);
 
-        ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong ulValue);
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, ulong value);
 
-        ILiteralExpression CreateLiteralExpression(IExprementPosition position, string stValue);
+        ILiteralExpression CreateLiteralExpression(IExprementPosition position, string value);
 
         IOperatorExpression CreateOperatorExpression(IExprementPosition position, Operator op, params IExpression[] operands);
 
@@ -46,11 +46,17 @@ namespace _3S.ElreVia.Core.LanguageModel
         IStatement CreateCallStatement(IExprementPosition position, IExpression callee, IExpression result, IExpression instance,
             System.Collections.Generic.List<IAssignmentExpression> inputs, System.Collections.Generic.List<IAssignmentExpression> outputs);
 
-        IStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right);
+        IExpressionStatement CreateAssignmentStatement(IExprementPosition position, IExpression left, IExpression right);
 
         IDefinedExpression CreateDefinedExpression(IExprementPosition position, IExpression expression);
 
         /// <summary>"{IF condition} then {ELSE} else {END_IF}" (else may be null).</summary>
-        IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement);
+        IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement = null);
+
+        /// <summary>The POU named by the expression, as a pragma condition names it ("pou: X").</summary>
+        IExpression CreatePouReference(IExprementPosition position, IExpression pou);
+
+        /// <summary>An operator of a pragma condition ("NOT defined(x)", "a AND b"); the second operand may be null.</summary>
+        IExpression CreatePragmaOperatorExpression(IExprementPosition statementPosition, Operator oper, IExpression operand1, IExpression operand2 = null);
     }
 }

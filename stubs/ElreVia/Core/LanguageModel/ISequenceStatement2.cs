@@ -3,6 +3,7 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface ISequenceStatement2 : ISequenceStatement
     {
-        void AddStatement(IStatement statement);
+        /// <summary>Adds the statements of the other sequence, in their order.</summary>
+        void AddSequenceStatement(ISequenceStatement sequence);
     }
 }

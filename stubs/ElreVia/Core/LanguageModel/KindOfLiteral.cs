@@ -9,5 +9,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         Float,
         String,
         klBool = Bool, klSigned = Signed, klUnsigned = Unsigned, klFloat = Float, klString = String,
+        SignedLong = Signed, UnsignedLong = Unsigned,
     }
 }

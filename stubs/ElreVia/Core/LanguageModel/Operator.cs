@@ -278,5 +278,15 @@ namespace _3S.ElreVia.Core.LanguageModel
         ReadWrite = Var_InOut,
         // The sections of a textual declaration (the visual manager's generated POUs): VAR (None), VAR_INPUT, VAR_GLOBAL.
         None = 0, Input = Var_Input, VarGlobal = 6100,
+        // The names of the visualization's code generation: its operators (Contents: the value a pointer points to;
+        // BitAndNot: a AND NOT b; Ref: REF(x); CopyDepth: a copy of all the members; AssignAddr, refAssign: REF=)
+        // and its variable kinds (INTERNALVAR: a variable of the generated code; PublicAlternative: a local one).
+        Contents = 6200, BitAndNot, Ref, CopyDepth, AssignAddr, INTERNALVAR, PublicAlternative,
+        refAssign = AssignAddr, ADDRESS_OF = ADR, addressof = ADR, UnaryAddressOf = ADR, OP_Pointer = ADR,
+        BinaryOr = VarBitOr, BitNeg = Not, UnaryNot = Not, OP_Not = Not, LOGICAL_NOT = Not,
+        ConditionalOr = OR_ELSE, LOGICAL_OR = Or, LogicAnd = And, OP_And = And,
+        Equality = Equal, NEq = NotEqual, UnEqual = NotEqual, notEquals = NotEqual,
+        INPUT = Var_Input, OP_Assignment = Assignment, OP_GreaterThan = Greater, OP_Minus = Minus, Subtraction = Minus,
+        SELECT = Sel, Select = Sel, @sizeof = SizeOf,
     }
 }

@@ -148,5 +148,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         None_Invalid = 1000,
         Alias = 1001,
         FundamentalUnsignedDecimal = 1002,
+        // The names of the visualization's code generation (BigInt: a literal of any size; MemAddress: an address).
+        BigInt = LInt, Char = CHAR, WChar = WCHAR, MemAddress = 1003, Real32 = Real, Real64 = LReal, T_INT = Int, UsInt = USInt,
     }
 }
