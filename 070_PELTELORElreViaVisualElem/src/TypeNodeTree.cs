@@ -348,5 +348,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			foreach (DictionaryEntry entry in other._attributes)
 				_attributes[entry.Key] = entry.Value;
 		}
+
+		/// <summary>A node keeps one set of attributes, the same for every language-model version.</summary>
+		public bool HasAttribute(string stName, int nLanguageModelVersion, out bool bHasAttribute) => bHasAttribute = HasAttribute(stName);
 	}
 }

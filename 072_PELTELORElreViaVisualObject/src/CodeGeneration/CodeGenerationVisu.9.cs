@@ -28,9 +28,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
       {
         // _DataServerIntern.g_Dataserver
         var dataServerExpr = this.LMBuilder.CreateCompoAccessExpression(
-                                 statementPosition: null,
-                                 operand1: this.LMHelp.CreateVarExpr(Common.GVL_DATASERVERINTERN), // _DataServerIntern
-                                 operand2: this.LMHelp.CreateVarExpr("g_Dataserver")); // g_Dataserver
+                                 null,
+                                 this.LMHelp.CreateVarExpr(Common.GVL_DATASERVERINTERN), // _DataServerIntern
+                                 this.LMHelp.CreateVarExpr("g_Dataserver")); // g_Dataserver
 
         // defined(g_Dataserver) AND hasattribute(g_Dataserver, 'DataServerInstance')
         var dataServerHasAttributeExpression = this.LMBuilder.CreatePragmaOperatorExpression(
@@ -167,9 +167,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         var tempStringExpr = this.LMHelp.CreateVarExpr(ITEM_STRING);
         // Only used for interface variables that are not found in the interface information.
         var dataServerFrameManagerAccessExpr = this.LMBuilder.CreateCompoAccessExpression(
-                                                   statementPosition: null,
-                                                   operand1: this.LMHelp.CreateVarExpr(Common.GVL_DATASERVERINTERN), // _DataServerIntern
-                                                   operand2: this.LMHelp.CreateVarExpr("g_DataServerFrameManager")); // g_DataServerFrameManager
+                                                   null,
+                                                   this.LMHelp.CreateVarExpr(Common.GVL_DATASERVERINTERN), // _DataServerIntern
+                                                   this.LMHelp.CreateVarExpr("g_DataServerFrameManager")); // g_DataServerFrameManager
 
         foreach (var expr in updateExpressionsSet.CollectedExpressions)
         {
@@ -325,8 +325,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                          this.LMHelp.CreateDerefCompo(this.Param, "bRecursive"),
                          seqStmts1);
 
-        var result = CreateCase(constantValue: this._elemInfoIdents.SetFramePath,
-                                statements: this.LMHelp.CreateSequenceStatement(ifStmt));
+        var result = CreateCase(this._elemInfoIdents.SetFramePath,
+                                this.LMHelp.CreateSequenceStatement(ifStmt));
         return result;
       }
 
@@ -360,8 +360,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                               null,
                               this.ReturnValue,
                               this.LMHelp.CreateObjectExpression(_elemInfoIdents.ResultOk));
-              return CreateCase(constantValue: _elemInfoIdents.NestedEditElement,
-                                statements: this.LMHelp.CreateSequenceStatement(stmt1, stmt2));
+              return CreateCase(_elemInfoIdents.NestedEditElement,
+                                this.LMHelp.CreateSequenceStatement(stmt1, stmt2));
             }
           }
         }

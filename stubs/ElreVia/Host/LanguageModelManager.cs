@@ -222,6 +222,9 @@ namespace _3S.ElreVia.Host
             .Where(p => SystemInstances.ObjectMgr.ExistsObject(p.Handle, applicationGuid))
             .Select(p => SystemInstances.ObjectMgr.GetObjectToRead(p.Handle, applicationGuid))
             .FirstOrDefault(m => m.Object is _3S.ElreVia.ApplicationObject.IApplicationObject)?.Name;
+        /// <summary>The stand-in keeps no compile context apart from the models, so the removal is the same.</summary>
+        public void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid, bool bUpdateCompileContext) => RemoveLanguageModelOfObject(nProjectHandle, objectGuid);
+
         /// <summary>Removes the models put whose language model has an element with the object's id.</summary>
         public void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid)
         {
