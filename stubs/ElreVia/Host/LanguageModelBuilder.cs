@@ -180,8 +180,25 @@ namespace _3S.ElreVia.Host
         public IDefinedExpression CreateDefinedExpression(IExprementPosition position, IExpression expression) => new DefinedExpression(expression);
 
         public IStatement CreatePragmaIfStatement(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement = null) =>
-            new Statement(position, "{IF " + condition + "}" + Environment.NewLine + thenStatement
-                + (elseStatement == null ? string.Empty : Environment.NewLine + "{ELSE}" + Environment.NewLine + elseStatement) + Environment.NewLine + "{END_IF}");
+            new PragmaIf(position, condition, thenStatement, elseStatement);
+
+        /// <summary>"{IF condition} then {ELSE} else {END_IF}"; its text follows the statements added to its parts later.</summary>
+        public class PragmaIf : Statement
+        {
+            private readonly IExpression _condition;
+            private readonly IStatement _then;
+            private readonly IStatement _else;
+
+            public PragmaIf(IExprementPosition position, IExpression condition, IStatement thenStatement, IStatement elseStatement) : base(position, null)
+            {
+                _condition = condition;
+                _then = thenStatement;
+                _else = elseStatement;
+            }
+
+            protected override string Text => "{IF " + _condition + "}" + Environment.NewLine + _then
+                + (_else == null ? string.Empty : Environment.NewLine + "{ELSE}" + Environment.NewLine + _else) + Environment.NewLine + "{END_IF}";
+        }
 
         public IExpression CreateVariableReference(IExprementPosition statementPosition, IExpression variableExpr) => new Expression("variable: " + variableExpr);
 
@@ -282,9 +299,7 @@ namespace _3S.ElreVia.Host
 
         public class IfStatement : Statement, IIfStatement
         {
-            public IfStatement(IExprementPosition position, IExpression condition, IStatement ifThen, IStatement ifElse)
-                : base(position, "IF " + condition + " THEN" + Environment.NewLine + ifThen
-                    + (ifElse == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + ifElse) + Environment.NewLine + "END_IF")
+            public IfStatement(IExprementPosition position, IExpression condition, IStatement ifThen, IStatement ifElse) : base(position, null)
             {
                 Condition = condition;
                 IfThen = ifThen;
@@ -296,6 +311,9 @@ namespace _3S.ElreVia.Host
             public IStatement IfThen { get; }
 
             public IStatement IfElse { get; }
+
+            protected override string Text => "IF " + Condition + " THEN" + Environment.NewLine + IfThen
+                + (IfElse == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + IfElse) + Environment.NewLine + "END_IF";
         }
 
         public class CaseLabel : Statement, ICaseLabelStatement
@@ -325,9 +343,7 @@ namespace _3S.ElreVia.Host
 
         public class CaseStatement : Statement, ICaseStatement
         {
-            public CaseStatement(IExprementPosition position, IExpression @switch, ICase[] cases, IStatement @else)
-                : base(position, "CASE " + @switch + " OF" + string.Concat(cases.Select(c => Environment.NewLine + c))
-                    + (@else == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + @else) + Environment.NewLine + "END_CASE")
+            public CaseStatement(IExprementPosition position, IExpression @switch, ICase[] cases, IStatement @else) : base(position, null)
             {
                 Switch = @switch;
                 Cases = cases;
@@ -339,12 +355,14 @@ namespace _3S.ElreVia.Host
             public ICase[] Cases { get; }
 
             public IStatement Else { get; }
+
+            protected override string Text => "CASE " + Switch + " OF" + string.Concat(Cases.Select(c => Environment.NewLine + c))
+                + (Else == null ? string.Empty : Environment.NewLine + "ELSE" + Environment.NewLine + Else) + Environment.NewLine + "END_CASE";
         }
 
         public class ForStatement : Statement, IForStatement
         {
-            public ForStatement(IExprementPosition position, IAssignmentExpression start, IExpression upperBound, IExpression by, IStatement controlled)
-                : base(position, "FOR " + start + " TO " + upperBound + (by == null ? string.Empty : " BY " + by) + " DO" + Environment.NewLine + controlled + Environment.NewLine + "END_FOR")
+            public ForStatement(IExprementPosition position, IAssignmentExpression start, IExpression upperBound, IExpression by, IStatement controlled) : base(position, null)
             {
                 CounterStart = new ExpressionStatement(position, start);
                 UpperBound = upperBound;
@@ -365,6 +383,9 @@ namespace _3S.ElreVia.Host
             public IStatement Counter { get; }
 
             public IStatement Controlled { get; }
+
+            protected override string Text => "FOR " + ((IExpressionStatement)CounterStart).Expr + " TO " + UpperBound + (By == null ? string.Empty : " BY " + By) + " DO"
+                + Environment.NewLine + Controlled + Environment.NewLine + "END_FOR";
         }
 
         public class Exit : Statement, IExitStatement
