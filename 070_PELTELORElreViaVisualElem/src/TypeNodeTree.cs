@@ -304,6 +304,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 
 		public override void Accept(ITypeNodeVisitor visitor) => visitor.visit(this);
+
+		/// <summary>The pointer points to an animation: its base (its child) is a structure whose type names one.</summary>
+		public bool IsPointerToAnimation =>
+			ChildCount > 0 && GetChild(0) is IStructuredTypeNode && (GetChild(0).Type?.Name ?? string.Empty).IndexOf("Animation", StringComparison.OrdinalIgnoreCase) >= 0;
 	}
 
 	/// <summary>The IEC type of a type node, by its name.</summary>
@@ -344,5 +348,8 @@ namespace PELTELOR.ElreVia.VisualElem
 			foreach (DictionaryEntry entry in other._attributes)
 				_attributes[entry.Key] = entry.Value;
 		}
+
+		/// <summary>A node keeps one set of attributes, the same for every language-model version.</summary>
+		public bool HasAttribute(string stName, int nLanguageModelVersion, out bool bHasAttribute) => bHasAttribute = HasAttribute(stName);
 	}
 }

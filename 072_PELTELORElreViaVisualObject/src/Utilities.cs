@@ -228,5 +228,9 @@ namespace PELTELOR.ElreVia.VisualObject
 				sb.Append(char.IsLetterOrDigit(c) || c == '_' || (c == '.' && !bEscapeDots) ? c : '_');
 			return sb.ToString();
 		}
+
+		/// <summary>Whether the usage makes the visualization a dialog: a numpad or keypad, a dialog generated for an input, the login dialog.</summary>
+		internal static bool IsDialogVisualization(VisualUsageType usage) =>
+			usage == VisualUsageType.Numpad || usage == VisualUsageType.InputGenerated || usage == VisualUsageType.Login;
 	}
 }

@@ -150,5 +150,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         FundamentalUnsignedDecimal = 1002,
         // The classes of a user's data type (the visual manager's count of used variables): a type by name, a structure, a union.
         UserDefined = Userdef, Struct = 1010, Union = 1011,
-}
+
+        // The names of the visualization's code generation (BigInt: a literal of any size; MemAddress: an address).
+        BigInt = LInt, Char = CHAR, WChar = WCHAR, MemAddress = 1003, Real32 = Real, Real64 = LReal, T_INT = Int, UsInt = USInt,
+    }
 }
