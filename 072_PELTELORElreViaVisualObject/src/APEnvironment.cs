@@ -83,6 +83,9 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>A new additional check of elements: the class with that type guid (an element names it in an attribute).</summary>
         public static IVisualElemAdditionalCheck CreateVisualElemAdditionalCheck(Guid typeGuid) =>
             (IVisualElemAdditionalCheck)ComponentManager.Singleton.CreateInstance(typeGuid);
+
+        /// <summary>A new offline painter of the host (the static elements' paint commands).</summary>
+        public static _3S.ElreVia.VisualElem.IGeneratedAssemblyBasedOfflinePainter CreateGeneratedAssemblyBasedOfflinePainter() => s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create();
     }
 
     internal partial class DependencyBag : IDependencyInjectable
@@ -161,5 +164,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
+
+        [InjectSingleInstance]
+        public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IGeneratedAssemblyBasedOfflinePainter> GeneratedAssemblyBasedOfflinePainterProvider { get; private set; }
     }
 }

@@ -10,12 +10,6 @@ using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.LanguageModelUtilities;
 using _3S.ElreVia.MessageService;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.Exports;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.FBBuilder;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.Structure;
-using PELTELOR.ElreVia.VisualObject.CodeGeneration.Structure.StructureChecks;
-using PELTELOR.ElreVia.VisualObject.Objects;
-using PELTELOR.ElreVia.VisualObject.Visu_Generated;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration;
 internal partial class CodeGenerationVisu

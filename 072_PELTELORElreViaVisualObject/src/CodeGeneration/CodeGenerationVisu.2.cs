@@ -6,11 +6,7 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Application;
 using _3S.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject.VisualInterfaceInformation;
 using Debug = System.Diagnostics.Debug;
-using PELTELOR.ElreVia.VisualObject.VisualInterfaceInformation.VisualConstantInformation;
-using PELTELOR.ElreVia.VisualObject.VisualInterfaceInformation.VisualObjectInformation;
-using PELTELOR.ElreVia.VisualObject.VisualInterfaceInformation.VisualVariableInformation;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {

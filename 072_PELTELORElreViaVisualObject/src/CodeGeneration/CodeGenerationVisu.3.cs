@@ -7,7 +7,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
   using System.Collections.Generic;
   using _3S.ElreVia.Core.LanguageModel;
   using _3S.ElreVia.Core.Objects;
-  using Objects;
   using System;
   using System.Collections;
   using System.Diagnostics;

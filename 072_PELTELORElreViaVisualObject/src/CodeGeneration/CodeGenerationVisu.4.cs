@@ -9,9 +9,6 @@ using System.Reflection;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
-using PELTELOR.ElreVia.VisualObject.LanguageModel;
-using PELTELOR.ElreVia.VisualObject.Properties;
-using PELTELOR.ElreVia.VisualObject.Translation;
 using Math = System.Math;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

@@ -8,7 +8,6 @@ using System.Linq;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.POUObject;
 using PELTELOR.ElreVia.VisualElem;
-using PELTELOR.ElreVia.VisualObject.Performance;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 {
@@ -94,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // The loop runs from the last element index down to 0, so the element at the end of
             // the list is asked first, and the EXIT stops at the first element whose HandleInput
             // returns TRUE.
-            return CreateRangeElementLoop(loopBody, _context.VisualElemList.Count - 1, start: 0, stepSize: -1);
+            return CreateRangeElementLoop(loopBody, _context.VisualElemList.Count - 1, uptoIndex: 0, by: -1);
         }
 
         private IExpression CreateOnlineChangeInitializeCounterExpression()

@@ -9,9 +9,6 @@ using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualObject.Compiler;
-using PELTELOR.ElreVia.VisualObject.IecCompatibility;
-using PELTELOR.ElreVia.VisualObject.IO;
 using _3S.ElreVia.Utilities;
 using Fun = _3S.ElreVia.Utilities.Fun;
 

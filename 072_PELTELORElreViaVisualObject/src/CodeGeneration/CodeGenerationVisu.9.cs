@@ -63,8 +63,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           // Only dwParam1 values 0, 1 and 2 have a case. With elseSeq null, any other value leaves
           // the generated CASE without effect.
           presetInfoCases.Add(this.CreateCase( // 0
-                                   constantValue: 0,
-                                   statements: this.LMHelp.CreateSequenceStatement(stmt)));
+                                   caseValue: 0,
+                                   code: this.LMHelp.CreateSequenceStatement(stmt)));
         }
 
         { // 1 => g_Dataserver.BeginDataConfiguration(FALSE)
@@ -73,8 +73,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                           methodName: "BeginDataConfiguration",
                           args: this.LMHelp.Value_FALSE_Literal);
           presetInfoCases.Add(this.CreateCase( // 1
-                                   constantValue: 1,
-                                   statements: this.LMHelp.CreateSequenceStatement(stmt)));
+                                   caseValue: 1,
+                                   code: this.LMHelp.CreateSequenceStatement(stmt)));
         }
 
         { // 2 => g_Dataserver.EndDataConfiguration()
@@ -82,8 +82,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                           object_Expr: this.DUP(dataServerExpr),
                           methodName: "EndDataConfiguration");
           presetInfoCases.Add(this.CreateCase( // 2
-                                   constantValue: 2,
-                                   statements: this.LMHelp.CreateSequenceStatement(stmt)));
+                                   caseValue: 2,
+                                   code: this.LMHelp.CreateSequenceStatement(stmt)));
         }
 
         // complete expression

@@ -12,10 +12,6 @@ using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
-using PELTELOR.ElreVia.VisualObject.Definition;
-using PELTELOR.ElreVia.VisualObject.Repository2;
-using PELTELOR.ElreVia.VisualObject.VisualElements;
-using PELTELOR.ElreVia.VisualObject.XmlSerializer;
 using PELTELOR.ElreVia.VisuGenerated;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration

@@ -36,6 +36,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         internal IExpression CreateDerefCompo(IExpression pointer, string stComponent) =>
             _builder.CreateCompoAccessExpression(null, _builder.CreateDeRefAccessExpression(null, pointer), CreateVarExpr(stComponent));
 
+        internal IExpression CreateDerefCompo(IExpression pointer, IExpression component) =>
+            _builder.CreateCompoAccessExpression(null, _builder.CreateDeRefAccessExpression(null, pointer), component);
+
         /// <summary>array[index] (a number).</summary>
         internal IExpression CreateLiteralArrayAccess(string stArray, int nIndex) =>
             _builder.CreateIndexAccessExpression(null, CreateVarExpr(stArray), _builder.CreateLiteralExpression(null, (long)nIndex));
@@ -59,6 +62,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// <summary>The method's call as a statement: o.M(a, b);</summary>
         internal IStatement CreateMethodCallStatement(IExpression object_Expr, string methodName, params IExpression[] args) =>
             _builder.CreateExpressionStatement(CreateMethodCallExpression(object_Expr, methodName, args));
+
+        internal IStatement CreateMethodCallStatement(IExpression object_Expr, string methodName, IEnumerable<IExpression> args) =>
+            CreateMethodCallStatement(object_Expr, methodName, args.ToArray());
 
         /// <summary>The call of the callee (a POU or an instance) with its inputs only, no result read back: callee(a, b);</summary>
         internal IStatement CreateCallInputsOnly(IExpression callee, params IExpression[] inputs) =>

@@ -31,10 +31,22 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             return _builder.CreateVariableExpression(null, stName);
         }
 
+        /// <summary>The variable at the position (the node of a visualization's element it is generated for).</summary>
+        internal IVariableExpression2 CreateVarExpr(IExprementPosition position, string stName)
+        {
+            return _builder.CreateVariableExpression(position, stName);
+        }
+
         /// <summary>A copy of the expression, as one expression may stand at one place of the tree only.</summary>
         internal IExpression Duplicate(IExpression expr)
         {
             return (IExpression)((ICloneable)expr).Clone();
+        }
+
+        /// <summary>A copy of the expression or statement, of its own type.</summary>
+        internal T Duplicate<T>(T expr) where T : IExprement
+        {
+            return (T)((ICloneable)expr).Clone();
         }
 
         internal ISequenceStatement2 CreateSequenceStatement(params IStatement[] statements)
