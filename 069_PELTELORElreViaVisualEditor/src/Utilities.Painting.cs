@@ -50,10 +50,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal static readonly Guid CreateSystemTextListCommand = new Guid("{8E3C52D1-0A6B-4F2C-9E1D-47B3A5C6D802}");
 
 		/// <summary>
-		/// The overlay visualization (elements animated by the client in front of the running screen): a feature of
-		/// the visualization profiles of the host's newer versions, which the repository's profiles do not carry.
+		/// The overlay visualization (elements animated by the client in front of the running screen): the project's
+		/// setting UseOverlay; online, such a visualization runs in the embedded browser.
 		/// </summary>
-		internal static bool GenerateOverlayVisu => false;
+		internal static bool GenerateOverlayVisu => OptionHelper.UseOverlay;
 
 		/// <summary>Milliseconds since the start, for intervals.</summary>
 		internal static uint TickCount => (uint)(System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency);

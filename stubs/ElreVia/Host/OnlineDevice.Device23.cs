@@ -115,7 +115,8 @@ namespace _3S.ElreVia.Host
 
         private static NotSupportedException Unsupported(string stWhat) => new NotSupportedException("The device stand-in has no " + stWhat + ".");
 
-        public int CommunicationBufferSize => throw Unsupported("communication buffer");
+        /// <summary>The size of the buffer the device's runtime takes a request into (as the 50000 bytes in the editor's example).</summary>
+        public int CommunicationBufferSize { get; set; } = 50000;
 
         public Version RuntimeSystemVersion => null;
 

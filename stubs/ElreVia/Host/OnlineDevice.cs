@@ -70,13 +70,61 @@ namespace _3S.ElreVia.Host
 
         public ITaggedServiceWriter CreateService(long lCommandGroup, int nCommand) => new TaggedService((ushort)lCommandGroup, (ushort)nCommand);
 
-        /// <summary>The device answers the services of its Sercos III master; no others, only file transfers.</summary>
-        public IServiceReader ExecuteService(IServiceWriter writer) => (writer as TaggedService)?.CommandGroup == SercosMaster.ServiceGroup
-            ? Sercos.Answer((TaggedService)writer)
-            : throw new NotSupportedException("The device stand-in answers no services but its Sercos III master's, only file transfers.");
+        /// <summary>
+        /// The device answers the services of its Sercos III master; no others, only file transfers. A request that
+        /// another writer wrote as bytes is read as the device receives it (see ReadService).
+        /// </summary>
+        public IServiceReader ExecuteService(IServiceWriter writer)
+        {
+            TaggedService request = writer as TaggedService ?? ReadService(writer);
+            return request.CommandGroup == SercosMaster.ServiceGroup
+                ? Sercos.Answer(request)
+                : throw new NotSupportedException("The device stand-in answers no services but its Sercos III master's, only file transfers.");
+        }
 
-        /// <summary>Answered at once (CompletedSynchronously; the callback is not called).</summary>
-        public IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object state) => new Completed(state) { Answer = ExecuteService(writer) };
+        /// <summary>
+        /// A request as bytes: the header (tag, its length after these four bytes, command group, command, session,
+        /// content length), then the tags (id, size, data, little endian; an id with 0x80 set holds tags). A request
+        /// of another session than the connection's is refused.
+        /// </summary>
+        private TaggedService ReadService(IServiceWriter writer)
+        {
+            var stream = new MemoryStream();
+            writer.WriteTo(new BinaryWriter(stream));
+            byte[] data = stream.ToArray();
+            if (data.Length < 16)
+                throw new OnlineManagerException("The request has no complete header (" + data.Length + " bytes).");
+            uint uiSession = BitConverter.ToUInt32(data, 8);
+            if (uiSession != (uint)SessionId)
+                throw new OnlineManagerException(string.Format("The request's session {0} is not the device's session {1}.", uiSession, SessionId));
+            var request = new TaggedService(BitConverter.ToUInt16(data, 4), BitConverter.ToUInt16(data, 6));
+            int nStart = 4 + BitConverter.ToUInt16(data, 2);
+            ReadTags(request, data, nStart, Math.Min(data.Length, nStart + (int)BitConverter.ToUInt32(data, 12)));
+            return request;
+        }
+
+        private static void ReadTags(ServiceTag parent, byte[] data, int nPos, int nEnd)
+        {
+            while (nPos + 8 <= nEnd)
+            {
+                int nId = BitConverter.ToInt32(data, nPos);
+                int nSize = Math.Min(BitConverter.ToInt32(data, nPos + 4), nEnd - nPos - 8);
+                nPos += 8;
+                if ((nId & 0x80) != 0)
+                    ReadTags((ServiceTag)parent.AddComplexTag(nId), data, nPos, nPos + nSize);
+                else
+                    ((ServiceTag)parent.AddDataTag(nId, ContentAlignment.Align40)).Write(data.Skip(nPos).Take(nSize).ToArray());
+                nPos += nSize;
+            }
+        }
+
+        /// <summary>Answered at once; the callback is called with it as with an answer that comes later.</summary>
+        public IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object state)
+        {
+            var result = new Completed(state) { Answer = ExecuteService(writer), CompletedSynchronously = false };
+            callback?.Invoke(result);
+            return result;
+        }
 
         public IServiceReader EndExecuteService(IAsyncResult asyncResult) => ((Completed)asyncResult).Answer;
 
@@ -106,7 +154,7 @@ namespace _3S.ElreVia.Host
 
             public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
 
-            public bool CompletedSynchronously => true;
+            public bool CompletedSynchronously { get; set; } = true;
 
             public bool IsCompleted => true;
 

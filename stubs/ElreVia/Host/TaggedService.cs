@@ -22,7 +22,8 @@ namespace _3S.ElreVia.Host
         /// <summary>A header of the command group, command, session and content lengths: 16 bytes.</summary>
         public ushort HeaderTag => 0;
 
-        public ushort Length => 16;
+        /// <summary>The header's length after its tag and this length.</summary>
+        public ushort Length => 12;
 
         public uint DeviceSessionId => 0;
 
@@ -48,6 +49,20 @@ namespace _3S.ElreVia.Host
             stream.Write(System.BitConverter.GetBytes((uint)tag.TagId), 0, 4);
             stream.Write(System.BitConverter.GetBytes((uint)content.Length), 0, 4);
             content.WriteTo(stream);
+        }
+
+        /// <summary>The header (tag, its length after these four bytes, command group, command, session, content length, zeros to its end), then the tags.</summary>
+        public void WriteTo(System.IO.BinaryWriter writer)
+        {
+            byte[] content = GetContent();
+            writer.Write(HeaderTag);
+            writer.Write(Length);
+            writer.Write(CommandGroup);
+            writer.Write(Command);
+            writer.Write(DeviceSessionId);
+            writer.Write((uint)content.Length);
+            writer.Write(new byte[Length - 12]);
+            writer.Write(content);
         }
 
         IServiceTagEnumerator IServiceReader.GetEnumerator() => new TagEnumerator(GetEnumerator());

@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.Online
 {
     public interface IServiceWriter
     {
+        /// <summary>Writes the request as the device receives it: its header, then its content.</summary>
+        void WriteTo(System.IO.BinaryWriter writer);
     }
 }
