@@ -62,8 +62,5 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>The zoom factor the user last chose in the editor of the object, kept under the object's guid.</summary>
 		internal static void SetZoomFactor(System.Guid objectGuid, float fZoomFactor) => UserKey.CreateSubKey("ZoomFactors")[objectGuid.ToString("B")] = fZoomFactor;
-
-		/// <summary>Whether the project's visualizations are generated as overlays (the code generation's UseOverlay setting), kept with the project's settings.</summary>
-		internal static bool UseOverlay { get => Get(ProjectKey, "UseOverlay", false); set => ProjectKey["UseOverlay"] = value; }
 	}
 }

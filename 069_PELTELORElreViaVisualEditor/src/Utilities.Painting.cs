@@ -51,9 +51,9 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 		/// <summary>
 		/// The overlay visualization (elements animated by the client in front of the running screen): the project's
-		/// setting UseOverlay; online, such a visualization runs in the embedded browser.
+		/// visualization option UseOverlay; online, such a visualization runs in the embedded browser.
 		/// </summary>
-		internal static bool GenerateOverlayVisu => OptionHelper.UseOverlay;
+		internal static bool GenerateOverlayVisu => VisualOptionsWatcher.Singleton.UseOverlay;
 
 		/// <summary>Milliseconds since the start, for intervals.</summary>
 		internal static uint TickCount => (uint)(System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency);

@@ -5,6 +5,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Host;
 using _3S.ElreVia.OnlineUI;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualEditor;
 using Xunit;
 using Run = HostRunner.Program;
@@ -75,7 +76,7 @@ namespace ElreVia.Tests
             Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             Run.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
             Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
-            Run.Run("call", "PELTELOR.ElreVia.VisualEditor.OptionHelper", "set_UseOverlay", "true");
+            VisualOptionsWatcher.Singleton.UseOverlay = true;
             var view = (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out IEditorViewFactory _);
             var editor = (VisualEditor)view.VisualEditor;
             try
@@ -103,7 +104,7 @@ namespace ElreVia.Tests
             finally
             {
                 Run.Run("logout", "PLC/App");
-                Run.Run("call", "PELTELOR.ElreVia.VisualEditor.OptionHelper", "set_UseOverlay", "false");
+                VisualOptionsWatcher.Singleton.UseOverlay = false;
                 SystemInstances.Engine.Frame = null;
             }
         }
