@@ -267,10 +267,10 @@ namespace PELTELOR.ElreVia.VisualElem
 				return true;
 			}
 
-			/// <summary>Inside the element: its rectangle is where its text is edited.</summary>
+			/// <summary>Inside an element that has a text: its rectangle is where its text is edited.</summary>
 			internal bool IsClickedToEdit(int x, int y, ref Rectangle rect)
 			{
-				if (!IsClicked(x, y))
+				if (!_owner.SupportsText() || !IsClicked(x, y))
 					return false;
 				rect = GetRect(true, true);
 				return true;
@@ -323,21 +323,18 @@ namespace PELTELOR.ElreVia.VisualElem
 				switch (mtType)
 				{
 					case MessageType.CreateInit:
-					case MessageType.LDown:
 					case MessageType.MouseDown:
 						_positionAtDragStart = new PositionInfoRotatable { Bounds = new Rectangle(x, y, 0, 0) };
 						_dsDragState = DragState.creating;
 						SetRect(x, y, 0, 0);
 						return false;
-					case MessageType.Move:
 					case MessageType.MouseMove:
-					case MessageType.LUp:
 					case MessageType.MouseUp:
 						if (_positionAtDragStart == null)
 							return false;
 						Point start = _positionAtDragStart.Bounds.Location;
 						SetRect(Math.Min(start.X, x), Math.Min(start.Y, y), Math.Abs(x - start.X), Math.Abs(y - start.Y));
-						if (mtType == MessageType.LUp || mtType == MessageType.MouseUp)
+						if (mtType == MessageType.MouseUp)
 						{
 							_positionAtDragStart = null;
 							_dsDragState = DragState.notresizingelment;

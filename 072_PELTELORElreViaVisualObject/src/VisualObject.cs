@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8, IVisualObject3, IElementIdsAutomaticallyCorrected
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -147,5 +147,23 @@ namespace PELTELOR.ElreVia.VisualObject
         [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
         private _3S.ElreVia.Host.BackgroundSettings _background = new _3S.ElreVia.Host.BackgroundSettings();
+
+        /// <summary>An id for a new element: the smallest, from 0, that no element of the visualization (nested ones
+        /// included) has, so the ids stay compact; the editor gives it to the element it adds next.</summary>
+        public int UniqueId
+        {
+            get
+            {
+                var ids = new HashSet<int>(AllElements(VisualElemList).OfType<IVisualElem6>().Select(e => e.Id));
+                int nId = 0;
+                while (ids.Contains(nId))
+                    nId++;
+                return nId;
+            }
+        }
+
+        /// <summary>Whether the elements' ids were made unique once (the editor does it once an object, when it shows it);
+        /// remembered in memory only.</summary>
+        public bool ElementIdsAutomaticallyCorrected { get; set; }
     }
 }

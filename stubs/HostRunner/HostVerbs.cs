@@ -52,6 +52,8 @@
 //                                             plugged there (the device manager's DevicePlugging, which a handler may
 //                                             cancel, then DevicePlugged), another object moves there
 //   key <control> <key>                       the user presses the key (a Keys name: Delete) on the control of the window
+//   mouse <control> <x> <y> [move|down|up|click]  the user moves the mouse to the point of the control of the window, or
+//                                             presses or lets go the left button there, or clicks
 //   edit-cell <tree-table view> <row> <column> <text>   the user edits the cell of a tree-table view of the window and
 //                                             accepts the text (row and column from 0)
 using System;
@@ -145,6 +147,7 @@ namespace HostRunner
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "press": return Press(args[0], int.Parse(args[1]));
                     case "key": return Key(args[0], (Keys)Enum.Parse(typeof(Keys), args[1]));
+                    case "mouse": return Mouse(args[0], int.Parse(args[1]), int.Parse(args[2]), args.Length > 3 ? args[3] : "move");
                     case "edit-cell": return EditCell(args[0], int.Parse(args[1]), int.Parse(args[2]), args[3]);
                     case "paste": return Paste(args[0], args[1], args.Length > 2 ? args[2] : null);
                     case "option-page": return OptionPage(new Guid(args[0]), args.Length > 1 && args[1] == "save");
@@ -608,6 +611,32 @@ namespace HostRunner
             view.EditCell(view.GetNodeAtRow(nRow), nColumn, value);
             Application.DoEvents();
             Console.WriteLine($"{name}[{nRow}, {nColumn}] = {value}");
+            return 0;
+        }
+
+        /// <summary>The left button as the user holds it over the windows (from mouse down to mouse up).</summary>
+        private static MouseButtons s_mouseButtons;
+
+        /// <summary>The user moves the mouse to a point of the control (its client coordinates), or presses or lets go the left
+        /// button there, or clicks (down, up, click); the pointer goes there first.</summary>
+        private static int Mouse(string name, int x, int y, string action)
+        {
+            // The newer of the window the last verb opened and the active view's that has the control.
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm) && f.Controls.Find(name, true).Length > 0)
+                ?? Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
+            Control control = FindControl(form, name);
+            string[] events = action == "move" ? new[] { "OnMouseMove" } : action == "down" ? new[] { "OnMouseDown" } : action == "up" ? new[] { "OnMouseUp" }
+                : action == "click" ? new[] { "OnMouseDown", "OnMouseUp", "OnClick", "OnMouseClick" } : throw new ArgumentException("move, down, up or click, not " + action);
+            Cursor.Position = control.PointToScreen(new Point(x, y));
+            foreach (string stEvent in events)
+            {
+                s_mouseButtons = stEvent == "OnMouseDown" ? MouseButtons.Left : stEvent == "OnMouseUp" ? MouseButtons.None : s_mouseButtons;
+                var mouse = new MouseEventArgs(stEvent == "OnMouseMove" ? s_mouseButtons : MouseButtons.Left, stEvent == "OnMouseMove" ? 0 : 1, x, y, 0);
+                typeof(Control).GetMethod(stEvent, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
+                    new[] { stEvent == "OnClick" ? typeof(EventArgs) : typeof(MouseEventArgs) }, null).Invoke(control, new object[] { mouse });
+            }
+            Application.DoEvents();
+            Console.WriteLine($"mouse {action} at {x}, {y} on {name} in {form.Text}");
             return 0;
         }
 

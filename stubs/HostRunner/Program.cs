@@ -949,8 +949,10 @@ namespace HostRunner
             }
             if (nDepth > 2)
                 return type.Name;
-            // A handle (a nested disposable type) that a property hands out begins something when read: it is not read.
-            return "{" + string.Join(", ", type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !(p.PropertyType.IsNested && typeof(IDisposable).IsAssignableFrom(p.PropertyType)))
+            // A handle (a nested disposable type) that a property hands out begins something when read: it is not read; nor,
+            // of a control that has no window yet, what makes its window when read (outside any window of the host's).
+            return "{" + string.Join(", ", type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !(p.PropertyType.IsNested && typeof(IDisposable).IsAssignableFrom(p.PropertyType))
+                    && !(value is Control control && !control.IsHandleCreated && (p.Name == nameof(Control.Handle) || p.Name == nameof(Control.AccessibilityObject))))
                 .Select(p => p.Name + "=" + FormatProperty(p, value, nDepth + 1))) + "}";
         }
 

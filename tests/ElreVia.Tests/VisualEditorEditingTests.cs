@@ -65,7 +65,8 @@ namespace ElreVia.Tests
                 view.ExecuteStandardCommand(EditPaste);
                 IVisualElem pasted = Elements(stub).Single(e => e.Selected);
                 Assert.NotSame(e2, pasted);
-                Assert.Equal(3, ((IVisualElem6)pasted).Id);
+                // Ids are counted on while pasting: the copy's id is read when its ids are renewed (3), and again when it is added.
+                Assert.Equal(4, ((IVisualElem6)pasted).Id);
                 Assert.NotEqual("Box2", pasted.InstanceName);
                 Assert.NotEqual(e2.Identification, pasted.Identification);
 
@@ -87,6 +88,106 @@ namespace ElreVia.Tests
             {
                 SystemInstances.Engine.Frame = null;
                 repository.Sources.RemoveRepositorySource(source, true);
+            }
+        }
+
+        /// <summary>A visualization of two installed rectangles, Box1 (20, 20, 80, 40) with the text Start and Box2 (150, 90,
+        /// 60, 30), with these ids, opened in the editor as the host opens it; the repository source is removed by the caller.</summary>
+        internal static CompoundVisualEditor OpenTwoBoxes(string stName, int nId2, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visueditor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, stName + ".profile"), "Version\t3.5.16.0\n");
+            File.WriteAllText(Path.Combine(dir, stName + ".elements"), "VisuElemEdRect\tRectangle\tVisuElems, 4.1.0.0 (System)\t\n");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            source = repository.Sources.AddRepositorySource(stName, dir, false);
+            ISignature sign = GenericVisualElemTests.Compile("VisuElemEdRect", "m_iX : INT;");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+            IMetaObjectStub stub = Run.Find("PLC/App/Visu");
+            var list = new VisualObjectTests.ElementList();
+            var box1 = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+            box1.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Box1", OwningObjectGuid = stub.ObjectGuid });
+            var box2 = new PELTELOR.ElreVia.VisualElem.GenericVisualElem();
+            box2.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Box2", OwningObjectGuid = stub.ObjectGuid });
+            ((IVisualElem6)box1).Id = 1;
+            ((IVisualElem6)box2).Id = nId2;
+            box1.SetRect(20, 20, 80, 40);
+            box2.SetRect(150, 90, 60, 30);
+            box1.GetVisualElemMember("m_StaticTexts.pstText", true, "Start");
+            list.Add(box1);
+            list.Add(box2);
+            ((PELTELOR.ElreVia.VisualObject.VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object).VisualElemList = list;
+            e1 = box1;
+            e2 = box2;
+            return (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out IEditorViewFactory _);
+        }
+
+        internal static void RemoveSource(IRepositorySource source) =>
+            ((IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"))).Sources.RemoveRepositorySource(source, true);
+
+        [Fact]
+        public void TheStatusFieldShowsWhereTheMouseIsAndAClickEditsAnElementsTextInPlace()
+        {
+            var view = OpenTwoBoxes("InPlaceTest", 2, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                var editor = (VisualEditor)view.VisualEditor;
+                var status = (ITextStatusField)ComponentManager.Singleton.CreateInstance(new Guid("2543EC53-3CA4-4036-8299-8294AAAA799C"));
+                Run.Run("mouse", "VisualEditor", "100", "80");
+                Assert.Equal("X : 100, Y : 80", status.Text);
+
+                // A click on Box1 opens the text box with its text; typed, a click beside every element takes it; undo.
+                Run.Run("mouse", "VisualEditor", "50", "35", "click");
+                var textBox = (System.Windows.Forms.TextBox)editor.GetChildAtPoint(new System.Drawing.Point(50, 40));
+                Assert.True(textBox.Visible);
+                Assert.Equal("Start", textBox.Text);
+                textBox.Text = "Go";
+                Run.Run("mouse", "VisualEditor", "300", "200", "click");
+                Assert.False(textBox.Visible);
+                Assert.Equal("Go", e1.Text);
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal("Start", e1.Text);
+                // Box2 has no text: a click selects it, no text box opens.
+                Run.Run("mouse", "VisualEditor", "170", "100", "click");
+                Assert.False(textBox.Visible);
+                Assert.True(e2.Selected);
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                RemoveSource(source);
+            }
+        }
+
+        [Fact]
+        public void APastedElementTakesCopiesOfItsHotkeysWhichUndoTakesAway()
+        {
+            var view = OpenTwoBoxes("HotkeysTest", 2, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                var editor = (VisualEditor)view.VisualEditor;
+                IHotkeysConfiguration hotkeys = ((IVisualObject4)editor.CurrentVisualObject).Hotkeys;
+                var close = new _3S.ElreVia.Host.HotkeyInput(new _3S.ElreVia.Host.ExecuteStandardAction(new PELTELOR.ElreVia.VisualElem.InputCloseDialogAction("Confirm", "OK")));
+                hotkeys.AddHotkey(close, 1);
+                hotkeys.AddHotkey(close, 1);
+                editor.SelectVisualElem(e1);
+                view.ExecuteStandardCommand(EditCopy);
+                view.ExecuteStandardCommand(EditPaste);
+                int nPastedId = ((IVisualElem6)editor.CurrentVisualObject.VisualElemList.SelectedElements.Single()).Id;
+                Assert.Equal(2, hotkeys.ConfiguredHotkeys.Count(h => h.ElementId == nPastedId));
+                // Box2 has no hotkeys: its copy adds none.
+                editor.SelectVisualElem(e2);
+                view.ExecuteStandardCommand(EditCopy);
+                view.ExecuteStandardCommand(EditPaste);
+                Assert.Equal(4, hotkeys.ConfiguredHotkeys.Count);
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal(new[] { 1, 1 }, hotkeys.ConfiguredHotkeys.Select(h => h.ElementId));
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                RemoveSource(source);
             }
         }
     }

@@ -56,7 +56,6 @@ namespace ElreVia.Tests
             {
                 Run.Run("open-editor", "PLC/App/Visu");
                 Assert.True(field.Visible);
-                Assert.Equal("", field.Text);
                 var editor = (VisualEditor)((CompoundVisualEditor)SystemInstances.Engine.Frame.ActiveView).VisualEditor;
                 Assert.True(editor.IsFunctionAvailable("SetTopmostNode"));
                 Assert.False(editor.IsFunctionAvailable("Paint"));

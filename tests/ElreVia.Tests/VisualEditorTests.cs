@@ -78,5 +78,32 @@ namespace ElreVia.Tests
                 repository.Sources.RemoveRepositorySource(source, true);
             }
         }
+
+        [Fact]
+        public void TheEditorsWindowIsMadeAndDestroyedInTheHostsFrameAndSavingMakesTheElementIdsUnique()
+        {
+            // Two elements share the id 1, a mistake the editor mends when it stores the visualization.
+            var view = VisualEditorEditingTests.OpenTwoBoxes("IdsTest", 1, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                var editor = (VisualEditor)view.VisualEditor;
+                Assert.True(editor.IsHandleCreated);
+                var visu = (IVisualObject3)editor.CurrentVisualObject;
+                Assert.Equal(0, visu.UniqueId);
+                view.ExecuteStandardCommand(EditSelectAll);
+                Run.Run("key", "VisualEditor", "Right");
+                view.Save(true);
+                Assert.Equal(new[] { 1, 2 }, new[] { ((IVisualElem6)e1).Id, ((IVisualElem6)e2).Id });
+                Assert.Equal(0, visu.UniqueId);
+                Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text.Contains("element ids of the visualization \"Visu\" were corrected"));
+                SystemInstances.Engine.Frame.CloseView(view);
+                Assert.False(editor.IsHandleCreated);
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                VisualEditorEditingTests.RemoveSource(source);
+            }
+        }
     }
 }

@@ -45,5 +45,41 @@ namespace ElreVia.Tests
                 repository.Sources.RemoveRepositorySource(source, true);
             }
         }
+
+        [Fact]
+        public void ATrendDrawnFromTheToolBoxAddsTheApplicationsTrendRecordingManagerOnce()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visutrend-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "TrendTest.profile"), "Version\t3.5.16.0\n");
+            File.WriteAllText(Path.Combine(dir, "TrendTest.elements"), "VisuFbElemTrend\tTrend\tVisuElemsDiagram, 4.1.0.0 (System)\t\n");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("TrendTest", dir, false);
+            try
+            {
+                GenericVisualElemTests.Compile("VisuFbElemTrend", "m_sTrendRecording : STRING;");
+                HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+                var view = (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out _3S.ElreVia.Core.Views.IEditorViewFactory _);
+                var toolBox = (IToolBoxView)HostRunner.HostVerbs.OpenView(new Guid("1C243B97-28C7-494b-BF6C-4B158342FA86"), out System.Windows.Forms.Form _);
+                IToolBoxItem trend = ((VisualEditor)view.VisualEditor).ToolBoxItems.First(i => i.Name == "Trend");
+                // Two trends drawn, each from a chosen tool-box item: the second finds the manager there.
+                foreach (string[] corners in new[] { new[] { "200", "150", "320", "250" }, new[] { "40", "40", "140", "100" } })
+                {
+                    toolBox.SelectedItem = trend;
+                    HostRunner.Program.Run("mouse", "VisualEditor", corners[0], corners[1], "down");
+                    HostRunner.Program.Run("mouse", "VisualEditor", corners[2], corners[3]);
+                    HostRunner.Program.Run("mouse", "VisualEditor", corners[2], corners[3], "up");
+                }
+                Assert.Equal(2, ((VisualEditor)view.VisualEditor).CurrentVisualObject.VisualElemList.Count);
+                var objects = _3S.ElreVia.Core.SystemInstances.ObjectMgr;
+                int nProject = HostRunner.Program.Find("PLC/App").ProjectHandle;
+                Assert.Single(objects.GetAllObjects(nProject).Where(g => objects.GetMetaObjectStub(nProject, g).ObjectType.Name == "TrendRecordingManagerObject"));
+            }
+            finally
+            {
+                _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
+                repository.Sources.RemoveRepositorySource(source, true);
+            }
+        }
     }
 }

@@ -10,9 +10,10 @@ namespace _3S.ElreVia.VisualElem
         End,
         LDown,
         LUp,
-        MouseDown,
-        MouseMove,
-        MouseUp,
+        // The left button's down and up and a move under their two names each (the editor queues the one, reads the other).
+        MouseDown = LDown,
+        MouseMove = Move,
+        MouseUp = LUp,
         Move,
         OnMouseLeave,
         RDown,
