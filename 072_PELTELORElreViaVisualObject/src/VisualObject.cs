@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8, IVisualObject3, IElementIdsAutomaticallyCorrected
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -175,6 +175,24 @@ namespace PELTELOR.ElreVia.VisualObject
         /// </summary>
         internal IEnumerable<_3S.ElreVia.Core.LanguageModel.ICase> GetClientObjectInfoStatements(CodeGeneration.CodeGenContext context, _3S.ElreVia.Core.LanguageModel.IExpression param) =>
             Enumerable.Empty<_3S.ElreVia.Core.LanguageModel.ICase>();
+
+        /// <summary>An id for a new element: the smallest, from 0, that no element of the visualization (nested ones
+        /// included) has, so the ids stay compact; the editor gives it to the element it adds next.</summary>
+        public int UniqueId
+        {
+            get
+            {
+                var ids = new HashSet<int>(AllElements(VisualElemList).OfType<IVisualElem6>().Select(e => e.Id));
+                int nId = 0;
+                while (ids.Contains(nId))
+                    nId++;
+                return nId;
+            }
+        }
+
+        /// <summary>Whether the elements' ids were made unique once (the editor does it once an object, when it shows it);
+        /// remembered in memory only.</summary>
+        public bool ElementIdsAutomaticallyCorrected { get; set; }
     }
 
     /// <summary>What the code generation writes into the language model for a visualization besides the code.</summary>
