@@ -713,7 +713,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
             public string IVisualization
             {
-                get { return "IVisualization"; }
+                get { return "IVisualisation"; }
             }
 
             public string IVisualElement

@@ -53,5 +53,52 @@ namespace ElreVia.Tests
             Assert.Contains(Position(2) + "{error", model);
             Assert.DoesNotContain(Position(1), model);
         }
+
+        [Fact]
+        public void TheVisuBlockHoldsItsElementsInitUpdateAndMethodsAndElementsOfOneIdOnlyTheirErrors()
+        {
+            VisualObject visu = VisualObjectTests.LoginVisu(out ICompileContext context);
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            GenericVisualElem Element(string stType, string stName, int nId)
+            {
+                var elem = new GenericVisualElem();
+                elem.Init(new GenericVisualElemTests.InitData { Signature = context.GetSignature(stType), Identifier = stName, OwningObjectGuid = visu.MetaObject.ObjectGuid });
+                ((IVisualElem6)elem).Id = nId;
+                return elem;
+            }
+            object New(string stClass, params object[] args) => Activator.CreateInstance(typeof(VisualObject).Assembly.GetType("PELTELOR.ElreVia.VisualObject.CodeGeneration." + stClass),
+                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
+            string Generate(params IVisualElem[] elements)
+            {
+                var list = new VisualObjectTests.ElementList();
+                foreach (IVisualElem elem in elements)
+                    list.Add(elem);
+                visu.VisualElemList = list;
+                object lmHelp = New("LanguageModelHelper", SystemInstances.LanguageModelMgr.CreateLanguageModelBuilder(), Guid.Empty, visu.MetaObject.ObjectGuid, h);
+                object codeGenContext = New("CodeGenContext", visu, New("UniqueIdentifierGenerator"), lmHelp);
+                object visuGen = New("CodeGenerationVisu", codeGenContext, New("CodeGenerationInputs", lmHelp));
+                visuGen.GetType().GetMethod("Generate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(visuGen, new[] { New("GlobalErrorChecks", codeGenContext), new[] { "PLC_PRG.rSpeed" } });
+                return ((ILanguageModel)lmHelp.GetType().GetProperty("LanguageModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lmHelp)).ToXml();
+            }
+
+            GenericVisualElem label = Element("VisuFbLabel", "Label1", 1);
+            label.GetVisualElemMember("m_sText").Value = "'Speed'";
+            string model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2));
+            Assert.Contains("FUNCTION_BLOCK Login__vis IMPLEMENTS VisuElems.IVisualisation", model);
+            Assert.Contains("_visParent : VisuElems.IVisualisation;", model);
+            Assert.Contains("IElemArray[1] := Meter1;", model);
+            Assert.Matches(@"Label1\.m_sText := \{p \d+\}'Speed';", model);
+            // The background's client data is registered while none is held, and the warning follows only when that fails.
+            Assert.Contains("IF EQ2(_iBackgroundVarClientIndex, -1) THEN\n_iBackgroundVarClientIndex := VisuElems.AddtionalClientDataManagerInst.RegisterClientData(1);\nIF EQ2(_iBackgroundVarClientIndex, -1) THEN", model.Replace("\r", ""));
+            // A parent drawn deactivated stays so after the element.
+            Assert.Contains("IF EQ2(xParentVisuDeactive, FALSE) THEN", model);
+            Assert.Contains("name=\"GetElementIdArray\"", model);
+            Assert.Contains("ElemIdArray : ARRAY[0..1] OF DINT := [1, 2];", model);
+            Assert.Contains("VisuElems.Visu_FctActivateDataSourcesVar(REF('PLC_PRG.rSpeed'), bVar);", model);
+
+            model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2), label);
+            Assert.DoesNotContain("IElemArray[", model);
+            Assert.Contains("{error 'The element has the same element id as another element of the visualization.' show_compile}", model);
+        }
     }
 }

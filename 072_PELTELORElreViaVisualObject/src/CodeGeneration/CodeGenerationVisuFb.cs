@@ -76,13 +76,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 LMHelp.CreateSequenceStatement(innerStatement),
                 null);
 
-            // Requests one client data slot. The result is compared against -1 just below, and the
-            // warning branch is taken only when the stored index is not -1.
+            // Requests one client data slot while none is held (-1); the warning follows when the
+            // index is still -1 after the request.
             IExpression method = LMHelp.CreateMethodCallExpression(LMHelp.CreateObjectExpression(_context.Identifiers.AddtionalClientDataManagerInst), "RegisterClientData", LMHelp.Value_1_Literal);
             IStatement assignClientIndex = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr(_variables.BackgroundClientIndexVar), method);
 
             IExpression binOr = LMBuilder.CreateOperatorExpression(
-                null, Operator.NEq, LMHelp.CreateVarExpr(_variables.BackgroundClientIndexVar), LMBuilder.CreateLiteralExpression(null, (long)-1));
+                null, Operator.Equal, LMHelp.CreateVarExpr(_variables.BackgroundClientIndexVar), LMBuilder.CreateLiteralExpression(null, (long)-1));
 
             IStatement innerIfNotMinusOne = LMBuilder.CreateIfStatement(
                 null,

@@ -29,6 +29,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             Method("GetNamespace", new string[0, 0]),
             Method("GetTranslator", new string[0, 0]),
             Method("GetTabOrderIdArray", new string[0, 0]),
+            Method("GetElementArray", new string[0, 0]),
+            Method("GetElementIdArray", new string[0, 0]),
             Method("GetInitializeVersion", new string[0, 0]),
             Method("SetVisuFlagsInternal", new[,] { { "dwFlag", "DWORD" }, { "xValue", "BOOL" } }),
             Method("IsAntialiasingInactive", new[,] { { "iElemIndex", "INT" }, { "pResult", "POINTER TO BOOL" } }),

@@ -233,7 +233,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     ISequenceStatement2 elseIfSeq = LMHelp.CreateSequenceStatement();
                     elseIfSeq.AddStatement(setNotDeactive);
 
-                    IExpression condSetReset = LMBuilder.CreateOperatorExpression(null, Operator.NOT_EQUAL, LMHelp.CreateVarExpr(DEACTIVEPARENT_LOOK), LMBuilder.CreateLiteralExpression(null, false));
+                    IExpression condSetReset = LMBuilder.CreateOperatorExpression(null, Operator.EQUAL, LMHelp.CreateVarExpr(DEACTIVEPARENT_LOOK), LMBuilder.CreateLiteralExpression(null, false));
                     setNotDeactive = LMBuilder.CreateIfStatement(null, condSetReset, elseIfSeq);
                 }
                 // Order matters: the deactivated look is set, the element paints, then the look is

@@ -35,7 +35,7 @@ namespace _3S.ElreVia.Host
             public long Position { get; set; }
         }
 
-        public class Statement : IStatement
+        public class Statement : IStatement, ICloneable
         {
             private readonly string _text;
 
@@ -54,6 +54,9 @@ namespace _3S.ElreVia.Host
             public List<string> Errors { get; } = new List<string>();
 
             public void AddError(string stError) => Errors.Add(stError);
+
+            /// <summary>A copy to put into another place of the tree.</summary>
+            public object Clone() => MemberwiseClone();
 
             protected virtual string Text => _text;
 
