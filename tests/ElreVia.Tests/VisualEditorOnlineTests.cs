@@ -30,6 +30,9 @@ namespace ElreVia.Tests
         [Fact]
         public void TheEditorGoesOnlineWithTheLoggedInApplicationAndBackOffline()
         {
+            Run.Run("new-project", "OnlineVisu");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "OnlineVisu");
             var view = (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/OnlineVisu", out IEditorViewFactory _);
             var editor = (VisualEditor)view.VisualEditor;
