@@ -51,7 +51,8 @@
 //   move <object> <parent|->                  the user drags the object onto the parent in the device tree: a device is
 //                                             plugged there (the device manager's DevicePlugging, which a handler may
 //                                             cancel, then DevicePlugged), another object moves there
-//   key <control> <key>                       the user presses the key (a Keys name: Delete) on the control of the window
+//   key <control|-> <key>                     the user presses the key (a Keys name: Delete) on the control of the window
+//                                             (-: the one that has the focus); a key that types a character types it
 //   mouse <control> <x> <y> [move|down|up|click]  the user moves the mouse to the point of the control of the window, or
 //                                             presses or lets go the left button there, or clicks
 //   edit-cell <tree-table view> <row> <column> <text>   the user edits the cell of a tree-table view of the window and
@@ -591,16 +592,45 @@ namespace HostRunner
         private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 
-        /// <summary>The user presses the key on the control of the window (key down, key up).</summary>
+        /// <summary>The user presses the key on the control of the window (-: the one that has the focus): key down, the
+        /// character it types (unless key down suppressed it), key up.</summary>
         private static int Key(string name, Keys key)
         {
             Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm)) ?? throw new InvalidOperationException("No window is open.");
-            Control control = FindControl(form, name);
-            foreach (string stEvent in new[] { "OnKeyDown", "OnKeyUp" })
-                typeof(Control).GetMethod(stEvent, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
+            Control control = name == "-" ? Descendants(form).FirstOrDefault(c => c.Focused) ?? throw new InvalidOperationException(form.Text + " has no control with the focus")
+                : FindControl(form, name);
+            var down = new KeyEventArgs(key);
+            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { down });
+            char? typed = TypedChar(key);
+            if (typed != null && !down.SuppressKeyPress)
+                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(typed.Value) });
+            typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
             Application.DoEvents();
-            Console.WriteLine($"pressed {key} on {name} in {form.Text}");
+            Console.WriteLine($"pressed {key} on {(name == "-" ? control.GetType().Name : name)} in {form.Text}");
             return 0;
+        }
+
+        /// <summary>The character a key types (with Shift a capital letter), none for a key that types none or with Control or Alt.</summary>
+        private static char? TypedChar(Keys key)
+        {
+            Keys code = key & Keys.KeyCode;
+            if ((key & (Keys.Control | Keys.Alt)) != 0)
+                return null;
+            if (code >= Keys.A && code <= Keys.Z)
+                return (key & Keys.Shift) != 0 ? (char)code : char.ToLowerInvariant((char)code);
+            if (code >= Keys.D0 && code <= Keys.D9 && (key & Keys.Shift) == 0)
+                return (char)('0' + (code - Keys.D0));
+            if (code >= Keys.NumPad0 && code <= Keys.NumPad9)
+                return (char)('0' + (code - Keys.NumPad0));
+            switch (code)
+            {
+                case Keys.Return: return '\r';
+                case Keys.Escape: return (char)27;
+                case Keys.Back: return '\b';
+                case Keys.Tab: return '\t';
+                case Keys.Space: return ' ';
+                default: return null;
+            }
         }
 
         /// <summary>The user edits a cell of a tree-table view of the window (row and column from 0) and accepts the text.</summary>

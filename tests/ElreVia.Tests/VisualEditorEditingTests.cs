@@ -147,6 +147,21 @@ namespace ElreVia.Tests
                 Assert.Equal("Go", e1.Text);
                 view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
                 Assert.Equal("Start", e1.Text);
+                // Return (the key goes to the box, which has the focus) takes the text, undo brings the old one back.
+                Run.Run("mouse", "VisualEditor", "50", "35", "click");
+                textBox.Text = "Stop";
+                Run.Run("key", "-", "Return");
+                Assert.False(textBox.Visible);
+                Assert.Equal("Stop", e1.Text);
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal("Start", e1.Text);
+                // Escape drops the text: the element unchanged, no undo step.
+                Run.Run("mouse", "VisualEditor", "50", "35", "click");
+                textBox.Text = "Halt";
+                Run.Run("key", "-", "Escape");
+                Assert.False(textBox.Visible);
+                Assert.Equal("Start", e1.Text);
+                Assert.False(view.CanExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}")));
                 // Box2 has no text: a click selects it, no text box opens.
                 Run.Run("mouse", "VisualEditor", "170", "100", "click");
                 Assert.False(textBox.Visible);

@@ -38,7 +38,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 			_editor.FindElementById(_nElemId, out IVisualElem _, out IVisualElem elem);
 			if (elem is IVisualElem8 elem8)
 				elem8.GetVisualElemMember(TextPath, true, stText).Value = stText;
-			_editor.Invalidate();
+			// The element's cached paint goes too, so the text shown is the one set (undo as well as redo).
+			_editor.OnVisualElementChanged(elem, null);
 		}
 	}
 }
