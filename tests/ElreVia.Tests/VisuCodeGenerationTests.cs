@@ -83,17 +83,19 @@ namespace ElreVia.Tests
 
             GenericVisualElem label = Element("VisuFbLabel", "Label1", 1);
             label.GetVisualElemMember("m_sText").Value = "'Speed'";
-            string model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2));
+            // A second label's text is left empty (the element's default): it gets no assignment.
+            string model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2), Element("VisuFbLabel", "Label2", 3));
             Assert.Contains("FUNCTION_BLOCK Login__vis IMPLEMENTS VisuElems.IVisualisation", model);
             Assert.Contains("_visParent : VisuElems.IVisualisation;", model);
             Assert.Contains("IElemArray[1] := Meter1;", model);
             Assert.Matches(@"Label1\.m_sText := \{p \d+\}'Speed';", model);
+            Assert.DoesNotContain("Label2.m_sText", model);
             // The background's client data is registered while none is held, and the warning follows only when that fails.
-            Assert.Contains("IF EQ2(_iBackgroundVarClientIndex, -1) THEN\n_iBackgroundVarClientIndex := VisuElems.AddtionalClientDataManagerInst.RegisterClientData(1);\nIF EQ2(_iBackgroundVarClientIndex, -1) THEN", model.Replace("\r", ""));
+            Assert.Contains("IF _iBackgroundVarClientIndex = -1 THEN\n_iBackgroundVarClientIndex := VisuElems.AddtionalClientDataManagerInst.RegisterClientData(1);\nIF _iBackgroundVarClientIndex = -1 THEN", model.Replace("\r", ""));
             // A parent drawn deactivated stays so after the element.
-            Assert.Contains("IF EQ2(xParentVisuDeactive, FALSE) THEN", model);
+            Assert.Contains("IF xParentVisuDeactive = FALSE THEN", model);
             Assert.Contains("name=\"GetElementIdArray\"", model);
-            Assert.Contains("ElemIdArray : ARRAY[0..1] OF DINT := [1, 2];", model);
+            Assert.Contains("ElemIdArray : ARRAY[0..2] OF DINT := [1, 2, 3];", model);
             Assert.Contains("VisuElems.Visu_FctActivateDataSourcesVar(REF('PLC_PRG.rSpeed'), bVar);", model);
 
             model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2), label);

@@ -445,7 +445,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		public void visit(IBasicTypeNode node)
 		{
 			IExpression lvalue = TakeAccess(node);
-			if (node.Value == null)
+			// An empty value produces no assignment, as for a frame's parameter (IsInterfaceVariableCheckOk).
+			if (node.Value == null || string.IsNullOrEmpty(node.Value.ToString()))
 				return;
 			if (_assignLocation.Init && IsDefaultInitialisationForElement(_elem, node))
 				return;

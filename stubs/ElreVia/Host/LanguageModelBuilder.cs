@@ -208,11 +208,47 @@ namespace _3S.ElreVia.Host
         public IExpression CreatePouReference(IExprementPosition position, IExpression pou) => new Expression("pou: " + pou);
 
         public IExpression CreatePragmaOperatorExpression(IExprementPosition statementPosition, Operator oper, IExpression operand1, IExpression operand2 = null) =>
-            new Expression(operand2 == null ? PragmaOperator(oper) + " (" + operand1 + ")" : "(" + operand1 + ") " + PragmaOperator(oper) + " (" + operand2 + ")");
+            new Expression(operand2 == null ? IecText(oper) + " (" + operand1 + ")" : "(" + operand1 + ") " + IecText(oper) + " (" + operand2 + ")");
 
-        /// <summary>The word of the operator in a pragma condition.</summary>
-        private static string PragmaOperator(Operator oper) =>
-            oper == Operator.Not ? "NOT" : oper == Operator.And ? "AND" : oper == Operator.Or ? "OR" : oper.ToString().ToUpperInvariant();
+        /// <summary>
+        /// The IEC text of an operator: its sign or keyword, else the name of the IEC function it is written as. The
+        /// enum names one value several times; the first and second names of a pair (Plus and Add … Ge) are one operator.
+        /// </summary>
+        public static string IecText(Operator op)
+        {
+            switch (op)
+            {
+                case Operator.Plus: case Operator.Add: return "+";
+                case Operator.Minus: case Operator.Sub: case Operator.UnaryMinus: case Operator.NEG: return "-";
+                case Operator.Mul: case Operator.Multiplication: return "*";
+                case Operator.Div: case Operator.Divide: return "/";
+                case Operator.Mod: return "MOD";
+                case Operator.And: case Operator.VarBitAnd: return "AND";
+                case Operator.Or: case Operator.VarBitOr: return "OR";
+                case Operator.Xor: case Operator.VarBitXor: return "XOR";
+                case Operator.Not: return "NOT";
+                case Operator.BitAndNot: return "AND NOT";
+                case Operator.AND_THEN: return "AND_THEN";
+                case Operator.OR_ELSE: return "OR_ELSE";
+                case Operator.Equal: case Operator.Eq: return "=";
+                case Operator.NotEqual: case Operator.Ne: return "<>";
+                case Operator.Less: case Operator.Lt: return "<";
+                case Operator.Greater: case Operator.Gt: return ">";
+                case Operator.LessEqual: case Operator.Le: return "<=";
+                case Operator.GreaterEqual: case Operator.Ge: return ">=";
+                case Operator.Contents: return "^";
+                case Operator.ADR: return "ADR";
+                case Operator.SizeOf: return "SIZEOF";
+                case Operator.Ref: return "REF";
+                case Operator.Sel: return "SEL";
+                case Operator.Shl: return "SHL";
+                case Operator.Shr: return "SHR";
+                case Operator.Rol: return "ROL";
+                case Operator.Ror: return "ROR";
+                case Operator.Expt: return "EXPT";
+                default: return op.ToString().ToUpperInvariant();
+            }
+        }
 
         public ISequenceStatement2 CreateSequenceStatement(IExprementPosition position, List<IStatement> statements)
         {
@@ -511,12 +547,28 @@ namespace _3S.ElreVia.Host
 
         public class OperatorExpression : Expression, IOperatorExpression
         {
-            public OperatorExpression(Operator op, IExpression[] operands)
-                : base(string.Format("{0}({1})", op == Operator.SizeOf ? "SIZEOF" : op == Operator.ADR ? "ADR" : op.ToString().ToUpperInvariant(), string.Join(", ", operands.Select(o => o.ToString()))))
+            private static readonly string[] s_keywords = { "MOD", "AND", "OR", "XOR", "NOT", "AND NOT", "AND_THEN", "OR_ELSE" };
+
+            public OperatorExpression(Operator op, IExpression[] operands) : base(Text(op, operands))
             {
                 Code = op;
                 Operands = operands;
             }
+
+            /// <summary>
+            /// A sign or keyword stands between two operands and before one (a pointer's ^ after it), an operand that is
+            /// such an operation in parentheses; any other operator is written as a call of its function.
+            /// </summary>
+            private static string Text(Operator op, IExpression[] operands)
+            {
+                string iec = IecText(op);
+                if (!IsSign(iec))
+                    return iec + "(" + string.Join(", ", operands.Select(o => o.ToString())) + ")";
+                string[] texts = operands.Select(o => o is OperatorExpression e && IsSign(IecText(e.Code)) && e.Code != Operator.Contents ? "(" + o + ")" : o.ToString()).ToArray();
+                return iec == "^" ? texts[0] + iec : texts.Length == 1 ? iec + (char.IsLetter(iec[0]) ? " " : string.Empty) + texts[0] : string.Join(" " + iec + " ", texts);
+            }
+
+            private static bool IsSign(string iec) => !char.IsLetter(iec[0]) || s_keywords.Contains(iec);
 
             public Operator Code { get; }
 
