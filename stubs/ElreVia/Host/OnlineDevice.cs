@@ -1,6 +1,7 @@
 // Stand-in for the host platform: a device's file system, kept in memory: what is downloaded to
 // it stays there and is uploaded from there; its Sercos III master (SercosMaster) answers its services. Folders are separated by "/"; every transfer
-// completes at once (the main window's status bar shows a download while it runs).
+// completes at once (the main window's status bar shows a download while it runs). It keeps the visualization clients
+// registered on it with their events (VisuClients), and runs no visualization.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -298,5 +299,8 @@ namespace _3S.ElreVia.Host
         public event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
         public event AfterDeviceLogoutEventHandler AfterDeviceLogout;
+
+        /// <summary>The visualization clients registered on the device (VisuServiceHandler), by their extern id.</summary>
+        public SortedDictionary<uint, VisuClient> VisuClients { get; } = new SortedDictionary<uint, VisuClient>();
     }
 }
