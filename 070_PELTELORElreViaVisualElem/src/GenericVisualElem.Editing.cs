@@ -537,5 +537,25 @@ namespace PELTELOR.ElreVia.VisualElem
 			else if (force)
 				_stTemporaryText = null;
 		}
+
+		/// <summary>Data the element type's delegate adds to the element under that name; null: none.</summary>
+		public object GetAdditionalData(string stWhichData) => (_visualElemDelegate as IVisualElemDelegate2)?.GetAdditionalData(stWhichData, this);
+
+		/// <summary>The input events the element type's delegate gives the element; null: none.</summary>
+		public IInputEvent[] InternalInputEvents => (_visualElemDelegate as IVisualElemDelegate2)?.GetInternalInputEvents(_subElements, this);
+
+		/// <summary>The element whose description tree holds the node: this one, else the sub-element (at any depth) that
+		/// holds it; null where none does.</summary>
+		public IVisualElem GetOwningElement(ITypeNode node)
+		{
+			if (node == null)
+				return null;
+			foreach (IVisualElem elem in new IVisualElem[] { this }.Concat(GetAllSubElements()))
+			{
+				if (elem.DescriptionTree != null && FindTypeNode(elem.DescriptionTree.TypeNodes, n => ReferenceEquals(n, node)) != null)
+					return elem;
+			}
+			return null;
+		}
 	}
 }

@@ -86,6 +86,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>A new offline painter of the host (the static elements' paint commands).</summary>
         public static _3S.ElreVia.VisualElem.IGeneratedAssemblyBasedOfflinePainter CreateGeneratedAssemblyBasedOfflinePainter() => s_bag.Value.GeneratedAssemblyBasedOfflinePainterProvider.Create();
+
+        /// <summary>The host's replacer of whole tokens in texts.</summary>
+        public static _3S.ElreVia.Utilities.ITokenBasedReplacer TokenBasedReplacer => s_bag.Value.TokenBasedReplacerProvider.Value;
     }
 
     internal partial class DependencyBag : IDependencyInjectable
@@ -167,5 +170,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance]
         public ISingleInstanceProvider<_3S.ElreVia.VisualElem.IGeneratedAssemblyBasedOfflinePainter> GeneratedAssemblyBasedOfflinePainterProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<_3S.ElreVia.Utilities.ITokenBasedReplacer> TokenBasedReplacerProvider { get; private set; }
     }
 }

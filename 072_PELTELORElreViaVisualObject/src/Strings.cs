@@ -151,5 +151,9 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string VisualManagerMissing => ResourceManager.GetString("VisualManagerMissing", Culture);
 
         internal static string Warning_PointingArea => ResourceManager.GetString("Warning_PointingArea", Culture);
+
+        internal static string TableNoVariableForColumn_Error => ResourceManager.GetString("TableNoVariableForColumn_Error", Culture);
+
+        internal static string TableArrayMaxNumberOfRows_Error => ResourceManager.GetString("TableArrayMaxNumberOfRows_Error", Culture);
     }
 }

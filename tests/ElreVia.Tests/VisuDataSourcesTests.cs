@@ -57,6 +57,8 @@ namespace ElreVia.Tests
             IInputConfiguration IVisualElem4.GetInputConfiguration(ITypeNodeTree tntAccording) => throw new NotSupportedException();
             IVisualElemMemberList IVisualElem5.MemberList => throw new NotSupportedException();
             IVisualElem[] IVisualElem5.NestedElements => null;
+            object IVisualElem5.GetAdditionalData(string stWhichData) => null;
+            IInputEvent[] IVisualElem5.InternalInputEvents => null;
             int IVisualElem6.Id { get => 0; set => throw new NotSupportedException(); }
             IVisualElemEditState IVisualElem6.EditState { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
             void IVisualElem8.HandleKeyboardEvent(bool bDown, System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifiers, int iMouseX, int iMouseY) => throw new NotSupportedException();

@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         internal FlatVisualElementList AllElementsFlat
         {
             get { return _allElementsFlat ?? (_allElementsFlat = new FlatVisualElementList(VisualElemList)); }
+            set { _allElementsFlat = value; }
         }
 
         private ICodegenerationObjectFactory _objectFactory;

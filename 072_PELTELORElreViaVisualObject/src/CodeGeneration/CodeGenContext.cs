@@ -21,6 +21,17 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             InterfaceInfo = VisualizationInterfaceInfo.CreateIfNeeded(visualObject, Utilities.IsDialogVisualization(visualObject.MetaObject), false);
         }
 
+        /// <summary>A context for the elements given (null: the visualization's), with the identifiers and types map given.</summary>
+        internal CodeGenContext(VisualObject visualObject, IVisualElemList visualElemList, UniqueIdentifierGenerator identifierGenerator,
+            ILibraryIdentifiers identifiers, ILocalCodegenTypesMap optionalTypesMap, LanguageModelHelper lmHelp)
+            : this(visualObject, identifierGenerator, lmHelp)
+        {
+            Identifiers = identifiers;
+            OptionalTypesMap = optionalTypesMap;
+            if (visualElemList != null)
+                VisualElemList = visualElemList;
+        }
+
         /// <summary>The names of the library's types and functions the generated code refers to.</summary>
         internal ILibraryIdentifiers Identifiers { get; set; }
 

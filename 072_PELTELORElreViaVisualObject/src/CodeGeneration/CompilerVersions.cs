@@ -172,5 +172,100 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 10); }
 		}
+
+		internal static bool GE_V32_1_1
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 1, 1); }
+		}
+
+		internal static bool GE_V33_1_0
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 0); }
+		}
+
+		internal static bool GE_V33_1_10
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 10); }
+		}
+
+		internal static bool GE_V33_1_20
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 20); }
+		}
+
+		internal static bool GE_V34_3
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 3, 0); }
+		}
+
+		internal static bool GE_V34_5
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 5, 0); }
+		}
+
+		internal static bool GE_V35_14_10
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 14, 10); }
+		}
+
+		internal static bool GE_V35_14_30
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 14, 30); }
+		}
+
+		internal static bool GE_V35_15_44
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 15, 44); }
+		}
+
+		internal static bool GE_V35_16_32
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 32); }
+		}
+
+		internal static bool GE_V35_7_10
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 10); }
+		}
+
+		internal static bool GE_V35_7_20
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 20); }
+		}
+
+		internal static bool LT_V34
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 0, 0); }
+		}
+
+		internal static bool LT_V35
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 0, 0); }
+		}
+
+		internal static bool LT_V35_14_30
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 14, 30); }
+		}
+
+		internal static bool LT_V35_15
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 15, 0); }
+		}
+
+		internal static bool LT_V35_15_50
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 15, 50); }
+		}
+
+		internal static bool LT_V35_16_40
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 40); }
+		}
+
+		internal static bool LT_V35_4
+		{
+			get { return !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 4, 0); }
+		}
 	}
 }

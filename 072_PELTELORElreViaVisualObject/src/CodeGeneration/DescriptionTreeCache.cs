@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.VisualElem;
 
 namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
@@ -20,6 +21,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 		internal DescriptionTreeCache(IVisualElem elem)
 			: this(new[] { elem })
+		{
+		}
+
+		internal DescriptionTreeCache(FlatVisualElementList elements)
+			: this(elements.Select(entry => entry.Element))
 		{
 		}
 

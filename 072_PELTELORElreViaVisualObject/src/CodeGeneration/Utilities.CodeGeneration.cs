@@ -35,6 +35,12 @@ namespace PELTELOR.ElreVia.VisualObject
 				: elem.InputConfiguration;
 		}
 
+		/// <summary>The element's input configuration according to its own description tree.</summary>
+		internal static IInputConfiguration GetInputConfiguration(IVisualElem elem)
+		{
+			return elem is IVisualElem4 elem4 ? elem4.GetInputConfiguration(elem.DescriptionTree) : elem.InputConfiguration;
+		}
+
 		/// <summary>
 		/// The values of the tab-order array: the index in the list of each element that takes part in the tab order
 		/// (IVisualElem22), in the list's order; size is their number.

@@ -52,5 +52,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 9, 30); }
 		}
+
+		internal static bool GE_V35_7
+		{
+			get { return APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 0); }
+		}
 	}
 }

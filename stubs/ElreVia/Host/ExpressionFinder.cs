@@ -44,6 +44,8 @@ namespace _3S.ElreVia.Host
 
             public int ScratchOffset => 0;
 
+            public IExprementPosition Position => null;
+
             public void AddError(string stError) => throw new System.NotSupportedException("The finder compiles nothing: " + stError);
 
             public override string ToString() => _text;

@@ -33,6 +33,8 @@ namespace _3S.ElreVia.Host
         public class SourcePosition : IExprementPosition
         {
             public long Position { get; set; }
+
+            public short PositionOffset { get; set; }
         }
 
         public class Statement : IStatement, ICloneable
@@ -92,6 +94,8 @@ namespace _3S.ElreVia.Host
             }
 
             public ICompiledType Type => null;
+
+            public IExprementPosition Position => null;
 
             public IDataLocation DataLocation(IScope scope) => null;
 

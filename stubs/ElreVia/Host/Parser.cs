@@ -144,6 +144,8 @@ namespace _3S.ElreVia.Host
 
             public int ScratchOffset => 0;
 
+            public IExprementPosition Position => null;
+
             public void AddError(string stError) => throw new NotSupportedException("The parser compiles nothing: " + stError);
         }
     }

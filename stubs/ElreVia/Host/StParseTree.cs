@@ -159,6 +159,8 @@ namespace _3S.ElreVia.Host
 
             public ICompiledType Type { get; }
 
+            public IExprementPosition Position => null;
+
             public IDataLocation DataLocation(IScope scope) => null;
 
             public bool IsLiteral => false;

@@ -310,6 +310,8 @@ namespace _3S.ElreVia.Host
             /// <summary>The line the statement starts on (counted from 1).</summary>
             public int Line { get; set; }
 
+            public IExprementPosition Position => null;
+
             public Variable Target { get; set; }
 
             public Node Value { get; set; }
@@ -383,6 +385,8 @@ namespace _3S.ElreVia.Host
             public IExpression[] Operands { get; }
 
             public ICompiledType Type => new CompiledType(Class);
+
+            public IExprementPosition Position => null;
 
             public IDataLocation DataLocation(IScope scope) => Variable?.Location;
 

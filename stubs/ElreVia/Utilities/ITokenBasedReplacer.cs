@@ -6,5 +6,7 @@ namespace _3S.ElreVia.Utilities
     public interface ITokenBasedReplacer
     {
         bool ContainsTokenInString(string stText, string stToken);
+
+        string ReplaceTokenInString(string stText, string stToken, string stReplacement);
     }
 }

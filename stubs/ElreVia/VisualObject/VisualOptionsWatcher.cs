@@ -24,5 +24,12 @@ namespace _3S.ElreVia.VisualObject
             get => Key.HasValue(nameof(UseOverlay), typeof(bool)) && (bool)Key[nameof(UseOverlay)];
             set => Key[nameof(UseOverlay)] = value;
         }
+
+        /// <summary>Every element property is sent with its property info (the option "general property support").</summary>
+        public bool GeneralPropertySupport
+        {
+            get => Key.HasValue(nameof(GeneralPropertySupport), typeof(bool)) && (bool)Key[nameof(GeneralPropertySupport)];
+            set => Key[nameof(GeneralPropertySupport)] = value;
+        }
     }
 }

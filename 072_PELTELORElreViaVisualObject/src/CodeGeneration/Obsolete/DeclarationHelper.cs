@@ -27,7 +27,14 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 				? string.Format("\t{0} : {1};", stName, stType)
 				: string.Format("\t{0} : {1} := {2};", stName, stType, stInitValue);
 			_variables.Add(new KeyValuePair<Operator, string>(section, stDeclaration));
+			if (section == Operator.None)
+				_localVars.Add(VarInfo.Create(stName, stType, stInitValue));
 		}
+
+		private readonly List<VarInfo> _localVars = new List<VarInfo>();
+
+		/// <summary>The local variables (section VAR) added so far, in their order, with their types and initial values.</summary>
+		internal VarInfo[] GetLocalVars() => _localVars.ToArray();
 
 		/// <summary>The sections with their variables, one section a kind (VAR_INPUT first, then VAR, then VAR_GLOBAL).</summary>
 		internal string GetText()

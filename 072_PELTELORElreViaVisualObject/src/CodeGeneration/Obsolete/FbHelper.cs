@@ -21,6 +21,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 			_bImplicit = bImplicit;
 		}
 
+		/// <summary>A function block of that name with no body, not implicit (a helper that collects declarations).</summary>
+		internal FbHelper(string stName)
+			: this(stName, null, false)
+		{
+		}
+
 		internal string Name { get; set; }
 
 		/// <summary>The POU's guid (from the description it is adapted to).</summary>

@@ -5,5 +5,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     {
         /// <summary>Reports a compile error at the node.</summary>
         void AddError(string stError);
+
+        /// <summary>Where the node stands in its source.</summary>
+        IExprementPosition Position { get; }
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface IExprementPosition
     {
         long Position { get; set; }
+
+        /// <summary>The offset of the node in the text it was parsed from.</summary>
+        short PositionOffset { get; }
     }
 }

@@ -3,6 +3,6 @@ namespace _3S.ElreVia.Core.LanguageModel
 {
     public interface IStatement : IExprement
     {
-        IExprementPosition Position { get; }
+        new IExprementPosition Position { get; }
     }
 }

@@ -10,6 +10,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 	using _3S.ElreVia.TextList;
 	using _3S.ElreVia.Core.Objects;
 	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.VisualObject;
 	using _3S.ElreVia.VisualObject.CodeGenerationTableDefinition;
   
   /// <summary>
@@ -138,7 +139,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 			// Otherwise the type node id stays 0 and no id is set on the __TYPEOF position.
 			if (arrDataArrayNodes != null && 1 == arrDataArrayNodes.Length) {
 				_dataArrayNode = arrDataArrayNodes[0];
-				_sDataArrayTypeNodeId = _dataArrayNode.IdNumber;
+				_sDataArrayTypeNodeId = (short)_dataArrayNode.IdNumber;
 			}
 			// This runs before the positions are used in the loop further down, because it creates
 			// _positionProvider, which the complex input visitors receive.
@@ -221,7 +222,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 			List<IAdditionalGeneration> generators = new List<IAdditionalGeneration>(1);
 			generators.Add(new InputTypeNodeInitialisationGenerator());
 			AdditionalCodeGeneratorVisitor aggGen = new AdditionalCodeGeneratorVisitor(
-				_cgConTableOnly, _visuElem, StatementQueue.DUMMY_ELEMENT_NAME, generators.ToArray(), null);
+				_cgConTableOnly, _visuElem, StatementQueue.DUMMY_ELEMENT_NAME, generators, null);
 			aggGen.SetStatementQueue(_inputStatementQueue);
 			// Walking the table type nodes fills the input statement queue. A non-empty queue
 			// later enables the input handler assignment for tooltip columns.
@@ -2240,7 +2241,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 
 		private string CreateRegisterStatements(Dictionary<string, object> inputActionUsedExpressions) {
 			StringBuilder sb = new StringBuilder();
-			string stPathPrefix = _3S.ElreVia.VisualElem.Common.GVL_DATASOURCESINTERN + ".";
+			string stPathPrefix = Common.GVL_DATASOURCESINTERN + ".";
 
 			// With no columns, nothing is registered and the whole CallType body stays empty.
 			if (_iCountColumns <= 0)
@@ -2301,7 +2302,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
       StringBuilder sb = new StringBuilder();
       string stPathPrefix = string.Empty;
       if (CompilerVersions.GE_V32_1_1) {
-        stPathPrefix = _3S.ElreVia.VisualElem.Common.GVL_DATASERVERINTERN + ".";
+        stPathPrefix = Common.GVL_DATASERVERINTERN + ".";
       }
 
       // Only from this version does a table without columns skip registration.
