@@ -40,6 +40,10 @@ namespace PELTELOR.ElreVia.VisualElem
 				clone._commandList.Add(item == null ? null : (ExecuteCommandItem)item.Clone());
 			return clone;
 		}
+
+		/// <summary>The code of the commands, one after the other.</summary>
+		public string GenerateSTCode(IInputCodeGenerationData data) =>
+			string.Concat(_commandList.Select((item, i) => item?.GenerateSTCode(i, data.BasePosition, data as IInputCodeGenerationData2)));
 	}
 
 	/// <summary>The commands of an <see cref="ExecuteCommandInputAction"/>, in the order they run.</summary>

@@ -43,6 +43,7 @@ namespace ElreVia.Tests
             public void Init(IVisualElemInitData initData) => throw new NotSupportedException();
             public void Load(System.Windows.Forms.Control control, IVisualElem elem) => throw new NotSupportedException();
             public void Save(System.Windows.Forms.Control control) => throw new NotSupportedException();
+            public string GenerateSTCode(IInputCodeGenerationData data) => throw new NotSupportedException();
             bool IVisualElem.Selected { get => false; set => throw new NotSupportedException(); }
             event VisualElementChangedHandler IVisualElem.ElementChanged { add { } remove { } }
             void IVisualElem.GetModifyPoint(ref int nModifyPoint, ref System.Drawing.Point pElemPoint) => throw new NotSupportedException();

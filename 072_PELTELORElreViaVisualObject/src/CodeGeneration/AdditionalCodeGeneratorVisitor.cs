@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
     {
         private readonly List<IAdditionalGeneration> _generations;
         private readonly List<string> _generatedExpressions = new List<string>();
+        private Obsolete.StatementQueue _optStatementQueue;
 
         internal AdditionalCodeGeneratorVisitor(CodeGenContext context, IVisualElem elem, string elemInstance,
             List<IAdditionalGeneration> generations, DynamicInstancesList_Base dynamicInstances)
@@ -38,6 +39,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         internal IEnumerable<string> GeneratedExpressions => _generatedExpressions;
 
+        /// <summary>The queue the generated statements are also added to (a table's), else null.</summary>
+        internal void SetStatementQueue(Obsolete.StatementQueue statementQueue)
+        {
+            _optStatementQueue = statementQueue;
+        }
+
         public void visit(IPointerTypeNode node) => Handle(node);
 
         public void visit(IDynamicArrayNode node) => Handle(node);
@@ -58,6 +65,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 if (!string.IsNullOrEmpty(stCode))
                 {
                     _generatedExpressions.Add(stCode);
+                    _optStatementQueue?.AddStatement(stCode);
                 }
             }
             for (int i = 0; i < node.ChildCount; i++)

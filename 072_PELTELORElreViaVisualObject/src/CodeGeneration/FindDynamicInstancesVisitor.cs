@@ -20,6 +20,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 		private ITypeNodeTree _typeNodeTree;
 		private IInputConfiguration _optInputConfiguration;
+		private Obsolete.TextAssignmentList _optTextAssignmentList;
 
 		internal FindDynamicInstancesVisitor(CodeGenContext context, DynamicInstancesList_Base instances, CodeGenerationInputs inputsGeneration,
 			ElementInstanceNameHelper instanceNameHelp, ClientAnimationBuilder optClientAnimations)
@@ -51,6 +52,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			_typeNodeTree = typeNodeTree;
 			_optInputConfiguration = optInputConfiguration;
+		}
+
+		/// <summary>The list the texts of the elements' templates are added to (a table's cells), else null.</summary>
+		internal void SetTextAssignmentList(Obsolete.TextAssignmentList textAssignmentList)
+		{
+			_optTextAssignmentList = textAssignmentList;
 		}
 
 		/// <summary>Gives the groups found so far the instance names of their children.</summary>
@@ -100,6 +107,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			{
 				ElementUsesRealCoordinatesPaintCommands = true;
 			}
+			if (_optTextAssignmentList != null)
+				_optTextAssignmentList.AddText(CurrentElement, node);
 		}
 
 		public void visit(IArrayTypeNode node)

@@ -9,5 +9,8 @@ namespace _3S.ElreVia.VisualElem
         void Save(System.Windows.Forms.Control control);
 
         object Clone();
+
+        /// <summary>The action's code (ST statements) for the element the data names.</summary>
+        string GenerateSTCode(IInputCodeGenerationData data);
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualElem
 {
     public interface IInputActionHasDeclaration
     {
+        /// <summary>The variables the action's code needs declared for the element (its names set by the code generation).</summary>
+        IVariableToDeclare[] GetVariablesToDeclare(IVisualElem elem);
     }
 }

@@ -204,7 +204,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 			cgCon.DescriptionTrees = new DescriptionTreeCache(new FlatVisualElementList(tableElements));
 
 			DynamicInstancesList_Base dynInstListBase = cgCon.ObjectFactory.CreateDynamicInstancesList(
-				cgCon, new ComplexElementInitialization_Textual());
+				cgCon, new ComplexElementInitialization());
 			FindDynamicInstancesVisitor visitor = new FindDynamicInstancesVisitor(
 				cgCon, dynInstListBase, null, null, null);
 			visitor.SetTextAssignmentList(_textAssignmentList);
