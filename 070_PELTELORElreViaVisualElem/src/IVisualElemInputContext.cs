@@ -114,6 +114,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		ILibraryAlarmTableIdentifiers AlarmTableIdentifiers { get; }
 
 		ILibraryElementInfoIdentifiers ElementInfoIdentifiers { get; }
+
+		/// <summary>The type of a table cell's text variables (one a row of a column).</summary>
+		string VisuFbAnalyzeTextVars { get; }
+
+		ILibraryTableIdentifiers TableIdentifiers { get; }
 	}
 
 	public interface ILibraryInputTagIdentifiers
@@ -167,6 +172,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		string VisuElemBase_3_5_6_0 { get; }
 
 		string VisuElemBase_3_5_8_0 { get; }
+
+		string VisuInputs_3_3_2_0 { get; }
 	}
 
 	/// <summary>
@@ -261,5 +268,15 @@ namespace PELTELOR.ElreVia.VisualElem
 		string DataServerConfiguration { get; }
 
 		string VisuVisibility { get; }
+	}
+
+	/// <summary>
+	/// The names of the library's types that a table's generated code refers to.
+	/// </summary>
+	public interface ILibraryTableIdentifiers
+	{
+		string VisuFbElemTable { get; }
+
+		string VisuStructElementCallParam { get; }
 	}
 }

@@ -658,6 +658,11 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 get { return "_VISUELEMBASE_VERSION_LARGEROREQUAL_3_5_8_0_"; }
             }
+
+            public string VisuInputs_3_3_2_0
+            {
+                get { return "_VISUINPUTS_VERSION_LARGEROREQUAL_3_3_2_0_"; }
+            }
         }
         #endregion
 
@@ -890,6 +895,34 @@ namespace PELTELOR.ElreVia.VisualElem
             public string VisuVisibility
             {
                 get { return "VISU_ELEMINFO_VISU_VISIBILITY"; }
+            }
+        }
+
+        public string VisuFbAnalyzeTextVars
+        {
+            get { return "VisuFbAnalyzeTextVars"; }
+        }
+
+        private ILibraryTableIdentifiers _tableIdents = new TableIdentifiersImpl();
+
+        /// <summary>
+        /// Return the names of the table's identifiers, like VisuFbElemTable
+        /// </summary>
+        public ILibraryTableIdentifiers TableIdentifiers
+        {
+            get { return _tableIdents; }
+        }
+
+        class TableIdentifiersImpl : ILibraryTableIdentifiers
+        {
+            public string VisuFbElemTable
+            {
+                get { return "VisuFbElemTable"; }
+            }
+
+            public string VisuStructElementCallParam
+            {
+                get { return "VisuStructElementCallParam"; }
             }
         }
     }
@@ -1479,6 +1512,11 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 get { return _stPrefix + _base.VisuElemBase_3_5_8_0; }
             }
+
+            public string VisuInputs_3_3_2_0
+            {
+                get { return _stPrefix + _base.VisuInputs_3_3_2_0; }
+            }
         }
         #endregion
 
@@ -1740,6 +1778,43 @@ namespace PELTELOR.ElreVia.VisualElem
             public string VisuVisibility
             {
                 get { return _stPrefix + _base.VisuVisibility; }
+            }
+        }
+
+        public string VisuFbAnalyzeTextVars
+        {
+            get { return _stPrefix + _base.VisuFbAnalyzeTextVars; }
+        }
+
+        private ILibraryTableIdentifiers _tableIdents;
+
+        /// <summary>
+        /// Return the names of the table's identifiers, prefixed
+        /// </summary>
+        public ILibraryTableIdentifiers TableIdentifiers
+        {
+            get { return _tableIdents ?? (_tableIdents = new TableIdentifiersImpl(_stPrefix, _base.TableIdentifiers)); }
+        }
+
+        class TableIdentifiersImpl : ILibraryTableIdentifiers
+        {
+            private string _stPrefix;
+            private ILibraryTableIdentifiers _base;
+
+            public TableIdentifiersImpl(string stPrefix, ILibraryTableIdentifiers baseImpl)
+            {
+                _stPrefix = stPrefix;
+                _base = baseImpl;
+            }
+
+            public string VisuFbElemTable
+            {
+                get { return _stPrefix + _base.VisuFbElemTable; }
+            }
+
+            public string VisuStructElementCallParam
+            {
+                get { return _stPrefix + _base.VisuStructElementCallParam; }
             }
         }
     }

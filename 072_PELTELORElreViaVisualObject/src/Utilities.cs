@@ -232,5 +232,25 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <summary>Whether the usage makes the visualization a dialog: a numpad or keypad, a dialog generated for an input, the login dialog.</summary>
 		internal static bool IsDialogVisualization(VisualUsageType usage) =>
 			usage == VisualUsageType.Numpad || usage == VisualUsageType.InputGenerated || usage == VisualUsageType.Login;
+
+		/// <summary>The nodes of the whole tree that carry the attribute, in tree order, top node by top node.</summary>
+		internal static ITypeNode[] FindTypeNodesByAttribute(ITypeNodeTree tree, string stAttribute)
+		{
+			var found = new System.Collections.Generic.List<ITypeNode>();
+			var stack = new System.Collections.Generic.Stack<ITypeNode>();
+			foreach (ITypeNode top in tree?.TypeNodes ?? new ITypeNode[0])
+			{
+				stack.Push(top);
+				while (stack.Count > 0)
+				{
+					ITypeNode current = stack.Pop();
+					if (current.Attributes != null && current.Attributes.HasAttribute(stAttribute))
+						found.Add(current);
+					for (int i = current.ChildCount - 1; i >= 0; i--)
+						stack.Push(current.GetChild(i));
+				}
+			}
+			return found.ToArray();
+		}
 	}
 }
