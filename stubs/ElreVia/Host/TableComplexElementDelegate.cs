@@ -91,8 +91,13 @@ namespace _3S.ElreVia.Host
         {
             if (string.IsNullOrEmpty(stText) || string.IsNullOrEmpty(stToken))
                 return stText;
-            return Regex.Replace(stText, @"(?<![A-Za-z0-9_])" + Regex.Escape(stToken) + @"(?![A-Za-z0-9_])", m => stReplacement ?? string.Empty);
+            // A side of the token that is itself a word character must not go on into a longer word.
+            string stBefore = IsWordChar(stToken[0]) ? @"(?<![A-Za-z0-9_])" : string.Empty;
+            string stAfter = IsWordChar(stToken[stToken.Length - 1]) ? @"(?![A-Za-z0-9_])" : string.Empty;
+            return Regex.Replace(stText, stBefore + Regex.Escape(stToken) + stAfter, m => stReplacement ?? string.Empty);
         }
+
+        private static bool IsWordChar(char c) => char.IsLetterOrDigit(c) || c == '_';
 
         /// <summary>The stand-in is the host's current delegate, later than 3.4.4.0.</summary>
         public bool IsGEV3_4_4_0() => true;
