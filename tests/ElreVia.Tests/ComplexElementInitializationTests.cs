@@ -150,5 +150,42 @@ namespace ElreVia.Tests
                 SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
             }
         }
+
+        [Fact]
+        public void TheTableGivesEachColumnItsCellsAndDataAndReportsAColumnWithoutVariable()
+        {
+            ISignature sign = GenericVisualElemTests.Compile("VisuFbElemTable", "FirstRowIndex : INT;");
+            HostRunner.Program.Run("set-compiler-version", "3.5.17.0");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            IMetaObject visu = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid);
+            var table = new GenericVisualElem();
+            table.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Table1", OwningObjectGuid = visu.ObjectGuid });
+            table.GetVisualElemMember("m_StaticPosition.iHeight", true, 102);
+            IVisualElemMember columns = table.GetVisualElemMember("Columns.iColumnCount", true, 2);
+            table.GetVisualElemMember("Columns.Column.[0].Selected", true, true);
+            table.GetVisualElemMember("Columns.Column.[0].Variable", true, "PLC_PRG.arData[INDEX].iValue");
+            table.GetVisualElemMember("Columns.Column.[1].Selected", true, true);
+            table.GetVisualElemMember("Columns.Column.[1].Variable", true, "PLC_PRG.arData[INDEX].sName");
+            var builder = (ILanguageModelBuilder3)SystemInstances.LanguageModelMgr.CreateLanguageModelBuilder();
+            IComplexElementInitializationProvider3 Provider(string stFbName)
+            {
+                var provider = (IComplexElementInitializationProvider3)ComponentManager.Singleton.CreateInstance(new Guid("DEA974F4-CEED-4772-96F3-926574740788"));
+                provider.SetLmBuilder(builder);
+                provider.Initialize(visu, table, "PLC_PRG.arData", stFbName, false);
+                provider.SetSourcePosition(3);
+                return provider;
+            }
+
+            IComplexElementInitializationProvider3 first = Provider("Table1_Init");
+            Assert.Contains("mTempElemsSimple1 : ARRAY[0..5] OF VisuFbElemSimple;", first.GenerateInitFbDeclaration());
+            string code = first.GenerateInitFbInitializeImplementation("ElementCall", false);
+            Assert.Contains("pElementCallParam^.xwResult := ADR({p 3}PLC_PRG.arData[iCurrArrayIndex].sName);", code);
+            Assert.Contains("sVariable := pTable^.prvReplaceRowIndex('PLC_PRG.arData[INDEX].iValue', i);", code);
+            Assert.DoesNotContain("has no variable", code);
+
+            columns.Value = 3;
+            table.GetVisualElemMember("Columns.Column.[2].Selected", true, true);
+            Assert.Contains("{error 'Column 2 of the table has no variable.' show_compile}", Provider("Table2_Init").GenerateInitFbInitializeImplementation("ElementCall", false));
+        }
     }
 }

@@ -48,22 +48,23 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
             internal ILanguageModelBuilder3 LmBuilder { get; }
 
-            /// <summary>Hands the provider its element once (with the element's position and the builder where it takes them).</summary>
+            /// <summary>Hands the provider its element once (the builder first where it takes one, the element's position last).</summary>
             internal void AssureInitialized(IMetaObject moVisu, bool bImplicit)
             {
                 if (_bInitialized)
                     return;
-                var provider2 = Provider as IComplexElementInitializationProvider2;
-                if (provider2 != null)
-                {
-                    provider2.SetSourcePosition(VisualSourcePosition.GetCompilePositionForElement(ElementIndexOrID).Position);
-                }
                 var provider3 = Provider as IComplexElementInitializationProvider3;
                 if (provider3 != null && LmBuilder != null)
                 {
                     provider3.SetLmBuilder(LmBuilder);
                 }
                 Provider.Initialize(moVisu, VisuElem, InitData, FbName, bImplicit);
+                // The position comes after the element: the table's provider builds its statements when it gets it.
+                var provider2 = Provider as IComplexElementInitializationProvider2;
+                if (provider2 != null)
+                {
+                    provider2.SetSourcePosition(VisualSourcePosition.GetCompilePositionForElement(ElementIndexOrID).Position);
+                }
                 _bInitialized = true;
             }
 
