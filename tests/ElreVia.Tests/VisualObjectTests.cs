@@ -213,7 +213,7 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void TheUsedVariablesCheckCountsEachExpressionWithItsElementsFactorAndAFailedCountAsAnError()
+        public void TheUsedVariablesCheckCountsEachExpressionWithItsElementsFactor()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
             HostRunner.Program.Run("new-project", "Visu");
@@ -256,8 +256,9 @@ namespace ElreVia.Tests
             };
             // A histogram's first expression stands for its 100 values.
             Assert.Equal(new[] { 1, 1, 100, 1 }, count("Panel", new[] { "Lamp", "Histogram" }));
-            // A table whose columns cannot be read (no table element here) fails to count: one entry stands out.
-            Assert.Equal(new[] { 99999 }, count("Grid", new[] { "Table" }));
+            // A table's expression that names the row (INDEX) stands for its cells and is not counted itself (the table's
+            // delegate reads its columns); its other expression counts once.
+            Assert.Equal(new[] { 1 }, count("Grid", new[] { "Table" }));
         }
     }
 }
