@@ -291,5 +291,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Equality = Equal, NEq = NotEqual, UnEqual = NotEqual, notEquals = NotEqual,
         INPUT = Var_Input, OP_Assignment = Assignment, OP_GreaterThan = Greater, OP_Minus = Minus, Subtraction = Minus,
         SELECT = Sel, Select = Sel, @sizeof = SizeOf,
+        // The table's init provider: ADR of an operand.
+        Addr = ADR,
     }
 }

@@ -1912,7 +1912,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete {
 				IAssignmentExpression cutOffOperatorExpression = tmpExpression as IAssignmentExpression;
         if (null != cutOffOperatorExpression) {
           IOperatorExpression opExpr = cutOffOperatorExpression.RValue as IOperatorExpression;
-          if (null != opExpr && Operator.ADR == opExpr.Code && 1 == opExpr.Operands.Length) {
+          if (null != opExpr && Operator.Addr == opExpr.Code && 1 == opExpr.Operands.Length) {
             IVariableExpression subVarExpr = opExpr.Operands[0] as IVariableExpression;
             if (null != subVarExpr) {
               string stMemberDescriptor = subVarExpr.Name;
