@@ -6,7 +6,6 @@
 // else as many as the element's height holds below its column header ("RowHeight", "ShowColumnHeader"); the first
 // row is "FirstRowIndex", the rows of the data column 0's "RowCount". The type guid is invented: none is in the repository.
 using System;
-using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.VisualElem;
 
@@ -87,17 +86,8 @@ namespace _3S.ElreVia.Host
         public string TotalRowCountExpression => ValueText(ColumnPath(0, "RowCount"), "0");
 
         /// <summary>Each occurrence of the token as a word of its own (not inside a longer name) is replaced.</summary>
-        public string ReplaceTokenInString(string stText, string stToken, string stReplacement)
-        {
-            if (string.IsNullOrEmpty(stText) || string.IsNullOrEmpty(stToken))
-                return stText;
-            // A side of the token that is itself a word character must not go on into a longer word.
-            string stBefore = IsWordChar(stToken[0]) ? @"(?<![A-Za-z0-9_])" : string.Empty;
-            string stAfter = IsWordChar(stToken[stToken.Length - 1]) ? @"(?![A-Za-z0-9_])" : string.Empty;
-            return Regex.Replace(stText, stBefore + Regex.Escape(stToken) + stAfter, m => stReplacement ?? string.Empty);
-        }
-
-        private static bool IsWordChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+        public string ReplaceTokenInString(string stText, string stToken, string stReplacement) =>
+            new TokenBasedReplacer().ReplaceTokenInString(stText, stToken, stReplacement ?? string.Empty);
 
         /// <summary>The stand-in is the host's current delegate, later than 3.4.4.0.</summary>
         public bool IsGEV3_4_4_0() => true;
