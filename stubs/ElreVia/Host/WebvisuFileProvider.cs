@@ -1,7 +1,9 @@
 // Stand-in for the host platform: the files of the applications' web visualizations, one set for each application
-// once it is asked for (AssureInformationAvailable).
+// once it is asked for (AssureInformationAvailable) or the visualization's download puts files there (Add, AddMainHtm).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.VisualObject;
 
@@ -21,5 +23,43 @@ namespace _3S.ElreVia.Host
         /// <summary>The application's files; null before they are made available.</summary>
         public IWebvisuFileApplicationInformation GetInformation(Guid applicationGuid) =>
             _applications.TryGetValue(applicationGuid, out WebvisuFileApplicationInformation info) ? info : null;
+
+        /// <summary>The one shared provider (the one the plug-ins are given as IWebvisuFileProvider).</summary>
+        public static WebvisuFileProvider Singleton =>
+            (WebvisuFileProvider)Core.ComponentModel.ComponentModel.Singleton.Shared(typeof(IWebvisuFileProvider), false);
+
+        /// <summary>Forgets the files and the main page the application's download put here.</summary>
+        public void ResetApplication(Guid applicationGuid)
+        {
+            if (_applications.TryGetValue(applicationGuid, out WebvisuFileApplicationInformation info))
+            {
+                info.Files.Clear();
+                info.MainHtm = null;
+            }
+        }
+
+        /// <summary>Puts the file (its content as it is now) among the application's files, in place of one of its name.</summary>
+        public void Add(Guid applicationGuid, IWebvisuFile file)
+        {
+            AssureInformationAvailable(applicationGuid);
+            using (Stream content = ((Task<Stream>)file.GetContent()).Result)
+            {
+                if (content == null)
+                    return;
+                var bytes = new MemoryStream();
+                content.CopyTo(bytes);
+                _applications[applicationGuid].Files[file.FileName] = bytes.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Makes the application's main page from the page given: its {0} the best fit ("true"/"false"), {1} and {2}
+        /// the width and height, {3} the overflow.
+        /// </summary>
+        public void AddMainHtm(Guid applicationGuid, string stContent)
+        {
+            AssureInformationAvailable(applicationGuid);
+            _applications[applicationGuid].MainHtm = stContent;
+        }
     }
 }
