@@ -3,6 +3,7 @@ using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.ComponentModel;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Messages;
 using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.TargetSettings;
 using _3S.ElreVia.ImagePool;
@@ -19,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
         public static IObjectManager22 ObjectMgr => s_bag.Value.ObjectMgrProvider.Value;
 
-        public static IEngine Engine => s_bag.Value.EngineProvider.Value;
+        public static IEngine3 Engine => s_bag.Value.EngineProvider.Value;
 
         public static ILanguageModelManager LanguageModelMgr => s_bag.Value.LanguageModelMgrProvider.Value;
 
@@ -89,6 +90,15 @@ namespace PELTELOR.ElreVia.VisualObject
 
         /// <summary>The host's replacer of whole tokens in texts.</summary>
         public static _3S.ElreVia.Utilities.ITokenBasedReplacer TokenBasedReplacer => s_bag.Value.TokenBasedReplacerProvider.Value;
+
+        /// <summary>The host's message storage (the messages view).</summary>
+        public static IMessageStorage MessageStorage => s_bag.Value.MessageStorageProvider.Value;
+
+        /// <summary>The category of the visualization's messages (the download's among them).</summary>
+        public static IMessageCategory VisualMessageCategory { get; } = new VisualMessageCategory();
+
+        /// <summary>The host's language-model services (the compile options among them).</summary>
+        public static ILMServiceProvider LMServiceProvider => s_bag.Value.LMServiceProviderProvider.Value;
     }
 
     internal partial class DependencyBag : IDependencyInjectable
@@ -106,7 +116,7 @@ namespace PELTELOR.ElreVia.VisualObject
         public ISharedSingleInstanceProvider<IObjectManager22> ObjectMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IEngine> EngineProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
@@ -173,5 +183,11 @@ namespace PELTELOR.ElreVia.VisualObject
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<_3S.ElreVia.Utilities.ITokenBasedReplacer> TokenBasedReplacerProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<IMessageStorage> MessageStorageProvider { get; private set; }
+
+        [InjectSingleInstance(Shared = true)]
+        public ISharedSingleInstanceProvider<ILMServiceProvider> LMServiceProviderProvider { get; private set; }
     }
 }

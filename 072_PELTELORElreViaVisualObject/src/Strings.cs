@@ -155,5 +155,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string TableNoVariableForColumn_Error => ResourceManager.GetString("TableNoVariableForColumn_Error", Culture);
 
         internal static string TableArrayMaxNumberOfRows_Error => ResourceManager.GetString("TableArrayMaxNumberOfRows_Error", Culture);
+
+        internal static string Visualization_Name => ResourceManager.GetString("Visualization_Name", Culture);
     }
 }

@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		}
 
 		/// <summary>The image pools and text lists of the application and of the project's top (not excluded from the build).</summary>
-		private List<IMetaObjectStub> GetAllImagePoolsAndTextLists()
+		internal List<IMetaObjectStub> GetAllImagePoolsAndTextLists()
 		{
 			int nProjectHandle = _metaObject.ProjectHandle;
 			Guid gdApplication = _metaObject.ParentObjectGuid;

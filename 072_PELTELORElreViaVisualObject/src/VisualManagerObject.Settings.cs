@@ -1,5 +1,7 @@
 using System;
 using System.Text;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Utilities;
 using _3S.ElreVia.VisualElem;
 using _3S.ElreVia.VisualObject;
@@ -31,7 +33,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			internal ISingleLanguageFont[] Configuration { get; set; }
 		}
 
-		private VisualManagerViewSettings _ViewSettings => _viewSettings;
+		internal VisualManagerViewSettings _ViewSettings => _viewSettings;
 
 		private Guid _guidVisuGVL0_or_CURRENTVISU_SimulatingGVL => CreatePouGuid("__VisuGVL0");
 
@@ -43,7 +45,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		private string MessageGuidPragma => Utilities.GetMessageGuidPragma(_metaObject.ObjectGuid);
 
 		/// <summary>The name of the application the manager is below.</summary>
-		private string ApplicationName => APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, _metaObject.ParentObjectGuid).Name;
+		internal string ApplicationName => APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, _metaObject.ParentObjectGuid).Name;
 
 		/// <summary>The manager's name as a part of POU names: characters an identifier may not hold become '_'.</summary>
 		private string GetPOUName()
@@ -69,6 +71,26 @@ namespace PELTELOR.ElreVia.VisualObject
 			(_targetProperties?.AvailableTargetConstraints as IAvailableTargetConstraintsProvider8)?.SupportRealPaintCommands ?? false;
 
 		public IVisualManagerFontSettings FontSettings => _fontSettings;
+
+		/// <summary>The application the manager is below.</summary>
+		internal Guid ApplicationGuid => Utilities.GetApplicationGuid(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
+
+		/// <summary>Whether the download transfers the visualization's files to the PLC (a stored setting of the manager).</summary>
+		internal bool TransferFilesToPlc => _viewSettings.TransferFilesToPlc;
+
+		/// <summary>The device the manager is below (through its application); null where there is none.</summary>
+		internal IMetaObjectStub GetOwningDevice()
+		{
+			Guid gdParent = _metaObject.ParentObjectGuid;
+			while (gdParent != Guid.Empty && APEnvironment.ObjectMgr.ExistsObject(_metaObject.ProjectHandle, gdParent))
+			{
+				IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, gdParent);
+				if (typeof(IDeviceObject).IsAssignableFrom(mos.ObjectType))
+					return mos;
+				gdParent = mos.ParentObjectGuid;
+			}
+			return null;
+		}
 
 		/// <summary>
 		/// The visualization's files for a download to a folder: what the download collects (images, fonts, web files,

@@ -290,5 +290,31 @@ namespace PELTELOR.ElreVia.VisualObject
             get { return _GuidShowChangeConfigDialogFunction; }
             set { _GuidShowChangeConfigDialogFunction = value; }
         }
+
+        [DefaultSerialization("TransferFilesToPlc")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(true)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private bool _TransferFilesToPlc = true;
+
+        /// <summary>Whether the download transfers the visualization's files (images, text lists, fonts) to the PLC.</summary>
+        public bool TransferFilesToPlc
+        {
+            get { return _TransferFilesToPlc; }
+            set { _TransferFilesToPlc = value; }
+        }
+
+        [DefaultSerialization("TransferSvgAndConvertedImages")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(false)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private bool _TransferSvgAndConvertedImages = false;
+
+        /// <summary>Whether an image converted for the target is transferred with its original (SVG or source) file.</summary>
+        public bool TransferSvgAndConvertedImages
+        {
+            get { return _TransferSvgAndConvertedImages; }
+            set { _TransferSvgAndConvertedImages = value; }
+        }
     }
 }

@@ -13,6 +13,15 @@ namespace _3S.ElreVia.TrendRecordingObjects.SyncDownload
         internal const string PATH_PLACEHOLDER = @"$PlcLogic$/$trend$";
         internal static readonly Version RTS_VERSION_3580 = new Version("3.5.8.0");
 
+        /// <summary>The runtime's folder of the visualization's files (relative to its download folder), where the
+        /// runtime takes no synchronized transfer.</summary>
+        internal const string VISU_DIR = "visu";
+
+        internal static string GetDefaultVisuDir(Guid guidDeviceObject)
+        {
+            return VISU_DIR;
+        }
+
         internal static bool SupportsSynchronizedFileTransfer(Guid guidDeviceObject)
         {
             return GetRtsVersionFromDevdesc(guidDeviceObject) >= RTS_VERSION_3580;

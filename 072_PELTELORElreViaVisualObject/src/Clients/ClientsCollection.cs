@@ -22,9 +22,9 @@ namespace PELTELOR.ElreVia.VisualObject
 			{
 				IObject client = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, gdChild).Object;
 				if (client is ITargetVisualizationObject)
-					_targetVisus.Add(new TargetVisuClientInfo(gdChild, ((ITargetVisualizationObject)client).ViewSettings));
+					_targetVisus.Add(new TargetVisuClientInfo(nProjectHandle, gdChild, ((ITargetVisualizationObject)client).ViewSettings));
 				else if (client is IWebVisualizationObject)
-					_webVisus.Add(new WebVisuClientInfo(gdChild, ((IWebVisualizationObject)client).ViewSettings));
+					_webVisus.Add(new WebVisuClientInfo(nProjectHandle, gdChild, ((IWebVisualizationObject)client).ViewSettings));
 				// The remote target client (RemoteTargetVisualizationClientObject) stores no view settings here: it
 				// names no start visualization of its own, so it is in none of the lists.
 			}
@@ -35,5 +35,12 @@ namespace PELTELOR.ElreVia.VisualObject
 		internal IList<WebVisuClientInfo> GetWebVisus() => _webVisus;
 
 		internal IList<HMIClientInfo> GetRemoteTargetVisus() => _remoteTargetVisus;
+
+		internal bool ContainsTargetvisu => _targetVisus.Count > 0;
+
+		internal bool ContainsWebvisu => _webVisus.Count > 0;
+
+		/// <summary>Whether a client on the PLC (a target or web visualization) shows the visualizations, so that their files are downloaded.</summary>
+		internal bool AnyRequiresFilesDownload => ContainsTargetvisu || ContainsWebvisu;
 	}
 }

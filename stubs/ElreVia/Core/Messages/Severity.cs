@@ -11,5 +11,6 @@ namespace _3S.ElreVia.Core.Messages
         Hint,
         Success,
         Exception,
+        Fatal = FatalError,
     }
 }
