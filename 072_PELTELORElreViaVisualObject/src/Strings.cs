@@ -155,5 +155,9 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string TableNoVariableForColumn_Error => ResourceManager.GetString("TableNoVariableForColumn_Error", Culture);
 
         internal static string TableArrayMaxNumberOfRows_Error => ResourceManager.GetString("TableArrayMaxNumberOfRows_Error", Culture);
+
+        internal static string NonUniqueImageFilename_Warning => ResourceManager.GetString("NonUniqueImageFilename_Warning", Culture);
+
+        internal static string FontDownload_Prompt => ResourceManager.GetString("FontDownload_Prompt", Culture);
     }
 }

@@ -86,5 +86,21 @@ namespace PELTELOR.ElreVia.VisualObject
 		internal void GetStaticElementDrawingCommandsGVL(CodeGeneration.LanguageModelHelper lmh, string stMessageGuidPragma, bool bInternalMode, List<VisuRegistrationObject> usedVisus)
 		{
 		}
+
+		/// <summary>
+		/// The objects that refer to the image (its ID in lower case) of the image pool, each with the size it shows it
+		/// at. The checks of the elements that show images record them; none of those in the build records one, so
+		/// there are none.
+		/// </summary>
+		internal IEnumerable<IObjectInfo> GetReferencesFromImagePoolItem(IMetaObject imagePool, string stImageId) => new IObjectInfo[0];
+
+		/// <summary>How many objects refer to the image (its ID in lower case) of the image pool: none recorded (see above).</summary>
+		internal int GetRefCountFromImagePoolItem(IMetaObject imagePool, string stImageId) => 0;
+
+		/// <summary>
+		/// The fonts the visualizations use with the ranges of characters they show; recorded by the checks of the
+		/// elements' texts, none of which in the build records them, so null (nothing known).
+		/// </summary>
+		internal List<FontSettings.UsedFontAndRangeInfo> UsedFontAndRangesInfos { get; private set; }
 }
 }

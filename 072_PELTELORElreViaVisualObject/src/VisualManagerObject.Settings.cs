@@ -75,5 +75,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// VisuDownloadBase) is not in the build, so none are written.
 		/// </summary>
 		public bool CreateVisualizationFiles(string stFolder, bool bForDownload) => false;
+
+		/// <summary>The manager's font download settings (set in its editor, which is not in the repository); none: no font is downloaded.</summary>
+		private FontSettings.FontDownloadConfiguration _fontDownloadConfig;
+
+		internal FontSettings.FontDownloadConfiguration FontDownloadConfig => _fontDownloadConfig;
 	}
 }

@@ -290,5 +290,18 @@ namespace PELTELOR.ElreVia.VisualObject
             get { return _GuidShowChangeConfigDialogFunction; }
             set { _GuidShowChangeConfigDialogFunction = value; }
         }
+
+        [DefaultSerialization("TransferSvgAndConvertedImages")]
+        [StorageVersion("3.3.0.0")]
+        [StorageDefaultValue(false)]
+        [DefaultDuplication(DuplicationMethod.Copy)]
+        private bool _TransferSvgAndConvertedImages = false;
+
+        /// <summary>Whether a download sends an image's original file (an SVG) along with the image it was converted to for the target.</summary>
+        public bool TransferSvgAndConvertedImages
+        {
+            get { return _TransferSvgAndConvertedImages; }
+            set { _TransferSvgAndConvertedImages = value; }
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace _3S.ElreVia.Host
     {
         public List<ImagePoolItem> Items { get; private set; } = new List<ImagePoolItem>();
 
-        public void AddImage(string stID, string stFileName) => Items.Add(new ImagePoolItem(stID, stFileName));
+        public void AddImage(string stID, string stFileName) => Items.Add(new ImagePoolItem(stID, stFileName, Items.Count + 1));
 
         public IImagePoolItem GetImagePoolItemFromID(string stID) =>
             Items.FirstOrDefault(i => string.Equals(i.ID, stID, StringComparison.OrdinalIgnoreCase));
@@ -30,17 +30,52 @@ namespace _3S.ElreVia.Host
 
         public IImagePoolItem this[int nIndex] => Items[nIndex];
 
-        public class ImagePoolItem : IImagePoolItem
+        public class ImagePoolItem : IImagePoolItem3
         {
-            public ImagePoolItem(string stID, string stFileName)
+            public ImagePoolItem(string stID, string stFileName, int nItemId)
             {
                 ID = stID;
                 FileName = stFileName;
+                ItemId = nItemId;
             }
 
             public string ID { get; }
 
             public string FileName { get; }
+
+            public string FileID => ID + "|" + FileName;
+
+            public int ItemId { get; }
+
+            /// <summary>The image read from its file when asked.</summary>
+            public IImageInfo ImageInfo => new FileImageInfo(FileName);
+        }
+
+        private sealed class FileImageInfo : IImageInfo
+        {
+            private readonly string _stFileName;
+
+            public FileImageInfo(string stFileName) => _stFileName = stFileName;
+
+            /// <summary>A copy of the image in the file (the file is not kept open); null where it is missing or no image System.Drawing reads.</summary>
+            public System.Drawing.Image Image
+            {
+                get
+                {
+                    if (string.IsNullOrEmpty(_stFileName) || !System.IO.File.Exists(_stFileName))
+                        return null;
+                    try
+                    {
+                        using (var stream = System.IO.File.OpenRead(_stFileName))
+                        using (var image = System.Drawing.Image.FromStream(stream))
+                            return new System.Drawing.Bitmap(image);
+                    }
+                    catch (ArgumentException)
+                    {
+                        return null;
+                    }
+                }
+            }
         }
 
         public System.Drawing.Image GetImageFromID(string stID)
@@ -51,5 +86,7 @@ namespace _3S.ElreVia.Host
             using (var stream = System.IO.File.OpenRead(item.FileName))
                 return new System.Drawing.Bitmap(System.Drawing.Image.FromStream(stream));
         }
+
+        public IImagePoolItem GetImagePoolItem(int nIndex) => this[nIndex];
     }
 }

@@ -124,6 +124,13 @@ namespace _3S.ElreVia.Host
             public LibraryFile(string stPath) => _stPath = stPath;
 
             public string GetAbsolutePath(bool bResolvePlaceholders) => _stPath;
+
+            public string RelativePath => _stPath;
+
+            /// <summary>The stand-in's library is a library project opened by its name: no file data.</summary>
+            public byte[] GetPhysicalData() => null;
+
+            public bool Embedded => false;
         }
     }
 }

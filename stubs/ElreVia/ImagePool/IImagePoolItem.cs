@@ -6,5 +6,8 @@ namespace _3S.ElreVia.ImagePool
         string ID { get; }
 
         string FileName { get; }
+
+        /// <summary>The image's file in the project: "ID|file" (the part after '|' is the file's path).</summary>
+        string FileID { get; }
     }
 }

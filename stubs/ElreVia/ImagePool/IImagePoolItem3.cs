@@ -3,5 +3,10 @@ namespace _3S.ElreVia.ImagePool
 {
     public interface IImagePoolItem3 : IImagePoolItem
     {
+        /// <summary>The image as it is read from its file.</summary>
+        IImageInfo ImageInfo { get; }
+
+        /// <summary>The image's number in its pool.</summary>
+        int ItemId { get; }
     }
 }

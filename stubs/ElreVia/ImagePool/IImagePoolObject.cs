@@ -15,5 +15,8 @@ namespace _3S.ElreVia.ImagePool
 
         /// <summary>The image of the ID, read from its file; null where the pool has no such image or its file is missing.</summary>
         System.Drawing.Image GetImageFromID(string stID);
+
+        /// <summary>The image at the index (as the indexer).</summary>
+        IImagePoolItem GetImagePoolItem(int nIndex);
     }
 }

@@ -31,5 +31,11 @@ namespace _3S.ElreVia.VisualObject
             get => Key.HasValue(nameof(GeneralPropertySupport), typeof(bool)) && (bool)Key[nameof(GeneralPropertySupport)];
             set => Key[nameof(GeneralPropertySupport)] = value;
         }
+
+        /// <summary>
+        /// The fonts whose download the user has decided on, by name (true: downloaded), kept while the host runs.
+        /// </summary>
+        public System.Collections.Generic.IDictionary<string, bool> FontDownloadActivationInfo { get; } =
+            new System.Collections.Generic.Dictionary<string, bool>(System.StringComparer.OrdinalIgnoreCase);
     }
 }
