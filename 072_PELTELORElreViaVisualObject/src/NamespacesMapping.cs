@@ -68,7 +68,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// The namespace of the library project (its handle) in the library managers right below the object (the
 		/// application); empty where none references it.
 		/// </summary>
-		internal string GetNamespaceFromProject(int nProjectHandle, Guid gdParent, int nLibraryProjectHandle)
+		internal string GetNamespaceFromProject(int nProjectHandle, Guid gdParent, int nLibraryProjectHandle) =>
+			NamespaceSearchOptimizer.Find(Tuple.Create(nProjectHandle, gdParent, nLibraryProjectHandle), () => SearchNamespace(nProjectHandle, gdParent, nLibraryProjectHandle));
+
+		private string SearchNamespace(int nProjectHandle, Guid gdParent, int nLibraryProjectHandle)
 		{
 			string stPath = APEnvironment.Engine.Projects.GetProjectByHandle(nLibraryProjectHandle)?.Path;
 			if (stPath == null)

@@ -155,5 +155,11 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string TableNoVariableForColumn_Error => ResourceManager.GetString("TableNoVariableForColumn_Error", Culture);
 
         internal static string TableArrayMaxNumberOfRows_Error => ResourceManager.GetString("TableArrayMaxNumberOfRows_Error", Culture);
+
+        internal static string VisuUserMgmt_Error_Runtime_NotAllowed => ResourceManager.GetString("VisuUserMgmt_Error_Runtime_NotAllowed", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_NotYet => ResourceManager.GetString("VisuUserMgmt_DownloadUser_NotYet", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_Hint => ResourceManager.GetString("VisuUserMgmt_DownloadUser_Hint", Culture);
     }
 }

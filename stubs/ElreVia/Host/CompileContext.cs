@@ -61,6 +61,9 @@ namespace _3S.ElreVia.Host
 
         public ISignature[] AllSignatures => _pous.Cast<ISignature>().ToArray();
 
+        /// <summary>The stand-in's signatures have none below them: all of them.</summary>
+        public ISignature[] GetAllSignaturesFlatEx() => AllSignatures;
+
         public ISignature GetSignatureById(int nSignatureId) => nSignatureId >= 0 && nSignatureId < _pous.Count ? _pous[nSignatureId] : null;
 
         public ICompiledPOU4[] GetAllCompiledPOUsEx() => _pous.Cast<ICompiledPOU4>().ToArray();

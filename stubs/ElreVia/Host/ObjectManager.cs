@@ -331,6 +331,14 @@ namespace _3S.ElreVia.Host
 
             public IObject GetObject(bool bToModify) => bToModify ? _manager.GetObjectToModify(ProjectHandle, ObjectGuid).Object : Object;
 
+            /// <summary>A copy at the same place, with the same object and a list of the same properties of its own.</summary>
+            public object Clone()
+            {
+                var clone = new MetaObject(_manager, ProjectHandle, ObjectGuid, Parent, Name, Object);
+                clone.Properties.AddRange(Properties);
+                return clone;
+            }
+
             public List<IObjectProperty> Properties { get; } = new List<IObjectProperty>();
 
             public void AddProperty(IObjectProperty property)

@@ -45,21 +45,39 @@ namespace _3S.ElreVia.Host
 
         public int Count => Rows.Count;
 
-        /// <summary>The row's ID (column 0) and default text (column 1).</summary>
-        public ITextListRow GetTextListRowAt(int nIndex) => new Row(Rows[nIndex]);
+        /// <summary>The row's ID (column 0) and default text (column 1); setting one changes the row (told to no one).</summary>
+        public ITextListRow GetTextListRowAt(int nIndex) => new Row(Rows, nIndex);
 
         private sealed class Row : ITextListRow
         {
-            private readonly string[] _cells;
+            private readonly List<string[]> _rows;
 
-            public Row(string[] cells)
+            private readonly int _index;
+
+            public Row(List<string[]> rows, int nIndex)
             {
-                _cells = cells;
+                _rows = rows;
+                _index = nIndex;
             }
 
-            public string ID => _cells[0];
+            public string ID
+            {
+                get => _rows[_index][0];
+                set => _rows[_index][0] = value;
+            }
 
-            public string Default => _cells.Length > 1 ? _cells[1] : string.Empty;
+            public string Default
+            {
+                get => _rows[_index].Length > 1 ? _rows[_index][1] : string.Empty;
+                set
+                {
+                    string[] cells = _rows[_index];
+                    if (cells.Length < 2)
+                        Array.Resize(ref cells, 2);
+                    cells[1] = value;
+                    _rows[_index] = cells;
+                }
+            }
         }
 
         public void Dump(StreamWriter writer, char separator)

@@ -3,8 +3,8 @@ namespace _3S.ElreVia.TextList
 {
     public interface ITextListRow
     {
-        string ID { get; }
+        string ID { get; set; }
 
-        string Default { get; }
+        string Default { get; set; }
     }
 }

@@ -31,5 +31,12 @@ namespace _3S.ElreVia.VisualObject
             get => Key.HasValue(nameof(GeneralPropertySupport), typeof(bool)) && (bool)Key[nameof(GeneralPropertySupport)];
             set => Key[nameof(GeneralPropertySupport)] = value;
         }
+
+        /// <summary>When the user file of the user management is downloaded.</summary>
+        public VisuUserDataDownload UserDataDownload
+        {
+            get => Key.HasValue(nameof(UserDataDownload), typeof(int)) ? (VisuUserDataDownload)(int)Key[nameof(UserDataDownload)] : VisuUserDataDownload.ConditionalDownload;
+            set => Key[nameof(UserDataDownload)] = (int)value;
+        }
     }
 }

@@ -6,5 +6,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         ICompiledPOU4[] GetAllCompiledPOUsEx();
 
         ICompiledPOU GetCompiledPOUById(int nSignatureId);
+
+        /// <summary>Every signature of the context, those below others too.</summary>
+        ISignature[] GetAllSignaturesFlatEx();
     }
 }

@@ -10,5 +10,6 @@ namespace _3S.ElreVia.Core.LanguageModel
         String,
         klBool = Bool, klSigned = Signed, klUnsigned = Unsigned, klFloat = Float, klString = String,
         SignedLong = Signed, UnsignedLong = Unsigned,
+        magSignedInt = Signed, magUnsignedInt = Unsigned,
     }
 }

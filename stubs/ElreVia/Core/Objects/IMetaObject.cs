@@ -3,7 +3,7 @@ using System;
 
 namespace _3S.ElreVia.Core.Objects
 {
-    public interface IMetaObject : IMetaObjectStub
+    public interface IMetaObject : IMetaObjectStub, ICloneable
     {
         IObject Object { get; }
 
