@@ -161,5 +161,11 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string NonUniqueImageFilename_Warning => ResourceManager.GetString("NonUniqueImageFilename_Warning", Culture);
 
         internal static string FontDownload_Prompt => ResourceManager.GetString("FontDownload_Prompt", Culture);
+
+        internal static string VisuUserMgmt_Error_Runtime_NotAllowed => ResourceManager.GetString("VisuUserMgmt_Error_Runtime_NotAllowed", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_NotYet => ResourceManager.GetString("VisuUserMgmt_DownloadUser_NotYet", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_Hint => ResourceManager.GetString("VisuUserMgmt_DownloadUser_Hint", Culture);
     }
 }

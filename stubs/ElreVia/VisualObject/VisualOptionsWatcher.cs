@@ -37,5 +37,12 @@ namespace _3S.ElreVia.VisualObject
         /// </summary>
         public System.Collections.Generic.IDictionary<string, bool> FontDownloadActivationInfo { get; } =
             new System.Collections.Generic.Dictionary<string, bool>(System.StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>When the user file of the user management is downloaded.</summary>
+        public VisuUserDataDownload UserDataDownload
+        {
+            get => Key.HasValue(nameof(UserDataDownload), typeof(int)) ? (VisuUserDataDownload)(int)Key[nameof(UserDataDownload)] : VisuUserDataDownload.ConditionalDownload;
+            set => Key[nameof(UserDataDownload)] = (int)value;
+        }
     }
 }
