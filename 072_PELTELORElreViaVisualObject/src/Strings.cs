@@ -120,6 +120,10 @@ namespace PELTELOR.ElreVia.VisualObject
 
         internal static string Warning_SeveralMainStartHtm => ResourceManager.GetString("Warning_SeveralMainStartHtm", Culture);
 
+        internal static string Webvisu_CreatingHtmlFiles => ResourceManager.GetString("Webvisu_CreatingHtmlFiles", Culture);
+
+        internal static string WebVisuClientNotSupportedError => ResourceManager.GetString("WebVisuClientNotSupportedError", Culture);
+
         internal static string DuplicateInstanceName_Error_Pattern => ResourceManager.GetString("DuplicateInstanceName_Error_Pattern", Culture);
 
         internal static string ComplexElementInitProviderMissing_Error_Pattern => ResourceManager.GetString("ComplexElementInitProviderMissing_Error_Pattern", Culture);

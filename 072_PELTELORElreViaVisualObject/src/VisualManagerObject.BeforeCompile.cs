@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			int nProjectHandle = _metaObject.ProjectHandle;
 			Guid gdApplication = Utilities.GetApplicationGuid(nProjectHandle, _metaObject.ObjectGuid);
 			availableTargetConstraintsProvider2 = _targetProperties?.AvailableTargetConstraints as IAvailableTargetConstraintsProvider2;
-			constraintCheckerCache = new VisualConstraintCheckerCache();
+			constraintCheckerCache = VisualObjectEventWatcher.CreateVisualConstraintCheckerCache(_metaObject);
 
 			var checkedObjects = new List<Guid> { _metaObject.ObjectGuid };
 			foreach (Guid gd in APEnvironment.ObjectMgr.GetAllObjects(nProjectHandle))

@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     ITargetVisualizationViewSettings3 clientViewSettings3 = (ITargetVisualizationViewSettings3)clientViewSettings;
                     if (clientViewSettings3 != null)
                     {
-                        if (clientViewSettings3.ClientOperationType == eDefaultInputSetting.Keyboard)
+                        if (clientViewSettings3.ClientOperationType == eDefaultInputSetting.InputWithKeyboard)
                         {
                             settingsHelper.AddBooleanSetting("TargetVisu.HasKeyboard", true);
                         }

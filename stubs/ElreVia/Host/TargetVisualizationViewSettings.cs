@@ -45,5 +45,11 @@ namespace _3S.ElreVia.Host
         public eDefaultInputSetting ClientOperationType { get => _clientOperationType; set => _clientOperationType = value; }
 
         public bool ScaleTypeIsotropic { get => _scaleTypeIsotropic; set => _scaleTypeIsotropic = value; }
+
+        /// <summary>The buffer the client and the runtime exchange their data in, in bytes (50000 unless set).</summary>
+        [DefaultSerialization("CommBufferSize")]
+        private int _commBufferSize = 50000;
+
+        public int CommBufferSize { get => _commBufferSize; set => _commBufferSize = value; }
     }
 }

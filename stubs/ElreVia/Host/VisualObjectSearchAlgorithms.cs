@@ -43,9 +43,13 @@ namespace _3S.ElreVia.Host
         /// A visualization of the primary project by its name; one of another project (a library's) by the project's
         /// name and its own, dotted.
         /// </summary>
-        public string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication)
+        public string GetVisualizationPathWithContext(int nProjectHandle, Guid gdVisuObject, int nPrimaryProjectHandle, Guid gdApplication) =>
+            GetObjectPathWithContext(nProjectHandle, gdVisuObject, nPrimaryProjectHandle, gdApplication);
+
+        /// <summary>Any object (a text list, an image pool) by the same rule as a visualization.</summary>
+        public string GetObjectPathWithContext(int nProjectHandle, Guid gdObject, int nPrimaryProjectHandle, Guid gdApplication)
         {
-            string stName = SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdVisuObject).Name;
+            string stName = SystemInstances.ObjectMgr.GetMetaObjectStub(nProjectHandle, gdObject).Name;
             if (nProjectHandle == nPrimaryProjectHandle)
                 return stName;
             IProject project = SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle);

@@ -3,15 +3,9 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface ITargetVisualizationViewSettings : ICommonVisualizationClientViewSettings
     {
-        /// <summary>Whether the visualization is scaled to the display.</summary>
-        bool BestFit { get; }
-
         VisualClientSizeMode ClientSizeMode { get; }
 
         /// <summary>The display's size, where the size mode is user defined.</summary>
         System.Drawing.Size ClientSize { get; }
-
-        /// <summary>The client's update rate in milliseconds.</summary>
-        int UpdateRate { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace _3S.ElreVia.VisualObject
 {
     public interface IVisualObjectSearchAlgorithms3 : IVisualObjectSearchAlgorithms2
     {
+        /// <summary>The name the application finds any object by (a library's dotted with the library's name).</summary>
+        string GetObjectPathWithContext(int nProjectHandle, Guid gdObject, int nPrimaryProjectHandle, Guid gdApplication);
     }
 }

@@ -4,6 +4,7 @@ namespace _3S.ElreVia.VisualObject
     public enum VisualClientSizeMode
     {
         AutoDetect,
-        UserDefined
+        UserDefined,
+        VirtualSize
     }
 }

@@ -3,6 +3,6 @@ namespace _3S.ElreVia.VisualObject
 {
     public enum eDefaultInputSetting
     {
-        Keyboard
+        InputWithKeyboard
     }
 }
