@@ -120,6 +120,10 @@ namespace PELTELOR.ElreVia.VisualObject
 
         internal static string Warning_SeveralMainStartHtm => ResourceManager.GetString("Warning_SeveralMainStartHtm", Culture);
 
+        internal static string Webvisu_CreatingHtmlFiles => ResourceManager.GetString("Webvisu_CreatingHtmlFiles", Culture);
+
+        internal static string WebVisuClientNotSupportedError => ResourceManager.GetString("WebVisuClientNotSupportedError", Culture);
+
         internal static string DuplicateInstanceName_Error_Pattern => ResourceManager.GetString("DuplicateInstanceName_Error_Pattern", Culture);
 
         internal static string ComplexElementInitProviderMissing_Error_Pattern => ResourceManager.GetString("ComplexElementInitProviderMissing_Error_Pattern", Culture);
@@ -157,5 +161,15 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string TableArrayMaxNumberOfRows_Error => ResourceManager.GetString("TableArrayMaxNumberOfRows_Error", Culture);
 
         internal static string Visualization_Name => ResourceManager.GetString("Visualization_Name", Culture);
+
+        internal static string NonUniqueImageFilename_Warning => ResourceManager.GetString("NonUniqueImageFilename_Warning", Culture);
+
+        internal static string FontDownload_Prompt => ResourceManager.GetString("FontDownload_Prompt", Culture);
+
+        internal static string VisuUserMgmt_Error_Runtime_NotAllowed => ResourceManager.GetString("VisuUserMgmt_Error_Runtime_NotAllowed", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_NotYet => ResourceManager.GetString("VisuUserMgmt_DownloadUser_NotYet", Culture);
+
+        internal static string VisuUserMgmt_DownloadUser_Hint => ResourceManager.GetString("VisuUserMgmt_DownloadUser_Hint", Culture);
     }
 }

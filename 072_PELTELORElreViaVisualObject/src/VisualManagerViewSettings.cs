@@ -310,7 +310,7 @@ namespace PELTELOR.ElreVia.VisualObject
         [DefaultDuplication(DuplicationMethod.Copy)]
         private bool _TransferSvgAndConvertedImages = false;
 
-        /// <summary>Whether an image converted for the target is transferred with its original (SVG or source) file.</summary>
+        /// <summary>Whether a download sends an image's original file (an SVG) along with the image it was converted to for the target.</summary>
         public bool TransferSvgAndConvertedImages
         {
             get { return _TransferSvgAndConvertedImages; }

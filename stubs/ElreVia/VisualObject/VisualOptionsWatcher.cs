@@ -31,5 +31,18 @@ namespace _3S.ElreVia.VisualObject
             get => Key.HasValue(nameof(GeneralPropertySupport), typeof(bool)) && (bool)Key[nameof(GeneralPropertySupport)];
             set => Key[nameof(GeneralPropertySupport)] = value;
         }
+
+        /// <summary>
+        /// The fonts whose download the user has decided on, by name (true: downloaded), kept while the host runs.
+        /// </summary>
+        public System.Collections.Generic.IDictionary<string, bool> FontDownloadActivationInfo { get; } =
+            new System.Collections.Generic.Dictionary<string, bool>(System.StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>When the user file of the user management is downloaded.</summary>
+        public VisuUserDataDownload UserDataDownload
+        {
+            get => Key.HasValue(nameof(UserDataDownload), typeof(int)) ? (VisuUserDataDownload)(int)Key[nameof(UserDataDownload)] : VisuUserDataDownload.ConditionalDownload;
+            set => Key[nameof(UserDataDownload)] = (int)value;
+        }
     }
 }
