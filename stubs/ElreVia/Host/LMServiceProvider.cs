@@ -8,9 +8,13 @@ namespace _3S.ElreVia.Host
 {
     [TypeGuid("{3B0E5C61-7A2D-4E8F-9C14-5D6E7F801A92}")]
     [SystemInterface("_3S.ElreVia.Core.LanguageModel.ILMServiceProvider")]
-    public class LMServiceProvider : ILMServiceProvider, IPreCompileSmartCodingService
+    public class LMServiceProvider : ILMServiceProvider, IPreCompileSmartCodingService, ILanguageModelConfigurationService
     {
         public IPreCompileSmartCodingService PreCompileSmartCodingService => this;
+
+        public ILanguageModelConfigurationService ConfigurationService => this;
+
+        public ICompileOptions CompileOptions { get; } = new CompileOptions();
 
         public IExprement FindExpressionAtSourcePosition(ISourcePosition position, WhatToFind whatToFind, out ISignature signature)
         {

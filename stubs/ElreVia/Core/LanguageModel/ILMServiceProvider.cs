@@ -4,5 +4,7 @@ namespace _3S.ElreVia.Core.LanguageModel
     public interface ILMServiceProvider
     {
         IPreCompileSmartCodingService PreCompileSmartCodingService { get; }
+
+        ILanguageModelConfigurationService ConfigurationService { get; }
     }
 }
