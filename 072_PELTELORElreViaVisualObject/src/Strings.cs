@@ -171,5 +171,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static string VisuUserMgmt_DownloadUser_NotYet => ResourceManager.GetString("VisuUserMgmt_DownloadUser_NotYet", Culture);
 
         internal static string VisuUserMgmt_DownloadUser_Hint => ResourceManager.GetString("VisuUserMgmt_DownloadUser_Hint", Culture);
+
+        internal static string FontDownload_LimitedRange_Warning => ResourceManager.GetString("FontDownload_LimitedRange_Warning", Culture);
     }
 }

@@ -12,23 +12,27 @@ namespace PELTELOR.ElreVia.VisualObject
     using System.Reflection;
 
     using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.External;
+    using _3S.ElreVia.VisualObject;
+    using _3S.ElreVia.LibManObject;
+    using _3S.ElreVia.TrendRecordingObjects.SyncDownload;
+    using _3S.ElreVia.Host;
+    // using _3S.ElreVia.Core.External; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.Core.LanguageModel;
     using _3S.ElreVia.Core.Messages;
     using _3S.ElreVia.Core.Objects;
     using _3S.ElreVia.LanguageModelUtilities;
     using _3S.ElreVia.ImagePool;
     using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.RepositoryElementsResolver;
+    // using _3S.ElreVia.RepositoryElementsResolver; // host namespace that nothing here uses (the stand-in has no type in it)
     using _3S.ElreVia.TextList;
     using _3S.ElreVia.Utilities;
-    using PELTELOR.ElreVia.VisualEditor;
+    using _3S.ElreVia.VisualEditor;
     using PELTELOR.ElreVia.VisualElem;
     using PELTELOR.ElreVia.VisualObject.CodeGeneration;
     using PELTELOR.ElreVia.VisualObject.FontSettings;
     using PELTELOR.ElreVia.VisualObject.SyncDownload;
     using PELTELOR.ElreVia.VisualElemRepository;
-    using PELTELOR.ElreVia.VisualStyles;
+    using _3S.ElreVia.VisualStyles;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
@@ -844,7 +848,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 else if (LanguageModelUtils.GetNoPoolObjectsProjectSpecific(textList.MetaObject.ProjectHandle, true) &&
                          textList.MetaObject.ProjectHandle == APEnvironment.Engine.Projects.PrimaryProject.Handle)
                 {
-                    Guid appGuid = Utilities.GetApplicationGuid(APEnvironment.ObjectMgr.GetMetaObjectStub(textList.MetaObject.ProjectHandle, textList.MetaObject.ObjectGuid));
+                    Guid appGuid = Utilities.GetApplicationGuid(textList.MetaObject.ProjectHandle, textList.MetaObject.ObjectGuid);
                     if (appGuid != Guid.Empty)
                     {
                         IMetaObjectStub metaApp = APEnvironment.ObjectMgr.GetMetaObjectStub(textList.MetaObject.ProjectHandle, appGuid);

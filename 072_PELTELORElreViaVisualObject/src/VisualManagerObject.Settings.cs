@@ -93,10 +93,15 @@ namespace PELTELOR.ElreVia.VisualObject
 		}
 
 		/// <summary>
-		/// The visualization's files for a download to a folder: what the download collects (images, fonts, web files,
-		/// VisuDownloadBase) is not in the build, so none are written.
+		/// The visualization's files for a download, written into the folder as the runtime would keep them (images,
+		/// text lists, fonts, the user file; see VisuDownloadBase).
 		/// </summary>
-		public bool CreateVisualizationFiles(string stFolder, bool bForDownload) => false;
+		public bool CreateVisualizationFiles(string stFolder, bool bForDownload)
+		{
+			using (var download = new FolderVisuDownload(this, stFolder))
+				download.Download();
+			return true;
+		}
 
 		/// <summary>The manager's font download settings (set in its editor, which is not in the repository); none: no font is downloaded.</summary>
 		private FontSettings.FontDownloadConfiguration _fontDownloadConfig;

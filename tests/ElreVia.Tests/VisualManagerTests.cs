@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using _3S.ElreVia.Core;
 using Xunit;
 
@@ -163,6 +164,48 @@ namespace ElreVia.Tests
         public void TheCountOfUsedVariablesCountsAVariableThatTwoVisualizationsUseOnce()
         {
             Assert.Contains("g_udiUsedVariables : UDINT := 3;", BeforeCompileModel());
+        }
+
+        [Fact]
+        public void TheVisualizationFilesGoIntoTheFolderAndTwoImagesOfOneFileNameAreWarned()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visumanager-files");
+            Directory.CreateDirectory(Path.Combine(dir, "other"));
+            File.WriteAllText(Path.Combine(dir, "logo.png"), "red");
+            File.WriteAllText(Path.Combine(dir, "stop.png"), "blue");
+            File.WriteAllText(Path.Combine(dir, "other", "logo.png"), "green");
+            HostRunner.Program.Run("new-project", "VisuFiles");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("create", "3A9C0E51-7B24-4F86-9D13-58E2C6B7A041", "PLC/App", "Images");
+            Call("/PLC/App/Images", "AddImage", "Logo", Path.Combine(dir, "logo.png"));
+            Call("/PLC/App/Images", "AddImage", "Stop", Path.Combine(dir, "stop.png"));
+            HostRunner.Program.Run("create", "5B4A3928-1706-4F5E-8D7C-6B5A49382716", "PLC/App", "Errors");
+            Call("/PLC/App/Errors", "SetCell", "0", "0", "1");
+            Call("/PLC/App/Errors", "SetCell", "0", "1", "Overheat");
+            HostRunner.Program.Run("create", "99E55895-1E71-4555-96F6-717B2DD661AA", "PLC/App", "Manager");
+            HostRunner.Program.Run("create", "5C1D7E2A-93B4-4F60-8A1E-6D2F0B7C4E91", "PLC/App/Manager", "TargetVisu");
+            Version version = SystemInstances.CompilerVersionMgr.CompilerVersion;
+            try
+            {
+                Assert.True(SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out _));
+                string out1 = Path.Combine(dir, "out1");
+                Assert.Equal("True", Call("/PLC/App/Manager", "CreateVisualizationFiles", out1, "true"));
+                Assert.Equal("blue", File.ReadAllText(Path.Combine(out1, "visu", "stop.png")));
+                Assert.Equal("red", File.ReadAllText(Path.Combine(out1, "visu", "logo.png")));
+                Assert.Contains("1;Overheat", File.ReadAllText(Path.Combine(out1, "visu", "app.errors.txt")));
+
+                HostRunner.Program.Run("create", "3A9C0E51-7B24-4F86-9D13-58E2C6B7A041", "PLC/App", "Symbols");
+                Call("/PLC/App/Symbols", "AddImage", "Logo2", Path.Combine(dir, "other", "logo.png"));
+                int before = SystemInstances.MessageStorage.GetMessages(null).Length;
+                Assert.Equal("True", Call("/PLC/App/Manager", "CreateVisualizationFiles", Path.Combine(dir, "out2"), "true"));
+                Assert.Equal(new[] { "Logo", "Logo2" }, SystemInstances.MessageStorage.GetMessages(null).Skip(before)
+                    .Where(m => m.Text.Contains("is downloaded as 'logo.png'")).Select(m => m.Text.Split('\'')[1]));
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(version, out _);
+            }
         }
     }
 }

@@ -10,5 +10,7 @@ namespace _3S.ElreVia.Host
     public class LanguageModelUtilities : ILanguageModelUtilities2
     {
         public IPreCompileUtilities PreCompileUtils { get; } = new PreCompileUtilities();
+
+        public ICompileUtilities CompileUtils { get; } = new CompileUtilities();
     }
 }

@@ -4,5 +4,8 @@ namespace _3S.ElreVia.LanguageModelUtilities
     public interface ILanguageModelUtilities
     {
         IPreCompileUtilities PreCompileUtils { get; }
+
+        /// <summary>The compiler's helpers on expressions.</summary>
+        ICompileUtilities CompileUtils { get; }
     }
 }
