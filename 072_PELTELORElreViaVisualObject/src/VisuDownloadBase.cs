@@ -976,7 +976,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         foreach (var message in messages)
                         {
-                            fatalOccured |= message.Severity == Severity.Error || message.Severity == Severity.Fatal;
+                            fatalOccured |= message.Severity == Severity.Error || message.Severity == Severity.FatalError;
                         }
                     }
 

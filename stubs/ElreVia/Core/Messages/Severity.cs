@@ -11,6 +11,5 @@ namespace _3S.ElreVia.Core.Messages
         Hint,
         Success,
         Exception,
-        Fatal = FatalError,
     }
 }
