@@ -24,7 +24,7 @@ namespace _3S.ElreVia.Host
         {
             if (MainHtm != null)
                 return new WebvisuFile(arguments.FileName, Encoding.UTF8.GetBytes(string.Format(MainHtm,
-                    arguments.ScaleToDisplay ? "true" : "false", arguments.Width, arguments.Height, arguments.Clip ? "hidden" : "auto")));
+                    arguments.ScaleToDisplay ? "true" : "false", arguments.Width, arguments.Height, arguments.Clip ? "hidden" : "visible")));
             string stPage = string.Format("<!DOCTYPE html>\n<html><head><title>{0}</title></head>\n<body style=\"margin:0{1}\"><canvas width=\"{2}\" height=\"{3}\"></canvas></body></html>\n",
                 arguments.FileName, arguments.Clip ? ";overflow:hidden" : string.Empty, arguments.Width, arguments.Height);
             return new WebvisuFile(arguments.FileName, Encoding.UTF8.GetBytes(stPage));
