@@ -63,14 +63,15 @@ namespace PELTELOR.ElreVia.VisualElem
 			_guidOwningObject = initData.OwningObjectGuid;
 			_guidIdentification = Guid.NewGuid();
 			_memberList = new VisualElemMemberList();
-			_signature = initData.Signature;
+			// An element named by its type alone reads its type's signature from the repository.
+			_signature = initData.Signature ?? (_stTypeName.Length > 0 ? LanguageModelUtilities.FindSignatureGlobally(_stTypeName) : null);
 			_descriptionTree = null;
 			_originalDescriptionTree = null;
 			_sentinel = null;
 
-			if (initData.Signature != null && initData.InitByDefault)
+			if (_signature != null && initData.InitByDefault)
 			{
-				foreach (ITypeNode node in new TypeNodeTree(initData.Signature).TypeNodes)
+				foreach (ITypeNode node in new TypeNodeTree(_signature).TypeNodes)
 					AddDefaultMembers(node);
 			}
 			if (initData.SubElementType != null)

@@ -91,6 +91,8 @@ namespace PELTELOR.ElreVia.VisualElem
 						node = new BasicTypeNode(variable.Name, new TypeNodeType(IecName(type?.Class ?? TypeClass.Unknown)));
 						break;
 				}
+				foreach (string stAttribute in variable.Attributes ?? new string[0])
+					node.Attributes.AddAttribute(stAttribute, variable.GetAttributeValue(stAttribute));
 				Append(parent, node);
 				// A structure that contains itself (through a pointer's signature) is not unfolded again.
 				if (memberSign != null && signaturesOnPath.Add(memberSign.Id))

@@ -14,6 +14,10 @@ namespace ElreVia.Tests
     [Collection("Host")]
     public class VisualEditorToolBoxTests
     {
+        /// <summary>The trend's declaration (an element found by its type's name has the signature compiled first): the
+        /// Trace member's pragma names the host's trend packet provider.</summary>
+        private const string TrendDeclaration = "m_sTrendRecording : STRING; {attribute 'InitialValueProvider' := '9E251D5E-4E79-46A3-B2D0-0F08D451C019'} Trace : DWORD;";
+
         [Fact]
         public void TheToolBoxOffersEachElementInstalledForTheActiveProfileButThoseTheTargetLacks()
         {
@@ -57,7 +61,7 @@ namespace ElreVia.Tests
             IRepositorySource source = repository.Sources.AddRepositorySource("TrendTest", dir, false);
             try
             {
-                GenericVisualElemTests.Compile("VisuFbElemTrend", "m_sTrendRecording : STRING;");
+                GenericVisualElemTests.Compile("VisuFbElemTrend", TrendDeclaration);
                 HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
                 var view = (CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out _3S.ElreVia.Core.Views.IEditorViewFactory _);
                 var toolBox = (IToolBoxView)HostRunner.HostVerbs.OpenView(new Guid("1C243B97-28C7-494b-BF6C-4B158342FA86"), out System.Windows.Forms.Form _);
@@ -74,6 +78,53 @@ namespace ElreVia.Tests
                 var objects = _3S.ElreVia.Core.SystemInstances.ObjectMgr;
                 int nProject = HostRunner.Program.Find("PLC/App").ProjectHandle;
                 Assert.Single(objects.GetAllObjects(nProject).Where(g => objects.GetMetaObjectStub(nProject, g).ObjectType.Name == "TrendRecordingManagerObject"));
+            }
+            finally
+            {
+                _3S.ElreVia.Core.SystemInstances.Engine.Frame = null;
+                repository.Sources.RemoveRepositorySource(source, true);
+            }
+        }
+
+        [Fact]
+        public void EachTrendDroppedGetsARecordingNamedAfterItsTracePacketAndOpensItsConfiguration()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "visutrendrec-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "TrendRecTest.profile"), "Version\t3.5.16.0\n");
+            File.WriteAllText(Path.Combine(dir, "TrendRecTest.elements"), "VisuFbElemTrend\tTrend\tVisuElemsDiagram, 4.1.0.0 (System)\t\n");
+            var repository = (IVisualElementRepository)ComponentManager.Singleton.GetSystemInstanceOrCreate(new Guid("0C6B5A49-3D28-4E17-9F06-8A7B6C5D4E31"));
+            IRepositorySource source = repository.Sources.AddRepositorySource("TrendRecTest", dir, false);
+            try
+            {
+                GenericVisualElemTests.Compile("VisuFbElemTrend", TrendDeclaration);
+                HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+                HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out _3S.ElreVia.Core.Views.IEditorViewFactory _);
+                HostRunner.Program.Run("call", "_3S.ElreVia.Core.SystemInstances", "get_Engine");
+                HostRunner.Program.Run("call", "-", "get_Frame");
+                HostRunner.Program.Run("call", "-", "get_ActiveView");
+                HostRunner.Program.Run("call", "$ve=-", "get_VisualEditor");
+                HostRunner.Program.Run("call", "$ve", "get_ToolBoxItems");
+                HostRunner.Program.Run("call", "$it=System.Linq.Enumerable", "First", "-");
+                HostRunner.Program.Run("call", "$cr=PELTELOR.ElreVia.VisualEditor.VisualElementCreatorByToolboxItem", "new", "$it");
+                // Two trends dropped, as the editor's drop adds them; each, selected, opens the host's trace configuration.
+                foreach (string button in new[] { "_btnOK", "_btnCancel" })
+                {
+                    Assert.True(HostRunner.Program.Run("call", "$ve", "AddVisualElement", "$cr", "null", "true", "true"));
+                    HostRunner.Program.Run("call", "$ve", "get_CurrentVisualElemList");
+                    HostRunner.Program.Run("call", "$e=System.Linq.Enumerable", "Last", "-");
+                    HostRunner.Program.Run("call", "$ve", "SelectVisualElem", "$e");
+                    HostRunner.Program.Run("dialog", Path.Combine(dir, button + ".png"), button);
+                    HostRunner.Program.Run("call", "$ve", "ScheduleOpenElementSpecificConfigurationDialog", "$e");
+                    Assert.True(File.Exists(Path.Combine(dir, button + ".png")));
+                    HostRunner.Program.Run("call", "$ve", "SelectAll", "false");
+                }
+                var objects = _3S.ElreVia.Core.SystemInstances.ObjectMgr;
+                int nProject = HostRunner.Program.Find("PLC/App").ProjectHandle;
+                var recordings = objects.GetAllObjects(nProject).Select(g => objects.GetObjectToRead(nProject, g))
+                    .Where(mo => mo.Object is _3S.ElreVia.TrendRecordingObjects.ITrendRecordingObject2).ToList();
+                Assert.Equal(new[] { "TrendRecording", "TrendRecording_1" }, recordings.Select(mo => mo.Name));
+                Assert.Equal(new[] { "TrendRecording", "TrendRecording_1" }, recordings.Select(mo => ((_3S.ElreVia.TrendRecordingObjects.ITrendRecordingObject2)mo.Object).Packet.PacketName));
             }
             finally
             {

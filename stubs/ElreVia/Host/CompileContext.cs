@@ -243,12 +243,12 @@ namespace _3S.ElreVia.Host
 
             public ICompiledType CompiledType => Type;
 
-            /// <summary>The ST the stand-in compiles declares no attributes.</summary>
-            public string GetAttributeValue(string stAttribute) => null;
+            /// <summary>The attributes of the variable's pragmas.</summary>
+            public string GetAttributeValue(string stAttribute) => _variable.Attributes.TryGetValue(stAttribute, out string value) ? value : null;
 
-            public string[] Attributes => new string[0];
+            public string[] Attributes => _variable.Attributes.Keys.ToArray();
 
-            public bool HasAttribute(string stAttribute) => false;
+            public bool HasAttribute(string stAttribute) => _variable.Attributes.ContainsKey(stAttribute);
 
             public IType OriginalType => Type;
 

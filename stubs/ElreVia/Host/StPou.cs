@@ -3,7 +3,8 @@
 // data area; its code is a system entry) or "FUNCTION name : type" (variables in the frame), VAR
 // blocks of elementary types up to 32 bits and STRING ("x AT %MB<n> : type" places x at byte n of the
 // memory area), assignments, IF/ELSE, WHILE, and expressions with OR XOR AND, comparisons, + - * / MOD,
-// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string. A
+// NOT, parentheses, numbers (16#.. too), TRUE and FALSE; a string takes a 'literal' or a string; pragmas
+// ({attribute 'name' := 'value'}) before the POU and before a variable's name. A
 // binary operator works in the larger of its operands' types (a number takes the other's); a
 // comparison gives BOOL. For a code generator that walks the parse tree itself, ParseTree is the POU
 // in the compiler's tree form (StParseTree); what it generates is left in the POU (CompiledCode,
@@ -35,8 +36,12 @@ namespace _3S.ElreVia.Host
 
         public string Name { get; }
 
-        /// <summary>The attributes its pragmas give ({attribute 'name' := 'value'}), the value empty where none is given.</summary>
+        /// <summary>The attributes its pragmas before PROGRAM or FUNCTION give ({attribute 'name' := 'value'}), the value empty
+        /// where none is given; the pragmas before a variable's name in a VAR block are that variable's.</summary>
         public Dictionary<string, string> Attributes { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The pragmas after the first word, by the index of the word they stand before.</summary>
+        private readonly Dictionary<int, Dictionary<string, string>> _pragmas = new Dictionary<int, Dictionary<string, string>>();
 
         private IStatement _parseTree;
 
@@ -95,8 +100,14 @@ namespace _3S.ElreVia.Host
                 {
                     if (m.Groups["bad"].Success)
                         throw Error($"unexpected '{m.Value}'", line);
-                    if (m.Groups["an"].Success)
+                    if (m.Groups["an"].Success && _tokens.Count == 0)
                         Attributes[m.Groups["an"].Value] = m.Groups["av"].Value;
+                    else if (m.Groups["an"].Success)
+                    {
+                        if (!_pragmas.ContainsKey(_tokens.Count))
+                            _pragmas[_tokens.Count] = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                        _pragmas[_tokens.Count][m.Groups["an"].Value] = m.Groups["av"].Value;
+                    }
                     if (m.Groups["t"].Success)
                         _tokens.Add(new KeyValuePair<string, int>(m.Groups["t"].Value, line));
                 }
@@ -111,12 +122,15 @@ namespace _3S.ElreVia.Host
             {
                 while (!Is("END_VAR"))
                 {
+                    _pragmas.TryGetValue(_pos, out Dictionary<string, string> attributes);
                     string stName = Identifier();
                     int? address = null;
                     if (Is("AT"))
                         address = int.Parse(Next().Substring(3));
                     Expect(":");
                     Declare(stName, Type(), address);
+                    if (attributes != null)
+                        Variables.Last().Attributes = attributes;
                     Expect(";");
                 }
             }
@@ -300,6 +314,9 @@ namespace _3S.ElreVia.Host
             public TypeClass Class { get; }
 
             public Location Location { get; }
+
+            /// <summary>The attributes its pragmas give.</summary>
+            public Dictionary<string, string> Attributes { get; internal set; } = new Dictionary<string, string>();
         }
 
         /// <summary>A statement; an IF or WHILE has a Condition and Then (and Else), an assignment a Target and Value.</summary>
