@@ -79,12 +79,36 @@ namespace PELTELOR.ElreVia.VisualObject
 		}
 
 		/// <summary>
-		/// The drawing commands of the used visualizations' static elements as a GVL: they come from the visualization's
-		/// code generation (its static element optimizer), which is not in the build, so none are collected and no GVL
-		/// is written.
+		/// The drawing commands of the used visualizations' static elements (those the editor marked, which the
+		/// visualization's code generation leaves out) as the GVL __StaticElementDrawingCommandsGVL in the language model:
+		/// for each visualization with static elements the bytes of their paint commands, drawn by the static element
+		/// optimizer in the byte order of the visualization's device, and the count of the commands, under the names its
+		/// Paint passes them by. Nothing drawn still gives a one-byte array, as the Paint refers to it.
 		/// </summary>
 		internal void GetStaticElementDrawingCommandsGVL(CodeGeneration.LanguageModelHelper lmh, string stMessageGuidPragma, bool bInternalMode, List<VisuRegistrationObject> usedVisus)
 		{
+			var declarations = new CodeGeneration.Obsolete.DeclarationHelper(false);
+			foreach (VisuRegistrationObject visu in usedVisus)
+			{
+				var elements = (APEnvironment.ObjectMgr.GetObjectToRead(visu.ProjectHandle, visu.ObjectGuid).Object as VisualObject)?.VisualElemList;
+				if (elements == null || !System.Linq.Enumerable.Any(elements, CodeGeneration.StaticElementOptimizer.IsStaticElement))
+					continue;
+				var byteOrder = default(_3S.ElreVia.Core.LanguageModel.ByteOrder);
+				var devId = Utilities.GetParentDeviceIdentificationIncludingSimulation(visu.ProjectHandle, visu.ObjectGuid);
+				if (devId != null)
+					byteOrder = new VisualizationTargetsettings(devId).ByteOrderDevice;
+				var application = APEnvironment.ObjectManagerUtilities.FindOwningObject(visu.ProjectHandle, visu.ObjectGuid, typeof(_3S.ElreVia.ApplicationObject.IApplicationObject));
+				var buffer = new CodeGeneration.StaticElementOptimizer().GetStaticElementBuffer(elements, visu.ProjectHandle, visu.ObjectGuid, application?.ObjectGuid ?? System.Guid.Empty, byteOrder);
+				byte[] data = buffer.Data;
+				string stNamePart = CodeGeneration.CodeGenerationVisu.GetStaticElementVarNamePart(visu.ProjectHandle, visu.Name);
+				declarations.AddVariable(_3S.ElreVia.Core.LanguageModel.Operator.VarGlobal, string.Format("ARRAY[0..{0}] OF BYTE", System.Math.Max(data.Length, 1) - 1),
+					"g_arr" + stNamePart, data.Length > 0 ? "[" + string.Join(", ", data) + "]" : null);
+				declarations.AddVariable(_3S.ElreVia.Core.LanguageModel.Operator.VarGlobal, "UDINT", "g_udi" + stNamePart + "CommandCount", buffer.CommandCount.ToString());
+			}
+			string stDeclarations = declarations.GetText();
+			if (stDeclarations.Length > 0)
+				lmh.LanguageModel.AddPou(GuidHelper.CreateNameBasedGuid(Utilities.PluginGuid, System.Guid.Empty, "__StaticElementDrawingCommandsGVL"), System.Guid.Empty,
+					"__StaticElementDrawingCommandsGVL", stMessageGuidPragma + System.Environment.NewLine + stDeclarations, null);
 		}
 
 		/// <summary>

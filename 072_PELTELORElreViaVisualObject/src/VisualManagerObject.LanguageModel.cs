@@ -45,6 +45,9 @@ namespace PELTELOR.ElreVia.VisualObject
 				// checks that count their variables and the GVLs around them; no visualization profile names the id of
 				// the one the code needs, so it is 0.
 				FillBeforeCompileLanguageModel(lmmixture, idents, 0, VisualModeUtilities.IsVisualizationUsedInInternalMode(_metaObject));
+				// What the helpers built into the helper's language model (the static elements' drawing commands) goes in too.
+				foreach (System.Xml.Linq.XElement entry in System.Xml.Linq.XElement.Parse(lmh.LanguageModel.ToXml()).Elements())
+					entry.WriteTo(xmlWriter);
 				xmlWriter.WriteEndElement();
 			}
 			return writer.ToString();

@@ -107,9 +107,10 @@ namespace ElreVia.Tests
 
         /// <summary>
         /// An application with two visualizations of one lamp each (two variables each, one of them the same in both)
-        /// and a manager with a target client, its model asked for with the compiler of 3.5.17.
+        /// and a manager with a target client, its model asked for with the compiler of 3.5.17; the lamp of the
+        /// visualization staticVisu marked static, as the editor marks it.
         /// </summary>
-        private static string BeforeCompileModel()
+        private static string BeforeCompileModel(string staticVisu = null)
         {
             string file = Path.Combine(Path.GetTempPath(), "visumanager-lamp.st");
             File.WriteAllText(file, "PROGRAM VisuElemLamp\nVAR m_sA : STRING; m_sB : STRING; END_VAR\nEND_PROGRAM\n");
@@ -127,6 +128,8 @@ namespace ElreVia.Tests
                 elem.Init(new GenericVisualElemTests.InitData { Signature = lamp, Identifier = "Lamp1", OwningObjectGuid = g });
                 elem.GetVisualElemMember("m_sA").Value = visu[1];
                 elem.GetVisualElemMember("m_sB").Value = visu[2];
+                if (visu[0] == staticVisu)
+                    elem.GetVisualElemMember("__StaticElementMember", true, true);
                 var mo = SystemInstances.ObjectMgr.GetObjectToModify(h, g);
                 ((PELTELOR.ElreVia.VisualObject.VisualObject)mo.Object).VisualElemList = new PELTELOR.ElreVia.VisualElem.VisualElemList(new System.Collections.ArrayList { elem });
                 SystemInstances.ObjectMgr.SetObject(mo, true, null);
@@ -164,6 +167,16 @@ namespace ElreVia.Tests
         public void TheCountOfUsedVariablesCountsAVariableThatTwoVisualizationsUseOnce()
         {
             Assert.Contains("g_udiUsedVariables : UDINT := 3;", BeforeCompileModel());
+        }
+
+        [Fact]
+        public void TheStaticElementsDrawingCommandsGVLDeclaresTheArrayAndCountOfTheVisualizationWithAStaticElementOnly()
+        {
+            string model = BeforeCompileModel("MainVisu");
+            Assert.Contains("name=\"__StaticElementDrawingCommandsGVL\"", model);
+            Assert.Contains("g_arrmainvisu : ARRAY[0..0] OF BYTE;", model);
+            Assert.Contains("g_udimainvisuCommandCount : UDINT := 0;", model);
+            Assert.DoesNotContain("g_arroverview", model);
         }
 
         [Fact]

@@ -169,24 +169,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
 
             // Statische Elemente aus der GVL der Zeichenbefehle übergeben.
-            var projectIdSuffix = APEnvironment.Engine.Projects.GetProjectByHandle(_context.VisualObject.MetaObject.ProjectHandle).Id;
-            // The primary project gets an empty suffix, so its names are "g_arr" plus the
-            // lower-cased object name. Any other project appends its escaped id, so the generated
-            // GVL names stay distinct per project.
-            if (APEnvironment.Engine.Projects.PrimaryProject.Handle == _context.VisualObject.MetaObject.ProjectHandle)
-            {
-                projectIdSuffix = string.Empty;
-            }
-            else
-            {
-                projectIdSuffix = Utilities.EscapeProjectId(projectIdSuffix);
-            }
-
-            // These two names must match the variables in __StaticElementDrawingCommandsGVL, which
-            // are lower-cased with ToLowerInvariant. For an object named "Main" in the primary
-            // project, the names are "g_arrmain" and "g_arrmainCommandCount".
-            var strBufArrayVarName = $"g_arr{_context.VisualObject.MetaObject.Name.ToLowerInvariant()}{projectIdSuffix}";
-            var strUdiCmdSizeVarName = $"g_udi{_context.VisualObject.MetaObject.Name.ToLowerInvariant()}{projectIdSuffix}CommandCount";
+            // These two names are those of the variables in __StaticElementDrawingCommandsGVL, which
+            // the visual manager writes with the same name part. For an object named "Main" in the
+            // primary project, the names are "g_arrmain" and "g_udimainCommandCount".
+            var stStaticElementVarNamePart = GetStaticElementVarNamePart(_context.VisualObject.MetaObject.ProjectHandle, _context.VisualObject.MetaObject.Name);
+            var strBufArrayVarName = $"g_arr{stStaticElementVarNamePart}";
+            var strUdiCmdSizeVarName = $"g_udi{stStaticElementVarNamePart}CommandCount";
             var strBufArrayComAccessExpression = this.LMBuilder.CreateCompoAccessExpression(null, this.LMHelp.CreateVarExpr("__StaticElementDrawingCommandsGVL"), this.LMHelp.CreateVarExpr(strBufArrayVarName));
             var udiCmdSizeComAccessExpr = this.LMBuilder.CreateCompoAccessExpression(null, this.LMHelp.CreateVarExpr("__StaticElementDrawingCommandsGVL"), this.LMHelp.CreateVarExpr(strUdiCmdSizeVarName));
             // The static element fields are only filled when the element list cast to
@@ -253,6 +241,18 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
 
             return paintBackgroundStatements;
+        }
+
+        /// <summary>
+        /// What follows "g_arr"/"g_udi" in the names of a visualization's variables in __StaticElementDrawingCommandsGVL:
+        /// its name lower-cased with ToLowerInvariant, then, outside the primary project, the escaped id of its project
+        /// (so the names stay distinct per project).
+        /// </summary>
+        internal static string GetStaticElementVarNamePart(int nProjectHandle, string stVisuName)
+        {
+            string projectIdSuffix = APEnvironment.Engine.Projects.PrimaryProject.Handle == nProjectHandle
+                ? string.Empty : Utilities.EscapeProjectId(APEnvironment.Engine.Projects.GetProjectByHandle(nProjectHandle).Id);
+            return stVisuName.ToLowerInvariant() + projectIdSuffix;
         }
 
         /// <summary>

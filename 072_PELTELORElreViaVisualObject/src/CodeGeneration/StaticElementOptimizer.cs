@@ -24,11 +24,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             return elem?.GetVisualElemMember(STATIC_ELEMENT_MEMBER)?.Value is bool bStatic && bStatic;
         }
 
-        /// <summary>The elements of the list that are not static, in their order.</summary>
+        /// <summary>The elements of the list that are not static, in their order, with the list's background (the Paint reads it there).</summary>
         internal static IVisualElemList GetElementListWithoutStaticElements(IVisualElemList elements, int nProjectHandle, Guid objectGuid)
         {
             Debug.Assert(elements != null, "elements != null");
-            return new PELTELOR.ElreVia.VisualElem.VisualElemList(elements.Where(e => !IsStaticElement(e)).ToList());
+            return new PELTELOR.ElreVia.VisualElem.VisualElemList(elements.Where(e => !IsStaticElement(e)).ToList()) { Background = (elements as IVisualElemList3)?.Background };
         }
 
         /// <summary>
