@@ -457,6 +457,12 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 _toolBoxView = (IToolBoxView) e.View;
             }
+            // The property view that opens shows the selected elements' properties and hands their changes here.
+            if (e.View is IPropertyViewEx2 && _propertyView == null)
+            {
+                _propertyView = (IPropertyView) e.View;
+                ((IPropertyViewEx2)_propertyView).ChangedViewProperties += this.OnPropertiesChanged;
+            }
         }
 
         private void OnFrameViewClosed(object sender, ViewEventArgs e)
@@ -473,6 +479,11 @@ namespace PELTELOR.ElreVia.VisualEditor
             if (e.View == _toolBoxView)
             {
                 _toolBoxView = null;
+            }
+            if (e.View == _propertyView)
+            {
+                ((IPropertyViewEx2)_propertyView).ChangedViewProperties -= this.OnPropertiesChanged;
+                _propertyView = null;
             }
         }
 

@@ -760,6 +760,9 @@ namespace PELTELOR.ElreVia.VisualEditor
             // Subscribe to frame events
             ((IEngine)APEnvironment.Engine).Frame.ViewOpened += new ViewEventHandler(OnFrameViewOpened);
             ((IEngine)APEnvironment.Engine).Frame.ViewClosed += new ViewEventHandler(OnFrameViewClosed);
+            // A property view already open is joined as one that opens now.
+            foreach (IView view in ((IEngine)APEnvironment.Engine).Frame.GetViews(Guids.EffectivePropertyViewFactoryGuid))
+                OnFrameViewOpened(this, new ViewEventArgs(view));
 
             if (((IEngine)APEnvironment.Engine).Frame is IFrame8)
                 ((IFrame8)((IEngine)APEnvironment.Engine).Frame).ActiveViewChanged += new EventHandler(OnFrameActiveViewChanged);

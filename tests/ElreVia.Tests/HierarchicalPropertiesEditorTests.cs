@@ -13,7 +13,8 @@ using Run = HostRunner.Program;
 
 namespace ElreVia.Tests
 {
-    /// <summary>069's interface editor on a visualization's interface, as the host's page creates and drives it.</summary>
+    /// <summary>069's interface editor on a visualization's interface, as the host's page creates and drives it, and its input
+    /// assistant's interface variables.</summary>
     [Collection("Host")]
     public class HierarchicalPropertiesEditorTests
     {
@@ -141,6 +142,21 @@ namespace ElreVia.Tests
             // The right category, inserted into the left list, comes with its property.
             ((IDiffGenericListNode)leftTree).InsertAndDeleteFromList(a, new[] { (IDiffGenericListMemberNode)rightTree.ChildNodes[1] }, new IDiffGenericListMemberNode[0]);
             Assert.Equal("Velocity Limits Max", Names(left));
+        }
+
+        [Fact]
+        public void TheInterfaceVariablesCategoryOffersTheVisualizationsInputsAndOutputs()
+        {
+            Run.Run("new-project", "P");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Gauge");
+            IMetaObjectStub gauge = Run.Find("PLC/App/Gauge");
+            VisualEditorDialogsTests.AddInterface(gauge, "VAR_INPUT rFill : REAL; END_VAR VAR_OUTPUT bAck : BOOL; END_VAR VAR nTmp : INT; END_VAR");
+            var categories = (_3S.ElreVia.InputAssistant.IInputAssistantCategory2[])typeof(HierarchicalPropertiesEditor).Assembly
+                .GetType("PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor.CommonInputAssistantCategories")
+                .GetMethod("GetInterfaceVariablesCategories").Invoke(null, new object[] { gauge.ProjectHandle, gauge.ObjectGuid });
+            Assert.Equal(new[] { "rFill", "bAck" }, categories.Single().GetItems(false, gauge.ProjectHandle, gauge.ObjectGuid).Select(i => i.Name));
         }
     }
 }

@@ -57,7 +57,7 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The visualization's interface, as the host keeps it with the visualization.</summary>
-        private static void AddInterface(IMetaObjectStub visu, string stDeclaration)
+        internal static void AddInterface(IMetaObjectStub visu, string stDeclaration)
         {
             var declaration = new _3S.ElreVia.Host.POUObject();
             ((_3S.ElreVia.VarDeclObject.ITextVarDeclObject)declaration.Interface).TextDocument.Text = stDeclaration;

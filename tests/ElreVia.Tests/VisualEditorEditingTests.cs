@@ -15,7 +15,8 @@ using Run = HostRunner.Program;
 
 namespace ElreVia.Tests
 {
-    /// <summary>069's visual editor's copy, paste and delete, through its standard commands as the host calls them, and its background dialog.</summary>
+    /// <summary>069's visual editor's copy, paste and delete, through its standard commands as the host calls them, its background dialog,
+    /// the in-place text, the property view and the undo of a move.</summary>
     [Collection("Host")]
     public class VisualEditorEditingTests
     {
@@ -166,6 +167,76 @@ namespace ElreVia.Tests
                 Run.Run("mouse", "VisualEditor", "170", "100", "click");
                 Assert.False(textBox.Visible);
                 Assert.True(e2.Selected);
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                RemoveSource(source);
+            }
+        }
+
+        [Fact]
+        public void TheSelectedElementsPropertiesShowInThePropertyViewWhoseChangeReachesTheElementWithItsUndo()
+        {
+            // The property view open before the editor: a click selects Box2, the view shows its properties, a change reaches it.
+            Run.Run("open-view", "458169A4-3ABD-4340-AB70-8B75496D76AA");
+            var view = OpenTwoBoxes("PropertyViewTest", 2, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                IFrame frame = SystemInstances.Engine.Frame;
+                _3S.ElreVia.PropertyView.IPropertyViewNode X(_3S.ElreVia.Host.PropertyView v) => v.RootNodes.Single().Children.Single(n => n.Item.Name == "m_iX");
+                Run.Run("mouse", "VisualEditor", "170", "100", "click");
+                var propertyView = frame.GetViews().OfType<_3S.ElreVia.Host.PropertyView>().Single();
+                propertyView.ChangeValues(new[] { X(propertyView) }, new object[] { "42" });
+                Assert.Equal("42", e2.GetVisualElemMember("m_iX").Value.ToString());
+                Assert.Equal("42", X(propertyView).Item.DataObject.ToString());
+                // Closed, the view opens again with the next selection, and takes the next change; undo takes it back.
+                frame.CloseView(propertyView);
+                Run.Run("mouse", "VisualEditor", "170", "100", "click");
+                propertyView = frame.GetViews().OfType<_3S.ElreVia.Host.PropertyView>().Single();
+                propertyView.ChangeValues(new[] { X(propertyView) }, new object[] { "7" });
+                Assert.Equal("7", e2.GetVisualElemMember("m_iX").Value.ToString());
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal("42", e2.GetVisualElemMember("m_iX").Value.ToString());
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = null;
+                RemoveSource(source);
+            }
+        }
+
+        /// <summary>The colour the editor shows on the screen at a point of its own (as the runner's snapshot sees it).</summary>
+        private static int ScreenColour(VisualEditor editor, int x, int y)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visueditor-" + Guid.NewGuid().ToString("N") + ".png");
+            Run.Run("snapshot", file);
+            System.Drawing.Point at = editor.PointToScreen(new System.Drawing.Point(x, y));
+            System.Drawing.Point form = editor.FindForm().Location;
+            int nColour;
+            using (var bitmap = new System.Drawing.Bitmap(file))
+                nColour = bitmap.GetPixel(at.X - form.X, at.Y - form.Y).ToArgb();
+            File.Delete(file);
+            return nColour;
+        }
+
+        [Fact]
+        public void AMoveUndoneDrawsTheElementAtItsOldPlace()
+        {
+            var view = OpenTwoBoxes("MoveUndoTest", 2, out IRepositorySource source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                var editor = (VisualEditor)view.VisualEditor;
+                // Box2 (150, 90, 60, 30) dragged by 40, 20 (its right edge to x 250), undone: drawn at its old place alone.
+                Run.Run("mouse", "VisualEditor", "170", "100", "down");
+                Run.Run("mouse", "VisualEditor", "190", "110");
+                Run.Run("mouse", "VisualEditor", "210", "120");
+                Run.Run("mouse", "VisualEditor", "210", "120", "up");
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                System.Drawing.Rectangle rect = System.Drawing.Rectangle.Empty;
+                e2.GetRect(ref rect, true, false);
+                Assert.Equal(new System.Drawing.Rectangle(150, 90, 60, 30), rect);
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), ScreenColour(editor, 250, 118));
             }
             finally
             {

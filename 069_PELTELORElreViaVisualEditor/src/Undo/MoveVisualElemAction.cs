@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			_editor.FindElementById(_nElemId, out IVisualElem _, out IVisualElem elem);
 			elem?.Offset(xOffset, yOffset);
-			_editor.Invalidate();
+			_editor.OnVisualElementChanged(elem, null);
 		}
 	}
 }

@@ -1,7 +1,8 @@
-// Stand-in for the host platform: the property view: shows the property tree of the active view
-// (name = value, an enum as its chosen text) and passes the user's changes on.
+// Stand-in for the host platform: the property view: shows the property tree of the active view, or of the pane in it that
+// provides one (name = value, an enum as its chosen text), and passes the user's changes on.
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Views;
@@ -25,12 +26,17 @@ namespace _3S.ElreVia.Host
 
         public void UpdateModel()
         {
-            RootNodes = (SystemInstances.Engine.Frame.ActiveView as IPropertyViewModelProvider)?.PropertyRootNodes ?? new IPropertyViewNode[0];
+            IView view = SystemInstances.Engine.Frame.ActiveView;
+            RootNodes = (view as IPropertyViewModelProvider ?? ProviderOf(view?.Control))?.PropertyRootNodes ?? new IPropertyViewNode[0];
             _tree.Nodes.Clear();
             foreach (IPropertyViewNode node in RootNodes)
                 _tree.Nodes.Add(TreeNodeOf(node));
             _tree.ExpandAll();
         }
+
+        /// <summary>The control, else the first control inside it (a pane of an editor of several), that provides properties.</summary>
+        private static IPropertyViewModelProvider ProviderOf(Control control) =>
+            control as IPropertyViewModelProvider ?? control?.Controls.Cast<Control>().Select(ProviderOf).FirstOrDefault(p => p != null);
 
         /// <summary>What the user does in the view: gives new values to properties.</summary>
         public void ChangeValues(IPropertyViewNode[] nodes, object[] values)

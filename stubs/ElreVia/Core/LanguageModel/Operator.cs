@@ -264,8 +264,8 @@ namespace _3S.ElreVia.Core.LanguageModel
         FB = FunctionBlock, Prog = Program,
         // The names of the immediate window (056's evaluator): the comparisons, and the conversion TO_INT.
         GtEq = Ge, LtEq = Le, ToInt = Object + 1,
-        // The declaration keywords; In and Out: the direction of a visualization's interface variable.
-        Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In, Out,
+        // The declaration keywords; In and Out: a visualization's interface variable passed in or out (its kind).
+        Var = 4000, Var_Input, Var_Output, Var_InOut, Const, End_Var, In = Var_Input, Out = Var_Output,
         // The comparisons of a version (a visualization style's) with a constraint.
         elementaryEqual = 5000, elementaryGreater, elementaryGreaterEqual, elementaryLesser, elementaryLesserEqual,
         // The kinds of a visualization's interface variable: its declaration keywords; lcVarInputOutput: an in-out
