@@ -206,6 +206,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ConnectAnsweredThroughTheLoginDialogLinksTheProjectAndStoresTheCredential()
+        {
+            // No credential stored for the new server: the connect asks for one in the login dialog (on a worker thread).
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zaldetor-tests", Guid.NewGuid().ToString("N"))).FullName;
+            string output = HostFixture.RunProgram($"new-project {dir}/Kiln3 + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - PLC 4096 \"1060 0001\" 1.2.0.0"
+                + " + add-object ECADC42E-716E-4FF3-A93C-0CD143F9743F PLC App + run-command 0E1415D3-E28C-46ec-93B1-10A1D470F9DF + automation-server ines r0ller"
+                + $" + dialog {dir}/login.png _tbUsername=ines _tbPassword=r0ller _bOk + run-command D8B9D886-EEB7-4434-BDCA-0F9484710293 1 \"{{server}}\" Kiln3 m", out int exitCode);
+            Assert.NotNull(output);
+            Assert.Contains("Connect to server: done", output);
+            Assert.Equal(0, exitCode);
+            Assert.True(File.Exists(Path.Combine(dir, "Kiln3.casref")));
+            string server = output.Split('\n').Single(l => l.StartsWith("automation server at ")).Substring("automation server at ".Length).Trim();
+            Assert.Contains($"ELREVIA.ZALDETOR.CREDS://{server}\tines\tr0ller", File.ReadAllLines(Path.Combine(Path.GetTempPath(), "runner-tests-credentials.txt")));
+        }
+
+        [Fact]
         public void LogoutListCommandLogsOutFromTheChosenServer()
         {
             StandInServer server = ConnectNewProject(out _);

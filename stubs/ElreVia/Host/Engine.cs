@@ -194,9 +194,12 @@ namespace _3S.ElreVia.Host
             IsShutDown = true;
         }
 
-        /// <summary>Calls the method here; what it throws reaches the caller as it was thrown.</summary>
+        /// <summary>Calls the method here; what it throws reaches the caller as it was thrown. The synchronization context
+        /// that a window the method opens installs is taken back: on a worker thread, which runs no message loop, it would
+        /// catch the caller's later awaits.</summary>
         public object InvokeInPrimaryThread(Delegate method, object[] args, bool bAsync)
         {
+            var context = System.Threading.SynchronizationContext.Current;
             try
             {
                 return method.DynamicInvoke(args);
@@ -205,6 +208,10 @@ namespace _3S.ElreVia.Host
             {
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 throw;
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 
