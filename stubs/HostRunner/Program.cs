@@ -544,7 +544,8 @@ namespace HostRunner
             IMetaObject device = bApplication ? Resolve(new ObjectManagerUtilities().FindOwningObject(Project, target.ObjectGuid, typeof(IDeviceObject))) : target;
             IDeviceIdentification deviceId = ((IDeviceObject)device?.Object)?.DeviceIdentification;
             ITargetSettings settings = ((TargetSettingsManager)SystemInstances.TargetSettingsMgr).GetTargetSettingsById(deviceId);
-            StPou pou = StPou.Parse(File.ReadAllText(file));
+            // A program compiled into an application places its data after the data of the programs compiled into it before.
+            StPou pou = StPou.Parse(File.ReadAllText(file), bApplication ? (SystemInstances.LanguageModelMgr.GetCompileContext(target.ObjectGuid) as CompileContext)?.DataEnd ?? 0 : 0);
             object component = ComponentManager.Singleton.CreateInstance<object>(backEndType);
             if (component is ICodegenerator codegen)
             {

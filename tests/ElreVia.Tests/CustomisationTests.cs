@@ -102,6 +102,9 @@ namespace ElreVia.Tests
         public void OemValuesAnswerTheHostsQuestions()
         {
             Program.Run("new-project", "Line");
+            // A new project is unchanged, with nothing to undo; a change marks it.
+            Assert.Equal("Line.project - " + CommonResources.ApplicationName, Oem.GetValue("Frame", "Caption"));
+            Assert.False(SystemInstances.ObjectMgr.GetUndoManager(SystemInstances.Engine.Projects.PrimaryProject.Handle).CanUndo);
             SystemInstances.Engine.Projects.PrimaryProject.SetDirty();
             Assert.Equal("Line.project* - " + CommonResources.ApplicationName, Oem.GetValue("Frame", "Caption"));
             Assert.IsType<Icon>(Oem.GetValue(null, "Icon"));

@@ -48,6 +48,24 @@ namespace ElreVia.Tests
             Assert.Equal(new object[] { menu, parameter }, args.Skip(1));
         }
 
+        /// <summary>A command parses as the processor runs it (ProcessElreviaCommand): an assignment to an access, an
+        /// operator of those it evaluates, a literal.</summary>
+        [Fact]
+        public void ACommandParsesIntoTheAssignmentOperatorOrLiteralTheProcessorRuns()
+        {
+            IExpression Parse(string command) =>
+                ((IParser2)SystemInstances.LanguageModelMgr.CreateParser(SystemInstances.LanguageModelMgr.CreateScanner(command, false, false, false, true))).ParseExpression();
+            var assignment = Assert.IsAssignableFrom<IAssignmentExpression>(Parse("Drive.App.M05.P012:=1500"));
+            var args = new object[] { assignment.LValue, 0, 0 };
+            Assert.Equal(true, HelperMethods.GetMethod("TryParseDriveParameter").Invoke(null, args));
+            Assert.Equal(new object[] { 5, 12 }, args.Skip(1));
+            Assert.Equal(1500, Assert.IsAssignableFrom<ILiteralExpression>(assignment.RValue).LiteralValue.SignedLong);
+            var product = Assert.IsAssignableFrom<IOperatorExpression>(Parse("7*6"));
+            Assert.Equal(Operator.Mul, product.Code);
+            Assert.Equal(new long[] { 7, 6 }, product.Operands.Cast<ILiteralExpression>().Select(l => l.LiteralValue.SignedLong));
+            Assert.Equal(42, Assert.IsAssignableFrom<ILiteralExpression>(Parse("42")).LiteralValue.SignedLong);
+        }
+
         [Fact]
         public void ADrivesParametersAreReadAndWrittenThroughItsParameterManager()
         {

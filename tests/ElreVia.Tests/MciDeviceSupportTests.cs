@@ -220,5 +220,25 @@ namespace ElreVia.Tests
             Assert.Throws<ArgumentException>(() => Program.Find("Drive/MCi"));
             Assert.Throws<NotSupportedException>(() => Program.Run("move", "Drive2/MCi2", "Drive"));
         }
+
+        [Fact]
+        public void DeletingAnMciPluggedIntoASlotUnplugsItPastTheDragGuardAndKeepsTheSlot()
+        {
+            Run("import-device-description", "-", Data("ProjectWizardsData", "drive.devdesc.xml"));
+            Run("import-device-description", "-", Data("HostViewsData", "mci.devdesc.xml"));
+            Run("new-project", "MciDeviceSupport" + Guid.NewGuid().ToString("N"));
+            Run("add-object", DeviceFactory, "-", "Drive", "4096", "1060 0010", "1.0.0.0");
+            ((DeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>())
+                .PlugIntoSlot(Program.Project, Program.Find("Drive/Empty_2").ObjectGuid, new DeviceIdentification(4096, "1060 0310", "1.0.0.0"), "MCi");
+            HostVerbs.OpenView(new Guid("{2C6F1A84-7D3B-4E59-A0C2-91B8E5D47F36}"), out System.Windows.Forms.Form _);
+            Run("select", "Drive/MCi");
+
+            // The host's own delete unplugs the module, which 035's guard refuses as a move; 035's delete lets it go.
+            var delete = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Commands.ICommand>(new Guid("C5AAECF0-F55A-4864-871E-4584D1CCC9AF"));
+            Assert.Throws<NotSupportedException>(() => delete.ExecuteBatch(new string[0]));
+            Run("run-command", "C5AAECF0-F55A-4864-871E-4584D1CCC9AF");
+            Assert.Throws<ArgumentException>(() => Program.Find("Drive/MCi"));
+            Assert.False(((ISlotDeviceObject2)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find("Drive/Empty_2").ObjectGuid).Object).HasDevice);
+        }
     }
 }

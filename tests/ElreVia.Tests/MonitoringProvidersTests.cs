@@ -46,10 +46,10 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The build compiles the POU for the application (with the ColdFire back end).</summary>
-        private static void Compile(string application)
+        private static void Compile(string application, string text = Program)
         {
             string file = Path.Combine(Path.GetTempPath(), "monitoring_plc_prg.st");
-            File.WriteAllText(file, Program);
+            File.WriteAllText(file, text);
             Assert.True(HostRunner.Program.Run("compile", ColdFire.ToString(), file, application));
         }
 
@@ -129,6 +129,16 @@ namespace ElreVia.Tests
                 // No largest size set: the area's own size; no pack mode set: 8.
                 Assert.Equal((16384, 8), (memory.GetCapacity(0), memory.PackMode));
             }
+        }
+
+        [Fact]
+        public void TwoProgramsOfOneApplicationEachHaveTheirOwnData()
+        {
+            var c = Controller("1000 0010");
+            Compile(c.path, "PROGRAM PumpCtl\nVAR dFlow : DINT; nPump : INT; END_VAR\ndFlow := dFlow + nPump;\nEND_PROGRAM");
+            Compile(c.path, "PROGRAM ValveCtl\nVAR nValve : INT; bOpen : BOOL; END_VAR\nbOpen := nValve > 3;\nEND_PROGRAM");
+            using (IMemoryMonitoringProvider memory = Factory.CreateMemoryMonitoringProvider(c.plc, true))
+                Assert.Equal(4 + 2 + 2 + 1, memory.GetItemizedUsage(0)["App"]["Variables"]);
         }
 
         [Fact]

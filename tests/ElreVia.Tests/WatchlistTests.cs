@@ -93,7 +93,9 @@ namespace ElreVia.Tests
             List<TraceWatchListViewItem> items = Items(view);
             Assert.Equal("1234", Value(items[0]));
             Assert.Equal("77", Value(items[1]));
-            Assert.StartsWith("<Invalid expression", Value(items[2]));
+            Assert.Equal(new[] { "INT", "DWORD" }, items.Take(2).Select(i => i.TypeName));
+            // The host gives no reference for a missing variable: the message names no expression.
+            Assert.Equal("<Invalid expression \"\">", Value(items[2]));
             Assert.True(items[1].Selected);
 
             // Closed and opened again, the list comes back from the options; the third list has its own.

@@ -110,7 +110,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
     {
       if (varRef == null || varRef.GetFlag(VarRefFlag.Invalid))
       {
-        throw new InvalidVarRefException(Properties.Resources.Monitoring_InvalidExpression);
+        throw new InvalidVarRefException(string.Format(Properties.Resources.Monitoring_InvalidExpression, varRef?.WatchExpression));
       }
 
       // if monitoring is disabled, variable will not be watched on some devices (e.g. Cx and CX5xx)

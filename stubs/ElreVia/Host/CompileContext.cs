@@ -3,8 +3,9 @@
 // "memory-layout\areas\<area>\size" and "\flags", the areas in the order the settings name them,
 // one after another from address 0);
 // each POU compiled for the application (see the runner's compile verb) brings its variables, in
-// the areas the front end placed them, and its code, which follows the code before it in the first
-// area with the Code flag. A variable counts as referenced when a statement of its POU uses it.
+// the areas the front end placed them (a program's data after the data before it, DataEnd), and its
+// code, which follows the code before it in the first area with the Code flag. A variable counts
+// as referenced when a statement of its POU uses it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +43,10 @@ namespace _3S.ElreVia.Host
             code.Location = new StPou.Location(codeArea, _pous.Where(p => p.Code.Location.Area == codeArea).Sum(p => p.Code.CodeSize));
             _pous.Add(new Pou(pou, code, _pous.Count, objectGuid));
         }
+
+        /// <summary>Where the data of the POUs compiled so far ends in the data area (the next program's data starts there).</summary>
+        public int DataEnd => _pous.SelectMany(p => p.All).Where(v => !v.DataLocation.IsRelativ && v.DataLocation.Area == StPou.DataArea)
+            .Select(v => v.DataLocation.Offset + v.CompiledType.Size(this)).DefaultIfEmpty(0).Max();
 
         public ISignature GetSignature(Guid objectGuid) => objectGuid == Guid.Empty ? null : _pous.FirstOrDefault(p => p.ObjectGuid == objectGuid);
 
@@ -85,9 +90,9 @@ namespace _3S.ElreVia.Host
 
         public ushort AreaCount => (ushort)_areas.Count;
 
-        /// <summary>Each POU takes its variables' block up to the end of the last one in the area, and its code.</summary>
+        /// <summary>The POUs' variables take the area up to the end of the last one in it, and their code follows.</summary>
         public IMemoryManager GetMemoryManager(ushort nArea) => new Allocation(
-            _pous.Sum(p => p.All.Where(v => v.DataLocation.Area == nArea && !v.DataLocation.IsRelativ).Select(v => v.DataLocation.Offset + v.CompiledType.Size(this)).DefaultIfEmpty(0).Max())
+            _pous.SelectMany(p => p.All).Where(v => v.DataLocation.Area == nArea && !v.DataLocation.IsRelativ).Select(v => v.DataLocation.Offset + v.CompiledType.Size(this)).DefaultIfEmpty(0).Max()
             + _pous.Where(p => p.Code.Location.Area == nArea).Sum(p => p.Code.CodeSize));
 
         private bool _bOutdated;
@@ -185,7 +190,7 @@ namespace _3S.ElreVia.Host
 
             /// <summary>A program's instance is its variables in the data area; the stand-in's functions have no parameters.</summary>
             public int Size => _pou.IsProgram ? _pou.Variables.Where(v => !v.Location.IsRelativ && v.Location.Area == StPou.DataArea)
-                .Select(v => v.Location.Offset + new RiscCodeAdapter().GetTypeSize(v.Class)).DefaultIfEmpty(0).Max() : 0;
+                .Select(v => v.Location.Offset + new RiscCodeAdapter().GetTypeSize(v.Class) - _pou.DataOffset).DefaultIfEmpty(0).Max() : 0;
 
             public int CalleeSize => _pou.FrameSize;
 

@@ -85,6 +85,37 @@ namespace _3S.ElreVia.Host
             DevicePlugged?.Invoke(this, new DeviceEventArgs(nProjectHandle, slotGuid) { DeviceIdentification = identification });
         }
 
+        /// <summary>Unplugs the module from its slot (Edit / Delete of a plugged module): DevicePlugging without an
+        /// identification (a handler may cancel: its reason is thrown), what the module brought below it is removed, the
+        /// slot is empty again under its name of before (Empty_n, n its place among the slots), DevicePlugged.</summary>
+        public void Unplug(int nProjectHandle, Guid slotGuid)
+        {
+            var plugging = new DeviceCancelEventArgs(nProjectHandle, slotGuid);
+            DevicePlugging?.Invoke(this, plugging);
+            if (plugging.CancelReason != null)
+                throw plugging.CancelReason;
+            IObjectManager objects = SystemInstances.ObjectMgr;
+            foreach (Guid child in objects.GetMetaObjectStub(nProjectHandle, slotGuid).SubObjectGuids)
+                objects.RemoveObject(nProjectHandle, child);
+            var empty = new DeviceIdentification(0, string.Empty, string.Empty);
+            IMetaObject meta = objects.GetObjectToModify(nProjectHandle, slotGuid);
+            try
+            {
+                ((SlotDeviceObject)meta.Object).SetIdentification(empty);
+                ((SlotDeviceObject)meta.Object).RemoveConnectors();
+                meta.RemoveProperty(TypeGuidAttribute.FromObject(new DeviceProperty(empty)).Guid);
+                meta.AddProperty(new DeviceProperty(empty));
+            }
+            finally
+            {
+                objects.SetObject(meta, true, null);
+            }
+            var slots = objects.GetMetaObjectStub(nProjectHandle, meta.ParentObjectGuid).SubObjectGuids
+                .Where(g => typeof(SlotDeviceObject).IsAssignableFrom(objects.GetMetaObjectStub(nProjectHandle, g).ObjectType)).ToList();
+            objects.RenameObject(nProjectHandle, slotGuid, "Empty_" + (slots.IndexOf(slotGuid) + 1));
+            DevicePlugged?.Invoke(this, new DeviceEventArgs(nProjectHandle, slotGuid));
+        }
+
         /// <summary>Updates the device to the identification: DeviceUpdating (a handler may cancel:
         /// its reason is thrown), the device takes the identification (and the connectors of its description,
         /// merged by the update factories: DeviceObject.UpdateConnectors), DeviceUpdated.</summary>

@@ -111,6 +111,9 @@ namespace _3S.ElreVia.Host
             }
         }
 
+        /// <summary>The device has no connectors (a slot whose module is unplugged).</summary>
+        internal void RemoveConnectors() => _connectors = new DeviceConnector[0];
+
         public IDeviceInfo DeviceInfo => DeviceRepository.Instance?.GetDeviceInfo(DeviceIdentification);
 
         public Guid[] FunctionalChildrenTypeGuids => DeviceRepository.Instance?.GetFunctionalChildren(DeviceIdentification) ?? new Guid[0];

@@ -1,9 +1,11 @@
 // Stand-in for the host platform: Edit / Delete on the navigator in front: the selected objects
-// (with the objects below them) are removed from the project.
+// (with the objects below them) are removed from the project; a module plugged into a slot is
+// unplugged (DeviceManager.Unplug), the empty slot stays.
 using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
 
 namespace _3S.ElreVia.Host
 {
@@ -19,7 +21,12 @@ namespace _3S.ElreVia.Host
         public override void ExecuteBatch(string[] arguments)
         {
             foreach (ISVNode node in Selection.Where(n => SystemInstances.ObjectMgr.ExistsObject(n.ProjectHandle, n.ObjectGuid)))
-                SystemInstances.ObjectMgr.RemoveObject(node.ProjectHandle, node.ObjectGuid);
+            {
+                if (SystemInstances.ObjectMgr.GetObjectToRead(node.ProjectHandle, node.ObjectGuid).Object is SlotDeviceObject slot && slot.HasDevice)
+                    ((DeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>()).Unplug(node.ProjectHandle, node.ObjectGuid);
+                else
+                    SystemInstances.ObjectMgr.RemoveObject(node.ProjectHandle, node.ObjectGuid);
+            }
         }
     }
 }

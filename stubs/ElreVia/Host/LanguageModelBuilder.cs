@@ -235,7 +235,7 @@ namespace _3S.ElreVia.Host
                 case Operator.AND_THEN: return "AND_THEN";
                 case Operator.OR_ELSE: return "OR_ELSE";
                 case Operator.Equal: case Operator.Eq: return "=";
-                case Operator.NotEqual: case Operator.Ne: return "<>";
+                case Operator.NotEqual: case Operator.Ne: case Operator.NotEq: return "<>";
                 case Operator.Less: case Operator.Lt: return "<";
                 case Operator.Greater: case Operator.Gt: return ">";
                 case Operator.LessEqual: case Operator.Le: return "<=";

@@ -72,7 +72,7 @@ namespace _3S.ElreVia.Host
 
         public void RaiseSignatureChanged(SignatureChangedEventArgs e) => SignatureChanged?.Invoke(this, e);
 
-        // Not joined yet: no job runs through the scanner, parser or compiler.
+        // The immediate window (056) runs its commands through the scanner and parser.
         public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludeWhitespace, bool bIncludePragmas, bool bStrict) => new Scanner(stText);
 
         public IParser CreateParser(IScanner scanner) => new Parser((Scanner)scanner);

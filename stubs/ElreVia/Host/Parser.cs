@@ -1,8 +1,11 @@
 // Stand-in for the host platform: a plain IEC parser for what the parts ask of it: a type
-// declaration (its type class) and a variable access ("a.b[1].c") as an expression (a component
-// access where it ends in ".c", an index access where it ends in "]"); the type of an expression is
-// not known here.
+// declaration (its type class) and an expression: an assignment ("a := b"), operators (OR, XOR, AND,
+// comparisons, + -, * / MOD, NOT, parentheses), integer literals, TRUE and FALSE (the language-model
+// builder's nodes), and a variable access ("a.b[1].c": a component access where it ends in ".c", an
+// index access where it ends in "]"); an operand is one of these without a binary operator. The
+// type of an expression is not known here.
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.LanguageModel;
 
@@ -10,6 +13,16 @@ namespace _3S.ElreVia.Host
 {
     public class Parser : IParser2
     {
+        /// <summary>The binary operators, weakest first, with the operator each sign is.</summary>
+        private static readonly (string Sign, Operator Op)[][] s_levels =
+        {
+            new[] { ("OR", Operator.Or) }, new[] { ("XOR", Operator.Xor) }, new[] { ("AND", Operator.And) },
+            new[] { ("=", Operator.Eq), ("<>", Operator.NotEq), ("<", Operator.Lt), (">", Operator.Gt), ("<=", Operator.Le), (">=", Operator.Ge) },
+            new[] { ("+", Operator.Add), ("-", Operator.Sub) }, new[] { ("*", Operator.Mul), ("/", Operator.Div), ("MOD", Operator.Mod) },
+        };
+
+        private static readonly LanguageModelBuilder s_builder = new LanguageModelBuilder();
+
         private readonly Scanner _scanner;
 
         public Parser(Scanner scanner)
@@ -34,9 +47,75 @@ namespace _3S.ElreVia.Host
                 ? elementary : TypeClass.Userdef);
         }
 
-        public IExpression ParseOperand() => ParseExpression();
+        public IExpression ParseOperand() => Operand();
 
+        /// <summary>An expression, or an assignment of one to another; null where the text is none.</summary>
         public IExpression ParseExpression()
+        {
+            IExpression left = Binary(0);
+            if (left == null || !Is(":="))
+                return left;
+            IExpression right = Binary(0);
+            return right == null ? null : s_builder.CreateAssignmentExpression(null, left, right);
+        }
+
+        /// <summary>Takes the next token if it is the sign (or keyword).</summary>
+        private bool Is(string stSign)
+        {
+            _scanner.GetNext(out IToken token);
+            if (string.Equals(((Scanner.Token)token).Text, stSign, StringComparison.OrdinalIgnoreCase))
+                return true;
+            _scanner.SetPosition(token);
+            return false;
+        }
+
+        private IExpression Binary(int nLevel)
+        {
+            if (nLevel == s_levels.Length)
+                return Operand();
+            IExpression left = Binary(nLevel + 1);
+            while (left != null)
+            {
+                _scanner.GetNext(out IToken token);
+                var op = s_levels[nLevel].FirstOrDefault(o => string.Equals(o.Sign, ((Scanner.Token)token).Text, StringComparison.OrdinalIgnoreCase));
+                if (op.Sign == null)
+                {
+                    _scanner.SetPosition(token);
+                    break;
+                }
+                IExpression right = Binary(nLevel + 1);
+                left = right == null ? null : s_builder.CreateOperatorExpression(null, op.Op, left, right);
+            }
+            return left;
+        }
+
+        /// <summary>NOT and its operand, an expression in parentheses, a literal or a variable access.</summary>
+        private IExpression Operand()
+        {
+            TokenType type = _scanner.GetNext(out IToken token);
+            string text = ((Scanner.Token)token).Text;
+            if (type == TokenType.Identifier && string.Equals(text, "NOT", StringComparison.OrdinalIgnoreCase))
+            {
+                IExpression operand = Operand();
+                return operand == null ? null : s_builder.CreateOperatorExpression(null, Operator.Not, operand);
+            }
+            if (type == TokenType.Operator && text == "(")
+            {
+                IExpression inner = Binary(0);
+                return inner != null && Is(")") ? inner : null;
+            }
+            if (type == TokenType.Number)
+            {
+                _scanner.GetInteger(token, out ulong ulValue, out bool _, out Operator _, out bool _);
+                return s_builder.CreateLiteralExpression(null, (long)ulValue);
+            }
+            if (type == TokenType.Identifier && (string.Equals(text, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(text, "FALSE", StringComparison.OrdinalIgnoreCase)))
+                return s_builder.CreateLiteralExpression(null, text.Length == 4);
+            _scanner.SetPosition(token);
+            return Access();
+        }
+
+        private IExpression Access()
         {
             int start = _scanner.Position;
             if (_scanner.GetNext(out IToken token) != TokenType.Identifier)
@@ -77,7 +156,7 @@ namespace _3S.ElreVia.Host
                     if (lastDot >= 0)
                     {
                         string left = _scanner.Text.Substring(start, lastDot - start);
-                        return new CompoAccess(text, new Parser(new Scanner(left)).ParseExpression(), new Expression(text.Substring(text.LastIndexOf('.') + 1)));
+                        return new CompoAccess(text, new Parser(new Scanner(left)).Access(), new Expression(text.Substring(text.LastIndexOf('.') + 1)));
                     }
                     return text.EndsWith("]") ? new IndexAccess(text) : new Expression(text);
                 }

@@ -9,7 +9,7 @@ namespace _3S.ElreVia.Host
 {
     public class Scanner : IScanner
     {
-        private static readonly Regex s_token = new Regex(@"\G\s*(?:(?<lit>[A-Za-z_]+#[+-]?[0-9A-Za-z_.#]+)|(?<id>[A-Za-z_][A-Za-z0-9_]*)|(?<num>[0-9][0-9A-Za-z_#.]*)|(?<op>:=|\.\.|\S))");
+        private static readonly Regex s_token = new Regex(@"\G\s*(?:(?<lit>[A-Za-z_]+#[+-]?[0-9A-Za-z_.#]+)|(?<id>[A-Za-z_][A-Za-z0-9_]*)|(?<num>[0-9][0-9A-Za-z_#.]*)|(?<op>:=|\.\.|<>|<=|>=|\S))");
 
         public Scanner(string stText)
         {

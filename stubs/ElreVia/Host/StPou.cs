@@ -89,10 +89,16 @@ namespace _3S.ElreVia.Host
             return null;
         }
 
-        public static StPou Parse(string stText) => new StPou(stText);
+        /// <summary>The POU; a program's variables in the data area start at nDataOffset (after the data of the
+        /// programs compiled before it into the same application).</summary>
+        public static StPou Parse(string stText, int nDataOffset = 0) => new StPou(stText, nDataOffset);
 
-        private StPou(string stText)
+        /// <summary>Where the program's data starts in the data area.</summary>
+        public int DataOffset { get; }
+
+        private StPou(string stText, int nDataOffset)
         {
+            DataOffset = _nextData = nDataOffset;
             _lines = stText.Replace("\r", "").Split('\n');
             for (int line = 0; line < _lines.Length; line++)
             {
@@ -483,6 +489,9 @@ namespace _3S.ElreVia.Host
             public ICompiledType BaseType => null;
 
             public int Size(IScope scope) => s_adapter.GetTypeSize(Class);
+
+            /// <summary>The type's IEC name (INT, REAL, WORD).</summary>
+            public override string ToString() => LanguageModelBuilder.IecName(Class);
         }
 
         /// <summary>A line of the POU's source.</summary>

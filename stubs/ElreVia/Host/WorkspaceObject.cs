@@ -1,6 +1,7 @@
 // Stand-in for the host platform: the object of a project that keeps the project's options
 // (OptionData: the project options as the option storage saves them). A new project gets it under
-// its one guid (ObjectGuid), as the host's new projects do.
+// its one guid (ObjectGuid), as the host's new projects do: it is part of the new project, which
+// is unchanged (not dirty) and has nothing to undo.
 using System;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Objects;
@@ -22,8 +23,12 @@ namespace _3S.ElreVia.Host
             set => _optionData = value;
         }
 
-        /// <summary>Adds the workspace object to the project.</summary>
-        public static void AddTo(int nProjectHandle) =>
+        /// <summary>Adds the workspace object to the new project, which stays unchanged.</summary>
+        public static void AddTo(int nProjectHandle)
+        {
             _3S.ElreVia.Core.SystemInstances.ObjectMgr.AddObject(nProjectHandle, Guid.Empty, ObjectGuid, new WorkspaceObject(), "__Workspace", -1);
+            _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetUndoManager(nProjectHandle).Clear();
+            _3S.ElreVia.Core.SystemInstances.Engine.Projects.GetProjectByHandle(nProjectHandle).SetDirty(false);
+        }
     }
 }
