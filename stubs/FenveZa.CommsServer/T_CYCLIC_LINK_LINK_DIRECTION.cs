@@ -5,8 +5,9 @@ namespace FenveZa.CommsServer
     {
         CLLD_FROM = 0,
         CLLD_TO = 1,
-        LINK_DIRECTION_TX = CLLD_FROM,
-        LINK_DIRECTION_RX = CLLD_TO,
+        // The SML file's names are inverted relative to the link's (052 SmlFileHandler: a read-only link is sent as TX).
+        LINK_DIRECTION_TX = CLLD_TO,
+        LINK_DIRECTION_RX = CLLD_FROM,
         TX_DIRECTION = CLLD_FROM,
         RX_DIRECTION = CLLD_TO,
         CYCLIC_LINK_LINK_TX = CLLD_FROM,

@@ -704,8 +704,9 @@ namespace HostRunner
                 if (c is TabPage page && c.Parent is TabControl tabs)
                     tabs.SelectedTab = page;
             Application.DoEvents();
-            if (!control.Visible || !control.Enabled)
-                throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled}).");
+            // A tool-strip item is disabled on its own (Mono's PerformClick clicks a disabled item; the user cannot).
+            if (!control.Visible || !control.Enabled || item?.Enabled == false)
+                throw new InvalidOperationException($"{name} cannot be clicked (visible {control.Visible}, enabled {control.Enabled && item?.Enabled != false}).");
             Action press = item != null ? item.PerformClick : (control as IButtonControl ?? throw new ArgumentException(name + " is no button")).PerformClick;
             WithDialogs(press, stButton, values);
             Console.WriteLine($"clicked {name} in {form.Text}");

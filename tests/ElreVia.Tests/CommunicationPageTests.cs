@@ -170,8 +170,8 @@ namespace ElreVia.Tests
             return gateway;
         }
 
-        /// <summary>Set Active Path refuses a device whose id differs from the project's (a prompt, the address kept) and
-        /// makes a device of that id the drive's address.</summary>
+        /// <summary>Set Active Path refuses a device whose id differs from the project's (a prompt naming both devices, the
+        /// address kept) and makes a device of that id the drive's address.</summary>
         [Fact]
         public void SetActivePathTakesTheAddressOfADeviceOfTheProjectsIdOnly()
         {
@@ -184,7 +184,8 @@ namespace ElreVia.Tests
                 Run("set-value", "_networkPathTreeTableView", "    Drive B (Drive) - 127.0.0.4");
                 messages.Shown.Clear();
                 Run("run-command", CommandGuids.Elrevia.SetActivePathCommand.ToString());
-                Assert.Single(messages.Shown);
+                // The other device by its name where an earlier test installed its description, else by its id.
+                Assert.Matches(@"^Prompt: A device with another device id \(.+\) than this device \(.+\) already exists", Assert.Single(messages.Shown));
                 Assert.Equal(before, Address());
                 Run("set-value", "_networkPathTreeTableView", "    Drive A (Drive) - 127.0.0.3");
                 Run("run-command", CommandGuids.Elrevia.SetActivePathCommand.ToString());

@@ -154,9 +154,11 @@ namespace ElreVia.Tests
                 string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
                 Assert.Equal(new[] { "Ok", "PROCESSING_SUCCESS", "FirmwareTooOld" }, lines.Where(l => l == "Ok" || l == "PROCESSING_SUCCESS" || l == "FirmwareTooOld").ToArray());
                 Assert.Contains("Information: Device configuration: all parameters written.", lines);
-                // The script driver's online queries answer from the links the SML file set up on D1.
+                // The script driver's online queries answer from the links the SML file set up on D1: its
+                // published link 5 is transmitted, so its mappings and its link monitor find it.
                 Assert.Contains("D1 online: rx 1 tx 1 ok True", lines);
                 Assert.Contains("D1 link 5 mappings: 3 ok True", lines);
+                Assert.Contains("D1 link 5 monitor: Ok, transport address 127.0.0.12", lines);
                 Assert.Contains("D3 online: ok False", lines);
             }
             finally

@@ -894,7 +894,7 @@ namespace FenveZa.Devices.Editors.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to A device with the same device id already exists at this position. Please choose a different position..
+        ///   Looks up a localized string similar to A device with another device id ({1}) than this device ({0}) already exists at this position. Please choose a different position..
         /// </summary>
         internal static string NetworkModel_DifferentDeviceId {
             get {
@@ -903,7 +903,7 @@ namespace FenveZa.Devices.Editors.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to A device of another type family already exists at this position. Please choose a different position..
+        ///   Looks up a localized string similar to A device of another type family ({1}) than this device ({0}) already exists at this position. Please choose a different position..
         /// </summary>
         internal static string NetworkModel_DifferentDeviceType {
             get {
