@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.VisualObject
     /// </summary>
     [TypeGuid("{7C48E5FD-7511-4B41-A383-7D950227615F}")]
     [StorageVersion("3.3.0.0")]
-    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8, IVisualObject3, IElementIdsAutomaticallyCorrected
+    public class VisualObject : GenericObject2, IVisualObject, IVisualObject9, IVisualObject6, IVisualObject4, IVisualObject8, IVisualObject3, IElementIdsAutomaticallyCorrected, _3S.ElreVia.Core.LanguageModel.ILanguageModelProvider
     {
         private static readonly Regex s_identifier = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
@@ -193,6 +193,24 @@ namespace PELTELOR.ElreVia.VisualObject
         /// <summary>Whether the elements' ids were made unique once (the editor does it once an object, when it shows it);
         /// remembered in memory only.</summary>
         public bool ElementIdsAutomaticallyCorrected { get; set; }
+
+        /// <summary>
+        /// The visualization's code, as the build asks each provider below the application: the function block that
+        /// the code generation writes from the elements (a login visualization's <c>__loginvis</c> block). The input
+        /// block's generation, which would give the variables the inputs use, is not in the repository: none.
+        /// </summary>
+        public string GetLanguageModel()
+        {
+            var lmh = new CodeGeneration.LanguageModelHelper(APEnvironment.LanguageModelMgr.CreateLanguageModelBuilder(),
+                Utilities.GetApplicationGuid(MetaObject.ProjectHandle, MetaObject.ObjectGuid), MetaObject.ObjectGuid, MetaObject.ProjectHandle);
+            var context = new CodeGeneration.CodeGenContext(this, new CodeGeneration.UniqueIdentifierGenerator(), lmh);
+            var globalErrorChecks = new CodeGeneration.GlobalErrorChecks(context);
+            if (Utilities.DeriveUsageType(MetaObject, out bool _) == VisualUsageType.Login)
+                new CodeGeneration.CodeGenerationVisuLogin(context).Generate(globalErrorChecks);
+            else
+                new CodeGeneration.CodeGenerationVisu(context, new CodeGeneration.CodeGenerationInputs(lmh)).Generate(globalErrorChecks, new string[0]);
+            return lmh.LanguageModel.ToXml();
+        }
     }
 
     /// <summary>What the code generation writes into the language model for a visualization besides the code.</summary>

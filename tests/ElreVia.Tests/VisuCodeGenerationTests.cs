@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Reflection;
 using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.LanguageModel;
 using _3S.ElreVia.VisualElem;
+using _3S.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualObject;
 using Xunit;
@@ -101,6 +104,48 @@ namespace ElreVia.Tests
             model = Generate(label, Element("VisuFbElemMeter", "Meter1", 2), label);
             Assert.DoesNotContain("IElemArray[", model);
             Assert.Contains("{error 'The element has the same element id as another element of the visualization.' show_compile}", model);
+        }
+
+        [Fact]
+        public void GenerateCodeWritesTheVisuBlockWithTheElementsAssignmentsAndALoginVisusLoginBlock()
+        {
+            VisualObject visu = VisualObjectTests.LoginVisu(out ICompileContext context);
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var gauge = new GenericVisualElem();
+            gauge.Init(new GenericVisualElemTests.InitData { Signature = context.GetSignature("VisuFbElemMeter"), Identifier = "Gauge1", OwningObjectGuid = visu.MetaObject.ObjectGuid });
+            gauge.GetVisualElemMember("m_rValue").Value = "Main.rPressure";
+            var list = new VisualObjectTests.ElementList();
+            list.Add(gauge);
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(h, visu.MetaObject.ObjectGuid);
+            ((VisualObject)meta.Object).VisualElemList = list;
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            string GenerateCode()
+            {
+                TextWriter output = Console.Out;
+                var written = new StringWriter();
+                Console.SetOut(written);
+                try
+                {
+                    Assert.True(HostRunner.Program.Run("generate-code", "PLC/App"));
+                }
+                finally
+                {
+                    Console.SetOut(output);
+                }
+                return written.ToString();
+            }
+
+            string model = GenerateCode();
+            Assert.Contains("FUNCTION_BLOCK Login__vis IMPLEMENTS VisuElems.IVisualisation", model);
+            Assert.Matches(@"Gauge1\.m_rValue := \{p \d+\}Main\.rPressure;", model);
+
+            // Used as the login dialog: its login block instead.
+            meta = SystemInstances.ObjectMgr.GetObjectToModify(h, visu.MetaObject.ObjectGuid);
+            meta.AddProperty(new VisualProperty { UsageType = VisualUsageType.Login });
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            model = GenerateCode();
+            Assert.Contains("FUNCTION_BLOCK Login__loginvis", model);
+            Assert.DoesNotContain("Login__vis", model);
         }
     }
 }

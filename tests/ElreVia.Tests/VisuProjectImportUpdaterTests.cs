@@ -98,6 +98,8 @@ namespace ElreVia.Tests
             // The import makes the updater; the project's libraries are then loaded (the handler it attached runs once).
             HostRunner.Program.Run("call", "$u=PELTELOR.ElreVia.VisualObject.VisuProjectImportUpdater", "new", h.ToString());
             IProject library = SystemInstances.Engine.Projects.OpenProject(Path.Combine(dir, "Util.library"));
+            // The imported frame gives no code: the visualization's language model is not updated.
+            SystemInstances.Engine.BeginSuppressUpdateLanguageModel();
             try
             {
                 HostRunner.Program.Run("call", "$u", "AddVisualization", "PLC/App/MainVisu");
@@ -105,6 +107,7 @@ namespace ElreVia.Tests
             }
             finally
             {
+                SystemInstances.Engine.EndSuppressUpdateLanguageModel();
                 library.Close();
             }
             Assert.Equal(new[] { Path.Combine(dir, "Util.project") + ".Header", "Local" }, frame.ContainedVisualizations);
