@@ -3,7 +3,7 @@
 // reads the status file in which the drive answers them. The file here is plain text, a line a
 // request, in sections:
 //   SECTION
-//   WRITE <slot>.<menu>.<parameter>=<value>;… (a CANopen object: 0x<index>.<sub-index>=<value>)
+//   WRITE <slot>.<menu>.<parameter>=<value>;… (a CANopen object: 0x<index>.<sub-index>=<value>; a byte array: [0x01,0x02])
 //   CREATE <link> <direction> <transport address> <sample period µs>
 //   SET <link> <direction> <name>@<parameter address>:<process image offset>;…
 //   FINALISE <link> <direction>
@@ -49,9 +49,10 @@ namespace FenveZa.CommsServer
                 (p.ParameterID.AddressingScheme == T_PARAMETER_ADDRESSING_SCHEME.CanOpen ? $"0x{p.ParameterID.Index:x4}.{p.ParameterID.SubIndex}"
                     : $"{p.ParameterID.Slot}.{p.ParameterID.Menu}.{p.ParameterID.Parameter}") + $"={Text(p.Value)}")));
 
-        /// <summary>The number a value writes, by its data type.</summary>
+        /// <summary>The number a value writes, by its data type (a byte array: its bytes).</summary>
         private static string Text(ParameterValue value) =>
             value == null ? "0"
+            : value.BYTEARRAYData != null ? "[" + string.Join(",", value.BYTEARRAYData.Select(b => $"0x{b:X2}")) + "]"
             : value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_BOOLEAN ? (value.BOOLEANData ? "1" : "0")
             : value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_DWORD ? value.UINTData.ToString(CultureInfo.InvariantCulture)
             : value.INTData.ToString(CultureInfo.InvariantCulture);
@@ -153,7 +154,8 @@ namespace FenveZa.CommsServer
                         ParameterAddress id = ParameterAddress.Parse(idValue[0]);
                         return drive.Write(id.AddressingScheme == T_PARAMETER_ADDRESSING_SCHEME.PARAMETER_ADDRESSING_SCHEME_CANOPEN_DICTIONARY_INDEX_SUB_INDEX
                             ? ParameterID.CANDictionaryObject(id.Index, id.SubIndex) : new ParameterID(id.Slot, id.Menu, id.Parameter),
-                            new ParameterValue(long.Parse(idValue[1], CultureInfo.InvariantCulture)))
+                            idValue[1].StartsWith("[", StringComparison.Ordinal) ? new ParameterValue(idValue[1].Trim('[', ']').Split(',').Select(b => Convert.ToByte(b, 16)).ToArray())
+                            : new ParameterValue(long.Parse(idValue[1], CultureInfo.InvariantCulture)))
                             ? T_PARAMETER_ACCESS_STATUS.OK : T_PARAMETER_ACCESS_STATUS.PAS_DOES_NOT_EXIST;
                     }).ToList();
                     fully &= results.All(r => r == T_PARAMETER_ACCESS_STATUS.OK);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceEditor;
@@ -81,6 +82,39 @@ namespace ElreVia.Tests
             Assert.Equal("DigitalOutputConfigEditorFactory", Match("Coupler/Out"));
             Assert.Equal("", Match("Coupler"));
             Assert.All(factories, f => Assert.Equal(-1, f.GetMatch(Dev("Coupler"), Connector("Coupler"))));
+        }
+
+        /// <summary>A module configuration page saves its choices (a byte each, channel by channel) into the module's
+        /// configuration data, parameter 10000, through the device editor's frame, as many as its array holds; the RT
+        /// coupler's SML file sends them at start-up, and the coupler takes them.</summary>
+        [Fact]
+        public void TheModulePagesChoicesReachTheModuleAtStartup()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "module-configuration"), data = Path.Combine(Path.GetDirectoryName(typeof(IoCouplerTests).Assembly.Location), "IoCouplerData");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "coupler.devdesc.xml"), File.ReadAllText(OfflineCyclicEngineTests.Data("startup-coupler.devdesc.xml")).Replace("User Startup Parameters", "Module Configuration Data"));
+            File.WriteAllText(Path.Combine(folder, "network.xml"), "<Network><Device Address=\"127.0.0.21\" Name=\"C\" Kind=\"Drive\" Version=\"FW=V01.02.00\" Capacity=\"65536\"><Parameter Slot=\"-1\" Menu=\"8704\" Number=\"1\" Value=\"0\" /></Device></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "network.xml"));
+            try
+            {
+                const string Settings = "FenveZa.OfflineCyclicData.Files.SmlFileSettings";
+                string output = HostFixture.RunProgram($"new-project P + import-device-description - \"{folder}/coupler.devdesc.xml\" + import-device-description - \"{data}/analog-input.devdesc.xml\""
+                    + $" + add-object {Device} - C 42002 \"1060 2003\" 1.0.0.0 + add-object {Device} C In 42007 \"0300 0108\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 C RT"
+                    + " + call $h=HostRunner.Program Project + call $f=_3S.ElreVia.Host.ConnectorEditorFrame new $h C/In + call $c=$f GetConnector 1 true"
+                    + " + call 146D7C52-6E57-47F4-A8FB-1AE4395A6A38 SetChannelSettings $c 1,3,0,1,1 + call $f Save"
+                    + " + call $a=08E5A365-A897-4653-BB01-31E3CBFF41D1 SetAddress 127.0.0.21 + call /C get_CommunicationSettings + call - set_Address $a"
+                    + $" + call $s={Settings} new /ecmp/cyclic/config.sml 0 5000 + call $t={Settings} new /ecmp/cyclic/status.sml 10 1000"
+                    + " + call 4F818AD7-35F2-4895-A166-FDD36EFFE943 CreateHandler C/RT + call $x=- CreateSmlByteArray null false + call $x DownloadToDevice $s + call $x GetStatusFileDownloadResult $t", out int exitCode);
+                Assert.Equal(0, exitCode);
+                string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+                string sml = Encoding.UTF8.GetString(lines.First(l => l.Contains(" bytes: ")).Split(':')[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(b => Convert.ToByte(b, 16)).ToArray());
+                Assert.Equal("SECTION\nWRITE 0x2200.1=[0x01,0x03,0x00,0x01]\n", sml);
+                Assert.Contains("PROCESSING_SUCCESS", lines);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
         }
     }
 }

@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using FenveZa.BririNia.Controls;
+using FenveZa.BririNia.Modules.Editors.WinForms;
+using FenveZa.BririNia.StartUpParameters.Parameters.Providers;
 
 namespace FenveZa.BririNia.Modules.Editors.WPF
 {
     /// <summary>
     /// The layout the module configuration views share: the module's title, a line about the
-    /// module, then one row for each channel.
+    /// module, then one row for each channel. The views' choices show and save the module's settings,
+    /// in their order, where the module keeps them (ModuleConfigurationParameters).
     /// </summary>
     internal static class ChannelPanel
     {
@@ -39,9 +44,25 @@ namespace FenveZa.BririNia.Modules.Editors.WPF
             return row;
         }
 
-        public static ComboBox Choice<T>(T[] options)
+        public static ComboBox Choice<T>(List<ComboBox> choices, T[] options)
         {
-            return new ComboBox { ItemsSource = options, SelectedIndex = 0, MinWidth = 120, Margin = new Thickness(4, 0, 0, 0) };
+            var choice = new ComboBox { ItemsSource = options, SelectedIndex = 0, MinWidth = 120, Margin = new Thickness(4, 0, 0, 0) };
+            choices.Add(choice);
+            return choice;
+        }
+
+        public static void Show(ModuleConfigurationEditorBase editor, List<ComboBox> choices)
+        {
+            byte[] settings = new ModuleConfigurationParameters().GetChannelSettings(editor.ConnectorEditorFrame?.GetConnector(editor.ConnectorId, false)) ?? new byte[0];
+            for (int i = 0; i < settings.Length && i < choices.Count; i++)
+            {
+                choices[i].SelectedIndex = settings[i];
+            }
+        }
+
+        public static void Save(ModuleConfigurationEditorBase editor, List<ComboBox> choices)
+        {
+            new ModuleConfigurationParameters().SetChannelSettings(editor.ConnectorEditorFrame?.GetConnector(editor.ConnectorId, true), choices.Select(choice => (byte)choice.SelectedIndex).ToArray());
         }
     }
 }

@@ -104,6 +104,11 @@ namespace FenveZa.BririNia.Modules.Editors.WinForms
 
     public virtual void Save(bool bCommit)
     {
+      // A view that was never shown has nothing to save.
+      if (this._loaded)
+      {
+        this.WpfView.Save();
+      }
     }
 
     /// <summary>

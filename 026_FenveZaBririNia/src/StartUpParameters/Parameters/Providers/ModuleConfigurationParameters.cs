@@ -1,4 +1,5 @@
 using _3S.ElreVia.DeviceObject;
+using FenveZa.BririNia.DataTypes;
 using FenveZa.OfflineCyclicData.StartupParameters;
 using System;
 using System.Collections.Generic;
@@ -56,5 +57,23 @@ namespace FenveZa.BririNia.StartUpParameters.Parameters.Providers
 
 			return parameters;
 		}
+
+		/// <summary>
+		/// The settings the module configuration pages show, as the module keeps them in its configuration
+		/// data (parameter 10000): a byte a choice, channel by channel. Null when it has no configuration data.
+		/// </summary>
+		public byte[] GetChannelSettings(IConnector connector) => GetConfigurationData(connector)?.Actual.ToArray();
+
+		/// <summary>
+		/// Writes the pages' settings into the module's configuration data, as many as its array holds.
+		/// </summary>
+		public void SetChannelSettings(IConnector connector, byte[] settings)
+		{
+			var data = GetConfigurationData(connector);
+			data?.SetValue(data.Actual.Select((setting, i) => i < settings.Length ? settings[i] : setting).ToArray());
+		}
+
+		private ByteArrayValue GetConfigurationData(IConnector connector) =>
+			connector?.HostParameterSet.GetParameter(FirstId) is IParameter18 par ? new CanStartupParameter(1, par).Value as ByteArrayValue : null;
 	}
 }
