@@ -12,18 +12,24 @@ namespace ElreVia.Tests
     {
         private static void Run(string verb, params string[] args) => Assert.True(HostRunner.Program.Run(verb, args));
 
+        /// <summary>A new project with a J1939 manager, its device editor open.</summary>
+        private static _3S.ElreVia.Host.DeviceEditorView OpenManagerEditor()
+        {
+            Run("new-project", "J1939");
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
+            Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "manager.devdesc.xml"));
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "PLC", "Manager", "15", "J1939-Manager", "1.0");
+            Run("device-editor", "PLC/Manager");
+            return (_3S.ElreVia.Host.DeviceEditorView)_3S.ElreVia.Core.SystemInstances.Engine.Frame.ActiveView;
+        }
+
         [Fact]
         public void InstallImportsTheDbcFileAndKeepsItWhenInstalledAgain()
         {
             string dbc = Path.Combine(Path.GetTempPath(), "pump" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dbc");
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "network.dbc"), dbc);
             string db = Path.Combine(J1939Helper.GetDatabaseFolder(), Path.GetFileNameWithoutExtension(dbc) + ".db");
-            Run("new-project", "J1939");
-            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
-            Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "manager.devdesc.xml"));
-            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "PLC", "Manager", "15", "J1939-Manager", "1.0");
-            Run("device-editor", "PLC/Manager");
-            var view = (_3S.ElreVia.Host.DeviceEditorView)_3S.ElreVia.Core.SystemInstances.Engine.Frame.ActiveView;
+            var view = OpenManagerEditor();
             try
             {
                 Run("click", "_btInstall", "Open", "File name=" + dbc);
@@ -48,12 +54,7 @@ namespace ElreVia.Tests
         {
             string preInstalled = Path.Combine(J1939Helper.GetDatabaseFolder(), "J1939Default.db");
             byte[] kept = File.ReadAllBytes(preInstalled);
-            Run("new-project", "J1939");
-            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0001");
-            Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(DeviceEditorJ1939DatabasesTests).Assembly.Location), "J1939Data", "manager.devdesc.xml"));
-            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "PLC", "Manager", "15", "J1939-Manager", "1.0");
-            Run("device-editor", "PLC/Manager");
-            var view = (_3S.ElreVia.Host.DeviceEditorView)_3S.ElreVia.Core.SystemInstances.Engine.Frame.ActiveView;
+            var view = OpenManagerEditor();
             try
             {
                 Run("set-value", "_databaseListBox", "J1939Default (default)");
