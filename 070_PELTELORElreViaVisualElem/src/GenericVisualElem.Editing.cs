@@ -371,6 +371,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			_veVisualElem.SetRect(position.Bounds.X, position.Bounds.Y, position.Bounds.Width, position.Bounds.Height);
 			_veVisualElem.Angle = position.Angle;
 			_veVisualElem.UpdateRectCenter();
+			OnElementChanged(true);
 		}
 	
 

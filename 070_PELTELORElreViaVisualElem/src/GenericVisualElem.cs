@@ -76,8 +76,16 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			if (initData.SubElementType != null)
 				GetVisualElemMember(initData.SubElementType.EnumMemberName, true, null).Value = initData.SubElementType.EnumValue;
-			_veVisualElem = new VisualRectElem(this, _memberList, initData.InitByDefault);
+			_veVisualElem = NewVisualElem(initData.InitByDefault);
 		}
+
+		/// <summary>
+		/// The element it hands its editing to: a table (VisuFbElemTable) the table, with the paths of its row
+		/// header's width, its row header shown and its row height; any other a rectangle.
+		/// </summary>
+		private RotatableVisualElem NewVisualElem(bool bInit) => _stTypeName == "VisuFbElemTable"
+			? new VisualTableElem(this, _memberList, bInit, "RowHeaderWidth", VisualElemMember.SHOW_ROW_HEADER, VisualElemMember.ROW_HEIGHT)
+			: (RotatableVisualElem)new VisualRectElem(this, _memberList, bInit);
 
 		private void AddDefaultMembers(ITypeNode node)
 		{
@@ -241,7 +249,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		{
 			var clone = (GenericVisualElem)base.Clone();
 			clone.StoredMembers = _memberList.Select(m => (VisualElemMember)m.Clone()).ToList();
-			clone._veVisualElem = new VisualRectElem(clone, clone._memberList, false);
+			clone._veVisualElem = clone.NewVisualElem(false);
 			clone.NestedElements = NestedElements?.Select(e => (IVisualElem)((ICloneable)e).Clone()).ToArray();
 			clone._htConfiguredInputs = (System.Collections.Hashtable)_htConfiguredInputs.Clone();
 			clone._htConfiguredComplexInputs = new System.Collections.Hashtable();

@@ -161,13 +161,13 @@ namespace PELTELOR.ElreVia.VisualElem
 				Center = new Point(c.X + xOffset, c.Y + yOffset);
 			}
 
-			/// <summary>Scales position and size by the factors; a mirror turns the width (height) negative.</summary>
+			/// <summary>Scales the size by the factors, the position kept (the element's own coordinates); a mirror turns the width (height) negative.</summary>
 			internal void StretchElem(double xFactor, double yFactor, bool bForceMirrorX, bool bForceMirrorY)
 			{
 				Rectangle r = GetRect(true, false);
 				int width = (int)Math.Round(r.Width * xFactor);
 				int height = (int)Math.Round(r.Height * yFactor);
-				SetRect((int)Math.Round(r.X * xFactor), (int)Math.Round(r.Y * yFactor), bForceMirrorX ? -width : width, bForceMirrorY ? -height : height);
+				SetRect(r.X, r.Y, bForceMirrorX ? -width : width, bForceMirrorY ? -height : height);
 				UpdateRectCenter();
 			}
 
@@ -239,6 +239,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				if (nModifyPoint <= 2) top += yOffset;
 				if (nModifyPoint >= 4 && nModifyPoint <= 6) bottom += yOffset;
 				SetRect(Math.Min(left, right), Math.Min(top, bottom), Math.Abs(right - left), Math.Abs(bottom - top));
+				_owner.OnElementChanged(true);
 				if (action == ModifyPointAction.PointAsOffset)
 					_positionAtDragStart = null;
 			}
@@ -300,12 +301,30 @@ namespace PELTELOR.ElreVia.VisualElem
 
 			#region mouse and keyboard
 
-			/// <summary>The element itself handles no mouse message.</summary>
+			private Point? _ptMouseDown;
+
+			/// <summary>
+			/// A modify point dragged (the one <see cref="IsClickedToModify"/> found): the button down starts,
+			/// a move resizes by the offset from there, the button up ends the edit (true: the editor makes its undo step).
+			/// </summary>
 			internal bool HandleMouse(Control control, MessageType mtType, int x, int y)
 			{
-				bool bProcessed = false;
-				HandleMouse(control, mtType, x, y, ref bProcessed);
-				return bProcessed;
+				if (mtType == MessageType.MouseDown)
+				{
+					_ptMouseDown = new Point(x, y);
+					_positionAtDragStart = null;
+				}
+				else if ((mtType == MessageType.MouseMove || mtType == MessageType.MouseUp) && _ptMouseDown.HasValue)
+				{
+					ModifyPoint(TheModifyPoint, x - _ptMouseDown.Value.X, y - _ptMouseDown.Value.Y, Point.Empty, ModifyPointAction.Size);
+					if (RepaintDuringRectangleEdit)
+						control?.Invalidate();
+				}
+				if (mtType != MessageType.MouseUp)
+					return false;
+				_ptMouseDown = null;
+				ModifyPoint(TheModifyPoint, 0, 0, Point.Empty, ModifyPointAction.UpdateEnd);
+				return true;
 			}
 
 			public virtual IUndoableAction[] HandleMouse(Control control, MessageType mtType, int x, int y, ref bool bProcessed)

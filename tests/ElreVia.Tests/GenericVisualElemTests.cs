@@ -4,6 +4,7 @@ using System.Linq;
 using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
+using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -63,6 +64,46 @@ namespace ElreVia.Tests
             Assert.Equal(0, ((IBasicTypeNode)element.DescriptionTree.TypeNodes[2]).Value);
             element.GetVisualElemMember("m_iX").Value = 7;
             Assert.Equal(7, ((IBasicTypeNode)element.DescriptionTree.TypeNodes[2]).Value);
+        }
+
+        [Fact]
+        public void ATablesRowHeaderEdgeIsDraggedInTheEditor()
+        {
+            ISignature sign = Compile("VisuFbElemTable", "ShowRowHeader : BOOL; RowHeaderWidth : INT; RowHeight : INT;");
+            Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Visu");
+            IMetaObjectStub stub = Run.Find("PLC/App/Visu");
+            var table = new GenericVisualElem();
+            table.Init(new InitData { Signature = sign, Identifier = "Table1", OwningObjectGuid = stub.ObjectGuid });
+            table.SetRect(100, 80, 200, 100);
+            table.GetVisualElemMember("ShowRowHeader").Value = true;
+            table.GetVisualElemMember("RowHeaderWidth").Value = 40;
+            var list = new VisualObjectTests.ElementList();
+            list.Add(table);
+            ((PELTELOR.ElreVia.VisualObject.VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid).Object).VisualElemList = list;
+            try
+            {
+                var view = (PELTELOR.ElreVia.VisualEditor.CompoundVisualEditor)HostRunner.HostVerbs.OpenEditor("PLC/App/Visu", out _3S.ElreVia.Core.Views.IEditorViewFactory _);
+                ((PELTELOR.ElreVia.VisualEditor.VisualEditor)view.VisualEditor).SelectVisualElem(table);
+                // The row header's right edge (x 140) dragged to 170: the header is wider, the table stays.
+                Run.Run("mouse", "VisualEditor", "140", "120", "down");
+                Run.Run("mouse", "VisualEditor", "160", "120");
+                Run.Run("mouse", "VisualEditor", "170", "120", "up");
+                Assert.Equal(70, table.GetVisualElemMember("RowHeaderWidth").Value);
+                System.Drawing.Rectangle rect = System.Drawing.Rectangle.Empty;
+                table.GetRect(ref rect, true, true);
+                Assert.Equal(new System.Drawing.Rectangle(100, 80, 200, 100), rect);
+                // The edit has ended: a click beside the table selects nothing.
+                Run.Run("mouse", "VisualEditor", "500", "400", "click");
+                Assert.False(table.Selected);
+            }
+            finally
+            {
+                // The editor closes with its frame, so no later frame reaches it.
+                var frame = (_3S.ElreVia.Host.Frame)SystemInstances.Engine.Frame;
+                foreach (_3S.ElreVia.Core.Views.IView view in frame.GetViews())
+                    frame.CloseView(view);
+                SystemInstances.Engine.Frame = null;
+            }
         }
 
         [Fact]

@@ -63,6 +63,41 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AModifyPointDraggedInTheEditorResizesTheElementAsOneUndoStep()
+        {
+            var view = VisualEditorEditingTests.OpenTwoBoxes("ResizeTest", 2, out var source, out IVisualElem e1, out IVisualElem e2);
+            try
+            {
+                ((PELTELOR.ElreVia.VisualEditor.VisualEditor)view.VisualEditor).SelectVisualElem(e2);
+                // Box2 (150, 90, 60, 30): its bottom right corner dragged to 250, 150.
+                Run.Run("mouse", "VisualEditor", "210", "120", "down");
+                Run.Run("mouse", "VisualEditor", "230", "140");
+                Run.Run("mouse", "VisualEditor", "250", "150", "up");
+                Assert.Equal(new Rectangle(150, 90, 100, 60), Rect((GenericVisualElem)e2));
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal(new Rectangle(150, 90, 60, 30), Rect((GenericVisualElem)e2));
+            }
+            finally
+            {
+                // The editor closes with its frame, so no later frame reaches it.
+                var frame = (_3S.ElreVia.Host.Frame)SystemInstances.Engine.Frame;
+                foreach (_3S.ElreVia.Core.Views.IView open in frame.GetViews())
+                    frame.CloseView(open);
+                SystemInstances.Engine.Frame = null;
+                VisualEditorEditingTests.RemoveSource(source);
+            }
+        }
+
+        [Fact]
+        public void AnElementStretchedFromAPointHasItsPositionAndSizeScaledOnce()
+        {
+            GenericVisualElem element = Lamp();
+            element.SetRect(40, 30, 80, 60);
+            element.StretchElement(Point.Empty, 2, 0.5);
+            Assert.Equal(new Rectangle(80, 15, 160, 30), Rect(element));
+        }
+
+        [Fact]
         public void ThePropertyTreeShowsTheNameAndMembersAndSetsAMembersValue()
         {
             var element = new GenericVisualElem();

@@ -49,7 +49,7 @@ namespace ElreVia.Tests
             Assert.True(extension.UseConstantTreeTableViewEditor(new PropertyViewItem { EditorFactory = factory, Tag = ConstantWithOptionalExpressionType.Constant }));
             var editor = (ConstantWithOptionalExpressionInputAssistantTextBoxTreeTableViewEditor)factory.CreatePropertyViewEditor(Guid.Empty);
             var value = (ConstantWithOptionalExpression)factory.CreateConstantWithOptionalExpression();
-            value.Constant = "5";
+            value.Constant = 5;
             value.Expression = "PLC_PRG.nSpeed";
             var cell = new PropertyViewNodeDescription { Value = value };
             bool complete = false;
@@ -60,6 +60,8 @@ namespace ElreVia.Tests
                 text.Text = "PLC_PRG.nMax";
                 var edited = (ConstantWithOptionalExpression)editor.AcceptEdit(cell, panel);
                 Assert.Equal("PLC_PRG.nMax", edited.Expression);
+                // The host's editor is no text box of the constant's: the number stays.
+                Assert.Equal(5, edited.Constant);
                 Assert.Equal("PLC_PRG.nSpeed", value.Expression);
             }
             // A value that is no constant with an expression starts empty and comes back as it was.

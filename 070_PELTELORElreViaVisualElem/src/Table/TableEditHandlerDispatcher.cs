@@ -84,10 +84,12 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 			return null;
 		}
 
+		/// <summary>The last move; the button up itself is left to the element's own handler, which ends the editor's edit.</summary>
 		public IUndoableAction[] HandleMouseUp(int x, int y, ref bool bProcessed)
 		{
 			HandleMouseMove(x, y, ref bProcessed);
 			_bDragging = false;
+			bProcessed = false;
 			return null;
 		}
 
