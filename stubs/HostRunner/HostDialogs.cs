@@ -2,7 +2,8 @@
 // later verb opens (a command's window): the next one that opens gets the values given to its
 // controls (by control name, as set-value sets them), has its buttons (by name, else by text) clicked in order (each time it waits until the
 // dialog's buttons are enabled again: a busy dialog disables them), prints what it shows, is saved
-// as an image and closed, as a user would.
+// as an image and closed, as a user would. A value or button it refuses (see set-value) cancels it, and the verb that
+// showed it fails.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -29,13 +30,24 @@ namespace HostRunner
                 if (dialog == null)
                     return;
                 Application.Idle -= idle;
-                // As the user sets them: a text, a list's item, a tree-table view's row (see set-value).
-                foreach (string[] text in texts)
-                    HostVerbs.SetValue(dialog, text[0], text[1]);
-                foreach (string button in buttons)
+                try
                 {
-                    ((Button)Find(dialog, button)).PerformClick();
-                    WaitWhileBusy(dialog);
+                    // As the user sets them: a text, a list's item, a tree-table view's row (see set-value).
+                    foreach (string[] text in texts)
+                        HostVerbs.SetValue(dialog, text[0], text[1]);
+                    foreach (string button in buttons)
+                    {
+                        ((Button)Find(dialog, button)).PerformClick();
+                        WaitWhileBusy(dialog);
+                    }
+                }
+                catch (Exception refusal)
+                {
+                    // What the dialog refuses: it is cancelled, and the verb that showed it fails.
+                    s_refusal = refusal;
+                    Console.WriteLine($"dialog \"{dialog.Text}\": {refusal.Message}; cancelled");
+                    dialog.DialogResult = DialogResult.Cancel;
+                    return;
                 }
                 Print(dialog);
                 Save(dialog, file);
@@ -43,6 +55,16 @@ namespace HostRunner
             };
             Application.Idle += idle;
             return 0;
+        }
+
+        private static Exception s_refusal;
+
+        /// <summary>What the dialog the last verb showed refused (null: nothing); it is given once.</summary>
+        public static Exception TakeRefusal()
+        {
+            Exception refusal = s_refusal;
+            s_refusal = null;
+            return refusal;
         }
 
         private static Control Find(Control parent, string name) =>

@@ -22,6 +22,8 @@
 //   device-editor <device path> [save]        opens the device editor: for each connector the editors of the factories
 //                                             that match it, best first, their pages in tabs, in the frame's device editor
 //                                             view (the view in front); "save" saves every editor
+//   save                                      the user's Save: the editor view in front (the device editor among them)
+//                                             saves what it holds into its object
 //   snapshot-dialog <file.png>                the next modal dialog that a later verb shows is saved as an image
 //                                             once it is shown, then cancelled (as a user who looks and cancels)
 //   compare <left name> <right name> [accept] shows the differences in the diff viewer whose factory accepts
@@ -34,16 +36,19 @@
 //                                             store, as its user does
 //   run-script <file.py> [args…]              runs the Python script in the host's script engine (as --runscript=file.py
 //                                             does at start), the arguments in sys.argv after the file
-//   set-value <control> <value> [<button>]    the user sets a control of the active view (named as in its
-//                                             code): a text, the item of a fixed list (by its text), a number, a check
-//                                             ("true"/"false"), the items of a list view or list box (their texts, "a,b")
+//   set-value <control> <value> [<button>]    the user sets a control of the window in front (the newer of the window the
+//                                             last verb opened and the active view's; named as in its code): a text, the
+//                                             item of a fixed list (by its text), a number, a check ("true"/"false"), the items of a list view or list box (their texts, "a,b"), the
+//                                             ticked items of a checked list; a disabled control or a value the control does not
+//                                             hold (after a while: a list may fill in the background) is refused
 //   click <control> [<button> [<control>=<value> …]]  the user clicks the control of the active view
 //                                             A dialog that opens meanwhile is printed and answered: its controls set
 //                                             (a control without a name by the text of its label),
 //                                             then the button with that text clicked (none given, or a later dialog:
 //                                             OK, Yes or its first button); a prompt of the message service takes the button as its answer
 //   paste <object> <parent> [<name>]          pastes a copy of the object below the parent (the host's copy and paste)
-//   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it
+//   option-page <option editor type guid> [save]   opens the page of the options dialog in a window; "save" stores it (the
+//                                             page of that editor open in the window the last verb opened, else a new one)
 //   drop <file> […]                           drops the files on the main window (its DragEnter, then DragDrop)
 //   click-link <link label name>              the user clicks the link of the link label in the window of the active
 //                                             view (else of the view opened last)
@@ -118,8 +123,12 @@ namespace HostRunner
         /// <summary>The device editor's type guid, as the frame knows its view.</summary>
         private static readonly Guid DeviceEditorGuid = new Guid("{c316ab8f-76a5-4e9e-9c41-3304a6f77a99}");
 
-        /// <summary>The window of the active view (a view of the frame, the device editor among them).</summary>
-        private static Form ActiveForm => Frame.GetForm(Frame.ActiveView);
+        /// <summary>The window of the active view (a view of the frame, the device editor among them); none before the main
+        /// window is made (looking for it makes no window).</summary>
+        private static Form ActiveForm => SystemInstances.Engine.Frame == null && s_mainWindow == null ? null : Frame.GetForm(Frame.ActiveView);
+
+        /// <summary>The newer of the window the last verb opened and the active view's (null: neither is open).</summary>
+        private static Form FrontWindow => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (f == s_lastWindow || f == ActiveForm));
 
         public static int Run(string verb, string[] args)
         {
@@ -140,11 +149,12 @@ namespace HostRunner
                     case "snapshot-dialog": return SnapshotDialog(args[0]);
                     case "dialog": return HostDialogs.Arm(args);
                     case "device-editor": return DeviceEditor(args[0], args.Length > 1 && args[1] == "save");
+                    case "save": return SaveEditor();
                     case "compare": return Compare(args[0], args[1], args.Length > 2 && args[2] == "accept");
                     case "automation-server": return StartAutomationServer(args[0], args[1], args.Length > 2 && args[2] != "-" ? args[2] : null, args.Length > 3 ? args[3] : null);
                     case "store-credential": return StoreCredential(args[0], args[1], args[2]);
                     case "run-script": return RunScript(args[0], args.Skip(1).Select(ObjectGuids).ToArray());
-                    case "set-value": return WithDialogs(() => SetValue(SystemInstances.Engine.Frame == null && s_lastWindow?.Visible == true ? s_lastWindow : ActiveForm, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
+                    case "set-value": return WithDialogs(() => SetValue(FrontWindow, args[0], args[1]), args.Length > 2 ? args[2] : null, new string[0]);
                     case "click": return Click(args[0], args.Length > 1 ? args[1] : null, args.Skip(2).ToArray());
                     case "press": return Press(args[0], int.Parse(args[1]));
                     case "key": return Key(args[0], (Keys)Enum.Parse(typeof(Keys), args[1]));
@@ -364,21 +374,35 @@ namespace HostRunner
             return RunCommand(typeGuid, arguments);
         }
 
+        /// <summary>The option editor whose page the last option-page opened, its type guid and its page.</summary>
+        private static Guid s_optionEditorGuid;
+        private static _3S.ElreVia.Core.Options.IOptionEditor s_optionEditor;
+        private static Control s_optionPage;
+
         /// <summary>As the host's options dialog does: the page of the option editor in a window; "save" stores what it holds.</summary>
         private static int OptionPage(Guid editorGuid, bool bSave)
         {
             _ = Frame; // the options dialog belongs to the main window
-            var editor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
-            Control page = editor.CreateControl();
-            var form = new Form { Text = "Options: " + editor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
-            if (form != page)
+            // "save" with this editor's page open in the window the last verb opened: what the user changed there is stored (the
+            // dialog's OK); else a new page.
+            bool open = s_optionEditorGuid == editorGuid && s_lastWindow?.Visible == true && (s_lastWindow == s_optionPage || s_lastWindow.Contains(s_optionPage));
+            if (!bSave || !open)
             {
-                page.Dock = DockStyle.Fill;
-                form.Controls.Add(page);
+                s_optionEditorGuid = editorGuid;
+                s_optionEditor = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Options.IOptionEditor>(editorGuid);
+                s_optionPage = s_optionEditor.CreateControl();
+                var form = new Form { Text = "Options: " + s_optionEditor.Name, Width = 700, Height = 500, ShowInTaskbar = false };
+                if (form != s_optionPage)
+                {
+                    s_optionPage.Dock = DockStyle.Fill;
+                    form.Controls.Add(s_optionPage);
+                }
+                form.Show();
+                Application.DoEvents();
+                s_lastWindow = form;
             }
-            form.Show();
-            Application.DoEvents();
-            s_lastWindow = form;
+            var editor = s_optionEditor;
+            Control page = s_optionPage;
             Console.WriteLine($"{editor.Name} ({editor.OptionRoot}): {editor.Description}");
             if (!bSave)
                 return 0;
@@ -511,7 +535,7 @@ namespace HostRunner
             }
         }
 
-        /// <summary>The control of that name; else (a dialog's fields often have none) the field right of the label with that text.</summary>
+        /// <summary>The control of that name; else (a dialog's fields often have none) the field beside the label with that text, right of it.</summary>
         private static Control FindControl(Control parent, string name)
         {
             // <tab>/<control>: the control of that name on the tab of that text (pages of one editor may share names).
@@ -521,7 +545,7 @@ namespace HostRunner
             Control control = parent.Controls.Find(name, true).FirstOrDefault();
             Label label = control == null ? Descendants(parent).OfType<Label>().FirstOrDefault(l => l.Text.TrimEnd(':') == name) : null;
             if (label != null)
-                control = Descendants(label.Parent).Where(c => !(c is Label) && c.Left > label.Left && Math.Abs(c.Top + c.Height / 2 - label.Top - label.Height / 2) < c.Height)
+                control = label.Parent.Controls.Cast<Control>().Where(c => !(c is Label) && c.Left > label.Left && Math.Abs(c.Top + c.Height / 2 - label.Top - label.Height / 2) < c.Height)
                     .OrderBy(c => c.Left).FirstOrDefault();
             return control ?? throw new ArgumentException($"{parent.Text} has no control {name}");
         }
@@ -529,7 +553,7 @@ namespace HostRunner
         /// <summary>The user sets the control to the value (see the verbs above).</summary>
         internal static int SetValue(Form form, string name, string value)
         {
-            Control control = FindControl(form ?? throw new InvalidOperationException("No active view."), name);
+            Control control = FindControl(form ?? throw new InvalidOperationException("No window is open."), name);
             // The tab that holds it comes to the front first.
             for (Control c = control; c.Parent != null; c = c.Parent)
                 if (c is TabPage page && c.Parent is TabControl tabs)
@@ -537,11 +561,20 @@ namespace HostRunner
             // The rows of a tree-table view are the items of its list.
             if (control is _3S.ElreVia.Controls.Controls.TreeTableView)
                 control = control.Controls.OfType<ListView>().Single();
+            // As the user waits (a while) for a control that is disabled or does not hold the value yet (a list filled in the
+            // background); then the value is refused.
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            for (string[] items; !control.Enabled || Missing(control, value, out items).Length > 0; System.Threading.Thread.Sleep(50))
+            {
+                if (watch.Elapsed > TimeSpan.FromSeconds(10))
+                    throw new InvalidOperationException(!control.Enabled ? $"{name} is disabled: {value} is not set"
+                        : $"{name} has no item {string.Join(", ", Missing(control, value, out items))}: {string.Join(", ", items)}");
+                Application.DoEvents();
+            }
             switch (control)
             {
                 case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
-                    combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value) is int index && index >= 0
-                        ? index : throw new ArgumentException($"{name} has no item {value}: {string.Join(", ", combo.Items.Cast<object>())}");
+                    combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value);
                     break;
                 case NumericUpDown number:
                     number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
@@ -568,6 +601,15 @@ namespace HostRunner
                         if (node.Checked != value.Split(',').Contains(node.Text))
                             node.Checked = !node.Checked;
                     break;
+                case ListView list when list.CheckBoxes:
+                    // A list view with check boxes: as the user clicks each item to change: it is selected, then ticked or cleared.
+                    foreach (ListViewItem item in list.Items)
+                        if (item.Checked != value.Split(',').Contains(item.Text))
+                        {
+                            item.Selected = true;
+                            item.Checked = !item.Checked;
+                        }
+                    break;
                 case ListView list:
                     string[] texts = value.Split(',');
                     foreach (ListViewItem item in list.Items)
@@ -587,6 +629,33 @@ namespace HostRunner
             Application.DoEvents();
             Console.WriteLine($"{name} = {value}");
             return 0;
+        }
+
+        /// <summary>The texts of the value that a list control (its items, rows or nodes) does not hold; its items' texts.</summary>
+        private static string[] Missing(Control control, string value, out string[] items)
+        {
+            switch (control)
+            {
+                case ComboBox combo when combo.DropDownStyle == ComboBoxStyle.DropDownList:
+                    items = combo.Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                    return items.Contains(value) ? new string[0] : new[] { value };
+                case CheckedListBox checkedList:
+                    items = checkedList.Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                    break;
+                case ListBox box:
+                    items = box.Items.Cast<object>().Select(box.GetItemText).ToArray();
+                    break;
+                case TreeView tree:
+                    items = Nodes(tree.Nodes).Select(n => n.Text).ToArray();
+                    break;
+                case ListView list:
+                    items = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    break;
+                default:
+                    items = new string[0];
+                    return items;
+            }
+            return value.Split(',').Where(t => t.Length > 0).Except(items).ToArray();
         }
 
         private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) =>
@@ -717,13 +786,24 @@ namespace HostRunner
         {
             var seen = Application.OpenForms.Cast<Form>().ToList();
             var timer = new Timer { Interval = 100 };
+            Exception refused = null;
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => !seen.Contains(f) && f.Visible);
                 if (dialog == null)
                     return;
                 seen.Add(dialog);
-                Answer(dialog, stButton, values);
+                try
+                {
+                    Answer(dialog, stButton, values);
+                }
+                catch (Exception refusal)
+                {
+                    // A value the dialog's control refuses: the dialog is cancelled and the action fails.
+                    refused = refused ?? refusal;
+                    Console.WriteLine($"dialog \"{dialog.Text}\": {refusal.Message}; cancelled");
+                    dialog.DialogResult = DialogResult.Cancel;
+                }
                 stButton = null;
                 values = new string[0];
             };
@@ -743,6 +823,8 @@ namespace HostRunner
                 prompts?.Answers.Clear();
             }
             Application.DoEvents();
+            if (refused != null)
+                throw refused;
             return 0;
         }
 
@@ -904,6 +986,15 @@ namespace HostRunner
                 Console.WriteLine("saved " + devicePath);
             }
             // The editor stays open, as the host's does, until the program ends.
+            return 0;
+        }
+
+        /// <summary>The user's Save: the editor view in front saves what its pages hold into its object (and lets go of it).</summary>
+        private static int SaveEditor()
+        {
+            IEditorView view = Frame.EditorViewInFront ?? throw new InvalidOperationException("No editor is open.");
+            view.Save(true);
+            Console.WriteLine("saved " + view.Caption);
             return 0;
         }
 

@@ -51,7 +51,8 @@
 //                                          before "-" or "$other" what the call leaves as "-"; "$name" names it as target
 //                                          or argument; argument "-" passes the last result, "@file" a file's bytes (or a stream of them),
 //                                          "a,b,c" a list, a path the object there (for a parameter of its type or of
-//                                          its meta object's; open for modification during the call), "out" an out parameter
+//                                          its meta object's; open for modification during the call, handed to a handler of the
+//                                          call that opens it), "out" an out parameter
 //                                          (printed after the call); of overloads, the first the arguments convert to
 //                                          (a system class gives its system instance)
 //                                          a class's full name in place of the type guid calls its static members ("$name="
@@ -203,14 +204,21 @@ namespace HostRunner
         public static bool Run(string verb, params string[] a)
         {
             var context = System.Threading.SynchronizationContext.Current;
+            bool known;
+            Exception refusal;
             try
             {
-                return RunVerb(verb, a);
+                known = RunVerb(verb, a);
             }
             finally
             {
                 System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+                refusal = HostDialogs.TakeRefusal();
             }
+            // A dialog the verb showed that refused what the dialog verb gave it (it was cancelled): the verb fails.
+            if (refusal != null)
+                throw refusal;
+            return known;
         }
 
         private static bool RunVerb(string verb, string[] a)
@@ -802,6 +810,15 @@ namespace HostRunner
                 opened.Add(SystemInstances.ObjectMgr.GetObjectToModify(meta.ProjectHandle, meta.ObjectGuid));
                 values[i] = values[i] is IMetaObject ? opened.Last() : opened.Last().Object;
             }
+            // A handler the call raises that opens one of them for itself (as in the host, where the plug-in's handlers open
+            // the objects they change) gets it: the runner stores it first and leaves it to the handler.
+            ObjectCancelEventHandler handOver = (s, e) =>
+            {
+                IMetaObject held = opened.FirstOrDefault(m => m.ProjectHandle == e.ProjectHandle && m.ObjectGuid == e.ObjectGuid);
+                if (held != null && opened.Remove(held))
+                    SystemInstances.ObjectMgr.SetObject(held, true, null);
+            };
+            SystemInstances.ObjectMgr.ObjectModificationRequested += handOver;
             object result;
             try
             {
@@ -811,6 +828,7 @@ namespace HostRunner
             }
             finally
             {
+                SystemInstances.ObjectMgr.ObjectModificationRequested -= handOver;
                 foreach (IMetaObject meta in opened)
                     SystemInstances.ObjectMgr.SetObject(meta, true, null);
             }

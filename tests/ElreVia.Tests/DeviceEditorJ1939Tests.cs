@@ -200,6 +200,53 @@ namespace ElreVia.Tests
             public string Info { get; set; }
         }
 
+        /// <summary>The Add parameter group dialog lists the database's groups in the background (here the database is busy
+        /// for a second as the dialog opens): the runner's dialog verb waits for the row it is given, as the user does, and selects it.</summary>
+        [Fact]
+        public void AddParameterGroupTakesTheGroupOnceTheDatabaseListsIt()
+        {
+            string db = Install("groups");
+            List<ParameterGroup> selected = null;
+            // As on the host's window thread: the dialog's search comes back through the windows' messages.
+            var context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var dialog = new AddPGDialog(db, true, true))
+                using (var writer = new System.Data.SQLite.SQLiteConnection("Data Source=" + db))
+                {
+                    writer.Open();
+                    new System.Data.SQLite.SQLiteCommand("BEGIN EXCLUSIVE", writer).ExecuteNonQuery();
+                    using (new System.Threading.Timer(_ => new System.Data.SQLite.SQLiteCommand("COMMIT", writer).ExecuteNonQuery(), null, 1000, System.Threading.Timeout.Infinite))
+                    {
+                        dialog.FormClosing += (s, e) => selected = dialog.GetSelectedPGs().ToList();
+                        Assert.True(HostRunner.Program.Run("dialog", Path.Combine(Path.GetTempPath(), "addpg.png"), "_PGTreeTable=61444"));
+                        dialog.ShowDialog();
+                    }
+                }
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+                File.Delete(db);
+            }
+            Assert.Equal("EEC1", selected.Single().sName);
+        }
+
+        /// <summary>The Add signal dialog's user-defined signal: the SPN goes into the number box beside its label.</summary>
+        [Fact]
+        public void AddSignalTakesTheSpnInTheBoxBesideItsLabel()
+        {
+            List<ConfigSignal> signals = null;
+            using (var dialog = new AddSignalDialog(string.Empty, true))
+            {
+                dialog.FormClosing += (s, e) => signals = dialog.GetSelectedSignals();
+                Assert.True(HostRunner.Program.Run("dialog", Path.Combine(Path.GetTempPath(), "addsignal.png"), "User defined/SPN=5200", "User defined/Name=Boost"));
+                dialog.ShowDialog();
+            }
+            Assert.Equal(new object[] { 5200u, "Boost" }, new object[] { signals.Single().uiSPN, signals.Single().sName });
+        }
+
         [Fact]
         public void LoggerShowsTheStackEntriesOfTheConnectorAndTellsTheirCodes()
         {

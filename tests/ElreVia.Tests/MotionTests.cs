@@ -106,7 +106,7 @@ namespace ElreVia.Tests
         public void RemoteAxisControllerInitialisesWithItsParametersButTheHiddenOnes()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
-            Describe(45004, (450040001L, "CyclicLinkTimeout", "100"), (450040004L, "Hidden", "7"), (450040006L, "AutoEnable", "TRUE"));
+            Describe(45004, (450040001L, "RuntimeEventTask", "2"), (450040004L, "Hidden", "7"), (450040006L, "AutoEnable", "TRUE"));
             Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
             Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
             Assert.True(Run("add-object", DeviceFactory, "MCi", "Axis1", "45000", "1060 0001", "1.8.0.0"));
@@ -116,7 +116,7 @@ namespace ElreVia.Tests
             Assert.False(manager.IsAxisController(Device("MCi/Axis1")));
             string block = manager.GenerateInitImplementationBlock(Device("MCi/Ctrl"));
             Assert.Contains("Ctrl.Initialise(", block);
-            Assert.Contains("CyclicLinkTimeout := 100", block);
+            Assert.Contains("RuntimeEventTask := 2", block);
             Assert.Contains("AutoEnable := TRUE", block);
             Assert.DoesNotContain("Hidden", block);
             Assert.Equal(string.Empty, manager.GenerateInitImplementationBlock(null));
@@ -328,18 +328,30 @@ namespace ElreVia.Tests
             Assert.Equal("deg", remote.UserValues.UserUnits);
         }
 
+        /// <summary>Two motion managers in windows of their own (no main window): the user clicks Stop in the one opened last.</summary>
         [Fact]
-        public void BasicMonitorsShowTheDriveValuesWhileTheMciAnswersPingsAndANoCommsStatusWhereItDoesNot()
+        public void TheRunnerClicksInTheLastOfTwoWindows()
+        {
+            string output = HostFixture.RunProgram("call $p=FenveZa.CommsServer.Protocol EthernetProtocol + call $a=FenveZa.CommsServer.CommsAddress CreateIPAddress 127.0.0.53"
+                + " + call FenveZa.MotionManager.UI.MotionManagerControl new 2 2 $p $a null true false + window First"
+                + " + call $mm=FenveZa.MotionManager.UI.MotionManagerControl new 3 2 $p $a null true false + window Second + call $mm EnableControl true + click buttonMoveStop", out int exitCode);
+            Assert.Equal(0, exitCode);
+            Assert.Contains("clicked buttonMoveStop in Second", output);
+        }
+
+        [Fact]
+        public void BasicMonitorsShowTheDriveValuesWhereTheMciAnswersAndANoCommsStatusWhereItDoesNot()
         {
             const string values = @"<Parameter Menu=""1"" Number=""3"" Value=""2"" Type=""uint""/><Parameter Menu=""60"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""4"" Value=""8""/><Parameter Menu=""61"" Number=""21"" Value=""500""/>";
             string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
-            // The same drive at a loopback address (answers pings) and at a documentation address (does not).
-            File.WriteAllText(network, $@"<Network><Device Address=""127.0.0.7"" Kind=""Drive"">{values}</Device><Device Address=""192.0.2.10"" Kind=""Drive"">{values}</Device></Network>");
+            // The drive at one address of the network stand-in; none at the other (no ping is sent at either: the device
+            // address has no interface address).
+            File.WriteAllText(network, $@"<Network><Device Address=""127.0.0.7"" Kind=""Drive"">{values}</Device></Network>");
             string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
             Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
             try
             {
-                foreach (var (address, expected) in new[] { ("127.0.0.7", PLCopenMonitorStatus.Info), ("192.0.2.10", PLCopenMonitorStatus.CommsError) })
+                foreach (var (address, expected) in new[] { ("127.0.0.7", PLCopenMonitorStatus.Info), ("127.0.0.52", PLCopenMonitorStatus.CommsError) })
                 {
                     Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
                     Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0313", "1.8.0.0"));
@@ -370,11 +382,12 @@ namespace ElreVia.Tests
             }
         }
 
-        /// <summary>Monitors the MCi's selection (collection or one axis) against the network stand-in's drives, one address after another, and reads the labels named.</summary>
+        /// <summary>Monitors the MCi's selection (collection or one axis) at each address, one after another, against the network stand-in's
+        /// drive at the first (none at the others), and reads the labels named.</summary>
         private static string[][] Monitor(string parameters, bool collection, string[] addresses, string change, params string[] labels)
         {
             string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");
-            File.WriteAllText(network, "<Network>" + string.Concat(addresses.Select(a => $@"<Device Address=""{a}"" Kind=""Drive"">{parameters}</Device>")) + "</Network>");
+            File.WriteAllText(network, "<Network>" + string.Concat(addresses.Take(1).Select(a => $@"<Device Address=""{a}"" Kind=""Drive"">{parameters}</Device>")) + "</Network>");
             string old = Environment.GetEnvironmentVariable("COMMS_NETWORK");
             Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
             try
@@ -431,7 +444,7 @@ namespace ElreVia.Tests
         {
             const string values = @"<Parameter Menu=""1"" Number=""3"" Value=""2"" Type=""uint""/><Parameter Menu=""60"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""0"" Value=""3""/><Parameter Menu=""61"" Number=""1"" Value=""1""/><Parameter Menu=""61"" Number=""4"" Value=""8""/><Parameter Menu=""61"" Number=""21"" Value=""500""/>";
             // Its motion manager writes to the drive: an address no other test reads.
-            var shown = Monitor(values, false, new[] { "127.0.0.33", "192.0.2.10" }, null, "labelDeviceStatusValue", "labelPLCopenStatusValue", "plcOpenMotionValue");
+            var shown = Monitor(values, false, new[] { "127.0.0.33", "127.0.0.52" }, null, "labelDeviceStatusValue", "labelPLCopenStatusValue", "plcOpenMotionValue");
             Assert.Equal(new[] { "OK", "OK", "Standstill" }, shown[0]);
             Assert.Equal(new[] { "Comms Error", "Comms Error", "" }, shown[1]);
         }

@@ -38,22 +38,15 @@ namespace ElreVia.Tests
         {
             OptionManager.SetEnhancedLogging(false);
             OptionManager.SetCreateNetworkOnNewProject(true);
-            var editor = ComponentManager.Singleton.CreateInstance<IOptionEditor2>(OptionsPage);
-            Assert.Equal(OptionRoot.Programming, editor.OptionRoot);
-            using (var form = new Form())
-            {
-                Control page = editor.CreateControl();
-                form.Controls.Add(page);
-                form.Show();
-                Application.DoEvents();
-                var items = page.Controls.Find("optionslist", true).OfType<ListView>().Single().Items.Cast<ListViewItem>().ToList();
-                Assert.True(items.Single(i => i.Text == "Add network on new project creation").Checked);
-                items.Single(i => i.Text == "Enhanced RTMoE Logging").Checked = true;
-                items.Single(i => i.Text == "Add network on new project creation").Checked = false;
-                string message = null;
-                Control failed = null;
-                Assert.True(editor.Save(page, ref message, ref failed));
-            }
+            Assert.Equal(OptionRoot.Programming, ComponentManager.Singleton.CreateInstance<IOptionEditor2>(OptionsPage).OptionRoot);
+            // The user ticks the page's items (the list view's check boxes) and the options dialog's OK stores them.
+            Assert.True(Program.Run("option-page", OptionsPage.ToString()));
+            Form form = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
+            var items = form.Controls.Find("optionslist", true).OfType<ListView>().Single().Items.Cast<ListViewItem>().ToList();
+            Assert.True(items.Single(i => i.Text == "Add network on new project creation").Checked);
+            Assert.True(Program.Run("set-value", "optionslist", "Enhanced RTMoE Logging"));
+            Assert.True(Program.Run("option-page", OptionsPage.ToString(), "save"));
+            form.Dispose();
             Assert.True(OptionManager.GetEnhancedLogging());
             Assert.False(OptionManager.GetCreateNetworkOnNewProject());
         }

@@ -248,6 +248,20 @@ namespace ElreVia.Tests
             Assert.Equal(5, CyclicSysInstances.LinkManager.GetReadOnlyLinks().Count());
         }
 
+        /// <summary>A publisher made through the runner's call on a link device not enabled yet: the link manager's handler
+        /// opens the device for itself and enables it, and the link is made.</summary>
+        [Fact]
+        public void APublisherCalledOnALinkDeviceNotEnabledYetEnablesIt()
+        {
+            OfflineCyclicEngineTests.Project(false);
+            Run("create", "1724BED7-B347-4A13-9402-4C0C3CB2BEA3", "Network", "Fast");
+            Assert.False(OfflineCyclicEngineTests.LinkDevice("D1").Enabled);
+            Run("call", "$lm=FenveZa.OfflineCyclicData.CyclicSysInstances", "LinkManager");
+            Run("call", "$lm", "CreatePublisher", "D1/RT", "9", "NonSynchronous", "10000", "2", "Network/Fast");
+            Assert.True(OfflineCyclicEngineTests.LinkDevice("D1").Enabled);
+            Assert.Single(CyclicSysInstances.LinkManager.GetReadOnlyLinks(9));
+        }
+
         /// <summary>The script driver scans each I/O coupler's modules (the repository describes them by their module
         /// id) and populates the coupler with them; a device of another profile gives none.</summary>
         [Fact]

@@ -53,6 +53,10 @@ namespace ElreVia.Tests
             Assert.True(Has("PLC3/Plc Logic/Application/Freewheeling2"));
             Assert.True(Has("PLC3/EtherCAT_Master_SoftMotion"));
             Assert.True(Has("PLC3/Ethernet/Modbus_TCP_Master"));
+
+            // A master the list does not hold is refused: the dialog is cancelled, the command fails and builds no project.
+            Assert.Throws<InvalidOperationException>(() => NewProject("{82D8EB48-4B02-4CBD-98F0-F70D6393715E}", "Line6", "_deviceNameTextBox=PLC6", "_mastersCheckList=Profinet_Master", "_okButton"));
+            Assert.Null(SystemInstances.Engine.Projects.PrimaryProject);
         }
 
         /// <summary>The Unidrive M700 with its tasks; a device name that is no object name keeps OK disabled,

@@ -32,7 +32,7 @@ namespace ElreVia.Tests
             Run("add-object", Device, "PLC/Master/IO1", "DI8", "71", "2a IO200", "Revision=16#1", "2a_IO200_17_0");
         }
 
-        /// <summary>Opens the device's editor, does the steps on it and saves it as the host does; the main window is given back.</summary>
+        /// <summary>Opens the device's editor, does the steps on it and saves it as the user does (the runner's save); the main window is given back.</summary>
         private static void Edit(string path, System.Action<_3S.ElreVia.Host.DeviceEditorView> steps)
         {
             Run("device-editor", path);
@@ -40,7 +40,7 @@ namespace ElreVia.Tests
             try
             {
                 steps(view);
-                view.Save(true);
+                Run("save");
             }
             finally
             {

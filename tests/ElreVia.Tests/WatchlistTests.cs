@@ -121,13 +121,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void TheMonitoringIntervalDialogSetsTheIntervalOfTheWatchedDevice()
+        public void TheMonitoringIntervalDialogSetsTheIntervalOfTheWatchedDeviceWhileItIsNotLoggedIn()
         {
             string device = LoggedInController();
             TraceWatchView view = Cleared(Open(ViewTraceWatch3Command));
             Add(device + ".App.PLC_PRG.nSpeed");
-            Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500");
             var plc = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(device).ObjectGuid).Object;
+            // The dialog disables a logged-in device's row: the value is refused and the interval stays.
+            int before = ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec;
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500"));
+            Assert.Equal(before, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
+            Run("logout", device + "/App");
+            Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500");
             Assert.Equal(500, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
             // The items added since sample at the device's interval.
             Add(device + ".App.PLC_PRG.dwCount");
