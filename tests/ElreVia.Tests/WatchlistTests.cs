@@ -93,7 +93,9 @@ namespace ElreVia.Tests
             List<TraceWatchListViewItem> items = Items(view);
             Assert.Equal("1234", Value(items[0]));
             Assert.Equal("77", Value(items[1]));
-            Assert.StartsWith("<Invalid expression", Value(items[2]));
+            Assert.Equal(new[] { "INT", "DWORD" }, items.Take(2).Select(i => i.TypeName));
+            // The host gives no reference for a missing variable: the message names no expression.
+            Assert.Equal("<Invalid expression \"\">", Value(items[2]));
             Assert.True(items[1].Selected);
 
             // Closed and opened again, the list comes back from the options; the third list has its own.
@@ -121,13 +123,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
-        public void TheMonitoringIntervalDialogSetsTheIntervalOfTheWatchedDevice()
+        public void TheMonitoringIntervalDialogSetsTheIntervalOfTheWatchedDeviceWhileItIsNotLoggedIn()
         {
             string device = LoggedInController();
             TraceWatchView view = Cleared(Open(ViewTraceWatch3Command));
             Add(device + ".App.PLC_PRG.nSpeed");
-            Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500");
             var plc = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find(device).ObjectGuid).Object;
+            // The dialog disables a logged-in device's row: the value is refused and the interval stays.
+            int before = ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec;
+            Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500"));
+            Assert.Equal(before, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
+            Run("logout", device + "/App");
+            Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500");
             Assert.Equal(500, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
             // The items added since sample at the device's interval.
             Add(device + ".App.PLC_PRG.dwCount");
