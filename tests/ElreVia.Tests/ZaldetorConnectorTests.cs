@@ -222,6 +222,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheConnectCountsTheApplicationsAndTheCommitDialogShowsAnExistingCommitsDetails()
+        {
+            // The commit dialog gets the server's commit as the boot-app tagging does; its details tab shows the commit's values.
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zaldetor-tests", Guid.NewGuid().ToString("N"))).FullName;
+            string output = HostFixture.RunProgram($"new-project {dir}/Line9 + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - PLC 4096 \"1060 0001\" 1.2.0.0"
+                + " + add-object ECADC42E-716E-4FF3-A93C-0CD143F9743F PLC App + run-command 0E1415D3-E28C-46ec-93B1-10A1D470F9DF + automation-server anna secret"
+                + " + store-credential \"ELREVIA.ZALDETOR.CREDS://{server}\" anna secret + run-command D8B9D886-EEB7-4434-BDCA-0F9484710293 1 \"{server}\" Line9 first + messages"
+                + " + call '$t=System.Threading.CancellationToken' get_None + call 31734CFD-4B06-430D-8552-418751D21C2B GetZaldetorRef 1 + call - get_BaseCommit"
+                + " + call B8597C4B-DFF4-40BE-8614-C5E64EFBDB7B GetCommitOfProject \"{server}\" 1 - '$t' + call - get_Result + call System.Linq.Enumerable Repeat - 1"
+                + $" + call System.Linq.Enumerable ToList - + dialog {dir}/commit.png _bCancel + call 07C6CE8F-93B9-4149-A75E-4781813EC02C DisplayZALDETORCommitDialog false null -", out _);
+            Assert.Contains("Text: Found 1 applications", output);
+            string commit = output.Split('\n').Single(l => l.StartsWith("Text: Line9: ")).Substring("Text: Line9: ".Length).Trim();
+            foreach (string detail in new[] { "Commit: " + commit, "User: anna", "Message: first", "PLC: PLC", "  Application: App" })
+                Assert.Contains(detail, output);
+        }
+
+        [Fact]
         public void LogoutListCommandLogsOutFromTheChosenServer()
         {
             StandInServer server = ConnectNewProject(out _);

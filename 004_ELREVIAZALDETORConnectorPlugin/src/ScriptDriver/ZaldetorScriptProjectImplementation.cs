@@ -241,7 +241,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.ScriptDriver
         void IZaldetorBootAppCheckCallback.NoValidApplicationsFound(
             IReadOnlyCollection<IMetaObjectStub> filteredApplications)
         {
-            throw new InvalidOperationException(Resources.ZALDETORWorkflowServiceCannotSynchronizeAnyApplicationMessage);
+            throw new InvalidOperationException(string.Format(Resources.ZALDETORWorkflowServiceCannotSynchronizeAnyApplicationMessage, filteredApplications.Count));
         }
 
         /// <summary>
