@@ -222,6 +222,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ConnectCancelledInTheLoginDialogAfterAWrongPasswordEndsQuietly()
+        {
+            // The dialog is asked again after the wrong password; its Cancel is the user's choice: no retry offered, no error, no link.
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zaldetor-tests", Guid.NewGuid().ToString("N"))).FullName;
+            string output = HostFixture.RunProgram($"new-project {dir}/Kiln4 + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - PLC 4096 \"1060 0001\" 1.2.0.0"
+                + " + add-object ECADC42E-716E-4FF3-A93C-0CD143F9743F PLC App + run-command 0E1415D3-E28C-46ec-93B1-10A1D470F9DF + automation-server ines r0ller"
+                + $" + dialog {dir}/login.png _tbUsername=ines _tbPassword=wrong _bOk + dialog {dir}/again.png _bCancel"
+                + " + run-command D8B9D886-EEB7-4434-BDCA-0F9484710293 1 \"{server}\" Kiln4 m", out int exitCode);
+            Assert.Contains("Connect to server: done", output);
+            Assert.DoesNotContain("Prompt:", output);
+            Assert.DoesNotContain("Error:", output);
+            Assert.Equal(0, exitCode);
+            Assert.False(File.Exists(Path.Combine(dir, "Kiln4.casref")));
+        }
+
+        [Fact]
         public void TheConnectCountsTheApplicationsAndTheCommitDialogShowsAnExistingCommitsDetails()
         {
             // The commit dialog gets the server's commit as the boot-app tagging does; its details tab shows the commit's values.

@@ -89,8 +89,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
             else
             {
                 // Without a message loop it polls every 10 ms; the token only cuts the wait short
-                // and never throws out of this loop on its own.
-                task.Wait(10, token);
+                // and never throws out of this loop on its own, nor does a failed task: its
+                // exception is thrown unwrapped once the loop has ended.
+                WaitHandle.WaitAny(new[] { ((IAsyncResult)task).AsyncWaitHandle, token.WaitHandle }, 10);
             }
         }
 
