@@ -152,7 +152,7 @@ namespace ElreVia.Tests
             Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "Gauge");
             IMetaObjectStub gauge = Run.Find("PLC/App/Gauge");
-            VisualEditorDialogsTests.AddInterface(gauge, "VAR_INPUT rFill : REAL; END_VAR VAR_OUTPUT bAck : BOOL; END_VAR VAR nTmp : INT; END_VAR");
+            VisualEditorDialogsTests.SetInterface(gauge, "VAR_INPUT rFill : REAL; END_VAR VAR_OUTPUT bAck : BOOL; END_VAR VAR nTmp : INT; END_VAR");
             var categories = (_3S.ElreVia.InputAssistant.IInputAssistantCategory2[])typeof(HierarchicalPropertiesEditor).Assembly
                 .GetType("PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor.CommonInputAssistantCategories")
                 .GetMethod("GetInterfaceVariablesCategories").Invoke(null, new object[] { gauge.ProjectHandle, gauge.ObjectGuid });

@@ -1,8 +1,6 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
 using _3S.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -23,12 +21,9 @@ namespace ElreVia.Tests
             Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
             foreach (string visu in new[] { "MainVisu", "Confirm", "Info" })
                 Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", visu);
-            // The interface of Confirm, as the host keeps it with the visualization.
-            var declaration = new _3S.ElreVia.Host.POUObject();
-            ((_3S.ElreVia.VarDeclObject.ITextVarDeclObject)declaration.Interface).TextDocument.Text =
-                "VAR_INPUT sTitle : STRING; END_VAR VAR_OUTPUT nChoice : INT; END_VAR";
+            // The interface of Confirm, its own declaration.
             IMetaObjectStub confirm = Run.Find("PLC/App/Confirm");
-            SystemInstances.ObjectMgr.AddObject(confirm.ProjectHandle, confirm.ObjectGuid, Guid.NewGuid(), declaration, "Interface", -1);
+            VisualEditorDialogsTests.SetInterface(confirm, "VAR_INPUT sTitle : STRING; END_VAR VAR_OUTPUT nChoice : INT; END_VAR");
 
             using (var control = new InputOpenDialogControl())
             {

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.ElreVia.Controls.Controls;
@@ -36,8 +35,8 @@ namespace ElreVia.Tests
             foreach (string visu in new[] { "MainVisu", "Detail", "Status" })
                 Run.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", visu);
             IMetaObjectStub main = Run.Find("PLC/App/MainVisu"), detail = Run.Find("PLC/App/Detail"), status = Run.Find("PLC/App/Status");
-            AddInterface(detail, "VAR_INPUT sTitle : STRING; END_VAR VAR_OUTPUT nChoice : INT; END_VAR VAR_IN_OUT rLimit : REAL; END_VAR VAR nLocal : INT; END_VAR");
-            AddInterface(status, "VAR_OUTPUT nState : INT; END_VAR");
+            SetInterface(detail, "VAR_INPUT sTitle : STRING; END_VAR VAR_OUTPUT nChoice : INT; END_VAR VAR_IN_OUT rLimit : REAL; END_VAR VAR nLocal : INT; END_VAR");
+            SetInterface(status, "VAR_OUTPUT nState : INT; END_VAR");
             var frame = new GenericVisualElem();
             frame.Init(new GenericVisualElemTests.InitData { Signature = sign, Identifier = "Frame1", OwningObjectGuid = main.ObjectGuid });
 
@@ -56,12 +55,12 @@ namespace ElreVia.Tests
                 Assert.Equal(1, ((TreeTableView)dialog.Controls.Find("_view", true).Single()).GetNodeCount(false));
         }
 
-        /// <summary>The visualization's interface, as the host keeps it with the visualization.</summary>
-        internal static void AddInterface(IMetaObjectStub visu, string stDeclaration)
+        /// <summary>The visualization's interface: its own declaration, as the user edits it.</summary>
+        internal static void SetInterface(IMetaObjectStub visu, string stDeclaration)
         {
-            var declaration = new _3S.ElreVia.Host.POUObject();
-            ((_3S.ElreVia.VarDeclObject.ITextVarDeclObject)declaration.Interface).TextDocument.Text = stDeclaration;
-            SystemInstances.ObjectMgr.AddObject(visu.ProjectHandle, visu.ObjectGuid, Guid.NewGuid(), declaration, "Interface", -1);
+            IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(visu.ProjectHandle, visu.ObjectGuid);
+            ((_3S.ElreVia.VisualObject.IVisualObject)mo.Object).Interface.Text = stDeclaration;
+            SystemInstances.ObjectMgr.SetObject(mo, true, null);
         }
     }
 }

@@ -1,15 +1,12 @@
-// Stand-in for the host platform: the interface of a visualization (the variables passed to it). The host keeps a
-// visualization's interface as a declaration of its own; here it is the declaration of a POU object below the
-// visualization, read by its VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT and VAR sections ("a, b : TYPE := init;").
+// Stand-in for the host platform: the interface of a visualization (the variables passed to it): the visualization's
+// own declaration (IVisualObject.Interface), read by its VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT and VAR sections
+// ("a, b : TYPE := init;").
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.VarDeclObject;
 using _3S.ElreVia.VisualObject;
 
 namespace _3S.ElreVia.Host
@@ -25,16 +22,9 @@ namespace _3S.ElreVia.Host
         public void Initialize(IVisualObject visualObject)
         {
             _variables.Clear();
-            IMetaObject mo = visualObject?.MetaObject;
-            if (mo == null)
-                return;
-            foreach (Guid gdChild in mo.SubObjectGuids)
-            {
-                var pou = _3S.ElreVia.Core.SystemInstances.ObjectMgr.GetObjectToRead(mo.ProjectHandle, gdChild).Object as IPOUObject;
-                string stDeclaration = (pou?.Interface as ITextVarDeclObject)?.TextDocument.Text;
-                if (stDeclaration != null)
-                    Parse(s_comment.Replace(stDeclaration, " "));
-            }
+            string stDeclaration = visualObject?.Interface?.Text;
+            if (stDeclaration != null)
+                Parse(s_comment.Replace(stDeclaration, " "));
         }
 
         /// <summary>The variables in their order of declaration (the stand-in's interface has no hidden variables, so every request gets them all).</summary>
