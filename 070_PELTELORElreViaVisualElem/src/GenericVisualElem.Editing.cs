@@ -360,17 +360,14 @@ namespace PELTELOR.ElreVia.VisualElem
 		}
 	
 
-		/// <summary>Where the element is now: its rectangle (as stored, a mirrored one with its sign) and angle.</summary>
-		public object CreatePositionInfoObject() =>
-			new PositionInfoRotatable { Bounds = _veVisualElem.GetRect(true, false), Angle = _veVisualElem.Angle };
+		/// <summary>Where the element is now, as the element it hands its editing to keeps it.</summary>
+		public object CreatePositionInfoObject() => _veVisualElem.CreatePositionInfo();
 
 		public void SetPositionInfoObject(object positionInfo)
 		{
 			if (!(positionInfo is PositionInfoRotatable position))
 				return;
-			_veVisualElem.SetRect(position.Bounds.X, position.Bounds.Y, position.Bounds.Width, position.Bounds.Height);
-			_veVisualElem.Angle = position.Angle;
-			_veVisualElem.UpdateRectCenter();
+			_veVisualElem.SetPositionInfo(position);
 			OnElementChanged(true);
 		}
 	

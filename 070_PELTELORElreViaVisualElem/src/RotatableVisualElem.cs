@@ -171,6 +171,19 @@ namespace PELTELOR.ElreVia.VisualElem
 				UpdateRectCenter();
 			}
 
+			/// <summary>Where the element is now: its rectangle (as stored, a mirrored one with its sign) and angle.</summary>
+			internal virtual PositionInfoRotatable CreatePositionInfo()
+			{
+				return new PositionInfoRotatable { Bounds = GetRect(true, false), Angle = Angle };
+			}
+
+			internal virtual void SetPositionInfo(PositionInfoRotatable position)
+			{
+				SetRect(position.Bounds.X, position.Bounds.Y, position.Bounds.Width, position.Bounds.Height);
+				Angle = position.Angle;
+				UpdateRectCenter();
+			}
+
 			/// <summary>The modify points of the (normalized) rectangle, as the element turned shows them.</summary>
 			protected Point[] ModifyPoints()
 			{

@@ -397,6 +397,28 @@ namespace PELTELOR.ElreVia.VisualElem
 					graphics
 				);
 			}
+
+			/// <summary>
+			/// A table's position keeps its row header's width too: the editor's undo step of an edit (the header's
+			/// edge dragged, as a resize) is made from the position before and after.
+			/// </summary>
+			internal override PositionInfoRotatable CreatePositionInfo()
+			{
+				PositionInfoRotatable position = base.CreatePositionInfo();
+				return new PositionInfoTable { Bounds = position.Bounds, Angle = position.Angle, RowHeaderWidth = GetInt(_stPathRowHeaderWidth) };
+			}
+
+			internal override void SetPositionInfo(PositionInfoRotatable position)
+			{
+				base.SetPositionInfo(position);
+				if (position is PositionInfoTable table)
+					SetInt(_stPathRowHeaderWidth, table.RowHeaderWidth);
+			}
+
+			private class PositionInfoTable : PositionInfoRotatable
+			{
+				internal int RowHeaderWidth { get; set; }
+			}
 			#endregion
 
 			#region properties

@@ -92,6 +92,9 @@ namespace ElreVia.Tests
                 System.Drawing.Rectangle rect = System.Drawing.Rectangle.Empty;
                 table.GetRect(ref rect, true, true);
                 Assert.Equal(new System.Drawing.Rectangle(100, 80, 200, 100), rect);
+                // The drag is one undo step, as a resize is.
+                view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+                Assert.Equal(40, table.GetVisualElemMember("RowHeaderWidth").Value);
                 // The edit has ended: a click beside the table selects nothing.
                 Run.Run("mouse", "VisualEditor", "500", "400", "click");
                 Assert.False(table.Selected);

@@ -84,7 +84,10 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 			return null;
 		}
 
-		/// <summary>The last move; the button up itself is left to the element's own handler, which ends the editor's edit.</summary>
+		/// <summary>
+		/// The last move; the button up itself is left to the element's own handler, which ends the editor's edit with
+		/// its one undo step (the table's position before and after, which keeps the row header's width).
+		/// </summary>
 		public IUndoableAction[] HandleMouseUp(int x, int y, ref bool bProcessed)
 		{
 			HandleMouseMove(x, y, ref bProcessed);
