@@ -1,14 +1,17 @@
 # With more arguments: puts an imported frame into the visualization (guid): a frame that references the visualizations
 # named after the dialog without their library's name, with an action that opens the dialog (stands for an element of
-# an older project; 070's own elements keep their references in visualization nodes, which nothing here makes).
+# an older project; 070's own elements keep their references in visualization nodes, which nothing here makes). Like a
+# real element it gives what the code generation asks of each element (the update then puts the visualization's code).
 # With the guid alone: prints what each frame of the visualization references.
 import sys, clr
 clr.AddReference("_3S.ElreVia")
+clr.AddReference("System.Drawing")
 from System import Array, Guid, String
+from System.Drawing import Rectangle
 from System.Collections.Generic import List
 from _3S.ElreVia.Core import SystemInstances
-from _3S.ElreVia.VisualElem import (IVisualElemList, IVisualElem, IVisualElem8, IVisualFrameInfo3, ITypeNodeTree, ITypeNode,
-    IInputEvent, IInputAction, IInputActionReferencesVisualizations)
+from _3S.ElreVia.VisualElem import (IVisualElemList, IVisualElem, IVisualElem24, IVisualFrameInfo3, ITypeNodeTree, ITypeNode,
+    IInputEvent, IInputAction, IInputActionReferencesVisualizations, IInputConfiguration, IComplexInput)
 
 class Elements(IVisualElemList):
     def __init__(self, items):
@@ -21,6 +24,8 @@ class Elements(IVisualElemList):
 
 class NoNodes(ITypeNodeTree):
     TypeNodes = property(lambda self: Array[ITypeNode]([]))
+    def Accept(self, visitor):
+        pass
 
 class OpenDialog(IInputAction, IInputActionReferencesVisualizations):
     def __init__(self, name):
@@ -33,9 +38,29 @@ class Event(IInputEvent):
     EventName = property(lambda self: "OnMouseClick")
     Actions = property(lambda self: Array[IInputAction]([self.action]))
 
-class ImportedFrame(IVisualElem8, IVisualFrameInfo3):
+class Inputs(IInputConfiguration):
+    def __init__(self, events):
+        self.events = events
+    InputEvents = property(lambda self: self.events)
+    ComplexInputs = property(lambda self: Array[IComplexInput]([]))
+    StandardInputhandling = property(lambda self: False)
+
+class ImportedFrame(IVisualElem24, IVisualFrameInfo3):
     def __init__(self, names, dialog):
-        self.names, self.dialog = Array[String](names), dialog
+        self.names, self.dialog, self.guid = Array[String](names), dialog, Guid.NewGuid()
+    Identification = property(lambda self: self.guid)
+    NestedElements = property(lambda self: None)
+    Id = property(lambda self: 0)
+    TypeName = property(lambda self: "VisuFbFrame")
+    ElementName = property(lambda self: "Frame")
+    def GetRect(self, rect, *args):
+        rect.Value = Rectangle(10, 10, 200, 100)
+    UserMgmtAccesRights = property(lambda self: None)
+    def GetVisualElemMember(self, path, create=False, value=None):
+        return None
+    InputConfiguration = property(lambda self: Inputs(self.InputEvents))
+    def GetInputConfiguration(self, tree):
+        return self.InputConfiguration
     IsFrame = property(lambda self: True)
     InstanceName = property(lambda self: "Frame")
     FrameInformation = property(lambda self: self)
