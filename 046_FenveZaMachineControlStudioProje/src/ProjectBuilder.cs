@@ -774,7 +774,7 @@ namespace FenveZa.MachineControlStudio.ProjectBuilder
                 var discoveredDeviceDetails = networkHelper.GetDeviceDetails(discoveredDevice);
                 var description = devices.Values.FirstOrDefault(
                     deviceDescription => deviceDescription.DeviceIdentification.Type == discoveredDeviceDetails.Type
-                        && deviceDescription.DeviceIdentification.Id == discoveredDeviceDetails.Id.ToString());
+                        && deviceDescription.DeviceIdentification.Id == discoveredDeviceDetails.Id?.ToString());
 
                 if (description == null)
                 {

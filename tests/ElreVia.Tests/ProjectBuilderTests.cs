@@ -115,7 +115,8 @@ namespace ElreVia.Tests
 
         /// <summary>A project from a network scan (NetworkScannerData/network.xml) takes only the devices selected
         /// in the scan: with none selected it stays empty; the selected coupler, which reports only its description
-        /// id (DDF=1060 2004), is added as the IO-210 BC with the module the repository describes.</summary>
+        /// id (DDF=1060 2004), is added as the IO-210 BC with the module the repository describes; the selected
+        /// gateway, whose description is not installed, is skipped.</summary>
         [Fact]
         public void APopulationFromAScanTakesOnlyTheSelectedDevices()
         {
@@ -127,7 +128,7 @@ namespace ElreVia.Tests
                 Assert.Equal(3, found.Count);
                 builder.PopulateFromNetworkScan(found, ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(StFactory));
                 Assert.Empty(SystemInstances.ObjectMgr.GetAllObjects(builder.Project.Handle));
-                found[0].IsSelected = true;
+                found[0].IsSelected = found[1].IsSelected = true;
                 builder.PopulateFromNetworkScan(found, ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(StFactory));
                 Assert.Equal("IO-210 BC", Obj<IDeviceObject>("Coupler").DeviceInfo.Name);
                 Assert.Equal("IO slice", Obj<IDeviceObject>("Coupler/IO slice").DeviceInfo.Name);
