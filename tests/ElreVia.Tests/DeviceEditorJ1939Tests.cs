@@ -147,6 +147,10 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "General", "Tx signals", "Rx signals" }, pages.Select(p => p.PageName));
             var table = Field<TreeTableView>(pages[1], "_PGList");
             Assert.Equal(new[] { "EEC1", "ActualEngineTorque", "EngineSpeed" }, Rows(table.Model.Sentinel).Select(n => (string)n.GetValue(2)));
+            // Add parameter group takes the groups picked in its dialog from the manager's (pre-installed) database.
+            Assert.True(HostRunner.Program.Run("click", "Tx signals/_btAddPG", "OK", "_PGTreeTable=65265,65262"));
+            Assert.Equal(new[] { "EEC1", "ActualEngineTorque", "EngineSpeed", "ET1", "EngineCoolantTemperature", "CCVS", "WheelBasedVehicleSpeed" },
+                Rows(table.Model.Sentinel).Select(n => (string)n.GetValue(2)));
             form.Close();
 
             // A second save of another device names its variables apart from those mapped already.

@@ -247,8 +247,8 @@ namespace _3S.ElreVia.Controls.Controls
             finally
             {
                 _list.EndUpdate();
-                // Rows that are gone took their selection with them: the view says so.
-                if (selected.Count > _rows.Count(r => r.Selected))
+                // Rows that are gone took their selection with them: the view says so (not when its model is cleared).
+                if (_model != null && selected.Count > _rows.Count(r => r.Selected))
                     SelectionChanged?.Invoke(this, EventArgs.Empty);
             }
         }
