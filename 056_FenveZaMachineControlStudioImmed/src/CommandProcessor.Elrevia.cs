@@ -10,7 +10,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
     internal partial class CommandProcessor
     {
         /// <summary>
-        /// Text that does not parse is reported as such.
+        /// Text that does not parse is reported as such (an empty message: the writer's syntax hint).
         /// </summary>
         private void ProcessElreviaCommand(string command)
         {
@@ -19,7 +19,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
 
             if (exprement == null)
             {
-                throw new ImmediateWindowExecutionException(null);
+                throw new ImmediateWindowExecutionException(string.Empty);
             }
 
             this.ExecuteExprement(exprement);

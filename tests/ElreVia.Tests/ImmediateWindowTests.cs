@@ -24,6 +24,10 @@ namespace ElreVia.Tests
 
         private static void Run(params string[] verb) => Assert.True(HostRunner.Program.Run(verb[0], verb.Skip(1).ToArray()));
 
+        /// <summary>A command parsed as the processor parses it (ProcessElreviaCommand).</summary>
+        private static IExpression Parse(string command) =>
+            ((IParser2)SystemInstances.LanguageModelMgr.CreateParser(SystemInstances.LanguageModelMgr.CreateScanner(command, false, false, false, true))).ParseExpression();
+
         [Fact]
         public void TheViewCommandTakesNoArguments()
         {
@@ -53,8 +57,6 @@ namespace ElreVia.Tests
         [Fact]
         public void ACommandParsesIntoTheAssignmentOperatorOrLiteralTheProcessorRuns()
         {
-            IExpression Parse(string command) =>
-                ((IParser2)SystemInstances.LanguageModelMgr.CreateParser(SystemInstances.LanguageModelMgr.CreateScanner(command, false, false, false, true))).ParseExpression();
             var assignment = Assert.IsAssignableFrom<IAssignmentExpression>(Parse("Drive.App.M05.P012:=1500"));
             var args = new object[] { assignment.LValue, 0, 0 };
             Assert.Equal(true, HelperMethods.GetMethod("TryParseDriveParameter").Invoke(null, args));
@@ -64,6 +66,32 @@ namespace ElreVia.Tests
             Assert.Equal(Operator.Mul, product.Code);
             Assert.Equal(new long[] { 7, 6 }, product.Operands.Cast<ILiteralExpression>().Select(l => l.LiteralValue.SignedLong));
             Assert.Equal(42, Assert.IsAssignableFrom<ILiteralExpression>(Parse("42")).LiteralValue.SignedLong);
+        }
+
+        /// <summary>A real (also as a value assigned), a negative number and a string are literals of the kinds the
+        /// processor evaluates.</summary>
+        [Fact]
+        public void RealNegativeAndStringLiteralsAreOfTheirKinds()
+        {
+            ILiteralValue Literal(IExpression expression) => Assert.IsAssignableFrom<ILiteralExpression>(expression).LiteralValue;
+            Assert.Equal(21.5, Literal(Assert.IsAssignableFrom<IAssignmentExpression>(Parse("Mixer.rTemp:=21.5")).RValue).Float);
+            ILiteralValue real = Literal(Parse("1.2E3")), negative = Literal(Parse("-40")), text = Literal(Parse("'it$'s'"));
+            Assert.Equal(new object[] { KindOfLiteral.klFloat, 1200.0, KindOfLiteral.klSigned, -40L, KindOfLiteral.klString, "it's" },
+                new object[] { real.KindOf, real.Float, negative.KindOf, negative.SignedLong, text.KindOf, text.String });
+        }
+
+        /// <summary>A function the processor evaluates is its operator over the arguments (not a variable of its name), an
+        /// index may be an expression, and a line that more text follows parses to nothing (the processor's syntax hint).</summary>
+        [Fact]
+        public void FunctionsAreOperatorsIndexesExpressionsAndTrailingTextParsesToNothing()
+        {
+            var power = Assert.IsAssignableFrom<IOperatorExpression>(Parse("EXPT(2, 5)"));
+            Assert.Equal(Operator.Pow, power.Code);
+            Assert.Equal(new long[] { 2, 5 }, power.Operands.Cast<ILiteralExpression>().Select(l => l.LiteralValue.SignedLong));
+            var limit = Assert.IsAssignableFrom<IOperatorExpression>(Parse("LIMIT(0, x + 1, 10)"));
+            Assert.Equal(new object[] { Operator.Limit, 3 }, new object[] { limit.Code, limit.Operands.Length });
+            Assert.Equal("Line.aSpeed[k+1]", Assert.IsAssignableFrom<IIndexAccessExpression>(Parse("Line.aSpeed[k+1]")).ToString());
+            Assert.Null(Parse("7*6 junk"));
         }
 
         [Fact]

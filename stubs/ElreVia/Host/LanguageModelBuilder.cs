@@ -250,6 +250,12 @@ namespace _3S.ElreVia.Host
                 case Operator.Rol: return "ROL";
                 case Operator.Ror: return "ROR";
                 case Operator.Expt: return "EXPT";
+                case Operator.Limit: return "LIMIT";
+                case Operator.Sqrt: return "SQRT";
+                case Operator.Ln: return "LN";
+                case Operator.Log: return "LOG";
+                case Operator.Trunc: return "TRUNC";
+                case Operator.ToInt: return "TO_INT";
                 default: return op.ToString().ToUpperInvariant();
             }
         }

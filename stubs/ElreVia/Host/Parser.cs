@@ -1,10 +1,13 @@
 // Stand-in for the host platform: a plain IEC parser for what the parts ask of it: a type
 // declaration (its type class) and an expression: an assignment ("a := b"), operators (OR, XOR, AND,
-// comparisons, + -, * / MOD, NOT, parentheses), integer literals, TRUE and FALSE (the language-model
-// builder's nodes), and a variable access ("a.b[1].c": a component access where it ends in ".c", an
-// index access where it ends in "]"); an operand is one of these without a binary operator. The
-// type of an expression is not known here.
+// comparisons, + -, * / MOD, NOT, parentheses, the functions ABS … TO_INT called as "MIN(a, b)"),
+// literals (integer and real numbers, a minus sign before one being part of it, strings, TRUE and
+// FALSE) as the language-model builder's nodes, and a variable access ("a.b[i + 1].c": a component
+// access where it ends in ".c", an index access where it ends in "]"); an operand is one of these
+// without a binary operator; an expression that more text follows parses to none. The type of an
+// expression is not known here.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.LanguageModel;
@@ -19,6 +22,13 @@ namespace _3S.ElreVia.Host
             new[] { ("OR", Operator.Or) }, new[] { ("XOR", Operator.Xor) }, new[] { ("AND", Operator.And) },
             new[] { ("=", Operator.Eq), ("<>", Operator.NotEq), ("<", Operator.Lt), (">", Operator.Gt), ("<=", Operator.Le), (">=", Operator.Ge) },
             new[] { ("+", Operator.Add), ("-", Operator.Sub) }, new[] { ("*", Operator.Mul), ("/", Operator.Div), ("MOD", Operator.Mod) },
+        };
+
+        /// <summary>The functions read as operators, by their IEC names.</summary>
+        private static readonly Operator[] s_functions =
+        {
+            Operator.Abs, Operator.Min, Operator.Max, Operator.Limit, Operator.Sqrt, Operator.Ln, Operator.Log, Operator.Exp, Operator.Expt,
+            Operator.Sin, Operator.Cos, Operator.Tan, Operator.Asin, Operator.Acos, Operator.Atan, Operator.Trunc, Operator.ToInt,
         };
 
         private static readonly LanguageModelBuilder s_builder = new LanguageModelBuilder();
@@ -49,14 +59,16 @@ namespace _3S.ElreVia.Host
 
         public IExpression ParseOperand() => Operand();
 
-        /// <summary>An expression, or an assignment of one to another; null where the text is none.</summary>
+        /// <summary>An expression, or an assignment of one to another; null where the text is none or more text follows it.</summary>
         public IExpression ParseExpression()
         {
-            IExpression left = Binary(0);
-            if (left == null || !Is(":="))
-                return left;
-            IExpression right = Binary(0);
-            return right == null ? null : s_builder.CreateAssignmentExpression(null, left, right);
+            IExpression expression = Binary(0);
+            if (expression != null && Is(":="))
+            {
+                IExpression right = Binary(0);
+                expression = right == null ? null : s_builder.CreateAssignmentExpression(null, expression, right);
+            }
+            return expression != null && _scanner.GetNext(out IToken _) == TokenType.Eof ? expression : null;
         }
 
         /// <summary>Takes the next token if it is the sign (or keyword).</summary>
@@ -89,7 +101,7 @@ namespace _3S.ElreVia.Host
             return left;
         }
 
-        /// <summary>NOT and its operand, an expression in parentheses, a literal or a variable access.</summary>
+        /// <summary>NOT and its operand, an expression in parentheses, a function's call, a literal or a variable access.</summary>
         private IExpression Operand()
         {
             TokenType type = _scanner.GetNext(out IToken token);
@@ -104,10 +116,38 @@ namespace _3S.ElreVia.Host
                 IExpression inner = Binary(0);
                 return inner != null && Is(")") ? inner : null;
             }
+            int nFunction = Array.FindIndex(s_functions, f => LanguageModelBuilder.IecText(f) == text.ToUpperInvariant());
+            if (type == TokenType.Identifier && nFunction >= 0 && Is("("))
+            {
+                var operands = new List<IExpression>();
+                do
+                    operands.Add(Binary(0));
+                while (operands.Last() != null && Is(","));
+                return operands.Last() != null && Is(")") ? s_builder.CreateOperatorExpression(null, s_functions[nFunction], operands.ToArray()) : null;
+            }
+            if (type == TokenType.Literal && text.StartsWith("'"))
+                return new LanguageModelBuilder.LiteralExpression(text, new Value(KindOfLiteral.String, 0, Unquote(text)));
+            // A number with a minus sign before it is a negative number.
+            bool bNegative = type == TokenType.Operator && text == "-";
+            if (bNegative)
+            {
+                type = _scanner.GetNext(out token);
+                text = ((Scanner.Token)token).Text;
+                if (type != TokenType.Number)
+                    return null;
+            }
+            if (type == TokenType.Number && text.Contains(".") && !text.Contains("#"))
+            {
+                double dValue = 0;
+                Operator op = Operator.Other;
+                bool bUnary = false;
+                _scanner.GetReal(token, ref dValue, ref op, ref bUnary);
+                return new LanguageModelBuilder.LiteralExpression((bNegative ? "-" : string.Empty) + text, new Value(KindOfLiteral.Float, bNegative ? -dValue : dValue, null));
+            }
             if (type == TokenType.Number)
             {
                 _scanner.GetInteger(token, out ulong ulValue, out bool _, out Operator _, out bool _);
-                return s_builder.CreateLiteralExpression(null, (long)ulValue);
+                return s_builder.CreateLiteralExpression(null, bNegative ? -(long)ulValue : (long)ulValue);
             }
             if (type == TokenType.Identifier && (string.Equals(text, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(text, "FALSE", StringComparison.OrdinalIgnoreCase)))
                 return s_builder.CreateLiteralExpression(null, text.Length == 4);
@@ -139,8 +179,7 @@ namespace _3S.ElreVia.Host
                 {
                     do
                     {
-                        TokenType index = _scanner.GetNext(out token);
-                        if (index != TokenType.Number && index != TokenType.Identifier)
+                        if (Binary(0) == null)
                             return null;
                         _scanner.GetNext(out token);
                     }
@@ -160,6 +199,46 @@ namespace _3S.ElreVia.Host
                     }
                     return text.EndsWith("]") ? new IndexAccess(text) : new Expression(text);
                 }
+            }
+        }
+
+        /// <summary>The text of a STRING literal: in single quotes, $$, $' and $N/$L/$R/$T/$P escapes and $hh for a character.</summary>
+        private static string Unquote(string stLiteral) =>
+            Regex.Replace(stLiteral.Substring(1, stLiteral.Length - 2), @"\$([0-9A-Fa-f]{2}|.)", m => m.Length == 3 ? ((char)Convert.ToByte(m.Groups[1].Value, 16)).ToString()
+                : "LNRTP".IndexOf(char.ToUpperInvariant(m.Value[1])) is int nEscape && nEscape >= 0 ? "\n\n\r\t\f"[nEscape].ToString() : m.Groups[1].Value);
+
+        /// <summary>The value of a real or string literal.</summary>
+        private sealed class Value : ILiteralValue
+        {
+            public Value(KindOfLiteral kind, double dValue, string stValue)
+            {
+                KindOf = kind;
+                Float = dValue;
+                String = stValue;
+            }
+
+            public KindOfLiteral KindOf { get; }
+
+            public bool Bool => false;
+
+            public long SignedLong => 0;
+
+            public ulong UnsignedLong => 0;
+
+            public double Float { get; }
+
+            public string String { get; }
+
+            public bool GetSignedLong(out long lValue)
+            {
+                lValue = 0;
+                return false;
+            }
+
+            public bool GetUnsignedLong(out ulong ulValue)
+            {
+                ulValue = 0;
+                return false;
             }
         }
 

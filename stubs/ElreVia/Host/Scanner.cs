@@ -1,6 +1,6 @@
 // Stand-in for the host platform: a plain IEC scanner: identifiers, numbers (also based literals,
-// "16#FF"), typed literals ("LREAL#-2.5", "T#1s") and signs; the signs other than '.' are
-// Operator.Other.
+// "16#FF", and reals, "1.5E-3"), typed literals ("LREAL#-2.5", "T#1s") and strings ('a$'b') and signs;
+// the signs other than '.' are Operator.Other.
 using System.Linq;
 using System.Text.RegularExpressions;
 using _3S.ElreVia.Core.LanguageModel;
@@ -9,7 +9,7 @@ namespace _3S.ElreVia.Host
 {
     public class Scanner : IScanner
     {
-        private static readonly Regex s_token = new Regex(@"\G\s*(?:(?<lit>[A-Za-z_]+#[+-]?[0-9A-Za-z_.#]+)|(?<id>[A-Za-z_][A-Za-z0-9_]*)|(?<num>[0-9][0-9A-Za-z_#.]*)|(?<op>:=|\.\.|<>|<=|>=|\S))");
+        private static readonly Regex s_token = new Regex(@"\G\s*(?:(?<lit>[A-Za-z_]+#[+-]?[0-9A-Za-z_.#]+|'(?:\$.|[^'$])*')|(?<id>[A-Za-z_][A-Za-z0-9_]*)|(?<num>[0-9][0-9_]*\.[0-9_]+[Ee][+-][0-9_]+|[0-9][0-9A-Za-z_#.]*)|(?<op>:=|\.\.|<>|<=|>=|\S))");
 
         public Scanner(string stText)
         {

@@ -7,7 +7,7 @@ namespace _3S.ElreVia.Core.LanguageModel
         Identifier,
         Operator,
         Number,
-        /// <summary>A typed literal ("LREAL#2.5").</summary>
+        /// <summary>A typed literal ("LREAL#2.5") or a string ('abc').</summary>
         Literal,
         Comment,
         /// <summary>A direct variable ("%IX1.2").</summary>
