@@ -577,7 +577,9 @@ namespace HostRunner
                     combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(value);
                     break;
                 case NumericUpDown number:
-                    number.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                    // As the user types: a text that is no number of the box's range is refused.
+                    number.Value = decimal.TryParse(value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decimal d)
+                        && d >= number.Minimum && d <= number.Maximum ? d : throw new ArgumentException($"{name} takes a number from {number.Minimum} to {number.Maximum}: {value} is not set");
                     break;
                 case CheckBox check:
                     check.Checked = bool.Parse(value);

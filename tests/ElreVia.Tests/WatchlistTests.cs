@@ -134,6 +134,10 @@ namespace ElreVia.Tests
             Assert.Throws<InvalidOperationException>(() => HostRunner.Program.Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500"));
             Assert.Equal(before, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
             Run("logout", device + "/App");
+            // A value that is no number of the box's range is refused, naming the box and the value.
+            foreach (string value in new[] { "lots", "5" })
+                Assert.Equal($"spinnerMonitoringInterval takes a number from 10 to 1000: {value} is not set", Assert.Throws<ArgumentException>(() =>
+                    HostRunner.Program.Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=" + value)).Message);
             Run("click", "toolStripMonitoringInterval", "OK", "spinnerMonitoringInterval=500");
             Assert.Equal(500, ((ICommunicationSettings7)plc.CommunicationSettings).MonitoringIntervalMsec);
             // The items added since sample at the device's interval.
