@@ -26,7 +26,26 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
             // Subscribes for the object's lifetime so call parameter structures of notification
             // actions follow signature changes of functions.
-            APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(OnSignatureChanged);
+            SubscribeWeak(this);
+		}
+
+		private static void SubscribeWeak(AbstractAlarmClassObject obj)
+		{
+            WeakReference weakTarget = new WeakReference(obj);
+            SignatureChangedEventHandler handler = null;
+            handler = delegate(object sender, SignatureChangedEventArgs e)
+            {
+                AbstractAlarmClassObject target = weakTarget.Target as AbstractAlarmClassObject;
+                if (target != null)
+                {
+                    target.OnSignatureChanged(sender, e);
+                }
+                else
+                {
+                    APEnvironment.LanguageModelMgr.SignatureChanged -= handler;
+                }
+            };
+            APEnvironment.LanguageModelMgr.SignatureChanged += handler;
 		}
 
 		/// <summary>
@@ -34,8 +53,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		~AbstractAlarmClassObject()
 		{
-            // Removes the subscription added in the constructor; this runs only when the object is
-            // finalized, so the handler stays attached until then.
+            // The subscription added in the constructor holds the object only weakly and detaches
+            // itself on the first signature change after the object has been collected.
             APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
 		}
 
