@@ -142,13 +142,34 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		/// </summary>
 		public Alarm()
 		{
-            // Subscribes for the life of the object manager so a changed alarm class can be
-            // detected. Nothing here unsubscribes, so the object manager keeps every alarm
-            // instance reachable.
-            APEnvironment.ObjectMgr.ObjectModified += OnObjectMgr_ObjectModified;
+            // Subscribes so a changed alarm class can be detected. The subscription holds the
+            // alarm only weakly and removes itself once the alarm has been collected.
+            APEnvironment.ObjectMgr.ObjectModified += new WeakObjectModifiedHandler(this).OnObjectModified;
 
 			_uiID = 0;
 		}
+
+        /// <summary>
+        /// Forwards object manager notifications to an alarm without keeping the alarm alive.
+        /// </summary>
+        private sealed class WeakObjectModifiedHandler
+        {
+            private readonly WeakReference _alarm;
+
+            public WeakObjectModifiedHandler(Alarm alarm)
+            {
+                _alarm = new WeakReference(alarm);
+            }
+
+            public void OnObjectModified(object sender, ObjectModifiedEventArgs e)
+            {
+                Alarm alarm = _alarm.Target as Alarm;
+                if (alarm != null)
+                    alarm.OnObjectMgr_ObjectModified(sender, e);
+                else
+                    APEnvironment.ObjectMgr.ObjectModified -= OnObjectModified;
+            }
+        }
 
         /// <summary>
         /// When the referenced alarm class has been modified, reset the resolved alarm class and update the language model of its owner.
