@@ -31,7 +31,30 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         public AlarmClassObject()
             : base()
         {
-            APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(OnSignatureChanged);
+            APEnvironment.LanguageModelMgr.SignatureChanged += new SignatureChangedEventHandler(new WeakSignatureChangedHandler(this).OnSignatureChanged);
+        }
+
+        /// <summary>
+        /// Forwards signature changes without keeping the alarm class reachable and detaches itself
+        /// once the alarm class has been collected.
+        /// </summary>
+        private sealed class WeakSignatureChangedHandler
+        {
+            private readonly WeakReference _target;
+
+            public WeakSignatureChangedHandler(AlarmClassObject target)
+            {
+                _target = new WeakReference(target);
+            }
+
+            public void OnSignatureChanged(object sender, SignatureChangedEventArgs e)
+            {
+                AlarmClassObject target = _target.Target as AlarmClassObject;
+                if (target != null)
+                    target.OnSignatureChanged(sender, e);
+                else
+                    APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
+            }
         }
 
         /// <summary>
@@ -39,8 +62,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         ~AlarmClassObject()
         {
-            // The handler is a new delegate instance, but removal matches by target and method, so
-            // this detaches the subscription made in the constructor.
+            // The constructor subscribes through a weak forwarder, which detaches itself on the next
+            // event after this object is collected; this removal only matches a direct subscription.
             APEnvironment.LanguageModelMgr.SignatureChanged -= new SignatureChangedEventHandler(OnSignatureChanged);
         }
 
