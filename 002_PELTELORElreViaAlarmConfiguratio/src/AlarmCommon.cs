@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             where T : IObject
         {
             string stName = stLocalizedName;
-            if (AlarmConfigurationChildObject.IsValidObjectName(stName))
+            if (!AlarmConfigurationChildObject.IsValidObjectName(stName))
             {
                 stName = stDefaultName;
             }
