@@ -121,17 +121,37 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             : base()
         {
             APEnvironment.TextListObjectChangeNotifier.TextListRowChanged +=
-                new TextListRowEventHandler(this.OnTextListRowChanged);
+                new TextListRowEventHandler(new WeakTextListRowChangedHandler(this).OnTextListRowChanged);
             this._uiID = 0;
         }
 
         /// <summary>
-        /// The event handler is removed only when this object is finalised. Until then the static
-        /// notifier keeps the object alive, so this finaliser is not reached while the subscription
-        /// stands.
+        /// Forwards text list row changes to a group without keeping the group alive, and removes
+        /// itself once the group has been collected.
         /// </summary>
+        private sealed class WeakTextListRowChangedHandler
+        {
+            private readonly WeakReference _group;
+
+            public WeakTextListRowChangedHandler(AlarmGroupObject group)
+            {
+                _group = new WeakReference(group);
+            }
+
+            public void OnTextListRowChanged(object sender, TextListRowChangedEventArgs e)
+            {
+                AlarmGroupObject group = _group.Target as AlarmGroupObject;
+                if (group != null)
+                    group.OnTextListRowChanged(sender, e);
+                else
+                    APEnvironment.TextListObjectChangeNotifier.TextListRowChanged -= new TextListRowEventHandler(OnTextListRowChanged);
+            }
+        }
+
         ~AlarmGroupObject()
         {
+            // The constructor subscribes through a weak forwarder, which removes itself once this
+            // object is collected; this removal only matches a direct subscription.
             APEnvironment.TextListObjectChangeNotifier.TextListRowChanged -=
                new TextListRowEventHandler(this.OnTextListRowChanged);
             ClearAlarmsCache();
@@ -779,7 +799,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         {
             bool alarmIdsChanged = false;
             // Numbers are drawn from the generator without checking them against the numbers
-            // already stored. Unlike AddAlarm, _htAlarmsByInternalID is not reset here.
+            // already stored. _htAlarmsByInternalID is reset afterwards and rebuilt on the next lookup.
             foreach (IAlarm i in _htAlarms.Values)
             {
                 if (i.InternalID == 0)
@@ -793,6 +813,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 }
             }
             ClearAlarmsCache();
+            _htAlarmsByInternalID = null;
             return alarmIdsChanged;
         }
 
