@@ -140,6 +140,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void CodeOfAConfigurationWithoutAlarmsDeclaresNoEmptyArrays()
+        {
+            string app = NewApplication("PLC13");
+            string configuration = app + "/Alarm Configuration";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            var languageModelMgr = (LanguageModelManager)SystemInstances.LanguageModelMgr;
+            Func<string> model = () =>
+            {
+                languageModelMgr.Compile(Run.Find(app).ObjectGuid);
+                return languageModelMgr.PutModels.Single(m => m.Key == Get(configuration)).Value;
+            };
+            Assert.DoesNotContain("..-1]", model());
+            Run.Run("create", AlarmGroup, configuration, "Tanks");
+            Assert.DoesNotContain("..-1]", model());
+        }
+
+        [Fact]
         public void DownloadPutsTheDatabaseOnTheDeviceOnce()
         {
             string app = NewApplication("PLC5");

@@ -134,7 +134,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                     IAlarmStorageObject storage = null;
                     // Only alarms in groups that resolve a storage take part in the count; a group
                     // without storage contributes neither queue rows nor latch size.
-                    storage = group.GetAlarmStorage(iProjectHandle);
+                    try
+                    {
+                        storage = group.GetAlarmStorage(iProjectHandle);
+                    }
+                    catch (AlarmStorageNotFoundException)
+                    {}
 
                     if (null != storage)
                     {
@@ -220,7 +225,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                     int iArrayMaxIndex = 0;
                     if (_alarmGroups[i].Alarms != null)
                     {
-                        iArrayMaxIndex = _alarmGroups[i].Alarms.Length - 1;
+                        iArrayMaxIndex = Math.Max(0, _alarmGroups[i].Alarms.Length - 1);
                     }
                     // Each group gets a pointer array sized to its alarm count; an empty or null
                     // alarm list still yields ARRAY [0..0] so the declaration stays valid, and
@@ -254,9 +259,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                         declIAlarmClassArray = "\t{0} : ARRAY [0..{1}] OF {2}IAlarmClass;";
                     }
 
-                    // One slot per used class; when no class is used, Length - 1 yields a bound of
-                    // -1 in this declaration.
-                    strAlarmClassesArrayDecl = string.Format(declIAlarmClassArray, "__genArrAlarmClasses", alarmClasses.Length - 1, "AlarmManager.");
+                    // One slot per used class; when no class is used, a single unused slot keeps
+                    // the bound at 0 in this declaration.
+                    strAlarmClassesArrayDecl = string.Format(declIAlarmClassArray, "__genArrAlarmClasses", Math.Max(0, alarmClasses.Length - 1), "AlarmManager.");
 
                     sbDecls = new StringBuilder();
                     for (int iClass = 0; iClass < alarmClasses.Length; iClass++)
@@ -329,8 +334,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                 }
 
                 // gen_Arr must contain one entry per group, indexed by the group enum in FB_Init;
-                // with no groups its bound becomes -1. m_bExistsAlarmStorage is given by the C#
-                // bool, which formats as True or False.
+                // with no groups a single unused slot keeps its bound at 0. m_bExistsAlarmStorage is
+                // given by the C# bool, which formats as True or False.
                 return string.Format(@"{{implicit on}}
 {0}
 {1}FUNCTION_BLOCK {2} EXTENDS {3}StandardAlarmConfiguration IMPLEMENTS {3}IAlarmConfiguration
@@ -348,7 +353,7 @@ gen_Arr : ARRAY[0..{6}] OF {3}IAlarmGroup;
 {11}
 END_VAR
 ", this.CompatibilityAttributeDataserverLanguageModelProvider, _alarmConfigurationObject.MessageGuidPragma, this.AlarmConfigurationFbName, "AlarmManager.",
-strAlarmClassDecls, strAlarmGroupDecls, _alarmGroups.Length - 1, strAlarmClassesArrayDecl, instanceOfDBStorage, _storageObject != null, strAlarmStorageRow, strLatchVars);
+strAlarmClassDecls, strAlarmGroupDecls, Math.Max(0, _alarmGroups.Length - 1), strAlarmClassesArrayDecl, instanceOfDBStorage, _storageObject != null, strAlarmStorageRow, strLatchVars);
             }
         }
 
