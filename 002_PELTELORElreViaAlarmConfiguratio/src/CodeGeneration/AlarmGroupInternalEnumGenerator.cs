@@ -305,7 +305,7 @@ TYPE {1}:
                             if (!dic.ContainsKey(alarmClass2.InternalID))
                             {
                                 dic.Add(alarmClass2.InternalID, null);
-                                if (0 < i)
+                                if (anyEnumMemberDeclared)
                                 {
                                     strb.Append(",");
                                 }
