@@ -157,6 +157,19 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ANewAlarmRowIsNotReachedThroughAPointerItsGroupNeverSets()
+        {
+            string app = NewApplication("PLC14");
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, app + "/Alarm Configuration", "Pumps");
+            IAlarmGroupObject group = Group(app + "/Alarm Configuration");
+            var alarm = ComponentManager.Singleton.CreateInstance<IAlarm>(new Guid(Alarm));
+            alarm.ID = "Leak";
+            group.AddAlarm(alarm);
+            Assert.DoesNotContain("gen_ArrAllAlarmsAndEvents[0]^", LanguageModelManager.GetModel((ILanguageModelProvider)group));
+        }
+
+        [Fact]
         public void DownloadPutsTheDatabaseOnTheDeviceOnce()
         {
             string app = NewApplication("PLC5");

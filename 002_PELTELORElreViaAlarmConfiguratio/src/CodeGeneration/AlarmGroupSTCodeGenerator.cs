@@ -915,8 +915,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                                 sbInitInstances.AppendLine();
                             }
 
-                            // This passes the per-kind index, but GetMinPendingTimeAssignment
-                            // always writes into gen_ArrAllAlarms.
+                            // This passes the per-kind index; GetMinPendingTimeAssignment picks
+                            // the typed array from the alarm's observation type.
                             string stMinPendingTime = GetMinPendingTimeAssignment(alarms[i], alarmInfo.Index);
 
                             string stEnumMemberName = stEnumName + "." + _alarmEnumGenerator.GetEnumMemberName(alarms[i].ID);
@@ -976,10 +976,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                             }
                         }
 
-                        // This runs for every alarm, including those without an observation type.
-                        // For those alarms, gen_ArrAllAlarmsAndEvents[i] is never assigned in this
+                        // This runs only for alarms with an observation type, because for the
+                        // others gen_ArrAllAlarmsAndEvents[i] is never assigned in this
                         // block.
-                        if (CompilerVersions.GE_V35_8)
+                        if (CompilerVersions.GE_V35_8 && observationType != null)
                         {
                             // ii'' - LatchVariable assignments
                             ProcessLatchVariables(alarms[i], i, sbInitInstances, new SingleLatchVarDelegate(SingleLatchVarImplementation), new LatchVarArrayDelegate(LatchVarArrayImplementation));
@@ -1806,7 +1806,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                     
                     sb.AppendFormat(
                         "{0}[{1}].SetMinPendingTime({2});",
-                        "gen_ArrAllAlarms",
+                        ((alarm.ObservationType != null) && (ObservationType.Event == alarm.ObservationType.Type)) ? "gen_ArrAllEvents" : "gen_ArrAllAlarms",
                         i,
                         stMinPendingTimeConfig);
                 }
