@@ -273,8 +273,10 @@ namespacePrefixedLibraryIdentifiers.AlarmState);
                                         {
                                             // Lazy assignments must come before the IsTrue
                                             // statements; the expression interface takes
-                                            // precedence over the hysteresis one.
-                                            if (expressionObservation is IExpressionObservation3 oExpressionObservation3)
+                                            // precedence over the hysteresis one when it needs
+                                            // lazy variables.
+                                            if (expressionObservation is IExpressionObservation3 oExpressionObservation3
+                                                && oExpressionObservation3.RequiredLazyVariables() > 0)
                                             {
                                                 sbImplementation.Append(oExpressionObservation3.GetLanguageModelAssignLazyVariables(
                                                     _alarmGroupObject.MessageGuidPragma,
