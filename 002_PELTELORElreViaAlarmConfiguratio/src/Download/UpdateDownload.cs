@@ -32,6 +32,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
             AuthFileStream stream = null;
             IFileDownload2 downloadJob = null;
             IAsyncResult downloadAsyncResult = null;
+            bool bDownloadFailed = false;
             try
             {
                 stream = AuthFile.Open(_stLocalFilePath, FileMode.Open);
@@ -81,6 +82,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
                 // Errors are only reported, not rethrown; the caller cannot tell that the transfer
                 // failed.
                 APEnvironment.MessageService.Error(ex.Message, string.Empty);
+                bDownloadFailed = true;
             }
             finally
             {
@@ -94,7 +96,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Download
                 downloadJob.EndDownload(downloadAsyncResult);
             }
             // Local file not needed any more: delete
-            AuthFile.Delete(_stLocalFilePath);
+            if (!bDownloadFailed)
+                AuthFile.Delete(_stLocalFilePath);
         }
 
         public string AlarmStorageFileName
