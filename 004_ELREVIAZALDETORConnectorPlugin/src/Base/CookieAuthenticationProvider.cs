@@ -283,12 +283,12 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
 
 			private Uri CreateExternalAuthSocketUrl()
 			{
-				// Only the host is taken from the base URL, so the socket always uses the default
-				// port.
+				// The host and any non-default port are taken from the base URL.
 				var ub = new UriBuilder
 				{
 					Scheme = "wss://",
 					Host = _client.BaseUrl.Host,
+					Port = _client.BaseUrl.IsDefaultPort ? -1 : _client.BaseUrl.Port,
 					Path = "/api/ws/externalclientmfa"
 				};
 				return ub.Uri;
