@@ -85,8 +85,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
 				var haveCredentials = _lastArgs != null || _parent._ramCache.TryGetValue(orgClientUri, out _lastArgs); // Try memory cache
 				if (!haveCredentials)
 					haveCredentials = await TryGetProxyCredentialsAsync(token);
-				// The nested-prompt path can return true with _lastArgs still null, which would
-				// fail here.
+				// The nested-prompt path can return true with _lastArgs still null; such a request
+				// goes on without credentials.
+				if (haveCredentials && _lastArgs == null)
+					return true;
 				if (haveCredentials)
 				{
 					request.Proxy.Credentials = new NetworkCredential
@@ -108,6 +110,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Base
 				var haveCredentials = _lastArgs != null || _parent._ramCache.TryGetValue(orgClientUri, out _lastArgs); // Try memory cache
 				if (!haveCredentials)
 					haveCredentials = await TryGetProxyCredentialsAsync(token);
+				if (haveCredentials && _lastArgs == null)
+					return true;
 				if (haveCredentials)
 				{
 					webSocket.Options.Proxy.Credentials = new NetworkCredential
