@@ -78,7 +78,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Commands
 
             // With no argument the current server is used; a null URL makes the Uri constructor
             // throw.
-            var uri = new Uri(arguments.FirstOrDefault() ?? GetCurrentServerUrl());
+            var uri = new Uri((arguments.FirstOrDefault() ?? GetCurrentServerUrl())?.ToWithHttps());
             // Both the server and the proxy credentials stored for this URI are removed before the
             // auth services log out.
             APEnvironment.OptionsHelper.ServerCredentials.DeleteCredentials(uri);
