@@ -397,9 +397,14 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.EdgeGatewayHelper
 
 		private void CheckPossibleActions()
 		{
-			// ModelUpdated is raised before PossibleActions is recalculated, so a handler that
-			// reads PossibleActions during this event sees the previous value.
+			// ModelUpdated is raised after PossibleActions is recalculated, so a handler that
+			// reads PossibleActions during this event sees the current value.
+			UpdatePossibleActions();
 			OnModelUpdated();
+		}
+
+		private void UpdatePossibleActions()
+		{
 			PossibleActions = PossibleActions.None;
 			if (!string.IsNullOrEmpty(EdgeErrorMessage))
 				return;
@@ -634,7 +639,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.EdgeGatewayHelper
 					&& !string.IsNullOrWhiteSpace(ServerCertError))
 			{
 				await _egService.UpdateCertificateThumbPrint(CheckedServerUrl, ((EdgeInfo)EdgeMatch).DatabaseInfo,
-					ConfiguredEdgeCertificate.Thumbprint, progressCallback);
+					ConfiguredEdgeCertificate?.Thumbprint ?? EdgeCertificateThumbPrint, progressCallback);
 				// DisableConfigMode refreshes the model itself, so the method returns here to
 				// avoid a second refresh.
 				if (EdgeConfigModeEnabled && autoDisableConfigMode)
