@@ -241,10 +241,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
         {
             while (!_cts.Token.IsCancellationRequested)
             {
+                Handler h = null;
                 try
                 {
                     await _sendSem.WaitAsync(_cts.Token).ConfigureAwait(false);
-                    Handler h;
                     lock (_sendQueue)
                     {
                         // The semaphore is also released by TriggerAsyncDisconnect without queuing
@@ -257,12 +257,12 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     }
                     await _frameConnection.SendFrameAsync(h.RequestToSend).ConfigureAwait(false);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Send errors are swallowed and the loop keeps going; the short delay keeps a
+                    // Send errors fail the dequeued request and the loop keeps going; the short delay keeps a
                     // broken socket from causing a busy spin.
+                    h?.HandleException(ex);
                     await Task.Delay(10).ConfigureAwait(false);
-                    // ignore
                 }
             }
             // The close frame is sent only after the loop exits, so no request can be written
@@ -387,14 +387,14 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 _sendQueue.Enqueue(job);
             }
             _sendSem.Release();
-            // The request is removed from the table however it ends; t.Result rethrows a fault or
-            // cancellation to the caller.
+            // The request is removed from the table however it ends; the unwrapped task passes the
+            // original fault or cancellation to the caller.
             return job.Task.ContinueWith(t =>
             {
                 lock (_openRequests)
                     _openRequests.Remove(job.RequestToSend.RequestId);
-                return t.Result;
-            });
+                return t;
+            }).Unwrap();
         }
 
         private readonly CancellationTokenSource _cts = new CancellationTokenSource();
