@@ -251,6 +251,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
             SecureRequestAsyncResult secureAsyncResult = result as SecureRequestAsyncResult;
             SecureRequestAsyncResult nextSecureAsyncResult = null;
             MemoryStream secureResponse = null;
+            ERROR errResult;
 
             lock (LOCK_SECURE_ASYNC_RESULT)
             {
@@ -267,9 +268,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
 
             lock (LOCK_SECURE_ASYNC_RESULT)
             {
-                ERROR errResult = secureAsyncResult.Result;
-                if (errResult != Online.GwClient.ERROR.ADSERR_NOERR)
-                    ThrowResultException(errResult);
+                errResult = secureAsyncResult.Result;
 
                 secureResponse = new MemoryStream(secureAsyncResult.Buffer, 0, secureAsyncResult.Length, false, true);
                 _htSecureSendRequestAsyncResults.Remove(secureAsyncResult.SecureRequestID);
@@ -288,9 +287,12 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 {
                     // Started while the lock is held, so a new request cannot also see the channel
                     // idle and write concurrently.
+                    _bBusy = true;
                     BeginWriteSslStream(nextSecureAsyncResult);
                 }
             }
+            if (errResult != Online.GwClient.ERROR.ADSERR_NOERR)
+                ThrowResultException(errResult);
             return secureResponse;
         }
 
@@ -358,6 +360,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     catch (System.Exception tlsException)
                     {
                         _sslStream?.Close();
+                        _sslStream = null;
                         _internalSecureStream.Close();
 
                         // Maps failures to TlsCommunicationException: terminated connection or
@@ -411,12 +414,29 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
         {
             if (lazyAsyncResult != null && lazyAsyncResult.IsCompleted)
             {
-                _sslStream.EndWrite(lazyAsyncResult);
                 SecureRequestAsyncResult secureAsyncResult = (SecureRequestAsyncResult)(lazyAsyncResult.AsyncState);
+                try
+                {
+                    _sslStream.EndWrite(lazyAsyncResult);
 
-                // Collects the ciphertext produced by the write, tagged with the request ID.
-                System.IO.Stream encryptedSendStream = _internalSecureStream.CreateEncryptedSendStream(secureAsyncResult.SecureRequestID);
-                secureAsyncResult.InternalRequestAsyncResult = BeginInternalSendRequest(EncryptedSendRequestCallback, secureAsyncResult, encryptedSendStream) as SendRequestAsyncResult;
+                    // Collects the ciphertext produced by the write, tagged with the request ID.
+                    System.IO.Stream encryptedSendStream = _internalSecureStream.CreateEncryptedSendStream(secureAsyncResult.SecureRequestID);
+                    secureAsyncResult.InternalRequestAsyncResult = BeginInternalSendRequest(EncryptedSendRequestCallback, secureAsyncResult, encryptedSendStream) as SendRequestAsyncResult;
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(ex.Message);
+                    secureAsyncResult.SetResult(0, new byte[0], Online.GwClient.ERROR.TLSERR_OPENSSL, true);
+                    secureAsyncResult.SetWaitHandle();
+                    _bBusy = false;
+                    if (secureAsyncResult.AsyncState != null && secureAsyncResult.Callback != null)
+                    {
+                        if (APEnvironment.EnvironmentForExecutionContextOrNull != null)
+                            APEnvironment.EnvironmentForExecutionContextOrNull.InvokeCallback(secureAsyncResult.Callback, new object[] { secureAsyncResult }, true);
+                        else
+                            secureAsyncResult.Callback(secureAsyncResult);
+                    }
+                }
             }
         }
 
@@ -557,7 +577,15 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
             {
                 SecureRequestAsyncResult secureResult = result as SecureRequestAsyncResult;
                 if (secureResult != null)
+                {
+                    if (secureResult.InternalRequestAsyncResult == null)
+                    {
+                        if (!secureResult.AsyncWaitHandle.WaitOne(timeout))
+                            Utils.ThrowResultException(ERROR.RTSERR_TIMEOUT);
+                        return EndSendRequest(result);
+                    }
                     task = secureResult.InternalRequestAsyncResult.OriginalTask;
+                }
                 else
                     throw new ArgumentException(string.Format("Invalid async result {0}", result), nameof(result));
             }
