@@ -56,5 +56,19 @@ namespace ElreVia.Tests
                 File.WriteAllText("/etc/hosts", hostsBefore);
             }
         }
+
+        [Fact]
+        public void GatewayConnectionThatNeverConnectedDisconnects()
+        {
+            var client = (IGatewayClient)ComponentManager.Singleton.CreateInstance(new Guid("{AD9D5DC2-9F85-42D9-AA4D-7D0D71C68A5E}"));
+            IGatewayDriver driver = client.GetGatewayDrivers().Single();
+            IGatewayParams parameters = driver.CreateParams();
+            parameters[0] = "gw";
+            parameters[1] = "plant.example";
+            parameters[2] = 8L;
+            IGatewayConnection connection = client.CreateConnection(driver, parameters);
+            connection.EndDisconnect(connection.BeginDisconnect(null, null));
+            Assert.False(connection.IsConnected);
+        }
     }
 }

@@ -200,10 +200,10 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
             using (SemaphoreSlimHelper.Acquire(_sem))
             {
                 // The connection is disposed only if it was actually obtained. A faulted or
-                // canceled connect leaves nothing to dispose, so the continuation is skipped.
-                task = this.ConnectionTask.ContinueWith(
-                    t => t.Result.Dispose(),
-                    TaskContinuationOptions.HideScheduler|TaskContinuationOptions.RunContinuationsAsynchronously|TaskContinuationOptions.NotOnFaulted|TaskContinuationOptions.NotOnCanceled);
+                // canceled connect leaves nothing to dispose, so the continuation does nothing.
+                task = this.ConnectionTask == null ? Task.CompletedTask : this.ConnectionTask.ContinueWith(
+                    t => { if (t.Status == TaskStatus.RanToCompletion) t.Result.Dispose(); },
+                    TaskContinuationOptions.HideScheduler|TaskContinuationOptions.RunContinuationsAsynchronously);
                 // Cleared under the lock so a later BeginConnect sees no task and may start a new
                 // connection.
                 this.ConnectionTask = null;
