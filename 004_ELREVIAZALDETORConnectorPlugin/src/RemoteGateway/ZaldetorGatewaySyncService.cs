@@ -290,9 +290,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
 
         private static bool IsCompatName(string composedName, string origName)
         {
-            // Matches a name that is exactly origName followed by " (ZALDETOR)". The 6 is the length of
+            // Matches a name that is exactly origName followed by " (ZALDETOR)". The 11 is the length of
             // that suffix: "Line1 (ZALDETOR)" matches origName "Line1".
-            if (composedName.Length == origName.Length + 6
+            if (composedName.Length == origName.Length + 11
                 && composedName.StartsWith(origName)
                 && composedName.EndsWith(" (ZALDETOR)"))
             {
