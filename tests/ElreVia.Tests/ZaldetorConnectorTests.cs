@@ -139,6 +139,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ConnectDescribesAPlcBelowADeviceThatIsNoPlc()
+        {
+            string name = "Rack" + Guid.NewGuid().ToString("N");
+            Environment.SetEnvironmentVariable("WINDOWS_CREDENTIAL_STORE", Path.Combine(Path.GetTempPath(), "zaldetor-tests-credentials.txt"));
+            Run("new-project", name);
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Rack", "68", "0200 0007", "2.0.0.0");
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "Rack", "PLC", "4096", "1060 0001", "1.2.0.0");
+            Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "Rack/PLC", "App");
+            Run("run-command", Save);
+            Run("automation-server", "anna", "secret");
+            Run("store-credential", "ELREVIA.ZALDETOR.CREDS://{server}", "anna", "secret");
+            Run("run-command", Connect, Handle, "{server}", name, "first");
+            var commit = HostRunner.HostVerbs.Server.Projects.Values.Single().Commits.Single();
+            Assert.Equal("PLC", commit.PLCs.Single().Name);
+            Assert.Equal("App", commit.Applications.Single().Name);
+        }
+
+        [Fact]
         public void CommitSendsTheChangedProjectAndSendsAnUnchangedProjectFileOnce()
         {
             StandInServer server = ConnectNewProject(out string name);

@@ -57,17 +57,21 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 		private List<CommitPLC> GetCommitPlcs(int projectHandle, IPSNode rootNode)
 		{
 			// With no root node the walk starts at the top of the project structure; otherwise
-			// only the direct children of the given node are examined.
+			// at the children of the given node.
 			IPSNode[] psNodes = rootNode != null ? rootNode.GetNodes() : APEnvironment.ObjectMgr.GetProjectStructure(projectHandle).GetNodes();
 			var plcs = new List<CommitPLC>();
 
 			Array.ForEach(psNodes, psNode =>
 			{
-				// Nodes that are not PLC devices are skipped together with their whole subtree, so
-				// a PLC sitting below a non-PLC node is not collected.
+				// Nodes that are not PLC devices are searched further, so a PLC sitting below a
+				// non-PLC node is collected as well.
 				if (psNode.IsPlcDevice())
 				{
 					plcs.Add(CreateCommitPlc(projectHandle, psNode));
+				}
+				else
+				{
+					plcs.AddRange(GetCommitPlcs(projectHandle, psNode));
 				}
 			});
 
