@@ -117,9 +117,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
         /// The details button lifts the block and removes its own message. The semaphore is
         /// released before touching message storage, which keeps the two from being held together.
         /// </summary>
-        private static void HandleBlackListMessageDetailsButton(ZALDETORMessage message, Uri url)
+        private static async void HandleBlackListMessageDetailsButton(ZALDETORMessage message, Uri url)
         {
-            BlackListSemaphore.Wait();
+            await BlackListSemaphore.WaitAsync();
             try
             {
                 BlackListHosts.Remove(url.Host);
@@ -159,7 +159,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             }
         }
 
-        private static void MessageStorageOnMessagesCleared(IMessageCategory category)
+        private static async void MessageStorageOnMessagesCleared(IMessageCategory category)
         {
             // Only clearing the ZALDETOR category drops blocks; clearing other categories leaves them
             // in place.
@@ -168,7 +168,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
                 return;
             }
 
-            BlackListSemaphore.Wait();
+            await BlackListSemaphore.WaitAsync();
             try
             {
                 BlackListHosts.Clear();
