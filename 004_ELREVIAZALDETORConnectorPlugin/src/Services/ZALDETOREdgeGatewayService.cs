@@ -354,8 +354,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
         {
             ConfigComponent component = new ConfigComponent(new ConfigHandler(device), CMP_EDGE_GATEWAY);
             component[CFG_CommunicationState].Save((communicationEnabled) ? 1 : 0);
-            component[CFG_ConfigurationFinished].Save(1);
-            if (autoDisableConfigMode && communicationEnabled)
+            if (autoDisableConfigMode)
             {
                 component[CFG_ConfigurationFinished].Save(1);
             }
