@@ -648,6 +648,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 					dbCommit = AsyncHelper.AwaitMessageLoop(
 						Task.Run(() => projectService.AddCommitToProject(serverUrl, commitProject, default), token),
 						progress, tokenSource);
+					retryInformation.CommitID = dbCommit.ID;
 				}
 
 				Trace.Assert(dbCommit.Project.ID == dbProject.ID);
