@@ -345,9 +345,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 				checkoutDialog.Text = title;
 				checkoutDialog.ProjectLocation = Path.GetDirectoryName(projectName);
 				checkoutDialog.ProjectName = Path.GetFileNameWithoutExtension(projectName);
-				// Only revisions newer than the currently loaded one are offered; for example with
-				// revision 12 loaded the list starts at 13.
-				checkoutDialog.LimitTo(serverUrl, projectId, null, FixLevel.ServerUrl | FixLevel.ProjectId | FixLevel.LocalPath | FixLevel.ArchiveCategories, FixLevel.None, c => c.ID > currentRevision);
+				// Only the currently loaded revision and newer ones are offered; for example with
+				// revision 12 loaded the list starts at 12.
+				checkoutDialog.LimitTo(serverUrl, projectId, null, FixLevel.ServerUrl | FixLevel.ProjectId | FixLevel.LocalPath | FixLevel.ArchiveCategories, FixLevel.None, c => c.ID >= currentRevision);
 
 				checkoutDialog.OnlineHelpUrlOverride = onlineHelpUrl;
 				checkoutDialog.StartPosition = FormStartPosition.CenterParent;
