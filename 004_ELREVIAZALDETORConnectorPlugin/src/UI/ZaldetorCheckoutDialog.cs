@@ -413,6 +413,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
         {
             this._lvCommits.Items.Clear();
             this._lvCommits.Groups.Clear();
+            this._commits.Clear();
             this.ValidateInputs();
         }
 
@@ -430,6 +431,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                 this._lvProjects.Items.Clear();
                 this._lvCommits.BeginUpdate();
                 this._lvCommits.Items.Clear();
+                this._commits.Clear();
                 try
                 {
                     progress = APEnvironment.Engine.StartLengthyOperation();
@@ -974,7 +976,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
                 this._lvCommits.BeginUpdate();
                 this._lvCommits.Items.Clear();
 
-                commits.RemoveAll(c => c.SourceInfo == null);
+                commits = commits.Where(c => c.SourceInfo != null).ToList();
                 if (this._filterCommits != null)
                 {
                     commits.RemoveAll(c => !this._filterCommits(c));
