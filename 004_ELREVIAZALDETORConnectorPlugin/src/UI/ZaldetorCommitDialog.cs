@@ -212,13 +212,13 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.UI
 		}
 
 		/// <summary>
-		/// Derived from whether the server URL combo is enabled, not stored separately. Set it
+		/// Derived from whether the project name field is writeable, not stored separately. Set it
 		/// before the form loads, because OnLoad reads it to decide whether to use the stored
 		/// server reference and whether to query server projects.
 		/// </summary>
 		public bool IsInitialCommit
 		{
-			get { return _cbServerUrl.Enabled; }
+			get { return !_tbProjectName.ReadOnly; }
 			set
 			{
 				_cbServerUrl.Enabled = value;
