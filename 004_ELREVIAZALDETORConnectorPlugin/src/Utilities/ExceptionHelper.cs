@@ -131,7 +131,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
                     throw new _3S.ElreVia.Core.Security.TlsCommunicationException(
                     string.Format(msg
                                   ?? Resources.ErrTls_GeneralError,
-                        Enum.GetName(typeof(GwClient.ERROR), response.RtsResult)));
+                        Enum.GetName(typeof(GwClient.ERROR), (GwClient.ERROR) response.RtsResult)));
 
                 case RtsResult.Rts_TooOldForMaintenanceApi:
                     // The server message is appended directly after the resource text, with no
