@@ -43,7 +43,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
         /// cache, so it must not be written anywhere else.
         /// </summary>
         [JsonIgnore]
-        public string DisplayName => _displayName ?? (_displayName = Category.GetArchiveItemDisplayName(Id) ?? Id ?? "");
+        public string DisplayName => _displayName ?? (_displayName = Category?.GetArchiveItemDisplayName(Id) ?? Id ?? "");
 
         /// <summary>
         /// Gets or sets the category.
@@ -116,7 +116,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
 
             // Category order comes first, so sorted sets group items by category name before
             // sorting by display name.
-            var categoryCompare = Category.CompareTo(other.Category);
+            var categoryCompare = Category == null ? (other.Category == null ? 0 : -1) : other.Category == null ? 1 : Category.CompareTo(other.Category);
             if (categoryCompare != 0)
             {
                 return categoryCompare;
