@@ -180,6 +180,26 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ATappetSwitchingEachWayDifferentlyReadsBackAsOneTappet()
+        {
+            var helper = new ASCIICAMhelper();
+            ICAMObject3 source = AddCam("TappetSourceCam"), target = AddCam("TappetTargetCam");
+            source.AppendTappetTrack(1);
+            source.GetTappetTrackByID(1).InsertTappet(45);
+            ICAMTappet tappet = source.GetTappetTrackByID(1).GetTappet(0);
+            tappet.PositivePass.ActionType = CAMTappetActionType.TAPPET_OVERRIDE_ON;
+            tappet.NegativePass.ActionType = CAMTappetActionType.TAPPET_OVERRIDE_OFF;
+            string file = Path.GetTempFileName();
+            Assert.True(helper.WriteCamFile(source, file));
+
+            Assert.True(helper.ReadCamFile(target, file));
+            ICAMTappetTrack track = target.GetTappetTrackByID(1);
+            Assert.Equal(1, track.NumberOfTappets);
+            Assert.Equal((CAMTappetActionType.TAPPET_OVERRIDE_ON, CAMTappetActionType.TAPPET_OVERRIDE_OFF),
+                (track.GetTappet(0).PositivePass.ActionType, track.GetTappet(0).NegativePass.ActionType));
+        }
+
+        [Fact]
         public void ExportWritesACamFileThatReadsBackAndSamplesTheCamAsText()
         {
             ICAMObject3 cam = AddCam("ExportCam");

@@ -148,7 +148,18 @@ namespace PELTELOR.ElreVia.CAMEditor
                         }
                     }
                     ICAMTappetTrack ct = iCAM3.GetTappetTrackByID(iTrack);
-                    int index = ct.InsertTappet(dX);
+                    int index = -1;
+                    for (int k = 0; k < ct.NumberOfTappets; k++)
+                    {
+                        if (ct.GetTappet(k).X == dX)
+                        {
+                            index = k;
+                            break;
+                        }
+                    }
+                    bool bNew = index == -1;
+                    if (bNew)
+                        index = ct.InsertTappet(dX);
                     ICAMTappet cp1 = ct.GetTappet(index);
                     // Event kind 0 sets the positive pass only, 2 sets the negative pass only, and
                     // 1 sets both. The action type is written in the file as the enum value minus
@@ -157,7 +168,7 @@ namespace PELTELOR.ElreVia.CAMEditor
                     {
                         cp1.PositivePass.ActionType = (CAMTappetActionType)(iType + 1);
                     }
-                    else
+                    else if (bNew)
                     {
                         cp1.PositivePass.ActionType = CAMTappetActionType.NONE;
                     }
@@ -165,7 +176,7 @@ namespace PELTELOR.ElreVia.CAMEditor
                     {
                         cp1.NegativePass.ActionType = (CAMTappetActionType)(iType + 1);
                     }
-                    else
+                    else if (bNew)
                     {
                         cp1.NegativePass.ActionType = CAMTappetActionType.NONE;
                     }
@@ -339,7 +350,7 @@ namespace PELTELOR.ElreVia.CAMEditor
                                 object t;
                                 TypeClass tc;
                                 // A value without '.' is parsed as an integer. If parsing throws,
-                                // the error is swallowed and that coordinate stays 0.
+                                // the line is skipped.
                                 if (sStart.IndexOf('.') == -1)
                                 {
                                     xx = Int64.Parse(sStart);
@@ -361,6 +372,7 @@ namespace PELTELOR.ElreVia.CAMEditor
                             }
                             catch
                             {
+                                continue;
                             }
                             // Equal x values are accepted; only a decrease aborts the import.
                             if (list1.Count > 0
@@ -539,7 +551,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             IConverterToIEC cIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, false, DisplayMode.Decimal);
             try
             {
-                using (AuthFileStream fsTarget = AuthFile.OpenWrite(str))
+                using (AuthFileStream fsTarget = new AuthFileStream(str, FileMode.Create))
                 using (StreamWriter sw = new StreamWriter(fsTarget))
                 {
                     for (int i = 0; i < iNumberOfPoints; i++)
