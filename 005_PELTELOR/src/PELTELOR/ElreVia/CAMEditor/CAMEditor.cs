@@ -782,6 +782,11 @@ namespace PELTELOR.ElreVia.CAMEditor
 				new ViewEventHandler(OnFrameViewOpened);
 			APEnvironment.Engine.Frame.ViewClosed +=
 				new ViewEventHandler(OnFrameViewClosed);
+			if (this._toolBoxView != null)
+			{
+				this._toolBoxView.SelectedItemChanged +=
+					new EventHandler(OnToolBoxViewSelectedItemChanged);
+			}
 		}
 
 		protected override void OnHandleDestroyed(EventArgs e)
@@ -804,6 +809,11 @@ namespace PELTELOR.ElreVia.CAMEditor
 				new ViewEventHandler(OnFrameViewOpened);
 			APEnvironment.Engine.Frame.ViewClosed -=
 				new ViewEventHandler(OnFrameViewClosed);
+			if (this._toolBoxView != null)
+			{
+				this._toolBoxView.SelectedItemChanged -=
+					new EventHandler(OnToolBoxViewSelectedItemChanged);
+			}
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -961,7 +971,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 					item = _propertyFactory.CreatePropertyViewItem();
 					item.Name = "V";
 					item.Description = Strings.V_Description;
-					item.Access = point2.IsVEditable?PropertyViewAccess.ReadWrite:PropertyViewAccess.WriteOnly;
+					item.Access = point2.IsVEditable?PropertyViewAccess.ReadWrite:PropertyViewAccess.ReadOnly;
 					item.Type  = PropertyViewType.REAL;
 					item.DataObject = convTo.GetReal(((ICAMPoint)point2).V, TypeClass.REAL);
 					subnode = _propertyFactory.CreatePropertyViewNode();
@@ -1088,6 +1098,11 @@ namespace PELTELOR.ElreVia.CAMEditor
 			double inputValue = 0;
 			
 			ICAMObject co = this.GetCAMObject(true);
+			if(co == null)
+			{
+			this.UpdatePropertyView();
+			return;
+			}
 			ICAMDataContent ccc = co.GetCAMDataContent();
 
 
