@@ -340,13 +340,17 @@ private System.Windows.Forms.Panel panel1;
    		/// <summary>
    		/// Clears the editor selection when the selected point or segment is no longer part of the
    		/// cam, for example after an edit or undo. Returns false only in that case. When the cam
-   		/// has zero points or segments, the loop does not run and the selection is kept.
+   		/// has zero segments, the loop does not run and a selected segment is kept.
    		/// </summary>
    		bool CheckSelection()
    		{
    			// Assumes the cam is an ICAMObject2, as UpdateObject has already checked.
    			_3S.ElreVia.CAMObject.ICAMObject2 pCAMObject = _editor.GetCAMObject(false) as _3S.ElreVia.CAMObject.ICAMObject2;
    			if(_editor.Selection is ICAMPoint) {
+   				if(pCAMObject.NumberOfPoints == 0) {
+   					_editor.Selection = null;
+   					return false;
+   				}
    				for(int i=0; i<pCAMObject.NumberOfPoints; i++) {
    					if(pCAMObject.GetPoint(i).Equals(_editor.Selection)) break;
    					if(i==pCAMObject.NumberOfPoints-1) {
@@ -1336,7 +1340,7 @@ private System.Windows.Forms.Panel panel1;
 		#region Velocity mouse handlers
 		/// <summary>
 		/// Same as the position handler, applied to velocity. Here the editability test for an
-		/// ICAMPoint2 is IsYEditable, while the hit test uses IsVEditable.
+		/// ICAMPoint2 is IsVEditable, as in the hit test.
 		/// </summary>
 		void eh_plVelocity_MouseDown(object sender, MouseEventArgs e)
 		{
@@ -1353,7 +1357,7 @@ private System.Windows.Forms.Panel panel1;
 					if (selection is ICAMSegment) {
 						_editor.Selection = selection;
 						bResetSelection = false;
-					} else if(point2 == null || point2.IsYEditable) {
+					} else if(point2 == null || point2.IsVEditable) {
 						ICAMPoint point = selection as ICAMPoint;
 						if (point != null && (Control.ModifierKeys & Keys.Shift) != Keys.Shift) {
 							_iMouseDragState = 1;
@@ -1535,7 +1539,7 @@ private System.Windows.Forms.Panel panel1;
 					if (selection is ICAMSegment) {
 						_editor.Selection = selection;
 						bResetSelection = false;
-					} else if(point2 == null || point2.IsYEditable) {
+					} else if(point2 == null || point2.IsAEditable) {
 						ICAMPoint point = selection as ICAMPoint;
 						if (point != null && (Control.ModifierKeys & Keys.Shift) != Keys.Shift) {
 							_iMouseDragState = 1;
