@@ -522,7 +522,7 @@ namespace PELTELOR.ElreVia.CAMEditor {
             return SettingNodeSeg(
                 SA.rgs(stTitle, selCoord.GetCoord(selPoint.GetPoint(seg)), DoubleToStr),
                 idxSeg,
-                (csm, seg_, o) => selPoint.SetPoint(csm, seg_, selCoord.SetCoord(selPoint.GetPoint(seg), (double)o))
+                (csm, seg_, o) => selPoint.SetPoint(csm, seg_, selCoord.SetCoord(selPoint.GetPoint(seg_), (double)o))
             );
         }
 
