@@ -309,7 +309,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 			// A release within 300 ms of the last timestamp does not move the tappet, so plain
 			// clicks only select or toggle.
 			TimeSpan ts = DateTime.Now-_dtTimeClick;
-			if (e.Button == MouseButtons.Left
+			if (e.Button == MouseButtons.Left && _iMouseDragState != 0
 				&& ts.TotalMilliseconds > 300)
 				UpdateTappetWithActualPosition(e.X, e.Y);
 			// Any button release ends the drag.
