@@ -252,8 +252,8 @@ namespace PELTELOR.ElreVia.CAMEditor
             ASCIICAMhelper helper = new ASCIICAMhelper();
             _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
 
-            // Any exception from parsing is swallowed on purpose, so only a false return shows an
-            // error to the user.
+            // An exception from parsing is not shown in detail; the user gets the same general
+            // error as for a false return.
             try
             {
                 if (helper.ReadCamFile(obj, filename) == false)
@@ -264,6 +264,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             catch
             {
                 //Something goes wrong on parsing the file. Don't display a message box containing the error.
+                DisplayMessage.Error(Strings.ImportNotSuccessful);
             }
             finally
             {
@@ -407,8 +408,8 @@ namespace PELTELOR.ElreVia.CAMEditor
             ASCIICAMhelper helper = new ASCIICAMhelper();
             _3S.ElreVia.CAMObject.ICAMObject obj = ASCIICAMhelper.GetCAMObject(true);
  
-            // Write errors are swallowed like read errors; only a false return from WriteCamFile
-            // shows a message.
+            // Write errors are handled like read errors; they show the same general message as a
+            // false return from WriteCamFile.
             try
             {
                 if (helper.WriteCamFile(obj, filename) == false)
@@ -419,6 +420,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             catch
             {
                 //Something goes wrong on writing the file. Don't display a message box containing the error.
+                DisplayMessage.Error(Strings.ImportNotSuccessful);
             }
             finally
             {
