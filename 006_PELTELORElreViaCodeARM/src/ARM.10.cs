@@ -152,19 +152,21 @@ namespace PELTELOR.ElreVia.CodeARM
                 SetRegister(ref usMask, (uint)curReg);
                 curReg++;
                 if (bIsLType) {
-                    SetRegister(ref usMask, (uint)curReg);
+                    if (curReg <= 3) {
+                        SetRegister(ref usMask, (uint)curReg);
+                    }
                     curReg++;
                 }
                 // Only four argument registers exist. curReg can reach 5 when a pair starts at r3,
-                // so the return value can be 20 while the mask may hold a bit for register 4.
+                // but only r3 is put in the mask then.
                 if (curReg > 3) {
                     break;
                 }
             }
 
-            // The returned value counts 4 bytes for every register position stepped over,
-            // including any skipped for alignment.
-            return curReg * 4;
+            // The returned value counts 4 bytes for every argument register position stepped
+            // over, including any skipped for alignment.
+            return Math.Min(curReg, 4) * 4;
         }
 
         /// <summary>
@@ -393,7 +395,7 @@ namespace PELTELOR.ElreVia.CodeARM
         public IRegister GenerateExternalFunctionCall(ICallExpression call, ISignature signToCall, IExpression expCallTarget, params IRegister[] regsLocked) {
             // 1. Setup param registers
             SortedList<int, IAssignmentExpression> Inputs = SortInputAssigns(signToCall, call.InputAssigns, CPPCompatible(signToCall));
-            List<TypeClass> tcInputs = GetInputTypes(Inputs);
+            List<TypeClass> tcInputs = new List<TypeClass>(GetInputTypes(Inputs));
 
             // Stack used registers
             CodePushAllUsedRegisters();
