@@ -97,8 +97,7 @@ namespace PELTELOR.ElreVia.CodeARM
 					// Property accessor operators are never turned into runtime calls.
 					return false;
 				case Operator.GET_FIELD_ADDR:
-					stFunctionName = CGConstants.get_ltime;
-					return true;
+					return false;
 				case Operator.PTR_DIF:	// Ausnahme: Fr BYTE-Array liefert es auch bei V3.2.01 kein
 					// 64-Bit-Ergebnis, also keine Optimierung
 					return false;
