@@ -509,7 +509,15 @@ namespace PELTELOR.ElreVia.CodeARM
 				CodeFreeStack(nStackSize, R_TEMP, false);
 
 			if (m_bCPPCompatible)
-				PopGPRRegisters(new IRegister[2] { R_FP, R_LR });
+			{
+				if (_bCEStack && bVersionGreaterEqualV35700)
+				{
+					PopGPRRegisters(new IRegister[1] { R_FP });
+					PopGPRRegisters(new IRegister[2] { R_LR, R_LRSave });
+				}
+				else
+					PopGPRRegisters(new IRegister[2] { R_FP, R_LR });
+			}
 			else if (_bCEStack && bVersionGreaterEqualV35700)
 			{
 				PopGPRRegisters(new IRegister[1] { R_FP });
