@@ -661,7 +661,7 @@ namespace PELTELOR.ElreVia.CodeARM
 					CodeLoad(tc, RegDest, null, offset, RegDest, 0);
 					instr = MakeEmptyInstruction (SA_COP_AL);
 					instr = InsertBits(instr, 1, 25, 1);
-					instr = InsertBits(instr, RegSrc.Num, 16, 4);
+					instr = InsertBits(instr, RegDest.Num, 16, 4);
 					instr = InsertBits(instr, RegDest.Num, 12, 4);
 					instr = InsertBits(instr, shifter, 0, 12);
 					AppendInstruction (instr);
