@@ -728,7 +728,7 @@ namespace PELTELOR.ElreVia.CodeARM
                 int nSecondOffset = 4;
                 // Older Motorola builds fetch the second word at -4 instead of +4. This pairs with
                 // the +4 start offset used by those builds in CodeLoadMisaligned32.
-                if (this.MotorolaByteOrder && !this.bVersionGreaterEqualV351600)
+                if (this.MotorolaByteOrder && !this.bVersionGreaterEqualV35500)
                 {
                     nSecondOffset = -4;
                 }
@@ -859,9 +859,8 @@ namespace PELTELOR.ElreVia.CodeARM
                 }
                 this.CodeStoreMisaligned32(TypeClass.DWord, regAddress, 0, regFirst);
                 int nSecondOffset = 4;
-                // The store path switches this offset at V35500, while the load path switches it
-                // at V351600. Between those versions the two paths place the second word
-                // differently.
+                // The store path switches this offset at V35500, as the load path does, so both
+                // paths place the second word at the same bytes.
                 if (this.MotorolaByteOrder && !this.bVersionGreaterEqualV35500)
                 {
                     nSecondOffset = -4;
