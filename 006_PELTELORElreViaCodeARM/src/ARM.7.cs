@@ -447,6 +447,8 @@ namespace PELTELOR.ElreVia.CodeARM {
 					InstrReg = InsertBits(InstrReg, RegSwitch.Num, 0, 4);
 					InstrReg = InsertBits(InstrReg, RegIndex.Num, 12, 4);
 					AppendInstruction(InstrReg);
+					CodeLoadConstant(0, TypeClass.UDINT, RegZero);
+					CodeJump(Operator.NE, TypeClass.UDINT, RegSwitch.PartnerReg, RegZero, lEndLabel);
 				} else {
 					RegIndex = RegSwitch;
 				}
