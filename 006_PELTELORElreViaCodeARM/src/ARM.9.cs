@@ -746,9 +746,9 @@ namespace PELTELOR.ElreVia.CodeARM
 					{
 						// RegToIgnore must lie outside the restored FPU range, otherwise the pop
 						// would overwrite the result held in it.
-						Assert(RegToIgnore.Num < uiFirstFPUReg && RegToIgnore.Num > uiLastFPUReg, "FPU register not used");
+						Assert(RegToIgnore.Num < uiFirstFPUReg || RegToIgnore.Num > uiLastFPUReg, "FPU register not used");
 						if(RegToIgnore.PartnerReg != null)
-							Assert(RegToIgnore.PartnerReg.Num < uiFirstFPUReg && RegToIgnore.PartnerReg.Num > uiLastFPUReg, "FPU register not used");
+							Assert(RegToIgnore.PartnerReg.Num < uiFirstFPUReg || RegToIgnore.PartnerReg.Num > uiLastFPUReg, "FPU register not used");
 					}
 				}
 
