@@ -105,6 +105,7 @@ public partial class ARM
           _bCEStack = this.LocalTargetSettings.CEStackframe.GetBoolValue(targetSettings);
 
           // calculus with double anyway
+          _FPUType = FPUType.None;
           if (this.LocalTargetSettings.FloatingPointUnit.GetBoolValue(targetSettings))
               _FPUType = FPUType.Double;
 
@@ -115,6 +116,7 @@ public partial class ARM
 
           // The CDECL convention is used only without an FPU and with little-endian byte order.
           // The setting is compared case-insensitively, so "cdecl" also matches.
+          m_bCDECL = false;
           if (this.bVersionGreaterEqualV35100 && this._FPUType == FPUType.None && this.MotorolaByteOrder == false && this.LocalTargetSettings.CCallingConvention.GetStringValue(targetSettings).ToUpperInvariant() == "CDECL")
               m_bCDECL = true;
 
