@@ -523,23 +523,23 @@ namespace PELTELOR.ElreVia.CodeARM
 								break;
 							case Operator.Greater:
 							case Operator.AssignedGreater:
-								ECOP = SA_COP_GT;
-								NotECOP = SA_COP_LE;
+								ECOP = bOp1IsConst ? SA_COP_LT : SA_COP_GT;
+								NotECOP = bOp1IsConst ? SA_COP_GE : SA_COP_LE;
 								break;
 							case Operator.AssignedGreaterEqual:
 							case Operator.GreaterEqual:
-								ECOP = SA_COP_GE;
-								NotECOP = SA_COP_LT;
+								ECOP = bOp1IsConst ? SA_COP_LE : SA_COP_GE;
+								NotECOP = bOp1IsConst ? SA_COP_GT : SA_COP_LT;
 								break;
 							case Operator.Less:
 							case Operator.AssignedLess:
-								ECOP = SA_COP_LT;
-								NotECOP = SA_COP_GE;
+								ECOP = bOp1IsConst ? SA_COP_GT : SA_COP_LT;
+								NotECOP = bOp1IsConst ? SA_COP_LE : SA_COP_GE;
 								break;
 							case Operator.LessEqual:
 							case Operator.AssignedLessEqual:
-								ECOP = SA_COP_LE;
-								NotECOP = SA_COP_GT;
+								ECOP = bOp1IsConst ? SA_COP_GE : SA_COP_LE;
+								NotECOP = bOp1IsConst ? SA_COP_LT : SA_COP_GT;
 								break;
 						}
 						if (RegDest != null)
@@ -604,7 +604,10 @@ namespace PELTELOR.ElreVia.CodeARM
 			BitHelper.SetBits(ref ins, 24, 4, 14);
 			BitHelper.SetBits(ref ins, 21, 3, 0);
 			BitHelper.SetBit(ref ins, 20, true);
+			IRegister FPUSrcPartner = RegFPUSrc.PartnerReg;
+			RegFPUSrc.PartnerReg = null;
 			SetFPUReg(ref ins, RegFPUSrc, TypeClass.Real, FPURegister.Fn);
+			RegFPUSrc.PartnerReg = FPUSrcPartner;
 			BitHelper.SetBits(ref ins, 12, 4, RegGPRDest.Num);
 			BitHelper.SetBits(ref ins, 4, 3, 1);
 			AppendInstruction(ins);
