@@ -127,16 +127,17 @@ namespace PELTELOR.ElreVia.CodeARM
 			// The stored offset is measured from the start of the table: the distance given plus
 			// the table's own size, which assumes the distance is counted from the table's end.
 			uint uiCodeSize = this.CodeSize;
-			// Only the first slot with a matching label is filled; if two case values share one
-			// label, the later slots keep offset 0.
+			// Every slot with a matching label is filled, so case values that share one label
+			// all get the same offset.
+			bool bFound = false;
 			for (int i = 0; i < m_arLabels.Length; i++)
 				if (m_arLabels[i] == stLabel)
 				{
 					m_arOffsets[i] = (int) (uiCodeSize + nDistance);
-					return true;
+					bFound = true;
 				}
 
-			return false;
+			return bFound;
 		}
 
 		/// <summary>
