@@ -133,10 +133,10 @@ namespace PELTELOR.ElreVia.CodeBlackfin
                     return false;
                 }
 
-                // Bit 11 is set when the branch must be predicted as taken (physically backwards jumps predicted in HW)
+                // Bit 10 is set when the branch must be predicted as taken (physically backwards jumps predicted in HW)
                 if (nDistance < 0)
                 {
-                    BitHelper.SetBit(ref m_uiInstruction, 11, true);  
+                    BitHelper.SetBit(ref m_uiInstruction, 10, true);  
                 }
             }
 
