@@ -82,6 +82,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void NotOfASignedIntegerIsSignExtended()
+        {
+            string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();
+            // NOT 0 is -1 and so below 0: the complement of an INT or a SINT keeps its sign.
+            Assert.Contains("0000001E    C60A4E37:\tR7 = EXTRACT(R7, R6_lo) (X);\n00000022    00000C87:\tCC = R7<0;\n", listing);
+            Assert.Contains("00000032    C60A4E37:\tR7 = EXTRACT(R7, R6_lo) (X);\n", listing);
+        }
+
+        [Fact]
         public void AndOfRealsIsRejected()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; s : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r AND s;\nEND_PROGRAM", out RiscFrontEnd frontEnd));

@@ -2057,7 +2057,7 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 						CodeBoolOpRegister(op, RegOpA, null, RegDest, false);
 
 						if (!this.Adapter.IsLType(tc))
-							CodeExtractType(RegDest, tc, false);
+							CodeExtractType(RegDest, tc, Adapter.IsSigned(tc));
 						else
 							CodeBoolOpRegister(op, RegOpA.PartnerReg, null, RegDest.PartnerReg, false);
 					}
@@ -2340,8 +2340,9 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 					if(bPushCompDest)
 						FreeRegister(Comp);
 					return bRetVal;
-				// Division by a positive power of two becomes a right shift from V3.5.3. For
-				// example, dividing by 8 shifts right by 3. Negative divisors return false.
+				// Division of an unsigned value by a positive power of two becomes a right shift
+				// from V3.5.3. For example, dividing by 8 shifts right by 3. Negative divisors
+				// return false.
 				case Operator.Div:
 				case Operator.Div2:
 					if(this.bVersionGreaterEqualV3530)
@@ -2364,7 +2365,7 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 							return true;
 						}
 						long lShift = 0;
-						if(IsResolvableByShift(lConst, ref lShift))
+						if(!Adapter.IsSigned(tc) && IsResolvableByShift(lConst, ref lShift))
 						{
 							IRegister RegDestWork = RegDest;
 							IRegister RegOpAWork = RegOpA;
@@ -3131,6 +3132,7 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 				AppendComment("stack size is bigger than the maximum of 256 KB for the LINK instruction -> link is done manually (CodeLink)");
 
 				this.CodePush(this.FramePointer, true);
+				this.RecordCodegenStack(-8);
 				CodeMove(StackPointer, FramePointer);
 				
 				ms_Int64Union.m_long = nStackSize;
@@ -3945,19 +3947,20 @@ namespace PELTELOR.ElreVia.CodeBlackfin
 							if (lImmediate == 1)
 							{
 								uiInstruction = 0x5a00;
-								Set_rb(ref uiInstruction, RegDest);
-								Set_rc(ref uiInstruction, RegOpA);
+								Set_ra(ref uiInstruction, RegOpA);
+								Set_rb(ref uiInstruction, RegOpA);
+								Set_rc(ref uiInstruction, RegDest);
 							}
 							else if (lImmediate == 2)
 							{
 								uiInstruction = 0x4440;
 								Set_rb(ref uiInstruction, RegOpA);
+								Set_ra(ref uiInstruction, RegDest);
 							}
 							else
 							{
 								return false;
 							}
-							Set_ra(ref uiInstruction, RegDest);
 						}
 						else if(IsDataRegister(RegDest) && IsDataRegister(RegOpA))
 						{
