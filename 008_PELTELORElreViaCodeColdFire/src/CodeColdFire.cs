@@ -1514,6 +1514,8 @@ namespace PELTELOR.ElreVia.CodeColdFire
 						Assert(!bIsLType, "Invalid operation");
 						string stLabelNegEnd = m_adapter.MakeUniqueLabel("AbsEnd");
 
+						if (Reg1 != RegDest)
+							CodeMove(Reg1, RegDest);
 						CodeJump(Operator.Greater, tc, Reg1, 0, stLabelNegEnd);
 
 
@@ -3206,7 +3208,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 				CodeMove(Reg, Buffer_zeroextend_Reg);
 			}
 
-			CodeOperatorConst(Operator.And, TypeClass.DWORD, Buffer_zeroextend_Reg, uiInstruction, ref Reg, false);
+			CodeOperatorConst(Operator.And, TypeClass.DWORD, Buffer_zeroextend_Reg, uiInstruction, ref Buffer_zeroextend_Reg, false);
 
 			if (Reg.Type == RegisterType.Address)
 			{
@@ -3640,7 +3642,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 					if (!bIsLType)
 					{
 						AppendInstruction(0x8D0, RegDest); 		// not.l
-						CodeZeroExtend(RegDest, tc);
+						CodeExtendRegister(tc, RegDest);
 					}
 					else
 					{

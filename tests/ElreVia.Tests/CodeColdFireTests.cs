@@ -86,6 +86,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void NotOfASignedIntegerIsSignExtended()
+        {
+            string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();
+            // NOT 0 is -1 and so below 0: the complement of an INT or a SINT keeps its sign.
+            Assert.Contains("0000001C      4682               NOT.L   D2\n0000001E      48C2               EXT.L   D2\n", listing);
+            Assert.Contains("00000038      4682               NOT.L   D2\n0000003A      49C2               EXTB.L  D2\n", listing);
+        }
+
+        [Fact]
         public void OperatorsLeftToTheRuntimeOrNotForTheirTypeGiveNoCode()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r MOD 2;\nEND_PROGRAM", out RiscFrontEnd frontEnd));
