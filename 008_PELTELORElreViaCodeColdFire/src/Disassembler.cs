@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 					// In this form, bit 8 of the opcode word is clear.
 					return string.Format("{0,-8}#{1},{2}", sInstr, uiReg, GetAdrMode(adrModes, 2));
 				}
-				else if (uiOpMode == 5 || uiOpMode == 6 || uiOpMode == 7 || uiOpMode == 6) 
+				else if (uiOpMode == 5 || uiOpMode == 6 || uiOpMode == 7 || uiOpMode == 4) 
 				{
 					string sReg = FormatRegister(GetRegister(s_instr[0], 9), true);
 					string sInstr = "???";
@@ -142,9 +142,9 @@ namespace PELTELOR.ElreVia.CodeColdFire
 						sInstr = "BCLR." + sMode;
 					else if(uiOpMode == 7)
 						sInstr = "BSET." + sMode;
-					else if(uiOpMode == 6)
+					else if(uiOpMode == 4)
 						sInstr = "BTST." + sMode;
-					return string.Format("{0,-8}#{1},{2}", sInstr, iRegCount, GetAdrMode(s_NotDest | AdrModeFlag.AdrReg, 1));
+					return string.Format("{0,-8}{1},{2}", sInstr, sReg, GetAdrMode(s_NotDest | AdrModeFlag.AdrReg, 1));
 
 				}
 				break;
@@ -417,9 +417,8 @@ namespace PELTELOR.ElreVia.CodeColdFire
 			case 0x7:
 				if(!GetBit(s_instr[0], 8))
 				{
-					// Only the low byte is kept without sign extension, so 0xFF is printed as 255,
-					// not -1.
-					short sVal = (short)(s_instr[0] & 0xFF);
+					// The low byte is sign-extended, so 0xFF is printed as -1.
+					short sVal = (short)(sbyte)(s_instr[0] & 0xFF);
 					string sReg = FormatRegister(GetRegister(s_instr[0], 9),true);
 					return string.Format("{0,-8}#{1},{2}", "MOVEQ", sVal, sReg);
 				}
@@ -761,6 +760,10 @@ namespace PELTELOR.ElreVia.CodeColdFire
 		{
 			int nNextIndex = 1;
 			string sSource = GetAdrMode(AdrModeFlag.None, 1, ref nNextIndex);
+			if(GetBits(s_instr[0], 3, 5) == 7 && GetRegister(s_instr[0], 0) == 4 && GetBits(s_instr[0], 12, 13) == 2)
+			{
+				nNextIndex = 3;	// MOVE.L #imm: 32-bit immediate uses words 1 and 2
+			}
 			byte byDestMode = (byte)GetBits(s_instr[0], 6, 8);
 			byte byDestRegister = GetRegister(s_instr[0], 9);
 			// The destination fields are swapped compared with a source operand: the mode is in
@@ -797,33 +800,33 @@ namespace PELTELOR.ElreVia.CodeColdFire
 					
 								
 				case 1: // AddressRegisterDirect An
-					if((adrModesIncorrect & AdrModeFlag.AdrReg) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.AdrReg) == AdrModeFlag.AdrReg)
 					{
 						return "???";
 					}										
 					return FormatRegister(byRegister, false);							
 								
 				case 2: // AddressRegisterIndirect (An)
-					if((adrModesIncorrect & AdrModeFlag.Adr) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.Adr) == AdrModeFlag.Adr)
 					{
 						return "???";
 					}									
 					return "(" + FormatRegister(byRegister,false) + ")";
 			
 				case 3:	// AddressRegisterIndirectWithPostincrement (An)+
-					if((adrModesIncorrect & AdrModeFlag.AdrPostInc) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.AdrPostInc) == AdrModeFlag.AdrPostInc)
 					{
 						return "???";
 					}
 					return "(" + FormatRegister(byRegister, false) + ")+";
 				case 4:	// AddressRegisterIndirectWithPredecrement -(An)
-					if((adrModesIncorrect & AdrModeFlag.AdrPreDec) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.AdrPreDec) == AdrModeFlag.AdrPreDec)
 					{
 						return "???";
 					}
 					return "-(" + FormatRegister(byRegister, false) + ")";
 				case 5: // AddressRegisterIndirectWithDisplacement (d16, An)
-					if((adrModesIncorrect & AdrModeFlag.AdrDispl) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.AdrDispl) == AdrModeFlag.AdrDispl)
 					{
 						return "???";
 					}
@@ -831,7 +834,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 					string sVal16 = GetDisplacement16(nIndex);
 					return "(" + sVal16 + "," + FormatRegister(byRegister, false) + ")";
 				case 6: // AdrModeFlag.AdrIndex // AddressRegisterIndirectWithScaledIndexAnd8BitDisplacement	(d8, An, Xn.SIZE * SCALEFOCTOR)
-					if((adrModesIncorrect & AdrModeFlag.AdrIndex) == AdrModeFlag.DataReg)
+					if((adrModesIncorrect & AdrModeFlag.AdrIndex) == AdrModeFlag.AdrIndex)
 					{
 						return "???";
 					}
@@ -861,7 +864,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 					switch (byRegister)
 					{
 				        case 0x02: // ProgramCounterIndirectWithDisplacement (d16, PC)
-							if((adrModesIncorrect & AdrModeFlag.PCDispl) == AdrModeFlag.DataReg)
+							if((adrModesIncorrect & AdrModeFlag.PCDispl) == AdrModeFlag.PCDispl)
 							{
 								return "???";
 							}
@@ -869,7 +872,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 							sVal16 = GetDisplacement16(nIndex);
 							return "(" + sVal16 + ",PC)";			
 						case 0x03: // ProgramCounterIndirectWithScaledIndexAnd8BitDisplacement (d8, PC, Xn. SIZE * SCALE FACTOR)
-							if((adrModesIncorrect & AdrModeFlag.PCIndex) == AdrModeFlag.DataReg)
+							if((adrModesIncorrect & AdrModeFlag.PCIndex) == AdrModeFlag.PCIndex)
 							{
 								return "???";
 							}
@@ -882,14 +885,14 @@ namespace PELTELOR.ElreVia.CodeColdFire
 							// whereas mode 6 prints "???" for that value.
 							return "(" + sVal8 + ",PC," + sXReg + "*" + (1 << (int)uiSize).ToString() + ")";
 						case 0x00: // AbsoluteShortAddressing (xxx).W
-							if((adrModesIncorrect & AdrModeFlag.AbsShort) == AdrModeFlag.DataReg)
+							if((adrModesIncorrect & AdrModeFlag.AbsShort) == AdrModeFlag.AbsShort)
 							{
 								return "???";
 							}
 							nNextIndex = nIndex + 1;
 							return string.Format("({0:X4}).W", s_instr[nIndex]);
 						case 0x01: // AbsoluteLongAddressing (xxx).L 						
-							if((adrModesIncorrect & AdrModeFlag.AbsLong) == AdrModeFlag.DataReg)
+							if((adrModesIncorrect & AdrModeFlag.AbsLong) == AdrModeFlag.AbsLong)
 							{
 								return "???";
 							}
@@ -897,7 +900,7 @@ namespace PELTELOR.ElreVia.CodeColdFire
 							UInt32 uiVal32 = ((UInt32)s_instr[nIndex] << 16) | s_instr[nIndex + 1];	
 							return string.Format("({0:X8}).L", uiVal32);
 						case 0x04: // ImmediateData (#<data>)
-							if((adrModesIncorrect & AdrModeFlag.Immediate) == AdrModeFlag.DataReg)
+							if((adrModesIncorrect & AdrModeFlag.Immediate) == AdrModeFlag.Immediate)
 							{
 								return "???";
 							}

@@ -95,6 +95,13 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void MoveQuickListsItsSignExtendedNumber()
+        {
+            string listing = Compile("PROGRAM K\nVAR a : DINT; END_VAR\na := 16#FFFFFFFF;\nEND_PROGRAM", out _).Listing();
+            Assert.Contains("74FF               MOVEQ   #-1,D2\n", listing);
+        }
+
+        [Fact]
         public void OperatorsLeftToTheRuntimeOrNotForTheirTypeGiveNoCode()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r MOD 2;\nEND_PROGRAM", out RiscFrontEnd frontEnd));
