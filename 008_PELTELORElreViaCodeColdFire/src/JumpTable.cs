@@ -86,17 +86,17 @@ namespace PELTELOR.ElreVia.CodeColdFire
 			// Each offset is the label distance plus the table size, giving the offset measured
 			// from the table start.
 			uint uiAdr = CodeSize;
+			bool bFound = false;
 			for(int i=0; i<m_arLabels.Length; i++)
 			{
 				if(m_arLabels[i] == stLabel)
 				{
-					// Only the first slot with this label is filled, so other slots using the same
-					// label stay zero unless resolved elsewhere.
+					// Every slot with this label is filled.
 					m_arOffsets[i] = unchecked((int)((long)uiAdr+nDistance));
-					return true;
+					bFound = true;
 				}
 			}
-			return false;
+			return bFound;
 		}
 		
 		public void AddLabel(string stLabel, long lValue)
