@@ -79,6 +79,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void NotOfASignedIntegerKeepsItsSign()
+        {
+            string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();
+            // NOT 0 is -1 and so below 0: the complement of an INT or a SINT is not cut to its unsigned width.
+            Assert.Contains("00000016    7E0A             : NOT      R10\n00000018    610A             : CMP      #0, R10\n", listing);
+            Assert.Contains("00000023    7E0A             : NOT      R10\n00000025    C78A04           : MOV.B    R10, 0x4[R8]\n", listing);
+        }
+
+        [Fact]
+        public void AProgramWithoutStatementsSavesOnlyTheRegistersOfItsSystemEntry()
+        {
+            string listing = Compile("PROGRAM E\nVAR a : DINT; END_VAR\nEND_PROGRAM", out _).Listing();
+            Assert.Contains("00000004    6E78             : PUSHM    R7-R8\n", listing);
+            Assert.Contains("00000014    6F78             : POPM     R7-R8\n", listing);
+        }
+
+        [Fact]
         public void OperatorsNotForTheirTypeAndMisalignedDataGiveNoCode()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r MOD 2;\nEND_PROGRAM", out RiscFrontEnd frontEnd));

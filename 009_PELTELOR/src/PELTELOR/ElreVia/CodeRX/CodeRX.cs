@@ -1291,7 +1291,7 @@ namespace PELTELOR.ElreVia.CodeRX
 				{
 					uiFirst = R_IP.Num;
 				}
-				else if(R_IP.Num > uiLast)
+				if(R_IP.Num > uiLast || uiLast == UInt32.MaxValue)
 				{
 					uiLast = R_IP.Num;
 				}
@@ -1302,7 +1302,7 @@ namespace PELTELOR.ElreVia.CodeRX
 				{
 					uiFirst = R_CONSTANTTABLE.Num;
 				}
-				else if (R_CONSTANTTABLE.Num > uiLast)
+				if (R_CONSTANTTABLE.Num > uiLast || uiLast == UInt32.MaxValue)
 				{
 					uiLast = R_CONSTANTTABLE.Num;
 				}
@@ -1314,7 +1314,7 @@ namespace PELTELOR.ElreVia.CodeRX
 				{
 					uiFirst = R_GP_FIX.Num;
 				}
-				else if(R_GP_FIX.Num > uiLast)
+				if(R_GP_FIX.Num > uiLast || uiLast == UInt32.MaxValue)
 				{
 					uiLast = R_GP_FIX.Num;
 				}
@@ -1322,7 +1322,7 @@ namespace PELTELOR.ElreVia.CodeRX
 				{
 					uiFirst = R_BP.Num;
 				}
-				else if(R_BP.Num > uiLast)
+				if(R_BP.Num > uiLast || uiLast == UInt32.MaxValue)
 				{
 					uiLast = R_BP.Num;
 				}
@@ -2871,7 +2871,8 @@ namespace PELTELOR.ElreVia.CodeRX
 					}
 					// NOT sets bits above the type width, which are cleared again for narrow
 					// unsigned types.
-					CodeZeroExtend(RegDest, RegDest, tc);
+					if (!Adapter.IsSigned(tc))
+						CodeZeroExtend(RegDest, RegDest, tc);
 					return;
 				}
 				case Operator.test_and_set: 
@@ -3458,8 +3459,8 @@ namespace PELTELOR.ElreVia.CodeRX
 		
 		#region private bool CodeOperatorLIntegerConst(Operator op, TypeClass tc, IRegister Reg1, long l, ref IRegister RegDest, bool bOp1IsConst)
 		/// <summary>
-		/// Only bitwise operators are emitted, on each 32-bit half separately. The method still
-		/// returns false, so the caller handles the operation as well.
+		/// Only bitwise operators are emitted, on each 32-bit half separately. The method returns
+		/// true only if both halves were emitted.
 		/// </summary>
 		private bool CodeOperatorLIntegerConst(Operator op, TypeClass tc, IRegister Reg1, long l, ref IRegister RegDest, bool bOp1IsConst)
 		{
@@ -3474,10 +3475,9 @@ namespace PELTELOR.ElreVia.CodeRX
 				case Operator.xor:
 				case Operator.xor_ex:
 				{
-					CodeOperatorConst(op, TypeClass.any32bit, Reg1, l, ref RegDest, bOp1IsConst);
+					bool bLow = CodeOperatorConst(op, TypeClass.any32bit, Reg1, l, ref RegDest, bOp1IsConst);
 					IRegister partner = RegDest.PartnerReg;
-					CodeOperatorConst(op, TypeClass.any32bit, Reg1.PartnerReg, (uint)(l >> 32), ref partner, bOp1IsConst);
-					break;
+					return CodeOperatorConst(op, TypeClass.any32bit, Reg1.PartnerReg, (uint)(l >> 32), ref partner, bOp1IsConst) && bLow;
 				}
 			}
 			
