@@ -384,6 +384,9 @@ namespace PELTELOR.ElreVia.CodeRX
 						case 0x89:
 						case 0x8A: return  "SSTR." + GetSize(by9, 0);
 						case 0x8B: return  "SMOVB";
+						case 0x8C:
+						case 0x8D:
+						case 0x8E: return "RMPA." + GetSize(by9, 0);
 						case 0x8F: return  "SMOVF";
 						case 0x96: return   "WAIT";
 						case 0x95: return   "RTE";
@@ -412,11 +415,6 @@ namespace PELTELOR.ElreVia.CodeRX
 				case 126:
 					byte byR7 = ReadByte();
 
-					// 0x8C–0x8F are checked first because their high nibble 8 would otherwise be
-					// taken as PUSH below.
-					if ((byR7 >= (byte)0x8c) && (byR7 <= (byte)0x8f)) {
-						return "RMPA." + GetSize(byR7, 0);
-					}
 					by4 = (byte)BitHelper.GetBits(byR7, 4, 4);
 					string sR7 = GetReg(byR7, 0);
 					switch (by4)
@@ -710,18 +708,18 @@ namespace PELTELOR.ElreVia.CodeRX
 									sReg = "???";
 									switch (eAdrMode)
 									{
-										case AdrMode.Reg: sReg = reg2; break;
-										case AdrMode.RegIndirect: sReg = string.Format("[{0}].L", reg2); break;
+										case AdrMode.Reg: sReg = reg; break;
+										case AdrMode.RegIndirect: sReg = string.Format("[{0}].L", reg); break;
 										case AdrMode.RegIndirectDisp8:
 											ui = ReadByte();
-											sReg = string.Format("{0}[{1}].L", ui, reg2);
+											sReg = string.Format("{0}[{1}].L", ui, reg);
 											break;
 										case AdrMode.RegIndirectDisp16:
 											ui = (uint)ReadUInt16();
-											sReg = string.Format("{0}[{1}].L", ui, reg2);
+											sReg = string.Format("{0}[{1}].L", ui, reg);
 											break;
 									}
-									return string.Format("{0,-9}{1}, {2}", ss, reg, sReg);
+									return string.Format("{0,-9}{1}, {2}", ss, sReg, reg2);
 								default: return "???";
 							}
 						}
@@ -791,7 +789,7 @@ namespace PELTELOR.ElreVia.CodeRX
 							byte byImm = (byte)BitHelper.GetBits(by20, 0, 5);
 							string stReg = GetReg(by21, 0);
 
-							if (BitHelper.GetBits(by21, 0, 4) == 0xF)
+							if (BitHelper.GetBits(by21, 4, 4) == 0xF)
 							{
 								return string.Format("{0,-9}#{1}, {2}", "BNOT", byImm, stReg);
 							}
@@ -1383,12 +1381,12 @@ namespace PELTELOR.ElreVia.CodeRX
                 case 11:
 					by30 = ReadByte();
 					// The 5-bit scaled displacement is assembled as bits 0–2 of the opcode, then
-					// bit 7 of the operand byte, then bit 3 of the opcode; FormatLoad/FormatStore
+					// bit 7 of the operand byte, then bit 3 of the operand byte; FormatLoad/FormatStore
 					// multiply it by 2 or 4 afterwards.
-					uint depl = (uint)(BitHelper.GetBits(by0, 0, 3) << 2);
-					depl |= BitHelper.GetBit(by0, 7);
+					uint depl = (uint)(BitHelper.GetBits(by0, 0, 3) << 1);
+					depl |= BitHelper.GetBit(by30, 7);
 					depl <<= 1;
-					depl |= BitHelper.GetBit(by0, 3);
+					depl |= BitHelper.GetBit(by30, 3);
 					// High nibble 0xB is MOVU, where bit 3 chooses B or W instead of load or
 					// store.
 					if (by1 == 11)
