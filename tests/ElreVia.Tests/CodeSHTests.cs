@@ -95,6 +95,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void NotOfASignedIntegerIsSignExtended()
+        {
+            string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();
+            // NOT 0 is -1 and so below 0: the complement of an INT or a SINT keeps its sign.
+            Assert.Contains("00000018    6887:\tNOT\tR8, R8\n0000001A    688F:\tEXTS.W\t@R8, R8\n", listing);
+            Assert.Contains("0000002A    6887:\tNOT\tR8, R8\n0000002C    688E:\tEXTS.B\t@R8, R8\n", listing);
+        }
+
+        [Fact]
         public void RealsWithoutFloatingPointUnitNeedTheRuntimeOrGiveNoCode()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; q : REAL; END_VAR\nr := r * q;\nEND_PROGRAM", out RiscFrontEnd frontEnd));

@@ -116,6 +116,7 @@ namespace PELTELOR.ElreVia.CodeSH
 			const UInt32	REG000B		= 0xB;
 			const UInt32	REG000D		= 0xD;
 			const UInt32	REG000C		= 0xC;
+			const UInt32	REG000E		= 0xE;
 			const UInt32	REG000F		= 0xF;
 			const UInt32	REG0009		= 0x9;
 
@@ -151,13 +152,17 @@ namespace PELTELOR.ElreVia.CodeSH
 					else
 					{
 						AppendInstruction(MakeInstruction(REG0006, RegDest.Num, Reg1.Num, REG0007));
-						// After the bitwise NOT, the result is narrowed to the width of the type
-						// so that the upper bits do not become set for 8-bit and 16-bit values.
-						if (tc == TypeClass.Byte || tc == TypeClass.SInt || tc == TypeClass.USInt)
+						// After the bitwise NOT, the result is narrowed to the width of the type:
+						// unsigned 8-bit and 16-bit values are zero-extended, signed ones sign-extended.
+						if (tc == TypeClass.Byte || tc == TypeClass.USInt)
 							AppendInstruction(MakeInstruction(REG0006, RegDest.Num, RegDest.Num, REG000C));
+						if (tc == TypeClass.SInt)
+							AppendInstruction(MakeInstruction(REG0006, RegDest.Num, RegDest.Num, REG000E));
 							
-						if (tc == TypeClass.Word || tc == TypeClass.Int || tc == TypeClass.UInt)
+						if (tc == TypeClass.Word || tc == TypeClass.UInt)
 							AppendInstruction(MakeInstruction(REG0006, RegDest.Num, RegDest.Num, REG000D));
+						if (tc == TypeClass.Int)
+							AppendInstruction(MakeInstruction(REG0006, RegDest.Num, RegDest.Num, REG000F));
 
 						// 64-bit integers keep their high word in the partner register, which is
 						// complemented by a recursive call as a DWORD.
@@ -182,11 +187,13 @@ namespace PELTELOR.ElreVia.CodeSH
 					}
 					else 
 					{
-						CodeCmpGt0(Reg1);
+						if (Reg1 != RegDest)
+							CodeMove(Reg1, RegDest);
+						CodeCmpGt0(RegDest);
 						// The negate is skipped when the compare sets T; the second argument gives
 						// the length of the instruction that follows.
 						AppendInstruction(MakeInstruction(REG0008, REG0009, REG0000, REG0000), 4);
-						AppendInstruction(MakeInstruction(REG0006, Reg1.Num,	RegDest.Num, REG000B));
+						AppendInstruction(MakeInstruction(REG0006, RegDest.Num,	RegDest.Num, REG000B));
 					}
 					
 					break;
@@ -437,6 +444,7 @@ namespace PELTELOR.ElreVia.CodeSH
 								{
 									CodeMove(FirstReg, RegDest);
 									FreeRegister(FirstReg);
+									bPopFirstRegister = false;
 								}
 							}
 							break;
