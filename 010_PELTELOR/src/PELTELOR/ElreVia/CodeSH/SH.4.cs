@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.CodeSH
 				// Bool and Bit results must reflect the whole 64-bit value, so the low word is
 				// combined with the high word before the 32-bit conversion.
 				if (tcTo == TypeClass.tcBool || tcTo == TypeClass.tcBit) // shorten the result
-					CodeOperator(Operator.And, TypeClass.tcDWord, RegSrc, RegSrc.PartnerReg, ref RegSrc);
+					CodeOperator(Operator.Or, TypeClass.tcDWord, RegSrc, RegSrc.PartnerReg, ref RegSrc);
 				if (Adapter.IsSigned(tcFrom))
 					CodeConvert(RegSrc, TypeClass.tcDInt, tcTo, bImplicit);
 				else
@@ -306,7 +306,7 @@ namespace PELTELOR.ElreVia.CodeSH
 			// after subtracting Start wraps to a large value and also takes the default branch.
 			CodeLoadConstant(jt.Length - 1, TypeClass.tcDWord, RegJTMax);
 
-			CodeJump(Operator.Less, TypeClass.tcDWord, RegJump, RegJTMax, labelEnd); //implement default
+			CodeJump(Operator.Greater, TypeClass.tcDWord, RegJump, RegJTMax, labelEnd); //implement default
 
             // save PR in R0
             this.AppendInstruction(0x002A);
