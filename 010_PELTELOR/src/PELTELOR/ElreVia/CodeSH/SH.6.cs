@@ -43,7 +43,7 @@ public partial class SH : IRiscBackEnd12, IRiscBackEndExceptionInfo
 		// Both lists share the same index order. tcInputs[i] is the widened type of
 		// sortedInputAssigns.Values[i].
 		SortedList<int, IAssignmentExpression> sortedInputAssigns = SortInputAssigns(signToCall, call.InputAssigns);
-		List<TypeClass> tcInputs = GetInputTypes(sortedInputAssigns);
+		List<TypeClass> tcInputs = new List<TypeClass>(GetInputTypes(sortedInputAssigns));
 
 		CodePushUsedRegisters();
 		SetupNewRegisterLevel();
@@ -143,10 +143,9 @@ public partial class SH : IRiscBackEnd12, IRiscBackEndExceptionInfo
 
 		CodeCall(expCallTarget);
 		DefineBreakpoint(call);
-		// The register level and the pushed registers must be restored before the result register
-		// is allocated, so retReg does not collide with saved state.
+		// The register level must be restored before the result register is allocated. The pushed
+		// registers are restored only after the result is read and the reserved stack is freed.
 		RestoreRegisterLevel();
-		CodePopUsedRegisters();
 
 		IRegister retReg = AllocateRegister(tcReturn);
 
@@ -171,6 +170,14 @@ public partial class SH : IRiscBackEnd12, IRiscBackEndExceptionInfo
 		// lives in the reserved area.
 		if (nReserve > 0)
 			CodeFreeStack(nReserve);
+		// retReg was not pushed, so it is left out of the pop.
+		retReg.Free();
+		if (retReg.PartnerReg != null)
+			retReg.PartnerReg.Free();
+		CodePopUsedRegisters();
+		retReg.Use();
+		if (retReg.PartnerReg != null)
+			retReg.PartnerReg.Use();
 
 		return retReg;
 	}
