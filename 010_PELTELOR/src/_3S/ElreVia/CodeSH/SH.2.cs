@@ -124,14 +124,14 @@ namespace PELTELOR.ElreVia.CodeSH
 			}
 			if (bDoublePrecision)
 			{
-				// Setting this bit selects double precision, and the AND mask below clears it
-				// together with the other bits the mask zeroes.
+				// Setting this bit selects double precision, and the AND mask below clears
+				// only this bit.
 				CodeLoad32BitIntegerConstant(0x00080000, RegFPSCR.Num, false, -1);
 				CodeOperator(Operator.BitOR, TypeClass.DWORD, R_0, RegFPSCR, ref R_0);
 			}
 			else
 			{
-				CodeLoad32BitIntegerConstant(0xFFF80FFF, RegFPSCR.Num, false, -1);
+				CodeLoad32BitIntegerConstant(0xFFF7FFFF, RegFPSCR.Num, false, -1);
 				CodeOperator(Operator.BitAND, TypeClass.DWORD, R_0, RegFPSCR, ref R_0);
 			}
 			AppendInstruction(MakeInstruction((uint)ProcessorInstruction.LoadControlSR, R_0.Num, 6, 10));
