@@ -18,9 +18,9 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.Common
 
         public override CRUD ReadJson(JsonReader reader, Type objectType, CRUD existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            // A JSON null reads as the member named "None". An unknown name, or a numeric token,
-            // makes the cast or Enum.Parse throw.
-            return (CRUD)Enum.Parse(typeof(CRUD), (string)reader.Value ?? "None");
+            // A JSON null reads as the member named "None". A numeric token reads as the member
+            // with that value. An unknown name makes Enum.Parse throw.
+            return (CRUD)Enum.Parse(typeof(CRUD), reader.Value?.ToString() ?? "None");
         }
     }
 }
