@@ -76,12 +76,12 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.DeploymentCompatibility
         }
 
         /// <summary>
-        /// Replaces the last dotted component with "0". A string that Version cannot parse keeps
-        /// its original text.
+        /// Replaces the revision component with "0" when one is present. A string that Version cannot
+        /// parse, or that has no revision component, keeps its original text.
         /// </summary>
         private void SetRevisionToDefault(ref string version)
         {
-            if (String.IsNullOrWhiteSpace(version) || !Version.TryParse(version, out _))
+            if (String.IsNullOrWhiteSpace(version) || !Version.TryParse(version, out var parsed) || parsed.Revision < 0)
             {
                 return;
             }
