@@ -37,7 +37,7 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.RemoteGateway
         /// </summary>
         /// <param name="major">Major version</param>
         /// <param name="minor">Minor version</param>
-        public ChannelHandle(ushort major, ushort minor = 0) : this(major | (uint)minor)
+        public ChannelHandle(ushort major, ushort minor = 0) : this(((uint)major << 16) | minor)
         {
         }
 
