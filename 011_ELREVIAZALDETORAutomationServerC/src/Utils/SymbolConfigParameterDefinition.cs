@@ -127,9 +127,8 @@ namespace ELREVIA.ZALDETOR.AutomationServerCommon.Utils
                 typeMapping.TryGetValue(elreviaType, out var iecType) &&
                 !string.IsNullOrWhiteSpace(iecType))
             {
-                // Comment is looked up without the namespace, so a namespaced Comment element is
-                // not found.
-                var comment = node.Element("Comment")?.Value;
+                // Comment is looked up in the document namespace.
+                var comment = node.Element(Ns + "Comment")?.Value;
                 list.Add(new ParameterDefinition
                 {
                     Name = name,
