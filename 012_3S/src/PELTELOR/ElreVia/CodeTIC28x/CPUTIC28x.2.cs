@@ -846,8 +846,8 @@ namespace _3S.ElreVia.CodeTIC28x
 				return;
 			}
 
-			// P and XT are loaded in two 16-bit halves, low half first; they can never carry
-			// relocations.
+			// P is loaded in two 16-bit halves, low half first, and XT through the stack; neither
+			// can carry relocations.
 			if (RegDest.loc == RegisterLoc.P)
 			{
 				Assert(!bRelocate, "Invalid destination register");
@@ -860,8 +860,8 @@ namespace _3S.ElreVia.CodeTIC28x
 			else if (RegDest.loc == RegisterLoc.XT)
 			{
 				Assert(!bRelocate, "Invalid destination register");
-				CodeLoad16BitConstant(SpecialLoc.XT, (ushort)ui);
-				CodeLoad16BitConstant(SpecialLoc.XT, (ushort)(ui >> 16));
+				CodePushConstant(ui);
+				CodePop(RegDest);
 				RegDest.SetConstantLoaded(ui, bRelocate, iArea);
 				return;
 			}
@@ -2740,18 +2740,19 @@ namespace _3S.ElreVia.CodeTIC28x
 					case Operator.ARGNE:
 						{
 							string sEnd = Adapter.MakeUniqueLabel("__LCompareEnd__");
-							Operator opLow = Operator.Equal;
-							if (op == Operator.Equal)
-							{
-								opLow = Operator.NotEqual;
-							}
+							Operator opLow = Operator.NotEqual;
+							bool bEqual = (op == Operator.Equal || op == Operator.ARGEQ);
+							string sTarget = bEqual ? sEnd : stLabel;
 
 							CodeCompareAcc(RegData);
-							CodeJump(TranslateCondition(opLow, bSigned), sEnd);
+							CodeJump(TranslateCondition(opLow, bSigned), sTarget);
 							CodeMove(AccuP, Accu);
 							CodeCompareAcc(RegTemp);
-							CodeJump(TranslateCondition(opLow, bSigned), sEnd);
-							CodeJump(stLabel);
+							CodeJump(TranslateCondition(opLow, bSigned), sTarget);
+							if (bEqual)
+							{
+								CodeJump(stLabel);
+							}
 							DefineLabel(sEnd);
 						}
 						break;
@@ -2776,7 +2777,7 @@ namespace _3S.ElreVia.CodeTIC28x
 							DefineLabel(sLow);
 							CodeMove(AccuP, Accu);
 							CodeCompareAcc(RegTemp);
-							CodeJump(TranslateCondition(op, bSigned), stLabel);
+							CodeJump(TranslateCondition(op, false), stLabel);
 							DefineLabel(sEnd);
 						}
 						break;
