@@ -335,6 +335,11 @@ namespace _3S.ElreVia.CodeTIC28x {
 					RegTemp.Use();
 					_cpu.CodeMoveSPTo(RegTemp);
 					_cpu.CodeOperatorAux(Operator.ADD, RegTemp, TypeClass.DINT);
+					if (nOffset != 0)
+					{
+						_cpu.CodeLoadConstant(Accu, (uint)nOffset);
+						_cpu.CodeOperatorAux(Operator.ADD, RegTemp, TypeClass.DINT);
+					}
 					HandleIndexPostLoad(indexinfo, am);
 					reg = RegTemp;
 				}
@@ -1077,7 +1082,7 @@ namespace _3S.ElreVia.CodeTIC28x {
 
 			if (_bKeepCodeList)
 			{
-				string str = string.Format("{0} {1} TO {2} BY {3} DO", stFOR, forloop.CounterStart.ToString(), forloop.UpperBound.ToString(), forloop.By.ToString());
+				string str = string.Format("{0} {1} TO {2}{3} DO", stFOR, forloop.CounterStart.ToString(), forloop.UpperBound.ToString(), forloop.By != null ? " BY " + forloop.By.ToString() : "");
 				AppendComment(str);
 			}
 
