@@ -45,7 +45,9 @@ namespace _3S.ElreVia.CodeTIC28x
 		{
 			set
 			{
-				_msCodeStream = new MemoryStream(value);
+				_msCodeStream = new MemoryStream();
+				_msCodeStream.Write(value, 0, value.Length);
+				_msCodeStream.Position = 0;
 			}
 			get
 			{
