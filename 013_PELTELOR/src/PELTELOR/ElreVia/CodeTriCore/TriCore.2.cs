@@ -264,10 +264,9 @@ namespace PELTELOR.ElreVia.CodeTriCore
                         // label's instruction index, so it changes whenever an earlier branch is
                         // re-encoded to a different size.
                         int nDistance = m_code.GetDistance(nLabelIndex, lUsageTable[i]);
-                        // bChanged is overwritten by every branch, so only the last branch visited
-                        // decides whether another pass runs; the loop repeats until a whole pass
-                        // reports no change.
-                        bChanged = jmp.Code(nDistance, this, L.LabelString);
+                        // Any branch that changes marks the pass as changed; the loop repeats
+                        // until a whole pass reports no change.
+                        bChanged |= jmp.Code(nDistance, this, L.LabelString);
                     }
                 }
             } while (bChanged);
