@@ -165,21 +165,21 @@ namespace PELTELOR.ElreVia.CodeTriCore
 			// LINT or REAL count as their target type.
 			if(bVersionGreaterEqualV3211)
 			{
-				// Despite its name, LinUint64 is true when a LINT operand is involved. It selects
+				// Despite its name, LinUint64 is true when an LREAL operand is involved. It selects
 				// the real64 helpers over the real32 helpers below.
-				LinUint64	= tcOperator == TypeClass.T_LINT || op.Operands[0].Type.DeRefType.Class == TypeClass.T_LINT || (isBinaryAssignment && noOps == 2 && (op.Operands[0].Type.DeRefType.Class == TypeClass.T_LINT || op.Operands[1].Type.DeRefType.Class == TypeClass.T_LINT));
+				LinUint64	= tcOperator == TypeClass.T_LREAL || op.Operands[0].Type.DeRefType.Class == TypeClass.T_LREAL || (isBinaryAssignment && noOps == 2 && (op.Operands[0].Type.DeRefType.Class == TypeClass.T_LREAL || op.Operands[1].Type.DeRefType.Class == TypeClass.T_LREAL));
 				is64Bit		= Adapter.IsReal(tcOperator) || Adapter.IsReal(op.Operands[0].Type.DeRefType.Class) || (isBinaryAssignment && noOps == 2 && (Adapter.IsReal(op.Operands[0].Type.DeRefType.Class) || Adapter.IsReal(op.Operands[1].Type.DeRefType.Class)));
 			}
 			else
 			{
-				LinUint64	= tcOperator == TypeClass.T_LINT || op.Operands[0].Type.Class == TypeClass.T_LINT || (isBinaryAssignment && noOps == 2 && (op.Operands[0].Type.Class == TypeClass.T_LINT || op.Operands[1].Type.Class == TypeClass.T_LINT));
+				LinUint64	= tcOperator == TypeClass.T_LREAL || op.Operands[0].Type.Class == TypeClass.T_LREAL || (isBinaryAssignment && noOps == 2 && (op.Operands[0].Type.Class == TypeClass.T_LREAL || op.Operands[1].Type.Class == TypeClass.T_LREAL));
 				is64Bit		= Adapter.IsReal(tcOperator) || Adapter.IsReal(op.Operands[0].Type.Class) || (isBinaryAssignment && noOps == 2 && (Adapter.IsReal(op.Operands[0].Type.Class) || Adapter.IsReal(op.Operands[1].Type.Class)));
 			}
 			
 			if (is64Bit)
 			{
-				// With an FPU and no LINT involved, basic arithmetic and comparisons are generated
-				// inline. Transcendental functions, Trunc, Expt, LimitNoCode and LINT cases still
+				// With an FPU and no LREAL involved, basic arithmetic and comparisons are generated
+				// inline. Transcendental functions, Trunc, Expt, LimitNoCode and LREAL cases still
 				// fall through to the helpers.
 				if(FPU && !LinUint64)
 				{
