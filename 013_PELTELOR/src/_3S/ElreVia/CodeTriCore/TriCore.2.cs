@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
 
 		/// <summary>
 		/// The FPU compare writes a bit field into RegDest, and the condition is then reduced to 0
-		/// or 1 by testing one exact field value: 1 for less-or-equal, 2 for equal, 4 for
+		/// or 1 by testing one exact field value: 1 for less-or-equal, 2 for equal, 1 for
 		/// less-than.
 		/// </summary>
 		private bool FpuCodeSetOnConditionRegister(Operator op, IRegister RegOpA, IRegister RegOpB, ref IRegister RegDest)
@@ -348,7 +348,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
 
 				case Operator.LessThan:
 				case Operator.ULessThan:
-											if ( CodeSetOnConditionImmediate(Operator.Equals, RegDest, 4, ref RegDest, true) == false ) {
+											if ( CodeSetOnConditionImmediate(Operator.Equals, RegDest, 1, ref RegDest, true) == false ) {
 												return false;
 											}
 
