@@ -71,6 +71,14 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ASignedDivisionByAPowerOfTwoDividesTowardZero()
+        {
+            // An arithmetic shift would make -3 / 2 give -2; the division gives -1.
+            string listing = Compile("PROGRAM D\nVAR a : DINT; b : DINT; END_VAR\nb := a / 4;\nEND_PROGRAM", out _).Listing();
+            Assert.Contains("21A0104B:\tDVINIT    e2,d0,d1", listing);
+        }
+
+        [Fact]
         public void MisalignedDataIsWrittenBytewiseFromCompilerVersion3_5_11()
         {
             const string source = "PROGRAM M\nVAR m AT %MB6 : DINT; END_VAR\nm := 7;\nEND_PROGRAM";

@@ -336,7 +336,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
 					}
 
 					long lld = 0;
-					if (IsResolvableByShift(lImmediate, ref lld))
+					if (!Adapter.IsSigned(tc) && IsResolvableByShift(lImmediate, ref lld))
 					{
 						// power of 2 optimization
 						IRegister RegTempDest = RegDest;
