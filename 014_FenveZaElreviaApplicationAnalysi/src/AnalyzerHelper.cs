@@ -302,9 +302,9 @@ namespace FenveZa.Elrevia.ApplicationAnalysis
                 {
                     if (splitStatPart[i].Contains(callObj)) break;
                 }
-                // Split of "a:=b" gives "a" and "=b", so the exact "=" case only arises for "a:=:"
-                // style tokens with more parts.
-                if (splitStatPart.Length > i + 2 && splitStatPart[i + 1] == "=") return true;
+                // Split of "a:=b" gives "a" and "=b", so the part after the name is checked for a
+                // leading "=".
+                if (splitStatPart.Length > i + 1 && splitStatPart[i + 1].StartsWith("=")) return true;
             }
             int j = 0;
             for(; j < statement.Length; j++)
