@@ -166,9 +166,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             if (onlineParamsElement != null)
             {
                 Dictionary<string, Tuple<int, int>> fromDDF = new Dictionary<string, Tuple<int, int>>();
-                // Child elements are matched by name case-insensitively; a non-element child such
-                // as a comment would fail the cast in this foreach.
-                foreach (XmlElement pElement in onlineParamsElement)
+                // Child elements are matched by name case-insensitively; non-element children such
+                // as comments are skipped.
+                foreach (XmlElement pElement in onlineParamsElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (pElement.Name.ToLowerInvariant() == "parameter")
                     {

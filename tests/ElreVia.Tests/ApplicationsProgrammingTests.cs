@@ -120,6 +120,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ACommentAmongTheOnlineParametersIsSkipped()
+        {
+            Assert.True(CTDeviceIdentification.TryCreateFromXmlText(
+                "<Ident><OnlineParameters><!-- drive speed --><Parameter Name=\"Speed\" Menu=\"1\" Parameter=\"20\"/></OnlineParameters></Ident>",
+                out CTDeviceIdentification ident));
+            Assert.Equal(Tuple.Create(1, 20), ident.OnlineServiceParameters.GetMenuAndParameter("Speed"));
+        }
+
+        [Fact]
         public void ExtendedFeaturesScaleTheCacheAndDefaultWhatIsMissing()
         {
             var doc = new System.Xml.XmlDocument();
