@@ -358,7 +358,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             {
                 _errorProvider.SetError(_pouNameTextBox, null);
             }
-            else
+            else if (_pou != null)
             {
                 CheckPouName();
             }
