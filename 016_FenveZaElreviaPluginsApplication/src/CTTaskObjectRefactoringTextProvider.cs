@@ -122,9 +122,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 string result;
                 if (nLength != 0)
                 {
-                    // A length past the end of the name makes Substring throw, which the catch
-                    // below turns into null.
-                    result = name.Substring(column, nLength);
+                    // A length past the end of the name is cut to the rest of the name.
+                    result = name.Substring(column, Math.Min(nLength, name.Length - column));
+                    nLength = result.Length;
                 }
                 else if (!bWord)
                 {
@@ -218,7 +218,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         {
             get
             {
-                // With no lines, Count - 1 is -1 and the indexer throws.
+                // With no lines, the document is empty.
+                if (_taskList.Count == 0)
+                {
+                    return 0;
+                }
                 return GetLineEndOffset(_taskList.Count - 1) + 2; // Add the offset for the line number column
             }
         }
