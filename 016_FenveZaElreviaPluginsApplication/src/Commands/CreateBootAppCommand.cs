@@ -413,20 +413,21 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Commands
                 // The output folder must be set before the stream is opened, because
                 // LastApplicationPath is built from it.
                 LastFolderSelected = fi.Directory.FullName;
-                var fs = new FileStream(LastApplicationPath, FileMode.Create);
-
+                using (var fs = new FileStream(LastApplicationPath, FileMode.Create))
                 //Create an instance of the binary writer.
-                var oBinaryWriter = new BinaryWriter(fs);
-                // The download stream writes Application.app here, and Application.crc is expected
-                // to appear in the same folder beside it.
-                applicationToDownload.StreamDownloadCommand(oBinaryWriter);
+                using (var oBinaryWriter = new BinaryWriter(fs))
+                {
+                    // The download stream writes Application.app here, and Application.crc is expected
+                    // to appear in the same folder beside it.
+                    applicationToDownload.StreamDownloadCommand(oBinaryWriter);
 
-                //flush the binary writer.
-                oBinaryWriter.Flush();
-                oBinaryWriter.BaseStream.Flush();
+                    //flush the binary writer.
+                    oBinaryWriter.Flush();
+                    oBinaryWriter.BaseStream.Flush();
 
-                //close the binary stream.
-                fs.Close();
+                    //close the binary stream.
+                    fs.Close();
+                }
                 finished = true;
             }
             catch (CancelledByUserException)
