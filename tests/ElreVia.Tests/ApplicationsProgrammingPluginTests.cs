@@ -169,6 +169,25 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheTaskDialogOfAnAddedModuleGivesItsFirstCyclicTaskAnInterval()
+        {
+            // The dialog checks the module's first task when it opens; a cyclic one gets its interval editor, whose interval OK gives.
+            string file = Path.Combine(Path.GetTempPath(), "apps_cyclic.devdesc.xml");
+            File.WriteAllText(file, File.ReadAllText(Data("module.devdesc.xml")).Replace("1060 0320", "1060 0321").Replace("type=\"Cyclic\"", "type=\"CT_TASK_CYCLIC\""));
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("new-project", "Apps");
+            Run("import-device-description", "-", file);
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0321", "1.0.0.0");
+            File.Delete(file);
+            using (var form = new FenveZa.Elrevia.Plugins.ApplicationsProgramming.Common_Controls.TaskSelectionForm(Obj<IDeviceObject>("Module")))
+            {
+                form.Shown += (sender, e) => ((Button)form.Controls.Find("_okButton", true)[0]).PerformClick();
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+                Assert.Equal("t#10ms", form.TasksToCreate.Single().Value?.ToString());
+            }
+        }
+
+        [Fact]
         public void TheBootApplicationHoldsTheProxyAndTheCodeOfTheClockTask()
         {
             Project();

@@ -98,9 +98,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Common_Controls
         {
             if (sender is CheckedListBox)
             {
-                // Uses the selected item, relying on CheckOnClick so that the item being toggled
-                // is also the selected one.
-                var item = (sender as CheckedListBox).SelectedItem;
+                // Uses the item being toggled, taken from the event's index rather than the
+                // selection.
+                var item = (sender as CheckedListBox).Items[e.Index];
                 if (item is ICTTaskDefinition && (item as ICTTaskDefinition).KindOfTask == KindOfTask.CT_TASK_CYCLIC)
                 {
                     // Clock task inserted into checked list box
