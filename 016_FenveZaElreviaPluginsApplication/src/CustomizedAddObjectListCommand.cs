@@ -108,8 +108,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 }
             }
 
-            // The index must fit the cached list; if the cache is stale or empty, this throws an
-            // index-out-of-range error.
+            // The cache is rebuilt if needed; an index outside the list is reported as a wrong
+            // argument for argument 0.
+            UpdateCache();
+            if (_cachedFactories == null || nIndex < 0 || nIndex >= _cachedFactories.Length)
+                throw new BatchWrongArgumentTypeException(originalCommand.BatchCommand, 0, typeof(int).FullName);
             var f = _cachedFactories[nIndex];
             // A replacement factory is used only when a single node is selected and that factory
             // accepts the node's object as parent.
