@@ -28,7 +28,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// The list of parameters to be set up as fast access parameters.  This content is built by the fast access plugin setup dialog.
         /// </summary>
         [DefaultSerialization("Parameters")]
-        [DefaultDuplication(DuplicationMethod.Shallow)]
+        [DefaultDuplication(DuplicationMethod.Deep)]
         [StorageVersion("1.0.0.1")]
         private readonly List<IFastAccessParameterDefinition> _parameters; 
 
