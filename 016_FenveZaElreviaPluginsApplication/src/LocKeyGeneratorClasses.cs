@@ -160,11 +160,13 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
             if (doc.Root != null)
             {
+                doc.Root.Attribute("xmlns")?.Remove();
                 doc.Root.Name = rootElementName;
                 ProcessChildElements(doc.Root);
             }
 
             // Save resulting XML to disk, for debugging only
+            Directory.CreateDirectory(@"C:\temp");
             using (System.Xml.XmlTextWriter xmlWriter = new System.Xml.XmlTextWriter(@"C:\temp\file_replaced.xml", System.Text.Encoding.UTF8))
             {
                 xmlWriter.Formatting = System.Xml.Formatting.None;
@@ -176,7 +178,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         }
 
         /// <summary>
-        /// The same dictionary and the same lookup direction are used as in ReplaceOpenPlcTags.
+        /// The same dictionary is used as in ReplaceOpenPlcTags, looked up in the reverse direction.
         /// </summary>
         public static System.IO.Stream ReplaceCTCustomTags(System.IO.Stream streamToReplace)
         {
@@ -184,21 +186,30 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 
             if (doc.Root != null)
             {
-                if (ElementDictionary.ContainsKey(doc.Root.Name.LocalName))
+                if (ElementDictionary.ContainsValue(doc.Root.Name.LocalName))
                 {
-                    doc.Root.Name = ElementDictionary[doc.Root.Name.LocalName];
+                    doc.Root.Name = UndoName(doc.Root.Name.LocalName);
                 }
 
                 UndoElements(doc.Root);
             }
 
-            using (System.IO.MemoryStream docMemoryStream = new System.IO.MemoryStream())
+            System.IO.MemoryStream docMemoryStream = new System.IO.MemoryStream();
             {
                 doc.Save(docMemoryStream);
-                // The stream is disposed when the using block exits, so callers get a closed
-                // MemoryStream. The returned stream is also positioned at its end.
+                // The stream stays open for the caller and is positioned at its start.
+                docMemoryStream.Position = 0;
                 return docMemoryStream;
             }
+        }
+
+        /// <summary>
+        /// Returns the text mapped to the given tag name, or the name itself if none is mapped.
+        /// </summary>
+        private static string UndoName(string name)
+        {
+            string original = ElementDictionary.FirstOrDefault(pair => pair.Value == name).Key;
+            return original ?? name;
         }
 
         /// <summary>
@@ -271,7 +282,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             foreach (System.Xml.Linq.XElement childNode in element.Elements())
             {
                 // Update the node name
-                childNode.Name = ElementDictionary.ContainsKey(childNode.Name.LocalName) ? ElementDictionary[childNode.Name.LocalName] : childNode.Name.LocalName;
+                childNode.Name = UndoName(childNode.Name.LocalName);
 
                 // Update the attribute names
                 if (childNode.HasAttributes)
@@ -299,8 +310,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             // If they exist then update them, if not then add the current attribute back
             foreach (System.Xml.Linq.XAttribute attributeItem in childElement.Attributes())
             {
-                attributeTemp.Add(ElementDictionary.ContainsKey(attributeItem.Name.LocalName)
-                    ? new System.Xml.Linq.XAttribute(ElementDictionary[attributeItem.Name.LocalName], attributeItem.Value)
+                attributeTemp.Add(ElementDictionary.ContainsValue(attributeItem.Name.LocalName)
+                    ? new System.Xml.Linq.XAttribute(UndoName(attributeItem.Name.LocalName), attributeItem.Value)
                     : new System.Xml.Linq.XAttribute(attributeItem.Name.LocalName, attributeItem.Value));
             }
 
