@@ -10,7 +10,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Messages
     /// category without an image.
     /// </summary>
     [TypeGuid("{30CFCE97-8CA8-430e-AD23-B56E0955BC2C}")]
-    [SystemInterface("FenveZa.Elrevia.Plugins.ApplicationsProgramming.IDupMessageCategory")]
+    [SystemInterface("FenveZa.MachineControlStudio.Common.ElreviaTypes.ICTMessageCategory")]
     public class CTMessageCategory : ICTMessageCategory
     {
         #region IMessageCategory Members
