@@ -126,7 +126,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.NGA_Memory_Allocation
             // but not the GetDataSegmentFlagForCode method - despite the fact that all other variable instances are allocated with this method.
             // To work around this, the parent FB of the method needs to be checked (via the GetDataSegmentFlagForCode method) to figure out whether the FB_INIT instance
             // would have been moved into the performance cache.
-            if (sign.Name.StartsWith("FB_INIT") &&
+            if ((sign.Name.StartsWith("FB_INIT") || sign.Name.StartsWith("__MAIN")) &&
                 comcon.GetSignatureById(sign.ParentSignatureId) is ISignature3 parentFB &&
                 (_checker.UsesPerformnceCacheAllocator ? _checker.CheckAllocateToPerformanceCache(parentFB) : _checker.CheckAddToPerformanceCache(parentFB)))
             {
