@@ -73,7 +73,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             }
 
             // Search for an existing NgaTaskConfigObject, and block the creation of another if one already exists.
-            var ngaTaskConfigObjectTypeGuid = ProjectHelper.GetTypeGuid(this.GetType());
+            var ngaTaskConfigObjectTypeGuid = ProjectHelper.GetTypeGuid(typeof(NgaTaskConfigObject));
             foreach (var subObjectGuid in parentObject.MetaObject.SubObjectGuids)
             {
                 // A stub is used, so finding the child does not load the whole object; a child
