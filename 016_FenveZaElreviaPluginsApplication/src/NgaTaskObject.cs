@@ -304,9 +304,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// <inheritdoc />
         public IParamInstanceList EventParameters
         {
-            // EventParameters returns the wrapped task's external event parameters, so it gives
-            // the same list as ExternalEventParameters.
-            get { return ((ITaskObject)_baseTaskObject).ExternalEventParameters; }
+            // EventParameters returns the wrapped task's event parameters.
+            get { return ((ITaskObject)_baseTaskObject).EventParameters; }
         }
 
         /// <inheritdoc />
