@@ -173,10 +173,13 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PLCopenXML
                         {
                             var tasks = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>().SupportedTasks(parentDevice);
                             var createdTaskId = CreateTaskFromImport(taskConfigObject, tasks, parentDevice.MetaObject.ObjectGuid, tskObject);
-                            AddPOUCallsToTask(customObject, createdTaskId);
-                            // The original id is returned even when the task was added under a
-                            // fresh id.
-                            newInstanceId = origInstanceId;
+                            if (createdTaskId != Guid.Empty)
+                            {
+                                AddPOUCallsToTask(customObject, createdTaskId);
+                                // The id under which the task was added is returned, which may be
+                                // a fresh id.
+                                newInstanceId = createdTaskId;
+                            }
                         }
                         catch (Exception) { }
                     }
