@@ -384,7 +384,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache.Alloc
       {
         tmp.AddRange(from s in appObjPc.AllSignatures.OfType<ISignature7>() where PerformanceCacheHelper.CanRunInCache(s) select s);
 
-        foreach (IPreCompileContext9 lib in appObjPc.LibraryTable?.GetVisibleLibraries(appObjPc))
+        var visibleLibs = appObjPc.LibraryTable?.GetVisibleLibraries(appObjPc);
+        if (visibleLibs != null)
+        foreach (IPreCompileContext9 lib in visibleLibs)
         {
 
           var sigs = lib.AllSignatures?.OfType<ISignature7>().Where(s => PerformanceCacheHelper.CanRunInCache(s));
