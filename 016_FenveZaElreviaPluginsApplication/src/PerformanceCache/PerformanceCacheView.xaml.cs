@@ -323,9 +323,9 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.PerformanceCache
                     .Select(sig => new SignatureWrapper(sig, false)));
 
                 // The foreach runs only for a context that is IPreCompileContext14. If
-                // LibraryTable is null, the ?. makes the loop source null, and foreach then throws
-                // a NullReferenceException.
-                foreach (var lib in ctx.LibraryTable?.GetVisibleLibraries(ctx))
+                // LibraryTable is null, the library loop is skipped.
+                if (ctx.LibraryTable != null)
+                foreach (var lib in ctx.LibraryTable.GetVisibleLibraries(ctx))
                 {
                     var libSigs = lib.AllSignatures?.OfType<ISignature3>()
                         .Where(PerformanceCacheHelper.CanRunInCache)
