@@ -95,7 +95,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
                                 // The old monitor is cleared before a fresh one is added, so each
                                 // activation leaves exactly one monitor bound to the current
                                 // application's GUID.
+                                var oldControls = new Control[monitorTab.Controls.Count];
+                                monitorTab.Controls.CopyTo(oldControls, 0);
                                 monitorTab.Controls.Clear();
+                                foreach (var oldControl in oldControls)
+                                    oldControl.Dispose();
                                 monitorTab.Controls.Add(new Tasks.TaskMonitorControl(app.ApplicationGuid));
                             }
                         }
