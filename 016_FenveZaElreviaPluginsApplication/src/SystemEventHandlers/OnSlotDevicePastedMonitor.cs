@@ -53,8 +53,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 		}
 
 		/// <summary>
-		/// The added device is itself in the project, so its own name is always found; hasDuplicate
-		/// is therefore true whenever the name can be read.
+		/// The added device is itself in the project, so its own entry is skipped; hasDuplicate
+		/// is true only when another device uses the same name.
 		/// </summary>
 		private bool HasDuplicateName(IDeviceObject slotDevice, out string newName)
 		{
@@ -72,7 +72,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.SystemEventHandlers
 					{
 						slotDeviceNames.Add(currentSlotDeviceName);
 
-						if (currentSlotDeviceName == copiedDeviceName)
+						if (currentSlotDeviceName == copiedDeviceName
+							&& currentSlotDevice.GetDeviceObject().MetaObject.ObjectGuid != slotDevice.MetaObject?.ObjectGuid)
 						{
 							hasDuplicate = true;
 						}
