@@ -1189,7 +1189,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Tasks
             // finer than one millisecond.
             if (_taskTimeResolution != null && _taskTimeResolution.TotalMicroseconds() < 1000)
                 _watchdogTimeUnitsComboBox.Items.Add("µs");
-            _watchdogTimeUnitsComboBox.SelectedIndex = _watchdogTimeUnitsComboBox.FindStringExact(taskObject.IntervalUnit);
+            _watchdogTimeUnitsComboBox.SelectedIndex = _watchdogTimeUnitsComboBox.FindStringExact(taskObject.Watchdog.TimeUnit);
             _watchdogTimeUnitsComboBox.EndUpdate();
             if (taskObject.Watchdog.Enabled)
                 VerifyWatchdogTime();
