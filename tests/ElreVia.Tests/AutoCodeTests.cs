@@ -118,6 +118,21 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void UndoingAnEditOfAGeneratedPouBringsBackItsCode()
+        {
+            var p = Project();
+            Guid scan = Add(p.handle, PouFactory, p.folder, "Drive_Scan", true).MetaObject.ObjectGuid;
+            ISTImplementationObject Code(IMetaObject mo) => (ISTImplementationObject)((IPOUObject)mo.Object).Implementation;
+            string before = Code(SystemInstances.ObjectMgr.GetObjectToRead(p.handle, scan)).TextDocument.Text;
+
+            IMetaObject toModify = SystemInstances.ObjectMgr.GetObjectToModify(p.handle, scan);
+            Code(toModify).TextDocument.Text = "Drive_Scan_Count := Drive_Scan_Count + 1;";
+            SystemInstances.ObjectMgr.SetObject(toModify, true, null);
+            SystemInstances.ObjectMgr.GetUndoManager(p.handle).Undo();
+            Assert.Equal(before, Code(SystemInstances.ObjectMgr.GetObjectToRead(p.handle, scan)).TextDocument.Text);
+        }
+
+        [Fact]
         public void ParameterAccessIsDeclaredForEachKindOfAccess()
         {
             var speed = new AccessParameter { AccessType = ParameterAccessType.Function, BitAccess = true, Comment = "Speed", DataType = IecDataType.INT, Slot = 0, Menu = 20, Parameter = 21, Name = "Speed" };

@@ -21,7 +21,7 @@ namespace FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects
         /// restoring the wrapped unit.
         /// </summary>
         [DefaultSerialization("BasePOUObject")]
-        [DefaultDuplication(DuplicationMethod.Shallow)]
+        [DefaultDuplication(DuplicationMethod.Deep)]
         [StorageVersion("1.7.94.10")]
         IPOUObject _pouObject;
 
