@@ -31,14 +31,19 @@ namespace FenveZa.MachineControlStudio.Common.ExtensionMethods
         public static IEnumerable<TSource> DistinctBy<TSource, TKey>
             (this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
-            // The set is created on each call, but it is shared by every enumeration of the
-            // returned sequence. Enumerating the sequence a second time therefore yields nothing
-            // that was already seen.
+            // The set is created on each enumeration of the returned sequence, so every
+            // enumeration starts with no keys seen.
             var seenKeys = new HashSet<TKey>();
 
             // HashSet.Add returns false for a key it already holds, so only the first element with
             // each key passes. Keys are compared with the default comparer.
-            return source.Where(element => seenKeys.Add(keySelector(element)));
+            foreach (var element in source)
+            {
+                if (seenKeys.Add(keySelector(element)))
+                {
+                    yield return element;
+                }
+            }
         }
     }
 }
