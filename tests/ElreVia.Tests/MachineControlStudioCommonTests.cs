@@ -162,6 +162,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void PrintHelperPrintsTheLineThatDidNotFitOnTheNextPage()
+        {
+            using (var bitmap = new System.Drawing.Bitmap(200, 200))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                PrintHelper.PrintPage(g, new System.Drawing.Rectangle(0, 0, 200, 200), out int line, new StringReader("1"));
+                var page = new System.Drawing.Rectangle(0, 0, 200, 2 * line);
+                var reader = new StringReader("1\n2\n3\n4\n5");
+                // Two lines a page: 1 and 2, 3 and 4, then 5.
+                Assert.True(PrintHelper.PrintPage(g, page, out int first, reader));
+                Assert.True(PrintHelper.PrintPage(g, page, out int second, reader));
+                Assert.False(PrintHelper.PrintPage(g, page, out int third, reader));
+                Assert.Equal(new[] { 2 * line, 2 * line, line }, new[] { first, second, third });
+            }
+        }
+
+        [Fact]
         public void ByteArrayMergerLaysOutBuffersInOrder()
         {
             var merger = new ByteArrayMerger { { "Head", new byte[] { 1, 2, 3 } } };

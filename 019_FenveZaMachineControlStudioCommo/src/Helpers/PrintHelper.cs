@@ -30,9 +30,9 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 
 
 				string currentLineText;
-				while ((currentLineText = reader.ReadLine()) != null)
+				while (reader.Peek() != -1)
 				{
-					// A line that does not fit is already consumed from the reader and is not
+					// A line that does not fit is left in the reader and is
 					// printed on the next page.
 					if (currentY + lineHeight > pageRect.Bottom)
 					{
@@ -41,6 +41,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 						return true;
 					}
 
+					currentLineText = reader.ReadLine();
 					g.DrawString(currentLineText, regularFont, Brushes.Black, pageRect.Left, currentY);
 
 					currentY += lineHeight;
@@ -74,7 +75,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 				bool titleStrsIsEmpty = titleStrs.Length == 1;
 
 				string currentLineText;
-				while ((currentLineText = reader.ReadLine()) != null)
+				while (reader.Peek() != -1)
 				{
 					if (currentY + lineHeight > pageRect.Bottom)
 					{
@@ -82,6 +83,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
 						return true;
 					}
 
+					currentLineText = reader.ReadLine();
 					if (titleStrsIsEmpty)
 					{
 						// Any line containing a title string, anywhere in it, is printed bold.
