@@ -1372,6 +1372,7 @@ namespace FenveZa.MachineControlStudio.Common.Helpers
                 }
                 catch (InvalidObjectGuidException)
                 {
+                    metaObject = null;
                 }
 
                 if (metaObject == null)
