@@ -97,6 +97,18 @@ namespace FenveZa.Elrevia.Common.CustomControls
             timer.Stop();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                timer.Stop();
+                timer.Tick -= timer_Tick;
+                timer.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
         private void timer_Tick(object sender, EventArgs e)
         {
             if (!DesignMode)
