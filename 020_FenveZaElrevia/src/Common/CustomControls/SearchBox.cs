@@ -136,7 +136,7 @@ namespace FenveZa.Elrevia.Common.CustomControls
             SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
             SetStyle(ControlStyles.ResizeRedraw, true);
 
-            MouseWheel += SearchBox_MouseWheel;
+            textBoxSearch.MouseWheel += SearchBox_MouseWheel;
 
             pictureBoxSearchButton.MouseEnter += SearchBox_MouseEnter;
             pictureBoxSearchButton.MouseLeave += SearchBox_MouseLeave;
