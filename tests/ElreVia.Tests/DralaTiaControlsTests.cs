@@ -146,6 +146,20 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void IpInputBoxReadsAZeroPaddedPartAsADecimalNumber()
+        {
+            using (var box = new IpInputBox())
+            {
+                TextBox[] parts = box.Controls.OfType<TextBox>().OrderBy(t => t.TabIndex).ToArray();
+                parts[0].Text = "192";
+                parts[1].Text = "168";
+                parts[2].Text = "001";
+                parts[3].Text = "010";
+                Assert.Equal("192.168.1.10", box.InputIPAddress.ToString());
+            }
+        }
+
+        [Fact]
         public void ScopeSamplesTheValueAndScalesByItsMode()
         {
             using (var scope = new Scope { Width = 200, Height = 80, SampleInterval = 10, ScaleMode = ScopeScaleMode.Latch })

@@ -23,7 +23,7 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
             {
                 // Returns null whenever the four parts do not form a parseable address, for
                 // example while one part is empty.
-                if (IPAddress.TryParse($"{this.p1.Text}.{this.p2.Text}.{this.p3.Text}.{this.p4.Text}", out var result))
+                if (IPAddress.TryParse($"{TrimPart(this.p1.Text)}.{TrimPart(this.p2.Text)}.{TrimPart(this.p3.Text)}.{TrimPart(this.p4.Text)}", out var result))
                 {
                     return result;
                 }
@@ -208,6 +208,12 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
                 // Enter would otherwise clear the selection.
                 tb.BeginInvoke((Action)(() => tb.SelectAll()));
             }
+        }
+
+        private static string TrimPart(string part)
+        {
+            string trimmed = part.TrimStart('0');
+            return (part.Length > 0 && trimmed.Length == 0) ? "0" : trimmed;
         }
 
         private decimal IPAddressToDecimal()
