@@ -763,8 +763,8 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
                     }
 
                     this._xAxisRightTime = DateTime.Now;
-                    // Left time uses the full control width, not the graph width.
-                    this._xAxisLeftTime = this._xAxisRightTime - TimeSpan.FromMilliseconds(this.Width * this.SampleInterval * this.DataPlotInterval);
+                    // Left time covers the samples that fit across the graph width.
+                    this._xAxisLeftTime = this._xAxisRightTime - TimeSpan.FromMilliseconds((double)this._graphInnerBounds.Width / this.DataPlotInterval * this.SampleInterval);
                     // The offset is copied here so the lines stay still while disabled.
                     this._gridHorizontalOffsetToDraw = this._gridHorizontalOffset;
                 }
