@@ -79,6 +79,18 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>At two decimal places a raw 29 shows as 0.29 and stays 29 (not 28) in the parameter.</summary>
+        [Fact]
+        public void MotionManagerControlKeepsTheRawValueItShowsAtTwoDecimalPlaces()
+        {
+            var speed = new FenveZa.MotionManager.Parameter.MotionManagerParameter("Jog_Speed", 40, 29);
+            using (var control = new MotionManagerControl(new[] { speed }, true, false, 2))
+            {
+                Assert.Equal(0.29m, ((NumericUpDown)control.Controls.Find("Jog_Speed_Ctrl", true).Single()).Value);
+                Assert.Equal(29, speed.Value);
+            }
+        }
+
         private static string[] Written(CommsAddress address)
         {
             lock (ASynchronousCommsUser.Written)

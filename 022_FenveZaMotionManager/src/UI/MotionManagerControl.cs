@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
@@ -723,13 +724,13 @@ namespace FenveZa.MotionManager.UI
                             {
                                 // The controller stores scaled integers. With DecimalPlaces = 2, a
                                 // raw 12345 shows as 123.45.
-                                numeric.Value = (decimal)(parameter.Value * Math.Pow(10, -DecimalPlaces));
+                                numeric.Value = parameter.Value / (decimal)Math.Pow(10, DecimalPlaces);
                             }
                             else // update parameter with new value
                             {
                                 // Converting back multiplies by 10^DecimalPlaces and truncates.
                                 // 1.239 at 2 DP becomes 123, so any extra precision is lost.
-                                var otp = (int)((double)numeric.Value * Math.Pow(10, DecimalPlaces));
+                                var otp = (int)(numeric.Value * (decimal)Math.Pow(10, DecimalPlaces));
                                 if (parameter.Value != otp)
                                 {
                                     parameter.Value = otp;
@@ -855,7 +856,7 @@ namespace FenveZa.MotionManager.UI
             decimal maxValue;
             // Returns null when the text cannot be parsed. The caller then leaves the spinner
             // Maximum unchanged.
-            if (decimal.TryParse(str.Insert(str.Length - DecimalPlaces, "."), out maxValue))
+            if (decimal.TryParse(str.Insert(str.Length - DecimalPlaces, "."), NumberStyles.Number, CultureInfo.InvariantCulture, out maxValue))
                 return maxValue;
             else
                 return null;
@@ -1075,6 +1076,7 @@ namespace FenveZa.MotionManager.UI
                 if (StopMotionOnDisposal)
                     StopMotion();
 
+                _heartbeatTimer?.Dispose();
                 mQ.Stop();
             }
 
