@@ -26,21 +26,21 @@ namespace FenveZa.ElreVia.Comms.Firmware
                     case VersionSubStringIdentifier.Firmware:
                         if (substr[i].Contains("FW="))
                         {
-                            return substr[i].Substring(4);
+                            return substr[i].Substring(substr[i].IndexOf("FW=") + 3);
                         }
 
                         break;
                     case VersionSubStringIdentifier.Image:
                         if (substr[i].Contains("IM="))
                         {
-                            return substr[i].Substring(4);
+                            return substr[i].Substring(substr[i].IndexOf("IM=") + 3);
                         }
 
                         break;
                     case VersionSubStringIdentifier.BootLoader:
                         if (substr[i].Contains("BL="))
                         {
-                            return substr[i].Substring(4);
+                            return substr[i].Substring(substr[i].IndexOf("BL=") + 3);
                         }
 
                         break;
