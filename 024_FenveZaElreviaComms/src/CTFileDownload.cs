@@ -221,6 +221,7 @@ namespace FenveZa.Elrevia.Comms
 				// rethrows.
 				_fspAsyncHandler.Exception = new Exception(Resources.FileDownloadFailed + " " + ex.Message);
 				_fspAsyncHandler.SetCompletedSynchronously = true;
+				_fspAsyncHandler.Complete();
 			}
 			return _fspAsyncHandler;
 		}
