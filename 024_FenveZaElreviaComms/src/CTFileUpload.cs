@@ -180,6 +180,7 @@ namespace FenveZa.Elrevia.Comms
 				// not.
 				_fspAsyncHandler.Exception = new Exception(Resources.FileUploadFailed + " " + ex.Message);
 				_fspAsyncHandler.SetCompletedSynchronously = true;
+				_fspAsyncHandler.Complete();
 			}
 			return _fspAsyncHandler;
 		}
