@@ -289,6 +289,7 @@ namespace FenveZa.Elrevia.Comms
             {
                 result.ReplyStream = new SeekableInputStream(_channel.EndSendRequest(asyncResult));
                 result.ByteOrder = _channel.ByteOrder;
+                result.SetComplete(bCompletedSynchronously, null);
             }
             catch (GWNotConnectedException e)
             {
@@ -948,7 +949,7 @@ namespace FenveZa.Elrevia.Comms
             }
             set
             {
-                ((IOnlineDevice15)_onlDevToWrap).AreStatusAndMonitoringUpdatesSuspended = false;
+                ((IOnlineDevice15)_onlDevToWrap).AreStatusAndMonitoringUpdatesSuspended = value;
             }
         }
 
