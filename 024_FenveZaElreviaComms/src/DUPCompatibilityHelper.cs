@@ -174,9 +174,9 @@ namespace FenveZa.ElreVia.Comms
                         {
                             if (comValue.Value?.UINTData is uint val)
                             {
-                                // Only the last decimal digit is used. For example, 17 gives 7, so
-                                // the cases 11, 14 and 17 below can never match.
-                                var hwVerId = val % 10;
+                                // The whole comms option value is used, so the cases 11, 14 and 17
+                                // below can match.
+                                var hwVerId = val;
 
                                 //Model        HW V2        HW V1
                                 //------      ------       ------
@@ -232,7 +232,7 @@ namespace FenveZa.ElreVia.Comms
                                 //GT8 can be setup to run in HW1 mode if so configured
                                 if (isGT8)
                                 {
-                                    // For a GT8, a digit outside 2 to 8 replaces the mapped value;
+                                    // For a GT8, a value outside 2 to 8 replaces the mapped value;
                                     // for example, 0 gives UnknownVersionLT5 and 9 gives
                                     // UnknownVersionGT5.
                                     if (hwVerId < 2 || hwVerId > 8) // Not currently released past this value

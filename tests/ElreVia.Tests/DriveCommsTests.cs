@@ -73,6 +73,23 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>The compatibility helper reads the drive's comms option code (11.67): 11 is hardware V2.</summary>
+        [Fact]
+        public void TheCompatibilityHelperTellsHardwareV2FromTheCommsOptionCode()
+        {
+            string folder = Network(false);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "net.xml"), File.ReadAllText(Path.Combine(folder, "net.xml")).Replace("</Device>", "<Parameter Menu=\"11\" Number=\"67\" Value=\"11\" Type=\"uint\" /></Device>"));
+                var helper = new FenveZa.ElreVia.Comms.DUPCompatibilityHelper();
+                Assert.Equal(FenveZa.ElreVia.Comms.HardwareIdentifier.V2, helper.GetHardwareVersion(FenveZa.CommsServer.Protocol.EthernetProtocol(), FenveZa.CommsServer.CommsAddress.CreateIPAddress("127.0.0.3"), false, false));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
+        }
+
         [Theory]
         [InlineData(false, "127.0.0.3", null, "Success: The drive is disabled.")]
         [InlineData(true, "127.0.0.3", typeof(CancelledByUserException), "Error: The drive is enabled. Disable the drive before continuing.")]
