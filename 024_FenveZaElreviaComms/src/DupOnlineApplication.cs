@@ -1263,12 +1263,12 @@ namespace FenveZa.Elrevia.Comms
             }
 
             // The download events use command 5, which GetKindofDownloadCommand maps to None.
-            // OnBeforeDownload stops the shared timer, and every exit below that does not reach
-            // OnAfterDownload leaves polling stopped until the next login.
+            // OnBeforeDownload stops the shared timer, and every exit below starts it again.
             OnBeforeDownload(5);
             Stream input = null;
             if (!File.Exists(fileName))
             {
+                _readStatusTimer.Start();
                 throw new OnlineManagerException(Resources.DupOnlineApplication_DownloadError_CheckOutput);
             }
 
@@ -1280,6 +1280,7 @@ namespace FenveZa.Elrevia.Comms
                 {
                     if (SystemInstances.MessageService.Prompt(Resources.DupOnlineApplication_ProtectedDownload, PromptChoice.YesNo, PromptResult.Yes, "DupOnlineApplication_ProtectedDownload") == PromptResult.No)
                     {
+                        _readStatusTimer.Start();
                         throw new OnlineManagerException(Resources.DupOnlineApplication_DownloadCanceled);
                     }
                 }
@@ -1306,6 +1307,7 @@ namespace FenveZa.Elrevia.Comms
                     }
 
                     _bDownloading = false;
+                    _readStatusTimer.Start();
                 }
 
                 // The download context is updated only for application objects that support
@@ -1325,6 +1327,7 @@ namespace FenveZa.Elrevia.Comms
             }
 
             _bDownloading = false;
+            _readStatusTimer.Start();
             MessageHelper.LogBuildMessage(Resources.DupOnlineApplication_DeviceDisconnected, Severity.Warning, true);
         }
 
@@ -1519,15 +1522,15 @@ namespace FenveZa.Elrevia.Comms
                     IAddressInfo addressInfo = monEx.VarRef.AddressInfo;
                     if (addressInfo is IAbsoluteAddressInfo absAddrInfo)
                     {
-                        // A bit offset of 255 marks a whole-value access; other bit offsets throw,
-                        // which aborts this request and is swallowed by the timer handler.
+                        // A bit offset of 255 marks a whole-value access; for other bit offsets the
+                        // byte holding the bit is read and the reply handler extracts the bit.
                         if (absAddrInfo.BitOffset == 255)
                         {
                             monExList.Add(new DupMonitoringExpression(i, absAddrInfo.Offset, 0, HeapReadModes.NoDereferencing, absAddrInfo.Size));
                         }
                         else
                         {
-                            throw new NotImplementedException("BitOffsets other than 255 are not handled");
+                            monExList.Add(new DupMonitoringExpression(i, absAddrInfo.Offset, 0, HeapReadModes.NoDereferencing, 1));
                         }
                     }
                     else if (addressInfo is IBitAddressInfo)
