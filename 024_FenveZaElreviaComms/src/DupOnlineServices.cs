@@ -461,8 +461,8 @@ namespace FenveZa.Elrevia.Comms
 
 
         /// <summary>
-        /// A failed exchange returns true. Only a delivered response with a non-OK file status
-        /// returns false.
+        /// A failed exchange, or a delivered response with a non-OK file status, returns
+        /// false.
         /// </summary>
         public bool DeleteUserProgram()
         {
@@ -474,7 +474,7 @@ namespace FenveZa.Elrevia.Comms
                 object response;
                 if (CommsHelper.WaitForResponse(commsUser, out response) != T_RESPONSE_STATUS.OK)
                 {
-                    return true;
+                    return false;
                 }
 
                 return ((FileDeleteMessageResponse)response).Status == T_FILE_STATUS.OK;
