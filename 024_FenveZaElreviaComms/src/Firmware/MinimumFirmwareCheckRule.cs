@@ -74,11 +74,11 @@ namespace FenveZa.ElreVia.Comms.Firmware
 					ECMPIdentifyResponse idRsp = response as ECMPIdentifyResponse;
 					if (idRsp != null)
 					{
-						// If the parsed version's Version is null, currVersion is null and the
-						// comparison in PerformCheck treats it as lower than any required version.
+						// If the parsed version's Version is null, no version is reported and
+						// PerformCheck warns that the version could not be retrieved.
 						DeviceVersion pkgFVer = DeviceVersion.ParseVersionSummary(idRsp.AttributeData);
 						version = pkgFVer.Version;
-						return true;
+						return version != null;
 					}
 				}
 			}
