@@ -149,6 +149,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
 				// Reset so a download seen on an earlier connection does not affect timeout
 				// handling on this one.
 				_appDownloaded = false;
+				_suspendSendRequests = false;
 
 				if (OnlineManager != null)
 				{
@@ -271,7 +272,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
 		public IAsyncResult BeginSendRequest(AsyncCallback asyncCallback, object state, Stream request)
 		{
 			// Read outside the lock. Once EndSendRequest sets this flag after an error, every
-			// later send returns null, and nothing shown clears it.
+			// later send returns null until the next connect clears it.
 			if (_suspendSendRequests)
 			{
 				return null;
@@ -781,13 +782,14 @@ namespace FenveZa.ElreVia.Comms.Gateway
 
 			error = String.Empty;
 			IDeviceObject returnObj = null;
+			bool duplicateFound = false;
 			if (_commsAddress != null && _protocol != null)
 			{
 				IEnumerable<IDeviceObject> devs = ProjectHelper.FindAllObjects<IDeviceObject>()?.Where(d => d.AllowsDirectCommunication);
 				if (devs != null)
 				{
-					// The first address and protocol match is kept. A match on targetGuid stops
-					// the search early.
+					// The first address and protocol match is kept unless a later match is the
+					// target device. A match on targetGuid stops the search early.
 					if (devs.Count() > 0)
 					{
 						foreach (IDeviceObject dev in devs)
@@ -815,14 +817,25 @@ namespace FenveZa.ElreVia.Comms.Gateway
 								}
 								else if (!fromBatch)
 								{
+									if (targetGuid != Guid.Empty && dev.MetaObject.ObjectGuid == targetGuid)
+									{
+										returnObj = dev;
+										break;
+									}
+
 									//If there are multiple devices with the same address and the GUID doesn't match any, we don't know which app the login is being triggered on. Return GUID.empty error
-									error = "Duplicate device addresses";
-									return null;
+									duplicateFound = true;
 								}
 							}
 						}
 					}
 				}
+			}
+
+			if (duplicateFound && returnObj.MetaObject.ObjectGuid != targetGuid)
+			{
+				error = "Duplicate device addresses";
+				return null;
 			}
 
 			if (fromBatch)
