@@ -53,7 +53,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
                     {
                         throw new ArgumentException(Resources.CommsServerHelper_NonNumericOptionAddress, "strAddress");
                     }
-                    return CommsAddress.CreateIPAddressWithOption(strAddress.Remove(strAddress.Length - 2), optionAddress);
+                    return CommsAddress.CreateIPAddressWithOption(strAddress.Remove(strAddress.LastIndexOf('.')), optionAddress);
 
                 // Three parts, or more than five, match no known form.
                 default:
