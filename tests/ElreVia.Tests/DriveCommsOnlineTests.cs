@@ -77,6 +77,15 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>Device addresses made from their text alone (no baud rate) compare and order by their address.</summary>
+        [Fact]
+        public void DeviceAddressesMadeFromTextCompareByTheirAddress()
+        {
+            var address = new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3");
+            Assert.True(address.Equals(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.3")));
+            Assert.Equal(-1, address.CompareTo(new FenveZa.ElreVia.Comms.Gateway.DeviceAddress("127.0.0.4")));
+        }
+
         /// <summary>"Reset and Start": the active application is reset and started; one stopped at a breakpoint is started as it is; a device selected is refused.</summary>
         [Fact]
         public void ResetAndStartStartsTheApplicationAndRefusesADevice()

@@ -121,8 +121,8 @@ namespace FenveZa.ElreVia.Comms.Gateway
         {
             get
             {
-                // Anything other than exactly "RTU", including null, is treated as UDP.
-                if (this.StrProtocol == "RTU")
+                // Anything other than "RTU" or the enum name form, including null, is treated as UDP.
+                if (this.StrProtocol == "RTU" || this.StrProtocol == "RTU_PROTOCOL")
                 {
                     return CTCommsServer.Protocol.T_PROTOCOL.RTU_PROTOCOL;
                 }
@@ -283,6 +283,10 @@ namespace FenveZa.ElreVia.Comms.Gateway
                     OptionNumber = nOptionAddress;
                     this._auiAddress[1] = (uint)OptionNumber;
                 }
+                else
+                {
+                    OptionNumber = (int)this._auiAddress[1];
+                }
             }
         }
 
@@ -338,9 +342,8 @@ namespace FenveZa.ElreVia.Comms.Gateway
                 return false;
             }
 
-            // Reached when neither pattern matches, so any unmatched text is reported as valid and
-            // SetAddress stores it without parsing.
-            return true;
+            // Reached when neither pattern matches, so the text is not a valid address.
+            return false;
         }
 
         /// <summary>
@@ -399,9 +402,11 @@ namespace FenveZa.ElreVia.Comms.Gateway
             DeviceAddress ct = address as DeviceAddress;
             if (ct == null)
                 return false;
-            // BaudRate throws when StrBaudRate is unknown, including on addresses built from a
-            // string alone, where it stays null.
-            return (this._stAddress == ct._stAddress) && (this.BaudRate == ct.BaudRate) && (this.ComPort == ct.ComPort);
+            // BaudRate throws when StrBaudRate is null, as on addresses built from a string alone,
+            // so it is read only when both sides have baud rate text.
+            return (this._stAddress == ct._stAddress)
+                && (this.StrBaudRate == ct.StrBaudRate || (this.StrBaudRate != null && ct.StrBaudRate != null && this.BaudRate == ct.BaudRate))
+                && (this.ComPort == ct.ComPort);
         }
 
         public static bool operator <(DeviceAddress x, DeviceAddress y)
