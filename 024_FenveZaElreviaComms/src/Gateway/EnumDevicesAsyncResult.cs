@@ -78,6 +78,10 @@ namespace FenveZa.ElreVia.Comms.Gateway
                 lock (this)
                 {
                     this._bComplete = value;
+                    if (value && this._waitHandle != null)
+                    {
+                        this._waitHandle.Set();
+                    }
                 }
             }
         }
