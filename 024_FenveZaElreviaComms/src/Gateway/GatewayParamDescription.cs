@@ -61,7 +61,8 @@ namespace FenveZa.ElreVia.Comms.Gateway
             if ((this.Id == BaudRateParamId) &&
                 (value.ToString() != "All"))
             {
-                int baudRate = (int)value;
+                int baudRate;
+                int.TryParse(value.ToString(), out baudRate);
                 bool flag = false;
                 // Only these four rates are allowed, the same set DeviceAddress.BaudRate maps.
                 switch (baudRate)
