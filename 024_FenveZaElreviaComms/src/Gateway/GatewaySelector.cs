@@ -67,10 +67,9 @@ namespace FenveZa.ElreVia.Comms.Gateway
                     if (driver != null)
                     {
                         IGateway gateway = SystemInstances.OnlineMgr.AddGateway(CTGatewayName, CTGatewayDriverGuid, driver.CreateParams());
-                        // The new gateway is placed first, followed by all the original gateways,
-                        // not only the filtered ones.
+                        // The new gateway is placed first, followed by the filtered gateways.
                         var allGateways = new System.Collections.Generic.List<IGateway>(gateways.Length + 1) { gateway };
-                        allGateways.AddRange(gateways);
+                        allGateways.AddRange(rtnGateways);
                         return allGateways.ToArray();
                     }
                 }
