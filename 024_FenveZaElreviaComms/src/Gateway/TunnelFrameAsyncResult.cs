@@ -41,7 +41,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
                 lock (this)
                 {
                     // The event is created lazily in the current completion state; setting
-                    // IsCompleted later does not signal an event that already exists.
+                    // IsCompleted later signals an event that already exists.
                     return _waitHandle ?? (_waitHandle = new ManualResetEvent(IsCompleted));                    
                 }
             }
@@ -79,6 +79,10 @@ namespace FenveZa.ElreVia.Comms.Gateway
                 lock (this)
                 {
                     _bComplete = value;
+                    if (value && _waitHandle != null)
+                    {
+                        _waitHandle.Set();
+                    }
                 }
             }
         }
