@@ -65,7 +65,7 @@ namespace FenveZa.ElreVia.Comms
 		public bool AreStatusAndMonitoringUpdatesSuspended
 		{
 			get { return this._baseDevice.AreStatusAndMonitoringUpdatesSuspended; }
-			set { this._baseDevice.AreStatusAndMonitoringUpdatesSuspended = false; }
+			set { this._baseDevice.AreStatusAndMonitoringUpdatesSuspended = value; }
 		}
 		public int CommunicationBufferSize { get { return this._baseDevice.CommunicationBufferSize; } }
 		public Guid DeviceObjectGuid { get { return this._baseDevice.DeviceObjectGuid; } }
