@@ -77,9 +77,9 @@ namespace FenveZa.ElreVia.Comms.Online_Services
       SetupCommsUser();
       while (!CancellationPending)
       {
-        // Only a List is accepted, so any other IEnumerable passed to Start makes every pass do
+        // Any IEnumerable passed to Start is accepted; a missing argument makes every pass do
         // nothing but sleep.
-        var items = e.Argument as List<ApplicationMonitorItems>;
+        var items = e.Argument as IEnumerable<ApplicationMonitorItems>;
         if (items != null)
         {
           ApplicationMonitorResult result = null;
@@ -160,9 +160,15 @@ namespace FenveZa.ElreVia.Comms.Online_Services
     {
       // Status is reported before the waiting thread is released. StatusChanged is raised on the
       // comms callback thread, not posted.
-      ReportStatus(status);
-      _response = resonsedata;
-      _wait.Set();
+      try
+      {
+        ReportStatus(status);
+      }
+      finally
+      {
+        _response = resonsedata;
+        _wait.Set();
+      }
     }
 
     private static IEnumerable<T_DIAGNOSTIC_ATTRIBUTE> GetAttributes(IEnumerable<ApplicationMonitorItems> itemsToMonitor)
