@@ -31,9 +31,9 @@ namespace FenveZa.ElreVia.Comms.Online_Services
               case ParameterValue.T_PARAMETER_ACCESS_DATA.PARAMETER_ACCESS_UINT16:
               case ParameterValue.T_PARAMETER_ACCESS_DATA.PARAMETER_ACCESS_UINT32:
               case ParameterValue.T_PARAMETER_ACCESS_DATA.PARAMETER_ACCESS_UINT64:
-                // Unsigned values are cast to int first, so values above int.MaxValue become
-                // negative.
-                dblValue = ConvertToDouble((int)parameterValue.ValueAndStatus.Value.UINTData, parameterValue.DecimalPlaces);
+                // Unsigned values are scaled as unsigned, so values above int.MaxValue stay
+                // positive.
+                dblValue = ConvertToDouble(parameterValue.ValueAndStatus.Value.UINTData, parameterValue.DecimalPlaces);
                 break;
               default:
                 throw new ArgumentOutOfRangeException();
@@ -100,6 +100,16 @@ namespace FenveZa.ElreVia.Comms.Online_Services
     /// Scales a fixed-point raw value by its decimal places, e.g. raw 1234 with 2 dp gives 12.34.
     /// </summary>
     private static double ConvertToDouble(int raw, int dp)
+    {
+      var result = (double)raw;
+      for (var i = 0; i < dp; i++)
+      {
+        result /= 10;
+      }
+      return result;
+    }
+
+    private static double ConvertToDouble(uint raw, int dp)
     {
       var result = (double)raw;
       for (var i = 0; i < dp; i++)
