@@ -59,6 +59,11 @@ namespace FenveZa.ElreVia.Comms.Online_Services.UI.ExtendedCustomMenus
             // stale numbers.
             _extendedMenuNumbers.Clear();
 
+            if (String.IsNullOrEmpty(customXmlString))
+            {
+                return;
+            }
+
             XmlDocument doc = new XmlDocument { XmlResolver = null };
             // LoadXml sits outside the try, so malformed custom XML throws to the caller instead
             // of being swallowed.
