@@ -70,6 +70,21 @@ namespace ElreVia.Tests
             Assert.Contains(SystemInstances.MessageStorage.GetMessages(null), m => m.Text == "The constructor is for CT Startup CAN Objects only");
         }
 
+        /// <summary>A module whose configuration array counts from one ([1..4]) lists as many bytes as the array holds.</summary>
+        [Fact]
+        public void AConfigurationArrayCountedFromOneKeepsItsLength()
+        {
+            Project();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".devdesc.xml");
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(IoCouplerTests).Assembly.Location), "IoCouplerData", "analog-input.devdesc.xml"))
+                .Replace("[0..3]", "[1..4]").Replace("0300 0108", "0300 0109"));
+            Run("import-device-description", "-", file);
+            File.Delete(file);
+            Run("add-object", Device, "Coupler", "In2", "42007", "0300 0109", "1.0.0.0");
+            IStartupParameterProvider provider = All<IStartupParameterProvider>().Single(p => p.ParameterSection == "Module Configuration Data");
+            Assert.Equal("[0x01,0x02,0x03,0x04]", provider.GetParameters(Connector("Coupler")).Keys.Single(p => p.Title == "In2 Configuration").Value.AsString);
+        }
+
         /// <summary>Each module's connector gets the configuration editor of the page it allows, with score 200;
         /// the coupler's connector, which is no slave of a module, gets none.</summary>
         [Fact]

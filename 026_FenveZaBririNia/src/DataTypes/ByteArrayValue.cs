@@ -25,7 +25,7 @@ namespace FenveZa.BririNia.DataTypes
         throw new InvalidOperationException("Unable to get array size info");
 
       // initialise them to whatever
-      for (int i = 0; i < higher + 1; i++)
+      for (int i = lower; i < higher + 1; i++)
       {
         bytes.Add(0);
       }
