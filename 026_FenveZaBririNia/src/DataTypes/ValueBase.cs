@@ -62,8 +62,8 @@ namespace FenveZa.BririNia.DataTypes
     }
 
     /// <summary>
-    /// hex defaults to true for any override that is not a device name, so $(order) text is parsed
-    /// as hex: order 10 gives 0x10, which is 16.
+    /// hex defaults to true; the device name and $(order) overrides return their text with hex
+    /// set to false.
     /// </summary>
     protected string GetValueOverride(string s, out bool hex)
     {
@@ -101,6 +101,7 @@ namespace FenveZa.BririNia.DataTypes
       // device order
       if (s.ToLowerInvariant().StartsWith("$(order)"))
       {
+        hex = false;
         return this.Parent.Order.ToString();
       }
 
