@@ -404,6 +404,13 @@ namespace FenveZa.BririNia.StartUpParameters.Editors
                     // Order is 1-based, so the new item gets Count + 1. For example, appending to
                     // three items gives order 4.
                     Parameters.Add(new CanStartupParameter(Parameters.Count + 1, cp));
+                    // A new parameter that fills a gap left by a removal has a lower id than the ones
+                    // listed before it, so the ids are rewritten from list position to keep the
+                    // stored order the same as the list.
+                    if (Parameters.Any(p => p.Id > parameterId))
+                    {
+                        ReorderParameters();
+                    }
                     SelectedParameter = Parameters.LastOrDefault();
                 }
             }
