@@ -157,7 +157,9 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
         {
             // The control is removed from the form before it is disposed, so the form keeps no
             // reference to a disposed control.
+            if (_parentForm.InvokeRequired) { _parentForm.Invoke(new Action(StopMonitor)); return; }
             _preLengthyOpTimer?.Stop();
+            _lenOpProgDialogue?.Dispose();
             if (_lenOpCtrl != null)
             {
                 KillProgMonThread();
@@ -347,7 +349,7 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
                  // In status strip mode, cancelling clicks the strip's own cancel item when it is
                  // visible. Only when it is hidden does the monitor simply stop.
                  if (_statStrip?.Items.Count > 2 && _statStrip.Items[2].Visible) 
-                     _lenOpCtrl.Invoke(new Action(() => { _statStrip.Items[2].PerformClick(); }));
+                     _statStrip.Invoke(new Action(() => { _statStrip.Items[2].PerformClick(); }));
                  else StopMonitor();
             }
         }
@@ -401,6 +403,7 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
             if (_statStrip != null) _statStrip.Items[0].TextChanged -= LengthyOperationMonitor_TextChanged;
             // Kill the progress bar monitoring
             KillProgMonThread();
+            _lenOpProgDialogue?.Dispose();
             // Dispose of the control
             if (_lenOpCtrl != null)
             {
