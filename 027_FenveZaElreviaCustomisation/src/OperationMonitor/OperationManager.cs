@@ -106,7 +106,7 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
 
         /// <summary>
         /// After clearing, the completion of a previously tracked command is ignored by
-        /// CmdManager_CommandExecuted. Its callback handler is not removed, and
+        /// CmdManager_CommandExecuted. Its callback handler is removed as well, but
         /// ActiveMonitoredStdCmd is not reset.
         /// </summary>
         public void KillLenOpCtrl(bool clearMonitoredCommands = false)
@@ -118,6 +118,7 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
                 {
                     _executingBatchCommands.Clear();
                 }
+                _executingCallbackCommands.Clear();
             }
         }
 
@@ -165,7 +166,12 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
                     _executingCallbackCommands.Remove(cmd);
                     CloseLenOpMonitor();  
                 }
-                ActiveMonitoredStdCmd = Guid.Empty;
+                // The default id names no command that could finish, so any tracked command ends
+                // it; the monitor's panel waits for an empty id.
+                if (LenOpMon == null || ActiveMonitoredStdCmd == e.CommandGuid || ActiveMonitoredStdCmd == _defaultActiveCmdId)
+                {
+                    ActiveMonitoredStdCmd = Guid.Empty;
+                }
             }
 
             if (e.CommandGuid == CommandGuids.Elrevia.PlugDeviceCommand || e.CommandGuid == CommandGuids.Elrevia.AddDeviceUserCommand)
