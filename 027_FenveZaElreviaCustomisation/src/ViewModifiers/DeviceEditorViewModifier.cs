@@ -51,7 +51,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 			// A zero maximum width leaves the width unconstrained while the height is capped at
 			// the measured text height plus top padding.
 			label.MaximumSize = new Size(0, (int)textSize.Height + label.Padding.Top);
-			label.Size = label.MaximumSize;
+			label.Size = new Size((int)Math.Ceiling(textSize.Width) + label.Padding.Horizontal, label.MaximumSize.Height);
 		}
 
 		#region Information Tab
@@ -68,16 +68,15 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 
 			foreach (string sHeader in infoTabDetails.Lines)
 			{
-				// Each line of the text is expected as "Field: Value"; only the first two
-				// colon-separated parts are used, so text after a second colon is dropped.
-				string[] sHeaderFrgs = sHeader.Split(':');
+				// Each line of the text is expected as "Field: Value"; the line is split at the
+				// first colon only, so the value keeps any further colons.
+				string[] sHeaderFrgs = sHeader.Split(new[] { ':' }, 2);
 
 				// Lines with empty text before the first colon are skipped, so field and value
 				// lists stay aligned by index.
-				if (string.IsNullOrEmpty(sHeaderFrgs[0])) continue;
+				if (sHeaderFrgs.Length < 2 || string.IsNullOrEmpty(sHeaderFrgs[0])) continue;
 				infoTabDetailFields.Add(sHeaderFrgs[0].Trim());
-				// A line that has no colon but is not empty yields one fragment, so this index
-				// throws.
+				// Lines without a colon are skipped above, so a value fragment is always present.
 				infoTabDetailValues.Add(sHeaderFrgs[1].Trim());
 			}
 
@@ -142,6 +141,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 			{
 				_informationTabManufacturerPictureBox.Image = Resources.CTLogo;
 			}
+			_informationTabHeaderPanel.Controls.Add(_informationTabManufacturerPictureBox);
 
 			//Manufacturer and Device Details Panel
 			_informationTabDetailsPanel = new Panel() { Dock = DockStyle.Fill };
@@ -158,7 +158,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 			};
 			SetDockLabelSize(lbCategory);
 			_informationTabDetailsPanel.Controls.Add(lbCategory);
-			_informationTabDetailsPanel.Location = new Point(15, position += 15);
+			lbCategory.Location = new Point(15, position += 15);
 
 			//Device Name
 			LabelEx lbName = new LabelEx()
@@ -170,7 +170,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 			};
 			SetDockLabelSize(lbName);
 			_informationTabDetailsPanel.Controls.Add(lbName);
-			_informationTabDetailsPanel.Location = new Point(15, position += 15);
+			lbName.Location = new Point(15, position += 15);
 
 			//Device Manufacturer
 			LabelEx lbManufacturer = new LabelEx()
@@ -181,7 +181,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 			};
 			SetDockLabelSize(lbManufacturer);
 			_informationTabDetailsPanel.Controls.Add(lbManufacturer);
-			_informationTabDetailsPanel.Location = new Point(15, position += 15);
+			lbManufacturer.Location = new Point(15, position += 15);
 
 			//Empty white padding
 			Label lblEmptyWhitePadding = new Label()
@@ -201,7 +201,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 				Size = new Size(0, 1)
 			};
 			_informationTabDetailsPanel.Controls.Add(lblEmptyGrayPadding);
-			_informationTabDetailsPanel.Location = new Point(15, position += 15);
+			lblEmptyGrayPadding.Location = new Point(15, position += 15);
 
 			//Empty white padding
 			lblEmptyWhitePadding = new Label()
@@ -211,7 +211,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 				Size = new Size(0, 20)
 			};
 			_informationTabDetailsPanel.Controls.Add(lblEmptyWhitePadding);
-			_informationTabDetailsPanel.Location = new Point(15, position += 15);
+			lblEmptyWhitePadding.Location = new Point(15, position += 15);
 
 			//Device Details
 			for (int i = 2; i < infoTabDetailValues.Count; i++)
