@@ -97,6 +97,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 									// it is not busy.
 									do
 									{
+										Application.DoEvents();
 									} while (webBrowser.IsBusy);
 									if (webBrowser.Document.Body == null)
 									{
