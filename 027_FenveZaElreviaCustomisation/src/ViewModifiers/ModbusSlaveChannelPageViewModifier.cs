@@ -50,7 +50,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
 
 			// Note:
 			// Check if ChannelCollection.Channels.Count equals ChannelCollection.MaxChannels
-			if (_editorPage.GetField<List<object>>("_channels").Count == _editorPage.GetField<List<object>>("channelData").GetProperty<uint>("MaxChannels"))
+			if (_editorPage.GetField<List<object>>("_channels").Count == _editorPage.GetField<object>("channelData").GetProperty<uint>("MaxChannels"))
 			{
 				APEnvironment.Engine.Frame.MessageService.Information("Maximum number of channels reached.");
 				// Disabling the new-channel button also disables this button through the
