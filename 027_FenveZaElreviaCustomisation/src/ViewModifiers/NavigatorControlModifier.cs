@@ -293,7 +293,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
             string itemText = null;
             // Only a single selection is used as the starting point, because with several nodes
             // selected there is no single position to move on from.
-            if (e.KeyValue >= (int)Keys.A && e.KeyValue <= (int)Keys.Z && TreeTableViewSelectedNodes.Count == 1)
+            if (e.KeyValue >= (int)Keys.A && e.KeyValue <= (int)Keys.Z && !e.Control && !e.Alt && TreeTableViewSelectedNodes.Count == 1)
             {
                 // The search starts at the node after the selection and stops on reaching the
                 // selection again, so a matching selected node is found only after every other
@@ -303,7 +303,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
                 while (node != TreeTableViewSelectedNodes[0])
                 {
                     if (node.TryGetNestedValue<string>("Item.Text", out itemText))
-                        if (itemText.ToUpperInvariant().StartsWith(e.KeyData.ToString().ToUpperInvariant())) break;
+                        if (itemText.ToUpperInvariant().StartsWith(e.KeyCode.ToString().ToUpperInvariant())) break;
                     node = GetNextNode(node);
                 }
                 if (node != TreeTableViewSelectedNodes[0])
