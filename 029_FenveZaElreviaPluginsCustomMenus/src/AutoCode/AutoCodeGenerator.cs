@@ -53,7 +53,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.AutoCode
             {
                 // Reads the collections on every call, so the result follows the current state of
                 // the project rather than a cached copy.
-                List<ICustomMenuCollection> collections = GetCustomMenuCollections().MenuCollectionsList;
+                List<ICustomMenuCollection> collections = GetCustomMenuCollections()?.MenuCollectionsList ?? new List<ICustomMenuCollection>();
                 if (collections.Count > 0)
                 {
                     // True as soon as one menu in any collection has at least one parameter; menus
@@ -188,7 +188,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.AutoCode
         private ICustomMenuCollections GetCustomMenuCollections()
         {
             // Returns null if the monitored object cannot be read or is not a custom menu
-            // collection; callers that use the result directly will throw in that case.
+            // collection.
             return APEnvironment.ObjectMgr.GetObjectToRead(APEnvironment.PrimaryProjectHandle, PrimaryMonitoredObject.ObjectId)
                 ?.Object as ICustomMenuCollections;
         }
