@@ -58,6 +58,10 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.DataTypes
         public DataTypeCalculator()
         {
             CreateDefaultStore();
+            foreach (KeyValuePair<StorageTypeOptions, Dictionary<DataTypeSize, IDataTypeSizeCounter>> storageType in _store)
+            {
+                this.HookEvent(storageType.Value);
+            }
         }
 
         /// <summary>
