@@ -45,5 +45,37 @@ namespace ElreVia.Tests
                 SystemInstances.ObjectMgr.RemoveObject(Program.Project, Program.Find(App + "/Custom Menus").ObjectGuid);
             }
         }
+
+        /// <summary>Opened again once menu 18 holds its parameters, the editor counts in the drive menu (30) only the drive
+        /// menu's own, so a new parameter takes the one INT place of its storage.</summary>
+        [Fact]
+        public void TheDriveMenuCountsOnlyItsOwnParameters()
+        {
+            const string App = "Module/Plc Logic/Application";
+            SystemInstances.Engine.Projects.PrimaryProject?.Close();
+            Run("new-project", "Module");
+            Run("import-device-description", "-", Path.Combine(Path.GetDirectoryName(typeof(OptionModuleMenusTests).Assembly.Location), "CustomMenusData", "module.devdesc.xml"));
+            Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "Module", "4096", "1060 0310", "1.0.0.0");
+            Run("add-object", "6BAD73AF-DCFC-478E-9708-16E82602A081", App, "Custom Menus");
+            var editor = (CustomMenuEditor2)HostVerbs.OpenEditor("Custom Menus", out IEditorViewFactory _);
+            try
+            {
+                Run("click", "btnAdd");
+                ((Frame)SystemInstances.Engine.Frame).Close(editor);
+                editor = (CustomMenuEditor2)HostVerbs.OpenEditor("Custom Menus", out IEditorViewFactory _);
+                Run("set-value", "cboMenuNumbers", "30");
+                Run("click", "btnAdd");
+                ICustomMenu menu = ((ICustomMenuCollections)SystemInstances.ObjectMgr.GetObjectToRead(Program.Project, Program.Find(App + "/Custom Menus").ObjectGuid).Object).GetMenu(30);
+                ICustomParameter parameter = Assert.Single(menu.ParametersList.Values);
+                Assert.Equal(StorageTypeOptions.Volatile, parameter.StorageType);
+                Assert.Equal(DataTypeOptions.INT, parameter.DataType);
+            }
+            finally
+            {
+                ((Frame)SystemInstances.Engine.Frame).Close(editor);
+                SystemInstances.Engine.Frame = null;
+                SystemInstances.ObjectMgr.RemoveObject(Program.Project, Program.Find(App + "/Custom Menus").ObjectGuid);
+            }
+        }
     }
 }

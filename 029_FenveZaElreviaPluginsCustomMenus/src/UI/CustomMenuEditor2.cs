@@ -382,9 +382,9 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.UI
             // Index 0 is the first entry added above, so the selection lands on the first
             // application menu if there is one.
             cboMenuNumbers.SelectedIndex = 0;
-            // Reads the menu for the combo selection made just above, and registers it under the
-            // drive type using driveMenu's number.
-            ICustomMenu menu = GetMenuToRead();
+            // Reads the drive menu by driveMenu's number, and registers it under the drive type
+            // using that number.
+            ICustomMenu menu = GetParameterListToRead().GetMenu(driveMenu.MenuNumber);
             if (menu != null)
             {
                 if (!DataTypeManager.Exists(CustomMenuType.Drive, driveMenu.MenuNumber))
@@ -1531,7 +1531,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.UI
                                     if (!CanAddParameter(menu, parameter))
                                     {
                                         LogParameterExceedMessage(menu.MenuType);
-                                        break;
+                                        return false;
                                     }
                                 }
                             }
@@ -1851,6 +1851,10 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.UI
         private ICustomMenu GetMenuToModify()
         {
             _customMenuCollectionObject = GetParameterListToModify();
+            if (_customMenuCollectionObject == null)
+            {
+                return null;
+            }
             var menuInfo = (FenveZa.Elrevia.Plugins.CustomMenus.Helpers.DdfHelper.AvailableMenuDefinition)cboMenuNumbers.SelectedItem;
             ICustomMenuCollection collection = _customMenuCollectionObject.GetMenuCollection(0);
             return collection == null ? null : collection.GetMenu(menuInfo.MenuNumber);
