@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Windows;
@@ -552,6 +553,8 @@ namespace FenveZa.Devices.Editors
 		/// <param name="e">Describes the event arguments of the occured event.</param>
 		protected override void OnHandleCreated(EventArgs e)
 		{
+			base.OnHandleCreated(e);
+
 			if (this._onldev != null)
 			{
 				this._onldev.AfterDeviceLogin += AfterDeviceLogin;
@@ -791,6 +794,10 @@ namespace FenveZa.Devices.Editors
 		private void OnButtonChangeAddressClick(object sender, EventArgs e)
 		{
 			IDeviceObject currEditorDevice = this._editorFrame.GetDeviceObject(true);
+			if (currEditorDevice == null)
+			{
+				return;
+			}
 
 			// The UI Automation Address Resolver no longer exists so creating address from helper:
 			ICTDeviceAddress ctCommsAddress = currEditorDevice.CommunicationSettings?.Address as ICTDeviceAddress;
@@ -1179,8 +1186,8 @@ namespace FenveZa.Devices.Editors
 
 				try
 				{
-					// The Id is read as hexadecimal after removing spaces, unlike DeviceCallback
-					// which parses it as decimal; on any failure both values stay -1.
+					// The Id is read as hexadecimal after removing spaces, as in DeviceCallback;
+					// on any failure both values stay -1.
 					targetID = Convert.ToInt64(this.ProjectDevice.DeviceIdentification.Id.Replace(" ", ""), 16);
 					devIdent = this.ProjectDevice.DeviceIdentification.Type;
 				}
@@ -1193,7 +1200,17 @@ namespace FenveZa.Devices.Editors
 				// during the rebuild do not write back into the device object or refresh the
 				// buttons.
 				this._sBInUpdate = true;
+				if (this._networkModel != null)
+				{
+					this._networkModel.BeforeActivePathChanged -= OnBeforeActivePathChanged;
+					this._networkModel.ActivePathChanged -= OnActivePathChanged;
+				}
 				this._networkModel = new NetworkModel(this, this._networkImageList, targetID, devIdent);
+				if (this.IsHandleCreated)
+				{
+					this._networkModel.BeforeActivePathChanged += OnBeforeActivePathChanged;
+					this._networkModel.ActivePathChanged += OnActivePathChanged;
+				}
 				this._networkPathTreeTableView.Model = this._networkModel;
 				try
 				{
@@ -1433,6 +1450,13 @@ namespace FenveZa.Devices.Editors
 			if (this.IsDisposed)
 				return;
 
+			// A device found by an asynchronous scan is reported on the scan's thread.
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new DeviceCallbackHandler(this.DeviceCallback), devDesc, gwNode);
+				return;
+			}
+
 			try
 			{
 				// Devices reported for a gateway that has since been removed or replaced in the
@@ -1457,12 +1481,12 @@ namespace FenveZa.Devices.Editors
 						var device = this._editorFrame.GetDeviceObject(false);
 						if (device != null)
 						{
-							// The parse result is ignored; when the Id is not a plain decimal
+							// The parse result is ignored; when the Id is not a plain hexadecimal
 							// number deviceId_b stays 0 (TryParse sets it on failure), so the
 							// Ident.Id comparisons below only match a reported Id of 0.
 							long deviceId_b = -1;
 
-							Int64.TryParse(device.DeviceIdentification.Id.Replace(" ", ""), out deviceId_b);
+							Int64.TryParse(device.DeviceIdentification.Id.Replace(" ", ""), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out deviceId_b);
 
 							// A gateway GUID that is not empty means the project device was
 							// already bound, so stricter matching applies before the found device
@@ -1843,6 +1867,13 @@ namespace FenveZa.Devices.Editors
 		/// <param name="asyncRes">The result of the asynchronous scan.</param>
 		private void ScanComplete(IAsyncResult asyncRes)
 		{
+			// An asynchronous scan completes on the scan's thread.
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new AsyncCallback(this.ScanComplete), asyncRes);
+				return;
+			}
+
 			GatewayNetworkNode gwNode = null;
 			this._nodeResolverInfo = null;
 
