@@ -363,7 +363,7 @@ namespace FenveZa.Devices.Editors
         return null;
       }
 
-      foreach (DeviceNetworkNode childNode in this._children)
+      foreach (DeviceNetworkNode childNode in this._children.Devices)
       {
         DeviceNetworkNode foundParent = childNode.FindClosestAncestor(addrNode);
         if (foundParent != null)
