@@ -215,9 +215,9 @@ namespace FenveZa.Devices.Editors.Models
 			{
 				this._networkScanAsyncResult = new NetworkScanAsyncResult(state, callback);
 				this._gatewayInteraction = GatewayInteraction.ScanNetwork;
-				// BeginConnect may complete synchronously and run the callback before
-				// _deviceCallback is assigned on the next line; the null-conditional invoke in
-				// DeviceCallback tolerates that.
+				// A synchronous completion is handled below, once _deviceCallback is assigned; an
+				// asynchronous one may still run the callback first, which the null-conditional
+				// invoke in DeviceCallback tolerates.
 				IAsyncResult connectAsyncRes = this._gatewayForEnumDevices.BeginConnect(this.ConnectForNetworkScanComplete, this);
 				
 				this._deviceCallback = deviceCallback;
@@ -286,6 +286,10 @@ namespace FenveZa.Devices.Editors.Models
 
 		private void ConnectForNetworkScanComplete(IAsyncResult asyncResult)
 		{
+			if (asyncResult.CompletedSynchronously)
+			{
+				return;
+			}
 			this.ConnectForNetworkScanComplete(asyncResult, false);
 		}
 
@@ -298,16 +302,26 @@ namespace FenveZa.Devices.Editors.Models
 				return;
 			}
 
-			// A node whose address is still unresolved is not enumerated; the scan result is then
-			// never completed by this path.
-			if (this._nodeResolverInfo != null && this._nodeResolverInfo.AddressString == AddressMode.UNRESOLVED_ADDRESS)
-			{
-				return;
-			}
-
 			try
 			{
 				this._gatewayForEnumDevices.EndConnect(asyncResult);
+				// A node whose address is still unresolved is not enumerated; the scan result is
+				// then completed at once without any devices.
+				if (this._nodeResolverInfo != null && this._nodeResolverInfo.AddressString == AddressMode.UNRESOLVED_ADDRESS)
+				{
+					this._networkScanAsyncResult.SetComplete(bSynchronousCall, null);
+					if (!bSynchronousCall)
+					{
+						try
+						{
+							this._networkScanAsyncResult.Callback?.Invoke(this._networkScanAsyncResult);
+						}
+						catch
+						{
+						}
+					}
+					return;
+				}
 				if (this._gatewayInteraction == GatewayInteraction.ScanNetwork)
 				{
 					this._asyncResForEnumDevices = this._gatewayForEnumDevices.BeginEnumDevices(this.DeviceCallback, this.EnumDevicesComplete, this._gatewayForEnumDevices);
