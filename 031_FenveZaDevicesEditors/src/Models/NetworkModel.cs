@@ -148,7 +148,7 @@ namespace FenveZa.Devices.Editors.Models
 				}
 			}
 
-			return gwResult;
+			return gwResult ?? new IGateway[0];
 		}
 
 		private void RebuildFromGateway(GatewayNetworkNode gwNode)
@@ -789,6 +789,10 @@ namespace FenveZa.Devices.Editors.Models
 				if (_activeDevice.Parent != null)
 					RaiseChanged(new TreeTableModelEventArgs(_activeDevice.Parent, _activeDevice.Parent.GetIndex(_activeDevice), _activeDevice));
 			}
+			else
+			{
+				_activeDevice = null;
+			}
 
 			RaiseActivePathChanged();
 			AutoSetActivePathForChildPlc();
@@ -879,10 +883,10 @@ namespace FenveZa.Devices.Editors.Models
 											try
 											{
 												_bInReload = true;
-												childDeviceObject.CommunicationSettings.Gateway = deviceObject.CommunicationSettings.Gateway;
 												childDeviceObject = SystemInstances.ObjectMgr.GetObjectToModify(deviceObject.MetaObject.ProjectHandle, childDeviceObject.MetaObject.ObjectGuid).Object as IDeviceObject;
 												if (childDeviceObject != null)
 												{
+													childDeviceObject.CommunicationSettings.Gateway = deviceObject.CommunicationSettings.Gateway;
 													childDeviceObject.CommunicationSettings.Address = newDevAddr;
 
 													Cursor.Current = Cursors.WaitCursor;
