@@ -115,10 +115,10 @@ namespace FenveZa.Devices.Editors.Models
                 throw new ArgumentNullException("node");
             }
             
-            // The result of the cast is not null-checked, so GetIcon throws on a cell that holds
-            // no NetworkNodeData.
+            // A cell that holds no NetworkNodeData has no icon, so no icon width is skipped for
+            // it.
             NetworkNodeData data = node.CellValues[nColumnIndex] as NetworkNodeData;
-            int iconWidth = GetIcon(data).Width;
+            int iconWidth = data != null ? GetIcon(data).Width : 0;
 
             Rectangle rect = node.GetBounds(nColumnIndex, CellBoundsPortion.ContentArea);
             // Skips the icon and a 4 px gap so the editable area starts where the label text would
