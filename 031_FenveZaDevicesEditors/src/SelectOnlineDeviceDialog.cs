@@ -434,6 +434,13 @@ namespace FenveZa.Devices.Editors
 				return;
 			}
 
+			// A device found by an asynchronous scan is reported on the scan's thread.
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new DeviceCallbackHandler(this.DeviceCallback), devDesc, gwNode);
+				return;
+			}
+
 			try
 			{
 				// Results are only added when this gateway node is still the one in the model, so
@@ -474,8 +481,23 @@ namespace FenveZa.Devices.Editors
 
 				if (!this.IsDisposed)
 				{
-					this._networkModel.RaiseChanged(new TreeTableModelEventArgs(gwNode.Parent, gwNode.Parent.GetIndex(gwNode), gwNode));
-					this.UpdateControlStates();
+					MethodInvoker refresh = delegate
+					{
+						if (!this.IsDisposed)
+						{
+							this._networkModel.RaiseChanged(new TreeTableModelEventArgs(gwNode.Parent, gwNode.Parent.GetIndex(gwNode), gwNode));
+							this.UpdateControlStates();
+						}
+					};
+
+					if (this.InvokeRequired)
+					{
+						this.BeginInvoke(refresh);
+					}
+					else
+					{
+						refresh();
+					}
 				}
 			}
 			catch
