@@ -161,10 +161,11 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport
         //LEGACY FILTERFLAG HANDLING (PLCopen axis parameter metadata hardcoded in ParameterSet.xml) 
         //for backwards compatibility
         bool hardcodedParameters = false;
+        int partCount = parameterIDs.Count;
         for (int index = 0; index < hostParamSet.Count; index++)
         {
           // A single parameter without filter flags switches to the fixed ID lists; IDs already
-          // collected from flags and from Part sections are discarded.
+          // collected from flags are discarded.
           if(hostParamSet[index].FilterFlags == null ||  hostParamSet[index].FilterFlags.Length == 0)
           {
             hardcodedParameters = true;
@@ -193,7 +194,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.CloneAxisSupport
         }
         if (hardcodedParameters)
         {
-          parameterIDs.Clear();
+          parameterIDs.RemoveRange(partCount, parameterIDs.Count - partCount);
           if (cloneGeneral)
             parameterIDs.AddRange(GetSectionParametersLegacy(ParameterCategory.General));
           if(cloneFeedbackScaling)
