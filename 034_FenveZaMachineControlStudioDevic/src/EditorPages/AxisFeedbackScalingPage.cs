@@ -475,6 +475,13 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
 		/// <param name="paramName">optional model parameter name. If defined then only do the minimum update required for UI changes</param>
 		private void ApplyValuesToUi(string paramName)
 		{
+			// Task events can arrive before Register creates the model; Register's full refresh
+			// reads the tasks then.
+			if (this._configModel == null)
+			{
+				return;
+			}
+
 			// Model events are switched off while the controls are written. Otherwise each spinner
 			// or radio change would push the same value back into the model, and its
 			// PropertyChanged would call this method again. The finally block always switches them
@@ -502,7 +509,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
 						// DecimalPlacesPower were 100, the limits would be ±(Power31Decimal /
 						// 100). This replaces the 0-based range set in Register on the first full
 						// refresh.
-						HelperMethods.SetupSpinner(this.numericUpDownOffsetPositionDualLoop, -(HelperMethods.Power31Decimal / this._configModel.DecimalPlacesPower), (HelperMethods.Power31Decimal / this._configModel.DecimalPlacesPower), this.toolTip, this._connector, 450010001L, 0.0M, false);
+						HelperMethods.SetupSpinner(this.numericUpDownOffsetPositionDualLoop, -(HelperMethods.Power31Decimal / this._configModel.DecimalPlacesPower), (HelperMethods.Power31Decimal / this._configModel.DecimalPlacesPower), this.toolTip, this._connector, 450010001L, this._configModel.DecimalPlaces, true);
 						HelperMethods.SetupSpinner(this.numericUpDownUserUnits, 1, HelperMethods.Power31Double, this.toolTip, this._connector, 450000005L, this._configModel.DecimalPlaces);
                         // The dual-loop user units spinner is tied to a different parameter on a
                         // Drive. On an Encoder axis it edits the same UserUnits as the load card.
