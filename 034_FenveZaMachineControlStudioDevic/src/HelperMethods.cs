@@ -934,10 +934,12 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
             numerator *= (decimal)Math.Pow(10, decimalPlaces);
             denominator *= (decimal)Math.Pow(10, decimalPlaces);
 
-            // The truncated copies are what get divided; the untruncated values drive the GCD
-            // loop, so fractions left over after scaling can leave non-integer results.
+            // The truncated copies are what get divided and also drive the GCD loop, so fractions
+            // left over after scaling are dropped.
             scaledNumerator = Math.Truncate(numerator);
             scaledDenominator = Math.Truncate(denominator);
+            numerator = scaledNumerator;
+            denominator = scaledDenominator;
 
             // Euclid's algorithm; when the loop ends, denominator holds the GCD. Example: 150 and
             // 25 give 25, so the result is 6 and 1.
@@ -1210,9 +1212,9 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
             decimal value;
             if (paramSet != null && paramSet.Contains(parameterId))
             {
-                // An unparseable value gives 0, not defaultValue; parsing uses the current
+                // An unparseable value gives 0, not defaultValue; parsing uses the invariant
                 // culture.
-                decimal.TryParse(paramSet.GetParameter(parameterId).Value, out value);
+                decimal.TryParse(paramSet.GetParameter(parameterId).Value, NumberStyles.Number, CultureInfo.InvariantCulture, out value);
             }
             else
             {
