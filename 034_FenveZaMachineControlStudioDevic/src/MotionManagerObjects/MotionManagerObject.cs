@@ -182,9 +182,19 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.MotionManagerObject
         /// </summary>
         public int CheckRelationships(IObject parentObject, IObject[] childObjects)
         {
-            if (!AcceptsParentObject(parentObject))
+            if (!AcceptsParentObject(parentObject) && !IsSelfBelow(parentObject))
                 return -1;
             return 0;
+        }
+
+        private bool IsSelfBelow(IObject parentObject)
+        {
+            if (MetaObject == null || !(parentObject is IDeviceObject parentDeviceObject)
+                || (parentDeviceObject.DeviceIdentification.Type != 45000
+                    && parentDeviceObject.DeviceIdentification.Type != 45003))
+                return false;
+            var existing = ProjectHelper.FindObjectBelow<IMotionManagerObject>(parentObject.MetaObject.ObjectGuid) as IObject;
+            return existing?.MetaObject != null && existing.MetaObject.ObjectGuid == MetaObject.ObjectGuid;
         }
 
         public string GetContentString(ref long nPosition, ref int nLength, bool bWord)
