@@ -70,6 +70,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
 
                         const long exceptionMin = 450040004L;
                         const long exceptionMax = 450040005L;
+                        var firstWritten = true;
 
                         for (var i = 0; i < count; i++)
                         {
@@ -88,13 +89,15 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
 
                             if ((parameterName != null) && (parameterValue != null))
                             {
-                                // Only the first index skips the separator, so if parameter 0 is
-                                // one of the excluded identifiers the call starts with a newline
-                                // and no leading comma.
-                                if (i != 0)
+                                // Only the first written parameter skips the separator, so the
+                                // call has no leading comma even when excluded identifiers come
+                                // first.
+                                if (!firstWritten)
                                 {
                                     initStatement.AppendLine(",");
                                 }
+
+                                firstWritten = false;
 
                                 // Only parameters whose identifier falls outside
                                 // 450040004..450040005 are written, so those two settings never

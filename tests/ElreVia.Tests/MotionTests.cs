@@ -135,6 +135,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void RemoteAxisControllerInitialiseHasNoLeadingCommaWhenAHiddenParameterComesFirst()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Describe(45004, (450040004L, "Hidden", "7"), (450040001L, "RuntimeEventTask", "2"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Ctrl", "45004", "1060 0001", "1.8.0.0"));
+            var manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<FenveZa.MachineControlStudio.AutoCode.IRemoteAxisControllerManager>();
+
+            Assert.EndsWith("Ctrl.Initialise(" + Environment.NewLine + "\tRuntimeEventTask := 2);", manager.GenerateInitImplementationBlock(Device("MCi/Ctrl")));
+        }
+
+        [Fact]
         public void ARemoteAxisBringsTheAxisControllerWhichGoesWithTheLastAxisDeleted()
         {
             Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
