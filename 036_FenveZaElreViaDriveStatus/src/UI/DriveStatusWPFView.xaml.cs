@@ -20,8 +20,8 @@ namespace FenveZa.ElreVia.DriveStatus.UI
     public partial class DriveStatusWPFView : UserControl, INotifyPropertyChanged
     {
         /// <summary>
-        /// Set once on the first SetDeviceObject call; later calls leave the view bound to this
-        /// device.
+        /// Set by SetDeviceObject until an application is found; later calls leave the view bound
+        /// to this device.
         /// </summary>
         private IDeviceObject _deviceObject;
         private IOnlineApplication _onlineApplication;
@@ -43,11 +43,11 @@ namespace FenveZa.ElreVia.DriveStatus.UI
         }
 
         /// <summary>
-        /// The first device wins, so login and logout handlers are attached only once per view.
+        /// The first device with an application wins, so login and logout handlers are attached only once per view.
         /// </summary>
         internal void SetDeviceObject(IDeviceObject deviceObject)
         {
-            if (_deviceObject == null)
+            if (_onlineApplication == null)
             {
                 _deviceObject = deviceObject;
                                
