@@ -19,9 +19,8 @@ namespace FenveZa.ElreVia.DriveStatus
             }
             else if (value.Value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_NUM_INT8)
             {
-                // Masking with 0xFF keeps the low byte as 0 to 255, so an INT8 of -1 shows as 255
-                // rather than -1.
-                int testing = (value.Value.INTData & 0xFF);
+                // The low byte is read as a signed byte, so an INT8 of -1 shows as -1.
+                int testing = unchecked((sbyte)(value.Value.INTData & 0xFF));
                 return testing.ToString();
             }
             else if (value.Value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_NUM_UINT32)
@@ -55,7 +54,7 @@ namespace FenveZa.ElreVia.DriveStatus
             }
             else if (value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_NUM_INT8)
             {
-                int testing = (value.INTData & 0xFF);
+                int testing = unchecked((sbyte)(value.INTData & 0xFF));
                 return testing.ToString();
             }
             else if (value.DataType == ParameterValue.T_PARAMETER_ACCESS_DATA.T_NUM_UINT32)
