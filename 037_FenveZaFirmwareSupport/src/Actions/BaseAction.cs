@@ -222,7 +222,12 @@ namespace FenveZa.FirmwareSupport.Actions
                 if (childAction.Perform(protocol, address))
                 {
                     //Wait on the handle
-                    WaitHandle.WaitOne(childAction.MaxAsyncTimeoutMs);
+                    if (!WaitHandle.WaitOne(childAction.MaxAsyncTimeoutMs))
+                    {
+                        //Timed out: stop this child's late completion from releasing a later wait
+                        childAction.Complete -= OnChildActionComplete;
+                        WaitHandle.Reset();
+                    }
 
                     //If we are continuing on fail or the action suceeded carry on
                     if (childAction.ContinueOnFailedAction || childAction.State == ActionState.Success)
