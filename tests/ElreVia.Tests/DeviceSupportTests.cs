@@ -201,5 +201,19 @@ namespace ElreVia.Tests
             unknown.LoadXml(@"<action name=""updatefirmware""><action name=""erase"" /></action>");
             Assert.Throws<InvalidOperationException>(() => BaseAction.BuildAction<BaseAction>(unknown.DocumentElement));
         }
+
+        [Fact]
+        public void AFirmwareVersionOfAnotherLengthFailsTheCheck()
+        {
+            string network = Path.Combine(_folder, "network.xml");
+            File.WriteAllText(network, @"<Network><Device Address=""127.0.0.5"" Name=""Drive"" Kind=""Drive"" Firmware=""1.2.3"" /></Network>");
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", network);
+            var check = new XmlDocument();
+            check.LoadXml(@"<action name=""checkfirmwareversion"" />");
+            BaseAction action = BaseAction.BuildAction<BaseAction>(check.DocumentElement);
+            Assert.False(action.Perform(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.5")));
+            Assert.Equal(ActionState.Failed, action.State);
+            Assert.Equal(ActionStatus.Complete, action.Status);
+        }
     }
 }

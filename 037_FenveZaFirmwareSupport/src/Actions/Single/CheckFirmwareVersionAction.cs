@@ -71,9 +71,19 @@ namespace FenveZa.FirmwareSupport.Actions.Single
 
             if (responseStatus == T_RESPONSE_STATUS.RSP_OK && response.AttributeData != null)
             {
-                CurrentFirmware = ParseVersionSummary(response.AttributeData);
-                State = ActionState.Success;
-                StatusText = string.Format("V{0}", CurrentFirmware);
+                try
+                {
+                    CurrentFirmware = ParseVersionSummary(response.AttributeData);
+                    State = ActionState.Success;
+                    StatusText = string.Format("V{0}", CurrentFirmware);
+                }
+                catch (Exception ex)
+                {
+                    if (!(ex is FormatException || ex is ArgumentException || ex is OverflowException)) throw;
+                    CurrentFirmware = null;
+                    State = ActionState.Failed;
+                    StatusText = string.Format("Unable to read firmware version: {0}", ex.Message);
+                }
             }
 
             else
@@ -140,7 +150,7 @@ namespace FenveZa.FirmwareSupport.Actions.Single
                     }
                     else
                     {
-                        // Any other length throws, and Perform does not catch this exception.
+                        // Any other length throws; Perform reports it as a failed check.
                         throw new FormatException("The drive version is no long nnnnnnnn");
                     }
                 }
