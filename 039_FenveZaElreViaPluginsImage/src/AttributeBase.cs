@@ -869,9 +869,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         
         internal void SetBU()
         {
-            // Each strip mask also clears bits 28..31, so calling any setter drops whatever is in
-            // the top nibble.
-            _format &= 0x0ffffffe; // Strip bit
+            // Each strip mask clears only the bit being set, so the other fields are kept.
+            _format &= 0xfffffffe; // Strip bit
             _format |= 0x00000001;  // Set bit
         }
 
@@ -882,7 +881,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetW()
         {
-            _format &= 0x0ffffffd; // Strip bit
+            _format &= 0xfffffffd; // Strip bit
             _format |= 0x000000002; // Set bit
         }
 
@@ -893,7 +892,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetNR()
         {
-            _format &= 0x0ffffffb; // Strip bit
+            _format &= 0xfffffffb; // Strip bit
             _format |= 0x000000004; // Set bit
         }
 
@@ -904,7 +903,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetPT()
         {
-            _format &= 0x0ffffff7; // Strip bit
+            _format &= 0xfffffff7; // Strip bit
             _format |= 0x000000008; // Set bit
         }
 
@@ -915,7 +914,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetNV()
         {
-            _format &= 0x0fffffef; // Strip bit
+            _format &= 0xffffffef; // Strip bit
             _format |= 0x000000010; // Set bit
         }
 
@@ -926,7 +925,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetNC()
         {
-            _format &= 0x0fffffdf; // Strip bit
+            _format &= 0xffffffdf; // Strip bit
             _format |= 0x000000020; // Set bit
         }
 
@@ -937,7 +936,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetRA()
         {
-            _format &= 0x0fffffbf; // Strip bit
+            _format &= 0xffffffbf; // Strip bit
             _format |= 0x000000040; // Set bit
         }
 
@@ -948,7 +947,7 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetND()
         {
-            _format &= 0x0fffff7f; // Strip bit
+            _format &= 0xffffff7f; // Strip bit
             _format |= 0x000000080; // Set bit
         }
 
@@ -1058,20 +1057,19 @@ namespace FenveZa.Elrevia.Plugins.Image
 
         internal void SetUnits(uint unit)
         {
-            // 0x9e needs 8 bits, but the strip mask clears only bits 22..27 and the getter reads
-            // only 6 bits. A unit above 0x3f therefore leaks into bits 28 and up and does not come
-            // back intact.
+            // 0x9e needs 8 bits, so the strip mask clears bits 22..29 and the getter reads 8
+            // bits.
             System.Diagnostics.Trace.Assert(unit <= 0x9e, "Unit out of range.");
             if (unit <= 0x9e)
             {
-                _format &= 0x0f03fffff; // Strip bits  (mask 1111 0000 0011 1111 1111 1111 1111 1111)
+                _format &= 0xc03fffff; // Strip bits  (mask 1100 0000 0011 1111 1111 1111 1111 1111)
                 _format |= unit << 22; // Set bits
             }
         }
 
         internal uint GetUnits()
         {
-            return (_format >> 22) & 0x03f; // Return bits
+            return (_format >> 22) & 0x0ff; // Return bits
         }
         
         public override int GetHashCode()
