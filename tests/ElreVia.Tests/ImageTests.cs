@@ -84,6 +84,16 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AMenusStringTableCarriesItsCrcAndTextsWithBraces()
+        {
+            IMenuObject menu = NewImage().GetCustomMenu(30, 1);
+            menu.GetParameter(1).Caption = "Speed {rpm}";
+            byte[] b = menu.ComposeCustomStrings();
+            Assert.Equal(CrcHelper.CalculateCrc(b, 6, b.Length), U32(b, 2));
+            Assert.True(Contains(b, Encoding.UTF8.GetBytes("Speed {rpm}")));
+        }
+
+        [Fact]
         public void TheReaderFindsTheSourceCodeOfAnUploadedImage()
         {
             IImageObject image = NewImage();

@@ -79,9 +79,10 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation.Strings
             stringTable.AddPadding(4);
             // Calculate checksum (adjust start and length offsets according to string table)
             uint crc = CrcHelper.CalculateCrc(stringTable.Bytes, 6, stringTable.Length);
-            // This call changes only headerData, and the header was already copied into
-            // stringTable above, so the CRC written here does not reach the returned table.
+            // The CRC is set into headerData, and the header is then copied into stringTable
+            // again so the returned table carries it.
             headerData.Set("CRC", ByteHelper.GetBytes(crc));
+            stringTable.Set("Header", headerData.Bytes);
 
             return stringTable;
         }
@@ -226,14 +227,13 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation.Strings
         /// </summary>
         private static uint ProcessString(string tableString, ByteArrayMerger stringsData) 
         {
-            // String.Format treats the text as a format string, so a string containing a brace can
-            // throw a FormatException here.
-            if (!stringsData.ContainsKey(String.Format(CultureInfo.InvariantCulture, tableString)))
+            // The text itself is used as the key, so identical strings share one entry.
+            if (!stringsData.ContainsKey(tableString))
             {
-                stringsData.Add(String.Format(CultureInfo.InvariantCulture, tableString), GetBytes(tableString));
+                stringsData.Add(tableString, GetBytes(tableString));
             }
             
-            return (uint)stringsData.GetOffset(String.Format(CultureInfo.InvariantCulture, tableString)); // This is always a 16 bit number, but gets returned as 32 bits.
+            return (uint)stringsData.GetOffset(tableString); // This is always a 16 bit number, but gets returned as 32 bits.
         }
         
         private static byte[] GetBytes(string str)
