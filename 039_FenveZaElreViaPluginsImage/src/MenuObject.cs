@@ -1042,8 +1042,8 @@ namespace FenveZa.Elrevia.Plugins.Image
 
             if ( !( obj is MenuObject ) )
             {
-                // Any non-null object of another type throws instead of returning false.
-                throw new InvalidCastException( "The 'object' argument is not a MenuObject object." );
+                // Any non-null object of another type is not equal to a menu.
+                return false;
             }
 
             return this.Equals( obj as MenuObject );
