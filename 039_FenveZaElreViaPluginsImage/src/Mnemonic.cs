@@ -82,9 +82,9 @@ namespace FenveZa.Elrevia.Plugins.Image
         return false;
       }
 
-      // Equality compares name hash codes only, so two mnemonics with the same Name but different
-      // Value count as equal.
-      if (this.GetHashCode() != other.GetHashCode())
+      // Equality compares the Name text only (the value is not compared), so mnemonics with the
+      // same text share one entry in the composed mnemonic table.
+      if (!string.Equals(_name, other._name))
       {
         return false;
       }
@@ -484,9 +484,8 @@ namespace FenveZa.Elrevia.Plugins.Image
         IMnemonic m = _mnemonics[index];
         if (m.Value < min || m.Value > max)
         {
-          // Remove finds the first entry that the list treats as equal, which can be a different
-          // instance with the same name.
-          _mnemonics.Remove(m);
+          // Removes the entry at this index.
+          _mnemonics.RemoveAt(index);
         }
       }
     }
