@@ -107,7 +107,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.Generic
 					var taskId = _onlineVariableMonitors[onlineVarRef].Item2;
 					// Only TaskDetails instances can take metric values; other ITaskDetails
 					// entries are skipped.
-					if (TasksDictionary[taskId] is TaskDetails task)
+					if (TasksDictionary.TryGetValue(taskId, out var details) && details is TaskDetails task)
 					{
 						task.SetMetricValue(
 							_onlineVariableMonitors[onlineVarRef].Item1,
