@@ -53,15 +53,21 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders
                 throw new InvalidOperationException(
                     "Can not obtain an online service for non ct application");
             }
-            var manager = service.GetParameterValueManager();
-            if (manager == null)
+            IParameterValueManager manager;
+            try
             {
-                throw new InvalidOperationException(
-                    "Can not obtain an parameter manager for ct application");
+                manager = service.GetParameterValueManager();
+                if (manager == null)
+                {
+                    throw new InvalidOperationException(
+                        "Can not obtain an parameter manager for ct application");
+                }
             }
-            // Disconnect runs only after a manager is obtained; if the manager is null the
-            // exception is thrown with the service still connected.
-            service.Disconnect(); // Failure to disconnect can break comms with Safety Markers
+            finally
+            {
+                // Disconnect runs whether or not a manager is obtained.
+                service.Disconnect(); // Failure to disconnect can break comms with Safety Markers
+            }
             return manager;
         }
 
