@@ -59,8 +59,8 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
                 var taskDetails = TasksDictionary.FirstOrDefault(t => String.Equals(task.ID.ToString(), t.Value.Name, StringComparison.InvariantCultureIgnoreCase)).Value as TaskDetails;
                 if (taskDetails != null)
                 {
-                    taskDetails.SetMetricValue(UsedResourceMetricString, task.ResourceFree);
-                    taskDetails.SetMetricValue(UsedResourceWorstCaseMetricString, task.ResourceFreeWorstCase);
+                    taskDetails.SetMetricValue(UsedResourceMetricString, 100 - task.ResourceFree);
+                    taskDetails.SetMetricValue(UsedResourceWorstCaseMetricString, 100 - task.ResourceFreeWorstCase);
                     UpdateTask(taskDetails);
                 }
             }
