@@ -213,7 +213,7 @@ namespace FenveZa.MachineControlStudio.MonitoringProviders.NGA
 
         private void LanguageModelMgr_BeforeCompile(object sender, CompileEventArgs e)
         {
-            if (ProjectHelper.FindObjectAbove<IDeviceObject>(e.ApplicationGuid).MetaObject.ObjectGuid == _deviceId)
+            if (ProjectHelper.FindObjectAbove<IDeviceObject>(e.ApplicationGuid)?.MetaObject.ObjectGuid == _deviceId)
             {
                 _isCompiling = true;
             }
