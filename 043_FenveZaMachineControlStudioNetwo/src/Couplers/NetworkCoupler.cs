@@ -186,8 +186,7 @@ namespace FenveZa.MachineControlStudio.NetworkScanner.Couplers
         {
             using (var commsUser = new BlockingCommsUser())
             {
-                // If comms do not start, ScanStatus keeps its previous value, which may be the
-                // default.
+                // If comms do not start, ScanStatus is set to CommsError.
                 var commsStatus = commsUser.Go(Protocol);
                 if (commsStatus == T_STATUS.Started)
                 {
@@ -204,6 +203,8 @@ namespace FenveZa.MachineControlStudio.NetworkScanner.Couplers
                     else
                         this.ScanStatus = CouplerScanStatus.CommsError;
                 }
+                else
+                    this.ScanStatus = CouplerScanStatus.CommsError;
             }
 
             return this.ScanStatus == CouplerScanStatus.Success;
