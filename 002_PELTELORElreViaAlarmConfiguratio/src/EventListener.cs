@@ -695,9 +695,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		private void AddPredefinedAlarmClass(int iProjectHandle, Guid gdAlarmConfiguration, string stLocalizedName, string stDefaultName, byte byPriority, AcknowledgeMethod eAcknowledgeMethod)
 		{
 			string stName = stLocalizedName;
-			// When IsValidObjectName returns true for the localized name, the fixed default name
-			// is used in its place. Otherwise the localized name is used.
-			if (AlarmConfigurationChildObject.IsValidObjectName(stName))
+			// When the localized name is no valid object name, the fixed default name is used in
+			// its place. Otherwise the localized name is used.
+			if (!AlarmConfigurationChildObject.IsValidObjectName(stName))
 			{
 				stName = stDefaultName;
 			}
@@ -712,8 +712,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 		{
 			string stName = stLocalizedName;
 			// Same name choice as in AddPredefinedAlarmClass: the fixed default name replaces the
-			// localized name when IsValidObjectName returns true.
-			if (AlarmConfigurationChildObject.IsValidObjectName(stName))
+			// localized name when IsValidObjectName returns false.
+			if (!AlarmConfigurationChildObject.IsValidObjectName(stName))
 			{
 				stName = stDefaultName;
 			}
