@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.CodeARM
             if (op == Operator.Not)
             {
                 // A Boolean is inverted by XOR with 1, which only flips bit 0; other types take a
-                // bitwise NOT and then clear the bits above the type width.
+                // bitwise NOT, and narrow unsigned ones then clear the bits above the type width.
                 if (tc == TypeClass.Bool || tc == TypeClass.Bit)
                 {
                     uint Inst = MakeEmptyInstruction(SA_COP_AL);
@@ -475,7 +475,6 @@ namespace PELTELOR.ElreVia.CodeARM
 					switch (tc)
 					{
 						case TypeClass.Byte:
-						case TypeClass.SInt:
 						case TypeClass.USInt:
 							Inst = MakeEmptyInstruction (SA_COP_AL);
 							Rd = RegDest.Num << 12;
@@ -486,7 +485,6 @@ namespace PELTELOR.ElreVia.CodeARM
 							AppendInstruction (Inst | Rd | Rn | OpCode);
 							break;
 						case TypeClass.Word:
-						case TypeClass.Int:
 						case TypeClass.UInt:
 						case TypeClass.Enum:
 							Inst = MakeEmptyInstruction (SA_COP_AL);

@@ -104,6 +104,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void NotOfASignedIntegerKeepsItsSign()
+        {
+            string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();
+            // NOT 0 is -1 and so below 0: the complement of an INT or a SINT is not cut to its unsigned width.
+            Assert.Contains("00000014    E1E06006:\tMVN     R6, R6\n00000018    E3560000:\tCMP     R6, #0\n", listing);
+            Assert.Contains("0000002C    E1E06006:\tMVN     R6, R6\n00000030    E5CB6004:\tSTRB    R6, [R11, #4]\n", listing);
+        }
+
+        [Fact]
         public void ModOfARealIsRejected()
         {
             Assert.Null(Compile("PROGRAM E\nVAR r : REAL; n : DINT; END_VAR\nn := n + 1;\nr := r MOD 2;\nEND_PROGRAM", out RiscFrontEnd frontEnd, @"codegenerator\fpu", "True"));
