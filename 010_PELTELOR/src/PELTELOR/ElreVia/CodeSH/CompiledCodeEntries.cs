@@ -207,6 +207,7 @@ namespace PELTELOR.ElreVia.CodeSH
 		public bool ResolveLabel(int nDistance, string stLabel, IRiscBackEnd BackEnd)
 		{
 			uint uiBytes = this.CodeSize;
+			bool bFound = false;
 			for (int i=0; i<m_arLabels.Length; i++)
 			{
 				if (m_arLabels[i] == stLabel)
@@ -214,10 +215,10 @@ namespace PELTELOR.ElreVia.CodeSH
 					// A jump table entry is an offset from the table start. The table size is
 					// added because the given distance is measured from the end of the table.
 					m_arOffsets[i] = (int) (uiBytes + nDistance);
-					return true;
+					bFound = true;
 				}
 			}
-			return false;
+			return bFound;
 		}
 
 		public InstructionType InstrType
