@@ -23,7 +23,7 @@ namespace FenveZa.ElreVia.DriveStatus.UI
     public partial class DriveTripLogView : UserControl, INotifyPropertyChanged
     {
         /// <summary>
-        /// Set once on the first SetDeviceObject call; later calls are ignored.
+        /// Set by SetDeviceObject until an application is found; later calls are ignored.
         /// </summary>
         private IDeviceObject _deviceObject;
         private ITripManager _tripManager;
@@ -51,11 +51,11 @@ namespace FenveZa.ElreVia.DriveStatus.UI
         }
 
         /// <summary>
-        /// The first device wins, so login and logout handlers are attached only once.
+        /// The first device with an application wins, so login and logout handlers are attached only once.
         /// </summary>
         internal void SetDeviceObject(IDeviceObject deviceObject)
         {
-            if (_deviceObject == null)
+            if (_onlineApplication == null)
             {
                 _deviceObject = deviceObject;
 
