@@ -372,31 +372,31 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis
                         if (AxisType != AxisType.Encoder) continue;
                         turnsPropertyName = ParameterSet[parameterIndex].VisibleName;
                         turns = decimal.Parse(ParameterSet[parameterIndex].Value
-                            , NumberStyles.Number, CultureInfo.CurrentUICulture);
+                            , NumberStyles.Number, CultureInfo.InvariantCulture);
                         continue;
                     case TURNS_ADDRESS:
                         if (AxisType != AxisType.Drive && AxisType != AxisType.Remote) continue;
                         turnsPropertyName = ParameterSet[parameterIndex].VisibleName;
                         turns = decimal.Parse(ParameterSet[parameterIndex].Value
-                            , NumberStyles.Number, CultureInfo.CurrentUICulture);
+                            , NumberStyles.Number, CultureInfo.InvariantCulture);
                         continue;
                     case USER_UNITS_ADDRESS:
                         if (AxisType != AxisType.Encoder && AxisType != AxisType.Drive && AxisType != AxisType.Remote) continue;
                         userUnitsPropertyName = ParameterSet[parameterIndex].VisibleName;
                         userUnits = decimal.Parse(ParameterSet[parameterIndex].Value
-                            , NumberStyles.Number, CultureInfo.CurrentUICulture);
+                            , NumberStyles.Number, CultureInfo.InvariantCulture);
                         continue;
                     case DUAL_LOOP_TURNS_ADDRESS:
                         if (AxisType != AxisType.Drive) continue;
                         dualLoopTurnsPropertyName = ParameterSet[parameterIndex].VisibleName;
                         dualLoopTurns = decimal.Parse(ParameterSet[parameterIndex].Value
-                            , NumberStyles.Number, CultureInfo.CurrentUICulture);
+                            , NumberStyles.Number, CultureInfo.InvariantCulture);
                         continue;
                     case DUAL_LOOP_USER_UNITS_ADDRESS:
                         if (AxisType != AxisType.Drive) continue;
                         dualLoopUserUnitsPropertyName = ParameterSet[parameterIndex].VisibleName;
                         dualLoopUserUnits = decimal.Parse(ParameterSet[parameterIndex].Value
-                            , NumberStyles.Number, CultureInfo.CurrentUICulture);
+                            , NumberStyles.Number, CultureInfo.InvariantCulture);
                         continue;
                 }
 
@@ -495,7 +495,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis
                         // emitted as text. It just leaves accelerationAppl or decelerationAppl
                         // null, which triggers the missing-parameter error in the compatibility
                         // block.
-                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.CurrentUICulture, out decimal maxAccel))
+                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.InvariantCulture, out decimal maxAccel))
                         {
                             accelerationAppl = maxAccel;
                         }
@@ -503,7 +503,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis
                     }
                     case SRAMP_DECEL_ADDRESS:
                     {
-                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.CurrentUICulture, out decimal maxDecel))
+                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.InvariantCulture, out decimal maxDecel))
                         {
                             decelerationAppl = maxDecel;
                         }
@@ -525,7 +525,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Axis
                         }
                         // This reads parameterValue after the S-ramp override, so a disabled
                         // S-ramp gives a jerkAppl of 0 in the compatibility maximums.
-                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.CurrentUICulture, out decimal maxJerk))
+                        if (decimal.TryParse(parameterValue, DefaultNumberStyle, CultureInfo.InvariantCulture, out decimal maxJerk))
                         {
                             jerkAppl = maxJerk;
                         }
