@@ -24,7 +24,7 @@ namespace FenveZa.MachineControlStudio.AutoCode.AutoCodeObjects
         /// restoring the wrapped list.
         /// </summary>
         [DefaultSerialization("BaseGVLObject")]
-        [DefaultDuplication(DuplicationMethod.Shallow)]
+        [DefaultDuplication(DuplicationMethod.Deep)]
         [StorageVersion("1.7.94.10")]
         IGVLObject _gvlObject;
 
