@@ -2,6 +2,7 @@ using _3S.ElreVia.Core.Components;
 using FenveZa.Comms.Discovery;
 using FenveZa.CommsServer;
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 
@@ -69,9 +70,17 @@ namespace FenveZa.MachineControlStudio.NetworkScanner.Couplers
         /// <param name="address">An Address to find.</param>
         private void CreateCouplerObject(int category, int moduletype, Protocol protocol, CommsAddress address, Dispatcher d)
         {
-            // Runs on a worker thread; exceptions here are not observed, and then no completion
-            // event is raised.
-            var coupler = new NetworkCoupler(category, moduletype, protocol, address);
+            // Runs on a worker thread; if the scan throws, the completion event is still raised,
+            // with a coupler that did not answer and has no modules.
+            INetworkCoupler coupler;
+            try
+            {
+                coupler = new NetworkCoupler(category, moduletype, protocol, address);
+            }
+            catch (Exception)
+            {
+                coupler = new FailedCoupler(category, moduletype, protocol, address);
+            }
 
             d.BeginInvoke(new Action(() => RaiseComplete(coupler)));
         }
@@ -86,5 +95,34 @@ namespace FenveZa.MachineControlStudio.NetworkScanner.Couplers
         }
 
         #endregion Private Methods
+
+        /// <summary>
+        /// The coupler reported when a scan fails: the status of a coupler that did not answer, no
+        /// fitted modules, and the repository's modules of the category.
+        /// </summary>
+        private sealed class FailedCoupler : INetworkCoupler
+        {
+            public FailedCoupler(int category, int moduletype, Protocol protocol, CommsAddress address)
+            {
+                Cache = new RepositoryModuleCache(category, moduletype);
+                Protocol = protocol;
+                Address = address;
+            }
+
+            public Protocol Protocol { get; }
+
+            public CommsAddress Address { get; }
+
+            public IRepositoryModuleCache Cache { get; }
+
+            public CouplerScanStatus ScanStatus => CouplerScanStatus.CommsError;
+
+            public string CouplerName => null;
+
+            public IEnumerable<INetworkCouplerModule> FittedModules => new INetworkCouplerModule[0];
+
+            public void PopulateCoupler(int category, int moduletype, Protocol protocol, CommsAddress address) =>
+                throw new NotSupportedException();
+        }
     }
 }
