@@ -50,8 +50,8 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Environment
 		}
 
 		/// <summary>
-		/// A read that fails to send still counts as a response; only a timeout while waiting gives
-		/// false.
+		/// A read that fails to send still counts as a response; only a failed connection or a
+		/// timeout while waiting gives false.
 		/// </summary>
 		public bool CheckComms()
 		{
@@ -59,6 +59,10 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Environment
 			ECMPReadRequest comms = new ECMPReadRequest();
 			using (PollingCommsUser commsUser = NewPollingCommsUser(_protocol))
 			{
+				if (commsUser == null)
+				{
+					return false;
+				}
 				if (commsUser.Read(_address, comms) == T_STATUS.CS_SUCCESS)
 				{
 					// Wait for response.
@@ -99,7 +103,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.Environment
 
 			using (PollingCommsUser commsUser = NewPollingCommsUser(_protocol))
 			{
-				if (commsUser.ReadWithType(_address, comms) == T_STATUS.CS_SUCCESS)
+				if (commsUser != null && commsUser.ReadWithType(_address, comms) == T_STATUS.CS_SUCCESS)
 				{
 					object response;
 					if (WaitForResponse(commsUser, out response) == T_RESPONSE_STATUS.CS_SUCCESS)
