@@ -718,7 +718,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
 		private void OnBeforeCreateAppOnDevice(object sender, OnlineCancelEventArgs e)
 		{
 			// _hasProcessedDownload lets only one of the create-app and download events run the
-			// checks for the same download, until an application logout clears it.
+			// checks for the same download, until an application logout or a failed check clears it.
 			if (_canProcessBeforeDownload && !_hasProcessedDownload && IsFullDownload(e))
 			{
 				var app = ProjectHelper.FindObjectBelow<IApplicationObject>(e.ObjectGuid);
@@ -731,12 +731,13 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
 					{e.ObjectGuid, new[] {app.MetaObject.ObjectGuid}}
 				};
 
-				// Set before the checks run, so a failed or cancelled check is not repeated by the
-				// next event for this download.
+				// Set before the checks run, so the checks are not repeated by the next event for
+				// this download. A failed or cancelled check clears it, so a retried download is checked.
 				_hasProcessedDownload = true;
 
 				if (!DoChecks(appsByDeviceId))
 				{
+					_hasProcessedDownload = false;
 					e.Cancel(new CancelledByUserException());
 				}
 			}
@@ -765,6 +766,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
 
 				if (!DoChecks(appsByDeviceId))
 				{
+					_hasProcessedDownload = false;
 					e.Cancel(new CancelledByUserException());
 				}
 			}

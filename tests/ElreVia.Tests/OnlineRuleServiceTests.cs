@@ -108,6 +108,25 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "Error: Safe Torque Off Enable failed: Communications with the device before application login are not supported." }, messages);
         }
 
+        /// <summary>A download the checks cancelled is checked again when it is tried again (no logout in between).</summary>
+        [Fact]
+        public void ACancelledDownloadTriedAgainIsCheckedAgain()
+        {
+            var d = Device("1060 0205", false);
+            Download(d, out Exception error);
+            Assert.IsType<CancelledByUserException>(error);
+            IFrame frame = SystemInstances.Engine.Frame;
+            SystemInstances.Engine.Frame = null;
+            try
+            {
+                Assert.IsType<CancelledByUserException>(Record.Exception(() => HostRunner.Program.Run("download", d.app)));
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = frame;
+            }
+        }
+
         [Fact]
         public void AnOpenedProjectKeepsItsLibraryReferencesAndTheRunnerAddsOne()
         {
