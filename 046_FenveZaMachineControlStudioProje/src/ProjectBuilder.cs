@@ -236,10 +236,10 @@ namespace FenveZa.MachineControlStudio.ProjectBuilder
                             Resources.PouDefaultInterfaceText,
                             pouName);
                         pouObjectId = AddObject(pouObject, pouName, applicationObjectId);
-                        // A new POU is stored under pouName but the task refers to it by the
-                        // definition's default name; an existing POU is referred to by its own
+                        // A new POU is stored under pouName and the task refers to it by that
+                        // same name; an existing POU is referred to by its own
                         // project name.
-                        name = taskDefinition.DefaultName;
+                        name = pouName;
                     }
                     else
                     {

@@ -70,6 +70,21 @@ namespace ElreVia.Tests
             Assert.Empty(HostRunner.Program.Find("Generic").SubObjectGuids);
         }
 
+        /// <summary>An applications module's task from a definition calls the new POU by the name the POU is added
+        /// under (the definition's internal name).</summary>
+        [Fact]
+        public void AnApplicationsModuleTaskCallsItsNewPouByItsName()
+        {
+            Run("import-device-description", "-", Data("ApplicationsProgrammingData", "module.devdesc.xml"));
+            IProjectBuilder builder = NewBuilder();
+            Guid module = builder.AddTarget(new DeviceIdentification(4096, "1060 0320", "1.0.0.0"), "Module");
+            var definition = new FenveZa.Elrevia.Plugins.ApplicationsProgramming.CTTaskDefinition { InternalName = "MainTask", DefaultName = "Main", Priority = "1" };
+            var tasks = new Dictionary<FenveZa.Elrevia.Plugins.ApplicationsProgramming.ICTTaskDefinition, IecTimeInterval> { { definition, null } };
+            builder.AddDefaultObjectsToTarget(module, tasks, ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(StFactory), false);
+            Assert.Equal("MainTask", Assert.Single(Obj<ITaskObject>("Module/Plc Logic/Application/TaskConfiguration/MainTask").POUs).Name);
+            Assert.IsAssignableFrom<IPOUObject>(Obj<object>("Module/Plc Logic/Application/MainTask"));
+        }
+
         /// <summary>An entry names the newest installed description of its type and id, and a valid object name;
         /// the builder adds its device below the parent given.</summary>
         [Fact]
