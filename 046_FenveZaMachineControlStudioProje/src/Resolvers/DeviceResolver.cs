@@ -51,11 +51,13 @@ namespace FenveZa.MachineControlStudio.ProjectBuilder.Resolvers
         {
             get
             {
-                // Match requires both descriptions and relies on the == operator of the
-                // identification type, not on equality of the description objects.
+                // Match requires both descriptions and compares the type, id and version of the
+                // identifications, not equality of the description objects.
                 if (OnlineDeviceDescription != null &&
                     ProjectDeviceDescription != null &&
-                    OnlineDeviceDescription.DeviceIdentification == ProjectDeviceDescription.DeviceIdentification)
+                    Equals(OnlineDeviceDescription.DeviceIdentification.Type, ProjectDeviceDescription.DeviceIdentification.Type) &&
+                    Equals(OnlineDeviceDescription.DeviceIdentification.Id, ProjectDeviceDescription.DeviceIdentification.Id) &&
+                    Equals(OnlineDeviceDescription.DeviceIdentification.Version, ProjectDeviceDescription.DeviceIdentification.Version))
                     return true;
                 return false;
             }
