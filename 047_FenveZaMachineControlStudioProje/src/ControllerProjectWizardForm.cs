@@ -231,7 +231,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
         }
 
         /// <summary>
-        /// Collects the results whether the dialog closes by OK or Cancel. The cast throws when no
+        /// Collects the results whether the dialog closes by OK or Cancel. The factory stays null when no
         /// language is selected.
         /// </summary>
         private void OnFormClosing(object sender, FormClosingEventArgs e)
@@ -239,7 +239,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
             NewDeviceName = _deviceNameTextBox.Text;
 
             SelectedPouImplementationObjectFactory =
-                ((ImplObjectFactoryEntry)_languageComboBox.SelectedItem).Factory;
+                (_languageComboBox.SelectedItem as ImplObjectFactoryEntry)?.Factory;
 
             TasksToCreate = new List<Tuple<string, IecTimeInterval, _3S.ElreVia.TaskConfig.KindOfTask>>();
             foreach (object item in _tasksCheckedListBox.CheckedItems)
