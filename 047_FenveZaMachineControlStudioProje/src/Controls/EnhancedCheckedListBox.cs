@@ -83,7 +83,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
 
             var myBounds = e.Bounds;
 
-            if (AutoItemWidth)
+            if (AutoItemWidth && e.Index >= 0)
             {
                 // measure text width and set auto width
                 var myItemText = Items[e.Index].ToString();
@@ -123,7 +123,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
             // default row hit test.
             if (_itemXLocations?.Count > 0)
             {
-                for (var i = 0; i < _itemXLocations.Count; i++)
+                for (var i = 0; i < _itemXLocations.Count && i < Items.Count; i++)
                 {
                     // Item i covers the range from the sum of earlier widths (exclusive) up to
                     // that sum plus its own width; a click on x = 0 matches no item.
