@@ -90,7 +90,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
             if (sender is CheckedListBox)
             {
                 var listBox = sender as CheckedListBox;
-                var selectedItem = listBox.SelectedItem;
+                var selectedItem = listBox.Items[e.Index];
                 if (selectedItem is ICTTaskDefinition &&
                     ((ICTTaskDefinition)selectedItem).KindOfTask == KindOfTask.Cyclic)
                 {
@@ -127,8 +127,8 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
 
         private void ParentForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Expects the language combo box to hold a selected ImplObjectFactoryEntry.
-            SelectedPouImplementationObjectFactory = ((ImplObjectFactoryEntry)_languageComboBox.SelectedItem).Factory;
+            // The factory stays null when no language is selected.
+            SelectedPouImplementationObjectFactory = (_languageComboBox.SelectedItem as ImplObjectFactoryEntry)?.Factory;
             // Rebuilt on every closing attempt so a repeated closing does not hit duplicate keys
             // in Add.
             TasksToCreate = new Dictionary<ICTTaskDefinition, IecTimeInterval>();
