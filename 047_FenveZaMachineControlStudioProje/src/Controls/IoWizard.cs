@@ -171,9 +171,9 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
                     this.AddModule(this.availableSlices.SelectedItem.ToString().Split(' ')[0]);
                 }
 
-                // AddModule does not change the count, so the whole batch is counted here, and
-                // only when it keeps the total at or below MaxSlices.
-                this._numberOfSlices += (int)this.noSelectedSlicesSpinner.Value;
+                // AddModule does not change the count, so it is taken from the table rows here,
+                // and only when the batch keeps the total at or below MaxSlices.
+                this._numberOfSlices = this._initialSliceOptions.Rows.Count;
             }
         }
 
@@ -191,6 +191,11 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
                 // The row index is the control's ModuleIndex, which relies on the table rows and
                 // panel controls being in the same order.
                 this._initialSliceOptions.Rows.Remove(this._initialSliceOptions.Rows[removeIndex]);
+                foreach (IoModuleItem module in this.sliceLayoutPanel.Controls.OfType<IoModuleItem>())
+                {
+                    module.ModuleIndex = this.sliceLayoutPanel.Controls.IndexOf(module);
+                }
+
                 if (this._hScrollVisible != this.sliceLayoutPanel.HorizontalScroll.Visible)
                 {
                     this.ResizeForScroll(false);
@@ -325,8 +330,8 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
                     if (name != null)
                     {
                         this.AddModule(name);
-                        // The count follows each module whose name was resolved.
-                        this._numberOfSlices++;
+                        // The count follows the table rows, one per module added to the panel.
+                        this._numberOfSlices = this._initialSliceOptions.Rows.Count;
                     }
                 }
             }
@@ -489,18 +494,16 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
 
         private void AddModule(string module)
         {
-            this._initialSliceOptions.Rows.Add(new object[] { module });
             var slice = DeviceHelper.FenveZaIoSlices.FirstOrDefault(s => s.Key.Equals(this._slicesAndLookupKey[module]));
             var image = slice.Value?.DeviceInfo?.Image;
             var toolTip = slice.Value?.DeviceInfo?.Description;
-            // Without an image no control is added, but the table row above is still added.
-            if (image != null)
+            // The table row and the control are added together, so both stay in the same order;
+            // without an image the control shows the module's name only.
+            this._initialSliceOptions.Rows.Add(new object[] { module });
+            this.sliceLayoutPanel.Controls.Add(new IoModuleItem(module, image, toolTip));
+            if (this._hScrollVisible != this.sliceLayoutPanel.HorizontalScroll.Visible)
             {
-                this.sliceLayoutPanel.Controls.Add(new IoModuleItem(module, image, toolTip));
-                if (this._hScrollVisible != this.sliceLayoutPanel.HorizontalScroll.Visible)
-                {
-                    this.ResizeForScroll(true);
-                }
+                this.ResizeForScroll(true);
             }
         }
 
@@ -514,7 +517,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
             }
 
             this.errorProvider2.Clear();
-            this.AllowParentOK(true);
+            this.AllowParentOK(ProjectHelper.IsValidObjectName(this._deviceNameTextBox.Text));
         }
 
         private void SetScanStatusMessage(string status, Color? labelColour)
