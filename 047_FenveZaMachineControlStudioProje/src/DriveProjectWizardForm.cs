@@ -218,7 +218,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
         {
             if (DialogResult == DialogResult.OK)
             {
-                SelectedPouImplementationObjectFactory = ((ImplObjectFactoryEntry)_languageComboBox.SelectedItem).Factory;
+                SelectedPouImplementationObjectFactory = (_languageComboBox.SelectedItem as ImplObjectFactoryEntry)?.Factory;
                 TasksToCreate = new Dictionary<ICTTaskDefinition, IecTimeInterval>();
                 foreach (var entry in _tasksCheckedListBox.CheckedItems)
                 {
@@ -317,7 +317,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
         {
             if(!(sender is CheckedListBox))
                 return;
-            var item = ((CheckedListBox) sender).SelectedItem;
+            var item = ((CheckedListBox) sender).Items[e.Index];
             var t = item as ICTTaskDefinition;
             if ((t != null) && (t.KindOfTask == ClockKindOfTask))
             {
@@ -342,6 +342,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
                     {
                         flowLayoutPanelClockIntervalEditors.Controls.Remove((Control)rem);
                     }
+                    CanOk(this, EventArgs.Empty);
                 }
             }
 
