@@ -183,7 +183,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 			// TasksToCreate and the other outputs stay unset.
 			if (DialogResult == DialogResult.OK)
 			{
-				SelectedPouImplementationObjectFactory = ((ImplObjectFactoryEntry)_languageComboBox.SelectedItem).Factory;
+				SelectedPouImplementationObjectFactory = (_languageComboBox.SelectedItem as ImplObjectFactoryEntry)?.Factory;
 
 				TasksToCreate = new Dictionary<ICTTaskDefinition, IecTimeInterval>();
 				foreach (var checkedTask in _tasksCheckedListBox.CheckedItems)
@@ -344,6 +344,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 				flowLayoutPanelClockIntervalEditors.Controls.Clear();
 
 				CheckCyclicSetupVisibility();
+				TaskControl_IsValidChanged(this, EventArgs.Empty);
 
 				_tasksCheckedListBox.ColumnWidth = 150;
 
@@ -413,7 +414,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 		{
 			if (sender is CheckedListBox listBox)
 			{
-				object checkedListItem = listBox.SelectedItem;
+				object checkedListItem = listBox.Items[e.Index];
 				if (checkedListItem is ICTTaskDefinition task)
 				{
 					if (task.KindOfTask == KindOfTask.Cyclic)
@@ -440,6 +441,7 @@ namespace FenveZa.MachineControlStudio.ProjectWizards
 									flowLayoutPanelClockIntervalEditors.Controls.Remove(item);
 								}
 							}
+							TaskControl_IsValidChanged(this, EventArgs.Empty);
 						}
 					}
 				}
