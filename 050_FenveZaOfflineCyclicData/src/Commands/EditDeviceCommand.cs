@@ -37,7 +37,7 @@ namespace FenveZa.OfflineCyclicData.Commands
 		private static void OnEditDeviceExecute(object parameter)
 		{
 			// Accepts an ILinkDevice or an IMetaObject; any other parameter leaves this null
-			// before the editor call.
+			// and no editor is opened.
 			IMetaObject metaObject = null;
 			if (parameter is ILinkDevice)
 			{
@@ -46,6 +46,11 @@ namespace FenveZa.OfflineCyclicData.Commands
 			else if (parameter is IMetaObject)
 			{
 				metaObject = parameter as IMetaObject;
+			}
+
+			if (metaObject == null)
+			{
+				return;
 			}
 
 			// Opens the device in Device Editor
