@@ -40,13 +40,13 @@ namespace FenveZa.OfflineCyclicData.Controls
         /// </summary>
         public void ValidateRefresh()
         {
-            // Only text that parses as an int and differs from Value is replaced by Value;
+            // Only text that parses as an int and differs from Value is registered as Value;
             // unparsable text is left unchanged.
             if (_textBoxPart != null && int.TryParse(_textBoxPart.Text, out var  val))
             {
                 if (val != Value)
                 {
-                    _textBoxPart.Text = Value.ToString();
+                    Value = val;
                 }
             }
         }
