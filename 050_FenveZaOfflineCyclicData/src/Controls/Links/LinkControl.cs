@@ -395,16 +395,29 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 			FenveZa.OfflineCyclicData.Controls.Links.LinkControl ctrl = d as FenveZa.OfflineCyclicData.Controls.Links.LinkControl;
 			if (ctrl != null)
 			{
-				// A handler is added every time a Devices collection is assigned. Each change to
-				// that collection runs a full rebuild, except while one is already in progress.
-				ctrl.Devices.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler((object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs args) => 
-					{
-					if (!ctrl._rebuilding)
-					{
-						ctrl.RebuildInternalDeviceAndLinkList();
-					}
-					});
+				// A handler is added every time a Devices collection is assigned, and removed from
+				// the collection it replaces. Each change to that collection runs a full rebuild,
+				// except while one is already in progress.
+				System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.ViewModel.TopLevelDeviceViewModel> oldDevices = e.OldValue as System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.ViewModel.TopLevelDeviceViewModel>;
+				if (oldDevices != null)
+				{
+					oldDevices.CollectionChanged -= ctrl.OnDevicesCollectionChanged;
+				}
+				if (ctrl.Devices != null)
+				{
+					ctrl.Devices.CollectionChanged += ctrl.OnDevicesCollectionChanged;
+				}
 				ctrl.RebuildInternalDeviceAndLinkList();
+			}
+		}
+		/// <summary>
+		/// Handles changes to the Devices collection.
+		/// </summary>
+		private void OnDevicesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs args)
+		{
+			if (!_rebuilding)
+			{
+				RebuildInternalDeviceAndLinkList();
 			}
 		}
 		/// <summary>
@@ -1363,7 +1376,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 		/// </summary>
 		private void OnLinkLineMouseMove(object sender, System.Windows.Input.MouseEventArgs e)
 		{
-			 if ((e.LeftButton == System.Windows.Input.MouseButtonState.Pressed) && IsDragging)
+			 if ((e.LeftButton == System.Windows.Input.MouseButtonState.Pressed) && IsDragging && !ReadOnly && !MonitoringEnabled)
 			 {
 				 var mousePosition = e.GetPosition(_canvas);
 
@@ -1382,8 +1395,8 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 								 double lineX = linkLineKey.Value.Start.X;
 
 								 // stops too many link switches from occuring
-								 if (System.Math.Abs(mX - lineX) <= LinkSeparation ||
-								     System.Math.Abs(lineX - mX) <= LinkSeparation)
+								 if (System.Math.Abs(mX - lineX) < LinkSeparation / 2 ||
+								     System.Math.Abs(lineX - mX) < LinkSeparation / 2)
 								 {
 									 SwitchLinks(link, linkLineKey.Key);
 									 // Draw inside SwitchLinks rebuilds _linkLines. The loop has
@@ -1754,7 +1767,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 					e.Handled = true;
 					if (_currentSelection == null)
 					{
-						if (_links.Count > 0)
+						if (_links != null && _links.Count > 0)
 						{
 							toSelect = _links[_links.Count - 1];
 						}
@@ -1774,7 +1787,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 							else
 							{
 								int newIdx = idx - 1;
-								if (_links.Count > newIdx)
+								if (newIdx >= 0 && _links.Count > newIdx)
 								{
 									toSelect = _links[newIdx];
 								}
@@ -1787,7 +1800,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 					e.Handled = true;
 					if (_currentSelection == null)
 					{
-						if (_links.Count > 0)
+						if (_links != null && _links.Count > 0)
 						{
 							toSelect = _links[0];
 						}
@@ -1881,6 +1894,8 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 			 e)
 		{
 			base.OnPreviewMouseDown(e);
+			// Each press ends any earlier drag; a press on a link line starts a new one.
+			IsDragging = false;
 			// Focus is taken on press so that the keys in OnKeyDown reach this control.
 			if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && !IsFocused
 				)
