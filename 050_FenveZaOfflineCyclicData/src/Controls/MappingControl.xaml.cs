@@ -462,10 +462,10 @@ namespace FenveZa.OfflineCyclicData.Controls
                 // to navigate to - but requires a form of ListBoxItem in order to set focus.
                 if (e.Key == Key.Tab)
                 {
-                    if (cell == null)
+                    if (cell == null && grid.CurrentCell.Column != null)
                     {
                         // With no selected cell, fall back to the cell in the selected row and
-                        // current column. This throws if there is no current column.
+                        // current column, when there is one.
                         cell = grid.GetCell(grid.SelectedIndex, grid.CurrentCell.Column.DisplayIndex);
                     }
                     if (cell != null)
