@@ -13,6 +13,20 @@ namespace FenveZa.OfflineCyclicData.Controls
         {
             if (d is UIElement uiElement)
             {
+                // IsVisible is a reference count: the replaced value loses only the count this
+                // element gave it, which it holds while the element is visible.
+                if (uiElement.IsVisible)
+                {
+                    if (e.OldValue is IOnlineValue oldValue)
+                    {
+                        oldValue.IsVisible = false;
+                    }
+                    else if (e.OldValue is IOnlineValueCollection oldCollection)
+                    {
+                        oldCollection.IsVisible = false;
+                    }
+                }
+
                 if (e.NewValue is IOnlineValue value)
                 {
                     if (uiElement.IsVisible)
@@ -22,9 +36,10 @@ namespace FenveZa.OfflineCyclicData.Controls
                         value.IsVisible = true;
                     }
 
-                    // A new handler is added on every assignment and is never removed. Earlier
-                    // values keep receiving visibility updates after being replaced.
-                    uiElement.IsVisibleChanged += (sender, arg) => value.IsVisible = (bool)arg.NewValue;
+                    // A single shared handler is kept per element; it reads the currently attached
+                    // values, so replaced values no longer receive visibility updates.
+                    uiElement.IsVisibleChanged -= OnHostIsVisibleChanged;
+                    uiElement.IsVisibleChanged += OnHostIsVisibleChanged;
                 }
                 else if (e.NewValue is IOnlineValueCollection collection)
                 {
@@ -33,7 +48,27 @@ namespace FenveZa.OfflineCyclicData.Controls
                         collection.IsVisible = true;
                     }
 
-                    uiElement.IsVisibleChanged += (sender, arg) => collection.IsVisible = (bool)arg.NewValue;
+                    uiElement.IsVisibleChanged -= OnHostIsVisibleChanged;
+                    uiElement.IsVisibleChanged += OnHostIsVisibleChanged;
+                }
+            }
+        }
+
+        private static void OnHostIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs arg)
+        {
+            if (sender is DependencyObject d)
+            {
+                var visible = (bool)arg.NewValue;
+                var value = GetOnlineValue(d);
+                if (value != null)
+                {
+                    value.IsVisible = visible;
+                }
+
+                var collection = GetOnlineValueCollection(d);
+                if (collection != null)
+                {
+                    collection.IsVisible = visible;
                 }
             }
         }
