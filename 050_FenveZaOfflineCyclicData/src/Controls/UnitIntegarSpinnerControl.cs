@@ -437,6 +437,8 @@ namespace FenveZa.OfflineCyclicData.Controls
             if (c != null)
             {
                 c.SetMinMaxValues();
+                if (c.Min <= c.Max)
+                    c.UpdateValue(c.Value);
             }
         }
         /// <summary>
@@ -546,7 +548,8 @@ namespace FenveZa.OfflineCyclicData.Controls
                         return;
                     }
                     // If nothing divides evenly, or only nanoseconds are supported, the selection
-                    // stays as it was. After BuildUnitsList, that is the base unit.
+                    // falls back to the base unit.
+                    SelectedTimeUnit = TimeUnit.Nano;
                     break;
 
                 case TimeUnit.Micro:
