@@ -110,6 +110,12 @@ namespace FenveZa.OfflineCyclicData.EditorPages
             APEnvironment.DeviceManager.DeviceUpdating -= this.DeviceManager_DeviceUpdating;
 
             this.DisposeInternal(disposing);
+            if (disposing && this.EditorControl != null)
+            {
+                this.EditorControl.PropertyChanged -= editorControl_PropertyChanged;
+                (this.EditorControl as IDisposable)?.Dispose();
+            }
+
             base.Dispose(disposing);
         }
 
