@@ -161,7 +161,7 @@ namespace FenveZa.OfflineCyclicData.Editors.WinformsHost
                 objectManager.ProjectSaved -= OnProjectSaved;
             }
 
-            var onlineManager = SystemInstances.OnlineMgr as IOnlineManager13;
+            var onlineManager = SystemInstances.OnlineMgr as IOnlineManager5;
             if (onlineManager != null)
             {
                 onlineManager.AfterApplicationLogin -= this.OnAfterApplicationLogin;
