@@ -195,6 +195,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheDeviceWrapperListsEveryLinkDeviceBelowOneModule()
+        {
+            Guid drive = DriveWithLinkNodes("RtTwoLinks");
+            Assert.True(Program.Run("add-object", "CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54", "Drive/Rt", "Second link"));
+            var wrapper = new FenveZa.OfflineCyclicData.Objects.DeviceObjectWrapper(Program.Project, drive);
+            Assert.Equal(new[] { "Module link", "Second link" }, wrapper.Options.Select(o => o.MetaObject.Name));
+        }
+
+        [Fact]
         public void ThePrintoutListsEachLinkWithItsDirectionTheMappingsInUseAndItsSettings()
         {
             IMapping mapping(MappingType type, string name, int slot)

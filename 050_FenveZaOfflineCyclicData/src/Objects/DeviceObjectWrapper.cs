@@ -30,9 +30,9 @@ namespace FenveZa.OfflineCyclicData.Objects
 		/// <param name="objectguid">The device object GUID.</param>
 		public DeviceObjectWrapper(int handle, Guid objectguid) : base(handle, objectguid)
 		{
-			// Keyed by sub-object index so Options comes out in slot order; a second link below
-			// the same slot throws on the duplicate key.
-			var options = new SortedDictionary<int, LinkDeviceWrapper>();
+			// Keyed by sub-object index so Options comes out in slot order; links below the
+			// same slot keep the order they were found in.
+			var options = new SortedDictionary<int, List<LinkDeviceWrapper>>();
 
 			foreach (var subObjectGuid in MetaObject.SubObjectGuids)
 			{
@@ -52,12 +52,13 @@ namespace FenveZa.OfflineCyclicData.Objects
 					var links = ProjectHelper.FindAllObjectsBelow<ILinkDevice>(metaObjectStub);
 					foreach (var link in links)
 					{
-						options.Add(metaObjectStub.Index, new LinkDeviceWrapper(Handle, ((IObject)link).MetaObject.ObjectGuid, metaObjectStub.Index));
+						if (!options.ContainsKey(metaObjectStub.Index)) { options[metaObjectStub.Index] = new List<LinkDeviceWrapper>(); }
+						options[metaObjectStub.Index].Add(new LinkDeviceWrapper(Handle, ((IObject)link).MetaObject.ObjectGuid, metaObjectStub.Index));
 					}
 				}
 			}
 
-			Options = options.Values.ToList();
+			Options = options.Values.SelectMany(l => l).ToList();
 		}
 
 		/// <summary>
