@@ -109,9 +109,9 @@ namespace FenveZa.OfflineCyclicData.Objects
         {
             base.OnObjectAdded(sender, e);
             IMetaObjectStub stub = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
-            // Any child added under this device is wrapped as a link here, with no check on its
-            // object type, unlike the constructor and the remove handler.
-            if(stub.ParentObjectGuid == ObjectGuid)
+            // Only cyclic links added under this device are wrapped as links here, as in the
+            // constructor and the remove handler.
+            if(typeof(ICyclicLink).IsAssignableFrom(stub.ObjectType) && stub.ParentObjectGuid == ObjectGuid)
             {
                 InternalAddLink(stub.ProjectHandle, stub.ObjectGuid);
             }
