@@ -751,11 +751,19 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 			}
 		}
 		/// <summary>
-		/// Hands the monitors back to the monitor manager. Event handlers on them are not detached
-		/// here.
+		/// Hands the monitors back to the monitor manager. Event handlers on them are detached
+		/// here first.
 		/// </summary>
 		internal void Release()
 		{
+			if (this.Device != null)
+			{
+				((INotifyPropertyChanged)this.Device.Operational).PropertyChanged -= new PropertyChangedEventHandler(this.OnLinkPropertyChanged);
+			}
+			if (this.Transmitter?.Monitor != null)
+			{
+				((INotifyPropertyChanged)this.Transmitter.Monitor.State).PropertyChanged -= new PropertyChangedEventHandler(this.OnLinkPropertyChanged);
+			}
 			if (this.Transmitter?.Monitor?.MetaObject != null)
 			{
 				CyclicSysInstances.MonitorManager.ReleaseMonitor<MonitoredLinkViewModel>(this.Transmitter.Monitor.MetaObject, this.Transmitter);
@@ -763,6 +771,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 			}
 			foreach (MonitoredLinkViewModel receiveLink in this.ReceivingLinks)
 			{
+				INotifyPropertyChanged rxMonitor = receiveLink.Monitor as INotifyPropertyChanged;
+				if (rxMonitor != null)
+				{
+					rxMonitor.PropertyChanged -= new PropertyChangedEventHandler(this.OnLinkPropertyChanged);
+				}
 				if (receiveLink.Monitor?.MetaObject != null)
 				{
 					CyclicSysInstances.MonitorManager.ReleaseMonitor<MonitoredLinkViewModel>(receiveLink.Monitor.MetaObject, receiveLink);
