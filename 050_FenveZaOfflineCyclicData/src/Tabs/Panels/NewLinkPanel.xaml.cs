@@ -728,6 +728,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                                                                           NoOfMappings,
                                                                           Section.MetaObject.ObjectGuid);
 
+            if(pLink == null)
+            {
+                return false;
+            }
+
             if(pLink != null)
             {
                 // The created link is located among the publisher's view-model links by object
