@@ -73,14 +73,18 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				if (!_rebuilding && SubscribingDevice != null) {
 					foreach (SubscribingDevice device in SubscribingDevice.Devices) {
 						if (device.IsSubscribingToActiveLink && device.SubscribingLink != null) {
-							// Raises the shared value to this device's minimum, so every later
-							// device in the loop also gets at least this value.
+							// Raises the shared value to this device's minimum, so every
+							// device gets at least this value.
 							if (_timeout < device.SubscribingLink.MinTimeout) {
 								//Keep timeout over minimum
 
 								_timeout = device.SubscribingLink.MinTimeout;
 							}
+						}
+					}
 
+					foreach (SubscribingDevice device in SubscribingDevice.Devices) {
+						if (device.IsSubscribingToActiveLink && device.SubscribingLink != null) {
                             device.SubscribingLink.TimeoutHandler.Timeout = _timeout;
 						}
 					}
