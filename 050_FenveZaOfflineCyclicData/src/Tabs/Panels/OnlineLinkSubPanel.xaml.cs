@@ -104,8 +104,20 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             // StatusDetail is created by InitializeComponent, so this hook must come after it.
             // Every change to that TextBlock's Text refreshes the status, colour, solution and the
             // parent entry.
-            DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock))
-                .AddValueChanged(this.StatusDetail, this.OnStatusDetailChanged);
+            DependencyPropertyDescriptor statusDetailTextDescriptor = DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock));
+            statusDetailTextDescriptor.AddValueChanged(this.StatusDetail, this.OnStatusDetailChanged);
+            // The hook is detached while the panel is unloaded and attached again when it is loaded,
+            // taking a text that changed meanwhile.
+            this.Loaded += (s, e) =>
+            {
+                statusDetailTextDescriptor.RemoveValueChanged(this.StatusDetail, this.OnStatusDetailChanged);
+                statusDetailTextDescriptor.AddValueChanged(this.StatusDetail, this.OnStatusDetailChanged);
+                if (!string.IsNullOrEmpty(this.StatusDetail.Text) && this.StatusDetail.Text != this.ItemStatusDetail)
+                {
+                    this.OnStatusDetailChanged(this.StatusDetail, EventArgs.Empty);
+                }
+            };
+            this.Unloaded += (s, e) => statusDetailTextDescriptor.RemoveValueChanged(this.StatusDetail, this.OnStatusDetailChanged);
             // Exposes the panel to bindings through a property that raises change notification.
             this.ThisPanel = this;
 
