@@ -108,8 +108,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
         internal void Active(bool isActive)
         {
             // Activating rebuilds monitors only if the selection differs from the one last
-            // recorded. Releasing here leaves _selectedItem unchanged, so reactivating on the same
-            // selection creates no monitors.
+            // recorded. Releasing here also clears _selectedItem, so reactivating on the same
+            // selection creates the monitors again.
             if (isActive)
             {
                 this.UpdateMonitors();
@@ -117,6 +117,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
             else
             {
                 this.ReleaseMonitors();
+                this._selectedItem = null;
             }
         }
 
