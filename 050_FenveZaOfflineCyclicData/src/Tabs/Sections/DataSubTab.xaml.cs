@@ -176,6 +176,11 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections
                     if (device.ReadObject.DeviceCapabilities.NonSyncCapabilities.DefaultSamplePeriod < DefaultSlaveSamplePeriod)
                         DefaultSlaveSamplePeriod = device.ReadObject.DeviceCapabilities.NonSyncCapabilities.DefaultSamplePeriod;
                 }
+                if (DefaultMasterSamplePeriod < MinMasterSamplePeriod)
+                    DefaultMasterSamplePeriod = MinMasterSamplePeriod;
+                if (DefaultSlaveSamplePeriod < MinSlaveSamplePeriod)
+                    DefaultSlaveSamplePeriod = MinSlaveSamplePeriod;
+
                 // update the view model in case the sample periods in the UI will outside the correct range
                 Section.MasterSamplePeriod = DefaultMasterSamplePeriod;
                 Section.SlavesSamplePeriod = DefaultSlaveSamplePeriod;
