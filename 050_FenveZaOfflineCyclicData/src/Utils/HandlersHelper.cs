@@ -88,7 +88,7 @@ namespace FenveZa.OfflineCyclicData.Utils
                             { return (EventType)_section.ReadObject.TimeoutHandler.EventType; }
                             return (EventType) _section.ReadObject.CyclicTimeoutHandler.EventType;
                         }
-                        return (EventType)_section.WriteObject.LateDataHandler.EventType;
+                        return (EventType)_section.ReadObject.LateDataHandler.EventType;
                     }
                     return EventType.NoEvent;
                 }
