@@ -440,7 +440,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 					return false;
 				bool multicastAddressesAvailable = Pool.AvailableAddresses.Any();
 				// Broadcast can switch to multicast whenever at least one pool address is free.
-				if (TransportAddress.Equals(IPAddress.Broadcast) && multicastAddressesAvailable)
+				if (Equals(TransportAddress, IPAddress.Broadcast) && multicastAddressesAvailable)
 				{
 					return true;
 				}
@@ -468,7 +468,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
 					// Broadcast is locked only for an Easy Mode link already on broadcast, with no
 					// free multicast addresses and two or more subscribers, since multicast is
 					// then unavailable.
-					if (TransportAddress.Equals(IPAddress.Broadcast) && !Pool.AvailableAddresses.Any())
+					if (Equals(TransportAddress, IPAddress.Broadcast) && !Pool.AvailableAddresses.Any())
 					{
 						IEnumerable<ILinkDevice> devices = CyclicSysInstances.LinkManager.GetReadOnlyLinkDevices(ReadModel.LinkId, LinkDirection.Subscribe);
 						if ((devices != null) && (devices.Count() >= 2))
