@@ -388,9 +388,9 @@ namespace FenveZa.OfflineCyclicData.ViewModel
             {
                 foreach (var link in e.OldItems.OfType<FrameworkObjectWrapper<ICyclicLink>>())
                 {
-                    // A link view model without a meta object is matched first and removed,
-                    // whichever link was reported removed.
-                    var linkViewModel = Links.FirstOrDefault(l => l.MetaObject == null ||
+                    // Only a link view model whose meta object matches the removed link is
+                    // removed.
+                    var linkViewModel = Links.FirstOrDefault(l => l.MetaObject != null &&
                                                                   (l.MetaObject.ProjectHandle == link.Handle &&
                                                                   l.MetaObject.ObjectGuid == link.ObjectGuid));
                     // Removed link view models are not disposed here.
