@@ -433,6 +433,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                 // rebuilds every wrapper and tab from the stored objects.
                 Save(true);
                 SystemInstances.ObjectMgr.RemoveObject(tab.Section.MetaObject.ProjectHandle, tab.Section.MetaObject.ObjectGuid);
+                _meta = null;
 
                 //this forces a reload of the gui.
                 Init();
