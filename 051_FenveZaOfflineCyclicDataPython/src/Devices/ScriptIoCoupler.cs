@@ -45,6 +45,11 @@ namespace FenveZa.OfflineCyclicData.Python.Devices
         private IObjectFactory _objFactory;
 
         /// <summary>
+        /// The executor used to create the script io modules
+        /// </summary>
+        private IScriptExecutor4 _executor;
+
+        /// <summary>
         /// Gets the ObjMrg
         /// </summary>
         /// <value>ObjMrg.</value>
@@ -62,6 +67,7 @@ namespace FenveZa.OfflineCyclicData.Python.Devices
             : base(executor, device)
         {
             this._objFactory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(ObjectGuids.Elrevia.DeviceObjectFactory);
+            this._executor = executor;
             this._ioModules = new List<IScriptIoModule>();
             this._ioModulesFromScan = new List<Tuple<int, string, IDeviceDescription>>();
             // Modules are read from the ELREVIA device above the link device, and not from the
@@ -249,6 +255,19 @@ namespace FenveZa.OfflineCyclicData.Python.Devices
                 {
                     // Modules are added in scan order with index -1.
                     this.AddDevice(handle, parentId, m.Item3);
+                }
+
+                // rebuild the current io module list from the new device tree
+                this._ioModules.Clear();
+                int cnt = 1;
+                foreach (IDeviceObject childDevice in ProjectHelper.FindAllObjectsBelow<IDeviceObject>(parentId).Where(d => d.DeviceIdentification.Type == 68))
+                {
+                    ScriptIoModule module = new ScriptIoModule(this._executor, childDevice, cnt);
+                    if (module.Channels > 0)
+                    {
+                        this._ioModules.Add(module);
+                        ++cnt;
+                    }
                 }
             }
         }
