@@ -330,6 +330,18 @@ namespace ElreVia.Tests
             Assert.DoesNotContain("Analog slice", mappings[1]);
         }
 
+        /// <summary>A second link from a coupler maps only the modules that no other link maps yet.</summary>
+        [Fact]
+        public void ASecondLinkFromACouplerMapsOnlyTheModulesLeftOver()
+        {
+            string output = RunCouplers(" + add-object 7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6 - D1 4096 \"1060 0313\" 1.0.0.0 + add-object CF679ACA-5A77-4A95-A9A8-BDB00C8BBA54 D1 RT"
+                + " + run-script \"" + OfflineCyclicEngineTests.Data("coupler-links.py") + "\" + run-script \"" + OfflineCyclicEngineTests.Data("module-mapping.py") + "\"", out int exitCode);
+            Assert.Equal(0, exitCode);
+            string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
+            Assert.Contains("'Analog slice_Channel0'", Assert.Single(lines, l => l.StartsWith("Publish_Cyclic_ID9 ")));
+            Assert.DoesNotContain("'Analog slice_Channel0'", Assert.Single(lines, l => l.StartsWith("Publish_Cyclic_ID10 ")));
+        }
+
         /// <summary>A task of a drive's application opens in 016's task editor, the one its selector leaves; a task
         /// pasted into the task configuration that has it is refused.</summary>
         [Fact]

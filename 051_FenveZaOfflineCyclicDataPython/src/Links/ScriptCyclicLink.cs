@@ -193,8 +193,8 @@ namespace FenveZa.OfflineCyclicData.Python.Links
         /// <returns>List of modules which hasn't been mapped currently.</returns>
         private Tuple<List<IScriptIoModule>, bool> NoExistingMappingModules(List<IScriptIoModule> modules, bool publishing)
         {
-            // The list starts as a copy of every candidate module, so a module is never removed
-            // here. The loop below can only add modules that are not yet in the list.
+            // The list starts as a copy of every candidate module. The loop below removes the
+            // modules that another link already maps.
             List<IScriptIoModule> noExisting = new List<IScriptIoModule>(modules);
 
             //Check for any other links which mapping same type of mapping which HMI is looking to map necessary mapping
@@ -213,13 +213,15 @@ namespace FenveZa.OfflineCyclicData.Python.Links
 
                 foreach (IScriptIoModule module in modules)
                 {
-                    if (er.Mappings.Any((IMapping m) => m.Name.StartsWith(module.Name)) ||
-                        noExisting.Contains(module))
+                    // A module's mappings name it as their owner; a name prefix would also match
+                    // another module whose name starts with this one's ("AI" and "AI_1").
+                    if (!er.Mappings.Any((IMapping m) => m.Owner == module.DeviceId) ||
+                        !noExisting.Contains(module))
                     {
                         continue;
                     }
 
-                    noExisting.Add(module);
+                    noExisting.Remove(module);
                 }
             }
 
