@@ -31,8 +31,8 @@ namespace FenveZa.OfflineCyclicData.Python.Monitoring
 
         /// <summary>
         /// The comms user is created lazily on first use. If it fails to start, a
-        /// CommsServerException is thrown and _user stays set, so later calls reuse the same
-        /// instance without starting it again.
+        /// CommsServerException is thrown and _user stays unset, so a later call creates and
+        /// starts a new instance.
         /// </summary>
         private ASynchronousCommsUser CommsUser
         {
@@ -40,8 +40,9 @@ namespace FenveZa.OfflineCyclicData.Python.Monitoring
             {
                 if (_user == null)
                 {
-                    _user = new ASynchronousCommsUser();
-                    if (_user.Go(_protocol) != T_STATUS.STATUS_OK) throw new CommsServerException();
+                    var user = new ASynchronousCommsUser();
+                    if (user.Go(_protocol) != T_STATUS.STATUS_OK) throw new CommsServerException();
+                    _user = user;
 
                     var timeoutCollection = new CommunicationsTimeouts(CommunicationsTimeouts.Default);
                     // Adds 2000 to the default timeouts before they are applied.
@@ -279,9 +280,8 @@ namespace FenveZa.OfflineCyclicData.Python.Monitoring
                     {
                         string[] fwversions = fwstring.Remove(0, 4).Split('.');
 
-                        // int.Parse throws on a non-numeric part, and that exception is raised
-                        // inside the comms response handler.
-                        if (fwversions.Length >= 2 && Version.Parse($"{int.Parse(fwversions[0])}.{int.Parse(fwversions[1])}") >= Version.Parse("2.0"))
+                        // A non-numeric part leaves the older API selected.
+                        if (fwversions.Length >= 2 && int.TryParse(fwversions[0], out int fwMajor) && int.TryParse(fwversions[1], out int fwMinor) && fwMajor >= 0 && fwMinor >= 0 && Version.Parse($"{fwMajor}.{fwMinor}") >= Version.Parse("2.0"))
                         {
                             _isV2Api = true;
                         }
