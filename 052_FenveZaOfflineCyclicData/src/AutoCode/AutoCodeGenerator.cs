@@ -325,10 +325,10 @@ namespace FenveZa.OfflineCyclicData.AutoCode
                 {
                     // Takes the text from "Channel" onward and uses its eighth character (index 7)
                     // as the channel digit, e.g. "AI_Channel2" gives "2". Only one digit is read,
-                    // so channel 12 would give "1". If the name has no "Channel", IndexOf returns
-                    // -1 and Substring throws.
-                    string channelId = singleMapping.Name.Substring(
-                        singleMapping.Name.IndexOf("Channel", StringComparison.Ordinal));
+                    // so channel 12 would give "1". If the name has no "Channel", the mapping is
+                    // skipped.
+                    int channelIndex = singleMapping.Name.IndexOf("Channel", StringComparison.Ordinal);
+                    string channelId = channelIndex >= 0 ? singleMapping.Name.Substring(channelIndex) : null;
                     if (!(channelId is null) && channelId.Length >= 8)
                     {
                         string channelNumberString = channelId.Substring(7, 1);
