@@ -41,6 +41,18 @@ namespace ElreVia.Tests
             Assert.False(adorner.ShouldBeHidden(HostRunner.Program.Project, Guid("D1/RT")));
         }
 
+        /// <summary>A link's mapping mode set to Variable gives its mappings in use the type Single.</summary>
+        [Fact]
+        public void ALinksVariableMappingModeGivesItsMappingsTheirType()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, Guid("D1/RT/Publish_Sync_ID5"));
+            var link = (ICyclicLink)meta.Object;
+            link.MappingMode = MappingMode.Variable;
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            Assert.Equal(new[] { MappingType.Single }, link.Mappings.Where(m => m.Type != MappingType.Empty).Select(m => m.Type).Distinct().ToArray());
+        }
+
         /// <summary>A link keeps the prefix of its direction: a rename without it is refused.</summary>
         [Fact]
         public void ALinksNewNameMustStartWithItsDirectionsPrefix()

@@ -427,8 +427,11 @@ namespace FenveZa.OfflineCyclicData.Links
                             mapping.Menu = _mappingsMenu;
                             mapping.Param = parameter;
                             break;
-                        // A value of IecCanOpen reaches this branch and throws after the field has
-                        // already changed. The property-changed event is then not raised.
+                        case MappingMode.Variable:
+                            mapping.Type = CyclicSysInstances.MappingHelper.GetMappingType(this);
+                            break;
+                        // A value outside the enum reaches this branch and throws after the field
+                        // has already changed. The property-changed event is then not raised.
                         default:
                             throw new ArgumentOutOfRangeException("value");
                     }
