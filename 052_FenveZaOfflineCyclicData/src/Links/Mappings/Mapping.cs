@@ -271,7 +271,7 @@ internal class Mapping : CTGenericObject2, IMapping
 	public void Reset()
 	{
 		Type = MappingType.Empty;
-		Mask = ushort.MaxValue;
+		Mask = uint.MaxValue;
 		Description = String.Empty;
 		IecObjectType = null;
 		Owner = Guid.Empty;
