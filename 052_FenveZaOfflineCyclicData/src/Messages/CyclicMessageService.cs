@@ -59,7 +59,7 @@ namespace FenveZa.OfflineCyclicData.Messages
             {
                 // The message is formatted inside the posted delegate, so args are read when it
                 // runs, not when the call is made.
-                SystemInstances.MessageStorage.AddMessage(BuildMessageCategory,
+                SystemInstances.MessageStorage.AddMessage(LinksBuildMessageCategory,
                     new CyclicMessage(string.Format(format, args), serverity, objectGuid));
             }, null);
         }
