@@ -35,16 +35,17 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             get
             {
                 // The comms user is created lazily on first use. If it does not reach OPERATING it
-                // throws, and _user keeps the new instance, so the next call returns it without
-                // retrying Go.
+                // throws, and _user stays null, so the next call creates a new one and tries Go again.
                 if (_user == null)
                 {
-                    _user = new ASynchronousCommsUser();
-                    if (_user.Go(Protocol) != T_STATUS.OPERATING)
+                    var user = new ASynchronousCommsUser();
+                    if (user.Go(Protocol) != T_STATUS.OPERATING)
                     {
+                        user.Dispose();
                         throw new MonitorFailedToStartException();
                     }
                     ASynchronousCommsUser.SetTimeouts(CommunicationsTimeouts.Default);
+                    _user = user;
                 }
 
                 return _user;
