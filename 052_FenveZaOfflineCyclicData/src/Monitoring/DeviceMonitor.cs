@@ -142,6 +142,8 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         public ILinkMonitor GetLinkMonitor(int linkId, LinkDirection direction)
         {
             var tuple = Tuple.Create(linkId, direction);
+            lock (_linkMonitors)
+            {
             if (_linkMonitors.ContainsKey(tuple))
             {
                 // A cached monitor whose link has lost its meta object is dropped, so a fresh one
@@ -167,6 +169,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 }
             }
             return _linkMonitors[tuple];
+            }
         }
 
         #endregion
@@ -188,7 +191,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 {
                     // With no link monitors, All is true, so health then depends only on the comms
                     // state and the two device flags.
-                    return _linkMonitors.All(l =>
+                    return GetLinkMonitorsSafe().All(l =>
                     {
                         return l.Value.State.Value != CyclicLinkState.Error;
                     });
