@@ -438,8 +438,12 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
             INgaTaskObject eventTask = CoreHelper.CreateInstanceSafe<IObjectFactory>(ObjectGuids.Mcs.NgaTaskObjectFactory).Create() as INgaTaskObject;
             //Get the knowledge of what this task is and is capable of.
             ICTTaskDefinition nTask = GetTaskDefinitionFromParent(tConfig.MetaObject, eventTaskId);
-            // Kind and priority are copied from the definition the device reports as supported; a
-            // device that does not list "Event{id}" gives null here.
+            // A device that does not list "Event{id}" gives no definition, and no task is added.
+            if (nTask == null)
+            {
+                return;
+            }
+            // Kind and priority are copied from the definition the device reports as supported.
             eventTask.CTTaskDefinition = nTask;
             eventTask.KindOf = nTask.KindOfTask;
             eventTask.Priority = nTask.Priority;
