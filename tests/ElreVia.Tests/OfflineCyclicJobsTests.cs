@@ -41,6 +41,17 @@ namespace ElreVia.Tests
             Assert.False(adorner.ShouldBeHidden(HostRunner.Program.Project, Guid("D1/RT")));
         }
 
+        /// <summary>Removing a publisher that has no subscriber gives its link id back to the pool.</summary>
+        [Fact]
+        public void RemovingAPublisherWithoutSubscribersReleasesItsLinkId()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            long id = CyclicSysInstances.LinkIdPool.GetNextId();
+            ICyclicLink publisher = CyclicSysInstances.LinkManager.CreatePublisher(OfflineCyclicEngineTests.LinkDevice("D1"), (int)id, LinkType.NonSynchronous, 10000, 2, new Guid("1724BED7-B347-4A13-9402-4C0C3CB2BEA3"));
+            SystemInstances.ObjectMgr.RemoveObject(HostRunner.Program.Project, publisher.MetaObject.ObjectGuid);
+            Assert.True(CyclicSysInstances.LinkIdPool.IsAvailable(id));
+        }
+
         /// <summary>A link's mapping mode set to Variable gives its mappings in use the type Single.</summary>
         [Fact]
         public void ALinksVariableMappingModeGivesItsMappingsTheirType()

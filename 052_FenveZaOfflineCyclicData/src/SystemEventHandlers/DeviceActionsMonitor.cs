@@ -318,11 +318,9 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
             {
                 if (link.LinkDirection == LinkDirection.Publish||(link.LinkDirection == LinkDirection.Subscribe && IsLastSubscriber(link)))
                 {
-                    if (RemoveAllLinks(link))
-                    {
-                        UnAssignLinkId(link);
-                        UnAssignMulticastAddress(link);
-                    }
+                    RemoveAllLinks(link);
+                    UnAssignLinkId(link);
+                    UnAssignMulticastAddress(link);
                     return;
                 }
                 // Any other subscriber leaves the publisher in place and may move it to a new
