@@ -65,6 +65,30 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void BulkUpdateSendsTheResultFileAsABulkUpdateNotAsAnAttachment()
+        {
+            string results = Script("results of the run");
+            using (Process service = StartService(Data("plans.xml")))
+            {
+                Run("new-project", "Tests");
+                try
+                {
+                    Run("run-script", Script("assert test_manager.StartTestRun('http://tfs.local:8080/tfs', 'MCS', 7)\n" +
+                        "import sys\ntest_result_manager.BulkUpdate(sys.argv[1])\nassert test_manager.EndTestRun()"), results);
+                }
+                finally
+                {
+                    System.Transactions.Transaction.Current = null;
+                }
+                service.StandardInput.Close();
+                string told = service.StandardOutput.ReadToEnd();
+                service.WaitForExit();
+                Assert.Contains($"TestAutomationService: BulkUpdate({results}) -> True", told);
+                Assert.DoesNotContain("AddAttachment", told);
+            }
+        }
+
+        [Fact]
         public void ConfigurationDeviceIsAddedFromTheConfigurationsVariablesAndOneWithoutADeviceIsRefused()
         {
             string plans = Script("<TestPlans><Project server='s' name='MCS'><Configuration id='1' name='Module'><Variable name='DeviceId' value='1060 0320' />" +

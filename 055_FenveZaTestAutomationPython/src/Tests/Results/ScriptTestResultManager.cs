@@ -27,7 +27,7 @@ namespace FenveZa.TestAutomation.Python.Tests.Results
     }
 
     public void BulkUpdate(string path) {
-      TestResultManager.AddAttachment(path);
+      TestResultManager.BulkUpdate(path);
     }
 
     public void EndTestCase(TestOutcome outcome) {
