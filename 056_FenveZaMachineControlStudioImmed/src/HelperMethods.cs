@@ -183,10 +183,9 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
         {
             _textEditorCommandHistory = history;
             _textEditorContent = textEditor.Text;
-            // Keeps a reference to the live transformer collection, not a copy; the restore step
-            // clears that collection before re-adding from it, so restoring into the same editor
-            // leaves no transformers.
-            _textEditorTransformers = textEditor.TextArea.TextView.LineTransformers;
+            // Keeps a copy of the transformer collection, so the restore step can clear the live
+            // collection and re-add the stored transformers into the same editor.
+            _textEditorTransformers = textEditor.TextArea.TextView.LineTransformers.ToList();
         }
 
         /// <summary>
