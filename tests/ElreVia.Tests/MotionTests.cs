@@ -293,6 +293,28 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void DetailedMonitorWritesTheDefaultOfAValueTheAxisObjectLacks()
+        {
+            Run("new-project", "Motion" + Guid.NewGuid().ToString("N"));
+            Assert.True(Run("add-object", DeviceFactory, "-", "MCi", "4096", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", DeviceFactory, "MCi", "Local", "45000", "1060 0001", "1.8.0.0"));
+            Assert.True(Run("add-object", MotionManagerFactory, "MCi/Local", "MM"));
+            Assert.True(Run("call", "$address=08E5A365-A897-4653-BB01-31E3CBFF41D1", "SetAddress", "127.0.0.9"));
+            Assert.True(Run("call", "/MCi", "get_CommunicationSettings"));
+            Assert.True(Run("call", "-", "set_Address", "$address"));
+            Guid mmGuid = HostRunner.Program.Find("MCi/Local/MM").ObjectGuid;
+            var toModify = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, mmGuid);
+            ((IMotionManagerObject)toModify.Object).MotionManagerValues.Remove("Jog_Accel");
+            SystemInstances.ObjectMgr.SetObject(toModify, true, null);
+
+            using (var monitor = new FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls.DetailedDeviceMonitor(
+                new MonitoringSelection(Device("MCi"), HostRunner.Program.Find("MCi/Local").ObjectGuid).SelectedAxisDevice, false))
+                monitor.Controls.Find("MotionManagerControl", true).OfType<MotionManagerControl>().Single().EnableControl(false);
+            var mm = (IMotionManagerObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, mmGuid).Object;
+            Assert.Equal(MotionManagerHelper.GetDefaultValue("Jog_Accel"), mm.GetMotionManagerValue("Jog_Accel"));
+        }
+
+        [Fact]
         public void AxisMonitorReadsTheAxisParametersOfAnMciNewerThan1Point6Only()
         {
             string network = Path.Combine(Path.GetTempPath(), "motion" + Guid.NewGuid().ToString("N") + ".xml");

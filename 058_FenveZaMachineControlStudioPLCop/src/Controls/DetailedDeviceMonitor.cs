@@ -514,9 +514,9 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
                 {
                     var curValue = mmObj.GetMotionManagerValue(mmParam.Name);
                     // Only parameters that already have a value in the object and whose value
-                    // differs are written; a name with no stored value is never passed to
-                    // SetMotionManagerValue from here, whatever createNewIfNotExist is.
-                    if (curValue.HasValue && mmParam.Value != curValue.Value)
+                    // differs are written; a name with no stored value is only passed to
+                    // SetMotionManagerValue when createNewIfNotExist is set.
+                    if (curValue.HasValue ? mmParam.Value != curValue.Value : createNewIfNotExist)
                     {
                         existParamsChanged.Add(mmParam);
                     }
@@ -552,6 +552,7 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
                 // The queue is cleared only when the object was found, so changes stay queued if
                 // it is missing.
                 _modifiedMotionManagerParameters.Clear();
+                _allMMParamsToMod = false;
             }
         }
 
