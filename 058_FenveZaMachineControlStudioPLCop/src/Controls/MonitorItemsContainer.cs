@@ -417,14 +417,28 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
                 // queue empty.
                 _mre.WaitOne();
 
-                if (_paramReadQueue.Any())
+                int next = 0;
+                bool hasNext;
+                lock (_paramReadQueue)
+                {
+                    hasNext = _paramReadQueue.Any();
+                    if (hasNext)
+                    {
+                        next = _paramReadQueue[0];
+                    }
+                }
+
+                if (hasNext)
                 {
                     // While a read is already running nothing is removed, so the loop checks again
                     // until the flag clears.
                     if (!_parameterRead)
                     {
-                        TryReadAllParams(_paramReadQueue[0]);
-                        _paramReadQueue.RemoveAt(0);
+                        TryReadAllParams(next);
+                        lock (_paramReadQueue)
+                        {
+                            _paramReadQueue.Remove(next);
+                        }
                     }
                 }
 
@@ -440,45 +454,48 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
             // Null device means read every menu, shown as -1.
             int menu = monitoredDevice?.MenuNumber ?? -1;
 
-            //If a queue exists
-            if (_paramReadQueue.Any())
+            lock (_paramReadQueue)
             {
-                //If a read of all menus, or of this menu, is already queued, then don't queue the latest request
-                if (_paramReadQueue.Contains(-1) || (menu >= 0 && _paramReadQueue.Contains(menu)))
+                //If a queue exists
+                if (_paramReadQueue.Any())
                 {
-                    return;
+                    //If a read of all menus, or of this menu, is already queued, then don't queue the latest request
+                    if (_paramReadQueue.Contains(-1) || (menu >= 0 && _paramReadQueue.Contains(menu)))
+                    {
+                        return;
+                    }
                 }
-            }
 
-            //If there is already a queue thread running, pause the execution of any processes
-            if (_requestQueue.IsAlive)
-            {
-                _mre.Reset();
-            }
-
-            //If we are reading all menus then clear the current queue, because every parameter will be read.
-            if (menu == -1)
-            {
-                // A read of all menus covers every single-menu request, so these are dropped.
-                _paramReadQueue.Clear();
-            }
-            //Add to the queue
-            _paramReadQueue.Add(menu);
-
-            //If the queue thread isn't running, then start it
-            if (!_requestQueue.IsAlive)
-            {
-                // Only a thread that has finished or been aborted is replaced; an unstarted thread
-                // is started as it is.
-                if (_requestQueue.ThreadState == ThreadState.Stopped || _requestQueue.ThreadState == ThreadState.Aborted)
+                //If there is already a queue thread running, pause the execution of any processes
+                if (_requestQueue.IsAlive)
                 {
-                    _requestQueue = new Thread(ReadQueue);
+                    _mre.Reset();
                 }
-                _requestQueue.Start();
-            }
 
-            //Restart the queue thread.
-            _mre.Set();
+                //If we are reading all menus then clear the current queue, because every parameter will be read.
+                if (menu == -1)
+                {
+                    // A read of all menus covers every single-menu request, so these are dropped.
+                    _paramReadQueue.Clear();
+                }
+                //Add to the queue
+                _paramReadQueue.Add(menu);
+
+                //If the queue thread isn't running, then start it
+                if (!_requestQueue.IsAlive)
+                {
+                    // Only a thread that has finished or been aborted is replaced; an unstarted thread
+                    // is started as it is.
+                    if (_requestQueue.ThreadState == ThreadState.Stopped || _requestQueue.ThreadState == ThreadState.Aborted)
+                    {
+                        _requestQueue = new Thread(ReadQueue);
+                    }
+                    _requestQueue.Start();
+                }
+
+                //Restart the queue thread.
+                _mre.Set();
+            }
         }
 
         /// <summary>
@@ -497,8 +514,14 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
             {
                 _parameterRead = true;
 
+                IPLCopenParameterManager manager = _plcOpenParamManager;
+                if (manager?.ParameterManager == null)
+                {
+                    return;
+                }
+
                 // Check app running status before reading everything else.
-                ParameterValueAndStatus appRun = _plcOpenParamManager.ParameterManager.ReadValue(MonitoringHelper.AppStatusParam.MenuNumber, MonitoringHelper.AppStatusParam.Parameter)?.ValueAndStatus;
+                ParameterValueAndStatus appRun = manager.ParameterManager?.ReadValue(MonitoringHelper.AppStatusParam.MenuNumber, MonitoringHelper.AppStatusParam.Parameter)?.ValueAndStatus;
                 // A missing or failed status read does not block the parameter read; only a status
                 // other than 2 does.
                 if (appRun != null)
@@ -521,18 +544,18 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.Controls
 
                 if (menu == -1)
                 {
-                    parametersToRead = _plcOpenParamManager.Parameters;
+                    parametersToRead = manager.Parameters;
                 }
                 else
                 {
-                    parametersToRead = _plcOpenParamManager.Parameters.Where(p => p.MenuNumber == menu);
+                    parametersToRead = manager.Parameters.Where(p => p.MenuNumber == menu);
                 }
 
                 foreach (IPLCopenParameter param in parametersToRead)
                 {
                     try
                     {
-                        ParameterValueAndStatus paraVal = _plcOpenParamManager.ParameterManager.ReadValue(param.MenuNumber, param.Parameter)?.ValueAndStatus;
+                        ParameterValueAndStatus paraVal = manager.ParameterManager?.ReadValue(param.MenuNumber, param.Parameter)?.ValueAndStatus;
                         if (paraVal != null)
                         {
                             if (paraVal.OK)
