@@ -304,8 +304,15 @@ namespace FenveZa.MachineControlStudio.PLCopenAxisMonitor.MonitorObjects
             {
                 // Send blocks for up to pingerTimeout ms; a timeout gives a non-success status and
                 // so false.
-                var reply = _pinger.Send(_hostIp, pingerTimeout);
-                return reply.Status == IPStatus.Success;
+                try
+                {
+                    var reply = _pinger.Send(_hostIp, pingerTimeout);
+                    return reply.Status == IPStatus.Success;
+                }
+                catch (PingException)
+                {
+                    return false;
+                }
             }
 
             return false;
