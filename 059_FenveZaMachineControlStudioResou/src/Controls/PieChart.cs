@@ -189,6 +189,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
         private void SetExpansion(bool isExpanded)
         {
+            bool wasExpanded = _isExpanded;
             _isExpanded = isExpanded;
 
             if (_isExpanded)
@@ -201,7 +202,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
                 // When the control grows, a scrolling parent brings it into view so the new legend
                 // is visible.
-                if (Parent is ScrollableControl)
+                if (!wasExpanded && Parent is ScrollableControl)
                     ((ScrollableControl)Parent).ScrollControlIntoView(this);
             }
             else
