@@ -294,8 +294,8 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
                         var sum = _segments.Sum();
 
                         // Percentage of TotalValue; when the total is zero the segment sum is
-                        // used, giving 100%.
-                        var unitValue = (float) sum * 100 / (_totalValue == 0 ? _segments.Sum() : _totalValue);
+                        // used, giving 100%, or 0% when the sum is zero as well.
+                        var unitValue = sum == 0 ? 0f : (float) sum * 100 / (_totalValue == 0 ? _segments.Sum() : _totalValue);
 
                         // A cap of zero or less disables the cap check.
                         if (_percentageCap > 0 && unitValue > _percentageCap)
@@ -320,12 +320,13 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
                         displayText = "0%";
                     }
 
-                    var fontToUse = ScaleFont(backgroundGraphics, Text, new Size(255, 255), _textTopFont);
-
-                    // Uses the scaled font only when it is smaller, so the title shrinks to fit
-                    // but never grows.
-                    backgroundGraphics.DrawString(Text, fontToUse.Size < _textTopFont.Size ? fontToUse : _textTopFont,
-                        Enabled ? ColorScheme.TextForeColorBrush : ColorScheme.DisabledColorBrush, new Point(150, 80), _textStringFormat);
+                    using (var fontToUse = ScaleFont(backgroundGraphics, Text, new Size(255, 255), _textTopFont))
+                    {
+                        // Uses the scaled font only when it is smaller, so the title shrinks to fit
+                        // but never grows.
+                        backgroundGraphics.DrawString(Text, fontToUse.Size < _textTopFont.Size ? fontToUse : _textTopFont,
+                            Enabled ? ColorScheme.TextForeColorBrush : ColorScheme.DisabledColorBrush, new Point(150, 80), _textStringFormat);
+                    }
 
                     backgroundGraphics.DrawString(displayText, _textMiddleFont,
                         Enabled ? ColorScheme.TextForeColorBrush : ColorScheme.DisabledColorBrush, new Point(150, 170), _textStringFormat);
