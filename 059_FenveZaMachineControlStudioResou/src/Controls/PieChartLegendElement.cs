@@ -132,6 +132,8 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
             {
                 _progressFloat = 1;
             }
+
+            Invalidate();
         }
 
         protected override void OnPaint(PaintEventArgs e)
