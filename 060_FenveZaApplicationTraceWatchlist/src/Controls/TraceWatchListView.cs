@@ -109,7 +109,7 @@ namespace FenveZa.Application.TraceWatchlist.Controls
             {
                 // A Ctrl-drag that starts on an unselected item adds it to the selection before
                 // the drag is raised.
-                if (ModifierKeys == Keys.Control && !_lastSelectedItem.Selected)
+                if (ModifierKeys == Keys.Control && _lastSelectedItem != null && !_lastSelectedItem.Selected)
                 {
                     SelectItems(new List<TraceWatchListViewItem>() { _lastSelectedItem }, true, false, true);
                 }
