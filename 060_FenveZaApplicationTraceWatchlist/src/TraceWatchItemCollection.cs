@@ -49,9 +49,9 @@ namespace FenveZa.Application.TraceWatchlist
 
         public IEnumerable<TraceWatchItem> Items
         {
-            // Returns the live list, not a copy, so enumerating it after the lock is released is
-            // not protected against concurrent changes.
-            get { lock (_watchItems) { return _watchItems; } }
+            // Returns a copy taken under the lock, so enumerating it after the lock is released is
+            // safe against concurrent changes.
+            get { lock (_watchItems) { return new List<TraceWatchItem>(_watchItems); } }
         }
 
         #endregion
