@@ -831,6 +831,12 @@ namespace FenveZa.Application.TraceWatchlist
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                SystemInstances.Engine.Projects.AfterPrimaryProjectSwitched -= this.Projects_AfterPrimaryProjectSwitched;
+                SystemInstances.OptionStorage.OptionChanged -= this.OptionStorage_OptionChanged;
+                SystemInstances.OptionStorage.OptionDeleted -= this.OptionStorage_OptionDeleted;
+            }
             if (disposing && this.components != null)
             {
                 this.components.Dispose();
