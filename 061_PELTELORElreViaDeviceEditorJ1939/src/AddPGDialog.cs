@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 
         private void PGTreeTable_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            _model.SortByColumn(e.Column);
+            _model?.SortByColumn(e.Column);
         }
 
         /// <summary>
@@ -366,6 +366,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             if (newFilter != _filter)
             {
                 _filter = newFilter;
+                _lastSearchString = null;
                 await SearchPGs(_tbSearch.Text);
             }
         }
