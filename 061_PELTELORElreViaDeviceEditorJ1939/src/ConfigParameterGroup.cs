@@ -287,7 +287,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                     this.TxSettings.byDestination = 0xff;
                     if (this._PropertyList != null)
                     {
-                        this._PropertyList[7].Value = 0xff;
+                        this._PropertyList[7].Value = (byte) 0xff;
                     }
                 }
             }
@@ -301,7 +301,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             }
             set
             {
-                if (this._PropertyList != null)
+                if ((this._PropertyList != null) && (this.TxSettings == null))
                 {
                     this._PropertyList[8].Value = value;
                 }
@@ -365,7 +365,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             }
             set
             {
-                if (this._PropertyList != null)
+                if ((this._PropertyList != null) && (this.TxSettings != null))
                 {
                     this._PropertyList[3].Value = value;
                 }
