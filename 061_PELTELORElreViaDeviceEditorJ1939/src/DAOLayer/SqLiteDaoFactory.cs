@@ -153,6 +153,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
             }
             catch
             {
+                result?.Dispose();
+                result = null;
             }
 
             return result;
