@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.ElementParser
         /// The repeated "ecus" group keeps one capture per name, e.g. "BU_: A B C" yields A, B and
         /// C; an empty list does not match.
         /// </summary>
-        private readonly Regex _regex = new Regex(@"^BU_\s*:\s*(?<ecus>\w+)(\s*(?<ecus>\w+))*\s*$");
+        private readonly Regex _regex = new Regex(@"^BU_\s*:\s*(?<ecus>\w+)(\s+(?<ecus>\w+))*\s*$");
 
         #region Public data
 
