@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             {
                 if (FunctionInstance != value)
                 {
-                    _name &= 0xFFFFF07FFFFFFFFF; // clear the bits
+                    _name &= 0xFFFFFF07FFFFFFFF; // clear the bits
                     // update value
                     Name |= Convert.ToUInt64(value) << 35;
                 }
@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             {
                 if (EcuInstance != value)
                 {
-                    _name &= 0xFFFFFF8FFFFFFFFF; // clear the bits
+                    _name &= 0xFFFFFFF8FFFFFFFF; // clear the bits
                     // update value
                     Name |= Convert.ToUInt64(value) << 32;
                 }
