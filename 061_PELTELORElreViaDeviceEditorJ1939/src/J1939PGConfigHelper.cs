@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using _3S.ElreVia.DeviceObject;
 using _3S.ElreVia.Core.LanguageModel;
@@ -138,9 +139,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                                 // A min or max that does not parse becomes 0, because TryParse
                                 // sets its output to default on failure.
                                 double tmp = 0d;
-                                double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MIN].Value, out tmp);
+                                double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MIN].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmp);
                                 signal.dMin = tmp;
-                                double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MAX].Value, out tmp);
+                                double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MAX].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmp);
                                 signal.dMax = tmp;
 
                                 parameter = ps.GetParameter(j + 1) as IParameter10;

@@ -140,6 +140,13 @@ namespace ElreVia.Tests
             // A local device sends the inverted scaling (1 / 0.125).
             Assert.Equal(8.0, BitConverter.Int64BitsToDouble((long)ulong.Parse(set.GetParameter(speed + 2)["Scaling"].Value)));
             Assert.Equal(new[] { "ActualEngineTorque", "EngineSpeed" }, new[] { speed - J1939Constants.SIGNAL_OFFSET + 3, speed + 3 }.Select(id => set.GetParameter(id).IoMapping.VariableMappings[0].Variable));
+            // The limits load back as stored, also where a point groups thousands.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            var loaded = new J1939PGConfigHelper(true);
+            loaded.LoadPGsFromConfig(Connector("PLC/Manager/Engine", J1939Constants.DEVICE_TYPE));
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+            Assert.Equal(8031.875, loaded.PgList.Single().SignalList.Last().dMax);
 
             // The device editor shows the group with its signals on the Tx page, and the local device gets an Rx page.
             List<IConnectorEditor> editors = HostRunner.HostVerbs.OpenDeviceEditor("PLC/Manager/Engine", out ConnectorEditorFrame frame, out Form form);
