@@ -301,9 +301,13 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             {
                 if (_PropertyList != null)
                 {
-                    // The grid value for this key is a display string, but an enum is written
-                    // here.
-                    _PropertyList[DATATYPE_ID].Value = value;
+                    // The grid value for this key is a display string, so the enum is written as
+                    // its display string.
+                    _PropertyList[DATATYPE_ID].Value = value == J1939Datatype.UNSIGNED ? Strings.Unsigned
+                        : value == J1939Datatype.SIGNED ? Strings.Signed
+                        : value == J1939Datatype.FLOAT ? Strings.Float
+                        : value == J1939Datatype.DOUBLE ? Strings.Double
+                        : string.Empty;
                 }
                 base.eDatatype = value;
             }
@@ -315,8 +319,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             {
                 if (_PropertyList != null)
                 {
-                    // The grid value for this key is a display string, but a bool is written here.
-                    _PropertyList[BYTEORDER_ID].Value = value;
+                    // The grid value for this key is a display string, so the bool is written as
+                    // its display string.
+                    _PropertyList[BYTEORDER_ID].Value = (value) ? Strings.ByteOrderBigEnd : Strings.ByteOrderLittleEnd;
                 }
                 base.bBigEndian = value;
             }
