@@ -105,6 +105,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                 {
                     _bECUSupervisionEnabled = value;
                     NotifyPropertyChanged("bECUSupervisionEnabled");
+                    NotifyPropertyChanged("bECULifeTimeEnabled");
                 }
             }
         }
@@ -121,6 +122,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                 {
                     _bECUSupervisionSupported = value;
                     NotifyPropertyChanged("bECUSupervisionCheckboxEnabled");
+                    NotifyPropertyChanged("bECULifeTimeEnabled");
                 }
             }
         }
