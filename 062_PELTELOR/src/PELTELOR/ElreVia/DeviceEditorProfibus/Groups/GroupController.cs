@@ -203,8 +203,9 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
             {
                 groups = LoadGroups(masterCon);
             }
-            // masterCon is used here without a null check, unlike the group load above.
-            slaves = Data.LoadSlaves(masterCon.GetDeviceObject(), false);
+            // Slaves are loaded only when a master connector exists, like the group load above.
+            if (masterCon != null)
+                slaves = Data.LoadSlaves(masterCon.GetDeviceObject(), false);
             View.DisplayGroups(groups);
             View.DisplaySlaves(slaves);
             if (!isMaster)
