@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using _3S.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorProfibus;
@@ -64,7 +65,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util
 			IDataElement dataElement = Parameter[component];
 			if (dataElement != null)
 			{
-				string value = Convert.ToString(conv);
+				string value = Convert.ToString(conv, CultureInfo.InvariantCulture);
 				dataElement.Value = value;
 			}
 		}
