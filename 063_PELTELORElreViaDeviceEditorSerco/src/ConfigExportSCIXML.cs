@@ -1003,7 +1003,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 							EIDN configEidn = new EIDN();
 							configEidn.Bin = fg.EIDN.Bin;
 							configEidn.uiSE = 2u;
-							for (int i = 0; i < phase2.Count; i++) {
+							for (int i = 0; phase2 != null && i < phase2.Count; i++) {
 								IDNITEM item = phase2[i] as IDNITEM;
 								if (item.EIDN.CompareWithoutSI(configEidn)) {
 									byte[] value = SercosPropritaryParameterSet.ConvertStringToArray(item.stValue, item.ulSize);
@@ -1510,8 +1510,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3 {
 					subData.uiBitOffset = variable.connectionMapping.bitOffset;
 					subData.uiBitSize = variable.connectionMapping.bitSize;
 					subData.uiConnectionNumber = uiConnectionNumber;
+					uint uiRootParameterId;
+					uint.TryParse(rootdataelement.Identifier, out uiRootParameterId);
 					foreach (Sercos3ExportParameterData paramData in moduledata.paramlist) {
-						if (paramData.uiParameterId == subData.uiParameterId) {
+						if (paramData.uiParameterId == uiRootParameterId) {
 							paramData.subelements.Add(subData);
 						}
 					}

@@ -101,6 +101,32 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void GetParameterDataGivesAByteOfAnAlwaysMappedTwoByteChannelBySubIndex()
+        {
+            // io.sddml.xml with 16 digital inputs on the DI8 module: its channel is a struct of two bytes.
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, File.ReadAllText(Data("io.sddml.xml")).Replace("<Quantity>8</Quantity>", "<Quantity>16</Quantity>"));
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("master.devdesc.xml"));
+            Run("import-device-description", "4847EC7B-9354-4187-A77C-C5E839BC8F38", file);
+            File.Delete(file);
+            Run("add-object", Device, "-", "PLC", "4096", "1000 0010");
+            Run("add-object", Device, "PLC", "Master", "70", "0000 0070", "1.0.0.0");
+            Run("add-object", Device, "PLC/Master", "IO1", "71", "2a IO200", "Revision=16#1");
+            Run("add-object", Device, "PLC/Master/IO1", "DI8", "71", "2a IO200", "Revision=16#1", "2a_IO200_17_0");
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            foreach (IConnector11 connector in ((IDeviceObject)meta.Object).Connectors)
+                connector.AlwaysMapping = true;
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            var export = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.Objects.IGenericInterfaceExtensionProvider>(new System.Guid("{" + ExportXml + "}"));
+            var data = new System.Xml.XmlDocument();
+            data.LoadXml($"<data><objectGuid>{meta.ObjectGuid}</objectGuid><parameterId>33554433</parameterId><subIndex>1</subIndex></data>");
+            // The channel's second byte, in the slave's AT (connection 1).
+            var mapping = export.CallFunction("GetParameterData", data).DocumentElement;
+            Assert.Equal(new[] { "1", "8" }, new[] { "connectionNumber", "bitSize" }.Select(e => mapping[e].InnerText));
+        }
+
+        [Fact]
         public void TheCatalogueOffersTheSelectedModularSlaveOnlyModulesThatFitItsBusConnector()
         {
             Run("new-project", "Sercos");
