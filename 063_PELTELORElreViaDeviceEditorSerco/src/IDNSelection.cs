@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             return false;
         }
 
-        public ITreeTableNode Parent => null;
+        public ITreeTableNode Parent => _parent;
 
 		#endregion
     }
