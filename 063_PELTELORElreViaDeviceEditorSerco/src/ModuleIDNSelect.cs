@@ -318,7 +318,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 				// Relies on _idnarray from LoadObjectDirectory. The identifier fields unlock only
 				// when the directory is empty, and the type only when none was preselected;
 				// without SelectOnlyIDNFromDirectory both stay editable.
-				bool bNumberContolsEnabled = _idnarray.Count == 0;
+				bool bNumberContolsEnabled = _idnarray == null || _idnarray.Count == 0;
 				bool bDatatypeEnabled = _comboDataType.SelectedItem == null;
 				if (!SercosIIIAdaption.SelectOnlyIDNFromDirectory)
 				{
@@ -977,24 +977,27 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         }
 
         /// <summary>
-        /// Requires _itemholder to be set; SetFormData(IDNITEM) assigns it before any command radio
-        /// button is checked.
+        /// Writes into _itemholder when it is set; SetFormData(IDNITEM) assigns it before any command
+        /// radio button is checked.
         /// </summary>
         private void _rbWrite_CheckedChanged(object sender, EventArgs e)
         {
-            _itemholder.command = IDNCOMMAND.Write;
+            if (_itemholder != null)
+                _itemholder.command = IDNCOMMAND.Write;
             UpdateCommand();
         }
 
         private void _rbRead_CheckedChanged(object sender, EventArgs e)
         {
-            _itemholder.command = IDNCOMMAND.Read;
+            if (_itemholder != null)
+                _itemholder.command = IDNCOMMAND.Read;
             UpdateCommand();
         }
 
         private void _rbExecute_CheckedChanged(object sender, EventArgs e)
         {
-            _itemholder.command = IDNCOMMAND.Execute;
+            if (_itemholder != null)
+                _itemholder.command = IDNCOMMAND.Execute;
             UpdateCommand();
         }
 
@@ -1002,10 +1005,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
             // An Execute command has no value, type or mask, so these are hidden and cleared; the
             // mask is then re-validated to remove any earlier error marker.
-            bool bVisible = _itemholder.command != IDNCOMMAND.Execute;
+            bool bVisible = _itemholder != null ? _itemholder.command != IDNCOMMAND.Execute : !_rbExecute.Checked;
             _lblDataMask.Visible = bVisible;
             _tbDataMask.Visible = bVisible;
-            bool bCMDExec = _itemholder.command == IDNCOMMAND.Execute;
+            bool bCMDExec = !bVisible;
             _lblValue.Visible = !bCMDExec;
             _tbValue.Visible = !bCMDExec;
             _comboDataType.Visible = !bCMDExec;
