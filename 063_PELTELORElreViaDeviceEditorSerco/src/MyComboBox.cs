@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace PELTELOR.ElreVia.DeviceEditorSercos3
 {
     /// <summary>
-    /// Combo box that can block user changes while staying enabled, and can draw items
-    /// right-aligned.
+    /// Combo box that can block changes from the keyboard and the mouse wheel while staying
+    /// enabled (the opened list still takes a choice), and can draw items right-aligned.
     /// </summary>
     public class MyComboBox : ComboBox
     {
@@ -51,9 +51,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         {
             if (ReadOnly)
             {
-                // In read-only mode arrow keys and Delete are swallowed so the selection cannot be
+                // In read-only mode navigation keys and Delete are swallowed so the selection cannot be
                 // changed from the keyboard.
-                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Delete)
+                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Delete
+                    || e.KeyCode == Keys.PageUp || e.KeyCode == Keys.PageDown || e.KeyCode == Keys.Home
+                    || e.KeyCode == Keys.End)
                 {
                     e.Handled = true;
                     return;
@@ -61,6 +63,19 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             }
 
             base.OnKeyDown(e);
+        }
+
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            if (ReadOnly)
+            {
+                HandledMouseEventArgs he = e as HandledMouseEventArgs;
+                if (he != null)
+                    he.Handled = true;
+                return;
+            }
+
+            base.OnMouseWheel(e);
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
