@@ -143,11 +143,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 					}
 					break;
 				case 2: //SampleTime
-					uint uiValue;
-					// Text that is not a valid unsigned integer is ignored and raises no change.
-					if (uint.TryParse(value.ToString(), out uiValue))
+					double dSampleTimeInUs;
+					// The text is in microseconds as displayed and is scaled back by 1000. Text that
+					// is not a valid non-negative number in range is ignored and raises no change.
+					if (double.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out dSampleTimeInUs)
+						&& dSampleTimeInUs >= 0 && Math.Round(dSampleTimeInUs * 1000.0) <= uint.MaxValue)
 					{
-						_data.SampleTime = uiValue;
+						_data.SampleTime = (uint)Math.Round(dSampleTimeInUs * 1000.0);
 						bNeedsUpdate = true;
 					}
 					break;
