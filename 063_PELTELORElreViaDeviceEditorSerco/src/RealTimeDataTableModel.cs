@@ -252,9 +252,17 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         //restitute channel size
                         FGData.uiChannelNbr = FGData.uiChannelNbrDefault;
                         FGData.uiChannelWidth = FGData.uiChannelWidthDefault;
-                        //and channel number
-                        _item.liChannelSizes[_item.iSelectedChannel].uiChannelNbr = FGData.uiChannelNbrDefault;
-                        _item.liChannelSizes[_item.iSelectedChannel].uiChannelWidth = FGData.uiChannelWidthDefault;
+                        //and channel number: the layout entry that holds the defaults is selected; with
+                        //none (e.g. the one entry of a group loaded unchecked, 0 x 0) the selected entry
+                        //takes the defaults
+                        int iDefault = _item.liChannelSizes.FindIndex(s => s.uiChannelNbr == FGData.uiChannelNbrDefault && s.uiChannelWidth == FGData.uiChannelWidthDefault);
+                        if (iDefault >= 0)
+                            _item.iSelectedChannel = iDefault;
+                        else
+                        {
+                            _item.liChannelSizes[_item.iSelectedChannel].uiChannelNbr = FGData.uiChannelNbrDefault;
+                            _item.liChannelSizes[_item.iSelectedChannel].uiChannelWidth = FGData.uiChannelWidthDefault;
+                        }
                     }
                     else
                     {
