@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 SercosPropritaryParameterSet proparam = _proparameters[n];
                 // Sets that have no data image entry are skipped. Their parameters cannot be read,
                 // so none of their conditions are evaluated.
-                if (_usrPrm.DataImage.Count > n && _usrPrm.DataImage.ContainsKey(n))
+                if (_usrPrm.DataImage.ContainsKey(n))
                 {
                     byte[] byDataImage = (byte[])_usrPrm.DataImage[n];
                     foreach (SercosParameter sercosParam in proparam.Parameters)
@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                 // index is the position of the set that contains the target, which
                                 // is also its key in DataImage. -1 means no parameter of that name
                                 // was found.
-                                if (newParam != null && index >= 0)
+                                if (newParam != null && index >= 0 && _usrPrm.DataImage.ContainsKey(index))
                                 {
                                     byte[] byData = _usrPrm.DataImage[index] as byte[];
                                     // String parameters are never overwritten by a value
@@ -278,7 +278,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             if (stAttribute == "minimum")
                             {
                                 SercosPropritaryParameter newParam = SearchParameter(_proparameters, condition.stBitDescription, out index);
-                                if (newParam != null && index >= 0)
+                                if (newParam != null && index >= 0 && _usrPrm.DataImage.ContainsKey(index))
                                 {
                                     byte[] byData = _usrPrm.DataImage[index] as byte[];
                                     if (newParam.bitDescription != null)
@@ -321,7 +321,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             if (stAttribute == "maximum")
                             {
                                 SercosPropritaryParameter newParam = SearchParameter(_proparameters, condition.stBitDescription, out index);
-                                if (newParam != null && index >= 0)
+                                if (newParam != null && index >= 0 && _usrPrm.DataImage.ContainsKey(index))
                                 {
                                     byte[] byData = _usrPrm.DataImage[index] as byte[];
                                     if (newParam.bitDescription != null)
@@ -436,17 +436,17 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                     {
                                         int nParamIndex = new int();
                                         nParamIndex = 0;
-                                        // Looks for the set that holds the parameter among its
-                                        // top-level entries. If no set holds it there, the loop
-                                        // ends at Count, and the ContainsKey check below decides
-                                        // whether anything is written.
+                                        // Looks for the set that holds the parameter, including
+                                        // inside sections, as reported by the search above. The
+                                        // ContainsKey check below decides whether anything is
+                                        // written.
                                         for (; nParamIndex < _proparameters.Count; nParamIndex++)
                                         {
-                                            if (_proparameters[nParamIndex].Parameters.Contains(newParam))
+                                            if (nParamIndex == index)
                                                 break;
                                         }
 
-                                        if (nParamIndex <= _usrPrm.DataImage.Count && _usrPrm.DataImage.ContainsKey(nParamIndex))
+                                        if (_usrPrm.DataImage.ContainsKey(nParamIndex))
                                         {
 
                                             byte[] byData = _usrPrm.DataImage[nParamIndex] as byte[];
