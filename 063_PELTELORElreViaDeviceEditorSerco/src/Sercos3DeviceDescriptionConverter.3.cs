@@ -851,6 +851,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                             else
                                                 moduleRef = dev.strVendorCode + "_" + dev.strProductCode + "_" + fixedUsedOrAllowed.ToString() + "_" + strmoduleRefId;
 
+                                            moduleRef = moduleRef.Replace(" ", "_");
                                             IBuilderModule moduleDevice2 = mainDevice.CreateModuleDevice(moduleRef);
                                             IBuilderModuleList moduleList2 = mainDevice.CreateModuleList(moduleDevice2);
                                             slotAdapter2.SetModuleList(moduleList2);
@@ -1464,7 +1465,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             }
                             logical = logicalNonIo;
                         }
-                        logical.AddMatchingLogicalDevice(Sercos3Constants.LOGICAL_TYPE, logicalDeviceNode.DeviceIdentification, logicalDeviceNode.DeviceVersion);
+                        if (logical != null)
+                            logical.AddMatchingLogicalDevice(Sercos3Constants.LOGICAL_TYPE, logicalDeviceNode.DeviceIdentification, logicalDeviceNode.DeviceVersion);
                         // Each logical device is also registered as a dependent device when the
                         // main device supports it.
                         if (mainDevice is IBuilderDependentDevice)
