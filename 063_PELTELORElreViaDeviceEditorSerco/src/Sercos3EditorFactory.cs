@@ -13,8 +13,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     public class Sercos3EditorFactory : IConnectorEditorFactory
     {
         /// <summary>
-        /// Picks the editor by module type; returns null for any other type, including the safety
-        /// module type that GetMatch accepts.
+        /// Picks the editor by module type, using the module editor for safety modules too;
+        /// returns null for any other type.
         /// </summary>
         public IConnectorEditor Create(IDeviceObject deviceObject, IConnector connector, HideParameterDelegate paramFilter)
         {
@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             {
                 return new Sercos3MasterEditorBase();
             }
-            else if (nModuleType == Sercos3Constants.SERCOSMODUL_TYPE)
+            else if (nModuleType == Sercos3Constants.SERCOSMODUL_TYPE || nModuleType == Sercos3Constants.SERCOSMODULSAFETY_TYPE)
             {
                 return new Sercos3ModulEditorBase();
             }
