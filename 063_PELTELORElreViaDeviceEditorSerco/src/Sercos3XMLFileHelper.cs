@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         if (VR_IDN_Type.RecommendedMinimumPhaseSpecified)
                             item.uiPhase = (UInt32)VR_IDN_Type.RecommendedMinimumPhase;
 
-                        if (!item.bIsProcedureCommand)
+                        if (!item.bIsProcedureCommand && VR_IDN_Type.Items != null)
                         {
                             foreach (object bitItem in VR_IDN_Type.Items)
                             {
@@ -586,7 +586,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                     {
                                         float fValue = 0.0F;
                                         var cultureEnUS = CultureInfo.CreateSpecificCulture("en-US");
-                                        bError &= float.TryParse(posValues[i], System.Globalization.NumberStyles.AllowDecimalPoint, cultureEnUS, out fValue);
+                                        bError &= float.TryParse(posValues[i], System.Globalization.NumberStyles.Float, cultureEnUS, out fValue);
                                         uiValue = BitConverter.ToUInt32(BitConverter.GetBytes(fValue), 0);
                                         break;
                                     }
@@ -635,7 +635,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                     {
                                         double fValue = 0.0;
                                         var cultureEnUS = CultureInfo.CreateSpecificCulture("en-US");
-                                        bError &= double.TryParse(posValues[i], System.Globalization.NumberStyles.AllowDecimalPoint, cultureEnUS, out fValue);
+                                        bError &= double.TryParse(posValues[i], System.Globalization.NumberStyles.Float, cultureEnUS, out fValue);
                                         uiValue = BitConverter.ToUInt64(BitConverter.GetBytes(fValue), 0);
                                         break;
                                     }
@@ -1192,6 +1192,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                                                 }
                                             }
                                             _parameters.Clear();
+                                            if (subDevice.FSP != null)
                                             foreach (SubDeviceTypeFSP subDeviceFSP in subDevice.FSP)
                                             {
                                                 int iNumberOfModules = 0;
