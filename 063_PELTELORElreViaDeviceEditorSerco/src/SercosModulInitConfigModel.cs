@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                        ? node.Parent.GetIndex(node)
                        : base.UnderlyingModel.Sentinel.GetIndex(node);
 
-            RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+            RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
         }
 
         /// <summary>
