@@ -188,11 +188,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             {
                 ulong ulValue = 0;
                 string stValue = connector.HostParameterSet.GetParameter(Sercos3Constants.MODULTYPECODESOLL).Value;
-                // try/finally has no catch. A non-numeric or null value still writes 0 to the
-                // field, and then the parse exception leaves Reload.
+                // A non-numeric or null value writes 0 to the field.
                 try
                 {
-                    ulValue = ulong.Parse(stValue);
+                    ulong.TryParse(stValue, out ulValue);
                 }
                 finally
                 {
