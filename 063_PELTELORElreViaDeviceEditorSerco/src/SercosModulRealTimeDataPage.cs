@@ -148,10 +148,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                         }
                     }
                 }
-                // Without SupportDisablingFG the phase-2 list reaches RefillModel empty but not
-                // null. As a result no channel becomes checkable, and every group's I/O monitoring
-                // is reset to off.
-                parameters.Clear();
+                // Without SupportDisablingFG no channel becomes checkable (RefillModel); the phase-2
+                // list is still read, so every group's I/O monitoring keeps its stored value.
             }
                 
 
@@ -816,7 +814,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     bool bGroupCheckable = false;
 
                     // bGroupCheckable becomes true only when a phase-2 item with SE 2 exists for
-                    // this group. Only then can its channels be toggled.
+                    // this group and SupportDisablingFG is on. Only then can its channels be toggled.
                     if (parameters != null)
                     {
                         functionItem.IoMonitoring.bEnabled = false;
@@ -828,7 +826,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             IDNITEM item = parameters[j] as IDNITEM;
                             if (item.EIDN.CompareWithoutSI(item_eidn))
                             {
-                                bGroupCheckable = true;
+                                bGroupCheckable = SercosIIIAdaption.SupportDisablingFG;
                                 byte[] flags = SercosPropritaryParameterSet.ConvertStringToArray(item.stValue, item.ulSize);
                                 // An empty flag value, or bit 0x04 clear, leaves monitoring off.
                                 // This is the bit Save writes.
