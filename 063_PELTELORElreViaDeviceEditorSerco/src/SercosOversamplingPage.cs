@@ -241,14 +241,16 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 bool bReadOnly = data.ReadOnly || data.NumberOfSamples == 0;
 
                 ushort nbrActive = 0;
-                // In an editable domain, the first MaxSignals signals in list order stay editable
-                // and the rest are locked, whatever their check state.
+                foreach (var signal in data.Signals)
+                    if (signal.Checked)
+                        nbrActive++;
+                // In an editable domain, checked signals stay editable and, once MaxSignals
+                // signals are checked, every unchecked signal is locked.
                 foreach (var signal in data.Signals)
                 {
-                    if (bReadOnly || nbrActive < node.NodeData.MaxSignals)
+                    if (bReadOnly || signal.Checked || nbrActive < node.NodeData.MaxSignals)
                     {
                         signal.ReadOnly = bReadOnly;
-                        nbrActive++;
                     }
                     else
                         signal.ReadOnly = true;
