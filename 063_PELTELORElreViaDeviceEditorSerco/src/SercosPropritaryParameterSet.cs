@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         /// <summary>
         /// Parses "[a,b,c]" into a byte array of length uiNumber, padding unset bytes with zero.
-        /// Returns null when more values than uiNumber are given.
+        /// Returns null when more values than uiNumber are given or a value cannot be converted.
         /// </summary>
         internal static byte[] ConvertStringToArray(string stValue, uint uiNumber)
         {
@@ -170,8 +170,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 TypeClass tc;
                 object to;
                 int i = 0;
-                // A value that fails to parse or exceeds a byte stops the loop; bytes already
-                // converted are kept and the rest stay zero.
+                // A value that fails to parse or exceeds a byte stops the loop and null is
+                // returned.
                 try
                 {
                     foreach (string v in stSplit)
@@ -183,6 +183,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 }
                 catch 
                 {
+                    byRet = null;
                 }
             }
             return byRet;
