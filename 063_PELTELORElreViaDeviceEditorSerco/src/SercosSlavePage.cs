@@ -754,6 +754,12 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             _numCycleFactor.Increment = 1;
             _numCycleFactor.Maximum = 65535;
 
+            if (con == null)
+            {
+                _bReloadActive = false;
+                return;
+            }
+
             // take cycle factor from connector
             if (con.HostParameterSet.Contains(Sercos3Constants.SERCOS_SLAVECYCLEFACTOR))
             {
