@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 				if (GetParameterValue(paramset, lParameterId + 2, out stValue))
 				{
 					float fValue;
-					float.TryParse(stValue, out fValue);
+					float.TryParse(stValue, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out fValue);
 					dom.PhaseShift = fValue;
 				}
 
