@@ -55,8 +55,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         /// <summary>
         /// Returns false after sending the next packet of a chunked transfer, true when the
-        /// transfer is complete or failed. Any exception marks the result with a total size of 0
-        /// but still returns true.
+        /// transfer is complete or failed. Any exception marks the result as an error with a total
+        /// size of 0 but still returns true.
         /// </summary>
         internal static bool IdnReader(IServiceTagReader reader, ISercosOnlineService sercosservice)
         {
@@ -133,6 +133,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             }
             catch
             {
+                requestresponse.xIsError = true;
+                requestresponse.byData = new byte[0];
                 requestresponse.uiCompleteDataSize = 0;
             }
 
@@ -212,7 +214,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // Prüfen, ob die Operation erfolgreich durchgeführt wurde
                 if (request.xIsError)
                 {
-                    if (request.byData.Length != 0)
+                    if (request.byData.Length >= 4)
                         uiErrorCode = BitConverter.ToUInt32(request.byData, 0);
 
                     success = false;
