@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 				{
 					if (CheckIOMappingRecursiv(oldparam, newparam))
 					{
-						SaveIOMappingRecursiv(oldparam.Identifier + "_", oldparam);
+						SaveIOMappingRecursiv(newparam.Identifier + "_", oldparam);
 					}
 				}
 			}
