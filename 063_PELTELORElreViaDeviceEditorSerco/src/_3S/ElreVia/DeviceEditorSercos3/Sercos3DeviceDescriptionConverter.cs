@@ -359,8 +359,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 IDNITEM newItem = new IDNITEM();
                 newItem.bIsReadable = true;
                 // All three write-protect bits are set first, so GetSercosAttributes reports every
-                // phase read-only unless a phase is cleared later. Nothing in this method clears
-                // them.
+                // phase read-only unless a phase is cleared later. The WriteProtection switch below
+                // clears them for the writable phases.
                 newItem.ulSercosAttribute |= 0x70000000u;
                 
                 // Without Attributes, the attribute word keeps only the protect bits and
@@ -368,8 +368,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 // phase flags.
                 if(param.Attributes != null)
                 {
-                    // These per-phase flags are set from WriteProtection, but GetSercosAttributes
-                    // runs afterwards and overwrites all three from the attribute bits.
+                    // These per-phase flags are set from WriteProtection, and the matching protect
+                    // bits are cleared so GetSercosAttributes, which runs afterwards, derives the
+                    // same flags from the attribute bits.
                     switch (param.Attributes.WriteProtection)
                     {
                         case AttributesTypeWriteProtection.never:
@@ -377,26 +378,31 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                             newItem.bPhase2Writeable = true;
                             newItem.bPhase3Writeable = true;
                             newItem.bPhase4Writeable = true;
+                            newItem.ulSercosAttribute &= ~0x70000000u;
                             break;
                         case AttributesTypeWriteProtection.CP2:
                             newItem.bPhase2Writeable = true;
                             newItem.bPhase3Writeable = false;
                             newItem.bPhase4Writeable = false;
+                            newItem.ulSercosAttribute &= ~0x10000000u;
                             break;
                         case AttributesTypeWriteProtection.CP3CP4:
                             newItem.bPhase2Writeable = true;
                             newItem.bPhase3Writeable = false;
                             newItem.bPhase4Writeable = false;
+                            newItem.ulSercosAttribute &= ~0x10000000u;
                             break;
                         case AttributesTypeWriteProtection.CP3CP4OL:
                             newItem.bPhase2Writeable = true;
                             newItem.bPhase3Writeable = false;
                             newItem.bPhase4Writeable = false;
+                            newItem.ulSercosAttribute &= ~0x10000000u;
                             break;
                         case AttributesTypeWriteProtection.CP4:
                             newItem.bPhase2Writeable = true;
                             newItem.bPhase3Writeable = true;
                             newItem.bPhase4Writeable = false;
+                            newItem.ulSercosAttribute &= ~0x30000000u;
                             break;
                         case AttributesTypeWriteProtection.always:
                             newItem.bPhase2Writeable = false;
@@ -498,7 +504,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     newItem.stMaximum = param.Maximum;
 
                 if (!string.IsNullOrEmpty(param.Minimum))
-                    newItem.stMaximum = param.Minimum;
+                    newItem.stMinimum = param.Minimum;
 
                 availableParams.Add(newItem);
             }
