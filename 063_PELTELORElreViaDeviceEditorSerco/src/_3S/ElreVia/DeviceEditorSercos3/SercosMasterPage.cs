@@ -202,10 +202,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                     !String.IsNullOrEmpty(param.Value))
                 {
                     _numNRTchanneltime.Enabled = true;
-                    // If parsing fails, uiValue is 0, which lies within this control's range of
-                    // 0..65000000.
+                    // If parsing fails, uiValue is 0; a value outside this control's range of
+                    // 0..65000000 is held at its limits.
                     UInt64.TryParse(param.Value, out uiValue);
-                    _numNRTchanneltime.Value = (decimal)uiValue;
+                    _numNRTchanneltime.Value = Math.Min(Math.Max((decimal)uiValue, _numNRTchanneltime.Minimum), _numNRTchanneltime.Maximum);
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 {
                     _numIPMaxTransmission.Enabled = true;
                     UInt64.TryParse(param.Value, out uiValue);
-                    _numIPMaxTransmission.Value = (decimal)uiValue;
+                    _numIPMaxTransmission.Value = Math.Min(Math.Max((decimal)uiValue, _numIPMaxTransmission.Minimum), _numIPMaxTransmission.Maximum);
                 }
                 else
                 {
