@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Bin.GetHashCode();
         }
 
         /// <summary>
