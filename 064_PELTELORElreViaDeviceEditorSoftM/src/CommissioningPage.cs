@@ -1032,9 +1032,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
             {
                 if (!m_bWriteCommand)
                 {
-                    CheckAndWriteLREALValue("mcwp.Value", tbPreparedValue, DeviceParameter.COMM_MCWP_VALUE, null);
-                    OCH.WriteValue("mcwp.Execute", this.m_smc, Commissioning.InstancePath(this.m_smc.GetDevice(false).MetaObject.Name), true);
-                    m_bWriteCommand = true;
+                    System.ComponentModel.CancelEventArgs ce = new System.ComponentModel.CancelEventArgs();
+                    CheckAndWriteLREALValue("mcwp.Value", tbPreparedValue, DeviceParameter.COMM_MCWP_VALUE, ce);
+                    if (!ce.Cancel)
+                    {
+                        OCH.WriteValue("mcwp.Execute", this.m_smc, Commissioning.InstancePath(this.m_smc.GetDevice(false).MetaObject.Name), true);
+                        m_bWriteCommand = true;
+                    }
                 }
             }
             this.UpdateButtonIcons();
