@@ -224,6 +224,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 					{
 						IoChannel ioChannel = new IoChannel();
 						ioChannel.sObject = dataElement.Value;
+						dataElement = null;
 						try
 						{
 							dataElement = parameter3.SubElements[(!xIn) ? SMConstants.sIII_OUTCHANNELWIDTH : SMConstants.sIII_INCHANNELWIDTH];
@@ -233,6 +234,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 						}
 						if (dataElement != null && uint.Parse(dataElement.Value) != 0)
 						{
+							dataElement = null;
 							try
 							{
 								dataElement = parameter3.SubElements["CONFIGFG"];
@@ -240,9 +242,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 							catch
 							{
 							}
-							ulong num5 = uint.Parse(dataElement.Value);
+							ulong num5 = (dataElement != null) ? uint.Parse(dataElement.Value) : 0uL;
 							// Bit 0 for outputs and bit 1 for inputs exclude the group from this
-							// direction.
+							// direction; a group without config flags is kept.
 							if ((num5 & (ulong)((!xIn) ? 1 : 2)) <= 0)
 							{
 								// Mapping parameters are numbered consecutively per kept channel,
