@@ -288,6 +288,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 				}
 				else
 				{
+					this._bUpdatingData = false;
 					this.ReadParams();
 				}
 				this._bUpdatingData = false;
