@@ -186,6 +186,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 				}
 				else
 				{
+					_bUpdatingData = false;
 					ReadParams();
 				}
 				_bUpdatingData = false;
