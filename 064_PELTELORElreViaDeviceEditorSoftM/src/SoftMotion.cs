@@ -247,8 +247,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 			// through it each time.
 			ISMDeviceContext context = new SMDeviceContext(this);
 
-			// The pages are added to _pages without clearing it first, so calling Reload a second
-			// time adds a second set of pages.
+			// _pages is cleared first, so calling Reload a second time replaces the pages.
+			_pages.Clear();
 			if (_iModuleType == SMConstants.SM_DRIVE_GENERAL)
 			{
 				_pages.Add(new BasicPage(context));

@@ -133,6 +133,9 @@ namespace ElreVia.Tests
             increments.Text = "0";
             frame.Save();
             Assert.False(Service.ValuesCorrect((IDeviceObject3)Dev("PLC")));
+            // Reloaded, the editor has its pages once.
+            ((IBaseDeviceEditor)editors.Single()).Reload();
+            Assert.Equal(3, ((IBaseDeviceEditor)editors.Single()).Pages.Length);
             form.Close();
         }
 
