@@ -159,7 +159,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
         }
         bool IsSMDevice(IDeviceManagerInfo deviceInfo)
         {
-            foreach (int moduleType in s_sm_drive_encoder_moduletypes)
+            foreach (int moduleType in s_all_drive_encoder_moduletypes)
             {
                 if (deviceInfo.FindConnectors(moduleType, ConnectorRole.Controller).Count > 0)
                 {
@@ -1226,7 +1226,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 IParameter parameter;
 
                 parameter = con.HostParameterSet.GetParameter(uiParamBase + ((j + 1) * 10) + (int)(MappingTableParameter.INDEXSUBINDEX));
-                if (parameter != null && !(((IDataElement)parameter).Value.Equals(dt.Rows[j][(int)MappingTableCols.INDEXSUBINDEX])))
+                if (parameter != null && !dt.Columns[(int)MappingTableCols.INDEXSUBINDEX].ReadOnly && !(((IDataElement)parameter).Value.Equals(dt.Rows[j][(int)MappingTableCols.INDEXSUBINDEX])))
                 {
                     ((IDataElement)parameter).Value = (string)dt.Rows[j][(int)MappingTableCols.INDEXSUBINDEX];
                 }
