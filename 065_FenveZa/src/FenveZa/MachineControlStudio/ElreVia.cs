@@ -174,7 +174,8 @@ namespace FenveZa.MachineControlStudio
                 // Take installed profile if only one profile is in registry
                 if (profileStrings.Count == 1)
                 {
-                    installedProfile = profileStrings[0];
+                    installedProfile = profileStrings[0].Substring(0,
+                        profileStrings[0].IndexOf('"') >= 0 ? profileStrings[0].IndexOf('"') : profileStrings[0].Length);
                 }
                 // Take the correct profile of the installed profiles
                 // under consideration of possibly second, not installed, profile which was started before
@@ -365,8 +366,9 @@ namespace FenveZa.MachineControlStudio
                 Environment.Exit(1);
             }
 
-            // This handler is added after the root handler registered in Main. Both are invoked in
-            // registration order, so the root handler writes Crash.Log and exits first.
+            // This handler takes over from the root handler registered in Main, which would write
+            // Crash.Log and exit before it.
+            AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(OnUnhandledExceptionRoot);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledExceptionNoUI);
 
             InitializeComponentManager(cmdLine, true);
@@ -485,6 +487,7 @@ namespace FenveZa.MachineControlStudio
                 return;
             }
 
+            AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(OnUnhandledExceptionRoot);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledException);
 
             // This runs on a worker thread while the UI thread pumps messages, so the wait form
@@ -774,7 +777,8 @@ namespace FenveZa.MachineControlStudio
                 Splash = new PleaseWaitForm();
                 Splash.Show();
                 // The component manager is initialized off the UI thread. WaitMessage blocks until
-                // input arrives, and DoEvents keeps the wait form painting until the thread ends.
+                // input arrives (the wait form's 125 ms animation timer at the latest), and DoEvents
+                // keeps the wait form painting until the thread ends.
                 var thread = new Thread(delegate ()
                 {
                     InitializeComponentManager(cmdLine);
