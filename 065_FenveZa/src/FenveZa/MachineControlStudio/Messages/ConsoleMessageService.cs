@@ -306,7 +306,8 @@ namespace FenveZa.MachineControlStudio.Messages
                     // the 'cancel' value refers to a value of 'no'.
                     if (defaultResult != results[1])
                         return results[1];
-                    // Otherwise, return whatever the default value is
+                    // Otherwise the default is that result, so Escape answers the other one, as
+                    // the header above tells the user.
                     return results[0];
                 }
 
