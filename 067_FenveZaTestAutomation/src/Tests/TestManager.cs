@@ -146,8 +146,9 @@ namespace FenveZa.TestAutomation.Tests
 
             if (manager != null)
             {
-                // The channel is never closed here, unlike the other methods.
                 manager.ClearActiveSession();
+
+                Close(manager);
             }
             else
             {
@@ -171,8 +172,12 @@ namespace FenveZa.TestAutomation.Tests
 
             if (manager != null)
             {
-                // The result is returned without closing the channel.
-                return manager.GetTestConfigurations(server, project, testPlan, testCaseId);
+                // The result is returned after closing the channel.
+                IEnumerable<int> result = manager.GetTestConfigurations(server, project, testPlan, testCaseId);
+
+                Close(manager);
+
+                return result;
             }
 
             ConsoleHelper.Log("NS: Service not available to supply list of configurations");
@@ -195,7 +200,11 @@ namespace FenveZa.TestAutomation.Tests
 
             if (manager != null)
             {
-                return manager.GetConfigurationVariables(server, project, configurationId);
+                IDictionary<string, string> result = manager.GetConfigurationVariables(server, project, configurationId);
+
+                Close(manager);
+
+                return result;
             }
 
             ConsoleHelper.Log("NS: Service not available to supply list of configuration variables");
