@@ -680,18 +680,28 @@ namespace PELTELOR.ElreVia.VisualEditor
 
                 private async void Process(IWBICallback callback)
                 {
-                    var content = _file.GetContent();
-                    var task = content as Task<Stream>;
-                    // GetContent must return a Task<Stream>. Any other type leaves task null and
-                    // the await fails.
-                    Debug.Assert(task != null, string.Format("Result of IWebvisuFile.GetContent not of expected type 'System.Threading.TasksTask<Stream>' but instead '{0}", content.GetType().Name));
-                    Stream stream = await task;
-                    Stream = stream;
-                    // The browser handler takes ownership of the file stream and disposes it once
-                    // the response is sent.
-                    AutoDisposeStream = true;
-                    StatusCode = 200;
-                    MimeType = WBIResourceHandlerBase.GetMimeType(Path.GetExtension(_file.FileName));
+                    try
+                    {
+                        var content = _file.GetContent();
+                        var task = content as Task<Stream>;
+                        // GetContent must return a Task<Stream>. Any other type leaves task null and
+                        // the await fails.
+                        Debug.Assert(task != null, string.Format("Result of IWebvisuFile.GetContent not of expected type 'System.Threading.TasksTask<Stream>' but instead '{0}", content?.GetType().Name));
+                        Stream stream = await task;
+                        Stream = stream;
+                        // The browser handler takes ownership of the file stream and disposes it once
+                        // the response is sent.
+                        AutoDisposeStream = true;
+                        StatusCode = 200;
+                        MimeType = WBIResourceHandlerBase.GetMimeType(Path.GetExtension(_file.FileName));
+                    }
+                    catch (Exception ex)
+                    {
+                        var data = Encoding.Unicode.GetBytes(ex.Message);
+                        StatusCode = 400;
+                        ResponseLength = data.Length;
+                        Stream = new ChunkedMemoryStream(data);
+                    }
                     callback.Continue();
                 }
             }
