@@ -46,14 +46,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 					{
 						using (TemporarilyDisableClipping(gfx))
 						{
-							// The result reflects only the last child painted, not whether any
-							// child drew.
-							retRectDrawn = Renderer.PaintElements(gfx, new IVisualElem[] { elem });
+							// The result reflects whether any child drew.
+							retRectDrawn |= Renderer.PaintElements(gfx, new IVisualElem[] { elem });
 						}
 					}
 					else
 					{
-						retRectDrawn = Renderer.PaintElements(gfx, new IVisualElem[] { elem });
+						retRectDrawn |= Renderer.PaintElements(gfx, new IVisualElem[] { elem });
 					}
 				}
 			}
