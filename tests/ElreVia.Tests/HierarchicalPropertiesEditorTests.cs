@@ -145,6 +145,25 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheCompareTellsTwoDifferentStandardPropertiesApart()
+        {
+            Run.Run("new-project", "P");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "A");
+            Run.Run("create", "7C48E5FD-7511-4B41-A383-7D950227615F", "PLC/App", "B");
+            IObject a = SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC/App/A").ProjectHandle, Run.Find("PLC/App/A").ObjectGuid).Object;
+            IObject b = SystemInstances.ObjectMgr.GetObjectToRead(Run.Find("PLC/App/B").ProjectHandle, Run.Find("PLC/App/B").ObjectGuid).Object;
+            IHierarchicalProperties left = ((IVisualObject9)a).FrameInterfaceConfiguration, right = ((IVisualObject9)b).FrameInterfaceConfiguration;
+            left.AddEntry(left.CreateEntry(NodeType.StandardPropertyNode, "Visible"), -1);
+            right.AddEntry(right.CreateEntry(NodeType.StandardPropertyNode, "Enabled"), -1);
+
+            var provider = new HierarchicalPropertiesDiffContentProvider();
+            provider.Initialize(new HierarchicalPropertiesProviderFromObject());
+            Assert.False(provider.GetTree(a, null).ChildNodes[0].EqualsFlat(provider.GetTree(b, null).ChildNodes[0]));
+        }
+
+        [Fact]
         public void TheInterfaceVariablesCategoryOffersTheVisualizationsInputsAndOutputs()
         {
             Run.Run("new-project", "P");

@@ -61,6 +61,12 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
                 return false;
             }
 
+            if (RelatedNode is IHierarchicalStandardPropertyNode
+                && !string.Equals(RelatedNode.DataEntry.Name, node.RelatedNode.DataEntry.Name, StringComparison.Ordinal))
+            {
+                return false;
+            }
+
             // Both sides are built with the same category order, so child i on one side matches
             // child i on the other.
             for (int i = 0; i < ChildNodes.Count; ++i)
