@@ -102,6 +102,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 case TypeClass.Reference:
                 case TypeClass.Array:
                 case TypeClass.Vector:
+                    if (expectedType.BaseType == null) break;
                     ISignature sig;
                     _signatures.TryGetValue(type.BaseType.ToString(), out sig);
                     return CompareTypes(expectedType.BaseType.ToString(), type.BaseType.ToString(), sig, parentTypes);
