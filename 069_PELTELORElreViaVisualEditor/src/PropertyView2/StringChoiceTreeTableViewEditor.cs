@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
          if (_bSorted)
             comboBox.SelectedItem = stItemToSelect;
-         else
+         else if (comboBox.Items.Count > 0)
             comboBox.SelectedIndex = nSelPos;
 
          return comboBox;
