@@ -121,11 +121,14 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
 
             _edLeft.GetObjectToRead();
+            _edRight.GetObjectToRead();
             IVisualObject voLeft = ((VisualEditor)_edLeft.VisualEditor).CurrentVisualObject;
             IVisualObject voRight = ((VisualEditor)_edRight.VisualEditor).CurrentVisualObject;
 
             Debug.Assert(voLeft != null, "vo != null");
             (_edLeft.VisualEditor as VisualEditor).AssignToElementsForReading(voLeft);
+            Debug.Assert(voRight != null, "vo != null");
+            (_edRight.VisualEditor as VisualEditor).AssignToElementsForReading(voRight);
 
             IVisualElemList leftList = voLeft.VisualElemList;
             IVisualElemList rightList = voRight.VisualElemList;
@@ -182,7 +185,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 else if (id.Value.Count() != htRightIdNodes[id.Key].Count())
                 {
                     toRemove.Add(id.Key);
-                    break;
+                    continue;
                 }
                 else
                 {
