@@ -670,9 +670,9 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // is true.
                 if ((elemRect.Width < deviceImageRect.Width) && (elemRect.Height < deviceImageRect.Height))
                 {
-                    // Negative offsets become 0, so the element can never move left or up while
-                    // the device image limit is active.
-                    xOffset = Math.Max(0, xOffset);
+                    // Negative offsets are limited so the left and top edges stay inside the
+                    // device image.
+                    xOffset = Math.Max(deviceImageRect.Left - elemRect.Left, xOffset);
                     if ((elemRect.Right + xOffset) >= deviceImageRect.Right)
                     {
                         // The right edge is pulled back to one pixel inside the image. Example:
@@ -681,7 +681,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                         xOffset -= ((elemRect.Right + xOffset) - deviceImageRect.Right + 1);
                     }
 
-                    yOffset = Math.Max(0, yOffset);
+                    yOffset = Math.Max(deviceImageRect.Top - elemRect.Top, yOffset);
                     if ((elemRect.Bottom + yOffset) >= deviceImageRect.Bottom)
                     {
                         // The bottom is clamped in the same way. Example: image height 600,
