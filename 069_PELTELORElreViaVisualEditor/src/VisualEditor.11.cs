@@ -354,6 +354,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             bool bStatic = true;
             foreach (IVisualElem elem in flatElems)
             {
+                bStatic = true;
                 IVisualElem8 elem8 = elem as IVisualElem8;
                 if (elem8 != null)
                 {
