@@ -472,11 +472,12 @@ namespace PELTELOR.ElreVia.VisualEditor
                     {
                         int nEventNr = pos.ConfiguredInputEventNr;
                         int nActionNr = pos.ConfiguredInputActionNr;
-                        IInputConfiguration inputConfiguration = parentElem.InputConfiguration;
-                        if (nEventNr >= 0 && nEventNr < inputConfiguration.InputEvents.Length)
+                        IVisualElem inputElem = parentElem ?? elem;
+                        IInputConfiguration inputConfiguration = inputElem.InputConfiguration;
+                        if (nEventNr >= 0 && nEventNr < inputConfiguration.InputEvents.Length && nActionNr >= 0 && nActionNr < inputConfiguration.InputEvents[nEventNr].Actions.Count())
                         {
                             IInputAction action = inputConfiguration.InputEvents[nEventNr].Actions[nActionNr];
-                            node = parentElem.GetPropertyNodeAsObject(action) as IPropertyViewNode;
+                            node = inputElem.GetPropertyNodeAsObject(action) as IPropertyViewNode;
                             // The low 6 bits of the position give the action data, which is moved
                             // to bits 16 and up of the offset, as GetSelection encodes it.
                             int nActionData = (int)(nPosition & 63L);
