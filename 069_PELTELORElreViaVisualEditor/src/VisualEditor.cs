@@ -550,7 +550,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				{
 					IVisualElemMemberList vemList = (ve as IVisualElem5).MemberList;
 
-					for (int j = 0; j < vemList.Count; j++)
+					for (int j = vemList.Count - 1; j >= 0; j--)
 					{
 						IVisualElemMember vem = vemList[j];
 
