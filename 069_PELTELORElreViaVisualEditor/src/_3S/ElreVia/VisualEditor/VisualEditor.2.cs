@@ -388,9 +388,9 @@ namespace PELTELOR.ElreVia.VisualEditor
                 // have been delayed 
                 _visible = visible;
 
-                // The pending change is cleared even when the editor turns invisible, so a hide
-                // notification drops it instead of keeping it.
-                if (_shouldAdaptOnlineMode)
+                // The pending change is kept while the editor stays invisible and is applied
+                // once it becomes visible.
+                if (_shouldAdaptOnlineMode && _visible)
                 {
                     _shouldAdaptOnlineMode = false;
 
