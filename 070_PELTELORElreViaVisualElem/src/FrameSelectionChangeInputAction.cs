@@ -1120,6 +1120,9 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 switch ((ConfigurationEntry)nInstruction)
                 {
+                    case ConfigurationEntry.AssignDirectly:
+                        stRep = this._globalSelection.stAssignDirectly;
+                        break;
                     case ConfigurationEntry.AssignExpression:
                         stRep = this._globalSelection.stAssignExpression;
                         break;
