@@ -125,9 +125,11 @@ namespace PELTELOR.ElreVia.VisualElem
 				Icon smallIcon	= GenericInputActionTreeTableViewEditor.GetActionSmallIcon(actionData.InputAction);
 				if(smallIcon!=null)
 				{
-					Image image	= smallIcon.ToBitmap();
-					if(image!=null)
-						g.DrawImageUnscaled(image, bounds.Left+2, bounds.Top+(bounds.Height-SystemInformation.SmallIconSize.Height)/2, SystemInformation.SmallIconSize.Width, SystemInformation.SmallIconSize.Height);
+					using(Image image	= smallIcon.ToBitmap())
+					{
+						if(image!=null)
+							g.DrawImageUnscaled(image, bounds.Left+2, bounds.Top+(bounds.Height-SystemInformation.SmallIconSize.Height)/2, SystemInformation.SmallIconSize.Width, SystemInformation.SmallIconSize.Height);
+					}
 				}
 
 				string	itemString	= actionData.InputAction.ToString();
