@@ -198,9 +198,9 @@ namespace PELTELOR.ElreVia.VisualElem {
 			if (control == null) return string.Empty;
 
 			Panel panel = control.Tag as Panel;
-			ISingleLineIECTextEditor editor = null;
+			TextBox editor = null;
 			if (panel != null && panel.Controls.Count > 0) {
-				editor = panel.Controls[0] as ISingleLineIECTextEditor;
+				editor = panel.Controls[0] as TextBox;
 			}
 			if (editor == null) return string.Empty;
 
@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 
 		public void ConvertFromString(string stText, Control control) {
 			Panel panel = control != null ? control.Tag as Panel : null;
-			ISingleLineIECTextEditor editor = panel != null && panel.Controls.Count > 0 ? panel.Controls[0] as ISingleLineIECTextEditor : null;
+			TextBox editor = panel != null && panel.Controls.Count > 0 ? panel.Controls[0] as TextBox : null;
 			if (editor != null) {
 				editor.Text = stText;
 			}
@@ -406,7 +406,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 				if (this._intelliView != null) {
 					// Enter closes the popup without escape, while any other non-accepted
 					// character closes it as an escape.
-					CloseIntelliView(this._intelliView, !(character == '\n'));
+					CloseIntelliView(this._intelliView, !(character == '\n' || character == '\r'));
 				}
 			}
 		}
@@ -518,6 +518,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 						return stOldString.Substring(0, i - 1);
 					}
 				}
+				return stOldString;
 			}
 			return stOldString + newCharacter;
 		}
@@ -561,10 +562,10 @@ namespace PELTELOR.ElreVia.VisualElem {
 
 				Point point = this._textBox.GetPositionFromCharIndex(nPosition);
 				point.Y += 15;
-				// The popup can never be wider than the active view's left screen offset. A view
-				// at screen x 0 therefore gives it a width of 0.
+				// The popup can never be wider than the room between the active view's left
+				// screen offset and the right edge of its screen.
 				Point offset = APEnvironment.Engine.Frame.ActiveView.Control.PointToScreen(new Point(0, 0));
-				Int32 nShowWidth = Math.Min(offset.X, nMaxWidth);
+				Int32 nShowWidth = Math.Min(Screen.FromControl(this._textBox).WorkingArea.Right - offset.X, nMaxWidth);
 				this._intelliView.Show(point, nShowWidth);
 
 				this._intelliView.Done += new IntelliSenseEventHandler(this.OnIntelliSenseDone);
