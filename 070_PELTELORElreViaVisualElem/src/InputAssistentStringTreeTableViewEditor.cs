@@ -587,9 +587,9 @@ namespace PELTELOR.ElreVia.VisualElem
 				// The list is moved down so it appears below the caret line instead of over it.
 				pt.Y += 15;
 				var loc = APEnvironment.Engine.Frame.ActiveView.Control.PointToScreen(new Point(0, 0));
-				// The popup width is limited by the screen X offset of the active view and by
-				// nMaxWidth.
-				var width = Math.Min(loc.X, nMaxWidth);
+				// The popup width is limited by the room between the active view's left screen
+				// offset and the right edge of its screen, and by nMaxWidth.
+				var width = Math.Min(Screen.FromControl(_textBox).WorkingArea.Right - loc.X, nMaxWidth);
 
 				////open intellisense
 				_intellisense.Show(pt, width);
@@ -787,7 +787,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				////close window when a not allowed character is entered
 				if (_intellisense != null)
 				{
-					if (character == '\n')
+					if (character == '\n' || character == '\r')
 					{
 						// A newline closes the list and commits the selection. Other characters
 						// close it without selecting.
