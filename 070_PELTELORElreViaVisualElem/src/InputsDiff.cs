@@ -402,7 +402,7 @@ namespace PELTELOR.ElreVia.VisualElem
                             }
                         }
                     }
-                    return ve;
+                    return e as IVisualElem6;
                 }
             }
 
@@ -772,7 +772,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
         public override bool EqualsFlat(IDiffGenericNode other_)
         {
-            InputActionSimpleValueAssignmentNode other = (InputActionSimpleValueAssignmentNode) other_;
+            InputActionSimpleValueAssignmentNode other = other_ as InputActionSimpleValueAssignmentNode;
 
             // object.Equals also treats two null values as equal.
             return other != null && object.Equals(other._value, _value);
