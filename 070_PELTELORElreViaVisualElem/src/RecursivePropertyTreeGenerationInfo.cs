@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.VisualElem
         /// <summary>
         /// Handles "WITHVISIBLECHILDRENINFO,name|TRUE,...". Returns true when that form is present,
         /// so the plain handling is skipped. Names are upper-cased here, which is harmless because
-        /// the keys ignore case. An entry without '|' throws IndexOutOfRangeException.
+        /// the keys ignore case. An entry without '|' is skipped.
         /// </summary>
         private bool PushWithVisibleChildrenInfo(string stVal)
         {
@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     for (int i = 1; i < subvalues.Length; i++)
                     {
                         var subvalue = subvalues[i].Trim().ToUpperInvariant().Split('|');
-                        if (subvalue[1].Equals(@"TRUE"))
+                        if (subvalue.Length > 1 && subvalue[1].Equals(@"TRUE"))
                         {
                             int nCounter;
                             if (_dictRecursivelyHiddenNodesCompleteSubTree.TryGetValue(subvalue[0], out nCounter))
@@ -213,7 +213,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     for (int i = 1; i < subvalues.Length; i++)
                     {
                         var subvalue = subvalues[i].Trim().ToUpperInvariant().Split('|');
-                        if (subvalue[1].Equals(@"TRUE"))
+                        if (subvalue.Length > 1 && subvalue[1].Equals(@"TRUE"))
                         {
                             int nCounter;
                             if (_dictRecursivelyHiddenNodesCompleteSubTree.TryGetValue(subvalue[0], out nCounter))
