@@ -612,9 +612,9 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis
 			_stTickMarkDistance = stDistance;
 			double dDistance = 0.0;
 			CheckTickMarkDistance(out dDistance);
-			// A distance that is zero or failed to validate is never stored, so the last valid
-			// distance stays in the settings; CheckTickMarkDistance leaves dDistance at 0 on a
-			// parse failure.
+			// Any non-zero distance is stored, even one the check flags: tick mark errors are shown
+			// but do not block, and the range checks are rerun on the typed text whenever the
+			// limits change. CheckTickMarkDistance leaves dDistance at 0 on a parse failure.
 			if (1e-10 < Math.Abs(dDistance))
 			{
 				_axisSettingsWorkingCopy.TickMarkFixedDistance = dDistance;
@@ -633,8 +633,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis
 			// The tick mark subdivisions check is limited to the range 1..10. A parse failure sets
 			// the value to 0, so nothing is stored.
 			int iCountSubdivisions = 1;
-			CheckTickMarkSubdivisions(stCountSubdivisions, ref iCountSubdivisions);
-			if (0 < iCountSubdivisions)
+			bool bValid = CheckTickMarkSubdivisions(stCountSubdivisions, ref iCountSubdivisions);
+			if (bValid && 0 < iCountSubdivisions)
 			{
 				_axisSettingsWorkingCopy.TickMarkFixedSubdivisions = iCountSubdivisions;
 
