@@ -306,6 +306,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheTrendRecordingPageWarnsOfAStorageIntervalThatIsNoNumber()
+        {
+            Run.Run("new-project", "Trend");
+            Run.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            Run.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            Run.Run("create", "577030EC-AAEE-4406-9D12-AE8D333DD561", "PLC/App", "Manager");
+            Run.Run("add-object", "C0276A0A-2E1D-4017-8519-63C88BE435FB", "PLC/App/Manager", "Temps");
+            IMetaObjectStub recording = Run.Find("PLC/App/Manager/Temps");
+            var view = new TraceConfigPageView();
+            var page = new PELTELOR.ElreVia.VisualElem.Trend.Record.TrendRecordSettingsControlController(view, recording.ProjectHandle, Run.Find("PLC/App").ObjectGuid,
+                Guid.Empty, ETraceMgrPacketConsumer.Recorder, new _3S.ElreVia.VisualElem.Trace.Record.TrendStorageConfigurator(recording.ProjectHandle, recording.ObjectGuid), null);
+            page.StoreEveryNMillisecondsChanged("1o0");
+            Assert.Equal(Strings.Trendrecord_warning, view.GetShown("TrendStorageStoreEveryNMilliseconds warning"));
+        }
+
+        [Fact]
         public void TheTrendRecordingLimitsAreTheDeviceTypesTargetSettingsOrTheRegisteredDefaults()
         {
             Run.Run("new-project", "Limits");

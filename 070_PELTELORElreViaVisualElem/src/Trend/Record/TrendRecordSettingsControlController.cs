@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
             this._countRecordsLimit = APEnvironment.CreateCountRecordsLimit();
             this._storageSizeLimit = APEnvironment.CreateStorageSizeLimit();
 
-            switch (_trendRecordObj.Limit.Type)
+            switch (_trendRecordObj != null ? _trendRecordObj.Limit.Type : FileLimit.NoLimit)
             {
                 case FileLimit.CountOfRecords:
                     {
@@ -438,6 +438,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
                 {
                     bValueisWrong = true;
                 }
+                catch (FormatException)
+                {
+                    bValueisWrong = true;
+                }
             }
 
             // On any rejection the field is reset to the stored value and a warning is shown.
@@ -469,6 +473,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
                     this._trendRecordObj.StoreEveryNMilliseconds = Convert.ToUInt32(stStoreEveryNMilliseconds);
                 }
                 catch (OverflowException)
+                {
+                    bValueisWrong = true;
+                }
+                catch (FormatException)
                 {
                     bValueisWrong = true;
                 }
