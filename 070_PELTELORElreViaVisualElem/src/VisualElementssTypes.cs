@@ -29,7 +29,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
         public int GetHashCode(LibManAndNode obj)
         {
-            return obj.GetHashCode();
+            return ((IObject)obj.LibMan).MetaObject.GetHashCode()
+                ^ StringComparer.OrdinalIgnoreCase.GetHashCode(obj.DisplayName ?? string.Empty);
         }
     }
 
