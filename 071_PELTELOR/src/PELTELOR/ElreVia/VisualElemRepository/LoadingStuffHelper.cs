@@ -118,12 +118,14 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         /// <summary>
         /// Compares against libraries already referenced by the primary project, ignoring case.
-        /// Names queued by this instance are not checked, so adding the same library twice queues
-        /// it twice.
+        /// Names already queued by this instance also count as contained, so a library is queued
+        /// at most once.
         /// </summary>
         private bool IsLibraryAlreadyContained(string displayName)
         {
             Debug.Assert(displayName != null, "displayName != null");
+            if (_libsToInsertIntoLibman.Exists(n => n.Equals(displayName, StringComparison.OrdinalIgnoreCase)))
+                return true;
             var libsRef = APEnvironment.LibraryLoader.GetReferencedLibraries(APEnvironment.Engine.Projects.PrimaryProject.Handle, Guid.Empty,
                                                                              null, null, false, false);
             foreach (var libDisplayName in libsRef)
