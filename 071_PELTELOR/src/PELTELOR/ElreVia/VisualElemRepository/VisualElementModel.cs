@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                         else
                         {
                             elemName = _element.SubElementTypes[this.SubElementIndex];
-                            if (_element.SmallIcons.Length > 0 && _element.SmallIcons[this.SubElementIndex] != null)
+                            if (_element.SmallIcons.Length > this.SubElementIndex && _element.SmallIcons[this.SubElementIndex] != null)
                             {
                                 img = _element.SmallIcons[this.SubElementIndex].ToBitmap();
                             }
