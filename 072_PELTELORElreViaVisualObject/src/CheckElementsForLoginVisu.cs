@@ -39,8 +39,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		private readonly List<LoginVisuError> _error = new List<LoginVisuError>(0);
 		/// <summary>
-		/// Families already seen. It is never cleared, so a second CheckElements call on the same
-		/// instance reports every family as a duplicate.
+		/// Families already seen. It is cleared at the start of each CheckElements call.
 		/// </summary>
 		private readonly List<string> _placeHolders = new List<string>(0);
 
@@ -62,8 +61,9 @@ namespace PELTELOR.ElreVia.VisualObject
 
 		public List<LoginVisuError> CheckElements(IVisualObject visu)
 		{
-			// Only the error list is reset here; the seen-placeholder list persists, see above.
+			// Both the error list and the seen-placeholder list are reset here.
 			_error.Clear();
+			_placeHolders.Clear();
 			foreach (IVisualElem elem in visu.VisualElemList)
 			{
 				if (IsSupportedElementByTypeName(elem.TypeName))

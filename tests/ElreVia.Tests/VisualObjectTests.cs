@@ -182,6 +182,22 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheLoginVisuCheckFindsNoDuplicateWhenItChecksTheSameVisuAgain()
+        {
+            VisualObject visu = LoginVisu(out ICompileContext context);
+            var elements = new ElementList();
+            var label = new GenericVisualElem();
+            label.Init(new InitData { Signature = context.GetSignature("VisuFbLabel"), Identifier = "E0", OwningObjectGuid = visu.MetaObject.ObjectGuid });
+            label.GetVisualElemMember("m_sText").Value = "$USERNAME$";
+            elements.Add(label);
+            visu.VisualElemList = elements;
+
+            var check = (CheckElementsForLoginVisu)ComponentManager.Singleton.CreateInstance(new Guid("AA08A675-E887-4B7F-9B65-575EBBBDCF8C"));
+            Assert.Empty(check.CheckElements(visu));
+            Assert.Empty(check.CheckElements(visu));
+        }
+
+        [Fact]
         public void TheStaticImageCheckWarnsOfAnImageIdThatNoImagePoolHolds()
         {
             string file = Path.Combine(Path.GetTempPath(), "visuobject-image.st");
