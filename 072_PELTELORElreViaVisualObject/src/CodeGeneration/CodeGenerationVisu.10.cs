@@ -117,8 +117,8 @@ internal partial class CodeGenerationVisu
 			}
 			else
 			{
-				sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), "stVariableValue");
-				expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), "stVariableValue");
+				sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stStringVariable);
+				expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stStringVariable);
 				IStatement statement2 = LMBuilder.CreateAssignmentStatement(null, expression, sourceExpression);
 				sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
 				sequenceStatement.AddStatement(statement2);
