@@ -341,7 +341,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
           var list = this._codeGen._context.VisualElemList;
 
-          for (int i = 0, ie = list.Count; i < ie - 1; ++i)
+          for (int i = 0, ie = list.Count; i < ie; ++i)
           {
             // The first match wins, and Equals compares the name exactly, including case.
             if (list[i].InstanceName.Equals("TextInputElement"))
