@@ -120,13 +120,13 @@ UserGroups[{0}].dwFlags := 0;
 {5}
 UserGroupsTextIds[{0}] := {6};", j, visuGroup.Id, "\"" + visuGroup.Name + "\"", visuGroup.AutoLogOff, visuGroup.LogOffTimeValue, visuGroup.RightToChangeUser ? string.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", j) : "", visuGroup.GroupNameIndex);
 						break;
-					// Days are written with the M suffix, so a value of 2 becomes T#2M, not two
+					// Days are written with the D suffix, so a value of 2 becomes T#2D, two
 					// days.
 					case TimeUnit.Days:
 						stValues = string.Format(@"UserGroups[{0}].dwID := {1};
 UserGroups[{0}].wstGroupName := {2};
 UserGroups[{0}].xAutoLogout := {3};
-UserGroups[{0}].tAutoLogout := T#{4}M;
+UserGroups[{0}].tAutoLogout := T#{4}D;
 UserGroups[{0}].dwFlags := 0;
 {5}
 UserGroupsTextIds[{0}] := {6};", j, visuGroup.Id, "\"" + visuGroup.Name + "\"", visuGroup.AutoLogOff, visuGroup.LogOffTimeValue, visuGroup.RightToChangeUser ? string.Format("UserGroups[{0}].dwFlags := UserGroups[{0}].dwFlags OR VisuUserManagement.VUM_GVL_Constant.USERGROUPFLAG_RIGHT_TO_CHANGE_USER;", j) : "", visuGroup.GroupNameIndex);
