@@ -41,8 +41,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
 		ILibraryIdentifiers				_identifiers;
 		IAlarmGroupObject[]				_alarmGroups		= null;
 		bool							_bAllAlarmGroupsSelected = false;
-		LList<string>					_remoteAlarmClasses;
-		LList<string>					_remoteAlarmGroups;
+		LList<string>					_remoteAlarmClasses	= new LList<string>();
+		LList<string>					_remoteAlarmGroups	= new LList<string>();
 		/// <summary>
 		/// The highest latch-var index used for the remote alarms.
 		/// </summary>
