@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         {
                             _allLibraries.Add(project);
                             IPreCompileContext referencedPcc;
-                            if (_dictAllPreComs.TryGetValue(tpId.ToLowerInvariant(), out referencedPcc))
+                            if (_dictAllPreComs.TryGetValue(tpId, out referencedPcc))
                             {
                                 // call recursively
                                 AddLibraryProjects(referencedPcc as IPreCompileContext4);
