@@ -685,9 +685,9 @@ namespace PELTELOR.ElreVia.VisualObject
             string supportedBMPBitCounts = targetVisuImageFormats.SupportedBMPBitCounts;
             if (fr.RelativePath.EndsWith(".bmp", System.StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(supportedBMPBitCounts))
             {
+                Image currImage = null;
                 try
                 {
-                    Image currImage = null;
                     if (!fr.Embedded)
                     {
                         string path = fr.GetAbsolutePath(true);
@@ -753,6 +753,13 @@ namespace PELTELOR.ElreVia.VisualObject
                 catch (Exception)
                 {
                     return false;
+                }
+                finally
+                {
+                    if (currImage != null)
+                    {
+                        currImage.Dispose();
+                    }
                 }
             }
 
@@ -957,8 +964,8 @@ namespace PELTELOR.ElreVia.VisualObject
             long actValue = -1;
             IEnumerable<IMessage> messages = null;
 
-            // The last row is left unparsed.
-            for (int i = 0; i < textList.Count - 1; i++)
+            // Every row is parsed.
+            for (int i = 0; i < textList.Count; i++)
             {
                 ITextListRow row = textList.GetTextListRowAt(i);
                 if (string.IsNullOrEmpty(row.ID))
