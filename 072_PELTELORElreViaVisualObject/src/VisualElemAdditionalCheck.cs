@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.Core.Messages;
@@ -121,9 +122,9 @@ namespace PELTELOR.ElreVia.VisualObject
             // string{width}.{decimals}f
             if (format.Contains("f") && (format.Length > 1) && (width < 1))
             {
-                // Splitting on a comma relies on a culture whose decimal separator is a comma;
-                // with a point the count stays -1 and no error is raised.
-                string[] widthParts = width.ToString().Split(new char[] { ',' });
+                // Splitting the invariant text on the point counts the decimals under any culture;
+                // a width without a fraction leaves the count at -1.
+                string[] widthParts = width.ToString(CultureInfo.InvariantCulture).Split(new char[] { '.' });
                 int nofDecimals = -1;
                 if (widthParts.Length == 2)
                 {
@@ -133,7 +134,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 if (formatParts.Length > 1 && formatParts[1].Length > 0)
                 {
                     // Only the first digit after the point is read, so "%5.2f" yields 2, which is
-                    // an error against width 0,25 only if fewer than 2.
+                    // an error against width 0.25 only if fewer than 2.
                     int explicitDecimals = Convert.ToInt32(formatParts[1].Substring(0, 1));
                     if (explicitDecimals < nofDecimals)
                     {
@@ -149,7 +150,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 {
                     isError = true;
                 }
-                else if (width.ToString().Split(new char[] { ',' }).Length == 2)
+                else if (width.ToString(CultureInfo.InvariantCulture).Split(new char[] { '.' }).Length == 2)
                 {
                     isError = true;
                 }

@@ -132,6 +132,29 @@ namespace ElreVia.Tests
             Assert.Equal(Severity.Information, check.Check().Severity);
         }
 
+        [Fact]
+        public void TheLabelFormatCheckWarnsOfFewerDecimalsThanTheWidthHas()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visuobject-decimals.st");
+            File.WriteAllText(file, "PROGRAM VisuFbLabel\nVAR m_rWidth : REAL; m_sFormat : STRING; END_VAR\nEND_PROGRAM\n");
+            HostRunner.Program.Run("new-project", "Visu");
+            HostRunner.Program.Run("add-object", "7D1E0F2A-3B4C-4D5E-8F60-718293A4B5C6", "-", "PLC", "4096", "1000 0010");
+            HostRunner.Program.Run("add-object", "ECADC42E-716E-4FF3-A93C-0CD143F9743F", "PLC", "App");
+            HostRunner.Program.Run("add-object", "0F0E35E5-58B9-4D14-BD89-8EFA76F5FEB4", "PLC/App", "MainVisu");
+            HostRunner.Program.Run("compile", "D606AFCB-1826-4FE0-B6D4-B9E285176C8D", file, "PLC/App");
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            var visu = (IVisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, HostRunner.Program.Find("PLC/App/MainVisu").ObjectGuid).Object;
+            var label = new GenericVisualElem();
+            label.Init(new InitData { Signature = SystemInstances.LanguageModelMgr.GetCompileContext(HostRunner.Program.Find("PLC/App").ObjectGuid).GetSignature("VisuFbLabel"), Identifier = "Label1", OwningObjectGuid = visu.MetaObject.ObjectGuid });
+            var check = (IVisualElemAdditionalCheck)ComponentManager.Singleton.CreateInstance(new Guid("A7CCE5CD-EEC4-4B62-A86D-052812932673"));
+            check.Initialize("LabelFormatCheck;m_rWidth;m_sFormat", label, visu);
+            label.GetVisualElemMember("m_rWidth").Value = 0.25f;
+            label.GetVisualElemMember("m_sFormat").Value = "%5.2f";
+            Assert.Null(check.Check());
+            label.GetVisualElemMember("m_sFormat").Value = "%5.1f";
+            Assert.Equal(Severity.Warning, check.Check().Severity);
+        }
+
         internal class ElementList : PELTELOR.ElreVia.VisualElem.VisualElemList
         {
             private readonly System.Collections.Generic.List<IVisualElem> _elements;
