@@ -68,6 +68,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheFrameCollectorGivesTheSameAssignmentsOnASecondRead()
+        {
+            ITypeNodeTree tree = Lamp(out IVisualisationFactoryCreateArguments createArguments, out VisualizationData _);
+            var collector = (IFrameAssignmentsCollector)ComponentManager.Singleton.CreateInstance(new Guid("1D518581-58A4-4343-927B-6EBFB0C75BDE"));
+            collector.Initialize(createArguments, tree);
+            Assert.Equal(Paths(collector.FrameAssignments), Paths(collector.FrameAssignments));
+        }
+
+        [Fact]
         public void TheChecksOnlyCollectorRecordsEveryValueButACopiedTablesName()
         {
             ITypeNodeTree tree = Lamp(out IVisualisationFactoryCreateArguments createArguments, out VisualizationData _);

@@ -30,8 +30,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 		#region IFrameAssignmentCollector Member
 
 		/// <summary>
-		/// Every read traverses the tree again and appends to the same list, so repeated reads
-		/// return accumulated duplicates.
+		/// Every read traverses the tree again and refills the list with the current assignments.
 		/// </summary>
 		public IAssignment[] FrameAssignments
 		{
@@ -39,6 +38,8 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
             {
                 IUpdateAssignment[] outUpdateAssignments;
                 IAssignment[] outAssignments;
+                if (_assignments != null)
+                    _assignments.Clear();
                 CollectAssignments(_treeToCheck, 0, out outAssignments, out outUpdateAssignments);
 
                 if (_assignments == null || _assignments.Count <= 0)
