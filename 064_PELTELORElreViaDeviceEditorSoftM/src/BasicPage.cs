@@ -242,7 +242,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                     }
                     
                 }
-                else ReadParams();
+                else
+                {
+                    _bUpdatingData = false;
+                    ReadParams();
+                }
                 // The flag is cleared first so the validation and visibility updates below see a
                 // settled state.
                 _bUpdatingData = false;
