@@ -191,6 +191,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                 }
                 else
                 {
+                    m_bUpdatingData = false;
                     ReadParams();
                     
                 }
