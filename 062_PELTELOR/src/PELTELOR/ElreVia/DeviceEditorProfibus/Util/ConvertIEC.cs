@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util
 			}
 		}
 		/// <summary>
-		/// Strings and booleans get IEC literal form; everything else uses ToString.
+		/// Strings and booleans get IEC literal form; everything else uses invariant-culture ToString.
 		/// </summary>
 		internal static string Format(object propertyValue, IParameter param)
 		{
@@ -178,7 +178,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Util
 			case TypeClass.Bool:
 				return toIEC.GetBoolean((bool)propertyValue);
 			default:
-				return propertyValue.ToString();
+				return Convert.ToString(propertyValue, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}
