@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 
             if (_bSorted)
                 comboBox.SelectedItem = stItemToSelect;
-            else
+            else if (comboBox.Items.Count > 0)
                 comboBox.SelectedIndex = nSelPos;
             return comboBox;
         }
