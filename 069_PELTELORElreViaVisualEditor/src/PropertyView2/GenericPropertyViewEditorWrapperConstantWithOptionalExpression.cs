@@ -43,11 +43,15 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
             Control general = _editor.BeginEdit(node, nColumnIndex, cImmediate, ref bEditComplete);
             
             // Check box properties replace the inner control with a plain check box seeded from a
-            // bool value.
+            // bool value or a constant's bool.
             if (_propertyViewType == PropertyViewType.CheckBoxObject )
             {
                 general = new CheckBox();
-                if (value is bool)
+                if (value is IConstantWithOptionalExpression && ((IConstantWithOptionalExpression)value).Constant is bool)
+                {
+                    ((CheckBox)(object)general).Checked = (bool)((IConstantWithOptionalExpression)value).Constant;
+                }
+                else if (value is bool)
                 {
 	               ((CheckBox)(object)general).Checked = (bool)value;
                 }
@@ -186,7 +190,14 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
             {
                 IConstantWithOptionalExpression cwoe =
                      (IConstantWithOptionalExpression)((ICloneable)(control.Tag as IConstantWithOptionalExpression)).Clone();
-                cwoe.Constant = _editor.AcceptEdit(node, _generalControl);
+                if (this._propertyViewType == PropertyViewType.CheckBoxObject && _generalControl is CheckBox)
+                {
+                    cwoe.Constant = ((CheckBox)_generalControl).Checked;
+                }
+                else
+                {
+                    cwoe.Constant = _editor.AcceptEdit(node, _generalControl);
+                }
                 return cwoe;
             }
 
