@@ -272,9 +272,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 			{
 				index = this.UnderlyingModel.Sentinel.GetIndex(node);
 			}
-			// The node is passed both as the parent and as the child, together with its own index.
-			// The view then repaints that row.
-			base.RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+			// The node's parent is passed with the node's index in it, so the view repaints that row.
+			base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
 		}
 
 		internal void Invalidate(TreeTableViewNodeCollection treeNodes)
@@ -975,10 +974,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 								case 32:
 								{
 									float dFloat;
-									// AllowDecimalPoint without AllowLeadingSign rejects negative
-									// floats and exponent notation, and such input returns here
-									// without writing anything.
-									if (float.TryParse(value.ToString(), System.Globalization.NumberStyles.AllowDecimalPoint, floatCulture, out dFloat))
+									// Negative floats and exponent notation are accepted; text
+									// that is no number returns here without writing anything.
+									if (float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, floatCulture, out dFloat))
 									{
 										// The float bits are stored as an integer bit pattern,
 										// which is the reverse of the read in GetValue. Text that
@@ -994,7 +992,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 								case 64:
 								{
 									double dFloat;
-									if (double.TryParse(value.ToString(), System.Globalization.NumberStyles.AllowDecimalPoint, floatCulture, out dFloat))
+									if (double.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, floatCulture, out dFloat))
 									{
 										lvalue = BitConverter.ToInt64(BitConverter.GetBytes(dFloat), 0);
 									}
