@@ -42,17 +42,17 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			IDeviceObject device = slaveInfo.Object as IDeviceObject;
 			foreach (IConnector item in slaveInfo.FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
 			{
-				bool flag = false;
+				bool slotUsed = false;
 				foreach (IAdapter adapter in item.Adapters)
 				{
 					// A slot counts as used when its first module guid is not Guid.Empty; an empty
 					// Modules array counts as unused.
 					if (adapter.Modules.Length >= 1 && adapter.Modules[0] != Guid.Empty)
 					{
-						flag = true;
+						slotUsed = true;
 					}
 				}
-				if (!flag)
+				if (!slotUsed)
 				{
 					continue;
 				}
@@ -93,17 +93,17 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			{
 				foreach (IDeviceManagerInfo childDevice in APEnvironment.DeviceMgr.GetChildDevices(item))
 				{
-					foreach (IConnector item2 in childDevice.FindConnectors(ModuleTypeIds.DpModuleSlave, ConnectorRole.Child))
+					foreach (IConnector moduleCon in childDevice.FindConnectors(ModuleTypeIds.DpModuleSlave, ConnectorRole.Child))
 					{
-						bool flag = false;
-						foreach (IAdapter adapter in item2.Adapters)
+						bool slotUsed = false;
+						foreach (IAdapter adapter in moduleCon.Adapters)
 						{
 							if (adapter.Modules.Length >= 1 && adapter.Modules[0] != Guid.Empty)
 							{
-								flag = true;
+								slotUsed = true;
 							}
 						}
-						if (!flag)
+						if (!slotUsed)
 						{
 							continue;
 						}
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 								moduleDevice.moduleID = ((IModuleIdentification)((IDeviceObject)childDevice.Object).DeviceIdentification).ModuleId;
 							}
 						}
-						moduleDevice.module = LoadModuleConfig(item2);
+						moduleDevice.module = LoadModuleConfig(moduleCon);
 						list.Add(moduleDevice);
 					}
 				}
@@ -143,42 +143,42 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 				StructParameter structParameter = parameterSetAdapter.ReadStruct(ModuleParams.ExtPrmData.Id);
 				if (structParameter.Exists)
 				{
-					ArrayParameter<byte> arrayParameter = structParameter.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
-					if (arrayParameter.Exists)
+					ArrayParameter<byte> userParameters = structParameter.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
+					if (userParameters.Exists)
 					{
-						moduleConfig.userParam = arrayParameter.ArrayElements;
+						moduleConfig.userParam = userParameters.ArrayElements;
 					}
-					ArrayParameter<byte> arrayParameter2 = structParameter.ReadArray<byte>(UsrPrmDataComponents.FParameter.Name);
-					if (arrayParameter2.Exists)
+					ArrayParameter<byte> fParameters = structParameter.ReadArray<byte>(UsrPrmDataComponents.FParameter.Name);
+					if (fParameters.Exists)
 					{
-						moduleConfig.fParam = arrayParameter2.ArrayElements;
+						moduleConfig.fParam = fParameters.ArrayElements;
 					}
 				}
 				// Input and output parameters use consecutive ids from the base id, so counts of 3
 				// read base, base+1 and base+2; missing ids add nothing.
-				long num = 0L;
+				long inputBitSize = 0L;
 				for (int i = 0; i < moduleConfig.inputCount; i++)
 				{
-					long id = ModuleParams.Input.Id + i;
-					IParameter parameter = parameterSet.GetParameter(id);
-					if (parameter != null)
+					long inputId = ModuleParams.Input.Id + i;
+					IParameter inputParameter = parameterSet.GetParameter(inputId);
+					if (inputParameter != null)
 					{
-						num += parameter.GetBitSize();
+						inputBitSize += inputParameter.GetBitSize();
 					}
 				}
-				long num2 = 0L;
+				long outputBitSize = 0L;
 				for (int j = 0; j < moduleConfig.outputCount; j++)
 				{
-					long id2 = ModuleParams.Output.Id + j;
-					IParameter parameter2 = parameterSet.GetParameter(id2);
-					if (parameter2 != null)
+					long outputId = ModuleParams.Output.Id + j;
+					IParameter outputParameter = parameterSet.GetParameter(outputId);
+					if (outputParameter != null)
 					{
-						num2 += parameter2.GetBitSize();
+						outputBitSize += outputParameter.GetBitSize();
 					}
 				}
 				// Keeps only the low 32 bits of the summed bit size.
-				moduleConfig.inputSize = (uint)((ulong)num & (ulong)uint.MaxValue);
-				moduleConfig.outputSize = (uint)((ulong)num2 & (ulong)uint.MaxValue);
+				moduleConfig.inputSize = (uint)((ulong)inputBitSize & (ulong)uint.MaxValue);
+				moduleConfig.outputSize = (uint)((ulong)outputBitSize & (ulong)uint.MaxValue);
 				return moduleConfig;
 			}
 			return null;
@@ -209,16 +209,16 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		internal void InitSlave(int projectHandle, Guid guid, int stationAddress, uint defaultWatchdogTime)
 		{
 			IMetaObject metaObject = null;
-			bool flag = false;
-			// Any failure is swallowed; the object is still handed back, with flag false so the
+			bool modified = false;
+			// Any failure is swallowed; the object is still handed back, with modified false so the
 			// change is not committed.
 			try
 			{
 				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, guid);
-				IDeviceManagerInfo iDeviceManagerInfo = APEnvironment.DeviceMgr.CreateInfo(metaObject.Object);
+				IDeviceManagerInfo deviceInfo = APEnvironment.DeviceMgr.CreateInfo(metaObject.Object);
 				if (defaultWatchdogTime > 0)
 				{
-					foreach (IConnector item in iDeviceManagerInfo.FindConnectors(ModuleTypeIds.DpSlave))
+					foreach (IConnector item in deviceInfo.FindConnectors(ModuleTypeIds.DpSlave))
 					{
 						if (item.HostParameterSet.GetParameter(SlaveParams.SlavePrmData.Id) != null)
 						{
@@ -244,7 +244,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 					}
 				}
 				DeviceInitStatus.MarkInitialized(metaObject);
-				flag = true;
+				modified = true;
 			}
 			catch
 			{
@@ -253,7 +253,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			{
 				if (metaObject != null)
 				{
-					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+					APEnvironment.ObjectMgr.SetObject(metaObject, modified, null);
 				}
 			}
 		}
@@ -288,10 +288,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 					int numeric = (int)ParameterUtil.GetNumeric(parameter[MasterPrmComponents.baudrate.Name].Value);
 					baudrateType = GsdDefaultsUtility.ConvertBaudrateData((BaudrateData)Enum.ToObject(typeof(BaudrateData), numeric));
 				}
-				IParameter parameter2 = item.HostParameterSet.GetParameter(MasterParams.DefaultSlaveWatchdogTime.Id);
-				if (parameter2 != null)
+				IParameter watchdogTimesParameter = item.HostParameterSet.GetParameter(MasterParams.DefaultSlaveWatchdogTime.Id);
+				if (watchdogTimesParameter != null)
 				{
-					dictionary = GsdDefaultsUtility.GetBaudrateDefaults(parameter2);
+					dictionary = GsdDefaultsUtility.GetBaudrateDefaults(watchdogTimesParameter);
 					break;
 				}
 			}
@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		internal void UpdateSlavePrmStruct(int projectHandle, Guid slaveGuid, bool prmStructure)
 		{
 			IMetaObject metaObject = null;
-			bool flag = false;
+			bool modified = false;
 			try
 			{
 				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, slaveGuid);
@@ -325,28 +325,28 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 						StructParameter structParameter = parameterSetAdapter.ReadStruct(SlaveParams.SlavePrmData.Id);
 						if (structParameter.Exists)
 						{
-							StructParameter structParameter2 = structParameter.ReadStruct(SlavePrmDataComponents.userPrmData.Name);
-							if (structParameter2.Exists)
+							StructParameter userPrmData = structParameter.ReadStruct(SlavePrmDataComponents.userPrmData.Name);
+							if (userPrmData.Exists)
 							{
-								byte[] array = structParameter2.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
+								byte[] userParameters = userPrmData.ReadArray<byte>(UsrPrmDataComponents.userParameter.Name);
 								// Arrays shorter than three bytes are left unchanged.
-								if (array.Length >= 3)
+								if (userParameters.Length >= 3)
 								{
 									if (prmStructure)
 									{
-										array[2] |= 8;
+										userParameters[2] |= 8;
 									}
 									else
 									{
-										array[2] &= 247;
+										userParameters[2] &= 247;
 									}
-									structParameter2.Write(UsrPrmDataComponents.userParameter.Name, ParamUtil.CreateIECArray(array));
+									userPrmData.Write(UsrPrmDataComponents.userParameter.Name, ParamUtil.CreateIECArray(userParameters));
 								}
 							}
 						}
 					}
 				}
-				flag = true;
+				modified = true;
 			}
 			catch
 			{
@@ -355,14 +355,14 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			{
 				if (metaObject != null)
 				{
-					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+					APEnvironment.ObjectMgr.SetObject(metaObject, modified, null);
 				}
 			}
 		}
 		internal void UpdateGroupAndStationStatus(int projectHandle, SlaveConfig slaveConfig)
 		{
 			IMetaObject metaObject = null;
-			bool flag = false;
+			bool modified = false;
 			try
 			{
 				Guid guid = slaveConfig.guid;
@@ -374,7 +374,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 						UpdateGroupAndStationStatus(item, slaveConfig);
 					}
 				}
-				flag = true;
+				modified = true;
 			}
 			catch
 			{
@@ -383,7 +383,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			{
 				if (metaObject != null)
 				{
-					APEnvironment.ObjectMgr.SetObject(metaObject, flag, null);
+					APEnvironment.ObjectMgr.SetObject(metaObject, modified, null);
 				}
 			}
 		}
