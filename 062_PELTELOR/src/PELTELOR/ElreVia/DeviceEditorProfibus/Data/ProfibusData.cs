@@ -22,16 +22,16 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		/// </summary>
 		public List<SlaveConfig> LoadSlaves(IDeviceObject master, bool loadModules)
 		{
-			List<SlaveConfig> list = new List<SlaveConfig>();
+			List<SlaveConfig> slaves = new List<SlaveConfig>();
 			foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(master).FindConnectors(ModuleTypeIds.DpMaster, ConnectorRole.Parent))
 			{
 				foreach (IDeviceManagerInfo childDevice in APEnvironment.DeviceMgr.GetChildDevices(item))
 				{
 					SlaveConfig slaveConfig = LoadSlaveConfig(childDevice, loadModules);
-					list.Add(slaveConfig);
+					slaves.Add(slaveConfig);
 				}
 			}
-			return list;
+			return slaves;
 		}
 		/// <summary>
 		/// Only the first child connector whose first adapter module is set counts; returns null if
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		/// </summary>
 		internal List<ModuleDevice> LoadModules(IDeviceManagerInfo slaveInfo)
 		{
-			List<ModuleDevice> list = new List<ModuleDevice>();
+			List<ModuleDevice> modules = new List<ModuleDevice>();
 			foreach (IConnector item in slaveInfo.FindConnectors(ModuleTypeIds.DpModuleMaster, ConnectorRole.Parent))
 			{
 				foreach (IDeviceManagerInfo childDevice in APEnvironment.DeviceMgr.GetChildDevices(item))
@@ -118,11 +118,11 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 							}
 						}
 						moduleDevice.module = LoadModuleConfig(moduleCon);
-						list.Add(moduleDevice);
+						modules.Add(moduleDevice);
 					}
 				}
 			}
-			return list;
+			return modules;
 		}
 		/// <summary>
 		/// Returns null when the connector has no module index parameter, so callers must handle a
@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		/// </summary>
 		internal uint GetDefaultWatchdogTime(IDeviceObject master)
 		{
-			Dictionary<BaudrateType, int> dictionary = new Dictionary<BaudrateType, int>();
+			Dictionary<BaudrateType, int> watchdogTimes = new Dictionary<BaudrateType, int>();
 			BaudrateType baudrateType = BaudrateType.Invalid;
 			// Stops at the first connector carrying default watchdog times, so a baud rate read
 			// from a later connector is never seen.
@@ -291,7 +291,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 				IParameter watchdogTimesParameter = item.HostParameterSet.GetParameter(MasterParams.DefaultSlaveWatchdogTime.Id);
 				if (watchdogTimesParameter != null)
 				{
-					dictionary = GsdDefaultsUtility.GetBaudrateDefaults(watchdogTimesParameter);
+					watchdogTimes = GsdDefaultsUtility.GetBaudrateDefaults(watchdogTimesParameter);
 					break;
 				}
 			}
@@ -299,7 +299,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			if (baudrateType != 0)
 			{
 				int value = 0;
-				if (dictionary.TryGetValue(baudrateType, out value))
+				if (watchdogTimes.TryGetValue(baudrateType, out value))
 				{
 					return (uint)value;
 				}
