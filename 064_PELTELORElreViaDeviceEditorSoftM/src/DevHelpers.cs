@@ -15,13 +15,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		/// </summary>
 		private static ushort CvtUSINT(string s)
 		{
-			object obj = (object)null;
+			object value = null;
 			TypeClass typeClass = default(TypeClass);
-			APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s, out obj, out typeClass);
+			APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s, out value, out typeClass);
 			ushort result;
-			if (!ushort.TryParse(obj.ToString(), out result))
+			if (!ushort.TryParse(value.ToString(), out result))
 			{
-				result = (ushort)0;
+				result = 0;
 			}
 			return result;
 		}
@@ -68,83 +68,83 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		/// </summary>
 		public static IList<IoChannel> ETC_GetChannels(IConnector conETCDevice, uint uipnNoInOutputs, uint uipnPDOEntries, uint uipnETCMapping, bool bSoE)
 		{
-			int num = 0;
+			int channelCount = 0;
 			IParameter parameter = conETCDevice.HostParameterSet.GetParameter(uipnNoInOutputs);
 			if (parameter != null)
 			{
 				// A missing count parameter gives zero channels; the offset arrays are sized from
 				// this count, and the entry loop stops once it is reached.
-				num = int.Parse(parameter.Value);
+				channelCount = int.Parse(parameter.Value);
 			}
-			int[] array = new int[num];
-			int[] array2 = new int[num];
-			List<IoChannel> list = new List<IoChannel>(num);
-			int num2 = 0;
-			int num3 = 0;
-			int num4 = 0;
-			while (conETCDevice.HostParameterSet.Contains(uipnPDOEntries + num2))
+			int[] channelOffsets = new int[channelCount];
+			int[] channelSizes = new int[channelCount];
+			List<IoChannel> channels = new List<IoChannel>(channelCount);
+			int pdoOffset = 0;
+			int entryCount = 0;
+			int bitOffset = 0;
+			while (conETCDevice.HostParameterSet.Contains(uipnPDOEntries + pdoOffset))
 			{
-				IParameter parameter2 = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + num2);
-				if (parameter2 == null)
+				IParameter pdoParameter = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + pdoOffset);
+				if (pdoParameter == null)
 				{
 					break;
 				}
-				ushort num5 = 0;
+				ushort soeChannel = 0;
 				if (bSoE)
 				{
 					// For SoE the drive channel is bits 12 to 14 of the PDO's own index, e.g.
 					// 0x2A00 gives (0x2A00 >> 12) & 7 = 2.
-					num5 = (ushort)((DevHelpers.CvtUSINT(parameter2.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value) >> 12) & 7);
+					soeChannel = (ushort)((DevHelpers.CvtUSINT(pdoParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value) >> 12) & 7);
 				}
 				// A sync manager value of -1 marks an unassigned PDO whose entries are skipped,
 				// though the walk still advances past it.
-				if (int.Parse(parameter2.SubElements[SMConstants.ETC_PARAMETER_PDO_SM].Value) != -1)
+				if (int.Parse(pdoParameter.SubElements[SMConstants.ETC_PARAMETER_PDO_SM].Value) != -1)
 				{
-					uint num6 = uint.Parse(parameter2.SubElements[SMConstants.ETC_PARAMETER_PDO_NUMBEROFENTRIES].Value);
-					for (int i = 0; i < num6; i++)
+					uint numberOfEntries = uint.Parse(pdoParameter.SubElements[SMConstants.ETC_PARAMETER_PDO_NUMBEROFENTRIES].Value);
+					for (int i = 0; i < numberOfEntries; i++)
 					{
 						// Entry parameters follow their PDO header at an offset of 2.
-						IParameter parameter3 = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + num2 + i + 2L);
-						if (parameter3 == null || num3 >= num || parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX] == null || parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX] == null)
+						IParameter entryParameter = conETCDevice.HostParameterSet.GetParameter(uipnPDOEntries + pdoOffset + i + 2L);
+						if (entryParameter == null || entryCount >= channelCount || entryParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX] == null || entryParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX] == null)
 						{
 							break;
 						}
-						string index = parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value;
+						string index = entryParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_INDEX].Value;
 						IoChannel ioChannel = new IoChannel();
 						if (bSoE)
 						{
-							ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringSoE(num5, index);
+							ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringSoE(soeChannel, index);
 						}
 						else
 						{
-							string subIndex = parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0');
+							string subIndex = entryParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0');
 							ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringCANopen(index, subIndex, 0);
 						}
-						list.Add(ioChannel);
-						array[num3] = num4;
-						array2[num3] = int.Parse(parameter3.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SIZE].Value);
-						num4 += array2[num3];
-						num3++;
+						channels.Add(ioChannel);
+						channelOffsets[entryCount] = bitOffset;
+						channelSizes[entryCount] = int.Parse(entryParameter.SubElements[SMConstants.ETC_PARAMETER_ENTRY_SIZE].Value);
+						bitOffset += channelSizes[entryCount];
+						entryCount++;
 					}
 				}
-				num2 += (int)SMConstants.ETX_RXPDO_INCREMENT;
+				pdoOffset += (int)SMConstants.ETX_RXPDO_INCREMENT;
 			}
-			num4 = 0;
-			int num7 = 0;
-			for (int j = 0; j < num; j++)
+			bitOffset = 0;
+			int channelIndex = 0;
+			for (int j = 0; j < channelCount; j++)
 			{
 				parameter = conETCDevice.HostParameterSet.GetParameter(uipnETCMapping + j + 1);
 				// A channel is matched only when the running bit offset equals its recorded start
 				// offset, so mapping parameters that fall inside a channel are passed over.
-				if (num4 == array[num7] && num7 < list.Count)
+				if (bitOffset == channelOffsets[channelIndex] && channelIndex < channels.Count)
 				{
-					list[num7].sMappedVar = DevHelpers.GetMappingAddress(parameter.IoMapping);
-					list[num7].sMapVarType = parameter.GetTypeString();
-					num7++;
+					channels[channelIndex].sMappedVar = DevHelpers.GetMappingAddress(parameter.IoMapping);
+					channels[channelIndex].sMapVarType = parameter.GetTypeString();
+					channelIndex++;
 				}
-				num4 += (int)parameter.GetBitSize();
+				bitOffset += (int)parameter.GetBitSize();
 			}
-			return list;
+			return channels;
 		}
 
 		/// <summary>
@@ -153,36 +153,36 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		/// </summary>
 		public static IList<IoChannel> CAN_GetChannels(IConnector conCANDevice, uint uipnPDOEntries)
 		{
-			int num = 0;
-			for (uint num2 = 0u; num2 < 32; num2++)
+			int channelCount = 0;
+			for (uint pdo = 0u; pdo < 32; pdo++)
 			{
-				for (uint num3 = uipnPDOEntries + num2 * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(num3) && conCANDevice.HostParameterSet.Contains(num3 + 1); num3 += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
+				for (uint paramId = uipnPDOEntries + pdo * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(paramId) && conCANDevice.HostParameterSet.Contains(paramId + 1); paramId += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
 				{
-					num++;
+					channelCount++;
 				}
 			}
-			List<IoChannel> list = new List<IoChannel>(num);
-			int num4 = 0;
-			for (uint num5 = 0u; num5 < 32; num5++)
+			List<IoChannel> channels = new List<IoChannel>(channelCount);
+			int addedCount = 0;
+			for (uint pdo = 0u; pdo < 32; pdo++)
 			{
-				for (uint num6 = uipnPDOEntries + num5 * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(num6) && conCANDevice.HostParameterSet.Contains(num6 + 1); num6 += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
+				for (uint paramId = uipnPDOEntries + pdo * SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PDO; conCANDevice.HostParameterSet.Contains(paramId) && conCANDevice.HostParameterSet.Contains(paramId + 1); paramId += SMConstants.CAN_PDORECEIVE_MAPPING_INCREMENT_PER_PARAM)
 				{
 					IoChannel ioChannel = new IoChannel();
-					IParameter parameter = conCANDevice.HostParameterSet.GetParameter(num6);
-					if (parameter != null && parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX] != null && parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX] != null)
+					IParameter entryParameter = conCANDevice.HostParameterSet.GetParameter(paramId);
+					if (entryParameter != null && entryParameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX] != null && entryParameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX] != null)
 					{
-						ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringCANopen(parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX].Value, parameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0'), 0);
+						ioChannel.sObject = DevHelpers.GenerateStandardIndexSubIndexStringCANopen(entryParameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_INDEX].Value, entryParameter.SubElements[SMConstants.CAN_PARAMETER_ENTRY_SUBINDEX].Value.PadLeft(2, '0'), 0);
 					}
-					IParameter parameter2 = conCANDevice.HostParameterSet.GetParameter(num6 + 1);
+					IParameter mappingParameter = conCANDevice.HostParameterSet.GetParameter(paramId + 1);
 					// The mapped variable comes from the parameter right after the entry
 					// parameter.
-					ioChannel.sMappedVar = DevHelpers.GetMappingAddress(parameter2.IoMapping);
-					ioChannel.sMapVarType = parameter2.GetTypeString();
-					list.Add(ioChannel);
-					num4++;
+					ioChannel.sMappedVar = DevHelpers.GetMappingAddress(mappingParameter.IoMapping);
+					ioChannel.sMapVarType = mappingParameter.GetTypeString();
+					channels.Add(ioChannel);
+					addedCount++;
 				}
 			}
-			return list;
+			return channels;
 		}
 
 		/// <summary>
@@ -191,31 +191,31 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		/// </summary>
 		public static IList<IoChannel> sIII_GetChannels(IConnector conSercosIIIModule, bool xIn)
 		{
-			int num = 0;
+			int channelCount = 0;
 			IParameter parameter = conSercosIIIModule.HostParameterSet.GetParameter((!xIn) ? SMConstants.sIII_MAPNUMBEROFOUTPUTS : SMConstants.sIII_MAPNUMBEROFINPUTS);
 			if (parameter != null)
 			{
-				num = int.Parse(parameter.Value);
+				channelCount = int.Parse(parameter.Value);
 			}
-			List<IoChannel> list = new List<IoChannel>(num);
-			int num2 = 0;
-			int num3 = 0;
-			IParameter parameter2 = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_NUMBEROFFUNCTIONGROUP);
-			if (parameter2 != null)
+			List<IoChannel> channels = new List<IoChannel>(channelCount);
+			int mappedCount = 0;
+			int functionGroupCount = 0;
+			IParameter functionGroupCountParameter = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_NUMBEROFFUNCTIONGROUP);
+			if (functionGroupCountParameter != null)
 			{
-				num3 = int.Parse(parameter2.Value);
+				functionGroupCount = int.Parse(functionGroupCountParameter.Value);
 			}
-			int num4 = 0;
-			while (num4 < num3)
+			int functionGroup = 0;
+			while (functionGroup < functionGroupCount)
 			{
-				IParameter parameter3 = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_FIRSTFUNCTIONGROUP + num4);
-				if (parameter3 != null)
+				IParameter functionGroupParameter = conSercosIIIModule.HostParameterSet.GetParameter(SMConstants.sIII_FIRSTFUNCTIONGROUP + functionGroup);
+				if (functionGroupParameter != null)
 				{
 					IDataElement dataElement = null;
 					try
 					{
 						// Missing subelements are tolerated; such groups are skipped.
-						dataElement = parameter3.SubElements[SMConstants.sIII_IDN];
+						dataElement = functionGroupParameter.SubElements[SMConstants.sIII_IDN];
 					}
 					catch
 					{
@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 						dataElement = null;
 						try
 						{
-							dataElement = parameter3.SubElements[(!xIn) ? SMConstants.sIII_OUTCHANNELWIDTH : SMConstants.sIII_INCHANNELWIDTH];
+							dataElement = functionGroupParameter.SubElements[(!xIn) ? SMConstants.sIII_OUTCHANNELWIDTH : SMConstants.sIII_INCHANNELWIDTH];
 						}
 						catch
 						{
@@ -237,26 +237,26 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 							dataElement = null;
 							try
 							{
-								dataElement = parameter3.SubElements["CONFIGFG"];
+								dataElement = functionGroupParameter.SubElements["CONFIGFG"];
 							}
 							catch
 							{
 							}
-							ulong num5 = (dataElement != null) ? uint.Parse(dataElement.Value) : 0uL;
+							ulong configFlags = (dataElement != null) ? uint.Parse(dataElement.Value) : 0uL;
 							// Bit 0 for outputs and bit 1 for inputs exclude the group from this
 							// direction; a group without config flags is kept.
-							if ((num5 & (ulong)((!xIn) ? 1 : 2)) <= 0)
+							if ((configFlags & (ulong)((!xIn) ? 1 : 2)) <= 0)
 							{
 								// Mapping parameters are numbered consecutively per kept channel,
 								// not per function group.
-								IParameter parameter4 = conSercosIIIModule.HostParameterSet.GetParameter(((!xIn) ? SMConstants.sIII_OUT : SMConstants.sIII_INP) + num2);
-								if (parameter4 != null)
+								IParameter mappingParameter = conSercosIIIModule.HostParameterSet.GetParameter(((!xIn) ? SMConstants.sIII_OUT : SMConstants.sIII_INP) + mappedCount);
+								if (mappingParameter != null)
 								{
-									ioChannel.sMappedVar = DevHelpers.GetMappingAddress(parameter4.IoMapping);
-									ioChannel.sMapVarType = parameter4.GetTypeString();
-									list.Add(ioChannel);
-									num2++;
-									if (num2 >= num)
+									ioChannel.sMappedVar = DevHelpers.GetMappingAddress(mappingParameter.IoMapping);
+									ioChannel.sMapVarType = mappingParameter.GetTypeString();
+									channels.Add(ioChannel);
+									mappedCount++;
+									if (mappedCount >= channelCount)
 									{
 										break;
 									}
@@ -265,9 +265,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 						}
 					}
 				}
-				num4++;
+				functionGroup++;
 			}
-			return list;
+			return channels;
 		}
 
 		/// <summary>
@@ -344,22 +344,22 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		public static string GenerateStandardIndexSubIndexStringCANopen(string sIndex, string sSubindex, int iLogicalDevice)
 		{
 			IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-			object obj = null;
+			object value = null;
 			TypeClass typeClass = default(TypeClass);
-			int num = 0;
-			int num2 = 0;
+			int index = 0;
+			int subIndex = 0;
 			try
 			{
-				converterFromIEC.GetInteger(sIndex, out obj, out typeClass);
-				num = int.Parse(obj.ToString());
-				converterFromIEC.GetInteger(sSubindex, out obj, out typeClass);
-				num2 = int.Parse(obj.ToString());
+				converterFromIEC.GetInteger(sIndex, out value, out typeClass);
+				index = int.Parse(value.ToString());
+				converterFromIEC.GetInteger(sSubindex, out value, out typeClass);
+				subIndex = int.Parse(value.ToString());
 			}
 			catch
 			{
 			}
-			num += 2048 * iLogicalDevice;
-			return DevHelpers.GenerateStandardIndexSubIndexStringCANopen((uint)num, (byte)num2);
+			index += 2048 * iLogicalDevice;
+			return DevHelpers.GenerateStandardIndexSubIndexStringCANopen((uint)index, (byte)subIndex);
 		}
 
 		public static string GenerateStandardIndexSubIndexStringCANopen(uint index, byte subIndex)
@@ -371,18 +371,18 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		private static string GenerateStandardIndexSubIndexStringSoE(ushort usChannel, string sIndex)
 		{
 			IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-			object obj = null;
+			object value = null;
 			TypeClass typeClass = default(TypeClass);
-			int num = 0;
+			int index = 0;
 			try
 			{
-				converterFromIEC.GetInteger(sIndex, out obj, out typeClass);
-				num = int.Parse(obj.ToString());
+				converterFromIEC.GetInteger(sIndex, out value, out typeClass);
+				index = int.Parse(value.ToString());
 			}
 			catch
 			{
 			}
-			return DevHelpers.GenerateStandardChannelIndexStringSoE(usChannel, (uint)num);
+			return DevHelpers.GenerateStandardChannelIndexStringSoE(usChannel, (uint)index);
 		}
 
 		public static string GenerateStandardChannelIndexStringSoE(ushort channel, uint index)
@@ -393,26 +393,26 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 
 		public static string GenerateStandardIndexSubIndexStringSercos(ushort usChannel, string sStandard, string sModul, string sParameter)
 		{
-			ushort num = 0;
-			ushort num2 = 0;
-			ushort num3;
+			ushort moduleNumber = 0;
+			ushort parameterNumber = 0;
+			ushort idn;
 			try
 			{
 				IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
-				object obj = null;
+				object value = null;
 				TypeClass typeClass = default(TypeClass);
-				converterFromIEC.GetInteger(sModul, out obj, out typeClass);
-				num = ushort.Parse(obj.ToString());
-				converterFromIEC.GetInteger(sParameter, out obj, out typeClass);
-				num2 = ushort.Parse(obj.ToString());
+				converterFromIEC.GetInteger(sModul, out value, out typeClass);
+				moduleNumber = ushort.Parse(value.ToString());
+				converterFromIEC.GetInteger(sParameter, out value, out typeClass);
+				parameterNumber = ushort.Parse(value.ToString());
 			}
 			catch
 			{
 			}
 			// Sercos IDN: "P" sets bit 15, module in bits 12 to 14, parameter in the low 12 bits;
 			// e.g. P, 1, 51 gives 32768 + 4096 + 51 = 36915.
-			num3 = (ushort)(((!(sStandard == "P")) ? 0 : 32768) + ((num & 7) << 12 | num2 & 4095));
-			return usChannel.ToString() + ":" + num3.ToString() + ":0";
+			idn = (ushort)(((!(sStandard == "P")) ? 0 : 32768) + ((moduleNumber & 7) << 12 | parameterNumber & 4095));
+			return usChannel.ToString() + ":" + idn.ToString() + ":0";
 		}
 	}
 }
