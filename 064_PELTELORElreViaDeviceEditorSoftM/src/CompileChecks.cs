@@ -136,8 +136,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
                     IProject proj = GetProjectFromManagedLib2(ml, lookup);
                     if (proj != null)
                     {
-                        foreach (ILibManItem item2 in libInfo.GetProjectLibs(proj.Handle))
-                            itemQueue.Enqueue(item2);
+                        foreach (ILibManItem referencedItem in libInfo.GetProjectLibs(proj.Handle))
+                            itemQueue.Enqueue(referencedItem);
                     }
                 }
             }

@@ -23,16 +23,16 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 		/// </summary>
 		protected string GetMappedVar(string iecAddress, IEnumerable<string> mappedVars)
 		{
-			string text = mappedVars.FirstOrDefault();
-			if (string.IsNullOrEmpty(text))
+			string mappedVar = mappedVars.FirstOrDefault();
+			if (string.IsNullOrEmpty(mappedVar))
 			{
-				text = iecAddress;
+				mappedVar = iecAddress;
 			}
 			else
 			{
-				text = DevHelpers.FormatMappedVar(text);
+				mappedVar = DevHelpers.FormatMappedVar(mappedVar);
 			}
-			return text;
+			return mappedVar;
 		}
 
 		/// <summary>
@@ -85,22 +85,22 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 
 		internal static IEnumerable<IoChannel> CvtChannelsCoE(IEnumerable<IECATPdoItem> pdos, ECATPdoType pdoType)
 		{
-			List<IoChannel> list = new List<IoChannel>();
+			List<IoChannel> channels = new List<IoChannel>();
 			// A null PDO list yields an empty result.
 			foreach (IECATPdoItemEntry cur in pdos?.Where((IECATPdoItem dataItem) => dataItem.PdoType == pdoType)?.SelectMany((IECATPdoItem dataItem) => dataItem.MappedItems) ?? Enumerable.Empty<IECATPdoItemEntry>())
 			{
 				IoChannel ioChannel = PDOMapping.CreateChannelCoE(cur);
 				if (ioChannel.IsActive())
 				{
-					list.Add(ioChannel);
+					channels.Add(ioChannel);
 				}
 			}
-			return list;
+			return channels;
 		}
 
 		internal static IEnumerable<IoChannel> CvtChannelsSoE(IEnumerable<IECATPdoItem> pdos, ECATPdoType pdoType)
 		{
-			List<IoChannel> list = new List<IoChannel>();
+			List<IoChannel> channels = new List<IoChannel>();
 			foreach (IECATPdoItem cur in pdos?.Where((IECATPdoItem dataItem) => dataItem.PdoType == pdoType) ?? Enumerable.Empty<IECATPdoItem>())
 			{
 				// Every entry of one SoE PDO shares the drive channel from bits 12 to 14 of the
@@ -111,11 +111,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSoftMotion
 					IoChannel ioChannel = PDOMapping.CreateChannelSoE(channel, entry);
 					if (ioChannel.IsActive())
 					{
-						list.Add(ioChannel);
+						channels.Add(ioChannel);
 					}
 				}
 			}
-			return list;
+			return channels;
 		}
 
 		private static IoChannel CreateChannelSoE(ushort channel, IECATPdoItemEntry entry)
