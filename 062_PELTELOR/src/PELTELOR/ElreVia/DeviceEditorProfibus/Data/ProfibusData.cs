@@ -365,8 +365,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 			bool modified = false;
 			try
 			{
-				Guid guid = slaveConfig.guid;
-				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, guid);
+				metaObject = APEnvironment.ObjectMgr.GetObjectToModify(projectHandle, slaveConfig.guid);
 				foreach (IConnector item in APEnvironment.DeviceMgr.CreateInfo(metaObject.Object).FindConnectors(ModuleTypeIds.DpSlave, ConnectorRole.Child))
 				{
 					if (ConfigManager.CheckChildConnectorUsed(item))
