@@ -185,9 +185,9 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 		}
 		internal DPBusParameterSet LoadBusParameters(IConnector con)
 		{
-			DPBusParameterSet dPBusParameterSet = new DPBusParameterSet();
-			dPBusParameterSet.Load(con);
-			return dPBusParameterSet;
+			DPBusParameterSet busParameters = new DPBusParameterSet();
+			busParameters.Load(con);
+			return busParameters;
 		}
 		private IConnector GetProfibusSlaveConnector(IMetaObject meta)
 		{
