@@ -220,8 +220,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 			private set
 			{
 				Nullable<bool> linkDownloaded = this._linkDownloaded;
-				Nullable<bool> value2 = value;
-				if (linkDownloaded.GetValueOrDefault() == value2.GetValueOrDefault() && linkDownloaded.HasValue == value2.HasValue)
+				if (linkDownloaded.GetValueOrDefault() == value.GetValueOrDefault() && linkDownloaded.HasValue == value.HasValue)
 				{
 					return;
 				}
