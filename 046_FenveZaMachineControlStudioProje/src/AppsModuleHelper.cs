@@ -25,9 +25,9 @@ namespace FenveZa.MachineControlStudio.ProjectBuilder
 
             // Falls back to "Unknown" both when no description is found and when its info does not
             // implement IDeviceInfo4.
-            if (d?.DeviceInfo is IDeviceInfo4 d2)
+            if (d?.DeviceInfo is IDeviceInfo4 deviceInfo4)
             {
-                return d2.DefaultInstanceName;
+                return deviceInfo4.DefaultInstanceName;
             }
 
             return "Unknown";
