@@ -177,10 +177,10 @@ namespace FenveZa.OfflineCyclicData.Options
                 return;
             }
 
-            var section_key0 = (IOptionKey)options[section.ToString()];
-            if (!section_key0.HasSubKey(key))
-                section_key0.CreateSubKey(key);
-            section_key0[key] = value;
+            var existing_section_key = (IOptionKey)options[section.ToString()];
+            if (!existing_section_key.HasSubKey(key))
+                existing_section_key.CreateSubKey(key);
+            existing_section_key[key] = value;
         }
 
         internal static void Set<T>(IOptionKey options, string key, T value)
