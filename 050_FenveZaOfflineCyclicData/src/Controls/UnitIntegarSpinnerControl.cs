@@ -584,15 +584,15 @@ namespace FenveZa.OfflineCyclicData.Controls
             // Min is rounded up and Max is rounded down, so the limits in the selected unit stay
             // inside the base-unit range. For example, with a nanosecond base, Min 1500 and Max
             // 2500 in μs become 2 and 2.
-            TimeValueHelper tsh = new TimeValueHelper(BaseTimeUnit, Min, RoundingMode.Up);
-            TimeValueHelper tsh2 = new TimeValueHelper(BaseTimeUnit, Max, RoundingMode.Down);
+            TimeValueHelper minHelper = new TimeValueHelper(BaseTimeUnit, Min, RoundingMode.Up);
+            TimeValueHelper maxHelper = new TimeValueHelper(BaseTimeUnit, Max, RoundingMode.Down);
             // The cast to uint turns a negative IncrementValue into a very large positive value.
             // The later cast back to int then truncates the converted result.
-            TimeValueHelper tsh3 = new TimeValueHelper(BaseTimeUnit, (uint)IncrementValue, RoundingMode.None);
+            TimeValueHelper incrementHelper = new TimeValueHelper(BaseTimeUnit, (uint)IncrementValue, RoundingMode.None);
 
-            InternalMin = tsh.As(SelectedTimeUnit);
-            InternalMax = tsh2.As(SelectedTimeUnit);
-            InternalIncrementValue = (int)tsh3.As(SelectedTimeUnit);
+            InternalMin = minHelper.As(SelectedTimeUnit);
+            InternalMax = maxHelper.As(SelectedTimeUnit);
+            InternalIncrementValue = (int)incrementHelper.As(SelectedTimeUnit);
         }
         /// <summary>
         /// Updates the real value containe din the internal goodies.

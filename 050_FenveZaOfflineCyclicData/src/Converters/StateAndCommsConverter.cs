@@ -17,8 +17,8 @@ namespace FenveZa.OfflineCyclicData.Converters
         {
             if(values.Length == 2)
             {
-                var enum1 = values[0] as Enum;
-                if (enum1 != null)
+                var enumValue = values[0] as Enum;
+                if (enumValue != null)
                 {
                     var comms = values[1];
                     if (comms is Monitoring.CommsState)
@@ -27,7 +27,7 @@ namespace FenveZa.OfflineCyclicData.Converters
 
                         if (commsState == Monitoring.CommsState.Ok)
                         {
-                            return GetEnumDescription(enum1);
+                            return GetEnumDescription(enumValue);
                         }
                         else
                         {

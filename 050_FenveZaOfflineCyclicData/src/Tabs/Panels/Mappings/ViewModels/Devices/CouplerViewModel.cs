@@ -457,8 +457,8 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels.Mappings.ViewModels.Devices
                 {
                     if (buildProperty.Any(prop =>
                     {
-                        IBuildProperty4 prop2;
-                        return (prop2 = prop as IBuildProperty4) != null && prop2.ExcludeFromBuildLocal;
+                        IBuildProperty4 buildProperty4;
+                        return (buildProperty4 = prop as IBuildProperty4) != null && buildProperty4.ExcludeFromBuildLocal;
                     }))
                     {
                         return true;
