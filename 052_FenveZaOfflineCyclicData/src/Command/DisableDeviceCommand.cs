@@ -75,12 +75,12 @@ namespace FenveZa.OfflineCyclicData.Command
                 if (linkDevice != null)
                 {
                     metaObject = SystemInstances.ObjectMgr.GetObjectToModify(linkDevice.MetaObject);
-                    ILinkDevice linkDevice2 = metaObject.Object as ILinkDevice;
-                    if (linkDevice2 != null)
+                    ILinkDevice linkDeviceToModify = metaObject.Object as ILinkDevice;
+                    if (linkDeviceToModify != null)
                     {
                         // The argument says whether to disable, so Enabled takes its inverse; a
                         // value other than "true" or "false" throws and marks the command failed.
-                        linkDevice2.Enabled = !bool.Parse(arguments[2]);
+                        linkDeviceToModify.Enabled = !bool.Parse(arguments[2]);
                     }
                 }
             }

@@ -331,9 +331,9 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
             if (taskguid != Guid.Empty)
             {
                 var transferListPos = SystemInstances.ObjectMgr.GetMetaObjectStub(handle, taskguid);
-                foreach (var guid2 in transferListPos.SubObjectGuids)
+                foreach (var subObjectGuid in transferListPos.SubObjectGuids)
                 {
-                    var data = SystemInstances.ObjectMgr.GetObjectToRead(transferListPos.ProjectHandle, guid2);
+                    var data = SystemInstances.ObjectMgr.GetObjectToRead(transferListPos.ProjectHandle, subObjectGuid);
                     if (data.Object is ICTTaskObject ctaskData)
                     {
                         if (ctaskData.CTTaskDefinition.CTKindOfTask == CTKindOfTask.Position)
