@@ -23,6 +23,7 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 using FenveZa.OfflineCyclicData.Devices;
 using FenveZa.OfflineCyclicData.Links.Handlers;
 using FenveZa.OfflineCyclicData.Links.Mappings;
+using FenveZa.OfflineCyclicData.Menus;
 using FenveZa.ElreVia.Plugins.Common.Generic;
 
 namespace FenveZa.OfflineCyclicData.Links
@@ -497,8 +498,8 @@ namespace FenveZa.OfflineCyclicData.Links
         {
             // Sync links start at parameter 0 and non-sync links at parameter 20. Consuming links
             // use register 73 and producing links register 72.
-            var param = LinkType == LinkType.Synchronous ? 0 : 20;
-            var register = LinkDirection == LinkDirection.Subscribe ? 73 : 72;
+            var param = LinkType == LinkType.Synchronous ? 0 : MciMenus.FirstNonSyncPlcParam;
+            var register = LinkDirection == LinkDirection.Subscribe ? MciMenus.SubscribeMenuNumber : MciMenus.PublishMenuNumber;
             // This count is of the mappings present at this call. The constructor fills them in
             // first through UpdatePropertiesForLinkType.
             var mappingsCount = Mappings.Count();
@@ -533,7 +534,7 @@ namespace FenveZa.OfflineCyclicData.Links
                             // Keeps all mappings of this link inside one register of at most 100
                             // parameters. With 8 mappings and 95 parameters already used, 8 + 95 >
                             // 100, so the search moves on to the next register.
-                            if (mappingsCount + param <= 100)
+                            if (mappingsCount + param <= MciMenus.PlcRegisterMaxParameters)
                             {
                                 foundUnusedRegister = true;
                                 break;
@@ -544,7 +545,7 @@ namespace FenveZa.OfflineCyclicData.Links
                             // passes 79.
                             register += 2;
                             param = 0;
-                        } while (register <= 79);
+                        } while (register <= MciMenus.MaxPlcRegisterMenu);
 
                         // When every register up to 79 is full, the result falls back to register
                         // 0 and parameter 0.
