@@ -49,14 +49,14 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 		/// ReadOnly property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty ReadOnlyProperty = System.Windows.DependencyProperty.Register
-				("ReadOnly", typeof(bool), typeof(LinkControl), new System.Windows.PropertyMetadata((object)
-					(false)));
+				("ReadOnly", typeof(bool), typeof(LinkControl), new System.Windows.PropertyMetadata(
+					false));
 		/// <summary>
 		/// HideUnlinkedDevices property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty HideUnlinkedDevicesProperty =
 			System.Windows.DependencyProperty.Register("HideUnlinkedDevices", typeof(bool), typeof
-				(LinkControl), new System.Windows.PropertyMetadata((object)(false)));
+				(LinkControl), new System.Windows.PropertyMetadata(false));
 		/// <summary>
 		/// SelectedItem property definition.
 		/// </summary>
@@ -68,71 +68,71 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty DriveMarginProperty = System.Windows.DependencyProperty
 			.Register("DriveMargin", typeof(System.Windows.Thickness), typeof(LinkControl), 
-				new System.Windows.PropertyMetadata((object)(new System.Windows.Thickness(2.0, 
-				0.0, 2.0, 10.0))));
+				new System.Windows.PropertyMetadata(new System.Windows.Thickness(2.0, 
+				0.0, 2.0, 10.0)));
 		/// <summary>
 		/// LinkLineStroke property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty LinkLineStrokeProperty = 
 			System.Windows.DependencyProperty.Register("LinkLineStroke", typeof(System.Windows.Media.Brush
-				), typeof(LinkControl), new System.Windows.PropertyMetadata((object)(System.Windows.Media.Brushes
-					.Black)));
+				), typeof(LinkControl), new System.Windows.PropertyMetadata(System.Windows.Media.Brushes
+					.Black));
 		/// <summary>
 		/// GuideLineStroke property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty GuideLineStrokeProperty = 
 			System.Windows.DependencyProperty.Register("GuideLineStroke", typeof(System.Windows.Media.Brush
-				), typeof(LinkControl), new System.Windows.PropertyMetadata((object)(System.Windows.Media.Brushes
-					.Black)));
+				), typeof(LinkControl), new System.Windows.PropertyMetadata(System.Windows.Media.Brushes
+					.Black));
 		/// <summary>
 		/// LinkLineSelectedStroke property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty LinkLineSelectedStrokeProperty
 			 = System.Windows.DependencyProperty.Register("LinkLineSelectedStroke", typeof(System.Windows.Media.Brush
-				), typeof(LinkControl), new System.Windows.PropertyMetadata((object)(System.Windows.SystemColors
-					.HighlightBrush)));
+				), typeof(LinkControl), new System.Windows.PropertyMetadata(System.Windows.SystemColors
+					.HighlightBrush));
 		/// <summary>
 		/// GuildeLineSelectedStroke property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty GuideLineSelectedStrokeProperty
 			 = System.Windows.DependencyProperty.Register("GuideLineSelectedStroke", typeof(
 				System.Windows.Media.Brush), typeof(LinkControl), new System.Windows.PropertyMetadata
-					((object)(System.Windows.SystemColors.HighlightBrush)));
+					(System.Windows.SystemColors.HighlightBrush));
 		/// <summary>
 		/// Not used.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty DeviceSelectedBackgroundProperty
 			 = System.Windows.DependencyProperty.Register("DeviceSelectedBackground", typeof(
 				System.Windows.Media.Brush), typeof(LinkControl), new System.Windows.PropertyMetadata
-					((object)(System.Windows.SystemColors.HighlightBrush)));
+					(System.Windows.SystemColors.HighlightBrush));
 		/// <summary>
 		/// Not used.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty DeviceSelectedForegroundProperty
 			 = System.Windows.DependencyProperty.Register("DeviceSelectedForeground", typeof(
 				System.Windows.Media.Brush), typeof(LinkControl), new System.Windows.PropertyMetadata
-					((object)(System.Windows.SystemColors.HighlightTextBrush)));
+					(System.Windows.SystemColors.HighlightTextBrush));
 		/// <summary>
 		/// LinkSeparation property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty LinkSeparationProperty = System.Windows.DependencyProperty
 			.Register("LinkSeparation", typeof(double), typeof(LinkControl), new System.Windows.PropertyMetadata
-				((object)(30.0)));
+				(30.0));
 		/// <summary>
 		/// PlaceholderText property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty PlaceholderTextProperty
 			 = System.Windows.DependencyProperty.Register("PlaceholderText", typeof(string),
-				 typeof(LinkControl), new System.Windows.PropertyMetadata((object)(
+				 typeof(LinkControl), new System.Windows.PropertyMetadata(
 				FenveZa.OfflineCyclicData.Properties.LinkControlResources.DefaultPlaceholderText
-				)));
+				));
 		/// <summary>
 		/// PlaceholderTextForeground property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty PlaceholderTextForegroundProperty
 			 = System.Windows.DependencyProperty.Register("PlaceholderTextForeground", typeof(
 				System.Windows.Media.Brush), typeof(LinkControl), new System.Windows.PropertyMetadata
-					((object)(System.Windows.Media.Brushes.Black)));
+					(System.Windows.Media.Brushes.Black));
 		/// <summary>
 		/// InternalDevices property definition.
 		/// </summary>
@@ -145,13 +145,13 @@ namespace FenveZa.OfflineCyclicData.Controls.Links
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty HasLinksProperty = System.Windows.DependencyProperty
 			.Register("HasLinks", typeof(bool), typeof(LinkControl), new System.Windows.PropertyMetadata
-				((object)(false)));
+				(false));
 		/// <summary>
 		/// MonitoringEnabled property definition.
 		/// </summary>
 		public static readonly System.Windows.DependencyProperty MonitoringEnabledProperty
 			 = System.Windows.DependencyProperty.Register("MonitoringEnabled", typeof(bool), 
-				typeof(LinkControl), new System.Windows.UIPropertyMetadata((object)(false), OnMonitoringEnabled
+				typeof(LinkControl), new System.Windows.UIPropertyMetadata(false, OnMonitoringEnabled
 				));
 		/// <summary>
 		/// Network 
