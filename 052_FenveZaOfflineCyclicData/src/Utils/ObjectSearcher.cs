@@ -97,21 +97,21 @@ namespace FenveZa.OfflineCyclicData.Utils
             // the next sibling, and the first match wins.
             var objStub = ObjectMgr.GetMetaObjectStub(hProject, gdObject);
 
-            foreach (var subweg in objStub.SubObjectGuids)
+            foreach (var childGuid in objStub.SubObjectGuids)
             {
-                IMetaObjectStub child = ObjectMgr.GetMetaObjectStub(hProject, subweg);
+                IMetaObjectStub child = ObjectMgr.GetMetaObjectStub(hProject, childGuid);
 
                 // Matches by assignability, so subtypes of T are found too.
                 if (typeof(T).IsAssignableFrom(child.ObjectType))
                 {
-                    return subweg;
+                    return childGuid;
                 }
 
-                Guid weg = FindObjectBelow<T>(hProject, subweg);
+                Guid foundGuid = FindObjectBelow<T>(hProject, childGuid);
 
-                if (weg != Guid.Empty)
+                if (foundGuid != Guid.Empty)
                 {
-                    return weg;
+                    return foundGuid;
                 }
             }
 
