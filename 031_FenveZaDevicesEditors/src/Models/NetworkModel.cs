@@ -632,11 +632,11 @@ namespace FenveZa.Devices.Editors.Models
 						        // Try looking in the device list for a device with matching address
 						        ITargetDescription[] targetDescs = gatewayNode.Gateway.GetCachedDevices();
 						        string parentAddress = devDesc.ParentAddress.ToString();
-						        foreach (ITargetDescription tech in targetDescs)
+						        foreach (ITargetDescription targetDesc in targetDescs)
 						        {
-						            if (tech.Address != null && tech.Address.ToString() == parentAddress)
+						            if (targetDesc.Address != null && targetDesc.Address.ToString() == parentAddress)
 						            {
-						                stParentName = tech.Name;
+						                stParentName = targetDesc.Name;
 						                break;
 						            }
 						        }
