@@ -906,8 +906,7 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService
 					var checksView = new CheckResultsView();
 					var checksViewModel = new CheckResultsViewModel(this, results);
 					checksView.DataContext = checksViewModel;
-					var dialogResult = checksView.ShowDialog();
-					return dialogResult;
+					return checksView.ShowDialog();
 					}
 					var dialogResult = ShowCheckResults();
 
