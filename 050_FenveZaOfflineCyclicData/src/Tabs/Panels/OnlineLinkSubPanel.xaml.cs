@@ -401,8 +401,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
                 // gives "CCD". With no ')' or a ')' before the '(', the call throws and the full
                 // name is returned. With no '(' the text before ')' is kept.
                 string deviceFullName = fullPathName.Remove(fullPathName.IndexOf(')'));
-                string deviceName = deviceFullName.Substring(fullPathName.IndexOf('(') + 1);
-                return deviceName;
+                return deviceFullName.Substring(fullPathName.IndexOf('(') + 1);
             }
             catch
             {
