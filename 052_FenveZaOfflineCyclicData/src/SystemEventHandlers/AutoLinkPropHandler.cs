@@ -490,8 +490,7 @@ namespace FenveZa.OfflineCyclicData.SystemEventHandlers
                 ICTDeviceInterpreter deviceInterpreter = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>();
                 // Task definitions are looked up by internal name "Event{taskid}", the same name
                 // CreateEventTask checks for existing tasks.
-                ICTTaskDefinition nTask = deviceInterpreter.SupportedTasks(deviceObject).FirstOrDefault(taskDefinition => (taskDefinition.InternalName == $"Event{taskid}"));
-                return nTask;
+                return deviceInterpreter.SupportedTasks(deviceObject).FirstOrDefault(taskDefinition => (taskDefinition.InternalName == $"Event{taskid}"));
             }
             return null;
         }
