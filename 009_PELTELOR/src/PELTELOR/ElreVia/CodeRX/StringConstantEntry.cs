@@ -61,28 +61,26 @@ namespace PELTELOR.ElreVia.CodeRX
 		public bool Disassemble(uint uiStartAddress, StringBuilder sb, IRiscBackEnd BackEnd)
 		{
 			sb.Append(";String constant: " + m_st + "\r\n");
-			uint num = uiStartAddress;
-			string text = string.Empty;
-			int num2 = 0;
+			uint uiLineAddress = uiStartAddress;
+			string stHexBytes = string.Empty;
+			int nBytesInLine = 0;
 			// Hex bytes are listed four per line. Each line is prefixed with its 8-digit address,
 			// and a shorter last line is flushed after the loop.
 			for (int i = 0; i < m_byConstant.Length; i++)
 			{
-				text += $"{m_byConstant[i]:X2}";
-				num2++;
-				if (num2 == 4)
+				stHexBytes += $"{m_byConstant[i]:X2}";
+				nBytesInLine++;
+				if (nBytesInLine == 4)
 				{
-					string value = $"{num:X8}\t{text}\r\n";
-					sb.Append(value);
-					text = string.Empty;
-					num += 4;
-					num2 = 0;
+					sb.Append($"{uiLineAddress:X8}\t{stHexBytes}\r\n");
+					stHexBytes = string.Empty;
+					uiLineAddress += 4;
+					nBytesInLine = 0;
 				}
 			}
-			if (text.Length > 0)
+			if (stHexBytes.Length > 0)
 			{
-				string value2 = $"{num:X8}\t{text}\r\n";
-				sb.Append(value2);
+				sb.Append($"{uiLineAddress:X8}\t{stHexBytes}\r\n");
 			}
 			return true;
 		}
