@@ -319,8 +319,8 @@ namespace PELTELOR.ElreVia.CAMEditor
 
             IConverterFromIEC langIec = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 
-            ArrayList list1 = new ArrayList();
-            ArrayList list2 = new ArrayList();
+            ArrayList xValues = new ArrayList();
+            ArrayList yValues = new ArrayList();
             double dStartX = 1e10;
             double dEndX = -1e10;
             double dStartY = 1e10;
@@ -375,13 +375,13 @@ namespace PELTELOR.ElreVia.CAMEditor
                                 continue;
                             }
                             // Equal x values are accepted; only a decrease aborts the import.
-                            if (list1.Count > 0
-                                && (double)(list1[list1.Count - 1]) > xx)
+                            if (xValues.Count > 0
+                                && (double)(xValues[xValues.Count - 1]) > xx)
                             {
                                 return false;
                             }
-                            list1.Add(xx);
-                            list2.Add(yy);
+                            xValues.Add(xx);
+                            yValues.Add(yy);
                             dStartX = Math.Min(dStartX, xx);
                             dEndX = Math.Max(dEndX, xx);
                             dStartY = Math.Min(dStartY, yy);
@@ -394,7 +394,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             {
                 return false;
             }
-            if (list1.Count <= 2)
+            if (xValues.Count <= 2)
             {
                 return false;
             }
@@ -403,8 +403,8 @@ namespace PELTELOR.ElreVia.CAMEditor
             NumberPointsDialog numberPointsDlg = new NumberPointsDialog();
             // The user picks how many points to keep, from 2 up to the number of points read.
             numberPointsDlg.Min = 2;
-            numberPointsDlg.Max = list1.Count;
-            numberPointsDlg.Value = list1.Count;
+            numberPointsDlg.Max = xValues.Count;
+            numberPointsDlg.Value = xValues.Count;
             if (numberPointsDlg.ShowDialog(APEnvironment.FrameForm) == DialogResult.OK)
             {
                 iLSPoints = numberPointsDlg.Value;
@@ -444,36 +444,36 @@ namespace PELTELOR.ElreVia.CAMEditor
             cp.Y = dStartY;
             co.ModifyPoint(1, cp);
             // Besonderheiten bei 0 und letztem Punkt !!
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < xValues.Count; i++)
             {
-                if (i > 0 && i < list1.Count - 1)
+                if (i > 0 && i < xValues.Count - 1)
                 {
                     // The velocity of an inner point is the central difference of its neighbours.
                     // Example: for points (0,0), (1,1) and (2,4), the middle point gets
                     // (4-0)/(2-0) = 2. If two x values are equal, the division can yield infinity
                     // or NaN.
-                    co.InsertPoint((double)(list1[i]), (double)(list2[i]), ((((double)(list2[i + 1])) - ((double)(list2[i - 1]))) / (((double)(list1[i + 1])) - ((double)(list1[i - 1])))), 0.0, 0.0);
+                    co.InsertPoint((double)(xValues[i]), (double)(yValues[i]), ((((double)(yValues[i + 1])) - ((double)(yValues[i - 1]))) / (((double)(xValues[i + 1])) - ((double)(xValues[i - 1])))), 0.0, 0.0);
                 }
                 else
                 {
                     cp = (ICAMPoint)(co.GetPoint(0).Clone());
-                    cp.X = (double)(list1[i]);
-                    cp.Y = (double)(list2[i]);
+                    cp.X = (double)(xValues[i]);
+                    cp.Y = (double)(yValues[i]);
                     if (i == 0)
                     {
                         // The end points use a one-sided difference, and only if their x values
                         // differ by more than 1e-8. Otherwise they keep the velocity of the cloned
                         // point.
-                        if ((Math.Abs((double)(list1[1]) - (double)(list1[0])) > 1e-8))
+                        if ((Math.Abs((double)(xValues[1]) - (double)(xValues[0])) > 1e-8))
                         {
-                            cp.V = ((((double)(list2[1])) - ((double)(list2[0]))) / (((double)(list1[1])) - ((double)(list1[0]))));
+                            cp.V = ((((double)(yValues[1])) - ((double)(yValues[0]))) / (((double)(xValues[1])) - ((double)(xValues[0]))));
                         }
                     }
-                    else if (i == list1.Count - 1)
+                    else if (i == xValues.Count - 1)
                     {
-                        if ((Math.Abs((double)(list1[i]) - (double)(list1[i - 1])) > 1e-8))
+                        if ((Math.Abs((double)(xValues[i]) - (double)(xValues[i - 1])) > 1e-8))
                         {
-                            cp.V = ((((double)(list2[i])) - ((double)(list2[i - 1]))) / (((double)(list1[i])) - ((double)(list1[i - 1]))));
+                            cp.V = ((((double)(yValues[i])) - ((double)(yValues[i - 1]))) / (((double)(xValues[i])) - ((double)(xValues[i - 1]))));
                         }
                     }
                     co.ModifyPoint(i, cp);
@@ -489,7 +489,7 @@ namespace PELTELOR.ElreVia.CAMEditor
             }
             // The acceleration is a difference of the velocities, in the same way as above. For i
             // = 0 this fetches point -1, but that value is used only when i is greater than 0.
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < xValues.Count; i++)
             {
                 cp = (ICAMPoint)(co.GetPoint(i).Clone());
                 ICAMPoint cp1 = co.GetPoint(i - 1);
@@ -502,7 +502,7 @@ namespace PELTELOR.ElreVia.CAMEditor
                         cp.A = ((cp3.V - cp2.V) / (cp3.X - cp2.X));
                     }
                 }
-                else if (i == list1.Count - 1)
+                else if (i == xValues.Count - 1)
                 {
                     if ((Math.Abs(cp2.X - cp1.X) > 1e-8))
                     {
