@@ -25,13 +25,13 @@ namespace PELTELOR.ElreVia.CodeRX
 		{
 			get
 			{
-				int num = int.MaxValue;
+				int nSize = int.MaxValue;
 				if (m_byInstruction1 != null)
 				{
-					num = m_byInstruction1.Length;
+					nSize = m_byInstruction1.Length;
 					if (m_byInstruction2 != null)
 					{
-						num += m_byInstruction2.Length;
+						nSize += m_byInstruction2.Length;
 					}
 				}
 				else
@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.CodeRX
 					}
 					return 6;
 				}
-				return (uint)num;
+				return (uint)nSize;
 			}
 		}
 
@@ -100,15 +100,15 @@ namespace PELTELOR.ElreVia.CodeRX
 
 		public bool Disassemble(uint uiStartAddress, StringBuilder sb, IRiscBackEnd BackEnd)
 		{
-			bool flag = RxDisassembler.DisassembleInstruction(m_byInstruction1, uiStartAddress, Breakpoint != null, sb);
+			bool bSuccess = RxDisassembler.DisassembleInstruction(m_byInstruction1, uiStartAddress, Breakpoint != null, sb);
 			if (m_byInstruction2 != null)
 			{
 				sb.Append("\r\n");
 				// The second instruction starts right after the first, so its address is offset by
 				// the first's length. The result is true only if both parts disassemble.
-				flag = (RxDisassembler.DisassembleInstruction(m_byInstruction2, uiStartAddress + (uint)m_byInstruction1.Length, Breakpoint != null, sb) && flag);
+				bSuccess = (RxDisassembler.DisassembleInstruction(m_byInstruction2, uiStartAddress + (uint)m_byInstruction1.Length, Breakpoint != null, sb) && bSuccess);
 			}
-			return flag;
+			return bSuccess;
 		}
 
 		public string ErrorMessage

@@ -15,12 +15,12 @@ namespace PELTELOR.ElreVia.CodeRX
 		{
 			get
 			{
-				uint num = 0u;
+				uint uiSize = 0u;
 				foreach (StringConstantEntry alStringConstant in m_alStringConstants)
 				{
-					num += alStringConstant.CodeSize;
+					uiSize += alStringConstant.CodeSize;
 				}
-				return num;
+				return uiSize;
 			}
 		}
 
