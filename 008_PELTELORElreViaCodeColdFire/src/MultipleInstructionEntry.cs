@@ -65,16 +65,16 @@ namespace PELTELOR.ElreVia.CodeColdFire
 
 		public bool Disassemble(uint uiStartAddress, StringBuilder sb, IRiscBackEnd BackEnd)
 		{
-			bool b = true;
+			bool bSuccess = true;
 			// Each child is listed at its own address, advancing by its size; one failing child
 			// makes the whole result false.
 			foreach(IRiscCompiledCodeEntry cce in _alInstructions)
 			{
-				b &= cce.Disassemble(uiStartAddress, sb, BackEnd);
+				bSuccess &= cce.Disassemble(uiStartAddress, sb, BackEnd);
 				sb.Append("\r\n");
 				uiStartAddress += cce.CodeSize;
 			}
-			return b;
+			return bSuccess;
 		
 		}
 
