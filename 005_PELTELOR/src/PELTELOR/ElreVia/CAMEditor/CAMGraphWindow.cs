@@ -498,16 +498,16 @@ private System.Windows.Forms.Panel panel1;
    			// slot fewer. This relies on CheckSelection having confirmed the point is still in the
    			// cam. Otherwise no point would match, and the loop would write one entry past the
    			// end.
-   			int i3;
+   			int iSkippedPoints;
    			if (_editor.Selection is ICAMPoint)
-   				i3 = 1;
+   				iSkippedPoints = 1;
    			else
-   				i3 = 0;
-   			pmvPoints2D[0] = new object[pCAMObject.NumberOfPoints - i3];
-   			pmvPosPts2D[0] = new object[pCAMObject.NumberOfPoints - i3];
-   			pmvVelPts2D[0] = new object[pCAMObject.NumberOfPoints - i3];
-   			pmvAclPts2D[0] = new object[pCAMObject.NumberOfPoints - i3];
-   			pmvJerkPts2D[0] = new object[pCAMObject.NumberOfPoints - i3];
+   				iSkippedPoints = 0;
+   			pmvPoints2D[0] = new object[pCAMObject.NumberOfPoints - iSkippedPoints];
+   			pmvPosPts2D[0] = new object[pCAMObject.NumberOfPoints - iSkippedPoints];
+   			pmvVelPts2D[0] = new object[pCAMObject.NumberOfPoints - iSkippedPoints];
+   			pmvAclPts2D[0] = new object[pCAMObject.NumberOfPoints - iSkippedPoints];
+   			pmvJerkPts2D[0] = new object[pCAMObject.NumberOfPoints - iSkippedPoints];
    			
    			iTapPos = 0;
    			for (int i=0; i<pCAMObject.NumberOfPoints; i++)  {
