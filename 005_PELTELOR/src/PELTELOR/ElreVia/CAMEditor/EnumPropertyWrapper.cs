@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.CAMEditor
 		/// </summary>
 		public object ConvertToStandardObject(ArrayList arrayObject)
 		{
-			object Item = (object)arrayObject[0];
+			object Item = arrayObject[0];
 			for(int i = 0; i < _objectList.Count; i++)
 			{
 				if(_objectList[i].ToString().Equals(Item.ToString()))
