@@ -295,7 +295,7 @@ namespace PELTELOR.ElreVia.CodeSH
             else
             {                                                    // jsr StackAddress 
                 AppendInstruction(MakeInstruction(4, RegAddress.Num, 0, 0xb), 4);
-                AppendInstruction(0x9);                                 // nop (delay)
+                AppendInstruction(OC_SH_NOP);                                 // nop (delay)
             }
 
             if (bExternal)
@@ -394,7 +394,7 @@ namespace PELTELOR.ElreVia.CodeSH
 
         public void CodeNop()
         {
-            AppendInstruction(0x9);
+            AppendInstruction(OC_SH_NOP);
         }
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace PELTELOR.ElreVia.CodeSH
             {
                 AppendInstruction(MakeInstruction(11, sc.CodeSize >> 1)).SetAlignment(true);
             }
-            AppendInstruction(0x9); // nop
+            AppendInstruction(OC_SH_NOP); // nop
             AppendInstruction(sc);
 
             AppendInstruction(MakeInstruction(0, RegDest.Num, 2, 10)); // sts pr, rd

@@ -314,7 +314,7 @@ namespace PELTELOR.ElreVia.CodeSH
             // bsr over the jump table, PR then holds the start of the table
             this.AppendInstruction(MakeInstruction(11, jt.CodeSize >> 1), (uint)(jt.CodeSize + 4)).SetAlignment(true);
 
-			this.AppendInstruction(0x0009);		// nop in the delay slot
+			this.AppendInstruction(OC_SH_NOP);		// nop in the delay slot
 
             // Append the jumptable item
             if (this.bVersionGreaterEqualV33010)
@@ -337,7 +337,7 @@ namespace PELTELOR.ElreVia.CodeSH
 			// jmp @Rn
 			this.AppendInstruction(MakeInstruction(4, RegJTMax.Num, 2, 11), 4);
 
-            this.AppendInstruction(0x0009);
+            this.AppendInstruction(OC_SH_NOP);
 
 			// mark the end of the table
 			DefineLabel(labelEnd);

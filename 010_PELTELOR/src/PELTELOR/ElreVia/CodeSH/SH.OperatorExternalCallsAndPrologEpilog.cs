@@ -753,9 +753,9 @@ namespace PELTELOR.ElreVia.CodeSH
             AppendInstruction(0x4F26);
 
             // rts
-            AppendInstruction(0x000B, 4);
+            AppendInstruction(OC_SH_RTS, 4);
             // nop
-            AppendInstruction(0x0009);
+            AppendInstruction(OC_SH_NOP);
 
             // append constant table
             if (m_ConstantTable != null)
