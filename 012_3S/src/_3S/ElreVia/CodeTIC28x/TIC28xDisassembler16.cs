@@ -81,7 +81,7 @@ namespace _3S.ElreVia.CodeTIC28x
             // target is 0x10A.
             case 6:
                 // SB disp8,cond - Short (10-bit) Conditional Branch
-                Int32 iAddr = (Int32)((uint)uiInstructionAddress + (sbyte)ucLowByte * 2);
+                Int32 iAddr = (Int32)(uiInstructionAddress + (sbyte)ucLowByte * 2);
                 // The raw signed displacement is shown next to the computed target address in
                 // parentheses.
                 return string.Format("{0,-10}{1},{2}  (0x{3:X8})", "SB", (sbyte)ucLowByte, Common.Cond(ucHighLowNibble), iAddr);
@@ -1113,19 +1113,19 @@ namespace _3S.ElreVia.CodeTIC28x
                 return string.Format("{0,-10}{1},AH", "SUBR", Common.Loc(ucLowByte, true));
             case 0xec:
                 // SBF disp8,EQ - Conditional Short (16-bit) Branch Far
-                Int32 iAddr = (Int32)((uint)uiInstructionAddress + (sbyte)ucLowByte * 2);
+                Int32 iAddr = (Int32)(uiInstructionAddress + (sbyte)ucLowByte * 2);
                 return string.Format("{0,-10}#{1},EQ  (0x{2:X8})", "SBF", (sbyte)ucLowByte, iAddr);
             case 0xed:
                 // SBF disp8,NEQ - Conditional Short (16-bit) Branch Far
-                iAddr = (Int32)((uint)uiInstructionAddress + (sbyte)ucLowByte * 2);
+                iAddr = (Int32)(uiInstructionAddress + (sbyte)ucLowByte * 2);
                 return string.Format("{0,-10}#{1},NEQ  (0x{2:X8})", "SBF", (sbyte)ucLowByte, iAddr);
             case 0xee:
                 // SBF disp8,TC - Conditional Short (16-bit) Branch Far
-                iAddr = (Int32)((uint)uiInstructionAddress + (sbyte)ucLowByte * 2);
+                iAddr = (Int32)(uiInstructionAddress + (sbyte)ucLowByte * 2);
                 return string.Format("{0,-10}#{1},TC  (0x{2:X8})", "SBF", (sbyte)ucLowByte, iAddr);
             case 0xef:
                 // SBF disp8,NTC - Conditional Short (16-bit) Branch Far
-                iAddr = (Int32)((uint)uiInstructionAddress + (sbyte)ucLowByte * 2);
+                iAddr = (Int32)(uiInstructionAddress + (sbyte)ucLowByte * 2);
                 return string.Format("{0,-10}#{1},NTC  (0x{2:X8})", "SBF", (sbyte)ucLowByte, iAddr);
             case 0xf0:
                 // XORB AL,#8bit - XOR 8-bit Unsigned Immediate with AL
