@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
 					{
 						if ( bOffsetSet )
 							Set_offset10( ref dwInstruction, nOffset );  // WO = signed 10 bit
-						else if ( ! Set_offset16( ref dwInstruction, (int)nOffset ) )
+						else if ( ! Set_offset16( ref dwInstruction, nOffset ) )
 							Adapter.AddError( UserErrorMessages.LoadString("Offset16TooSmall") );
 					}
 					Set_rb( ref dwInstruction, ARegBase );
