@@ -347,7 +347,7 @@ public partial class ARM
   /// <summary>
   /// Setup only ever sets None or Double. Single is never chosen here.
   /// </summary>
-  // public enum FPUType{ None, Single, Double}  -- a second copy: ARM.10.cs declares FPUType in this class
+  // public enum FPUType{ None, Single, Double}  -- a second copy: ARM.CPPCompatibleCalls.cs declares FPUType in this class
   private FPUType _FPUType = FPUType.None;
   private bool _bAtomicReadWrite64;
   private bool _bCEStack;
