@@ -15,7 +15,7 @@ using PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete;
 namespace PELTELOR.ElreVia.VisualObject
 {
 	/// <summary>
-	/// What the manager's before-compile model and count of used variables (VisualManagerObject.2.cs) call of the
+	/// What the manager's before-compile model and count of used variables (VisualManagerObject.UsedVariables.cs) call of the
 	/// manager, written from that file: the registrations of the application's visualizations and the checks that count
 	/// their variables, the image pools and text lists, and the GVLs and programs it writes around them.
 	/// </summary>

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.VisualObject
 	/// The visual manager's language model, which the host asks for before the compile, written from the generating
 	/// members that VisualManagerObject.cs holds: the settings and start-visualization POUs of the target and web
 	/// visualizations, the change-password and user-configuration dialog functions and, where the settings ask for
-	/// it, the global CURRENTVISU variable; then the before-compile model of VisualManagerObject.2.cs.
+	/// it, the global CURRENTVISU variable; then the before-compile model of VisualManagerObject.UsedVariables.cs.
 	/// </summary>
 	public partial class VisualManagerObject
 	{
@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					CreateShowChangeConfigDialogFunction(lmmixture, _viewSettings.ChangeConfigDialog, _viewSettings.GuidShowChangeConfigDialogFunction);
 				if (IsCurrentVisuVariableActivated)
 					Add_CURRENTVISU_SimulatingGVL(lmmixture);
-				// Then the before-compile model (VisualManagerObject.2.cs): the registrations of the visualizations, the
+				// Then the before-compile model (VisualManagerObject.UsedVariables.cs): the registrations of the visualizations, the
 				// checks that count their variables and the GVLs around them; no visualization profile names the id of
 				// the one the code needs, so it is 0.
 				FillBeforeCompileLanguageModel(lmmixture, idents, 0, VisualModeUtilities.IsVisualizationUsedInInternalMode(_metaObject));
