@@ -28,63 +28,63 @@ internal partial class CodeGenerationVisu
 			{
 				// Both error bits are read as members of `VisuElems.Visu_InputFlags`, so the set
 				// and clear branches use the same bit definitions.
-				IExpression expression = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("Visu_InputFlags"));
-				IExpression expression2 = LMBuilder.CreateOperatorExpression(null, Operator.BitOr, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMin")));
+				IExpression inputFlagsExpression = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateVarExpr("VisuElems"), LMHelp.CreateVarExpr("Visu_InputFlags"));
+				IExpression setErrorMinExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitOr, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMin")));
 				// The OR result is converted from UDINT to DWORD before it is stored back into
 				// `flags`.
-				IStatement trueStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, expression2));
-				ISequenceStatement2 sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement.AddStatement(trueStatement);
-				IExpression expression3 = LMBuilder.CreateOperatorExpression(null, Operator.BitOr, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMax")));
-				IStatement trueStatement2 = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, expression3));
-				ISequenceStatement2 sequenceStatement2 = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement2.AddStatement(trueStatement2);
-				IStatement trueStatement3;
-				IStatement trueStatement4;
+				IStatement setErrorMinStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, setErrorMinExpression));
+				ISequenceStatement2 setErrorMinSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				setErrorMinSequence.AddStatement(setErrorMinStatement);
+				IExpression setErrorMaxExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitOr, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMax")));
+				IStatement setErrorMaxStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, setErrorMaxExpression));
+				ISequenceStatement2 setErrorMaxSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				setErrorMaxSequence.AddStatement(setErrorMaxStatement);
+				IStatement clearErrorMaxStatement;
+				IStatement clearErrorMinStatement;
 				// From profile 35.17 on, clearing is written as AND with the bitwise negation of
 				// the flag converted to UDINT. Older profiles use the AND-NOT operator, with the
 				// result converted to DWORD.
 				if (VisualizationProfileVersions.GE_V35_17)
 				{
-					IExpression expression4 = LMBuilder.CreateOperatorExpression(null, Operator.BitAnd, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateOperatorExpression(null, Operator.BitNeg, LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.Any, TypeClass.UDInt, LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMax")))));
-					trueStatement3 = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), expression4);
-					IExpression expression5 = LMBuilder.CreateOperatorExpression(null, Operator.BitAnd, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateOperatorExpression(null, Operator.BitNeg, LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.Any, TypeClass.UDInt, LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMin")))));
-					trueStatement4 = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), expression5);
+					IExpression clearErrorMaxExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitAnd, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateOperatorExpression(null, Operator.BitNeg, LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.Any, TypeClass.UDInt, LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMax")))));
+					clearErrorMaxStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), clearErrorMaxExpression);
+					IExpression clearErrorMinExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitAnd, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateOperatorExpression(null, Operator.BitNeg, LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.Any, TypeClass.UDInt, LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMin")))));
+					clearErrorMinStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), clearErrorMinExpression);
 				}
 				else
 				{
-					IExpression expression6 = LMBuilder.CreateOperatorExpression(null, Operator.BitAndNot, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMax")));
-					trueStatement3 = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, expression6));
-					IExpression expression7 = LMBuilder.CreateOperatorExpression(null, Operator.BitAndNot, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, expression, LMHelp.CreateVarExpr("ErrorMin")));
-					trueStatement4 = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, expression7));
+					IExpression clearErrorMaxExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitAndNot, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMax")));
+					clearErrorMaxStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, clearErrorMaxExpression));
+					IExpression clearErrorMinExpression = LMBuilder.CreateOperatorExpression(null, Operator.BitAndNot, LMHelp.CreateVarExpr("flags"), LMBuilder.CreateCompoAccessExpression(null, inputFlagsExpression, LMHelp.CreateVarExpr("ErrorMin")));
+					clearErrorMinStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("flags"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.UDInt, TypeClass.DWord, clearErrorMinExpression));
 				}
-				ISequenceStatement2 sequenceStatement3 = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				ISequenceStatement2 clearErrorsSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
 				// ErrorMin is cleared before ErrorMax. Both are independent bit clears, so the
 				// resulting `flags` value does not depend on this order.
-				sequenceStatement3.AddStatement(trueStatement4);
-				sequenceStatement3.AddStatement(trueStatement3);
-				IExpression expression8 = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Value_1_Literal);
-				IExpression expression9 = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Builder.CreateLiteralExpression((IExprementPosition)null, 2L));
+				clearErrorsSequence.AddStatement(clearErrorMinStatement);
+				clearErrorsSequence.AddStatement(clearErrorMaxStatement);
+				IExpression isParamOneExpression = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Value_1_Literal);
+				IExpression isParamTwoExpression = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Builder.CreateLiteralExpression((IExprementPosition)null, 2L));
 				// The -1 literal is typed as SINT and converted to DWORD so it can be compared
 				// against the DWORD `dwParam1`.
-				IExpression condition = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.SInt, TypeClass.DWord, LMHelp.Builder.CreateLiteralExpression((IExprementPosition)null, -1L)));
+				IExpression isParamMinusOneExpression = LMBuilder.CreateOperatorExpression(null, Operator.Equal, LMHelp.CreateDerefCompo(Param, "dwParam1"), LMHelp.Builder.CreateConversionExpression((IExprementPosition)null, TypeClass.SInt, TypeClass.DWord, LMHelp.Builder.CreateLiteralExpression((IExprementPosition)null, -1L)));
 				// The comparisons are nested as IF / ELSE IF chains, so at most one of the three
 				// branches runs per call.
-				IStatement ifStatement = LMBuilder.CreateIfStatement(null, expression8, sequenceStatement, LMHelp.CreateSequenceStatement(LMBuilder.CreateIfStatement(null, expression9, sequenceStatement2, LMHelp.CreateSequenceStatement(LMBuilder.CreateIfStatement(null, condition, sequenceStatement3)))));
+				IStatement ifStatement = LMBuilder.CreateIfStatement(null, isParamOneExpression, setErrorMinSequence, LMHelp.CreateSequenceStatement(LMBuilder.CreateIfStatement(null, isParamTwoExpression, setErrorMaxSequence, LMHelp.CreateSequenceStatement(LMBuilder.CreateIfStatement(null, isParamMinusOneExpression, clearErrorsSequence)))));
 				return CreateCase(_elemInfoIdents.SetDialogFlags, LMHelp.CreateSequenceStatement(ifStatement));
 			}
 			return null;
 		}
 		private IStatement GetCheckedAssignmentOptionalMember(string stVariable)
 		{
-			IExpression expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stVariable);
-			IExpression expression2 = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stVariable);
-			IStatement statement = LMBuilder.CreateAssignmentStatement(null, expression2, expression);
-			ISequenceStatement2 sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
-			sequenceStatement.AddStatement(statement);
-			IExpression expression3 = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stVariable);
-			IDefinedExpression pragmaExpression = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, expression3));
-			return LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(pragmaExpression), sequenceStatement, null);
+			IExpression sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stVariable);
+			IExpression targetExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stVariable);
+			IStatement assignment = LMBuilder.CreateAssignmentStatement(null, targetExpression, sourceExpression);
+			ISequenceStatement2 assignmentSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+			assignmentSequence.AddStatement(assignment);
+			IExpression definedMemberExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stVariable);
+			IDefinedExpression pragmaExpression = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, definedMemberExpression));
+			return LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(pragmaExpression), assignmentSequence, null);
 		}
 		/// <summary>
 		/// The string value is always read from the wide-string member of `pTempStruct`. It is
@@ -95,35 +95,35 @@ internal partial class CodeGenerationVisu
 		{
 			IStatement statement = null;
 			IExpression sourceExpression = null;
-			IExpression expression = null;
-			ISequenceStatement2 sequenceStatement = null;
-			IExpression expression2 = null;
+			IExpression targetExpression = null;
+			ISequenceStatement2 assignmentSequence = null;
+			IExpression isTargetSetExpression = null;
 			if (CompilerVersions.GE_V35_6)
 			{
 				sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stWStringVariable);
-				expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stWStringVariable);
-				IStatement statement2 = LMBuilder.CreateAssignmentStatement(null, expression, sourceExpression);
-				ISequenceStatement2 sequenceStatement2 = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement2.AddStatement(statement2);
+				targetExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stWStringVariable);
+				IStatement assignment = LMBuilder.CreateAssignmentStatement(null, targetExpression, sourceExpression);
+				ISequenceStatement2 wideAssignmentSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				wideAssignmentSequence.AddStatement(assignment);
 				sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stWStringVariable);
 				sourceExpression = LMBuilder.CreateConversionExpression(null, TypeClass.WString, TypeClass.String, sourceExpression);
-				expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stStringVariable);
-				statement2 = LMBuilder.CreateAssignmentStatement(null, expression, sourceExpression);
-				ISequenceStatement2 sequenceStatement3 = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement3.AddStatement(statement2);
-				IExpression expression3 = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stWStringVariable);
-				IDefinedExpression pragmaExpression = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, expression3));
-				statement = LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(pragmaExpression), sequenceStatement2, sequenceStatement3);
+				targetExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stStringVariable);
+				assignment = LMBuilder.CreateAssignmentStatement(null, targetExpression, sourceExpression);
+				ISequenceStatement2 narrowAssignmentSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				narrowAssignmentSequence.AddStatement(assignment);
+				IExpression definedWideMemberExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stWStringVariable);
+				IDefinedExpression pragmaExpression = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, definedWideMemberExpression));
+				statement = LMBuilder.CreatePragmaIfStatement(null, LMHelp.Duplicate(pragmaExpression), wideAssignmentSequence, narrowAssignmentSequence);
 			}
 			else
 			{
 				sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stStringVariable);
-				expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stStringVariable);
-				IStatement statement2 = LMBuilder.CreateAssignmentStatement(null, expression, sourceExpression);
-				sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement.AddStatement(statement2);
-				expression2 = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMBuilder.CreateOperatorExpression(null, Operator.Contents, expression), LMHelp.Value_0_Literal);
-				statement = LMBuilder.CreateIfStatement(null, expression2, sequenceStatement);
+				targetExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stStringVariable);
+				IStatement assignment = LMBuilder.CreateAssignmentStatement(null, targetExpression, sourceExpression);
+				assignmentSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				assignmentSequence.AddStatement(assignment);
+				isTargetSetExpression = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMBuilder.CreateOperatorExpression(null, Operator.Contents, targetExpression), LMHelp.Value_0_Literal);
+				statement = LMBuilder.CreateIfStatement(null, isTargetSetExpression, assignmentSequence);
 			}
 			return statement;
 		}
@@ -133,15 +133,15 @@ internal partial class CodeGenerationVisu
 		/// </summary>
 		private IStatement GetCheckedAssignment(string stMember)
 		{
-			IExpression expression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stMember);
-			IExpression expression2 = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stMember);
-			IStatement statement = LMBuilder.CreateAssignmentStatement(null, expression2, expression);
+			IExpression sourceExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("pTempStruct"), stMember);
+			IExpression targetExpression = LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), stMember);
+			IStatement statement = LMBuilder.CreateAssignmentStatement(null, targetExpression, sourceExpression);
 			if (!CompilerVersions.GE_V35_6)
 			{
-				ISequenceStatement2 sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
-				sequenceStatement.AddStatement(statement);
-				IExpression expression3 = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMBuilder.CreateOperatorExpression(null, Operator.Contents, expression2), LMHelp.Value_0_Literal);
-				statement = LMBuilder.CreateIfStatement(null, expression3, sequenceStatement);
+				ISequenceStatement2 assignmentSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				assignmentSequence.AddStatement(statement);
+				IExpression isTargetSetExpression = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMBuilder.CreateOperatorExpression(null, Operator.Contents, targetExpression), LMHelp.Value_0_Literal);
+				statement = LMBuilder.CreateIfStatement(null, isTargetSetExpression, assignmentSequence);
 			}
 			return statement;
 		}
@@ -154,36 +154,36 @@ internal partial class CodeGenerationVisu
 		{
 			if (_codeGen._usage == VisualUsageType.InputGenerated)
 			{
-				IStatement statement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("pTempStruct"), LMHelp.CreateDerefCompo(Param, "dwParam1"));
-				IStatement statement2 = GetCheckedAssignment("stVariableValue", "wstVariableValue");
-				IStatement statement3 = GetCheckedAssignment("stTitle", "wstTitle");
-				IStatement statement4 = GetCheckedAssignment("stOutputValue", "wstOutputValue");
-				IStatement statement5 = GetCheckedAssignment("stMin");
-				IStatement statement6 = GetCheckedAssignment("stMax");
-				IStatement statement7 = GetCheckedAssignment("flags");
-				IStatement statement8 = GetCheckedAssignment("bInit");
-				IStatement statement9 = null;
-				IStatement statement10 = null;
-				IStatement statement11 = null;
+				IStatement storeStructPointerStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateVarExpr("pTempStruct"), LMHelp.CreateDerefCompo(Param, "dwParam1"));
+				IStatement variableValueAssignment = GetCheckedAssignment("stVariableValue", "wstVariableValue");
+				IStatement titleAssignment = GetCheckedAssignment("stTitle", "wstTitle");
+				IStatement outputValueAssignment = GetCheckedAssignment("stOutputValue", "wstOutputValue");
+				IStatement minAssignment = GetCheckedAssignment("stMin");
+				IStatement maxAssignment = GetCheckedAssignment("stMax");
+				IStatement flagsAssignment = GetCheckedAssignment("flags");
+				IStatement initAssignment = GetCheckedAssignment("bInit");
+				IStatement caretPositionAssignment = null;
+				IStatement selectionStartAssignment = null;
+				IStatement selectionEndAssignment = null;
 				if (CompilerVersions.GE_V35_9 && VisualizationProfileVersions.GE_V35_9)
 				{
-					statement9 = GetCheckedAssignmentOptionalMember("iCaretPosition");
-					statement10 = GetCheckedAssignmentOptionalMember("iSelectionStart");
-					statement11 = GetCheckedAssignmentOptionalMember("iSelectionEnd");
+					caretPositionAssignment = GetCheckedAssignmentOptionalMember("iCaretPosition");
+					selectionStartAssignment = GetCheckedAssignmentOptionalMember("iSelectionStart");
+					selectionEndAssignment = GetCheckedAssignmentOptionalMember("iSelectionEnd");
 				}
-				ISequenceStatement2 sequenceStatement = LMHelp.CreateSequenceStatement(new IStatement[0]);
+				ISequenceStatement2 assignmentsSequence = LMHelp.CreateSequenceStatement(new IStatement[0]);
 				// All copies sit under `_pInterface` <> 0, so nothing is written when no interface
 				// is attached.
-				IExpression expression = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMHelp.CreateVarExpr("_pInterface"), LMHelp.Value_0_Literal);
+				IExpression hasInterfaceExpression = LMBuilder.CreateOperatorExpression(null, Operator.UnEqual, LMHelp.CreateVarExpr("_pInterface"), LMHelp.Value_0_Literal);
 				if (CompilerVersions.GE_V35_9)
 				{
-					sequenceStatement.AddStatement(LMBuilder.CreateIfStatement(null, expression, LMHelp.CreateSequenceStatement(statement2, statement5, statement6, statement3, statement7, statement8, statement4, statement9, statement10, statement11)));
+					assignmentsSequence.AddStatement(LMBuilder.CreateIfStatement(null, hasInterfaceExpression, LMHelp.CreateSequenceStatement(variableValueAssignment, minAssignment, maxAssignment, titleAssignment, flagsAssignment, initAssignment, outputValueAssignment, caretPositionAssignment, selectionStartAssignment, selectionEndAssignment)));
 				}
 				else
 				{
-					sequenceStatement.AddStatement(LMBuilder.CreateIfStatement(null, expression, LMHelp.CreateSequenceStatement(statement2, statement5, statement6, statement3, statement7, statement8, statement4)));
+					assignmentsSequence.AddStatement(LMBuilder.CreateIfStatement(null, hasInterfaceExpression, LMHelp.CreateSequenceStatement(variableValueAssignment, minAssignment, maxAssignment, titleAssignment, flagsAssignment, initAssignment, outputValueAssignment)));
 				}
-				return CreateCase(_elemInfoIdents.SetDialogInterfaceValues, LMHelp.CreateSequenceStatement(statement, sequenceStatement));
+				return CreateCase(_elemInfoIdents.SetDialogInterfaceValues, LMHelp.CreateSequenceStatement(storeStructPointerStatement, assignmentsSequence));
 			}
 			return null;
 		}
@@ -201,9 +201,9 @@ internal partial class CodeGenerationVisu
 				LMBuilder.CreateOperatorExpression(null, Operator.Contents, LMHelp.CreateVarExpr("IElemArray")),
 				LMBuilder.CreateLiteralExpression(null, _codeGen._context.VisualElemList.Count)
 			});
-			IStatement statement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateDerefCompo(Param, "dwParam1"), rightHandSide);
-			IStatement statement2 = LMBuilder.CreateAssignmentStatement(null, ReturnValue, LMHelp.CreateObjectExpression(_elemInfoIdents.ResultOk));
-			return CreateCase(_elemInfoIdents.MaxSubElemCount, LMHelp.CreateSequenceStatement(statement, statement2));
+			IStatement setParamStatement = LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateDerefCompo(Param, "dwParam1"), rightHandSide);
+			IStatement setResultStatement = LMBuilder.CreateAssignmentStatement(null, ReturnValue, LMHelp.CreateObjectExpression(_elemInfoIdents.ResultOk));
+			return CreateCase(_elemInfoIdents.MaxSubElemCount, LMHelp.CreateSequenceStatement(setParamStatement, setResultStatement));
 		}
 	}
 }
