@@ -179,9 +179,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                                         // example, 2.0 is stored as 4611686018427387904
                                         // (0x4000000000000000). A value that does not parse gives
                                         // 0 bits, which is 0.0.
-                                        ulong tmp2 = 0;
-                                        ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_SCALING].Value, out tmp2);
-                                        double scaling = BitConverter.Int64BitsToDouble((long)tmp2);
+                                        ulong doubleBits = 0;
+                                        ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_SCALING].Value, out doubleBits);
+                                        double scaling = BitConverter.Int64BitsToDouble((long)doubleBits);
 
                                         // The same inversion is applied on save, so for a local
                                         // transmit group the editor shows the reciprocal of what
@@ -197,8 +197,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 
                                         signal.dScaling = scaling;
 
-                                        ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_OFFSET].Value, out tmp2);
-                                        signal.dOffset = BitConverter.Int64BitsToDouble((long)tmp2);
+                                        ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_OFFSET].Value, out doubleBits);
+                                        signal.dOffset = BitConverter.Int64BitsToDouble((long)doubleBits);
                                     }
 
                                     // Byte order is taken from the flags even when the two scaling
@@ -775,9 +775,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                         if (ps.Contains(SignalParamGroupID + 2))
                         {
                             IParameter parameter = ps.GetParameter(SignalParamGroupID + 2);
-                            ulong tmp2 = 0;
-                            ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_SCALING].Value, out tmp2);
-                            double scaling = BitConverter.Int64BitsToDouble((long)tmp2);
+                            ulong doubleBits = 0;
+                            ulong.TryParse(parameter.SubElements[J1939Constants.SIGNAL_CONVERT_SCALING].Value, out doubleBits);
+                            double scaling = BitConverter.Int64BitsToDouble((long)doubleBits);
                             scaling = 1d / scaling;
                             parameter.SubElements[J1939Constants.SIGNAL_CONVERT_SCALING].Value = ((ulong)BitConverter.DoubleToInt64Bits(scaling)).ToString();
                         }
