@@ -53,13 +53,13 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			// The element rectangle comes from screen coordinates (left, top, right, bottom), with
 			// no +1 adjustment.
 			_rElement = Rectangle.FromLTRB(left, top, right, bottom);
-			uint dwTemp0 = rh.ReadDWord();
-			ushort wTemp0 = rh.ReadWord();
+			uint dwFontFlags = rh.ReadDWord();
+			ushort wFontHeight = rh.ReadWord();
 			ushort wLen  = rh.ReadWord();
 			string stFontName = rh.ReadString(wLen, Encoding.Default);
-			FontStyleFlags tmp = 0;
-			_Font = new Font(stFontName, wTemp0, 
-				FontCommandHelper.GetFontFlags(dwTemp0, ref tmp)
+			FontStyleFlags additionalFontStyle = 0;
+			_Font = new Font(stFontName, wFontHeight, 
+				FontCommandHelper.GetFontFlags(dwFontFlags, ref additionalFontStyle)
 				);
 			_usAlignment = rh.ReadWord();
 			ushort wLenVal  = rh.ReadWord();

@@ -42,21 +42,21 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 		{
 			// Fields are read in stream order: colour, style flags, height, name length, then the
 			// name bytes. Reordering these reads shifts every later field.
-			uint dwTemp0 = rh.ReadDWord();
-			uint dwTemp1 = rh.ReadDWord();
-			ushort wTemp0 = rh.ReadWord();
+			uint dwColor = rh.ReadDWord();
+			uint dwFontFlags = rh.ReadDWord();
+			ushort wFontHeight = rh.ReadWord();
 			ushort wLen  = rh.ReadWord();
 			string stFontName = rh.ReadString(wLen, Encoding.Default);
 			// Streams older than GE_V35_6 carry no alpha byte, so the colour is forced opaque.
 			// Otherwise it would come out fully transparent.
 			if (!CompilerVersions.GE_V35_6)
 			{	//altes Format: kein Alpha-Wert in Farbe
-				dwTemp0 |= 0xff000000;
+				dwColor |= 0xff000000;
 			}
 			m_stFontName = stFontName;
 			try 
 			{
-				m_FontBrush = new SolidBrush(ReadHelper.FromDWord(dwTemp0));
+				m_FontBrush = new SolidBrush(ReadHelper.FromDWord(dwColor));
 			}
 			catch
 			{
@@ -67,15 +67,15 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			try
 			{
 				//check to avoid FontNotSupportedExceptions
-				if (wTemp0 == 0)
-					wTemp0 = 12;
-				m_Font = new Font(stFontName, wTemp0, 
-					FontCommandHelper.GetFontFlags(dwTemp1, ref m_additionalFontStyle), 
+				if (wFontHeight == 0)
+					wFontHeight = 12;
+				m_Font = new Font(stFontName, wFontHeight, 
+					FontCommandHelper.GetFontFlags(dwFontFlags, ref m_additionalFontStyle), 
 					GraphicsUnit.Pixel);
 			}
 			catch
 			{
-				m_Font = new Font("Arial", wTemp0, 
+				m_Font = new Font("Arial", wFontHeight, 
 					FontCommandHelper.GetFontFlags(0, ref m_additionalFontStyle), 
 					GraphicsUnit.Pixel);
 			}
