@@ -1117,7 +1117,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.XYChart
 						// Every X axis gets the position literal whose packet value is 1.
 						// GetEnumString falls back to the first entry, LEFTSIDE, if no entry has
 						// that value.
-						stLit = GetEnumString(s_AxisPos, (int)1);	// I force X axis to the space of Diagram param "ePosition"
+						stLit = GetEnumString(s_AxisPos, 1);	// I force X axis to the space of Diagram param "ePosition"
 						xYes = true;								// there is at least one axis X
 					}
 					else // Y axis
