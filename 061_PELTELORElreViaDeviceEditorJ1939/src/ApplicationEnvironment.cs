@@ -102,8 +102,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         {
             get
             {
-                IObjectManager12 objectMgr = s_bag.Value.ObjectMgrProvider.Value;
-                return objectMgr;
+                return s_bag.Value.ObjectMgrProvider.Value;
             }
         }
 

@@ -66,8 +66,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		internal ISignature GetSignature(ICompileContext comcon)
 		{
 			Debug.Assert(comcon != null, "comcon != null");
-			ISignature sign = comcon.GetSignatureById(_iSignatureId);
-			return sign;
+			return comcon.GetSignatureById(_iSignatureId);
 		}
 
 		internal ICollection<VisualizationVariableRef> GetVariables()

@@ -41,8 +41,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 		{
 			get
 			{
-				ITypeNodePathComponent[][] components = _values;
-				return components;
+				return _values;
 			}
 		}
 		#endregion

@@ -29,8 +29,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 		{
 			get
 			{
-				ITypeNodePathComponent[] components = _values;
-				return components;
+				return _values;
 			}
 		}
 		#endregion
