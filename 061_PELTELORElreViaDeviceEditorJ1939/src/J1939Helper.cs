@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         public static void SetFBInstance(IDeviceObject device, bool bLocalDevice)
         {
             IConnector connector = GetJ1939ECUConnector(device);
-            IParameterSet set = connector?.HostParameterSet as IParameterSet;
+            IParameterSet set = connector?.HostParameterSet;
             if (set == null)
                 return;
             string instance = bLocalDevice ? device.MetaObject?.Name : null;

@@ -491,7 +491,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                                 // The parameter type cannot be changed in place. A switch between
                                 // plain and peer-to-peer therefore removes the block and adds it
                                 // again under the same ID.
-                                if (!(parameter as IParameter10).ParamType.Equals(strType))
+                                if (!parameter.ParamType.Equals(strType))
                                 {
                                     // Type has changed, recreate parameter
                                     ps.RemoveParameter(currentPGParamGroupID + 1);

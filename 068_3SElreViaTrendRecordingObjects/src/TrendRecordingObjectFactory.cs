@@ -25,14 +25,14 @@ namespace _3S.ElreVia.TrendRecordingObjects
 		{
 			get
 			{
-				return (Control)_wizard;
+				return _wizard;
 			}
 		}
 		public Control ObjectNameControl
 		{
 			get
 			{
-				return (Control)_wizard.ObjectNameControl;
+				return _wizard.ObjectNameControl;
 			}
 		}
 

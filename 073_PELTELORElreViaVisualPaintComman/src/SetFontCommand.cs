@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 				//create a font with the correct size
 				int scaledHeight = ((ITransformingRenderer)renderer).TransformInt((int)(m_Font.Size + 0.5));
 				if (scaledHeight < 1) scaledHeight = 1;
-				return new Font(fontName, (float)scaledHeight, style, m_Font.Unit);
+				return new Font(fontName, scaledHeight, style, m_Font.Unit);
 			}
 			if (found)
 			{

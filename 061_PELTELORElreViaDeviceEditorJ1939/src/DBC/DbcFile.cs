@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
                     // holds overlapping bit positions.
                     if (dbcSignal.IsMultiplexedSignal || dbcSignal.IsMultiplexerSwitch)
                     {
-                        if (multiplexedSignalMap.TryGetValue((uint)dbcSignal.StartBit, out DbcSignal multiplexer))
+                        if (multiplexedSignalMap.TryGetValue(dbcSignal.StartBit, out DbcSignal multiplexer))
                         {
                             // A later signal replaces the stored one only when the stored one is
                             // multiplexed and has a higher switch value. Every other clash,
@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
                             if (multiplexer.IsMultiplexedSignal &&
                                 multiplexer.MultiplexerSwitchValue > dbcSignal.MultiplexerSwitchValue)
                             {
-                                multiplexedSignalMap.Remove((uint)dbcSignal.StartBit);
+                                multiplexedSignalMap.Remove(dbcSignal.StartBit);
                                 // This matches by bit position, so it removes every signal already
                                 // added at that start bit, not only the stored multiplexer.
                                 pg.SignalList.RemoveAll(item => item.Link.usBitPos == multiplexer.StartBit);
@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
                             }
                         }
 
-                        multiplexedSignalMap.Add((uint)dbcSignal.StartBit, dbcSignal);
+                        multiplexedSignalMap.Add(dbcSignal.StartBit, dbcSignal);
                     }
 
                     Signal signal = new Signal

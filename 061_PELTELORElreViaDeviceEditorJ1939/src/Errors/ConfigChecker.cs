@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Errors
             APEnvironment.MessageStorage.ClearMessages(J1939MessageCategory.Instance);
             foreach (var message in errors)
             {
-                APEnvironment.MessageStorage.AddMessage(J1939MessageCategory.Instance, (IMessage)message);
+                APEnvironment.MessageStorage.AddMessage(J1939MessageCategory.Instance, message);
             }
 
             APEnvironment.J1939Singleton.LanguageModelProvider.UpdatePrecompileMessages(compileErrors);

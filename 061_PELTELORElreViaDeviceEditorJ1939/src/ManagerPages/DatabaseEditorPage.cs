@@ -90,7 +90,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             {
                 if (deviceGuid == _managerGuid) continue;
 
-                foreach (IEditor e in ((IEngine)APEnvironment.Engine).EditorManager.GetEditors(((IEngine)APEnvironment.Engine).Projects.PrimaryProject.Handle, deviceGuid))
+                foreach (IEditor e in APEnvironment.Engine.EditorManager.GetEditors(APEnvironment.Engine.Projects.PrimaryProject.Handle, deviceGuid))
                 {
                     e.Reload();
                 }
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
                 (_openFileDialog.FileName.EndsWith(".dbc", StringComparison.InvariantCultureIgnoreCase) ||
                 _openFileDialog.FileName.EndsWith(".db", StringComparison.InvariantCultureIgnoreCase)))
             {
-                var lengthOp = ((IEngine)APEnvironment.Engine).StartLengthyOperation();
+                var lengthOp = APEnvironment.Engine.StartLengthyOperation();
                 try
                 {
                     lengthOp.NextTask(Strings.InstallingDatabase, _openFileDialog.FileNames.Length, string.Empty);

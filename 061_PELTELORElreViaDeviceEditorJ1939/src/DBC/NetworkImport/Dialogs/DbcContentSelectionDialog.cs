@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.NetworkImport.Dialogs {
                 try {
                     _dbcContentView.BeginUpdate();
                     foreach(var node in _dbcContentView.Nodes) {
-                        ((TreeTableViewNode)node).Selected = true;
+                        node.Selected = true;
                     }
                 }
                 finally {

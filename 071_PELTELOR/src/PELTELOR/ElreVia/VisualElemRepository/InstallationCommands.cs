@@ -628,13 +628,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
 				if (activeExtensions != null)
 					foreach (IVisualizationProfile activeExtension in activeExtensions)
-						if (((VisualizationProfile)activeExtension).IsEqual((IVisualizationProfile)(VisualizationProfile)extension))
+						if (((VisualizationProfile)activeExtension).IsEqual((VisualizationProfile)extension))
 							extension.Active = true;
 
 				// If profile is not an IVisualizationProfile3, including null, nothing is listed
 				// and the control is hidden.
 				if ((profile is IVisualizationProfile3) && ((IVisualizationProfile3)profile).IsInterfaceVersionCompatible(extension))
-					filteredExtensions.Add((IVisualizationProfile)extension);
+					filteredExtensions.Add(extension);
 			}
 			// List.Sort without a comparer needs the elements to implement IComparable, otherwise
 			// it throws InvalidOperationException.

@@ -719,7 +719,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         {
             // Messages go to whichever category the last export or import selected through
             // _bImport.
-            IMessageCategory category = _bImport ? (IMessageCategory)ImportMessageCategory.Singleton : (IMessageCategory)ExportMessageCategory.Singleton;
+            IMessageCategory category = _bImport ? ImportMessageCategory.Singleton : ExportMessageCategory.Singleton;
             APEnvironment.MessageStorage.AddMessage(category, new ExportImportMessage(stMessage, eSeverity));
         }
 

@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                     if (ts != null)
                     {
                         string stLibDisplayName;
-                        return ((ILibraryPlaceholderResolution)APEnvironment.CreatePlaceholderResolution()).ResolvePlaceholder(ts, arPlaceholder[0], null, out stLibDisplayName);
+                        return APEnvironment.CreatePlaceholderResolution().ResolvePlaceholder(ts, arPlaceholder[0], null, out stLibDisplayName);
                     }
                     else
                         throw new Exception("VisuCodeConverter device is not installed");
