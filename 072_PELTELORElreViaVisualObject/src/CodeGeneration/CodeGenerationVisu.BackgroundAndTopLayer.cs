@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             if (CompilerVersions.GE_V35_5 && background is _3S.ElreVia.VisualObject.IBackgroundSettings2 background2
                 && background2.NamedBackgroundColor != null && NamedColorHelper.IsNamedColor(background2.NamedBackgroundColor))
             {
-                var namedColor = (object[])background2.NamedBackgroundColor;
+                var namedColor = background2.NamedBackgroundColor;
                 var clr = NamedColorHelper.GetColor(namedColor);
                 // The cast to uint keeps the ARGB value non-negative in the long literal. For
                 // example, opaque red gives 0xFFFF0000 = 4294901760 rather than a negative int.
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // IVisualElemList3 holds fewer elements than the visual object's own list. Otherwise
             // the buffer pointer, size and count are all set to 0, so the drawing routine receives
             // an empty buffer.
-            var passStaticElements = ((_3S.ElreVia.VisualElem.IVisualElemList)vermis).Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
+            var passStaticElements = vermis.Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
             var bgDependentAssignments = new List<VS.IStatement>();
 
             bgDependentAssignments.Add(this.LMBuilder.CreateAssignmentStatement(null,

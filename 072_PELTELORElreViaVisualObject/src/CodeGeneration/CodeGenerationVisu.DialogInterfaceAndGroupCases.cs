@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 		{
 			Method getInterfaceMethod = _visuFb.GetMethod("GetDialogInterface");
 			Debug.Assert(getInterfaceMethod != null, "getInterfaceMethod != null");
-			var impl = (ISequenceStatement2)getInterfaceMethod.AssureImplementation(LMBuilder);
+			var impl = getInterfaceMethod.AssureImplementation(LMBuilder);
 			AddDialogDebugFunctionCall(false, impl);
 			if (_context.InterfaceInfo != null)
 			{

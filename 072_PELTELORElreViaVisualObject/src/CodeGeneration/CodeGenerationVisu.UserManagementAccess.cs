@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           if (visuelem_offset_buffer != null)
           {
             int visuelem_offset = (int)visuelem_offset_buffer;
-            PossibleUserGroups = ((IVisualElem14)CurrentUserMgmtElement).UserMgmtAccesRights;
+            PossibleUserGroups = CurrentUserMgmtElement.UserMgmtAccesRights;
             if (PossibleUserGroups != null)
             {
               foreach (IVisuAccessRightInfo buffer in PossibleUserGroups)

@@ -602,7 +602,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			}
 			else if (stnhv != null && stnhv.Value != null)
 			{
-				typeNode = stnhv as IStructuredTypeNode;
+				typeNode = stnhv;
 				return stnhv.Value;
 			}
 			return null;
@@ -617,7 +617,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			if (btn != null && HandleNamedObjectAssignment(btn, null, lvalue, out checkedAssignResult))
 				return null;
 
-			if (stnhv != null && HandleFontDescriptionIf(stnhv as IStructuredTypeNode, null, lvalue, out checkedAssignResult))
+			if (stnhv != null && HandleFontDescriptionIf(stnhv, null, lvalue, out checkedAssignResult))
 				return null;
 
 

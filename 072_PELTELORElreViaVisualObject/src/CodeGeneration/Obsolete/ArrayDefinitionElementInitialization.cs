@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 				}
 
 				sbImplementation.AppendLine("CASE dwFlags OF");
-				sbImplementation.Append((int)ArrayComplexElementCallConstants.INITIALIZE).AppendLine(":");
+				sbImplementation.Append(ArrayComplexElementCallConstants.INITIALIZE).AppendLine(":");
 				sbImplementation.AppendLine("{implicit on}\r\n");
 				bool bHistogramMembersFound = true;
 				int iStartIndex = 0;
@@ -166,8 +166,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 
 				sbImplementation.AppendLine("{implicit off}\r\n");
 				// Register and unregister share one branch, and bUnregister tells them apart.
-				sbImplementation.Append(String.Format("{0},{1}", (int)ArrayComplexElementCallConstants.REGISTER, (int)ArrayComplexElementCallConstants.UNREGISTER)).AppendLine(":");
-				sbImplementation.AppendLine(String.Format("IF dwFlags = {0} THEN", (int)ArrayComplexElementCallConstants.UNREGISTER));
+				sbImplementation.Append(String.Format("{0},{1}", ArrayComplexElementCallConstants.REGISTER, ArrayComplexElementCallConstants.UNREGISTER)).AppendLine(":");
+				sbImplementation.AppendLine(String.Format("IF dwFlags = {0} THEN", ArrayComplexElementCallConstants.UNREGISTER));
 				sbImplementation.AppendLine("bUnregister := TRUE;");
 				sbImplementation.AppendLine("END_IF");
 				if (!String.IsNullOrEmpty(_stVariableName))
@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 				}
 				if (CompilerVersions.GE_V35_9_30)
 				{
-					sbImplementation.Append((int)ArrayComplexElementCallConstants.UPDATE).AppendLine(":");
+					sbImplementation.Append(ArrayComplexElementCallConstants.UPDATE).AppendLine(":");
 					if (String.IsNullOrEmpty(_stVariableName))
 					{
 						sbImplementation.AppendLine("pHistogram^.m_DataArrayType.pVar := 0;");
