@@ -36,8 +36,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             paintMethod.DeclareVariable(VarInfo.Create(TEMP_BACKGROUND_FLAGS_VAR, "DWORD"));
             paintMethod.DeclareVariable(VarInfo.Create(TEMP_BACKGROUND_VAR, this._context.Identifiers.VisuStructBackgroundAndStaticElementDrawing));
             var paintBackgroundStatements = this.LMHelp.CreateSequenceStatement();
-            var vermis = this._context.VisualElemList as _3S.ElreVia.VisualElem.IVisualElemList3;
-            var background = vermis?.Background;
+            var elemList3 = this._context.VisualElemList as _3S.ElreVia.VisualElem.IVisualElemList3;
+            var background = elemList3?.Background;
             // Without IVisualElemList3 or background settings, an empty sequence is returned and
             // no background is drawn. The temporary variables are still declared on the method.
             if (background == null)
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             // IVisualElemList3 holds fewer elements than the visual object's own list. Otherwise
             // the buffer pointer, size and count are all set to 0, so the drawing routine receives
             // an empty buffer.
-            var passStaticElements = vermis.Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
+            var passStaticElements = elemList3.Count < this._context.VisualObject.VisualElemList.Count; // Die statischen Elemente werden nur übergeben, wenn die Elementliste des Kontexts weniger Elemente enthält als die der Visu.
             var bgDependentAssignments = new List<VS.IStatement>();
 
             bgDependentAssignments.Add(this.LMBuilder.CreateAssignmentStatement(null,
