@@ -2,7 +2,7 @@ using _3S.ElreVia.Core.ComponentModel;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
-	/// <summary>The host services that the editor asks for when it selects a position of a message (VisualEditor.5.cs).</summary>
+	/// <summary>The host services that the editor asks for when it selects a position of a message (VisualEditor.SelectionAndCommands.cs).</summary>
 	internal static partial class APEnvironment
 	{
 		/// <summary>The XY chart's configurator: which positions of a chart lie on its configuration pages.</summary>

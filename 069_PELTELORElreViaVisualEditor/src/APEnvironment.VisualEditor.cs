@@ -3,7 +3,7 @@ using _3S.ElreVia.Core.ComponentModel;
 
 namespace PELTELOR.ElreVia.VisualEditor
 {
-	/// <summary>The host services that the editor's own view (VisualEditor.cs … visualeditor.6.cs) asks for, written from its calls.</summary>
+	/// <summary>The host services that the editor's own view (VisualEditor.cs and its VisualEditor.*.cs pieces) asks for, written from its calls.</summary>
 	internal static partial class APEnvironment
 	{
 		/// <summary>The editor's own undo history (one for each editor).</summary>

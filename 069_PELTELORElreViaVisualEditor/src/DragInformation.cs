@@ -1,4 +1,4 @@
-// Written from its callers in the visual editor (VisualEditor.4.cs mouse handling, .2.cs painting,
+// Written from its callers in the visual editor (VisualEditor.MouseHandling.cs, VisualEditor.PaintingAndZoom.cs,
 // the event queue): where a drag started, how far the dragged elements have been moved so far, and
 // the rubber-band rectangle of an area selection.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers in the visual editor (VisualEditor.4.cs, .9.cs): the state of an object
+// Written from its callers in the visual editor (VisualEditor.MouseHandling.cs, VisualEditor.PropertyView.cs): the state of an object
 // or area drag. "No drag" is asked for under both names, NONE and IDLE, so they are one state.
 namespace PELTELOR.ElreVia.VisualEditor
 {

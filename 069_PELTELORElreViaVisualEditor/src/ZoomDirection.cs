@@ -1,4 +1,4 @@
-// Written from its callers (VisualEditor.3.cs): the direction a mouse-wheel zoom goes.
+// Written from its callers (VisualEditor.MouseEvents.cs): the direction a mouse-wheel zoom goes.
 using System;
 
 namespace PELTELOR.ElreVia.VisualEditor
