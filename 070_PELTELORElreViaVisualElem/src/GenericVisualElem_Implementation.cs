@@ -811,7 +811,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 propNode3.SetId("TheElementType");
                 // Sort flag 20 puts the element type among the explicitly ordered entries, ahead
                 // of nodes given a default flag of 90000 and above.
-                propNode3.SortFlag = 20;
+                propNode3.SortFlag = VisuUtilities.TypeNodeSortFlags.SORT_FLAG_ELEMENT_TYPE;
             }
             _sentinel.AppendChild(node);
         }
