@@ -181,8 +181,8 @@ public class OfflineRenderer : BaseRenderer, IOfflineEditorRenderer3, IOfflineEd
     /// </summary>
     private void Align(List<byte> cmd, int alignBase)
     {
-        int num = ((cmd.Count % alignBase != 0) ? (alignBase - cmd.Count % alignBase) : 0);
-        for (int i = 0; i < num; i++)
+        int padding = ((cmd.Count % alignBase != 0) ? (alignBase - cmd.Count % alignBase) : 0);
+        for (int i = 0; i < padding; i++)
         {
             cmd.Add(0);
         }
@@ -214,13 +214,13 @@ public class OfflineRenderer : BaseRenderer, IOfflineEditorRenderer3, IOfflineEd
         System.Diagnostics.Debug.Assert(elem != null, "");
         Rectangle boundary = new Rectangle(0, 0, 0, 0);
         elem.GetRect(ref boundary, pattern: true);
-        Guid nIVALIDGuid = new Guid("{c14f2200-4a8e-4520-8730-3505cf19c4a6}");
+        Guid invalidElementGuid = new Guid("{c14f2200-4a8e-4520-8730-3505cf19c4a6}");
         IVisualPaintCommand[] cmds = new IVisualPaintCommand[1];
-        IVisualPaintCommandFactoryEx2 file = APEnvironment.CreateFirstVisualPaintCommandFactory();
-        string id = nIVALIDGuid.ToString();
+        IVisualPaintCommandFactoryEx2 factory = APEnvironment.CreateFirstVisualPaintCommandFactory();
+        string id = invalidElementGuid.ToString();
         byte[] horzFactor = BitConverter.GetBytes(_transformation.HorizontalScaleFactor);
         byte[] vertFactor = BitConverter.GetBytes(_transformation.VerticalScaleFactor);
-        cmds[0] = file.CreateDrawBitmap(id, boundary, 1u, 0u, horzFactor, vertFactor);
+        cmds[0] = factory.CreateDrawBitmap(id, boundary, 1u, 0u, horzFactor, vertFactor);
         return new OfflinePaintCommandStream(cmds);
     }
 
@@ -353,10 +353,10 @@ public class OfflineRenderer : BaseRenderer, IOfflineEditorRenderer3, IOfflineEd
         }
         if (_deviceImageRenderer != null && _deviceImageRenderer.ShowDeviceImage(bThumbnail: false))
         {
-            Size size2 = CachedTargetDisplaySize();
-            if (size2 != Size.Empty)
+            Size targetDisplaySize = CachedTargetDisplaySize();
+            if (targetDisplaySize != Size.Empty)
             {
-                Rectangle displayRectangle = new Rectangle(0, 0, size2.Width, size2.Height);
+                Rectangle displayRectangle = new Rectangle(0, 0, targetDisplaySize.Width, targetDisplaySize.Height);
                 _deviceImageRenderer.SetClippingRegion(g, bOnlySize: false, bFromDll: false, Rectangle.Empty, displayRectangle);
             }
         }
@@ -394,8 +394,8 @@ public class OfflineRenderer : BaseRenderer, IOfflineEditorRenderer3, IOfflineEd
             rectToFill = Rectangle.Empty;
             if (_overridePaintObject != null)
             {
-                Rectangle localRect2 = CalculateCurrentVisuRectangle();
-                rectToFill = _transformation.TransformRectangleExact(localRect2);
+                Rectangle localRect = CalculateCurrentVisuRectangle();
+                rectToFill = _transformation.TransformRectangleExact(localRect);
             }
             else
             {
@@ -652,8 +652,8 @@ public class OfflineRenderer : BaseRenderer, IOfflineEditorRenderer3, IOfflineEd
         bool result = false;
         param1 = "";
         param2 = "";
-        string action1 = action.ToString();
-        if (!string.IsNullOrEmpty(action1) && action1.StartsWith("NavigateURL"))
+        string actionText = action.ToString();
+        if (!string.IsNullOrEmpty(actionText) && actionText.StartsWith("NavigateURL"))
         {
             if (action is IInputAction4 navigateURLAction && navigateURLAction != null)
             {
