@@ -101,9 +101,9 @@ namespace PELTELOR.ElreVia.VisualElem
                                         if (node1.Value != null)
                                         {
                                             // convert in bool and compare
-                                            var tmp1 = Convert.ToBoolean(stValueToCompare);
+                                            var bValueToCompare = Convert.ToBoolean(stValueToCompare);
                                             var node1Val = Convert.ToBoolean(node1.Value);
-                                            bRtc = tmp1 == node1Val;
+                                            bRtc = bValueToCompare == node1Val;
                                         }
                                     }
                                     else if (stOperator.Equals("NOT"))
