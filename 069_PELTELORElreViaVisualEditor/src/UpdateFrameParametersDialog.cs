@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			IVisualInterfaceService service = APEnvironment.CreateVisualInterfaceService();
 			service.Initialize(APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, visualizationGuid).Object as IVisualObject);
 
-			IVisualizationNode frameNode = UpdateFrameUtils.FindAllVisualizationNodes(((IVisualElem)frame).DescriptionTree.TypeNodes)
+			IVisualizationNode frameNode = UpdateFrameUtils.FindAllVisualizationNodes(frame.DescriptionTree.TypeNodes)
 				.FirstOrDefault(n => ShowsVisualization(n, mosVisu.Name));
 			Root = new UpdateFrameParametersVisuNode(nProjectHandle, visualizationGuid, mosVisu.Name, frameNode);
 			foreach (IVisualInterfaceVariable variable in service.GetVariables(GetVariablesRequest.All).Where(v => v.VariableType == Operator.Write || v.VariableType == Operator.ReadWrite))

@@ -380,7 +380,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                         if (bStatic)
                         {
                             // a constant with an expression prevents static rendering
-                            foreach (IVisualElemMember member in ((IVisualElem5)elem8).MemberList)
+                            foreach (IVisualElemMember member in elem8.MemberList)
                             {
                                 // A constant that carries a non-empty expression is evaluated at
                                 // runtime, so the element cannot be drawn statically.
@@ -722,7 +722,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         private void ShowFrameSelectionEditor(IVisualElem6 elem6, IVisualFrameInfo frameinfo, bool bFromInit)
         {
-            FrameSelectionEditor fse = new FrameSelectionEditor(_metaObject.ProjectHandle, _metaObject.ObjectGuid, Utilities.GetFrameReferenceObjects(frameinfo), (((IVisualElem)elem6).ElementName).Equals("Reference"));
+            FrameSelectionEditor fse = new FrameSelectionEditor(_metaObject.ProjectHandle, _metaObject.ObjectGuid, Utilities.GetFrameReferenceObjects(frameinfo), (elem6.ElementName).Equals("Reference"));
 
             //restore the dialog state with position
             Guid dlgId = new Guid(0xf4d34ba8, 0x2144, 0x4573, 0xb0, 0x5b, 0xfe, 0xc5, 0xec, 0x68, 0xe7, 0x41);
@@ -744,12 +744,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 
                 // Automatic resize happens only on first setup from init, and never for the tab
                 // control type.
-                if (!(((IVisualElem)elem6).TypeName).Equals("VisuFbTabControl") & bFromInit)
+                if (!(elem6.TypeName).Equals("VisuFbTabControl") & bFromInit)
                 {
                     PerformResizeOfFrame(fse, elem6);
                 }
                 // if we edit a tabcontrol frame and have changed the frame visus - we have to broadcast that this element has changed                   
-                if (((IVisualElem)elem6).ElementName.Equals("TabControl"))
+                if (elem6.ElementName.Equals("TabControl"))
                 {
                     // Reload lets the frame interface pick up the hierarchical properties of the
                     // changed tab contents.

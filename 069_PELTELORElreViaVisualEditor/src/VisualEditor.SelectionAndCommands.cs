@@ -340,7 +340,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             return;
                         }
                     }
-                    else if (((IVisualElem)elem).InstanceName != null)
+                    else if (elem.InstanceName != null)
                     {
                         pos.SetElementName(true);
                         nPosition = PositionHelper.CombinePosition(pos.Position, (short)nOffset);
