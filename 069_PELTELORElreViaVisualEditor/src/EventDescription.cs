@@ -49,8 +49,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			get
 			{
-				var eventDesc = new EventDescription() { dwTag = (uint)VisuEventTag.VISUEVENT_MONITORING };
-				return eventDesc;
+				return new EventDescription() { dwTag = (uint)VisuEventTag.VISUEVENT_MONITORING };
 			}
 		}
 
@@ -58,8 +57,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			get
 			{
-				var eventDesc = new EventDescription() { dwTag = (uint)VisuEventTag.VISUEVENT_INVALIDATING };
-				return eventDesc;
+				return new EventDescription() { dwTag = (uint)VisuEventTag.VISUEVENT_INVALIDATING };
 			}
 		}
     }
