@@ -76,8 +76,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		public IInputAssistantItem[] GetItems(bool bStructuredView, int nProjectHandle, Guid objectGuid)
 		{
 			// bStructuredView is ignored and the list is always flat.
-			IInputAssistantItem[] items = CollectItems(nProjectHandle, objectGuid);
-			return items;
+			return CollectItems(nProjectHandle, objectGuid);
 		}
 
 		public bool Sorted
