@@ -49,11 +49,11 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
                 general = new CheckBox();
                 if (value is IConstantWithOptionalExpression && ((IConstantWithOptionalExpression)value).Constant is bool)
                 {
-                    ((CheckBox)(object)general).Checked = (bool)((IConstantWithOptionalExpression)value).Constant;
+                    ((CheckBox)general).Checked = (bool)((IConstantWithOptionalExpression)value).Constant;
                 }
                 else if (value is bool)
                 {
-	               ((CheckBox)(object)general).Checked = (bool)value;
+	               ((CheckBox)general).Checked = (bool)value;
                 }
             }
             
