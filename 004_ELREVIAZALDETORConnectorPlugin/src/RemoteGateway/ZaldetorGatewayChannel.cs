@@ -136,7 +136,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 return;
             }
             nDataBufferSpace = _nCommBufferSize - Utils.CRYPT_HEADER_SIZE;
-            nTotalRecords = (int)nDataBufferSpace / Utils.CMPOPENSSL_MAX_RECORD_SIZE;
+            nTotalRecords = nDataBufferSpace / Utils.CMPOPENSSL_MAX_RECORD_SIZE;
             // Less than one full record fits: the buffer minus one record header is usable, e.g.
             // raw 10000 gives 9976 - 344 = 9632.
             if (nTotalRecords == 0)
@@ -144,7 +144,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 _nCommBufferSize = nDataBufferSpace - Utils.CMPOPENSSL_MAX_HEADER_SIZE;
                 return;
             }
-            _nCommBufferSize = (int)nTotalRecords * Utils.CMPOPENSSL_MAX_PAYLOAD_SIZE;
+            _nCommBufferSize = nTotalRecords * Utils.CMPOPENSSL_MAX_PAYLOAD_SIZE;
         }
 
         public IAsyncResult BeginConnect(AsyncCallback asyncCallback, object state)

@@ -53,6 +53,6 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
         /// True only if the compressed file is strictly smaller, e.g. 400 bytes compressed against
         /// 1000 raw; if the sizes are equal, the raw file is used.
         /// </summary>
-        public bool CompressionPaysOff => Compressed != null && (long)Compressed.Length < (long)Raw.Length;
+        public bool CompressionPaysOff => Compressed != null && Compressed.Length < Raw.Length;
     }
 }
