@@ -506,8 +506,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
 				try
 				{
 					var projectInfo = new CommonProjectInfo(projectHandle, result.ServerUrl ?? zaldetorRef.ServerUrl, result.CommitMessage, result.ProjectArchiveItems, result.HasGitWorkingTree, result.HasUncommittedChanges);
-					var zaldetorCommitResult = APEnvironment.ZaldetorWorkflowService.CommitProjectToServer(projectInfo, result.ProjectID ?? zaldetorRef.ProjectId, applications, progress, retryInformation);
-					return zaldetorCommitResult;
+					return APEnvironment.ZaldetorWorkflowService.CommitProjectToServer(projectInfo, result.ProjectID ?? zaldetorRef.ProjectId, applications, progress, retryInformation);
 				}
 				catch (Exception ex) when (ex is ZaldetorForbiddenException || (ex is AggregateException && ex.InnerException is ZaldetorForbiddenException))
 				{

@@ -189,13 +189,11 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
             // queue.
             if (TlsCommunicationValidator != null)
             {
-                var task = BeginSecureSendRequest(asyncCallback, state, request);
-                return task;
+                return BeginSecureSendRequest(asyncCallback, state, request);
             }
             else
             {
-                var task = BeginInternalSendRequest(asyncCallback, state, request);
-                return task;
+                return BeginInternalSendRequest(asyncCallback, state, request);
             }
         }
 

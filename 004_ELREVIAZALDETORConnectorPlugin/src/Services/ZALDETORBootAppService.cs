@@ -117,8 +117,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
             using (var creator = new BootApplicationImageCreator(projectHandle, appGuid, archiveFilePath))
             {
                 creator.AddAllFiles();
-                var result = creator.Finish();
-                return result;
+                return creator.Finish();
             }
         }
 
