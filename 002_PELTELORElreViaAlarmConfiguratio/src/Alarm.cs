@@ -741,8 +741,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         public string GetMessageID(int iWhichMessage)
         {
             int index = GetEffectiveMessageIndex(iWhichMessage);
-            string ret = _messages[index] as string;
-            return ret;
+            return _messages[index] as string;
         }
 
         public void SetMessageID(int iWhichMessage, string stID)

@@ -724,8 +724,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             get
             {
                 // there is nothing to be done in the FB body
-                string fbImplementation = string.Format("{0};\n", _alarmGroupObject.MessageGuidPragma);
-                return fbImplementation;
+                return string.Format("{0};\n", _alarmGroupObject.MessageGuidPragma);
             }
         }
         #endregion
@@ -756,8 +755,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
         {
             get
             {
-                string stInterface = string.Format("{0}METHOD {1} : BOOL\n", _alarmGroupObject.MessageGuidPragma, METHOD_IS_DEACTIVATED);
-                return stInterface;
+                return string.Format("{0}METHOD {1} : BOOL\n", _alarmGroupObject.MessageGuidPragma, METHOD_IS_DEACTIVATED);
             }
         }
 
@@ -1261,8 +1259,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                 if (CompilerVersions.GE_V35_12)
                 {
                     // redirect call to RaiseEvent2
-                    string stRedirectionCode = "RaiseEvent := RaiseEvent2(event);";
-                    return stRedirectionCode;
+                    return "RaiseEvent := RaiseEvent2(event);";
                 }
 
                 //old behavior

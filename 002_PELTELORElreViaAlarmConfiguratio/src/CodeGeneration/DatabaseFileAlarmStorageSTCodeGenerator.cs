@@ -65,8 +65,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 		{
 			get
 			{
-				string FbImpl = string.Format("{0};\n", _databaseFileAlarmStorageObject.MessageGuidPragma);
-				return FbImpl;
+				return string.Format("{0};\n", _databaseFileAlarmStorageObject.MessageGuidPragma);
 			}
 		}
 		#endregion
@@ -78,8 +77,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 		{
 			get
 			{
-				string MethodDecl = string.Format("{0}METHOD {1} : STRING\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_SUBDIRECTORY);
-				return MethodDecl;
+				return string.Format("{0}METHOD {1} : STRING\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_SUBDIRECTORY);
 			}
 		}
 
@@ -107,8 +105,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 		{
 			get
 			{
-				string MethodDecl = string.Format("{0}METHOD {1} : {2}FileLimit\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_FILELIMIT, "AlarmManager.");
-				return MethodDecl;
+				return string.Format("{0}METHOD {1} : {2}FileLimit\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_FILELIMIT, "AlarmManager.");
 			}
 		}
 
@@ -121,8 +118,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 				// GetMaxRecordCount converts the size into records.
 				if (FileLimit.FileSize == flimit)
 					flimit = FileLimit.RecordCount;
-				string implementation = string.Format("{0} := {1};", METHOD_GET_FILELIMIT, flimit.ToString());
-				return implementation;
+				return string.Format("{0} := {1};", METHOD_GET_FILELIMIT, flimit.ToString());
 			}
 		}
 
@@ -142,8 +138,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
 		{
 			get
 			{
-				string MethodDecl = string.Format("{0}METHOD {1} : UDINT\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_MAX_RECORD_COUNT);
-				return MethodDecl;
+				return string.Format("{0}METHOD {1} : UDINT\n", _databaseFileAlarmStorageObject.MessageGuidPragma, METHOD_GET_MAX_RECORD_COUNT);
 			}
 		}
 
