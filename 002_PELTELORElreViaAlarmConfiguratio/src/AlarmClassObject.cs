@@ -223,8 +223,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                     {
                         foreach (IAlarmFontDescription fd in list)
                         {
-                            object obj2 = null;
-                            if (!retVal.TryGetValue(fd, out obj2))
+                            object unusedValue = null;
+                            if (!retVal.TryGetValue(fd, out unusedValue))
                             {
                                 retVal.Add(fd, null);
                             }
