@@ -566,7 +566,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 {
                     // The loop starts at 3 because numbers 1 and 2 were handled by the branches
                     // above.
-                    for (int i = 3; i <= count; i++)
+                    for (int i = lowestLatch; i <= count; i++)
                     {
                         int nLatchVariableColumn = APEnvironment.AlarmTableColumns.GetColumnIndex(GetPropertyForLatchVariable(i));
                         if (nLatchVariableColumn == byCol)
