@@ -20,9 +20,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Tests.Compare
         /// </summary>
         public static bool CompareByJson(object o1, object o2)
         {
-            string o2S = JsonConvert.SerializeObject(o1);
-            string o1S = JsonConvert.SerializeObject(o2);
-            return o2S == o1S;
+            string o1Json = JsonConvert.SerializeObject(o1);
+            string o2Json = JsonConvert.SerializeObject(o2);
+            return o1Json == o2Json;
         }
 
         /// <summary>
