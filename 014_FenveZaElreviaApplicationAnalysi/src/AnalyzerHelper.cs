@@ -203,11 +203,11 @@ namespace FenveZa.Elrevia.ApplicationAnalysis
                     StatementType statementType = GetStatementType(statements[i], out statCtrlStr, out var _, false);
                     if (iterative && statementType == StatementType.Loop)
                     {
-                        if (statements[i].GetType().GetProperty("Controlled") is PropertyInfo controlledProp && controlledProp.GetValue(statements[i], null) is IStatement stat2) 
+                        if (statements[i].GetType().GetProperty("Controlled") is PropertyInfo controlledProp && controlledProp.GetValue(statements[i], null) is IStatement controlledStatement) 
                         {
-                            if (GetInternalStatements(stat2, iterative) is IStatement[] stats3)
+                            if (GetInternalStatements(controlledStatement, iterative) is IStatement[] controlledStatements)
                             {
-                                resultList.AddRange(stats3);
+                                resultList.AddRange(controlledStatements);
                             }
                         }
                         else if (iterative && GetInternalStatements(statements[i], iterative) is IStatement[] stats)
