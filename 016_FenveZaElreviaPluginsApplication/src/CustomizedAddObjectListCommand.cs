@@ -319,19 +319,19 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             // Any selection other than exactly one node counts as "no selection", and the list is
             // then filtered with a null parent.
             ISVNode[] selectedNodes = SystemInstances.Engine.Projects.PrimaryProject == null ? null : SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes;
-            ISVNode singleSelectedSvNode = null, node2;
+            ISVNode singleSelectedSvNode = null, objectNode;
             IMetaObject obj = null;
             if (selectedNodes != null && selectedNodes.Length == 1)
             {
                 singleSelectedSvNode = selectedNodes[0];
-                node2 = singleSelectedSvNode;
+                objectNode = singleSelectedSvNode;
                 // Folders are skipped on the way up, so the parent check uses the nearest real
                 // object above the selection.
-                while (node2 != null && node2.IsFolder)
-                    node2 = node2.Parent;
-                if (node2 != null)
+                while (objectNode != null && objectNode.IsFolder)
+                    objectNode = objectNode.Parent;
+                if (objectNode != null)
                 {
-                    obj = node2.GetObjectToRead();
+                    obj = objectNode.GetObjectToRead();
                 }
             }
             // The cache is reused only while the selected node GUID is unchanged, including the
@@ -449,10 +449,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             {
                 acceptChildObject = parentMetaObject.Object.AcceptsChildObject(factory.ObjectType);
             }
-            var object1 = parentMetaObject != null ? parentMetaObject.Object : null;
+            var parentObject = parentMetaObject != null ? parentMetaObject.Object : null;
             // Both sides must agree: the parent accepts the type and the factory accepts the
             // parent, which is null when nothing is selected.
-            acceptChildObject = acceptChildObject && factory.AcceptsParentObject(object1);
+            acceptChildObject = acceptChildObject && factory.AcceptsParentObject(parentObject);
             return acceptChildObject;
         }
 
