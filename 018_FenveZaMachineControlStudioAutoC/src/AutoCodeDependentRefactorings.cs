@@ -71,14 +71,14 @@ namespace FenveZa.MachineControlStudio.AutoCode
                             // Pump2_Run.
                             string local = operation.OldName + line.Suffix;
                             string globalNew = operation.NewName + line.Suffix;
-                            var local1 = Tuple.Create(linkedGlobalsId, local);
+                            var renamedVariable = Tuple.Create(linkedGlobalsId, local);
                             // Several generators can produce the same suffix for one object; this
                             // check keeps one rename per variable.
-                            if (!referencedRenamedVariables.Contains(local1))
+                            if (!referencedRenamedVariables.Contains(renamedVariable))
                             {
                                 IRefactoringRenameVariableOperation op = APEnvironment.RefactoringService.Factories.CreateRenameVariableOperation(linkedGlobalsId, local, "Refactoring", globalNew);
                                 args.AddOperation(op);
-                                referencedRenamedVariables.Add(local1);
+                                referencedRenamedVariables.Add(renamedVariable);
                             }
                         }
                     }
