@@ -196,9 +196,9 @@ namespace FenveZa.MachineControlStudio
                             // below decides.
                             if (profileStrings.Exists(x => x.ToLowerInvariant().StartsWith(MCSProfileRef)))
                             {
-                                var string1 = profileStrings.Find(x => x.ToLowerInvariant().StartsWith(MCSProfileRef));
-                                installedProfile = string1?.Substring(0,
-                                    string1.IndexOf('"') >= 0 ? string1.IndexOf('"') : string1.Length);
+                                var profileString = profileStrings.Find(x => x.ToLowerInvariant().StartsWith(MCSProfileRef));
+                                installedProfile = profileString?.Substring(0,
+                                    profileString.IndexOf('"') >= 0 ? profileString.IndexOf('"') : profileString.Length);
                                 profileFound = true;
                             }
                         }
