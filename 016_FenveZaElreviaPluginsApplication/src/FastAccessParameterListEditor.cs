@@ -739,11 +739,11 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                     }
 
                     // the list must not be modified while it is being iterated over
-                    foreach (var fads in deletedItems)
+                    foreach (var deletedItem in deletedItems)
                     {
                         // Removal is by value, and equal pairs can't both exist because Add
                         // refuses duplicates.
-                        flpdo.RemoveParameter(fads);
+                        flpdo.RemoveParameter(deletedItem);
                     }
                     
                     // Removing items keeps the remaining order, so this sort keeps the list in the

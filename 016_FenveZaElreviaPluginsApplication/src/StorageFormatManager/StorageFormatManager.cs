@@ -63,18 +63,18 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.StorageFormatManager
 			// carries over to another project.
 			_createAutoBackupFlag = false; //Set flag to false everytime this is called, for a fresh start. I create a backup after project migration is completed.
 			_autobackupOrigVersion = String.Empty; //reset the orig (profile) version of project.
-			IDictionary disceps;
+			IDictionary discrepancies;
 			//running with GUI
-			if (newProject != null && IsStorageFormatUpdateRequired(newProject, false, out disceps) && !CoreHelper.IsRunningNoUi())
+			if (newProject != null && IsStorageFormatUpdateRequired(newProject, false, out discrepancies) && !CoreHelper.IsRunningNoUi())
 			{
 
 				if (AutoStorageFormatUpdateEnabled)
 				{
-					newProject.GetProfile(out var profile, out string proflileName);
+					newProject.GetProfile(out var profile, out string profileName);
 					var profileVersion = profile.GetVersionConstraint(APPluginGuid)?.Version()?.ToString();
 					// The backup name uses the project's previous Application plugin version, or
 					// the profile name when that plugin has no version constraint.
-					_autobackupOrigVersion = string.IsNullOrWhiteSpace(profileVersion) ? proflileName : profileVersion;
+					_autobackupOrigVersion = string.IsNullOrWhiteSpace(profileVersion) ? profileName : profileVersion;
 					UpgradeStorageProfileNoPrompt();
 					// This is set even when the upgrade fails, because
 					// UpgradeStorageProfileNoPrompt swallows its exceptions.
