@@ -1227,7 +1227,7 @@ namespace FenveZa.Application.TraceWatchlist
         /// matching control, wires collapse persistence, and saves. Inside LoadExpressions the save
         /// is suppressed by the re-entry flag.
         /// </summary>
-        private void InsertExpression(int index, string expression, bool autoScale, bool showTraceGrid, bool showBinaryViewer, Color foreColor, Color scopeForelor, bool isCollapsed)
+        private void InsertExpression(int index, string expression, bool autoScale, bool showTraceGrid, bool showBinaryViewer, Color foreColor, Color scopeForeColor, bool isCollapsed)
         {
             TraceWatchItem traceWatchItem = this._traceWatchItemCollection.InsertExpression(index, expression);
             TraceWatchListViewItem item = new TraceWatchListViewItem(traceWatchItem, expression)
@@ -1236,7 +1236,7 @@ namespace FenveZa.Application.TraceWatchlist
                 ShowGrid = showTraceGrid,
                 ShowBinaryViewer = showBinaryViewer,
                 ForeColor = foreColor,
-                ScopeForeColor = scopeForelor,
+                ScopeForeColor = scopeForeColor,
                 IsCollapsed = isCollapsed,
                 SampleInterval = (int)TimeSpan.FromTicks(traceWatchItem.MonitoringIntervalTicks).TotalMilliseconds
             };

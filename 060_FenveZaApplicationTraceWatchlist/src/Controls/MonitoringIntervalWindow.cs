@@ -61,8 +61,8 @@ namespace FenveZa.Application.TraceWatchlist.Controls
                 
             }
             // Fits the form to the first row plus 25 px; with no rows the width is left as it is.
-            int rigthBorder = this.devicesMonIntPanel.Controls.Count > 0 ? this.devicesMonIntPanel.Controls[0].Width + 25 : this.Width;
-            this.Width = rigthBorder;
+            int rightBorder = this.devicesMonIntPanel.Controls.Count > 0 ? this.devicesMonIntPanel.Controls[0].Width + 25 : this.Width;
+            this.Width = rightBorder;
         }
 
         /// <summary>
