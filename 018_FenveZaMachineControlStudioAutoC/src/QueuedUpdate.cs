@@ -42,8 +42,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
     {
       // A null OldName contributes 0 to the hash, which matches Equals treating two nulls as
       // equal.
-      var hashCode = ObjectId.GetHashCode() ^ (OldName != null ? OldName.GetHashCode() : 0);
-      return hashCode;
+      return ObjectId.GetHashCode() ^ (OldName != null ? OldName.GetHashCode() : 0);
     }
   }
 }
