@@ -987,14 +987,14 @@ namespace FenveZa.TestAutomation.Python.Project
             try
             {
                 var meta = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, objectId);
-                var meta2 = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, meta.ParentObjectGuid);
-                var meta3 = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, newParentObjectId);
+                var parentMeta = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, meta.ParentObjectGuid);
+                var newParentMeta = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, newParentObjectId);
 
                 // A position of -1 is passed here, whereas move_objects_to_application passes 0.
                 // The outcome is checked by re-reading the parent rather than trusting the call.
                 APEnvironment.ObjectMgr.MoveObject(SystemInstances.Engine.Projects.PrimaryProject.Handle, objectId, newParentObjectId, -1);
                 meta = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, objectId);
-                meta2 = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, meta.ParentObjectGuid);
+                parentMeta = APEnvironment.ObjectMgr.GetMetaObjectStub(APEnvironment.PrimaryProjectHandle, meta.ParentObjectGuid);
                 // Any exception, including the stub lookups failing for an unknown object, gives
                 // false.
                 return meta.ParentObjectGuid == newParentObjectId;
