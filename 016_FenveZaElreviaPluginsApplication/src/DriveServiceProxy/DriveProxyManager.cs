@@ -225,8 +225,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.DriveServiceProxy
                 throw new NotSupportedException(Resources.CustomProxySelectionError);
             }
 
-            var msg = new OpenFileDialog();
-            return msg.ShowDialog() == DialogResult.Cancel ? string.Empty : msg.FileName;
+            var fileDialog = new OpenFileDialog();
+            return fileDialog.ShowDialog() == DialogResult.Cancel ? string.Empty : fileDialog.FileName;
         }
         #endregion
     }
