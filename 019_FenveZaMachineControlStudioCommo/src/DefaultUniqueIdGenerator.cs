@@ -14,14 +14,14 @@ namespace FenveZa.MachineControlStudio.Common
 		public long GetNext(bool bMarkAsUsed)
 		{
 			// Wraps within 48 bits, e.g. a current id of 0xFFFFFFFFFFFF gives 0 as the next id.
-			long num = _currentId + 1 & 0xFFFFFFFFFFFFL;
+			long nextId = _currentId + 1 & 0xFFFFFFFFFFFFL;
 			// Without bMarkAsUsed this only peeks, so repeated calls return the same id.
 			if (bMarkAsUsed)
 			{
-				_currentId = num;
+				_currentId = nextId;
 			}
 
-			return num;
+			return nextId;
 		}
 
 		public bool IsUsed(long nId)

@@ -15,12 +15,12 @@ namespace FenveZa.MachineControlStudio.Common.Utils
 		{
 			get
 			{
-				int num = 0;
+				int length = 0;
 				foreach (byte[] item in Values)
 				{
-					num += item.Length;
+					length += item.Length;
 				}
-				return num;
+				return length;
 			}
 		}
 
@@ -44,30 +44,30 @@ namespace FenveZa.MachineControlStudio.Common.Utils
 			{
 				return -1;
 			}
-			int num = 0;
+			int offset = 0;
 			foreach (KeyValuePair<string, byte[]> item in this)
 			{
 				if (item.Key == name)
 				{
 					break;
 				}
-				num += item.Value.Length;
+				offset += item.Value.Length;
 			}
-			return num;
+			return offset;
 		}
 
 		public byte[] Bytes
 		{
 			get
 			{
-				int num = 0;
-				byte[] array = new byte[Length];
+				int offset = 0;
+				byte[] bytes = new byte[Length];
 				foreach (byte[] item in Values)
 				{
-					System.Buffer.BlockCopy(item, 0, array, num, item.Length);
-                    num += item.Length;
+					System.Buffer.BlockCopy(item, 0, bytes, offset, item.Length);
+                    offset += item.Length;
 				}
-				return array;
+				return bytes;
 			}
 		}
 
@@ -75,20 +75,20 @@ namespace FenveZa.MachineControlStudio.Common.Utils
 		{
 			// Bytes needed to reach the next multiple of boundarySize, e.g. Length 10 with
 			// boundary 8 gives 6, and Length 16 gives 0. A boundary of zero or less adds nothing.
-			int num = ((boundarySize > 0) ? ((boundarySize - Length % boundarySize) % boundarySize) : 0);
-			byte[] array = null;
+			int paddingLength = ((boundarySize > 0) ? ((boundarySize - Length % boundarySize) % boundarySize) : 0);
+			byte[] padding = null;
 			// Returns null when no padding was needed; otherwise the padding is added as an
 			// unnamed buffer.
-			if (num > 0)
+			if (paddingLength > 0)
 			{
-				array = new byte[num];
-				for (int i = 0; i < num; i++)
+				padding = new byte[paddingLength];
+				for (int i = 0; i < paddingLength; i++)
 				{
-					array[i] = 0;
+					padding[i] = 0;
 				}
-				Add(array);
+				Add(padding);
 			}
-			return array;
+			return padding;
 		}
 
 		/// <summary>
