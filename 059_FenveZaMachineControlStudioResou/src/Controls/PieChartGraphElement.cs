@@ -144,12 +144,12 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
             // Arguments are swapped relative to the usual Atan2(y, x), so 0 degrees is straight up
             // and angles grow clockwise, matching the drawing that starts at -90.
-            var test = Math.Atan2(mousePointX, mousePointY) * 180 / Math.PI;
+            var mouseAngle = Math.Atan2(mousePointX, mousePointY) * 180 / Math.PI;
 
             // Example: a point to the left of centre gives -90, which becomes 270.
-            if (test < 0)
+            if (mouseAngle < 0)
             {
-                test += 360;
+                mouseAngle += 360;
             }
 
             var sum = 0f;
@@ -164,7 +164,7 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
                 // The first segment whose cumulative angle passes the mouse angle is hit; beyond
                 // the last segment nothing is selected.
-                if (sum > test)
+                if (sum > mouseAngle)
                 {
                     resultFound = true;
 
