@@ -185,7 +185,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 				{
 					// An IO slice needs device type 68 and a first category of 42007. Descriptions
 					// with no categories are skipped, so indexing is safe.
-					if (current.Key.DeviceType == 68 && current.Value.DeviceInfo.Categories.Length > 0 && current.Value.DeviceInfo.Categories[0] == 42007)
+					if (current.Key.DeviceType == 68 && current.Value.DeviceInfo.Categories.Length > 0 && current.Value.DeviceInfo.Categories[0] == DeviceCategories.Mcs.RTMoESlices)
 					{
 						ioSlices.Add(current.Key, current.Value);
 					}
