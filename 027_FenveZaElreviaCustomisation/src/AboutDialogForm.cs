@@ -175,17 +175,17 @@ namespace FenveZa.Elrevia.Customisation
         /// (11 chars) plus a space is 12, so 68 dots follow, then " " and the value. A label of 80
         /// chars or more gets no dots.
         /// </summary>
-        private string TabbedOutput(string string1, string string2)
+        private string TabbedOutput(string label, string value)
         {
             var builder = new StringBuilder();
-            builder.Append(string1);
+            builder.Append(label);
             builder.Append(' ');
             while (builder.Length < 80)
             {
                 builder.Append('.');
             }
             builder.Append(' ');
-            builder.Append(string2);
+            builder.Append(value);
 
             return builder.ToString();
         }

@@ -54,10 +54,10 @@ namespace FenveZa.ElreVia.Comms.Address
 
             // Casting to uint makes addresses compare in octet order, so 192.x sorts after 10.x
             // even though its signed integer is negative.
-            var num1 = (uint)ToInteger(iP1);
-            var num2 = (uint)ToInteger(iP2);
+            var ipValue1 = (uint)ToInteger(iP1);
+            var ipValue2 = (uint)ToInteger(iP2);
 
-            return num1.CompareTo(num2);
+            return ipValue1.CompareTo(ipValue2);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
             {
                 int baudRate;
                 int.TryParse(value.ToString(), out baudRate);
-                bool flag = false;
+                bool isAllowedRate = false;
                 // Only these four rates are allowed, the same set DeviceAddress.BaudRate maps.
                 switch (baudRate)
                 {
@@ -71,11 +71,11 @@ namespace FenveZa.ElreVia.Comms.Gateway
                     case 38400:
                     case 57600:
                     case 115200:
-                        flag = true;
+                        isAllowedRate = true;
                         break;
                 }
 
-                if (!flag)
+                if (!isAllowedRate)
                     throw new InvalidCastException("The Baud Rate selected is not valid.");
             }
 
