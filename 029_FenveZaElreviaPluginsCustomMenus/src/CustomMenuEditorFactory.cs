@@ -22,9 +22,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         public IEditorView Create()
         {
             // A new editor instance is created on every call, so each opened view gets its own.
-            CustomMenuEditor2 customMenuEditor = new CustomMenuEditor2();
-
-            return customMenuEditor;
+            return new CustomMenuEditor2();
         }
 
         /// <summary>

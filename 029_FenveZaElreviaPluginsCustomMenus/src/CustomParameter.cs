@@ -288,8 +288,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
             get
             {
                 // The order of the dropdown entries follows the dictionary's enumeration order.
-                object[] s = StorageTypeDictionary.Values.ToArray();
-                return s;
+                return StorageTypeDictionary.Values.ToArray();
             }
         }
 
@@ -352,8 +351,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
         {
             get
             {
-                object[] s = DataTypeDictionary.Values.ToArray();
-                return s;
+                return DataTypeDictionary.Values.ToArray();
             }
         }
 
@@ -585,8 +583,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus
             {
                 // The dropdown order follows the dictionary's enumeration order. The values are
                 // the display symbols, such as "°" or "mm/s", rather than the enum names.
-                object[] s = UnitsDictionary.Values.ToArray();
-                return s;
+                return UnitsDictionary.Values.ToArray();
             }
         }
 

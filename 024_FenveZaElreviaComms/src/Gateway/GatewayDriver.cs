@@ -54,8 +54,7 @@ namespace FenveZa.ElreVia.Comms.Gateway
         public IGatewayParamDescription[] GetParameterDescriptions()
         {
             // Returns the internal array itself, so callers can overwrite the shared descriptions.
-            IGatewayParamDescription[] retVal = _paramsDescription;
-            return retVal;
+            return _paramsDescription;
         }
 
         #region IGatewayDriver2 Members

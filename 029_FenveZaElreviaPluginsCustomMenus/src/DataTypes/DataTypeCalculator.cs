@@ -210,8 +210,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.DataTypes
         /// <returns>True if the parameter can be added to the device determined by SLP data.</returns>
         public bool CanAddParameter(ICustomParameter parameter)
         {
-            bool rtn =  _store[parameter.StorageType][parameter.DataType.TypeToSizeConverter()].CanAdd(parameter);
-            return rtn;
+            return _store[parameter.StorageType][parameter.DataType.TypeToSizeConverter()].CanAdd(parameter);
         }
 
         /// <summary>

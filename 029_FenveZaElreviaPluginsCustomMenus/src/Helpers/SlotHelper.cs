@@ -15,8 +15,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.Helpers
             // meta object.
             if (device.MetaObject == null) throw new System.Exception("The device passed in had no meta object");
 
-            Slot slotNumber = (Slot)SlotNumberHelperEx.SlotNumber(device);
-            return slotNumber;
+            return (Slot)SlotNumberHelperEx.SlotNumber(device);
         }
 
         internal static int GetDriveCustomMenuNumber(IDeviceObject device)

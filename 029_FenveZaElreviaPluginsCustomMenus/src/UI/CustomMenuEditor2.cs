@@ -1358,8 +1358,7 @@ namespace FenveZa.Elrevia.Plugins.CustomMenus.UI
             IMetaObject pou = GetObjectToRead();
             if (pou == null)
             {
-                ICustomMenuCollections list = new CustomMenuCollections();
-                return list;
+                return new CustomMenuCollections();
             }
 
             return (ICustomMenuCollections)pou.Object;

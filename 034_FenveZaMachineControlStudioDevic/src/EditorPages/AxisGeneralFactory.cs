@@ -30,8 +30,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
         /// </summary>
         public IConnectorEditor Create(IDeviceObject deviceObject, IConnector connector, HideParameterDelegate paramFilter)
         {
-            BaseDeviceEditor baseDeviceEditor = new BaseDeviceEditor(new AxisGeneralPage());
-            return baseDeviceEditor;
+            return new BaseDeviceEditor(new AxisGeneralPage());
         }
         #endregion
 
