@@ -35,7 +35,7 @@ namespace FenveZa.Elrevia.Comms
 						return; // already added this one
 				}
 			}
-			_alOwners.Add(new WeakReference((System.Object)owner));
+			_alOwners.Add(new WeakReference(owner));
 		}
 
 		public void Remove(object owner)

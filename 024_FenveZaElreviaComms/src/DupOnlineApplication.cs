@@ -1680,7 +1680,7 @@ namespace FenveZa.Elrevia.Comms
                         int bitOffset = bitAddressInfo.BitOffset / 8;
                         try
                         {
-                            byVarData[0] = (byte)((byVarData[bitOffset] >> (((int)bitAddressInfo.BitOffset) % 8)) & 0x01);
+                            byVarData[0] = (byte)((byVarData[bitOffset] >> (bitAddressInfo.BitOffset % 8)) & 0x01);
                         }
                         catch (Exception)
                         {

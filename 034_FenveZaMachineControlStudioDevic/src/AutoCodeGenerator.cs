@@ -558,7 +558,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
 
                         // Slot 99 is exempt from the check. A warning is raised only when the
                         // computed index is above the number of adapters.
-                        if(encoderSlot != 99 && optionConnector != null && ((decimal)optionConnector.Adapters.Count) < slot)
+                        if(encoderSlot != 99 && optionConnector != null && optionConnector.Adapters.Count < slot)
                         {
                             messages[catCompiler].Add(new BuildMessage(String.Format(Properties.Resources.InvalidEncoderSlot, axis.Name, slot), Severity.Warning,
                                             APEnvironment.PrimaryProjectHandle,

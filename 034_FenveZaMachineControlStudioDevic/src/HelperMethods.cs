@@ -858,7 +858,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
         public static string GetUserUnitsName(IConnector connector)
         {
             // Parameter 450000000 holds the units name; surrounding quotes and spaces are trimmed.
-            return connector.HostParameterSet.Contains(450000000L) ? ((IDataElement)connector.HostParameterSet.GetParameter(450000000L)).Value.Trim('\'', ' ', '"') : "user units";
+            return connector.HostParameterSet.Contains(450000000L) ? connector.HostParameterSet.GetParameter(450000000L).Value.Trim('\'', ' ', '"') : "user units";
         }
 
         /// <summary>
@@ -1533,7 +1533,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen
             }
             // Parameter 450040004 gives the highest controller ID; the list runs from 1 to that
             // value, minus the IDs already used.
-            string maxVal = ((IDataElement)con.HostParameterSet.GetParameter(450040004L)).Value ?? "10";
+            string maxVal = con.HostParameterSet.GetParameter(450040004L).Value ?? "10";
             var ctrlIdRange = new List<string>();
             for (int i = 1; i <= int.Parse(maxVal); i++)
             {

@@ -48,7 +48,7 @@ namespace FenveZa.BririNia.Commands
             {
                 var window = new ModuleScanningWindow(SelectedDeviceObject.MetaObject);
                 // Sets the host frame as the dialog's owner so it stays above the main window.
-                var wih = new WindowInteropHelper(window) { Owner = ((Forms.IWin32Window)SystemInstances.FrameForm).Handle };
+                var wih = new WindowInteropHelper(window) { Owner = SystemInstances.FrameForm.Handle };
                 window.ShowDialog();
             }
         }

@@ -59,7 +59,7 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
         private readonly CallbackCommandHandler _callbackHandler;
         private CallbackCommandEventArgs _lastCallbackEventArgs;
 
-        Form _parentForm => ((IFrame)MachineControlStudio.Common.APEnvironment.Frame).Form;
+        Form _parentForm => MachineControlStudio.Common.APEnvironment.Frame.Form;
         /// <summary>
         /// Constructor method intialises a new instance of the LengthyOperationMonitor class
         /// and sets the attributes of the class to the controls passed as parameters

@@ -73,7 +73,7 @@ namespace FenveZa.Elrevia.Customisation.ViewModifiers
         {
             foreach ( var m in e.Messages )
             {
-                var finding = (m as IMessage)?.Text;
+                var finding = m?.Text;
                 if ( finding != null && Elrevia.Customisation.Messages.ImmediateRefreshMessages.RemovedMessages.ContainsKey ( finding ) )
                 {
                     this.SetImmediateMsgRefresh ( true, Elrevia.Customisation.Messages.ImmediateRefreshMessages.RemovedMessages[finding] );

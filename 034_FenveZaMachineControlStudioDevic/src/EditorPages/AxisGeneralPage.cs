@@ -302,9 +302,9 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages {
                 // Cloning everything passes no parameter list and no decimal places, so the copy
                 // is not limited to the ticked parameters.
                 if (cloneAxisDialog.CloneAll) {
-                  returnVal = CloneAxisHelper.CopyParameters(sourceDev, _axisDeviceObject, null, (decimal?)null, out message);
+                  returnVal = CloneAxisHelper.CopyParameters(sourceDev, _axisDeviceObject, null, null, out message);
                 } else {
-                  returnVal = CloneAxisHelper.CopyParameters(sourceDev, _axisDeviceObject, parameterSetEnumerable, (decimal)_configModel.DecimalPlaces, out message);
+                  returnVal = CloneAxisHelper.CopyParameters(sourceDev, _axisDeviceObject, parameterSetEnumerable, _configModel.DecimalPlaces, out message);
                 }
 
                 // A result of 1 is shown as an error and higher values as a warning. A result of 0

@@ -179,7 +179,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.EditorPages
         /// </summary>
         private void ApplyValuesToUi()
         {
-            ApplyValuesToUi((string)null);
+            ApplyValuesToUi(null);
         }
 
         /// <summary>

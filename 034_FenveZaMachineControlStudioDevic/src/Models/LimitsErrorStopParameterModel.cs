@@ -334,7 +334,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
         {
             // The cast to int drops any fraction before the power is taken, so 2.7 decimal places
             // gives 10^2 = 100. A DecimalPlaces of 0 gives 1.
-            get { return (decimal)Math.Pow(10.0, (double)(int)DecimalPlaces); }
+            get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces); }
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
         {
             // For DecimalPlaces 0 the exponent is -1, so this returns 0.1 rather than an integer.
             // For DecimalPlaces 3 it returns 100.
-            get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 1)); }
+            get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 1); }
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
         public decimal DecimalPlacesPowerMinus3
         {
             // For DecimalPlaces 3 this returns 10^0 = 1. For DecimalPlaces 1 it returns 0.01.
-            get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 3)); }
+            get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 3); }
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
         {
             // For DecimalPlaces 6 this returns 10. For DecimalPlaces 2 it returns 0.001. The
             // result passes through double before the cast back to decimal.
-            get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 5)); }
+            get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 5); }
         }
         
         #endregion

@@ -128,7 +128,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
 		/// </summary>
 		public decimal DecimalPlacesPower
 		{
-			get { return (decimal)Math.Pow(10.0, (double)(int)DecimalPlaces); }
+			get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces); }
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
 		/// </summary>
 		public decimal DecimalPlacesPowerMinus1
 		{
-			get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 1)); }
+			get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 1); }
 		}
 
 		/// <summary>
@@ -148,7 +148,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
 		/// </summary>
 		public decimal DecimalPlacesPowerMinus3
 		{
-			get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 3)); }
+			get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 3); }
 		}
 
 		/// <summary>
@@ -158,7 +158,7 @@ namespace FenveZa.MachineControlStudio.DeviceSupport.PLCopen.Models
 		/// </summary>
 		public decimal DecimalPlacesPowerMinus5
 		{
-			get { return (decimal)Math.Pow(10.0, (double)((int)DecimalPlaces - 5)); }
+			get { return (decimal)Math.Pow(10.0, (int)DecimalPlaces - 5); }
 		}
 		#endregion
 

@@ -159,7 +159,7 @@ namespace FenveZa.ElreVia.DriveStatus.Status {
             foreach (ParameterStatusMonitor monitor in Monitors) { monitor.IsMonitoring = false; }
             if (_valueManager != null) {
                 _valueManager.MonitoredValueChanged -= OnMonitoredValueChanged;
-                ((IDisposable) _valueManager).Dispose();
+                _valueManager.Dispose();
                 _valueManager = null;
             }
         }

@@ -172,7 +172,7 @@ namespace FenveZa.ElreVia.DriveStatus.UI
             if (TripManager != null)
             {
                 TripManager.StopMonitoring();
-                ((IDisposable)TripManager).Dispose();
+                TripManager.Dispose();
                 TripManager = null;
             }
             ForceRefreshCommands();

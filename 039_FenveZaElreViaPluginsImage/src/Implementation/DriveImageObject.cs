@@ -317,8 +317,8 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
 			imageMerger.Add("HeaderOffset", ByteHelper.GetBytes((ushort)headerOffset));
 			imageMerger.Add("Program", _program.Bytes);
 			imageMerger.Add("ProgramId", ByteHelper.GetBytes(_programId));
-			imageMerger.Add("ImageVersion", ByteHelper.GetBytes((ushort)ImageVersion));
-			imageMerger.Add("HeaderVersion", ByteHelper.GetBytes((ushort)HeaderVersion));
+			imageMerger.Add("ImageVersion", ByteHelper.GetBytes(ImageVersion));
+			imageMerger.Add("HeaderVersion", ByteHelper.GetBytes(HeaderVersion));
 
 			// The fields below are zero placeholders. ComposeImage overwrites them with Set once
 			// the matching table has been appended, and a zero offset is left for any table that

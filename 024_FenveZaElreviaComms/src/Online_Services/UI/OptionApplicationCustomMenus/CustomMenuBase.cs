@@ -146,7 +146,7 @@ namespace FenveZa.ElreVia.Comms.Online_Services.UI.OptionApplicationCustomMenus
                 {
                     ICustomisableMenusWithCrc32 customMenus = ComponentManager.Singleton.CreateInstance<ICustomisableMenusWithCrc32>(ObjectGuids.Mcs.CustomisableMenuWithCrc32);
 
-                    if (customMenus == (ICustomisableMenusWithCrc32)null)
+                    if (customMenus == null)
                     {
                         throw new InvalidOperationException("Unable to create a target image object");
                     }
