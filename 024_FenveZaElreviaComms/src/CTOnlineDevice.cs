@@ -435,7 +435,7 @@ namespace FenveZa.Elrevia.Comms
         {
             get 
             { 
-				return ((IOnlineDevice2)_onlDevToWrap).PreparedVarRefs;
+				return _onlDevToWrap.PreparedVarRefs;
             }
         }
 
@@ -776,12 +776,12 @@ namespace FenveZa.Elrevia.Comms
 
 		public Guid GetGatewayInUse()
 		{
-			return ((IOnlineDevice4)_onlDevToWrap).GetGatewayInUse();
+			return _onlDevToWrap.GetGatewayInUse();
 		}
 
         public IDeviceAddress GetDeviceAddressInUse()
 		{
-			return ((IOnlineDevice4)_onlDevToWrap).GetDeviceAddressInUse();
+			return _onlDevToWrap.GetDeviceAddressInUse();
 		}
 		#endregion
 
@@ -790,17 +790,17 @@ namespace FenveZa.Elrevia.Comms
 
 		public void AddMonitoringExpression(IMonitoringExpression monexp)
 		{
-			((IOnlineDevice5)_onlDevToWrap).AddMonitoringExpression(monexp);
+			_onlDevToWrap.AddMonitoringExpression(monexp);
 		}
 
 		public void RemoveMonitoringExpression(IMonitoringExpression monexp)
 		{
-			((IOnlineDevice5)_onlDevToWrap).RemoveMonitoringExpression(monexp);
+			_onlDevToWrap.RemoveMonitoringExpression(monexp);
 		}
 
 		public bool HasProperty(TargetProperties tarp)
 		{
-			return ((IOnlineDevice5)_onlDevToWrap).HasProperty(tarp);
+			return _onlDevToWrap.HasProperty(tarp);
 		}
 
 		#endregion
@@ -914,7 +914,7 @@ namespace FenveZa.Elrevia.Comms
         public IAsyncResult BeginExecuteThreadedService(IServiceWriter service, AsyncCallback callback, object state, int nThreadID)
         {
             // The thread id is passed through unchanged to the wrapped device.
-            return ((IOnlineDevice12)_onlDevToWrap).BeginExecuteThreadedService(service, callback, state, nThreadID);
+            return _onlDevToWrap.BeginExecuteThreadedService(service, callback, state, nThreadID);
         }
 
 		#endregion
@@ -924,7 +924,7 @@ namespace FenveZa.Elrevia.Comms
 
         public byte[] CreateReadMonitoringService(IVarRef varRef, int id)
         {
-            return ((IOnlineDevice13)_onlDevToWrap).CreateReadMonitoringService(varRef, id);
+            return _onlDevToWrap.CreateReadMonitoringService(varRef, id);
         }
 
 		#endregion
@@ -934,7 +934,7 @@ namespace FenveZa.Elrevia.Comms
 
         public IList<byte> CreateMonitoring2ReadByteCode(IVarRef varRef, out uint uiByteSize)
         {
-            return ((IOnlineDevice14)_onlDevToWrap).CreateMonitoring2ReadByteCode(varRef, out uiByteSize);
+            return _onlDevToWrap.CreateMonitoring2ReadByteCode(varRef, out uiByteSize);
         }
 
         #endregion
@@ -945,29 +945,29 @@ namespace FenveZa.Elrevia.Comms
         {
             get
             {
-                return ((IOnlineDevice15)_onlDevToWrap).AreStatusAndMonitoringUpdatesSuspended;
+                return _onlDevToWrap.AreStatusAndMonitoringUpdatesSuspended;
             }
             set
             {
-                ((IOnlineDevice15)_onlDevToWrap).AreStatusAndMonitoringUpdatesSuspended = value;
+                _onlDevToWrap.AreStatusAndMonitoringUpdatesSuspended = value;
             }
         }
 
         public IList<byte> CreateMonitoring2ReadByteCode2(IAddressInfo ai, out uint uiByteSize, out string stErrorMsg)
         {
-            return ((IOnlineDevice15)_onlDevToWrap).CreateMonitoring2ReadByteCode2(ai, out uiByteSize, out stErrorMsg);
+            return _onlDevToWrap.CreateMonitoring2ReadByteCode2(ai, out uiByteSize, out stErrorMsg);
         }
 
         public byte[] CreateReadMonitoringService2(IAddressInfo ai, int id, out string stErrorMsg)
         {
-            return ((IOnlineDevice15)_onlDevToWrap).CreateReadMonitoringService2(ai, id, out stErrorMsg);
+            return _onlDevToWrap.CreateReadMonitoringService2(ai, id, out stErrorMsg);
         }
 
         public long MonitoringIntervalTicks
         {
             get
             {
-                return ((IOnlineDevice15)_onlDevToWrap).MonitoringIntervalTicks;
+                return _onlDevToWrap.MonitoringIntervalTicks;
             }
         }
 
@@ -1093,7 +1093,7 @@ namespace FenveZa.Elrevia.Comms
         public IServiceReader ExecuteServiceSyncronously(IServiceWriter serviceWriter, TimeSpan timeout)
         {
             // The timeout is handled by the wrapped device.
-            return ((IOnlineDevice16)_onlDevToWrap).ExecuteServiceSyncronously(serviceWriter, timeout);
+            return _onlDevToWrap.ExecuteServiceSyncronously(serviceWriter, timeout);
         }
 
         #endregion
