@@ -1542,8 +1542,8 @@ namespace FenveZa.Elrevia.Comms
                     else if (addressInfo is IDeRefAccessInfo)
                     {
                         IDeRefAccessInfo2 derefAccessInfo = (IDeRefAccessInfo2)addressInfo;
-                        IAbsoluteAddressInfo base1 = (IAbsoluteAddressInfo)derefAccessInfo.Base;
-                        monExList.Add(new DupMonitoringExpression(i, base1.Offset, derefAccessInfo.Offset, HeapReadModes.Dereferencing, derefAccessInfo.Size));
+                        IAbsoluteAddressInfo baseAddressInfo = (IAbsoluteAddressInfo)derefAccessInfo.Base;
+                        monExList.Add(new DupMonitoringExpression(i, baseAddressInfo.Offset, derefAccessInfo.Offset, HeapReadModes.Dereferencing, derefAccessInfo.Size));
                     }
                     else if (addressInfo is IArrayAccessAddressInfo)
                     {
@@ -1571,12 +1571,12 @@ namespace FenveZa.Elrevia.Comms
                         else
                         {
                             // For SymbolicExpressions this will get the parameter
-                            IVariableExpression ca2 = monEx.VarRef.WatchExpression as IVariableExpression;
-                            if (ca2 != null)
+                            IVariableExpression variableExpression = monEx.VarRef.WatchExpression as IVariableExpression;
+                            if (variableExpression != null)
                             {
                                 if (ReadFunctionParameters(funcAddrInfo, out int slot, out int menu, out int param, monEx.VarRef))
                                 {
-                                    monExList.Add(new DupParameterValueMonitoringExpression(i, funcAddrInfo.ResultSize, funcAddrInfo.ResultCompiledType.ToString(), slot, menu, param, ca2.Name.Contains("_Raw")));
+                                    monExList.Add(new DupParameterValueMonitoringExpression(i, funcAddrInfo.ResultSize, funcAddrInfo.ResultCompiledType.ToString(), slot, menu, param, variableExpression.Name.Contains("_Raw")));
                                 }
                                 else
                                 {
