@@ -3,6 +3,7 @@ using System.Drawing;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.Guids;
+using FenveZa.MachineControlStudio.Common.Identifiers;
 
 namespace FenveZa.BririNia.Categories
 {
@@ -12,7 +13,7 @@ namespace FenveZa.BririNia.Categories
         /// <summary>
         /// Same number as the coupler type the scan command checks.
         /// </summary>
-        public int Category => 42002;
+        public int Category => DeviceCategories.Mcs.RTMoEIoCouplers;
 
         public string Description => null;
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using _3S.ElreVia.Core.Components;
 using _3S.ElreVia.DeviceObject;
 using FenveZa.MachineControlStudio.Common.ExtensionMethods;
+using FenveZa.MachineControlStudio.Common.Identifiers;
 
 namespace FenveZa.BririNia.Categories
 {
@@ -12,7 +13,7 @@ namespace FenveZa.BririNia.Categories
         /// <summary>
         /// Category numbers have to be distinct from other categories, such as 42002 for couplers.
         /// </summary>
-        public int Category => 42000;
+        public int Category => DeviceCategories.Mcs.RtEthernetDevices;
 
         public string Description => "Real-time motion over ethernet devices";
 

@@ -1,6 +1,7 @@
 namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
 {
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     [TypeGuid("{A412521A-CFD3-4F76-BE91-4AD210CB718D}")]
     public class EncodersCategory : DeviceCategoryBase
@@ -8,7 +9,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
         /// <summary>
         /// Category number under which encoder devices are grouped.
         /// </summary>
-        public override int Category => 44000;
+        public override int Category => DeviceCategories.Mcs.Encoders;
 
         public override string Description => "Encoders";
 

@@ -3,6 +3,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
     using FenveZa.Elrevia.Plugins.DeviceSupport.Properties;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Device category for drives that are not programmable. Name and description come from
@@ -17,7 +18,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
             {
                 // Kept apart from the 42xxx module and network numbers and from the 45xxx axis
                 // numbers. A device that declares 43000 lands here.
-                return 43000;
+                return DeviceCategories.Mcs.NonProgrammableDevices;
             }
         }
 

@@ -3,6 +3,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
     using FenveZa.Elrevia.Plugins.DeviceSupport.Properties;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Device category for option modules. The number returned by Category identifies the category,
@@ -17,7 +18,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories
             {
                 // Option modules use 42001, while the motion network master, slave and module
                 // categories use 42005 to 42007.
-                return 42001;
+                return DeviceCategories.Mcs.OptionModules;
             }
         }
 

@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for remote axis controllers. It is a child of the PLCopen devices group, together
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
             {
                 // Axis categories run from 45000 (drive) to 45004 (this one), so a new axis
                 // category needs an unused number in that range.
-                return 45004;
+                return DeviceCategories.Mcs.PLCopenAxisController;
             }
         }
 

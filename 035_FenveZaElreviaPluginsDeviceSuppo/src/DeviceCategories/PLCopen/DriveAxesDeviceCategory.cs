@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for drive axes, the first of the PLCopen axis categories, shown with the local axis
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
             {
                 // 45000 starts the axis range. The encoder, virtual, remote and controller
                 // categories follow at 45001 to 45004.
-                return 45000;
+                return DeviceCategories.Mcs.PLCopenDriveAxes;
             }
         }
 

@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for encoder axes under the PLCopen devices group, shown with the encoder axis icon.
@@ -18,7 +19,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
             {
                 // 45001 follows drive axes at 45000. Each axis category needs a distinct number in
                 // the 450xx range.
-                return 45001;
+                return DeviceCategories.Mcs.PLCopenEncoderAxes;
             }
         }
 

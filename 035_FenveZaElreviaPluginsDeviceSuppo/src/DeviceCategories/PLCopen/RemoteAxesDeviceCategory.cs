@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for remote axes in the PLCopen devices group. It uses its own icon, unlike the
@@ -18,7 +19,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
             get
             {
                 // 45003 sits between virtual axes 45002 and the axis controller 45004.
-                return 45003;
+                return DeviceCategories.Mcs.PLCopenRemoteAxes;
             }
         }
 

@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for virtual axes, with no physical drive behind them. It is grouped under the
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.PLCopen
             {
                 // 45002 lies between encoder 45001 and remote 45003. Devices declaring it are
                 // listed as Virtual Axes.
-                return 45002;
+                return DeviceCategories.Mcs.PLCopenVirtualAxes;
             }
         }
 

@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Internal, unlike its sibling categories, but it is still picked up through its type guid. It
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
             {
                 // 42004 is next to the master, slave and module numbers 42005 to 42007 and must
                 // not collide with them.
-                return 42004;
+                return DeviceCategories.Mcs.EtherCATSlices;
             }
         }
 

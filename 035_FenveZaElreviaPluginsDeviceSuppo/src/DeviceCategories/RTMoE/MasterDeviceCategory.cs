@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for masters on the motion network. Its parent is the fieldbus motion network
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
             {
                 // 42005 sits next to slave 42006 and module 42007. Reusing one of these numbers
                 // would merge the two entries.
-                return 42005;
+                return DeviceCategories.Mcs.RTMoEMaster;
             }
         }
 

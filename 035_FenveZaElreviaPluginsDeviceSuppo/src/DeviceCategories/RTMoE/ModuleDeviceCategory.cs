@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for IO modules on the motion network. Its parent is the fieldbus motion network
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
             {
                 // 42007 follows master 42005 and slave 42006. A different number is used than the
                 // EtherCAT module's 42004.
-                return 42007;
+                return DeviceCategories.Mcs.RTMoESlices;
             }
         }
 

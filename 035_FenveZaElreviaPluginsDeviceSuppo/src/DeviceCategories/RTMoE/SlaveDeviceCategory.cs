@@ -5,6 +5,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
     using System;
     using System.Drawing;
     using _3S.ElreVia.Core.Components;
+    using FenveZa.MachineControlStudio.Common.Identifiers;
 
     /// <summary>
     /// Category for slaves on the motion network. It is placed under the fieldbus motion network
@@ -19,7 +20,7 @@ namespace FenveZa.Elrevia.Plugins.DeviceSupport.DeviceCategories.RTMoE
             {
                 // 42006 lies between master 42005 and module 42007. Devices declaring this number
                 // show up under the Slave entry.
-                return 42006;
+                return DeviceCategories.Mcs.RTMoESlave;
             }
         }
 
