@@ -691,7 +691,7 @@ namespace FenveZa.Elrevia.Comms
 
             // A value of 1 means the program is running; any other value, including a failed read,
             // reports stop.
-            this.OnReadStatusDone(rvLoaded == 1 ? ApplicationState.run : ApplicationState.stop, reval ? OperatingState.none : OperatingState.program_loaded, 0, 0);
+            this.OnReadStatusDone(rvLoaded == 1 ? ApplicationState.run : ApplicationState.stop, reval ? OperatingState.program_loaded : OperatingState.none, 0, 0);
 
             return reval;
         }

@@ -152,8 +152,8 @@ namespace ElreVia.Tests
         }
 
         /// <summary>The DUP online application logs in through the drive's online device, reads its program's information
-        /// (a string the program does not hold is reported as not stored), starts and stops the drive's user program (11.47)
-        /// and logs out.</summary>
+        /// (a string the program does not hold is reported as not stored), starts and stops the drive's user program (11.47),
+        /// reads its status (a program loaded) and logs out.</summary>
         [Fact]
         public void TheDupOnlineApplicationReadsItsInformationStartsAndStopsTheDrivesProgram()
         {
@@ -183,6 +183,11 @@ namespace ElreVia.Tests
                 Assert.True(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
                 online.Stop();
                 Assert.False(drive.Parameters[Tuple.Create(0, 11, 47)].BOOLEANData);
+                var services = FenveZa.Elrevia.Comms.DupOnlineServices.GetOnlineService(manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid));
+                OperatingState reported = OperatingState.download;
+                services.ReadStatusDone += (state, operating, area, offset) => reported = operating;
+                Assert.True(services.ReadStatus());
+                Assert.Equal(OperatingState.program_loaded, reported);
                 online.Logout();
                 Assert.False(online.IsLoggedIn);
             }
