@@ -365,6 +365,26 @@ namespace FenveZa.Elrevia.Customisation.OperationMonitor
             // The starting value is taken before the loop, and after that only the growth is
             // applied. A source bar going from 30 to 45 increments the panel by 15.
             Int32 pBarVal = _progBar?.Value ?? 0;
+            // The progress dialog path assigns no panel: there the dialog takes the source bar's
+            // maximum and value on each change, until the monitor stops or the worker is cancelled.
+            if (_lenOpCtrl == null)
+            {
+                Int32 shown = -1;
+                while (LenthyOpMonitorActive && _lenOpProgDialogue != null && !((BackgroundWorker)sender).CancellationPending)
+                {
+                    try
+                    {
+                        if (_progBar.Value != shown)
+                        {
+                            shown = _progBar.Value;
+                            _parentForm.Invoke(new Action(() => { _lenOpProgDialogue.Maximum = (UInt64)_progBar.Maximum; _lenOpProgDialogue.Value = (UInt64)shown; }));
+                        }
+                    }
+                    catch (ObjectDisposedException) { break; }
+                    catch { }
+                }
+                return;
+            }
             _lenOpCtrl.Invoke(new Action(() => { _lenOpCtrl.SetStatusBarValue(pBarVal); }));
             // The loop polls with no sleep and stops when the monitor is stopped or the panel is
             // disposed.

@@ -56,6 +56,13 @@ namespace FenveZa.ElreVia.DralaTia.WinForms
             set => _progressBar.Maximum = (int)Math.Min(value, int.MaxValue);
         }
 
+        /// <summary>The progress, from 0 to Maximum.</summary>
+        public ulong Value
+        {
+            get => (ulong)_progressBar.Value;
+            set => _progressBar.Value = (int)Math.Min(value, int.MaxValue);
+        }
+
         /// <summary>Lines too long for the window end in an ellipsis.</summary>
         public bool CompactPath { get; set; }
 
