@@ -62,6 +62,17 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AGroupZeroWordThatNoInstructionHasIsNotDisassembled()
+        {
+            var sb = new System.Text.StringBuilder();
+            Assert.False(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction(0x0000, 0, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_3));
+            Assert.Equal("???", sb.ToString());
+            sb.Clear();
+            Assert.True(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction(0x0829, 0, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_3));
+            Assert.Equal("MOVT\tR8", sb.ToString());
+        }
+
+        [Fact]
         public void MovWFromTheConstantTableListsTheWordItReads()
         {
             string listing = Compile("PROGRAM W\nVAR a : INT; d : INT; END_VAR\na := 16#4D2B;\nd := 300;\nEND_PROGRAM", out _).Listing();

@@ -275,9 +275,10 @@ namespace PELTELOR.ElreVia.CodeSH
 			switch (highNib)
 			{
 				// Group 0 runs two separate switches one after the other. A word that matches
-				// neither one appends nothing and still returns true with empty text. A word that
-				// matched both would append both texts.
+				// neither one is reported as "???". A word that matched both would append both
+				// texts.
 				case 0x0:
+					int nTextLength = sb.Length;
 					switch (lowByte)
 					{
 						case 0x02:
@@ -358,6 +359,12 @@ namespace PELTELOR.ElreVia.CodeSH
 						case 0xF:
 							sb.AppendFormat("MAC.L\t@R{0:D}+, @R{1:D}+", nib2, nib3);
 							break;
+					}
+
+					if (sb.Length == nTextLength)
+					{
+						sb.Append("???");
+						return false;
 					}
 
 					break;
