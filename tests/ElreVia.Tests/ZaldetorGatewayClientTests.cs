@@ -69,6 +69,15 @@ namespace ElreVia.Tests
             IGatewayConnection connection = client.CreateConnection(driver, parameters);
             connection.EndDisconnect(connection.BeginDisconnect(null, null));
             Assert.False(connection.IsConnected);
+            // With a callback: it is called on the primary thread once the disconnect has finished.
+            bool called = false;
+            connection.EndDisconnect(connection.BeginDisconnect(result => called = true, null));
+            for (int i = 0; i < 100 && !called; i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(called);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
         /// <summary>
         /// Task schedulers for: primary thread.
         /// </summary>
-        internal static readonly TaskScheduler PrimaryThreadScheduler;
+        internal static readonly TaskScheduler PrimaryThreadScheduler = FindPrimaryScheduler();
 
         /// <summary>
         /// Checks if synchronization context is an WindowsFormsSynchronizationContext (normal case) or a System.Windows.Threading.DispatcherSynchronizationContext (von under WPF)
