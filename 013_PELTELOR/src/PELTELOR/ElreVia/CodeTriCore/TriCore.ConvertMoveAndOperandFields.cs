@@ -420,7 +420,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
             // the mask bit, depending on which path is taken.
             CodeJump(RegSrc, strSkipSRElem, true);
             switch (access) {
-                case Access.Clear:
+                case Access.Set:
                     //Create Mask in tmpReg
                     ms_Int64Union.m_ulong = 0;
                     // Only the low 32 bits of the union are set, so the mask is 1 << nBitNr. For
@@ -433,7 +433,7 @@ namespace PELTELOR.ElreVia.CodeTriCore
 
                     DefineLabel(strSkipSRElem);
                     break;
-                case Access.Set:
+                case Access.Clear:
                     //Create Mask in tmpReg
                     ms_Int64Union.m_ulong = 0;
                     // The inverted mask clears a single bit. For example, nBitNr 5 gives
