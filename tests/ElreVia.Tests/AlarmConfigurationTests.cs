@@ -139,6 +139,37 @@ namespace ElreVia.Tests
             Assert.Contains("ID_DryRun", LanguageModelManager.GetModel((ILanguageModelProvider)group));
         }
 
+        /// <summary>A value-change observation whose variable is not set yet.</summary>
+        private sealed class UnsetChangeObservation : IObservationType
+        {
+            public ObservationType Type => ObservationType.Change;
+
+            public string Details => throw (Exception)Activator.CreateInstance(typeof(IAlarm).Assembly.GetType("PELTELOR.ElreVia.AlarmConfigurationObjects.IncompleteConfigurationException"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { EditorPosition.None }, null);
+
+            public SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition) => new SearchableTextBlock[0];
+
+            public string GetContentString(EditorPosition position) => string.Empty;
+
+            public _3S.ElreVia.Core.Messages.IMessage Replace(long nPosition, EditorPosition position, short nPositionOffset, int nLength, string stReplacement, IMetaObject moAlarmGroup) => null;
+        }
+
+        [Fact]
+        public void AnIncompleteChangeAlarmWithStorageGeneratesAnErrorPragma()
+        {
+            string app = NewApplication("PLC15");
+            string configuration = app + "/Alarm Configuration";
+            Run.Run("add-object", AlarmConfigurationFactory, app, "Alarm Configuration");
+            Run.Run("create", AlarmGroup, configuration, "Mixers");
+            IAlarmGroupObject group = Group(configuration);
+            group.SetAlarmStorage((IAlarmStorageObject)Get(configuration + "/AlarmStorage"));
+            var alarm = ComponentManager.Singleton.CreateInstance<IAlarm>(new Guid(Alarm));
+            alarm.ID = "Speed";
+            alarm.ObservationType = new UnsetChangeObservation();
+            group.AddAlarm(alarm);
+            Assert.Contains("{error '", LanguageModelManager.GetModel((ILanguageModelProvider)group));
+        }
+
         [Fact]
         public void CodeOfAConfigurationWithoutAlarmsDeclaresNoEmptyArrays()
         {

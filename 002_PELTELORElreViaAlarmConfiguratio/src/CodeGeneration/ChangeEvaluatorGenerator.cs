@@ -227,23 +227,24 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                                     this._alarmEnumGenerator.GetEnumMemberName(alarms[j].ID)));
 								string stErrorMarker = GetErrorPositionPragma(alarms[j]);
 
-								// TypeCheck
-								string stCheckPragma = string.Empty;
-								if (CompilerVersions.GE_V35_11 && _alarmGroupObject.IsAlarmStorageConfigured()) 
-								{
-									StringBuilder paSB = new StringBuilder();
-									paSB.AppendLine(string.Format(_stTypeCheckPragma, type.Details));
-									paSB.AppendLine(Utils.GetCompileWarningPragma(string.Format(Strings.InvalidChangeVarType_Error, type.Details)));
-									paSB.AppendLine("{END_IF}");
-									stCheckPragma = paSB.ToString();
-								}
-
 								try
 								{
 									// The increment comes before the Details access that may
 									// throw. This keeps the numbering in step with the
 									// declaration, which counts every Change alarm.
 									i++;
+
+									// TypeCheck
+									string stCheckPragma = string.Empty;
+									if (CompilerVersions.GE_V35_11 && _alarmGroupObject.IsAlarmStorageConfigured()) 
+									{
+										StringBuilder paSB = new StringBuilder();
+										paSB.AppendLine(string.Format(_stTypeCheckPragma, type.Details));
+										paSB.AppendLine(Utils.GetCompileWarningPragma(string.Format(Strings.InvalidChangeVarType_Error, type.Details)));
+										paSB.AppendLine("{END_IF}");
+										stCheckPragma = paSB.ToString();
+									}
+
 									string stCheckExpr;
 									// From V3.5.13 the observed value is read once into curVal,
 									// and both the comparison and the store use that one read.
