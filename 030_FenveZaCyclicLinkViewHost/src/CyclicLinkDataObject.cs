@@ -13,12 +13,12 @@ namespace FenveZa.CyclicLinkViewHost
     {
         /// <summary>
         /// The dictionary is saved under the key "DataDictionary" with the project. Duplicating
-        /// this object shares the same dictionary instance by reference, so edits to a copy also
-        /// change the original.
+        /// this object gives the copy its own dictionary, so edits to a copy leave the original
+        /// as it was.
         /// </summary>
         [StorageVersion("1.0.6.0")]
         [DefaultSerialization("DataDictionary")]
-        [DefaultDuplication(DuplicationMethod.Reference)]
+        [DefaultDuplication(DuplicationMethod.Deep)]
         internal Dictionary<String, String> DataDictionary
         {
             get;
