@@ -35,12 +35,11 @@ namespace FenveZa.Devices.Editors
         if (diff > 10000000)
         {
           _asyncResult = _gatewayNode.BeginUpdateOnlineState(null, null);
-          // A node that cannot start a check is marked offline, and the timestamp restarts the one
-          // second wait before the next try.
+          // A node that starts no check (its ping interval has not passed, or pinging is off)
+          // keeps its last state, and the timestamp restarts the one second wait before the next try.
           if (_asyncResult == null)
           {
             _nTimestamp = DateTime.Now.Ticks;
-            _gatewayNode.OnlineState = OnlineState.Offline;
           }
         }
       }

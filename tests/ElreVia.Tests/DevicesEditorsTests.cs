@@ -99,6 +99,22 @@ namespace ElreVia.Tests
             Assert.Null(ident);
         }
 
+        /// <summary>Between the pings its driver allows (024's: one each 5 seconds) a gateway keeps the state its
+        /// last ping gave.</summary>
+        [Fact]
+        public void AGatewayKeepsItsLastOnlineStateUntilItsNextPing()
+        {
+            var node = new GatewayNetworkNode(Project());
+            object poller = Activator.CreateInstance(typeof(GatewayNetworkNode).Assembly.GetType("FenveZa.Devices.Editors.GatewayUpdateItem", true), node);
+            void Update() => poller.GetType().GetMethod("UpdateOnlineState").Invoke(poller, null);
+            Update();
+            Update();
+            Assert.Equal(OnlineState.Online, node.OnlineState);
+            System.Threading.Thread.Sleep(1100);
+            Update();
+            Assert.Equal(OnlineState.Online, node.OnlineState);
+        }
+
         [Fact]
         public void TheNetworkNodeCollectionListsItsDevicesInOrderWithoutTheGateways()
         {
