@@ -126,6 +126,23 @@ namespace ElreVia.Tests
             Assert.Throws<InvalidOperationException>(() => menus.NewCustomMenu(31, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 2, 1 }));
         }
 
+        /// <summary>One number may hold menus of different modes; a mode that the second of them has is refused,
+        /// by the image and by the custom-menu block alike.</summary>
+        [Fact]
+        public void AModeOfTheSecondMenuOfANumberIsRefused()
+        {
+            var image = Create<IImageObject>(DriveImage);
+            var menus = Create<ICustomisableMenusWithCrc32>(MenusWithCrc);
+            foreach (ushort mode in new ushort[] { 1, 2 })
+            {
+                image.NewCustomMenu(30, MenuType.Custom, MenuSubType.Parameter, new[] { mode });
+                menus.NewCustomMenu(30, MenuType.Custom, MenuSubType.Parameter, new[] { mode });
+            }
+            Assert.Throws<InvalidOperationException>(() => menus.NewCustomMenu(30, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 2 }));
+            Assert.Throws<InvalidOperationException>(() => image.NewCustomMenu(30, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 2 }));
+            Assert.Equal(2, image.CustomMenus.Count());
+        }
+
         [Fact]
         public void MenuModesAreOneToFourAndAMenuGoesWithItsLastMode()
         {

@@ -158,8 +158,8 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
         public uint MenuCrc32 { get; private set; }
 
         /// <summary>
-        /// Returns the menu only when both number and mode match. The search stops at the first
-        /// menu with this number, so a later menu with the same number is never checked.
+        /// Returns the menu only when both number and mode match; menus with this number but
+        /// other modes are passed over, so a later menu with the same number is checked too.
         /// </summary>
         public IMenuObject GetCustomMenu(int number, ushort mode)
         {
@@ -178,7 +178,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
                             break;
                         }
                     }
-                    break;
+                    if (ret != null) break;
                 }
             }
             return ret;

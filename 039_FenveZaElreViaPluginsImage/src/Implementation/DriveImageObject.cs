@@ -606,7 +606,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
 							break;
 						}
 					}
-					break;
+					if (customMenu != null) break;
 				}
 			}
 			return customMenu;
