@@ -92,13 +92,12 @@ namespace FenveZa.MachineControlStudio.OnlineRuleService.UI
             {
                 DeviceResultSet results = _deviceResults[i];
 
-                if (results.Device.DeviceIdentification.Id == deviceResults.Device.DeviceIdentification.Id)
+                if (!foundDevResultsAndUpdated && results.Device.DeviceIdentification.Id == deviceResults.Device.DeviceIdentification.Id)
                 {
                     UpdateDeviceResults(deviceResults, i);
                     foundDevResultsAndUpdated = true;
-                    // Forces the loop to end after the current pass. The match's NeedsInteraction
-                    // is still read below, on the set that was just merged in place.
-                    i = _deviceResults.Count;
+                    // Only the first match is merged; the loop goes on so that every device shown
+                    // is asked for NeedsInteraction, the match on the set just merged in place.
                 }
 
                 if (results.NeedsInteraction)
