@@ -152,11 +152,9 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 			BaseLink = metaObj.Object as ICyclicLink;
 			if (BaseLink != null)
 			{
-				// The LinkStatus is built before LinkDirection is copied from the link, so IsTx
-				// here sees the default direction.
-				_linkStatus.SetValue(new LinkStatus(IsSync, IsTx), OnlineValueStatus.Unknown);
                 LinkId = BaseLink.LinkId;
 				LinkDirection = BaseLink.LinkDirection;
+				_linkStatus.SetValue(new LinkStatus(IsSync, IsTx), OnlineValueStatus.Unknown);
 			}
 		}
 
