@@ -180,6 +180,25 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>A device monitor's link monitors decode a publisher's status as a transmit link's, a subscriber's as a
+        /// receive link's (D1 publishes link 5 and subscribes to link 7).</summary>
+        [Fact]
+        public void ALinkMonitorDecodesTheStatusOfItsLinksDirection()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var meta = OfflineCyclicEngineTests.LinkDevice("D1").MetaObject;
+            var monitor = CyclicSysInstances.MonitorManager.RequestMonitor<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(meta);
+            try
+            {
+                Assert.True(monitor.GetLinkMonitor(5, LinkDirection.Publish).LinkStatus.Value.IsTransmit);
+                Assert.False(monitor.GetLinkMonitor(7, LinkDirection.Subscribe).LinkStatus.Value.IsTransmit);
+            }
+            finally
+            {
+                CyclicSysInstances.MonitorManager.ReleaseMonitor(meta, monitor);
+            }
+        }
+
         /// <summary>Disable Device on a drive's RT Ethernet node disables the drive (the host's command) and its link
         /// device (052's customization of it); Enable Device undoes both.</summary>
         [Fact]
