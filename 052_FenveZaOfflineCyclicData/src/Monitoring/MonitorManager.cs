@@ -426,8 +426,11 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                 monitor.CommsUser.Response -= OnAsyncCommsResponse;
                 monitor.Dispose();
             }
-            this._monitors.Clear();
-            this._processInfos.Clear();
+            lock (this._monitors)
+            {
+                this._monitors.Clear();
+                this._processInfos.Clear();
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -455,19 +458,25 @@ namespace FenveZa.OfflineCyclicData.Monitoring
         /// <param name="monitor">The monitor to update Process Info for</param>
         private void UpdateProcessInfo(AddressMonitor monitor)
         {
-            if (this._processInfos.ContainsKey(monitor))
+            lock (this._monitors)
             {
-                this._processInfos[monitor].Processed(monitor.CommsState == CommsState.Ok);
+                if (this._processInfos.ContainsKey(monitor))
+                {
+                    this._processInfos[monitor].Processed(monitor.CommsState == CommsState.Ok);
+                }
             }
         }
 
         private IEnumerable<AddressMonitor> GetMonitorsToProcess()
         {
             // The ToList is done before the sub-monitor filter, so ProcessAt is read only once per
-            // cycle.
-            return
-                this._processInfos.Where(processInfo => processInfo.Value.ProcessAt <= DateTime.Now)
-                    .Select(processInfo => processInfo.Key).ToList().Where(m => m.SubMonitors.Any());
+            // cycle. It is taken under the lock that RequestMonitor adds entries under.
+            lock (this._monitors)
+            {
+                return
+                    this._processInfos.Where(processInfo => processInfo.Value.ProcessAt <= DateTime.Now)
+                        .Select(processInfo => processInfo.Key).ToList().Where(m => m.SubMonitors.Any());
+            }
         }
 
         private void UpdateProcessInfos()
@@ -490,7 +499,12 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             // After a stop, a late reply is not passed on, but the wait is still released.
             if (!this.CancellationPending)
             {
-                this._monitors.FirstOrDefault(m => m.CommsUser == user)?.ProcessResponse(response, status);
+                AddressMonitor monitor;
+                lock (this._monitors)
+                {
+                    monitor = this._monitors.FirstOrDefault(m => m.CommsUser == user);
+                }
+                monitor?.ProcessResponse(response, status);
             }
             _commsResponseWait.Set();
         }
