@@ -1099,7 +1099,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
 
             // The invariant culture is used so that the decimal separator in the text is always a
             // point, whatever the user's locale.
-            return float.TryParse(value.ToString(CultureInfo.InvariantCulture), out result) ? result : value;
+            return float.TryParse(value.ToString(CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : value;
         }
 
         /// <summary>

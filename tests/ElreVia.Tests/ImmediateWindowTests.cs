@@ -94,6 +94,26 @@ namespace ElreVia.Tests
             Assert.Null(Parse("7*6 junk"));
         }
 
+        /// <summary>The processor's result of a real operand keeps its value where the user's decimal separator is a
+        /// comma (1.5*3 is 4.5).</summary>
+        [Fact]
+        public void ARealResultKeepsItsValueUnderACommaDecimalSeparator()
+        {
+            Type processor = HelperMethods.Assembly.GetType("FenveZa.MachineControlStudio.ImmediateWindow.CommandProcessor");
+            var evaluate = processor.GetMethod("EvaluateExprement", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null, new[] { typeof(IOperatorExpression), typeof(bool) }, null);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(4.5f, evaluate.Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor), new object[] { Parse("1.5*3"), false }));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void ADrivesParametersAreReadAndWrittenThroughItsParameterManager()
         {
