@@ -302,14 +302,12 @@ namespace FenveZa.MachineControlStudio.PerformanceMonitor
         /// </summary>
         private void OnApplicationMonitoringProviderTaskChanged(object sender, TaskChangedEventArgs e)
         {
-            if (e == null || e.TaskDetails == null || !_taskMonitors.ContainsKey(e.TaskDetails.Id))
+            if (e == null || e.TaskDetails == null || !_taskMonitors.ContainsKey(e.TaskDetails.Id) || e.TaskDetails.Metrics.Count == 0)
             {
                 return;
             }
 
             var taskMonitor = _taskMonitors[e.TaskDetails.Id];
-            // This assumes the task reports at least one metric. An empty Metrics list would throw
-            // here.
             var metric = e.TaskDetails.Metrics[0];
             taskMonitor.Value = metric.Value.Value;
             taskMonitor.Text = metric.Key.DisplayName + ":\t" + metric.Value.Value.ToString(metric.Key.ValueFormat) + metric.Key.Units;

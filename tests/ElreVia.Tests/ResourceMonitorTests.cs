@@ -8,6 +8,7 @@ using _3S.ElreVia.Core.Objects;
 using _3S.ElreVia.Core.Views;
 using _3S.ElreVia.Host;
 using FenveZa.ElreVia.DralaTia.WinForms;
+using FenveZa.MachineControlStudio.MonitoringProviders;
 using FenveZa.MachineControlStudio.PerformanceMonitor;
 using FenveZa.MachineControlStudio.ResourceMonitor;
 using FenveZa.MachineControlStudio.ResourceMonitor.Controls;
@@ -94,6 +95,33 @@ namespace ElreVia.Tests
                 Assert.Equal(c.path, Named<ComboBox>(view, "comboBoxDevices").Text);
                 Run("active-application", other.path + "/App");
                 Assert.Equal(other.path, Named<ComboBox>(view, "comboBoxDevices").Text);
+            }
+            finally
+            {
+                Close(view, frame);
+            }
+        }
+
+        /// <summary>A task of the provider that reports no metrics leaves its scope as it was.</summary>
+        [Fact]
+        public void ATaskWithoutMetricsLeavesItsScopeAsItWas()
+        {
+            var c = Controller(new[] { "App" }, "MainTask");
+            Run("active-application", c.path + "/App");
+            IFrame frame = SystemInstances.Engine.Frame;
+            Run("run-command", PerformanceMonitorCommand);
+            var view = Open<PerformanceMonitorView>();
+            try
+            {
+                Run("click-link", "linkLabelExOnlineNotification");
+                Scope scope = Descendants(view).OfType<Scope>().Single();
+                string text = scope.Text;
+                const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                var provider = (IApplicationMonitoringProvider)typeof(PerformanceMonitorView).GetField("_applicationMonitoringProvider", Private).GetValue(view);
+                ITaskDetails task = provider.Tasks.Single();
+                object empty = Activator.CreateInstance(typeof(TaskDetails), Private, null, new object[] { task.Id, task.Name, true, task.TaskType }, null);
+                typeof(FenveZa.MachineControlStudio.MonitoringProviders.Generic.GenericApplicationMonitoringProvider).GetMethod("UpdateTask", Private).Invoke(provider, new[] { empty });
+                Assert.Equal(text, scope.Text);
             }
             finally
             {
