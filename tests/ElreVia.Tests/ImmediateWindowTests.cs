@@ -106,7 +106,7 @@ namespace ElreVia.Tests
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             try
             {
-                Assert.Equal(4.5f, evaluate.Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor), new object[] { Parse("1.5*3"), false }));
+                Assert.Equal(4.5, evaluate.Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor), new object[] { Parse("1.5*3"), false }));
             }
             finally
             {
