@@ -251,6 +251,25 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void RaisingTheActiveMappingsKeepsTheReusedSlotsNameUnlessAnActiveMappingHasIt()
+        {
+            IMapping mapping(MappingType type, string name, int index)
+            {
+                var m = new Mock<IMapping>().SetupAllProperties().Object;
+                m.Type = type;
+                m.Name = name;
+                m.Index = index;
+                return m;
+            }
+            var mappings = new FenveZa.OfflineCyclicData.ViewModel.MappingCollectionViewModel(new[]
+                { mapping(MappingType.Single, "Mapping0", 0), mapping(MappingType.Empty, "Mapping1", 1), mapping(MappingType.Empty, "Mapping0", 2) });
+            mappings.ActiveMappings = 2;
+            Assert.Equal("Mapping1", mappings[1].Name);
+            mappings.ActiveMappings = 3;
+            Assert.Equal("Mapping3", mappings[2].Name);
+        }
+
+        [Fact]
         public void TimeValuesConvertWithTheirRoundingAndShowInTheLargestUnitTheyReach()
         {
             Assert.Equal(2, new TimeValueHelper(TimeUnit.Micro, 1500, RoundingMode.Up).As(TimeUnit.Ms));

@@ -121,7 +121,7 @@ namespace FenveZa.OfflineCyclicData.ViewModel
                         // Names must be unique among active mappings, ignoring case; on a clash
                         // the index is raised until "Mapping" plus index is free, e.g. index 3
                         // taken gives "Mapping4".
-                        while (this.Any(m => string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase) && m.Type != MappingType.Empty))
+                        while (this.Any(m => m != mappingToConfigure && string.Equals(m.Name, name, StringComparison.InvariantCultureIgnoreCase) && m.Type != MappingType.Empty))
                         {
                             idx++;
                             name = "Mapping" + idx;
