@@ -270,6 +270,26 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ALinkThatStaysUnicastGivesItsEasyModeAddressBackToTheEasyModePool()
+        {
+            OfflineCyclicEngineTests.Project(false);
+            Assert.True(Program.Run("create", "1724BED7-B347-4A13-9402-4C0C3CB2BEA3", "Network", "Fast"));
+            var pool = FenveZa.OfflineCyclicData.CyclicSysInstances.MulticastAddressPool;
+            IPAddress easy = pool.GetNextAddress(false);
+            ICyclicLink publisher = FenveZa.OfflineCyclicData.CyclicSysInstances.LinkManager.CreatePublisher(OfflineCyclicEngineTests.LinkDevice("D1"), 9, LinkType.NonSynchronous, 10000, 2, Program.Find("Network/Fast").ObjectGuid);
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(Program.Project, publisher.MetaObject.ObjectGuid);
+            ((ICyclicLink)meta.Object).TransportAddress = easy;
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel device(string drive) => new FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel(
+                new FenveZa.OfflineCyclicData.Objects.LinkDeviceWrapper(Program.Project, Program.Find(drive + "/RT").ObjectGuid, 0), null);
+            var devices = new System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.Tabs.Sections.SubscribingDevice>();
+            devices.Add(new FenveZa.OfflineCyclicData.Tabs.Sections.SubscribingDevice(device("D2"), devices) { PublishingLink = device("D1").Links.Single() });
+            devices[0].IsSubscribingToActiveLink = true;
+            Assert.Contains(easy, pool.AvailableAddresses);
+            Assert.DoesNotContain(easy, pool.AvailableDynamicAddresses);
+        }
+
+        [Fact]
         public void TimeValuesConvertWithTheirRoundingAndShowInTheLargestUnitTheyReach()
         {
             Assert.Equal(2, new TimeValueHelper(TimeUnit.Micro, 1500, RoundingMode.Up).As(TimeUnit.Ms));

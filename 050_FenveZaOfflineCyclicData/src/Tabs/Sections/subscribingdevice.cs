@@ -400,7 +400,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Sections {
                 else {
                     MulticastAddressType oldAddress = Pool.GetMulticastAddressType(currentAddress);
                     if (oldAddress != MulticastAddressType.None) {
-                        Pool.ReleaseAddress(currentAddress, oldAddress == MulticastAddressType.EasyMode);
+                        Pool.ReleaseAddress(currentAddress, oldAddress == MulticastAddressType.Dynamic);
                     }
 
                     var newSubscriber = this.Devices.FirstOrDefault(d => d.IsSubscribingToActiveLink);
