@@ -697,7 +697,7 @@ namespace FenveZa.OfflineCyclicData.Tabs.Panels
 				return;
 			}
 			// Reset Link Downloaded state if set.
-			if (this.ReceivingLinks.All((MonitoredLinkViewModel l) => l.Monitor.CommsState == CommsState.Ok && l.Monitor.State.Value == CyclicLinkState.Unknown) || 
+			if (this.ReceivingLinks.Any((MonitoredLinkViewModel l) => l.Monitor.CommsState == CommsState.Ok && l.Monitor.State.Value == CyclicLinkState.Unknown) || 
 				(this.Transmitter != null && this.Transmitter.Monitor.CommsState == CommsState.Ok && this.Transmitter.Monitor.State.Value == CyclicLinkState.Unknown))
 			{
 				this.LinkDownloaded = new Nullable<bool>(false);
