@@ -357,7 +357,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 							_monitors.Add(subMon);
 							if (subscriber.LinkableDevice.IsEasyModeDevice)
 							{
-								_EasyModeLinkDevices.Add(new Tuple<Guid, IDeviceMonitor>(subMon.MetaObject.ObjectGuid, Publisher.OnlineDevice));
+								_EasyModeLinkDevices.Add(new Tuple<Guid, IDeviceMonitor>(subMon.MetaObject.ObjectGuid, subscriber.OnlineDevice));
 							}
 						}
 					}
