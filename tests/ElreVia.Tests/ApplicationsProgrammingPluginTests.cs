@@ -92,6 +92,29 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void DuringACompileTheSupportedAttributesAreTheCompiledDevicesOnly()
+        {
+            Project();
+            var manager = (IAttributeProvider)ComponentManager.Singleton.CreateInstance(new Guid("{2EFD5855-40FA-4FB6-A88D-E46B34C3E49A}"));
+            Run("import-device-description", "-", Data("attributes.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0330", "1.0.0.0");
+            var seen = new List<string>();
+            CompileEventHandler during = (s, e) => seen.Add(string.Join(",", manager.ProvidedAttributes.Select(a => a.Name)));
+            SystemInstances.LanguageModelMgr.BeforeCompile += during;
+            try
+            {
+                Run("generate-code", ModuleApp);
+                Run("generate-code", App);
+            }
+            finally
+            {
+                SystemInstances.LanguageModelMgr.BeforeCompile -= during;
+            }
+            Assert.Equal(new[] { "fast_access,no_init_retain", "" }, seen);
+            Assert.Equal(new[] { "fast_access", "no_init_retain" }, manager.ProvidedAttributes.Select(a => a.Name));
+        }
+
+        [Fact]
         public void TheDrivesLogicApplicationAndTasksComeThroughTheFactories()
         {
             // The description's functional child, the PLC logic, adds the application, which gets its task configuration.

@@ -33,7 +33,13 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming.Attributes
         private ICTDeviceInterpreter _interpreter = CoreHelper.GetSystemInstance<ICTDeviceInterpreter>();
 
         public SupportedAttributeManager()
-        { }
+        {
+            SystemInstances.LanguageModelMgr.BeforeCompile += OnBeforeCompile;
+            SystemInstances.LanguageModelMgr.AfterCompile += OnAfterCompile;
+            IDeviceRepository repository = CoreHelper.GetSystemInstance<IDeviceRepository>();
+            repository.DeviceInstalled += OnRepositoryChanged;
+            repository.DeviceRemoved += OnRepositoryChanged;
+        }
 
         public IEnumerable<IAttribute> ProvidedAttributes
         {

@@ -15,5 +15,11 @@ namespace _3S.ElreVia.DeviceObject
         IDeviceDescription GetDevice(_3S.ElreVia.Core.Device.IDeviceIdentification deviceId);
 
         IRepositorySource[] Sources { get; }
+
+        /// <summary>Raised after a description was installed.</summary>
+        event DeviceRepositoryEventHandler DeviceInstalled;
+
+        /// <summary>Raised after a description was removed.</summary>
+        event DeviceRepositoryEventHandler DeviceRemoved;
     }
 }

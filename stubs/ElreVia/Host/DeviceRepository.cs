@@ -158,6 +158,7 @@ namespace _3S.ElreVia.Host
                 info.Attribute("Description"), info.Elements("Category"), info.Element("Custom"), device.Elements("FunctionalChild"),
                 device.Elements("Connector").Select(c => new XElement("Connector", c.Attributes(), c.Elements("Slot"), c.Elements("Parameter")))));
             _devices = _devices.Where(d => Key(d.DeviceIdentification) != Key(entry.DeviceIdentification)).Concat(new[] { entry }).ToArray();
+            DeviceInstalled?.Invoke(this, new DeviceRepositoryEventArgs());
             return installed;
         }
 
@@ -218,8 +219,15 @@ namespace _3S.ElreVia.Host
         public void RemoveDevice(IDeviceIdentification deviceId, IRepositorySource source)
         {
             if (source?.Name == "System")
+            {
                 _devices = _devices.Where(d => !(d.DeviceIdentification.Type == deviceId.Type && d.DeviceIdentification.Id == deviceId.Id && d.DeviceIdentification.Version == deviceId.Version)).ToArray();
+                DeviceRemoved?.Invoke(this, new DeviceRepositoryEventArgs());
+            }
         }
+
+        public event DeviceRepositoryEventHandler DeviceInstalled;
+
+        public event DeviceRepositoryEventHandler DeviceRemoved;
 
         /// <summary>The stand-in keeps no cache beside its descriptions.</summary>
         public void RebuildDeviceCache()
