@@ -240,6 +240,32 @@ namespace ElreVia.Tests
             }
         }
 
+        class HoverButton : MetroImageButton
+        {
+            public void Enter() => OnMouseEnter(EventArgs.Empty);
+        }
+
+        [Fact]
+        public void MetroImageButtonTakesItsDefaultHoverColoursWhenTheMouseIsOverIt()
+        {
+            var icon = new Bitmap(4, 4);
+            using (var g = Graphics.FromImage(icon))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Black, 0, 0, 2, 4);
+            }
+            using (var button = new HoverButton { Width = 4, Height = 4, Image = icon })
+            {
+                button.Enter();
+                using (Bitmap painted = Paint(button))
+                {
+                    // White takes the hover background (white), black the hover foreground (orange).
+                    Assert.Equal(Color.White.ToArgb(), painted.GetPixel(3, 1).ToArgb());
+                    Assert.Equal(Color.FromArgb(241, 143, 49).ToArgb(), painted.GetPixel(0, 1).ToArgb());
+                }
+            }
+        }
+
         [Fact]
         public void SearchBoxShowsItsPlaceholderUntilASearchBegins()
         {

@@ -122,13 +122,13 @@ namespace FenveZa.Elrevia.Common.CustomControls
 
             // Here are our default colors.
             BackColor = Color.Transparent;
-            // Click colours are set before ForeColor, so the ForeColor setter's SetColorMaps
-            // builds the pressed-state map with them.
+            // Click and hover colours are set before ForeColor, so the ForeColor setter's
+            // SetColorMaps builds the pressed-state and hover maps with them.
             _clickBackColor = Color.FromArgb(255, 241, 143, 49);
             _clickForeColor = Color.White;
-            ForeColor = Color.Black;
             _hoverBackColor = Color.White;
             _hoverForeColor = Color.FromArgb(255, 241, 143, 49);
+            ForeColor = Color.Black;
 
             VisibleChanged += MetroActionButton_VisibleChanged;
 
