@@ -86,12 +86,14 @@ namespace FenveZa.ElreVia.DralaTia.Wpf
             DecelerationShade = decColour ?? Brushes.Salmon;
             // A null background becomes Transparent in the BackgroundColour setter.
             BackgroundColour = backColour;
+            // The units come before MaxVelocity too, because its setter builds the velocity
+            // caption with them.
+            ApplicationUnits = appUnits;
             // Each of these setters recomputes its ramp time and redraws, so the diagram is
             // redrawn several times during construction.
             MaxVelocity = maxVelocity;
             MaxAcceleration = maxAcceleration;
             MaxDeceleration = maxDeceleration;
-            ApplicationUnits = appUnits;
             // Blank caption text falls back to the computed "Ramp Time" wording.
             AccelerationCaptionText = accCaption;
             DecelerationCaptionText = decCaption;
