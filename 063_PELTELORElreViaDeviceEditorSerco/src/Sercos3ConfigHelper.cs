@@ -2649,10 +2649,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   }
   /// <summary>
   /// Recomputes whether this module needs an instance number and compares it with the SI already
-  /// stored in each function group IDN. After CalculateInstance the zero-based index is
-  /// incremented, so during the scan _iModuleInstance holds the one-based value that is written
-  /// into SI. It returns true only when at least one stored IDN disagrees; the flag stays set until
-  /// SaveNewInstance consumes it.
+  /// stored in each function group IDN. _iModuleInstance keeps the zero-based index that
+  /// CalculateInstance leaves, as the phase readers and writers expect; the scan compares with the
+  /// one-based value that is written into SI. It returns true only when at least one stored IDN
+  /// disagrees; the flag stays set until SaveNewInstance consumes it.
   /// </summary>
   public bool CheckInstance()
   {
@@ -2661,10 +2661,6 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     _3S.ElreVia.Core.Objects.IMetaObject mobject = _con.GetDeviceObject().MetaObject;
     CalculateInstance(mobject.ObjectGuid,mobject.ProjectHandle);
-    // CalculateInstance leaves a zero-based index here; adding one gives the SI value that
-    // CalcIdnWithInstance and the phase readers write. For example, the third module in the rack
-    // ends up with SI 3.
-    _iModuleInstance++;
    }
    else
    {
@@ -2704,7 +2700,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         }
        }
        // IDN 1500 is always expected with SI 0, so any non-zero SI on it counts as a change. Every
-       // other non-zero IDN must carry the current instance.
+       // other non-zero IDN must carry the current instance, the zero-based index plus one (the
+       // third module in the rack has SI 3).
        if(eidn.uiIDN == 1500)
        {
         if(eidn.uiSI != 0)
@@ -2712,7 +2709,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
          _bInstanceChange = true;
         }
        }
-       else if(eidn.uiSI != _iModuleInstance && eidn.uiIDN != 0)
+       else if(eidn.uiSI != _iModuleInstance + 1 && eidn.uiIDN != 0)
        {
         _bInstanceChange = true;
        }
@@ -2859,8 +2856,7 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
    {
     _bInstanceChange = false;
     int id = Sercos3Constants.FUNCTIONGROUPSTARTID;
-    // This recalculates the zero-based index. CalcIdnWithInstance adds one itself, so the value
-    // from CheckInstance must not be reused here.
+    // This recalculates the zero-based index; CalcIdnWithInstance adds one itself.
     this.CalculateInstance(con.GetDeviceObject().MetaObject.ObjectGuid,con.GetDeviceObject().MetaObject.ProjectHandle);
     int iNumber = 0;
     int iIndex;

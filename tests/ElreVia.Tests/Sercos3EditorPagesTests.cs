@@ -86,6 +86,29 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AModulesPhase2IdnKeepsItsSlotsSiWhenSavedAgainAfterTheInstanceCheck()
+        {
+            MasterWithASlave();
+            Edit("PLC/Master/IO1/DI8", view =>
+            {
+                Run("set-value", "_parametersTree", "Phase 2");
+                Run("click", "_btAdd", "OK", "_numSE=36", "_tbName=Velocity", "_comboDataType=UINT", "_tbValue=7000");
+            });
+            // As the real-time data page does: the instance is checked, then phase 2 is read and saved on the same helper.
+            // The DI8 is the first module in its slave's slots: SI 1.
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            IConnector connector = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().First();
+            var helper = new PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper(connector);
+            helper.CheckInstance();
+            helper.SaveParametersPhase2(connector, helper.GetParametersPhase2());
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            SystemInstances.LanguageModelMgr.GetConverterFromIEC().GetInteger(((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, meta.ObjectGuid).Object)
+                .Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(268435457).SubElements["IDN"].Value, out object value, out _);
+            var eidn = new PELTELOR.ElreVia.DeviceEditorSercos3.EIDN { Bin = System.Convert.ToUInt32(value) };
+            Assert.Equal(new uint[] { 36, 1 }, new[] { eidn.uiIDN, eidn.uiSI });
+        }
+
+        [Fact]
         public void AnIdnAddedOnTheSlavesInitPageIsStoredInPhase3()
         {
             MasterWithASlave();
