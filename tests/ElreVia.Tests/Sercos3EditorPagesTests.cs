@@ -105,7 +105,7 @@ namespace ElreVia.Tests
             SystemInstances.LanguageModelMgr.GetConverterFromIEC().GetInteger(((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, meta.ObjectGuid).Object)
                 .Connectors.Cast<IConnector>().First().HostParameterSet.GetParameter(268435457).SubElements["IDN"].Value, out object value, out _);
             var eidn = new PELTELOR.ElreVia.DeviceEditorSercos3.EIDN { Bin = System.Convert.ToUInt32(value) };
-            Assert.Equal(new uint[] { 36, 1 }, new[] { eidn.uiIDN, eidn.uiSI });
+            Assert.Equal(new uint[] { 36, 1 }, new[] { eidn.uiSE, eidn.uiSI });
         }
 
         [Fact]
