@@ -43,8 +43,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Utilities
         {
             TaskScheduler result = TaskScheduler.Default; // Fallback
             // Runs on the primary thread so the scheduler is bound to its synchronization context;
-            // the default scheduler is kept if that call does not assign it.
-            SyncCtx.InvokeInPrimaryThread(delegate { result = TaskScheduler.FromCurrentSynchronizationContext(); });
+            // the default scheduler is kept where that thread has none.
+            SyncCtx.InvokeInPrimaryThread(delegate { if (SynchronizationContext.Current != null) result = TaskScheduler.FromCurrentSynchronizationContext(); });
             return result;
         }
 
