@@ -128,7 +128,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                 }
                 else if (!bWord)
                 {
-                    nPosition = PositionHelper.CombinePosition(lineId, 0);
+                    nPosition = PositionHelper.CombinePosition(lineId, 2);
                     nLength = name.Length;
                     result = name;
                 }
@@ -138,7 +138,7 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
                     // Word end is searched from the character after the column so a
                     // single-character word still yields length 1.
                     int end = TextUtilities.FindWordEnd(name, column + 1);
-                    nPosition = PositionHelper.CombinePosition(lineId, (short)start);
+                    nPosition = PositionHelper.CombinePosition(lineId, (short)(start + 2));
                     nLength = end - start;
                     result = name.Substring(start, nLength);
                 }

@@ -151,6 +151,23 @@ namespace ElreVia.Tests
             Assert.Equal(new[] { "Task..." }, addObject.Subcommands);
         }
 
+        [Fact]
+        public void TheTasksRefactoringTextGivesItsLinesFromTheirMarginColumn()
+        {
+            // A task's POU call is one line of the text, its name after a 2-column margin: a whole line, and a word, start there.
+            var task = new NgaTaskObject();
+            IPouObject pou = task.CreatePOU("Motion");
+            task.POUs.Add(pou);
+            var text = new CTTaskObjectRefactoringTextProvider(task);
+            foreach (bool bWord in new[] { false, true })
+            {
+                long position = _3S.ElreVia.Utilities.PositionHelper.CombinePosition(pou.Id, 5);
+                int length = 0;
+                Assert.Equal("Motion", text.GetContentString(ref position, ref length, bWord));
+                Assert.Equal(_3S.ElreVia.Utilities.PositionHelper.CombinePosition(pou.Id, 2), position);
+            }
+        }
+
         /// <summary>The user answers the next "Add" dialog: the POU name, then OK; the dialog's result is added to the list (None: it stays open, and is then cancelled).</summary>
         private static void AnswerAddDialog(string pouName, List<DialogResult> results)
         {
