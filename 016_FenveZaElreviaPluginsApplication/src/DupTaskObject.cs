@@ -20,8 +20,8 @@ using FenveZa.MachineControlStudio.Common.Helpers;
 namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
 {
     /// <summary>
-    /// Task object for drive user programs. Only interval, unit and the linked program units are
-    /// stored; priority, event, watchdog and the parameter lists are fixed or rejected.
+    /// Task object for drive user programs. Only interval, unit, the linked program units and
+    /// AllowEmpty are stored; priority, event, watchdog and the parameter lists are fixed or rejected.
     /// </summary>
     [TypeGuid("{046B9F59-F700-45A4-8BA1-B916BF3C8FF4}")]
     [StorageVersion("1.0.0.1")]
@@ -527,13 +527,16 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
             set;
         }
 
-        private bool? _allowEmpty;
+        [DefaultSerializationAttribute("AllowEmpty")]
+        [DefaultDuplicationAttribute(DuplicationMethod.Shallow)]
+        [StorageVersion("1.0.0.1")]
+        private bool _allowEmpty = true;
         public bool AllowEmpty
         {
             get
             {
                 // If no value has ever been set, empty tasks are allowed.
-                return _allowEmpty ?? true;
+                return _allowEmpty;
             }
             set
             {

@@ -55,7 +55,10 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// If true allows (at least one) code object to be empty,
         /// in other words not to exist in the compiled code.
         /// </summary>
-        bool? _allowEmpty;
+        [DefaultSerialization("AllowEmpty"),
+        DefaultDuplication(DuplicationMethod.ShallowDuplicate),
+        StorageVersion("1.0.0.1")]
+        bool _allowEmpty = true;
 
         /// <inheritdoc />
         public static bool IsAcceptableParent(IObject parentObject)
@@ -359,9 +362,8 @@ namespace FenveZa.Elrevia.Plugins.ApplicationsProgramming
         /// </summary>
         public bool AllowEmpty
         {
-            // Until a value is set, the field stays null and the property reports true. This field
-            // has no serialization attribute, so an explicit false is not stored with the object.
-            get { return _allowEmpty ?? true; }
+            // Until a value is set, the field keeps its initial true; the value is stored with the object.
+            get { return _allowEmpty; }
             set { _allowEmpty = value; }
         }
 

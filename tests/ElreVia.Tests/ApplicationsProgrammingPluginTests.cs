@@ -209,6 +209,27 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheTasksKeepTheirAllowEmptySettingWhenTheProjectIsSavedAndOpened()
+        {
+            // A drive's task and an applications module's task, set not to allow an empty code object, keep that in the saved project.
+            Project();
+            Run("add-object", DupTaskFactory, Tasks, "Clock");
+            Run("import-device-description", "-", Data("module.devdesc.xml"));
+            Run("add-object", DeviceFactory, "-", "Module", "4096", "1060 0320", "1.0.0.0");
+            Run("create", "E691EAAE-68EA-4A6F-BAF4-1CF457572A2F", ModuleApp + "/TaskConfiguration", "MainTask");
+            string[] tasks = { Tasks + "/Clock", ModuleApp + "/TaskConfiguration/MainTask" };
+            foreach (string task in tasks)
+            {
+                IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find(task).ObjectGuid);
+                ((ITaskObject6)mo.Object).AllowEmpty = false;
+                SystemInstances.ObjectMgr.SetObject(mo, true, null);
+            }
+            Run("run-command", "0E1415D3-E28C-46ec-93B1-10A1D470F9DF");
+            Run("open-project", SystemInstances.Engine.Projects.PrimaryProject.Path);
+            Assert.Equal(new[] { false, false }, tasks.Select(t => Obj<ITaskObject6>(t).AllowEmpty));
+        }
+
+        [Fact]
         public void TheTaskDialogOfAnAddedModuleGivesItsFirstCyclicTaskAnInterval()
         {
             // The dialog checks the module's first task when it opens; a cyclic one gets its interval editor, whose interval OK gives.
