@@ -1154,7 +1154,7 @@ namespace FenveZa.MachineControlStudio.AutoCode
                                 }
 
                                 Dictionary<Guid, IMetaObject> builderObjsForParameterAccess = new Dictionary<Guid, IMetaObject>();
-                                foreach (IRequiredObject requiredObj in codeGen.RequiredObjects.Where(ro => ro is IRequiredParameterAccessCodeObject))
+                                foreach (IRequiredObject requiredObj in codeGen.RequiredObjects.Where(ro => ro is IRequiredParameterAccessCodeObject && this.CheckRequiredObjectReqDelegate(ro)))
                                 {
                                     builderObjsForParameterAccess.Add(requiredObj.UniqueId, this.GetLinkedObjectToModify(codeGen, requiredObj.UniqueId).MetaObject);
                                 }
