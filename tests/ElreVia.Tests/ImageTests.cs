@@ -67,11 +67,12 @@ namespace ElreVia.Tests
             Assert.Equal(0x00020015u, U32(b, info + 8));
             Assert.Equal("1.2\0", Encoding.UTF8.GetString(b, info + 21, 4));
 
-            // Custom menus: mode table (two modes), then menu 30 with its own length and checksum.
+            // Custom menus: mode table (two modes, each at menu 30 from the header), then menu 30 with its own length and checksum.
             int menus = image.GetOffsetTo("CustomMenus");
             Assert.Equal(menus, header + U16(b, image.GetOffsetTo("CustomisableMenusOffset")));
             Assert.Equal((uint)image.CustomMenuCodeSize, U32(b, image.GetOffsetTo("CustomisableMenusIdentifier")));
             Assert.Equal(2, U16(b, menus));
+            Assert.Equal(new[] { menus + 8, menus + 8 }, new[] { header + U16(b, menus + 2), header + U16(b, menus + 4) });
             byte[] menu = b.Skip(menus + 8).Take(U16(b, menus + 8)).ToArray();
             Assert.Equal(CrcHelper.CalculateCrc(menu, 6, menu.Length), U32(menu, 2));
             Assert.Equal(30, U16(menu, 10));

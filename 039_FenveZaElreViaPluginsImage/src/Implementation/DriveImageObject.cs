@@ -233,7 +233,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
 
 					customMenusMerger.AddPadding(4);
 
-					int ddfModeOffset = customMenusMerger.Length;
+					int ddfModeOffset = offsetToModeTable + customMenusMerger.Length;
 					for (int i = 0; i < _customMenusList.Count; i++)
 					{
 						IMenuObject menu = _customMenusList[i];
@@ -244,7 +244,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
 							customMenusMerger.Set("Mode" + mode.ToString(CultureInfo.InvariantCulture), ByteHelper.GetBytes((ushort)ddfModeOffset));
 						}
 
-						// Later menus are located by the running length plus offsetToModeTable,
+						// Every menu is located by the running length plus offsetToModeTable,
 						// which makes the stored mode offsets relative to the header section like
 						// the other header offsets. Each offset must still fit in a ushort.
 						ddfModeOffset = offsetToModeTable + customMenusMerger.Length;
