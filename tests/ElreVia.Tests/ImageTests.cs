@@ -84,6 +84,18 @@ namespace ElreVia.Tests
             Assert.True(Contains(menu, new byte[] { 0xFF, 0xFE, 2, (byte)'O', (byte)'n' }));
         }
 
+        /// <summary>With a second menu (mode 3) the mode table counts the modes of both, and mode 3 points at menu 31.</summary>
+        [Fact]
+        public void TheModeTableCountsTheModesOfEveryMenu()
+        {
+            IImageObject image = NewImage();
+            image.NewCustomMenu(31, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 3 });
+            byte[] b = image.Image;
+            int menus = image.GetOffsetTo("CustomMenus");
+            Assert.Equal(3, U16(b, menus));
+            Assert.Equal(31, U16(b, U16(b, 6) + U16(b, menus + 6) + 10));
+        }
+
         [Fact]
         public void AMenusStringTableCarriesItsCrcAndTextsWithBraces()
         {

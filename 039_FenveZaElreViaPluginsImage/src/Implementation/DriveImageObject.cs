@@ -216,7 +216,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
 					int totalModeCount = 0;
 					for (int i = 0; i < _customMenusList.Count; i++)
 					{
-						totalModeCount = _customMenusList[i].Modes.Count();
+						totalModeCount += _customMenusList[i].Modes.Count();
 					}
 
 					// The mode table is written first as zeros, so its size is known before any
