@@ -620,10 +620,10 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
                     case Operator.Trunc:
                         {
                             this.CheckOperandLength(operandValues, exprement.Operands.Length, 1);
-                            // Convert.ToInt32 rounds to the nearest even number, for example 2.5
-                            // becomes 2, and it throws OverflowException when the value is out of
-                            // range.
-                            return Convert.ToInt32(operandValues[0]);
+                            // The fraction is dropped toward zero, for example 2.7 becomes 2 and -2.7
+                            // becomes -2, and Convert.ToInt32 throws OverflowException when the value
+                            // is out of range.
+                            return Convert.ToInt32(Math.Truncate(Convert.ToDouble(operandValues[0])));
                         }
                     case Operator.ToInt:
                         {

@@ -114,6 +114,16 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>The processor's TRUNC drops the fraction of a real (TRUNC(2.7) is 2).</summary>
+        [Fact]
+        public void TruncDropsTheFractionOfAReal()
+        {
+            Type processor = HelperMethods.Assembly.GetType("FenveZa.MachineControlStudio.ImmediateWindow.CommandProcessor");
+            var evaluate = processor.GetMethod("EvaluateExprement", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null, new[] { typeof(IOperatorExpression), typeof(bool) }, null);
+            Assert.Equal(2, evaluate.Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor), new object[] { Parse("TRUNC(2.7)"), false }));
+        }
+
         [Fact]
         public void ADrivesParametersAreReadAndWrittenThroughItsParameterManager()
         {
