@@ -194,6 +194,37 @@ namespace ElreVia.Tests
             Assert.Same(logical, logical.Options[0].Parent);
         }
 
+        private class MonitoredDevice : FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkableDeviceBase
+        {
+            private readonly FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel _device;
+            public MonitoredDevice(FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel device, FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor monitor) { _device = device; OnlineDevice = monitor; }
+            public override FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel LinkableDevice => _device;
+        }
+
+        /// <summary>While monitoring, a link whose publisher reports an error stays in error when a later
+        /// subscriber is only in edit mode.</summary>
+        [Fact]
+        public void AMonitoredLinkStaysInErrorWhenALaterDeviceIsOnlyInEditMode()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel device(string drive) => new FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel(
+                new FenveZa.OfflineCyclicData.Objects.LinkDeviceWrapper(Program.Project, Program.Find(drive + "/RT").ObjectGuid, 0), null);
+            FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor online(LinkDirection direction, FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState state)
+            {
+                var link = Mock.Of<FenveZa.OfflineCyclicData.Monitoring.ILinkMonitor>(m => m.BaseLink == FenveZa.OfflineCyclicData.CyclicSysInstances.LinkManager.GetReadOnlyLinks(5).Single(l => l.LinkDirection == direction)
+                    && m.State == Mock.Of<FenveZa.OfflineCyclicData.Monitoring.IOnlineValue<FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState>>(v => v.Value == state)
+                    && m.LinkProcessOverrun == Mock.Of<FenveZa.OfflineCyclicData.Monitoring.IOnlineValue<bool>>());
+                return Mock.Of<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(d => d.GetLinkMonitor(5, direction) == link);
+            }
+            var d1 = device("D1");
+            var logical = new FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkViewModel(d1.Links.Single(l => l.LinkId == 5), new System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.ViewModel.CyclicLinkViewModel>(),
+                new MonitoredDevice(d1, online(LinkDirection.Publish, FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState.Error)),
+                new MonitoredDevice(device("D2"), online(LinkDirection.Subscribe, FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState.Edit)));
+            typeof(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkViewModel).GetMethod("EnableMonitoring", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logical, new object[] { true });
+            Assert.Equal(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkState.Error, logical.OverallState);
+            Assert.Equal(2, logical.Errors.Count);
+        }
+
         [Fact]
         public void TheDeviceWrapperListsEveryLinkDeviceBelowOneModule()
         {

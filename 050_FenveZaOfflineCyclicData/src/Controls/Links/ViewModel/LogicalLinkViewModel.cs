@@ -385,8 +385,8 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 			// their last values.
 			if (SystemInstances.Engine.Projects.PrimaryProject == null) { return; }
 
-			// Starts at Ok and is worsened per monitor. Error and Warning cases assign directly,
-			// so a later Warning can replace an earlier Error.
+			// Starts at Ok and is worsened per monitor. Error cases assign directly; Warning cases
+			// only raise Ok, so a later Warning never replaces an earlier Error.
 			var newState = LogicalLinkState.Ok;
 			this.Errors.Clear();
 
@@ -420,7 +420,10 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 						Errors.Add(String.Format("No {0} link configured on device {1}.", devDesc, dev.FullDevicePathName));
 						break;
 					case CyclicLinkState.Edit:
-						newState = LogicalLinkState.Warning;
+						if (newState == LogicalLinkState.Ok)
+						{
+							newState = LogicalLinkState.Warning;
+						}
 						Errors.Add(String.Format("The {0} link on {1} is in Edit Mode.", devDesc, dev.FullDevicePathName));
 						break;
 					case CyclicLinkState.Error:
