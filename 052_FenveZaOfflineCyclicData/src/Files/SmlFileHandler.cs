@@ -197,6 +197,9 @@ namespace FenveZa.OfflineCyclicData.Files
 
 						switch (status)
 						{
+							// An OK answer whose file status is not copy OK: the device did not
+							// write the file.
+							case T_RESPONSE_STATUS.RESPONSE_STATUS_OK:
 							case T_RESPONSE_STATUS.RESPONSE_STATUS_MEMORY_WRITE_BLOCKED:
 								return FileDownloadStatus.FileNotOpened;
 
