@@ -199,6 +199,20 @@ namespace ElreVia.Tests
             }
         }
 
+        /// <summary>Releasing a link device's monitor, which the manager asked at the module behind the drive, finds
+        /// and lets it go, so a later request gets a new one.</summary>
+        [Fact]
+        public void ReleasingALinkDevicesMonitorLetsItGo()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var meta = OfflineCyclicEngineTests.LinkDevice("D1").MetaObject;
+            var monitor = CyclicSysInstances.MonitorManager.RequestMonitor<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(meta);
+            Assert.True(CyclicSysInstances.MonitorManager.ReleaseMonitor(meta, monitor));
+            var again = CyclicSysInstances.MonitorManager.RequestMonitor<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(meta);
+            Assert.NotSame(monitor, again);
+            CyclicSysInstances.MonitorManager.ReleaseMonitor(meta, again);
+        }
+
         /// <summary>Disable Device on a drive's RT Ethernet node disables the drive (the host's command) and its link
         /// device (052's customization of it); Enable Device undoes both.</summary>
         [Fact]

@@ -230,17 +230,28 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             else
             {
                 device = meta.FindObjectAbove<IDeviceObject>();
+                if (device != null && !device.AllowsDirectCommunication)
+                {
+                    device = device.GetParentToRead<IDeviceObject>();
+                }
             }
 
 
             if (device != null)
             {
-                var address = device.CommunicationSettings.Address as ICTDeviceAddress;
-                if (address != null)
+                if (GetDeviceAddress(device, out var ctAddress, out _))
                 {
-                    // Uses the device's own address with no slot or trip adjustment, so it only
-                    // finds monitors created at that same address.
-                    var ctAddress = address.CreateCommsAddress();
+                    // The address is found and adjusted as RequestMonitor does, so the monitor
+                    // created there is found.
+                    if (ctAddress.OptionAddressAsInteger == 0 && (monitor is IDeviceMonitor || monitor is ILinkMonitor))
+                    {
+                        ctAddress = new CommsAddress(ctAddress, (ProjectHelper.FindAllObjectsBelow<ISlotDeviceObject>(device.MetaObject.ObjectGuid)?.Count() ?? 4) + 1);
+                    }
+
+                    if (monitor is ITripManager && ctAddress.OptionAddressAsInteger > 0)
+                    {
+                        ctAddress = new CommsAddress(ctAddress, 0);
+                    }
 
                     var existingMonitor = this._monitors.FirstOrDefault(m => m.Equals(ctAddress));
                     if (existingMonitor != null)
