@@ -263,7 +263,10 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                         // it has no sub-monitors.
                         if (!existingMonitor.HasMonitors)
                         {
-                            this._monitors.Remove(existingMonitor);
+                            lock (this._monitors)
+                            {
+                                this._monitors.Remove(existingMonitor);
+                            }
                         }
 
                         return true;
