@@ -139,6 +139,25 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ConnectTellsTheListenersThatTheProjectIsLinked()
+        {
+            ZaldetorRefChangedEventArgs changed = null;
+            EventHandler<ZaldetorRefChangedEventArgs> handler = (s, e) => changed = e;
+            Service.ZaldetorRefChanged += handler;
+            try
+            {
+                ConnectNewProject(out _);
+            }
+            finally
+            {
+                Service.ZaldetorRefChanged -= handler;
+            }
+            Assert.Equal(SystemInstances.Engine.Projects.PrimaryProject.Handle, changed.ProjectHandle);
+            Assert.Null(changed.OldRef);
+            Assert.Same(Link, changed.NewRef);
+        }
+
+        [Fact]
         public void ConnectDescribesAPlcBelowADeviceThatIsNoPlc()
         {
             string name = "Rack" + Guid.NewGuid().ToString("N");

@@ -1087,8 +1087,8 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 
 		/// <summary>
 		/// Records the server reference for a project in memory and writes it as indented JSON to
-		/// the ".casref" file beside the project. ZaldetorRefChanged is raised only when an earlier
-		/// reference existed, so the first connect of a handle raises no event. The map is updated
+		/// the ".casref" file beside the project. ZaldetorRefChanged is raised each time, with a null
+		/// old reference on the first connect of a handle. The map is updated
 		/// before the file is written, so a failing write leaves the map already holding the new
 		/// reference.
 		/// </summary>
@@ -1108,8 +1108,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.Services
 			_zaldetorRefs[projectHandle] = zaldetorRef;
 			File.WriteAllText(path, content);
 			ZALDETORCommandLineHandler.DropContinuationFileIfExists(path);
-			if (old != null)
-				ZaldetorRefChanged?.Invoke(this, new ZaldetorRefChangedEventArgs(projectHandle, zaldetorRef, old));
+			ZaldetorRefChanged?.Invoke(this, new ZaldetorRefChangedEventArgs(projectHandle, zaldetorRef, old));
 		}
 
 		/// <summary>
