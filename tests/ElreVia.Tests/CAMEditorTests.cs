@@ -108,6 +108,27 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheTappetDisplayGivenNoCamDropsTheTrackNumberBoxes()
+        {
+            ICAMObject3 cam = AddCam("TrackBoxCam");
+            cam.AppendTappetTrack(1);
+            CAMEditor editor = Open("TrackBoxCam");
+            try
+            {
+                CAMTappetControl tappets = editor.Controls.OfType<System.Windows.Forms.TabControl>().Single().TabPages.Cast<System.Windows.Forms.TabPage>()
+                    .SelectMany(p => p.Controls.OfType<CAMTappetWindow>()).Single().Controls.OfType<CAMTappetControl>().Single();
+                tappets.UpdateObject(cam);
+                Assert.Equal(2, tappets.Controls.Count);
+                tappets.UpdateObject(null);
+                Assert.Empty(tappets.Controls);
+            }
+            finally
+            {
+                Frame.Close(editor);
+            }
+        }
+
+        [Fact]
         public void PrintingGivesOnePlotAPage()
         {
             AddCam("PrintCam");

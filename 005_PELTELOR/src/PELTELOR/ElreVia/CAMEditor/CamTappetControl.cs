@@ -154,10 +154,10 @@ namespace PELTELOR.ElreVia.CAMEditor
 					iHeight += disp2.PaintArea.Height;
 					disp2.EmptyTrack = i == cam.NumberOfTappetTracks;
 				}
-				foreach(TappetTrackDisplayConfig disp in oldTracks.Values)
-				{
-					Controls.Remove(disp._tbTrackID);
-				}
+			}
+			foreach(TappetTrackDisplayConfig disp in oldTracks.Values)
+			{
+				Controls.Remove(disp._tbTrackID);
 			}
 			Select();
 			// Cleared before Invalidate so the repaint is not skipped.
