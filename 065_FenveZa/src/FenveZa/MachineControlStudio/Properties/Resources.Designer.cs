@@ -319,7 +319,7 @@ namespace FenveZa.MachineControlStudio.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [A]ctivate.
+        ///   Looks up a localized string similar to [A]bort.
         /// </summary>
         internal static string Option_Abort {
             get {
@@ -328,7 +328,7 @@ namespace FenveZa.MachineControlStudio.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [I]gnore.
+        ///   Looks up a localized string similar to [C]ancel.
         /// </summary>
         internal static string Option_Cancel {
             get {
@@ -337,7 +337,7 @@ namespace FenveZa.MachineControlStudio.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [C]ancel.
+        ///   Looks up a localized string similar to [I]gnore.
         /// </summary>
         internal static string Option_Ignore {
             get {
