@@ -1156,10 +1156,10 @@ using System.Diagnostics;
 				implicitVars.Dialog,
 				implicitVars.ClientData));
 
+			stRes.AppendLine( String.Format("IF {0} <> 0 THEN", implicitVars.Pad));
+
 			stRes.AppendLine( String.Format("{0}^.bInit := TRUE;\r\n",
 				implicitVars.Pad));
-
-			stRes.AppendLine( String.Format("IF {0} <> 0 THEN", implicitVars.Pad));
 
 			if (_stDialogTitle != null && _stDialogTitle.Length > 0)
 			{

@@ -233,6 +233,24 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnInputBoxActionBeforeTheInputLibraryInitializesTheDialogsPadOnlyWhenTheDialogGivesOne()
+        {
+            GenericVisualElem lamp = LampInVisu(out IMetaObjectStub visu);
+            Run.Run("set-compiler-version", "3.5.3.0");
+            var input = new InputBoxInputAction();
+            var control = new InputBoxInputControl();
+            input.Load(control, lamp);
+            control.Controls["_tbVariable"].Text = "PLC_PRG.nSpeed";
+            control.Controls["_cbInputType"].Text = "VisuDialogs.Numpad";
+            input.Save(control);
+
+            var data = new _3S.ElreVia.Host.InputCodeGenerationData(lamp, 4096, input.GetVariablesToDeclare(visu.ProjectHandle, visu.ObjectGuid, lamp), null);
+            string code = input.GenerateSTCode(data);
+            // Before the input library the dialog's pad is set up by hand: only once the dialog has given one.
+            Assert.Matches(@"IF __var1 <> 0 THEN\s+__var1\^\.bInit := TRUE;", code);
+        }
+
+        [Fact]
         public void TheStepFrameSelectionShowsTheStoredStepAndStoresTheStepChosenUnderTheActionsNames()
         {
             GenericVisualElem lamp = LampInVisu(out IMetaObjectStub _);
