@@ -551,8 +551,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 
 		/// <summary>
-		/// Copies every control value into OptionHelper and always reports success, so stMessage
-		/// and failedControl are never set.
+		/// Copies every control value into OptionHelper; a grid size that the page marks as wrong
+		/// fails the save with the page's message and the grid size box.
 		/// </summary>
 		public bool Save(ref string stMessage, ref System.Windows.Forms.Control failedControl)
 		{
@@ -573,12 +573,17 @@ namespace PELTELOR.ElreVia.VisualEditor
 			OptionHelper.UseToggleTapVariable					= _cbUseToggleTapVariable.Checked;
 			OptionHelper.GridVisible							= _cbGridVisible.Checked;
 			OptionHelper.GridActive								= _cbGridActive.Checked;
-			// Text that is not a whole number leaves the stored grid size unchanged. Save does not
-			// apply the "greater than 1" rule that the TextChanged check shows.
+			// Only a whole number greater than 1 is stored, as the TextChanged check shows.
 			int nGridSize = 0;
-			if (int.TryParse(_tbGridSize.Text, out nGridSize) == true)
+			if (int.TryParse(_tbGridSize.Text, out nGridSize) == true && nGridSize > 1)
 			{
 				OptionHelper.GridSize							= nGridSize;
+			}
+			else
+			{
+				stMessage = _errorProvider.GetError(_tbGridSize);
+				failedControl = _tbGridSize;
+				return false;
 			}
 			OptionHelper.ShowDeviceImageOffline					= _cbShowOffline.Checked;
             OptionHelper.ShowDeviceImageOnline					= _cbShowOnline.Checked;

@@ -10,7 +10,7 @@ using Run = HostRunner.Program;
 
 namespace ElreVia.Tests
 {
-    /// <summary>The visual editor's (069) dialogs: the zoom factor, and the frame parameters to update.</summary>
+    /// <summary>The visual editor's (069) dialogs: the zoom factor, the frame parameters to update, and the user's options page.</summary>
     [Collection("Host")]
     public class VisualEditorDialogsTests
     {
@@ -53,6 +53,23 @@ namespace ElreVia.Tests
             Assert.Throws<UpdateFrameParametersNothingToDoException>(() => new UpdateFrameParametersDialog(status.ProjectHandle, status.ObjectGuid, false, main, frame));
             using (var dialog = new UpdateFrameParametersDialog(status.ProjectHandle, status.ObjectGuid, true, main, frame))
                 Assert.Equal(1, ((TreeTableView)dialog.Controls.Find("_view", true).Single()).GetNodeCount(false));
+        }
+
+        [Fact]
+        public void TheUsersOptionsRefuseAGridSizeThatThePageMarksAsWrong()
+        {
+            Run.Run("new-project", "P");
+            using (var page = new OptionControlUser())
+            {
+                var grid = (TextBox)page.Controls.Find("_tbGridSize", true).Single();
+                grid.Text = "1";
+                string stMessage = null;
+                Control failed = null;
+                Assert.False(page.Save(ref stMessage, ref failed));
+                Assert.Equal(("The grid size must be a whole number greater than 1.", grid), (stMessage, failed));
+                using (var again = new OptionControlUser())
+                    Assert.NotEqual("1", again.Controls.Find("_tbGridSize", true).Single().Text);
+            }
         }
 
         /// <summary>The visualization's interface: its own declaration, as the user edits it.</summary>
