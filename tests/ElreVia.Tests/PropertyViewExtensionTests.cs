@@ -95,6 +95,38 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void TheElementTypeCellShowsItsValueOnTheConfigureButton()
+        {
+            Run.Run("new-project", "Visu");
+            // The element type of a frame, in the property view and in the second view.
+            var renderer = (ITreeTableViewRenderer)ComponentManager.Singleton.CreateInstance<IPropertyViewExtension>(new Guid(Extension))
+                .CreateTreeTableViewRenderer(new PropertyViewItem { Type = PropertyViewType.String, Tag = "TheElementType" });
+            IPv2Renderer renderer2 = ComponentManager.Singleton.CreateInstance<IPropertyView2Extension>(new Guid(Extension2))
+                .CreateTreeTableViewRenderer(new PropertyViewItem { Type = PropertyViewType.Default, Tag = "TheElementType" });
+            using (var view = new TreeTableView { Width = 600, Height = 100 })
+            {
+                TreeTableViewNode node = Show(view, renderer, null, "WWWWWWWW");
+                view.Columns[1].Width = 400;
+                System.Drawing.Rectangle cell = node.GetBounds(1, CellBoundsPortion.Cell);
+                // The value's text stands dark in the left half of the cell, where the button's label is not.
+                bool TextShown(Action<System.Drawing.Graphics> draw)
+                {
+                    using (var bitmap = new System.Drawing.Bitmap(cell.Right + 10, cell.Bottom + 10))
+                    {
+                        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                        {
+                            g.Clear(System.Drawing.Color.White);
+                            draw(g);
+                        }
+                        return Enumerable.Range(cell.X + 4, cell.Width / 2 - 4).Any(x =>
+                            Enumerable.Range(cell.Y + 3, cell.Height - 6).Any(y => bitmap.GetPixel(x, y).GetBrightness() < 0.3f));
+                    }
+                }
+                Assert.Equal((true, true), (TextShown(g => renderer.DrawCell(node, 1, g)), TextShown(g => renderer2.DrawCell(node, 1, g))));
+            }
+        }
+
+        [Fact]
         public void TheSecondViewsExtensionChoosesATextListOrAVariableAndShowsAConstantsExpression()
         {
             Run.Run("new-project", "Visu");

@@ -78,6 +78,8 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
             Brush brush = new SolidBrush(Color.Black);
 
+            ControlPaint.DrawButton(g, staticCellArea, ButtonState.Normal);
+
             string str = node.CellValues[1]?.ToString();
             if (!string.IsNullOrWhiteSpace(str))
             {
@@ -96,7 +98,6 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
                         flags);
             }
 
-            ControlPaint.DrawButton(g, staticCellArea, ButtonState.Normal);
             // Free width left after the label; the label is drawn only when it fits, shifted 6 px
             // back from the right edge.
             int i = editableArea.Width - this.DeriveExactTextWidth(node.View.Font, g);
