@@ -111,9 +111,9 @@ namespace PELTELOR.ElreVia.VisualObject
                 callback = APEnvironment.Engine.StartLengthyOperation();
 
                 RemoveLanguageModel();
-                AddLanguageModel(callback);
-
                 AssureLibrariesLoaded(callback);
+
+                AddLanguageModel(callback);
 
                 // Target mode requires both compiler defines to be set before the next build.
                 CheckSetCompilerDefineUseWStringInApplication();
