@@ -107,6 +107,36 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void ADialogBindsItsInOutVariablesToWhatItsStructurePointsToAndRebindsItsReferences()
+        {
+            VisualObject visu = VisualObjectTests.LoginVisu(out ICompileContext context);
+            int h = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+            IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToModify(h, visu.MetaObject.ObjectGuid);
+            meta.AddProperty(new VisualProperty { UsageType = VisualUsageType.Numpad });
+            ((IVisualObject)meta.Object).Interface.Text = "VAR_INPUT\nrLimit : REFERENCE TO REAL;\nEND_VAR\nVAR_IN_OUT\nrValue : REAL;\nEND_VAR";
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+            visu = (VisualObject)SystemInstances.ObjectMgr.GetObjectToRead(h, visu.MetaObject.ObjectGuid).Object;
+            var label = new GenericVisualElem();
+            label.Init(new GenericVisualElemTests.InitData { Signature = context.GetSignature("VisuFbLabel"), Identifier = "Label1", OwningObjectGuid = visu.MetaObject.ObjectGuid });
+            var list = new VisualObjectTests.ElementList();
+            list.Add(label);
+            visu.VisualElemList = list;
+            object New(string stClass, params object[] args) => Activator.CreateInstance(typeof(VisualObject).Assembly.GetType("PELTELOR.ElreVia.VisualObject.CodeGeneration." + stClass),
+                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
+            object lmHelp = New("LanguageModelHelper", SystemInstances.LanguageModelMgr.CreateLanguageModelBuilder(), Guid.Empty, visu.MetaObject.ObjectGuid, h);
+            object codeGenContext = New("CodeGenContext", visu, New("UniqueIdentifierGenerator"), lmHelp);
+            object visuGen = New("CodeGenerationVisu", codeGenContext, New("CodeGenerationInputs", lmHelp));
+            visuGen.GetType().GetMethod("Generate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(visuGen, new[] { New("GlobalErrorChecks", codeGenContext), new string[0] });
+            string model = ((ILanguageModel)lmHelp.GetType().GetProperty("LanguageModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lmHelp)).ToXml().Replace("\r", "");
+
+            // The in-out variable is bound to the variable whose address the structure holds, where it holds one.
+            Assert.Contains("IF _pInterface^.rValue &lt;&gt; 0 THEN\nrValue REF= _pInterface^.rValue^;", model);
+            // A reference is rebound both ways, not written through.
+            Assert.Contains("rLimit REF= _pInterface^.rLimit;", model);
+            Assert.Contains("_pInterface^.rLimit REF= rLimit;", model);
+        }
+
+        [Fact]
         public void GenerateCodeWritesTheVisuBlockWithTheElementsAssignmentsAndALoginVisusLoginBlock()
         {
             VisualObject visu = VisualObjectTests.LoginVisu(out ICompileContext context);

@@ -39,6 +39,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 							LMBuilder.CreateAssignmentExpression(null, LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), PItem.name),
 							LMHelp.CreateVarExpr(PItem.name), Operator.AssignAddr)));
 						}
+						// Reference members are rebound to what the variable refers to, not written through.
+						else if (VisualizationInterfaceInfo.IsReferenceVariable(PItem))
+						{
+							statements.AddStatement(LMHelp.CreateAddressAssignStatment(LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), PItem.name),
+							LMHelp.CreateVarExpr(PItem.name), true));
+						}
 						else
 						{
 							statements.AddStatement(LMBuilder.CreateAssignmentStatement(null, LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), PItem.name),

@@ -554,23 +554,29 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
           // initialize internal vars with interface values
           foreach (VarInfo varInfo in vars)
           {
-            // Pointer members are reference-assigned only when the interface member is bound (its
-            // address is non-zero); an unbound member leaves the local reference as it was instead
-            // of binding it to address 0.
+            // Pointer members are reference-assigned to the variable they point to only when the
+            // interface member is bound (the address it holds is non-zero); an unbound member leaves
+            // the local reference as it was instead of binding it to address 0.
             if (varInfo.vartype == Operator.Var_InOut)
             {
               ISequenceStatement2 ifStmt = LMHelp.CreateSequenceStatement();
               ifStmt.AddStatement(LMBuilder.CreateExpressionStatement(
                 LMBuilder.CreateAssignmentExpression(null, LMHelp.CreateVarExpr(varInfo.name),
-                LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name), Operator.refAssign)));
+                LMBuilder.CreateOperatorExpression(null, Operator.Contents,
+                  LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name)), Operator.refAssign)));
 
               IExpression condition =
                 LMBuilder.CreateOperatorExpression(null, Operator.notEquals,
-                  LMBuilder.CreateOperatorExpression(null, Operator.addressof,
-                    LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name)),
+                  LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name),
                   LMHelp.Value_0_Literal);
 
               codeInternal.AddStatement(LMBuilder.CreateIfStatement(null, condition, ifStmt));
+            }
+            // Reference members are rebound to what the interface member refers to, not written through.
+            else if (VisualizationInterfaceInfo.IsReferenceVariable(varInfo))
+            {
+              codeInternal.AddStatement(LMHelp.CreateAddressAssignStatment(LMHelp.CreateVarExpr(varInfo.name),
+                LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr("_pInterface"), varInfo.name), true));
             }
             else
             {

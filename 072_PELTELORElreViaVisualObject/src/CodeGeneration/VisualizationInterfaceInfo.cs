@@ -109,6 +109,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			return variable.vartype == Operator.Var_InOut && Variables.Contains(variable);
 		}
 
+		/// <summary>Whether the variable is declared REFERENCE TO: the dialog structure holds a reference of its own, which is rebound, not written through.</summary>
+		internal static bool IsReferenceVariable(VarInfo variable)
+		{
+			return Regex.IsMatch(variable.type ?? string.Empty, @"^REFERENCE\s+TO\b", RegexOptions.IgnoreCase);
+		}
+
 		/// <summary>Whether the interface declares the attribute 'hide' (before its sections): the visualization's block is hidden too.</summary>
 		internal bool HasAttributeHide { get; }
 
