@@ -111,7 +111,8 @@ namespace ElreVia.Tests
         }
 
         /// <summary>IoTripManager: polls the coupler's error register (0x1001), names the newest error (0x1003.1: slot 3,
-        /// trip 0x105) from the description's trip data, resets the coupler (0x2002); stopped, no trip is active.</summary>
+        /// trip 0x105) from its own description's trip data, even once another manager is made, resets the coupler
+        /// (0x2002); stopped, no trip is active.</summary>
         [Fact]
         public void TheIoTripManagerReportsTheCouplersNewestErrorAndResetsIt()
         {
@@ -138,6 +139,9 @@ namespace ElreVia.Tests
                 trips.StartMonitoring();
                 for (int i = 0; i < 50 && !trips.IsTripped; i++)
                     System.Threading.Thread.Sleep(100);
+                Assert.Equal("Module in slot 3 lost", trips.ActiveTrip?.Caption);
+                // A manager made for another device keeps its own trip data.
+                ComponentManager.Singleton.CreateInstance<FenveZa.ElreVia.Comms.Trips.ITripManager>(ObjectGuids.Mcs.IoTripManagerGuid);
                 Assert.Equal("Module in slot 3 lost", trips.ActiveTrip?.Caption);
                 Assert.True(trips.ResetDrive());
                 Assert.Equal(1, StandInDrive.Find(Protocol.EthernetProtocol(), CommsAddress.CreateIPAddress("127.0.0.5")).Read(ParameterID.CANDictionaryObject(0x2002, 0)).INTData);

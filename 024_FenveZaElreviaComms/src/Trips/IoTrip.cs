@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FenveZa.CommsServer;
 
 namespace FenveZa.ElreVia.Comms.Trips
@@ -8,10 +9,13 @@ namespace FenveZa.ElreVia.Comms.Trips
 	/// </summary>
 	internal class IoTrip : IBasicTrip
 	{
+		private readonly Dictionary<int, string> _tripsStringDictionary;
+
 		public int Slot { get; private set; }
 		
-		public IoTrip(int number, ParameterValue value)
+		public IoTrip(int number, ParameterValue value, Dictionary<int, string> tripsStringDictionary)
 		{
+			_tripsStringDictionary = tripsStringDictionary;
 			TripNumber = number;
 			TripId = (short)value.UINTData & 0xFFFF;
 			// For example, 0x03000105 gives slot 3. This line and the one above also give trip id
@@ -25,11 +29,11 @@ namespace FenveZa.ElreVia.Comms.Trips
 		{
 			get
 			{
-				if (!IoTripManager.TripsStringDictionary.ContainsKey(TripId))
+				if (!_tripsStringDictionary.ContainsKey(TripId))
 					return "Unknown trip";
 
 				// The caption text is a format string, and {0} is replaced with the slot number.
-				return string.Format(IoTripManager.TripsStringDictionary[TripId], Slot);
+				return string.Format(_tripsStringDictionary[TripId], Slot);
 			} 
 		}
 	}

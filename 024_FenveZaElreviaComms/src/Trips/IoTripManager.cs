@@ -28,10 +28,10 @@ namespace FenveZa.ElreVia.Comms.Trips
 		private IBasicTrip _activeTrip;
 
 		/// <summary>
-		/// Static and replaced by each constructor and Initialise, so all IoTrip captions use the
-		/// dictionary of the last initialised manager.
+		/// Empty until Initialise reads this manager's device; each IoTrip it creates takes its
+		/// captions from it.
 		/// </summary>
-		internal static Dictionary<int, string> TripsStringDictionary;
+		internal Dictionary<int, string> TripsStringDictionary;
 
 		public bool IsTripped
 		{
@@ -247,7 +247,7 @@ namespace FenveZa.ElreVia.Comms.Trips
 
 		private void SetActiveTripById(ParameterValue value)
 		{
-			ActiveTrip = new IoTrip(1, value);
+			ActiveTrip = new IoTrip(1, value, TripsStringDictionary);
 		}
 
 		/// <summary>
