@@ -278,7 +278,7 @@ namespace FenveZa.Devices.Editors
 
     private List<string> _ffMciDevices = new List<string>() { "Digitax M754", "Digitax M754 HW V2" };
     /// <summary>
-    /// Only a description that is an ITargetDescription3 is stored; any other type leaves the
+    /// Only a description that is an ITargetDescription2 is stored; any other type leaves the
     /// stored description null.
     /// </summary>
     public DeviceNetworkNode(ITargetDescription deviceDescription, long lTargetID, long lTargetType, NodeResolverInfo nodeResolverInfo, bool isDummy)
@@ -286,7 +286,7 @@ namespace FenveZa.Devices.Editors
       this._lTargetID = lTargetID;
       this._lTargetType = lTargetType;
 
-      this._deviceDescription = deviceDescription as ITargetDescription3;
+      this._deviceDescription = deviceDescription as ITargetDescription2;
       if (this._deviceDescription != null)
       {
         // the name (configurable textual description of this network device, retrived by IIdentifiedDevice.QueryDeviceDiscription)

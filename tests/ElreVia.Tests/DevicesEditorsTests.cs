@@ -126,5 +126,21 @@ namespace ElreVia.Tests
             nodes.Insert(0, Device("A"));
             Assert.Equal(new[] { "A", "B" }, nodes.Devices.Select(d => d.Name));
         }
+
+        private class Description2 : ITargetDescription2
+        {
+            public ITargetIdent Ident => null;
+            public string Name => "A";
+            public string TypeName => "Drive";
+            public IDeviceAddress Address => null;
+            public IDeviceAddress ParentAddress => null;
+        }
+
+        [Fact]
+        public void ANodeOfADescriptionOfAnEarlierKindShowsItsType()
+        {
+            var node = new DeviceNetworkNode(new Description2(), 0x10600205, 4096, null, false);
+            Assert.Equal("Drive", node.GetNodeData().TreeString);
+        }
     }
 }
