@@ -465,40 +465,35 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         /// </summary>
         public override void SaveData(IConnector con)
         {
-            try
+            // Values are formatted as decimal IEC literals.
+            var converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+
+            if (con?.HostParameterSet != null)
             {
-                // Values are formatted as decimal IEC literals.
-                var converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+                if (con.HostParameterSet.Contains(J1939Constants.ECU_PREFERRED_ADDRESS))
+                    con.HostParameterSet.GetParameter(J1939Constants.ECU_PREFERRED_ADDRESS).Value = converter.GetInteger(byAddress, TypeClass.Byte);
 
-                if (con?.HostParameterSet != null)
+                if (con.HostParameterSet.Contains(J1939Constants.ECU_LOCALDEVICE))
+                    con.HostParameterSet.GetParameter(J1939Constants.ECU_LOCALDEVICE).Value = converter.GetBoolean(bLocalDevice);
+
+                // Runs whether or not the local-device parameter exists.
+                J1939Helper.SetFBInstance(con.GetDeviceObject(), bLocalDevice);
+
+                if (con.HostParameterSet.Contains(J1939Constants.ECU_NAME))
+                    con.HostParameterSet.GetParameter(J1939Constants.ECU_NAME).Value = converter.GetInteger(ulName, TypeClass.LWord);
+
+                if (con.HostParameterSet.Contains(J1939Constants.ECU_SUPERVISION_ENABLED))
+                    con.HostParameterSet.GetParameter(J1939Constants.ECU_SUPERVISION_ENABLED).Value = converter.GetBoolean(bECUSupervisionEnabled);
+
+                if (con.HostParameterSet.Contains(J1939Constants.ECU_SUPERVISION_LIFETIME))
                 {
-                    if (con.HostParameterSet.Contains(J1939Constants.ECU_PREFERRED_ADDRESS))
-                        con.HostParameterSet.GetParameter(J1939Constants.ECU_PREFERRED_ADDRESS).Value = converter.GetInteger(byAddress, TypeClass.Byte);
+                    IParameter param = con.HostParameterSet.GetParameter(J1939Constants.ECU_SUPERVISION_LIFETIME);
 
-                    if (con.HostParameterSet.Contains(J1939Constants.ECU_LOCALDEVICE))
-                        con.HostParameterSet.GetParameter(J1939Constants.ECU_LOCALDEVICE).Value = converter.GetBoolean(bLocalDevice);
+                    param.Value = converter.GetInteger(uiLifeTime, TypeClass.UInt);
 
-                    // Runs whether or not the local-device parameter exists.
-                    J1939Helper.SetFBInstance(con.GetDeviceObject(), bLocalDevice);
-
-                    if (con.HostParameterSet.Contains(J1939Constants.ECU_NAME))
-                        con.HostParameterSet.GetParameter(J1939Constants.ECU_NAME).Value = converter.GetInteger(ulName, TypeClass.LWord);
-
-                    if (con.HostParameterSet.Contains(J1939Constants.ECU_SUPERVISION_ENABLED))
-                        con.HostParameterSet.GetParameter(J1939Constants.ECU_SUPERVISION_ENABLED).Value = converter.GetBoolean(bECUSupervisionEnabled);
-
-                    if (con.HostParameterSet.Contains(J1939Constants.ECU_SUPERVISION_LIFETIME))
-                    {
-                        IParameter param = con.HostParameterSet.GetParameter(J1939Constants.ECU_SUPERVISION_LIFETIME);
-
-                        param.Value = converter.GetInteger(uiLifeTime, TypeClass.UInt);
-
-                        (param as IParameter4)?.SetDownload(bECUSupervisionEnabled);
-                    }
+                    (param as IParameter4)?.SetDownload(bECUSupervisionEnabled);
                 }
             }
-            catch
-            { }
         }
 
         public override bool CheckReload(object sender, ParameterChangedEventArgs e)

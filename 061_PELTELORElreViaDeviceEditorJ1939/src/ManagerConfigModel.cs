@@ -122,15 +122,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 
         public override void SaveData(_3S.ElreVia.DeviceObject.IConnector con)
         {
-            try
+            if (con?.HostParameterSet != null)
             {
-                if (con?.HostParameterSet != null)
-                {
-                    if (con.HostParameterSet.Contains(J1939Constants.MANAGER_DATABASE_NAME))
-                        con.HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME).Value = DefaultDatabaseNode != null ? System.IO.Path.GetFileName(DefaultDatabaseNode.FilePath) : string.Empty;
-                }
+                if (con.HostParameterSet.Contains(J1939Constants.MANAGER_DATABASE_NAME))
+                    con.HostParameterSet.GetParameter(J1939Constants.MANAGER_DATABASE_NAME).Value = DefaultDatabaseNode != null ? System.IO.Path.GetFileName(DefaultDatabaseNode.FilePath) : string.Empty;
             }
-            catch { }
         }     
     }
 }
