@@ -20,10 +20,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
         public bool bCheckForChangedIdentifiers;
         
 		/// <summary>
-		/// Mappings saved during MergeParameter, keyed by a path of identifier and sub-element
-		/// positions, and consumed in EndUpdateParameters.
+		/// Mappings saved during MergeParameter, each element's keyed by a path of identifier and
+		/// sub-element positions, and consumed in EndUpdateParameters.
 		/// </summary>
-		private LDictionary<string, IVariableMapping> _dictIoMapping = new LDictionary<string, IVariableMapping>();
+		private LDictionary<string, List<IVariableMapping>> _dictIoMapping = new LDictionary<string, List<IVariableMapping>>();
 
 		#region IUpdateDeviceParameterFactory Members
 
@@ -89,10 +89,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
                 RestoreIOMappingRecursiv(stIdentifier + ipos + "_", newElement.SubElements[ipos]);
             }
 
-            // Each entry is removed once applied, so a mapping is restored to only one element.
-            if (_dictIoMapping.TryGetValue(stIdentifier, out IVariableMapping variableMapping))
+            // Each entry is removed once applied, so its mappings are restored to only one element.
+            if (_dictIoMapping.TryGetValue(stIdentifier, out List<IVariableMapping> variableMappings))
             {
-                newElement.IoMapping.VariableMappings.AddMapping(variableMapping.Variable, variableMapping.CreateVariable);
+                foreach (IVariableMapping variableMapping in variableMappings)
+                    newElement.IoMapping.VariableMappings.AddMapping(variableMapping.Variable, variableMapping.CreateVariable);
                 _dictIoMapping.Remove(stIdentifier);
             }
         }
@@ -105,12 +106,13 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
             }
             if (oldElement.IoMapping.VariableMappings.Count > 0)
             {
+                List<IVariableMapping> variableMappings = new List<IVariableMapping>();
                 foreach(IVariableMapping variableMapping in oldElement.IoMapping.VariableMappings)
                 {
-                    // Add with a duplicate key is expected to fail when one element holds more
-                    // than one mapping.
-                    _dictIoMapping.Add(stIdentifier, variableMapping);
+                    // An element may hold more than one mapping: all of them are kept under its key.
+                    variableMappings.Add(variableMapping);
                 }
+                _dictIoMapping.Add(stIdentifier, variableMappings);
             }
         }
 

@@ -60,6 +60,27 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void DeviceUpdateRestoresEveryMappingOfAModulesChannelWhoseIdentifiersChanged()
+        {
+            Run("new-project", "Sercos");
+            Run("import-device-description", "-", Data("module1.devdesc.xml"));
+            Run("import-device-description", "-", Data("module2.devdesc.xml"));
+            Run("add-object", Device, "-", "Module", "5001", "0815 0072", "1.0.0.0");
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("Module").ObjectGuid);
+            IParameter channel = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(0x2000001);
+            channel.SubElements[0].IoMapping.VariableMappings.AddMapping("App.GVL.Start", false);
+            channel.SubElements[0].IoMapping.VariableMappings.AddMapping("App.GVL.Run", false);
+            SystemInstances.ObjectMgr.SetObject(meta, true, null);
+
+            Run("run-command", UpdateDevice, HostRunner.Program.Project.ToString(), "5001", "0815 0072", "2.0.0.0", meta.ObjectGuid.ToString());
+
+            IDataElement bit = ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, meta.ObjectGuid).Object)
+                .Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(0x2000001).SubElements[0];
+            Assert.Equal("In0", bit.Identifier);
+            Assert.Equal(new[] { "App.GVL.Start", "App.GVL.Run" }, bit.IoMapping.VariableMappings.Cast<IVariableMapping>().Select(m => m.Variable));
+        }
+
+        [Fact]
         public void SddmlImportInstallsTheSlaveWithItsModulesAndReportsADeviceThatIsNoSlave()
         {
             Run("new-project", "Sercos");
