@@ -1199,27 +1199,29 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      return;
    }
    // Up to 8 single bits are packed into one bitfield of that width. Exactly 16 or 32 bits become
-   // one WORD or DWORD bitfield. This changes the caller's FunctionGroupData object.
-   if (data.uiChannelNbr <= 8 && data.uiChannelWidth == 1)
+   // one WORD or DWORD bitfield. The caller's FunctionGroupData object keeps its own counts.
+   ushort uiChannelNbr = data.uiChannelNbr;
+   ushort uiChannelWidth = data.uiChannelWidth;
+   if (uiChannelNbr <= 8 && uiChannelWidth == 1)
    {
-    data.uiChannelWidth = data.uiChannelNbr;
-    data.uiChannelNbr = 1;
+    uiChannelWidth = uiChannelNbr;
+    uiChannelNbr = 1;
    }
-   if (data.uiChannelNbr == 16 && data.uiChannelWidth == 1)
+   if (uiChannelNbr == 16 && uiChannelWidth == 1)
    {
-    data.uiChannelNbr = 1;
-    data.uiChannelWidth = 16;
+    uiChannelNbr = 1;
+    uiChannelWidth = 16;
    }
-   if (data.uiChannelNbr == 32 && data.uiChannelWidth == 1)
+   if (uiChannelNbr == 32 && uiChannelWidth == 1)
    {
-    data.uiChannelNbr = 1;
-    data.uiChannelWidth = 32;
+    uiChannelNbr = 1;
+    uiChannelWidth = 32;
    }
 
-   int iDataTypeWidth = data.uiChannelWidth;
-   if (data.uiChannelWidth == 0)
+   int iDataTypeWidth = uiChannelWidth;
+   if (uiChannelWidth == 0)
     return;
-   for (int a = 0; a < data.uiChannelNbr; a++)
+   for (int a = 0; a < uiChannelNbr; a++)
    {
     ++iNumberChannels;
     param = null;

@@ -162,5 +162,23 @@ namespace ElreVia.Tests
                 Assert.Equal(new[] { "Digital Input", "    Input" }, tree.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text));
             });
         }
+
+        [Fact]
+        public void TheModulesMappingPacksItsEightBitsWithoutChangingItsFunctionGroup()
+        {
+            MasterWithASlave();
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            IConnector connector = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().First();
+            // A module of an SDDML description of major revision 1 (the current mapping); as the real-time data page's Save does,
+            // with the group's IO monitoring on: the groups it holds make the mapping.
+            connector.HostParameterSet.GetParameter(0x100010).Value = "1";
+            System.Collections.ArrayList groups = new PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper(connector).GetFunctionGroups();
+            var group = groups.Cast<PELTELOR.ElreVia.DeviceEditorSercos3.FunctionGroupItem>().Single(g => g.PDIn.uiChannelNbr > 0);
+            group.IoMonitoring.bEnabled = true;
+            typeof(PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper).GetMethod("CreateMapping", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(null, new object[] { connector, groups, null });
+            Assert.Equal(new ushort[] { 8, 1 }, new[] { group.PDIn.uiChannelNbr, group.PDIn.uiChannelWidth });
+            Assert.Equal(new[] { "localTypes:TBitFieldByte" }, connector.HostParameterSet.Cast<IParameter>().Where(p => p.VisibleName == "IO monitoring").Select(p => ((IParameter10)p).ParamType));
+        }
     }
 }
