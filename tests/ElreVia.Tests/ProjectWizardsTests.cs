@@ -72,5 +72,25 @@ namespace ElreVia.Tests
             NewProject("{B2C5A90A-35FC-4B53-BEA2-4016A9140DF2}", "Line5", "_deviceNameTextBox=4 Drive");
             Assert.Null(SystemInstances.Engine.Projects.PrimaryProject);
         }
+
+        /// <summary>The masters' list lays its items side by side: an item painted before the items ahead of it
+        /// (the list scrolled) is painted too.</summary>
+        [Fact]
+        public void AMasterPaintedBeforeTheMastersAheadOfItIsPainted()
+        {
+            using (var list = new MastersList { AutoItemWidth = true })
+            using (var bitmap = new System.Drawing.Bitmap(485, 15))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                list.Items.AddRange(new object[] { "EtherCAT_Master_SoftMotion", "Modbus_TCP_Master" });
+                list.Draw(g, 1);
+            }
+        }
+
+        private class MastersList : FenveZa.MachineControlStudio.ProjectWizards.Controls.EnhancedCheckedListBox
+        {
+            public void Draw(System.Drawing.Graphics g, int index) =>
+                OnDrawItem(new System.Windows.Forms.DrawItemEventArgs(g, Font, new System.Drawing.Rectangle(0, 0, 200, 15), index, System.Windows.Forms.DrawItemState.None));
+        }
     }
 }

@@ -157,12 +157,13 @@ namespace FenveZa.MachineControlStudio.ProjectWizards.Controls
         /// </summary>
         private int CurrentWidthUptoIndex(int index)
         {
-            // Needs a stored width for every index below the given one; a gap throws
-            // KeyNotFoundException.
+            // An index below the given one that has not been drawn yet (e.g. the list is
+            // scrolled) has no stored width and adds nothing.
             var myCurrentWidth = 0;
             for (var i = 0; i < index; i++)
             {
-                myCurrentWidth += _itemXLocations[i];
+                _itemXLocations.TryGetValue(i, out var myWidth);
+                myCurrentWidth += myWidth;
             }
             return myCurrentWidth;
         }
