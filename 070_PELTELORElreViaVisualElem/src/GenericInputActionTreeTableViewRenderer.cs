@@ -167,11 +167,11 @@ namespace PELTELOR.ElreVia.VisualElem
 			if(g==null)
 				throw new ArgumentNullException("g");
 
-			// Unlike DrawCell, a value that is not InputActionData throws NullReferenceException
-			// here.
+			// As in DrawCell, a value that is not InputActionData has no text; only the icon's room
+			// is measured.
 			InputActionData	data			= nodeDescription.Value as InputActionData; 
 			
-			string stackString	= data.InputAction.ToString();
+			string stackString	= data != null ? data.InputAction.ToString() : null;
 			int preferred	= 0;
 			if(stackString!=null)
 			{
@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			if(nodeDescription==null)
 				throw new ArgumentNullException("nodeDescription");
 
-			return (nodeDescription.Value as InputActionData).InputAction.ToString();
+			return (nodeDescription.Value as InputActionData)?.InputAction.ToString();
 		}
 
 		#endregion

@@ -110,6 +110,12 @@ namespace ElreVia.Tests
             Assert.Same(cell.Value, editor.AcceptEdit(cell, control));
             var renderer = (GenericInputActionTreeTableViewRenderer)new GenericInputActionRendererFactory().CreatePropertyViewRenderer(Guid.Empty);
             Assert.Equal("Close Dialog : Confirm, Result : Cancel", renderer.GetStringRepresentation(cell, 1));
+            // A cell with no action is drawn empty; it measures as the room of its icon and has no text.
+            var empty = new _3S.ElreVia.Host.PropertyViewNodeDescription { Value = null };
+            using (var bitmap = new System.Drawing.Bitmap(1, 1))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                Assert.Equal(SystemInformation.SmallIconSize.Width + 4, renderer.GetPreferredWidth(empty, 1, g));
+            Assert.Null(renderer.GetStringRepresentation(empty, 1));
             // An action that no factory makes has no editor.
             cell.Value = new InputActionData(new ExecuteCommandInputAction(), lamp, visu.ProjectHandle, 0, 1);
             Assert.Null(editor.BeginEdit(cell, 1, '\0', ref bComplete));
