@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 
 		/// <summary>
 		/// Returns null, meaning nothing was accepted, unless the panel's Tag was replaced by a
-		/// string, either through the dialog or by assigning it from outside.
+		/// string, through the dialog, the IntelliSense list or by assigning it from outside.
 		/// </summary>
 		public object AcceptEdit(IPropertyViewNodeDescription nodeDescription, Control control) {
 			string stValue = control.Tag as string;
@@ -587,6 +587,11 @@ namespace PELTELOR.ElreVia.VisualElem {
 				if (e.SelectedItem != null && !String.IsNullOrEmpty(e.SelectedItem.MainText) && this._textBox != null) {
 					this._textBox.Text = e.SelectedItem.MainText;
 					this._textBox.Select(0, e.SelectedItem.MainText.Length);
+					// As with a choice in the dialog, the panel's Tag takes the entry, so that AcceptEdit
+					// returns it whatever the original value was; a text box set from outside has no panel.
+					if (!this._xTextBoxSetFromOutside) {
+						this._textBox.Parent.Tag = e.SelectedItem.MainText;
+					}
 				}
 			}
 			catch (Exception) {

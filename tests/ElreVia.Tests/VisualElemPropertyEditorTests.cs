@@ -199,6 +199,13 @@ namespace ElreVia.Tests
                     type("Al\n");
                     Assert.Equal("Alarms.Err1", editor.AcceptEdit(cell, panel));
                 }
+                // An entry chosen is taken as well when the cell held no text before.
+                cell.Value = null;
+                using (Control panel = editor.BeginEdit(cell, 1, '\0', ref complete))
+                {
+                    foreach (char c in "Al\n") editor.TextBoxCharacterHandler(c, new TextListSearchFilter(false, true, false, true));
+                    Assert.Equal("Alarms.Err1", editor.AcceptEdit(cell, panel));
+                }
             }
             finally
             {
