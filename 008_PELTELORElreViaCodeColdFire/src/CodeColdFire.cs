@@ -1007,13 +1007,14 @@ namespace PELTELOR.ElreVia.CodeColdFire
 			Assert(RegDest.Type == RegisterType.Address, "Invalid register usage");
 
 			StringConstantEntry constEntry = new StringConstantEntry(st, bytes);
-			// The lea takes a PC-relative displacement of 4. The string bytes are placed directly
-			// after the jump that skips them, so execution never runs into the data.
+			// The lea takes a PC-relative displacement of 4, or 6 where the jump that skips the string
+			// needs the long form. The string bytes are placed directly after that jump, so execution
+			// never runs into the data.
 			ushort usInstruction = 0x41C0;               // lea d16(PC)
 			SetReg(ref usInstruction, RegDest, 9);
 			SetAdr(ref usInstruction, AdrMode.ProgramCounterIndirectWithDisplacement, null);
 
-			AppendInstruction(usInstruction, 4);
+			AppendInstruction(usInstruction, (ushort)(FitsInSigned8(constEntry.CodeSize) && constEntry.CodeSize != 0 ? 4 : 6));
 
 			string stEnd             = m_adapter.MakeUniqueLabel("EndString");  
 			CodeJump(stEnd);

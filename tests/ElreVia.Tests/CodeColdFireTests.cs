@@ -86,6 +86,28 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AStringBehindALongBranchIsAddressedPastIt()
+        {
+            // Before 3.5.8.10 the front end's copy loop copies the string; the version is set as above.
+            var projects = (OpenProjects)SystemInstances.Engine.Projects;
+            IProject previous = projects.PrimaryProject;
+            projects.PrimaryProject = projects.CreateProject(System.IO.Path.GetTempPath(), "coldfire", new Guid[0]);
+            Assert.True(SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 8, 0), out _));
+            try
+            {
+                string listing = Compile($"PROGRAM S\nVAR s : STRING; END_VAR\ns := 'hi';\ns := '{new string('x', 130)}';\nEND_PROGRAM", out _).Listing();
+                // lea d16(PC) counts from its extension word: a short bra before "hi", a bra.w before the long string.
+                Assert.Contains("00000018  BP  45FA 0004          LEA.L   (#0004,PC),A2\n0000001C      6004               BRA.B   4   (@00000022)\n", listing);
+                Assert.Contains("0000004E  BP  45FA 0006          LEA.L   (#0006,PC),A2\n00000052      6000 0086          BRA.W   134   (@000000DA)\n", listing);
+            }
+            finally
+            {
+                SystemInstances.CompilerVersionMgr.ChangeCompilerVersion(new Version(3, 5, 17, 0), out _);
+                projects.PrimaryProject = previous;
+            }
+        }
+
+        [Fact]
         public void NotOfASignedIntegerIsSignExtended()
         {
             string listing = Compile("PROGRAM N\nVAR a : INT; b : BOOL; s : SINT; t : SINT; END_VAR\nb := NOT a < 0;\nt := NOT s;\nEND_PROGRAM", out _).Listing();

@@ -73,6 +73,18 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void MovaAndShadWithAnyRegisterAreDisassembled()
+        {
+            var sb = new System.Text.StringBuilder();
+            // MOVA at 0x1002: the PC is rounded down to a multiple of 4, so 0x1000 + 4 + 4.
+            Assert.True(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction(0xC701, 0x1002, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_3));
+            Assert.Equal("MOVA\t@(0x01, PC), R0  (@00001008)", sb.ToString());
+            sb.Clear();
+            Assert.True(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction(0x482C, 0, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_3));
+            Assert.Equal("SHAD\tR2, R8", sb.ToString());
+        }
+
+        [Fact]
         public void MovWFromTheConstantTableListsTheWordItReads()
         {
             string listing = Compile("PROGRAM W\nVAR a : INT; d : INT; END_VAR\na := 16#4D2B;\nd := 300;\nEND_PROGRAM", out _).Listing();

@@ -762,6 +762,10 @@ namespace PELTELOR.ElreVia.CodeSH
 						default:
 							switch (nib1)
 							{
+								case 0xC:
+									sb.AppendFormat("SHAD\tR{0:D}, R{1:D}", nib2, nib3);
+									break;
+
 								case 0xD:
 									sb.AppendFormat("SHLD\t@R{0:D}, @R{1:D}", nib2, nib3);
 									break;
@@ -982,10 +986,10 @@ namespace PELTELOR.ElreVia.CodeSH
 							break;
 
 						case 0x7:
-							// The address is scaled by 4 from the instruction address plus 4.
-							// Unlike the MOV.L PC-relative case below, it is not rounded down to a
-							// multiple of 4.
+							// The address is scaled by 4 from the instruction address plus 4 and,
+							// as in the MOV.L PC-relative case below, rounded down to a multiple of 4.
 							uint disp5 = (uint)(uiInstructionAddress + (lowByte << 2) + 4);
+							disp5 &= ~3U;
 							sb.AppendFormat("MOVA\t@(0x{0:X2}, PC), R0  (@{1:X8})", lowByte, disp5);
 							break;
 
