@@ -181,7 +181,8 @@ namespace ElreVia.Tests
         }
 
         /// <summary>A device monitor's link monitors decode a publisher's status as a transmit link's, a subscriber's as a
-        /// receive link's (D1 publishes link 5 and subscribes to link 7).</summary>
+        /// receive link's (D1 publishes link 5 and subscribes to link 7); one of a link D1 lacks (99) shows as Unknown and
+        /// gives its requests.</summary>
         [Fact]
         public void ALinkMonitorDecodesTheStatusOfItsLinksDirection()
         {
@@ -192,6 +193,9 @@ namespace ElreVia.Tests
             {
                 Assert.True(monitor.GetLinkMonitor(5, LinkDirection.Publish).LinkStatus.Value.IsTransmit);
                 Assert.False(monitor.GetLinkMonitor(7, LinkDirection.Subscribe).LinkStatus.Value.IsTransmit);
+                var unknown = monitor.GetLinkMonitor(99, LinkDirection.Publish);
+                Assert.Equal("Unknown", unknown.ToString());
+                Assert.NotNull(unknown.GetRequests(FenveZa.OfflineCyclicData.Monitoring.RtmoeVersion.OnePointTwo).ToList());
             }
             finally
             {
@@ -200,17 +204,48 @@ namespace ElreVia.Tests
         }
 
         /// <summary>Releasing a link device's monitor, which the manager asked at the module behind the drive, finds
-        /// and lets it go, so a later request gets a new one.</summary>
+        /// and lets it go, closing the connection of the address monitor that held it, so a later request gets a new one.</summary>
         [Fact]
         public void ReleasingALinkDevicesMonitorLetsItGo()
         {
             OfflineCyclicEngineTests.Project(true);
             var meta = OfflineCyclicEngineTests.LinkDevice("D1").MetaObject;
             var monitor = CyclicSysInstances.MonitorManager.RequestMonitor<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(meta);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var address = ((System.Collections.IEnumerable)CyclicSysInstances.MonitorManager.GetType().GetField("_monitors", flags).GetValue(CyclicSysInstances.MonitorManager))
+                .Cast<object>().Single(a => ((System.Collections.IDictionary)a.GetType().GetProperty("SubMonitors").GetValue(a)).Contains(monitor));
+            Assert.NotNull(address.GetType().GetField("_user", flags).GetValue(address));
             Assert.True(CyclicSysInstances.MonitorManager.ReleaseMonitor(meta, monitor));
+            Assert.Null(address.GetType().GetField("_user", flags).GetValue(address));
             var again = CyclicSysInstances.MonitorManager.RequestMonitor<FenveZa.OfflineCyclicData.Monitoring.IDeviceMonitor>(meta);
             Assert.NotSame(monitor, again);
             CyclicSysInstances.MonitorManager.ReleaseMonitor(meta, again);
+        }
+
+        /// <summary>The SML file handler says the drive deleted the configuration file only where it did: D1's file, once;
+        /// not a second time (none there), nor on D3, which is not on the network.</summary>
+        [Fact]
+        public void DeletingTheSmlFileSaysWhetherTheDriveDeletedIt()
+        {
+            OfflineCyclicEngineTests.Project(false);
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", OfflineCyclicEngineTests.Data("network.xml"));
+            try
+            {
+                var settings = Moq.Mock.Of<FenveZa.OfflineCyclicData.Files.ISmlFileSettings>(s => s.TargetFilePath == "/ecmp/cyclic/config.sml");
+                var device = OfflineCyclicEngineTests.LinkDevice("D1");
+                FenveZa.CommsServer.StandInDrive.Find(device.Protocol, device.Address).Files[settings.TargetFilePath] = new byte[1];
+                using (var handler = CyclicSysInstances.SmlFileManager.CreateHandler(device))
+                {
+                    Assert.True(handler.DeleteFile(settings));
+                    Assert.False(handler.DeleteFile(settings));
+                }
+                using (var handler = CyclicSysInstances.SmlFileManager.CreateHandler(OfflineCyclicEngineTests.LinkDevice("D3")))
+                    Assert.False(handler.DeleteFile(settings));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+            }
         }
 
         /// <summary>Disable Device on a drive's RT Ethernet node disables the drive (the host's command) and its link

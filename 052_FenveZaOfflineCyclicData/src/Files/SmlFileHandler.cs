@@ -140,7 +140,7 @@ namespace FenveZa.OfflineCyclicData.Files
 						Application.DoEvents();
 					}
 
-					return true;
+					return status == T_RESPONSE_STATUS.RESPONSE_STATUS_OK && (body as FileDeleteMessageResponse)?.Status == T_FILE_STATUS.FILE_STATUS_DELETE_FILE_SUCCESSFUL;
 				}
 			}
 

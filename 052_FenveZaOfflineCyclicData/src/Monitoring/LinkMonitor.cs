@@ -120,7 +120,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 
         private bool IsSync
         {
-		    get { return BaseLink.LinkType == LinkType.Synchronous; }
+		    get { return BaseLink?.LinkType == LinkType.Synchronous; }
 	    }
 
         private LinkMonitor()
@@ -159,8 +159,8 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 		}
 
         /// <summary>
-        /// With this constructor BaseLink stays null, so MetaObject, IsSync and GetRequests throw
-        /// when they use it.
+        /// With this constructor BaseLink stays null, so MetaObject is null and the link counts as
+        /// not sync.
         /// </summary>
         internal LinkMonitor(int linkId)
             : this()
@@ -296,13 +296,12 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 			}
 
             // A get request is sent only when at least one attribute is wanted; an empty list
-            // sends nothing. This uses BaseLink, so a monitor built from a link id alone must not
-            // reach here with attributes pending.
+            // sends nothing.
             if (linkGetAttributes.Any())
             {
                 // The direction comes from the link object rather than the LinkDirection property,
                 // which ProcessResponse may overwrite from the reply.
-                requests.Add(new ECMPCyclicLinkGetRequest(BaseLink.LinkId, GetDirection(), 
+                requests.Add(new ECMPCyclicLinkGetRequest(LinkId, GetDirection(), 
 					new System.Collections.ObjectModel.Collection<T_CYCLIC_LINK_ATTRIBUTE>(linkGetAttributes)) {Tag = BaseLink});
             }
 
@@ -430,7 +429,7 @@ namespace FenveZa.OfflineCyclicData.Monitoring
 
         public override IMetaObject MetaObject
         {
-            get { return BaseLink.MetaObject; }
+            get { return BaseLink?.MetaObject; }
         }
 
         /// <summary>

@@ -258,15 +258,19 @@ namespace FenveZa.OfflineCyclicData.Monitoring
                     {
                         existingMonitor.ReleaseMonitor<TMonitor>(monitor);
 
-                        // The address monitor is dropped once its last sub-monitor is released.
-                        // Its ProcessInfo entry stays, and GetMonitorsToProcess skips it because
-                        // it has no sub-monitors.
+                        // The address monitor is dropped with its ProcessInfo entry once its last
+                        // sub-monitor is released, and its connection is closed. The worker's wait
+                        // is released, as a reply still awaited on that connection will not come.
                         if (!existingMonitor.HasMonitors)
                         {
                             lock (this._monitors)
                             {
                                 this._monitors.Remove(existingMonitor);
+                                this._processInfos.Remove(existingMonitor);
                             }
+                            existingMonitor.CommsUser.Response -= this.OnAsyncCommsResponse;
+                            existingMonitor.Dispose();
+                            this._commsResponseWait.Set();
                         }
 
                         return true;
@@ -435,7 +439,13 @@ namespace FenveZa.OfflineCyclicData.Monitoring
             }
 
             //cleanup
-            foreach (var monitor in _monitors)
+            List<AddressMonitor> monitors;
+            lock (this._monitors)
+            {
+                monitors = this._monitors.ToList();
+            }
+
+            foreach (var monitor in monitors)
             {
                 monitor.CommsUser.Response -= OnAsyncCommsResponse;
                 monitor.Dispose();
