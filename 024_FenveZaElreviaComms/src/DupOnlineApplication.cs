@@ -386,6 +386,16 @@ namespace FenveZa.Elrevia.Comms
 
                     OnAfterApplicationLogin(new OnlineEventArgs(ApplicationGuid));
                 }
+                else
+                {
+                    // The service refused the login without throwing: the connection and the
+                    // status subscription made for it are released as on a failure.
+                    _bLoggedIn = false;
+                    _onlineDevice.AfterDeviceLogout -= this.AfterDeviceLogout;
+                    _onlineDevice.GetOnlineService().ReadStatusDone -= this.ReadStatusDone;
+                    _onlineDevice.SharedDisconnect(this);
+                    _onlineDevice = null;
+                }
             }
             catch (Exception)
             {
@@ -415,9 +425,7 @@ namespace FenveZa.Elrevia.Comms
                 }
             }
 
-            // This returns true even when the service reports a failed login without throwing;
-            // callers must check IsLoggedIn to know the outcome.
-            return true;
+            return _bLoggedIn;
         }
 
         /// <summary>

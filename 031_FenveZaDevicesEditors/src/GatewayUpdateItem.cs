@@ -52,5 +52,18 @@ namespace FenveZa.Devices.Editors
         _nTimestamp = DateTime.Now.Ticks;
       }
     }
+
+    /// <summary>
+    /// Ends a request still pending, waiting for it if need be; with none pending this does
+    /// nothing.
+    /// </summary>
+    public void EndPendingUpdate()
+    {
+      if (_asyncResult != null)
+      {
+        _gatewayNode.EndUpdateOnlineState(_asyncResult);
+        _asyncResult = null;
+      }
+    }
   }
 }

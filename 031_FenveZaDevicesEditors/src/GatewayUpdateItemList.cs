@@ -47,6 +47,10 @@ namespace FenveZa.Devices.Editors
 
       if (_table.ContainsKey(gatewayNode))
       {
+        // A ping still pending is ended first, so its connection is closed and the node can ping
+        // again.
+        ((GatewayUpdateItem)_table[gatewayNode]).EndPendingUpdate();
+
         // The state is reset to unknown only for nodes that were being tracked, so the tree no
         // longer shows a stale state.
         gatewayNode.OnlineState = OnlineState.DontKnow;

@@ -514,28 +514,28 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
 
                     #region Bitwise Operators
 
-                    // Bitwise operators apply to integral or bool operands. Other types raise
-                    // RuntimeBinderException, which is rethrown as InvalidOperationException
-                    // below.
+                    // Bitwise operators apply to integral or bool operands; a bool result is kept as
+                    // it is. Other types raise RuntimeBinderException, which is rethrown as
+                    // InvalidOperationException below.
                     case Operator.And:
                         {
                             this.CheckOperandLength(operandValues, exprement.Operands.Length, 2);
-                            return this.ShrinkNumberDouble(operandValues[0] & operandValues[1]);
+                            return operandValues[0] is bool ? operandValues[0] & operandValues[1] : this.ShrinkNumberDouble(operandValues[0] & operandValues[1]);
                         }
                     case Operator.Or:
                         {
                             this.CheckOperandLength(operandValues, exprement.Operands.Length, 2);
-                            return this.ShrinkNumberDouble(operandValues[0] | operandValues[1]);
+                            return operandValues[0] is bool ? operandValues[0] | operandValues[1] : this.ShrinkNumberDouble(operandValues[0] | operandValues[1]);
                         }
                     case Operator.Xor:
                         {
                             this.CheckOperandLength(operandValues, exprement.Operands.Length, 2);
-                            return this.ShrinkNumberDouble(operandValues[0] ^ operandValues[1]);
+                            return operandValues[0] is bool ? operandValues[0] ^ operandValues[1] : this.ShrinkNumberDouble(operandValues[0] ^ operandValues[1]);
                         }
                     case Operator.Not:
                         {
                             this.CheckOperandLength(operandValues, exprement.Operands.Length, 1);
-                            return this.ShrinkNumberDouble(~operandValues[0]);
+                            return operandValues[0] is bool ? !operandValues[0] : this.ShrinkNumberDouble(~operandValues[0]);
                         }
 
                     #endregion
@@ -788,8 +788,8 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
         }
 
         /// <summary>
-        /// Bitwise results are shown in ELREVIA literal form, and all other results use plain
-        /// ToString.
+        /// Bitwise results of numbers are shown in ELREVIA literal form, and all other results (a
+        /// bool too) use plain ToString.
         /// </summary>
         private void ExecuteExprement(IOperatorExpression exprement)
         {
@@ -803,7 +803,7 @@ namespace FenveZa.MachineControlStudio.ImmediateWindow
                 case Operator.Or:
                 case Operator.Xor:
                 case Operator.Not:
-                    resultString = this.ConvertToElreviaNumericalString(result);
+                    resultString = result is bool ? result.ToString() : this.ConvertToElreviaNumericalString(result);
                     break;
                 default:
                     resultString = result.ToString();

@@ -115,6 +115,20 @@ namespace ElreVia.Tests
             Assert.Equal(OnlineState.Online, node.OnlineState);
         }
 
+        /// <summary>A gateway taken off the poll list while its ping is pending has that ping ended: its connection is
+        /// closed and its state is unknown.</summary>
+        [Fact]
+        public void AGatewayTakenOffThePollListHasItsPendingPingEnded()
+        {
+            IGateway gateway = Project();
+            var node = new GatewayNetworkNode(gateway);
+            object list = Activator.CreateInstance(typeof(GatewayNetworkNode).Assembly.GetType("FenveZa.Devices.Editors.GatewayUpdateItemList", true));
+            list.GetType().GetMethod("UpdateOnlineState").Invoke(list, new object[] { node });
+            Assert.True(gateway.IsConnected);
+            list.GetType().GetMethod("Remove").Invoke(list, new object[] { node });
+            Assert.Equal((false, OnlineState.DontKnow), (gateway.IsConnected, node.OnlineState));
+        }
+
         [Fact]
         public void TheNetworkNodeCollectionListsItsDevicesInOrderWithoutTheGateways()
         {

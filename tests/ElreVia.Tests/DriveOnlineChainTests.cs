@@ -199,5 +199,46 @@ namespace ElreVia.Tests
                     manager.RemoveGateway(added.GatewayGuid);
             }
         }
+
+        /// <summary>A login of the DUP online application that the drive's online service refuses (a file download
+        /// left it without its link while the drive stays connected) is reported as failed and keeps no share of the
+        /// drive's connection: once the drive disconnects, it connects afresh.</summary>
+        [Fact]
+        public void TheDupOnlineApplicationReportsARefusedLoginAndLetsTheDriveGo()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "drive-app-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "net.xml"), "<Network><Device Address=\"127.0.0.9\" Name=\"Drive C\" Kind=\"Drive\" ProductId=\"1304\" DerivativeId=\"0\" Version=\"fw=01020304;img=17\" /></Network>");
+            string description = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DriveOnlineChainTests).Assembly.Location), "ApplicationsProgrammingData", "drive.devdesc.xml"));
+            File.WriteAllText(Path.Combine(folder, "drive.xml"), description.Replace("Id=\"1060 0205\"", "Id=\"1060 0518\"").Replace("<Product>205</Product>", "<Product>1304</Product><Derivative>0</Derivative>"));
+            Environment.SetEnvironmentVariable("COMMS_NETWORK", Path.Combine(folder, "net.xml"));
+            IOnlineManager manager = SystemInstances.OnlineMgr;
+            ICustomOnlineApplication application = null;
+            try
+            {
+                DriveOnTheDrivesGateway(folder, "1060 0518", "127.0.0.9");
+                var device = (IOnlineDevice5)manager.GetOnlineDevice(HostRunner.Program.Find("Drive").ObjectGuid);
+                device.Connect();
+                var download = (IFileDownload)device.CreateFileDownload(new MemoryStream(Encoding.ASCII.GetBytes("program 1")), "/sys/prog/user");
+                download.EndDownload(download.BeginDownload(false, null, null));
+                application = _3S.ElreVia.Core.Components.ComponentManager.Singleton.CreateInstance<ICustomOnlineApplication>(new Guid("9AF44281-8DCD-46ab-91C2-9A82BC8B2313"));
+                application.Initialize((IOnlineApplicationObject)SystemInstances.ObjectMgr.GetObjectToRead(HostRunner.Program.Project, HostRunner.Program.Find("Drive/Plc Logic/Application").ObjectGuid).Object);
+                var online = (IOnlineApplication14)application;
+
+                Assert.False(online.Login(false));
+                Assert.False(online.IsLoggedIn);
+                device.Disconnect();
+                device.Connect();
+                Assert.True(device.IsConnected);
+                device.Disconnect();
+            }
+            finally
+            {
+                (application as IDisposable)?.Dispose();
+                Environment.SetEnvironmentVariable("COMMS_NETWORK", null);
+                foreach (IGateway added in manager.GetGateways().Where(g => g.DriverGuid == ObjectGuids.Mcs.GatewayDriver))
+                    manager.RemoveGateway(added.GatewayGuid);
+            }
+        }
     }
 }

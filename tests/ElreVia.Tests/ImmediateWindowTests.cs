@@ -124,6 +124,18 @@ namespace ElreVia.Tests
             Assert.Equal(2, evaluate.Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor), new object[] { Parse("TRUNC(2.7)"), false }));
         }
 
+        /// <summary>The processor's bitwise operators of two booleans give a boolean (TRUE AND FALSE is FALSE, NOT FALSE is TRUE).</summary>
+        [Fact]
+        public void BitwiseOperatorsOfBooleansGiveABoolean()
+        {
+            Type processor = HelperMethods.Assembly.GetType("FenveZa.MachineControlStudio.ImmediateWindow.CommandProcessor");
+            var evaluate = processor.GetMethod("EvaluateExprement", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null, new[] { typeof(IOperatorExpression), typeof(bool) }, null);
+            object instance = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(processor);
+            Assert.Equal(new object[] { false, true, true, true },
+                new[] { "TRUE AND FALSE", "TRUE OR FALSE", "TRUE XOR FALSE", "NOT FALSE" }.Select(c => evaluate.Invoke(instance, new object[] { Parse(c), false })));
+        }
+
         [Fact]
         public void ADrivesParametersAreReadAndWrittenThroughItsParameterManager()
         {
