@@ -164,5 +164,33 @@ namespace ElreVia.Tests
                 Close(view, frame);
             }
         }
+
+        /// <summary>A chart with no total (a memory area of no known capacity) measures its segments against their sum,
+        /// as its centre text does: the mouse on the left of the ring finds the larger segment, and an all-zero usage draws
+        /// the empty ring.</summary>
+        [Fact]
+        public void AChartWithoutATotalMeasuresItsSegmentsAgainstTheirSum()
+        {
+            using (var chart = new PieChartGraphElement { Size = new System.Drawing.Size(200, 200) })
+            {
+                chart.Segments = new List<long> { 250, 750 };
+                typeof(Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, 20, 100, 0) });
+                Assert.Equal(1, chart.SelectedIndex);
+
+                chart.Segments = new List<long> { 0, 0 };
+                using (var bitmap = new System.Drawing.Bitmap(200, 200))
+                {
+                    chart.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 200, 200));
+                    Assert.Equal(FenveZa.ElreVia.DralaTia.ColorScheme.EmptyColor.ToArgb(), bitmap.GetPixel(100, 185).ToArgb());
+                }
+            }
+            // The legend of such a chart gives each value's share of the sum.
+            using (var pie = new PieChart())
+            {
+                pie.SetValues(new Dictionary<string, long> { ["Code"] = 256, ["Data"] = 768 });
+                Assert.EndsWith("(25.00%)", Descendants(pie).OfType<PieChartLegendElement>().Single(l => l.Text == "Code").SubText);
+            }
+        }
     }
 }

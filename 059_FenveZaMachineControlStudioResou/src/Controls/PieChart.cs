@@ -265,14 +265,13 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
             int index = 0;
             List<long> segments = new List<long>();
             // Percentages are measured against Maximum, not against the sum of the values. For
-            // example, 512 out of a maximum of 2048 shows 25.00%.
-            float totalSize = _maximum;
+            // example, 512 out of a maximum of 2048 shows 25.00%. A Maximum of zero measures them
+            // against the sum, as the ring does.
+            float totalSize = _maximum == 0 ? values.Values.Sum() : _maximum;
             foreach (KeyValuePair<string, long> section in values)
             {
                 if (section.Value > 0)
                 {
-                    // If Maximum is 0, this float division gives infinity rather than throwing an
-                    // exception.
                     float percentage = (float)section.Value / totalSize * 100;
                     PieChartLegendElement listControl = CreateTabPageUsageListItem(panelBreakdown, section.Key, string.Format("{0} ({1}%)", sizeHelper.FormatSympatheticSize(section.Value), percentage.ToString("0.00")), index, section.Value, _maximum);
                     _legendItems.Add(listControl);

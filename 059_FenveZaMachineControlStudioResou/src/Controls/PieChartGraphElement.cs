@@ -78,7 +78,8 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
         /// <summary>
         /// Angles are computed from TotalValue at assignment time, so TotalValue must be set before
-        /// Segments or the angles use the old total.
+        /// Segments or the angles use the old total. A total of zero measures them against the
+        /// segment sum, as the centre text does.
         /// </summary>
         public List<long> Segments
         {
@@ -89,14 +90,14 @@ namespace FenveZa.MachineControlStudio.ResourceMonitor.Controls
 
                 _segmentAngles = new List<float>();
 
-                // With a total of zero the division yields infinity or NaN, and painting and hit
-                // testing then behave unpredictably.
-                var totalCasted = (double) _totalValue;
+                // With a total of zero the segment sum is used, and a sum of zero gives no angle,
+                // so the division never yields infinity or NaN.
+                var totalCasted = (double) (_totalValue == 0 ? _segments.Sum() : _totalValue);
 
                 foreach (var segmentValue in _segments)
                 {
                     // Example: a segment of 250 against a total of 1000 gives 90 degrees.
-                    _segmentAngles.Add((float) (segmentValue / totalCasted * 360));
+                    _segmentAngles.Add(totalCasted == 0 ? 0f : (float) (segmentValue / totalCasted * 360));
                 }
             }
         }
