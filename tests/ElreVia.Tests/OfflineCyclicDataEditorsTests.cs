@@ -220,9 +220,28 @@ namespace ElreVia.Tests
             var logical = new FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkViewModel(d1.Links.Single(l => l.LinkId == 5), new System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.ViewModel.CyclicLinkViewModel>(),
                 new MonitoredDevice(d1, online(LinkDirection.Publish, FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState.Error)),
                 new MonitoredDevice(device("D2"), online(LinkDirection.Subscribe, FenveZa.OfflineCyclicData.Monitoring.CyclicLinkState.Edit)));
+            var changed = new System.Collections.Generic.List<string>();
+            logical.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             typeof(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkViewModel).GetMethod("EnableMonitoring", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logical, new object[] { true });
             Assert.Equal(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkState.Error, logical.OverallState);
             Assert.Equal(2, logical.Errors.Count);
+            // The views bound to the online flag are told it is now set.
+            Assert.True(logical.IsOnline);
+            Assert.Contains("IsOnline", changed);
+        }
+
+        /// <summary>A link whose subscribe links are a synchronized one and a cyclic one mixes both, in either order.</summary>
+        [Fact]
+        public void ALinkWithSynchronizedAndCyclicSubscribeLinksMixesBothInEitherOrder()
+        {
+            OfflineCyclicEngineTests.Project(true);
+            var d1 = new FenveZa.OfflineCyclicData.ViewModel.LinkDeviceViewModel(new FenveZa.OfflineCyclicData.Objects.LinkDeviceWrapper(Program.Project, Program.Find("D1/RT").ObjectGuid, 0), null);
+            var sync = d1.Links.Single(l => l.LinkId == 5);
+            var cyclic = d1.Links.Single(l => l.LinkId == 7);
+            FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkTypeMix mix(params FenveZa.OfflineCyclicData.ViewModel.CyclicLinkViewModel[] links) => new FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LogicalLinkViewModel(sync,
+                new System.Collections.ObjectModel.ObservableCollection<FenveZa.OfflineCyclicData.ViewModel.CyclicLinkViewModel>(links), new MonitoredDevice(d1, null), new MonitoredDevice(d1, null)).LinkMix;
+            Assert.Equal(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkTypeMix.Both, mix(sync, cyclic));
+            Assert.Equal(FenveZa.OfflineCyclicData.Controls.Links.ViewModel.LinkTypeMix.Both, mix(cyclic, sync));
         }
 
         [Fact]

@@ -247,21 +247,27 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 		/// </value>
 		public LinkTypeMix LinkMix
 		{
-			// Returns Both as soon as an async stub follows a sync one; an empty collection yields
-			// NonSynchronous. Example: [sync, async] gives Both, but [async, sync] gives
-			// Synchronous, because the earlier async stub is not remembered.
+			// Returns Both as soon as sync and async stubs have both been seen, in either order; an
+			// empty collection yields NonSynchronous. Example: [sync, async] and [async, sync] both
+			// give Both.
 			get
 			{
 				var mix = LinkTypeMix.NonSynchronous;
+				var hasAsync = false;
 				foreach (var linkStub in this.SubscribeLinks)
 				{
 					if (linkStub.IsSync)
 					{
+						if (hasAsync) { return LinkTypeMix.Both; }
 						mix = LinkTypeMix.Synchronous;
 					}
 					else if (!linkStub.IsSync && mix == LinkTypeMix.Synchronous)
 					{
 						return LinkTypeMix.Both;
+					}
+					else
+					{
+						hasAsync = true;
 					}
 				}
 
@@ -369,6 +375,7 @@ namespace FenveZa.OfflineCyclicData.Controls.Links.ViewModel
 				{
 					UpdateOverallState();
 				}
+				OnPropertyChanged("IsOnline");
 			}
 			else if (_monitors != null)
 			{
