@@ -561,12 +561,15 @@ namespace FenveZa.OfflineCyclicData.Controls
         }
 
         /// <summary>
-        /// Attached to the grid's whole Dispatcher, so it sees InvalidOperationExceptions from
-        /// anywhere on that thread. It marks them handled after trying to refresh the grid's items.
+        /// Attached to the grid's whole Dispatcher, so it sees exceptions from anywhere on that
+        /// thread. Only an InvalidOperationException thrown by an items view or item container
+        /// generator is marked handled, after trying to refresh the grid's items; any other is left
+        /// to the application.
         /// </summary>
         private void OnDatagridDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            if (e.Exception is System.InvalidOperationException)
+            Type thrower = e.Exception.TargetSite?.DeclaringType;
+            if (e.Exception is System.InvalidOperationException && (typeof(ICollectionView).IsAssignableFrom(thrower) || thrower == typeof(ItemContainerGenerator)))
             {
                 DataGrid grid = GetGrid();
                 if (grid != null)
