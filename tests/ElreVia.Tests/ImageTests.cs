@@ -127,6 +127,8 @@ namespace ElreVia.Tests
         public void TheCustomMenuBlockStartsWithTheCrcOfItsMenus()
         {
             var menus = Create<ICustomisableMenusWithCrc32>(MenusWithCrc);
+            // A new block has no menu to find yet.
+            Assert.Null(((FenveZa.Elrevia.Plugins.Image.Implementation.CustomisableMenuWithCrc32)menus).GetCustomMenu(30, 1));
             menus.NewCustomMenu(30, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 1, 2, 3, 4 }).NewParameter(1, RAMGroup._32Bit, RAMType.PowerDownSave).Max = "400";
             menus.NewCustomMenu(31, MenuType.Custom, MenuSubType.Parameter, new ushort[] { 1 }).NewParameter(3, RAMGroup._1Bit, RAMType.UserSave).Max = "1";
             byte[] b = menus.ComposeImage();

@@ -17,7 +17,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
     [TypeGuid("{2F04F2DD-65CA-425B-8E1F-B42E52D45002}")]
     public class CustomisableMenuWithCrc32 : ICustomisableMenusWithCrc32
     {
-        private List<IMenuObject> _customMenusList;
+        private List<IMenuObject> _customMenusList = new List<IMenuObject>();
         ushort MaximumModeNumber = 4;
 
         /// <summary>
@@ -87,8 +87,8 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
                 {
                     int maxMode = 0;
 
-                    // Calculate the maximum mode.
-                    for (int modeIndex = 0; modeIndex < this._customMenusList.Count; modeIndex++) maxMode = this._customMenusList[modeIndex].Modes.Count();
+                    // Count the modes of every menu, one slot each.
+                    for (int modeIndex = 0; modeIndex < this._customMenusList.Count; modeIndex++) maxMode += this._customMenusList[modeIndex].Modes.Count();
 
                     // Stuff the Max Mode and all possible modes into the array.
                     ret.Add("ModeNumber", ByteHelper.GetBytes((ushort)maxMode));
@@ -96,10 +96,10 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
                         foreach (int mode in this._customMenusList[menIndex].Modes) ret.Add("Mode" + mode, ByteHelper.GetBytes((ushort)0));
 
                     // Aligns the menu data that follows to a 4-byte boundary, so the first menu
-                    // offset is a multiple of 4.
+                    // starts at a multiple of 4 in this array.
                     ret.AddPadding(4);
 
-                    var offset = ret.Length;
+                    var offset = offsetToModeTable + ret.Length;
 
                     // Now set the mode offsets.
                     for (int index = 0; index < this._customMenusList.Count; index++)
@@ -107,7 +107,7 @@ namespace FenveZa.Elrevia.Plugins.Image.Implementation
                         var theMenu = this._customMenusList[index];
                         ret.Add("CustomMenu" + index, theMenu.ComposeCustomMenu());
                         foreach (int mode in theMenu.Modes) ret.Set("Mode" + mode, ByteHelper.GetBytes((ushort)offset));
-                        // Later offsets include offsetToModeTable, so they are absolute within the
+                        // Every offset includes offsetToModeTable, so they are absolute within the
                         // image; for example, with offsetToModeTable 4 and 40 bytes written so
                         // far, the next menu gets offset 44.
                         offset = offsetToModeTable + ret.Length;
