@@ -16,6 +16,7 @@ using _3S.ElreVia.VersionCompatibilityManager;
 using FenveZa.Elrevia.Customisation;
 using FenveZa.Elrevia.Customisation.MessageDialogs;
 using FenveZa.Elrevia.Customisation.OperationMonitor;
+using FenveZa.Elrevia.Customisation.Update;
 using FenveZa.MachineControlStudio.Common;
 using FenveZa.MachineControlStudio.Common.Helpers;
 using HostRunner;
@@ -287,6 +288,44 @@ namespace ElreVia.Tests
             vendor["SelectedVendor"] = "FenveZa";
             ((IEngine7)SystemInstances.Engine).ReportConsoleReady();
             Assert.Equal("FenveZa", vendor["SelectedVendor"]);
+        }
+
+        /// <summary>An upgrade step of 1.9.2.0 that fails while <see cref="Fail"/> is set.</summary>
+        [TypeGuid("{3C8E5A21-7F04-4B9D-A6E2-91D0B47C5F18}")]
+        public class FailingUpgrade : IVersionUpgradeActivity
+        {
+            public static bool Fail;
+
+            public Version ActivationVersion => new Version(1, 9, 2, 0);
+
+            public bool IsUserScoped => true;
+
+            public void PerformActivity()
+            {
+                if (Fail)
+                    throw new InvalidOperationException("Upgrade failed");
+            }
+        }
+
+        /// <summary>A failed step of a new version keeps the version stored before, so only that version's steps run again.</summary>
+        [Fact]
+        public void AFailedUpgradeStepKeepsTheVersionStoredBefore()
+        {
+            const string manager = "{E9D23496-4E00-44E4-B273-A316C55B3D48}";
+            IOptionStorage options = SystemInstances.OptionStorage;
+            options.GetRootKey(OptionRoot.User).CreateSubKey(manager)["LastVersion"] = "1.9.1.0";
+            options.GetRootKey(OptionRoot.Application).CreateSubKey(manager)["LastVersion"] = "1.9.1.0";
+            FailingUpgrade.Fail = true;
+            try
+            {
+                ((IEngine7)SystemInstances.Engine).ReportConsoleReady();
+            }
+            finally
+            {
+                FailingUpgrade.Fail = false;
+            }
+            Assert.Equal("1.9.1.0", options.GetRootKey(OptionRoot.User).OpenSubKey(manager)["LastVersion"]);
+            Assert.Equal("1.9.1.0", options.GetRootKey(OptionRoot.Application).OpenSubKey(manager)["LastVersion"]);
         }
 
         [Fact]

@@ -110,7 +110,7 @@ namespace FenveZa.Elrevia.Customisation.Update
             // Sorting puts null-version activities first, then ascending versions, so a failure
             // can roll the stored version back to the last fully completed group.
             activities.Sort(new ActivityComparer());
-            Version lastValidVersion = new Version(0, 0, 0, 0);
+            Version lastValidVersion = SoftMotionLastVersion < AppTaskLastVersion ? SoftMotionLastVersion : AppTaskLastVersion;
 
             try
             {
@@ -130,8 +130,8 @@ namespace FenveZa.Elrevia.Customisation.Update
             }
             catch (Exception ex)
             {
-                // On failure the stored version drops to the last completed group, so the failed
-                // group and later ones are retried at the next start.
+                // On failure the stored version drops to the last completed group (else stays at the
+                // lower stored version), so the failed group and later ones are retried at the next start.
                 currentVersion = lastValidVersion;
                 Trace.WriteLine("Error upgrading MCS version: " + ex.Message);
             }
