@@ -343,9 +343,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
 
 		public void SetToDefault()
 		{
-			// This stores a reference to the default dictionary rather than a copy, so later edits
-			// also change the defaults.
-			_dataImage = _default;
+			// The default values are copied into the data image's own arrays, so later edits leave
+			// the defaults as they are.
+			foreach (KeyValuePair<int, byte[]> entry in _default)
+				if (_dataImage.ContainsKey(entry.Key))
+					entry.Value.CopyTo(_dataImage[entry.Key], 0);
 		}
 
 		public bool Symbolic

@@ -244,8 +244,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        }
       }
       catch{}
-      // If no data type subelement was read, stDataType may be null and this throws outside the
-      // try block, so the data type subelement is effectively required.
+      // If no data type subelement was read, stDataType keeps the empty string that IDNITEM
+      // starts with, and the size is 0.
       string stValueUpper = idn.stDataType.ToUpperInvariant();
 
       // The size is given in bits. For arrays the element size is multiplied by each dimension's
@@ -994,8 +994,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   }
   /// <summary>
   /// Layout for newer device descriptions, taking one channel direction at a time. The count stored
-  /// at first covers DiagIn/DiagOut, the process data entry, and for inputs one monitoring entry
-  /// per started group of 8 channels for each enabled direction. For example, 12 input channels
+  /// at first covers the IDs of DiagIn/DiagOut and the process data, and for inputs one monitoring
+  /// entry per started group of 8 channels for each enabled direction. For example, 12 input channels
   /// give 2 monitoring entries. It must match what CreateIoMappingFunctionData creates afterwards.
   /// </summary>
   internal static void CreateIOMapping(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, _3S.ElreVia.DeviceObject.ChannelType chtype)
@@ -1026,11 +1026,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      if (data.DiagIn.uiChannelWidth > 0)
      {
-      iSize++;
+      iSize += GetNumberOfIoMappingIDs(data.DiagIn);
      }
      if (data.PDIn.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEINPUTS) == 0)
      {
-      iSize++;
+      iSize += GetNumberOfIoMappingIDs(data.PDIn);
       if (data.IoMonitoring.bEnabled)
       {
        iSize += (data.PDIn.uiChannelNbr + 7) / 8;
@@ -1048,11 +1048,11 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
     {
      if (data.DiagOut.uiChannelWidth > 0)
      {
-      iSize++;
+      iSize += GetNumberOfIoMappingIDs(data.DiagOut);
      }
      if (data.PDOut.uiChannelWidth > 0 && (data.uiConfigFG & Sercos3Constants.CONSTANT_CONFIGFG_DISABLEOUTPUTS) == 0)
      {
-      iSize++;
+      iSize += GetNumberOfIoMappingIDs(data.PDOut);
      }
     }
    }
@@ -1146,6 +1146,25 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
      }
     }
    }
+  }
+  /// <summary>
+  /// The number of IDs that CreateIoMappingFunctionData takes for one data block: one for each
+  /// matching multiple-channel structure; otherwise one for single bits packed into a bitfield,
+  /// else one per channel.
+  /// </summary>
+  internal static int GetNumberOfIoMappingIDs(FunctionGroupData data)
+  {
+   int iNumber = 0;
+   foreach (MultipleChannel multiCh in data.liMultipleChannels)
+   {
+    if (multiCh.uiChannelNbr == data.uiChannelNbr && multiCh.uiChannelWidth == data.uiChannelWidth && !string.IsNullOrEmpty(multiCh.stStructureName))
+     ++iNumber;
+   }
+   if (iNumber > 0 || data.uiChannelWidth == 0 || data.uiChannelNbr == 0)
+    return iNumber;
+   if (data.uiChannelWidth == 1 && (data.uiChannelNbr <= 8 || data.uiChannelNbr == 16 || data.uiChannelNbr == 32))
+    return 1;
+   return data.uiChannelNbr;
   }
   /// <summary>
   /// Creates or reuses the host parameters for one function group data block and advances
@@ -1351,8 +1370,9 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
   /// <summary>
   /// Rebuilds the whole I/O mapping. Major revision 0 uses the old per-channel layout. Otherwise
   /// the existing mappings are saved, the function group and oversampling parameters are recreated,
-  /// the mappings are restored, the counts are stored, and trailing stale IDs are removed. Any
-  /// exception stops the rebuild silently, possibly partway through.
+  /// the mappings are restored, the counts are stored, and trailing stale IDs are removed. An
+  /// exception while the parameters are recreated stops that silently, possibly partway through;
+  /// the mappings are restored and the counts stored all the same.
   /// </summary>
   internal static void CreateMapping(_3S.ElreVia.DeviceObject.IConnector con, System.Collections.ArrayList arrayFG, OversamplingData ovsData)
   {
@@ -1396,6 +1416,10 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        StoreMappings(dictMappings, param, stPath);
       }
      }
+     // An error while the parameters are built stops building them; the stored mappings are still
+     // restored, and the counts saved.
+     try
+     {
      for (int i = 0; i < arrayFG.Count; i++)
      {
       FunctionGroupItem data = (FunctionGroupItem)arrayFG[i];
@@ -1504,8 +1528,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
              case 64: stSignalType = "LWORD";
               break;
              default:
-              // This throws for unsupported lengths, and the catch at the end of the method then
-              // stops the whole rebuild.
+              // This throws for unsupported lengths, and the catch around the rebuild of the
+              // parameters then stops it here.
               throw new System.Exception("OVS signal length not supported!");
             }
             string stParamType = string.Empty;
@@ -1694,6 +1718,8 @@ namespace PELTELOR.ElreVia.DeviceEditorSercos3
        }
       }
      }
+     }
+     catch { }
      foreach (_3S.ElreVia.DeviceObject.IParameter param in hostset)
      {
       if (param.ChannelType != _3S.ElreVia.DeviceObject.ChannelType.None)

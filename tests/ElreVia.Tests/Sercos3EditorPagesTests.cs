@@ -180,5 +180,57 @@ namespace ElreVia.Tests
             Assert.Equal(new ushort[] { 8, 1 }, new[] { group.PDIn.uiChannelNbr, group.PDIn.uiChannelWidth });
             Assert.Equal(new[] { "localTypes:TBitFieldByte" }, connector.HostParameterSet.Cast<IParameter>().Where(p => p.VisibleName == "IO monitoring").Select(p => ((IParameter10)p).ParamType));
         }
+
+        [Fact]
+        public void TheModulesMappingKeepsItsVariablesAndCountsWhenAnOversamplingSignalHasAnUnsupportedLength()
+        {
+            MasterWithASlave();
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            IConnector connector = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().First();
+            connector.HostParameterSet.GetParameter(0x100010).Value = "1";
+            System.Collections.ArrayList groups = new PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper(connector).GetFunctionGroups();
+            var group = groups.Cast<PELTELOR.ElreVia.DeviceEditorSercos3.FunctionGroupItem>().Single(g => g.PDIn.uiChannelNbr > 0);
+            var createMapping = typeof(PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper).GetMethod("CreateMapping", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            createMapping.Invoke(null, new object[] { connector, groups, null });
+            connector.HostParameterSet.GetParameter(0x2000001).IoMapping.VariableMappings.AddMapping("App.GVL.Inputs", false);
+            // The user checks an oversampling signal of the group's inputs that is 12 bits long.
+            var ovs = new PELTELOR.ElreVia.DeviceEditorSercos3.OversamplingData();
+            var domain = new PELTELOR.ElreVia.DeviceEditorSercos3.OVSDomainData { DomainName = "Fast inputs", NumberOfSamples = 2 };
+            domain.Signals.Add(new PELTELOR.ElreVia.DeviceEditorSercos3.OVSSignalData { IDN = group.PDIn.EIDN, SymbolicName = "Sample", Length = 12, Checked = true, IsInput = true });
+            ovs.DomainList.Add(domain);
+            createMapping.Invoke(null, new object[] { connector, groups, ovs });
+            Assert.Equal(new[] { "App.GVL.Inputs" }, connector.HostParameterSet.GetParameter(0x2000001).IoMapping.VariableMappings.Cast<IVariableMapping>().Select(m => m.Variable));
+            Assert.Equal("2", connector.HostParameterSet.GetParameter(0x2000000).Value);
+        }
+
+        [Fact]
+        public void TheModulesDiagnosisMappingCountsEveryChannelItCreates()
+        {
+            MasterWithASlave();
+            var meta = SystemInstances.ObjectMgr.GetObjectToModify(HostRunner.Program.Project, HostRunner.Program.Find("PLC/Master/IO1/DI8").ObjectGuid);
+            IConnector connector = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().First();
+            // A group with four byte-wide input channels: four IDs, four counted.
+            var group = new PELTELOR.ElreVia.DeviceEditorSercos3.FunctionGroupItem { stName = "Bytes" };
+            group.PDIn.uiChannelNbr = 4;
+            group.PDIn.uiChannelWidth = 8;
+            typeof(PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper).GetMethod("CreateIOMapping", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(null, new object[] { connector, new System.Collections.ArrayList { group }, ChannelType.Input });
+            Assert.Equal("4", connector.HostParameterSet.GetParameter(0x2000000).Value);
+            Assert.True(connector.HostParameterSet.Contains(0x2000004));
+        }
+
+        [Fact]
+        public void AUserParameterEditedAfterAResetToDefaultsLeavesTheDefaultsAsTheyAre()
+        {
+            var data = new System.Collections.Generic.Dictionary<int, byte[]> { { 0, new byte[] { 5, 6 } } };
+            var defaults = new System.Collections.Generic.Dictionary<int, byte[]> { { 0, new byte[] { 1, 2 } } };
+            System.Type type = typeof(PELTELOR.ElreVia.DeviceEditorSercos3.Sercos3ConfigHelper).Assembly.GetType("PELTELOR.ElreVia.DeviceEditorSercos3.UsrPrmContainer");
+            object container = System.Activator.CreateInstance(type, data, defaults, false);
+            type.GetMethod("SetToDefault").Invoke(container, null);
+            byte[] image = ((System.Collections.Generic.Dictionary<int, byte[]>)type.GetProperty("DataImage").GetValue(container))[0];
+            image[0] = 9;
+            Assert.Equal(new byte[] { 9, 2 }, data[0]);
+            Assert.Equal(new byte[] { 1, 2 }, defaults[0]);
+        }
     }
 }
