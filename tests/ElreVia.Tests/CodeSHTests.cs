@@ -85,6 +85,15 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void AnSH2AMoveTakesItsTwelveBitDisplacementUnsigned()
+        {
+            var sb = new System.Text.StringBuilder();
+            // MOV.L @(disp12,R2),R1 with disp12 0x800: 0x800 longs are 0x2000 bytes.
+            Assert.True(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction32(0x31216800, 0, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_2A));
+            Assert.Equal("MOV.L\t@(0x2000,R2), R1", sb.ToString());
+        }
+
+        [Fact]
         public void MovWFromTheConstantTableListsTheWordItReads()
         {
             string listing = Compile("PROGRAM W\nVAR a : INT; d : INT; END_VAR\na := 16#4D2B;\nd := 300;\nEND_PROGRAM", out _).Listing();

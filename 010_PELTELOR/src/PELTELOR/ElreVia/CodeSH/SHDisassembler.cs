@@ -90,11 +90,9 @@ namespace PELTELOR.ElreVia.CodeSH
 
 				case 3:
 					{
-						// The 12-bit displacement is sign-extended the same way, through bit 31
-						// and an arithmetic shift back. For example, 0x800 becomes -2048. Because
-						// disp is an Int32, "X" formatting then prints negative values as their
-						// 32-bit two's-complement hex form.
-						Int32 disp = (Int32)BitHelper.GetBits(uiInstruction, 0, 12);
+						// The 12-bit displacement is unsigned: on an unsigned value the shift pair
+						// only clears the bits above bit 11, so 0x800 stays 0x800.
+						UInt32 disp = (UInt32)BitHelper.GetBits(uiInstruction, 0, 12);
 						disp <<= 20;
 						disp >>= 20;
 
