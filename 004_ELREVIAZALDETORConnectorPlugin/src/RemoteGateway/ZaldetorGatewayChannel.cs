@@ -427,7 +427,7 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                     secureAsyncResult.SetResult(0, new byte[0], Online.GwClient.ERROR.TLSERR_OPENSSL, true);
                     secureAsyncResult.SetWaitHandle();
                     _bBusy = false;
-                    if (secureAsyncResult.AsyncState != null && secureAsyncResult.Callback != null)
+                    if (secureAsyncResult.Callback != null)
                     {
                         if (APEnvironment.EnvironmentForExecutionContextOrNull != null)
                             APEnvironment.EnvironmentForExecutionContextOrNull.InvokeCallback(secureAsyncResult.Callback, new object[] { secureAsyncResult }, true);
@@ -493,9 +493,9 @@ namespace ELREVIA.ZALDETOR.Connector.Plugin.RemoteGateway
                 }
                 finally
                 {
-                    // The caller's callback runs only when both state and callback were given;
-                    // otherwise the caller must wait on the result itself.
-                    if (secureAsyncResult.AsyncState != null && secureAsyncResult.Callback != null)
+                    // The caller's callback runs whenever one was given, whatever its state; without
+                    // one the caller must wait on the result itself.
+                    if (secureAsyncResult.Callback != null)
                     {
                         if (APEnvironment.EnvironmentForExecutionContextOrNull != null)
                         {
