@@ -85,6 +85,23 @@ namespace ElreVia.Tests
         }
 
         [Fact]
+        public void RegisterAndGbrDisplacementsAreListedInBytes()
+        {
+            // The 4-bit and 8-bit displacements count in units of the access size: 3 longs are 0x0C bytes.
+            var sb = new System.Text.StringBuilder();
+            foreach (var (word, text) in new (ushort, string)[] {
+                (0x1123, "MOV.L\tR2, @(0x0C, R1)"), (0x5123, "MOV.L\t@(0x0C, R2), R1"),
+                (0x8113, "MOV.W\tR0, @(0x06, R1)"), (0x8513, "MOV.W\t@(0x06, R1), R0"), (0x8013, "MOV.B\tR0, @(0x03, R1)"),
+                (0xC1FF, "MOV.W\tR0, @(0x1FE, GBR)"), (0xC2FF, "MOV.L\tR0, @(0x3FC, GBR)"),
+                (0xC540, "MOV.W\t@(0x80, GBR), R0"), (0xC640, "MOV.L\t@(0x100, GBR), R0") })
+            {
+                sb.Clear();
+                Assert.True(PELTELOR.ElreVia.CodeSH.SHDisassembler.DisassembleInstruction(word, 0, sb, PELTELOR.ElreVia.CodeSH.SH_CPU.SH_3));
+                Assert.Equal(text, sb.ToString());
+            }
+        }
+
+        [Fact]
         public void AnSH2AMoveTakesItsTwelveBitDisplacementUnsigned()
         {
             var sb = new System.Text.StringBuilder();

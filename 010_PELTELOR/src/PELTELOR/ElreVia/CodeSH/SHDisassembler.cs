@@ -368,9 +368,9 @@ namespace PELTELOR.ElreVia.CodeSH
 					break;
 
 				case 0x1:
-					// The 4-bit displacement is printed raw, with no scaling by the long access
-					// size.
-					sb.AppendFormat("MOV.L\tR{0:D}, @(0x{1:X2}, R{2:D})", nib2, nib1, nib3);
+					// The 4-bit displacement counts in units of the long access size, so it is
+					// scaled by 4 before printing.
+					sb.AppendFormat("MOV.L\tR{0:D}, @(0x{1:X2}, R{2:D})", nib2, nib1 << 2, nib3);
 					break;
 
 				case 0x2:
@@ -783,7 +783,7 @@ namespace PELTELOR.ElreVia.CodeSH
 					break;
 
 				case 0x5:
-					sb.AppendFormat("MOV.L\t@(0x{0:X2}, R{1:D}), R{2:D}", nib1, nib2, nib3);
+					sb.AppendFormat("MOV.L\t@(0x{0:X2}, R{1:D}), R{2:D}", nib1 << 2, nib2, nib3);
 					break;
 
 				case 0x6:
@@ -872,7 +872,7 @@ namespace PELTELOR.ElreVia.CodeSH
 							break;
 
 						case 0x1:
-							sb.AppendFormat("MOV.W\tR0, @(0x{0:X2}, R{1:D})", nib1, nib2);
+							sb.AppendFormat("MOV.W\tR0, @(0x{0:X2}, R{1:D})", nib1 << 1, nib2);
 							break;
 
 						case 0x4:
@@ -880,7 +880,7 @@ namespace PELTELOR.ElreVia.CodeSH
 							break;
 
 						case 0x5:
-							sb.AppendFormat("MOV.W\t@(0x{0:X2}, R{1:D}), R0", nib1, nib2);
+							sb.AppendFormat("MOV.W\t@(0x{0:X2}, R{1:D}), R0", nib1 << 1, nib2);
 							break;
 
 						case 0x8:
@@ -960,11 +960,11 @@ namespace PELTELOR.ElreVia.CodeSH
 							break;
 
 						case 0x1:
-							sb.AppendFormat("MOV.W\tR0, @(0x{0:X2}, GBR)", lowByte);
+							sb.AppendFormat("MOV.W\tR0, @(0x{0:X2}, GBR)", lowByte << 1);
 							break;
 
 						case 0x2:
-							sb.AppendFormat("MOV.L\tR0, @(0x{0:X2}, GBR)", lowByte);
+							sb.AppendFormat("MOV.L\tR0, @(0x{0:X2}, GBR)", lowByte << 2);
 							break;
 
 						case 0x3:
@@ -976,11 +976,11 @@ namespace PELTELOR.ElreVia.CodeSH
 							break;
 
 						case 0x5:
-							sb.AppendFormat("MOV.W\t@(0x{0:X2}, GBR), R0", lowByte);
+							sb.AppendFormat("MOV.W\t@(0x{0:X2}, GBR), R0", lowByte << 1);
 							break;
 
 						case 0x6:
-							sb.AppendFormat("MOV.L\t@(0x{0:X2}, GBR), R0", lowByte);
+							sb.AppendFormat("MOV.L\t@(0x{0:X2}, GBR), R0", lowByte << 2);
 							break;
 
 						case 0x7:
